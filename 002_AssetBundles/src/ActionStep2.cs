@@ -1,0 +1,62 @@
+/*
+ * Story logo step that takes its logo id from the script text and walks through the StepPhase
+ * values in order until done, blocking only while it waits for input.
+ */
+using System;
+using TMPro;
+using UnityEngine;
+using UnityEngine.Networking;
+using UnityEngine.UI;
+
+public class ActionStep2 : CutsceneStep
+{	
+		public ActionStep2.StepPhase Phase;
+
+		public string Id7 = "";
+
+		public override string GetStateName()
+		{
+			return this.Phase.ToString();
+		}
+
+		public override bool IsDone()
+		{
+			return this.Phase == ActionStep2.StepPhase.done;
+		}
+
+		public override bool IsBlocking()
+		{
+			return this.Phase == ActionStep2.StepPhase.waitForInput;
+		}
+
+		public override void Advance(int EBEAAFJFFMH = 1)
+		{
+			if (this.IsDone())
+			{
+				return;
+			}
+			// The phase moves by the enum's declared order, so reordering StepPhase changes the
+			// step's sequence.
+			this.Phase += EBEAAFJFFMH;
+		}
+
+		public override bool IsAtTarget()
+		{
+			return (int)this.Phase == this.target2;
+		}
+
+		public ActionStep2(string GFOANADMNHL)
+		{
+			this.Type = CommandType.storyLogo;
+			this.Id7 = LocalizationTextParser.ExtractValueAfter(GFOANADMNHL, "id(", ')', true);
+		}
+
+		public enum StepPhase
+		{
+			show,
+			showDialog,
+			waitForInput,
+			hide,
+			done
+		}
+}

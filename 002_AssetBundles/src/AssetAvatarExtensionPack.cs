@@ -1,0 +1,11 @@
+/*
+ * Asset holding one avatar extension pack: a header plus a list of extensions.
+ */
+using System.Collections.Generic;
+using UnityEngine;
+[CreateAssetMenu(fileName="assetAvatarExtensionPackX", menuName="ROMANCE/Create assetAvatarExtensionPackX", order=1)]
+public class AssetAvatarExtensionPack : ScriptableObject
+{
+	public AssetAvatarExtensionPackHeader header;
+	public List<AssetAvatarExtension> extensions;
+}

@@ -1,0 +1,66 @@
+/// <summary>
+/// Content bundle kinds numbered by position, from AssetBundleStory at 0 to Count at 53. The
+/// _deprecated0 to _deprecated5 entries hold their places so that later kinds keep their numbers;
+/// removing one would shift every kind after it. Variant, LowEndVersion and MiniVersion sit among
+/// the bundle kinds without the AssetBundle prefix. Numbered names such as AssetBundleProfileData2
+/// to 7 are separate kinds spread across the list, at 32, 33, 34, 47, 49 and 51, not one
+/// consecutive run.
+/// </summary>
+public enum AssetBundleKind
+{
+    AssetBundleStory,
+    _deprecated0,
+    AssetBundleStorySplash,
+    AssetBundleAvatarPack,
+    AssetBundleTextPack,
+    AssetBundlePurchasingView,
+    AssetBundleStoryAssetPack,
+    _deprecated1,
+    _deprecated2,
+    AssetBundleAvatarExtensionPack,
+    _deprecated3,
+    AssetBundleAnthologyReward,
+    AssetBundleAnthologyAvatar,
+    _deprecated4,
+    AssetBundleStoryAssetPackActivate,
+    AssetBundleCommonPack,
+    Variant,
+    AssetBundleAnthologyPreview2,
+    AssetBundleLobbyData,
+    _deprecated5,
+    AssetBundleLiveEventContent,
+    LowEndVersion,
+    AssetBundleKeepAlivePack,
+    AssetBundleHeadersPack,
+    AssetBundleProfileData,
+    AssetBundleCutsceneView,
+    AssetBundleProfileDataLocalized,
+    AssetBundleIconsPack,
+    AssetBundleProfilePack,
+    MiniVersion,
+    AssetBundleHeadersPack2,
+    AssetBundleCollectableCard,
+    AssetBundleProfileData2,
+    AssetBundleProfileData3,
+    AssetBundleProfileData4,
+    AssetBundleLiveProfileTheme,
+    AssetBundleCustomFader,
+    AssetBundleSketchThumbnail,
+    AssetBundleSketchesData,
+    AssetBundleSketchActors,
+    AssetBundleSketchView,
+    AssetBundleLiveOfferContent,
+    AssetBundleAnthologyLounge,
+    AssetBundleCustomEffects,
+    AssetBundleNpcAnimationPack,
+    AssetBundleItemAnimationPack,
+    AssetBundleFrameContainer,
+    AssetBundleProfileData5,
+    AssetBundleLobbyData2,
+    AssetBundleProfileData6,
+    AssetBundlePublicProfileTheme,
+    AssetBundleProfileData7,
+    AssetBundlePublicProfileThemePreview,
+
+    Count,
+}

@@ -1,0 +1,8 @@
+public enum AssetLoadIssue
+{
+    @set,
+    videoLayer,
+    environmentMissing,
+    notResolvable,
+    disabled
+};

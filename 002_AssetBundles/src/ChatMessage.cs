@@ -1,0 +1,154 @@
+/*
+ * A chat cutscene step that reads its display options from a script command when built, then runs
+ * from start to done through Advance. Options it doesn't find keep the field defaults.
+ * LocalizedLine02 later turns the stored per-language title into text for the current language.
+ */
+using System;
+using System.Collections.Generic;
+
+public class ChatMessage : CutsceneStep
+{
+	public string LocalizedLine02()
+	{
+		// A null array, a null entry or an empty title for the selected language falls back to the
+		// placeholder below.
+		bool flag = this.localizedTitles != null && this.localizedTitles[(int)LanguageManager.Instance.GetSelectedLanguage()] != null && this.localizedTitles[(int)LanguageManager.Instance.GetSelectedLanguage()].Length > 0;
+		string result;
+		if (flag)
+		{
+			// The pilcrow payload is extracted first, then full-width punctuation is normalized,
+			// then markup tokens are replaced.
+			result = LocalizationTextParser.ReplaceMarkupTokens(LocalizationTextParser.NormalizeFullWidthPunctuation(LocalizationTextParser.ExtractPilcrowPayload(this.localizedTitles[(int)LanguageManager.Instance.GetSelectedLanguage()])));
+		}
+		else
+		{
+			result = "string_not_found";
+		}
+		return result;
+	}
+
+	public override void Advance(int amount = 1)
+	{
+		if (!this.IsDone())
+		{
+			this.State = (ChatMessage.MessagePhase)(this.State + amount);
+		}
+	}
+
+	public override bool IsAtTarget()
+	{
+		return (int)this.State == this.target2;
+	}
+
+	public override bool IsDone()
+	{
+		return this.State == ChatMessage.MessagePhase.done;
+	}
+
+	public ChatMessage(string command)
+	{
+		this.Type = CutsceneStep.CommandType.chatMeta;
+		this.Source = command;
+		// Each option is found by substring presence, so its value is parsed whenever the key's
+		// name appears anywhere in the command.
+		bool flag = command.Contains("title");
+		if (flag)
+		{
+			this.localizedTitles = LocalizationTextParser.SplitLanguageText(LocalizationTextParser.ExtractValueAfter(command, "title(", ')', false), false);
+		}
+		bool flag2 = command.Contains("speed");
+		if (flag2)
+		{
+			this.Speed = StoryChatManager.StringToChatMessageInputSpeed(LocalizationTextParser.ExtractValueAfter(command, "speed(", ')', true));
+			// Any parsed speed other than the enum's default value becomes fast, so Speed ends up
+			// either that default or fast.
+			bool flag3 = this.Speed != default(TransitionSpeed);
+			if (flag3)
+			{
+				this.Speed = TransitionSpeed.fast;
+			}
+		}
+		bool flag4 = command.Contains("showtimestamps");
+		if (flag4)
+		{
+			// A flag is true only when the first integer in its parentheses is exactly 1, so 0 or
+			// 2 gives false.
+			this.ShowTimestamps = (LocalizationTextParser.ParseFirstInt(command, "showtimestamps(", ')', true) == 1);
+		}
+		bool flag5 = command.Contains("playericon");
+		if (flag5)
+		{
+			this.PlayerIcon = LocalizationTextParser.ExtractValueAfter(command, "playericon(", ')', true);
+		}
+		bool flag6 = command.Contains("systemicon");
+		if (flag6)
+		{
+			this.SystemIcon = LocalizationTextParser.ExtractValueAfter(command, "systemicon(", ')', true);
+		}
+		bool flag7 = command.Contains("shownames");
+		if (flag7)
+		{
+			this.ShowNames = (LocalizationTextParser.ParseFirstInt(command, "shownames(", ')', true) == 1);
+		}
+		bool flag8 = command.Contains("isautomatic");
+		if (flag8)
+		{
+			this.IsAutomatic = (LocalizationTextParser.ParseFirstInt(command, "isautomatic(", ')', true) == 1);
+		}
+		bool flag9 = command.Contains("sessionassets");
+		if (flag9)
+		{
+			this.SessionAssets = LocalizationTextParser.SplitList(command, "sessionassets(", ')', true);
+		}
+		bool flag10 = command.Contains("isoffscreen");
+		if (flag10)
+		{
+			this.IsOffscreen = (LocalizationTextParser.ParseFirstInt(command, "isoffscreen(", ')', true) == 1);
+		}
+	}
+
+	public override string GetStateName()
+	{
+		return this.State.ToString();
+	}
+
+	public override bool IsBlocking()
+	{
+		return false;
+	}
+
+	public ChatMessage.MessagePhase State;
+
+	public bool ShowTimestamps;
+
+	public bool ShowNames;
+
+	public TransitionSpeed Speed = TransitionSpeed.normal;
+
+	public string PlayerIcon = "";
+
+	public string SystemIcon = "";
+
+	/// <summary>
+	/// This defaults to true, so a step without isautomatic(...) plays automatically.
+	/// </summary>
+	public bool IsAutomatic = true;
+
+	public List<string> SessionAssets = new List<string>();
+
+	public bool IsOffscreen;
+
+	public string Source = "";
+
+	/// <summary>
+	/// The array is indexed by the selected language's integer value and is filled only when the
+	/// command contains title.
+	/// </summary>
+	private string[] localizedTitles;
+
+	public enum MessagePhase
+	{
+		start,
+		done
+	}
+}

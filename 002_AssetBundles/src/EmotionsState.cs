@@ -1,0 +1,48 @@
+/// <summary>
+/// A non-blocking cutscene step that moves from start to done. Advance adds the step count to the
+/// stage's number and does nothing once done is reached. IsAtTarget compares that number with
+/// target2, and the stage name is reported as its enum text.
+/// </summary>
+public class EmotionsState : CutsceneStep
+{
+    public EmotionsState.Stage currentStage;
+
+    public EmotionsState(string data)
+    {
+        base.Type = CutsceneStep.CommandType.useEmotionsV2;
+    }
+
+    public enum Stage
+    {
+        start,
+        done
+    }
+
+    public override bool IsAtTarget()
+    {
+        return (int)this.currentStage == this.target2;
+    }
+
+    public override bool IsDone()
+    {
+        return this.currentStage == EmotionsState.Stage.done;
+    }
+
+    public override void Advance(int steps = 1)
+    {
+        if (!this.IsDone())
+        {
+            this.currentStage = (EmotionsState.Stage)((int)this.currentStage + steps);
+        }
+    }
+
+    public override string GetStateName()
+    {
+        return this.currentStage.ToString();
+    }
+
+    public override bool IsBlocking()
+    {
+        return false;
+    }
+}

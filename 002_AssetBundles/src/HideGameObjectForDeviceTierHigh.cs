@@ -1,0 +1,19 @@
+/*
+ * Deactivates its GameObject once, at Start, when PlatformChecks reports the High device tier.
+ */
+using UnityEngine;
+
+public class HideGameObjectForDeviceTierHigh : MonoBehaviour
+{
+	private void Start()
+	{
+		if (PlatformChecks.GetCurrentTier() == DeviceTier.High)
+		{
+			base.gameObject.SetActive(false);
+		}
+	}
+
+	public HideGameObjectForDeviceTierHigh()
+	{
+	}
+}

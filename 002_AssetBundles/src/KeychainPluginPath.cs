@@ -1,0 +1,8 @@
+/*
+ * An empty ScriptableObject type whose assets carry no serialized fields.
+ */
+using UnityEngine;
+
+public class KeychainPluginPath : ScriptableObject
+{
+}

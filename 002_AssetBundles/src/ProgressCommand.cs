@@ -1,0 +1,56 @@
+/*
+ * Turns a script line into a non-blocking npcPropIgnore step holding the ids from its id(...)
+ * segments; it moves once from start to done, and IsAtTarget compares that state with target2.
+ */
+using System.Collections.Generic;
+using cherrydev;
+using UnityEngine;
+
+public class ProgressCommand : CutsceneStep
+{
+	public StepState currentState = StepState.start;
+
+	public List<string> targetIds = new List<string>();
+
+	public ProgressCommand(string line)
+	{
+		Type = CommandType.npcPropIgnore;
+		targetIds = LocalizationTextParser.SplitList(line, "id(", ')', true);
+	}
+
+	public override void Advance(int steps = 1)
+	{
+		// Once the step is done, further Advance calls are ignored; from start, one step gives
+		// done.
+		if (!IsDone())
+		{
+			currentState = (StepState)(currentState + steps);
+		}
+	}
+
+	public override bool IsBlocking()
+	{
+		return false;
+	}
+
+	public override bool IsDone()
+	{
+		return currentState == StepState.done;
+	}
+
+	public override string GetStateName()
+	{
+		return currentState.ToString();
+	}
+
+	public override bool IsAtTarget()
+	{
+		return currentState == (StepState)target2;
+	}
+
+	public enum StepState
+	{
+		start = 0,
+		done = 1
+	}
+}

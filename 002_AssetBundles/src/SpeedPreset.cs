@@ -1,0 +1,9 @@
+/// <summary>
+/// Slow is 0, so the default value is Slow, not Normal.
+/// </summary>
+public enum SpeedPreset
+{
+    Slow,
+	Normal,
+    Fast
+}

@@ -1,0 +1,46 @@
+/// <summary>
+/// Compact telemetry codes numbered by position, from rqst at 0 to ptsConv at 38. Several share
+/// prefixes with ClientEventCode, such as mnt, cdn, soc and wof.
+/// </summary>
+public enum TelemetryEventCode
+{
+    rqst,
+    mntActiv,
+    cdnActiv,
+    d1Ret,
+    bugRep,
+    chpActiv,
+    gmSelect,
+    gnrSelect,
+    techDef,
+    socActiv,
+    lang,
+    issueRep,
+    issueRepCdn,
+    cdnDepot,
+    saveSlts,
+    socCards,
+    socFriend,
+    socBadges,
+    wofSpin,
+    wofSpinRew,
+    wofDblOdds,
+    coVerif,
+    socFeatrs,
+    ecnmyFree,
+    ecnmyPayer,
+    srvAdr,
+    srvIssueHit,
+    srvIssueRes,
+    srvName,
+    srvLateResp,
+    lobbyHitNew,
+    srvMode,
+    srvReplayHit,
+    srvReplaySkip,
+    srvGeoResolved,
+    srvGeoFailed,
+    subUpsell,
+    gpDur,
+    ptsConv
+}
