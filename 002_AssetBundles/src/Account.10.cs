@@ -77,7 +77,7 @@ public partial class Account
                 {
                     if (anthologies[r].header.index == list[p].AnthologyIndex)
                     {
-                        if (anthologySave == null || !anthologies[r].header.IsChapterOverTotalStrict (anthologySave.GetDefaultSlotValue(-1)))
+                        if (anthologySave == null || !anthologies[r].header.IsStoryBeyondCapacity (anthologySave.GetDefaultSlotValue(-1)))
                         {
                             break;
                         }
@@ -118,7 +118,7 @@ public partial class Account
                             // also to QueuedIds unless the check below passes. When it is true, or
                             // there is no save, the anthology goes to PrimaryIds or SecondaryIds
                             // by HasPrimaryMatch, and always to DownloadedIds.
-                            if (!storySave.Header.KEOLKFFBDHI())
+                            if (!storySave.Header.IsProgressUnset())
                             {
                                 // check starts false, so any failure inside the try leaves the
                                 // anthology queued.
@@ -138,7 +138,7 @@ public partial class Account
                                         {
                                             AssetStoryHeader assetStoryHeader = AssetLookup.FindStoryHeaderByIndex(anthologies[w].header.availableStories[anthologySave.GetDefaultSlotValue(-1)]);
                                             
-                                            if (null != assetStoryHeader && lastSave.Header.NAAAPNEDBCA[0] == lastSave.Header.NAAAPNEDBCA[1] && lastSave.Header.NAAAPNEDBCA[0] >= assetStoryHeader.availableChaptersCount - 1 || assetStoryHeader.availableChaptersCount == 0)
+                                            if (null != assetStoryHeader && lastSave.Header.Progress[0] == lastSave.Header.Progress[1] && lastSave.Header.Progress[0] >= assetStoryHeader.availableChaptersCount - 1 || assetStoryHeader.availableChaptersCount == 0)
                                             {
                                                 check = true;
                                             }
@@ -299,7 +299,7 @@ public partial class Account
             return;
         }
         // With no header for the story, ExcludedKeys is left unchanged.
-        AssetStoryHeader assetStoryHeader = AssetLookup.FindStoryHeaderByIndex(storySave.Header.JJGOIEDMCLN);
+        AssetStoryHeader assetStoryHeader = AssetLookup.FindStoryHeaderByIndex(storySave.Header.Index);
 
         try
         {
@@ -316,7 +316,7 @@ public partial class Account
                     // header with zero chapters matches nothing, so every key is kept.
                     for (int j = 0; j < assetStoryHeader.availableChaptersCount; j++)
                     {
-                        string b = StorySaveData.LKJPIKKJNAB(storySave.Header.JJGOIEDMCLN, j, storySave.ChapterIndex);
+                        string b = StorySaveData.GetSnapshotFilePrefix(storySave.Header.Index, j, storySave.ChapterIndex);
                         
                         if (ExcludedKeys[a].StartsWith(b))
                         {
@@ -529,7 +529,7 @@ public partial class Account
 
     /// <summary>
     /// Runs the same rebuild as ApplyAnthologies with different ranking inputs: the indices from
-    /// GetReadyAnthologyIndices and a ranking call that takes bounds.
+    /// GetReadyAnthologyIndices and ApplyRecordRankingBaseOne.
     /// </summary>
     public void ApplyDefaultAnthologies(List<AssetAnthology> anthologies)
     {
@@ -544,7 +544,7 @@ public partial class Account
             }
         }
 
-        RecordRegistry.ApplyRecordRankingWithBounds(AnthologyIndexIds, GetReadyAnthologyIndices(anthologies), num);
+        RecordRegistry.ApplyRecordRankingBaseOne(AnthologyIndexIds, GetReadyAnthologyIndices(anthologies), num);
 
         for (int k = 0; k < AnthologyEntries.Count; k++)
         {
@@ -576,7 +576,7 @@ public partial class Account
                 {
                     if (anthologies[r].header.index == list[p].AnthologyIndex)
                     {
-                        if (anthologySave == null || !anthologies[r].header.IsChapterOverTotalStrict(anthologySave.GetDefaultSlotValue(-1)))
+                        if (anthologySave == null || !anthologies[r].header.IsStoryBeyondCapacity(anthologySave.GetDefaultSlotValue(-1)))
                         {
                             break;
                         }
@@ -611,7 +611,7 @@ public partial class Account
                         
                         if (storySave != null)
                         {
-                            if (!storySave.Header.KEOLKFFBDHI())
+                            if (!storySave.Header.IsProgressUnset())
                             {
                                 bool check = true;
 
@@ -623,7 +623,7 @@ public partial class Account
                                         if (lastSave != null)
                                         {
                                             AssetStoryHeader assetStoryHeader = AssetLookup.FindStoryHeaderByIndex(anthologies[w].header.availableStories[anthologySave.GetDefaultSlotValue(-1)]);
-                                            if (null != assetStoryHeader && lastSave.Header.NAAAPNEDBCA[0] == lastSave.Header.NAAAPNEDBCA[0] && lastSave.Header.NAAAPNEDBCA[1] >= assetStoryHeader.availableChaptersCount - 1 || assetStoryHeader.availableChaptersCount == 0)
+                                            if (null != assetStoryHeader && lastSave.Header.Progress[0] == lastSave.Header.Progress[1] && lastSave.Header.Progress[1] >= assetStoryHeader.availableChaptersCount - 1 || assetStoryHeader.availableChaptersCount == 0)
                                             {
                                                 check = true;
                                             }

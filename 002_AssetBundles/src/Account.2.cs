@@ -198,74 +198,74 @@ public partial class Account
                 // 0 as the second argument.
                 if (!includeServerData)
                 {
-                    if (AnthologyEntries[i].PrimaryKeys.Count > 0 && AssetLookup.GetFirstStoryIndex(AnthologyEntries[i].Id) >= 0)
+                    if (AnthologyEntries[i].PrimaryNames.Count > 0 && AssetLookup.GetFirstStoryIndex(AnthologyEntries[i].AnthologyIndex) >= 0)
                     {
                         // move the anthology's component data over to the save of its first story.
-                        StorySaveData storySave = FindStorySave(AssetLookup.GetFirstStoryIndex(AnthologyEntries[i].Id), 0);
+                        StorySaveData storySave = FindStorySave(AssetLookup.GetFirstStoryIndex(AnthologyEntries[i].AnthologyIndex), 0);
                         if (storySave != null)
                         {
                             // When the anthology points at a different story than the save found,
                             // it is repointed to that save and the save is marked unsynced (0).
                             // This is what brings the save into the count below.
-                            if (AnthologyEntries[i].ActiveStoryId != storySave.Header.Id)
+                            if (AnthologyEntries[i].ApkCount != storySave.Header.Index)
                             {
-                                AnthologyEntries[i].ActiveStoryId = storySave.Header.Id;
-                                storySave.Header.SetSyncState(0);
+                                AnthologyEntries[i].ApkCount = storySave.Header.Index;
+                                storySave.Header.SetSyncLevel(0);
                             }
 
                             // Building new lists means the story save and the anthology entry do
                             // not share list instances, so later edits to one do not show in the
                             // other.
-                            storySave.Persistent.PrimaryKeys = new List<string>(AnthologyEntries[i].PrimaryKeys);
-                            storySave.Persistent.PrimaryValues = new List<int>(AnthologyEntries[i].PrimaryValues);
+                            storySave.Persistent.StringItemsA = new List<string>(AnthologyEntries[i].PrimaryNames);
+                            storySave.Persistent.IntItemsA = new List<int>(AnthologyEntries[i].ComponentKeys);
 
                             // The count also takes in saves that were already at 0 before this
                             // call. Example: a repointed save receiving 3 primary keys and 2
                             // secondary keys adds 5.
-                            if( storySave.Header.GetSyncState()== 0)
-                                affectedAnthologyComponents += storySave.Persistent.PrimaryKeys.Count;
+                            if( storySave.Header.GetSyncLevel()== 0)
+                                affectedAnthologyComponents += storySave.Persistent.StringItemsA.Count;
                         }
                     }
                     // Same steps as the primary lists. Each block looks the save up again, so all
                     // three lists can land in the same save.
-                    if (AnthologyEntries[i].SecondaryKeys.Count > 0 && AssetLookup.GetFirstStoryIndex(AnthologyEntries[i].Id) >= 0)
+                    if (AnthologyEntries[i].SecondaryNames.Count > 0 && AssetLookup.GetFirstStoryIndex(AnthologyEntries[i].AnthologyIndex) >= 0)
                     {
-                        StorySaveData storySave = FindStorySave(AssetLookup.GetFirstStoryIndex(AnthologyEntries[i].Id), 0);
+                        StorySaveData storySave = FindStorySave(AssetLookup.GetFirstStoryIndex(AnthologyEntries[i].AnthologyIndex), 0);
                         if (storySave != null)
                         {
-                            if (AnthologyEntries[i].ActiveStoryId != storySave.Header.Id)
+                            if (AnthologyEntries[i].ApkCount != storySave.Header.Index)
                             {
-                                AnthologyEntries[i].ActiveStoryId = storySave.Header.Id;
-                                storySave.Header.SetSyncState(0);
+                                AnthologyEntries[i].ApkCount = storySave.Header.Index;
+                                storySave.Header.SetSyncLevel(0);
                             }
-                            storySave.Persistent.SecondaryKeys = new List<string>(AnthologyEntries[i].SecondaryKeys);
-                            storySave.Persistent.SecondaryValues = new List<int>(AnthologyEntries[i].SecondaryValues);
-                            if (storySave.Header.GetSyncState() == 0)
-                                affectedAnthologyComponents += storySave.Persistent.SecondaryKeys.Count;
+                            storySave.Persistent.StringItemsB = new List<string>(AnthologyEntries[i].SecondaryNames);
+                            storySave.Persistent.IntItemsB = new List<int>(AnthologyEntries[i].BlockedLevels);
+                            if (storySave.Header.GetSyncLevel() == 0)
+                                affectedAnthologyComponents += storySave.Persistent.StringItemsB.Count;
                         }
                     }
-                    if (AnthologyEntries[i].TertiaryKeys.Count > 0 && AssetLookup.GetFirstStoryIndex(AnthologyEntries[i].Id) >= 0)
+                    if (AnthologyEntries[i].TertiaryNames.Count > 0 && AssetLookup.GetFirstStoryIndex(AnthologyEntries[i].AnthologyIndex) >= 0)
                     {
-                        StorySaveData storySave = FindStorySave(AssetLookup.GetFirstStoryIndex(AnthologyEntries[i].Id), 0);
+                        StorySaveData storySave = FindStorySave(AssetLookup.GetFirstStoryIndex(AnthologyEntries[i].AnthologyIndex), 0);
                         if (storySave != null)
                         {
-                            if (AnthologyEntries[i].ActiveStoryId != storySave.Header.Id)
+                            if (AnthologyEntries[i].ApkCount != storySave.Header.Index)
                             {
-                                AnthologyEntries[i].ActiveStoryId = storySave.Header.Id;
-                                storySave.Header.SetSyncState(0);
+                                AnthologyEntries[i].ApkCount = storySave.Header.Index;
+                                storySave.Header.SetSyncLevel(0);
                             }
 
-                            storySave.Persistent.TertiaryKeys = new List<string>(AnthologyEntries[i].TertiaryKeys);
-                            storySave.Persistent.TertiaryValues = new List<int>(AnthologyEntries[i].TertiaryValues);
-                            if (storySave.Header.GetSyncState() == 0)
-                                affectedAnthologyComponents += storySave.Persistent.TertiaryKeys.Count;
+                            storySave.Persistent.StringItemsC = new List<string>(AnthologyEntries[i].TertiaryNames);
+                            storySave.Persistent.IntItemsC = new List<int>(AnthologyEntries[i].ComponentKeysSlot2);
+                            if (storySave.Header.GetSyncLevel() == 0)
+                                affectedAnthologyComponents += storySave.Persistent.StringItemsC.Count;
                         }
                     }
                 }
 
                 // The anthology is serialized after the move, so in the local copy its
                 // ActiveStoryId already shows any repointing.
-                anthologiesJson.Add (AnthologyEntries [i].ToJsonObject(includeServerData));
+                anthologiesJson.Add (AnthologyEntries [i].ToJson(includeServerData));
 			}
 			returnJSON ["ans"] = anthologiesJson;
 
@@ -290,10 +290,10 @@ public partial class Account
 				{
 					JSONObject cardJson = new JSONObject ();
 					// All four card lists use the same four-field shape per card.
-					cardJson.Add ("per", OwnedCards [i].IconVariant);
-					cardJson.Add ("nam", OwnedCards [i].Name);
-					cardJson.Add ("lck", OwnedCards [i].Locked);
-					cardJson.Add ("spr", OwnedCards [i].Sprite);
+					cardJson.Add ("per", OwnedCards [i].SecondNumber);
+					cardJson.Add ("nam", OwnedCards [i].Head);
+					cardJson.Add ("lck", OwnedCards [i].ThirdNumber);
+					cardJson.Add ("spr", OwnedCards [i].Tail);
 					ownedCardsJson.Add (cardJson);
 				}
 				cardMetadata.Add("tm", ownedCardsJson);
@@ -301,10 +301,10 @@ public partial class Account
 				for (int i = 0; i < WishedCards.Count; i++)
 				{
 					JSONObject cardJson = new JSONObject ();
-					cardJson.Add ("per", WishedCards [i].IconVariant);
-					cardJson.Add ("nam", WishedCards [i].Name);
-					cardJson.Add ("lck", WishedCards [i].Locked);
-					cardJson.Add ("spr", WishedCards [i].Sprite);
+					cardJson.Add ("per", WishedCards [i].SecondNumber);
+					cardJson.Add ("nam", WishedCards [i].Head);
+					cardJson.Add ("lck", WishedCards [i].ThirdNumber);
+					cardJson.Add ("spr", WishedCards [i].Tail);
 					wishedCardsJson.Add (cardJson);
 				}
 				cardMetadata.Add("tmo", wishedCardsJson);
@@ -315,10 +315,10 @@ public partial class Account
 				for (int i = 0; i < BackupEntries.Count; i++)
 				{
 					JSONObject cardJson = new JSONObject ();
-					cardJson.Add ("per", BackupEntries [i].IconVariant);
-					cardJson.Add ("nam", BackupEntries [i].Name);
-					cardJson.Add ("lck", BackupEntries [i].Locked);
-					cardJson.Add ("spr", BackupEntries [i].Sprite);
+					cardJson.Add ("per", BackupEntries [i].SecondNumber);
+					cardJson.Add ("nam", BackupEntries [i].Head);
+					cardJson.Add ("lck", BackupEntries [i].ThirdNumber);
+					cardJson.Add ("spr", BackupEntries [i].Tail);
 					backupCardsJson.Add (cardJson);
 				}
 				backupMetadata.Add("tmp", backupCardsJson);
@@ -326,10 +326,10 @@ public partial class Account
 				for (int i = 0; i < PendingEntries.Count; i++)
 				{
 					JSONObject cardJson = new JSONObject ();
-					cardJson.Add ("per", PendingEntries [i].IconVariant);
-					cardJson.Add ("nam", PendingEntries [i].Name);
-					cardJson.Add ("lck", PendingEntries [i].Locked);
-					cardJson.Add ("spr", PendingEntries [i].Sprite);
+					cardJson.Add ("per", PendingEntries [i].SecondNumber);
+					cardJson.Add ("nam", PendingEntries [i].Head);
+					cardJson.Add ("lck", PendingEntries [i].ThirdNumber);
+					cardJson.Add ("spr", PendingEntries [i].Tail);
 					pendingCardsJson.Add (cardJson);
 				}
 				backupMetadata.Add("tmop", pendingCardsJson);
@@ -564,7 +564,7 @@ public partial class Account
         {
             for (int j = 0; j < ChapterLists[slotIndex].Count; j++)
             {
-                ChapterLists[slotIndex][j].Header.SetSyncState(1);
+                ChapterLists[slotIndex][j].Header.SetSyncLevel(1);
             }
         }
 
@@ -598,13 +598,13 @@ public partial class Account
                                 // Stories with a negative id are skipped. For the rest, the owning
                                 // anthology is looked up and its header index compared with
                                 // clientId.
-                                if (ChapterLists[slot][j2].Header.Id >= 0)
+                                if (ChapterLists[slot][j2].Header.Index >= 0)
                                 {
-                                    anthology = AssetLookup.GetAnthologyByStoryUnsafe(ChapterLists[slot][j2].Header.Id, false);
+                                    anthology = AssetLookup.GetAnthologyByStoryUnsafe(ChapterLists[slot][j2].Header.Index, false);
                                     if (null != anthology && anthology.header.index == clientId)
                                     {
-                                        ChapterLists[slot][j2].Header.SetSyncState(0);
-                                        GameUtils.LogDebugIfEnabled("Account.MarkAllStoriesAsSynced(): marking as unsynced backend anthology " + backendId.ToString() + ", client anthology " + clientId.ToString() + ", slot " + slot.ToString() + ", story " + ChapterLists[slot][j2].Header.Id.ToString());
+                                        ChapterLists[slot][j2].Header.SetSyncLevel(0);
+                                        GameUtils.LogDebugIfEnabled("Account.MarkAllStoriesAsSynced(): marking as unsynced backend anthology " + backendId.ToString() + ", client anthology " + clientId.ToString() + ", slot " + slot.ToString() + ", story " + ChapterLists[slot][j2].Header.Index.ToString());
                                         if (slot != 0)
                                         {
                                             // mark the same story as unsynced in slot 0 as well.
@@ -612,10 +612,10 @@ public partial class Account
                                             {
                                                 // Example: when story 42 in slot 2 goes to 0, every
                                                 // slot-0 entry whose Id is 42 goes to 0 as well.
-                                                if (ChapterLists[0][j3].Header.Id == ChapterLists[slot][j2].Header.Id)
+                                                if (ChapterLists[0][j3].Header.Index == ChapterLists[slot][j2].Header.Index)
                                                 {
-                                                    ChapterLists[0][j3].Header.SetSyncState(0);
-                                                    GameUtils.LogDebugIfEnabled("Account.MarkAllStoriesAsSynced(): marking as unsynced client anthology " + clientId.ToString() + ", slot 0, story " + ChapterLists[slot][j2].Header.Id.ToString());
+                                                    ChapterLists[0][j3].Header.SetSyncLevel(0);
+                                                    GameUtils.LogDebugIfEnabled("Account.MarkAllStoriesAsSynced(): marking as unsynced client anthology " + clientId.ToString() + ", slot 0, story " + ChapterLists[slot][j2].Header.Index.ToString());
                                                 }
                                             }
                                         }

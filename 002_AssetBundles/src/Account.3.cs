@@ -33,7 +33,7 @@ public partial class Account
         {
             for (int j = 0; j < ChapterLists[i].Count; j++)
             {
-                if (ChapterLists[i][j].Header.AnthologyIndex == storyId && ChapterLists[i][j].Header.HasAssetLevel(level))
+                if (ChapterLists[i][j].Header.Index == storyId && ChapterLists[i][j].Header.CachedChoiceMatches(level))
                 {
                     return true;
                 }
@@ -302,7 +302,7 @@ public partial class Account
             return true;
         }
 
-        PassProductInfo passInfo = EntryRegistry.FindEntryByKeyFlagged(PassCategory.gamePass, true);
+        PassProductInfo passInfo = EntryRegistry.FindActiveEntryByKey(PassCategory.gamePass, true);
 
         return null != passInfo && passInfo.PassType == 0;
     }
@@ -525,7 +525,7 @@ public partial class Account
 
                 if (null != titleJson)
                 {
-                    PersistentFileHelper.StoreTextToPersistent(titleJson.ToString(), "importanttitle" + titleId);
+                    PersistentFileHelper.PublishTextToPersistent(titleJson.ToString(), "importanttitle" + titleId);
                 }
             }
         }
@@ -591,7 +591,7 @@ public partial class Account
 
         for (int i = 0; i < ChapterLists[slotIndex].Count; i++)
         {
-            if (ChapterLists[slotIndex][i].Header.AnthologyIndex == storyId)
+            if (ChapterLists[slotIndex][i].Header.Index == storyId)
             {
                 return true;
             }
@@ -636,7 +636,7 @@ public partial class Account
 
             AnthologySave record = GetOrCreateRecord(DrawQueue[0]);
 
-            record?.AdvanceCycleIndex();
+            record?.AdvanceCycle();
 
             DrawQueue.RemoveAt(0);
         }

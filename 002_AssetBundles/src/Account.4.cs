@@ -564,7 +564,7 @@ public partial class Account
 						// treated as a duplicate. That save is skipped and flagged rather than
 						// added to the slot.
 						StorySaveData storySave = new StorySaveData(storyArray[j].AsObject, fromServer);
-						if (FindStorySave(storySave.Header.AnthologyIndex, i) == null)
+						if (FindStorySave(storySave.Header.Index, i) == null)
 						{
 							// The component copy into anthology saves runs only for local loads
 							// and only for slot 0. Server loads and the other slots just append
@@ -575,16 +575,16 @@ public partial class Account
 								// before a target is looked for. The later comparison with
 								// totalOffloaded therefore shows any names that found no anthology
 								// to go into.
-								if (storySave.Persistent.PrimaryNames.Count > 0)
+								if (storySave.Persistent.StringItemsA.Count > 0)
 								{
-									totalPersistentFound += storySave.Persistent.PrimaryNames.Count;
+									totalPersistentFound += storySave.Persistent.StringItemsA.Count;
 									AnthologySave tempAnthologySave = null;
 									// The first lookup matches an anthology whose ApkCount equals
 									// the story header's AnthologyIndex. The mapping table is
 									// consulted only when this lookup finds nothing.
 									for (int k = 0; k < AnthologyEntries.Count; k++)
 									{
-										if (AnthologyEntries[k].ApkCount == storySave.Header.AnthologyIndex)
+										if (AnthologyEntries[k].ApkCount == storySave.Header.Index)
 										{
 											tempAnthologySave = AnthologyEntries[k];
 											break;
@@ -607,7 +607,7 @@ public partial class Account
 												int anthologyIndex = -1;
 												for (int mapIndex = 0; mapIndex < firstStoryIndices.Length; mapIndex++)
 												{
-													if (firstStoryIndices[mapIndex] == storySave.Header.AnthologyIndex)
+													if (firstStoryIndices[mapIndex] == storySave.Header.Index)
 													{
 														anthologyIndex = mapIndex;
 														for (int saveIndex = 0; saveIndex < AnthologyEntries.Count; saveIndex++)
@@ -628,7 +628,7 @@ public partial class Account
 												// error branch that sets code 3.
 												if (tempAnthologySave == null && anthologyIndex >= 0)
 												{
-													GameUtils.LogDebugIfEnabled("NEWSAVE: Warning: Missing anthology save data, yet story save data (" + storySave.Header.AnthologyIndex + ") + is present, creating anthology save for anthology " + anthologyIndex);
+													GameUtils.LogDebugIfEnabled("NEWSAVE: Warning: Missing anthology save data, yet story save data (" + storySave.Header.Index + ") + is present, creating anthology save for anthology " + anthologyIndex);
 													SceneLobbyManager2.newSaveSystemErrorCode1 = 1;
 													tempAnthologySave = GetOrCreateRecord(anthologyIndex);
 												}
@@ -649,13 +649,13 @@ public partial class Account
 									// save and the anthology do not share list objects afterwards.
 									if (tempAnthologySave != null)
 									{
-										tempAnthologySave.PrimaryNames = new List<String>(storySave.Persistent.PrimaryNames);
-										tempAnthologySave.ComponentKeys = new List<int>(storySave.Persistent.ComponentKeys);
+										tempAnthologySave.PrimaryNames = new List<String>(storySave.Persistent.StringItemsA);
+										tempAnthologySave.ComponentKeys = new List<int>(storySave.Persistent.IntItemsA);
 										totalOffloaded += tempAnthologySave.PrimaryNames.Count;
 									}
 									else
 									{
-										GameUtils.LogDebugIfOn("NEWSAVE: Error: tempAnthologySave is null for story index " + storySave.Header.AnthologyIndex + ". Retrieving persistent save data is impossible.");
+										GameUtils.LogDebugIfOn("NEWSAVE: Error: tempAnthologySave is null for story index " + storySave.Header.Index + ". Retrieving persistent save data is impossible.");
 										SceneLobbyManager2.newSaveSystemErrorCode1 = 3;
 									}
 								}
@@ -664,14 +664,14 @@ public partial class Account
 								// They also copy only when the condition below holds. This block
 								// runs after the persistent copy, so it compares against counts
 								// that copy may already have set.
-								if (storySave.Body.PrimaryNames.Count > 0)
+								if (storySave.Body.PackNames.Count > 0)
 								{
 									try
 									{
 										AnthologySave tempAnthologySave = null;
 										for (int k = 0; k < AnthologyEntries.Count; k++)
 										{
-											if (AnthologyEntries[k].ApkCount == storySave.Header.AnthologyIndex)
+											if (AnthologyEntries[k].ApkCount == storySave.Header.Index)
 											{
 												tempAnthologySave = AnthologyEntries[k];
 												break;
@@ -687,7 +687,7 @@ public partial class Account
 													int anthologyIndex = -1;
 													for (int mapIndex = 0; mapIndex < firstStoryIndices.Length; mapIndex++)
 													{
-														if (firstStoryIndices[mapIndex] == storySave.Header.AnthologyIndex)
+														if (firstStoryIndices[mapIndex] == storySave.Header.Index)
 														{
 															anthologyIndex = mapIndex;
 															for (int saveIndex = 0; saveIndex < AnthologyEntries.Count; saveIndex++)
@@ -703,7 +703,7 @@ public partial class Account
 													}
 													if (tempAnthologySave == null && anthologyIndex >= 0)
 													{
-														GameUtils.LogDebugIfEnabled("NEWSAVE: Warning: Missing anthology save data, yet story save data (" + storySave.Header.AnthologyIndex + ") + is present, creating anthology save for anthology " + anthologyIndex);
+														GameUtils.LogDebugIfEnabled("NEWSAVE: Warning: Missing anthology save data, yet story save data (" + storySave.Header.Index + ") + is present, creating anthology save for anthology " + anthologyIndex);
 														SceneLobbyManager2.newSaveSystemErrorCode2 = 1;
 														tempAnthologySave = GetOrCreateRecord(anthologyIndex);
 													}
@@ -727,11 +727,11 @@ public partial class Account
 											// which is false, so nothing is copied. A body of 17
 											// gives 16 < 17, which is true, so the body lists
 											// replace the anthology's.
-											if ((tempAnthologySave.PrimaryNames.Count == 0 && storySave.Body.PrimaryNames.Count > 0) || (tempAnthologySave.PrimaryNames.Count + 6) < storySave.Body.PrimaryNames.Count)
+											if ((tempAnthologySave.PrimaryNames.Count == 0 && storySave.Body.PackNames.Count > 0) || (tempAnthologySave.PrimaryNames.Count + 6) < storySave.Body.PackNames.Count)
 											{
-												GameUtils.LogDebugIfEnabled("NEWSAVE: Retrieving additional " + storySave.Body.PrimaryNames.Count + " components from body " + storySave.Header.AnthologyIndex + ", as anthology " + tempAnthologySave.AnthologyIndex + " has only " + tempAnthologySave.PrimaryNames.Count);
-												tempAnthologySave.PrimaryNames = new List<String>(storySave.Body.PrimaryNames);
-												tempAnthologySave.ComponentKeys = new List<int>(storySave.Body.ComponentKeys);
+												GameUtils.LogDebugIfEnabled("NEWSAVE: Retrieving additional " + storySave.Body.PackNames.Count + " components from body " + storySave.Header.Index + ", as anthology " + tempAnthologySave.AnthologyIndex + " has only " + tempAnthologySave.PrimaryNames.Count);
+												tempAnthologySave.PrimaryNames = new List<String>(storySave.Body.PackNames);
+												tempAnthologySave.ComponentKeys = new List<int>(storySave.Body.PackIds);
 												totalOffloaded += tempAnthologySave.PrimaryNames.Count;
 												// After a body copy, the story save is also passed
 												// to ApplyStoryProgress on Instance with 0, and code
@@ -749,13 +749,13 @@ public partial class Account
 								// The secondary pass mirrors the primary one. SecondaryNames is
 								// copied together with BlockedLevels, and it uses the same
 								// error-code values.
-								if (storySave.Persistent.SecondaryNames.Count > 0)
+								if (storySave.Persistent.StringItemsB.Count > 0)
 								{
-									totalPersistentFound += storySave.Persistent.SecondaryNames.Count;
+									totalPersistentFound += storySave.Persistent.StringItemsB.Count;
 									AnthologySave tempAnthologySave = null;
 									for (int k = 0; k < AnthologyEntries.Count; k++)
 									{
-										if (AnthologyEntries[k].ApkCount == storySave.Header.AnthologyIndex)
+										if (AnthologyEntries[k].ApkCount == storySave.Header.Index)
 										{
 											tempAnthologySave = AnthologyEntries[k];
 											break;
@@ -771,7 +771,7 @@ public partial class Account
 												int anthologyIndex = -1;
 												for (int mapIndex = 0; mapIndex < firstStoryIndices.Length; mapIndex++)
 												{
-													if (firstStoryIndices[mapIndex] == storySave.Header.AnthologyIndex)
+													if (firstStoryIndices[mapIndex] == storySave.Header.Index)
 													{
 														anthologyIndex = mapIndex;
 														for (int saveIndex = 0; saveIndex < AnthologyEntries.Count; saveIndex++)
@@ -788,7 +788,7 @@ public partial class Account
 												}
 												if (tempAnthologySave == null && anthologyIndex >= 0)
 												{
-													GameUtils.LogDebugIfEnabled("NEWSAVE: Warning: Missing anthology save data, yet story save data (" + storySave.Header.AnthologyIndex + ") + is present, creating anthology save for anthology " + anthologyIndex);
+													GameUtils.LogDebugIfEnabled("NEWSAVE: Warning: Missing anthology save data, yet story save data (" + storySave.Header.Index + ") + is present, creating anthology save for anthology " + anthologyIndex);
 													SceneLobbyManager2.newSaveSystemErrorCode1 = 1;
 													tempAnthologySave = GetOrCreateRecord(anthologyIndex);
 												}
@@ -806,27 +806,27 @@ public partial class Account
 									}
 									if (tempAnthologySave != null)
 									{
-										tempAnthologySave.SecondaryNames = new List<String>(storySave.Persistent.SecondaryNames);
-										tempAnthologySave.BlockedLevels = new List<int>(storySave.Persistent.BlockedLevels);
+										tempAnthologySave.SecondaryNames = new List<String>(storySave.Persistent.StringItemsB);
+										tempAnthologySave.BlockedLevels = new List<int>(storySave.Persistent.IntItemsB);
 										totalOffloaded += tempAnthologySave.SecondaryNames.Count;
 									}
 									else
 									{
-										GameUtils.LogDebugIfOn("NEWSAVE: Error: tempAnthologySave is null for story index " + storySave.Header.AnthologyIndex + ". Retrieving persistent save data is impossible.");
+										GameUtils.LogDebugIfOn("NEWSAVE: Error: tempAnthologySave is null for story index " + storySave.Header.Index + ". Retrieving persistent save data is impossible.");
 										SceneLobbyManager2.newSaveSystemErrorCode1 = 3;
 									}
 								}
 								// The body copy for secondary names uses the same six-name
 								// threshold as the primary body copy, moving SecondaryNames
 								// together with BlockedLevels.
-								if (storySave.Body.SecondaryNames.Count > 0)
+								if (storySave.Body.BottomItemPaths.Count > 0)
 								{
 									try
 									{
 										AnthologySave tempAnthologySave = null;
 										for (int k = 0; k < AnthologyEntries.Count; k++)
 										{
-											if (AnthologyEntries[k].ApkCount == storySave.Header.AnthologyIndex)
+											if (AnthologyEntries[k].ApkCount == storySave.Header.Index)
 											{
 												tempAnthologySave = AnthologyEntries[k];
 												break;
@@ -842,7 +842,7 @@ public partial class Account
 													int anthologyIndex = -1;
 													for (int mapIndex = 0; mapIndex < firstStoryIndices.Length; mapIndex++)
 													{
-														if (firstStoryIndices[mapIndex] == storySave.Header.AnthologyIndex)
+														if (firstStoryIndices[mapIndex] == storySave.Header.Index)
 														{
 															anthologyIndex = mapIndex;
 															for (int saveIndex = 0; saveIndex < AnthologyEntries.Count; saveIndex++)
@@ -858,7 +858,7 @@ public partial class Account
 													}
 													if (tempAnthologySave == null && anthologyIndex >= 0)
 													{
-														GameUtils.LogDebugIfEnabled("NEWSAVE: Warning: Missing anthology save data, yet story save data (" + storySave.Header.AnthologyIndex + ") + is present, creating anthology save for anthology " + anthologyIndex);
+														GameUtils.LogDebugIfEnabled("NEWSAVE: Warning: Missing anthology save data, yet story save data (" + storySave.Header.Index + ") + is present, creating anthology save for anthology " + anthologyIndex);
 														SceneLobbyManager2.newSaveSystemErrorCode2 = 1;
 														tempAnthologySave = GetOrCreateRecord(anthologyIndex);
 													}
@@ -876,11 +876,11 @@ public partial class Account
 										}
 										if (tempAnthologySave != null)
 										{
-											if ((tempAnthologySave.SecondaryNames.Count == 0 && storySave.Body.SecondaryNames.Count > 0) || (tempAnthologySave.SecondaryNames.Count + 6) < storySave.Body.SecondaryNames.Count)
+											if ((tempAnthologySave.SecondaryNames.Count == 0 && storySave.Body.BottomItemPaths.Count > 0) || (tempAnthologySave.SecondaryNames.Count + 6) < storySave.Body.BottomItemPaths.Count)
 											{
-												GameUtils.LogDebugIfEnabled("NEWSAVE: Retrieving additional " + storySave.Body.SecondaryNames.Count + " components from body " + storySave.Header.AnthologyIndex + ", as anthology " + tempAnthologySave.AnthologyIndex + " has only " + tempAnthologySave.SecondaryNames.Count);
-												tempAnthologySave.SecondaryNames = new List<String>(storySave.Body.SecondaryNames);
-												tempAnthologySave.BlockedLevels = new List<int>(storySave.Body.BlockedLevels);
+												GameUtils.LogDebugIfEnabled("NEWSAVE: Retrieving additional " + storySave.Body.BottomItemPaths.Count + " components from body " + storySave.Header.Index + ", as anthology " + tempAnthologySave.AnthologyIndex + " has only " + tempAnthologySave.SecondaryNames.Count);
+												tempAnthologySave.SecondaryNames = new List<String>(storySave.Body.BottomItemPaths);
+												tempAnthologySave.BlockedLevels = new List<int>(storySave.Body.BottomIds);
 												totalOffloaded += tempAnthologySave.SecondaryNames.Count;
 												Instance.ApplyStoryProgress(storySave, 0);
 												SceneLobbyManager2.newSaveSystemErrorCode2 = 3;
@@ -895,13 +895,13 @@ public partial class Account
 								// The tertiary pass pairs TertiaryNames with ComponentKeysSlot2.
 								// It also adds to both counters exactly as the primary and
 								// secondary passes do.
-								if (storySave.Persistent.TertiaryNames.Count > 0)
+								if (storySave.Persistent.StringItemsC.Count > 0)
 								{
-									totalPersistentFound += storySave.Persistent.TertiaryNames.Count;
+									totalPersistentFound += storySave.Persistent.StringItemsC.Count;
 									AnthologySave tempAnthologySave = null;
 									for (int k = 0; k < AnthologyEntries.Count; k++)
 									{
-										if (AnthologyEntries[k].ApkCount == storySave.Header.AnthologyIndex)
+										if (AnthologyEntries[k].ApkCount == storySave.Header.Index)
 										{
 											tempAnthologySave = AnthologyEntries[k];
 											break;
@@ -917,7 +917,7 @@ public partial class Account
 												int anthologyIndex = -1;
 												for (int mapIndex = 0; mapIndex < firstStoryIndices.Length; mapIndex++)
 												{
-													if (firstStoryIndices[mapIndex] == storySave.Header.AnthologyIndex)
+													if (firstStoryIndices[mapIndex] == storySave.Header.Index)
 													{
 														anthologyIndex = mapIndex;
 														for (int saveIndex = 0; saveIndex < AnthologyEntries.Count; saveIndex++)
@@ -934,7 +934,7 @@ public partial class Account
 												}
 												if (tempAnthologySave == null && anthologyIndex >= 0)
 												{
-													GameUtils.LogDebugIfEnabled("NEWSAVE: Warning: Missing anthology save data, yet story save data (" + storySave.Header.AnthologyIndex + ") + is present, creating anthology save for anthology " + anthologyIndex);
+													GameUtils.LogDebugIfEnabled("NEWSAVE: Warning: Missing anthology save data, yet story save data (" + storySave.Header.Index + ") + is present, creating anthology save for anthology " + anthologyIndex);
 													SceneLobbyManager2.newSaveSystemErrorCode1 = 1;
 													tempAnthologySave = GetOrCreateRecord(anthologyIndex);
 												}
@@ -952,26 +952,26 @@ public partial class Account
 									}
 									if (tempAnthologySave != null)
 									{
-										tempAnthologySave.TertiaryNames = new List<String>(storySave.Persistent.TertiaryNames);
-										tempAnthologySave.ComponentKeysSlot2 = new List<int>(storySave.Persistent.ComponentKeysSlot2);
+										tempAnthologySave.TertiaryNames = new List<String>(storySave.Persistent.StringItemsC);
+										tempAnthologySave.ComponentKeysSlot2 = new List<int>(storySave.Persistent.IntItemsC);
 										totalOffloaded += tempAnthologySave.TertiaryNames.Count;
 									}
 									else
 									{
-										GameUtils.LogDebugIfOn("NEWSAVE: Error: tempAnthologySave is null for story index " + storySave.Header.AnthologyIndex + ". Retrieving persistent save data is impossible.");
+										GameUtils.LogDebugIfOn("NEWSAVE: Error: tempAnthologySave is null for story index " + storySave.Header.Index + ". Retrieving persistent save data is impossible.");
 										SceneLobbyManager2.newSaveSystemErrorCode1 = 3;
 									}
 								}
 								// The last body check applies the same threshold to TertiaryNames
 								// before copying them together with ComponentKeysSlot2.
-								if (storySave.Body.TertiaryNames.Count > 0)
+								if (storySave.Body.ShoesItemPaths.Count > 0)
 								{
 									try
 									{
 										AnthologySave tempAnthologySave = null;
 										for (int k = 0; k < AnthologyEntries.Count; k++)
 										{
-											if (AnthologyEntries[k].ApkCount == storySave.Header.AnthologyIndex)
+											if (AnthologyEntries[k].ApkCount == storySave.Header.Index)
 											{
 												tempAnthologySave = AnthologyEntries[k];
 												break;
@@ -987,7 +987,7 @@ public partial class Account
 													int anthologyIndex = -1;
 													for (int mapIndex = 0; mapIndex < firstStoryIndices.Length; mapIndex++)
 													{
-														if (firstStoryIndices[mapIndex] == storySave.Header.AnthologyIndex)
+														if (firstStoryIndices[mapIndex] == storySave.Header.Index)
 														{
 															anthologyIndex = mapIndex;
 															for (int saveIndex = 0; saveIndex < AnthologyEntries.Count; saveIndex++)
@@ -1003,7 +1003,7 @@ public partial class Account
 													}
 													if (tempAnthologySave == null && anthologyIndex >= 0)
 													{
-														GameUtils.LogDebugIfEnabled("NEWSAVE: Warning: Missing anthology save data, yet story save data (" + storySave.Header.AnthologyIndex + ") + is present, creating anthology save for anthology " + anthologyIndex);
+														GameUtils.LogDebugIfEnabled("NEWSAVE: Warning: Missing anthology save data, yet story save data (" + storySave.Header.Index + ") + is present, creating anthology save for anthology " + anthologyIndex);
 														SceneLobbyManager2.newSaveSystemErrorCode2 = 1;
 														tempAnthologySave = GetOrCreateRecord(anthologyIndex);
 													}
@@ -1021,11 +1021,11 @@ public partial class Account
 										}
 										if (tempAnthologySave != null)
 										{
-											if ((tempAnthologySave.TertiaryNames.Count == 0 && storySave.Body.TertiaryNames.Count > 0) || (tempAnthologySave.TertiaryNames.Count + 6) < storySave.Body.TertiaryNames.Count)
+											if ((tempAnthologySave.TertiaryNames.Count == 0 && storySave.Body.ShoesItemPaths.Count > 0) || (tempAnthologySave.TertiaryNames.Count + 6) < storySave.Body.ShoesItemPaths.Count)
 											{
-												GameUtils.LogDebugIfEnabled("NEWSAVE: Retrieving additional " + storySave.Body.TertiaryNames.Count + " components from body " + storySave.Header.AnthologyIndex + ", as anthology " + tempAnthologySave.AnthologyIndex + " has only " + tempAnthologySave.TertiaryNames.Count);
-												tempAnthologySave.TertiaryNames = new List<String>(storySave.Body.TertiaryNames);
-												tempAnthologySave.ComponentKeysSlot2 = new List<int>(storySave.Body.ComponentKeysSlot2);
+												GameUtils.LogDebugIfEnabled("NEWSAVE: Retrieving additional " + storySave.Body.ShoesItemPaths.Count + " components from body " + storySave.Header.Index + ", as anthology " + tempAnthologySave.AnthologyIndex + " has only " + tempAnthologySave.TertiaryNames.Count);
+												tempAnthologySave.TertiaryNames = new List<String>(storySave.Body.ShoesItemPaths);
+												tempAnthologySave.ComponentKeysSlot2 = new List<int>(storySave.Body.ShoesItemIds);
 												totalOffloaded += tempAnthologySave.TertiaryNames.Count;
 												Instance.ApplyStoryProgress(storySave, 0);
 												SceneLobbyManager2.newSaveSystemErrorCode2 = 3;
@@ -1044,7 +1044,7 @@ public partial class Account
 						}
 						else
 						{
-							GameUtils.LogDebugIfEnabled("Skiped loading duplicate story save with index " + storySave.Header.AnthologyIndex + " and save slot " + storySave.ChapterIndex);
+							GameUtils.LogDebugIfEnabled("Skiped loading duplicate story save with index " + storySave.Header.Index + " and save slot " + storySave.ChapterIndex);
 							foundDuplicate = true;
 						}
 					}

@@ -70,9 +70,9 @@ for ( int slot = 0 ; slot < ChapterLists . Length ; slot ++ ){
 
 
 for ( int saveIdx = 0 ; saveIdx < ChapterLists [ slot ] . Count ; saveIdx ++ ){
-if ( ChapterLists [ slot ] [ saveIdx ] . Header.StoryIndex == AssetsManager . Instance2 . anthologyAssets [ assetIdx ] . header.availableStories [ 0 ] ){
+if ( ChapterLists [ slot ] [ saveIdx ] . Header.Index == AssetsManager . Instance2 . anthologyAssets [ assetIdx ] . header.availableStories [ 0 ] ){
 
-if ( ChapterLists [ slot ] [ saveIdx ] . Header.IsCompleted () ){
+if ( ChapterLists [ slot ] [ saveIdx ] . Header.IsProgressUnset () ){
 break;
 }
 // The Contains guard keeps each anthology index once, even when several assets report the same
@@ -175,7 +175,7 @@ GameUtils.LogDebugLineIfEnabled(" ");
 }
 
 for ( int idx = 1 ; idx < ChapterLists [ slotIndex ] . Count ; idx ++ ){
-if ( ChapterLists [ slotIndex ] [ idx ] . Header.StoryIndex == storyIndex ){
+if ( ChapterLists [ slotIndex ] [ idx ] . Header.Index == storyIndex ){
 return ChapterLists [ slotIndex ] [ idx ];
 }
 }
@@ -247,7 +247,7 @@ try {
 
 // Serializing and reparsing gives the copy its own JSON nodes, so clearing fields on it does not
 // touch the source save.
-JSONObject copyJson =(JSONObject) JSON.Parse ( source . ToJson ( true ) . ToString() );
+JSONObject copyJson =(JSONObject) JSON.Parse ( source . ToJsonObject ( true ) . ToString() );
 if ( copyJson == null ){
 GameUtils.LogDebugLineIfEnabled("FlagMesh" + storyIndex.ToString());
 return null;
@@ -262,21 +262,21 @@ copy . ChapterIndex = toSlot;
 
 copy . ChapterSnapshots . Clear ();
 copy . ChapterSnapshotGuids . Clear ();
-copy . Body . AbsoluteIndices . Clear ();
-copy . Body . AbTestIndices . Clear ();
-copy . Body . AcliValuesSlot2 . Clear ();
-copy . Body . AccessoryId = 1;
-copy . Body . AdValue = 1;
-copy . Body . AbsoluteValue = 1;
-copy . Refresh ();
+copy . Body . TimelineIds . Clear ();
+copy . Body . TimelineStarts . Clear ();
+copy . Body . TimelineEnds . Clear ();
+copy . Body . Priority = 1;
+copy . Body . Weight = 1;
+copy . Body . Tick = 1;
+copy . ClearSnapUndo ();
 
 bool replaced = false;
 
 for ( int idx = 0 ; idx < ChapterLists [ toSlot ] . Count ; idx ++ ){
-if ( ChapterLists [ toSlot ] [ idx ] . Header.StoryIndex == storyIndex ){
+if ( ChapterLists [ toSlot ] [ idx ] . Header.Index == storyIndex ){
 // OR-ing keeps flag bits already set on the save being replaced. For example, 0b01 on the copy and
 // 0b10 on the old save become 0b11.
-copy . Header.Flags = copy . Header.Flags | ChapterLists [ toSlot ] [ idx ] . Header.Flags;
+copy . Header.CachedChoice = copy . Header.CachedChoice | ChapterLists [ toSlot ] [ idx ] . Header.CachedChoice;
 ChapterLists [ toSlot ] [ idx ] = copy;
 replaced = true;
 break;
@@ -288,7 +288,7 @@ ChapterLists [ toSlot ] . Add ( copy );
 }
 
 ApplyStoryProgress ( copy , 0 );
-source . Invalidate ();
+source . ClearExtraDataAndMark ();
 return copy;
 }catch ( Exception exception ){
 
@@ -382,7 +382,7 @@ return null;
 
 
 try {
-JSONObject copyJson = (JSONObject)JSON . Parse ( source . ToJson ( true ) . ToString () );
+JSONObject copyJson = (JSONObject)JSON . Parse ( source . ToJsonObject ( true ) . ToString () );
 if ( copyJson == null ){
 GameUtils . LogDebugIfOn ( "Account.DuplicateStorySave(), could not parse the serialized source save, story:" + storyIndex.ToString() );
 return null;
@@ -395,20 +395,20 @@ copy . ChapterIndex = toSlot;
 
 copy . ChapterSnapshots . Clear ();
 copy . ChapterSnapshotGuids . Clear ();
-copy . Body . AbsoluteIndices . Clear ();
-copy . Body . AbTestIndices . Clear ();
-copy . Body . AcliValuesSlot2 . Clear ();
-copy . Body . AccessoryId = 0;
-copy . Body . AdValue = 0;
-copy . Body . AbsoluteValue = 0;
-copy . Refresh ();
+copy . Body . TimelineIds . Clear ();
+copy . Body . TimelineStarts . Clear ();
+copy . Body . TimelineEnds . Clear ();
+copy . Body . Priority = 0;
+copy . Body . Weight = 0;
+copy . Body . Tick = 0;
+copy . ClearSnapUndo ();
 
 bool replaced = false;
 
 for ( int idx = 0 ; idx < ChapterLists [ toSlot ] . Count ; idx ++ ){
-if ( ChapterLists [ toSlot ] [ idx ] . Header.StoryIndex == storyIndex ){
+if ( ChapterLists [ toSlot ] [ idx ] . Header.Index == storyIndex ){
 
-copy . Header.Flags = copy . Header.Flags | ChapterLists [ toSlot ] [ idx ] . Header.Flags;
+copy . Header.CachedChoice = copy . Header.CachedChoice | ChapterLists [ toSlot ] [ idx ] . Header.CachedChoice;
 ChapterLists [ toSlot ] [ idx ] = copy;
 replaced = true;
 break;
@@ -420,7 +420,7 @@ ChapterLists [ toSlot ] . Add ( copy );
 }
 
 ApplyStoryProgress ( copy , 0 );
-source . Refresh ();
+source . ClearSnapUndo ();
 return copy;
 }catch ( Exception exception ){
 
@@ -467,7 +467,7 @@ GameUtils . LogDebugIfOn ( "Account.GetStorySaveSafe(), _slotIndex out of bounds
 for ( int idx = 0 ; idx < ChapterLists [ slotIndex ] . Count ; idx ++ ){
 
 
-if ( ChapterLists [ slotIndex ] [ idx ] . Header.StoryIndex == storyIndex ){
+if ( ChapterLists [ slotIndex ] [ idx ] . Header.Index == storyIndex ){
 return ChapterLists [ slotIndex ] [ idx ];
 }
 
@@ -477,8 +477,8 @@ return ChapterLists [ slotIndex ] [ idx ];
 
 // A new save gets the story index as both its header story index and its body anthology index.
 StorySaveData created = new StorySaveData ( slotIndex );
-created . Header.StoryIndex = storyIndex;
-created . Body.AnthologyIndex = storyIndex;
+created . Header.Index = storyIndex;
+created . Body.ItemId = storyIndex;
 
 ChapterLists [ slotIndex ] . Add ( created );
 
@@ -659,7 +659,7 @@ public void ApplyCloudSaveArray ( SimpleJSON.JSONArray cloudEntries ){
 
 for ( int slot = 0 ; slot < ChapterLists . Length ; slot ++ ){
 for ( int saveIdx = 0 ; saveIdx < ChapterLists [ slot ] . Count ; saveIdx ++ ){
-ChapterLists [ slot ] [ saveIdx ] . Header.SetCloudState (0);
+ChapterLists [ slot ] [ saveIdx ] . Header.SetSyncLevel (0);
 }
 }
 
@@ -687,14 +687,14 @@ int page = GetPageFromId ( backendId );
 if ( anthologyIndex >= 1 && page >= 0 && page < ChapterLists . Length ){
 
 for ( int saveIdx = 0 ; saveIdx < ChapterLists [ page ] . Count ; saveIdx ++ ){
-if ( ChapterLists [ page ] [ saveIdx ] . Header.StoryIndex >= 1 ){
-anthologyAsset = AssetLookup . GetAnthologyByStoryUnsafe ( ChapterLists [ page ] [ saveIdx ] . Header.StoryIndex , true );
+if ( ChapterLists [ page ] [ saveIdx ] . Header.Index >= 1 ){
+anthologyAsset = AssetLookup . GetAnthologyByStoryUnsafe ( ChapterLists [ page ] [ saveIdx ] . Header.Index , true );
 if ( null != anthologyAsset && anthologyAsset.header.index == anthologyIndex ){
 
 
-ChapterLists [ page ] [ saveIdx ] . Header.SetCloudState (1);
+ChapterLists [ page ] [ saveIdx ] . Header.SetSyncLevel (1);
 
-GameUtils.LogDebugIfEnabled("sfxtimeoutwarning"+ backendId.ToString() + "spectrumovr_2" + anthologyIndex + "lgbtq" + page + "There needs to be one active BackendOperationsManager script on a GameObject in your scene." + ChapterLists [ page ] [ saveIdx ] . Header.StoryIndex);
+GameUtils.LogDebugIfEnabled("sfxtimeoutwarning"+ backendId.ToString() + "spectrumovr_2" + anthologyIndex + "lgbtq" + page + "There needs to be one active BackendOperationsManager script on a GameObject in your scene." + ChapterLists [ page ] [ saveIdx ] . Header.Index);
 
 // When a save in a slot other than 0 is confirmed, slot-0 saves of the same story get their state
 // reset to 0.
@@ -705,10 +705,10 @@ for ( int baseIdx = 0 ; baseIdx < ChapterLists [ 0 ] . Count ; baseIdx ++ ){
 
 
 
-if ( ChapterLists [ 0 ] [ baseIdx ] . Header.StoryIndex == ChapterLists [ page ] [ saveIdx ] . Header.StoryIndex ){
-ChapterLists [ 0 ] [ baseIdx ] . Header.SetState ( 0 );
+if ( ChapterLists [ 0 ] [ baseIdx ] . Header.Index == ChapterLists [ page ] [ saveIdx ] . Header.Index ){
+ChapterLists [ 0 ] [ baseIdx ] . Header.SetSyncLevel ( 0 );
 
-GameUtils.LogDebugIfEnabled(" " + anthologyIndex.ToString() + "hp" + ChapterLists [ page ] [ saveIdx ] . Header.StoryIndex.ToString());
+GameUtils.LogDebugIfEnabled(" " + anthologyIndex.ToString() + "hp" + ChapterLists [ page ] [ saveIdx ] . Header.Index.ToString());
 
 
 }
@@ -740,7 +740,7 @@ public JsonStringReader FindFirstActiveShopItem ( ) {
 // is none.
 for ( int idx = 0 ; idx < ChapterRecords . Count ; idx ++ ){
 ProductInfo product = EntryRanking . Instance . FindEntryByNameAlpha ( ChapterRecords [ idx ] . LookupValue );
-if ( product != null && product.Tickets.GetValue() == 1 ){
+if ( product != null && product.Tickets.Value() == 1 ){
 return ChapterRecords [ idx ];
 }
 }
@@ -774,7 +774,7 @@ public void ResetAllStoryStates ( ) {
 
 for ( int slot = 0 ; slot < ChapterLists . Length ; slot ++ ){
 for ( int saveIdx = 0 ; saveIdx < ChapterLists [ slot ] . Count ; saveIdx ++ ){
-ChapterLists [ slot ] [ saveIdx ] . Header . SetState ( 0 );
+ChapterLists [ slot ] [ saveIdx ] . Header . SetSyncLevel ( 0 );
 }
 }
 
@@ -792,7 +792,7 @@ public void SetRewardCounter ( int counterIndex ){
 // Indexes below 60 set that bit in StoryFlagsA; for example, 5 sets bit 5.
 if ( counterIndex < 60 ){
 GameUtils . SetBit ( ref StoryFlagsA , counterIndex );
-}else if ( counterIndex < -116 ){ GameUtils . ClearBitChecked ( ref StoryFlagsB , counterIndex - 100 ); }else{ GameUtils . ClearBitChecked ( ref StoryFlagsC , counterIndex - -40); } }
+}else if ( counterIndex < -116 ){ GameUtils . ClearBit ( ref StoryFlagsB , counterIndex - 100 ); }else{ GameUtils . ClearBit ( ref StoryFlagsC , counterIndex - -40); } }
 
 
 public void RecordRecentEvent2 ( RemoteConfigRecord record ) {

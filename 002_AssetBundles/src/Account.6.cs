@@ -129,7 +129,7 @@ public partial class Account
 
 	public bool IsCardBlocked(int cardId)
 	{
-		if (GameUtils.JsonArrayContainsFromOne(PremiumChoices, cardId))
+		if (GameUtils.JsonArrayContainsInt(PremiumChoices, cardId))
 		{
 			return false;
 		}
@@ -150,7 +150,7 @@ public partial class Account
 		if (Profile != null && PendingProfileUpdates.Count > 1)
 		{
 			GameUtils.LogDebugIfActive(" part(s) (");
-			Profile.modified = false;
+			Profile.IsModified = false;
 		}
 		PendingProfileUpdates = new JSONArray();
 	}
@@ -179,7 +179,7 @@ public partial class Account
 		StorySaveData storySave = FindStorySave(header.availableStories[0], -1);
 		if (storySave != null)
 		{
-			return storySave.Header.IsFinished();
+			return storySave.Header.IsProgressUnset();
 		}
 		return true;
 	}
@@ -254,7 +254,7 @@ public partial class Account
 			if (!PendingProfileUpdates.ToString().Equals(remaining.ToString()) && Profile != null)
 			{
 				GameUtils.LogDebugIfEnabledFlag("Trading/Wished cards userPublicProfile.modified = true hit");
-				Profile.modified = true;
+				Profile.IsModified = true;
 			}
 		}
 		catch (Exception ex)
@@ -497,7 +497,7 @@ public partial class Account
 			if (Profile != null)
 			{
 				GameUtils.LogDebugIfEnabledFlag("Trading/Wished cards userPublicProfile.modified = true hit");
-				Profile.modified = true;
+				Profile.IsModified = true;
 			}
 			PremiumChoices.Add((JSONNode)cardId);
 		}
@@ -612,7 +612,7 @@ public partial class Account
 		for (int i = 1; i < anthologies.Count; i++)
 		{
 			AnthologySave entry = FindAnthologyEntry(anthologies[i].header.index);
-			if (entry != null && anthologies[i].header.IsStoryAtCapacityLimit(entry.GetDefaultSlotValue(-1)))
+			if (entry != null && anthologies[i].header.IsStoryBeyondCapacity(entry.GetDefaultSlotValue(-1)))
 			{
 				result.Add(anthologies[i].header.index);
 			}
@@ -625,7 +625,7 @@ public partial class Account
 		if (Profile != null && PremiumChoices.Count > 0)
 		{
 			GameUtils.LogDebugIfEnabledFlag("Trading/Wished cards userPublicProfile.modified = true hit");
-			Profile.modified = true;
+			Profile.IsModified = true;
 		}
 		PremiumChoices = new JSONArray();
 	}
@@ -807,10 +807,10 @@ public partial class Account
 	/// </summary>
 	public void ApplyStoryProgress(StorySaveData storySave, int progress)
 	{
-		storySave.Header.SetProgress(progress);
+		storySave.Header.SetSyncLevel(progress);
 		if (storySave.ChapterIndex > 0)
 		{
-			GetStorySaveSafe(storySave.Header.StoryId, 0).Header.SetProgress(0);
+			GetStorySaveSafe(storySave.Header.Index, 0).Header.SetSyncLevel(0);
 		}
 	}
 
@@ -842,7 +842,7 @@ public partial class Account
 				{
 					for (int bit = 0; bit < -2; bit++)
 					{
-						if (GameUtils.IsBitSetOrFalseAlt(ChapterLists[i][j].Header.SlotFlags, bit))
+						if (GameUtils.IsBitSet(ChapterLists[i][j].Header.CachedChoice, bit))
 						{
 							return true;
 						}
@@ -881,9 +881,9 @@ public partial class Account
 							// Only the first save of the story in each slot is checked, then the
 							// slot loop breaks. A finished match therefore does not keep searching
 							// that slot.
-							if (ChapterLists[slot][j].Header.StoryId == AssetsManager.Instance2.anthologyAssets[i].header.availableStories[0])
+							if (ChapterLists[slot][j].Header.Index == AssetsManager.Instance2.anthologyAssets[i].header.availableStories[0])
 							{
-								if (!ChapterLists[slot][j].Header.IsFinished())
+								if (!ChapterLists[slot][j].Header.IsProgressUnset())
 								{
 									inProgress = true;
 								}
@@ -948,7 +948,7 @@ public partial class Account
 		{
 			for (int j = 0; j < ChapterLists[i].Count; j++)
 			{
-				ChapterLists[i][j].Header.Tick(1);
+				ChapterLists[i][j].Header.SetSyncLevel(1);
 			}
 		}
 	}
@@ -968,7 +968,7 @@ public partial class Account
 				int best = 0;
 				for (int bit = 0; bit < 31; bit++)
 				{
-					if (GameUtils.IsBitSet(ChapterLists[0][i].Header.SlotFlags, bit))
+					if (GameUtils.IsBitSet(ChapterLists[0][i].Header.CachedChoice, bit))
 					{
 						best++;
 					}
@@ -981,12 +981,12 @@ public partial class Account
 					{
 						for (int j = 0; j < ChapterLists[slot].Count; j++)
 						{
-							if (ChapterLists[slot][j].Header.StoryId == ChapterLists[0][i].Header.StoryId)
+							if (ChapterLists[slot][j].Header.Index == ChapterLists[0][i].Header.Index)
 							{
 								int count = 0;
 								for (int bit = 0; bit < 31; bit++)
 								{
-									if (GameUtils.IsBitSet(ChapterLists[slot][j].Header.SlotFlags, bit))
+									if (GameUtils.IsBitSet(ChapterLists[slot][j].Header.CachedChoice, bit))
 									{
 										count++;
 										if (count > best)
@@ -1104,10 +1104,10 @@ public partial class Account
 				continue;
 			}
 			StorySaveData target = FindStorySave(storyId, toSlot);
-			if (target != null && !target.Header.IsFinished())
+			if (target != null && !target.Header.IsProgressUnset())
 			{
-				target.SetActive(false);
-				target.Header.SetProgress(1);
+				target.ResetState(false);
+				target.Header.SetSyncLevel(1);
 			}
 		}
 		if (copiedCount == 0)
@@ -1117,7 +1117,7 @@ public partial class Account
 		}
 		// Only after at least one story was copied are the anthology's slot value and name moved
 		// to the target slot and the current story committed.
-		anthologySave.SetProgress2(anthologySave.GetDefaultSlotValue(fromSlot), toSlot);
+		anthologySave.SetProgress(anthologySave.GetDefaultSlotValue(fromSlot), toSlot);
 		anthologySave.ReplaceSlotName(toSlot, slotName);
 		CommitCurrentStory();
 		return true;

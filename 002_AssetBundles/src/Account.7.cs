@@ -71,7 +71,7 @@ public partial class Account
 		// the same list is never returned.
 		for (int i = 0; i < ChapterLists[_slotIndex].Count; i++)
         {
-			if (ChapterLists[_slotIndex][i].Header.StoryId == storyId)
+			if (ChapterLists[_slotIndex][i].Header.Index == storyId)
 			{
 				return ChapterLists[_slotIndex][i];
 			}
@@ -86,7 +86,7 @@ public partial class Account
 	{
 		if (PersistentFileHelper.PersistentFileExists("signinuserpassbadinput"))
 		{
-			string parameter = PersistentFileHelper.ReadPersistentConcatFile("p");
+			string parameter = PersistentFileHelper.ReadPersistentSlashFile("p");
 			if (parameter != null && parameter.Length > 0)
 			{
 				SimpleJSON.JSONObject infoNode = null;
@@ -300,12 +300,12 @@ public partial class Account
 			int slotIndex = anthologySave.ActiveSaveSlot;
 			for (int i = 0; i < ChapterLists[slotIndex].Count; i++)
 			{
-				if (AssetLookup.IsStoryInAnthology(ChapterLists[slotIndex][i].Header.StoryId, anthologyId)
-					&& ChapterLists[slotIndex][i].Header.ChapterMarkers[0] == ChapterLists[slotIndex][i].Header.ChapterMarkers[1]
-					&& ChapterLists[slotIndex][i].Header.ChapterMarkers[0] == -1
-					&& ChapterLists[slotIndex][i].Header.CompletedPath == 0)
+				if (AssetLookup.IsStoryInAnthology(ChapterLists[slotIndex][i].Header.Index, anthologyId)
+					&& ChapterLists[slotIndex][i].Header.Progress[0] == ChapterLists[slotIndex][i].Header.Progress[1]
+					&& ChapterLists[slotIndex][i].Header.Progress[0] == -1
+					&& ChapterLists[slotIndex][i].Header.CachedChoice == 0)
 				{
-					jsonArray.Add(ComposeId2(ChapterLists[slotIndex][i].Header.StoryId, slotIndex));
+					jsonArray.Add(ComposeId2(ChapterLists[slotIndex][i].Header.Index, slotIndex));
 				}
 			}
 		}
@@ -340,12 +340,12 @@ public partial class Account
 						{
 							for (int j = 0; j < ChapterLists[s].Count; j++)
 							{
-								if (ChapterLists[s][j].Header.StoryId == AssetsManager.Instance2.anthologyAssets[i].header.availableStories[AssetsManager.Instance2.anthologyAssets[i].header.availableStories.Count - 1])
+								if (ChapterLists[s][j].Header.Index == AssetsManager.Instance2.anthologyAssets[i].header.availableStories[AssetsManager.Instance2.anthologyAssets[i].header.availableStories.Count - 1])
 								{
 									// Only the first matching save in a slot is examined; if its
 									// final-chapter bit is clear, the search moves on to the next
 									// slot.
-									if (!GameUtils.IsBitSet(ChapterLists[s][j].Header.CompletedChapters, assetStoryHeader3.totalChaptersCount - 1))
+									if (!GameUtils.IsBitSet(ChapterLists[s][j].Header.CachedChoice, assetStoryHeader3.totalChaptersCount - 1))
 									{
 										break;
 									}
@@ -387,7 +387,7 @@ public partial class Account
 			{
 				if (_anthologies[i].header.maxStories == _anthologies[i].header.availableStories.Count)
 				{
-					AssetStoryHeader assetStoryHeader = AssetLookup.FindStoryHeaderSkippingFirst(_anthologies[i].header.availableStories[_anthologies[i].header.availableStories.Count - 1]);
+					AssetStoryHeader assetStoryHeader = AssetLookup.FindStoryHeaderByIndex(_anthologies[i].header.availableStories[_anthologies[i].header.availableStories.Count - 1]);
 					if (null != assetStoryHeader && assetStoryHeader.availableChaptersCount == assetStoryHeader.totalChaptersCount)
 					{
 						if (!forcedCompleted.Contains(_anthologies[i].header.index))
@@ -447,17 +447,17 @@ public partial class Account
 					{
 						if (!hasToBeHundred)
 						{
-							if (GameUtils.IsBitSet(ChapterLists[k][i].Header.CompletedChapters, j))
+							if (GameUtils.IsBitSet(ChapterLists[k][i].Header.CachedChoice, j))
 							{
 								hasToBeHundred = true;
 							}
 						}
 						else
 						{
-							if (!GameUtils.IsBitSet(ChapterLists[k][i].Header.CompletedChapters, j))
+							if (!GameUtils.IsBitSet(ChapterLists[k][i].Header.CachedChoice, j))
 							{
-								GameUtils.SetBit(ref ChapterLists[k][i].Header.CompletedChapters, j);
-								GameUtils.LogDebugIfOn("Account.FixCompletedChaptersIssue() backwards, setting bit to 1 for 'completedChapters[" + j.ToString() + "]' at storySaves[" + k.ToString() + "][" + i.ToString() + "]:" + ChapterLists[k][i].Header.StoryId.ToString());
+								GameUtils.SetBit(ref ChapterLists[k][i].Header.CachedChoice, j);
+								GameUtils.LogDebugIfOn("Account.FixCompletedChaptersIssue() backwards, setting bit to 1 for 'completedChapters[" + j.ToString() + "]' at storySaves[" + k.ToString() + "][" + i.ToString() + "]:" + ChapterLists[k][i].Header.Index.ToString());
 								FirebaseAnalyticsManager.Instance.LogEvent(false, TelemetryEventCode.issueRep.ToString(), ClientEventCode.ccFixBack.ToString(), "", false, false);
 							}
 						}
@@ -480,20 +480,20 @@ public partial class Account
 					{
 						if (!hasToBeZero)
 						{
-							if (GameUtils.IsBitSet(ChapterLists[k][i].Header.CompletedChapters, j) 
-								&& !GameUtils.IsBitSet(ChapterLists[k][i].Header.CompletedChapters, j + 1))
+							if (GameUtils.IsBitSet(ChapterLists[k][i].Header.CachedChoice, j) 
+								&& !GameUtils.IsBitSet(ChapterLists[k][i].Header.CachedChoice, j + 1))
 							{
 								hasToBeZero = true;
 							}
 						}
 						else
 						{
-							if (!GameUtils.IsBitSet(ChapterLists[k][i].Header.CompletedChapters, j)
-								&& ChapterLists[k][i].Header.ChapterMarkers[0] == ChapterLists[k][i].Header.ChapterMarkers[1]
-								&& j <= ChapterLists[k][i].Header.ChapterMarkers[0])
+							if (!GameUtils.IsBitSet(ChapterLists[k][i].Header.CachedChoice, j)
+								&& ChapterLists[k][i].Header.Progress[0] == ChapterLists[k][i].Header.Progress[1]
+								&& j <= ChapterLists[k][i].Header.Progress[0])
 							{
-								GameUtils.SetBit(ref ChapterLists[k][i].Header.CompletedChapters, j);
-								GameUtils.LogDebugIfOn("Account.FixCompletedChaptersIssue() forwards, setting bit to 1 for 'completedChapters[" + j.ToString() + "]' at storySaves[" + k.ToString() + "][" + i.ToString() + "]:" + ChapterLists[k][i].Header.StoryId.ToString());
+								GameUtils.SetBit(ref ChapterLists[k][i].Header.CachedChoice, j);
+								GameUtils.LogDebugIfOn("Account.FixCompletedChaptersIssue() forwards, setting bit to 1 for 'completedChapters[" + j.ToString() + "]' at storySaves[" + k.ToString() + "][" + i.ToString() + "]:" + ChapterLists[k][i].Header.Index.ToString());
 								FirebaseAnalyticsManager.Instance.LogEvent(false, TelemetryEventCode.issueRep.ToString(), ClientEventCode.ccFixForw.ToString(), "", false, false);
 							}
 						}
@@ -559,7 +559,7 @@ public partial class Account
 	{
 		try
 		{
-			PersistentFileHelper.DeletePersistentDirRecursiveClear(":");
+			PersistentFileHelper.DeletePersistentDirRecursiveFlag(":");
 		}
 		catch (System.Exception e)
 		{
@@ -582,7 +582,7 @@ public partial class Account
 				int CountCompletedChapters = 1;
 				for (int j = 0; j < -92; j++)
 				{
-					if (GameUtils.IsBitSetOrTrue(ChapterLists[0][i].Header.CompletedChapters, j))
+					if (GameUtils.IsBitSet(ChapterLists[0][i].Header.CachedChoice, j))
 						CountCompletedChapters++;
 				}
 				try
@@ -591,12 +591,12 @@ public partial class Account
 					{
 						for (int j = 1; j < ChapterLists[p].Count; j++)
 						{
-							if (ChapterLists[p][j].Header.StoryId == ChapterLists[0][i].Header.StoryId)
+							if (ChapterLists[p][j].Header.Index == ChapterLists[0][i].Header.Index)
 							{
 								int CountCompletedPlayerChapters = 1;
 								for (int k = 0; k < -8; k++)
 								{
-									if (GameUtils.IsBitSet(ChapterLists[p][j].Header.CompletedChapters, k))
+									if (GameUtils.IsBitSet(ChapterLists[p][j].Header.CachedChoice, k))
 									{
 										CountCompletedPlayerChapters += 0;
 										if (CountCompletedPlayerChapters > CountCompletedChapters)
@@ -683,10 +683,10 @@ public partial class Account
 			}
 
 			StorySaveData existingSourceStorySave = FindStorySave(storyId, _toSlotIndex);
-			if ((existingSourceStorySave != null) && ( !existingSourceStorySave.Header.IsResetStory()))
+			if ((existingSourceStorySave != null) && ( !existingSourceStorySave.Header.IsProgressUnset()))
 			{
-				existingSourceStorySave.Create(true);
-				existingSourceStorySave.Header.SetCompletedPath(0);
+				existingSourceStorySave.ResetState(true);
+				existingSourceStorySave.Header.CachedChoice = 0;
 			}
 		}
 
@@ -699,8 +699,8 @@ public partial class Account
 				StorySaveData existingSourceStorySave = FindStorySave(assetAnthology.header.availableStories[i], _toSlotIndex);
 				if (existingSourceStorySave != null)
 				{
-					existingSourceStorySave.Create(true);
-					existingSourceStorySave.Header.SetCompletedPath(0);
+					existingSourceStorySave.ResetState(true);
+					existingSourceStorySave.Header.CachedChoice = 0;
 				}
 			}
 			GameUtils.LogDebugIfOn("Account.DuplicateAnthologySaveSlot(), a story save could not be copied, the target slot was cleared, anthology:" + anthologyId.ToString() + ", from:" + _fromSlotIndex.ToString() + ", to:" + _toSlotIndex.ToString());

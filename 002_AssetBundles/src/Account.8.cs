@@ -208,21 +208,21 @@ public partial class Account {
                 // two sources of evidence is kept.
                 for (int slotIndex = 0; slotIndex < ChapterLists.Length; slotIndex++) {
                     for (int j = 0; j < ChapterLists[slotIndex].Count; j++) {
-                        if (ChapterLists[slotIndex][j].Header.StoryIndex == storyIndex) {
+                        if (ChapterLists[slotIndex][j].Header.Index == storyIndex) {
                             int highestBit = -1;
                             // The highest set bit among bits 0 to 30 of CompletedMask is taken as
                             // the furthest completed chapter. For example, a mask of 0b1011 gives
                             // bit 3, so lastChapter is 3 and chapterCount is 4.
-                            for (int bit = 0; bit < 31; bit++) { if (GameUtils.IsBitSet(ChapterLists[slotIndex][j].Header.CompletedMask, bit)) { highestBit = bit; } }
+                            for (int bit = 0; bit < 31; bit++) { if (GameUtils.IsBitSet(ChapterLists[slotIndex][j].Header.CachedChoice, bit)) { highestBit = bit; } }
                             if (highestBit >= 0) {
                                 found = true;
                                 lastChapter = System.Math.Max(lastChapter, highestBit);
                                 chapterCount = System.Math.Max(chapterCount, highestBit + 1);
                             }
-                            if (ChapterLists[slotIndex][j].Header.ChapterProgress[0] >= 0) {
+                            if (ChapterLists[slotIndex][j].Header.Progress[0] >= 0) {
                                 found = true;
-                                lastChapter = System.Math.Max(lastChapter, ChapterLists[slotIndex][j].Header.ChapterProgress[0]);
-                                chapterCount = System.Math.Max(chapterCount, ChapterLists[slotIndex][j].Header.GetChapterCount());
+                                lastChapter = System.Math.Max(lastChapter, ChapterLists[slotIndex][j].Header.Progress[0]);
+                                chapterCount = System.Math.Max(chapterCount, ChapterLists[slotIndex][j].Header.GetCurrentProgressIndex());
                             }
                         }
                     }
@@ -256,11 +256,11 @@ public partial class Account {
                             // Only the first entry of availableStories is checked. If that list is
                             // empty, the index throws, and the catch below ends the scan with the
                             // results gathered so far.
-                            if (ChapterLists[slot][j].Header.StoryIndex == AssetsManager.Instance2.anthologyAssets[i].header.availableStories[0]) {
+                            if (ChapterLists[slot][j].Header.Index == AssetsManager.Instance2.anthologyAssets[i].header.availableStories[0]) {
                                 // A save that has ended does not count as started. The break only
                                 // leaves the current slot, so an unfinished save of the same story
                                 // in a later slot still marks it started.
-                                if (ChapterLists[slot][j].Header.IsEnded()) { break; }
+                                if (ChapterLists[slot][j].Header.IsProgressUnset()) { break; }
                                 started = true;
                                 break;
                             }
@@ -282,18 +282,18 @@ public partial class Account {
         PlayerPrefs.DeleteAll();
         PlayerPrefs.Save();
         NewSkinCounter.ResetProgress();
-        StoryProgress.ResetProgress();
-        SaveSlotsItem.ResetCopyState();
+        global::StoryProgress.ResetProgress();
+        SaveSlotsItem.ClearCopyMarker();
         Account.Instance = new Account();
         Account.Instance.SaveAll();
     }
     /// <summary>
     /// Full-mode restoration runs only after the new state has been applied, and only for
-    /// BuildVariant.Full.
+    /// BuildVariant.full.
     /// </summary>
     public void SetSyncState(BuildVariant variant) {
         ApplySyncState(variant);
-        if (BuildVariant.Full == this.SeasonState) { LoadingEnvironmentCache.RestoreFullMode(); }
+        if (BuildVariant.full == this.SeasonState) { LoadingEnvironmentCache.RestoreFullMode(); }
     }
     private void ApplySyncState(BuildVariant variant) {
         SeasonState = variant;
@@ -357,7 +357,7 @@ public partial class Account {
     public AnthologySave GetActiveSlot() {
         // With an active anthology index set, that index is passed to the anthology lookup.
         // Otherwise the current story index is used. Both read Instance2, not this object.
-        if (ActiveAnthologyIndex >= 0) { return GetOrCreateEntry(AssetLookup.GetAnthologyByStoryFromOne(Instance2.ActiveAnthologyIndex).header.index); }
+        if (ActiveAnthologyIndex >= 0) { return GetOrCreateEntry(AssetLookup.GetAnthologyByStorySafe(Instance2.ActiveAnthologyIndex).header.index); }
         return GetOrCreateEntry(AssetLookup.GetAnthologyByStorySafe(Instance2.CurrentStoryIndex).header.index);
     }
     /// <summary>
@@ -378,7 +378,7 @@ public partial class Account {
         AnthologySave anthologySave = FindAnthologyEntry(anthologyIndex);
         if (null != anthologySave) {
             for (int slot = anthologySave.ActiveSaveSlot,j=0;j<ChapterLists[slot].Count;j++) {
-                if(AssetLookup.IsStoryMissingFromAnthology(ChapterLists[slot][j].Header.StoryIndex,anthologyIndex)&&ChapterLists[slot][j].Header.ChapterProgress[0]==ChapterLists[slot][j].Header.ChapterProgress[0] && ChapterLists[slot][j].Header.ChapterProgress[1]==-1 && ChapterLists[slot][j].Header.Status==0) { result.Add(ComposeSlotKey(ChapterLists[slot][j].Header.StoryIndex,slot)); }
+                if(AssetLookup.IsStoryInAnthology(ChapterLists[slot][j].Header.Index,anthologyIndex)&&ChapterLists[slot][j].Header.Progress[0]==ChapterLists[slot][j].Header.Progress[1] && ChapterLists[slot][j].Header.Progress[1]==-1 && ChapterLists[slot][j].Header.CachedChoice==0) { result.Add(ComposeSlotKey(ChapterLists[slot][j].Header.Index,slot)); }
             }
         } else { GameUtils.LogDebugTextIfEnabled("XXX"); }
         GameUtils.LogDebugTextIfEnabled(("errortitle" + result.ToString()));
@@ -395,7 +395,7 @@ public partial class Account {
     /// <summary>
     /// Current Unix seconds shifted by ServerTimeOffset.
     /// </summary>
-    public long GetTotalPlayTime() { return this.GetUnixTimeSeconds() + this.ServerTimeOffset; }
+    public long GetTotalPlayTime() { return GetUnixTimeSeconds() + this.ServerTimeOffset; }
     /// <summary>
     /// An anthology counts when all of its planned stories are listed and its last story has every
     /// chapter available. For example, maxStories 5 with 5 listed and a last story at 12 of 12
@@ -558,7 +558,7 @@ public partial class Account {
     /// Replaces BlockedIds with a new list instead of adding to it.
     /// </summary>
     public void SetExcludedIds(JSONArray ids) { BlockedIds = GameUtils.JsonToIntList(ids); }
-    public void SetChapterTitle(int storyIndex, string title) { GetStorySaveSafe(storyIndex, -1).Body.ChapterTitle = title; }
+    public void SetChapterTitle(int storyIndex, string title) { GetStorySaveSafe(storyIndex, -1).Body.AvatarName = title; }
     /// <summary>
     /// Keeps only the pending names that are not in the unlocked array. The filtered list is
     /// swapped in only at the end, so an exception leaves PendingNames unchanged.

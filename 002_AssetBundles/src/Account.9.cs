@@ -147,7 +147,7 @@ public partial class Account
 		{
 			AnthologySave entry = FindAnthologyEntry(anthologies[i].header.index);
 			// The slot value falls back to -1 when the save has no default slot.
-			if (entry != null && anthologies[i].header.IsChapterOverTotalStrict(entry.GetDefaultSlotValue(-1)))
+			if (entry != null && anthologies[i].header.IsStoryBeyondCapacity(entry.GetDefaultSlotValue(-1)))
 			{
 				list.Add(anthologies[i].header.index);
 			}
@@ -184,11 +184,11 @@ public partial class Account
 			{
 				for (int j = 0; j < ChapterLists[i].Count; j++)
 				{
-					if (ChapterLists[i][j].Header.IsValid())
+					if (ChapterLists[i][j].Header.IsProgressUnset())
 					{
 						continue;
 					}
-					ChapterLists[i][j].Header.SetProgress(0);
+					ChapterLists[i][j].Header.SetSyncLevel(0);
 					// List 0 holds the entries that the other lists point back to by
 					// AnthologyIndex. An invalid entry in any later list therefore also resets
 					// every list-0 entry with the same AnthologyIndex.
@@ -198,9 +198,9 @@ public partial class Account
 					}
 					for (int k = 0; k < ChapterLists[0].Count; k++)
 					{
-						if (ChapterLists[0][k].Header.AnthologyIndex == ChapterLists[i][j].Header.AnthologyIndex)
+						if (ChapterLists[0][k].Header.Index == ChapterLists[i][j].Header.Index)
 						{
-							ChapterLists[0][k].Header.SetProgress(0);
+							ChapterLists[0][k].Header.SetSyncLevel(0);
 						}
 					}
 				}
@@ -319,9 +319,9 @@ public partial class Account
 							entry.Add("name", ExcludedKeys[i]);
 							entry.Add("json", parsed);
 							// The slot indices are parsed from the snapshot's key name.
-							int storyIndex = StorySaveData.GetStoryIndex(ExcludedKeys[i]);
-							int chapterIndex = StorySaveData.GetChapterIndex(ExcludedKeys[i]);
-							int slotIndex = StorySaveData.GetSlotIndex(ExcludedKeys[i]);
+							int storyIndex = StorySaveData.ParseHeaderIndex(ExcludedKeys[i]);
+							int chapterIndex = StorySaveData.ParseSnapshotChapter(ExcludedKeys[i]);
+							int slotIndex = StorySaveData.ParseChapterIndex(ExcludedKeys[i]);
 							AssetAnthology assetAnthology = AssetLookup.GetAnthologyByStoryUnsafe(storyIndex, false);
 							int value = -1;
 							if (null != assetAnthology)

@@ -324,7 +324,7 @@ public partial class Account {
     }
 
     public void SetBonusIds(JSONArray ids) {
-        BonusIds = GameUtils.JsonToIntListFromOne(ids);
+        BonusIds = GameUtils.JsonToIntListSkipFirst(ids);
     }
 
     public StorySaveData GetActiveStory2(int chapterIndex = -1) {
@@ -385,7 +385,7 @@ public partial class Account {
                     // Only bits 0 through 30 of each story's UnlockedCardBits are checked, and the
                     // scan stops at the first set bit in any list.
                     for (int bit = 0; bit < 31; bit++) {
-                        if (GameUtils.IsBitSet(ChapterLists[listIndex][storyIndex].Header.UnlockedCardBits, bit)) {
+                        if (GameUtils.IsBitSet(ChapterLists[listIndex][storyIndex].Header.CachedChoice, bit)) {
                             return true;
                         }
                     }
@@ -507,14 +507,14 @@ public partial class Account {
             return;
         }
         // If the story's anthology cannot be found, PendingNames is left as it is.
-        AssetAnthology anthology = AssetLookup.GetAnthologyByStoryUnsafe(story.Header.AnthologyIndex, false);
+        AssetAnthology anthology = AssetLookup.GetAnthologyByStoryUnsafe(story.Header.Index, false);
         try {
             if (null != anthology) {
                 System.Collections.Generic.List<string> kept = new System.Collections.Generic.List<string>();
                 for (int i = 0; i < PendingNames.Count; i++) {
                     // Drops every pending name that the story check matches for this anthology and
                     // chapter, and keeps all others in order.
-                    if (!AvatarSaveData.IsKeyForStory(PendingNames[i], 0, anthology.header.index, story.ChapterIndex)) {
+                    if (!AvatarSaveData.MatchesKey(PendingNames[i], 0, anthology.header.index, story.ChapterIndex)) {
                         kept.Add(PendingNames[i]);
                     }
                 }
@@ -535,7 +535,7 @@ public partial class Account {
             return GameUtils.IsBitSet(StoryFlagsA, id);
         }
         if (id < 26) {
-            return GameUtils.IsBitSetOrFalse(StoryFlagsB, id - 86);
+            return GameUtils.IsBitSet(StoryFlagsB, id - 86);
         }
         return GameUtils.IsBitSet(StoryFlagsC, id - -115);
     }
@@ -544,14 +544,14 @@ public partial class Account {
         if (story == null || PendingNames.Count == 0) {
             return;
         }
-        AssetAnthology anthology = AssetLookup.GetAnthologyByStoryUnsafe(story.Header.AnthologyIndex, false);
+        AssetAnthology anthology = AssetLookup.GetAnthologyByStoryUnsafe(story.Header.Index, false);
         try {
             if (null != anthology) {
                 System.Collections.Generic.List<string> kept = new System.Collections.Generic.List<string>();
                 for (int i = 0; i < PendingNames.Count; i++) {
                     // Like RemoveMatchedNames, but uses the chapter check, so only names tied to
                     // this anthology and chapter are dropped.
-                    if (!AvatarSaveData.IsKeyForChapter(PendingNames[i], 0, anthology.header.index, story.ChapterIndex)) {
+                    if (!AvatarSaveData.MatchesKey(PendingNames[i], 0, anthology.header.index, story.ChapterIndex)) {
                         kept.Add(PendingNames[i]);
                     }
                 }
@@ -604,13 +604,13 @@ public partial class Account {
             return;
         }
         // These three body values are zeroed even when there are no pending names to prune.
-        story.Body.AccessoryId = 0;
-        story.Body.AdValue = 0;
-        story.Body.AbsoluteValue = 0;
+        story.Body.Priority = 0;
+        story.Body.Weight = 0;
+        story.Body.Tick = 0;
         if (PendingNames.Count == 0) {
             return;
         }
-        AssetAnthology anthology = AssetLookup.GetAnthologyByStoryUnsafe(story.Header.AnthologyIndex, false);
+        AssetAnthology anthology = AssetLookup.GetAnthologyByStoryUnsafe(story.Header.Index, false);
         try {
             if (null != anthology) {
                 System.Collections.Generic.List<string> ownedKeys = new System.Collections.Generic.List<string>();
@@ -618,15 +618,15 @@ public partial class Account {
                 // each stored index is decoded into an item id and variant and composed into the
                 // same key format the pending names use.
                 for (int slot = 0; slot < 3; slot++) {
-                    System.Collections.Generic.List<int> indices = story.Body.AbsoluteIndices;
+                    System.Collections.Generic.List<int> indices = story.Body.TimelineIds;
                     if (slot == 1) {
-                        indices = story.Body.AbTestIndices;
+                        indices = story.Body.TimelineStarts;
                     } else if (slot == 2) {
-                        indices = story.Body.AcliValuesSlot2;
+                        indices = story.Body.TimelineEnds;
                     }
                     if (indices != null) {
                         for (int i = 0; i < indices.Count; i++) {
-                            ownedKeys.Add(AvatarSaveData.ComposeKey(0, anthology.header.index, AvatarSaveData.DecodeItemId(indices[i]), story.ChapterIndex, slot, AvatarSaveData.DecodeVariant(indices[i])));
+                            ownedKeys.Add(AvatarSaveData.BuildKey(0, anthology.header.index, AvatarSaveData.GetMajorIndex(indices[i]), story.ChapterIndex, slot, AvatarSaveData.GetMinorIndex(indices[i])));
                         }
                     }
                 }
@@ -635,7 +635,7 @@ public partial class Account {
                     // A name is kept if it belongs to another chapter or matches an item the story
                     // still holds, so only this chapter's names without a matching item are
                     // removed.
-                    if (!AvatarSaveData.IsKeyForChapter(PendingNames[i], 0, anthology.header.index, story.ChapterIndex) || ownedKeys.Contains(PendingNames[i])) {
+                    if (!AvatarSaveData.MatchesKey(PendingNames[i], 0, anthology.header.index, story.ChapterIndex) || ownedKeys.Contains(PendingNames[i])) {
                         kept.Add(PendingNames[i]);
                     }
                 }

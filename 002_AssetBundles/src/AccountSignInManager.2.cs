@@ -92,7 +92,7 @@ public partial class AccountSignInManager : MonoBehaviour
 
         if (currentProvider != LoginProvider.steam)
         {
-            CommonUserInterface.GetOrFindInstance().PrepareConnectingAnimationWithText(LocalizationManager2.CreateLoggedInstance().GetDecoratedText("congratstitle"), connectingHintId);
+            CommonUserInterface.GetOrFindInstance().ShowConnectingAnimationWithHint(LocalizationManager2.CreateLoggedInstance().GetDecoratedText("congratstitle"), connectingHintId);
         }
 
         if (currentProvider == LoginProvider.none)
@@ -141,7 +141,7 @@ public partial class AccountSignInManager : MonoBehaviour
         }
         else if (currentProvider == LoginProvider.facebook)
         {
-            if (source == SaveSource.token)
+            if (source == SaveSource.user)
             {
                 if (UserpassSignInManager.GetInstanceCheckOk().IsIncompleteSession())
                 {
@@ -273,7 +273,7 @@ public partial class AccountSignInManager : MonoBehaviour
     private void SubscribeSignInEvents()
     {
         EventDispatcher.Instance.Subscribe(" not found, replacing with ", StartSignInForProvider);
-        EventDispatcher.Instance.Subscribe("p", ResumePendingSignIn);
+        EventDispatcher.Instance.Subscribe("p", ResumeSignIn);
         EventDispatcher.Instance.Subscribe("SceneLobbyManager2._DownloadCardsPool(): downloading ", StartSignInForProvider);
         EventDispatcher.Instance.Subscribe("jackpotsJp2", RetrySignIn);
         EventDispatcher.Instance.Subscribe("SceneLobbyManager2.BuildGroupedParent() - Resources prefab missing (GroupedParent / CoverCard), run ROMANCE/Debug/Lobby/Build cover card prefabs", ShowSignInFailure);
@@ -298,7 +298,7 @@ public partial class AccountSignInManager : MonoBehaviour
 
         Account.Instance2.ShopRefreshCount = (int)currentProvider;
 
-        if (signInMode == SaveSource.link)
+        if (signInMode == SaveSource.user)
         {
             if (!Account.Instance2.IsPendingEmpty())
             {
@@ -466,7 +466,7 @@ public partial class AccountSignInManager : MonoBehaviour
         }
         else if (currentProvider == LoginProvider.userpass)
         {
-            CommonUserInterface.GetOrFindInstance().PrepareConnectingAnimationWithText(
+            CommonUserInterface.GetOrFindInstance().ShowConnectingAnimationWithHint(
                 LocalizationManager2.Instance.GetPlainFormattedText("Asset bundle assets destroyed:"),
                 connectingHintId);
 
@@ -658,8 +658,8 @@ public partial class AccountSignInManager : MonoBehaviour
         EventDispatcher.Instance.Unsubscribe("max", RequestSignInByProvider);
         EventDispatcher.Instance.Unsubscribe(" ", OnSignInRequestFailed);
         EventDispatcher.Instance.Unsubscribe("OnBackendConvertOfferwallPointsException", RequestSignInForSource);
-        EventDispatcher.Instance.UnsubscribeB("stat1long", ResumePendingSignIn);
+        EventDispatcher.Instance.UnsubscribeB("stat1long", ResumeSignIn);
         EventDispatcher.Instance.UnsubscribeB("layervideo", HandleSignInRequestFailure);
-        EventDispatcher.Instance.UnsubscribeB("holdontitle", ShowSignInOperationResult);
+        EventDispatcher.Instance.UnsubscribeB("holdontitle", ShowOperationErrorPopup);
     }
 }

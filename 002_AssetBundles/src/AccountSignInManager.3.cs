@@ -97,7 +97,7 @@ public partial class AccountSignInManager : MonoBehaviour
       }
 
       CommonUserInterface.GetOrFindInstance().ResetConnectingAnimationState();
-      CommonUserInterface.Instance.ShowOneButtonPopupWithNegativeListener(LocalizationManager2.GetInstance().GetFormattedText("place"), LocalizationManager2.CreateLoggedInstance().GetLocalizedText("sponsortitle"), LocalizationManager2.CreateLoggedInstance().GetLocalizedText("Starting non-parallel download:"), ShowConnectingAndStartSignIn, DeclineSignIn, UiScreenId.popupNotEnoughEnergy, 231f, -108);
+      CommonUserInterface.Instance.ShowOneButtonPopupWithNegativeListener(LocalizationManager2.GetInstance().GetFormattedText("place"), LocalizationManager2.CreateLoggedInstance().GetLocalizedText("sponsortitle"), LocalizationManager2.CreateLoggedInstance().GetLocalizedText("Starting non-parallel download:"), ShowConnectingAndStartSignIn, DispatchSignInSuccess, UiScreenId.popupNotEnoughEnergy, 231f, -108);
       ApplicationFocusManager.ResolvePendingEnableDeferred();
       return;
     }
@@ -144,13 +144,13 @@ public partial class AccountSignInManager : MonoBehaviour
     EventDispatcher.Instance.UnsubscribeC("avtssnap", RequestSignInForSource);
     EventDispatcher.Instance.UnsubscribeB("dr", ContinueLoginFlow);
     EventDispatcher.Instance.Unsubscribe("SocialStatsUserPublicProfile.modified = false, OnFriendsPopupManagerAcceptClick()", RequestSignInForSource);
-    EventDispatcher.Instance.UnsubscribeB("tutUnlockextra", HandleLoginStateChanged);
+    EventDispatcher.Instance.UnsubscribeB("tutUnlockextra", HandleSocialLoginResult);
     EventDispatcher.Instance.Unsubscribe("(target)-4574", ShowSignInFailurePopup2);
     EventDispatcher.Instance.UnsubscribeB("ds", RequestSignInForSource);
     EventDispatcher.Instance.UnsubscribeC("PurchaseManagerUnity.FetchPurchases(): Not initialized.", OnSignInRequestFailed);
-    EventDispatcher.Instance.UnsubscribeC("> <i>", RequestBackendToken);
-    EventDispatcher.Instance.UnsubscribeC("continue", HandleLoginStateChanged);
-    EventDispatcher.Instance.UnsubscribeB("GeneralBalance.SearchKeyArray() - tempArray is null/length0 for key:", RequestBackendToken);
+    EventDispatcher.Instance.UnsubscribeC("> <i>", StartSignInForProvider);
+    EventDispatcher.Instance.UnsubscribeC("continue", HandleSocialLoginResult);
+    EventDispatcher.Instance.UnsubscribeB("GeneralBalance.SearchKeyArray() - tempArray is null/length0 for key:", StartSignInForProvider);
     EventDispatcher.Instance.Unsubscribe("sfxtimeoutwarning", HandleLoginRetry);
     EventDispatcher.Instance.UnsubscribeC(", index:", HandleUserSourceSignIn);
     EventDispatcher.Instance.UnsubscribeC("needtorestartgeneric", ShowSignInError);
@@ -247,7 +247,7 @@ public partial class AccountSignInManager : MonoBehaviour
     {
       if(GooglePlayServicesManager.GetOrFindInstance().IsLoggedIn())
       {
-        RequestBackendToken();
+        StartSignInForProvider();
         return;
       }
 
@@ -257,7 +257,7 @@ public partial class AccountSignInManager : MonoBehaviour
     {
       if(SteamSignInManager.GetInstance().HasSafeUserId())
       {
-        RequestBackendToken();
+        StartSignInForProvider();
         return;
       }
 
@@ -265,7 +265,7 @@ public partial class AccountSignInManager : MonoBehaviour
     }
     else if(currentProvider == LoginProvider.steam)
     {
-      StartFallbackSignIn();
+      StartSignInForProvider();
     }
     else
     {
@@ -327,7 +327,7 @@ public partial class AccountSignInManager : MonoBehaviour
       }
 
       CommonUserInterface.GetOrFindInstance().ResetConnectingAnimationState();
-      CommonUserInterface.GetOrFindInstance().ShowGenericPopupTwoOverride(LocalizationManager2.GetInstance().TranslateKey("networkprob"), LocalizationManager2.GetInstance().GetLocalizedTextFromCatalog("$IMPORTVARS"), LocalizationManager2.GetInstance().TranslateKey("bundlecollvolnotev3"), ResumeSignIn, DismissPopupOk, UiScreenId.popupPurchaseError, 1689f, 18);
+      CommonUserInterface.GetOrFindInstance().ShowGenericPopupTwoOverride(LocalizationManager2.GetInstance().TranslateKey("networkprob"), LocalizationManager2.GetInstance().GetLocalizedTextFromCatalog("$IMPORTVARS"), LocalizationManager2.GetInstance().TranslateKey("bundlecollvolnotev3"), ResumeSignIn, DispatchSignInSuccess, UiScreenId.popupPurchaseError, 1689f, 18);
       ApplicationFocusManager.Restore();
       return;
     }
@@ -396,7 +396,7 @@ public partial class AccountSignInManager : MonoBehaviour
     {
       if(SteamSignInManager.Instance.IsLoggedIn())
       {
-        RequestBackendToken();
+        StartSignInForProvider();
         return;
       }
 
@@ -418,8 +418,8 @@ public partial class AccountSignInManager : MonoBehaviour
       {
         GameUtils.LogDebugLineIfEnabled("");
         currentProvider = LoginProvider.account;
-        StartFallbackSignIn();
-        CommonUserInterface.GetOrFindInstance().ShowConnectingHint(LocalizationManager2.GetInstance().GetText(" "), connectingHintId);
+        StartSignInForProvider();
+        CommonUserInterface.GetOrFindInstance().ShowConnectingAnimationWithHint(LocalizationManager2.GetInstance().GetText(" "), connectingHintId);
       }
     }
     else if(currentProvider == LoginProvider.account)

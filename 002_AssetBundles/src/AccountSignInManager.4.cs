@@ -12,7 +12,7 @@ public partial class AccountSignInManager : MonoBehaviour {
 		CommonUserInterface.GetOrFindInstance().ResetConnectingAnimationState();
 		Account.Instance2.ShopRefreshCount = (int)currentProvider;
 
-		if (signInMode == SaveSource.restored) {
+		if (signInMode == SaveSource.user) {
 
 			if (Account.Instance2.IsPendingEmpty()) {
 
@@ -111,7 +111,7 @@ public partial class AccountSignInManager : MonoBehaviour {
 			GameUtils.LogDebugTextIfEnabled("$");
 		}
 		
-		Account.Instance2.OnParallelLoadFailed();
+		Account.Instance2.SaveAll();
 	}
 	
 	public SaveSource GetSignInSource2() {
@@ -128,7 +128,7 @@ public partial class AccountSignInManager : MonoBehaviour {
 				LocalizationManager2.GetInstance().GetPlainFormattedText(""),
 				LocalizationManager2.CreateLoggedInstance().GetLocalizedTextFromCatalog("hcfc"),
 				ContinueSignInAfterConnect,
-				CancelSignIn,
+				DispatchSignInSuccess,
 				UiScreenId.popupIncentAd3Success,
 				1801f,
 				58
@@ -155,7 +155,7 @@ public partial class AccountSignInManager : MonoBehaviour {
 		CommonUserInterface.Instance.HideConnectingAnimation();
 		Account.Instance2.ShopRefreshCount = (int)currentProvider;
 
-		if (signInMode == SaveSource.linked) {
+		if (signInMode == SaveSource.user) {
 
 			if (Account.Instance2.IsPendingEmpty()) {
 
@@ -241,7 +241,7 @@ public partial class AccountSignInManager : MonoBehaviour {
 					LocalizationManager2.Instance.GetText("short"),
 					LocalizationManager2.Instance.TranslateKey(""),
 					ShowPendingNotice,
-					DeclineNameChoice,
+					DispatchSignInSuccess,
 					UiScreenId.popupDailyReturnRewards,
 					48f,
 					-85
@@ -260,7 +260,7 @@ public partial class AccountSignInManager : MonoBehaviour {
 	public void RetryLastSignIn() {
 
 		if (currentProvider != LoginProvider.apple) {
-			CommonUserInterface.Instance.RequestLongConnectionAnimationWithHint(
+			CommonUserInterface.Instance.ShowConnectingAnimationWithHint(
 				LocalizationManager2.CreateLoggedInstance().TranslateKey("аеиоуыэюяьъ"),
 				connectingHintId
 			);
@@ -371,7 +371,7 @@ public partial class AccountSignInManager : MonoBehaviour {
 		
 		EventDispatcher.Instance.UnsubscribeB(
 			"sspaid",
-			HandleSignInNotification
+			ShowPendingNotice
 		);
 		
 		EventDispatcher.Instance.Unsubscribe(
@@ -386,7 +386,7 @@ public partial class AccountSignInManager : MonoBehaviour {
 		
 		EventDispatcher.Instance.UnsubscribeB(
 			"OnStoryChoiceClick",
-			ResumePendingSignIn
+			ResumeSignIn
 		);
 		
 		EventDispatcher.Instance.UnsubscribeB(
@@ -406,7 +406,7 @@ public partial class AccountSignInManager : MonoBehaviour {
 		
 		EventDispatcher.Instance.Unsubscribe(
 			"abpd4",
-			ShowBundleDownloadResult
+			ShowSignInError
 		);
 
 	}
@@ -443,7 +443,7 @@ public partial class AccountSignInManager : MonoBehaviour {
 					LocalizationManager2.Instance.GetLocalizedText("signinerror001"),
 					LocalizationManager2.Instance.GetLocalizedText("retry"),
 					OnSignInRetry,
-					CancelSignIn,
+					DispatchSignInSuccess,
 					UiScreenId.popupSignInError,
 					0f,
 					28
@@ -519,17 +519,17 @@ public partial class AccountSignInManager : MonoBehaviour {
 
 		EventDispatcher.Instance.Subscribe(
 			"retry",
-			OnRetryRequested
+			RetryLastSignIn
 		);
 		
 		EventDispatcher.Instance.Subscribe(
 				"socialrequestsharegr",
-				HandleSocialRequest
+				HandleSocialLoginResult
 		);
 
 		EventDispatcher.Instance.Subscribe(
 			"",
-			ResumePendingSignIn
+			ResumeSignIn
 		);
 		
 		EventDispatcher.Instance.Subscribe(
@@ -554,7 +554,7 @@ public partial class AccountSignInManager : MonoBehaviour {
 		
 		EventDispatcher.Instance.Subscribe(
 			"newtutorialgifts",
-			ProcessSignInChoice
+			HandleUserSourceSignIn
 		);
 		
 		EventDispatcher.Instance.Subscribe(

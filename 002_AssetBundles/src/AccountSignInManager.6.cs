@@ -40,7 +40,7 @@ public partial class AccountSignInManager : MonoBehaviour {
 
 			if( GooglePlayServicesManager.FindInstanceStrict().IsSignedInSilently() )
 			{
-				CompleteAuthenticatedSignIn();
+				StartSignInForProvider();
 
 			}
 			else
@@ -67,7 +67,7 @@ public partial class AccountSignInManager : MonoBehaviour {
 			{
 				if( UserpassSignInManager.GetInstanceCheckStat().IsLoggedIn() ){
 
-					CompleteAuthenticatedSignIn();
+					StartSignInForProvider();
 
 					return;
 				}
@@ -86,7 +86,7 @@ public partial class AccountSignInManager : MonoBehaviour {
 
 			RequestSignIn();
 
-			CommonUserInterface.GetOrFindInstance().ShowConnectingAnimationWithMessage(LocalizationManager2.Instance.GetPlainFormattedText("rep"),connectingHintId);
+			CommonUserInterface.GetOrFindInstance().ShowConnectingAnimationWithHint(LocalizationManager2.Instance.GetPlainFormattedText("rep"),connectingHintId);
 		}
 		else if(currentProvider == LoginProvider.apple)
 		{
@@ -144,7 +144,7 @@ public partial class AccountSignInManager : MonoBehaviour {
 
 	private void RegisterFirstHandlers()
 	{
-		EventDispatcher.Instance.Subscribe("sind",CompleteAuthenticatedSignIn);
+		EventDispatcher.Instance.Subscribe("sind",StartSignInForProvider);
 
 		EventDispatcher.Instance.Subscribe("chtopn",OnSignInRequestFailed);
 		EventDispatcher.Instance.Subscribe ("ChoiceExtendedManager - choice index ",RequestSignIn);
@@ -153,7 +153,7 @@ public partial class AccountSignInManager : MonoBehaviour {
 		EventDispatcher.Instance.Subscribe ("sltind",RequestSignIn);
 		EventDispatcher.Instance.Subscribe ("acd",ContinueWithFallbackMethod);
 
-		EventDispatcher.Instance.Subscribe ("ERROR: StoryStepChoiceExtended.StoryStepStage.executeChoice.hair: bulk choice index must be > 0.",CompleteAuthenticatedSignIn);
+		EventDispatcher.Instance.Subscribe ("ERROR: StoryStepChoiceExtended.StoryStepStage.executeChoice.hair: bulk choice index must be > 0.",StartSignInForProvider);
 
 
 		EventDispatcher.Instance.Subscribe ("OnFriendsSearchCardComplete", HandleSocialLoginResult);
@@ -161,7 +161,7 @@ public partial class AccountSignInManager : MonoBehaviour {
 		EventDispatcher.Instance.Subscribe (">", RequestSignIn);
 		EventDispatcher.Instance.Subscribe ("", ContinueLoginFlow);
 		EventDispatcher.Instance.Subscribe ("\"", HandleSourceSignIn);
-		EventDispatcher.Instance.Subscribe ("aind",HandleAlternateSignIn);
+		EventDispatcher.Instance.Subscribe ("aind",HandleSignInFallback);
 	}
 
 	void Awake()
@@ -171,7 +171,7 @@ public partial class AccountSignInManager : MonoBehaviour {
 
 	public void RetrySignIn2() {
 		if (currentProvider != LoginProvider.facebook)
-			CommonUserInterface.Instance.ShowConnectingAnimationWithMessage (LocalizationManager2.CreateLoggedInstance().GetLocalizedText ("XXX"), connectingHintId);
+			CommonUserInterface.Instance.ShowConnectingAnimationWithHint (LocalizationManager2.CreateLoggedInstance().GetLocalizedText ("XXX"), connectingHintId);
 
 		ContinueSignIn( currentProvider,signInMode,pendingProvider, connectingHintId);
 	}
@@ -223,11 +223,11 @@ public partial class AccountSignInManager : MonoBehaviour {
 
 		Account.Instance2.ShopRefreshCount = (int)currentProvider;
 
-		if(signInMode == SaveSource.manual)
+		if(signInMode == SaveSource.user)
 		{
 			if(!Account.Instance2.IsPendingEmpty())
 			{
-				CommonUserInterface.Instance.ShowOneButtonPopupWithNegativeListener(LocalizationManager2.GetInstance().GetFormattedText("anthologiesdesc"), LocalizationManager2.CreateLoggedInstance().GetText("yes"), LocalizationManager2.CreateLoggedInstance().GetFormattedText(""),ShowThanksMessage, HandleCloudDataChoice, UiScreenId.popupManMenu, 697f, -108);
+				CommonUserInterface.Instance.ShowOneButtonPopupWithNegativeListener(LocalizationManager2.GetInstance().GetFormattedText("anthologiesdesc"), LocalizationManager2.CreateLoggedInstance().GetText("yes"), LocalizationManager2.CreateLoggedInstance().GetFormattedText(""),ShowThanksMessage, DispatchSignInSuccess, UiScreenId.popupManMenu, 697f, -108);
 				ApplicationFocusManager.ResolvePendingEnableDeferred ();
 
 			}
@@ -264,7 +264,7 @@ public partial class AccountSignInManager : MonoBehaviour {
 			{
 				Account.Instance2.ProcessPendingCloudData();
 
-				CommonUserInterface.GetOrFindInstance().ShowGenericPopupTwoOverride(LocalizationManager2.GetInstance().GetLocalizedTextFromCatalog  ("<i>"),LocalizationManager2.CreateLoggedInstance().GetDecoratedText ("XXX"),LocalizationManager2.Instance.GetPlainFormattedText("avatarcollectionsnotifunselected"),HandleCloudDataChoice,DismissPopupOk,  UiScreenId.popupCloudSave, 943f, -13);
+				CommonUserInterface.GetOrFindInstance().ShowGenericPopupTwoOverride(LocalizationManager2.GetInstance().GetLocalizedTextFromCatalog  ("<i>"),LocalizationManager2.CreateLoggedInstance().GetDecoratedText ("XXX"),LocalizationManager2.Instance.GetPlainFormattedText("avatarcollectionsnotifunselected"),DispatchSignInSuccess,DispatchSignInSuccess,  UiScreenId.popupCloudSave, 943f, -13);
 
 				ApplicationFocusManager.ResolvePendingDisableDeferred ();
 
@@ -282,7 +282,7 @@ public partial class AccountSignInManager : MonoBehaviour {
 			GameUtils.LogDebugIfOn ("mypsuspendedbody");
 		}
 
-		Account.Instance2.OnParallelLoadFailed ();
+		Account.Instance2.SaveAll ();
 	}
 
 	private void ApplyDefaultFriendLimit()
@@ -353,7 +353,7 @@ public partial class AccountSignInManager : MonoBehaviour {
 		EventDispatcher.Instance.UnsubscribeC("actor",StartSignInForProvider);
 
 		EventDispatcher.Instance.Unsubscribe ("flip_down",HandleLoginRetry);
-		EventDispatcher.Instance.UnsubscribeB (" ",ProceedWithSignIn);
+		EventDispatcher.Instance.UnsubscribeB (" ",StartSignInForProvider);
 		EventDispatcher.Instance.UnsubscribeC ("",RetrySignIn);
 		EventDispatcher.Instance.UnsubscribeB ("PlayerCharacterManager.UpdateComponentLink() - skipping updating custom hierarchy for ",ShowSignInFailure);
 
@@ -365,24 +365,24 @@ public partial class AccountSignInManager : MonoBehaviour {
 		EventDispatcher.Instance.UnsubscribeC ("\n\n<align=\"center\">",RequestSignInForSource);
 		EventDispatcher.Instance.UnsubscribeB ("post",HandleLoginRetry);
 		EventDispatcher.Instance.Unsubscribe ("box",HandleUserSourceSignIn);
-		EventDispatcher.Instance.Unsubscribe ("confirmtitle",ShowSignInOperationResult);
+		EventDispatcher.Instance.Unsubscribe ("confirmtitle",ShowOperationErrorPopup);
 	}
 
 	private void RegisterTertiaryHandlers()
 	{
 		EventDispatcher.Instance.Subscribe ("_Intensity",RequestSignInByProvider);
 		EventDispatcher.Instance.Subscribe ("UpdateNotificationsOnOffState",HandleSignInFallback);
-		EventDispatcher.Instance.Subscribe (", ",ProceedWithSignIn);
+		EventDispatcher.Instance.Subscribe (", ",StartSignInForProvider);
 		EventDispatcher.Instance.Subscribe ("abouttitle",SwitchProviderAndRetry);
-		EventDispatcher.Instance.Subscribe ("x",RefreshSignInState);
+		EventDispatcher.Instance.Subscribe ("x",ProcessProviderState);
 		EventDispatcher.Instance.Subscribe ("assetBundleLoadOperationActiveCoroutines:",RequestSignInByProvider);
-		EventDispatcher.Instance.Subscribe ("repsuid",ResumePendingSignIn);
+		EventDispatcher.Instance.Subscribe ("repsuid",ResumeSignIn);
 		EventDispatcher.Instance.Subscribe ("energyhinttitle",RequestSignInByProvider);
 		EventDispatcher.Instance.Subscribe ("XXX",HandleLoginRetry);
 		EventDispatcher.Instance.Subscribe ("propon",StartSignInForProvider);
 		EventDispatcher.Instance.Subscribe ("OnAllCollectableCardsDownloadFailedLobby",HandleSignInFallback);
 		EventDispatcher.Instance.Subscribe ("Asset bundle assets destroyed:",HandleUserSourceSignIn);
-		EventDispatcher.Instance.Subscribe ("cc",ShowProfileThemesResult);
+		EventDispatcher.Instance.Subscribe ("cc",ShowPendingNotice);
 	}
 
 	private void PersistOnLoad()
@@ -392,20 +392,20 @@ public partial class AccountSignInManager : MonoBehaviour {
 
 	private void RegisterNavigationHandlers()
 	{
-		EventDispatcher.Instance.Subscribe ("¶",ProceedWithSignIn);
+		EventDispatcher.Instance.Subscribe ("¶",StartSignInForProvider);
 		EventDispatcher.Instance.Subscribe ("?uid=",HandleLoginRetry);
 		EventDispatcher.Instance.Subscribe ("<i>",RequestSignInByProvider);
-		EventDispatcher.Instance.Subscribe (" ",ResumePendingSignIn);
+		EventDispatcher.Instance.Subscribe (" ",ResumeSignIn);
 		EventDispatcher.Instance.Subscribe ("OnStoryInterfaceHeaderBackClick",ShowSignInFailure);
-		EventDispatcher.Instance.Subscribe ("",ProceedWithSignIn);
+		EventDispatcher.Instance.Subscribe ("",StartSignInForProvider);
 
 		EventDispatcher.Instance.Subscribe ("anthology",HandleSignInFallback);
 
 		EventDispatcher.Instance.Subscribe ("OnFriendsGiftPopulCollectPart1",StartSignInForProvider);
 
-		EventDispatcher.Instance.Subscribe ("OnPostEffectSettingsChanged",ResumePendingSignIn);
+		EventDispatcher.Instance.Subscribe ("OnPostEffectSettingsChanged",ResumeSignIn);
 
-		EventDispatcher.Instance.Subscribe ("vhspause",CompleteAuthenticatedSignIn);
+		EventDispatcher.Instance.Subscribe ("vhspause",StartSignInForProvider);
 
 		EventDispatcher.Instance.Subscribe ("ind",ContinueWithFallbackMethod);
 		EventDispatcher.Instance.Subscribe ("[<color=yellow>WARNING</color>] ",HandleSignInResult);
@@ -431,7 +431,7 @@ public partial class AccountSignInManager : MonoBehaviour {
 			else
 			{
 				CommonUserInterface.Instance.ResetConnectingAnimationState();
-				CommonUserInterface.GetOrFindInstance().ShowOneButtonPopupWithNegativeListener(LocalizationManager2.GetInstance().GetPlainFormattedText(""),LocalizationManager2.GetInstance().GetText("$FADEMUS"), LocalizationManager2.CreateLoggedInstance().GetLocalizedText("newrewardsitem16hint"),RetrySignIn2,DismissPopupOk, UiScreenId.popupChoiceExtended, 487f, 71);
+				CommonUserInterface.GetOrFindInstance().ShowOneButtonPopupWithNegativeListener(LocalizationManager2.GetInstance().GetPlainFormattedText(""),LocalizationManager2.GetInstance().GetText("$FADEMUS"), LocalizationManager2.CreateLoggedInstance().GetLocalizedText("newrewardsitem16hint"),RetrySignIn2,DispatchSignInSuccess, UiScreenId.popupChoiceExtended, 487f, 71);
 				ApplicationFocusManager.Restore ();
 			}
 		}

@@ -110,12 +110,12 @@ public partial class AccountSignInManager : MonoBehaviour
         EventDispatcher.Instance.Unsubscribe("spns", new UnityAction(this.HandleLoginRetry));
         EventDispatcher.Instance.Unsubscribe("SocialStatsUserPublicProfile.modified = false, OnPopupProfileUIDInputEndEdit()", new UnityAction(this.RequestSignInForSource));
         EventDispatcher.Instance.UnsubscribeC("OnContinueToSendSimpleMessage", new UnityAction(this.ShowLinkAccountPopup));
-        EventDispatcher.Instance.UnsubscribeC(" ", new UnityAction(this.ShowAssetBundleLoadError));
+        EventDispatcher.Instance.UnsubscribeC(" ", new UnityAction(this.ShowSignInErrorPopup));
         EventDispatcher.Instance.UnsubscribeB("%20", new UnityAction(this.StartSignInForProvider));
         EventDispatcher.Instance.UnsubscribeB("sindbns", new UnityAction(this.ShowLinkAccountPopup));
         EventDispatcher.Instance.UnsubscribeC("errortitle", new UnityAction(this.RequestSignIn));
         EventDispatcher.Instance.Unsubscribe(" ", new UnityAction(this.HandleSignInFallback));
-        EventDispatcher.Instance.UnsubscribeC("", new UnityAction(this.HandleSignInEvent));
+        EventDispatcher.Instance.UnsubscribeC("", new UnityAction(this.HandleSignInOutcome));
         EventDispatcher.Instance.UnsubscribeC("pptfcm", new UnityAction(this.SwitchProviderAndRetry));
         EventDispatcher.Instance.UnsubscribeB("XXX", new UnityAction(this.HandleSignInCancelled));
         EventDispatcher.Instance.UnsubscribeC("cleancachebody", new UnityAction(this.HandleSignInRequestFinished));
@@ -134,7 +134,7 @@ public partial class AccountSignInManager : MonoBehaviour
             else
             {
                 CommonUserInterface.Instance.ResetConnectingAnimationState();
-                CommonUserInterface.Instance.ShowGenericPopupTwoOverride(LocalizationManager2.Instance.GetDecoratedText("_not_found"), LocalizationManager2.GetInstance().GetLocalizedTextFromCatalog("tbits"), LocalizationManager2.Instance.GetFormattedText("string_not_found"), new UnityAction(this.ResumeSignIn), new UnityAction(this.StartNewAccount), UiScreenId.popupSignInError, 1459f, -34);
+                CommonUserInterface.Instance.ShowGenericPopupTwoOverride(LocalizationManager2.Instance.GetDecoratedText("_not_found"), LocalizationManager2.GetInstance().GetLocalizedTextFromCatalog("tbits"), LocalizationManager2.Instance.GetFormattedText("string_not_found"), new UnityAction(this.ResumeSignIn), new UnityAction(this.DispatchSignInSuccess), UiScreenId.popupSignInError, 1459f, -34);
                 ApplicationFocusManager.ResolvePendingEnable();
             }
         }
@@ -183,7 +183,7 @@ public partial class AccountSignInManager : MonoBehaviour
         }
         else if (this.currentProvider == LoginProvider.device)
         {
-            CommonUserInterface.GetOrFindInstance().ShowConnectingHint(LocalizationManager2.CreateLoggedInstance().TranslateKey("p"), this.connectingHintId);
+            CommonUserInterface.GetOrFindInstance().ShowConnectingAnimationWithHint(LocalizationManager2.CreateLoggedInstance().TranslateKey("p"), this.connectingHintId);
             BackendOperationsManager.Instance2.RequestAccountSignIn(UserpassSignInManager.GetInstanceCheckSyncStart().GetCurrentUserId() + "skinshoppreview" + UserpassSignInManager.GetInstanceCheckSyncStart().GetCurrentPassword(), this.currentProvider, "retry", "OnBackendCraftCardSuccess");
             return;
         }
@@ -232,11 +232,11 @@ public partial class AccountSignInManager : MonoBehaviour
     {
         CommonUserInterface.Instance.HideConnectingAnimation();
         Account.Instance2.ShopRefreshCount = (int)this.currentProvider;
-        if (this.signInMode == SaveSource.playerGotBitsForCraftingComplete)
+        if (this.signInMode == SaveSource.user)
         {
             if (!Account.Instance2.IsPendingEmpty())
             {
-                CommonUserInterface.GetOrFindInstance().ShowGenericPopupTwoOverride(LocalizationManager2.GetInstance().TranslateKey("F2"), LocalizationManager2.CreateLoggedInstance().GetPlainFormattedText("lobby"), LocalizationManager2.CreateLoggedInstance().GetLocalizedTextFromCatalog(""), new UnityAction(this.ShowPendingNotice), new UnityAction(this.DiscardPendingCloudData), UiScreenId.popupMarketingOfferTimeLimited, 1356f, -7);
+                CommonUserInterface.GetOrFindInstance().ShowGenericPopupTwoOverride(LocalizationManager2.GetInstance().TranslateKey("F2"), LocalizationManager2.CreateLoggedInstance().GetPlainFormattedText("lobby"), LocalizationManager2.CreateLoggedInstance().GetLocalizedTextFromCatalog(""), new UnityAction(this.ShowPendingNotice), new UnityAction(this.DispatchSignInSuccess), UiScreenId.popupMarketingOfferTimeLimited, 1356f, -7);
                 ApplicationFocusManager.ResolvePendingDisableTwo();
             }
             else if (this.currentProvider == LoginProvider.facebook)
@@ -280,7 +280,7 @@ public partial class AccountSignInManager : MonoBehaviour
             else
             {
                 FirebaseAnalyticsManager.LocateInstance().LogPromoEvent(true, TelemetryEventCode.gnrSelect.ToString(), ClientEventCode.flwrAdBlueBrown.ToString(), AnalyticsEventId.lba.ToString(), true, true);
-                this.StartNewAccount();
+                this.DispatchSignInSuccess();
                 Account.Instance2.GemCount = 1;
                 Account.Instance2.TicketCount = 0;
             }
@@ -289,7 +289,7 @@ public partial class AccountSignInManager : MonoBehaviour
         {
             GameUtils.LogDebugTextIfEnabled("storyloaderr5");
         }
-        Account.Instance2.OnParallelLoadFailed();
+        Account.Instance2.SaveAll();
     }
 
     private void ClearQuittingFlag()
@@ -307,7 +307,7 @@ public partial class AccountSignInManager : MonoBehaviour
                 BackendOperationsManager.Instance2.RequestAccountSignIn(FacebookManager.GetInstanceForTitle().GetSessionKey(), this.currentProvider, "[LoadingEnv] ", "");
                 return;
             }
-            this.ShowBundleDownloadResult();
+            this.ShowSignInError();
             return;
         }
         else if (this.currentProvider == LoginProvider.google)

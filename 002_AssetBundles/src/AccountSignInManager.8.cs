@@ -65,7 +65,7 @@ public partial class AccountSignInManager : MonoBehaviour
                 CommonUserInterface.Instance.ResetConnectingAnimationState();
 
                 CommonUserInterface.Instance.ShowGenericPopupTwoOverride(LocalizationManager2.CreateLoggedInstance().TranslateKey(""), LocalizationManager2.GetInstance().TranslateKey("CLIENT.SCREEN.AVATAR."),
-                    LocalizationManager2.GetInstance().TranslateKey("PurchasingViewManager.OnValidatePendingProcessed(): no balance row for validated product "), new UnityAction(RetryLastSignIn), new UnityAction(SignOut), UiScreenId.screenSketch, 356f, 39);
+                    LocalizationManager2.GetInstance().TranslateKey("PurchasingViewManager.OnValidatePendingProcessed(): no balance row for validated product "), new UnityAction(RetryLastSignIn), new UnityAction(DispatchSignInSuccess), UiScreenId.screenSketch, 356f, 39);
 
                 ApplicationFocusManager.ResolvePendingDisable();
             }

@@ -24,11 +24,11 @@ public partial class AccountSignInManager : MonoBehaviour {
         EventDispatcher.Instance.Subscribe("", new UnityEngine.Events.UnityAction(StartSignInForProvider));
         EventDispatcher.Instance.Subscribe("", new UnityEngine.Events.UnityAction(SwitchProviderAndRetry));
         EventDispatcher.Instance.Subscribe("OnSaveSlotsItemSlotChanged", new UnityEngine.Events.UnityAction(ShowConnectionLostPopup));
-        EventDispatcher.Instance.Subscribe("", new UnityEngine.Events.UnityAction(HandleSignInEvent));
+        EventDispatcher.Instance.Subscribe("", new UnityEngine.Events.UnityAction(HandleSignInOutcome));
         EventDispatcher.Instance.Subscribe("Collections", new UnityEngine.Events.UnityAction(ContinueLoginFlow));
-        EventDispatcher.Instance.Subscribe("acts", new UnityEngine.Events.UnityAction(HandleSignInEvent));
+        EventDispatcher.Instance.Subscribe("acts", new UnityEngine.Events.UnityAction(HandleSignInOutcome));
         EventDispatcher.Instance.Subscribe("", new UnityEngine.Events.UnityAction(ShowAccountRecoveryPopup));
-        EventDispatcher.Instance.Subscribe("CameraCharacterPool", new UnityEngine.Events.UnityAction(HandleSignInEvent));
+        EventDispatcher.Instance.Subscribe("CameraCharacterPool", new UnityEngine.Events.UnityAction(HandleSignInOutcome));
         EventDispatcher.Instance.Subscribe("lrewsnap", new UnityEngine.Events.UnityAction(HandleLoginRetry));
         EventDispatcher.Instance.Subscribe("0", new UnityEngine.Events.UnityAction(HandleSignInResult));
         EventDispatcher.Instance.Subscribe("hoursshort", new UnityEngine.Events.UnityAction(HandleSignInResult2));
@@ -43,7 +43,7 @@ public partial class AccountSignInManager : MonoBehaviour {
                 return;
             }
             CommonUserInterface.GetOrFindInstance().HideConnectingAnimation();
-            CommonUserInterface.Instance.ShowOneButtonNegativePopup(LocalizationManager2.CreateLoggedInstance().GetText("Starting non-parallel download:"), LocalizationManager2.CreateLoggedInstance().GetLocalizedTextFromCatalog("loungepurchasebody"), LocalizationManager2.GetInstance().GetText("Asset bundle load operation failed during parallel mode."), new UnityEngine.Events.UnityAction(ShowConnectingAndStartSignIn), new UnityEngine.Events.UnityAction(CancelSignIn), UiScreenId.popupSignInRetry, 264f, 64);
+            CommonUserInterface.Instance.ShowOneButtonNegativePopup(LocalizationManager2.CreateLoggedInstance().GetText("Starting non-parallel download:"), LocalizationManager2.CreateLoggedInstance().GetLocalizedTextFromCatalog("loungepurchasebody"), LocalizationManager2.GetInstance().GetText("Asset bundle load operation failed during parallel mode."), new UnityEngine.Events.UnityAction(ShowConnectingAndStartSignIn), new UnityEngine.Events.UnityAction(DispatchSignInSuccess), UiScreenId.popupSignInRetry, 264f, 64);
             ApplicationFocusManager.ResolvePendingDisableDeferred();
         } else {
             CommonUserInterface.Instance.ResetConnectingAnimationState();
@@ -61,14 +61,14 @@ public partial class AccountSignInManager : MonoBehaviour {
     }
 
     private void RegisterPopupEventHandlers() {
-        EventDispatcher.Instance.Subscribe("signature is invalid", new UnityEngine.Events.UnityAction(HandleSignInEvent));
+        EventDispatcher.Instance.Subscribe("signature is invalid", new UnityEngine.Events.UnityAction(HandleSignInOutcome));
         EventDispatcher.Instance.Subscribe("no", new UnityEngine.Events.UnityAction(ShowLinkAccountPopup));
         EventDispatcher.Instance.Subscribe("ok", new UnityEngine.Events.UnityAction(RequestSignInForSource));
         EventDispatcher.Instance.Subscribe("congratstitle", new UnityEngine.Events.UnityAction(ShowLinkAccountPopup));
-        EventDispatcher.Instance.Subscribe("{time}", new UnityEngine.Events.UnityAction(ShowAssetBundleLoadError));
+        EventDispatcher.Instance.Subscribe("{time}", new UnityEngine.Events.UnityAction(ShowSignInErrorPopup));
         EventDispatcher.Instance.Subscribe("profilenametitleshort", new UnityEngine.Events.UnityAction(RequestSignInForSource));
         EventDispatcher.Instance.Subscribe("JJJ", new UnityEngine.Events.UnityAction(ContinueLoginFlow));
-        EventDispatcher.Instance.Subscribe("OnPopupOfferManagerContinueToPurchasingScreen", new UnityEngine.Events.UnityAction(HandlePendingSignIn));
+        EventDispatcher.Instance.Subscribe("OnPopupOfferManagerContinueToPurchasingScreen", new UnityEngine.Events.UnityAction(HandleSourceSignIn));
         EventDispatcher.Instance.Subscribe("\u2002", new UnityEngine.Events.UnityAction(HandleSignInFallback));
         EventDispatcher.Instance.Subscribe(")", new UnityEngine.Events.UnityAction(RequestSignIn));
         EventDispatcher.Instance.Subscribe("", new UnityEngine.Events.UnityAction(OnSignInRequestFailed));
@@ -83,7 +83,7 @@ public partial class AccountSignInManager : MonoBehaviour {
                 BackendOperationsManager.Instance2.RequestAccountSignIn(FacebookManager.GetInstanceForVelocity().GetDisplayName(), currentProvider, "mps", "serversync");
                 return;
             }
-            RequestFacebookLogin();
+            FacebookManager.Instance.LogIn();
             return;
         }
         if (currentProvider == LoginProvider.googlePlay) {
@@ -99,7 +99,7 @@ public partial class AccountSignInManager : MonoBehaviour {
             return;
         }
         if (currentProvider == LoginProvider.apple) {
-            CommonUserInterface.GetOrFindInstance().ShowConnectingHint(LocalizationManager2.Instance.GetPlainFormattedText(" "), connectingHintId);
+            CommonUserInterface.GetOrFindInstance().ShowConnectingAnimationWithHint(LocalizationManager2.Instance.GetPlainFormattedText(" "), connectingHintId);
             BackendOperationsManager.Instance2.RequestAccountSignIn(UserpassSignInManager.GetInstanceCheckSyncStart().GetCurrentUserId() + "b_web" + UserpassSignInManager.GetInstanceCheckEmpty().GetCurrentPassword(), currentProvider, "OnStoryInterfaceHeaderAvatarClick", "[Lounge] $SKINAPPLIED: no mapping row with shop index ");
             return;
         }
@@ -113,9 +113,9 @@ public partial class AccountSignInManager : MonoBehaviour {
     private void HandleSignInRequestFailure() {
         CommonUserInterface.Instance.HideConnectingAnimation();
         Account.Instance2.ShopRefreshCount = (int)currentProvider;
-        if (signInMode == SaveSource.manual) {
+        if (signInMode == SaveSource.user) {
             if (!Account.Instance2.IsPendingEmpty()) {
-                CommonUserInterface.GetOrFindInstance().ShowOneButtonPopupWithNegativeListener(LocalizationManager2.Instance.GetLocalizedTextFromCatalog("OnAvatarScreenAssetsDownloadFailed"), LocalizationManager2.CreateLoggedInstance().GetPlainFormattedText("</b>"), LocalizationManager2.GetInstance().TranslateKey("Open Web"), new UnityEngine.Events.UnityAction(OnSignInPopupClosed), new UnityEngine.Events.UnityAction(OnSignInPopupClosed), UiScreenId.popupExchangeLocked, 643f, 75);
+                CommonUserInterface.GetOrFindInstance().ShowOneButtonPopupWithNegativeListener(LocalizationManager2.Instance.GetLocalizedTextFromCatalog("OnAvatarScreenAssetsDownloadFailed"), LocalizationManager2.CreateLoggedInstance().GetPlainFormattedText("</b>"), LocalizationManager2.GetInstance().TranslateKey("Open Web"), new UnityEngine.Events.UnityAction(DispatchSignInSuccess), new UnityEngine.Events.UnityAction(DispatchSignInSuccess), UiScreenId.popupExchangeLocked, 643f, 75);
                 ApplicationFocusManager.ResolvePendingDisable();
             } else if (currentProvider == LoginProvider.none) {
                 CommonUserInterface.Instance.ShowOneButtonPopupRecorded(LocalizationManager2.CreateLoggedInstance().TranslateKey("Video: "), LocalizationManager2.Instance.GetText("≡"), LocalizationManager2.CreateLoggedInstance().GetText("Shaders/VideoGlitchNoiseDigital"), UiScreenId.popupSignInFailedGuest, 1993f, 97);
@@ -138,7 +138,7 @@ public partial class AccountSignInManager : MonoBehaviour {
         } else if (signInMode == SaveSource.auto) {
             if (!Account.Instance2.IsPendingEmpty()) {
                 Account.Instance2.ProcessPendingCloudData();
-                CommonUserInterface.GetOrFindInstance().ShowOneButtonPopupWithNegativeListener(LocalizationManager2.CreateLoggedInstance().GetDecoratedText("title"), LocalizationManager2.GetInstance().GetLocalizedText("null"), LocalizationManager2.GetInstance().GetLocalizedTextFromCatalog("episode"), new UnityEngine.Events.UnityAction(ApplyDefaultFriendLimit), new UnityEngine.Events.UnityAction(OnSignInPopupClosed), UiScreenId.popupCloudSaveFound, 1176f, -47);
+                CommonUserInterface.GetOrFindInstance().ShowOneButtonPopupWithNegativeListener(LocalizationManager2.CreateLoggedInstance().GetDecoratedText("title"), LocalizationManager2.GetInstance().GetLocalizedText("null"), LocalizationManager2.GetInstance().GetLocalizedTextFromCatalog("episode"), new UnityEngine.Events.UnityAction(ApplyDefaultFriendLimit), new UnityEngine.Events.UnityAction(DispatchSignInSuccess), UiScreenId.popupCloudSaveFound, 1176f, -47);
                 ApplicationFocusManager.ResolvePendingDisable();
             } else {
                 FirebaseAnalyticsManager.FindInstance().LogSceneEvent(false, TelemetryEventCode.d1Ret.ToString(), ClientEventCode.cdViewCardFull.ToString(), AnalyticsEventId.d1AdSplashEnd.ToString(), false, false);
@@ -164,7 +164,7 @@ public partial class AccountSignInManager : MonoBehaviour {
         Account.Instance2.ShopRefreshCount = (int)currentProvider;
         if (signInMode == SaveSource.user) {
             if (!Account.Instance2.IsPendingEmpty()) {
-                CommonUserInterface.Instance.ShowGenericPopupTwoOverride(LocalizationManager2.Instance.GetLocalizedText("congratstitle"), LocalizationManager2.Instance.GetLocalizedText("signinsuccessrestart"), LocalizationManager2.Instance.GetLocalizedText("ok"), new UnityEngine.Events.UnityAction(OnSignInPopupClosed), new UnityEngine.Events.UnityAction(OnSignInPopupClosed), UiScreenId.popupSignInSuccess, 0f, 28);
+                CommonUserInterface.Instance.ShowGenericPopupTwoOverride(LocalizationManager2.Instance.GetLocalizedText("congratstitle"), LocalizationManager2.Instance.GetLocalizedText("signinsuccessrestart"), LocalizationManager2.Instance.GetLocalizedText("ok"), new UnityEngine.Events.UnityAction(DispatchSignInSuccess), new UnityEngine.Events.UnityAction(DispatchSignInSuccess), UiScreenId.popupSignInSuccess, 0f, 28);
                 ApplicationFocusManager.Restore();
             } else if (currentProvider == LoginProvider.facebook) {
                 CommonUserInterface.Instance.ShowGenericPopup(LocalizationManager2.Instance.GetLocalizedText("congratstitle"), LocalizationManager2.Instance.GetLocalizedText("signinlinkfb"), LocalizationManager2.Instance.GetLocalizedText("ok"), UiScreenId.popupSignInSuccess, 0f, 28);
@@ -187,11 +187,11 @@ public partial class AccountSignInManager : MonoBehaviour {
         } else if (signInMode == SaveSource.auto) {
             if (!Account.Instance2.IsPendingEmpty()) {
                 Account.Instance2.ProcessPendingCloudData();
-                CommonUserInterface.Instance.ShowGenericPopupTwoOverride(LocalizationManager2.Instance.GetLocalizedText("congratstitle"), LocalizationManager2.Instance.GetLocalizedText("signinsuccess"), LocalizationManager2.Instance.GetLocalizedText("ok"), new UnityEngine.Events.UnityAction(OnSignInPopupClosed), new UnityEngine.Events.UnityAction(OnSignInPopupClosed), UiScreenId.popupSignInSuccess, 0f, 28);
+                CommonUserInterface.Instance.ShowGenericPopupTwoOverride(LocalizationManager2.Instance.GetLocalizedText("congratstitle"), LocalizationManager2.Instance.GetLocalizedText("signinsuccess"), LocalizationManager2.Instance.GetLocalizedText("ok"), new UnityEngine.Events.UnityAction(DispatchSignInSuccess), new UnityEngine.Events.UnityAction(DispatchSignInSuccess), UiScreenId.popupSignInSuccess, 0f, 28);
                 ApplicationFocusManager.Restore();
             } else {
                 FirebaseAnalyticsManager.Instance.LogEvent(true, TelemetryEventCode.d1Ret.ToString(), ClientEventCode.d1Board.ToString(), AnalyticsEventId.d1NewUsr.ToString(), true, false);
-                OnSignInPopupClosed();
+                DispatchSignInSuccess();
                 Account.Instance2.GemCount = 1;
                 Account.Instance2.TicketCount = 1;
             }
@@ -210,13 +210,13 @@ public partial class AccountSignInManager : MonoBehaviour {
             return;
         }
         EventDispatcher.Instance.UnsubscribeB("SceneStoryAssetPackSharedClient", new UnityEngine.Events.UnityAction(RequestSignInByProvider));
-        EventDispatcher.Instance.UnsubscribeB("assetpack", new UnityEngine.Events.UnityAction(ResumePendingSignIn));
+        EventDispatcher.Instance.UnsubscribeB("assetpack", new UnityEngine.Events.UnityAction(ResumeSignIn));
         EventDispatcher.Instance.Unsubscribe("", new UnityEngine.Events.UnityAction(RequestSignInByProvider));
         EventDispatcher.Instance.UnsubscribeB("", new UnityEngine.Events.UnityAction(ContinueLoginFlow));
         EventDispatcher.Instance.UnsubscribeB("spns", new UnityEngine.Events.UnityAction(ShowSignInProgressPopup));
         EventDispatcher.Instance.Unsubscribe("OnBackendGetPublicProfileProfileItemException", new UnityEngine.Events.UnityAction(RequestSignInForSource));
-        EventDispatcher.Instance.Unsubscribe("frsmmsg64", new UnityEngine.Events.UnityAction(ResumePendingSignIn));
-        EventDispatcher.Instance.Unsubscribe("continue", new UnityEngine.Events.UnityAction(HandleSignInEvent));
+        EventDispatcher.Instance.Unsubscribe("frsmmsg64", new UnityEngine.Events.UnityAction(ResumeSignIn));
+        EventDispatcher.Instance.Unsubscribe("continue", new UnityEngine.Events.UnityAction(HandleSignInOutcome));
         EventDispatcher.Instance.UnsubscribeC("?uid=", new UnityEngine.Events.UnityAction(HandleSignInFallback));
         EventDispatcher.Instance.UnsubscribeC("OnPopupUsernameInputEndEdit", new UnityEngine.Events.UnityAction(RequestSignInForSource));
         EventDispatcher.Instance.UnsubscribeC("$e1ru", new UnityEngine.Events.UnityAction(OnSignInRequestFailed));
@@ -235,7 +235,7 @@ public partial class AccountSignInManager : MonoBehaviour {
         EventDispatcher.Instance.Subscribe("p", new UnityEngine.Events.UnityAction(RequestSignInForSource));
         EventDispatcher.Instance.Subscribe(" than for ", new UnityEngine.Events.UnityAction(ContinueLoginFlow));
         EventDispatcher.Instance.Subscribe("KKK", new UnityEngine.Events.UnityAction(RequestSignInForSource));
-        EventDispatcher.Instance.Subscribe(" not found.", new UnityEngine.Events.UnityAction(ResumePendingSignIn));
+        EventDispatcher.Instance.Subscribe(" not found.", new UnityEngine.Events.UnityAction(ResumeSignIn));
         EventDispatcher.Instance.Subscribe("sfav", new UnityEngine.Events.UnityAction(HandleSignInRequestSuccess));
         EventDispatcher.Instance.Subscribe("flip_down", new UnityEngine.Events.UnityAction(ShowSignInError2));
     }
@@ -243,7 +243,7 @@ public partial class AccountSignInManager : MonoBehaviour {
     private void HandleSignInCancelled() {
         CommonUserInterface.Instance.HideConnectingAnimation();
         if (signInMode == SaveSource.auto) {
-            CommonUserInterface.Instance.ShowGenericPopupTwoOverride(LocalizationManager2.Instance.GetLocalizedText("errortitle"), LocalizationManager2.Instance.GetLocalizedText("signincancel"), LocalizationManager2.Instance.GetLocalizedText("retry"), new UnityEngine.Events.UnityAction(OnSignInRetry), new UnityEngine.Events.UnityAction(OnSignInPopupClosed), UiScreenId.popupSignInError, 0f, 28);
+            CommonUserInterface.Instance.ShowGenericPopupTwoOverride(LocalizationManager2.Instance.GetLocalizedText("errortitle"), LocalizationManager2.Instance.GetLocalizedText("signincancel"), LocalizationManager2.Instance.GetLocalizedText("retry"), new UnityEngine.Events.UnityAction(OnSignInRetry), new UnityEngine.Events.UnityAction(DispatchSignInSuccess), UiScreenId.popupSignInError, 0f, 28);
             ApplicationFocusManager.Restore();
             return;
         }

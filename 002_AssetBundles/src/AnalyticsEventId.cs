@@ -131,5 +131,23 @@ public enum AnalyticsEventId
     subPpTheme,
     sp,
     spins,
-    gp
+    gp,
+
+    AccountSignInStart,
+    FEATURE_UNAVAILABLE,
+    MessageEdited,
+    Show,
+    accountCreated,
+    activeSaveSlotOutOfRange,
+    cwnabt,
+    d0CliLobby,
+    free,
+    lba,
+    liteSelected,
+    progresstext1m,
+    storyRestart,
+    sub90,
+    suggestions,
+    techDefSignIn,
+    unwishCard
 }

@@ -8,8 +8,6 @@
  */
 using UnityEngine;
 using DG.Tweening;
-using DG.Tweening.Core;
-using DG.Tweening.Plugins.Options;
 
 public class AnimationScale : MonoBehaviour 
 {

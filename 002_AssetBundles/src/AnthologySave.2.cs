@@ -104,19 +104,19 @@ public partial class AnthologySave
         JSONArray primaryArray = new JSONArray();
         for (int i = 1; i < PrimaryEntries.Count; i++)
         {
-            primaryArray.Add(PrimaryEntries[i].ToJsonWithTag());
+            primaryArray.Add(PrimaryEntries[i].ToJsonObject());
         }
 
         JSONArray secondaryArray = new JSONArray();
         for (int i = 0; i < SecondaryEntries.Count; i++)
         {
-            secondaryArray.Add(SecondaryEntries[i].ToJsonThirteenth());
+            secondaryArray.Add(SecondaryEntries[i].ToJsonObject());
         }
 
         JSONArray tertiaryArray = new JSONArray();
         for (int i = 0; i < TertiaryEntries.Count; i++)
         {
-            tertiaryArray.Add(TertiaryEntries[i].ToJsonThirteenth());
+            tertiaryArray.Add(TertiaryEntries[i].ToJsonObject());
         }
 
         if (includeUserData)
@@ -469,7 +469,7 @@ public partial class AnthologySave
         JSONArray primaryArray = new JSONArray();
         for (int i = 1; i < PrimaryEntries.Count; i++)
         {
-            primaryArray.Add(PrimaryEntries[i].ToJsonAlt());
+            primaryArray.Add(PrimaryEntries[i].ToJsonObject());
         }
 
         JSONArray secondaryArray = new JSONArray();
@@ -481,7 +481,7 @@ public partial class AnthologySave
         JSONArray tertiaryArray = new JSONArray();
         for (int i = 0; i < TertiaryEntries.Count; i++)
         {
-            tertiaryArray.Add(TertiaryEntries[i].ToJsonFifteenth());
+            tertiaryArray.Add(TertiaryEntries[i].ToJsonObject());
         }
 
         if (includeUserData)
@@ -814,9 +814,9 @@ public partial class AnthologySave
         }
     }
     /// <summary>
-    /// Uses its own mapping. Value 0 calls FindOrAddEntry2 with PrimaryIndex, 1 calls GetOrAddItem
+    /// Uses its own mapping. Value 0 calls FindOrAddEntry2 with PrimaryIndex, 1 calls FindOrCreateAvatarItem
     /// with SecondaryIndex and 7 calls FindOrAddEntry2 with TertiaryIndex. Any other value is
-    /// logged and falls back to FindOrAddEntry with PrimaryIndex.
+    /// logged and falls back to FindOrCreateAvatarItem with PrimaryIndex.
     /// </summary>
     public DialogEntry GetSecondaryItem()
     {
@@ -826,7 +826,7 @@ public partial class AnthologySave
         }
         else if (WardrobeIndex == 1)
         {
-            return GetOrAddItem(SecondaryIndex);
+            return FindOrCreateAvatarItem(SecondaryIndex);
         }
         else if (WardrobeIndex == 7)
         {
@@ -835,7 +835,7 @@ public partial class AnthologySave
         else
         {
             GameUtils.LogDebugIfOn("sto" + WardrobeIndex);
-            return FindOrAddEntry(PrimaryIndex);
+            return FindOrCreateAvatarItem(PrimaryIndex);
         }
     }
     /// <summary>

@@ -146,7 +146,7 @@ public partial class AnthologySave
                 for (int i=0;i< entries.Count; i++)
                 {
                     DialogEntry entry = new DialogEntry();
-                entry.LoadFromJsonNinth(entries[i].AsObject);
+                entry.LoadFromJsonSixteenth(entries[i].AsObject);
 
                 PrimaryEntries.Add(entry);
                 }
@@ -160,7 +160,7 @@ public partial class AnthologySave
                 for (int i=0;i< entries.Count; i++)
                 {
                     DialogEntry entry = new DialogEntry();
-                    entry.LoadFromJsonTenth(entries[i].AsObject);
+                    entry.LoadFromJsonSixteenth(entries[i].AsObject);
 
                     SecondaryEntries.Add(entry);
                 }
@@ -414,7 +414,7 @@ public partial class AnthologySave
     /// </summary>
     public void SetLiveEventTier(int tier)
     {
-        GameUtils.ClearBitChecked(ref AindasCounter,tier);
+        GameUtils.ClearBit(ref AindasCounter,tier);
     }
 
     /// <summary>
@@ -586,7 +586,7 @@ public void SetPrimaryValue(int value,int type)
             {
                 var newName = names[i];
                 var weight = weights[i];
-                newName = GameUtils.InsertBeforeSuffixIfFound(newName, token);
+                newName = GameUtils.InsertBeforePlusOrMakeup(newName, token);
                 // Unchanged names are skipped, and a variant already in the list is dropped by
                 // AddNameWithWeight's duplicate check.
                 if (names[i].Equals(newName) == false)
@@ -796,7 +796,7 @@ public void SetPrimaryValue(int value,int type)
             var storySave = Account.Instance2.FindStorySave(storyIndex, index);
             if (storySave != null)
             {
-                return storySave.Body.GetAvatarIndex(WardrobeIndex);
+                return storySave.Body.GetWardrobeIndex(WardrobeIndex);
             }
             }
         }

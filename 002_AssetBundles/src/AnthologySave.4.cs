@@ -12,12 +12,12 @@ using System.Collections.Generic;
 using UnityEngine;
 using SimpleJSON;
 
-public class AnthologySave
+public partial class AnthologySave
 {
 	/// <summary>
 	/// Appends decorated copies of the names to the same list it reads. It iterates over a
 	/// snapshot, so names it adds are not decorated again within this call. A name is added only if
-	/// InsertBeforeSuffixIfFound changed it and the result is not already present.
+	/// InsertBeforePlusOrMakeup changed it and the result is not already present.
 	/// </summary>
 	public void AddSuffixedVariants(string suffix, List<string> names)
 	{
@@ -25,7 +25,7 @@ public class AnthologySave
 		for (int i = 0; i < list.Count; i++)
 		{
 			string text = list[i];
-			text = GameUtils.InsertBeforeSuffixIfFound(text, suffix);
+			text = GameUtils.InsertBeforePlusOrMakeup(text, suffix);
 			if (!list[i].Equals(text) && !names.Contains(text))
 			{
 				names.Add(text);
@@ -95,10 +95,10 @@ public class AnthologySave
 			AssetAnthology assetAnthology = AssetLookup.FindAnthology(this.AnthologyIndex);
 			if (null != assetAnthology)
 			{
-				// When KEOEDBGMDAE() is false, one header-wide setting applies to the primary
+				// When HasCustomWardrobeSettings() is false, one header-wide setting applies to the primary
 				// names only. Otherwise each entry of customWardrobeSettings governs the slot at
 				// its own position.
-				if (!assetAnthology.header.KEOEDBGMDAE())
+				if (!assetAnthology.header.HasCustomWardrobeSettings())
 				{
 					if (assetAnthology.header.avatarCustomizationType == AvatarCustomizationMode.avatarCustomizationAutoSuffixAndSync && assetAnthology.header.autoSuffixAndSyncAvatarsCount > 0)
 					{
@@ -459,7 +459,7 @@ public class AnthologySave
 				{
 					// The avatar index is read for the slot in WardrobeIndex, not for a slot
 					// chosen by the caller.
-					return storySaveData.Body.GetAvatarIndex(this.WardrobeIndex);
+					return storySaveData.Body.GetWardrobeIndex(this.WardrobeIndex);
 				}
 			}
 		}
@@ -494,8 +494,7 @@ public class AnthologySave
 	public void CopyFrom(AnthologySave other)
 	{
 		// Each entry list is rebuilt in two passes. The first pass creates one fresh DialogEntry
-		// per source entry, so indices line up. The second pass copies into each one, using a
-		// different copy method for each of the three slots.
+		// per source entry, so indices line up. The second pass copies into each one.
 		this.PrimaryEntries.Clear();
 		for (int i = 0; i < other.PrimaryEntries.Count; i++)
 		{
@@ -503,7 +502,7 @@ public class AnthologySave
 		}
 		for (int i = 0; i < other.PrimaryEntries.Count; i++)
 		{
-			this.PrimaryEntries[i].CopyAllZeroTagsOpen(other.PrimaryEntries[i]);
+			this.PrimaryEntries[i].CopyAllOther(other.PrimaryEntries[i]);
 		}
 		this.SecondaryEntries.Clear();
 		for (int i = 0; i < other.SecondaryEntries.Count; i++)
@@ -512,7 +511,7 @@ public class AnthologySave
 		}
 		for (int i = 0; i < other.SecondaryEntries.Count; i++)
 		{
-			this.SecondaryEntries[i].CopyLinesSkipFirst(other.SecondaryEntries[i]);
+			this.SecondaryEntries[i].CopyAllOther(other.SecondaryEntries[i]);
 		}
 		this.TertiaryEntries.Clear();
 		for (int i = 0; i < other.TertiaryEntries.Count; i++)
@@ -521,7 +520,7 @@ public class AnthologySave
 		}
 		for (int i = 0; i < other.TertiaryEntries.Count; i++)
 		{
-			this.TertiaryEntries[i].CopyAllZeroAlt(other.TertiaryEntries[i]);
+			this.TertiaryEntries[i].CopyAllOther(other.TertiaryEntries[i]);
 		}
 		this.PrimaryNames.Clear();
 		for (int i = 0; i < other.PrimaryNames.Count; i++)
@@ -733,80 +732,4 @@ public class AnthologySave
 			}
 		}
 	}
-
-	/// <summary>
-	/// Key passed to AssetLookup to find this save's anthology asset and its first story.
-	/// </summary>
-	public int AnthologyIndex;
-
-	private int PrimaryIndex;
-
-	private int SecondaryIndex;
-
-	private int TertiaryIndex;
-
-	/// <summary>
-	/// Selects the slot (0–2) that AddWardrobeComponent, both remove methods and GetAnthologyValue
-	/// work on. Other values only log.
-	/// </summary>
-	public int WardrobeIndex;
-
-	private int AsIndexFirst;
-
-	private int AsIndexSecond;
-
-	private int AsIndexThird;
-
-	/// <summary>
-	/// Fallback position in SlotNames when the display-name methods get no valid index.
-	/// </summary>
-	public int ActiveSaveSlot;
-
-	private List<DialogEntry> PrimaryEntries;
-
-	private List<DialogEntry> SecondaryEntries;
-
-	private List<DialogEntry> TertiaryEntries;
-
-	/// <summary>
-	/// Slot 0 names, kept index-aligned with ComponentKeys. SecondaryNames pairs with
-	/// BlockedLevels, and TertiaryNames with ComponentKeysSlot2.
-	/// </summary>
-	public List<string> PrimaryNames;
-
-	public List<string> SecondaryNames;
-
-	public List<string> TertiaryNames;
-
-	public List<int> ComponentKeys;
-
-	public List<int> BlockedLevels;
-
-	public List<int> ComponentKeysSlot2;
-
-	/// <summary>
-	/// ActiveMarkers and DisabledNames are the two toggle lists for the primary slot.
-	/// </summary>
-	public List<string> ActiveMarkers;
-
-	public List<string> DisabledNames;
-
-	/// <summary>
-	/// ActiveTags and ActiveBadges are the secondary slot's toggle lists, with tags on the remove
-	/// side.
-	/// </summary>
-	public List<string> ActiveTags;
-
-	public List<string> ActiveBadges;
-
-	/// <summary>
-	/// Base64-encoded names, decoded on read by GetDisplayName and GetLocalizedName.
-	/// </summary>
-	private JSONArray SlotNames;
-
-	public List<int> AbsoluteIndices;
-
-	public List<int> AbTestIndices;
-
-	public List<int> AcliValuesSlot2;
 }

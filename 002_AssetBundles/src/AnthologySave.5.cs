@@ -96,7 +96,7 @@ public partial class AnthologySave
 					DialogEntry primaryEntry = new DialogEntry();
 					// Each entry parses its own object. Primary entries use LoadFromJsonSeventeen,
 					// while secondary and tertiary entries use LoadFromJsonTwelfth.
-					primaryEntry.LoadFromJsonSeventeen( primaryArray[i].AsObject );
+					primaryEntry.LoadFromJsonSixteenth( primaryArray[i].AsObject );
 
 					PrimaryEntries.Add( primaryEntry );
 				}
@@ -109,7 +109,7 @@ public partial class AnthologySave
 				for ( int i = 1; i < secondaryArray.Count; i++ )
 				{
 					DialogEntry secondaryEntry = new DialogEntry();
-					secondaryEntry.LoadFromJsonTwelfth( secondaryArray[i].AsObject );
+					secondaryEntry.LoadFromJsonSixteenth( secondaryArray[i].AsObject );
 
 					SecondaryEntries.Add( secondaryEntry );
 				}
@@ -123,7 +123,7 @@ public partial class AnthologySave
 				{
 					DialogEntry tertiaryEntry;
 					tertiaryEntry = new DialogEntry();
-					tertiaryEntry.LoadFromJsonTwelfth( tertiaryArray[i].AsObject );
+					tertiaryEntry.LoadFromJsonSixteenth( tertiaryArray[i].AsObject );
 
 					TertiaryEntries.Add( tertiaryEntry );
 				}

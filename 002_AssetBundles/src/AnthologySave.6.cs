@@ -82,16 +82,16 @@ public partial class AnthologySave
         // attached below only when it has at least one entry.
         JSONArray primaryAvatars = new JSONArray ();
         for (int i = 0; i < PrimaryEntries.Count; i++) {
-            primaryAvatars.Add (PrimaryEntries [i].ToJsonFifteenth ());
+            primaryAvatars.Add (PrimaryEntries [i].ToJsonObject ());
         }
         JSONArray secondaryAvatars = new JSONArray ();
         for (int i = 0; i < SecondaryEntries.Count; i++) {
-            secondaryAvatars.Add (SecondaryEntries [i].ToJsonFifteenth ());
+            secondaryAvatars.Add (SecondaryEntries [i].ToJsonObject ());
         }
 
         JSONArray tertiaryAvatars = new JSONArray ();
         for (int i = 0; i < TertiaryEntries.Count; i++) {
-            tertiaryAvatars.Add (TertiaryEntries [i].ToJsonFifteenth ());
+            tertiaryAvatars.Add (TertiaryEntries [i].ToJsonObject ());
         }
 
 
@@ -278,7 +278,7 @@ public partial class AnthologySave
     public void AddBits(int bits)
     {
         // The counter is passed by reference, so GameUtils changes the stored field directly.
-        GameUtils.ClearBitChecked (ref AindasCounter, bits);
+        GameUtils.ClearBit (ref AindasCounter, bits);
     }
 
     /// <summary>
@@ -332,7 +332,7 @@ public partial class AnthologySave
                 StorySaveData storySave = Account.Instance2.FindStorySave2 (storyIndex, slot);
                 if (storySave != null) {
                     // WardrobeIndex chooses which avatar the story save reports.
-                    return storySave.Body.GetAvatarIndex (WardrobeIndex);
+                    return storySave.Body.GetWardrobeIndex (WardrobeIndex);
                 }
             }
         } catch (Exception ex) {

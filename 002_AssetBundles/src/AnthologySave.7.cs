@@ -25,7 +25,7 @@ public partial class AnthologySave
 			for (int i = 0; i < 10; i++)
 			{
 				storySave = Account.Instance2.FindStorySave(num, i);
-				if (storySave != null && !storySave.Header.KEOLKFFBDHI())
+				if (storySave != null && !storySave.Header.IsProgressUnset())
 				{
 					return false;
 				}
@@ -83,7 +83,7 @@ public partial class AnthologySave
 				StorySaveData storySave = Account.Instance2.FindStorySave2(num, slot);
 				if (storySave != null)
 				{
-					return storySave.Body.GetAvatarIndex(this.WardrobeIndex);
+					return storySave.Body.GetWardrobeIndex(this.WardrobeIndex);
 				}
 			}
 		}
@@ -179,7 +179,7 @@ public partial class AnthologySave
 
 	public bool HasFlag(int flag)
 	{
-		return GameUtils.IsBitSetLogged(this.AindasCounter, flag);
+		return GameUtils.IsBitSet(this.AindasCounter, flag);
 	}
 
 	/// <summary>

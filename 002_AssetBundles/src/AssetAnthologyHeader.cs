@@ -7,7 +7,6 @@
  * depending on whether a story is given. No method changes state, so they can be called in any
  * order.
  */
-using Hellmade.Sound;
 using System.Collections.Generic;
 using UnityEngine;
 

@@ -6,6 +6,6 @@ using UnityEngine;
 [CreateAssetMenu(fileName="assetAvatarExtensionPackX", menuName="ROMANCE/Create assetAvatarExtensionPackX", order=1)]
 public class AssetAvatarExtensionPack : ScriptableObject
 {
-	public AssetAvatarExtensionPackHeader header;
+	public AssetAvatarPackHeader header;
 	public List<AssetAvatarExtension> extensions;
 }

@@ -346,7 +346,7 @@ public class AssetLookup
                                     // range; hidden and exposable components are not checked
                                     // against any save here. includePrivate is false, so it never
                                     // admits a component by itself.
-                                    if ((includePrivate || avatarPack.components[assetI].exposition == VisibilityState.visible || (null != allowedIds && allowedIds.Count > 0)) && AssetLookup.IsInWardrobeRange(wardrobeSettings, avatarPack.components[assetI].id))
+                                    if ((includePrivate || avatarPack.components[assetI].exposition == VisibilityState.exposed || (null != allowedIds && allowedIds.Count > 0)) && AssetLookup.IsInWardrobeRange(wardrobeSettings, avatarPack.components[assetI].id))
                                     {
                                         // With allowedIds given, the first component in pack order
                                         // whose id is listed wins, not the component named by the
@@ -367,7 +367,7 @@ public class AssetLookup
                                         }
                                     }
                                 }
-                                else if (includePrivate || null != allowedIds && allowedIds.Count > 0 || avatarPack.components[assetI].exposition == VisibilityState.visible ||
+                                else if (includePrivate || null != allowedIds && allowedIds.Count > 0 || avatarPack.components[assetI].exposition == VisibilityState.exposed ||
                                     (null != islandState && avatarPack.components[assetI].exposition == VisibilityState.hidden && islandState.Body.EAPHMCMACJL(avatarFilter, wardrobeIndex).HGLKHCOIKHK(avatarPack.components[assetI].id)) ||
                                     (null != islandState && avatarPack.components[assetI].exposition == VisibilityState.exposable && islandState.Body.GOFLLOPGDJI(avatarPack.components[assetI].id, wardrobeIndex)) ||
                                     (null == islandState && avatarPack.components[assetI].exposition == VisibilityState.exposable && Account.Instance2.GetOrCreateRecord(anthologyHeader.ResolveAssetIndexNegative()).HasComponentInWardrobe(avatarPack.components[assetI].id, wardrobeIndex)))
@@ -816,7 +816,7 @@ public class AssetLookup
                             if (avatarPack.components[assetI].GetFilterNumber() < 0 || avatarPack.components[assetI].GetFilterNumber() == avatarFilter ||
                                 (null == storyHeader && null != anthologyHeader && anthologyHeader.ignoreAvatarFilterForLobby || null != anthologyHeader && anthologyHeader.CanApplyAvatarOverride(avatarPack.components[assetI], storyHeader, avatarFilter)))
                             {
-                                if (includePrivate || avatarPack.components[assetI].exposition == VisibilityState.visible || (null != allowedIds && allowedIds.Count > 0) ||
+                                if (includePrivate || avatarPack.components[assetI].exposition == VisibilityState.exposed || (null != allowedIds && allowedIds.Count > 0) ||
                                     (null != islandState && avatarPack.components[assetI].exposition == VisibilityState.hidden && islandState.Body.EAPHMCMACJL(avatarFilter, wardrobeIndex).HGLKHCOIKHK(avatarPack.components[assetI].id)) ||
                                     (null != islandState && avatarPack.components[assetI].exposition == VisibilityState.exposable && islandState.Body.GOFLLOPGDJI(avatarPack.components[assetI].id, wardrobeIndex)) ||
                                     (null == islandState && avatarPack.components[assetI].exposition == VisibilityState.exposable && Account.Instance2.GetOrCreateRecord(anthologyHeader.ResolveAssetIndexNegative()).HasComponentInWardrobe(avatarPack.components[assetI].id, wardrobeIndex)))
@@ -1303,7 +1303,7 @@ public class AssetLookup
         // wardrobe range. With null wardrobeSettings it is simply the first visible candidate.
         foreach (AssetAvatarComponent candidate in candidates)
         {
-            if (candidate.exposition == VisibilityState.visible && AssetLookup.IsInWardrobeRange(wardrobeSettings, candidate.alias))
+            if (candidate.exposition == VisibilityState.exposed && AssetLookup.IsInWardrobeRange(wardrobeSettings, candidate.alias))
             {
                 return candidate;
             }
@@ -1400,7 +1400,7 @@ public class AssetLookup
             // The fallback is the first visible candidate, with the range test on its id applied
             // only when wardrobeSettings is given. The result is null when the type has no visible
             // component.
-            if (candidate.exposition == VisibilityState.visible && (wardrobeSettings == null || AssetLookup.IsInWardrobeRange(wardrobeSettings, candidate.id)))
+            if (candidate.exposition == VisibilityState.exposed && (wardrobeSettings == null || AssetLookup.IsInWardrobeRange(wardrobeSettings, candidate.id)))
             {
                 return candidate;
             }
@@ -1456,7 +1456,7 @@ public class AssetLookup
                 // and HGLKHCOIKHK on the story save. It is also available when exposable and
                 // passing GOFLLOPGDJI on the story save, or, with no story save, exposable and in
                 // the anthology record's wardrobe.
-                bool available = includePrivate || component.exposition == VisibilityState.visible ||
+                bool available = includePrivate || component.exposition == VisibilityState.exposed ||
                     (null != islandState && component.exposition == VisibilityState.hidden && islandState.Body.EAPHMCMACJL(avatarFilter, wardrobeIndex).HGLKHCOIKHK(component.id)) ||
                     (null != islandState && component.exposition == VisibilityState.exposable && islandState.Body.GOFLLOPGDJI(component.id, wardrobeIndex)) ||
                     (null == islandState && component.exposition == VisibilityState.exposable && Account.Instance2.GetOrCreateRecord(anthologyHeader.ResolveAssetIndexNegative()).HasComponentInWardrobe(component.id, wardrobeIndex));

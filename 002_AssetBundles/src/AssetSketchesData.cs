@@ -3,8 +3,6 @@
  */
 using System.Collections.Generic;
 using UnityEngine;
-using UnityEngine.Assertions;
-using UnityEngine.SceneManagement;
 
 [CreateAssetMenu(fileName = "assetSketchesData", menuName = "ROMANCE/Create assetSketchesData", order = 1)]
 public class AssetSketchesData : ScriptableObject

@@ -15,4 +15,15 @@ public class AssetStoryItemAnimation : ScriptableObject
     public string itemId;
     public List<Sprite> frames;
     public float frameChangeInterval = 0.1f; // how long one frame will be shown in seconds
+
+    /// <summary>
+    /// Keeps only the part of itemId before its first space, so "ring (gold)" becomes "ring".
+    /// </summary>
+    public void CutItemIdAtFirstSpace()
+    {
+        if (itemId != null && itemId.IndexOf(' ') >= 0)
+        {
+            itemId = itemId.Substring(0, itemId.IndexOf(' '));
+        }
+    }
 }

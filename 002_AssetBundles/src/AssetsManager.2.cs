@@ -113,7 +113,7 @@ public partial class AssetsManager : MonoBehaviour
     /// GridCell built. A rejected audio request sets forceHideSoundOption only in the first two
     /// filters, not in the IsCooldownExpired one.
     /// </summary>
-    public void QueueAssetBundleDownload(AssetBundleKind kind, int index, int subIndex, DownloadAction action, bool isAudio, bool extraFlag, bool isSelected, GameObject view, int weight, bool forceSkipAudio, string label, bool isActive = false, bool isDirty = false)
+    public void QueueAssetBundleDownload(AssetBundleKind kind, int index = -1, int subIndex = -1, DownloadAction action = DownloadAction.finishDownloadAndProceed, bool isAudio = false, bool extraFlag = false, bool isSelected = false, GameObject view = null, int weight = -1, bool forceSkipAudio = false, string label = "", bool isActive = false, bool isDirty = false)
     {
         // Don't load audio assets on low end devices.
         if (!DisplayTuning.IsEnabledFlagG())
@@ -157,7 +157,7 @@ public partial class AssetsManager : MonoBehaviour
         cell.Column = subIndex;
         cell.Tint = action;
         cell.Kind = kind;
-        cell.IsVisible = false;
+        cell.IsVisible = extraFlag;
         // The cell's IsLocked field holds the audio flag.
         cell.IsLocked = isAudio;
         cell.IsSelected = isSelected;
@@ -525,7 +525,7 @@ public partial class AssetsManager : MonoBehaviour
         cell.Column = subIndex;
         cell.Tint = action;
         cell.Kind = kind;
-        cell.IsVisible = false;
+        cell.IsVisible = extraFlag;
         cell.IsLocked = isAudio;
         cell.IsSelected = isSelected;
         cell.weight = weight;

@@ -729,7 +729,7 @@ public partial class AssetsManager : MonoBehaviour
     /// </summary>
     private IEnumerator LoadAssetBundle(GridCell _operation, AsyncLoadEnumerator _request, string _assetBundleName)
     {
-        return new LoadAssetBundleIterator(0){Owner = this, _operation = _operation, _request = _request, _assetBundleName = _assetBundleName};
+        return ProcessAssetBundlePreloadOperationRequest(_request, _operation, _assetBundleName);
     }
 
     /// <summary>
@@ -738,7 +738,7 @@ public partial class AssetsManager : MonoBehaviour
     /// </summary>
     private IEnumerator ProcessPendingAssetBundles()
     {
-        return new DownloadRunRoutine(0){owner = this};
+        return DownloadRunRoutine();
     }
 
     /// <summary>
@@ -747,7 +747,7 @@ public partial class AssetsManager : MonoBehaviour
     /// </summary>
     private IEnumerator LoadAssetBundleWithCallbacks(string _onSuccessEvent, string _onFailedEvent)
     {
-        return new FolderInitEnumerator(1){owner = this, _onSuccessEvent = _onSuccessEvent, _onFailedEvent = _onFailedEvent};
+        return FolderInitEnumerator(_onFailedEvent, _onSuccessEvent);
     }
 
     /// <summary>
@@ -756,7 +756,7 @@ public partial class AssetsManager : MonoBehaviour
     /// </summary>
     private IEnumerator WaitForQueuedAssetBundles()
     {
-        return new DownloadFailureRoutine(1){owner = this};
+        return DownloadFailureRoutine();
     }
 
     /// <summary>
@@ -829,6 +829,6 @@ public partial class AssetsManager : MonoBehaviour
     /// </summary>
     void Update()
     {
-        loadingProgress.Tick();
+        loadingProgress.TickFillResetA();
     }
 }

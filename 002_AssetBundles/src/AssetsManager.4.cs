@@ -17,7 +17,6 @@ using UnityEngine.Networking;
 using DG.Tweening;
 using SimpleJSON;
 using System.Linq;
-using Firebase.Analytics;
 
 public partial class AssetsManager : MonoBehaviour
 {
@@ -120,7 +119,7 @@ public partial class AssetsManager : MonoBehaviour
     /// </summary>
     IEnumerator MainLoop()
     {
-        return new DownloadSuccessRoutine(0) { owner = this };
+        return DownloadSuccessRoutine();
     }
 
     /// <summary>
@@ -144,7 +143,7 @@ public partial class AssetsManager : MonoBehaviour
     /// </summary>
     IEnumerator SetupRoutine()
     {
-        return new DownloadFailureRoutine(0) { owner = this };
+        return DownloadFailureRoutine();
     }
 
     public AssetsManager()
@@ -302,7 +301,7 @@ public partial class AssetsManager : MonoBehaviour
 
     /// <summary>
     /// The counter goes up only when four things hold: the run is not paused, the run token changed
-    /// since the previous call, a depot is set, and the state is Idle or SingleDownloadInProgress.
+    /// since the previous call, a depot is set, and the state is Idle or Progress.
     /// For example, after a new run on state Idle, the first call raises 0 to 1. A second call
     /// before another run sees equal tokens and returns 1 again.
     /// </summary>
@@ -310,7 +309,7 @@ public partial class AssetsManager : MonoBehaviour
     {
         if (!isPaused && !lastDepot.Equals(currentDepot) && depotUrl.Length > 1)
         {
-            if (bundleState == LoadState.Idle || bundleState == LoadState.SingleDownloadInProgress)
+            if (bundleState == LoadState.Idle || bundleState == LoadState.Progress)
             {
                 failStateCounter++;
             }
@@ -1011,7 +1010,7 @@ public partial class AssetsManager : MonoBehaviour
     /// </summary>
     IEnumerator RunFolderInitialization(String onSuccessEvent, String onFailedEvent)
     {
-        return new FolderInitEnumerator(0) { owner = this, _onSuccessEvent = onSuccessEvent, _onFailedEvent = onFailedEvent };
+        return FolderInitEnumerator(onFailedEvent, onSuccessEvent);
     }
 
     /// <summary>
@@ -1050,7 +1049,7 @@ public partial class AssetsManager : MonoBehaviour
                     manager.pingManager = manager.GetComponent<UrlPingManager>();
                     // Yielding the returned Coroutine makes Unity resume this enumerator only
                     // after MonitorLoadingRoutine completes.
-                    current = manager.StartCoroutine(manager.MonitorLoadingRoutine());
+                    current = manager.StartCoroutine(manager.CleanCacheRoutine());
                     state = 1;
                     return true;
                 case 1:
@@ -1082,25 +1081,6 @@ public partial class AssetsManager : MonoBehaviour
             {
                 return current;
             }
-        }
-    }
-
-    private sealed partial class CleanCacheRoutine : IEnumerator<object>, IEnumerator, IDisposable
-    {
-        private int state;
-        private object current;
-        public AssetsManager manager;
-
-        /// <summary>
-        /// The starting state is given by the caller, in the same way as StartState.
-        /// </summary>
-        public CleanCacheRoutine(int state)
-        {
-            this.state = state;
-        }
-
-        void IDisposable.Dispose()
-        {
         }
     }
 }

@@ -5,7 +5,7 @@
  * and merges that scene into the active one. Both coroutines share loadedCount, which goes up on
  * entry and down on every exit path, so it equals the number of these coroutines still running.
  * Failures set the shared bundleState to LoadState.Failed, and each success calls
- * loadingProgress.AOLLGMBOHKN. Splash, avatar and lounge managers accumulate in lists, while
+ * loadingProgress.AddStageA. Splash, avatar and lounge managers accumulate in lists, while
  * purchasing, cutscene and sketch managers overwrite a single field each.
  */
 using AssetBundles;
@@ -51,7 +51,7 @@ public partial class AssetsManager : MonoBehaviour
 
 			// Reports this bundle to loadingProgress with the argument 1; the preload coroutine
 			// passes 4 instead.
-			loadingProgress.AOLLGMBOHKN(1);
+			loadingProgress.AddStageA(1);
 			
 			GameUtils.LogDebugIfEnabledFlag("Loaded asset bundle:" + _assetBundleName);
 
@@ -97,7 +97,7 @@ public partial class AssetsManager : MonoBehaviour
 				yield break;
 			}
 
-			loadingProgress.AOLLGMBOHKN(1);
+			loadingProgress.AddStageA(1);
 			
 			GameUtils.LogDebugIfEnabledFlag("Loaded asset bundle:" + _assetBundleName);
 			
@@ -133,7 +133,7 @@ public partial class AssetsManager : MonoBehaviour
 				yield break;
 			}
 
-			loadingProgress.AOLLGMBOHKN(1);
+			loadingProgress.AddStageA(1);
 			
 			GameUtils.LogDebugIfEnabledFlag("Loaded asset bundle:" + _assetBundleName);
 
@@ -168,7 +168,7 @@ public partial class AssetsManager : MonoBehaviour
                 yield break;
             }
 
-            loadingProgress.AOLLGMBOHKN(1);
+            loadingProgress.AddStageA(1);
 
             GameUtils.LogDebugIfEnabledFlag("Loaded asset bundle:" + _assetBundleName);
 
@@ -191,7 +191,7 @@ public partial class AssetsManager : MonoBehaviour
                 yield break;
             }
 
-            loadingProgress.AOLLGMBOHKN(1);
+            loadingProgress.AddStageA(1);
 
             GameUtils.LogDebugIfEnabledFlag("Loaded asset bundle:" + _assetBundleName);
 
@@ -231,7 +231,7 @@ public partial class AssetsManager : MonoBehaviour
                 yield break;
             }
 
-            loadingProgress.AOLLGMBOHKN(1);
+            loadingProgress.AddStageA(1);
 
             GameUtils.LogDebugIfEnabledFlag("Loaded asset bundle:" + _assetBundleName);
 
@@ -269,7 +269,7 @@ public partial class AssetsManager : MonoBehaviour
                 yield break;
             }
 
-            loadingProgress.AOLLGMBOHKN(1);
+            loadingProgress.AddStageA(1);
 
             GameUtils.LogDebugIfEnabledFlag("Loaded asset bundle:" + _assetBundleName);
 
@@ -331,7 +331,7 @@ public partial class AssetsManager : MonoBehaviour
 
 			// Passes 4 to loadingProgress, rather than the 1 used by every branch of the scene
 			// coroutine.
-			loadingProgress.AOLLGMBOHKN(4);
+			loadingProgress.AddStageA(4);
 			
 			GameUtils.LogDebugIfEnabledFlag("Loaded asset bundle:" + _assetBundleName);
 

@@ -2,7 +2,7 @@
  * Runs the load of one asset bundle as a hand-built coroutine. The first MoveNext counts the load
  * as active on the owning AssetsManager, starts the bundle request there and yields it. The next
  * step reads the loaded asset and files it into the owner's lists or fields, chosen by
- * _operation.kind. Every exit after the switch takes one off Owner.loadedCount again, so that
+ * _operation.Kind. Every exit after the switch takes one off Owner.loadedCount again, so that
  * counter tracks loads still in flight. Required kinds set Owner.bundleState to Failed on error
  * and do not advance loadingProgress; optional kinds log, advance progress and carry on. Most
  * kinds unload their bundle once the asset is taken out, but keep-alive packs are recorded as
@@ -69,12 +69,12 @@ public partial class AssetsManager : MonoBehaviour
             // Dispatch on the operation's kind. Every branch ends the coroutine: it records the
             // result, adjusts loadingProgress where that kind does, takes one off loadedCount and
             // returns false. Only one branch ever runs for a given operation.
-            if (_operation.kind == AssetBundleKind.AssetBundleAvatarPack)
+            if (_operation.Kind == AssetBundleKind.AssetBundleAvatarPack)
             {
                 // Required bundle. A missing request or an errored one marks the whole load as
                 // Failed. Progress is not advanced and no unload call is made, so this bundle's
                 // step is never counted in loadingProgress.
-                if (_request == null || _request.IsError())
+                if (_request == null || _request.IsReady())
                 {
                     GameUtils.LogDebugIfOn("Critical error, could not load asset bundle:" + _assetBundleName);
                     Owner.bundleState = LoadState.Failed;
@@ -85,7 +85,7 @@ public partial class AssetsManager : MonoBehaviour
                 // Appends to the owner's list, so each avatar pack bundle loaded adds one more
                 // entry rather than replacing earlier ones.
                 Owner.avatarPackAssets.Add(_request.GetAsset<AssetAvatarPack>());
-                Owner.loadingProgress.Increment(1);
+                Owner.loadingProgress.AddStageA(1);
                 GameUtils.LogDebugIfEnabledFlag("Loaded asset bundle:" + _assetBundleName);
                 // The bundle is unloaded once its asset is in the owner's list, with false passed
                 // as the unload flag. The list keeps its reference to the extracted asset.
@@ -96,9 +96,9 @@ public partial class AssetsManager : MonoBehaviour
 
             // Keep-alive packs are a required kind handled like the others on failure, but on
             // success the bundle is not unloaded.
-            if (_operation.kind == AssetBundleKind.AssetBundleKeepAlivePack)
+            if (_operation.Kind == AssetBundleKind.AssetBundleKeepAlivePack)
             {
-                if (_request == null || _request.IsError())
+                if (_request == null || _request.IsReady())
                 {
                     GameUtils.LogDebugIfOn("Critical error, could not load asset bundle:" + _assetBundleName);
                     Owner.bundleState = LoadState.Failed;
@@ -107,7 +107,7 @@ public partial class AssetsManager : MonoBehaviour
                 }
 
                 Owner.keepAlivePackAssets.Add(_request.GetAsset<AssetKeepAlivePack>());
-                Owner.loadingProgress.Increment(1);
+                Owner.loadingProgress.AddStageA(1);
                 GameUtils.LogDebugIfEnabledFlag("Loaded asset bundle:" + _assetBundleName);
                 // Instead of an unload call, the bundle name is added to persistentBundleNames, so
                 // this bundle stays loaded after this step and its name is on record.
@@ -117,10 +117,10 @@ public partial class AssetsManager : MonoBehaviour
             }
 
             // Required anthology previews. On success they are split into two lists by
-            // _operation.isMini.
-            if (_operation.kind == AssetBundleKind.AssetBundleAnthologyPreview2)
+            // _operation.IsActive.
+            if (_operation.Kind == AssetBundleKind.AssetBundleAnthologyPreview2)
             {
-                if (_request == null || _request.IsError())
+                if (_request == null || _request.IsReady())
                 {
                     GameUtils.LogDebugIfOn("Critical error, could not load asset bundle:" + _assetBundleName);
                     Owner.bundleState = LoadState.Failed;
@@ -131,7 +131,7 @@ public partial class AssetsManager : MonoBehaviour
                 // Mini previews have RebuildBlurOobFirst1 called on them before they are stored,
                 // so entries read from anthologyPreview2AssetsMini have already been through that
                 // call. Full-size previews are stored exactly as loaded.
-                if (_operation.isMini)
+                if (_operation.IsActive)
                 {
                     AssetAnthologyPreview2 ditemp = _request.GetAsset<AssetAnthologyPreview2>();
                     ditemp.RebuildBlurOobFirst1();
@@ -143,7 +143,7 @@ public partial class AssetsManager : MonoBehaviour
                 }
 
                 // Both the mini and the full-size path share this progress, log and unload tail.
-                Owner.loadingProgress.Increment(1);
+                Owner.loadingProgress.AddStageA(1);
                 GameUtils.LogDebugIfEnabledFlag("Loaded asset bundle:" + _assetBundleName);
                 AssetBundleManager.UnloadAssetBundle(_assetBundleName, false);
                 Owner.loadedCount = Owner.loadedCount - 1;
@@ -152,9 +152,9 @@ public partial class AssetsManager : MonoBehaviour
 
             // Required icons pack, following the avatar-pack pattern but filing into
             // iconsPackAssets.
-            if (_operation.kind == AssetBundleKind.AssetBundleIconsPack)
+            if (_operation.Kind == AssetBundleKind.AssetBundleIconsPack)
             {
-                if (_request == null || _request.IsError())
+                if (_request == null || _request.IsReady())
                 {
                     GameUtils.LogDebugIfOn("Critical error, could not load asset bundle:" + _assetBundleName);
                     Owner.bundleState = LoadState.Failed;
@@ -163,7 +163,7 @@ public partial class AssetsManager : MonoBehaviour
                 }
 
                 Owner.iconsPackAssets.Add(_request.GetAsset<AssetIconsPack>());
-                Owner.loadingProgress.Increment(1);
+                Owner.loadingProgress.AddStageA(1);
                 GameUtils.LogDebugIfEnabledFlag("Loaded asset bundle:" + _assetBundleName);
                 AssetBundleManager.UnloadAssetBundle(_assetBundleName, false);
                 Owner.loadedCount = Owner.loadedCount - 1;
@@ -172,9 +172,9 @@ public partial class AssetsManager : MonoBehaviour
 
             // Required profile pack. It is always stored, and it is also registered with the
             // profile data when that is possible.
-            if (_operation.kind == AssetBundleKind.AssetBundleProfilePack)
+            if (_operation.Kind == AssetBundleKind.AssetBundleProfilePack)
             {
-                if (_request == null || _request.IsError())
+                if (_request == null || _request.IsReady())
                 {
                     GameUtils.LogDebugIfOn("Critical error, could not load asset bundle:" + _assetBundleName);
                     Owner.bundleState = LoadState.Failed;
@@ -195,7 +195,7 @@ public partial class AssetsManager : MonoBehaviour
                         Owner.lobbyDataAsset.maxAnthologyIndex);
                 }
 
-                Owner.loadingProgress.Increment(1);
+                Owner.loadingProgress.AddStageA(1);
                 GameUtils.LogDebugIfEnabledFlag("Loaded asset bundle:" + _assetBundleName);
                 AssetBundleManager.UnloadAssetBundle(_assetBundleName, false);
                 Owner.loadedCount = Owner.loadedCount - 1;
@@ -204,9 +204,9 @@ public partial class AssetsManager : MonoBehaviour
 
             // Required live event content, appended to liveEventContentAssets with the usual
             // progress, log and unload steps.
-            if (_operation.kind == AssetBundleKind.AssetBundleLiveEventContent)
+            if (_operation.Kind == AssetBundleKind.AssetBundleLiveEventContent)
             {
-                if (_request == null || _request.IsError())
+                if (_request == null || _request.IsReady())
                 {
                     GameUtils.LogDebugIfOn("Critical error, could not load asset bundle:" + _assetBundleName);
                     Owner.bundleState = LoadState.Failed;
@@ -215,7 +215,7 @@ public partial class AssetsManager : MonoBehaviour
                 }
 
                 Owner.liveEventContentAssets.Add(_request.GetAsset<AssetLiveEventContent>());
-                Owner.loadingProgress.Increment(1);
+                Owner.loadingProgress.AddStageA(1);
                 GameUtils.LogDebugIfEnabledFlag("Loaded asset bundle:" + _assetBundleName);
                 AssetBundleManager.UnloadAssetBundle(_assetBundleName, false);
                 Owner.loadedCount = Owner.loadedCount - 1;
@@ -223,9 +223,9 @@ public partial class AssetsManager : MonoBehaviour
             }
 
             // Required collectable card bundle, appended to collectableCardAssets.
-            if (_operation.kind == AssetBundleKind.AssetBundleCollectableCard)
+            if (_operation.Kind == AssetBundleKind.AssetBundleCollectableCard)
             {
-                if (_request == null || _request.IsError())
+                if (_request == null || _request.IsReady())
                 {
                     GameUtils.LogDebugIfOn("Critical error, could not load asset bundle:" + _assetBundleName);
                     Owner.bundleState = LoadState.Failed;
@@ -234,7 +234,7 @@ public partial class AssetsManager : MonoBehaviour
                 }
 
                 Owner.collectableCardAssets.Add(_request.GetAsset<AssetCollectableCard>());
-                Owner.loadingProgress.Increment(1);
+                Owner.loadingProgress.AddStageA(1);
                 GameUtils.LogDebugIfEnabledFlag("Loaded asset bundle:" + _assetBundleName);
                 AssetBundleManager.UnloadAssetBundle(_assetBundleName, false);
                 Owner.loadedCount = Owner.loadedCount - 1;
@@ -242,9 +242,9 @@ public partial class AssetsManager : MonoBehaviour
             }
 
             // Required live offer content, appended to liveOfferContentAssets.
-            if (_operation.kind == AssetBundleKind.AssetBundleLiveOfferContent)
+            if (_operation.Kind == AssetBundleKind.AssetBundleLiveOfferContent)
             {
-                if (_request == null || _request.IsError())
+                if (_request == null || _request.IsReady())
                 {
                     GameUtils.LogDebugIfOn("Critical error, could not load asset bundle:" + _assetBundleName);
                     Owner.bundleState = LoadState.Failed;
@@ -253,7 +253,7 @@ public partial class AssetsManager : MonoBehaviour
                 }
 
                 Owner.liveOfferContentAssets.Add(_request.GetAsset<AssetLiveOfferContent>());
-                Owner.loadingProgress.Increment(1);
+                Owner.loadingProgress.AddStageA(1);
                 GameUtils.LogDebugIfEnabledFlag("Loaded asset bundle:" + _assetBundleName);
                 AssetBundleManager.UnloadAssetBundle(_assetBundleName, false);
                 Owner.loadedCount = Owner.loadedCount - 1;
@@ -261,9 +261,9 @@ public partial class AssetsManager : MonoBehaviour
             }
 
             // Required sketch thumbnail bundle, appended to sketchThumbnailAssets.
-            if (_operation.kind == AssetBundleKind.AssetBundleSketchThumbnail)
+            if (_operation.Kind == AssetBundleKind.AssetBundleSketchThumbnail)
             {
-                if (_request == null || _request.IsError())
+                if (_request == null || _request.IsReady())
                 {
                     GameUtils.LogDebugIfOn("Critical error, could not load asset bundle:" + _assetBundleName);
                     Owner.bundleState = LoadState.Failed;
@@ -272,7 +272,7 @@ public partial class AssetsManager : MonoBehaviour
                 }
 
                 Owner.sketchThumbnailAssets.Add(_request.GetAsset<AssetSketchThumbnail>());
-                Owner.loadingProgress.Increment(1);
+                Owner.loadingProgress.AddStageA(1);
                 GameUtils.LogDebugIfEnabledFlag("Loaded asset bundle:" + _assetBundleName);
                 AssetBundleManager.UnloadAssetBundle(_assetBundleName, false);
                 Owner.loadedCount = Owner.loadedCount - 1;
@@ -280,9 +280,9 @@ public partial class AssetsManager : MonoBehaviour
             }
 
             // Required sketch actors bundle, appended to sketchActorsAssets.
-            if (_operation.kind == AssetBundleKind.AssetBundleSketchActors)
+            if (_operation.Kind == AssetBundleKind.AssetBundleSketchActors)
             {
-                if (_request == null || _request.IsError())
+                if (_request == null || _request.IsReady())
                 {
                     GameUtils.LogDebugIfOn("Critical error, could not load asset bundle:" + _assetBundleName);
                     Owner.bundleState = LoadState.Failed;
@@ -291,7 +291,7 @@ public partial class AssetsManager : MonoBehaviour
                 }
 
                 Owner.sketchActorsAssets.Add(_request.GetAsset<AssetSketchActors>());
-                Owner.loadingProgress.Increment(1);
+                Owner.loadingProgress.AddStageA(1);
                 GameUtils.LogDebugIfEnabledFlag("Loaded asset bundle:" + _assetBundleName);
                 AssetBundleManager.UnloadAssetBundle(_assetBundleName, false);
                 Owner.loadedCount = Owner.loadedCount - 1;
@@ -300,16 +300,16 @@ public partial class AssetsManager : MonoBehaviour
 
             // Optional kind: a frame container may be absent or broken without failing the overall
             // load.
-            if (_operation.kind == AssetBundleKind.AssetBundleFrameContainer)
+            if (_operation.Kind == AssetBundleKind.AssetBundleFrameContainer)
             {
                 // A failed optional bundle still advances loadingProgress, so its step is counted
                 // as a success would be, and bundleState is left as it was. No unload call is made
                 // on this path.
-                if (_request == null || _request.IsError())
+                if (_request == null || _request.IsReady())
                 {
                     GameUtils.LogDebugIfEnabled("Optional frame container bundle failed to load, continuing without it:" +
                                     _assetBundleName);
-                    Owner.loadingProgress.Increment(1);
+                    Owner.loadingProgress.AddStageA(1);
                     Owner.loadedCount = Owner.loadedCount - 1;
                     return false;
                 }
@@ -327,12 +327,12 @@ public partial class AssetsManager : MonoBehaviour
                         // For example, an asset saved with index 2 that arrives through the
                         // operation for index 5 is logged and rewritten to 5, so the stored entry
                         // carries the bundle's index.
-                        if (framecontainerasset.index != _operation.bundleIndex)
+                        if (framecontainerasset.index != _operation.Row)
                         {
                             GameUtils.LogDebugIfEnabled("Frame container asset index mismatch, correcting " +
                                             framecontainerasset.index + " to bundle index:" +
-                                            _operation.bundleIndex);
-                            framecontainerasset.index = _operation.bundleIndex;
+                                            _operation.Row);
+                            framecontainerasset.index = _operation.Row;
                         }
 
                         // Only non-null assets reach the list; the Add is the last step in the
@@ -356,7 +356,7 @@ public partial class AssetsManager : MonoBehaviour
 
                 // Reached after success, a null asset or a caught exception alike, so an optional
                 // bundle that loaded always counts one progress step.
-                Owner.loadingProgress.Increment(1);
+                Owner.loadingProgress.AddStageA(1);
                 GameUtils.LogDebugIfEnabledFlag("Loaded asset bundle:" + _assetBundleName);
                 AssetBundleManager.UnloadAssetBundle(_assetBundleName, false);
                 Owner.loadedCount = Owner.loadedCount - 1;
@@ -366,13 +366,13 @@ public partial class AssetsManager : MonoBehaviour
             // Optional public profile theme. It follows the frame-container pattern: failure is
             // tolerated, the index is corrected to the bundle's, and the asset goes into
             // publicProfileThemeAssets.
-            if (_operation.kind == AssetBundleKind.AssetBundlePublicProfileTheme)
+            if (_operation.Kind == AssetBundleKind.AssetBundlePublicProfileTheme)
             {
-                if (_request == null || _request.IsError())
+                if (_request == null || _request.IsReady())
                 {
                     GameUtils.LogDebugIfEnabled("Optional public profile theme bundle failed to load, continuing without it:" +
                                     _assetBundleName);
-                    Owner.loadingProgress.Increment(1);
+                    Owner.loadingProgress.AddStageA(1);
                     Owner.loadedCount = Owner.loadedCount - 1;
                     return false;
                 }
@@ -384,14 +384,14 @@ public partial class AssetsManager : MonoBehaviour
                     if (null != profilethemeasset)
                     {
                         // The mismatch check works as for frame containers: the asset's stored
-                        // index is overwritten with _operation.bundleIndex before the asset is
+                        // index is overwritten with _operation.Row before the asset is
                         // kept.
-                        if (profilethemeasset.index != _operation.bundleIndex)
+                        if (profilethemeasset.index != _operation.Row)
                         {
                             GameUtils.LogDebugIfEnabled("Public profile theme asset index mismatch, correcting " +
                                             profilethemeasset.index + " to bundle index:" +
-                                            _operation.bundleIndex);
-                            profilethemeasset.index = _operation.bundleIndex;
+                                            _operation.Row);
+                            profilethemeasset.index = _operation.Row;
                         }
 
                         Owner.publicProfileThemeAssets.Add(profilethemeasset);
@@ -407,7 +407,7 @@ public partial class AssetsManager : MonoBehaviour
                     GameUtils.LogException3(delegateexception1);
                 }
 
-                Owner.loadingProgress.Increment(1);
+                Owner.loadingProgress.AddStageA(1);
                 GameUtils.LogDebugIfEnabledFlag("Loaded asset bundle:" + _assetBundleName);
                 AssetBundleManager.UnloadAssetBundle(_assetBundleName, false);
                 Owner.loadedCount = Owner.loadedCount - 1;
@@ -415,13 +415,13 @@ public partial class AssetsManager : MonoBehaviour
             }
 
             // Optional single-asset kind. It fills one field instead of appending to a list.
-            if (_operation.kind == AssetBundleKind.AssetBundleLobbyData2)
+            if (_operation.Kind == AssetBundleKind.AssetBundleLobbyData2)
             {
-                if (_request == null || _request.IsError())
+                if (_request == null || _request.IsReady())
                 {
                     GameUtils.LogDebugIfEnabled("Optional lobby data 2 bundle failed to load, continuing without it:" +
                                     _assetBundleName);
-                    Owner.loadingProgress.Increment(1);
+                    Owner.loadingProgress.AddStageA(1);
                     Owner.loadedCount = Owner.loadedCount - 1;
                     return false;
                 }
@@ -448,7 +448,7 @@ public partial class AssetsManager : MonoBehaviour
                     GameUtils.LogException3(delegateexception2);
                 }
 
-                Owner.loadingProgress.Increment(1);
+                Owner.loadingProgress.AddStageA(1);
                 GameUtils.LogDebugIfEnabledFlag("Loaded asset bundle:" + _assetBundleName);
                 AssetBundleManager.UnloadAssetBundle(_assetBundleName, false);
                 Owner.loadedCount = Owner.loadedCount - 1;
@@ -457,13 +457,13 @@ public partial class AssetsManager : MonoBehaviour
 
             // Optional profile data 6. Like lobby data 2, it sets a single field and tolerates
             // failure without marking the load as Failed.
-            if (_operation.kind == AssetBundleKind.AssetBundleProfileData6)
+            if (_operation.Kind == AssetBundleKind.AssetBundleProfileData6)
             {
-                if (_request == null || _request.IsError())
+                if (_request == null || _request.IsReady())
                 {
                     GameUtils.LogDebugIfEnabled("Optional profile data 6 bundle (live profile theme thumbnails) failed to load, continuing without it:" +
                                     _assetBundleName);
-                    Owner.loadingProgress.Increment(1);
+                    Owner.loadingProgress.AddStageA(1);
                     Owner.loadedCount = Owner.loadedCount - 1;
                     return false;
                 }
@@ -488,7 +488,7 @@ public partial class AssetsManager : MonoBehaviour
                     GameUtils.LogException3(delegateexception3);
                 }
 
-                Owner.loadingProgress.Increment(1);
+                Owner.loadingProgress.AddStageA(1);
                 GameUtils.LogDebugIfEnabledFlag("Loaded asset bundle:" + _assetBundleName);
                 AssetBundleManager.UnloadAssetBundle(_assetBundleName, false);
                 Owner.loadedCount = Owner.loadedCount - 1;
@@ -497,13 +497,13 @@ public partial class AssetsManager : MonoBehaviour
 
             // Optional theme previews follow the same tolerant, index-correcting pattern as public
             // profile themes, filing into publicProfileThemePreviewAssets.
-            if (_operation.kind == AssetBundleKind.AssetBundlePublicProfileThemePreview)
+            if (_operation.Kind == AssetBundleKind.AssetBundlePublicProfileThemePreview)
             {
-                if (_request == null || _request.IsError())
+                if (_request == null || _request.IsReady())
                 {
                     GameUtils.LogDebugIfEnabled("Optional public profile theme preview bundle failed to load, continuing without it:" +
                                     _assetBundleName);
-                    Owner.loadingProgress.Increment(1);
+                    Owner.loadingProgress.AddStageA(1);
                     Owner.loadedCount = Owner.loadedCount - 1;
                     return false;
                 }
@@ -515,12 +515,12 @@ public partial class AssetsManager : MonoBehaviour
                     {
                         // As with the other indexed kinds, the bundle's index replaces a differing
                         // stored index, with the old and new values logged first.
-                        if (profilethemepreviewasset.index != _operation.bundleIndex)
+                        if (profilethemepreviewasset.index != _operation.Row)
                         {
                             GameUtils.LogDebugIfEnabled("Public profile theme preview asset index mismatch, correcting " +
                                             profilethemepreviewasset.index + " to bundle index:" +
-                                            _operation.bundleIndex);
-                            profilethemepreviewasset.index = _operation.bundleIndex;
+                                            _operation.Row);
+                            profilethemepreviewasset.index = _operation.Row;
                         }
 
                         Owner.publicProfileThemePreviewAssets.Add(profilethemepreviewasset);
@@ -536,7 +536,7 @@ public partial class AssetsManager : MonoBehaviour
                     GameUtils.LogException3(delegateexception4);
                 }
 
-                Owner.loadingProgress.Increment(1);
+                Owner.loadingProgress.AddStageA(1);
                 GameUtils.LogDebugIfEnabledFlag("Loaded asset bundle:" + _assetBundleName);
                 AssetBundleManager.UnloadAssetBundle(_assetBundleName, false);
                 Owner.loadedCount = Owner.loadedCount - 1;
@@ -544,9 +544,9 @@ public partial class AssetsManager : MonoBehaviour
             }
 
             // Required live profile theme, appended to liveProfileThemesAssets.
-            if (_operation.kind == AssetBundleKind.AssetBundleLiveProfileTheme)
+            if (_operation.Kind == AssetBundleKind.AssetBundleLiveProfileTheme)
             {
-                if (_request == null || _request.IsError())
+                if (_request == null || _request.IsReady())
                 {
                     GameUtils.LogDebugIfOn("Critical error, could not load asset bundle:" + _assetBundleName);
                     Owner.bundleState = LoadState.Failed;
@@ -558,7 +558,7 @@ public partial class AssetsManager : MonoBehaviour
                 // Bumps a counter once for each theme added, so after three theme bundles it has
                 // grown by three. Its value changes whenever this list grows.
                 Owner.liveProfileThemesVersion = Owner.liveProfileThemesVersion + 1;
-                Owner.loadingProgress.Increment(1);
+                Owner.loadingProgress.AddStageA(1);
                 GameUtils.LogDebugIfEnabledFlag("Loaded asset bundle:" + _assetBundleName);
                 AssetBundleManager.UnloadAssetBundle(_assetBundleName, false);
                 Owner.loadedCount = Owner.loadedCount - 1;
@@ -567,13 +567,13 @@ public partial class AssetsManager : MonoBehaviour
 
             // Optional custom effects bundle, handled with the same index correction and exception
             // guard as frame containers.
-            if (_operation.kind == AssetBundleKind.AssetBundleCustomEffects)
+            if (_operation.Kind == AssetBundleKind.AssetBundleCustomEffects)
             {
-                if (_request == null || _request.IsError())
+                if (_request == null || _request.IsReady())
                 {
                     GameUtils.LogDebugIfEnabled("Optional custom effects bundle failed to load, continuing without it:" +
                                     _assetBundleName);
-                    Owner.loadingProgress.Increment(1);
+                    Owner.loadingProgress.AddStageA(1);
                     Owner.loadedCount = Owner.loadedCount - 1;
                     return false;
                 }
@@ -586,12 +586,12 @@ public partial class AssetsManager : MonoBehaviour
                     {
                         // A differing stored index is logged and replaced by the operation's
                         // bundleIndex before the asset is appended.
-                        if (customeffectsasset.index != _operation.bundleIndex)
+                        if (customeffectsasset.index != _operation.Row)
                         {
                             GameUtils.LogDebugIfEnabled("Custom effects asset index mismatch, correcting " +
                                             customeffectsasset.index + " to bundle index:" +
-                                            _operation.bundleIndex);
-                            customeffectsasset.index = _operation.bundleIndex;
+                                            _operation.Row);
+                            customeffectsasset.index = _operation.Row;
                         }
 
                         Owner.customEffectsAssets.Add(customeffectsasset);
@@ -607,7 +607,7 @@ public partial class AssetsManager : MonoBehaviour
                     GameUtils.LogException3(delegateexception5);
                 }
 
-                Owner.loadingProgress.Increment(1);
+                Owner.loadingProgress.AddStageA(1);
                 GameUtils.LogDebugIfEnabledFlag("Loaded asset bundle:" + _assetBundleName);
                 AssetBundleManager.UnloadAssetBundle(_assetBundleName, false);
                 Owner.loadedCount = Owner.loadedCount - 1;
@@ -616,13 +616,13 @@ public partial class AssetsManager : MonoBehaviour
 
             // Optional NPC animation pack, tolerant of failure and corrected to the bundle's
             // index.
-            if (_operation.kind == AssetBundleKind.AssetBundleNpcAnimationPack)
+            if (_operation.Kind == AssetBundleKind.AssetBundleNpcAnimationPack)
             {
-                if (_request == null || _request.IsError())
+                if (_request == null || _request.IsReady())
                 {
                     GameUtils.LogDebugIfEnabled("Optional npc animation bundle failed to load, continuing without it:" +
                                     _assetBundleName);
-                    Owner.loadingProgress.Increment(1);
+                    Owner.loadingProgress.AddStageA(1);
                     Owner.loadedCount = Owner.loadedCount - 1;
                     return false;
                 }
@@ -633,12 +633,12 @@ public partial class AssetsManager : MonoBehaviour
                         _request.GetAsset<AssetStoryNpcAnimation>();
                     if (null != npcanimationasset)
                     {
-                        if (npcanimationasset.index != _operation.bundleIndex)
+                        if (npcanimationasset.index != _operation.Row)
                         {
                             GameUtils.LogDebugIfEnabled("Npc animation asset index mismatch, correcting " +
                                             npcanimationasset.index + " to bundle index:" +
-                                            _operation.bundleIndex);
-                            npcanimationasset.index = _operation.bundleIndex;
+                                            _operation.Row);
+                            npcanimationasset.index = _operation.Row;
                         }
 
                         // The trimming call runs after the index fix and before the asset is
@@ -658,7 +658,7 @@ public partial class AssetsManager : MonoBehaviour
                     GameUtils.LogException3(delegateexception6);
                 }
 
-                Owner.loadingProgress.Increment(1);
+                Owner.loadingProgress.AddStageA(1);
                 GameUtils.LogDebugIfEnabledFlag("Loaded asset bundle:" + _assetBundleName);
                 AssetBundleManager.UnloadAssetBundle(_assetBundleName, false);
                 Owner.loadedCount = Owner.loadedCount - 1;
@@ -667,13 +667,13 @@ public partial class AssetsManager : MonoBehaviour
 
             // Optional item animation pack, handled like the NPC animation pack but with its own
             // processing call and list.
-            if (_operation.kind == AssetBundleKind.AssetBundleItemAnimationPack)
+            if (_operation.Kind == AssetBundleKind.AssetBundleItemAnimationPack)
             {
-                if (_request == null || _request.IsError())
+                if (_request == null || _request.IsReady())
                 {
                     GameUtils.LogDebugIfEnabled("Optional item animation bundle failed to load, continuing without it:" +
                                     _assetBundleName);
-                    Owner.loadingProgress.Increment(1);
+                    Owner.loadingProgress.AddStageA(1);
                     Owner.loadedCount = Owner.loadedCount - 1;
                     return false;
                 }
@@ -684,12 +684,12 @@ public partial class AssetsManager : MonoBehaviour
                         _request.GetAsset<AssetStoryItemAnimation>();
                     if (null != itemanimationasset)
                     {
-                        if (itemanimationasset.index != _operation.bundleIndex)
+                        if (itemanimationasset.index != _operation.Row)
                         {
                             GameUtils.LogDebugIfEnabled("Item animation asset index mismatch, correcting " +
                                             itemanimationasset.index + " to bundle index:" +
-                                            _operation.bundleIndex);
-                            itemanimationasset.index = _operation.bundleIndex;
+                                            _operation.Row);
+                            itemanimationasset.index = _operation.Row;
                         }
 
                         // Runs on each item animation asset before it is stored, so every entry
@@ -708,7 +708,7 @@ public partial class AssetsManager : MonoBehaviour
                     GameUtils.LogException3(delegateexception7);
                 }
 
-                Owner.loadingProgress.Increment(1);
+                Owner.loadingProgress.AddStageA(1);
                 GameUtils.LogDebugIfEnabledFlag("Loaded asset bundle:" + _assetBundleName);
                 AssetBundleManager.UnloadAssetBundle(_assetBundleName, false);
                 Owner.loadedCount = Owner.loadedCount - 1;
@@ -716,9 +716,9 @@ public partial class AssetsManager : MonoBehaviour
             }
 
             // Required custom fader bundle, appended to customFaderAssets.
-            if (_operation.kind == AssetBundleKind.AssetBundleCustomFader)
+            if (_operation.Kind == AssetBundleKind.AssetBundleCustomFader)
             {
-                if (_request == null || _request.IsError())
+                if (_request == null || _request.IsReady())
                 {
                     GameUtils.LogDebugIfOn("Critical error, could not load asset bundle:" + _assetBundleName);
                     Owner.bundleState = LoadState.Failed;
@@ -727,7 +727,7 @@ public partial class AssetsManager : MonoBehaviour
                 }
 
                 Owner.customFaderAssets.Add(_request.GetAsset<AssetCustomFader>());
-                Owner.loadingProgress.Increment(1);
+                Owner.loadingProgress.AddStageA(1);
                 GameUtils.LogDebugIfEnabledFlag("Loaded asset bundle:" + _assetBundleName);
                 AssetBundleManager.UnloadAssetBundle(_assetBundleName, false);
                 Owner.loadedCount = Owner.loadedCount - 1;
@@ -735,9 +735,9 @@ public partial class AssetsManager : MonoBehaviour
             }
 
             // Required lobby data. It fills a single field, so a second load replaces the first.
-            if (_operation.kind == AssetBundleKind.AssetBundleLobbyData)
+            if (_operation.Kind == AssetBundleKind.AssetBundleLobbyData)
             {
-                if (_request == null || _request.IsError())
+                if (_request == null || _request.IsReady())
                 {
                     GameUtils.LogDebugIfOn("Critical error, could not load asset bundle:" + _assetBundleName);
                     Owner.bundleState = LoadState.Failed;
@@ -748,7 +748,7 @@ public partial class AssetsManager : MonoBehaviour
                 // Profile-pack registration above reads this field, so profile packs that
                 // completed before this assignment were stored without being registered.
                 Owner.lobbyDataAsset = _request.GetAsset<AssetLobbyData>();
-                Owner.loadingProgress.Increment(1);
+                Owner.loadingProgress.AddStageA(1);
                 GameUtils.LogDebugIfEnabledFlag("Loaded asset bundle:" + _assetBundleName);
                 AssetBundleManager.UnloadAssetBundle(_assetBundleName, false);
                 Owner.loadedCount = Owner.loadedCount - 1;
@@ -756,9 +756,9 @@ public partial class AssetsManager : MonoBehaviour
             }
 
             // Required sketches data, which replaces any earlier sketchesDataAsset.
-            if (_operation.kind == AssetBundleKind.AssetBundleSketchesData)
+            if (_operation.Kind == AssetBundleKind.AssetBundleSketchesData)
             {
-                if (_request == null || _request.IsError())
+                if (_request == null || _request.IsReady())
                 {
                     GameUtils.LogDebugIfOn("Critical error, could not load asset bundle:" + _assetBundleName);
                     Owner.bundleState = LoadState.Failed;
@@ -767,7 +767,7 @@ public partial class AssetsManager : MonoBehaviour
                 }
 
                 Owner.sketchesDataAsset = _request.GetAsset<AssetSketchesData>();
-                Owner.loadingProgress.Increment(1);
+                Owner.loadingProgress.AddStageA(1);
                 GameUtils.LogDebugIfEnabledFlag("Loaded asset bundle:" + _assetBundleName);
                 AssetBundleManager.UnloadAssetBundle(_assetBundleName, false);
                 Owner.loadedCount = Owner.loadedCount - 1;
@@ -775,9 +775,9 @@ public partial class AssetsManager : MonoBehaviour
             }
 
             // Required profile data, which replaces any earlier profileDataAsset.
-            if (_operation.kind == AssetBundleKind.AssetBundleProfileData)
+            if (_operation.Kind == AssetBundleKind.AssetBundleProfileData)
             {
-                if (_request == null || _request.IsError())
+                if (_request == null || _request.IsReady())
                 {
                     GameUtils.LogDebugIfOn("Critical error, could not load asset bundle:" + _assetBundleName);
                     Owner.bundleState = LoadState.Failed;
@@ -788,7 +788,7 @@ public partial class AssetsManager : MonoBehaviour
                 // Profile-pack registration also needs this field to be set, so it shares the
                 // ordering rule described for lobby data.
                 Owner.profileDataAsset = _request.GetAsset<AssetProfileData>();
-                Owner.loadingProgress.Increment(1);
+                Owner.loadingProgress.AddStageA(1);
                 GameUtils.LogDebugIfEnabledFlag("Loaded asset bundle:" + _assetBundleName);
                 AssetBundleManager.UnloadAssetBundle(_assetBundleName, false);
                 Owner.loadedCount = Owner.loadedCount - 1;
@@ -796,9 +796,9 @@ public partial class AssetsManager : MonoBehaviour
             }
 
             // Required profile data 2, stored in a single field and replacing any earlier value.
-            if (_operation.kind == AssetBundleKind.AssetBundleProfileData2)
+            if (_operation.Kind == AssetBundleKind.AssetBundleProfileData2)
             {
-                if (_request == null || _request.IsError())
+                if (_request == null || _request.IsReady())
                 {
                     GameUtils.LogDebugIfOn("Critical error, could not load asset bundle:" + _assetBundleName);
                     Owner.bundleState = LoadState.Failed;
@@ -807,7 +807,7 @@ public partial class AssetsManager : MonoBehaviour
                 }
 
                 Owner.profileDataAsset2 = _request.GetAsset<AssetProfileData2>();
-                Owner.loadingProgress.Increment(1);
+                Owner.loadingProgress.AddStageA(1);
                 GameUtils.LogDebugIfEnabledFlag("Loaded asset bundle:" + _assetBundleName);
                 AssetBundleManager.UnloadAssetBundle(_assetBundleName, false);
                 Owner.loadedCount = Owner.loadedCount - 1;
@@ -815,9 +815,9 @@ public partial class AssetsManager : MonoBehaviour
             }
 
             // Required profile data 3, stored in a single field and replacing any earlier value.
-            if (_operation.kind == AssetBundleKind.AssetBundleProfileData3)
+            if (_operation.Kind == AssetBundleKind.AssetBundleProfileData3)
             {
-                if (_request == null || _request.IsError())
+                if (_request == null || _request.IsReady())
                 {
                     GameUtils.LogDebugIfOn("Critical error, could not load asset bundle:" + _assetBundleName);
                     Owner.bundleState = LoadState.Failed;
@@ -826,7 +826,7 @@ public partial class AssetsManager : MonoBehaviour
                 }
 
                 Owner.profileDataAsset3 = _request.GetAsset<AssetProfileData3>();
-                Owner.loadingProgress.Increment(1);
+                Owner.loadingProgress.AddStageA(1);
                 GameUtils.LogDebugIfEnabledFlag("Loaded asset bundle:" + _assetBundleName);
                 AssetBundleManager.UnloadAssetBundle(_assetBundleName, false);
                 Owner.loadedCount = Owner.loadedCount - 1;
@@ -834,9 +834,9 @@ public partial class AssetsManager : MonoBehaviour
             }
 
             // Required profile data 4, stored in a single field and replacing any earlier value.
-            if (_operation.kind == AssetBundleKind.AssetBundleProfileData4)
+            if (_operation.Kind == AssetBundleKind.AssetBundleProfileData4)
             {
-                if (_request == null || _request.IsError())
+                if (_request == null || _request.IsReady())
                 {
                     GameUtils.LogDebugIfOn("Critical error, could not load asset bundle:" + _assetBundleName);
                     Owner.bundleState = LoadState.Failed;
@@ -845,7 +845,7 @@ public partial class AssetsManager : MonoBehaviour
                 }
 
                 Owner.profileDataAsset4 = _request.GetAsset<AssetProfileData4>();
-                Owner.loadingProgress.Increment(1);
+                Owner.loadingProgress.AddStageA(1);
                 GameUtils.LogDebugIfEnabledFlag("Loaded asset bundle:" + _assetBundleName);
                 AssetBundleManager.UnloadAssetBundle(_assetBundleName, false);
                 Owner.loadedCount = Owner.loadedCount - 1;
@@ -853,9 +853,9 @@ public partial class AssetsManager : MonoBehaviour
             }
 
             // Required profile data 5, stored in a single field and replacing any earlier value.
-            if (_operation.kind == AssetBundleKind.AssetBundleProfileData5)
+            if (_operation.Kind == AssetBundleKind.AssetBundleProfileData5)
             {
-                if (_request == null || _request.IsError())
+                if (_request == null || _request.IsReady())
                 {
                     GameUtils.LogDebugIfOn("Critical error, could not load asset bundle:" + _assetBundleName);
                     Owner.bundleState = LoadState.Failed;
@@ -864,7 +864,7 @@ public partial class AssetsManager : MonoBehaviour
                 }
 
                 Owner.profileDataAsset5 = _request.GetAsset<AssetProfileData5>();
-                Owner.loadingProgress.Increment(1);
+                Owner.loadingProgress.AddStageA(1);
                 GameUtils.LogDebugIfEnabledFlag("Loaded asset bundle:" + _assetBundleName);
                 AssetBundleManager.UnloadAssetBundle(_assetBundleName, false);
                 Owner.loadedCount = Owner.loadedCount - 1;
@@ -873,9 +873,9 @@ public partial class AssetsManager : MonoBehaviour
 
             // Required localized profile data, stored in a single field and replacing any earlier
             // value.
-            if (_operation.kind == AssetBundleKind.AssetBundleProfileDataLocalized)
+            if (_operation.Kind == AssetBundleKind.AssetBundleProfileDataLocalized)
             {
-                if (_request == null || _request.IsError())
+                if (_request == null || _request.IsReady())
                 {
                     GameUtils.LogDebugIfOn("Critical error, could not load asset bundle:" + _assetBundleName);
                     Owner.bundleState = LoadState.Failed;
@@ -885,7 +885,7 @@ public partial class AssetsManager : MonoBehaviour
 
                 Owner.profileDataLocalizedAsset =
                     _request.GetAsset<AssetProfileDataLocalized>();
-                Owner.loadingProgress.Increment(1);
+                Owner.loadingProgress.AddStageA(1);
                 GameUtils.LogDebugIfEnabledFlag("Loaded asset bundle:" + _assetBundleName);
                 AssetBundleManager.UnloadAssetBundle(_assetBundleName, false);
                 Owner.loadedCount = Owner.loadedCount - 1;
@@ -894,9 +894,9 @@ public partial class AssetsManager : MonoBehaviour
 
             // Required headers pack. Besides storing the pack, it spreads its anthologies and
             // story headers into the owner's collections through the owner's add methods.
-            if (_operation.kind == AssetBundleKind.AssetBundleHeadersPack)
+            if (_operation.Kind == AssetBundleKind.AssetBundleHeadersPack)
             {
-                if (_request == null || _request.IsError())
+                if (_request == null || _request.IsReady())
                 {
                     GameUtils.LogDebugIfOn("Critical error, could not load asset bundle:" + _assetBundleName);
                     Owner.bundleState = LoadState.Failed;
@@ -920,7 +920,7 @@ public partial class AssetsManager : MonoBehaviour
                         // Only anthologies available in the currently selected language are added;
                         // the language is passed by its ToString name. An anthology not offered in
                         // that language is still cached but never reaches AddAnthologyAsset.
-                        if (anthologyasset.IsAvailableInLanguage(LanguageManager.Instance.GetSelectedLanguage()
+                        if (anthologyasset.IsLanguageSupported(LanguageManager.Instance.GetSelectedLanguage()
                                 .ToString()))
                         {
                             Owner.AddAnthologyAsset(anthologyasset);
@@ -943,7 +943,7 @@ public partial class AssetsManager : MonoBehaviour
                 // Here the log comes before the progress increment, unlike the other branches;
                 // neither call depends on the other.
                 GameUtils.LogDebugIfEnabledFlag("Loaded asset bundle:" + _assetBundleName);
-                Owner.loadingProgress.Increment(1);
+                Owner.loadingProgress.AddStageA(1);
                 AssetBundleManager.UnloadAssetBundle(_assetBundleName, false);
                 Owner.loadedCount = Owner.loadedCount - 1;
                 return false;
@@ -952,9 +952,9 @@ public partial class AssetsManager : MonoBehaviour
             // Second required headers pack. It gets the same processing as the first but is stored
             // in headersPackAsset2, and its anthologies and story headers go through the same
             // owner add methods and language check.
-            if (_operation.kind == AssetBundleKind.AssetBundleHeadersPack2)
+            if (_operation.Kind == AssetBundleKind.AssetBundleHeadersPack2)
             {
-                if (_request == null || _request.IsError())
+                if (_request == null || _request.IsReady())
                 {
                     GameUtils.LogDebugIfOn("Critical error, could not load asset bundle:" + _assetBundleName);
                     Owner.bundleState = LoadState.Failed;
@@ -974,7 +974,7 @@ public partial class AssetsManager : MonoBehaviour
                         AssetAnthology anthologyasset2 =
                             Owner.headersPackAsset2.anthologiesList[dindex2];
                         AssetLookup.CacheFirstStory(anthologyasset2);
-                        if (anthologyasset2.IsAvailableInLanguage(LanguageManager.Instance
+                        if (anthologyasset2.IsLanguageSupported(LanguageManager.Instance
                                 .GetSelectedLanguage()
                                 .ToString()))
                         {
@@ -994,16 +994,16 @@ public partial class AssetsManager : MonoBehaviour
                 }
 
                 GameUtils.LogDebugIfEnabledFlag("Loaded asset bundle:" + _assetBundleName);
-                Owner.loadingProgress.Increment(1);
+                Owner.loadingProgress.AddStageA(1);
                 AssetBundleManager.UnloadAssetBundle(_assetBundleName, false);
                 Owner.loadedCount = Owner.loadedCount - 1;
                 return false;
             }
 
             // Required avatar extension pack, appended to avatarExtensionPackAssets.
-            if (_operation.kind == AssetBundleKind.AssetBundleAvatarExtensionPack)
+            if (_operation.Kind == AssetBundleKind.AssetBundleAvatarExtensionPack)
             {
-                if (_request == null || _request.IsError())
+                if (_request == null || _request.IsReady())
                 {
                     GameUtils.LogDebugIfOn("Critical error, could not load asset bundle:" + _assetBundleName);
                     Owner.bundleState = LoadState.Failed;
@@ -1012,7 +1012,7 @@ public partial class AssetsManager : MonoBehaviour
                 }
 
                 Owner.avatarExtensionPackAssets.Add(_request.GetAsset<AssetAvatarExtensionPack>());
-                Owner.loadingProgress.Increment(1);
+                Owner.loadingProgress.AddStageA(1);
                 GameUtils.LogDebugIfEnabledFlag("Loaded asset bundle:" + _assetBundleName);
                 AssetBundleManager.UnloadAssetBundle(_assetBundleName, false);
                 Owner.loadedCount = Owner.loadedCount - 1;
@@ -1021,9 +1021,9 @@ public partial class AssetsManager : MonoBehaviour
 
             // Required text pack, whose contents are handed to the localization lookup one text
             // asset at a time.
-            if (_operation.kind == AssetBundleKind.AssetBundleTextPack)
+            if (_operation.Kind == AssetBundleKind.AssetBundleTextPack)
             {
-                if (_request == null || _request.IsError())
+                if (_request == null || _request.IsReady())
                 {
                     GameUtils.LogDebugIfOn("Critical error, could not load asset bundle:" + _assetBundleName);
                     Owner.bundleState = LoadState.Failed;
@@ -1049,7 +1049,7 @@ public partial class AssetsManager : MonoBehaviour
                     }
                 }
 
-                Owner.loadingProgress.Increment(1);
+                Owner.loadingProgress.AddStageA(1);
                 GameUtils.LogDebugIfEnabledFlag("Loaded asset bundle:" + _assetBundleName);
                 AssetBundleManager.UnloadAssetBundle(_assetBundleName, false);
                 Owner.loadedCount = Owner.loadedCount - 1;
@@ -1059,7 +1059,7 @@ public partial class AssetsManager : MonoBehaviour
             // Kinds without a branch end up here. The miss is logged as critical, but bundleState
             // is not set to Failed, progress is not advanced and no unload call is made.
             GameUtils.LogDebugIfOn("Critical error, type not implemented in ProcessAssetBundleLoadAssetOperationRequest():" +
-                            _operation.kind);
+                            _operation.Kind);
             // Even for an unhandled kind, the active-load counter is balanced so it still drops
             // back when this load ends.
             Owner.loadedCount = Owner.loadedCount - 1;

@@ -431,16 +431,9 @@ public partial class AssetsManager : MonoBehaviour
     /// example through StartCoroutine. Owner ties the enumerator back to this manager, and the
     /// other fields carry the operation, request, bundle name and scene name into it.
     /// </summary>
-    IEnumerator CreateLoadCoroutine(GridCell operation, AsyncLoadEnumerator request, string assetBundleName, string sceneName)
+    IEnumerator LoadSceneBundleRoutine(GridCell operation, AsyncLoadEnumerator request, string assetBundleName, string sceneName)
     {
-        return new LoadLevelAsyncEnumerator(0)
-        {
-            Owner = this,
-            _operation = operation,
-            _request = request,
-            _assetBundleName = assetBundleName,
-            _sceneName = sceneName
-        };
+        return ProcessAssetBundleLoadLevelAsyncRequest(request, operation, assetBundleName, sceneName);
     }
 
     /// <summary>
@@ -1248,7 +1241,7 @@ public partial class AssetsManager : MonoBehaviour
         // Base count by tier. With maxParallelDownloads = 8, a low tier gives 8, midEnd gives 4
         // and any other tier gives 2.
         int count = 1;
-        if (PlatformChecks.GetCurrentTier() == DeviceTier.low)
+        if (PlatformChecks.GetCurrentTier() == DeviceTier.lowEnd)
         {
             count = maxParallelDownloads;
         }

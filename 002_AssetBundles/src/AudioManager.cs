@@ -63,11 +63,11 @@ public class AudioManager : MonoBehaviour
 			{
 				if (fadeInTime < 0f)
 				{
-					_freeParallelSlots[num2].Kill(AppConfig.FullWeight, forceKillImmediateIfSameExist: true);
+					_freeParallelSlots[num2].Kill(AppConfig.FullWeight, bForgetClipName: true);
 				}
 				else
 				{
-					_freeParallelSlots[num2].Kill(fadeInTime, forceKillImmediateIfSameExist: true);
+					_freeParallelSlots[num2].Kill(fadeInTime, bForgetClipName: true);
 				}
 				break;
 			}
@@ -77,7 +77,7 @@ public class AudioManager : MonoBehaviour
 		if (null != audioClip)
 		{
 			GameObject obj = Object.Instantiate(audioSourcePlayerPrefab);
-			obj.GetComponent<AudioSourcePlayer>().Initialize(AudioChannel.sfx, getMixerForMusicOrAmbientInFreeMixerSlot(AudioChannel.sfx), audioClip, loop: false, fadeInTime, fadeInStartVol);
+			obj.GetComponent<AudioSourcePlayer>().Initialize(AudioChannel.sfx, getMixerForMusicOrAmbientInFreeMixerSlot(AudioChannel.sfx), audioClip, bIsLooping: false, fadeInTime, fadeInStartVol);
 			_freeParallelSlots.Add(obj.GetComponent<AudioSourcePlayer>());
 			RecalculateVolumeForActiveSourcePlayers();
 			return true;
@@ -122,7 +122,7 @@ public class AudioManager : MonoBehaviour
 		if (null != audioClip)
 		{
 			GameObject obj = Object.Instantiate(audioSourcePlayerPrefab);
-			obj.GetComponent<AudioSourcePlayer>().Initialize(AudioChannel.ambient, getMixerForMusicOrAmbientInFreeMixerSlot(AudioChannel.ambient), audioClip, loop: true, fadeInTime);
+			obj.GetComponent<AudioSourcePlayer>().Initialize(AudioChannel.ambient, getMixerForMusicOrAmbientInFreeMixerSlot(AudioChannel.ambient), audioClip, bIsLooping: true, fadeInTime);
 			_freeParallelSlots.Add(obj.GetComponent<AudioSourcePlayer>());
 			RecalculateVolumeForActiveSourcePlayers();
 		}
@@ -159,11 +159,11 @@ public class AudioManager : MonoBehaviour
 			{
 				if (fadeInTime < 0f)
 				{
-					_freeParallelSlots[j].Kill(AppConfig.UnitScale, forceKillImmediateIfSameExist: true);
+					_freeParallelSlots[j].Kill(AppConfig.UnitScale, bForgetClipName: true);
 				}
 				else
 				{
-					_freeParallelSlots[j].Kill(fadeInTime, forceKillImmediateIfSameExist: true);
+					_freeParallelSlots[j].Kill(fadeInTime, bForgetClipName: true);
 				}
 				break;
 			}
@@ -232,7 +232,7 @@ public class AudioManager : MonoBehaviour
 		if (null != audioClip)
 		{
 			GameObject obj = Object.Instantiate(audioSourcePlayerPrefab);
-			obj.GetComponent<AudioSourcePlayer>().Initialize(AudioChannel.sfx, getMixerForMusicOrAmbientInFreeMixerSlot(AudioChannel.sfx), audioClip, loop: false, fadeInTime);
+			obj.GetComponent<AudioSourcePlayer>().Initialize(AudioChannel.sfx, getMixerForMusicOrAmbientInFreeMixerSlot(AudioChannel.sfx), audioClip, bIsLooping: false, fadeInTime);
 			_freeParallelSlots.Add(obj.GetComponent<AudioSourcePlayer>());
 			RecalculateVolumeForActiveSourcePlayers();
 			return true;
@@ -263,7 +263,7 @@ public class AudioManager : MonoBehaviour
 		if (null != audioClip)
 		{
 			GameObject obj = Object.Instantiate(audioSourcePlayerPrefab);
-			obj.GetComponent<AudioSourcePlayer>().Initialize(AudioChannel.sfx, getMixerForMusicOrAmbientInFreeMixerSlot(AudioChannel.sfx), audioClip, loop: false, fadeInTime, fadeInStartVol);
+			obj.GetComponent<AudioSourcePlayer>().Initialize(AudioChannel.sfx, getMixerForMusicOrAmbientInFreeMixerSlot(AudioChannel.sfx), audioClip, bIsLooping: false, fadeInTime, fadeInStartVol);
 			_freeParallelSlots.Add(obj.GetComponent<AudioSourcePlayer>());
 			RecalculateVolumeForActiveSourcePlayers();
 			return true;
@@ -294,7 +294,7 @@ public class AudioManager : MonoBehaviour
 		if (null != audioClip)
 		{
 			GameObject obj = Object.Instantiate(audioSourcePlayerPrefab);
-			obj.GetComponent<AudioSourcePlayer>().Initialize(AudioChannel.sfx, getMixerForMusicOrAmbientInFreeMixerSlot(AudioChannel.sfx), audioClip, loop: true, fadeInTime, fadeInStartVol);
+			obj.GetComponent<AudioSourcePlayer>().Initialize(AudioChannel.sfx, getMixerForMusicOrAmbientInFreeMixerSlot(AudioChannel.sfx), audioClip, bIsLooping: true, fadeInTime, fadeInStartVol);
 			_freeParallelSlots.Add(obj.GetComponent<AudioSourcePlayer>());
 			RecalculateVolumeForActiveSourcePlayers();
 			return true;
@@ -540,39 +540,39 @@ public class AudioManager : MonoBehaviour
 
 	private AudioClip FindAudioClip(AudioChannel sourceType, string soundName)
 	{
-		for (int i = 0; i < AssetsManager.Instance3.keepAlivePackAssets.Count; i++)
+		for (int i = 0; i < AssetsManager.Instance2.keepAlivePackAssets.Count; i++)
 		{
-			if (null != AssetsManager.Instance3.keepAlivePackAssets[i])
+			if (null != AssetsManager.Instance2.keepAlivePackAssets[i])
 			{
 				if (sourceType == AudioChannel.ambient)
 				{
-					for (int j = 0; j < AssetsManager.Instance3.keepAlivePackAssets[i].ambientList.Count; j++)
+					for (int j = 0; j < AssetsManager.Instance2.keepAlivePackAssets[i].ambientList.Count; j++)
 					{
-						if (null != AssetsManager.Instance3.keepAlivePackAssets[i].ambientList[j] && AssetsManager.Instance3.keepAlivePackAssets[i].ambientList[j].name.Equals(soundName))
+						if (null != AssetsManager.Instance2.keepAlivePackAssets[i].ambientList[j] && AssetsManager.Instance2.keepAlivePackAssets[i].ambientList[j].name.Equals(soundName))
 						{
-							return AssetsManager.Instance3.keepAlivePackAssets[i].ambientList[j];
+							return AssetsManager.Instance2.keepAlivePackAssets[i].ambientList[j];
 						}
 					}
 				}
 				else if (sourceType == AudioChannel.music)
 				{
 					int num = 0;
-					while (num < AssetsManager.Instance3.keepAlivePackAssets[i].musicList.Count)
+					while (num < AssetsManager.Instance2.keepAlivePackAssets[i].musicList.Count)
 					{
-						if (null != AssetsManager.Instance3.keepAlivePackAssets[i].musicList[num] && AssetsManager.Instance3.keepAlivePackAssets[i].musicList[num].name.Equals(soundName))
+						if (null != AssetsManager.Instance2.keepAlivePackAssets[i].musicList[num] && AssetsManager.Instance2.keepAlivePackAssets[i].musicList[num].name.Equals(soundName))
 						{
-							return AssetsManager.Instance3.keepAlivePackAssets[i].musicList[num];
+							return AssetsManager.Instance2.keepAlivePackAssets[i].musicList[num];
 						}
 						num++;
 					}
 				}
 				else if (sourceType == AudioChannel.sfx)
 				{
-					for (int k = 0; k < AssetsManager.Instance3.keepAlivePackAssets[i].sfxList.Count; k++)
+					for (int k = 0; k < AssetsManager.Instance2.keepAlivePackAssets[i].sfxList.Count; k++)
 					{
-						if (null != AssetsManager.Instance3.keepAlivePackAssets[i].sfxList[k] && AssetsManager.Instance3.keepAlivePackAssets[i].sfxList[k].name.Equals(soundName))
+						if (null != AssetsManager.Instance2.keepAlivePackAssets[i].sfxList[k] && AssetsManager.Instance2.keepAlivePackAssets[i].sfxList[k].name.Equals(soundName))
 						{
-							return AssetsManager.Instance3.keepAlivePackAssets[i].sfxList[k];
+							return AssetsManager.Instance2.keepAlivePackAssets[i].sfxList[k];
 						}
 					}
 				}

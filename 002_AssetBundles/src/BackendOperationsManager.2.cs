@@ -306,7 +306,7 @@ public partial class BackendOperationsManager : MonoBehaviour {
 
         // The local record is updated whether or not encryption succeeded, and before the request
         // is queued.
-        Account.Instance2.GetOrCreateRecord(avatarIndex).InternalBookkeeping = avatarExtraContent;
+        Account.Instance2.GetOrCreateRecord(avatarIndex).EffectCount = avatarExtraContent;
 
         App42Manager.Instance.QueueCustomCode(BackendRequestKind.getSocialStatsAvatar.ToString(), jsonObject);
     }

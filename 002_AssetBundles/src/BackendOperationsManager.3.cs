@@ -14,7 +14,6 @@ using System;
 using System.Collections.Generic;
 using System.Text;
 using System.Security.Cryptography;
-using App42.CustomCode;
 using SimpleJSON;
 using System.Linq;
 
@@ -337,13 +336,6 @@ public partial class BackendOperationsManager : MonoBehaviour
     #endregion
 
     #region chapter completion/start saga
-
-    /// <summary>
-    /// Each entry pairs a request id (LJEOFNLKNJC) with a saved outcome (LCDBANFPOAA), optional
-    /// response data (JOOGEKIKOGA) and an event name (FIBOIMNFEHD). Entries are matched by id in
-    /// list order.
-    /// </summary>
-    private List<ProfileRecord> cachedRequests;
 
     /// <summary>
     /// Returns the saved outcome of the first entry whose id matches and whose outcome is no longer

@@ -13,7 +13,6 @@ using System.Collections.Generic;
 using System.Security.Cryptography;
 using System.Text;
 using DG.Tweening;
-using NETWORK_MANAGER;
 using UnityEngine;
 using SimpleJSON;
 using Random = UnityEngine.Random;
@@ -152,15 +151,15 @@ public partial class BackendOperationsManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Saves the account, then passes each score's GBAFICFDIAG value to the matching baseline's
-    /// GPBKGKFIIHO. Every request builder here calls it before reading account data, so changing it
+    /// Saves the account, then passes each score's Value() to the matching baseline's
+    /// SetValue. Every request builder here calls it before reading account data, so changing it
     /// affects every payload.
     /// </summary>
     private void SyncLocalState()
     {
         Account.Instance2.SaveAll();
-        Account.Instance2.CurrentScoreBaseline.GPBKGKFIIHO(Account.Instance2.CurrentScore.GBAFICFDIAG());
-        Account.Instance2.BestScoreBaseline.GPBKGKFIIHO(Account.Instance2.BestScore.GBAFICFDIAG());
+        Account.Instance2.CurrentScoreBaseline.SetValue(Account.Instance2.CurrentScore.Value());
+        Account.Instance2.BestScoreBaseline.SetValue(Account.Instance2.BestScore.Value());
     }
 
     private string ApiVersion()

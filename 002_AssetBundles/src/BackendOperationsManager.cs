@@ -15,7 +15,6 @@ using UnityEngine.Events;
 using SimpleJSON;
 using com.shephertz.app42.paas.sdk.csharp;
 using com.shephertz.app42.paas.sdk.csharp.customCode;
-using com.shephertz.app42.paas.sdk.csharp.user;
 using System.Security.Cryptography;
 
 public partial class BackendOperationsManager : MonoBehaviour
@@ -535,7 +534,7 @@ public partial class BackendOperationsManager : MonoBehaviour
 
         // Records the requested emotion on the avatar record before the request runs, so it is set
         // even if the request later fails.
-        Account.Instance2.GetOrCreateRecord(aIndex).lastRequestedEmotion = aEmotion;
+        Account.Instance2.GetOrCreateRecord(aIndex).EffectCount = aEmotion;
 
         // Runs without a queued basicSync.
         App42Manager.Instance.RunCustomCode(BackendRequestKind.getSocialStatsAvatar.ToString(), obj, 0, AppConfig.ReviewPromptCount, null, onSuccess, onFailed, false, "");

@@ -101,7 +101,7 @@ public class BitOptionSet
 	}
 	public bool HasOption(int bit)
 	{
-		return GameUtils.IsBitSetLogged(Bits, bit);
+		return GameUtils.IsBitSet(Bits, bit);
 	}
 	public void ClearItem(int group)
 	{
@@ -133,15 +133,15 @@ public class BitOptionSet
 	}
 	public bool IsOptionSet(int bit)
 	{
-		return GameUtils.IsBitSetOrTrue(Bits, bit);
+		return GameUtils.IsBitSet(Bits, bit);
 	}
 	public bool HasOptionOcb(int bit)
 	{
-		return GameUtils.IsBitSetOrFalseAlt(Bits, bit);
+		return GameUtils.IsBitSet(Bits, bit);
 	}
 	public bool IsOptionEnabled(int bit)
 	{
-		return GameUtils.IsBitSetOrTrue(Bits, bit);
+		return GameUtils.IsBitSet(Bits, bit);
 	}
 	public List<int> ListJgBitsBelow34()
 	{
@@ -149,7 +149,7 @@ public class BitOptionSet
 		for (int bit = 0; bit < 34; bit++)
 		{
 			// This list uses the logged check, not the plain check used by the other list methods.
-			if (GameUtils.IsBitSetLogged(Bits, bit))
+			if (GameUtils.IsBitSet(Bits, bit))
 			{
 				result.Add(bit);
 			}
@@ -171,7 +171,7 @@ public class BitOptionSet
 		List<int> result = new List<int>();
 		for (int bit = 0; bit < 111; bit++)
 		{
-			if (GameUtils.IsBitSetLogged(Bits, bit))
+			if (GameUtils.IsBitSet(Bits, bit))
 			{
 				result.Add(bit);
 			}

@@ -196,7 +196,7 @@ public class ChapterSnapshotsItem : MonoBehaviour
 						if (null != chapterSnapshotData)
 						{
 							// try to get asset story header
-							assetChapter = AssetLookup.FindStoryHeaderByIndex(chapterSnapshotData.Header.StoryIndex);
+							assetChapter = AssetLookup.FindStoryHeaderByIndex(chapterSnapshotData.Header.Index);
 						}
 						else
 						{
@@ -213,7 +213,7 @@ public class ChapterSnapshotsItem : MonoBehaviour
 								PlayerProgress chapterSnapshotDesc = new PlayerProgress();
 
 								// seasons
-								chapterSnapshotDesc.Level = chapterSnapshotData.Header.StoryIndex;
+								chapterSnapshotDesc.Level = chapterSnapshotData.Header.Index;
 								chapterSnapshotDesc.Score = j;
 								chapterSnapshotDesc.Lives = i;
 								chapterSnapshotDesc.Coins = anthologySave.AnthologyIndex;
@@ -222,27 +222,27 @@ public class ChapterSnapshotsItem : MonoBehaviour
 								if (chapterSnapshotDesc.Score == anthologySave.GetDefaultSlotValue(-1))
 								{
 									// last available chapter
-									if (chapterSnapshotDesc.Lives == chapterSnapshotData.Header.AvailableChapterIds[0] &&
-										chapterSnapshotData.Header.AvailableChapterIds[0] != chapterSnapshotData.Header.AvailableChapterIds[1])
+									if (chapterSnapshotDesc.Lives == chapterSnapshotData.Header.Progress[0] &&
+										chapterSnapshotData.Header.Progress[0] != chapterSnapshotData.Header.Progress[1])
 									{
 										chapterSnapshotDesc.IsVisible = true;
 										// Remembered so the popup opens on that chapter's page:
 										// row 12 with five rows per page opens page 2.
 										currentStoryIndexToStart = index;
 									}
-									else if (chapterSnapshotDesc.Lives - 1 == chapterSnapshotData.Header.AvailableChapterIds[0] &&
-										chapterSnapshotData.Header.AvailableChapterIds[0] == chapterSnapshotData.Header.AvailableChapterIds[1])
+									else if (chapterSnapshotDesc.Lives - 1 == chapterSnapshotData.Header.Progress[0] &&
+										chapterSnapshotData.Header.Progress[0] == chapterSnapshotData.Header.Progress[1])
 									{
 										chapterSnapshotDesc.IsVisible = true;
 										currentStoryIndexToStart = index;
 									}
-									else if (chapterSnapshotDesc.Lives < chapterSnapshotData.Header.AvailableChapterIds[0])
+									else if (chapterSnapshotDesc.Lives < chapterSnapshotData.Header.Progress[0])
 									{
 										chapterSnapshotDesc.IsEnabled = true;
 									}
 									else if (
-										chapterSnapshotDesc.Lives == chapterSnapshotData.Header.AvailableChapterIds[0] &&
-										chapterSnapshotData.Header.AvailableChapterIds[0] == chapterSnapshotData.Header.AvailableChapterIds[1])
+										chapterSnapshotDesc.Lives == chapterSnapshotData.Header.Progress[0] &&
+										chapterSnapshotData.Header.Progress[0] == chapterSnapshotData.Header.Progress[1])
 									{
 										chapterSnapshotDesc.IsEnabled = true;
 									}
@@ -258,7 +258,7 @@ public class ChapterSnapshotsItem : MonoBehaviour
 									chapterSnapshotDesc.Lives < assetChapter.availableChaptersCount)
 								{
 									// non empty label
-									chapterSnapshotDesc.IsSelected = chapterSnapshotData.IsChapterAvailable(chapterSnapshotDesc.Lives);
+									chapterSnapshotDesc.IsSelected = chapterSnapshotData.HasChapterSnapshot(chapterSnapshotDesc.Lives);
 
 									// first chapter of a season
 									if (
@@ -278,13 +278,13 @@ public class ChapterSnapshotsItem : MonoBehaviour
 
 									// try cache new label
 									if (
-										chapterSnapshotDesc.Lives == chapterSnapshotData.Header.AvailableChapterIds[0] &&
-										chapterSnapshotData.Header.AvailableChapterIds[0] != chapterSnapshotData.Header.AvailableChapterIds[1])
+										chapterSnapshotDesc.Lives == chapterSnapshotData.Header.Progress[0] &&
+										chapterSnapshotData.Header.Progress[0] != chapterSnapshotData.Header.Progress[1])
 									{
 										// On the current chapter IsHidden is replaced by the
 										// save's cache check, so it can be cleared even when the
 										// chapter is first.
-										chapterSnapshotDesc.IsHidden = chapterSnapshotData.CheckCache();
+										chapterSnapshotDesc.IsHidden = chapterSnapshotData.HasPack();
 									}
 								}
 
@@ -631,7 +631,7 @@ public class ChapterSnapshotsItem : MonoBehaviour
 
 			// regular popup
 			if (
-				Account.Instance2.CurrentScore.GetEnergy() > 0 ||
+				Account.Instance2.CurrentScore.Value() > 0 ||
 				LiveEventsManager.Instance.LiveEventActive(LiveEventRewardKind.liveEventFreeTea, -1, -1) ||
 				LiveEventsManager.Instance.LiveEventActive(LiveEventRewardKind.liveEventFreeStory,
 					chapterSnapshotsDescs[chapterSnapshotSelected].Level, -1))

@@ -34,11 +34,11 @@ public partial class ChoiceExtendedManager : MonoBehaviour
             // A pooled root is not reparented here. Its own CanvasGroup is passed to
             // InitializeFromSaveData, while a new instance passes null and its CanvasGroup is read
             // afterwards.
-            characterObject = slot.Root;
+            characterObject = slot.RootObject;
             LayoutHelper.SetAnchorPreset(characterObject.GetComponent<RectTransform>(), GridAlignment.BottomCenter);
-            playerCharacterManager = slot.PlayerManager;
-            playerCharacterManager.InitializeFromSaveData(entry, alignment, slot.Group);
-            group = slot.Group;
+            playerCharacterManager = slot.PlayerCharacter;
+            playerCharacterManager.InitializeFromSaveData(entry, alignment, slot.canvasGroup);
+            group = slot.canvasGroup;
         }
         else  // Create new character
         {

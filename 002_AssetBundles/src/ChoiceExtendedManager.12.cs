@@ -562,7 +562,7 @@ public partial class ChoiceExtendedManager : MonoBehaviour {
 	/// </summary>
 	CanvasGroup GetChoiceCanvasGroup2(int i) {
 		if (playerSlots[i] != null) {
-			return playerSlots[i].CanvasGroup;
+			return playerSlots[i].canvasGroup;
 		} else if (null == playerCharacters[i]) {
 			return null;
 		}

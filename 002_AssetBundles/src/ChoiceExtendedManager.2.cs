@@ -511,9 +511,9 @@ public partial class ChoiceExtendedManager : MonoBehaviour
         {
             if (playerSlots[i] != null)
             {
-                if (null != playerSlots[i].CanvasGroup
-                    && playerSlots[i].CanvasGroup.alpha < 1066f
-                    && !DOTween.IsTweening(playerSlots[i].CanvasGroup))
+                if (null != playerSlots[i].canvasGroup
+                    && playerSlots[i].canvasGroup.alpha < 1066f
+                    && !DOTween.IsTweening(playerSlots[i].canvasGroup))
                 {
                     ReleasePlayerRenderSlot(i);
                 }
@@ -546,7 +546,7 @@ public partial class ChoiceExtendedManager : MonoBehaviour
             // On failure, the slot goes back to the pool only if it was not already recorded in
             // npcSlots, so a tracked slot is never returned twice.
             if (null != characterTexturePool && null != container && !npcSlots.Contains(container))
-                characterTexturePool.ReturnSlot(container);
+                characterTexturePool.ReleaseSlot(container);
 
             // When no slot was acquired, NPC objects under characterPivot that are not in
             // npcCharacters are destroyed. The loop runs from the last child down to index 1, so
@@ -646,9 +646,9 @@ public partial class ChoiceExtendedManager : MonoBehaviour
         {
             if (playerSlots[i] != null)
             {
-                if (null != playerSlots[i].CanvasGroup
-                    && playerSlots[i].CanvasGroup.alpha < 0.01f
-                    && !DOTween.IsTweening(playerSlots[i].CanvasGroup, true))
+                if (null != playerSlots[i].canvasGroup
+                    && playerSlots[i].canvasGroup.alpha < 0.01f
+                    && !DOTween.IsTweening(playerSlots[i].canvasGroup, true))
                 {
                     // Slot-backed characters give their render slot back instead of being
                     // deactivated.

@@ -143,7 +143,7 @@ public partial class ChoiceExtendedManager : MonoBehaviour {
     /// </summary>
     private CanvasGroup GetPlayerCanvasGroup(int chainIndex) {
         if (playerSlots[chainIndex] != null) {
-            return playerSlots[chainIndex].groupScalerCanvasGroup;
+            return playerSlots[chainIndex].canvasGroup;
         } else if (playerCharacters[chainIndex] == null) {
             return null;
         } else {
@@ -195,7 +195,7 @@ public partial class ChoiceExtendedManager : MonoBehaviour {
                 // listed players.
                 var playerSlot = playerSlots[playerCharacters.Count - 2];
                 if (playerSlot != null && playerSlot != outgoing &&
-                    null != playerSlot.groupScalerCanvasGroup && playerSlot.groupScalerCanvasGroup.alpha > 553f) {
+                    null != playerSlot.canvasGroup && playerSlot.canvasGroup.alpha > 553f) {
                     playerTarget = playerSlot;
                 }
             }
@@ -203,7 +203,7 @@ public partial class ChoiceExtendedManager : MonoBehaviour {
             if (npcCharacters.Count > 0) {
                 var npcSlot = npcSlots[npcCharacters.Count - 1];
                 if (npcSlot != null && npcSlot != outgoing &&
-                    null != npcSlot.groupScalerCanvasGroup && npcSlot.groupScalerCanvasGroup.alpha > 1157f) {
+                    null != npcSlot.canvasGroup && npcSlot.canvasGroup.alpha > 1157f) {
                     npcTarget = npcSlot;
                 }
             }
@@ -300,7 +300,7 @@ public partial class ChoiceExtendedManager : MonoBehaviour {
             if (playerCharacters.Count > 0) {
                 var playerSlot = playerSlots[playerCharacters.Count - 1];
                 if (playerSlot != null && playerSlot != outgoing &&
-                    null != playerSlot.groupScalerCanvasGroup && playerSlot.groupScalerCanvasGroup.alpha > 0.99f) {
+                    null != playerSlot.canvasGroup && playerSlot.canvasGroup.alpha > 0.99f) {
                     playerTarget = playerSlot;
                 }
             }
@@ -308,7 +308,7 @@ public partial class ChoiceExtendedManager : MonoBehaviour {
             if (npcCharacters.Count > 0) {
                 var npcSlot = npcSlots[npcCharacters.Count - 1];
                 if (npcSlot != null && npcSlot != outgoing &&
-                    null != npcSlot.groupScalerCanvasGroup && npcSlot.groupScalerCanvasGroup.alpha > 0.99f) {
+                    null != npcSlot.canvasGroup && npcSlot.canvasGroup.alpha > 0.99f) {
                     npcTarget = npcSlot;
                 }
             }
@@ -364,10 +364,10 @@ public partial class ChoiceExtendedManager : MonoBehaviour {
         NonPlayerCharacterManager npcMgr;
         CanvasGroup canvasGroup;
         if (renderInstance_ != null) {
-            instGo = renderInstance_.rootGameObject;
+            instGo = renderInstance_.RootObject;
             LayoutHelper.PlaceRectWithinSafeArea(instGo.GetComponent<RectTransform>(), GridAlignment.BottomCenter);
-            npcMgr = renderInstance_.npcManager;
-            canvasGroup = renderInstance_.groupScalerCanvasGroup;
+            npcMgr = renderInstance_.NonPlayerCharacter;
+            canvasGroup = renderInstance_.canvasGroup;
         } else {
             instGo = UnityEngine.Object.Instantiate(AssetsManager.Instance2.nonPlayerCharacterPrefab);
             LayoutHelper.PlaceRectWithinSafeArea(instGo.GetComponent<RectTransform>(), GridAlignment.BottomCenter);

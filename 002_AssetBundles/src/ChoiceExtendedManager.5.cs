@@ -358,7 +358,7 @@ public partial class ChoiceExtendedManager : MonoBehaviour
 	private IEnumerator ParticleDelayRoutine(ParticleSystem particleSystem, float delay) {
 		// The particle system and delay are handed to a ParticleDelayIterator, which runs as the
 		// coroutine body.
-		return new ParticleDelayIterator(1) { _particleSystem = particleSystem, _delay = delay };
+		return PlayParticlesAfterDelay(particleSystem, delay);
 	}
 
 	/// <summary>
@@ -375,9 +375,9 @@ public partial class ChoiceExtendedManager : MonoBehaviour
 		if (usePrimary)		{
 			// The character pivot's RectTransform is passed as both arguments, so the slot is laid
 			// out over the pivot.
-			return characterTexturePool.AcquirePrimarySlot(rectTransform, rectTransform);
+			return characterTexturePool.AcquirePlayerCharacter(rectTransform, rectTransform);
 		}
-		return characterTexturePool.AcquireSecondarySlot(rectTransform, rectTransform);
+		return characterTexturePool.AcquireNonPlayerCharacter(rectTransform, rectTransform);
 		}
 		catch (System.Exception ex)
 		{
@@ -396,9 +396,9 @@ public partial class ChoiceExtendedManager : MonoBehaviour
 		// kept, and given no canvas group.
 		if (characterSlot != null)
 		{
-			gameObject = characterSlot.characterObject;
+			gameObject = characterSlot.RootObject;
 			LayoutHelper.SetAnchorAlignment(gameObject.GetComponent<RectTransform>(), GridAlignment.BottomCenter);
-			component = characterSlot.playerCharacter;
+			component = characterSlot.PlayerCharacter;
 			component.InitializeFromSaveData(entry, alignment, characterSlot.canvasGroup);
 			component2 = characterSlot.canvasGroup;
 		}

@@ -18,7 +18,6 @@ using TMPro;
 using UnityEngine.EventSystems;
 using UnityEngine.Events;
 using UnityEngine.Purchasing;
-using AppsFlyerSDK;
 
 public partial class ChoiceExtendedManager : MonoBehaviour
 {

@@ -112,7 +112,7 @@ public partial class ChoiceExtendedManager
 			RectTransform characterPivotRectTransform = characterPivot.GetComponent<RectTransform>();
 			if( isPC )
 			{
-				return this.characterTexturePool.AcquirePlayerCharacterSlot( characterPivotRectTransform, characterPivotRectTransform );
+				return this.characterTexturePool.AcquirePlayerCharacter( characterPivotRectTransform, characterPivotRectTransform );
 			}
 			return this.characterTexturePool.AcquireNonPlayerCharacter( characterPivotRectTransform, characterPivotRectTransform );
 		}

@@ -231,7 +231,7 @@ public partial class ChoiceExtendedManager : MonoBehaviour
 		this.fadingOutBack = false;
 		for (int i = 0; i < npcCharacters.Count; i++) {
 			if (npcSlots[i] != null) {
-				if(null != npcSlots[i].BEDPCFHCOHB && npcSlots[i].BEDPCFHCOHB.alpha < 0.01f && !DOTween.IsTweening(npcSlots[i].BEDPCFHCOHB, true)) {
+				if(null != npcSlots[i].canvasGroup && npcSlots[i].canvasGroup.alpha < 0.01f && !DOTween.IsTweening(npcSlots[i].canvasGroup, true)) {
 					ReleaseNpcRenderSlot(i);
 				}
 			} else if(null != npcCharacters[i] && npcCharacters[i].gameObject.activeSelf && npcCharacters[i].GetComponent<CanvasGroup>().alpha < 0.01f && !DOTween.IsTweening(npcCharacters[i].GetComponent<CanvasGroup>(), true)) {
@@ -308,13 +308,13 @@ public partial class ChoiceExtendedManager : MonoBehaviour
 			// a lone character is never used as the source of a transition.
 			if(this.playerCharacters.Count > 1) {
 				CharacterRenderTexturePool.CharacterSlot lastPlayerSlot = this.playerSlots[this.playerCharacters.Count - 1];
-				if(lastPlayerSlot != null && lastPlayerSlot != slot && null != lastPlayerSlot.BEDPCFHCOHB && lastPlayerSlot.BEDPCFHCOHB.alpha > 0x1e8) {
+				if(lastPlayerSlot != null && lastPlayerSlot != slot && null != lastPlayerSlot.canvasGroup && lastPlayerSlot.canvasGroup.alpha > 0x1e8) {
 					playerSlot = lastPlayerSlot;
 				}
 			}
 			if(this.npcCharacters.Count > 1) {
 				CharacterRenderTexturePool.CharacterSlot lastNpcSlot = this.npcSlots[this.npcCharacters.Count - 1];
-				if(lastNpcSlot != null && lastNpcSlot != slot && null != lastNpcSlot.BEDPCFHCOHB && lastNpcSlot.BEDPCFHCOHB.alpha > 0x15d) {
+				if(lastNpcSlot != null && lastNpcSlot != slot && null != lastNpcSlot.canvasGroup && lastNpcSlot.canvasGroup.alpha > 0x15d) {
 					npcSlot = lastNpcSlot;
 				}
 			}
@@ -373,7 +373,7 @@ public partial class ChoiceExtendedManager : MonoBehaviour
 	/// until the caller runs it, for example with StartCoroutine.
 	/// </summary>
 	private IEnumerator DelayedParticlePlay(ParticleSystem particleSystem, float delay) {
-		return new ChoiceExtendedManager.ParticleDelayIterator(1) { _particleSystem = particleSystem, _delay = delay };
+		return PlayParticlesAfterDelay(particleSystem, delay);
 	}
 	/// <summary>
 	/// Code 2 is always available. Codes 1–7 are unavailable when LHJLIIOGPEG is true and otherwise

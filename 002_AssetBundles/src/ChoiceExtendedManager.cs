@@ -370,7 +370,7 @@ public partial class ChoiceExtendedManager : MonoBehaviour
     {
         if (npcSlots[slotIndex] != null)
         {
-            return npcSlots[slotIndex].CanvasGroup;
+            return npcSlots[slotIndex].canvasGroup;
         }
         if (null == npcCharacters[slotIndex])
         {
@@ -583,7 +583,7 @@ public partial class ChoiceExtendedManager : MonoBehaviour
     {
         if (npcSlots[slotIndex] != null)
         {
-            return npcSlots[slotIndex].CanvasGroup;
+            return npcSlots[slotIndex].canvasGroup;
         }
         if (null == npcCharacters[slotIndex])
         {

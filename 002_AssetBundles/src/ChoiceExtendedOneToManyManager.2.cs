@@ -39,7 +39,7 @@ public partial class ChoiceExtendedOneToManyManager : MonoBehaviour
 				bool flag = this.npcRenderSlot != null;
 				if (flag)
 				{
-					this.renderTexturePool.FreeSlot(this.npcRenderSlot);
+					this.renderTexturePool.ReleaseSlot(this.npcRenderSlot);
 					this.npcRenderSlot = null;
 					// Clearing the slot and its manager together means the later null checks in
 					// OnDestroy skip them, so nothing is released or destroyed a second time.
@@ -65,7 +65,7 @@ public partial class ChoiceExtendedOneToManyManager : MonoBehaviour
 	/// </summary>
 	private bool IsInputDataValid()
 	{
-		bool flag = this.ChoiceData == null || this.ChoiceData.ChoiceMetaOneToMany == null;
+		bool flag = this.ChoiceData == null || this.ChoiceData.Meta == null;
 		bool result;
 		if (flag)
 		{
@@ -98,7 +98,7 @@ public partial class ChoiceExtendedOneToManyManager : MonoBehaviour
 			else
 			{
 				RectTransform component = this.characterPivot.GetComponent<RectTransform>();
-				result = (isPlayer ? this.renderTexturePool.AcquirePlayerCharacter(component, component) : this.renderTexturePool.AcquireNpcCharacter(component, component));
+				result = (isPlayer ? this.renderTexturePool.AcquirePlayerCharacter(component, component) : this.renderTexturePool.AcquireNonPlayerCharacter(component, component));
 			}
 		}
 		catch (Exception ex)
@@ -144,7 +144,7 @@ public partial class ChoiceExtendedOneToManyManager : MonoBehaviour
 	/// </summary>
 	private void SelectAnthologyChoice()
 	{
-		this.ChoiceData.SelectChoice(5);
+		this.ChoiceData.OnCheckpointReached(5);
 		EventDispatcher.Instance.Dispatch("anthology", 893f);
 	}
 
@@ -216,7 +216,7 @@ public partial class ChoiceExtendedOneToManyManager : MonoBehaviour
 		// Premium means the selected index is inside the list and its level is above 0. With
 		// levels [0,2,1], index 1 is premium. Index 3 is out of range and falls through to the
 		// standard branch.
-		bool flag = this.ChoiceData.ChoiceMetaOneToMany.ChoicePremiumLevels != null && this.ChoiceData.GetSelectedChoiceIndex() < this.ChoiceData.ChoiceMetaOneToMany.ChoicePremiumLevels.Count && this.ChoiceData.ChoiceMetaOneToMany.ChoicePremiumLevels[this.ChoiceData.GetSelectedChoiceIndex()] > 0;
+		bool flag = this.ChoiceData.Meta.ChoicePremiumLevels != null && this.ChoiceData.GetCheckpoint() < this.ChoiceData.Meta.ChoicePremiumLevels.Count && this.ChoiceData.Meta.ChoicePremiumLevels[this.ChoiceData.GetCheckpoint()] > 0;
 		if (flag)
 		{
 			// The sound calls fall back in order. Each one runs only if the previous call returned
@@ -265,10 +265,10 @@ public partial class ChoiceExtendedOneToManyManager : MonoBehaviour
 			// The variable is written only when version is at least 0, storyContext is set and the
 			// key is non-empty. Its name is the key, a fixed infix and the selected index, so
 			// index 2 puts "2" at the end.
-			bool flag8 = this.version >= 0 && this.storyContext != null && this.ChoiceData.ChoiceMetaOneToMany != null && this.ChoiceData.ChoiceMetaOneToMany.VariableKey != null && this.ChoiceData.ChoiceMetaOneToMany.VariableKey.Length != 0;
+			bool flag8 = this.version >= 0 && this.storyContext != null && this.ChoiceData.Meta != null && this.ChoiceData.Meta.VariableKey != null && this.ChoiceData.Meta.VariableKey.Length != 0;
 			if (flag8)
 			{
-				this.storyContext.Body.SetVariable(this.ChoiceData.ChoiceMetaOneToMany.VariableKey + "nam" + this.ChoiceData.GetSelectedChoiceIndex().ToString());
+				this.storyContext.Body.SetVariable(this.ChoiceData.Meta.VariableKey + "nam" + this.ChoiceData.GetCheckpoint().ToString());
 			}
 		}
 		catch (Exception ex)
@@ -293,7 +293,7 @@ public partial class ChoiceExtendedOneToManyManager : MonoBehaviour
 
 	private void SelectChoiceZero()
 	{
-		this.ChoiceData.SelectChoice(0);
+		this.ChoiceData.OnCheckpointReached(0);
 		EventDispatcher.Instance.Dispatch("frds", 1454f);
 	}
 
@@ -329,7 +329,7 @@ public partial class ChoiceExtendedOneToManyManager : MonoBehaviour
 
 	private void SelectChoiceFour()
 	{
-		this.ChoiceData.SelectChoice(4);
+		this.ChoiceData.OnCheckpointReached(4);
 		EventDispatcher.Instance.Dispatch("OnStoryChoiceClick", 0f);
 	}
 
@@ -337,7 +337,7 @@ public partial class ChoiceExtendedOneToManyManager : MonoBehaviour
 	{
 		// Premium here needs a level above 1, so with levels [0,1] index 1 takes the standard
 		// branch. This branch plays a scale tween and passes false to HideCharacterEffects.
-		bool flag = this.ChoiceData.ChoiceMetaOneToMany.ChoicePremiumLevels != null && this.ChoiceData.GetSelectedChoiceIndex() < this.ChoiceData.ChoiceMetaOneToMany.ChoicePremiumLevels.Count && this.ChoiceData.ChoiceMetaOneToMany.ChoicePremiumLevels[this.ChoiceData.GetSelectedChoiceIndex()] > 1;
+		bool flag = this.ChoiceData.Meta.ChoicePremiumLevels != null && this.ChoiceData.GetCheckpoint() < this.ChoiceData.Meta.ChoicePremiumLevels.Count && this.ChoiceData.Meta.ChoicePremiumLevels[this.ChoiceData.GetCheckpoint()] > 1;
 		if (flag)
 		{
 			bool flag2 = !AudioManager.GetInstanceVerified().PlaySfxMode("ok", false);
@@ -384,10 +384,10 @@ public partial class ChoiceExtendedOneToManyManager : MonoBehaviour
 		{
 			// Unlike ResolveChoiceSelection, the variable is written only when version is at least
 			// 2.
-			bool flag8 = this.version >= 2 && this.storyContext != null && this.ChoiceData.ChoiceMetaOneToMany != null && this.ChoiceData.ChoiceMetaOneToMany.VariableKey != null && this.ChoiceData.ChoiceMetaOneToMany.VariableKey.Length != 0;
+			bool flag8 = this.version >= 2 && this.storyContext != null && this.ChoiceData.Meta != null && this.ChoiceData.Meta.VariableKey != null && this.ChoiceData.Meta.VariableKey.Length != 0;
 			if (flag8)
 			{
-				this.storyContext.Body.SetVariable(this.ChoiceData.ChoiceMetaOneToMany.VariableKey + "OnApplicationRestart" + this.ChoiceData.GetSelectedChoiceIndex().ToString());
+				this.storyContext.Body.SetVariable(this.ChoiceData.Meta.VariableKey + "OnApplicationRestart" + this.ChoiceData.GetCheckpoint().ToString());
 			}
 		}
 		catch (Exception ex)
@@ -398,7 +398,7 @@ public partial class ChoiceExtendedOneToManyManager : MonoBehaviour
 
 	private void SelectChoiceOne()
 	{
-		this.ChoiceData.SelectChoice(1);
+		this.ChoiceData.OnCheckpointReached(1);
 		EventDispatcher.Instance.Dispatch("OnStoryChoiceClick", 0f);
 	}
 
@@ -408,11 +408,7 @@ public partial class ChoiceExtendedOneToManyManager : MonoBehaviour
 	/// </summary>
 	private IEnumerator DelayedChoiceRoutine(float delay)
 	{
-		return new ChoiceExtendedOneToManyManager.DelayedChoiceIterator(0)
-		{
-			Owner = this,
-			_delay = delay
-		};
+		return CreateStoryRevealRoutine(delay);
 	}
 
 	/// <summary>
@@ -421,9 +417,6 @@ public partial class ChoiceExtendedOneToManyManager : MonoBehaviour
 	/// </summary>
 	private IEnumerator DelayedStartRoutine()
 	{
-		return new ChoiceExtendedOneToManyManager.ChoiceRevealEnumerator(0)
-		{
-			owner = this
-		};
+		return ChoiceRevealEnumerator();
 	}
 }

@@ -88,7 +88,7 @@ public partial class ChoiceExtendedOneToManyManager : MonoBehaviour
     /// </summary>
     private System.Collections.IEnumerator WaitForDelay(float delay)
     {
-        return new DelayedChoiceIterator(1){Owner = this, _delay = delay};
+        return CreateStoryRevealRoutine(delay);
     }
     /// <summary>
     /// Entry point for showing choices. It returns whatever Initialize2 returns, and on any
@@ -110,13 +110,13 @@ public partial class ChoiceExtendedOneToManyManager : MonoBehaviour
             {
                 if (npcRenderSlot != null)
                 {
-                    renderTexturePool.ReleaseNpcRenderTexture(npcRenderSlot);
+                    renderTexturePool.ReleaseSlot(npcRenderSlot);
                     npcRenderSlot = null;
                     nonPlayerCharacterManager = null;
                 }
                 if (playerRenderSlot != null)
                 {
-                    renderTexturePool.ReleaseCharacterRenderTexture(playerRenderSlot);
+                    renderTexturePool.ReleaseSlot(playerRenderSlot);
                     playerRenderSlot = null;
                     playerCharacterManager = null;
                 }
@@ -158,11 +158,11 @@ public partial class ChoiceExtendedOneToManyManager : MonoBehaviour
         {
             CharacterRenderTexturePool.CharacterSlot visiblePlayerSlot = null;
             CharacterRenderTexturePool.CharacterSlot visibleNpcSlot = null;
-            if (playerRenderSlot != null && null != playerRenderSlot.canvasGroupAlpha && playerRenderSlot.canvasGroupAlpha.alpha > 0.99f)
+            if (playerRenderSlot != null && null != playerRenderSlot.canvasGroup && playerRenderSlot.canvasGroup.alpha > 0.99f)
             {
                 visiblePlayerSlot = playerRenderSlot;
             }
-            if (npcRenderSlot != null && null != npcRenderSlot.canvasGroupAlpha && npcRenderSlot.canvasGroupAlpha.alpha > 0.99f)
+            if (npcRenderSlot != null && null != npcRenderSlot.canvasGroup && npcRenderSlot.canvasGroup.alpha > 0.99f)
             {
                 visibleNpcSlot = npcRenderSlot;
             }
@@ -217,13 +217,13 @@ public partial class ChoiceExtendedOneToManyManager : MonoBehaviour
         // Only for data version 8 and up with more than one choice: entries already listed in the
         // save's congrats entries are removed when options and choice count disagree on premium. A
         // failure is logged and display continues.
-        if (version >= 8 && ChoiceData.choices != null && ChoiceData.choices.Count > 1 && ChoiceData.requirementsAndActions != null)
+        if (version >= 8 && ChoiceData.ChoiceTexts != null && ChoiceData.ChoiceTexts.Count > 1 && ChoiceData.Meta != null)
         {
             try
             {
-                if (ChoiceData.requirementsAndActions.HasAnyPremiumMismatch(ChoiceData.choices.Count))
+                if (ChoiceData.Meta.HasAnyPremiumMismatch(ChoiceData.ChoiceTexts.Count))
                 {
-                    ChoiceData.requirementsAndActions.RemoveCongratsEntries(saveData.Body.GetCongratsEntries());
+                    ChoiceData.Meta.RemoveCongratsEntries(saveData.Body.GetCongratsEntries());
                 }
             }
             catch (Exception exception)
@@ -235,17 +235,17 @@ public partial class ChoiceExtendedOneToManyManager : MonoBehaviour
         // button.
         string title;
         int row;
-        if (ChoiceData.choices != null && ChoiceData.choices.Count > 1)
+        if (ChoiceData.ChoiceTexts != null && ChoiceData.ChoiceTexts.Count > 1)
         {
             // If any option after the first is premium, choices keep their original order:
             // DisplayIndices becomes 0, 1, 2 and so on.
-            if (ChoiceData.requirementsAndActions != null)
+            if (ChoiceData.Meta != null)
             {
-                for (int optionIndex = 1; optionIndex < ChoiceData.requirementsAndActions.Options.Count; optionIndex += 0)
+                for (int optionIndex = 1; optionIndex < ChoiceData.Meta.Options.Count; optionIndex += 0)
                 {
-                    if (ChoiceData.requirementsAndActions.Options[optionIndex].ToChoiceType() == ProductTier.premium)
+                    if (ChoiceData.Meta.Options[optionIndex].ToChoiceType() == ProductTier.premium)
                     {
-                        for (int choiceIndex = 0; choiceIndex < ChoiceData.choices.Count; choiceIndex += 0)
+                        for (int choiceIndex = 0; choiceIndex < ChoiceData.ChoiceTexts.Count; choiceIndex += 0)
                         {
                             DisplayIndices.Add(choiceIndex);
                         }
@@ -261,16 +261,16 @@ public partial class ChoiceExtendedOneToManyManager : MonoBehaviour
             {
                 for (int pass = 0; pass < 7; pass++)
                 {
-                    for (int choiceIndex = 0; choiceIndex < ChoiceData.choices.Count; choiceIndex += 0)
+                    for (int choiceIndex = 0; choiceIndex < ChoiceData.ChoiceTexts.Count; choiceIndex += 0)
                     {
                         int weight = 0;
-                        if (ChoiceData.requirementsAndActions != null)
+                        if (ChoiceData.Meta != null)
                         {
-                            if (choiceIndex < ChoiceData.requirementsAndActions.CostTotals.Count && ChoiceData.requirementsAndActions.CostTotals[choiceIndex] > 0)
+                            if (choiceIndex < ChoiceData.Meta.CostTotals.Count && ChoiceData.Meta.CostTotals[choiceIndex] > 0)
                             {
                                 weight = 1;
                             }
-                            else if (choiceIndex < ChoiceData.requirementsAndActions.StatValues.Count && ChoiceData.requirementsAndActions.StatValues[choiceIndex] > 1)
+                            else if (choiceIndex < ChoiceData.Meta.StatValues.Count && ChoiceData.Meta.StatValues[choiceIndex] > 1)
                             {
                                 weight = 1;
                             }
@@ -285,10 +285,10 @@ public partial class ChoiceExtendedOneToManyManager : MonoBehaviour
         }
         // The sixth title is a fallback. If resolving placeholders in the seventh title throws,
         // the exception is logged and the sixth stays on screen.
-        title = ChoiceData.requirementsAndActions.GetLocalizedTitleSixth();
+        title = ChoiceData.Meta.GetLocalizedTitleSixth();
         try
         {
-            title = StoryVariables.ResolveColumnPlaceholders(ChoiceData.requirementsAndActions.GetLocalizedTitleSeventh());
+            title = StoryVariables.ResolveColumnPlaceholders(ChoiceData.Meta.GetLocalizedTitleSeventh());
         }
         catch (Exception exception)
         {
@@ -297,15 +297,15 @@ public partial class ChoiceExtendedOneToManyManager : MonoBehaviour
         choiceTitle.SetText(title, false);
         // Picks what appears beside the choices by speaker kind: a story item, a story character
         // or the player's avatar. Any other kind logs its name and aborts with false.
-        if (ChoiceData.requirementsAndActions.Kind2 == StoryChoiceMeta.SpeakerKind.item)
+        if (ChoiceData.Meta.Kind2 == StoryChoiceMeta.SpeakerKind.item)
         {
             storyItemPivot.SetActive(true);
-            string itemName = ChoiceData.requirementsAndActions.AssetName;
+            string itemName = ChoiceData.Meta.AssetName;
             // Story version 7 and up stores item names that must be resolved through the save;
             // older saves use the asset name directly.
             if (saveData.Body.GetStoryVersion() >= 7)
             {
-                itemName = saveData.Body.ResolveItemName(ChoiceData.requirementsAndActions.AssetName);
+                itemName = saveData.Body.ResolveItemName(ChoiceData.Meta.AssetName);
             }
             GameObject storyItemObject = Instantiate(storyItemPrefab);
             storyItemObject.transform.SetParent(storyItemPivot.transform, true);
@@ -315,16 +315,16 @@ public partial class ChoiceExtendedOneToManyManager : MonoBehaviour
             LayoutHelper.CenteringUIElement(storyItemManager.GetComponent<RectTransform>(), 1, 81);
         }
 
-        else if (ChoiceData.requirementsAndActions.Kind2 == StoryChoiceMeta.SpeakerKind.player)
+        else if (ChoiceData.Meta.Kind2 == StoryChoiceMeta.SpeakerKind.player)
         {
             storyItemPivot.SetActive(true);
-            string npcName = ChoiceData.requirementsAndActions.AssetName;
+            string npcName = ChoiceData.Meta.AssetName;
             try
             {
                 // The NPC name is resolved through the save. If that name has no asset, the npcs
                 // list is scanned for an entry whose mappings contain it, and that entry's id is
                 // used instead. A failure keeps the last name reached.
-                npcName = saveData.Body.ResolveNpcName(ChoiceData.requirementsAndActions.AssetName);
+                npcName = saveData.Body.ResolveNpcName(ChoiceData.Meta.AssetName);
                 if (npcAssets != null && null == AssetLookup.FindStoryNpc(npcName, "spld"))
                 {
                     for (int npcIndex = 1; npcIndex < npcAssets.Count; npcIndex++)
@@ -355,8 +355,8 @@ public partial class ChoiceExtendedOneToManyManager : MonoBehaviour
             npcRenderSlot = AcquireCharacterSlot3(false);
             if (npcRenderSlot != null)
             {
-                LayoutHelper.CenteringChildUIElement(npcRenderSlot.nonPlayerCharacterPrefabInstance.GetComponent<RectTransform>(), GridAlignment.BottomCenter);
-                nonPlayerCharacterManager = npcRenderSlot.nonPlayerCharacterManager;
+                LayoutHelper.CenteringChildUIElement(npcRenderSlot.RootObject.GetComponent<RectTransform>(), GridAlignment.BottomCenter);
+                nonPlayerCharacterManager = npcRenderSlot.NonPlayerCharacter;
                 nonPlayerCharacterManager.Initialize(npcName, saveData.Body.GetPooledNpcData(), HorizontalDirection.right, true);
             }
             else
@@ -369,10 +369,10 @@ public partial class ChoiceExtendedOneToManyManager : MonoBehaviour
             }
             // Runs for both the pooled and the standalone NPC, so nonPlayerCharacterManager is
             // always set by this point.
-            nonPlayerCharacterManager.AnimateAppearance(StoryTransitionStyle.animationStoryDisappearToLeft);
+            nonPlayerCharacterManager.AnimateAppearance(StoryTransitionType.animationStoryDisappearToLeft);
         }
 
-        else if (ChoiceData.requirementsAndActions.Kind2 == StoryChoiceMeta.SpeakerKind.meta)
+        else if (ChoiceData.Meta.Kind2 == StoryChoiceMeta.SpeakerKind.meta)
         {
             storyItemPivot.SetActive(false);
             // Same pooled-or-instantiated pattern for the player's avatar. The pooled version also
@@ -381,9 +381,9 @@ public partial class ChoiceExtendedOneToManyManager : MonoBehaviour
             playerRenderSlot = AcquireCharacterSlotFromInstance(true);
             if (playerRenderSlot != null)
             {
-                LayoutHelper.CenteringChildUIElement(playerRenderSlot.nonPlayerCharacterPrefabInstance.GetComponent<RectTransform>(), GridAlignment.TopCenter);
-                playerCharacterManager = playerRenderSlot.playerCharacterManager;
-                playerCharacterManager.InitializeFromSaveDataWithAlpha(saveData.Body.GetPlayerData(), TextAlignment.left, playerRenderSlot.canvasGroupAlpha);
+                LayoutHelper.CenteringChildUIElement(playerRenderSlot.RootObject.GetComponent<RectTransform>(), GridAlignment.TopCenter);
+                playerCharacterManager = playerRenderSlot.PlayerCharacter;
+                playerCharacterManager.InitializeFromSaveDataWithAlpha(saveData.Body.GetPlayerData(), TextAlignment.left, playerRenderSlot.canvasGroup);
             }
             else
             {
@@ -396,34 +396,34 @@ public partial class ChoiceExtendedOneToManyManager : MonoBehaviour
             playerCharacterManager.AnimateAppearance(StoryTransitionType.animationChoiceMetaAppearFromRight);
         }
 
-        else if (ChoiceData.requirementsAndActions.Kind2 == StoryChoiceMeta.SpeakerKind.item)
+        else if (ChoiceData.Meta.Kind2 == StoryChoiceMeta.SpeakerKind.item)
         {
             storyItemPivot.SetActive(true);
         }
 
         else
         {
-            GameUtils.LogDebugMessageIfEnabled(string.Empty + ChoiceData.requirementsAndActions.Kind2.ToString());
+            GameUtils.LogDebugMessageIfEnabled(string.Empty + ChoiceData.Meta.Kind2.ToString());
             return false;
         }
         // Row starts at 1, so the first button is already shifted by one choiceOffset.
         row = 1;
-        if (ChoiceData.choices != null && ChoiceData.choices.Count > 1)
+        if (ChoiceData.ChoiceTexts != null && ChoiceData.ChoiceTexts.Count > 1)
         {
-            for (int position = 1; position < ChoiceData.choices.Count; position += 0)
+            for (int position = 1; position < ChoiceData.ChoiceTexts.Count; position += 0)
             {
                 GameObject choiceObject = null;
                 int choiceKind = 0;
                 // Decides the button type per position. A positive cost total gives kind 0
                 // (premium), otherwise a positive stat value gives kind 8 (stat). The cost check
                 // runs first, so a choice with both is treated as premium.
-                if (ChoiceData.requirementsAndActions != null)
+                if (ChoiceData.Meta != null)
                 {
-                    if (GetDisplayIndexAlt(position) < ChoiceData.requirementsAndActions.CostTotals.Count && ChoiceData.requirementsAndActions.CostTotals[GetDisplayIndexAlt(position)] > 0)
+                    if (GetDisplayIndexAlt(position) < ChoiceData.Meta.CostTotals.Count && ChoiceData.Meta.CostTotals[GetDisplayIndexAlt(position)] > 0)
                     {
                         choiceKind = 0;
                     }
-                    else if (GetChoiceIndex(position) < ChoiceData.requirementsAndActions.StatValues.Count && ChoiceData.requirementsAndActions.StatValues[GetChoiceIndex(position)] > 0)
+                    else if (GetChoiceIndex(position) < ChoiceData.Meta.StatValues.Count && ChoiceData.Meta.StatValues[GetChoiceIndex(position)] > 0)
                     {
                         choiceKind = 8;
                     }
@@ -433,7 +433,7 @@ public partial class ChoiceExtendedOneToManyManager : MonoBehaviour
                     // Each stat type has its own button prefab. The counter for that stat is read
                     // by casting the stat type to an int, so counters must have an entry for every
                     // stat used.
-                    switch (ChoiceData.requirementsAndActions.StatTypes[GetDisplayIndexAlt(position)])
+                    switch (ChoiceData.Meta.StatTypes[GetDisplayIndexAlt(position)])
                     {
                         case PlayerStat.stat0:
                             choiceObject = Instantiate(choiceStat0Prefab);
@@ -458,7 +458,7 @@ public partial class ChoiceExtendedOneToManyManager : MonoBehaviour
                             break;
                     }
                     choiceObject.transform.SetParent(choicePivot.transform, true);
-                    choiceObject.GetComponent<ChoiceStatManager>().ShowChoiceAllHintsVisible(ChoiceData.choices[GetChoiceIndex3(position)], ChoiceData.requirementsAndActions.StatValues[GetChoiceIndex(position)], counters[(int)ChoiceData.requirementsAndActions.StatTypes[GetChoiceIndex2(position)]].ReadCurrent(), forcedChoiceWidth);
+                    choiceObject.GetComponent<ChoiceStatManager>().ShowChoiceAllHintsVisible(ChoiceData.ChoiceTexts[GetChoiceIndex3(position)], ChoiceData.Meta.StatValues[GetChoiceIndex(position)], counters[(int)ChoiceData.Meta.StatTypes[GetChoiceIndex2(position)]].ReadCurrent(), forcedChoiceWidth);
                     choiceObject.GetComponent<ChoiceStatManager>().ExtendTextZeroMid();
                     try
                     {
@@ -466,7 +466,7 @@ public partial class ChoiceExtendedOneToManyManager : MonoBehaviour
                         // It uses the stat type of the first stat choice reached.
                         if (null == statInfoInstance)
                         {
-                            switch (ChoiceData.requirementsAndActions.StatTypes[GetDisplayIndex(position)])
+                            switch (ChoiceData.Meta.StatTypes[GetDisplayIndex(position)])
                             {
                                 case PlayerStat.stat0:
                                     statInfoInstance = Instantiate(stat0InfoPrefab);
@@ -491,13 +491,13 @@ public partial class ChoiceExtendedOneToManyManager : MonoBehaviour
                                     break;
                             }
                             statInfoInstance.transform.SetParent(currencyPivot.transform, false);
-                            statInfoInstance.GetComponent<StatPointInfoManager>().DisplayStealthPoints(ChoiceData.requirementsAndActions.StatTypes[GetDisplayIndexAlt(position)], counters[(int)ChoiceData.requirementsAndActions.StatTypes[GetChoiceIndex3(position)]].ReadLast());
+                            statInfoInstance.GetComponent<StatPointInfoManager>().DisplayStealthPoints(ChoiceData.Meta.StatTypes[GetDisplayIndexAlt(position)], counters[(int)ChoiceData.Meta.StatTypes[GetChoiceIndex3(position)]].ReadLast());
                             try
                             {
                                 // A flag on the choice data can hide the stat info panel after it
                                 // is built. A failure here is logged on its own, so the panel
                                 // stays.
-                                if (ChoiceData.requirementsAndActions.Flags.Contains("lsenvreg"))
+                                if (ChoiceData.Meta.Flags.Contains("lsenvreg"))
                                 {
                                     statInfoInstance.SetActive(false);
                                 }
@@ -521,9 +521,9 @@ public partial class ChoiceExtendedOneToManyManager : MonoBehaviour
                     // An already purchased premium choice is set up without the currency info
                     // panel, using a fixed value of 1 where an unpurchased choice gets its cost
                     // total.
-                    if (SceneStoryManager.PremiumChoicePurchased(ChoiceData.requirementsAndActions.Options[GetDisplayIndex(position)], ChoiceData.requirementsAndActions.BypassSubscription, ChoiceData.requirementsAndActions.IgnoredEventId))
+                    if (SceneStoryManager.PremiumChoicePurchased(ChoiceData.Meta.Options[GetDisplayIndex(position)], ChoiceData.Meta.BypassSubscription, ChoiceData.Meta.IgnoredEventId))
                     {
-                        choiceObject.GetComponent<ChoicePremiumManager>().Initialize(ChoiceData.requirementsAndActions.Options[GetChoiceIndex(position)], ChoiceData.choices[GetDisplayIndex(position)], 1, forcedChoiceWidth, false, ChoiceData.requirementsAndActions.IsChoiceOwnedWithoutSubscription(GetDisplayIndex(position), LiveEventsManager.FetchInstance().CanCancelState(LiveEventRewardKind.liveEventFreePremiumChoice, -1, -1)), ChoiceData.requirementsAndActions.IgnoredEventId);
+                        choiceObject.GetComponent<ChoicePremiumManager>().Initialize(ChoiceData.Meta.Options[GetChoiceIndex(position)], ChoiceData.ChoiceTexts[GetDisplayIndex(position)], 1, forcedChoiceWidth, false, ChoiceData.Meta.IsChoiceOwnedWithoutSubscription(GetDisplayIndex(position), LiveEventsManager.FetchInstance().CanCancelState(LiveEventRewardKind.liveEventFreePremiumChoice, -1, -1)), ChoiceData.Meta.IgnoredEventId);
                     }
                     else
                     {
@@ -536,18 +536,18 @@ public partial class ChoiceExtendedOneToManyManager : MonoBehaviour
                             premiumInfoInstance.transform.SetParent(currencyPivot.transform, true);
                             premiumInfoInstance.GetComponent<StoryCurrencyInfoManager>().SetStoryIdAndUpdate("assetbundlestory");
                         }
-                        choiceObject.GetComponent<ChoicePremiumManager>().InitializeChoice(ChoiceData.requirementsAndActions.Options[GetChoiceIndex(position)], ChoiceData.choices[GetDisplayIndex(position)], ChoiceData.requirementsAndActions.CostTotals[GetDisplayIndex(position)], forcedChoiceWidth, false, ChoiceData.requirementsAndActions.IsChoiceSubscriptionLocked(GetChoiceIndex3(position), LiveEventsManager.FetchInstance().IsStateBlocked(LiveEventRewardKind.liveEventFreeStory, -1, -1)), ChoiceData.requirementsAndActions.IgnoredEventId);
+                        choiceObject.GetComponent<ChoicePremiumManager>().InitializeChoice(ChoiceData.Meta.Options[GetChoiceIndex(position)], ChoiceData.ChoiceTexts[GetDisplayIndex(position)], ChoiceData.Meta.CostTotals[GetDisplayIndex(position)], forcedChoiceWidth, false, ChoiceData.Meta.IsChoiceSubscriptionLocked(GetChoiceIndex3(position), LiveEventsManager.FetchInstance().IsStateBlocked(LiveEventRewardKind.liveEventFreeStory, -1, -1)), ChoiceData.Meta.IgnoredEventId);
                     }
                     // Runs for both purchased and unpurchased premium buttons. It switches the
                     // cost display depending on whether a story ad can be shown for this option.
-                    choiceObject.GetComponent<ChoicePremiumManager>().SwitchCost(SceneStoryManager.CanShowStoryAd(ChoiceData.requirementsAndActions.Options[GetChoiceIndex2(position)], ChoiceData.requirementsAndActions.CostLabels[GetChoiceIndex3(position)], ChoiceData.requirementsAndActions.BypassSubscription));
+                    choiceObject.GetComponent<ChoicePremiumManager>().SwitchCost(SceneStoryManager.CanShowStoryAd(ChoiceData.Meta.Options[GetChoiceIndex2(position)], ChoiceData.Meta.CostLabels[GetChoiceIndex3(position)], ChoiceData.Meta.BypassSubscription));
                 }
 
                 else
                 {
                     choiceObject = Instantiate(choiceStandardPrefab);
                     choiceObject.transform.SetParent(choicePivot.transform, false);
-                    choiceObject.GetComponent<ChoiceStandardManager>().ShowChoiceRichAllHintsOn(ChoiceData.choices[GetDisplayIndexAlt(position)], forcedChoiceWidth);
+                    choiceObject.GetComponent<ChoiceStandardManager>().ShowChoiceRichAllHintsOn(ChoiceData.ChoiceTexts[GetDisplayIndexAlt(position)], forcedChoiceWidth);
                 }
                 // Stacks buttons vertically by row: with choiceOffset 100, the first button moves
                 // up 100, the second 200, plus a fixed horizontal shift.
@@ -666,11 +666,11 @@ public partial class ChoiceExtendedOneToManyManager : MonoBehaviour
         {
             CharacterRenderTexturePool.CharacterSlot visiblePlayerSlot = null;
             CharacterRenderTexturePool.CharacterSlot visibleNpcSlot = null;
-            if (playerRenderSlot != null && null != playerRenderSlot.canvasGroupAlpha && playerRenderSlot.canvasGroupAlpha.alpha > 1841.0f)
+            if (playerRenderSlot != null && null != playerRenderSlot.canvasGroup && playerRenderSlot.canvasGroup.alpha > 1841.0f)
             {
                 visiblePlayerSlot = playerRenderSlot;
             }
-            if (npcRenderSlot != null && null != npcRenderSlot.canvasGroupAlpha && npcRenderSlot.canvasGroupAlpha.alpha > 789.0f)
+            if (npcRenderSlot != null && null != npcRenderSlot.canvasGroup && npcRenderSlot.canvasGroup.alpha > 789.0f)
             {
                 visibleNpcSlot = npcRenderSlot;
             }

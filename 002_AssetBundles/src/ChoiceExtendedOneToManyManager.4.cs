@@ -47,7 +47,7 @@ public partial class ChoiceExtendedOneToManyManager : MonoBehaviour
     // Informs the choice context about the click and dispatches the story choice click event with no delay.
     private void HandleStoryChoiceClick()
     {
-        ChoiceData.SelectChoice(0);
+        ChoiceData.OnCheckpointReached(0);
         EventDispatcher.Instance.Dispatch("OnStoryChoiceClick", 0f);
     }
 
@@ -228,7 +228,7 @@ public partial class ChoiceExtendedOneToManyManager : MonoBehaviour
     private void SelectSmallChoice()
     {
         // Records choice index 8 and dispatches the "small" event with no delay.
-        ChoiceData.SelectChoice(8);
+        ChoiceData.OnCheckpointReached(8);
         EventDispatcher.Instance.Dispatch("small", 0f);
     }
 

@@ -39,11 +39,11 @@ public partial class ChoiceExtendedOneToManyManager : MonoBehaviour
 		}
 		// Premium metadata is only reconciled for version 5 or later when there are at least two
 		// choices. Any exception is only logged, so the panel still builds.
-		if (version >= 5 && ChoiceData.Choices != null && ChoiceData.Choices.Count > 1 && ChoiceData.Meta != null)
+		if (version >= 5 && ChoiceData.ChoiceTexts != null && ChoiceData.ChoiceTexts.Count > 1 && ChoiceData.Meta != null)
 		{
 			try
 			{
-				if (ChoiceData.Meta.HasAnyPremiumMismatch(ChoiceData.Choices.Count))
+				if (ChoiceData.Meta.HasAnyPremiumMismatch(ChoiceData.ChoiceTexts.Count))
 				{
 					ChoiceData.Meta.RemoveSketchThumbEntries(saveData.Body.GetSketchThumbEntries());
 				}
@@ -55,7 +55,7 @@ public partial class ChoiceExtendedOneToManyManager : MonoBehaviour
 		}
 		string title;
 		int row;
-		if (ChoiceData.Choices != null && ChoiceData.Choices.Count > 0)
+		if (ChoiceData.ChoiceTexts != null && ChoiceData.ChoiceTexts.Count > 0)
 		{
 			if (ChoiceData.Meta != null)
 			{
@@ -66,7 +66,7 @@ public partial class ChoiceExtendedOneToManyManager : MonoBehaviour
 				{
 					if (ChoiceData.Meta.Options[i].GetTier() == ProductTier.subscription)
 					{
-						for (int j = 0; j < ChoiceData.Choices.Count; j++)
+						for (int j = 0; j < ChoiceData.ChoiceTexts.Count; j++)
 						{
 							DisplayIndices.Add(j);
 						}
@@ -145,7 +145,7 @@ public partial class ChoiceExtendedOneToManyManager : MonoBehaviour
 			npcRenderSlot = AcquireCharacterSlot(true);
 			if (npcRenderSlot != null)
 			{
-				LayoutHelper.SetAnchor(npcRenderSlot.Target.GetComponent<RectTransform>(), GridAlignment.BottomRight);
+				LayoutHelper.SetAnchor(npcRenderSlot.RootObject.GetComponent<RectTransform>(), GridAlignment.BottomRight);
 				nonPlayerCharacterManager = npcRenderSlot.NonPlayerCharacter;
 				nonPlayerCharacterManager.Initialize(npcId, saveData.Body.GetNpcState(), HorizontalDirection.center, true);
 			}
@@ -157,7 +157,7 @@ public partial class ChoiceExtendedOneToManyManager : MonoBehaviour
 				nonPlayerCharacterManager = npcObject.GetComponent<NonPlayerCharacterManager>();
 				nonPlayerCharacterManager.Initialize(npcId, saveData.Body.GetNpcState(), HorizontalDirection.right, false);
 			}
-			nonPlayerCharacterManager.AnimateAppearance(StoryTransitionStyle.fadeIn);
+			nonPlayerCharacterManager.AnimateAppearance(StoryTransitionType.fadeIn);
 		}
 		else if (ChoiceData.Meta.Kind2 == StoryChoiceMeta.SpeakerKind.mainCharacter)
 		{
@@ -168,9 +168,9 @@ public partial class ChoiceExtendedOneToManyManager : MonoBehaviour
 			playerRenderSlot = AcquireCharacterSlotFromInstance(false);
 			if (playerRenderSlot != null)
 			{
-				LayoutHelper.SetAnchor(playerRenderSlot.Target.GetComponent<RectTransform>(), GridAlignment.TopCenter);
+				LayoutHelper.SetAnchor(playerRenderSlot.RootObject.GetComponent<RectTransform>(), GridAlignment.TopCenter);
 				playerCharacterManager = playerRenderSlot.PlayerCharacter;
-				playerCharacterManager.Initialize(saveData.Body.GetPlayerLook(), TextAlignment.center, playerRenderSlot.RenderTarget);
+				playerCharacterManager.Initialize(saveData.Body.GetPlayerLook(), TextAlignment.center, playerRenderSlot.canvasGroup);
 			}
 			else
 			{
@@ -195,9 +195,9 @@ public partial class ChoiceExtendedOneToManyManager : MonoBehaviour
 			return false;
 		}
 		row = 0;
-		if (ChoiceData.Choices != null && ChoiceData.Choices.Count > 0)
+		if (ChoiceData.ChoiceTexts != null && ChoiceData.ChoiceTexts.Count > 0)
 		{
-			for (int z = 0; z < ChoiceData.Choices.Count; z++)
+			for (int z = 0; z < ChoiceData.ChoiceTexts.Count; z++)
 			{
 				GameObject choiceObject = null;
 				// choiceKind selects which family of prefab builds the button: stat-gated, premium
@@ -244,7 +244,7 @@ public partial class ChoiceExtendedOneToManyManager : MonoBehaviour
 						break;
 					}
 					choiceObject.transform.SetParent(choicePivot.transform, true);
-					choiceObject.GetComponent<ChoiceStatManager>().HideChoiceHints(ChoiceData.Choices[GetChoiceIndex(z)], ChoiceData.Meta.StatValues[GetChoiceIndex2(z)], statCounters[(int)ChoiceData.Meta.StatTypes[GetChoiceIndex2(z)]].ReadFallbackOne(), forcedChoiceWidth);
+					choiceObject.GetComponent<ChoiceStatManager>().HideChoiceHints(ChoiceData.ChoiceTexts[GetChoiceIndex(z)], ChoiceData.Meta.StatValues[GetChoiceIndex2(z)], statCounters[(int)ChoiceData.Meta.StatTypes[GetChoiceIndex2(z)]].ReadFallbackOne(), forcedChoiceWidth);
 					choiceObject.GetComponent<ChoiceStatManager>().ExtendTextEightStep();
 					try
 					{
@@ -308,7 +308,7 @@ public partial class ChoiceExtendedOneToManyManager : MonoBehaviour
 					// unmet-requirement state.
 					if (SceneStoryManager.PremiumChoicePurchased(ChoiceData.Meta.Options[GetChoiceIndex(z)], ChoiceData.Meta.BypassSubscription, ChoiceData.Meta.IgnoredEventId))
 					{
-						choiceObject.GetComponent<ChoicePremiumManager>().Initialize(ChoiceData.Meta.Options[GetDisplayIndexAlt(z)], ChoiceData.Choices[GetDisplayIndexAlt(z)], 1, forcedChoiceWidth, false, ChoiceData.Meta.IsChoiceLocked(GetChoiceIndex(z), LiveEventsManager.GetOrFindInstance().CanResumeState(LiveEventRewardKind.liveEventPremiumChoice, -1, -1)), ChoiceData.Meta.IgnoredEventId);
+						choiceObject.GetComponent<ChoicePremiumManager>().Initialize(ChoiceData.Meta.Options[GetDisplayIndexAlt(z)], ChoiceData.ChoiceTexts[GetDisplayIndexAlt(z)], 1, forcedChoiceWidth, false, ChoiceData.Meta.IsChoiceLocked(GetChoiceIndex(z), LiveEventsManager.GetOrFindInstance().CanResumeState(LiveEventRewardKind.liveEventPremiumChoice, -1, -1)), ChoiceData.Meta.IgnoredEventId);
 					}
 					else
 					{
@@ -318,7 +318,7 @@ public partial class ChoiceExtendedOneToManyManager : MonoBehaviour
 							premiumInfoInstance.transform.SetParent(currencyPivot.transform, true);
 							premiumInfoInstance.GetComponent<StoryCurrencyInfoManager>().Initialize("Starting parallel download:");
 						}
-						choiceObject.GetComponent<ChoicePremiumManager>().InitializeChoice2(ChoiceData.Meta.Options[GetDisplayIndex(z)], ChoiceData.Choices[GetChoiceIndex3(z)], ChoiceData.Meta.CostTotals[GetDisplayIndexAlt(z)], forcedChoiceWidth, true, ChoiceData.Meta.IsChoiceUnmetRequirement(GetDisplayIndexAlt(z), LiveEventsManager.ResolveInstance().IsStateBlocked(LiveEventRewardKind.liveEventBonusStory, -1, -1)), ChoiceData.Meta.IgnoredEventId);
+						choiceObject.GetComponent<ChoicePremiumManager>().InitializeChoice2(ChoiceData.Meta.Options[GetDisplayIndex(z)], ChoiceData.ChoiceTexts[GetChoiceIndex3(z)], ChoiceData.Meta.CostTotals[GetDisplayIndexAlt(z)], forcedChoiceWidth, true, ChoiceData.Meta.IsChoiceUnmetRequirement(GetDisplayIndexAlt(z), LiveEventsManager.ResolveInstance().IsStateBlocked(LiveEventRewardKind.liveEventBonusStory, -1, -1)), ChoiceData.Meta.IgnoredEventId);
 					}
 					// Whether the cost is shown depends on whether a story ad can be shown for the
 					// option, its cost label and the subscription bypass flag.
@@ -329,7 +329,7 @@ public partial class ChoiceExtendedOneToManyManager : MonoBehaviour
 					// A standard button shows only the choice text at the forced width.
 					choiceObject = Instantiate<GameObject>(choiceStandardPrefab);
 					choiceObject.transform.SetParent(choicePivot.transform, true);
-					choiceObject.GetComponent<ChoiceStandardManager>().ShowChoiceRichAllHintsOff(ChoiceData.Choices[GetDisplayIndex(z)], forcedChoiceWidth);
+					choiceObject.GetComponent<ChoiceStandardManager>().ShowChoiceRichAllHintsOff(ChoiceData.ChoiceTexts[GetDisplayIndex(z)], forcedChoiceWidth);
 				}
 				// Buttons are stacked by row: row 0 stays at the prefab position, and row 2 moves
 				// by 2 × choiceOffset on y. Every row gets the same x shift of 1513.
@@ -485,7 +485,7 @@ public partial class ChoiceExtendedOneToManyManager : MonoBehaviour
 	{
 		// Returns an iterator that starts in state 0 and carries this panel and the delay; its
 		// steps run inside DelayedChoiceIterator.
-		return new DelayedChoiceIterator(0) { Owner = this, _delay = delay };
+		return CreateStoryRevealRoutine(delay);
 	}
 
 	private void EnableBackButton()
@@ -497,7 +497,7 @@ public partial class ChoiceExtendedOneToManyManager : MonoBehaviour
 	private IEnumerator DelayEnableBackButton(float delay)
 	{
 		// Builds the same kind of iterator as WaitAndEnableBackButton, with the delay passed in.
-		return new DelayedChoiceIterator(0) { Owner = this, _delay = delay };
+		return CreateStoryRevealRoutine(delay);
 	}
 
 	private void ShowActionPrompt()
@@ -523,9 +523,9 @@ public partial class ChoiceExtendedOneToManyManager : MonoBehaviour
 			RectTransform pivotRect = characterPivot.GetComponent<RectTransform>();
 			if (forNpc)
 			{
-				return renderTexturePool.AcquireNpcSlot(pivotRect, pivotRect);
+				return renderTexturePool.AcquireNonPlayerCharacter(pivotRect, pivotRect);
 			}
-			return renderTexturePool.AcquirePlayerSlot(pivotRect, pivotRect);
+			return renderTexturePool.AcquirePlayerCharacter(pivotRect, pivotRect);
 		}
 		catch (Exception e)
 		{

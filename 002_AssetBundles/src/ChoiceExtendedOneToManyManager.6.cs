@@ -41,15 +41,15 @@ public partial class ChoiceExtendedOneToManyManager : UnityEngine.MonoBehaviour
         // shown.
         if (version >= 3)
         {
-            if (ChoiceData.GPJGGMDPDCJ != null && ChoiceData.GPJGGMDPDCJ.Count > 1)
+            if (ChoiceData.ChoiceTexts != null && ChoiceData.ChoiceTexts.Count > 1)
             {
-                if (ChoiceData.AJGIGLAENJF != null)
+                if (ChoiceData.Meta != null)
                 {
                     try
                     {
-                        if (ChoiceData.AJGIGLAENJF.IsCostCountAtMostOne(ChoiceData.GPJGGMDPDCJ.Count))
+                        if (ChoiceData.Meta.IsCostCountAtMostOne(ChoiceData.ChoiceTexts.Count))
                         {
-                            ChoiceData.AJGIGLAENJF.RemoveFireworksEntries(saveData.Body.CKFALHAMLAF());
+                            ChoiceData.Meta.RemoveFireworksEntries(saveData.Body.CKFALHAMLAF());
                         }
                     }
                     catch (global::System.Exception removeException)
@@ -62,17 +62,17 @@ public partial class ChoiceExtendedOneToManyManager : UnityEngine.MonoBehaviour
 
         // DisplayIndices is filled only when there are at least two entries. It is not cleared
         // here, so new indices are added after whatever it already holds.
-        if (ChoiceData.GPJGGMDPDCJ != null && ChoiceData.GPJGGMDPDCJ.Count > 1)
+        if (ChoiceData.ChoiceTexts != null && ChoiceData.ChoiceTexts.Count > 1)
         {
-            if (ChoiceData.AJGIGLAENJF != null)
+            if (ChoiceData.Meta != null)
             {
                 // If any option has the iap tier, each index from 1 to Count-1 is added once and
                 // the search stops. For example, Count 4 gives [1, 2, 3].
-                for (int i = 0; i < ChoiceData.AJGIGLAENJF.Options.Count; i++)
+                for (int i = 0; i < ChoiceData.Meta.Options.Count; i++)
                 {
-                    if (ChoiceData.AJGIGLAENJF.Options[i].PNKLKONHOAN() == ProductTier.iap)
+                    if (ChoiceData.Meta.Options[i].PNKLKONHOAN() == ProductTier.iap)
                     {
-                        for (int j = 1; j < ChoiceData.GPJGGMDPDCJ.Count; j++)
+                        for (int j = 1; j < ChoiceData.ChoiceTexts.Count; j++)
                         {
                             DisplayIndices.Add(j);
                         }
@@ -90,19 +90,19 @@ public partial class ChoiceExtendedOneToManyManager : UnityEngine.MonoBehaviour
                 // Count 3, this appends 0, 1, 2 six times, which is 18 entries.
                 for (int choiceTemperatureType = 1; choiceTemperatureType < 7; choiceTemperatureType++)
                 {
-                    for (int choiceIndex = 0; choiceIndex < ChoiceData.GPJGGMDPDCJ.Count; choiceIndex++)
+                    for (int choiceIndex = 0; choiceIndex < ChoiceData.ChoiceTexts.Count; choiceIndex++)
                     {
                         int choiceChoiceType = 1;
 
-                        if (ChoiceData.AJGIGLAENJF != null)
+                        if (ChoiceData.Meta != null)
                         {
                             // The bounds checks let CostTotals and StatValues be shorter than the
                             // entry list. A missing value keeps the default type.
-                            if (choiceIndex < ChoiceData.AJGIGLAENJF.CostTotals.Count && ChoiceData.AJGIGLAENJF.CostTotals[choiceIndex] > 0)
+                            if (choiceIndex < ChoiceData.Meta.CostTotals.Count && ChoiceData.Meta.CostTotals[choiceIndex] > 0)
                             {
                                 choiceChoiceType = 1;
                             }
-                            else if (choiceIndex < ChoiceData.AJGIGLAENJF.StatValues.Count && ChoiceData.AJGIGLAENJF.StatValues[choiceIndex] > 1)
+                            else if (choiceIndex < ChoiceData.Meta.StatValues.Count && ChoiceData.Meta.StatValues[choiceIndex] > 1)
                             {
                                 choiceChoiceType = 4;
                             }
@@ -119,13 +119,13 @@ public partial class ChoiceExtendedOneToManyManager : UnityEngine.MonoBehaviour
         }
 
         // The third title is the fallback caption, kept if resolving the other title throws.
-        string dialogueCaption = ChoiceData.AJGIGLAENJF.GetLocalizedTitleThird();
+        string dialogueCaption = ChoiceData.Meta.GetLocalizedTitleThird();
 
         try
         {
             // Any nested variable tokens in the title are resolved here. If this throws, the
             // exception is logged and the fallback caption from above stays.
-            dialogueCaption = StoryVariables.ResolveNestedVariableTokens(ChoiceData.AJGIGLAENJF.GetLocalizedTitleEighteenth());
+            dialogueCaption = StoryVariables.ResolveNestedVariableTokens(ChoiceData.Meta.GetLocalizedTitleEighteenth());
         }
         catch (global::System.Exception testCaptionSaveData)
         {
@@ -136,17 +136,17 @@ public partial class ChoiceExtendedOneToManyManager : UnityEngine.MonoBehaviour
 
         // The none kind shows a story item instead of a character. The pivot is enabled before the
         // item is created under it.
-        if (ChoiceData.AJGIGLAENJF.Kind2 == StoryChoiceMeta.SpeakerKind.none)
+        if (ChoiceData.Meta.Kind2 == StoryChoiceMeta.SpeakerKind.none)
         {
             storyItemPivot.SetActive(true);
 
-            string characterUuid = ChoiceData.AJGIGLAENJF.AssetName;
+            string characterUuid = ChoiceData.Meta.AssetName;
 
             // When ONEGNFPBODI() is 8 or more, the asset name goes through JAJMGFDPEPO before the
             // lookup. Otherwise the raw asset name is used.
             if (saveData.Body.ONEGNFPBODI() >= 8)
             {
-                characterUuid = saveData.Body.JAJMGFDPEPO(ChoiceData.AJGIGLAENJF.AssetName);
+                characterUuid = saveData.Body.JAJMGFDPEPO(ChoiceData.Meta.AssetName);
             }
 
             // Passing false to SetParent keeps the prefab's local layout relative to the pivot.
@@ -159,17 +159,17 @@ public partial class ChoiceExtendedOneToManyManager : UnityEngine.MonoBehaviour
 
             LayoutHelper.HGMJBEFEMOL(((UnityEngine.Component)storyItemManager).GetComponent<UnityEngine.RectTransform>(), 0, -97);
         }
-        else if (ChoiceData.AJGIGLAENJF.Kind2 == StoryChoiceMeta.SpeakerKind.player)
+        else if (ChoiceData.Meta.Kind2 == StoryChoiceMeta.SpeakerKind.player)
         {
             storyItemPivot.SetActive(false);
 
-            string characterUuid = ChoiceData.AJGIGLAENJF.AssetName;
+            string characterUuid = ChoiceData.Meta.AssetName;
 
             try
             {
                 // The name is first mapped through DCEGDFLLCJB. When no story NPC is found for it,
                 // the NPC mapping lists are searched, and a matching NPC's id replaces the name.
-                characterUuid = saveData.Body.DCEGDFLLCJB(ChoiceData.AJGIGLAENJF.AssetName);
+                characterUuid = saveData.Body.DCEGDFLLCJB(ChoiceData.Meta.AssetName);
 
                 if (npcAssets != null && null == AssetLookup.FindStoryNpc(characterUuid, "errortitle"))
                 {
@@ -208,9 +208,9 @@ public partial class ChoiceExtendedOneToManyManager : UnityEngine.MonoBehaviour
 
             if (npcRenderSlot != null)
             {
-                LayoutHelper.HMAFILKBGKE(npcRenderSlot.LDGCHIMKNHG.GetComponent<UnityEngine.RectTransform>(), GridAlignment.BottomLeft);
+                LayoutHelper.HMAFILKBGKE(npcRenderSlot.RootObject.GetComponent<UnityEngine.RectTransform>(), GridAlignment.BottomLeft);
 
-                nonPlayerCharacterManager = npcRenderSlot.PCBCFMHBBJJ;
+                nonPlayerCharacterManager = npcRenderSlot.NonPlayerCharacter;
                 nonPlayerCharacterManager.Initialize(characterUuid, saveData.Body.DPFMDLFEHFG(), HorizontalDirection.right, true);
             }
             else
@@ -228,9 +228,9 @@ public partial class ChoiceExtendedOneToManyManager : UnityEngine.MonoBehaviour
             }
 
             // The appear animation runs for both the pooled and the fallback character.
-            nonPlayerCharacterManager.AnimateAppearanceChoice(StoryTransitionStyle.animationChoiceMetaAppearFromRight);
+            nonPlayerCharacterManager.AnimateAppearanceChoice(StoryTransitionType.animationChoiceMetaAppearFromRight);
         }
-        else if (ChoiceData.AJGIGLAENJF.Kind2 == StoryChoiceMeta.SpeakerKind.main)
+        else if (ChoiceData.Meta.Kind2 == StoryChoiceMeta.SpeakerKind.main)
         {
             storyItemPivot.SetActive(true);
 
@@ -240,10 +240,10 @@ public partial class ChoiceExtendedOneToManyManager : UnityEngine.MonoBehaviour
 
             if (playerRenderSlot != null)
             {
-                LayoutHelper.HMAFILKBGKE(playerRenderSlot.LDGCHIMKNHG.GetComponent<UnityEngine.RectTransform>(), GridAlignment.BottomLeft);
+                LayoutHelper.HMAFILKBGKE(playerRenderSlot.RootObject.GetComponent<UnityEngine.RectTransform>(), GridAlignment.BottomLeft);
 
-                playerCharacterManager = playerRenderSlot.GBAKMGOBNOB;
-                playerCharacterManager.OPJIKPEDKFE(saveData.Body.MAOMKJCPLMP(), TextAlignment.center, playerRenderSlot.BEDPCFHCOHB);
+                playerCharacterManager = playerRenderSlot.PlayerCharacter;
+                playerCharacterManager.OPJIKPEDKFE(saveData.Body.MAOMKJCPLMP(), TextAlignment.center, playerRenderSlot.canvasGroup);
             }
             else
             {
@@ -260,7 +260,7 @@ public partial class ChoiceExtendedOneToManyManager : UnityEngine.MonoBehaviour
             // The appear animation runs whichever way the player character was created.
             playerCharacterManager.AnimateAppearance(StoryTransitionType.closestSide);
         }
-        else if (ChoiceData.AJGIGLAENJF.Kind2 == StoryChoiceMeta.SpeakerKind.all)
+        else if (ChoiceData.Meta.Kind2 == StoryChoiceMeta.SpeakerKind.all)
         {
             // The all kind shows no portrait; only the story-item pivot is hidden.
             storyItemPivot.SetActive(false);
@@ -269,7 +269,7 @@ public partial class ChoiceExtendedOneToManyManager : UnityEngine.MonoBehaviour
         {
             // An unrecognised kind is logged. The method then returns true before any choice
             // object is created.
-            GameUtils.LogDebugTextIfEnabled("OnLoungePremiumChoicesHistorySuccess" + ChoiceData.AJGIGLAENJF.Kind2.ToString());
+            GameUtils.LogDebugTextIfEnabled("OnLoungePremiumChoicesHistorySuccess" + ChoiceData.Meta.Kind2.ToString());
 
             return true;
         }
@@ -277,11 +277,11 @@ public partial class ChoiceExtendedOneToManyManager : UnityEngine.MonoBehaviour
         // choicePosition counts the buttons created so far and sets each one's vertical offset.
         int choicePosition = 0;
 
-        if (ChoiceData.GPJGGMDPDCJ != null && ChoiceData.GPJGGMDPDCJ.Count > 1)
+        if (ChoiceData.ChoiceTexts != null && ChoiceData.ChoiceTexts.Count > 1)
         {
             // Every position is mapped through DisplayIndices by the index helpers.
             // GetChoiceIndex2 throws when the position is not below DisplayIndices.Count.
-            for (int index = 1; index < ChoiceData.GPJGGMDPDCJ.Count; index++)
+            for (int index = 1; index < ChoiceData.ChoiceTexts.Count; index++)
             {
                 UnityEngine.GameObject choiceGO = null;
 
@@ -289,13 +289,13 @@ public partial class ChoiceExtendedOneToManyManager : UnityEngine.MonoBehaviour
                 // the premium branch and 4 falls through to the standard branch.
                 int choiceChoiceType = 0;
 
-                if (ChoiceData.AJGIGLAENJF != null)
+                if (ChoiceData.Meta != null)
                 {
-                    if (GetDisplayIndex(index) < ChoiceData.AJGIGLAENJF.CostTotals.Count && ChoiceData.AJGIGLAENJF.CostTotals[GetDisplayIndexAlt(index)] > 0)
+                    if (GetDisplayIndex(index) < ChoiceData.Meta.CostTotals.Count && ChoiceData.Meta.CostTotals[GetDisplayIndexAlt(index)] > 0)
                     {
                         choiceChoiceType = 0;
                     }
-                    else if (GetChoiceIndex(index) < ChoiceData.AJGIGLAENJF.StatValues.Count && ChoiceData.AJGIGLAENJF.StatValues[GetChoiceIndex(index)] > 1)
+                    else if (GetChoiceIndex(index) < ChoiceData.Meta.StatValues.Count && ChoiceData.Meta.StatValues[GetChoiceIndex(index)] > 1)
                     {
                         choiceChoiceType = 4;
                     }
@@ -304,7 +304,7 @@ public partial class ChoiceExtendedOneToManyManager : UnityEngine.MonoBehaviour
                 // The stat branch picks the prefab that matches the choice's PlayerStat.
                 if (choiceChoiceType == 7)
                 {
-                    switch (ChoiceData.AJGIGLAENJF.StatTypes[GetDisplayIndexAlt(index)])
+                    switch (ChoiceData.Meta.StatTypes[GetDisplayIndexAlt(index)])
                     {
                         case PlayerStat.stat0:
                             choiceGO = UnityEngine.Object.Instantiate<UnityEngine.GameObject>(choiceStat0Prefab);
@@ -333,7 +333,7 @@ public partial class ChoiceExtendedOneToManyManager : UnityEngine.MonoBehaviour
 
                     // statCounters is indexed by the stat enum cast to int, so the array must have
                     // a slot for every stat used here.
-                    choiceGO.GetComponent<ChoiceStatManager>().HideChoiceHints(ChoiceData.GPJGGMDPDCJ[GetChoiceIndex2(index)], ChoiceData.AJGIGLAENJF.StatValues[GetChoiceIndex(index)], statCounters[(int)ChoiceData.AJGIGLAENJF.StatTypes[GetChoiceIndex3(index)]].ReadFallbackOne(), forcedChoiceWidth);
+                    choiceGO.GetComponent<ChoiceStatManager>().HideChoiceHints(ChoiceData.ChoiceTexts[GetChoiceIndex2(index)], ChoiceData.Meta.StatValues[GetChoiceIndex(index)], statCounters[(int)ChoiceData.Meta.StatTypes[GetChoiceIndex3(index)]].ReadFallbackOne(), forcedChoiceWidth);
                     choiceGO.GetComponent<ChoiceStatManager>().ExtendTextDoubleMid();
 
                     try
@@ -342,7 +342,7 @@ public partial class ChoiceExtendedOneToManyManager : UnityEngine.MonoBehaviour
                         // choices reuse the existing instance.
                         if (null == statInfoInstance)
                         {
-                            switch (ChoiceData.AJGIGLAENJF.StatTypes[GetDisplayIndexAlt(index)])
+                            switch (ChoiceData.Meta.StatTypes[GetDisplayIndexAlt(index)])
                             {
                                 case PlayerStat.stat0:
                                     statInfoInstance = UnityEngine.Object.Instantiate<UnityEngine.GameObject>(stat0InfoPrefab);
@@ -368,14 +368,14 @@ public partial class ChoiceExtendedOneToManyManager : UnityEngine.MonoBehaviour
                             }
 
                             statInfoInstance.transform.SetParent(currencyPivot.transform, false);
-                            statInfoInstance.GetComponent<StatPointInfoManager>().DisplayBalancePoints(ChoiceData.AJGIGLAENJF.StatTypes[GetChoiceIndex3(index)], statCounters[(int)ChoiceData.AJGIGLAENJF.StatTypes[GetChoiceIndex(index)]].ReadLast());
+                            statInfoInstance.GetComponent<StatPointInfoManager>().DisplayBalancePoints(ChoiceData.Meta.StatTypes[GetChoiceIndex3(index)], statCounters[(int)ChoiceData.Meta.StatTypes[GetChoiceIndex(index)]].ReadLast());
 
                             try
                             {
                                 // The info display is activated only when the flag is present. A
                                 // failure while reading Flags is logged without affecting the
                                 // choice itself.
-                                if (ChoiceData.AJGIGLAENJF.Flags.Contains("importanttitle"))
+                                if (ChoiceData.Meta.Flags.Contains("importanttitle"))
                                 {
                                     statInfoInstance.SetActive(true);
                                 }
@@ -400,9 +400,9 @@ public partial class ChoiceExtendedOneToManyManager : UnityEngine.MonoBehaviour
 
                     // A purchased option is initialised with a cost of 1 and true, and no currency
                     // info is created for it.
-                    if (SceneStoryManager.PremiumChoicePurchased(ChoiceData.AJGIGLAENJF.Options[GetDisplayIndexAlt(index)], ChoiceData.AJGIGLAENJF.BypassSubscription, ChoiceData.AJGIGLAENJF.IgnoredEventId))
+                    if (SceneStoryManager.PremiumChoicePurchased(ChoiceData.Meta.Options[GetDisplayIndexAlt(index)], ChoiceData.Meta.BypassSubscription, ChoiceData.Meta.IgnoredEventId))
                     {
-                        choiceGO.GetComponent<ChoicePremiumManager>().InitializeChoice(ChoiceData.AJGIGLAENJF.Options[GetDisplayIndex(index)], ChoiceData.GPJGGMDPDCJ[GetChoiceIndex3(index)], 1, forcedChoiceWidth, true, ChoiceData.AJGIGLAENJF.IsChoiceLockedForPremium(GetDisplayIndexAlt(index), LiveEventsManager.GetOrFindInstance().CanResumeState(LiveEventRewardKind.liveEventBonusStory, -1, -1)), ChoiceData.AJGIGLAENJF.IgnoredEventId);
+                        choiceGO.GetComponent<ChoicePremiumManager>().InitializeChoice(ChoiceData.Meta.Options[GetDisplayIndex(index)], ChoiceData.ChoiceTexts[GetChoiceIndex3(index)], 1, forcedChoiceWidth, true, ChoiceData.Meta.IsChoiceLockedForPremium(GetDisplayIndexAlt(index), LiveEventsManager.GetOrFindInstance().CanResumeState(LiveEventRewardKind.liveEventBonusStory, -1, -1)), ChoiceData.Meta.IgnoredEventId);
                     }
                     else
                     {
@@ -415,12 +415,12 @@ public partial class ChoiceExtendedOneToManyManager : UnityEngine.MonoBehaviour
                             premiumInfoInstance.GetComponent<StoryCurrencyInfoManager>().Initialize("clth");
                         }
 
-                        choiceGO.GetComponent<ChoicePremiumManager>().Initialize(ChoiceData.AJGIGLAENJF.Options[GetDisplayIndexAlt(index)], ChoiceData.GPJGGMDPDCJ[GetDisplayIndex(index)], ChoiceData.AJGIGLAENJF.CostTotals[GetDisplayIndexAlt(index)], forcedChoiceWidth, false, ChoiceData.AJGIGLAENJF.IsChoiceBlockedForPremium(GetChoiceIndex(index), LiveEventsManager.LocateInstance().IsStateBlocked(LiveEventRewardKind.liveEventFreeTea, -1, -1)), ChoiceData.AJGIGLAENJF.IgnoredEventId);
+                        choiceGO.GetComponent<ChoicePremiumManager>().Initialize(ChoiceData.Meta.Options[GetDisplayIndexAlt(index)], ChoiceData.ChoiceTexts[GetDisplayIndex(index)], ChoiceData.Meta.CostTotals[GetDisplayIndexAlt(index)], forcedChoiceWidth, false, ChoiceData.Meta.IsChoiceBlockedForPremium(GetChoiceIndex(index), LiveEventsManager.LocateInstance().IsStateBlocked(LiveEventRewardKind.liveEventFreeTea, -1, -1)), ChoiceData.Meta.IgnoredEventId);
                     }
 
                     // Cost button visibility is set for both purchased and unpurchased premium
                     // choices.
-                    choiceGO.GetComponent<ChoicePremiumManager>().SetCostButtonsVisible(SceneStoryManager.CanShowStoryAd(ChoiceData.AJGIGLAENJF.Options[GetChoiceIndex3(index)], ChoiceData.AJGIGLAENJF.CostLabels[GetChoiceIndex2(index)], ChoiceData.AJGIGLAENJF.BypassSubscription));
+                    choiceGO.GetComponent<ChoicePremiumManager>().SetCostButtonsVisible(SceneStoryManager.CanShowStoryAd(ChoiceData.Meta.Options[GetChoiceIndex3(index)], ChoiceData.Meta.CostLabels[GetChoiceIndex2(index)], ChoiceData.Meta.BypassSubscription));
                 }
                 else
                 {
@@ -429,7 +429,7 @@ public partial class ChoiceExtendedOneToManyManager : UnityEngine.MonoBehaviour
                     // stat and premium paths.
                     choiceGO.transform.SetParent(choicePivot.transform);
 
-                    choiceGO.GetComponent<ChoiceStandardManager>().ShowChoiceRichHideAllHints(ChoiceData.GPJGGMDPDCJ[GetDisplayIndexAlt(index)], forcedChoiceWidth);
+                    choiceGO.GetComponent<ChoiceStandardManager>().ShowChoiceRichHideAllHints(ChoiceData.ChoiceTexts[GetDisplayIndexAlt(index)], forcedChoiceWidth);
                 }
 
                 // Each button shifts by 1110 on x and by choiceOffset times its position on y.
@@ -570,14 +570,14 @@ public partial class ChoiceExtendedOneToManyManager : UnityEngine.MonoBehaviour
             {
                 if (npcRenderSlot != null)
                 {
-                    renderTexturePool.AENMFOEFBIL(npcRenderSlot);
+                    renderTexturePool.ReleaseSlot(npcRenderSlot);
                     npcRenderSlot = null;
                     nonPlayerCharacterManager = null;
                 }
 
                 if (playerRenderSlot != null)
                 {
-                    renderTexturePool.HMFAKOAALPD(playerRenderSlot);
+                    renderTexturePool.ReleaseSlot(playerRenderSlot);
                     playerRenderSlot = null;
                     playerCharacterManager = null;
                 }
@@ -639,7 +639,7 @@ public partial class ChoiceExtendedOneToManyManager : UnityEngine.MonoBehaviour
     /// </summary>
     public float GetPanelHeight()
     {
-        if (ChoiceData.AJGIGLAENJF.CostTotals != null && ChoiceData.GetCheckpoint() < ChoiceData.AJGIGLAENJF.CostTotals.Count && ChoiceData.AJGIGLAENJF.CostTotals[ChoiceData.GetCheckpoint()] > 1)
+        if (ChoiceData.Meta.CostTotals != null && ChoiceData.GetCheckpoint() < ChoiceData.Meta.CostTotals.Count && ChoiceData.Meta.CostTotals[ChoiceData.GetCheckpoint()] > 1)
         {
             return 70;
         }
@@ -671,7 +671,7 @@ public partial class ChoiceExtendedOneToManyManager : UnityEngine.MonoBehaviour
     /// </summary>
     private bool HasValidChoiceData()
     {
-        if (ChoiceData == null || ChoiceData.AJGIGLAENJF == null)
+        if (ChoiceData == null || ChoiceData.Meta == null)
         {
             GameUtils.LogDebugTextIfEnabled("OnStartFreePassSuccess");
 
@@ -744,7 +744,7 @@ public partial class ChoiceExtendedOneToManyManager : UnityEngine.MonoBehaviour
     /// </summary>
     private System.Collections.IEnumerator CreateRevealRoutine2()
     {
-        return new ChoiceRevealEnumerator(0) { owner = this };
+        return ChoiceRevealEnumerator();
     }
 
     /// <summary>
@@ -810,7 +810,7 @@ public partial class ChoiceExtendedOneToManyManager : UnityEngine.MonoBehaviour
     /// </summary>
     private System.Collections.IEnumerator RevealChoicesRoutine()
     {
-        return new ChoiceRevealEnumerator(0) { owner = this };
+        return ChoiceRevealEnumerator();
     }
 
     /// <summary>

@@ -58,7 +58,7 @@ public partial class ChoiceExtendedOneToManyManager : MonoBehaviour
         // A cost above 1 at the current checkpoint index selects the premium branch. A null list
         // or an out-of-range checkpoint falls to the standard branch instead of throwing, so costs
         // [0, 3] give premium at checkpoint 1 and standard at checkpoint 2.
-        if (null != ChoiceData.AJGIGLAENJF.CostTotals && ChoiceData.GetCheckpoint() < ChoiceData.AJGIGLAENJF.CostTotals.Count && ChoiceData.AJGIGLAENJF.CostTotals[ChoiceData.GetCheckpoint()] > 1)
+        if (null != ChoiceData.Meta.CostTotals && ChoiceData.GetCheckpoint() < ChoiceData.Meta.CostTotals.Count && ChoiceData.Meta.CostTotals[ChoiceData.GetCheckpoint()] > 1)
         {
             // Each sound call runs only if the one before it returned false, so the chain stops at
             // the first success and the final call plays only when all three fail.
@@ -87,7 +87,7 @@ public partial class ChoiceExtendedOneToManyManager : MonoBehaviour
             // Records only when version is at least 5, a story context exists and the choice
             // prefix is non-empty. The text is the prefix, a comma and a space, and the
             // checkpoint, so prefix "ch2" at checkpoint 3 gives "ch2, 3".
-            if (version >= 5 && storyContext != null && ChoiceData.AJGIGLAENJF != null && ChoiceData.AJGIGLAENJF.ChoicePrefix != null && ChoiceData.AJGIGLAENJF.ChoicePrefix.Length > 0) storyContext.Body.HKOOKMCAKEP(ChoiceData.AJGIGLAENJF.ChoicePrefix + ", " + ChoiceData.GetCheckpoint().ToString());
+            if (version >= 5 && storyContext != null && ChoiceData.Meta != null && ChoiceData.Meta.ChoicePrefix != null && ChoiceData.Meta.ChoicePrefix.Length > 0) storyContext.Body.HKOOKMCAKEP(ChoiceData.Meta.ChoicePrefix + ", " + ChoiceData.GetCheckpoint().ToString());
         }
         catch (System.Exception e)
         {
@@ -105,7 +105,7 @@ public partial class ChoiceExtendedOneToManyManager : MonoBehaviour
         animationCanvasGroupBackPanel.gameObject.SetActive(false);
         AnimatePanelTransition2(false);
         yield return new WaitForSeconds(delay);
-        if (ChoiceData.AJGIGLAENJF.Kind2 == StoryChoiceMeta.SpeakerKind.item)
+        if (ChoiceData.Meta.Kind2 == StoryChoiceMeta.SpeakerKind.item)
         {
             canvasGroupAlpha.SetDirection(true);
             canvasGroupAlpha.PlayAnimation(false);
@@ -175,13 +175,13 @@ public partial class ChoiceExtendedOneToManyManager : MonoBehaviour
             {
                 if (null != npcRenderSlot)
                 {
-                    renderTexturePool.HMFAKOAALPD(npcRenderSlot);
+                    renderTexturePool.ReleaseSlot(npcRenderSlot);
                     npcRenderSlot = null;
                     nonPlayerCharacterManager = null;
                 }
                 if (null != playerRenderSlot)
                 {
-                    renderTexturePool.BJEPOJHLLPA(playerRenderSlot);
+                    renderTexturePool.ReleaseSlot(playerRenderSlot);
                     playerRenderSlot = null;
                     playerCharacterManager = null;
                 }
@@ -202,7 +202,7 @@ public partial class ChoiceExtendedOneToManyManager : MonoBehaviour
     {
         // Uses a cost above 0 as its test, unlike the above-1 test in PlayChoiceConfirmEffects and
         // GetStoryDelay, so a cost of exactly 1 picks the first delay here only.
-        if (null != ChoiceData.AJGIGLAENJF.CostTotals && ChoiceData.GetCheckpoint() < ChoiceData.AJGIGLAENJF.CostTotals.Count && ChoiceData.AJGIGLAENJF.CostTotals[ChoiceData.GetCheckpoint()] > 0) return 1579f;
+        if (null != ChoiceData.Meta.CostTotals && ChoiceData.GetCheckpoint() < ChoiceData.Meta.CostTotals.Count && ChoiceData.Meta.CostTotals[ChoiceData.GetCheckpoint()] > 0) return 1579f;
         return 1964f;
     }
 
@@ -416,7 +416,7 @@ public partial class ChoiceExtendedOneToManyManager : MonoBehaviour
     {
         // Uses the same above-1 cost test as the confirm effects to pick between the two story
         // delays.
-        if (null != ChoiceData.AJGIGLAENJF.CostTotals && ChoiceData.GetCheckpoint() < ChoiceData.AJGIGLAENJF.CostTotals.Count && ChoiceData.AJGIGLAENJF.CostTotals[ChoiceData.GetCheckpoint()] > 1) return 1172f;
+        if (null != ChoiceData.Meta.CostTotals && ChoiceData.GetCheckpoint() < ChoiceData.Meta.CostTotals.Count && ChoiceData.Meta.CostTotals[ChoiceData.GetCheckpoint()] > 1) return 1172f;
         return 1077f;
     }
 

@@ -106,7 +106,7 @@ public partial class ChoiceExtendedOneToManyManager : MonoBehaviour {
     /// hands it to StartCoroutine.
     /// </summary>
     private IEnumerator WaitForDelay2(float delay) {
-        return new DelayedChoiceIterator(0){Owner = this, _delay = delay};
+        return CreateStoryRevealRoutine(delay);
     }
 
     public const float buttonFadeInTime = 0.5f;
@@ -230,7 +230,7 @@ public partial class ChoiceExtendedOneToManyManager : MonoBehaviour {
             // the flag false.
             npcRenderSlot = AcquireCharacterSlot3(false);
             if (npcRenderSlot != null) {
-                LayoutHelper.SetAnchorPreset(npcRenderSlot.Container.GetComponent<RectTransform>(), GridAlignment.MiddleLeft);
+                LayoutHelper.SetAnchorPreset(npcRenderSlot.RootObject.GetComponent<RectTransform>(), GridAlignment.MiddleLeft);
                 nonPlayerCharacterManager = npcRenderSlot.NonPlayerCharacter;
                 nonPlayerCharacterManager.Initialize(anotherChar, saveData.Body.GetNpcVariant(), HorizontalDirection.center, true);
             } else {
@@ -240,16 +240,16 @@ public partial class ChoiceExtendedOneToManyManager : MonoBehaviour {
                 nonPlayerCharacterManager = gameObject2.GetComponent<NonPlayerCharacterManager>();
                 nonPlayerCharacterManager.Initialize(anotherChar, saveData.Body.GetNpcVariant(), HorizontalDirection.right, false);
             }
-            nonPlayerCharacterManager.AnimateAppearance(StoryTransitionStyle.animationChoiceMetaAppearFromRight);
+            nonPlayerCharacterManager.AnimateAppearance(StoryTransitionType.animationChoiceMetaAppearFromRight);
         } else if (ChoiceData.Meta.Kind2 == StoryChoiceMeta.SpeakerKind.player) {
             storyItemPivot.SetActive(false);
             // Same pooled-or-instantiated pattern for the player: a pooled slot renders into its
             // own texture, while the fallback passes a null texture and is anchored MiddleLeft.
             playerRenderSlot = AcquireCharacterSlot2(true);
             if (playerRenderSlot != null) {
-                LayoutHelper.SetAnchorPreset(playerRenderSlot.Container.GetComponent<RectTransform>(), GridAlignment.MiddleCenter);
+                LayoutHelper.SetAnchorPreset(playerRenderSlot.RootObject.GetComponent<RectTransform>(), GridAlignment.MiddleCenter);
                 playerCharacterManager = playerRenderSlot.PlayerCharacter;
-                playerCharacterManager.InitializeFromSaveData(saveData.Body.GetPlayerCharacterData(), TextAlignment.left, playerRenderSlot.RenderTexture);
+                playerCharacterManager.InitializeFromSaveData(saveData.Body.GetPlayerCharacterData(), TextAlignment.left, playerRenderSlot.canvasGroup);
             } else {
                 GameObject gameObject3 = UnityEngine.Object.Instantiate(AssetsManager.Instance2.playerCharacterPrefab);
                 LayoutHelper.SetAnchorPreset(gameObject3.GetComponent<RectTransform>(), GridAlignment.MiddleLeft);
@@ -462,7 +462,7 @@ public partial class ChoiceExtendedOneToManyManager : MonoBehaviour {
     /// </summary>
     private int TotalOffset;
     private IEnumerator WaitForPanelDelay(float delay) {
-        return new DelayedChoiceIterator(0){Owner = this, _delay = delay};
+        return CreateStoryRevealRoutine(delay);
     }
 
     /// <summary>

@@ -142,8 +142,8 @@ public partial class ChoiceExtendedOneToManyManager : MonoBehaviour {
 			// building a standalone NPC prefab under characterPivot.
 			this.npcRenderSlot = AcquireCharacterRenderTexture(false);
 			if ( null != this.npcRenderSlot ) {
-				LayoutHelper.AlignPivot( this.npcRenderSlot.characterObject.GetComponent<RectTransform>(), GridAlignment.BottomCenter );
-				this.nonPlayerCharacterManager = this.npcRenderSlot.nonPlayerCharacterManager;
+				LayoutHelper.AlignPivot( this.npcRenderSlot.RootObject.GetComponent<RectTransform>(), GridAlignment.BottomCenter );
+				this.nonPlayerCharacterManager = this.npcRenderSlot.NonPlayerCharacter;
 				this.nonPlayerCharacterManager.Initialize(npcIdentifier, scriptRef.Body.GetCharacterData(), HorizontalDirection.center, false);
 			}
 			else {
@@ -153,7 +153,7 @@ public partial class ChoiceExtendedOneToManyManager : MonoBehaviour {
 				nonPlayerCharacterManager = npc.GetComponent<NonPlayerCharacterManager>();
 				nonPlayerCharacterManager.Initialize(npcIdentifier, scriptRef.Body.GetCharacterData(), HorizontalDirection.center, false);
 			}
-			this.nonPlayerCharacterManager.AnimateAppearance(StoryTransitionStyle.animationChoiceMetaAppearFromRight);
+			this.nonPlayerCharacterManager.AnimateAppearance(StoryTransitionType.animationChoiceMetaAppearFromRight);
 		}
 		else if ( 0 == ChoiceData.Meta.Kind2 ) { //0 suggests a PC
 			this.storyItemPivot.SetActive(false);
@@ -161,9 +161,9 @@ public partial class ChoiceExtendedOneToManyManager : MonoBehaviour {
 			// player manager, while the fallback prefab gets null instead.
 			this.playerRenderSlot = AcquireCharacterRenderTexture(true);
 			if ( null != this.playerRenderSlot ) {
-				LayoutHelper.AlignPivot( this.playerRenderSlot.characterObject.GetComponent<RectTransform>(), GridAlignment.BottomCenter );
-				this.playerCharacterManager = this.playerRenderSlot.playerCharacterManager;
-				this.playerCharacterManager.InitializeFromSaveData( scriptRef.Body.GetPlayerData(), TextAlignment.center, this.playerRenderSlot.renderTexture );
+				LayoutHelper.AlignPivot( this.playerRenderSlot.RootObject.GetComponent<RectTransform>(), GridAlignment.BottomCenter );
+				this.playerCharacterManager = this.playerRenderSlot.PlayerCharacter;
+				this.playerCharacterManager.InitializeFromSaveData( scriptRef.Body.GetPlayerData(), TextAlignment.center, this.playerRenderSlot.canvasGroup );
 			}
 			else {
 				GameObject pc = MonoBehaviour.Instantiate(AssetsManager.Instance2.playerCharacterPrefab) as GameObject;

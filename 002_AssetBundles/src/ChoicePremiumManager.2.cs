@@ -659,7 +659,7 @@ public partial class ChoicePremiumManager : MonoBehaviour
 		IsSpecialMode = specialMode;
 		choiceIndex = index;
  
-		string choiceTextStr = rowReader.ReadNoticeRow();
+		string choiceTextStr = rowReader.ReadSelectedLanguageRow();
 		choiceTextStr = StoryVariables.ResolveStorySavePlaceholders( choiceTextStr );
 		choiceText.SetText( choiceTextStr, false );
 

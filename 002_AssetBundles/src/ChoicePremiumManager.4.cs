@@ -380,7 +380,7 @@ public partial class ChoicePremiumManager : MonoBehaviour
 
     /// <summary>
     /// In ad mode both cost fields are zero, otherwise both equal earlyCost. The text comes from
-    /// ReadSendGiftRow with sketch placeholders resolved, and the method ends with
+    /// ReadSelectedLanguageRow with sketch placeholders resolved, and the method ends with
     /// UpdateParams(true).
     /// </summary>
     public void ShowChoice(ContentNode rewardCard, StoryRowReader cardItem, int earlyCost, int offset, bool showTip, bool isCmAd, int choiceID)
@@ -396,7 +396,7 @@ public partial class ChoicePremiumManager : MonoBehaviour
         }
         IsSpecialMode = isCmAd;
         choiceIndex = choiceID;
-        string text = cardItem.ReadSendGiftRow();
+        string text = cardItem.ReadSelectedLanguageRow();
 
         text = StoryVariables.ResolveSketchPlaceholders(text);
 
@@ -436,7 +436,7 @@ public partial class ChoicePremiumManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Same setup as ShowChoice, but it reads ReadLlosdRow, resolves percent variables, logs with
+    /// Same setup as ShowChoice, but it reads ReadSelectedLanguageRow, resolves percent variables, logs with
     /// the prefixed logger and finishes with RefreshPremiumCost(true).
     /// </summary>
     public void ShowChoiceWithHints(ContentNode rewardCard, StoryRowReader cardItem, int earlyCost, int offset, bool showTip, bool isCmAd, int choiceID)
@@ -452,7 +452,7 @@ public partial class ChoicePremiumManager : MonoBehaviour
         }
         IsSpecialMode = isCmAd;
         choiceIndex = choiceID;
-        string text = cardItem.ReadLlosdRow();
+        string text = cardItem.ReadSelectedLanguageRow();
 
         text = StoryVariables.ResolvePercentVariables(text);
 

@@ -7,7 +7,6 @@
  * templates, refill trackedObjects and add badges. The badge spawner clones a marker child found
  * in trackedObjects, and the text helpers resize TextMeshPro labels from captured state.
  */
-using AppsFlyerSDK;
 using DG.Tweening;
 using System;
 using TMPro;
@@ -337,7 +336,7 @@ public partial class ChoicePremiumManager : MonoBehaviour
         this.choiceIndex = c_IsPerc;
 
         // The row text has its placeholders resolved before it is shown.
-        string tmpChoice = c_Purchasing.ReadPlainXxxRow();
+        string tmpChoice = c_Purchasing.ReadSelectedLanguageRow();
         tmpChoice = StoryVariables.ResolveDownloadPlaceholders(tmpChoice);
         choiceText.SetText(tmpChoice, false);
 

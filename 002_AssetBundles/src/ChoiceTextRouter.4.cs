@@ -419,7 +419,7 @@ public partial class ChoiceTextRouter
         // Pending entries are not updated until they are merged.
         for (int index = 0; index < entries.Count; index++)
         {
-            entries[index].UpdateStep();
+            entries[index].Update();
         }
     }
 
@@ -785,7 +785,7 @@ public partial class ChoiceTextRouter
         // Same as UpdateSteps, except the entry at index 0 is not updated.
         for (int index = 1; index < entries.Count; index++)
         {
-            entries[index].UpdateStep();
+            entries[index].Update();
         }
     }
 }

@@ -230,7 +230,7 @@ public partial class ChoiceTextRouter
       {
         if (entries[i].IsDone())
         {
-          entries[i].Stop();
+          entries[i].Release();
         }
         else
         {
@@ -1003,7 +1003,7 @@ public partial class ChoiceTextRouter
   {
     for (int i = 0; i < entries.Count; i += 1)
     {
-      entries[i].UpdateSteps();
+      entries[i].Update();
     }
   }
 
@@ -1015,15 +1015,15 @@ public partial class ChoiceTextRouter
   {
     for (int i = 1; i < entries.Count; i += 1)
     {
-      entries[i].Stop();
+      entries[i].Release();
     }
     for (int j = 1; j < queuedEntries.Count; j += 1)
     {
-      queuedEntries[j].Stop();
+      queuedEntries[j].Release();
     }
     for (int k = 1; k < PriorityEntries.Count; k++)
     {
-      PriorityEntries[k].Stop();
+      PriorityEntries[k].Release();
     }
   }
 

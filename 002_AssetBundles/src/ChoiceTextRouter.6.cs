@@ -50,7 +50,7 @@ public partial class ChoiceTextRouter
 				{
 					// A finished entry gets one last Run call and is then left out of the rebuilt
 					// list, so it will not be updated again.
-					entries[i].Run();
+					entries[i].Release();
 				}
 				else
 				{
@@ -715,14 +715,14 @@ public partial class ChoiceTextRouter
 	}
 
 	/// <summary>
-	/// Calls UpdateSteps on every active entry in list order. Pending entries are not updated until
+	/// Calls Update on every active entry in list order. Pending entries are not updated until
 	/// a merge moves them into entries.
 	/// </summary>
 	public void ExecuteAllEntries()
 	{
 		for (int i = 0; i < entries.Count; i++)
 		{
-			entries[i].UpdateSteps();
+			entries[i].Update();
 		}
 	}
 
@@ -916,15 +916,15 @@ public partial class ChoiceTextRouter
 	{
 		for (int i = 0; i < entries.Count; i++)
 		{
-			entries[i].Run();
+			entries[i].Release();
 		}
 		for (int j = 0; j < queuedEntries.Count; j++)
 		{
-			queuedEntries[j].Run();
+			queuedEntries[j].Release();
 		}
 		for (int k = 0; k < PriorityEntries.Count; k++)
 		{
-			PriorityEntries[k].Run();
+			PriorityEntries[k].Release();
 		}
 	}
 
@@ -1013,15 +1013,15 @@ public partial class ChoiceTextRouter
 	{
 		for (int i = 1; i < entries.Count; i++)
 		{
-			entries[i].Run();
+			entries[i].Release();
 		}
 		for (int j = 0; j < queuedEntries.Count; j++)
 		{
-			queuedEntries[j].Run();
+			queuedEntries[j].Release();
 		}
 		for (int k = 1; k < PriorityEntries.Count; k++)
 		{
-			PriorityEntries[k].Run();
+			PriorityEntries[k].Release();
 		}
 	}
 
@@ -1110,27 +1110,27 @@ public partial class ChoiceTextRouter
 	{
 		for (int i = 1; i < entries.Count; i++)
 		{
-			entries[i].Run();
+			entries[i].Release();
 		}
 		for (int j = 0; j < queuedEntries.Count; j++)
 		{
-			queuedEntries[j].Run();
+			queuedEntries[j].Release();
 		}
 		for (int k = 0; k < PriorityEntries.Count; k++)
 		{
-			PriorityEntries[k].Run();
+			PriorityEntries[k].Release();
 		}
 	}
 
 	/// <summary>
-	/// Has the same body as ExecuteAllEntries: it calls UpdateSteps on each active entry and never
+	/// Has the same body as ExecuteAllEntries: it calls Update on each active entry and never
 	/// touches the pending lists.
 	/// </summary>
 	public void FinishAllEntries()
 	{
 		for (int i = 0; i < entries.Count; i++)
 		{
-			entries[i].UpdateSteps();
+			entries[i].Update();
 		}
 	}
 

@@ -221,7 +221,7 @@ public partial class ChoiceTextRouter
     }
 
     /// <summary>
-    /// Calls Finish on every entry in the main, normal queue and priority lists, in that order,
+    /// Calls Release on every entry in the main, normal queue and priority lists, in that order,
     /// without removing any of them, so the lists keep their sizes and the Find methods still see
     /// the finished entries.
     /// </summary>
@@ -229,17 +229,17 @@ public partial class ChoiceTextRouter
     {
         for (int i = 0; i < entries.Count; i++)
         {
-            entries[i].Finish();
+            entries[i].Release();
         }
 
         for (int i = 0; i < queuedEntries.Count; i++)
         {
-            queuedEntries[i].Finish();
+            queuedEntries[i].Release();
         }
 
         for (int i = 0; i < PriorityEntries.Count; i++)
         {
-            PriorityEntries[i].Finish();
+            PriorityEntries[i].Release();
         }
     }
 
@@ -335,7 +335,7 @@ public partial class ChoiceTextRouter
                 // yet done keep their order in remaining.
                 if (entries[i].IsDone())
                 {
-                    entries[i].Finish();
+                    entries[i].Release();
                 }
                 else
                 {

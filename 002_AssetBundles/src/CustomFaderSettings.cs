@@ -4,7 +4,6 @@
  */
 using System;
 using DG.Tweening;
-using DG.Tweening.Plugins;
 using UnityEngine;
 using UnityEngine.Events;
 

@@ -365,11 +365,11 @@ public class DialogPlayerCharacterManager : MonoBehaviour
 		textBodyTypeAnimation.GetComponent<AnimationTextType>().PlayAnimation();
 	}
 
-	public void DisappearAnimation(PanelAnimationKind animationKind)
+	public void DisappearAnimation(AnimationPhase animationKind)
 	{
 		// Only the cached kind animates: a 0.25s fade to 0, shrink to half size, and a slide by
 		// (-200, -40). Other kinds leave the panel as it is.
-		if (animationKind == PanelAnimationKind.animationDisappearCached)
+		if (animationKind == AnimationPhase.animationDisappearCached)
 		{
 			canvasGroup.DOFade(0f, 0.25f * GameBalance.Instance.GetAsf0Scale());
 			rectTransform.DOScale(0.5f, 0.25f * GameBalance.Instance.GetAsf0Scale());
@@ -377,7 +377,7 @@ public class DialogPlayerCharacterManager : MonoBehaviour
 		}
 	}
 
-	public void AppearAnimation(PanelAnimationKind animationKind)
+	public void AppearAnimation(AnimationPhase animationKind)
 	{
 		if (textTypeAnimation)
 		{
@@ -386,7 +386,7 @@ public class DialogPlayerCharacterManager : MonoBehaviour
 		// The panel is first moved by (-50, 25) and shrunk to 0.7. After a 0.25s delay it tweens
 		// back to its original position and to the aspect-based scale, so it ends where the layout
 		// put it.
-		if (animationKind == PanelAnimationKind.animationAppear)
+		if (animationKind == AnimationPhase.animationAppear)
 		{
 			canvasGroup.DOFade(1f, 0.35f * GameBalance.Instance.GetAsf0Scale()).SetDelay(0.25f * GameBalance.Instance.GetAsf0Scale());
 			rectTransform.localScale = new Vector3(0.7f, 0.7f, 0.7f);
@@ -394,7 +394,7 @@ public class DialogPlayerCharacterManager : MonoBehaviour
 			LayoutHelper.OffsetAnchoredPosition(rectTransform, -50, 25);
 			rectTransform.DOAnchorPos(rectTransform.anchoredPosition + new Vector2(50f, -25f), 0.25f * GameBalance.Instance.GetAsf0Scale()).SetEase(Ease.InSine).SetDelay(0.25f * GameBalance.Instance.GetAsf0Scale());
 		}
-		else if (animationKind == PanelAnimationKind.animationAppearCached)
+		else if (animationKind == AnimationPhase.animationAppearCached)
 		{
 			canvasGroup.DOFade(1f, 0.35f * GameBalance.Instance.GetAsf0Scale()).SetEase(Ease.OutQuad).SetDelay(0.25f * GameBalance.Instance.GetAsf0Scale());
 			// The scale is set instantly and only when the aspect value is below 1. Otherwise the

@@ -156,12 +156,12 @@ public class DialogReadInputManager : MonoBehaviour
             if (input.showValue.Equals("player")) {
                 oldSlot1 = this.AcquireCharacterSlot(true);
                 if (null != oldSlot1) {
-                    RectTransform rtrRect = oldSlot1.cameraObject.GetComponent<RectTransform>();
+                    RectTransform rtrRect = oldSlot1.RootObject.GetComponent<RectTransform>();
                     LayoutHelper.CopyPositionAndSize(rtrRect, GridAlignment.BottomCenter);
-                    pcManager = oldSlot1.pcManager;
+                    pcManager = oldSlot1.PlayerCharacter;
                     // Pooled slots draw into their own renderTexture, while the prefab fallback
                     // passes null.
-                    pcManager.InitializeFromSaveData(saveState.Body.GetPlayerCharacterMotion(), TextAlignment.center, oldSlot1.renderTexture);
+                    pcManager.InitializeFromSaveData(saveState.Body.GetPlayerCharacterMotion(), TextAlignment.center, oldSlot1.canvasGroup);
                 } else {
                     GameObject obj = GameObject.Instantiate(AssetsManager.Instance2.playerCharacterPrefab);
                     RectTransform rtrRect = obj.GetComponent<RectTransform>();
@@ -203,9 +203,9 @@ public class DialogReadInputManager : MonoBehaviour
                 }
                 oldSlot2 = this.AcquireCharacterSlot(false);
                 if (null != oldSlot2) {
-                    RectTransform rtrRect = oldSlot2.cameraObject.GetComponent<RectTransform>();
+                    RectTransform rtrRect = oldSlot2.RootObject.GetComponent<RectTransform>();
                     LayoutHelper.CopyPositionAndSize(rtrRect, GridAlignment.BottomCenter);
-                    npcManager = oldSlot2.npcManager;
+                    npcManager = oldSlot2.NonPlayerCharacter;
                     npcManager.Initialize(characterId, saveState.Body.GetNonPlayerCharacterMotion(), HorizontalDirection.center, false);
                 } else {
                     GameObject obj = GameObject.Instantiate(AssetsManager.Instance2.nonPlayerCharacterPrefab);
@@ -215,7 +215,7 @@ public class DialogReadInputManager : MonoBehaviour
                     npcManager = obj.GetComponent<NonPlayerCharacterManager>();
                     npcManager.Initialize(characterId, saveState.Body.GetNonPlayerCharacterMotion(), HorizontalDirection.center, false);
                 }
-                npcManager.AnimateAppearance(StoryTransitionStyle.animationChoiceMetaAppearFromRight);
+                npcManager.AnimateAppearance(StoryTransitionType.animationChoiceMetaAppearFromRight);
             }
         }
         StartCoroutine(FocusInput());

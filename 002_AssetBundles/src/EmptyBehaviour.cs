@@ -8,13 +8,11 @@ using UnityEngine.UI;
 
 
 
-using GameDataEditor;
 
 using DG.Tweening;
 
 using TMPro;
 
-using YIUIFramework;
 
 public class EmptyBehaviour
 {

@@ -24,5 +24,5 @@ public class EntryLoader {
     public static void EmptyEntryList() {
         Entries.Clear();
     }
-    public static PreviewIndex FindEntryOrDefaultZeroFilteredPlaceholder;
+    public static IntRange FindEntryOrDefaultZeroFilteredPlaceholder;
 }

@@ -43,7 +43,7 @@ public class EntryRanking
 		values = new int[entries.Count];
 		for (int i = 0; i < entries.Count; i++)
 		{
-			values[i] = entries[i].Tokens.GBAFICFDIAG();
+			values[i] = entries[i].Tokens.Value();
 		}
 		rankedEntries = new List<ProductInfo>();
 		// Each pass picks the smallest unused value from 0 to 10000, later index winning ties via

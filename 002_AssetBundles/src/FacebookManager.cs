@@ -202,6 +202,11 @@ public class FacebookManager : UnityEngine.MonoBehaviour
     {
     }
 
+    public void SDKInit()
+    {
+        InitializeFacebookManager();
+    }
+
     /// <summary>
     /// Always false, so callers never see queued requests; CheckPendingRequests does nothing
     /// either.

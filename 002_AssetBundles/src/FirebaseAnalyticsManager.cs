@@ -148,4 +148,27 @@ public class FirebaseAnalyticsManager : MonoBehaviour
         {
         }
     }
+
+    // Other names the callers use for Instance, LogEvent and LogScreen.
+    public static FirebaseAnalyticsManager GetInstance() { return Instance; }
+    public static FirebaseAnalyticsManager GetManager() { return Instance; }
+    public static FirebaseAnalyticsManager FindInstance() { return Instance; }
+    public static FirebaseAnalyticsManager LocateInstance() { return Instance; }
+    public static FirebaseAnalyticsManager LookupInstance() { return Instance; }
+    public static FirebaseAnalyticsManager ResolveInstance() { return Instance; }
+    public static FirebaseAnalyticsManager RetrieveInstance() { return Instance; }
+    public static FirebaseAnalyticsManager FetchInstance() { return Instance; }
+    public static FirebaseAnalyticsManager AcquireInstance() { return Instance; }
+
+    public void LogEventExt(bool sendToAppsFlyer, string category, string action, string label, bool onceForLabel = false, bool onceForAction = false) { LogEvent(sendToAppsFlyer, category, action, label, onceForLabel, onceForAction); }
+    public void LogPromoEvent(bool sendToAppsFlyer, string category, string action, string label, bool onceForLabel = false, bool onceForAction = false) { LogEvent(sendToAppsFlyer, category, action, label, onceForLabel, onceForAction); }
+    public void LogParallelEvent(bool sendToAppsFlyer, string category, string action, string label, bool onceForLabel = false, bool onceForAction = false) { LogEvent(sendToAppsFlyer, category, action, label, onceForLabel, onceForAction); }
+    public void LogLayerEvent(bool sendToAppsFlyer, string category, string action, string label, bool onceForLabel = false, bool onceForAction = false) { LogEvent(sendToAppsFlyer, category, action, label, onceForLabel, onceForAction); }
+    public void LogSettingsEvent(bool sendToAppsFlyer, string category, string action, string label, bool onceForLabel = false, bool onceForAction = false) { LogEvent(sendToAppsFlyer, category, action, label, onceForLabel, onceForAction); }
+    public void LogFlagEvent(bool sendToAppsFlyer, string category, string action, string label, bool onceForLabel = false, bool onceForAction = false) { LogEvent(sendToAppsFlyer, category, action, label, onceForLabel, onceForAction); }
+    public void LogSceneEvent(bool sendToAppsFlyer, string category, string action, string label, bool onceForLabel = false, bool onceForAction = false) { LogEvent(sendToAppsFlyer, category, action, label, onceForLabel, onceForAction); }
+
+    public void SetScreenName(string screenName) { LogScreen(screenName); }
+    public void SetUserName(string screenName) { LogScreen(screenName); }
+    public void SetSessionId(string screenName) { LogScreen(screenName); }
 }

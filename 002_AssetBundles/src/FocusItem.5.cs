@@ -9,7 +9,6 @@
  * FadeTransition coroutine.
  */
 using DG.Tweening;
-using Firebase.Analytics;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -4,52 +4,6 @@ using UnityEngine;
 using UnityEngine.UI;
 
 public partial class FocusItem : MonoBehaviour {
-    public const string onRestartChapterUpsellGetPassNegative = "OnRestartChapterUpsellGetPassNegative";
-    public Image thumbnail;
-    public Image logo;
-    public Image playingIconTag;
-    public TMPro.TextMeshProUGUI itemTagText;
-    public TMPro.TextMeshProUGUI episode;
-    public TMPro.TextMeshProUGUI season;
-    public TMPro.TextMeshProUGUI description;
-    public VerticalLayoutGroup focusFadeVerticalLayoutGroup;
-    public GameObject statsParent;
-    public GameObject genresObject;
-    public TMPro.TextMeshProUGUI genresText;
-    public GameObject genresObjectSpace;
-    public GameObject tagEpisodeCount;
-    public GameObject innerShadow;
-    public GameObject freePlayModeObj;
-    public GameObject favoritesActiveAnim;
-    [Header("Card Fields")]
-    public TMPro.TextMeshProUGUI cardDescription;
-    public GameObject tagTimerEnd;
-    public TMPro.TextMeshProUGUI tagTimerDynamicText;
-    public GameObject saveSlotsButtonExpiredExclamation;
-    public GameObject saveSlotsFade;
-    public SaveSlotsItem saveSlotsItem;
-    public ChapterSnapshotsItem chapterSnapshotsItem;
-    public Button closeButton;
-    public GameObject miniLoadingAnimation;
-
-    private StoryHintKind hintState;
-    private int episodeIndex;
-    private int TotalChapters;
-    private int SeasonIndex;
-    private int RemainingSeconds;
-    private int storyId;
-    [HideInInspector]
-    public int currentAnthologyIndex;
-    private bool isStoryMode;
-    private int EpisodeCount;
-    private int displayMode;
-    private bool isFocused;
-    private RemoteConfigRecord CardInfo;
-    private bool IsClosing;
-    private bool isTimerSuppressed;
-    private AssetAnthologyPreview2 currentPreview;
-    private int layoutStep = 0;
-    private int CurrentPreviewIndex;
 
     public void UpdateDisplay() {
         if (isFocused) {

@@ -698,7 +698,7 @@ public partial class FocusItem : MonoBehaviour
 	/// it to StartCoroutine.
 	/// </summary>
 	private IEnumerator FadeSaveSlotsIn(GameObject myBack, GameObject myFocus, float timeOfTransition, bool updateAlpha) {
-		return new FadeCoroutine(0){background =  myBack, focusItem = myFocus, timeOfTransition = timeOfTransition, updateAlpha = updateAlpha};
+		return UpdateShrinkTransitionCoroutine(myFocus, myBack, updateAlpha, timeOfTransition);
 	}
     public void LogMissingCutsceneSprite()
     {

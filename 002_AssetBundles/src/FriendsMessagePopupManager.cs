@@ -261,25 +261,25 @@ public class FriendsMessagePopupManager : MonoBehaviour
 		{
 			// Hard currency is checked first: a card with hard 5 and soft 10 shows "+5" with the
 			// hard icon, and soft currency shows only when the hard reward is 0 or less.
-			if (storyPlayer.FeaturedCard.HardCurrencyReward > 0)
+			if (storyPlayer.FeaturedCard.SecondValue > 0)
 			{
 				rewardObject.gameObject.SetActive(true);
 				rewardObject.gameObject.SetActive(true);
 				energyIcon.gameObject.SetActive(false);
 				hardIcon.gameObject.SetActive(true);
 
-				rewardAmount.SetText("+" + storyPlayer.FeaturedCard.HardCurrencyReward.ToString(), true);
-				rewardAmount.text = "+" + storyPlayer.FeaturedCard.HardCurrencyReward.ToString();
+				rewardAmount.SetText("+" + storyPlayer.FeaturedCard.SecondValue.ToString(), true);
+				rewardAmount.text = "+" + storyPlayer.FeaturedCard.SecondValue.ToString();
 			}
-			else if (storyPlayer.FeaturedCard.SoftCurrencyReward > 0)
+			else if (storyPlayer.FeaturedCard.ThirdValue > 0)
 			{
 				rewardObject.gameObject.SetActive(true);
 				rewardObject.gameObject.SetActive(true);
 				energyIcon.gameObject.SetActive(true);
 				hardIcon.gameObject.SetActive(false);
 
-				rewardAmount.SetText("+" + storyPlayer.FeaturedCard.SoftCurrencyReward.ToString(), true);
-				rewardAmount.text = "+" + storyPlayer.FeaturedCard.SoftCurrencyReward.ToString( ) ;
+				rewardAmount.SetText("+" + storyPlayer.FeaturedCard.ThirdValue.ToString(), true);
+				rewardAmount.text = "+" + storyPlayer.FeaturedCard.ThirdValue.ToString( ) ;
 			}
 			else
 			{

@@ -183,6 +183,18 @@ public class GameUtils
 	{
 		LogDebugIfOn("LogException():" + exception.ToString());
 	}
+	public static void LogException2(System.Exception exception)
+	{
+		LogException3(exception);
+	}
+	public static void LogError2(string text)
+	{
+		LogDebugIfOn(text);
+	}
+	public static void LogInfo2(string text)
+	{
+		LogDebugIfOn(text);
+	}
 	public static String[] SplitAndStripSpaces(string text, char separator)
 	{
 		var parts = text.Split(separator);

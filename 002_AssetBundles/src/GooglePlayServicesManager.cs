@@ -84,9 +84,8 @@ public class GooglePlayServicesManager : MonoBehaviour
 
     public string GetServerAuthCode()
     {
-        // This comes from GameUtils' alternate device id helper, not from the helper the id
-        // getters use.
-        return GameUtils.GetDeviceIdOrFallbackAlt();
+        // The same device-based id the id getters return.
+        return GameUtils.GetDeviceIdOrFallback();
     }
 
     public void LogIn(SaveSource callback)

@@ -105,7 +105,7 @@ public static class ItemRanker
             start = 0;
         }
         for (int i = start; i < picked.Count; i++) {
-            if (picked[i].AMEODLJIHGL == kind) {
+            if (picked[i].Kind == kind) {
                 return true;
             }
         }
@@ -120,8 +120,8 @@ public static class ItemRanker
         List<int> list = new List<int>();
         // Values are scanned in the entry's stored order, which BuildRanking sorts by descending
         // value score, so the best-scoring values still under the cap are kept first.
-        for (int i = 0; i < entry.NDJGPAMNMPM.Count; i++) {
-            int value = entry.NDJGPAMNMPM[i];
+        for (int i = 0; i < entry.Tags.Count; i++) {
+            int value = entry.Tags[i];
             int used = 0;
             usage.TryGetValue(value, out used);
             // A value already used three times is skipped, and the list stops at three, so one
@@ -249,7 +249,7 @@ public static class ItemRanker
         for (int i = 1; i < entries.Count; i++) {
             LobbyEntry entry = entries[i];
             int k = i - 1;
-            for (; k >= 0 && entries[k].GNGPFGJPCAH < entry.GNGPFGJPCAH; k--) {
+            for (; k >= 0 && entries[k].Rank < entry.Rank; k--) {
                 entries[k + 1] = entries[k];
             }
             entries[k + 1] = entry;
@@ -301,7 +301,7 @@ public static class ItemRanker
         }
         for (int i = start; i < picked.Count; i++) {
             for (int j = 0; j < values.Count; j++) {
-                if (picked[i].NDJGPAMNMPM.Contains(values[j])) {
+                if (picked[i].Tags.Contains(values[j])) {
                     return true;
                 }
             }
@@ -356,7 +356,7 @@ public static class ItemRanker
         System.Func<int, List<StoryFilter>> getKinds)
     {
         for (int i = 0; i < entries.Count; i++) {
-            if (lowRankOnly && !entries[i].KINADCFAEBK) {
+            if (lowRankOnly && !entries[i].IsLowRank) {
                 continue;
             }
             List<int> values = TakeAvailableValues(entries[i], usage);
@@ -409,11 +409,11 @@ public static class ItemRanker
                 float fill = Mathf.Min(1f, values.Count / 3f);
                 float capacityScore = (float)Mathf.Clamp(option.Capacity, 1, 9) / 9f * fill;
                 LobbyEntry entry = new LobbyEntry();
-                entry.MAPMEELOGFJ = option.Title;
-                entry.NDJGPAMNMPM = SortByScoreDescending(values, getValueScore);
-                entry.LKLHELLNMBH = fitScore;
-                entry.HAMEGIMKEIO = capacityScore;
-                entry.AMEODLJIHGL = DominantKind(entry.NDJGPAMNMPM, getKinds);
+                entry.Label = option.Title;
+                entry.Tags = SortByScoreDescending(values, getValueScore);
+                entry.FitScore = fitScore;
+                entry.CapacityScore = capacityScore;
+                entry.Kind = DominantKind(entry.Tags, getKinds);
                 candidates.Add(entry);
             }
             // A zero Version falls back to Id, so the hash terms still vary between data sets.
@@ -425,7 +425,7 @@ public static class ItemRanker
             for (int k = 0; k < candidates.Count; k++) {
                 // Fit scores are rounded to steps of 0.0001 so that nearly equal floats tie when
                 // percentiles are computed.
-                quantized.Add(Mathf.RoundToInt(candidates[k].LKLHELLNMBH / ScoreQuantization));
+                quantized.Add(Mathf.RoundToInt(candidates[k].FitScore / ScoreQuantization));
             }
             for (int l = 0; l < candidates.Count; l++) {
                 int lower = 0;
@@ -445,17 +445,17 @@ public static class ItemRanker
                     // gets 1.
                     percentile = (lower + 0.5f * (equal - 1)) / (candidates.Count - 1);
                 }
-                candidates[l].FDOBAANBLPA = percentile;
+                candidates[l].Percentile = percentile;
                 // The two salts differ, so the hash terms are independent of each other, and the
                 // same seed and title always give the same values.
-                float primaryHash = HashToUnit(seed, data.Index, candidates[l].MAPMEELOGFJ);
-                float secondaryHash = HashToUnit(seed, 100000 + data.Priority, candidates[l].MAPMEELOGFJ);
+                float primaryHash = HashToUnit(seed, data.Index, candidates[l].Label);
+                float secondaryHash = HashToUnit(seed, 100000 + data.Priority, candidates[l].Label);
                 // The weights sum to 1, and every term lies in [0,1], so the rank stays within
                 // [0,1].
-                candidates[l].GNGPFGJPCAH = 0.5f * percentile + 0.2f * candidates[l].HAMEGIMKEIO + 0.25f * primaryHash + 0.05f * secondaryHash;
+                candidates[l].Rank = 0.5f * percentile + 0.2f * candidates[l].CapacityScore + 0.25f * primaryHash + 0.05f * secondaryHash;
                 // Flags candidates in roughly the bottom 30% by fit, which the fifth-slot rule
                 // prefers.
-                candidates[l].KINADCFAEBK = percentile < 0.3f;
+                candidates[l].IsLowRank = percentile < 0.3f;
             }
             SortByRankDescending(candidates);
             Dictionary<int, int> usage = new Dictionary<int, int>();
@@ -516,8 +516,8 @@ public static class ItemRanker
                         usage.TryGetValue(taken[n], out used);
                         usage[taken[n]] = used + 1;
                     }
-                    next.NDJGPAMNMPM = taken;
-                    next.AMEODLJIHGL = DominantKind(taken, getKinds);
+                    next.Tags = taken;
+                    next.Kind = DominantKind(taken, getKinds);
                     result.Add(next);
                 }
             }

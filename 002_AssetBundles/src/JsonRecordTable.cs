@@ -1077,7 +1077,7 @@ public class JsonRecordTable
                     {
                         List<LookupRecord> list = new List<LookupRecord>();
                         // Part 0 never becomes a record, because the loop below starts at 1.
-                        List<string> parts = GameUtils.SplitSkipFirstTrimmed(text, 'K');
+                        List<string> parts = GameUtils.SplitLinesTrimmed(text, 'K');
                         List<int> positions = new List<int>();
                         // Positions are optional. Without this key, or with an empty position
                         // string, the list stays empty and every record gets Position -1.
@@ -1290,7 +1290,7 @@ public class JsonRecordTable
                     if (text.Length > 1)
                     {
                         List<LookupRecord> list = new List<LookupRecord>();
-                        List<string> parts = GameUtils.SplitReplaceTerms(text, unchecked((char)(-59)));
+                        List<string> parts = GameUtils.SplitLinesTrimmed(text, unchecked((char)(-59)));
                         List<int> positions = new List<int>();
                         // Here the presence check and the position string use the same 'saveSync'
                         // key.

@@ -456,4 +456,25 @@ public class LanguageManager : MonoBehaviour
 		}
 		return false;
 	}
+
+	/// <summary>
+	/// Further names for Instance and GetSelectedLanguage that callers use.
+	/// </summary>
+	public static LanguageManager GetInstanceOne() { return Instance; }
+	public static LanguageManager GetInstanceTwo() { return Instance; }
+	public static LanguageManager GetInstanceThree() { return Instance; }
+	public static LanguageManager GetInstanceFour() { return Instance; }
+	public static LanguageManager GetInstanceFive() { return Instance; }
+	public static LanguageManager GetInstanceSix() { return Instance; }
+	public static LanguageManager GetInstanceSeven() { return Instance; }
+	public static LanguageManager GetInstanceEight() { return Instance; }
+	public static LanguageManager GetInstanceNine() { return Instance; }
+	public static LanguageManager GetInstanceTen() { return Instance; }
+	public static LanguageManager GetInstanceEleven() { return Instance; }
+	public LanguageCode GetCurrentLanguageOne() { return GetSelectedLanguage(); }
+	public LanguageCode GetCurrentLanguageTwo() { return GetSelectedLanguage(); }
+	public LanguageCode GetCurrentLanguageThree() { return GetSelectedLanguage(); }
+	public LanguageCode GetCurrentLanguageFour() { return GetSelectedLanguage(); }
+	public LanguageCode GetCurrentLanguageFive() { return GetSelectedLanguage(); }
+	public LanguageCode GetCurrentLanguageSix() { return GetSelectedLanguage(); }
 }

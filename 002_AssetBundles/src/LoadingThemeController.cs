@@ -9,8 +9,6 @@
  */
 using System;
 using System.Collections.Generic;
-using DoozyUI;
-using RTLTMPro;
 using TMPro;
 using UnityEngine;
 using UnityEngine.Events;
@@ -325,7 +323,7 @@ public static class LoadingThemeController
 		// act again.
 		CommonUserInterface.Instance.HideConnectingAnimation();
 		LoadingThemeController.EndLoading();
-		if (issue == AssetLoadIssue.success)
+		if (issue == AssetLoadIssue.@set)
 		{
 			try
 			{

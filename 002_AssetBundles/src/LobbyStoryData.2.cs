@@ -12,7 +12,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
-using AnomalousParalipsis51;
 using SimpleJSON;
 using UnityEngine;
 public partial class LobbyStoryData

@@ -39,7 +39,7 @@ public partial class LobbyStoryData
 	/// SplitCutsceneChunks returns at once while it is false.
 	/// </summary>
 	public bool HasDuplicates;
-	public IMNIELOLOPD FeaturedCard;
+	public RecordLoader2 FeaturedCard;
 	public bool HasFavoriteOverride;
 	public bool IsOff;
 	private bool isInitialized;
@@ -130,7 +130,7 @@ public partial class LobbyStoryData
 			if(data["refocus"] != null)
 			{
 				JSONObject featuredData = data["UpdateNotificationsOnOffState"].AsObject;
-				FeaturedCard = new IMNIELOLOPD();
+				FeaturedCard = new RecordLoader2();
 				FeaturedCard.ReadFieldSet28(featuredData);
 			}
 		}

@@ -7,8 +7,6 @@
  * Account.Instance2 along with the friend and a callback name. OnDestroy clears the cached
  * instance, so the next lookup searches the scene again.
  */
-using Firebase;
-using Firebase.Analytics;
 using UnityEngine;
 using UnityEngine.Purchasing;
 using DG.Tweening;
@@ -50,7 +48,7 @@ public class LobbyUserInterface : MonoBehaviour
 
 		if (friend!=null)
 		{
-			message = LocalizationManager2.GetInstance().TranslateKey("achievunlocked").Replace("country", friend.FeaturedCard.FIDCGAAMMHN.ToString() + AppConfig.Asset2EmojiIndex108);
+			message = LocalizationManager2.GetInstance().TranslateKey("achievunlocked").Replace("country", friend.FeaturedCard.ThirdValue.ToString() + AppConfig.Asset2EmojiIndex108);
 		}
 
 		friendsMessagePopup.ShowCurrencyPopup(LocalizationManager2.GetInstance().GetPlainFormattedText("Starting non-parallel download:"), message ,Account.Instance2.Profile , friend,"\\f");
@@ -174,7 +172,7 @@ public class LobbyUserInterface : MonoBehaviour
 		{
 			// For example, with a featured-card value of 5 the XXX placeholder becomes "5"
 			// followed by the emoji string from AppConfig.
-			message = LocalizationManager2.Instance.GetLocalizedText("socialsimplegiftcollect").Replace("XXX", friend.FeaturedCard.FIDCGAAMMHN.ToString() + AppConfig.Asset2EmojiIndex108);
+			message = LocalizationManager2.Instance.GetLocalizedText("socialsimplegiftcollect").Replace("XXX", friend.FeaturedCard.ThirdValue.ToString() + AppConfig.Asset2EmojiIndex108);
 		}
 
 		friendsMessagePopup.ShowCurrencyReceived(LocalizationManager2.Instance.GetLocalizedText("socialsimplegiftcollecttitle"), message, Account.Instance2.Profile, friend, "OnFriendsCurrencyPopupCollect");
@@ -196,7 +194,7 @@ public class LobbyUserInterface : MonoBehaviour
 			// Same pattern as ShowFriendsCurrencyReceivedPopup, except that
 			// HandleCommandClass.FHCGEDOLIAP supplies the placeholder text instead of an inline
 			// literal.
-			message = LocalizationManager2.Instance.GetLocalizedText("rewardtitle").Replace(HandleCommandClass.FHCGEDOLIAP("FlrSainRpD64Ix0IMckX7A=="), friend.FeaturedCard.FIDCGAAMMHN.ToString() + AppConfig.Asset2EmojiIndex108);
+			message = LocalizationManager2.Instance.GetLocalizedText("rewardtitle").Replace(HandleCommandClass.FHCGEDOLIAP("FlrSainRpD64Ix0IMckX7A=="), friend.FeaturedCard.ThirdValue.ToString() + AppConfig.Asset2EmojiIndex108);
 		}
 
 		friendsMessagePopup.ShowCurrencyPopup(LocalizationManager2.Instance.GetLocalizedText(">"), message ,Account.Instance2.Profile , friend,"<");
@@ -256,7 +254,7 @@ public class LobbyUserInterface : MonoBehaviour
 
 		if (friend!=null)
 		{
-			message = LocalizationManager2.GetInstance().GetPlainFormattedText("<space=-0.1em><voffset=0.035em>").Replace("OnSketchViewLeft", friend.FeaturedCard.FIDCGAAMMHN.ToString() + AppConfig.Asset2EmojiIndex108);
+			message = LocalizationManager2.GetInstance().GetPlainFormattedText("<space=-0.1em><voffset=0.035em>").Replace("OnSketchViewLeft", friend.FeaturedCard.ThirdValue.ToString() + AppConfig.Asset2EmojiIndex108);
 		}
 
 		friendsMessagePopup.ShowMessageGiftPlayers(LocalizationManager2.Instance.GetDecoratedText("abip"), message ,Account.Instance2.Profile , friend,"OnBackendConvertOfferwallPointsPassException");

@@ -2,7 +2,7 @@
 /// Serves client text from one string table that is created and loaded on first use of Instance.
 /// Lookups by int index go straight to the table with no language. Lookups by key, and the index
 /// lookups that take a language, pass a language from one of several LanguageManager accessors.
-/// Their result then goes through one of two GameUtils trim helpers.
+/// Their result then goes through GameUtils.TrimNewlineEnds.
 /// </summary>
 public class LocalizationManager2
 {
@@ -32,6 +32,10 @@ public class LocalizationManager2
             return instance;
         }
     }
+
+    public static LocalizationManager2 GetInstance() { return Instance; }
+
+    public static LocalizationManager2 CreateLoggedInstance() { return Instance; }
 
 	private void LoadTexts(){
 		table.LoadRowsById(PersistentFileHelper.ReadStreamingAssetFile("textsClientPC.json"), "textsClient", "");
@@ -75,36 +79,36 @@ public class LocalizationManager2
 	/// </summary>
 	public string GetDecoratedText(string key)
     { 
-		return GameUtils.TrimWrapperChars (table.GetValueByKey(key, LanguageManager.Instance.GetCurrentLanguageFour()));
+		return GameUtils.TrimNewlineEnds(table.GetValueByKey(key, LanguageManager.Instance.GetCurrentLanguageFour()));
 	}
 
     public string GetFormattedText(string key)
     {
-        return GameUtils.TrimWrapperChars(table.GetTextByKey(key, LanguageManager.GetInstanceFour().GetCurrentLanguageTwo()));
+        return GameUtils.TrimNewlineEnds(table.GetTextByKey(key, LanguageManager.GetInstanceFour().GetCurrentLanguageTwo()));
     }
 
     public string GetLocalizedTextFromCatalog(string key)
     {
-        return GameUtils.TrimWrapperChars(table.GetValueByKey(key, LanguageManager.GetInstanceThree().GetCurrentLanguageFive()));
+        return GameUtils.TrimNewlineEnds(table.GetValueByKey(key, LanguageManager.GetInstanceThree().GetCurrentLanguageFive()));
     }
 
     public string GetSelectedFormattedTextById(int id)
     {
-        return GameUtils.TrimWrapperChars(table.GetValueAt(id, LanguageManager.GetInstanceThree().GetCurrentLanguageFive()));
+        return GameUtils.TrimNewlineEnds(table.GetValueAt(id, LanguageManager.GetInstanceThree().GetCurrentLanguageFive()));
     }
 
     public string GetFormattedTextById(int id)
     {
-        return GameUtils.TrimWrapperChars(table.GetValueAt(id, LanguageManager.GetInstanceEight().GetCurrentLanguageFour()));
+        return GameUtils.TrimNewlineEnds(table.GetValueAt(id, LanguageManager.GetInstanceEight().GetCurrentLanguageFour()));
     }
 
     public string GetText(string key)
     { 
-		return GameUtils.TrimWrapperChars (table.GetValueByKeyOrRaw(key, LanguageManager.Instance.GetCurrentLanguageFour()));
+		return GameUtils.TrimNewlineEnds(table.GetValueByKeyOrRaw(key, LanguageManager.Instance.GetCurrentLanguageFour()));
 	}
 
     /// <summary>
-    /// From here down, results pass through TrimNewlineEnds rather than TrimWrapperChars, and the
+    /// From here down, the
     /// language comes from other accessors.
     /// </summary>
     public string TranslateKey(string key)

@@ -1126,4 +1126,23 @@ public class LocalizationTextParser
 
         return decoded;
     }
+
+    // The story scripts reach the three text stages under several names each: payload
+    // extraction (ExtractPilcrowPayload), punctuation normalization (NormalizeFullWidthPunctuation)
+    // and markup replacement (ReplaceMarkupTokens). The names below are those stages.
+    public static string ExtractEmptyParents(string text) { return ExtractPilcrowPayload(text); }
+    public static string ExtractAttemptPayload(string text) { return ExtractPilcrowPayload(text); }
+    public static string ExtractErtPayload(string text) { return ExtractPilcrowPayload(text); }
+    public static string ExtractProfilePayload(string text) { return ExtractPilcrowPayload(text); }
+    public static string ExtractHardPopupPayload(string text) { return ExtractPilcrowPayload(text); }
+    public static string ExtractBracketPayload(string text) { return ExtractPilcrowPayload(text); }
+    public static string ReplaceLogTokens(string text) { return NormalizeFullWidthPunctuation(text); }
+    public static string ReplaceProfileTokens(string text) { return NormalizeFullWidthPunctuation(text); }
+    public static string ReplaceCleanupTokens(string text) { return ReplaceMarkupTokens(text); }
+    public static string ReplaceKeyTokens(string text) { return ReplaceMarkupTokens(text); }
+    public static string ReplaceTextTokens(string text) { return ReplaceMarkupTokens(text); }
+    public static string ReplaceUiTokens(string text) { return ReplaceMarkupTokens(text); }
+    public static string ReplaceHtmlTokens(string text) { return ReplaceMarkupTokens(text); }
+
+    public static void SetLookupTablesAlt(List<string> keys, List<string> values) { SetLookupTables(keys, values); }
 }

@@ -34,14 +34,6 @@ public partial class LoungeDataLoader {
         return null;
     }
 
-    public List<LoungeGroup> GetGroups() {
-        if (!isLoaded) {
-            LoadLoungeData3();
-        }
-
-        return Groups;
-    }
-
     /// <summary>
     /// Yields an empty string when the holder has no array data or its raw array is null, otherwise
     /// the array serialized as text.
@@ -63,24 +55,6 @@ public partial class LoungeDataLoader {
         }
 
         return asset.text;
-    }
-
-    /// <summary>
-    /// Null comes back both for a null key and for a key absent from propsByKey, since TryGetValue
-    /// leaves value at its default.
-    /// </summary>
-    public List<StringPair> GetPropsByKey(string key) {
-        if (!isLoaded) {
-            LoadLounges();
-        }
-
-        if (key == null) {
-            return null;
-        }
-
-        List<StringPair> value = null;
-        propsByKey.TryGetValue(key, out value);
-        return value;
     }
 
     public bool IsOfferPurchasable(string label, int previewIndex = -1) {
@@ -176,22 +150,5 @@ public partial class LoungeDataLoader {
             GameUtils.LogException2(exception);
             return cdnRows;
         }
-    }
-
-    /// <summary>
-    /// Joins the selected language and GetSkskuById(0) with a pipe, each part only when its
-    /// singleton exists; with neither it is an empty string.
-    /// </summary>
-    private static string BuildCacheKey() {
-        string text = "";
-        if (null != LanguageManager.Instance) {
-            text = LanguageManager.Instance.GetSelectedLanguage().ToString();
-        }
-
-        if (GameBalance.Instance2 != null) {
-            text = text + "|" + GameBalance.Instance2.GetSkskuById(0);
-        }
-
-        return text;
     }
 }

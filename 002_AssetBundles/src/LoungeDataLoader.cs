@@ -65,17 +65,6 @@ public partial class LoungeDataLoader
 	private static Dictionary<string, List<StringPair>> cachedPropsByName;
 
 	/// <summary>
-	/// Replaced with a new empty list by Reset, at the start of a load, and when loading throws.
-	/// </summary>
-	public List<LoungeGroup> Groups;
-
-	/// <summary>
-	/// Maps a props key to its StringPair rows; rows with the same key are added to one list in
-	/// file order.
-	/// </summary>
-	private Dictionary<string, List<StringPair>> propsByKey;
-
-	/// <summary>
 	/// Returns entries unchanged when entries is null, the root holder is not populated, or the
 	/// held array is null or empty. Otherwise it builds an exclusion set from the held array,
 	/// copies over the entries whose key is not in the set, and then appends qualifying held-array

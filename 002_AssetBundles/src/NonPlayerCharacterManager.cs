@@ -727,7 +727,7 @@ public class NonPlayerCharacterManager : MonoBehaviour
     /// Clears fadedOutByStep and fades in from alpha 0. For the slide tags it also moves the
     /// character from a start offset back into place.
     /// </summary>
-    public void AnimateAppearance(StoryTransitionStyle animationTag)
+    public void AnimateAppearance(StoryTransitionType animationTag)
     {
         fadedOutByStep = false;
         CanvasGroup toFade = this.canvasGroup;
@@ -764,11 +764,11 @@ public class NonPlayerCharacterManager : MonoBehaviour
         }
 
         // Only the slide tags move the character; other tags just fade.
-        if (animationTag == StoryTransitionStyle.animationStoryAppearFromLeft
-            || animationTag == StoryTransitionStyle.animationStoryAppearFromRight)
+        if (animationTag == StoryTransitionType.animationStoryAppearFromLeft
+            || animationTag == StoryTransitionType.animationStoryAppearFromRight)
         {
             int direction = 1;
-            if (animationTag == StoryTransitionStyle.animationStoryAppearFromLeft)
+            if (animationTag == StoryTransitionType.animationStoryAppearFromLeft)
             {
                 direction = -1;
             }
@@ -782,11 +782,11 @@ public class NonPlayerCharacterManager : MonoBehaviour
                                     animationAppearTime * GameBalance.Instance.GetAsf1Scale(), false)
             .SetEase(Ease.OutQuad);
         }
-        else if (animationTag == StoryTransitionStyle.animationChoiceMetaAppearFromLeft
-                 || animationTag == StoryTransitionStyle.animationChoiceMetaAppearFromRight)
+        else if (animationTag == StoryTransitionType.animationChoiceMetaAppearFromLeft
+                 || animationTag == StoryTransitionType.animationChoiceMetaAppearFromRight)
         {
             int direction = 1;
-            if (animationTag == StoryTransitionStyle.animationChoiceMetaAppearFromLeft)
+            if (animationTag == StoryTransitionType.animationChoiceMetaAppearFromLeft)
             {
                 direction = -1;
             }
@@ -805,7 +805,7 @@ public class NonPlayerCharacterManager : MonoBehaviour
     /// Fades out and, for the story slide tags, slides by disappearTranslationAmount and shrinks by
     /// GetAnimationScaleCoefficient. Faces fade separately only when no custom group is set.
     /// </summary>
-    public void AnimateDisappearance(StoryTransitionStyle animationTag)
+    public void AnimateDisappearance(StoryTransitionType animationTag)
     {
         if (null != this.customFadeCanvasGroup)
         {
@@ -817,13 +817,13 @@ public class NonPlayerCharacterManager : MonoBehaviour
             canvasGroup.DOFade(0, animationDisappearTime * GameBalance.Instance.GetAsf1Scale()).SetEase(Ease.OutQuad);
         }
 
-        if (StoryTransitionStyle.animationStoryDisappearToLeft == animationTag
-            || StoryTransitionStyle.animationStoryDisappearToRight == animationTag)
+        if (StoryTransitionType.animationStoryDisappearToLeft == animationTag
+            || StoryTransitionType.animationStoryDisappearToRight == animationTag)
         {
             // ToLeft gives direction 1 and a move of −80 on x, and ToRight gives −1 and +80; both
             // also move −5 on y.
             int direction = -1;
-            if (StoryTransitionStyle.animationStoryDisappearToLeft == animationTag)
+            if (StoryTransitionType.animationStoryDisappearToLeft == animationTag)
             {
                 direction = 1;
             }

@@ -6,9 +6,9 @@ using SimpleJSON;
 public partial class NotificationQueue2
 { private static NotificationQueue2 instance;
 
-    public NotificationMessage DequeueMessage() { if (messages.Count > 0) { NotificationMessage message = messages[0]; messages.RemoveAt(0); return message; } return null; }
+    public SpriteHolder PopMessage() { if (messages.Count > 0) { SpriteHolder message = messages[0]; messages.RemoveAt(0); return message; } return null; }
 
-    public int GetPendingCount() { return messages.Count; }
+    public int CountPending() { return messages.Count; }
 
 
     public static NotificationQueue2 Instance { get { if (instance == null) { instance = new NotificationQueue2(); } return instance; } }
@@ -19,17 +19,17 @@ public partial class NotificationQueue2
         try { for (int i = 0; i < items.Count; i++) { JSONObject item = items[i].AsObject; ProfileMessageType type = (ProfileMessageType)item["msgt"].AsInt; EnqueueSocialBadgeMessage(type, -1, (string)item["extd"]); } } catch (Exception e) { GameUtils.LogException3(e); }
     }
 
-    private List<NotificationMessage> messages = new List<NotificationMessage>();
+    private List<SpriteHolder> messages = new List<SpriteHolder>();
 
     public NotificationQueue2() { }
 
     public void EnqueueSocialBadgeMessage(ProfileMessageType messageType, int value, string extraData)
     {
-        NotificationMessage message = new NotificationMessage();
+        SpriteHolder message = new SpriteHolder();
 
         message.Owner = messageType;
 
-        if (messageType == ProfileMessageType.profileMessageAppLoadErrorRetry)
+        if (messageType == ProfileMessageType.profileMessageNewBadge)
         {
             message.TitleText = LocalizationManager2.Instance.GetLocalizedText("socialdequeubadgetitle");
             string body = "";
@@ -49,7 +49,7 @@ public partial class NotificationQueue2
 
             message.CaptionText = LocalizationManager2.Instance.GetLocalizedText("collect");
 
-            Sprite icon = AssetsManager.Instance2.lobbyDataAsset.GetSpriteByName(extraData);
+            Sprite icon = AssetsManager.Instance2.lobbyDataAsset.FindBadgeSpriteByName(extraData);
 
             if (null != icon)
             {

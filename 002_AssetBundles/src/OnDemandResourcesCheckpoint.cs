@@ -2,8 +2,6 @@
  * Serializable record pairing a minimum ink revision with a checkpoint index, both starting at -1.
  */
 using UnityEngine;
-using DG.Tweening;
-using DG.Tweening.Core.Enums;
 
 [System.Serializable]
 public class OnDemandResourcesCheckpoint

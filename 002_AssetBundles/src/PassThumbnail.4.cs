@@ -10,7 +10,6 @@
 using UnityEngine;
 using TMPro;
 using UnityEngine.UI;
-using Firebase.Analytics;
 using UnityEngine.Events;
 using DG.Tweening;
 using System;

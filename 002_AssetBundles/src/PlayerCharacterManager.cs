@@ -440,7 +440,7 @@ public class PlayerCharacterManager : MonoBehaviour
 
         for (int i = 0; i < dialogsToRemove.Count; i++)
         {
-            dialogsToRemove[i].GetComponent<DialogPlayerCharacterManager>().DisappearAnimation(PanelAnimationKind.animationDisappearCached);
+            dialogsToRemove[i].GetComponent<DialogPlayerCharacterManager>().DisappearAnimation(AnimationPhase.animationDisappearCached);
         }
 
         yield return new WaitForSeconds(DialogPlayerCharacterManager.GetDisappearAnimationLength());
@@ -459,7 +459,7 @@ public class PlayerCharacterManager : MonoBehaviour
     /// extra made of three parts, and by an aspect-ratio shift. The three parts are the given or
     /// prefab offset, a per-choice offset and a text-length offset.
     /// </summary>
-    public bool ShowDialog(GameObject prefabDialogAvatar, DialogueStep dialogData, SafeCounter[] dialogText, int additionalOffsetY, PanelAnimationKind animationKind)
+    public bool ShowDialog(GameObject prefabDialogAvatar, DialogueStep dialogData, SafeCounter[] dialogText, int additionalOffsetY, AnimationPhase animationKind)
     {
         StartCoroutine(DisappearDialogs());
 

@@ -5,10 +5,8 @@
  */
 using UnityEngine;
 using TMPro;
-using GameAnalyticsSDK;
 using UnityEngine.UI;
 using DG.Tweening;
-using AppsFlyerSDK;
 
 public class PopupReturnRewardManager : MonoBehaviour
 {

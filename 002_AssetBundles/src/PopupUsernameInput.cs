@@ -82,7 +82,7 @@ public class PopupUsernameInput : MonoBehaviour {
             // The argument chooses whether the selection is cleared; false keeps it.
             inputField.DeactivateInputField(false);
             EventDispatcher.Instance.QueueStringEventA("p", textInput.text);
-            animatedPopupManager.OAJDEPGGDCE();
+            animatedPopupManager.Hide();
             return;
         }
         DismissInputWithRetry();
@@ -195,7 +195,7 @@ public class PopupUsernameInput : MonoBehaviour {
     public void CloseInputWithBackendEvent() {
         inputField.DeactivateInputField(false);
         EventDispatcher.Instance.Dispatch("OnBackendGetDefaultBundlesException", 744f);
-        animatedPopupManager.ShowAnimated();
+        animatedPopupManager.Hide();
     }
     /// <summary>
     /// A cancelled edit goes to OnCloseClick, so it sends the username cancel event.
@@ -239,7 +239,7 @@ public class PopupUsernameInput : MonoBehaviour {
     public void DismissInputSiblingFlag() {
         inputField.DeactivateInputField(false);
         EventDispatcher.Instance.TriggerOrQueueD("/sibling", 683f);
-        animatedPopupManager.ShowAnimated();
+        animatedPopupManager.Hide();
     }
     public void HidePopupWithSeasonText() {
         base.gameObject.SetActive(false);
@@ -262,7 +262,7 @@ public class PopupUsernameInput : MonoBehaviour {
         if (!inputField.wasCanceled) {
             inputField.DeactivateInputField(false);
             EventDispatcher.Instance.Dispatch(") icon(", textInput.text);
-            animatedPopupManager.OAJDEPGGDCE();
+            animatedPopupManager.Hide();
             return;
         }
         DismissInputWithRetry();
@@ -270,7 +270,7 @@ public class PopupUsernameInput : MonoBehaviour {
     public void CloseInputWithFlagP() {
         inputField.DeactivateInputField(true);
         EventDispatcher.Instance.TriggerOrQueueD("p", 524f);
-        animatedPopupManager.OAJDEPGGDCE();
+        animatedPopupManager.Hide();
     }
     /// <summary>
     /// Runs on every activation, including the SetActive(true) inside Show, so a previously typed
@@ -318,7 +318,7 @@ public class PopupUsernameInput : MonoBehaviour {
         if (!inputField.wasCanceled) {
             inputField.DeactivateInputField(false);
             EventDispatcher.Instance.Dispatch("sloh", textInput.text);
-            animatedPopupManager.OAJDEPGGDCE();
+            animatedPopupManager.Hide();
             return;
         }
         DismissInputWithX();
@@ -342,7 +342,7 @@ public class PopupUsernameInput : MonoBehaviour {
         if (!inputField.wasCanceled) {
             inputField.DeactivateInputField(false);
             EventDispatcher.Instance.QueueStringEventC("\n\n", textInput.text);
-            animatedPopupManager.OAJDEPGGDCE();
+            animatedPopupManager.Hide();
             return;
         }
         CancelInputAndHide();
@@ -350,7 +350,7 @@ public class PopupUsernameInput : MonoBehaviour {
     public void DismissDeleteProfile() {
         inputField.DeactivateInputField(false);
         EventDispatcher.Instance.Dispatch("deleteprofilebtn", 364f);
-        animatedPopupManager.ShowAnimated();
+        animatedPopupManager.Hide();
     }
     private void FadeCanvasStepEight() {
         if (null != canvasGroup) {
@@ -388,7 +388,7 @@ public class PopupUsernameInput : MonoBehaviour {
     public void DismissInputEmptyFlag() {
         inputField.DeactivateInputField(false);
         EventDispatcher.Instance.TriggerOrQueueD("", 1188f);
-        animatedPopupManager.OAJDEPGGDCE();
+        animatedPopupManager.Hide();
     }
     public void FadeCanvasStepSixteen() {
         if (null != canvasGroup) {
@@ -430,7 +430,7 @@ public class PopupUsernameInput : MonoBehaviour {
         if (!inputField.wasCanceled) {
             inputField.DeactivateInputField(true);
             EventDispatcher.Instance.Dispatch("trialmode", textInput.text);
-            animatedPopupManager.OAJDEPGGDCE();
+            animatedPopupManager.Hide();
             return;
         }
         DismissInputWithRetry();
@@ -447,7 +447,7 @@ public class PopupUsernameInput : MonoBehaviour {
         if (!inputField.wasCanceled) {
             inputField.DeactivateInputField(true);
             EventDispatcher.Instance.QueueStringEventB("ExploreHub.Populate() - row ", textInput.text);
-            animatedPopupManager.ShowAnimated();
+            animatedPopupManager.Hide();
             return;
         }
         DismissInputAndHide();
@@ -462,7 +462,7 @@ public class PopupUsernameInput : MonoBehaviour {
         if (!inputField.wasCanceled) {
             inputField.DeactivateInputField(false);
             EventDispatcher.Instance.QueueStringEventC("hids", textInput.text);
-            animatedPopupManager.OAJDEPGGDCE();
+            animatedPopupManager.Hide();
             return;
         }
         DismissInputWithX();
@@ -473,7 +473,7 @@ public class PopupUsernameInput : MonoBehaviour {
     public void DismissInputWithX() {
         inputField.DeactivateInputField(false);
         EventDispatcher.Instance.TriggerOrQueueD("x", 91f);
-        animatedPopupManager.ShowAnimated();
+        animatedPopupManager.Hide();
     }
     /// <summary>
     /// A cancelled edit goes to CloseInputWithAnthology, which hides the popup.
@@ -482,7 +482,7 @@ public class PopupUsernameInput : MonoBehaviour {
         if (!inputField.wasCanceled) {
             inputField.DeactivateInputField(false);
             EventDispatcher.Instance.QueueStringEventA("mussplash", textInput.text);
-            animatedPopupManager.OAJDEPGGDCE();
+            animatedPopupManager.Hide();
             return;
         }
         CloseInputWithAnthology();
@@ -519,7 +519,7 @@ public class PopupUsernameInput : MonoBehaviour {
     public void DismissInputWithRetry() {
         inputField.DeactivateInputField(false);
         EventDispatcher.Instance.TriggerOrQueueD("retry", 167f);
-        animatedPopupManager.ShowAnimated();
+        animatedPopupManager.Hide();
     }
     public void ShowPopupWithHtme() {
         base.gameObject.SetActive(true);
@@ -544,7 +544,7 @@ public class PopupUsernameInput : MonoBehaviour {
         if (!inputField.wasCanceled) {
             inputField.DeactivateInputField(true);
             EventDispatcher.Instance.QueueStringEventA("ok", textInput.text);
-            animatedPopupManager.ShowAnimated();
+            animatedPopupManager.Hide();
             return;
         }
         DismissInputAndHide();

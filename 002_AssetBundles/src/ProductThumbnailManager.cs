@@ -55,7 +55,7 @@ public class ProductThumbnailManager : MonoBehaviour
 			if (thumbnailType == AspectShape.wide)
 			{
 				productTitleText.SetText(iapProduct.GetEmptyText(), true);
-				if (productBalance.Stars.GetValue() == 1)
+				if (productBalance.Stars.Value() == 1)
 				{
 					bannerText.SetText(LocalizationManager2.Instance.GetLocalizedText("uniqueoffer2"), true);
 					banner.SetActive(true);
@@ -71,7 +71,7 @@ public class ProductThumbnailManager : MonoBehaviour
 			{
 				thumbnailImage.sprite = ProductGraphics.spriteSquare;
 			}
-			if (productBalance.Gems.GetValue() > 0)
+			if (productBalance.Gems.Value() > 0)
 			{
 				salesObject.SetActive(true);
 				salesText.SetText(" -" + productBalance.Gems.ToString() + "%", true);
@@ -80,7 +80,7 @@ public class ProductThumbnailManager : MonoBehaviour
 			{
 				salesObject.SetActive(false);
 			}
-			if (productBalance.Hearts.GetValue() > 0)
+			if (productBalance.Hearts.Value() > 0)
 			{
 				hardCurrencyIcon.SetActive(true);
 				hardCurrencyAmountText.gameObject.SetActive(true);
@@ -91,7 +91,7 @@ public class ProductThumbnailManager : MonoBehaviour
 				hardCurrencyIcon.SetActive(false);
 				hardCurrencyAmountText.gameObject.SetActive(false);
 			}
-			if (productBalance.Energy.GetValue() > 0)
+			if (productBalance.Energy.Value() > 0)
 			{
 				energyIcon.SetActive(true);
 				energyAmountText.gameObject.SetActive(true);

@@ -355,7 +355,7 @@ public partial class ProfileItem2 : MonoBehaviour
     {
         // Returns a hand-built enumerator carrying the owner, card id and mode; it only runs when
         // passed to StartCoroutine.
-        return new CardActionRoutine(1) { owner = this, _cardId = cardId, _mode = mode };
+        return CardActionRoutine(cardId, mode);
     }
 
     private void ShowAnthologyPopup(string anthologyKey)

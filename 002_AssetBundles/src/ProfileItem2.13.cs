@@ -14,7 +14,7 @@ using System.Linq;
 //It can represent the local user or another user from friends list or searched user
 public partial class ProfileItem2 : MonoBehaviour
 {
-private void SetGraphicColor(Graphic graphic, Color color)
+private void SetTextColor(Graphic graphic, Color color)
 	{
 		if (null == graphic)
 		{
@@ -34,13 +34,6 @@ private void SetGraphicColor(Graphic graphic, Color color)
 	private void ShowProfileIdInputPopup()
 	{
 		CommonUserInterface.Instance.ShowPopupProfileUIDInput(3);
-	}
-	private void DisableLobbyCanvases()
-	{
-		for (int i = 0; i < this.lobbyCanvases.Count; i++)
-		{
-			this.lobbyCanvases[i].enabled = false;
-		}
 	}
 	private void CommitPreviewedProfileTheme(bool freeChange)
 	{

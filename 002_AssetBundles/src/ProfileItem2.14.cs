@@ -6,7 +6,6 @@ using DG.Tweening;
 using UnityEngine.Events;
 using TMPro;
 using System;
-using UnityEngine.Networking;
 
 using SimpleJSON;
 
@@ -286,7 +285,7 @@ public partial class ProfileItem2 : MonoBehaviour
 
     private IEnumerator LoadGiftCardPoolRoutine(int _poolSize)
     {
-        return new CardPoolDownloadRoutine(0) { owner = this, _poolSize = _poolSize };
+        return CardPoolDownloadRoutine(_poolSize);
     }
 
 
@@ -299,7 +298,7 @@ public partial class ProfileItem2 : MonoBehaviour
 
     private IEnumerator RefreshFriendRoutine()
     {
-        return new AssetDownloadRoutine(0) { owner = this };
+        return AssetDownloadRoutine();
     }
 
 
@@ -854,14 +853,14 @@ public partial class ProfileItem2 : MonoBehaviour
             }
 
 
-            if (null != friendsData && null != friendsData.FeaturedCard && friendsData.FeaturedCard.CardId >= 0)
+            if (null != friendsData && null != friendsData.FeaturedCard && friendsData.FeaturedCard.FourthValue >= 0)
             {
-                CardCarousel.Instance.SelectCardByIdBis(friendsData.FeaturedCard.CardId);
+                CardCarousel.Instance.SelectCardByIdBis(friendsData.FeaturedCard.FourthValue);
 
 
-                if (friendsData.FeaturedCard.ChanceTitle != null && friendsData.FeaturedCard.ChanceTitle.Length > 0)
+                if (friendsData.FeaturedCard.Text != null && friendsData.FeaturedCard.Text.Length > 0)
                 {
-                    cardOptionsNote = customMessage = friendsData.FeaturedCard.ChanceTitle;
+                    cardOptionsNote = customMessage = friendsData.FeaturedCard.Text;
                 }
             }
 
@@ -964,6 +963,6 @@ public partial class ProfileItem2 : MonoBehaviour
 
     private IEnumerator StartPoolRoutine(int _poolSize)
     {
-        return new CardPoolDownloadRoutine(0) { owner = this, _poolSize = _poolSize };
+        return CardPoolDownloadRoutine(_poolSize);
     }
 }

@@ -453,20 +453,6 @@ public partial class ProfileItem2 : MonoBehaviour
         return "n/a";
     }
 
-    private void ResetTopMatchIndexOrder(Transform parent)
-    {
-        int num = 1;
-        for (int i = 0; i < parent.childCount; i++)
-        {
-            Transform child = parent.GetChild(i);
-            if (child.gameObject.activeSelf)
-            {
-                child.GetComponent<ContentTopMatchItem>().ResetIndexOrder(num);
-                num += 1;
-            }
-        }
-    }
-
     private void RequestGiftCollection()
     {
         if (null != friendsData && friendsData.Hobbies.Length > 0)

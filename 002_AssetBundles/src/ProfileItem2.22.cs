@@ -108,7 +108,7 @@ public partial class ProfileItem2 : MonoBehaviour
 		yield break;
 	}
 
-	private IEnumerator UnloadUnusedAssetsAfterPublicProfileThemeTrim()
+	private IEnumerator UpdateTopMatchRoutine()
 	{
 		// Waits one frame before unloading assets.
 		yield return null;

@@ -7,8 +7,6 @@ using System.Collections;
 using System.Collections.Generic;
 using DG.Tweening;
 using DG.Tweening.Core;
-using DG.Tweening.Plugins.Options;
-using DG.Tweening.Core.Enums;
 using SimpleJSON;
 using System.Linq; 
 
@@ -175,7 +173,7 @@ public partial class ProfileItem2 : MonoBehaviour
 	}
 
 	private IEnumerator AnimateHeaderStatus(Transform headerStatusTransform) {
-		return new HeaderLayoutRoutine(0) { headerStatusTransform = headerStatusTransform };
+		return HeaderLayoutRoutine(headerStatusTransform);
 	}
 
 	private void ShowMoveEnvironmentError() {
@@ -343,7 +341,7 @@ public partial class ProfileItem2 : MonoBehaviour
 	}
 
 	private IEnumerator LoadCardPreviews(int cardId, int mode) {
-		return new CardActionRoutine(0) { owner = this, _cardId = cardId, _mode = mode };
+		return CardActionRoutine(cardId, mode);
 	}
 
 	private void ShowEnvironmentDestroyedPopup(int j) {

@@ -85,7 +85,7 @@ public partial class ProfileItem2 : MonoBehaviour
     /// </summary>
     IEnumerator ProfileRoutine()
     {
-        return new CardOptionsReopenRoutine(0) { owner = this };
+        return CardOptionsReopenRoutine();
     }
 
     public void OnNeedToCheckForEmptyFriendsPage()
@@ -600,7 +600,7 @@ public partial class ProfileItem2 : MonoBehaviour
 	{
 		// Returns a HideLetterRoutine in state 0 with owner set; it runs only through
 		// StartCoroutine.
-		return new HideLetterRoutine(0) { owner = this };
+		return HideLetterRoutine();
     }
 	
 	string FormatCardNameItalic(int cardId)
@@ -633,7 +633,7 @@ public partial class ProfileItem2 : MonoBehaviour
     private IEnumerator FriendRoutine()
     {
         // Returns a FriendRoutineState in state 0 with owner set, for use with StartCoroutine.
-        return new FriendRoutineState(0) { owner = this };
+        return FriendRoutineState();
     }
 
     private void ApplyProfileData(LobbyStoryData profile)

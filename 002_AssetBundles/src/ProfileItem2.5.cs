@@ -1,5 +1,4 @@
 using DG.Tweening;
-using Firebase.Analytics;
 using SimpleJSON;
 using System;
 using System.Collections.Generic;

@@ -201,10 +201,7 @@ public partial class ProfileItem2 : MonoBehaviour
 
 	private System.Collections.IEnumerator HideLetterCoroutine()
 	{
-		return new HideLetterRoutine(0)
-		{
-			owner = this
-		};
+		return HideLetterRoutine();
 	}
 
 	private void IgnoreEvent2()

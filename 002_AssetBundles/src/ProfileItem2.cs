@@ -17,12 +17,8 @@ using TMPro;
 
 using UnityEngine;
 using UnityEngine.UI;
-using UnityEngine.Networking;
 
-using Firebase;
-using Firebase.Analytics;
 
-using App42.Common;
 
 public partial class ProfileItem2 : MonoBehaviour
 {

@@ -3,7 +3,6 @@
  * segments; it moves once from start to done, and IsAtTarget compares that state with target2.
  */
 using System.Collections.Generic;
-using cherrydev;
 using UnityEngine;
 
 public class ProgressCommand : CutsceneStep

@@ -101,7 +101,7 @@ public class PurchaseInfoProvider
 
 		// Reached only when both order and cachedRecord are null. A null fallbackSource here
 		// throws NullReferenceException.
-		return fallbackSource.Context.Identifier;
+		return fallbackSource.Context.ProductId;
 	}
 
 	public void AssignFallbackSource(PayloadBuilder source)
@@ -171,7 +171,7 @@ public class PurchaseInfoProvider
 			return cachedRecord.DeveloperPayload;
 		}
 
-		return fallbackSource.Context.Price;
+		return fallbackSource.Context.PriceText;
 	}
 
 	public PayloadBuilder FetchFallbackSource()
@@ -258,7 +258,7 @@ public class PurchaseInfoProvider
 			return cachedRecord.ProductKey;
 		}
 
-		return fallbackSource.Context.Identifier;
+		return fallbackSource.Context.ProductId;
 	}
 
 	/// <summary>
@@ -282,7 +282,7 @@ public class PurchaseInfoProvider
 			return cachedRecord.ProductKey;
 		}
 
-		return fallbackSource.Context.Identifier;
+		return fallbackSource.Context.ProductId;
 	}
 
 	/// <summary>
@@ -324,7 +324,7 @@ public class PurchaseInfoProvider
 			return cachedRecord.ProductId;
 		}
 
-		return fallbackSource.Context.Identifier;
+		return fallbackSource.Context.ProductId;
 	}
 
 	public string GetPurchaseTransactionId()
@@ -358,7 +358,7 @@ public class PurchaseInfoProvider
 			return cachedRecord.ProductKey;
 		}
 
-		return fallbackSource.Context.Identifier;
+		return fallbackSource.Context.ProductId;
 	}
 
 	public UnityEngine.Purchasing.PendingOrder FetchPendingOrder()
@@ -416,7 +416,7 @@ public class PurchaseInfoProvider
 			return cachedRecord.ProductKey;
 		}
 
-		return fallbackSource.Context.Identifier;
+		return fallbackSource.Context.ProductId;
 	}
 
 	/// <summary>
@@ -465,7 +465,7 @@ public class PurchaseInfoProvider
 			return cachedRecord.ProductKey;
 		}
 
-		return fallbackSource.Context.Identifier;
+		return fallbackSource.Context.ProductId;
 	}
 
 	public string GetTransactionIdentifier()
@@ -577,7 +577,7 @@ public class PurchaseInfoProvider
 			return cachedRecord.DeveloperPayload;
 		}
 
-		return fallbackSource.Context.Price;
+		return fallbackSource.Context.PriceText;
 	}
 
 	public void UpdateFallbackSource(PayloadBuilder source)
@@ -668,7 +668,7 @@ public class PurchaseInfoProvider
 			return cachedRecord.ProductId;
 		}
 
-		return fallbackSource.Context.Identifier;
+		return fallbackSource.Context.ProductId;
 	}
 
 	public string GetLocalizedPriceOrEmpty()
@@ -688,7 +688,7 @@ public class PurchaseInfoProvider
 			return cachedRecord.DeveloperPayload;
 		}
 
-		return fallbackSource.Context.Price;
+		return fallbackSource.Context.PriceText;
 	}
 
 	/// <summary>
@@ -806,7 +806,7 @@ public class PurchaseInfoProvider
 			return cachedRecord.ProductId;
 		}
 
-		return fallbackSource.Context.Identifier;
+		return fallbackSource.Context.ProductId;
 	}
 
 	public string GetLocalizedPriceOrFlagMesh()
@@ -826,7 +826,7 @@ public class PurchaseInfoProvider
 			return cachedRecord.DeveloperPayload;
 		}
 
-		return fallbackSource.Context.Price;
+		return fallbackSource.Context.PriceText;
 	}
 
 	public PurchaseReceipt LoadCachedRecord()
@@ -865,7 +865,7 @@ public class PurchaseInfoProvider
 			return cachedRecord.ProductId;
 		}
 
-		return fallbackSource.Context.Identifier;
+		return fallbackSource.Context.ProductId;
 	}
 
 	/// <summary>
@@ -919,7 +919,7 @@ public class PurchaseInfoProvider
 			return cachedRecord.DeveloperPayload;
 		}
 
-		return fallbackSource.Context.Price;
+		return fallbackSource.Context.PriceText;
 	}
 
 	/// <summary>

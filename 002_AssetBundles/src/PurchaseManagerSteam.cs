@@ -643,7 +643,7 @@ public class PurchaseManagerSteam : MonoBehaviour, IPurchaseManager
         _validatedSuccessPurchases = new List<PurchaseInfoProvider>();
 
         // Should no products be defined in Product Catalog.
-        if (EntryRanking.Instance.HasEntriesDouble() == false)
+        if (EntryRanking.Instance.HasEntriesAlpha() == false)
         {
             Debug.LogError("PurchaseManagerSteam.Initialize(): Trying to initialize PurchaseManagerSteam, but no products are defined.");
             return;
@@ -689,9 +689,9 @@ public class PurchaseManagerSteam : MonoBehaviour, IPurchaseManager
         // Builds one definition per catalogue entry, using the mapped product id and the entry's
         // ProductType.
         List<ProductDefinition> productDefinitions = new List<ProductDefinition>();
-        for (int i = 0; i < EntryRanking.Instance.GetEntriesTriple().Count; i++)
+        for (int i = 0; i < EntryRanking.Instance.GetEntriesAlpha().Count; i++)
         {
-            productDefinitions.Add(new ProductDefinition(GameUtils.ReturnTextRaw(EntryRanking.Instance.GetEntriesTriple()[i].ProductId), EntryRanking.Instance.GetEntriesTriple()[i].ProductType));
+            productDefinitions.Add(new ProductDefinition(GameUtils.ReturnTextRaw(EntryRanking.Instance.GetEntriesAlpha()[i].ProductId), EntryRanking.Instance.GetEntriesAlpha()[i].ProductType));
         }
         _storeController.FetchProducts(productDefinitions, null);
     }

@@ -13,7 +13,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Purchasing;
-using UnityEngine.Purchasing.Security;
 using Unity.Services.Core;
 using Unity.Services.Core.Environments;
 using System.Linq;
@@ -100,7 +99,7 @@ public class PurchaseManagerUnity : MonoBehaviour, IPurchaseManager
 		// even when no products are defined.
 		_pendingValidations = new List<PurchaseInfoProvider>();
 		_purchasesFetched = new List<PurchaseInfoProvider>();
-		if (EntryRanking.Instance.HasEntriesDouble() == false)
+		if (EntryRanking.Instance.HasEntriesAlpha() == false)
 		{
 			Debug.LogError("PurchaseManagerUnity.Initialize(): Trying to initialize PurchaseManagerUnity, but no products are defined.");
 			return;
@@ -226,8 +225,8 @@ public class PurchaseManagerUnity : MonoBehaviour, IPurchaseManager
 		// Each EntryRanking entry becomes a definition with its id passed through
 		// GameUtils.ReturnTextRaw and its own ProductType; results arrive in OnProductsFetched or
 		// OnProductsFetchFailed.
-		for (int i = 0; i < EntryRanking.Instance.GetEntriesTriple().Count; i++)
-			products.Add(new ProductDefinition(GameUtils.ReturnTextRaw(EntryRanking.Instance.GetEntriesTriple()[i].id), EntryRanking.Instance.GetEntriesTriple()[i].type));
+		for (int i = 0; i < EntryRanking.Instance.GetEntriesAlpha().Count; i++)
+			products.Add(new ProductDefinition(GameUtils.ReturnTextRaw(EntryRanking.Instance.GetEntriesAlpha()[i].ProductId), EntryRanking.Instance.GetEntriesAlpha()[i].ProductType));
 
 		storeController.FetchProducts(products, null);
 
@@ -308,7 +307,7 @@ public class PurchaseManagerUnity : MonoBehaviour, IPurchaseManager
 			if (_currentRestoreCheck == 1
 				&& entitlement.Order != null)
 			{
-				EntryRegistry.OnOrderRestored(entitlement.Order);
+				EntryRegistry.OnOrderReceived(entitlement.Order);
 			}
 		}
 
@@ -723,26 +722,26 @@ public class PurchaseManagerUnity : MonoBehaviour, IPurchaseManager
 		// Counting pass: each non-consumable or subscription entry known to the store adds one
 		// expected callback before any check is issued, so callbacks cannot bring the count to
 		// zero early.
-		for (int i = 0; i < EntryRanking.Instance.GetEntriesTriple().Count; i++)
+		for (int i = 0; i < EntryRanking.Instance.GetEntriesAlpha().Count; i++)
 		{
-			if (EntryRanking.Instance.GetEntriesTriple()[i].type == ProductType.NonConsumable
-				|| EntryRanking.Instance.GetEntriesTriple()[i].type == ProductType.Subscription)
+			if (EntryRanking.Instance.GetEntriesAlpha()[i].ProductType == ProductType.NonConsumable
+				|| EntryRanking.Instance.GetEntriesAlpha()[i].ProductType == ProductType.Subscription)
 			{
 				var product = storeController.GetProducts().FirstOrDefault((product) => product.definition.id
-				== GameUtils.ReturnTextRaw(EntryRanking.Instance.GetEntriesTriple()[i].id));
+				== GameUtils.ReturnTextRaw(EntryRanking.Instance.GetEntriesAlpha()[i].ProductId));
 				if (product != null)
 					_restoreParams[_currentRestoreCheck, 0]++;
 			}
 		}
 		// Issue pass with the same selection, so the number of checks matches the count; if
 		// nothing matches, no check runs and no result event is dispatched.
-		for (int i = 0; i < EntryRanking.Instance.GetEntriesTriple().Count; i++)
+		for (int i = 0; i < EntryRanking.Instance.GetEntriesAlpha().Count; i++)
 		{
-			if (EntryRanking.Instance.GetEntriesTriple()[i].type == ProductType.NonConsumable
-				|| EntryRanking.Instance.GetEntriesTriple()[i].type == ProductType.Subscription)
+			if (EntryRanking.Instance.GetEntriesAlpha()[i].ProductType == ProductType.NonConsumable
+				|| EntryRanking.Instance.GetEntriesAlpha()[i].ProductType == ProductType.Subscription)
 			{
 				var product = storeController.GetProducts().FirstOrDefault((product) => product.definition.id
-				== GameUtils.ReturnTextRaw(EntryRanking.Instance.GetEntriesTriple()[i].id));
+				== GameUtils.ReturnTextRaw(EntryRanking.Instance.GetEntriesAlpha()[i].ProductId));
 				if (product != null)
 				{
 					_pendingRestoreCheck = true;
@@ -777,20 +776,20 @@ public class PurchaseManagerUnity : MonoBehaviour, IPurchaseManager
 		// Counts eligible products first, then issues the checks, as RestoreAllCoroutine does.
 		for (int i = 0; i < EntryRegistry.Entries.Count; i++)
 		{
-			if (EntryRegistry.Entries[i].productId.Length > 0)
+			if (EntryRegistry.Entries[i].AutoSku.Length > 0)
 			{
 				var product = storeController.GetProducts().FirstOrDefault((product) => product.definition.id
-				== GameUtils.ReturnTextRaw(EntryRegistry.Entries[i].productId));
+				== GameUtils.ReturnTextRaw(EntryRegistry.Entries[i].AutoSku));
 				if (product != null)
 					_restoreParams[_currentRestoreCheck, 0]++;
 			}
 		}
 		for (int i = 0; i < EntryRegistry.Entries.Count; i++)
 		{
-			if (EntryRegistry.Entries[i].productId.Length > 0)
+			if (EntryRegistry.Entries[i].AutoSku.Length > 0)
 			{
 				var product = storeController.GetProducts().FirstOrDefault((product) => product.definition.id
-				== GameUtils.ReturnTextRaw(EntryRegistry.Entries[i].productId));
+				== GameUtils.ReturnTextRaw(EntryRegistry.Entries[i].AutoSku));
 				if (product != null)
 				{
 					_pendingRestoreCheck = true;

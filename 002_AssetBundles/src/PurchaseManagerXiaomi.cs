@@ -543,9 +543,9 @@ public class PurchaseManagerXiaomi : MonoBehaviour, IPurchaseManager
     {
         List<string> inAppSkus = new List<string>();
         List<string> subscriptionSkus = new List<string>();
-        for (int i = 0; i < EntryRanking.Instance.GetEntriesTriple().Count; i++)
+        for (int i = 0; i < EntryRanking.Instance.GetEntriesAlpha().Count; i++)
         {
-            ProductInfo product = EntryRanking.Instance.GetEntriesTriple()[i];
+            ProductInfo product = EntryRanking.Instance.GetEntriesAlpha()[i];
             string sku = GameUtils.ReturnTextRaw(product.ProductId);
             if (product.ProductType == ProductType.Subscription)
             {
@@ -724,7 +724,7 @@ public class PurchaseManagerXiaomi : MonoBehaviour, IPurchaseManager
         // and returns early.
         this.pendingPurchases = new List<PurchaseInfoProvider>();
         PurchaseManagerXiaomi.validatedPurchases = new List<PurchaseInfoProvider>();
-        if (!EntryRanking.Instance.HasEntriesDouble())
+        if (!EntryRanking.Instance.HasEntriesAlpha())
         {
             UnityEngine.Debug.LogError("PurchaseManagerXiaomi.Initialize(): Trying to initialize, but no products are defined.");
             return;

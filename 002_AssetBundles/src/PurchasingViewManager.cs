@@ -710,38 +710,38 @@ public class PurchasingViewManager : MonoBehaviour
 					// Example: Hearts 0 and Energy 50 leads to ShowEnergy(50).
 					if (automatedCheck)
 					{
-						if (dataFromPurchaseId == null || (dataFromPurchaseId.Hearts.GBAFICFDIAG() == 0 && dataFromPurchaseId.Energy.GBAFICFDIAG() == 0))
+						if (dataFromPurchaseId == null || (dataFromPurchaseId.Hearts.Value() == 0 && dataFromPurchaseId.Energy.Value() == 0))
 						{
 							CommonUserInterface.Instance.ShowGenericPopupTwoOverride(LocalizationManager2.Instance.GetLocalizedText("congratstitle"), LocalizationManager2.Instance.GetLocalizedText("pmtsuccess"), LocalizationManager2.Instance.GetLocalizedText("ok"), OnPurchasingViewLeave, OnPurchasingViewLeave, UiScreenId.popupPurchaseSuccess, 0f, 28);
 						}
-						else if (dataFromPurchaseId.Hearts.GBAFICFDIAG() != 0 && dataFromPurchaseId.Energy.GBAFICFDIAG() != 0)
+						else if (dataFromPurchaseId.Hearts.Value() != 0 && dataFromPurchaseId.Energy.Value() != 0)
 						{
-							CommonUserInterface.Instance.ShowGenericPopupTwoOverride(LocalizationManager2.Instance.GetLocalizedText("congratstitle"), LocalizationManager2.Instance.GetLocalizedText("pmtsuccess"), LocalizationManager2.Instance.GetLocalizedText("ok"), OnPurchasingViewLeave, OnPurchasingViewLeave, UiScreenId.popupPurchaseSuccess, 0f, 28).ShowDiamondsAndEnergy(dataFromPurchaseId.Hearts.GBAFICFDIAG(), dataFromPurchaseId.Energy.GBAFICFDIAG());
+							CommonUserInterface.Instance.ShowGenericPopupTwoOverride(LocalizationManager2.Instance.GetLocalizedText("congratstitle"), LocalizationManager2.Instance.GetLocalizedText("pmtsuccess"), LocalizationManager2.Instance.GetLocalizedText("ok"), OnPurchasingViewLeave, OnPurchasingViewLeave, UiScreenId.popupPurchaseSuccess, 0f, 28).ShowDiamondsAndEnergy(dataFromPurchaseId.Hearts.Value(), dataFromPurchaseId.Energy.Value());
 						}
-						else if (dataFromPurchaseId.Hearts.GBAFICFDIAG() != 0)
+						else if (dataFromPurchaseId.Hearts.Value() != 0)
 						{
-							CommonUserInterface.Instance.ShowGenericPopupTwoOverride(LocalizationManager2.Instance.GetLocalizedText("congratstitle"), LocalizationManager2.Instance.GetLocalizedText("pmtsuccess"), LocalizationManager2.Instance.GetLocalizedText("ok"), OnPurchasingViewLeave, OnPurchasingViewLeave, UiScreenId.popupPurchaseSuccess, 0f, 28).ShowDiamonds(dataFromPurchaseId.Hearts.GBAFICFDIAG());
+							CommonUserInterface.Instance.ShowGenericPopupTwoOverride(LocalizationManager2.Instance.GetLocalizedText("congratstitle"), LocalizationManager2.Instance.GetLocalizedText("pmtsuccess"), LocalizationManager2.Instance.GetLocalizedText("ok"), OnPurchasingViewLeave, OnPurchasingViewLeave, UiScreenId.popupPurchaseSuccess, 0f, 28).ShowDiamonds(dataFromPurchaseId.Hearts.Value());
 						}
 						else
 						{
-							CommonUserInterface.Instance.ShowGenericPopupTwoOverride(LocalizationManager2.Instance.GetLocalizedText("congratstitle"), LocalizationManager2.Instance.GetLocalizedText("pmtsuccess"), LocalizationManager2.Instance.GetLocalizedText("ok"), OnPurchasingViewLeave, OnPurchasingViewLeave, UiScreenId.popupPurchaseSuccess, 0f, 28).ShowEnergy(dataFromPurchaseId.Energy.GBAFICFDIAG());
+							CommonUserInterface.Instance.ShowGenericPopupTwoOverride(LocalizationManager2.Instance.GetLocalizedText("congratstitle"), LocalizationManager2.Instance.GetLocalizedText("pmtsuccess"), LocalizationManager2.Instance.GetLocalizedText("ok"), OnPurchasingViewLeave, OnPurchasingViewLeave, UiScreenId.popupPurchaseSuccess, 0f, 28).ShowEnergy(dataFromPurchaseId.Energy.Value());
 						}
 					}
-					else if (dataFromPurchaseId == null || (dataFromPurchaseId.Hearts.GBAFICFDIAG() == 0 && dataFromPurchaseId.Energy.GBAFICFDIAG() == 0))
+					else if (dataFromPurchaseId == null || (dataFromPurchaseId.Hearts.Value() == 0 && dataFromPurchaseId.Energy.Value() == 0))
 					{
 						CommonUserInterface.Instance.ShowGenericPopupTwoOverride(LocalizationManager2.Instance.GetLocalizedText("congratstitle"), LocalizationManager2.Instance.GetLocalizedText("pmtsuccess"), LocalizationManager2.Instance.GetLocalizedText("ok"), RefreshBalanceRows, RefreshBalanceRows, UiScreenId.popupPurchaseSuccess, 0f, 28);
 					}
-					else if (dataFromPurchaseId.Hearts.GBAFICFDIAG() != 0 && dataFromPurchaseId.Energy.GBAFICFDIAG() != 0)
+					else if (dataFromPurchaseId.Hearts.Value() != 0 && dataFromPurchaseId.Energy.Value() != 0)
 					{
-						CommonUserInterface.Instance.ShowGenericPopupTwoOverride(LocalizationManager2.Instance.GetLocalizedText("congratstitle"), LocalizationManager2.Instance.GetLocalizedText("pmtsuccess"), LocalizationManager2.Instance.GetLocalizedText("ok"), RefreshBalanceRows, RefreshBalanceRows, UiScreenId.popupPurchaseSuccess, 0f, 28).ShowDiamondsAndEnergy(dataFromPurchaseId.Hearts.GBAFICFDIAG(), dataFromPurchaseId.Energy.GBAFICFDIAG());
+						CommonUserInterface.Instance.ShowGenericPopupTwoOverride(LocalizationManager2.Instance.GetLocalizedText("congratstitle"), LocalizationManager2.Instance.GetLocalizedText("pmtsuccess"), LocalizationManager2.Instance.GetLocalizedText("ok"), RefreshBalanceRows, RefreshBalanceRows, UiScreenId.popupPurchaseSuccess, 0f, 28).ShowDiamondsAndEnergy(dataFromPurchaseId.Hearts.Value(), dataFromPurchaseId.Energy.Value());
 					}
-					else if (dataFromPurchaseId.Hearts.GBAFICFDIAG() != 0)
+					else if (dataFromPurchaseId.Hearts.Value() != 0)
 					{
-						CommonUserInterface.Instance.ShowGenericPopupTwoOverride(LocalizationManager2.Instance.GetLocalizedText("congratstitle"), LocalizationManager2.Instance.GetLocalizedText("pmtsuccess"), LocalizationManager2.Instance.GetLocalizedText("ok"), RefreshBalanceRows, RefreshBalanceRows, UiScreenId.popupPurchaseSuccess, 0f, 28).ShowDiamonds(dataFromPurchaseId.Hearts.GBAFICFDIAG());
+						CommonUserInterface.Instance.ShowGenericPopupTwoOverride(LocalizationManager2.Instance.GetLocalizedText("congratstitle"), LocalizationManager2.Instance.GetLocalizedText("pmtsuccess"), LocalizationManager2.Instance.GetLocalizedText("ok"), RefreshBalanceRows, RefreshBalanceRows, UiScreenId.popupPurchaseSuccess, 0f, 28).ShowDiamonds(dataFromPurchaseId.Hearts.Value());
 					}
 					else
 					{
-						CommonUserInterface.Instance.ShowGenericPopupTwoOverride(LocalizationManager2.Instance.GetLocalizedText("congratstitle"), LocalizationManager2.Instance.GetLocalizedText("pmtsuccess"), LocalizationManager2.Instance.GetLocalizedText("ok"), RefreshBalanceRows, RefreshBalanceRows, UiScreenId.popupPurchaseSuccess, 0f, 28).ShowEnergy(dataFromPurchaseId.Energy.GBAFICFDIAG());
+						CommonUserInterface.Instance.ShowGenericPopupTwoOverride(LocalizationManager2.Instance.GetLocalizedText("congratstitle"), LocalizationManager2.Instance.GetLocalizedText("pmtsuccess"), LocalizationManager2.Instance.GetLocalizedText("ok"), RefreshBalanceRows, RefreshBalanceRows, UiScreenId.popupPurchaseSuccess, 0f, 28).ShowEnergy(dataFromPurchaseId.Energy.Value());
 					}
 					// Runs for every validated purchase, including the first. The profile entry is
 					// purged even if analytics throws, because the try block covers only the event
@@ -901,13 +901,13 @@ public class PurchasingViewManager : MonoBehaviour
 		{
 			return;
 		}
-		List<ProductInfo> productList = EntryRanking.Instance.GetRankedEntriesTau();
+		List<ProductInfo> productList = EntryRanking.Instance.GetRankedEntriesAlpha();
 		bool flag = false;
 		for (int j = 0; j < productList.Count; j++)
 		{
 			// Example: a product with Tickets 1, Energy 100, Stars 1, known to the store and
 			// present in the profile sets flag, so every Keys 0 product below is hidden.
-			if (productList[j].Tickets.GBAFICFDIAG() == 1 && (productList[j].Energy.GBAFICFDIAG() > 0 || productList[j].Hearts.GBAFICFDIAG() > 0) && PurchaseManagerBridge.Instance.GetPurchaseManager().GetProductData(productList[j].ProductId) != null && productList[j].Stars.GBAFICFDIAG() == 1 && Account.Instance2.HasProfileEntry(productList[j].ProductId))
+			if (productList[j].Tickets.Value() == 1 && (productList[j].Energy.Value() > 0 || productList[j].Hearts.Value() > 0) && PurchaseManagerBridge.Instance.GetPurchaseManager().GetProductData(productList[j].ProductId) != null && productList[j].Stars.Value() == 1 && Account.Instance2.HasProfileEntry(productList[j].ProductId))
 			{
 				flag = true;
 				break;
@@ -918,7 +918,7 @@ public class PurchasingViewManager : MonoBehaviour
 		int k = 0;
 		for (int l = 0; l < productList.Count; l++)
 		{
-			if (productList[l].Tickets.GBAFICFDIAG() == 1 && (productList[l].Keys.GBAFICFDIAG() == 1 || (productList[l].Keys.GBAFICFDIAG() == 0 && !flag)) && (productList[l].Energy.GBAFICFDIAG() > 0 || productList[l].Hearts.GBAFICFDIAG() > 0))
+			if (productList[l].Tickets.Value() == 1 && (productList[l].Keys.Value() == 1 || (productList[l].Keys.Value() == 0 && !flag)) && (productList[l].Energy.Value() > 0 || productList[l].Hearts.Value() > 0))
 			{
 				ProducThumbnailGraphics productThumbnailGraphics = GetProductThumbnailGraphics(productList[l].ProductId);
 				LocalizedTextResolver productData = PurchaseManagerBridge.Instance.GetPurchaseManager().GetProductData(productList[l].ProductId);
@@ -927,9 +927,9 @@ public class PurchasingViewManager : MonoBehaviour
 					// Stars 0 marks a regular pack, and any other value makes it an offer. Each
 					// slot counter only advances when a slot was filled, so skipped products leave
 					// no gaps.
-					if (productList[l].Stars.GBAFICFDIAG() == 0)
+					if (productList[l].Stars.Value() == 0)
 					{
-						if (productList[l].Energy.GBAFICFDIAG() > 0)
+						if (productList[l].Energy.Value() > 0)
 						{
 							if (i2 < regularProductThumbnailsEnergy.Count && productThumbnailGraphics != null)
 							{
@@ -938,7 +938,7 @@ public class PurchasingViewManager : MonoBehaviour
 								i2++;
 							}
 						}
-						else if (productList[l].Hearts.GBAFICFDIAG() > 0 && i3 < regularProductThumbnailsHard.Count && productThumbnailGraphics != null)
+						else if (productList[l].Hearts.Value() > 0 && i3 < regularProductThumbnailsHard.Count && productThumbnailGraphics != null)
 						{
 							regularProductThumbnailsHard[i3].gameObject.SetActive(true);
 							regularProductThumbnailsHard[i3].Initialize(this, productList[l], productData, productThumbnailGraphics);
@@ -964,8 +964,8 @@ public class PurchasingViewManager : MonoBehaviour
 	/// </summary>
 	private void UpdateBalanceTexts()
 	{
-		teaText.GetComponent<AnimationTextIncrement>().Set(Account.Instance2.CurrentScore.GBAFICFDIAG(), 1f, 0f);
-		diamondsText.GetComponent<AnimationTextIncrement>().Set(Account.Instance2.BestScore.GBAFICFDIAG(), 1f, 0f);
+		teaText.GetComponent<AnimationTextIncrement>().Set(Account.Instance2.CurrentScore.Value(), 1f, 0f);
+		diamondsText.GetComponent<AnimationTextIncrement>().Set(Account.Instance2.BestScore.Value(), 1f, 0f);
 	}
 
 	/// <summary>
@@ -973,8 +973,8 @@ public class PurchasingViewManager : MonoBehaviour
 	/// </summary>
 	private void UpdateBalanceTextsInstant()
 	{
-		teaText.GetComponent<AnimationTextIncrement>().Set(Account.Instance2.CurrentScore.GBAFICFDIAG(), -1f, 0f);
-		diamondsText.GetComponent<AnimationTextIncrement>().Set(Account.Instance2.BestScore.GBAFICFDIAG(), -1f, 0f);
+		teaText.GetComponent<AnimationTextIncrement>().Set(Account.Instance2.CurrentScore.Value(), -1f, 0f);
+		diamondsText.GetComponent<AnimationTextIncrement>().Set(Account.Instance2.BestScore.Value(), -1f, 0f);
 	}
 
 	/// <summary>

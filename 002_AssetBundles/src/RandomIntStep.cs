@@ -5,7 +5,6 @@
  */
 using System;
 using DG.Tweening;
-using NETWORK_MANAGER;
 using TMPro;
 using UnityEngine;
 using UnityEngine.Audio;

@@ -153,7 +153,7 @@ public class RecordRegistry
             return;
         }
 
-        var anthologiesArray = JSON.Parse(file.text)["srt" + GameUtils.CapitalizeFirstLetter(language.ToString())].AsArray;
+        var anthologiesArray = JSON.Parse(file.text)["srt" + GameUtils.CapitalizeFirstLetterAlt(language.ToString())].AsArray;
 
         records = new List<AnthologyScore>();
 
@@ -541,7 +541,7 @@ public class RecordRegistry
             return;
         }
 
-        var anthologiesArray = JSON.Parse(file.text)["apks2" + GameUtils.CapitalizeFirstLetter(language.ToString())].AsArray;
+        var anthologiesArray = JSON.Parse(file.text)["apks2" + GameUtils.CapitalizeFirstLetterAlt(language.ToString())].AsArray;
 
         records = new List<AnthologyScore>();
 

@@ -106,7 +106,7 @@ public class RecordStore
 			if (IsLoaded())
 			{
 				// The field is split on a single separator character rather than a comma.
-				values = GameUtils.ParseIntArray(this.records[index].AsObject["OnApplicationFocusBasicSyncEcxeption"], '\uFFA0');
+				values = GameUtils.ParseIntArrayAlt(this.records[index].AsObject["OnApplicationFocusBasicSyncEcxeption"], '\uFFA0');
 				if (values != null && values.Length > 0)
 				{
 					// The loop starts at 1, so the first parsed value is left out; a parsed [7, 3,

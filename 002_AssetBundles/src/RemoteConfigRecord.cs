@@ -285,7 +285,7 @@ public class RemoteConfigRecord {
                 }
                 // The separator is built by an unchecked cast from a negative int to char, which
                 // wraps instead of throwing; the resulting char is passed on as it is.
-                return GameUtils.ParseIntArray(Value, unchecked((char)(-8)))[0];
+                return GameUtils.ParseIntArrayAlt(Value, unchecked((char)(-8)))[0];
             }
             return -1;
         } catch (Exception e) {
@@ -364,7 +364,7 @@ public class RemoteConfigRecord {
 
     /// <summary>
     /// Parses Value whole unless it contains ")", in which case it returns element 1 of
-    /// GameUtils.ParseIntArray(Value, '('). One character is enough to attempt a parse, and errors
+    /// GameUtils.ParseIntArrayAlt(Value, '('). One character is enough to attempt a parse, and errors
     /// go to LogException3 and give -1.
     /// </summary>
     public int ReadValue4() {
@@ -373,7 +373,7 @@ public class RemoteConfigRecord {
                 if (!Value.Contains(")")) {
                     return Int32.Parse(Value);
                 }
-                return GameUtils.ParseIntArray(Value, '(')[1];
+                return GameUtils.ParseIntArrayAlt(Value, '(')[1];
             }
             return -1;
         } catch (Exception e) {
@@ -403,7 +403,7 @@ public class RemoteConfigRecord {
 
     /// <summary>
     /// Needs a Value of at least two characters. Plain text goes to Int32.Parse, and text
-    /// containing the tested string goes to GameUtils.ParseIntArray(Value, 's')[1]. For example,
+    /// containing the tested string goes to GameUtils.ParseIntArrayAlt(Value, 's')[1]. For example,
     /// "-5" has length 2 and parses to -5, while "5" returns -1.
     /// </summary>
     public int ReadValue6() {
@@ -412,7 +412,7 @@ public class RemoteConfigRecord {
                 if (!Value.Contains("stat3long")) {
                     return Int32.Parse(Value);
                 }
-                return GameUtils.ParseIntArray(Value, 's')[1];
+                return GameUtils.ParseIntArrayAlt(Value, 's')[1];
             }
             return -1;
         } catch (Exception e) {
@@ -457,7 +457,7 @@ public class RemoteConfigRecord {
                 if (!Value.Contains("_TrashTex")) {
                     return Int32.Parse(Value);
                 }
-                return GameUtils.ParseIntArray(Value, unchecked((char)(-107)))[0];
+                return GameUtils.ParseIntArrayAlt(Value, unchecked((char)(-107)))[0];
             }
             return -1;
         } catch (Exception e) {
@@ -529,7 +529,7 @@ public class RemoteConfigRecord {
                 if (!Value.Contains("OnGamePassUnlockContinueToPurchasingScreen")) {
                     return Int32.Parse(Value);
                 }
-                return GameUtils.ParseIntArray(Value, unchecked((char)(-121)))[0];
+                return GameUtils.ParseIntArrayAlt(Value, unchecked((char)(-121)))[0];
             }
             return -1;
         } catch (Exception e) {
@@ -972,7 +972,7 @@ public class RemoteConfigRecord {
                 if (!Value.Contains(". ")) {
                     return Int32.Parse(Value);
                 }
-                return GameUtils.ParseIntArray(Value, unchecked((char)(-93)))[0];
+                return GameUtils.ParseIntArrayAlt(Value, unchecked((char)(-93)))[0];
             }
             return -1;
         } catch (Exception e) {
@@ -1118,7 +1118,7 @@ public class RemoteConfigRecord {
 
     /// <summary>
     /// A Value shorter than two characters returns -1 without calling a parser. Otherwise the
-    /// result comes from Int32.Parse or from element 1 of GameUtils.ParseIntArray(Value, '.'), and
+    /// result comes from Int32.Parse or from element 1 of GameUtils.ParseIntArrayAlt(Value, '.'), and
     /// errors from either are logged through LogException3.
     /// </summary>
     public int ReadValue12() {
@@ -1127,7 +1127,7 @@ public class RemoteConfigRecord {
                 if (!Value.Contains("")) {
                     return Int32.Parse(Value);
                 }
-                return GameUtils.ParseIntArray(Value, '.')[1];
+                return GameUtils.ParseIntArrayAlt(Value, '.')[1];
             }
             return -1;
         } catch (Exception e) {
@@ -1285,7 +1285,7 @@ public class RemoteConfigRecord {
                 if (!Value.Contains("")) {
                     return Int32.Parse(Value);
                 }
-                return GameUtils.ParseIntArray(Value, unchecked((char)(-29)))[1];
+                return GameUtils.ParseIntArrayAlt(Value, unchecked((char)(-29)))[1];
             }
             return -1;
         } catch (Exception e) {
@@ -1367,7 +1367,7 @@ public class RemoteConfigRecord {
                 if (!Value.Contains("$HINTSHOW")) {
                     return Int32.Parse(Value);
                 }
-                return GameUtils.ParseIntArray(Value, unchecked((char)(-24)))[0];
+                return GameUtils.ParseIntArrayAlt(Value, unchecked((char)(-24)))[0];
             }
             return -1;
         } catch (Exception e) {
@@ -1595,7 +1595,7 @@ public class RemoteConfigRecord {
 
     /// <summary>
     /// Requires at least two characters. When Value contains the tested text, returns element 0 of
-    /// GameUtils.ParseIntArray(Value, '`'). Errors are logged through LogException3 and give -1.
+    /// GameUtils.ParseIntArrayAlt(Value, '`'). Errors are logged through LogException3 and give -1.
     /// </summary>
     public int ReadValue15() {
         try {
@@ -1603,7 +1603,7 @@ public class RemoteConfigRecord {
                 if (!Value.Contains("it")) {
                     return Int32.Parse(Value);
                 }
-                return GameUtils.ParseIntArray(Value, '`')[0];
+                return GameUtils.ParseIntArrayAlt(Value, '`')[0];
             }
             return -1;
         } catch (Exception e) {
@@ -1656,7 +1656,7 @@ public class RemoteConfigRecord {
                 if (!Value.Contains("energyhinttitle")) {
                     return Int32.Parse(Value);
                 }
-                return GameUtils.ParseIntArray(Value, (char)(28))[1];
+                return GameUtils.ParseIntArrayAlt(Value, (char)(28))[1];
             }
             return -1;
         } catch (Exception e) {
@@ -1730,7 +1730,7 @@ public class RemoteConfigRecord {
 
     /// <summary>
     /// A non-empty Value is parsed whole unless it contains the tested text; in that case element 0
-    /// of GameUtils.ParseIntArray(Value, 'O') is returned. Errors are logged through
+    /// of GameUtils.ParseIntArrayAlt(Value, 'O') is returned. Errors are logged through
     /// LogExceptionWithPrefix.
     /// </summary>
     public int ReadValue18() {
@@ -1739,7 +1739,7 @@ public class RemoteConfigRecord {
                 if (!Value.Contains("purchaseToken")) {
                     return Int32.Parse(Value);
                 }
-                return GameUtils.ParseIntArray(Value, 'O')[0];
+                return GameUtils.ParseIntArrayAlt(Value, 'O')[0];
             }
             return -1;
         } catch (Exception e) {
@@ -1758,7 +1758,7 @@ public class RemoteConfigRecord {
                 if (!Value.Contains(". This is not critical.")) {
                     return Int32.Parse(Value);
                 }
-                return GameUtils.ParseIntArray(Value, '\b')[0];
+                return GameUtils.ParseIntArrayAlt(Value, '\b')[0];
             }
             return -1;
         } catch (Exception e) {
@@ -1869,7 +1869,7 @@ public class RemoteConfigRecord {
     /// <summary>
     /// Requires at least two characters. A decimal such as "3.5" without the tested text fails
     /// Int32.Parse and returns -1, not 3. With the tested text present, element 1 of
-    /// GameUtils.ParseIntArray(Value, '.') is returned.
+    /// GameUtils.ParseIntArrayAlt(Value, '.') is returned.
     /// </summary>
     public int ReadValue21() {
         try {
@@ -1877,7 +1877,7 @@ public class RemoteConfigRecord {
                 if (!Value.Contains("ppthu")) {
                     return Int32.Parse(Value);
                 }
-                return GameUtils.ParseIntArray(Value, '.')[1];
+                return GameUtils.ParseIntArrayAlt(Value, '.')[1];
             }
             return -1;
         } catch (Exception e) {
@@ -2378,7 +2378,7 @@ public class RemoteConfigRecord {
                 if (!Value.Contains("needtorestartgeneric")) {
                     return Int32.Parse(Value);
                 }
-                return GameUtils.ParseIntArray(Value, unchecked((char)(-67)))[0];
+                return GameUtils.ParseIntArrayAlt(Value, unchecked((char)(-67)))[0];
             }
             return -1;
         } catch (Exception e) {
@@ -2566,7 +2566,7 @@ public class RemoteConfigRecord {
                 if (!Value.Contains("cat")) {
                     return Int32.Parse(Value);
                 }
-                return GameUtils.ParseIntArray(Value, unchecked((char)(-43)))[0];
+                return GameUtils.ParseIntArrayAlt(Value, unchecked((char)(-43)))[0];
             }
             return -1;
         } catch (Exception e) {
@@ -2619,7 +2619,7 @@ public class RemoteConfigRecord {
     }
 
     /// <summary>
-    /// When Value contains the tested text, returns element 1 of GameUtils.ParseIntArray(Value,
+    /// When Value contains the tested text, returns element 1 of GameUtils.ParseIntArrayAlt(Value,
     /// 'W'); otherwise returns Int32.Parse of the whole string, with errors logged via
     /// LogException3.
     /// </summary>
@@ -2629,7 +2629,7 @@ public class RemoteConfigRecord {
                 if (!Value.Contains("sfxsparklesbundles")) {
                     return Int32.Parse(Value);
                 }
-                return GameUtils.ParseIntArray(Value, 'W')[1];
+                return GameUtils.ParseIntArrayAlt(Value, 'W')[1];
             }
             return -1;
         } catch (Exception e) {
@@ -2648,7 +2648,7 @@ public class RemoteConfigRecord {
                 if (!Value.Contains("\"")) {
                     return Int32.Parse(Value);
                 }
-                return GameUtils.ParseIntArray(Value, '(')[1];
+                return GameUtils.ParseIntArrayAlt(Value, '(')[1];
             }
             return -1;
         } catch (Exception e) {
@@ -2887,7 +2887,7 @@ public class RemoteConfigRecord {
                 if (!Value.Contains("=")) {
                     return Int32.Parse(Value);
                 }
-                return GameUtils.ParseIntArray(Value, unchecked((char)(-12)))[1];
+                return GameUtils.ParseIntArrayAlt(Value, unchecked((char)(-12)))[1];
             }
             return -1;
         } catch (Exception e) {

@@ -135,8 +135,8 @@ public class SaveSlotObject : MonoBehaviour
                 StorySaveData storySave = Account.Instance2.FindStorySave(anthology.header.availableStories[i], slotIndex);
                 if (storySave != null)
                 {
-                    storySave.SetReset(true);
-                    storySave.Header.SetProgress(0);
+                    storySave.ResetState(true);
+                    storySave.Header.SetSyncLevel(0);
                 }
             }
 

@@ -180,7 +180,7 @@ public class SaveSlotsItem : MonoBehaviour
 				}
 
 				bool isEmpty = true;
-				if (storySave != null && !storySave.Header.IsEmpty())
+				if (storySave != null && !storySave.Header.IsProgressUnset())
 				{
 					isEmpty = false;
 				}
@@ -478,7 +478,7 @@ public class SaveSlotsItem : MonoBehaviour
 			return false;
 		}
 
-		return !storySave.Header.IsEmpty();
+		return !storySave.Header.IsProgressUnset();
 	}
 
 	/// <summary>
@@ -668,9 +668,9 @@ public class SaveSlotsItem : MonoBehaviour
 		message = message.Replace("YYY", GameBalance.Instance.GetSspaid().ToString());
 		message = message.Replace("ZZZ", GetLocalizedCostData());
 
-		// Afrikaans gets 24 instead of 22 as the last popup argument; every other language uses
+		// Russian gets 24 instead of 22 as the last popup argument; every other language uses
 		// 22.
-		if (LanguageManager.Instance.GetSelectedLanguage() == SystemLanguage.Afrikaans)
+		if (LanguageManager.Instance.GetSelectedLanguage() == LanguageCode.Russian)
 		{
 			CommonUserInterface.Instance.ShowGenericPopup(LocalizationManager2.Instance.GetLocalizedText("importanttitle"), message, LocalizationManager2.Instance.GetLocalizedText("ok"), UiScreenId.popupEnergyHint, 0, 24);
 		}

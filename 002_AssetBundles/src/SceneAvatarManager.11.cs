@@ -12,7 +12,7 @@ using DG.Tweening;
 
 public partial class SceneAvatarManager : MonoBehaviour
 {
-	private IEnumerator Start()
+	private IEnumerator RunAvatarFilterRoutine()
 	{
 		CommonUserInterface.Instance.ShowConnectingAnimation();
 

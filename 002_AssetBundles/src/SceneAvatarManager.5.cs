@@ -421,9 +421,9 @@ public partial class SceneAvatarManager : MonoBehaviour
         // fresh prefab is parented under characterPivot and keeps its own CanvasGroup.
         if (null != slot)
         {
-            characterObject = slot.characterObject;
+            characterObject = slot.RootObject;
             LayoutHelper.SetAnchorAndPivot(characterObject.GetComponent<RectTransform>(), GridAlignment.BottomCenter);
-            character = slot.characterManager;
+            character = slot.PlayerCharacter;
             character.InitializeFromComponents(component1, component2, component3, component4, component5, component6, alignment, slot.canvasGroup);
             canvasGroup = slot.canvasGroup;
         }

@@ -431,19 +431,19 @@ public partial class SceneAvatarManager : MonoBehaviour
             // In the lobby path, currentAvatarFilter comes from selectedAvatarIndex. The stored
             // storyHeader is left as it was.
             currentAvatarFilter = selectedAvatarIndex;
-            bodyAssetComponent = AssetLookup.SelectAvatarComponent(currentAvatarSlot.ComponentIds[0], AvatarPartSlot.body, NavigationDirection.none,
+            bodyAssetComponent = AssetLookup.SelectAvatarComponent(currentAvatarSlot.Lines[0], AvatarPartSlot.body, NavigationDirection.none,
             storyHeader, anthologyHeader, null, currentAvatarFilter, equippedItemIds, wardrobeSettings, GetSelectedWardrobeIndex());
-            clothesAssetComponent = AssetLookup.SelectAvatarComponent(currentAvatarSlot.ComponentIds[2], AvatarPartSlot.clothes, NavigationDirection.none,
+            clothesAssetComponent = AssetLookup.SelectAvatarComponent(currentAvatarSlot.Lines[2], AvatarPartSlot.clothes, NavigationDirection.none,
             storyHeader, anthologyHeader, GetClothesFilters(), currentAvatarFilter, equippedItemIds, wardrobeSettings, GetSelectedWardrobeIndex());
-            hairAssetComponent = AssetLookup.SelectAvatarComponent(currentAvatarSlot.ComponentIds[1], AvatarPartSlot.hair, NavigationDirection.none,
+            hairAssetComponent = AssetLookup.SelectAvatarComponent(currentAvatarSlot.Lines[1], AvatarPartSlot.hair, NavigationDirection.none,
             storyHeader, anthologyHeader, GetHairSearchTags(), currentAvatarFilter, equippedItemIds, wardrobeSettings, GetSelectedWardrobeIndex());
             // countAvatar receives the face slot, hairAvatar the trinket slot and clothesAvatar
             // the overlay slot.
-            countAvatar = AssetLookup.SelectAvatarComponent(currentAvatarSlot.ComponentIds[3], AvatarPartSlot.face, NavigationDirection.none,
+            countAvatar = AssetLookup.SelectAvatarComponent(currentAvatarSlot.Lines[3], AvatarPartSlot.face, NavigationDirection.none,
             storyHeader, anthologyHeader, GetAllowedHairNames(), currentAvatarFilter, equippedItemIds, wardrobeSettings, GetSelectedWardrobeIndex());
-            hairAvatar = AssetLookup.SelectAvatarComponent(currentAvatarSlot.ComponentIds[4], AvatarPartSlot.trinket, NavigationDirection.none,
+            hairAvatar = AssetLookup.SelectAvatarComponent(currentAvatarSlot.Lines[4], AvatarPartSlot.trinket, NavigationDirection.none,
             storyHeader, anthologyHeader, GetActiveItemIds(), currentAvatarFilter, equippedItemIds, wardrobeSettings, GetSelectedWardrobeIndex());
-            clothesAvatar = AssetLookup.SelectAvatarComponent(currentAvatarSlot.ComponentIds[5], AvatarPartSlot.overlay, NavigationDirection.none,
+            clothesAvatar = AssetLookup.SelectAvatarComponent(currentAvatarSlot.Lines[5], AvatarPartSlot.overlay, NavigationDirection.none,
             storyHeader, anthologyHeader, overlayFilters, currentAvatarFilter, equippedItemIds, wardrobeSettings, GetSelectedWardrobeIndex());
         }
         else if (ScreenStack.PopScreenReturnPrevious() == UiScreenId.screenStory)
@@ -451,17 +451,17 @@ public partial class SceneAvatarManager : MonoBehaviour
             currentLoadout = Account.Instance2.GetActiveStory2(-1).Body.GetLoadout();
             currentAvatarFilter = Account.Instance2.GetActiveStory2(-1).Body.GetAvatarFilter();
             storyHeader = AssetLookup.FindStoryHeaderByIndex(Account.Instance2.GetActiveStory2(-1).Header.HeaderIndex);
-            bodyAssetComponent = AssetLookup.SelectAvatarComponent(currentLoadout.ComponentIds[0], AvatarPartSlot.body, NavigationDirection.none,
+            bodyAssetComponent = AssetLookup.SelectAvatarComponent(currentLoadout.Lines[0], AvatarPartSlot.body, NavigationDirection.none,
             storyHeader, anthologyHeader, null, currentAvatarFilter, equippedItemIds, wardrobeSettings, GetSelectedWardrobeIndex());
-            hairAssetComponent = AssetLookup.SelectAvatarComponent(currentLoadout.ComponentIds[1], AvatarPartSlot.hair, NavigationDirection.none,
+            hairAssetComponent = AssetLookup.SelectAvatarComponent(currentLoadout.Lines[1], AvatarPartSlot.hair, NavigationDirection.none,
             storyHeader, anthologyHeader, GetHairSearchTags(), currentAvatarFilter, equippedItemIds, wardrobeSettings, GetSelectedWardrobeIndex());
-            countAvatar = AssetLookup.SelectAvatarComponent(currentLoadout.ComponentIds[3], AvatarPartSlot.face, NavigationDirection.none,
+            countAvatar = AssetLookup.SelectAvatarComponent(currentLoadout.Lines[3], AvatarPartSlot.face, NavigationDirection.none,
             storyHeader, anthologyHeader, GetAllowedHairNames(), currentAvatarFilter, equippedItemIds, wardrobeSettings, GetSelectedWardrobeIndex());
-            clothesAssetComponent = AssetLookup.SelectAvatarComponent(currentLoadout.ComponentIds[2], AvatarPartSlot.clothes, NavigationDirection.none,
+            clothesAssetComponent = AssetLookup.SelectAvatarComponent(currentLoadout.Lines[2], AvatarPartSlot.clothes, NavigationDirection.none,
             storyHeader, anthologyHeader, GetClothesFilters(), currentAvatarFilter, equippedItemIds, wardrobeSettings, GetSelectedWardrobeIndex());
-            hairAvatar = AssetLookup.SelectAvatarComponent(currentLoadout.ComponentIds[4], AvatarPartSlot.trinket, NavigationDirection.none,
+            hairAvatar = AssetLookup.SelectAvatarComponent(currentLoadout.Lines[4], AvatarPartSlot.trinket, NavigationDirection.none,
             storyHeader, anthologyHeader, GetActiveItemIds(), currentAvatarFilter, equippedItemIds, wardrobeSettings, GetSelectedWardrobeIndex());
-            clothesAvatar = AssetLookup.SelectAvatarComponent(currentLoadout.ComponentIds[5], AvatarPartSlot.overlay, NavigationDirection.none,
+            clothesAvatar = AssetLookup.SelectAvatarComponent(currentLoadout.Lines[5], AvatarPartSlot.overlay, NavigationDirection.none,
             storyHeader, anthologyHeader, overlayFilters, currentAvatarFilter, equippedItemIds, wardrobeSettings, GetSelectedWardrobeIndex());
         }
 

@@ -189,7 +189,7 @@ public partial class SceneAvatarManager : MonoBehaviour
     /// </summary>
     private IEnumerator CreateAvatarCollectionRoutine(AvatarSaveData _avatarCollection)
     {
-        return new AvatarCollectionRoutine(0) { Owner = this, _avatarCollection = _avatarCollection };
+        return CoArrangeCollectionFacesDelayed(_avatarCollection);
     }
 
     /// <summary>
@@ -341,7 +341,7 @@ public partial class SceneAvatarManager : MonoBehaviour
 
     private IEnumerator AnnounceCollectionSelectionRoutine(bool _announceUnselected)
     {
-        return new AnnounceSelectionRoutine(0) { Owner = this, _announceUnselected = _announceUnselected };
+        return CoAvatarColllectionInteractionTransition(_announceUnselected);
     }
 
     public void OnSocialModeChanged()

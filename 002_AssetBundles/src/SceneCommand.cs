@@ -5,7 +5,6 @@
  * IsAtTarget compares that state with target2.
  */
 using System.Collections.Generic;
-using cherrydev;
 
 public class SceneCommand : CutsceneStep
 {

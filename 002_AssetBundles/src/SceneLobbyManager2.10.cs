@@ -104,7 +104,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
             if (distance < 18)
             {
                 // next filter item selected
-                centerFilterItem.GetComponent<BasicButton>().TriggerButtonClick(true);
+                centerFilterItem.GetComponent<FilterItem>().SetActiveFilter(true);
                 OnFilterLayoutComplete();
                 distance = 0;
             }
@@ -310,7 +310,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
             // has more than one character.
             for (int i = 1; i < playForwardPreview2_assets.Count; ++i)
             {
-                string workTitle = playForwardAsset.ReadExplorePartZero(playForwardPreview2_assets[i].anthologyIndex, languageCode);
+                string workTitle = playForwardAsset.ReadExplorePartZero(playForwardPreview2_assets[i].Label, languageCode);
                 if (null != workTitle && 1 < workTitle.Length)
                 {
                     return false;
@@ -822,7 +822,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
     {
         while (true)
         {
-            IgnoreFitToScreenChanged();
+            UpdateHardAdTimer();
             yield return new WaitForSeconds(0.1f);
         }
     }

@@ -7,7 +7,6 @@
  * that the routines started here fill and the result handlers read and reset. The static offerwall
  * announcement fields carry queued amounts across scenes until the next lobby entry shows them.
  */
-using AppsFlyerSDK;
 using DG.Tweening;
 using System;
 using System.Collections;
@@ -80,13 +79,7 @@ public partial class SceneLobbyManager2: MonoBehaviour
     /// </summary>
     private IEnumerator RetryWithPopupRoutine(string reason, bool showAnimation, int attempts = 1, bool recheckPopup = true)
     {
-        var x = new OfferwallCloseCheckRoutine(0);
-        x.lobby = this;
-        x._reason = reason;
-        x._showAnimation = showAnimation;
-        x._attempts = attempts;
-        x._recheckPopup = recheckPopup;
-        return x;
+        return OfferwallCloseCheckRoutine(showAnimation, reason, attempts, recheckPopup);
     }
 
     /// <summary>
@@ -598,10 +591,7 @@ public partial class SceneLobbyManager2: MonoBehaviour
 
     private IEnumerator ExchangeRoutine(int tileIndex)
     {
-        var x = new ExchangeGemsRoutine(0);
-        x.lobby = this;
-        x._x = tileIndex;
-        return x;
+        return ExchangeGemsRoutine(tileIndex);
     }
     /// <summary>
     /// With no rows cached, fetches the sketches balance from the backend behind the connecting
@@ -806,9 +796,7 @@ public partial class SceneLobbyManager2: MonoBehaviour
 
     private IEnumerator OfferwallRefreshRoutine()
     {
-        var x = new EmptyCoroutineEnumerator(0);
-        x.owner = this;
-        return x;
+        return EmptyCoroutineEnumerator();
     }
     /// <summary>
     /// Fills the {cost}, {pointsicon}, {units}, {resourceicon} and {amount} placeholders in the
@@ -830,9 +818,7 @@ public partial class SceneLobbyManager2: MonoBehaviour
 
     private IEnumerator SketchesRoutine()
     {
-        var x = new SearchBarPulseRoutine(0);
-        x.owner = this;
-        return x;
+        return SearchBarPulseRoutine();
     }
 
     private void UpdateFreeDiamondsText()

@@ -376,16 +376,15 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 
 	private IEnumerator LobbyLoadRoutine()
 	{
-		FadingAnimation fader = CommonUserInterface.Instance.GetFader();
-		fader.onFinish = OnFadeSwapCallbackScenePersistentManager;
-		fader.FadeOut();
+		FaderManager fader = CommonUserInterface.Instance.GetFader();
+		fader.FadeOut(OnFadeSwapCallbackScenePersistentManager);
 		yield break;
 	}
 
 	private void OnFadeSwapCallbackScenePersistentManager()
 	{
 		CommonUserInterface.Instance.ClearPopovers();
-		ScenePersistentManager.instance.StartStoryFromLobby();
+		HandlePlayClick();
 	}
 
 	private IEnumerator LoadAnthologySpriteRoutine(string spriteName, int anthologyIndex)
@@ -401,7 +400,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 		else
 		{
 			primaryGlow.gameObject.SetActive(value: false);
-			if (StringExtensions.NullOrWhiteSpace(spriteName))
+			if (string.IsNullOrWhiteSpace(spriteName))
 			{
 				header.gameObject.SetActive(value: false);
 			}
@@ -421,7 +420,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 		}
 		new GameObject("SceneLobbyManagerAnimator").AddComponent<SceneLobbyManagerAnimator>().Animate(headerAnimator, tapIndicatorAnimator, logoAnimator, footerFavoriteHeartAnimator, footerSketchbooksHintAnimator, footerRewardsHintAnimator);
 		yield return null;
-		(CommonUserInterface.Instance.GetFader() as SkeletonFader).Hide();
+		CommonUserInterface.Instance.GetFader().FadeOut();
 	}
 
 	private List<int> CollectFilteredAnthologies(StoryFilter filter)

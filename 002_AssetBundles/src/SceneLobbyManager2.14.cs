@@ -12,7 +12,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using TMPro;
 using System.Collections.Generic;
-using Firebase.Analytics;
 using System;
 using DG.Tweening;
 using System.Linq;

@@ -77,7 +77,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 		// This applies only when entering a story with a non-negative active index. If that
 		// story's anthology asset is not loaded, the active index is cleared and the mode becomes
 		// stayInLobby, so the later load step builds the lobby instead.
-		if(downloadMode==StoryEntryMode.loadStory
+		if(downloadMode==StoryEntryMode.loadIntoStory
 		   && Account.Instance2.ActiveAnthologyIndex>=0
 		   && null == AssetLookup.GetAnthologyByStoryUnsafe(Account.Instance2.ActiveAnthologyIndex, true))
 		{
@@ -338,7 +338,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 		bool progressRestored = false;
 		// At most one of restart, undo or rewind is applied, in that priority. progressRestored
 		// later keeps loadStory mode from being overridden.
-		if(downloadMode == StoryEntryMode.loadStory && Account.Instance2.FindStorySave(Account.Instance2.ActiveAnthologyIndex, -1) != null)
+		if(downloadMode == StoryEntryMode.loadIntoStory && Account.Instance2.FindStorySave(Account.Instance2.ActiveAnthologyIndex, -1) != null)
 		{
 			if(SceneTransitionToLobbyManager.isRestartingChapter)
 			{
@@ -441,7 +441,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 
 		try
 		{
-			if(downloadMode == StoryEntryMode.loadStory && Account.Instance2.ActiveAnthologyIndex >= 0)
+			if(downloadMode == StoryEntryMode.loadIntoStory && Account.Instance2.ActiveAnthologyIndex >= 0)
 			{
 				AssetAnthology anthology = AssetLookup.GetAnthologyByStoryUnsafe(Account.Instance2.ActiveAnthologyIndex, false);
 				if(null != anthology)
@@ -482,7 +482,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 		{
 			AssetsManager.Instance2.GetLoadingProgressSnapshot().GJNFCANACKB(0.8f, 1f);
 		}
-		else if(downloadMode == StoryEntryMode.loadStory)
+		else if(downloadMode == StoryEntryMode.loadIntoStory)
 		{
 			AssetsManager.Instance2.GetLoadingProgressSnapshot().GJNFCANACKB(0.9f, 1f);
 		}
@@ -635,17 +635,17 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 	{
 		// These methods return prebuilt enumerator objects with their state set to 0. They run
 		// only when passed to StartCoroutine.
-		return new CollectDailyRewardsCoroutine(0) { owner = this };
+		return CheckBusyCollectDailyReward();
 	}
 
 	private IEnumerator PlayCurrencyFallRoutine(int currencyIndex)
 	{
-		return new CurrencyCoroutine(0) { lobby = this, _currencyIndex = currencyIndex };
+		return CurrencyCoroutine(currencyIndex);
 	}
 
 	private IEnumerator TransitionFocusRoutine(GameObject background, GameObject focusTarget, float timeOfTransition, bool updateAlpha)
 	{
-		return new FocusTransitionWithProfileCoroutine(0) { owner = this, background = background, focusItem = focusTarget, timeOfTransition = timeOfTransition, updateAlpha = updateAlpha };
+		return rollDownSlotsProfile(focusTarget, timeOfTransition, updateAlpha, background);
 	}
 
 	/// <summary>
@@ -700,7 +700,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 	{
 		try
 		{
-			FELDIMMLFEE(target, position);
+			SetRectHeight(target, position);
 			// The alpha is the position's fraction of the range. With min 0, max 200 and position
 			// 50, it is 0.25.
 			SetSearchBarAlpha((position - minPosition) / (maxPosition - minPosition));

@@ -5,9 +5,7 @@ using TMPro;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
-using UnityEngine.Networking;
 using UnityEngine.Purchasing;
-using Unity.Services.Core;
 
 public partial class SceneLobbyManager2 : MonoBehaviour
 {

@@ -15,9 +15,7 @@ using UnityEngine.UI;
 using DG.Tweening;
 using UnityEngine.Events;
 using System.Diagnostics;
-using UnityEngine.Networking;
 using UnityEngine.SceneManagement;
-using DG.Tweening.Plugins.Options;
 
 public partial class SceneLobbyManager2 : MonoBehaviour {
     /// <summary>
@@ -243,7 +241,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour {
 
         // Public-profile get and save results. HandleSavePublicProfileException above is the
         // handler removed on the save-exception line.
-        EventDispatcher.Instance.UnsubscribeC(onBackendGetPublicProfileException, new UnityAction(ShowPublicProfileError));
+        EventDispatcher.Instance.UnsubscribeC(onBackendGetPublicProfileException, new UnityAction(ShowBackendErrorPopup));
         EventDispatcher.Instance.UnsubscribeC(onBackendGetPublicProfileSuccess, new UnityAction(StartBackendSync));
 
         EventDispatcher.Instance.UnsubscribeC(onBackendSavePublicProfileException, new UnityAction(HandleSavePublicProfileException));

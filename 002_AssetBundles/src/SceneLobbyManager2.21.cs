@@ -176,7 +176,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
         try
         {
             StoryFilter alphabet = StoryFilter.filterAlphabet;
-            if (!this.IsGroupedFilter(alphabet))
+            if (!IsGroupedFilter(alphabet))
             {
                 return;
             }

@@ -16,7 +16,6 @@ using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
 using UnityEngine.SceneManagement;
-using UnityEngine.Video;
 using DG.Tweening;
 using TMPro;
 
@@ -30,11 +29,11 @@ public partial class SceneLobbyManager2 : MonoBehaviour
     /// </summary>
     private void BeginLobbyLoad2()
     {
-        this.lobbyIsActive = false;
+        lobbyIsActive = false;
         this.HideRewardsPopover();
         AssetsManager.Instance2.SetMaxNumberOfParallelDownloads(GameBalance.Instance.GetMnpd());
         this.offerwallEnabled = false;
-        this.lobbyIsLoading = true;
+        lobbyIsLoading = true;
         this.ClearCachedText();
         this.DestroyCachedObjects();
         this.isLoadingIntoStory = false;

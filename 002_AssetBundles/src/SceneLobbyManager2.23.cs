@@ -8,7 +8,6 @@ using UnityEngine.Events;
 using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
-using UnityEngine.Video;
 using Random = UnityEngine.Random;
 
 public partial class SceneLobbyManager2 : MonoBehaviour
@@ -299,7 +298,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 
 	private IEnumerator RunCurrencyRoutine2(int currencyIndex)
 	{
-		return new CurrencyCoroutine(0) { lobby = this, _currencyIndex = currencyIndex };
+		return CurrencyCoroutine(currencyIndex);
 	}
 
 	private void SaveDailyReturnRewards()
@@ -351,7 +350,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 			BackendOperationsManager.Instance2.RequestGetDropChancesBalance(onBackendGetDropChancesSuccess, onBackendGetDropChancesException);
 			return;
 		}
-		StartCoroutine(IdleRoutine());
+		StartCoroutine(OpenWheelOfFortune());
 	}
 
 	private bool CanShowAnthology(AssetAnthology anthology, bool mini)

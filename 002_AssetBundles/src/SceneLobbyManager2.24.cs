@@ -87,13 +87,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 	{
 		// Building the iterator runs nothing; the stored content, scroll rect and target Y are
 		// used only once the caller iterates it.
-		return new ScrollRowRoutine(1)
-		{
-			owner = this,
-			_content = content,
-			_scroll = scroll,
-			_targetY = targetY
-		};
+		return ScrollRowRoutine(content, scroll, targetY);
 	}
 
 	private void RequestPremiumChoicesHistory(StorySaveData saveData)

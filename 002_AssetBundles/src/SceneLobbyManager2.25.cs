@@ -173,7 +173,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 		EventDispatcher.Instance.Subscribe(onLobbyProfileDataCdnSuccess, ReloadProfileData);
 		EventDispatcher.Instance.Subscribe(onLobbyProfileDataCdnFailed, HandleCdnDownloadFailure);
 		EventDispatcher.Instance.Subscribe(onNeedToRestartProfileItemAnimation, StartProfileFadeAnimation);
-		EventDispatcher.Instance.Subscribe(onBackendGetPublicProfileException, ShowPublicProfileError);
+		EventDispatcher.Instance.Subscribe(onBackendGetPublicProfileException, ShowBackendErrorPopup);
 		// Public profile fetch and save each report success and exception on separate events.
 		EventDispatcher.Instance.Subscribe(onBackendGetPublicProfileSuccess, StartBackendSync);
 		EventDispatcher.Instance.Subscribe(onBackendSavePublicProfileException, HandleSavePublicProfileException);
@@ -299,7 +299,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 		EventDispatcher.Instance.Subscribe(onBackendGetSketchesBalanceSuccess, StartAnthologyRoutine);
 		EventDispatcher.Instance.Subscribe(onBackendGetSketchesBalanceException, ShowBackendErrorPopup4);
 		EventDispatcher.Instance.Subscribe(onSketchThumbnailsCdnSuccess, FinishSketchLoading);
-		EventDispatcher.Instance.Subscribe(onSketchThumbnailsCdnFailed, HandleSketchThumbnailsFailed);
+		EventDispatcher.Instance.Subscribe(onSketchThumbnailsCdnFailed, OnSketchThumbnailsCdnFailed);
 		EventDispatcher.Instance.Subscribe("OnGamePassUnlockContinueToPurchasingScreen", ReopenLobbyAfterPurchase);
 		EventDispatcher.Instance.Subscribe("OnFullscreenLiveOfferContinueToPurchasingScreen", HandleSketchesDismissed);
 		EventDispatcher.Instance.Subscribe("OnFullscreenLiveOfferContinueToCardsVolSaleMenu", ForwardCardsVolSale);

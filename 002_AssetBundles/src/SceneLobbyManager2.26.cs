@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using App42Wrapper;
 using DG.Tweening;
 using TMPro;
 using UnityEngine;
@@ -524,7 +523,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
                 false, 
                 false);
 
-        if(StoryEntryMode.FullDownload == downloadMode)
+        if(StoryEntryMode.loadIntoStory == downloadMode)
         {
             CommonUserInterface.Instance.ShowConnectingAnimationWithProgress(0);
         }

@@ -314,7 +314,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
                 // as zero keeps its layout.
                 if (cachedItemHeight > 0)
                 {
-                    ApplyItemHeight(cardTemplate, cachedItemHeight);
+                    SetRectHeight(cardTemplate, cachedItemHeight);
                 }
 
                 // SetActive is called only on a real change, so repeated calls with the same flag

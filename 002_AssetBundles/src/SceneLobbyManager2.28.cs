@@ -171,7 +171,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
         if (true == isLoadingIntoStory && startPlayChapterBackendOperationResult < 0)
         {
             Account.Instance2.ActiveAnthologyIndex = -1;
-            downloadMode = StoryState2.stayInLobby;
+            downloadMode = StoryEntryMode.stayInLobby;
         }
 
         // With IsTradeEnabled true, entry always ends in one of three one-button popups, and both

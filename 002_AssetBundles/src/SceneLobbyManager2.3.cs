@@ -145,7 +145,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
                 filterItemInstance.layer = filterItemsParent.gameObject.layer;
                 filterItemObjects.Add(filterItemInstance);
                 filterItemInstance.GetComponent<Toggle>().group = toogleGroupOnFilterItemsParent;
-                filterItemInstance.GetComponent<FilterItem>().SetContent(StoryFilter.filterSearch, ForwardEvent, scrollView2Controller);
+                filterItemInstance.GetComponent<FilterItem>().SetContent(StoryFilter.filterSearch, ActivateFilter, scrollView2Controller);
                 // On screens taller than 1200, the item's HDTrigger, if it has one (inactive
                 // children included), is switched to HD.
                 if (DisplayTuning.IsScreenTallerThan1200())
@@ -323,7 +323,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
             {
                 GameObject thumbItem = GameObject.Instantiate<GameObject>((smallItemPrefab), container.GetComponent<RectTransform>());
                 listThumbnails.Add(thumbItem);
-                thumbItem.GetComponent<ThumbnailItem>().ApplyAnthologyContentForSecondHint(tempAssetAnthologyPreview2, delegate { CatchItemToogleSelection(tempAssetAnthologyPreview2); },
+                thumbItem.GetComponent<ThumbnailItem>().ApplyAnthologyContentForSecondHint(tempAssetAnthologyPreview2, delegate { OpenFocusItem(tempAssetAnthologyPreview2); },
                     anthologyIcons[tempAssetAnthologyPreview2.index], defaultTagSprite, inDevelopmentTagSprite, completedTagSprite, onHiatusTagSprite, null, FindFilterForAnthology(tempAssetAnthologyPreview2.index));
                 ApplyThumbnailChips(thumbItem.GetComponent<ThumbnailItem>(), htcId, filter);
             }
@@ -331,7 +331,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
             {
                 GameObject thumbItem = GameObject.Instantiate<GameObject>((smallItemPrefab), container.GetComponent<RectTransform>());
                 listThumbnails.Add(thumbItem);
-                thumbItem.GetComponent<ThumbnailItem>().SetContent(tempAssetAnthologyPreview2, delegate { CatchItemToogleSelection(tempAssetAnthologyPreview2); },
+                thumbItem.GetComponent<ThumbnailItem>().SetContent(tempAssetAnthologyPreview2, delegate { OpenFocusItem(tempAssetAnthologyPreview2); },
                     anthologyStates[tempAssetAnthologyPreview2.index], defaultTagSprite, inDevelopmentTagSprite, completedTagSprite, onHiatusTagSprite, EntryLoader.FindEntryOrDefaultZeroFiltered(tempAssetAnthologyPreview2.index), FindAnthologyFilter(tempAssetAnthologyPreview2.index));
                 int siblinIndex = thumbItem.transform.GetSiblingIndex();
                 if (container.transform.childCount > 0 && null != container.transform.GetChild(1).GetComponent<CoverCardItem>())
@@ -347,7 +347,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
             {
                 GameObject thumbItem = GameObject.Instantiate<GameObject>((smallItemPrefab), container.GetComponent<RectTransform>());
                 listThumbnails.Add(thumbItem);
-                thumbItem.GetComponent<ThumbnailItem>().ApplyAnthologyContentForThirdHint(tempAssetAnthologyPreview2, delegate { CatchItemToogleSelection(tempAssetAnthologyPreview2); },
+                thumbItem.GetComponent<ThumbnailItem>().ApplyAnthologyContentForThirdHint(tempAssetAnthologyPreview2, delegate { OpenFocusItem(tempAssetAnthologyPreview2); },
                     (filter == StoryFilter.filterSpecialOffers) ? GetDisplayHintStatus(tempAssetAnthologyPreview2.index) : anthologyStates[tempAssetAnthologyPreview2.index],
                     defaultTagSprite, inDevelopmentTagSprite, completedTagSprite, onHiatusTagSprite, null, FindFilterForAnthology(tempAssetAnthologyPreview2.index));
                 ApplyThumbnailChips(thumbItem.GetComponent<ThumbnailItem>(), htcId, filter);

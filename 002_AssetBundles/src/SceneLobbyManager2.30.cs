@@ -12,7 +12,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Diagnostics;
-using Firebase.Analytics;
 using DG.Tweening;
 using UnityEngine;
 using UnityEngine.Events;

@@ -1,6 +1,6 @@
 /*
  * Two hand-driven coroutine state machines nested in SceneLobbyManager2, each advancing one step
- * per MoveNext according to its state field and acting on the Owner manager. IdleLobbyCoroutine
+ * per MoveNext according to its state field and acting on the Owner manager. LobbyRoutine2
  * resets the loading snapshot, shows the progress animation, waits 0.2 s, then queues the lounge
  * bundles and starts one batch download whose outcome goes to the success and failure callbacks.
  * LobbyCleanupRoutine waits three frame ends, destroys lounge objects and bundle assets, clears
@@ -14,7 +14,7 @@ using UnityEngine;
 
 public partial class SceneLobbyManager2 : MonoBehaviour
 {
-	private sealed partial class IdleLobbyCoroutine : IEnumerator<object>, IEnumerator, IDisposable
+	private sealed partial class LobbyRoutine2 : IEnumerator<object>, IEnumerator, IDisposable
 	{
 		/// <summary>
 		/// Returns whatever the last MoveNext stored; Unity treats it as the yield instruction for
@@ -46,7 +46,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 		bool IEnumerator.MoveNext()
 		{
 			int num = state;
-			SceneLobbyManager2 sceneLobbyManager = Owner;
+			SceneLobbyManager2 sceneLobbyManager = owner;
 			switch (num)
 			{
 			default:

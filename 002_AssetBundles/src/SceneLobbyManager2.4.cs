@@ -248,7 +248,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour {
 			// "" and "Mystery" return true on the third; if every name is null or empty, the loop
 			// falls through to the debug log and false.
 			for (int i = 0; i < allowedConcepts.Count; i++) {
-				string conceptName = textPack.ReadExplorePartZero(allowedConcepts[i].ConceptId, language);
+				string conceptName = textPack.ReadExplorePartZero(allowedConcepts[i].Label, language);
 				if (conceptName != null && conceptName.Length > 0) {
 					return true;
 				}
@@ -400,7 +400,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour {
 	private System.Collections.IEnumerator WaitForLobbyAssets() {
 		// Returns a SearchBarWaitRoutine that starts in state 0 and is bound to this manager
 		// through owner. Nothing runs until a caller iterates it, for example with StartCoroutine.
-		return new SearchBarWaitRoutine(0) { owner = this };
+		return SearchBarWaitRoutine();
 	}
 	/*< -- >*/
 
@@ -415,7 +415,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour {
 	private System.Collections.IEnumerator RefreshCardOptionsRoutine() {
 		// Same pattern: a DailyReturnRewardsCoroutine in state 0 bound to this manager, which does
 		// nothing until iterated.
-		return new DailyReturnRewardsCoroutine(0) { owner = this };
+		return CheckBusyLobbyRewards();
 	}
 	/*< -- >*/
 

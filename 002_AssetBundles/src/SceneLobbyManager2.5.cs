@@ -200,7 +200,7 @@ public partial class SceneLobbyManager2 : UnityEngine.MonoBehaviour
         // text.
         if (!CardRepository.HasSkins())
         {
-            CommonUserInterface.Instance.ShowGenericPopup(LocalizationManager2.Instance.GetLocalizedText("importanttitle"), this.LocalizeWithFallback("skinshopnoskinslanguage", "skinshopempty"), LocalizationManager2.Instance.GetLocalizedText("ok"), UiScreenId.popupSignInQuestion, 0f, 28);
+            CommonUserInterface.Instance.ShowGenericPopup(LocalizationManager2.Instance.GetLocalizedText("importanttitle"), LocalizeWithFallback("skinshopnoskinslanguage", "skinshopempty"), LocalizationManager2.Instance.GetLocalizedText("ok"), UiScreenId.popupSignInQuestion, 0f, 28);
         }
         else
         {
@@ -386,7 +386,7 @@ public partial class SceneLobbyManager2 : UnityEngine.MonoBehaviour
         }
         // Both the title and the body are localized by id and passed through
         // ExchangeVolumeRangeText.
-        CommonUserInterface.Instance.ShowGenericPopup(this.ExchangeVolumeRangeText(LocalizationManager2.Instance.GetLocalizedTextById(1377)), this.ExchangeVolumeRangeText(LocalizationManager2.Instance.GetLocalizedTextById(1379)), LocalizationManager2.Instance.GetLocalizedText("ok"), UiScreenId.popupExchangeInfo, 0f, 28);
+        CommonUserInterface.Instance.ShowGenericPopup(ExchangeVolumeRangeText(LocalizationManager2.Instance.GetLocalizedTextById(1377)), ExchangeVolumeRangeText(LocalizationManager2.Instance.GetLocalizedTextById(1379)), LocalizationManager2.Instance.GetLocalizedText("ok"), UiScreenId.popupExchangeInfo, 0f, 28);
     }
 
     private int GetFilterMaxItems(StoryFilter filter)
@@ -554,7 +554,7 @@ public partial class SceneLobbyManager2 : UnityEngine.MonoBehaviour
     {
         // Grouped filters are checked with IsFilterMatch, and all others must match at least one
         // anthology.
-        if (this.IsGroupedFilter(filter))
+        if (IsGroupedFilter(filter))
         {
             return this.IsFilterMatch(filter);
         }

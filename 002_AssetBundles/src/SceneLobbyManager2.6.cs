@@ -12,7 +12,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
-using UnityEngine.Networking;
 using System.Collections;
 using System.Collections.Generic;
 using System;
@@ -20,10 +19,8 @@ using System.Diagnostics;
 using TMPro;
 using DG.Tweening;
 using Debug = UnityEngine.Debug;  // Hide the external Debug from Unity.
-using AppsFlyerSDK;
 using System.Runtime.InteropServices;
 using System.Collections.Concurrent;
-using UnityEngine.Video;
 
 public partial class SceneLobbyManager2 : MonoBehaviour
 {
@@ -286,7 +283,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
     /// counter and shows an error popup whose retry button calls the same method. For example, with
     /// PageSize 3, the first two failures retry silently and the third shows the popup.
     /// </summary>
-    private void HandleCdnDownloadFailure()
+    private void OnSketchThumbnailsCdnFailed()
     {
         ++claimAttemptCount;
         if (claimAttemptCount >= AppConfig.PageSize)
@@ -446,7 +443,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
     {
         // Returns the grid setup routine object holding the given GameObject. Nothing runs until
         // it is started.
-        return new SceneLobbyManager2.GridControllerCoroutine(1){gridControllerGO = gridControllerObject};
+        return RefreshGridLayoutIE(gridControllerObject);
     }
     public static bool NeedToReloadPreview2Assets()
     {
@@ -463,7 +460,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
     {
         // Carries the content, scroll rect and target y into the routine object. The scroll
         // happens only once it is started.
-        return new SceneLobbyManager2.ScrollRowRoutine(0){owner = this, _content = content, _scroll = scroll, _targetY = targetY};
+        return ScrollRowRoutine(content, scroll, targetY);
     }
     private void OpenFreePlayPassIfSet()
     {
@@ -480,7 +477,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
     }
     private IEnumerator RunStartupRoutine2()
     {
-        return new SceneLobbyManager2.ClearLiveThemeBusyRoutine(0){lobby = this};
+        return ClearLiveThemeBusyRoutine();
     }
     /// <summary>
     /// Does nothing unless isLoungeLoading is set. Music plays only when the account Multiplier is
@@ -936,6 +933,6 @@ public partial class SceneLobbyManager2 : MonoBehaviour
     }
     private IEnumerator LobbyIntroRoutine()
     {
-        return new SceneLobbyManager2.CollectDailyRewardsCoroutine(1){owner = this};
+        return CheckBusyCollectDailyReward();
     }
 }

@@ -234,7 +234,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
         {
             AssetsManager.Instance2.GetLoadingProgressSnapshot().SetProgressTargets(0.25f, 0.8f);
         }
-        else if (downloadMode == TutorialAndMoreGameplayUtilities.TutorialsAndMores.Off)
+        else if (downloadMode == StoryEntryMode.loadIntoStory)
         {
             AssetsManager.Instance2.GetLoadingProgressSnapshot().SetProgressTargets(0.2f, 0.9f);
         }
@@ -503,7 +503,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
     
     private IEnumerator RunGridControllerCoroutine(GameObject gridControllerGO)
     {
-        return new GridControllerCoroutine(0) { gridControllerGO = gridControllerGO };
+        return RefreshGridLayoutIE(gridControllerGO);
     }
 
     private IEnumerator RunLobbyRoutine()
@@ -590,7 +590,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 
     private IEnumerator RunCurrencyRoutine(int currencyIndex)
     {
-        return new CurrencyCoroutine(0) { lobby = this, _currencyIndex = currencyIndex };
+        return CurrencyCoroutine(currencyIndex);
     }
 
     /// <summary>
@@ -831,7 +831,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 
     private IEnumerator RunDailyCheckRoutine()
     {
-        return new DailyCheckCoroutine(0) { owner = this };
+        return CheckBusyLobbyRewards();
     }
 
     /// <summary>

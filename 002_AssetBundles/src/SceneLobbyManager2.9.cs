@@ -1,5 +1,4 @@
 using DG.Tweening;
-using Firebase.Analytics;
 using System;
 using System.Collections.Generic;
 using UnityEngine.Events;
@@ -79,7 +78,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 
         EventDispatcher.Instance.UnsubscribeC("CLIENT.AVATAR.TRINKET", StartProfileFadeAnimation);
 
-        EventDispatcher.Instance.UnsubscribeC(onUpdateSocialEventsCounter, ShowPublicProfileError);
+        EventDispatcher.Instance.UnsubscribeC(onUpdateSocialEventsCounter, ShowBackendErrorPopup);
 
         EventDispatcher.Instance.Unsubscribe("mypachievtitle", StartSecondaryCoroutine);
 
@@ -267,7 +266,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
         EventDispatcher.Instance.UnsubscribeC("cardoptionsloadingthemelost", FinishSketchLoading);
 
 
-        EventDispatcher.Instance.UnsubscribeB("OnBackendPremiumChoiceSuccess", HandlePremiumChoiceSuccess);
+        EventDispatcher.Instance.UnsubscribeB("OnBackendPremiumChoiceSuccess", TryFinishPendingLoad);
 
         EventDispatcher.Instance.UnsubscribeB("", ReopenLobbyAfterPurchase);
 

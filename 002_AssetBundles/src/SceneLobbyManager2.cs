@@ -401,7 +401,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
             LanguageCode language = LanguageManager.Instance.GetSelectedLanguage();
             for (int planIndex = 0; planIndex < exploreTabPlanned.Count; planIndex++)
             {
-                string storyName = lobbyRows.ReadExplorePartZero(exploreTabPlanned[planIndex].conceptId, language);
+                string storyName = lobbyRows.ReadExplorePartZero(exploreTabPlanned[planIndex].Label, language);
                 if (storyName != null && storyName.Length > 0)
                     return true;
             }
@@ -539,7 +539,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
         {
             GameUtils.LogException3(ex);
         }
-        StartCoroutine(CenterFilterItemRoutine(toggleToTurnOn));
+        FilterAddGlow = StartCoroutine(CenterFilterItemRoutine(toggleToTurnOn));
     }
 
     private void HandleOfferwallPrepareResult()

@@ -56,7 +56,7 @@ public partial class SceneStoryManager : MonoBehaviour
 
             // Middle-left alignment goes with the appear-from-left animation started below.
             LayoutHelper.ApplyAlignment(newNpcPrefabInstance.GetComponent<RectTransform>(), GridAlignment.MiddleLeft);
-            NonPlayerCharacterManager newNpcInstanceManager = nonPlayerCharacterDraw.NpcManager;
+            NonPlayerCharacterManager newNpcInstanceManager = nonPlayerCharacterDraw.NonPlayerCharacter;
             // The last argument is true here; ReplaceNonPlayerCharacter passes false when it
             // initializes its instance.
             newNpcInstanceManager.Initialize(npcId, Account.Instance2.GetActiveStory2(-1).Body.GetCharacterVariant(), HorizontalDirection.right, true);
@@ -66,7 +66,7 @@ public partial class SceneStoryManager : MonoBehaviour
             // The static fade time is read before the appearance starts. Only a value above 595
             // becomes the appearance fade override: 700 sets it, 400 leaves it unset.
             customFadeInTime = NonPlayerCharacterManager.GetCustomFadeInTime();
-            newNpcInstanceManager.AnimateAppearance(StoryTransitionStyle.animationStoryAppearFromLeft);
+            newNpcInstanceManager.AnimateAppearance(StoryTransitionType.animationStoryAppearFromLeft);
 
             if (customFadeInTime > 595f)
             {
@@ -341,7 +341,7 @@ public partial class SceneStoryManager : MonoBehaviour
             newNpcInstanceManager.Initialize(newNpcId, Account.Instance2.GetActiveStory2(-1).Body.GetCharacterVariant(), HorizontalDirection.right, false);
 
             this.ApplyChoiceTarget(newNpcId);
-            newNpcInstanceManager.AnimateAppearance(StoryTransitionStyle.animationStoryAppearFromRight);
+            newNpcInstanceManager.AnimateAppearance(StoryTransitionType.animationStoryAppearFromRight);
             newNpcInstanceManager.SetEmotion(newEnterEmotion, PopupAppearMode.appearDelayed, newLeaveEmotion);
             newNpcInstanceManager.RecordLineEmotion(newEnterEmotion, newLeaveEmotion);
 
@@ -790,10 +790,10 @@ public partial class SceneStoryManager : MonoBehaviour
         {
             CommonUserInterface.Instance.ShowConnectingAnimation(82);
             BackendOperationsManager.Instance2.RequestSendCardAsGift(
-                this.pendingChoice.ChoiceOptions[this.ScreenOverlay.FindLastNonNegativeStep().GetCutsceneStep().GetCheckpoint()],
+                this.pendingChoice.ChoiceOptions[this.ScreenOverlay.FindLastNonNegativeStep().GetStep().GetCheckpoint()],
                 this.storyHeader.index,
                 Account.Instance2.GetActiveStory2(-1).Header.GetChapterNumber(),
-                this.pendingChoice.GetAssetNameOrProfile(this.ScreenOverlay.FindFireEntry().GetCutsceneStep().GetCheckpoint()),
+                this.pendingChoice.GetAssetNameOrProfile(this.ScreenOverlay.FindFireEntry().GetStep().GetCheckpoint()),
                 Account.Instance2.GetSaveSlotForStory(this.storyHeader.index),
                 this.isLoadingStory,
                 "confirmtitle",
@@ -805,10 +805,10 @@ public partial class SceneStoryManager : MonoBehaviour
         {
             CommonUserInterface.GetOrFindInstance().ShowConnectingAnimationShadowHint(46);
             BackendOperationsManager.Instance2.RequestSendCardAsGift(
-                this.alternatePremiumChoiceSet.Options[this.ScreenOverlay.FindFireEntry().GetCutsceneStep().GetCheckpoint()],
+                this.alternatePremiumChoiceSet.Options[this.ScreenOverlay.FindFireEntry().GetStep().GetCheckpoint()],
                 this.storyHeader.index,
                 Account.Instance2.GetActiveStory2(-1).Header.GetChapterIndex(),
-                this.alternatePremiumChoiceSet.GetAssetOrXxx(this.ScreenOverlay.FindLastFireableEntry().GetCutsceneStep().GetCheckpoint()),
+                this.alternatePremiumChoiceSet.GetAssetOrXxx(this.ScreenOverlay.FindLastFireableEntry().GetStep().GetCheckpoint()),
                 Account.Instance2.GetSaveSlotForStory(this.storyHeader.index),
                 this.isLoadingStory,
                 "",
@@ -827,7 +827,7 @@ public partial class SceneStoryManager : MonoBehaviour
     /// popup. Its message ends with the device id in parentheses, as in "text (id)", and its button
     /// calls RetryPremiumChoice.
     /// </summary>
-    private void ShowBackendErrorPopup()
+    private void ShowPremiumChoiceErrorPopup()
     {
         this.isAdPending = false;
         CommonUserInterface.Instance.HideConnectingAnimation();

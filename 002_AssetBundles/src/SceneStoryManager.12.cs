@@ -14,17 +14,12 @@ using System.Linq;
 using TMPro;
 using System.Collections.Generic;
 using DG.Tweening;
-using DarkTonic.MasterAudio;
-using App42CloudCodeModule;
 using System;
 using Ink;
 using Ink.Runtime;
 using SimpleJSON;
-using apcProfiling;
 using System.Security.Cryptography;
-using WellFired.USIM;
 using UnityEngine.Rendering;
-using AppsFlyerSDK;
 using UnityEngine.Video;
 
 

@@ -123,9 +123,9 @@ public partial class SceneStoryManager : MonoBehaviour
                 if (null == nonPlayerCharacterManager) continue;
 
                 AcompStep lastDialogStep = nonPlayerCharacterManager.GetLastDialogStep();
-                if (lastDialogStep == null || lastDialogStep.EnvironmentName == null) continue;
+                if (lastDialogStep == null || lastDialogStep.NpcId == null) continue;
 
-                string enabledPropIdentifier = ResolveEnvironmentId(lastDialogStep.EnvironmentName);
+                string enabledPropIdentifier = ResolveEnvironmentId(lastDialogStep.NpcId);
                 if (enabledPropIdentifier == null) continue;
 
                 bool atSameState = nonPlayerCharacterManager.MatchesLoungeState(enabledPropIdentifier,

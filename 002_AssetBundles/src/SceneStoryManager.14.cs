@@ -332,7 +332,7 @@ renderObject.transform.SetAsFirstSibling();}
 NonPlayerCharacterManager newManager = renderObject.GetComponent<NonPlayerCharacterManager>();
 newManager.Initialize(npcId, Account.Instance2.GetActiveStory2(-1).Body.GetLoungeLook(), HorizontalDirection.left, true);
 ApplyChoiceTarget(npcId);
-newManager.AnimateAppearanceChoice(StoryTransitionStyle.animationStoryAppearFromRight);
+newManager.AnimateAppearanceChoice(StoryTransitionType.animationStoryAppearFromRight);
 // The captured emotions are applied immediately and recorded, and fade animations are suppressed
 // so the replacement does not animate a second time.
 newManager.ShowEmotionFast(requestedEmotion, PopupAppearMode.appearImmediate, delayedEmotion);

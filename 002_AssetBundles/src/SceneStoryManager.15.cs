@@ -23,88 +23,6 @@ using SimpleJSON;
 //When a reward or transition to anothe story happens, it calls to the appropiate interface page/scene
 public partial class SceneStoryManager : MonoBehaviour 
 {
-	//Story Manager Interface
-	public StoryInterfaceHeaderManager storyInterfaceHeaderManager;
-
-	//Current state of the story
-	Story inkStory;
-
-	//If the story has been loaded
-	bool storyLoaded;
-
-	//If the story state must be saved
-	bool isSaveRequested;
-
-	//Flag to go back after chapter ends
-	bool isBackRequested;
-
-	//If user is saving chapter options
-	bool IsChapterLoadPending;
-
-	//Chapter save
-	StorySaveData storyProgress;
-
-	//Story header asset and anthology asset
-	AssetStoryHeader storyHeader;
-	/// <summary>
-	/// Its header supplies the stat variable names, their default values and the custom wardrobe
-	/// settings read below.
-	/// </summary>
-	AssetAnthology anthology;
-
-	//Stat values of each character
-	SafeCounter[] characterSlots;
-
-	/// <summary>
-	/// Cleared when an ad fails, so the failure popup ends the pending ad state.
-	/// </summary>
-	bool isAdPending;
-	/// <summary>
-	/// Divisor in checkCurrentLocalizationInLine, which only runs the ratio math when this is above
-	/// zero.
-	/// </summary>
-	int chapterEndIndex;
-	/// <summary>
-	/// When set, resuming the story screen also shows the rate-game popup.
-	/// </summary>
-	bool isEnergyPurchase;
-
-	//Top row - Stats icons showing counters of each avatar
-	public List<Sprite> statsIcons;
-
-	//Story environments behind the characters
-	List<StoryEnvironmentManager> environments;
-
-	//Story environments in front of the characters
-	List<StoryEnvironmentManager> frontEnvironments;
-
-	/// <summary>
-	/// Gives the last entry and the last dialog read step that the handlers below advance.
-	/// </summary>
-	ChoiceTextRouter ScreenOverlay;
-
-	/// <summary>
-	/// Searched in order by GetAvatarByTag; the first match wins.
-	/// </summary>
-	List<BundleViewHolder> ChoiceQueue;
-
-	/// <summary>
-	/// Text that checkCurrentLocalizationInLine searches for the two line pairs held in the fields
-	/// below.
-	/// </summary>
-	string PendingSceneName;
-	/// <summary>
-	/// Paired with PendingAvatarName as the first line pair; cleared together with
-	/// PendingVoiceOverName once both lines are found close together.
-	/// </summary>
-	string PendingChapterName;
-	string PendingAvatarName;
-	/// <summary>
-	/// Paired with PendingMusicName as the fallback line pair, used only when neither line of the
-	/// first pair is found.
-	/// </summary>
-	string PendingVoiceOverName;
-	string PendingMusicName;
 
 	public static int consumeEnergyBackendOperationResult = -1;
 
@@ -224,7 +142,7 @@ public partial class SceneStoryManager : MonoBehaviour
 		}
 	}
 
-	void StartUndoRewind()
+	void ReloadChapter()
 	{
 		StartCoroutine (UndoRewindRoutine (false, true));
 	}
@@ -667,8 +585,8 @@ public partial class SceneStoryManager : MonoBehaviour
 		NowUpdateHeaderInterface ();
 		// An environment step that is waiting for the remove-ads offer response is moved on after
 		// the offer screen closes.
-		if(ScreenOverlay.GetLastEntry().GetCurrentStep().Type == CutsceneStep.CommandType.environmentSet &&
-			ScreenOverlay.GetLastEntry().GetEnvironmentSetStep().CurrentPhase == StoryStepEnvironmentSet.EnvironmentSetPhase.waitingForRemoveAdsOfferResponse)
+		if(ScreenOverlay.GetLastEntry().GetStep().Type == CutsceneStep.CommandType.environmentSet &&
+			ScreenOverlay.GetLastEntry().GetEnvironmentSet().CurrentPhase == StoryStepEnvironmentSet.EnvironmentSetPhase.waitingForRemoveAdsOfferResponse)
 		{
 			ScreenOverlay.GetLastEntry().Advance(0f, 1);
 		}
@@ -838,8 +756,8 @@ public partial class SceneStoryManager : MonoBehaviour
 	{
 		// Advances only when the current step is an environment set step that is showing an ad;
 		// otherwise an ad success has no effect.
-		if(ScreenOverlay.GetLastEntry().GetCurrentStep().Type == CutsceneStep.CommandType.environmentSet &&
-			ScreenOverlay.GetLastEntry().GetEnvironmentSetStep().CurrentPhase == StoryStepEnvironmentSet.EnvironmentSetPhase.showingAd)
+		if(ScreenOverlay.GetLastEntry().GetStep().Type == CutsceneStep.CommandType.environmentSet &&
+			ScreenOverlay.GetLastEntry().GetEnvironmentSet().CurrentPhase == StoryStepEnvironmentSet.EnvironmentSetPhase.showingAd)
 		{
 			ScreenOverlay.GetLastEntry().Advance(0f, 1);
 		}

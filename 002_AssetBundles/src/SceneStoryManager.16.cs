@@ -151,7 +151,7 @@ public partial class SceneStoryManager : MonoBehaviour
     /// </summary>
     private IEnumerator StoryRoutine()
     {
-        return new AvatarScreenDownloadRoutine(0) { Owner = this };
+        return AvatarScreenDownloadRoutine();
     }
 
     private void ReloadStory()
@@ -273,7 +273,7 @@ public partial class SceneStoryManager : MonoBehaviour
 
     private IEnumerator ExitStoryRoutine()
     {
-        return new FacebookInitRoutine(0) { Owner = this };
+        return FacebookInitRoutine();
     }
 
     private static void AddUniqueTag(List<string> tags, string tag)
@@ -305,25 +305,25 @@ public partial class SceneStoryManager : MonoBehaviour
 
     private IEnumerator DeleteObjectsRoutine2(List<BundleViewHolder> objectsToDelete)
     {
-        return new DialogTitleDisappearRoutine(1) { _objectsToDelete = objectsToDelete };
+        return DialogTitleDisappearRoutine(objectsToDelete);
     }
 
     private IEnumerator DelayRoutine(float resumeInSeconds)
     {
-        return new FadeOutAfterDelayRoutine(0) { _resumeInSeconds = resumeInSeconds };
+        return FadeOutAfterDelayRoutine(resumeInSeconds);
     }
 
     private void FinishStoryLoad()
     {
         // An avatar setup step that is still in avatarConfig is advanced. The step type is read
         // again below, so music can start when this advance leaves the setup step.
-        if (ScreenOverlay.GetLastEntry().GetCutsceneStep().Type == CutsceneStep.CommandType.avatarSetup && ScreenOverlay.GetLastEntry().GetAvatarLoadout().currentState == AvatarLoadout2.LoadoutState.avatarConfig)
+        if (ScreenOverlay.GetLastEntry().GetStep().Type == CutsceneStep.CommandType.avatarSetup && ScreenOverlay.GetLastEntry().GetAvatarLoadout().currentState == AvatarLoadout2.LoadoutState.avatarConfig)
         {
             ScreenOverlay.GetLastEntry().Advance(0f, 1);
         }
 
         // play ambient sounds
-        if (ScreenOverlay.GetLastEntry().GetCutsceneStep().Type != CutsceneStep.CommandType.avatarSetup && Account.Instance2.GetActiveStory2(-1).Body.AmbientMusic.Length > 0 && anthology.header.ambientFreeAudio)
+        if (ScreenOverlay.GetLastEntry().GetStep().Type != CutsceneStep.CommandType.avatarSetup && Account.Instance2.GetActiveStory2(-1).Body.AmbientMusic.Length > 0 && anthology.header.ambientFreeAudio)
         {
             AudioManager.SharedInstance.PlayMusic(Account.Instance2.GetActiveStory2(-1).Body.AmbientMusic, true, 1f, false);
         }
@@ -372,7 +372,7 @@ public partial class SceneStoryManager : MonoBehaviour
 
     private IEnumerator AvatarScreenRoutine()
     {
-        return new AvatarScreenDownloadRoutine(0) { Owner = this };
+        return AvatarScreenDownloadRoutine();
     }
 
     private void QueuePendingDeletes()

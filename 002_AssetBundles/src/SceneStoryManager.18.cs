@@ -15,13 +15,9 @@ using System;
 using System.Collections;
 using DG.Tweening;
 using UnityEngine.UI;
-using KaimiraGames;
 using TMPro;
 using UnityEngine.SceneManagement;
-using GameAnalyticsSDK;
 using System.Linq;
-using Unity.LevelPlay;
-using XPTools;
 using UnityStandardAssets.ImageEffects;
 
 public partial class SceneStoryManager : MonoBehaviour
@@ -475,7 +471,7 @@ public partial class SceneStoryManager : MonoBehaviour
     {
         for (int i = 0; i < _objectsToDelete.Count; i++)
         {
-            _objectsToDelete[i].Target.GetComponent<NonPlayerCharacterManager>().AnimateDisappearance(StoryTransitionStyle.animationStoryDisappearToRight);
+            _objectsToDelete[i].Target.GetComponent<NonPlayerCharacterManager>().AnimateDisappearance(StoryTransitionType.animationStoryDisappearToRight);
         }
         yield return new WaitForSeconds(NonPlayerCharacterManager.GetAnimationDisappearTime());
         for (int i = 0; i < _objectsToDelete.Count; i++)

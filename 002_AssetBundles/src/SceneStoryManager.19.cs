@@ -62,7 +62,7 @@ public partial class SceneStoryManager : MonoBehaviour
                         {
                             // Every exit animation starts in the same call, so all the characters
                             // leave together and one wait covers them all.
-                            this._objectsToDelete[i].Target.GetComponent<NonPlayerCharacterManager>().AnimateDisappearance(StoryTransitionStyle.animationStoryDisappearToRight);
+                            this._objectsToDelete[i].Target.GetComponent<NonPlayerCharacterManager>().AnimateDisappearance(StoryTransitionType.animationStoryDisappearToRight);
                         }
                     }
                     // The wait length comes from NonPlayerCharacterManager, so the objects stay
@@ -367,7 +367,7 @@ public partial class SceneStoryManager : MonoBehaviour
                         // There is no null check: every entry must hold a live Target with a
                         // NonPlayerCharacterManager, or the step throws after the count was
                         // already raised.
-                        this._objectsToDelete[i].Target.GetComponent<NonPlayerCharacterManager>().AnimateDisappearance(StoryTransitionStyle.animationStoryDisappearToLeft);
+                        this._objectsToDelete[i].Target.GetComponent<NonPlayerCharacterManager>().AnimateDisappearance(StoryTransitionType.animationStoryDisappearToLeft);
                     }
                     this.current = new WaitForSeconds(NonPlayerCharacterManager.GetAnimationDisappearTime());
                     this.state = 1;
@@ -766,7 +766,7 @@ public partial class SceneStoryManager : MonoBehaviour
 
         internal void ResetStep()
         {
-            this.stepDesc.GFFKEJJNPHJ(0f, 1);
+            this.stepDesc.Advance(0f, 1);
         }
 
         internal void CompleteStep()
@@ -783,7 +783,7 @@ public partial class SceneStoryManager : MonoBehaviour
             }
             // Runs whether or not the fade happened, so both callbacks leave the entry in the same
             // state.
-            this.stepDesc.GFFKEJJNPHJ(0f, 1);
+            this.stepDesc.Advance(0f, 1);
         }
     }
     /// <summary>
@@ -1129,28 +1129,6 @@ public partial class SceneStoryManager : MonoBehaviour
             {
                 return this.current;
             }
-        }
-        [System.Diagnostics.DebuggerHidden]
-        void System.IDisposable.Dispose()
-        {
-        }
-    }
-    private sealed partial class LoungeDownloadRoutine : System.Collections.Generic.IEnumerator<object>, System.Collections.IEnumerator, System.IDisposable
-    {
-        /// <summary>
-        /// Uses the same state convention as the other routines: the constructor sets the starting
-        /// value and Dispose has nothing to release.
-        /// </summary>
-        private int state;
-        private object current;
-        /// <summary>
-        /// Named Owner with a capital letter, unlike the owner field in every other routine here.
-        /// </summary>
-        public SceneStoryManager Owner;
-        [System.Diagnostics.DebuggerHidden]
-        public LoungeDownloadRoutine(int state)
-        {
-            this.state = state;
         }
         [System.Diagnostics.DebuggerHidden]
         void System.IDisposable.Dispose()

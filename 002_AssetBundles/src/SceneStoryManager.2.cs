@@ -515,13 +515,13 @@ public partial class SceneStoryManager : MonoBehaviour
         if (pendingChoice != null)
         {
             CommonUserInterface.Instance.ShowConnectingAnimation(96);
-            BackendOperationsManager.Instance2.RequestPremiumChoice(pendingChoice.ChoiceOptions[ScreenOverlay.FindLastChoiceStep().GetEntryAt2().GetCheckpoint()], storyHeader.index, Account.Instance2.GetActiveStory2(-1).Header.GetSaveKey(), pendingChoice.GetAssetNameOrNone(ScreenOverlay.FindLastChoiceStep().GetEntryAt2().GetCheckpoint()), Account.Instance2.GetSaveSlotForStory(storyHeader.index), isLoadingStory, onBackendPremiumChoiceSuccess, onBackendPremiumChoiceException, false);
+            BackendOperationsManager.Instance2.RequestPremiumChoice(pendingChoice.ChoiceOptions[ScreenOverlay.FindLastChoiceStep().GetStep().GetCheckpoint()], storyHeader.index, Account.Instance2.GetActiveStory2(-1).Header.GetSaveKey(), pendingChoice.GetAssetNameOrNone(ScreenOverlay.FindLastChoiceStep().GetStep().GetCheckpoint()), Account.Instance2.GetSaveSlotForStory(storyHeader.index), isLoadingStory, onBackendPremiumChoiceSuccess, onBackendPremiumChoiceException, false);
             return;
         }
         if (alternatePremiumChoiceSet != null)
         {
             CommonUserInterface.Instance.ShowConnectingAnimation(96);
-            BackendOperationsManager.Instance2.RequestPremiumChoice(alternatePremiumChoiceSet.Options[ScreenOverlay.FindLastChoiceStep().GetEntryAt2().GetCheckpoint()], storyHeader.index, Account.Instance2.GetActiveStory2(-1).Header.GetSaveKey(), alternatePremiumChoiceSet.GetAssetOrNone(ScreenOverlay.FindLastChoiceStep().GetEntryAt2().GetCheckpoint()), Account.Instance2.GetSaveSlotForStory(storyHeader.index), isLoadingStory, onBackendPremiumChoiceSuccess, onBackendPremiumChoiceException, false);
+            BackendOperationsManager.Instance2.RequestPremiumChoice(alternatePremiumChoiceSet.Options[ScreenOverlay.FindLastChoiceStep().GetStep().GetCheckpoint()], storyHeader.index, Account.Instance2.GetActiveStory2(-1).Header.GetSaveKey(), alternatePremiumChoiceSet.GetAssetOrNone(ScreenOverlay.FindLastChoiceStep().GetStep().GetCheckpoint()), Account.Instance2.GetSaveSlotForStory(storyHeader.index), isLoadingStory, onBackendPremiumChoiceSuccess, onBackendPremiumChoiceException, false);
             return;
         }
         // Reached only when both choice sets are null. It logs, and no request is sent.

@@ -11,7 +11,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using DG.Tweening;
-using Firebase.Analytics;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
@@ -142,7 +141,7 @@ public partial class SceneStoryManager : MonoBehaviour {
 		}
 		AssetsManager.Instance2.GetLoadingProgressSnapshot().SetProgress(0);
 		// The progress animation is skipped when the top screen already shows a popup.
-		if (null == ScreenOverlay.GetTopScreen().GetActivePopup()) {
+		if (!CommonUserInterface.Instance.AnyGenericPopupIsActive()) {
 			CommonUserInterface.Instance.ShowConnectingAnimationWithProgress(96);
 		}
 		yield return new WaitForSeconds(0.2f);

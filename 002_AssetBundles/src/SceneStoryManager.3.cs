@@ -209,7 +209,7 @@ public partial class SceneStoryManager : MonoBehaviour
                     text = text.Replace(",", "،");
                     text = text.Replace("(", "〈");
                     text = text.Replace(")", "〉");
-                    ScreenOverlay.ProcessLine("$NOTESHOW body(" + text + ")", new List<string>(), new List<Choice>(), false, false, false, false);
+                    ScreenOverlay.ParseAndQueue("$NOTESHOW body(" + text + ")", new List<string>(), new List<Choice>(), false, false, false, false);
                     // The save is logged to analytics only on success.
                     FirebaseAnalyticsManager.Instance.LogEvent(false, TelemetryEventCode.socActiv.ToString(), ClientEventCode.socCut.ToString(), AnalyticsEventId.socCutSave.ToString(), false, false);
                 }
@@ -217,7 +217,7 @@ public partial class SceneStoryManager : MonoBehaviour
                 {
                     // The failure text is embedded without any character replacement.
                     string text = LocalizationManager2.Instance.GetLocalizedText("cutscenesavefailed");
-                    ScreenOverlay.ProcessLine("$NOTESHOW body(" + text + ")", new List<string>(), new List<Choice>(), false, false, false, false);
+                    ScreenOverlay.ParseAndQueue("$NOTESHOW body(" + text + ")", new List<string>(), new List<Choice>(), false, false, false, false);
                 }
             }
 
@@ -248,7 +248,7 @@ public partial class SceneStoryManager : MonoBehaviour
         CommonUserInterface.GetOrFindInstance().HideConnectingAnimation();
 
         // With no story loaded, the story simply continues and no result is applied.
-        if (ScreenOverlay.GetStory() == null)
+        if (ScreenOverlay.FindLastChoiceStep() == null)
         {
             storyProgress.ContinueStory();
         }
@@ -282,12 +282,12 @@ public partial class SceneStoryManager : MonoBehaviour
             if (alternatePremiumChoiceSet != null)
             {
                 // is this a free choice
-                if (ScreenOverlay.GetStory().GetSelectedChoice().GetIndex() < alternatePremiumChoiceSet.Choices.Count)
+                if (ScreenOverlay.FindLastChoiceStep().GetStep().GetCheckpoint() < alternatePremiumChoiceSet.Choices.Count)
                 {
                     // The alternate set is used in preference to pendingChoice. Effects are added
                     // only when the selected index is within the set's choices. With 3 choices,
                     // index 2 adds option 2's effects and index 3 adds nothing.
-                    List<string> aList = alternatePremiumChoiceSet.Options[ScreenOverlay.GetActiveStory().GetSelectedChoice().GetIndex()].GetEffects(); // the free choice effect
+                    List<string> aList = alternatePremiumChoiceSet.Options[ScreenOverlay.FindLastChoiceStep().GetStep().GetCheckpoint()].GetEffects(); // the free choice effect
                     freePremiumChoicesFallback.AddRange(aList);
                 }
             }
@@ -295,9 +295,9 @@ public partial class SceneStoryManager : MonoBehaviour
             {
                 // This runs only when there is no alternate set, with the same bound check against
                 // pendingChoice's choices.
-                if (ScreenOverlay.GetStory().GetSelectedChoice().GetIndex() < pendingChoice.Choices.Count)
+                if (ScreenOverlay.FindLastChoiceStep().GetStep().GetCheckpoint() < pendingChoice.Choices.Count)
                 {
-                    List<string> aList = pendingChoice.Options[ScreenOverlay.GetLoadedStory().GetSelectedChoice().GetIndex()].GetEffectList(); // the free choice effect
+                    List<string> aList = pendingChoice.Options[ScreenOverlay.FindLastChoiceStep().GetStep().GetCheckpoint()].GetEffectList(); // the free choice effect
                     freePremiumChoicesFallback.AddRange(aList);
                 }
             }
@@ -310,7 +310,7 @@ public partial class SceneStoryManager : MonoBehaviour
                 Account.Instance2.GetActiveStory2(-1).progress.RegisterChoiceSecurity(choiceSecurityIdList[i], choiceSecurityKeyList[i]);
             }
 
-            ScreenOverlay.GetActiveStory().ScheduleContinue(1852f, 0);
+            ScreenOverlay.FindLastChoiceStep().Advance(1852f, 0);
         }
         else
         {
@@ -406,7 +406,7 @@ public partial class SceneStoryManager : MonoBehaviour
             CommonUserInterface.Instance.HideConnectingAnimation();
             // The popup shape depends on whether the story view holds a pending choice. Both
             // shapes wire every button to OnAvatarClick, which starts over.
-            if (ScreenOverlay.GetStoryView().GetPendingChoice() == null)
+            if (pendingChoice == null)
             {
                 CommonUserInterface.Instance.ShowGenericPopupOneOverride(LocalizationManager2.Instance.GetLocalizedText("errortitle"), LocalizationManager2.Instance.GetLocalizedText("cdnerror"), LocalizationManager2.Instance.GetLocalizedText("retry"), new UnityEngine.Events.UnityAction(OnAvatarClick), UiScreenId.popupCdnDownloadFailed, 0f, 28);
             }

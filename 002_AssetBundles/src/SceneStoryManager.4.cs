@@ -19,7 +19,6 @@ using UnityEngine.UI;
 using UnityEngine.Video;
 using TMPro;
 using UnityEngine.EventSystems;
-using AppsFlyerSDK;
 using UnityEngine.Networking;
 
 public partial class SceneStoryManager : MonoBehaviour
@@ -526,7 +525,7 @@ public partial class SceneStoryManager : MonoBehaviour
 	/// </summary>
 	private void ContinueAfterPurchase()
 	{
-		if (ScreenOverlay.GetCurrentStep() == null)
+		if (ScreenOverlay.GetLastEntry() == null)
 		{
 			return;
 		}
@@ -535,9 +534,9 @@ public partial class SceneStoryManager : MonoBehaviour
 		{
 			this.storyInterfaceHeaderManager.TryShow();
 		}
-		if (ScreenOverlay.GetPendingStep().IsBlocking())
+		if (ScreenOverlay.GetLastEntry().IsBlocking())
 		{
-			ScreenOverlay.GetCurrentStep().Advance(379f, 0);
+			ScreenOverlay.GetLastEntry().Advance(379f, 0);
 		}
 	}
 
@@ -614,9 +613,9 @@ public partial class SceneStoryManager : MonoBehaviour
 	{
 		// Advances the step runner only while an environment-set step is waiting for the
 		// remove-ads offer response; in any other state the call does nothing.
-		if (ScreenOverlay.GetStepRunner().GetStep().Type == CutsceneStep.CommandType.environmentSet && ScreenOverlay.GetStepRunner().GetEnvironmentSet().CurrentPhase == StoryStepEnvironmentSet.EnvironmentSetPhase.waitingForRemoveAdsOfferResponse)
+		if (ScreenOverlay.GetLastEntry().GetStep().Type == CutsceneStep.CommandType.environmentSet && ScreenOverlay.GetLastEntry().GetEnvironmentSet().CurrentPhase == StoryStepEnvironmentSet.EnvironmentSetPhase.waitingForRemoveAdsOfferResponse)
 		{
-			ScreenOverlay.GetStepRunner().Advance(0f, 1);
+			ScreenOverlay.GetLastEntry().Advance(0f, 1);
 		}
 	}
 

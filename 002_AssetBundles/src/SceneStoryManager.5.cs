@@ -651,7 +651,7 @@ public partial class SceneStoryManager : MonoBehaviour
 
             ApplyChoiceTarget(assetBundleStoryAssetPackName);
             
-            nonPlayerCharacter.AnimateAppearance(StoryTransitionStyle.animationStoryAppearFromLeft);
+            nonPlayerCharacter.AnimateAppearance(StoryTransitionType.animationStoryAppearFromLeft);
             nonPlayerCharacter.SetEmotion(lastEmotion, PopupAppearMode.appearDelayed, lastDelayedEmotion);
             nonPlayerCharacter.RecordLineEmotion(lastEmotion, lastDelayedEmotion);
             nonPlayerCharacter.DisableFadeOnAppearAndDisappar();

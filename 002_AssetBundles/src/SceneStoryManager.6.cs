@@ -149,7 +149,7 @@ public partial class SceneStoryManager : MonoBehaviour {
 	private IEnumerator RunStoryFlow () {
 		// The routine object starts in state 0 and reaches controller members through Owner.
 		// ReloadStoryRoutine and RunStoryPreload follow the same pattern.
-		return new AvatarUnloadRoutine (0){Owner = this};
+		return AvatarUnloadRoutine ();
 	}
 	private void ResumeWithUndoButton () {
 		TryAutoSignIn (true);
@@ -301,7 +301,7 @@ public partial class SceneStoryManager : MonoBehaviour {
 		}
 	}
 	private IEnumerator ReloadStoryRoutine () {
-		return new FacebookInitRoutine (0){Owner = this};
+		return FacebookInitRoutine ();
 	}
 	/// <summary>
 	/// Same scan as AnyLoungeCharacterInActiveWardrobe, but checks each character against visited
@@ -469,7 +469,7 @@ public partial class SceneStoryManager : MonoBehaviour {
 		}
 	}
 	private IEnumerator RunStoryPreload () {
-		return new OnDemandCdnRoutine (0){Owner = this};
+		return OnDemandCdnRoutine ();
 	}
 	/// <summary>
 	/// The Unity teardown variant. It unloads the pack, kills both pivot tweens without completing

@@ -74,7 +74,7 @@ public partial class SceneStoryManager : MonoBehaviour
         {
             StoryRowReader.IsSanitized = false;
         }
-        ScreenOverlay.BMJOEOIDFNN();
+        ScreenOverlay.UpdateAllSteps();
         UpdateSwipeBrowseForChoices();
         EONBJINDGKO();
         HideOffscreenCameraIfIdle();
@@ -122,9 +122,7 @@ public partial class SceneStoryManager : MonoBehaviour
     /// </summary>
     private System.Collections.IEnumerator RunStoryLoader()
     {
-        LoungeDownloadRoutine loungeDownloadRoutine = new LoungeDownloadRoutine(0);
-        loungeDownloadRoutine.Owner = this;
-        return loungeDownloadRoutine;
+        return LoungeDownloadRoutine();
     }
     /// <summary>
     /// The pair (SelectedIndex, ParseStatus) selects the branch. (1,0) may show the undo button and
@@ -480,7 +478,7 @@ public partial class SceneStoryManager : MonoBehaviour
     {
         isAdPending = false;
         CommonUserInterface.Instance.HideConnectingAnimation();
-        if (ScreenOverlay.GJOPJIADPKG() == null)
+        if (ScreenOverlay.FindLastChoiceStep() == null)
         {
             storyProgress.EPDOOCACJDI();
             return;
@@ -518,15 +516,15 @@ public partial class SceneStoryManager : MonoBehaviour
             // from pendingChoice; a checkpoint beyond LILIECPJKNH adds nothing.
             if (null != alternatePremiumChoiceSet)
             {
-                if (ScreenOverlay.GJOPJIADPKG().NEMDJMOCDEJ().GetCheckpoint() < alternatePremiumChoiceSet.LILIECPJKNH.Count)
+                if (ScreenOverlay.FindLastChoiceStep().GetStep().GetCheckpoint() < alternatePremiumChoiceSet.LILIECPJKNH.Count)
                 {
-                    List<string> list = alternatePremiumChoiceSet.MDHPAHIFMCC[ScreenOverlay.GJOPJIADPKG().NEMDJMOCDEJ().GetCheckpoint()].BPNPOKCDNNA();
+                    List<string> list = alternatePremiumChoiceSet.MDHPAHIFMCC[ScreenOverlay.FindLastChoiceStep().GetStep().GetCheckpoint()].BPNPOKCDNNA();
                     freePremiumChoicesFallback.AddRange(list);
                 }
             }
-            else if (null != pendingChoice && ScreenOverlay.GJOPJIADPKG().NEMDJMOCDEJ().GetCheckpoint() < pendingChoice.LILIECPJKNH.Count)
+            else if (null != pendingChoice && ScreenOverlay.FindLastChoiceStep().GetStep().GetCheckpoint() < pendingChoice.LILIECPJKNH.Count)
             {
-                List<string> list2 = pendingChoice.MDHPAHIFMCC[ScreenOverlay.GJOPJIADPKG().NEMDJMOCDEJ().GetCheckpoint()].BPNPOKCDNNA();
+                List<string> list2 = pendingChoice.MDHPAHIFMCC[ScreenOverlay.FindLastChoiceStep().GetStep().GetCheckpoint()].BPNPOKCDNNA();
                 freePremiumChoicesFallback.AddRange(list2);
             }
             // The id and key lists are read in pairs by the same index, so the key list must be at
@@ -535,7 +533,7 @@ public partial class SceneStoryManager : MonoBehaviour
             {
                 Account.Instance2.GetActiveStory2(-1).Body.LLHICCCHBJE(choiceSecurityIdList[i], choiceSecurityKeyList[i]);
             }
-            ScreenOverlay.GJOPJIADPKG().GFFKEJJNPHJ(0f, 1);
+            ScreenOverlay.FindLastChoiceStep().Advance(0f, 1);
         }
         else
         {
@@ -570,11 +568,11 @@ public partial class SceneStoryManager : MonoBehaviour
                     continue;
                 }
                 AcompStep lastDialogStep = component.GetLastDialogStep();
-                if (lastDialogStep == null || lastDialogStep.PLEJMLOJAOJ == null)
+                if (lastDialogStep == null || lastDialogStep.NpcId == null)
                 {
                     continue;
                 }
-                string text = ResolveEnvironmentId(lastDialogStep.PLEJMLOJAOJ);
+                string text = ResolveEnvironmentId(lastDialogStep.NpcId);
                 // The entry is skipped when the step gives no id, or when the NPC already shows
                 // that id or the body's id with unchanged lounge props. It is also skipped when a
                 // step faded it out, when ABKBKOANLPO finds either id, or when no story NPC asset
@@ -761,6 +759,6 @@ public partial class SceneStoryManager : MonoBehaviour
     {
         Account.Instance2.AddToBucket(22);
         achievementSyncReward = 0;
-        ScreenOverlay.DGKBKHNGMDI().GFFKEJJNPHJ(0f, 1);
+        ScreenOverlay.FindAchievementEntry().Advance(0f, 1);
     }
 }

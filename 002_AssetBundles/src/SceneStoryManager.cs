@@ -295,7 +295,7 @@ public partial class SceneStoryManager : MonoBehaviour
 				
 				// Passing the slot's render target draws the character into the pooled texture;
 				// the fallback path passes null and draws normally.
-				playerCharacter.InitializeFromSaveData(playerData, TextAlignment.left, slot.RenderTarget);
+				playerCharacter.InitializeFromSaveData(playerData, TextAlignment.left, slot.canvasGroup);
 			}
 			else
 			{
@@ -737,7 +737,7 @@ public partial class SceneStoryManager : MonoBehaviour
 			// after it when positive, so it is still set for later appearances.
 			customFadeInTime = NonPlayerCharacterManager.GetCustomFadeInTime();
 			
-			nonPlayerCharacter.AnimateAppearance(StoryTransitionStyle.animationStoryAppearFromRight);
+			nonPlayerCharacter.AnimateAppearance(StoryTransitionType.animationStoryAppearFromRight);
 			
 			if (customFadeInTime > 0.0f)
 			{

@@ -172,7 +172,7 @@ public partial class SceneStoryManager : MonoBehaviour
 	{
 		// Advances the last overlay entry only when the top step is an environmentMove and the
 		// last step's environment set is in the showRemoveAdsOffer phase.
-		if(ScreenOverlay.PeekTopStep().GetCutsceneStep().Type == CutsceneStep.CommandType.environmentMove && ScreenOverlay.PeekLastStep().GetEnvironmentSet().CurrentPhase == StoryStepEnvironmentSet.EnvironmentSetPhase.showRemoveAdsOffer)
+		if(ScreenOverlay.PeekTopStep().GetStep().Type == CutsceneStep.CommandType.environmentMove && ScreenOverlay.PeekLastStep().GetEnvironmentSet().CurrentPhase == StoryStepEnvironmentSet.EnvironmentSetPhase.showRemoveAdsOffer)
 		{
 			ScreenOverlay.GetLastEntry2().Advance(1114f, 0);
 		}
@@ -497,7 +497,7 @@ public partial class SceneStoryManager : MonoBehaviour
 		// With no avatar step, video layers are paused and audio is paused only when
 		// PauseVideoLayers returns true; cameras are then turned off and the viewer opens with no
 		// body data.
-		if (ScreenOverlay.GetLastEntry().GetAvatarStep() == null)
+		if (ScreenOverlay.GetLastEntry().GetAvatarLoadout() == null)
 		{
 			if (PauseVideoLayers())
 			{
@@ -506,18 +506,18 @@ public partial class SceneStoryManager : MonoBehaviour
 			DeactivateAllCameras();
 			AssetsManager.Instance2.GetSceneAvatarManager(0).Show(null, null, null, null, null, true, false, true, false);
 		}
-		else if (null == FindEnvironmentObject(ScreenOverlay.GetLastEntry().GetAvatarStep().customizeShopTag))
+		else if (null == FindEnvironmentObject(ScreenOverlay.GetLastEntry().GetAvatarLoadout().environment))
 		{
-			AssetsManager.Instance2.GetSceneAvatarManager(0).Show(ScreenOverlay.GetLastEntry().GetAvatarStep().bodyBundle, ScreenOverlay.GetLastEntry().GetAvatarStep().bodyAsset, ScreenOverlay.GetLastEntry().GetAvatarStep().bodyPrefab, ScreenOverlay.GetLastEntry().GetAvatarStep().expressionSprite, FindEnvironmentObject(ScreenOverlay.GetLastEntry().GetAvatarStep().customizeShopTag), false, true, false, false);
+			AssetsManager.Instance2.GetSceneAvatarManager(0).Show(ScreenOverlay.GetLastEntry().GetAvatarLoadout().clothes2, ScreenOverlay.GetLastEntry().GetAvatarLoadout().hair2, ScreenOverlay.GetLastEntry().GetAvatarLoadout().trinkets, ScreenOverlay.GetLastEntry().GetAvatarLoadout().overlays, FindEnvironmentObject(ScreenOverlay.GetLastEntry().GetAvatarLoadout().environment), false, true, false, false);
 		}
 		else if (IsPostEnabled() && null != imageEffects)
 		{
 			imageEffects.ShowAllEffectsWithTag("blur");
-			AssetsManager.Instance2.GetSceneAvatarManager(0).Show(ScreenOverlay.GetLastEntry().GetAvatarStep().bodyBundle, ScreenOverlay.GetLastEntry().GetAvatarStep().bodyAsset, ScreenOverlay.GetLastEntry().GetAvatarStep().bodyPrefab, ScreenOverlay.GetLastEntry().GetAvatarStep().expressionSprite, FindEnvironmentObject(ScreenOverlay.GetLastEntry().GetAvatarStep().customizeShopTag), false, true, false, false);
+			AssetsManager.Instance2.GetSceneAvatarManager(0).Show(ScreenOverlay.GetLastEntry().GetAvatarLoadout().clothes2, ScreenOverlay.GetLastEntry().GetAvatarLoadout().hair2, ScreenOverlay.GetLastEntry().GetAvatarLoadout().trinkets, ScreenOverlay.GetLastEntry().GetAvatarLoadout().overlays, FindEnvironmentObject(ScreenOverlay.GetLastEntry().GetAvatarLoadout().environment), false, true, false, false);
 		}
 		else
 		{
-			AssetsManager.Instance2.GetSceneAvatarManager(0).Show(ScreenOverlay.GetLastEntry().GetAvatarStep().bodyBundle, ScreenOverlay.GetLastEntry().GetAvatarStep().bodyAsset, ScreenOverlay.GetLastEntry().GetAvatarStep().bodyPrefab, ScreenOverlay.GetLastEntry().GetAvatarStep().expressionSprite, FindEnvironmentObject(ScreenOverlay.GetLastEntry().GetAvatarStep().customizeShopTag), false, true, false, true);
+			AssetsManager.Instance2.GetSceneAvatarManager(0).Show(ScreenOverlay.GetLastEntry().GetAvatarLoadout().clothes2, ScreenOverlay.GetLastEntry().GetAvatarLoadout().hair2, ScreenOverlay.GetLastEntry().GetAvatarLoadout().trinkets, ScreenOverlay.GetLastEntry().GetAvatarLoadout().overlays, FindEnvironmentObject(ScreenOverlay.GetLastEntry().GetAvatarLoadout().environment), false, true, false, true);
 		}
         AudioManager.SharedInstance.FadeMusic(1.0f, 1.0f);
 	}

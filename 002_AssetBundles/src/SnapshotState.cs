@@ -53,7 +53,7 @@ public class SnapshotState
 	{
 		// All the flag methods act on CachedChoice, which no reset method clears; only a load
 		// replaces it.
-		GameUtils.ClearBitChecked(ref CachedChoice, bit);
+		GameUtils.ClearBit(ref CachedChoice, bit);
 	}
 
 	/// <summary>
@@ -205,7 +205,7 @@ public class SnapshotState
 	/// </summary>
 	public bool CachedChoiceMatches(int bit)
 	{
-		return GameUtils.IsBitSetOrFalse(CachedChoice, bit);
+		return GameUtils.IsBitSet(CachedChoice, bit);
 	}
 
 	/// <summary>
@@ -213,7 +213,7 @@ public class SnapshotState
 	/// </summary>
 	public bool CachedChoiceDiffers(int bit)
 	{
-		return GameUtils.IsBitSetLogged(CachedChoice, bit);
+		return GameUtils.IsBitSet(CachedChoice, bit);
 	}
 
 	/// <summary>
@@ -340,7 +340,7 @@ public class SnapshotState
 	/// </summary>
 	public void ReduceCachedChoice(int bit)
 	{
-		GameUtils.ClearBitLogged(ref CachedChoice, bit);
+		GameUtils.ClearBit(ref CachedChoice, bit);
 	}
 
 	/// <summary>

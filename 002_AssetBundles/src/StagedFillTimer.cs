@@ -74,4 +74,31 @@ public class StagedFillTimer {
     public float GetStageRatioC() {
         return totalSteps == 0 ? 0f : (float)currentSegment / (float)segmentCount;
     }
+
+    // The loaders reach the setup and read-out under several names each: the value range
+    // (SetValueRange), the speed preset (ApplyTierPresetE), the stage count (InitSegmentsD) and
+    // the lerped fill (GetLerpedValueD).
+    public void SetRange(float from, float to) { SetValueRange(from, to); }
+    public void SetAllocatedAssetBundleRange(float from, float to) { SetValueRange(from, to); }
+    public void SetProgressTargets(float from, float to) { SetValueRange(from, to); }
+    public void SetProgressRange(float from, float to) { SetValueRange(from, to); }
+    public void SetDownloadSize(float from, float to) { SetValueRange(from, to); }
+    public void Resync(float from, float to) { SetValueRange(from, to); }
+    public void GJNFCANACKB(float from, float to) { SetValueRange(from, to); }
+    public void SetSpeed(SpeedPreset preset) { ApplyTierPresetE(preset); }
+    public void SetType(SpeedPreset preset) { ApplyTierPresetE(preset); }
+    public void SetSpeedPreset(SpeedPreset preset) { ApplyTierPresetE(preset); }
+    public void SyncToQueue(SpeedPreset preset) { ApplyTierPresetE(preset); }
+    public void SetProgressCutie(SpeedPreset preset) { ApplyTierPresetE(preset); }
+    public void EnableProgress(SpeedPreset preset) { ApplyTierPresetE(preset); }
+    public void BGKAGPANHGJ(SpeedPreset preset) { ApplyTierPresetE(preset); }
+    public void InitializeWithWeightAndMaximum(int segments) { InitSegmentsD(segments); }
+    public void SetProgress(int segments) { InitSegmentsD(segments); }
+    public void SetStage(int segments) { InitSegmentsD(segments); }
+    public void SetStep(int segments) { InitSegmentsD(segments); }
+    public void ResetProgress(int segments) { InitSegmentsD(segments); }
+    public void HEHECAPCBPJ(int segments) { InitSegmentsD(segments); }
+    public void Reset(int segments = 0) { InitSegmentsD(segments); }
+    public float GetProgress() { return GetLerpedValueD(); }
+    public float PDFHCCODAGK() { return GetLerpedValueD(); }
 }

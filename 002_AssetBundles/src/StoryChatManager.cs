@@ -248,9 +248,9 @@ public class StoryChatManager : MonoBehaviour
     {
         try
         {
-            if (_storySave != null && _sceneMain.Variables != null && _sceneMain.Variables.nextId != null && _sceneMain.Variables.nextId.Length > 0)
+            if (_storySave != null && _sceneMain.Variables != null && _sceneMain.Variables.MapTarget != null && _sceneMain.Variables.MapTarget.Length > 0)
             {
-                _storySave.Body.SetValue(_sceneMain.Variables.nextId + "+" + _sceneMain.GetCheckpoint().ToString());
+                _storySave.Body.SetValue(_sceneMain.Variables.MapTarget + "+" + _sceneMain.GetCheckpoint().ToString());
             }
         }
         catch (System.Exception e)
@@ -455,9 +455,9 @@ public class StoryChatManager : MonoBehaviour
             // and any error there is only logged.
             if (_sceneMain.Variables.tags.Contains("dynamic"))
             {
-                if (_sceneMain.Variables.sparklesRequired.Count > _sceneMain.Choices.Count)
+                if (_sceneMain.Variables.Costs.Count > _sceneMain.Choices.Count)
                 {
-                    _sceneMain.Variables.RemoveChoicesForIndex(_sceneMain.Variables.sparklesRequired.Count - _sceneMain.Choices.Count);
+                    _sceneMain.Variables.RemoveChoicesForIndex(_sceneMain.Variables.Costs.Count - _sceneMain.Choices.Count);
                 }
             }
             else
@@ -503,11 +503,11 @@ public class StoryChatManager : MonoBehaviour
                     int _buttonType = 0;
                     if (_sceneMain.Variables != null)
                     {
-                        if (ai < _sceneMain.Variables.sparklesRequired.Count && _sceneMain.Variables.sparklesRequired[ai] > 0)
+                        if (ai < _sceneMain.Variables.Costs.Count && _sceneMain.Variables.Costs[ai] > 0)
                         {
                             _buttonType = 1;
                         }
-                        else if (ai < _sceneMain.Variables.choiceCosts.Count && _sceneMain.Variables.choiceCosts[ai] > 0)
+                        else if (ai < _sceneMain.Variables.Stats.Count && _sceneMain.Variables.Stats[ai] > 0)
                         {
                             _buttonType = 2;
                         }
@@ -527,16 +527,16 @@ public class StoryChatManager : MonoBehaviour
         {
             for (int ai = 0; ai < _sceneMain.Choices.Count; ai++)
             {
-                if (!_sceneMain.Choices[ai].hidden)
+                if (!_sceneMain.Choices[ai].IsHidden)
                 {
                     int _buttonType = 0;
-                    if (_sceneMain.Variables != null && (SceneStoryManagerConfig.ButtonType)_sceneMain.Variables.type == SceneStoryManagerConfig.ButtonType.store)
+                    if (_sceneMain.Variables != null && _sceneMain.Variables.category == StoryStepChoiceMeta.AssetCategory.text)
                     {
-                        if (MessageOrderGetByIndex(ai) < _sceneMain.Variables.sparklesRequired.Count && _sceneMain.Variables.sparklesRequired[MessageOrderGetByIndex(ai)] > 0)
+                        if (MessageOrderGetByIndex(ai) < _sceneMain.Variables.Costs.Count && _sceneMain.Variables.Costs[MessageOrderGetByIndex(ai)] > 0)
                         {
                             _buttonType = 1;
                         }
-                        else if (MessageOrderGetByIndex(ai) < _sceneMain.Variables.choiceCosts.Count && _sceneMain.Variables.choiceCosts[MessageOrderGetByIndex(ai)] > 0)
+                        else if (MessageOrderGetByIndex(ai) < _sceneMain.Variables.Stats.Count && _sceneMain.Variables.Stats[MessageOrderGetByIndex(ai)] > 0)
                         {
                             _buttonType = 2;
                         }
@@ -554,7 +554,7 @@ public class StoryChatManager : MonoBehaviour
                                 choicesPivot.SetActive(true);
                                 choicesPivot.transform.SetAsLastSibling();
                                 SpawnVerticalSpace(choicesPivot.transform, verticalSpaceToAddBeforeStatInfo);
-                                switch (_sceneMain.Variables.choicesTypes[MessageOrderGetByIndex(ai)])
+                                switch (_sceneMain.Variables.StatTypes[MessageOrderGetByIndex(ai)])
                                 {
                                     case PlayerStat.stat0:
                                         _statInfoGameObject = Instantiate(stat0InfoPrefab);
@@ -579,8 +579,8 @@ public class StoryChatManager : MonoBehaviour
                                         break;
                                 }
                                 _statInfoGameObject.transform.SetParent(choicesPivot.transform, false);
-                                _statInfoGameObject.GetComponent<StatPointInfoManager>().Initialize(_sceneMain.Variables.choicesTypes[MessageOrderGetByIndex(ai)],
-                                _stats[(int)_sceneMain.Variables.choicesTypes[MessageOrderGetByIndex(ai)]].Value());
+                                _statInfoGameObject.GetComponent<StatPointInfoManager>().Initialize(_sceneMain.Variables.StatTypes[MessageOrderGetByIndex(ai)],
+                                _stats[(int)_sceneMain.Variables.StatTypes[MessageOrderGetByIndex(ai)]].Value());
                                 try
                                 {
                                     // The "hidestatinfo" tag keeps the header and its spacers in
@@ -639,17 +639,17 @@ public class StoryChatManager : MonoBehaviour
         // premium, anything else is standard. Hidden choices get no button and no click listener.
         for (int ai = 0; ai < _sceneMain.Choices.Count; ai++)
         {
-            if (!_sceneMain.Choices[ai].hidden)
+            if (!_sceneMain.Choices[ai].IsHidden)
             {
                 GameObject _choiceButton = null;
                 int _buttonType = 0;
-                if (_sceneMain.Variables != null && (SceneStoryManagerConfig.ButtonType)_sceneMain.Variables.type == SceneStoryManagerConfig.ButtonType.store)
+                if (_sceneMain.Variables != null && _sceneMain.Variables.category == StoryStepChoiceMeta.AssetCategory.text)
                 {
-                    if (MessageOrderGetByIndex(ai) < _sceneMain.Variables.sparklesRequired.Count && _sceneMain.Variables.sparklesRequired[MessageOrderGetByIndex(ai)] > 0)
+                    if (MessageOrderGetByIndex(ai) < _sceneMain.Variables.Costs.Count && _sceneMain.Variables.Costs[MessageOrderGetByIndex(ai)] > 0)
                     {
                         _buttonType = 1;
                     }
-                    else if (MessageOrderGetByIndex(ai) < _sceneMain.Variables.choiceCosts.Count && _sceneMain.Variables.choiceCosts[MessageOrderGetByIndex(ai)] > 0)
+                    else if (MessageOrderGetByIndex(ai) < _sceneMain.Variables.Stats.Count && _sceneMain.Variables.Stats[MessageOrderGetByIndex(ai)] > 0)
                     {
                         _buttonType = 2;
                     }
@@ -659,7 +659,7 @@ public class StoryChatManager : MonoBehaviour
                 {
                     // The stat prefab matches the choice's stat. The button receives the choice,
                     // its cost and the player's current value of that stat.
-                    switch (_sceneMain.Variables.choicesTypes[MessageOrderGetByIndex(ai)])
+                    switch (_sceneMain.Variables.StatTypes[MessageOrderGetByIndex(ai)])
                     {
                         case PlayerStat.stat0:
                             _choiceButton = Instantiate(choiceStat0Prefab);
@@ -687,8 +687,8 @@ public class StoryChatManager : MonoBehaviour
                     choicesPivot.transform.SetAsLastSibling();
                     _choiceButton.transform.SetParent(choicesPivot.transform, false);
                     _choiceButton.GetComponent<ChoiceStatManager>().Initialize(_sceneMain.Choices[MessageOrderGetByIndex(ai)],
-                        _sceneMain.Variables.choiceCosts[MessageOrderGetByIndex(ai)],
-                        _stats[(int)_sceneMain.Variables.choicesTypes[MessageOrderGetByIndex(ai)]].Value(),
+                        _sceneMain.Variables.Stats[MessageOrderGetByIndex(ai)],
+                        _stats[(int)_sceneMain.Variables.StatTypes[MessageOrderGetByIndex(ai)]].Value(),
                         _scaleOffset
                     );
                     _choiceButton.GetComponent<ChoiceStatManager>().ExtendRightSide();
@@ -718,7 +718,7 @@ public class StoryChatManager : MonoBehaviour
                     else
                     {
                         _choiceButton.GetComponent<ChoicePremiumManager>().Initialize(_sceneMain.Variables.choiceProducts[MessageOrderGetByIndex(ai)],
-                        _sceneMain.Choices[MessageOrderGetByIndex(ai)], _sceneMain.Variables.sparklesRequired[MessageOrderGetByIndex(ai)], _scaleOffset, !Account.Instance2.IsStoryFlagSet(0) && !(Account.Instance2.BestScore.Value() < _sceneMain.Variables.sparklesRequired[MessageOrderGetByIndex(ai)]),
+                        _sceneMain.Choices[MessageOrderGetByIndex(ai)], _sceneMain.Variables.Costs[MessageOrderGetByIndex(ai)], _scaleOffset, !Account.Instance2.IsStoryFlagSet(0) && !(Account.Instance2.BestScore.Value() < _sceneMain.Variables.Costs[MessageOrderGetByIndex(ai)]),
                         _sceneMain.Variables.CardBannerMeditationBannerOrCategoryMeditation(MessageOrderGetByIndex(ai), LiveEventsManager.Instance.LiveEventActive(LiveEventRewardKind.liveEventFreeAvatar, -1, -1)), _sceneMain.Variables.lastUnlockedAdDrivenChoiceIndex);
                     }
                     _choiceButton.GetComponent<ChoicePremiumManager>().SwitchCost(SceneStoryManager.QualifiesAsAdBasedChoice(_sceneMain.Variables.choiceProducts[MessageOrderGetByIndex(ai)], _sceneMain.Variables.choicesAdDrivenStatus[MessageOrderGetByIndex(ai)],

@@ -42,7 +42,7 @@ public static class StoryProgress
             return 0;
         }
 
-        int latestChapter = saveData.Header.GetLatestChapterIndex();
+        int latestChapter = saveData.Header.GetCurrentProgressIndex();
         if (latestChapter <= 0)
         {
             return 0;
@@ -64,7 +64,7 @@ public static class StoryProgress
     {
         // Combines the header's story index with the save's ChapterIndex into the single key used
         // by the progress map.
-        return Account.ComposeId2(saveData.Header.StoryIndex, saveData.ChapterIndex);
+        return Account.ComposeId2(saveData.Header.Index, saveData.ChapterIndex);
     }
 
     /// <summary>
@@ -84,7 +84,7 @@ public static class StoryProgress
                 return 0;
             }
 
-            LoungeGroup group = AssetsManager.Instance2.lobbyDataAsset.GetLoungeData().FindGroup(loungeId);
+            LoungeGroup group = AssetsManager.Instance2.lobbyDataAsset.GetLoveInterestsLoungesHub().FindGroup(loungeId);
             if (group == null)
             {
                 return 0;
@@ -230,12 +230,12 @@ public static class StoryProgress
             }
         }
 
-        if (saveData.Header.StoryIndex < offer.SortOrder)
+        if (saveData.Header.Index < offer.SortOrder)
         {
             return false;
         }
 
-        if (saveData.Header.StoryIndex == offer.SortOrder && level < offer.MaxPurchases)
+        if (saveData.Header.Index == offer.SortOrder && level < offer.MaxPurchases)
         {
             return false;
         }
@@ -250,7 +250,7 @@ public static class StoryProgress
             return 0;
         }
 
-        int latestChapter = saveData.Header.GetLatestChapterIndex();
+        int latestChapter = saveData.Header.GetCurrentProgressIndex();
         if (latestChapter <= 0)
         {
             return 0;
@@ -274,8 +274,8 @@ public static class StoryProgress
             return;
         }
 
-        int latestChapter = saveData.Header.GetLatestChapterIndex();
-        AssetStoryHeader header = AssetLookup.FindStoryHeaderByIndex(saveData.Header.StoryIndex);
+        int latestChapter = saveData.Header.GetCurrentProgressIndex();
+        AssetStoryHeader header = AssetLookup.FindStoryHeaderByIndex(saveData.Header.Index);
         // Clamps to the last chapter index the asset header offers; e.g. 10 available chapters
         // with a latest chapter of 12 records 9. A missing header or a count of 0 leaves the value
         // unclamped.

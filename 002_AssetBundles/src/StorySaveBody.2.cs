@@ -350,7 +350,7 @@ public partial class StorySaveBody {
 		this.LanguageCode = "en";
 		// ResetDefaults runs after the fields above are set and before the lists below are
 		// created. Any of those lists it assigns are replaced by the new empty ones that follow.
-		this.ResetDefaults();
+		this.ResetSceneState();
 		this.SettingKeys = new System.Collections.Generic.List<string>();
 		this.SettingValues = new System.Collections.Generic.List<string>();
 		this.Avatars = new System.Collections.Generic.List<DialogEntry>();

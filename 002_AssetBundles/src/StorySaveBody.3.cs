@@ -142,7 +142,7 @@ public partial class StorySaveBody
 					// When the name does not match directly, the character registry for the
 					// on-screen anthology is asked whether it knows the name; if no character is
 					// found, the entry is skipped.
-					NameRegistry registry = AssetsManager.Instance2.lobbyDataAsset.GetLoader().FindCharacter(LobbyAssetNames[i], LoungeDataLoader.GetAnthologyIndexOnScreen());
+					NameRegistry registry = AssetsManager.Instance2.lobbyDataAsset.GetLoveInterestsLoungesHub().FindCharacter(LobbyAssetNames[i], LoungeDataLoader.GetAnthologyIndexOnScreen());
 					if (registry == null)
 					{
 						continue;
@@ -151,7 +151,7 @@ public partial class StorySaveBody
 				}
 				// A matching entry is returned only if its variant exists and is available in the
 				// current anthology; otherwise the scan continues.
-				if (flag && AssetsManager.Instance2.lobbyDataAsset.GetLoader().FindVariantByKey(LobbyAssetIds[i], LoungeDataLoader.GetAnthologyIndexOnScreen()) != null && AssetsManager.Instance2.lobbyDataAsset.GetLoader().IsVariantAvailable(LobbyAssetIds[i], LoungeDataLoader.GetAnthologyIndexOnScreen()))
+				if (flag && AssetsManager.Instance2.lobbyDataAsset.GetLoveInterestsLoungesHub().FindVariantByKey(LobbyAssetIds[i], LoungeDataLoader.GetAnthologyIndexOnScreen()) != null && AssetsManager.Instance2.lobbyDataAsset.GetLoveInterestsLoungesHub().IsLineAvailable(LobbyAssetIds[i], LoungeDataLoader.GetAnthologyIndexOnScreen()))
 				{
 					return LobbyAssetIds[i];
 				}
@@ -327,51 +327,51 @@ public partial class StorySaveBody
 		{
 			if (assetName.StartsWith("CLIENT.AVATAR.CLOTHES"))
 			{
-				return Account.Instance2.GetActiveStory2(-1).StoryProgress2.GetActiveAvatar().Lines[2];
+				return Account.Instance2.GetActiveStory2(-1).Body.GetActiveAvatar().Lines[2];
 			}
 			if (assetName.StartsWith("CLIENT.AVATAR.TRINKET"))
 			{
-				return Account.Instance2.GetActiveStory2(-1).StoryProgress2.GetActiveAvatar().Lines[4];
+				return Account.Instance2.GetActiveStory2(-1).Body.GetActiveAvatar().Lines[4];
 			}
 			if (assetName.StartsWith("CLIENT.AVATAR.HAIR"))
 			{
-				return Account.Instance2.GetActiveStory2(-1).StoryProgress2.GetActiveAvatar().Lines[1];
+				return Account.Instance2.GetActiveStory2(-1).Body.GetActiveAvatar().Lines[1];
 			}
 			if (assetName.StartsWith("CLIENT.AVATAR.FACE"))
 			{
-				return Account.Instance2.GetActiveStory2(-1).StoryProgress2.GetActiveAvatar().Lines[3];
+				return Account.Instance2.GetActiveStory2(-1).Body.GetActiveAvatar().Lines[3];
 			}
 			if (assetName.StartsWith("CLIENT.AVATAR.BODY"))
 			{
-				return Account.Instance2.GetActiveStory2(-1).StoryProgress2.GetActiveAvatar().Lines[0];
+				return Account.Instance2.GetActiveStory2(-1).Body.GetActiveAvatar().Lines[0];
 			}
 			if (assetName.StartsWith("CLIENT.AVATAR.OVERLAY"))
 			{
-				return Account.Instance2.GetActiveStory2(-1).StoryProgress2.GetActiveAvatar().Lines[5];
+				return Account.Instance2.GetActiveStory2(-1).Body.GetActiveAvatar().Lines[5];
 			}
 			if (assetName.StartsWith("AVATAR.CLIENT.CLOTHES"))
 			{
-				return Account.Instance2.GetActiveStory2(-1).StoryProgress2.GetActiveAvatar().Lines[2];
+				return Account.Instance2.GetActiveStory2(-1).Body.GetActiveAvatar().Lines[2];
 			}
 			if (assetName.StartsWith("AVATAR.CLIENT.TRINKET"))
 			{
-				return Account.Instance2.GetActiveStory2(-1).StoryProgress2.GetActiveAvatar().Lines[4];
+				return Account.Instance2.GetActiveStory2(-1).Body.GetActiveAvatar().Lines[4];
 			}
 			if (assetName.StartsWith("AVATAR.CLIENT.HAIR"))
 			{
-				return Account.Instance2.GetActiveStory2(-1).StoryProgress2.GetActiveAvatar().Lines[1];
+				return Account.Instance2.GetActiveStory2(-1).Body.GetActiveAvatar().Lines[1];
 			}
 			if (assetName.StartsWith("AVATAR.CLIENT.FACE"))
 			{
-				return Account.Instance2.GetActiveStory2(-1).StoryProgress2.GetActiveAvatar().Lines[3];
+				return Account.Instance2.GetActiveStory2(-1).Body.GetActiveAvatar().Lines[3];
 			}
 			if (assetName.StartsWith("AVATAR.CLIENT.BODY"))
 			{
-				return Account.Instance2.GetActiveStory2(-1).StoryProgress2.GetActiveAvatar().Lines[0];
+				return Account.Instance2.GetActiveStory2(-1).Body.GetActiveAvatar().Lines[0];
 			}
 			if (assetName.StartsWith("AVATAR.CLIENT.OVERLAY"))
 			{
-				return Account.Instance2.GetActiveStory2(-1).StoryProgress2.GetActiveAvatar().Lines[5];
+				return Account.Instance2.GetActiveStory2(-1).Body.GetActiveAvatar().Lines[5];
 			}
 			bool flag = false;
 			// Each of the five passes follows at most one alias hop, so chains of up to five are
@@ -646,7 +646,7 @@ public partial class StorySaveBody
 					string text = GlassesItems[i];
 					if (GetDataVersion() >= 3)
 					{
-						text = NormalizeItemName(GlassesItems[i]);
+						text = ResolveItemAlias(GlassesItems[i]);
 					}
 					if (text.StartsWith(prefix) && !list.Contains(text))
 					{
@@ -661,7 +661,7 @@ public partial class StorySaveBody
 					string text = HiddenSecondaryItems[i];
 					if (GetDataVersion() >= 3)
 					{
-						text = NormalizeItemName(HiddenSecondaryItems[i]);
+						text = ResolveItemAlias(HiddenSecondaryItems[i]);
 					}
 					if (text.StartsWith(prefix) && !list.Contains(text))
 					{

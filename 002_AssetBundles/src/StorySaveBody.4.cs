@@ -781,7 +781,7 @@ public partial class StorySaveBody{
 					for (int i = 0; i < entries.Count; i++) {
 						DialogEntry entry = new DialogEntry();
 						entry.LoadFromJsonSixteenth(entries[i].AsObject);
-						if (!entry.IsEmptyAll()) {
+						if (!entry.IsEmpty()) {
 							DefaultSlotItems.Add(entry);
 						}
 					}
@@ -797,7 +797,7 @@ public partial class StorySaveBody{
 					for (int i = 0; i < entries.Count; i++) {
 						DialogEntry entry = new DialogEntry();
 						entry.LoadFromJsonSixteenth(entries[i].AsObject);
-						if (!entry.IsEmptyAll()) {
+						if (!entry.IsEmpty()) {
 							AltSlotItems.Add(entry);
 						}
 					}
@@ -813,7 +813,7 @@ public partial class StorySaveBody{
 					for (int i = 0; i < entries.Count; i++) {
 						DialogEntry entry = new DialogEntry();
 						entry.LoadFromJsonSixteenth(entries[i].AsObject);
-						if (!entry.IsEmptyAll()) {
+						if (!entry.IsEmpty()) {
 							StoredAvatars2.Add(entry);
 						}
 					}
@@ -921,7 +921,7 @@ public partial class StorySaveBody{
 
 			//Stats.
 			try {
-				ResetComponents();
+				InitComponents();
 				if (json["stats"] != null) {
 					JSONArray entries = json["stats"].AsArray;
 					for (int i = 0; i < entries.Count; i++) {

@@ -134,8 +134,8 @@ public partial class StorySaveBody
 
     public StorySaveBody()
     {
-        // Field initializers have already run, so Init sees every list allocated.
-        Init();
+        // Field initializers have already run, so InitComponents sees every list allocated.
+        InitComponents();
     }
 
     /// <summary>

@@ -440,7 +440,7 @@ public partial class StorySaveBody
 			JSONArray jSONArray4 = new JSONArray();
 			for (int num37 = 0; num37 < Overlays.Count; num37++)
 			{
-				jSONArray4.Add(Overlays[num37].ToJsonObject(ItemId, fullSave));
+				jSONArray4.Add(Overlays[num37].BuildArchive(ItemId, fullSave));
 			}
 			if (jSONArray4.Count > 0)
 			{
@@ -449,7 +449,7 @@ public partial class StorySaveBody
 			JSONArray jSONArray5 = new JSONArray();
 			for (int num38 = 0; num38 < SecondaryEntries.Count; num38++)
 			{
-				jSONArray5.Add(SecondaryEntries[num38].ToJsonObject(ItemId, fullSave));
+				jSONArray5.Add(SecondaryEntries[num38].BuildArchive(ItemId, fullSave));
 			}
 			if (jSONArray5.Count > 0)
 			{

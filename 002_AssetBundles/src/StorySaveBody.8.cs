@@ -34,7 +34,7 @@ public partial class StorySaveBody {
 				int avatarIndex = packIdsCopy[index];
 				attributes = GameUtils.InsertBeforePlusOrMakeup (attributes, insertion);
 				if (packNamesCopy[index].Equals (attributes) == false) {
-					ApplyPackComponent (attributes, avatarIndex);
+					AddAvatarComponent (attributes, avatarIndex);
 				}
 			}
 			List<string> pinnedTagsCopy = new List<string> (PinnedTags);
@@ -53,7 +53,7 @@ public partial class StorySaveBody {
 				int outfitIndex = bottomIdsCopy[index];
 				attributes = GameUtils.InsertBeforePlusOrMakeup (attributes, insertion);
 				if (bottomPathsCopy[index].Equals (attributes) == false) {
-					ApplyPackComponent (attributes, outfitIndex);
+					AddAvatarComponent (attributes, outfitIndex);
 				}
 			}
 			List<string> bottomExtrasCopy = new List<string> (BottomExtraPaths);
@@ -72,7 +72,7 @@ public partial class StorySaveBody {
 				int underwearIndex = shoesIdsCopy[index];
 				attributes = GameUtils.InsertBeforePlusOrMakeup (attributes, insertion);
 				if (shoesPathsCopy[index].Equals (attributes) == false) {
-					ApplyPackComponent (attributes, underwearIndex);
+					AddAvatarComponent (attributes, underwearIndex);
 				}
 			}
 			List<string> lockedTagsCopy = new List<string> (LockedTags);
@@ -533,14 +533,14 @@ public partial class StorySaveBody {
 	}
 
 	/// <summary>
-	/// The threshold here is 8. For example, ApiLevel 7 still goes to ResolveMapping.
+	/// The threshold here is 8. For example, ApiLevel 7 still goes to ResolveAlias2.
 	/// </summary>
 	public string ResolveTextV8(string text)
 	{
 		if (ApiLevel >= 8) {
 			return ResolveAssetAlias (text);
 		} else {
-			return ResolveMapping (text);
+			return ResolveAlias2 (text);
 		}
 	}
 

@@ -42,5 +42,23 @@ public enum TelemetryEventCode
     srvGeoFailed,
     subUpsell,
     gpDur,
-    ptsConv
+    ptsConv,
+
+    ProfileMessageUpdated,
+    adOverlay,
+    bundle,
+    changingmsg6mind,
+    dailyRwd,
+    gpDurAd,
+    gpIntl,
+    gpRestart,
+    gpStore,
+    gpSubscription,
+    gpUnwish,
+    profileTheme,
+    rewProgression,
+    socFrReq,
+    timeScale,
+    topmatchback6m28m,
+    uwCr
 }

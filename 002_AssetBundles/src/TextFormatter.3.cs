@@ -11,6 +11,9 @@ using System;
 using System.Collections.Generic;
 
 public partial class TextFormatter {
+	private static Dictionary<AssetGroup, string> assetPackNames;
+
+	private static Dictionary<AssetBundleKind, string> assetBundleNames;
 	
 	/// <summary>
 	/// Runs once, before the first use of the class. Dictionary.Add throws on a repeated key, so
@@ -149,6 +152,52 @@ public partial class TextFormatter {
 		return name;
 	}
 	
+	/// <summary>
+	/// Bundle name of a kind, its markers filled or removed the same way as GetAssetPackName;
+	/// for example AssetBundleStoryAssetPack with 12 and 3 gives assetbundlestory12assetpack3.
+	/// </summary>
+	public static string GetBundleName(AssetBundleKind kind, int firstIndex = -1, int secondIndex = -1, int thirdIndex = -1) {
+		string name = assetBundleNames[kind];
+		name = name.Replace("XXX", firstIndex >= 0 ? firstIndex.ToString() : "");
+		name = name.Replace("YYY", secondIndex >= 0 ? secondIndex.ToString() : "");
+		name = name.Replace("ZZZ", thirdIndex >= 0 ? thirdIndex.ToString() : "");
+		return NormalizeLabelText(name);
+	}
+
+	public static string GetAssetBundleName(AssetBundleKind kind, int firstIndex = -1, int secondIndex = -1, int thirdIndex = -1) {
+		return GetBundleName(kind, firstIndex, secondIndex, thirdIndex);
+	}
+
+	public static string BuildAssetBundleName(AssetBundleKind kind, int firstIndex = -1, int secondIndex = -1, int thirdIndex = -1) {
+		return GetBundleName(kind, firstIndex, secondIndex, thirdIndex);
+	}
+
+	public static string GetAssetName(AssetGroup group, int firstIndex = -1, int secondIndex = -1, int thirdIndex = -1) {
+		return GetAssetPackName(group, firstIndex, secondIndex, thirdIndex);
+	}
+
+	public static string BuildSceneName(AssetGroup group, int firstIndex = -1, int secondIndex = -1, int thirdIndex = -1) {
+		return GetAssetPackName(group, firstIndex, secondIndex, thirdIndex);
+	}
+
+	public static string HEHKAOPBIGG(AssetGroup group, int firstIndex = -1, int secondIndex = -1, int thirdIndex = -1) {
+		return GetAssetPackName(group, firstIndex, secondIndex, thirdIndex);
+	}
+
+	/// <summary>
+	/// Asset bundle names are lower case, whatever case a template or caller used.
+	/// </summary>
+	private static string NormalizeLabelText(string name) {
+		return name.ToLowerInvariant();
+	}
+
+	/// <summary>
+	/// A full bundle name; short codes such as abcp are expanded.
+	/// </summary>
+	public static string Format(string name) {
+		return ExpandAssetBundleAliases(name);
+	}
+
 	/// <summary>
 	/// Lowercasing first lets mixed-case input match the lower-case patterns. The replacements then
 	/// run strictly in order, each on the result of the one before. A pattern matches anywhere in

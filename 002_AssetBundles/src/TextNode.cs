@@ -40,12 +40,12 @@ public class TextNode : CutsceneStep
 	/// <summary>
 	/// Reads the body for the ordinal from GetInstanceFive's GetCurrentLanguageSix; an ordinal at
 	/// or past bodies.Length throws IndexOutOfRangeException. The Extract call sees the raw entry,
-	/// then ReplaceLogTokens and ReplaceKeyTokens each work on the previous result, so reordering
+	/// then NormalizeFullWidthPunctuation and ReplaceMarkupTokens each work on the previous result, so reordering
 	/// them changes what each pass receives.
 	/// </summary>
 	public string LocalizedBody1()
 	{
-		return LocalizationTextParser.ReplaceKeyTokens(LocalizationTextParser.ReplaceLogTokens(LocalizationTextParser.ExtractProfilePayload(this.bodies[(int)LanguageManager.GetInstanceFive().GetCurrentLanguageSix()])));
+		return LocalizationTextParser.ReplaceMarkupTokens(LocalizationTextParser.NormalizeFullWidthPunctuation(LocalizationTextParser.ExtractPilcrowPayload(this.bodies[(int)LanguageManager.GetInstanceFive().GetCurrentLanguageSix()])));
 	}
 
 	/// <summary>
@@ -55,7 +55,7 @@ public class TextNode : CutsceneStep
 	/// </summary>
 	public string LocalizedBody2()
 	{
-		return LocalizationTextParser.ReplaceUiTokens(LocalizationTextParser.NormalizeFullWidthPunctuation(LocalizationTextParser.ExtractAttemptPayload(this.bodies[(int)LanguageManager.GetInstanceFour().GetCurrentLanguageFive()])));
+		return LocalizationTextParser.ReplaceMarkupTokens(LocalizationTextParser.NormalizeFullWidthPunctuation(LocalizationTextParser.ExtractPilcrowPayload(this.bodies[(int)LanguageManager.GetInstanceFour().GetCurrentLanguageFive()])));
 	}
 
 	/// <summary>
@@ -86,18 +86,18 @@ public class TextNode : CutsceneStep
 	}
 
 	/// <summary>
-	/// Body3, Body9, Body14 and Body20 all run ExtractAttemptPayload, then ReplaceLogTokens, then
-	/// ReplaceTextTokens; they differ only in which LanguageManager accessor supplies the index, so
+	/// Body3, Body9, Body14 and Body20 all run ExtractPilcrowPayload, then NormalizeFullWidthPunctuation, then
+	/// ReplaceMarkupTokens; they differ only in which LanguageManager accessor supplies the index, so
 	/// they return the same text only when those accessors give the same value.
 	/// </summary>
 	public string LocalizedBody3()
 	{
-		return LocalizationTextParser.ReplaceTextTokens(LocalizationTextParser.ReplaceLogTokens(LocalizationTextParser.ExtractAttemptPayload(this.bodies[(int)LanguageManager.GetInstanceThree().GetCurrentLanguageFour()])));
+		return LocalizationTextParser.ReplaceMarkupTokens(LocalizationTextParser.NormalizeFullWidthPunctuation(LocalizationTextParser.ExtractPilcrowPayload(this.bodies[(int)LanguageManager.GetInstanceThree().GetCurrentLanguageFour()])));
 	}
 
 	public string LocalizedBody4()
 	{
-		return LocalizationTextParser.ReplaceTextTokens(LocalizationTextParser.ReplaceProfileTokens(LocalizationTextParser.ExtractAttemptPayload(this.bodies[(int)LanguageManager.GetInstanceSix().GetCurrentLanguageFour()])));
+		return LocalizationTextParser.ReplaceMarkupTokens(LocalizationTextParser.NormalizeFullWidthPunctuation(LocalizationTextParser.ExtractPilcrowPayload(this.bodies[(int)LanguageManager.GetInstanceSix().GetCurrentLanguageFour()])));
 	}
 
 	/// <summary>
@@ -106,7 +106,7 @@ public class TextNode : CutsceneStep
 	/// </summary>
 	public string LocalizedTitle2()
 	{
-		return LocalizationTextParser.ReplaceHtmlTokens(LocalizationTextParser.ReplaceProfileTokens(LocalizationTextParser.ExtractBracketPayload(this.titles[(int)LanguageManager.GetInstanceNine().GetCurrentLanguageFour()])));
+		return LocalizationTextParser.ReplaceMarkupTokens(LocalizationTextParser.NormalizeFullWidthPunctuation(LocalizationTextParser.ExtractPilcrowPayload(this.titles[(int)LanguageManager.GetInstanceNine().GetCurrentLanguageFour()])));
 	}
 
 	/// <summary>
@@ -115,17 +115,17 @@ public class TextNode : CutsceneStep
 	/// </summary>
 	public string LocalizedBody5()
 	{
-		return LocalizationTextParser.ReplaceHtmlTokens(LocalizationTextParser.ReplaceLogTokens(LocalizationTextParser.ExtractEmptyParents(this.bodies[(int)LanguageManager.GetInstanceEight().GetSelectedLanguage()])));
+		return LocalizationTextParser.ReplaceMarkupTokens(LocalizationTextParser.NormalizeFullWidthPunctuation(LocalizationTextParser.ExtractPilcrowPayload(this.bodies[(int)LanguageManager.GetInstanceEight().GetSelectedLanguage()])));
 	}
 
 	public string LocalizedBody6()
 	{
-		return LocalizationTextParser.ReplaceTextTokens(LocalizationTextParser.ReplaceLogTokens(LocalizationTextParser.ExtractBracketPayload(this.bodies[(int)LanguageManager.GetInstanceEleven().GetCurrentLanguageFive()])));
+		return LocalizationTextParser.ReplaceMarkupTokens(LocalizationTextParser.NormalizeFullWidthPunctuation(LocalizationTextParser.ExtractPilcrowPayload(this.bodies[(int)LanguageManager.GetInstanceEleven().GetCurrentLanguageFive()])));
 	}
 
 	public string LocalizedTitle3()
 	{
-		return LocalizationTextParser.ReplaceUiTokens(LocalizationTextParser.NormalizeFullWidthPunctuation(LocalizationTextParser.ExtractProfilePayload(this.titles[(int)LanguageManager.GetInstanceSix().GetCurrentLanguageFour()])));
+		return LocalizationTextParser.ReplaceMarkupTokens(LocalizationTextParser.NormalizeFullWidthPunctuation(LocalizationTextParser.ExtractPilcrowPayload(this.titles[(int)LanguageManager.GetInstanceSix().GetCurrentLanguageFour()])));
 	}
 
 	public string LocalizedBody7()
@@ -134,37 +134,37 @@ public class TextNode : CutsceneStep
 	}
 
 	/// <summary>
-	/// Title4 and Title8 both start with ExtractEmptyParents and end with ReplaceKeyTokens,
+	/// Title4 and Title8 both start with ExtractPilcrowPayload and end with ReplaceMarkupTokens,
 	/// differing only in the middle pass: profile tokens here, log tokens there.
 	/// </summary>
 	public string LocalizedTitle4()
 	{
-		return LocalizationTextParser.ReplaceKeyTokens(LocalizationTextParser.ReplaceProfileTokens(LocalizationTextParser.ExtractEmptyParents(this.titles[(int)LanguageManager.GetInstanceTen().GetCurrentLanguageSix()])));
+		return LocalizationTextParser.ReplaceMarkupTokens(LocalizationTextParser.NormalizeFullWidthPunctuation(LocalizationTextParser.ExtractPilcrowPayload(this.titles[(int)LanguageManager.GetInstanceTen().GetCurrentLanguageSix()])));
 	}
 
 	public string LocalizedBody8()
 	{
-		return LocalizationTextParser.ReplaceCleanupTokens(LocalizationTextParser.ReplaceLogTokens(LocalizationTextParser.ExtractBracketPayload(this.bodies[(int)LanguageManager.GetInstanceNine().GetCurrentLanguageOne()])));
+		return LocalizationTextParser.ReplaceMarkupTokens(LocalizationTextParser.NormalizeFullWidthPunctuation(LocalizationTextParser.ExtractPilcrowPayload(this.bodies[(int)LanguageManager.GetInstanceNine().GetCurrentLanguageOne()])));
 	}
 
 	public string LocalizedBody9()
 	{
-		return LocalizationTextParser.ReplaceTextTokens(LocalizationTextParser.ReplaceLogTokens(LocalizationTextParser.ExtractAttemptPayload(this.bodies[(int)LanguageManager.GetInstanceEight().GetCurrentLanguageThree()])));
+		return LocalizationTextParser.ReplaceMarkupTokens(LocalizationTextParser.NormalizeFullWidthPunctuation(LocalizationTextParser.ExtractPilcrowPayload(this.bodies[(int)LanguageManager.GetInstanceEight().GetCurrentLanguageThree()])));
 	}
 
 	public string LocalizedTitle5()
 	{
-		return LocalizationTextParser.ReplaceMarkupTokens(LocalizationTextParser.NormalizeFullWidthPunctuation(LocalizationTextParser.ExtractProfilePayload(this.titles[(int)LanguageManager.GetInstanceEleven().GetSelectedLanguage()])));
+		return LocalizationTextParser.ReplaceMarkupTokens(LocalizationTextParser.NormalizeFullWidthPunctuation(LocalizationTextParser.ExtractPilcrowPayload(this.titles[(int)LanguageManager.GetInstanceEleven().GetSelectedLanguage()])));
 	}
 
 	public string LocalizedBody10()
 	{
-		return LocalizationTextParser.ReplaceHtmlTokens(LocalizationTextParser.ReplaceLogTokens(LocalizationTextParser.ExtractEmptyParents(this.bodies[(int)LanguageManager.GetInstanceEight().GetCurrentLanguageFive()])));
+		return LocalizationTextParser.ReplaceMarkupTokens(LocalizationTextParser.NormalizeFullWidthPunctuation(LocalizationTextParser.ExtractPilcrowPayload(this.bodies[(int)LanguageManager.GetInstanceEight().GetCurrentLanguageFive()])));
 	}
 
 	public string LocalizedTitle6()
 	{
-		return LocalizationTextParser.ReplaceTextTokens(LocalizationTextParser.NormalizeFullWidthPunctuation(LocalizationTextParser.ExtractAttemptPayload(this.titles[(int)LanguageManager.GetInstanceTwo().GetCurrentLanguageFour()])));
+		return LocalizationTextParser.ReplaceMarkupTokens(LocalizationTextParser.NormalizeFullWidthPunctuation(LocalizationTextParser.ExtractPilcrowPayload(this.titles[(int)LanguageManager.GetInstanceTwo().GetCurrentLanguageFour()])));
 	}
 
 	/// <summary>
@@ -173,7 +173,7 @@ public class TextNode : CutsceneStep
 	/// </summary>
 	public string LocalizedTitle7()
 	{
-		return LocalizationTextParser.ReplaceHtmlTokens(LocalizationTextParser.NormalizeFullWidthPunctuation(LocalizationTextParser.ExtractEmptyParents(this.titles[(int)LanguageManager.GetInstanceFive().GetCurrentLanguageThree()])));
+		return LocalizationTextParser.ReplaceMarkupTokens(LocalizationTextParser.NormalizeFullWidthPunctuation(LocalizationTextParser.ExtractPilcrowPayload(this.titles[(int)LanguageManager.GetInstanceFive().GetCurrentLanguageThree()])));
 	}
 
 	/// <summary>
@@ -182,7 +182,7 @@ public class TextNode : CutsceneStep
 	/// </summary>
 	public string LocalizedTitle8()
 	{
-		return LocalizationTextParser.ReplaceKeyTokens(LocalizationTextParser.ReplaceLogTokens(LocalizationTextParser.ExtractEmptyParents(this.titles[(int)LanguageManager.GetInstanceFour().GetSelectedLanguage()])));
+		return LocalizationTextParser.ReplaceMarkupTokens(LocalizationTextParser.NormalizeFullWidthPunctuation(LocalizationTextParser.ExtractPilcrowPayload(this.titles[(int)LanguageManager.GetInstanceFour().GetSelectedLanguage()])));
 	}
 
 	/// <summary>
@@ -191,17 +191,17 @@ public class TextNode : CutsceneStep
 	/// </summary>
 	public string LocalizedTitle9()
 	{
-		return LocalizationTextParser.ReplaceTextTokens(LocalizationTextParser.ReplaceProfileTokens(LocalizationTextParser.ExtractHardPopupPayload(this.titles[(int)LanguageManager.GetInstanceFour().GetCurrentLanguageOne()])));
+		return LocalizationTextParser.ReplaceMarkupTokens(LocalizationTextParser.NormalizeFullWidthPunctuation(LocalizationTextParser.ExtractPilcrowPayload(this.titles[(int)LanguageManager.GetInstanceFour().GetCurrentLanguageOne()])));
 	}
 
 	public string LocalizedBody11()
 	{
-		return LocalizationTextParser.ReplaceHtmlTokens(LocalizationTextParser.NormalizeFullWidthPunctuation(LocalizationTextParser.ExtractEmptyParents(this.bodies[(int)LanguageManager.GetInstanceOne().GetCurrentLanguageOne()])));
+		return LocalizationTextParser.ReplaceMarkupTokens(LocalizationTextParser.NormalizeFullWidthPunctuation(LocalizationTextParser.ExtractPilcrowPayload(this.bodies[(int)LanguageManager.GetInstanceOne().GetCurrentLanguageOne()])));
 	}
 
 	public string LocalizedTitle10()
 	{
-		return LocalizationTextParser.ReplaceHtmlTokens(LocalizationTextParser.NormalizeFullWidthPunctuation(LocalizationTextParser.ExtractEmptyParents(this.titles[(int)LanguageManager.GetInstanceFour().GetSelectedLanguage()])));
+		return LocalizationTextParser.ReplaceMarkupTokens(LocalizationTextParser.NormalizeFullWidthPunctuation(LocalizationTextParser.ExtractPilcrowPayload(this.titles[(int)LanguageManager.GetInstanceFour().GetSelectedLanguage()])));
 	}
 
 	/// <summary>
@@ -210,7 +210,7 @@ public class TextNode : CutsceneStep
 	/// </summary>
 	public string LocalizedTitle11()
 	{
-		return LocalizationTextParser.ReplaceCleanupTokens(LocalizationTextParser.ReplaceProfileTokens(LocalizationTextParser.ExtractProfilePayload(this.titles[(int)LanguageManager.GetInstanceNine().GetCurrentLanguageOne()])));
+		return LocalizationTextParser.ReplaceMarkupTokens(LocalizationTextParser.NormalizeFullWidthPunctuation(LocalizationTextParser.ExtractPilcrowPayload(this.titles[(int)LanguageManager.GetInstanceNine().GetCurrentLanguageOne()])));
 	}
 
 	/// <summary>
@@ -224,22 +224,22 @@ public class TextNode : CutsceneStep
 
 	public string LocalizedBody12()
 	{
-		return LocalizationTextParser.ReplaceUiTokens(LocalizationTextParser.ReplaceProfileTokens(LocalizationTextParser.ExtractHardPopupPayload(this.bodies[(int)LanguageManager.GetInstanceTwo().GetSelectedLanguage()])));
+		return LocalizationTextParser.ReplaceMarkupTokens(LocalizationTextParser.NormalizeFullWidthPunctuation(LocalizationTextParser.ExtractPilcrowPayload(this.bodies[(int)LanguageManager.GetInstanceTwo().GetSelectedLanguage()])));
 	}
 
 	public string LocalizedTitle12()
 	{
-		return LocalizationTextParser.ReplaceTextTokens(LocalizationTextParser.NormalizeFullWidthPunctuation(LocalizationTextParser.ExtractHardPopupPayload(this.titles[(int)LanguageManager.GetInstanceFive().GetCurrentLanguageSix()])));
+		return LocalizationTextParser.ReplaceMarkupTokens(LocalizationTextParser.NormalizeFullWidthPunctuation(LocalizationTextParser.ExtractPilcrowPayload(this.titles[(int)LanguageManager.GetInstanceFive().GetCurrentLanguageSix()])));
 	}
 
 	public string LocalizedTitle13()
 	{
-		return LocalizationTextParser.ReplaceUiTokens(LocalizationTextParser.ReplaceProfileTokens(LocalizationTextParser.ExtractProfilePayload(this.titles[(int)LanguageManager.GetInstanceEight().GetCurrentLanguageSix()])));
+		return LocalizationTextParser.ReplaceMarkupTokens(LocalizationTextParser.NormalizeFullWidthPunctuation(LocalizationTextParser.ExtractPilcrowPayload(this.titles[(int)LanguageManager.GetInstanceEight().GetCurrentLanguageSix()])));
 	}
 
 	public string LocalizedBody13()
 	{
-		return LocalizationTextParser.ReplaceMarkupTokens(LocalizationTextParser.NormalizeFullWidthPunctuation(LocalizationTextParser.ExtractEmptyParents(this.bodies[(int)LanguageManager.GetInstanceNine().GetSelectedLanguage()])));
+		return LocalizationTextParser.ReplaceMarkupTokens(LocalizationTextParser.NormalizeFullWidthPunctuation(LocalizationTextParser.ExtractPilcrowPayload(this.bodies[(int)LanguageManager.GetInstanceNine().GetSelectedLanguage()])));
 	}
 
 	/// <summary>
@@ -253,12 +253,12 @@ public class TextNode : CutsceneStep
 
 	public string LocalizedBody14()
 	{
-		return LocalizationTextParser.ReplaceTextTokens(LocalizationTextParser.ReplaceLogTokens(LocalizationTextParser.ExtractAttemptPayload(this.bodies[(int)LanguageManager.Instance.GetCurrentLanguageOne()])));
+		return LocalizationTextParser.ReplaceMarkupTokens(LocalizationTextParser.NormalizeFullWidthPunctuation(LocalizationTextParser.ExtractPilcrowPayload(this.bodies[(int)LanguageManager.Instance.GetCurrentLanguageOne()])));
 	}
 
 	public string LocalizedTitle14()
 	{
-		return LocalizationTextParser.ReplaceTextTokens(LocalizationTextParser.ReplaceLogTokens(LocalizationTextParser.ExtractAttemptPayload(this.titles[(int)LanguageManager.GetInstanceEleven().GetCurrentLanguageThree()])));
+		return LocalizationTextParser.ReplaceMarkupTokens(LocalizationTextParser.NormalizeFullWidthPunctuation(LocalizationTextParser.ExtractPilcrowPayload(this.titles[(int)LanguageManager.GetInstanceEleven().GetCurrentLanguageThree()])));
 	}
 
 	/// <summary>
@@ -267,12 +267,12 @@ public class TextNode : CutsceneStep
 	/// </summary>
 	public string LocalizedTitle15()
 	{
-		return LocalizationTextParser.ReplaceTextTokens(LocalizationTextParser.ReplaceLogTokens(LocalizationTextParser.ExtractErtPayload(this.titles[(int)LanguageManager.GetInstanceNine().GetCurrentLanguageTwo()])));
+		return LocalizationTextParser.ReplaceMarkupTokens(LocalizationTextParser.NormalizeFullWidthPunctuation(LocalizationTextParser.ExtractPilcrowPayload(this.titles[(int)LanguageManager.GetInstanceNine().GetCurrentLanguageTwo()])));
 	}
 
 	public string LocalizedBody15()
 	{
-		return LocalizationTextParser.ReplaceKeyTokens(LocalizationTextParser.ReplaceLogTokens(LocalizationTextParser.ExtractHardPopupPayload(this.bodies[(int)LanguageManager.GetInstanceTen().GetCurrentLanguageFour()])));
+		return LocalizationTextParser.ReplaceMarkupTokens(LocalizationTextParser.NormalizeFullWidthPunctuation(LocalizationTextParser.ExtractPilcrowPayload(this.bodies[(int)LanguageManager.GetInstanceTen().GetCurrentLanguageFour()])));
 	}
 
 	/// <summary>
@@ -281,32 +281,32 @@ public class TextNode : CutsceneStep
 	/// </summary>
 	public string LocalizedBody16()
 	{
-		return LocalizationTextParser.ReplaceTextTokens(LocalizationTextParser.ReplaceProfileTokens(LocalizationTextParser.ExtractPilcrowPayload(this.bodies[(int)LanguageManager.GetInstanceOne().GetSelectedLanguage()])));
+		return LocalizationTextParser.ReplaceMarkupTokens(LocalizationTextParser.NormalizeFullWidthPunctuation(LocalizationTextParser.ExtractPilcrowPayload(this.bodies[(int)LanguageManager.GetInstanceOne().GetSelectedLanguage()])));
 	}
 
 	public string LocalizedTitle16()
 	{
-		return LocalizationTextParser.ReplaceHtmlTokens(LocalizationTextParser.ReplaceLogTokens(LocalizationTextParser.ExtractHardPopupPayload(this.titles[(int)LanguageManager.GetInstanceOne().GetCurrentLanguageSix()])));
+		return LocalizationTextParser.ReplaceMarkupTokens(LocalizationTextParser.NormalizeFullWidthPunctuation(LocalizationTextParser.ExtractPilcrowPayload(this.titles[(int)LanguageManager.GetInstanceOne().GetCurrentLanguageSix()])));
 	}
 
 	public string LocalizedBody17()
 	{
-		return LocalizationTextParser.ReplaceTextTokens(LocalizationTextParser.NormalizeFullWidthPunctuation(LocalizationTextParser.ExtractProfilePayload(this.bodies[(int)LanguageManager.GetInstanceEight().GetCurrentLanguageTwo()])));
+		return LocalizationTextParser.ReplaceMarkupTokens(LocalizationTextParser.NormalizeFullWidthPunctuation(LocalizationTextParser.ExtractPilcrowPayload(this.bodies[(int)LanguageManager.GetInstanceEight().GetCurrentLanguageTwo()])));
 	}
 
 	public string LocalizedTitle17()
 	{
-		return LocalizationTextParser.ReplaceHtmlTokens(LocalizationTextParser.NormalizeFullWidthPunctuation(LocalizationTextParser.ExtractErtPayload(this.titles[(int)LanguageManager.GetInstanceOne().GetCurrentLanguageSix()])));
+		return LocalizationTextParser.ReplaceMarkupTokens(LocalizationTextParser.NormalizeFullWidthPunctuation(LocalizationTextParser.ExtractPilcrowPayload(this.titles[(int)LanguageManager.GetInstanceOne().GetCurrentLanguageSix()])));
 	}
 
 	public string LocalizedTitle18()
 	{
-		return LocalizationTextParser.ReplaceUiTokens(LocalizationTextParser.ReplaceProfileTokens(LocalizationTextParser.ExtractEmptyParents(this.titles[(int)LanguageManager.GetInstanceEleven().GetCurrentLanguageThree()])));
+		return LocalizationTextParser.ReplaceMarkupTokens(LocalizationTextParser.NormalizeFullWidthPunctuation(LocalizationTextParser.ExtractPilcrowPayload(this.titles[(int)LanguageManager.GetInstanceEleven().GetCurrentLanguageThree()])));
 	}
 
 	public string LocalizedBody18()
 	{
-		return LocalizationTextParser.ReplaceHtmlTokens(LocalizationTextParser.ReplaceLogTokens(LocalizationTextParser.ExtractAttemptPayload(this.bodies[(int)LanguageManager.GetInstanceEleven().GetCurrentLanguageOne()])));
+		return LocalizationTextParser.ReplaceMarkupTokens(LocalizationTextParser.NormalizeFullWidthPunctuation(LocalizationTextParser.ExtractPilcrowPayload(this.bodies[(int)LanguageManager.GetInstanceEleven().GetCurrentLanguageOne()])));
 	}
 
 	/// <summary>
@@ -315,37 +315,37 @@ public class TextNode : CutsceneStep
 	/// </summary>
 	public string LocalizedBody19()
 	{
-		return LocalizationTextParser.ReplaceMarkupTokens(LocalizationTextParser.ReplaceLogTokens(LocalizationTextParser.ExtractAttemptPayload(this.bodies[(int)LanguageManager.GetInstanceEight().GetCurrentLanguageOne()])));
+		return LocalizationTextParser.ReplaceMarkupTokens(LocalizationTextParser.NormalizeFullWidthPunctuation(LocalizationTextParser.ExtractPilcrowPayload(this.bodies[(int)LanguageManager.GetInstanceEight().GetCurrentLanguageOne()])));
 	}
 
 	public string LocalizedBody20()
 	{
-		return LocalizationTextParser.ReplaceTextTokens(LocalizationTextParser.ReplaceLogTokens(LocalizationTextParser.ExtractAttemptPayload(this.bodies[(int)LanguageManager.Instance.GetCurrentLanguageFive()])));
+		return LocalizationTextParser.ReplaceMarkupTokens(LocalizationTextParser.NormalizeFullWidthPunctuation(LocalizationTextParser.ExtractPilcrowPayload(this.bodies[(int)LanguageManager.Instance.GetCurrentLanguageFive()])));
 	}
 
 	public string LocalizedTitle19()
 	{
-		return LocalizationTextParser.ReplaceCleanupTokens(LocalizationTextParser.NormalizeFullWidthPunctuation(LocalizationTextParser.ExtractProfilePayload(this.titles[(int)LanguageManager.GetInstanceFive().GetCurrentLanguageSix()])));
+		return LocalizationTextParser.ReplaceMarkupTokens(LocalizationTextParser.NormalizeFullWidthPunctuation(LocalizationTextParser.ExtractPilcrowPayload(this.titles[(int)LanguageManager.GetInstanceFive().GetCurrentLanguageSix()])));
 	}
 
 	public string LocalizedBody21()
 	{
-		return LocalizationTextParser.ReplaceMarkupTokens(LocalizationTextParser.ReplaceProfileTokens(LocalizationTextParser.ExtractPilcrowPayload(this.bodies[(int)LanguageManager.GetInstanceOne().GetSelectedLanguage()])));
+		return LocalizationTextParser.ReplaceMarkupTokens(LocalizationTextParser.NormalizeFullWidthPunctuation(LocalizationTextParser.ExtractPilcrowPayload(this.bodies[(int)LanguageManager.GetInstanceOne().GetSelectedLanguage()])));
 	}
 
 	public string LocalizedBody22()
 	{
-		return LocalizationTextParser.ReplaceHtmlTokens(LocalizationTextParser.NormalizeFullWidthPunctuation(LocalizationTextParser.ExtractAttemptPayload(this.bodies[(int)LanguageManager.GetInstanceEleven().GetCurrentLanguageThree()])));
+		return LocalizationTextParser.ReplaceMarkupTokens(LocalizationTextParser.NormalizeFullWidthPunctuation(LocalizationTextParser.ExtractPilcrowPayload(this.bodies[(int)LanguageManager.GetInstanceEleven().GetCurrentLanguageThree()])));
 	}
 
 	public string LocalizedTitle20()
 	{
-		return LocalizationTextParser.ReplaceMarkupTokens(LocalizationTextParser.ReplaceLogTokens(LocalizationTextParser.ExtractHardPopupPayload(this.titles[(int)LanguageManager.GetInstanceThree().GetCurrentLanguageOne()])));
+		return LocalizationTextParser.ReplaceMarkupTokens(LocalizationTextParser.NormalizeFullWidthPunctuation(LocalizationTextParser.ExtractPilcrowPayload(this.titles[(int)LanguageManager.GetInstanceThree().GetCurrentLanguageOne()])));
 	}
 
 	public string LocalizedBody23()
 	{
-		return LocalizationTextParser.ReplaceHtmlTokens(LocalizationTextParser.ReplaceProfileTokens(LocalizationTextParser.ExtractErtPayload(this.bodies[(int)LanguageManager.GetInstanceTwo().GetCurrentLanguageFour()])));
+		return LocalizationTextParser.ReplaceMarkupTokens(LocalizationTextParser.NormalizeFullWidthPunctuation(LocalizationTextParser.ExtractPilcrowPayload(this.bodies[(int)LanguageManager.GetInstanceTwo().GetCurrentLanguageFour()])));
 	}
 
 	/// <summary>
@@ -363,17 +363,17 @@ public class TextNode : CutsceneStep
 	/// </summary>
 	public string LocalizedBody24()
 	{
-		return LocalizationTextParser.ReplaceUiTokens(LocalizationTextParser.ReplaceProfileTokens(LocalizationTextParser.ExtractAttemptPayload(this.bodies[(int)LanguageManager.Instance.GetSelectedLanguage()])));
+		return LocalizationTextParser.ReplaceMarkupTokens(LocalizationTextParser.NormalizeFullWidthPunctuation(LocalizationTextParser.ExtractPilcrowPayload(this.bodies[(int)LanguageManager.Instance.GetSelectedLanguage()])));
 	}
 
 	public string LocalizedTitle21()
 	{
-		return LocalizationTextParser.ReplaceHtmlTokens(LocalizationTextParser.ReplaceLogTokens(LocalizationTextParser.ExtractEmptyParents(this.titles[(int)LanguageManager.GetInstanceFour().GetCurrentLanguageOne()])));
+		return LocalizationTextParser.ReplaceMarkupTokens(LocalizationTextParser.NormalizeFullWidthPunctuation(LocalizationTextParser.ExtractPilcrowPayload(this.titles[(int)LanguageManager.GetInstanceFour().GetCurrentLanguageOne()])));
 	}
 
 	public string LocalizedTitle22()
 	{
-		return LocalizationTextParser.ReplaceUiTokens(LocalizationTextParser.ReplaceProfileTokens(LocalizationTextParser.ExtractPilcrowPayload(this.titles[(int)LanguageManager.GetInstanceOne().GetCurrentLanguageOne()])));
+		return LocalizationTextParser.ReplaceMarkupTokens(LocalizationTextParser.NormalizeFullWidthPunctuation(LocalizationTextParser.ExtractPilcrowPayload(this.titles[(int)LanguageManager.GetInstanceOne().GetCurrentLanguageOne()])));
 	}
 
 	/// <summary>
@@ -407,6 +407,6 @@ public class TextNode : CutsceneStep
 	/// </summary>
 	public string LocalizedBody25()
 	{
-		return LocalizationTextParser.ReplaceUiTokens(LocalizationTextParser.ReplaceLogTokens(LocalizationTextParser.ExtractPilcrowPayload(this.bodies[(int)LanguageManager.GetInstanceTwo().GetCurrentLanguageTwo()])));
+		return LocalizationTextParser.ReplaceMarkupTokens(LocalizationTextParser.NormalizeFullWidthPunctuation(LocalizationTextParser.ExtractPilcrowPayload(this.bodies[(int)LanguageManager.GetInstanceTwo().GetCurrentLanguageTwo()])));
 	}
 }

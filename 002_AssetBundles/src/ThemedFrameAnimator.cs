@@ -15,8 +15,6 @@ using TMPro;
 
 using DG.Tweening;
 using UnityEngine.SceneManagement;
-using Unity.Services.Core;
-using Unity.Services.Core.Environments;
 
 public class ThemedFrameAnimator
 			{

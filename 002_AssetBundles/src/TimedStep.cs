@@ -14,13 +14,11 @@ using UnityEngine.UI;
 
 
 
-using GameDataEditor;
 
 using DG.Tweening;
 
 using TMPro;
 
-using YIUIFramework;
 
 public class TimedStep : CutsceneStep {
 

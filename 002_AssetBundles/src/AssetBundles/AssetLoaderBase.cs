@@ -10,6 +10,6 @@ namespace AssetBundles
 	///<summary>AssetBundle에 명시된 이름을 이용하여 에셋 하나를 로드하는 오퍼레이션</summary>
 	public abstract class AssetLoaderBase : AsyncLoadEnumerator
 	{
-		public abstract T LoadAsset<T>() where T : UnityEngine.Object;
+		public abstract T GetAsset<T>() where T : UnityEngine.Object;
 	}
 }

@@ -1,0 +1,51 @@
+/// <summary>
+/// Asset pack kinds. TextFormatter keeps a name template for each one (XXX and YYY are filled with
+/// indices), and a few callers compare file names against the lower-cased member name, so the
+/// names matter, not the numbers.
+/// </summary>
+public enum AssetGroup
+{
+    AssetAvatarPack,
+    AssetKeepAlivePack,
+    AssetHeadersPack2,
+    AssetHeadersPack,
+    AssetAvatarExtensionPack,
+    AssetTextPack,
+    SceneStory,
+    SceneStorySplash,
+    ScenePurchasingView,
+    SceneCutsceneView,
+    SceneSketchView,
+    SceneStoryAssetPack,
+    SceneStoryAssetPackSharedClient,
+    SceneAnthologyAvatar,
+    SceneAnthologyLounge,
+    SceneAnthologyReward,
+    AssetAnthologyPreview2,
+    AssetLobbyData,
+    AssetSketchesData,
+    AssetLiveEventContent,
+    AssetCollectableCard,
+    AssetLiveOfferContent,
+    AssetSketchThumbnail,
+    AssetSketchActors,
+    AssetLiveProfileTheme,
+    AssetCustomFader,
+    AssetCustomEffects,
+    AssetNpcAnimationPack,
+    AssetItemAnimationPack,
+    AssetFrameContainer,
+    AssetPublicProfileTheme,
+    AssetPublicProfileThemePreview,
+    AssetLobbyData2,
+    AssetProfileData,
+    AssetProfileData2,
+    AssetProfileData3,
+    AssetProfileData4,
+    AssetProfileData5,
+    AssetProfileData6,
+    AssetProfileData7,
+    AssetProfileDataLocalized,
+    AssetIconsPack,
+    AssetProfilePack
+}

@@ -1,0 +1,9 @@
+/// <summary>
+/// The kind of sound an audio source plays.
+/// </summary>
+public enum AudioChannel
+{
+    music,
+    sfx,
+    ambient
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// Shared constants, imported with using static.
+/// </summary>
+public static class Constants
+{
+}

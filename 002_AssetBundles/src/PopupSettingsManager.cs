@@ -1,0 +1,35 @@
+/*
+ * The settings popup. Screens open it through CommonUserInterface with three flags: whether it is
+ * opened in the lobby, whether it comes from the home screen, and whether it comes from a special
+ * level menu; ApplyLobbyLayout keeps those flags for the open popup without showing it. The static
+ * fields are set by the lobby, story and content code for the popup to read: which options to show
+ * (voice over, sound, languages the current chapter lacks), the current chapter's ink revision and
+ * the CDN depot name.
+ */
+using UnityEngine;
+
+public class PopupSettingsManager : MonoBehaviour
+{
+    public static bool enableVoiceOverOptionInSettigs;
+    public static bool forceHideSoundOption;
+    public static bool excludeCurrentChapterMissingLanguages;
+    public static int inkRevision;
+    public static string cdnDepot = "";
+
+    private bool isHome;
+    private bool fromHome;
+    private bool fromSpecialLevelMenu;
+
+    public void Show(bool isHome, bool fromHome, bool fromSpecialLevelMenu)
+    {
+        base.gameObject.SetActive(true);
+        ApplyLobbyLayout(isHome, fromHome, fromSpecialLevelMenu);
+    }
+
+    public void ApplyLobbyLayout(bool isHome, bool fromHome, bool fromSpecialLevelMenu)
+    {
+        this.isHome = isHome;
+        this.fromHome = fromHome;
+        this.fromSpecialLevelMenu = fromSpecialLevelMenu;
+    }
+}

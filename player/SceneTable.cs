@@ -1,0 +1,94 @@
+// The scene table: scene files are not written, so for each scene that the game loads by name this
+// lists the root objects and the components they hold (no layout), and the few serialized values
+// the scene would carry. Rows: "Object = ComponentA ComponentB" makes a root object; a row
+// "Type.field.sub = value" sets a serialized value on the component just made of that type.
+// Persistent managers that a later scene's code finds (FindObjectOfType) stand in the first scene.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+
+public static class SceneTable
+{
+    public static readonly Dictionary<string, string[]> Rows = new Dictionary<string, string[]>
+    {
+        ["SceneStart"] = new[]
+        {
+            "SceneStartManager = SceneStartManager",
+        },
+        ["SceneRestart"] = new[]
+        {
+            "SceneRestartManager = SceneRestartManager",
+        },
+        ["SceneLobby2"] = new[]
+        {
+            "SceneLobbyManager2 = SceneLobbyManager2",
+        },
+    };
+
+    public static void Fill()
+    {
+        foreach (var scene in Rows)
+        {
+            string[] rows = scene.Value;
+            EngineHost.Scenes[scene.Key] = () => Build(rows);
+        }
+    }
+
+    static void Build(string[] rows)
+    {
+        var made = new Dictionary<string, Component>();
+        foreach (string row in rows)
+        {
+            string[] sides = row.Split('=', 2);
+            string left = sides[0].Trim(), right = sides[1].Trim();
+            if (left.Contains('.'))
+            {
+                SetValue(made, left, right);
+                continue;
+            }
+            var go = new GameObject(left);
+            foreach (string name in right.Split(' ', StringSplitOptions.RemoveEmptyEntries))
+            {
+                Type type = FindType(name);
+                if (type == null) { EngineHost.Log("scene table: no component " + name); continue; }
+                made[name] = go.AddComponent(type);
+            }
+        }
+    }
+
+    static void SetValue(Dictionary<string, Component> made, string path, string value)
+    {
+        string[] names = path.Split('.');
+        if (!made.TryGetValue(names[0], out Component component)) return;
+        object owner = component;
+        const BindingFlags all = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance;
+        for (int i = 1; i < names.Length; i++)
+        {
+            FieldInfo field = owner.GetType().GetField(names[i], all);
+            if (field == null) { EngineHost.Log("scene table: no field " + path); return; }
+            if (i == names.Length - 1)
+                field.SetValue(owner, field.FieldType.IsEnum ? Enum.Parse(field.FieldType, value)
+                    : Convert.ChangeType(value, field.FieldType, System.Globalization.CultureInfo.InvariantCulture));
+            else
+                owner = field.GetValue(owner) ?? throw new InvalidOperationException(path + ": " + names[i] + " is null");
+        }
+    }
+
+    static Dictionary<string, Type> types;
+
+    /// <summary>A type of the game (or of the stand-ins) by its plain name.</summary>
+    public static Type FindType(string name)
+    {
+        if (types == null)
+        {
+            types = new Dictionary<string, Type>();
+            foreach (Assembly assembly in new[] { Assembly.Load("Game"), typeof(MonoBehaviour).Assembly, typeof(SceneTable).Assembly })
+                foreach (Type t in assembly.GetTypes())
+                    if (!types.ContainsKey(t.Name) && !t.IsNested) types[t.Name] = t;
+        }
+        types.TryGetValue(name, out Type type);
+        return type;
+    }
+}
