@@ -15,6 +15,33 @@ public static class SceneTable
     {
         ["SceneStart"] = new[]
         {
+            // persistent managers (DontDestroyOnLoad in their Awake), found later by FindObjectOfType
+            "AppManager = AppManager",
+            "LanguageManager = LanguageManager",
+            "AssetsManager = AssetsManager",
+            "BackendOperationsManager = BackendOperationsManager",
+            "AccountSignInManager = AccountSignInManager",
+            "UserpassSignInManager = UserpassSignInManager",
+            "PromoCodesManager = PromoCodesManager",
+            "AccountForgetManager = AccountForgetManager",
+            "ApplicationFocusManager = ApplicationFocusManager",
+            "UrlPingManager = UrlPingManager",
+            "GeoLocationManager = GeoLocationManager",
+            "IPAddressManager = IPAddressManager",
+            "FirebaseAnalyticsManager = FirebaseAnalyticsManager",
+            "AppsFlyerManagerBridge = AppsFlyerManagerBridge",
+            "AudioManager = AudioManager",
+            "PurchaseManagerBridge = PurchaseManagerBridge",
+            "LiveEventsManager = LiveEventsManager",
+            "AdsManagerLP = AdsManagerLP",
+            "OfferwallManagerTJ = OfferwallManagerTJ",
+            "FacebookManager = FacebookManager",
+            "AppleSignInManager = AppleSignInManager",
+            "GooglePlayServicesManager = GooglePlayServicesManager",
+            "SteamSignInManager = SteamSignInManager",
+            "NotificationsManager = NotificationsManager",
+            "VideoManager = VideoManager",
+            "CommonUserInterface = CommonUserInterface",
             "SceneStartManager = SceneStartManager",
         },
         ["SceneRestart"] = new[]
@@ -24,6 +51,8 @@ public static class SceneTable
         ["SceneLobby2"] = new[]
         {
             "SceneLobbyManager2 = SceneLobbyManager2",
+            "LobbyUserInterface = LobbyUserInterface",
+            "LobbyTopMatchSelectorManager = LobbyTopMatchSelectorManager",
         },
     };
 

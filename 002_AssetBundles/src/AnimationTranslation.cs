@@ -258,7 +258,7 @@ public class AnimationTranslation : MonoBehaviour {
         }
 
         if( this.optimisationLayoutRebuild ) {
-            LayoutHelper.LayoutRebuilder( theTransform );
+            LayoutHelper.ResetLayout( theTransform );
         }
 
         // When flipped, the element starts one translation away from home and val -1 sends it

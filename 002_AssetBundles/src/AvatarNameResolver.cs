@@ -77,7 +77,7 @@ public class AvatarNameResolver : MonoBehaviour
                             // The live store is read only when a story is attached and the name is
                             // a string variable; otherwise resolved keeps the saved result, which
                             // here can only be null or empty, and that fails the next test.
-                            if (StoryVariables.IsStoryAttached() && StoryVariables.IsStringVariable(variableName))
+                            if (StoryVariables.IsStoryAttached() && StoryVariables.IsStringVariableSet(variableName))
                             {
                                 resolved = StoryVariables.GetStringVariable(variableName);
                             }
@@ -164,7 +164,7 @@ public class AvatarNameResolver : MonoBehaviour
                             // resolved still holds the saved result. For example a saved "A" fails
                             // the test above, skips this assignment and then passes the Length > 0
                             // test below, so "A" is shown after all.
-                            if (StoryVariables.IsStoryReady() && StoryVariables.IsStringVariable(variableName))
+                            if (StoryVariables.IsStoryReady() && StoryVariables.IsStringVariableSet(variableName))
                             {
                                 resolved = StoryVariables.GetStringVariable(variableName);
                             }
@@ -244,7 +244,7 @@ public class AvatarNameResolver : MonoBehaviour
                             // The live store is consulted only when StoryVariables reports a
                             // connected story and a string variable with this name; otherwise the
                             // empty or null saved result carries through and fails the next test.
-                            if (StoryVariables.IsStoryConnected() && StoryVariables.IsStringVariable(variableName))
+                            if (StoryVariables.IsStoryConnected() && StoryVariables.IsStringVariableSet(variableName))
                             {
                                 resolved = StoryVariables.GetStringVariable(variableName);
                             }
@@ -323,7 +323,7 @@ public class AvatarNameResolver : MonoBehaviour
                             // This method checks IsStoryActive and IsStringVariableAlt; when
                             // either is false, a one-character saved value survives and is
                             // accepted by the Length > 0 test below.
-                            if (StoryVariables.IsStoryActive() && StoryVariables.IsStringVariableAlt(variableName))
+                            if (StoryVariables.IsStoryActive() && StoryVariables.IsStringVariableSet(variableName))
                             {
                                 resolved = StoryVariables.GetStringVariable(variableName);
                             }
@@ -476,7 +476,7 @@ public class AvatarNameResolver : MonoBehaviour
                         { 
                             // Requires IsStoryReady and IsStringVariable; when both hold, the live
                             // value replaces the empty saved result.
-                            if (StoryVariables.IsStoryReady() && StoryVariables.IsStringVariable(variableName))
+                            if (StoryVariables.IsStoryReady() && StoryVariables.IsStringVariableSet(variableName))
                             {
                                 resolved = StoryVariables.GetStringVariable(variableName);
                             }
@@ -793,7 +793,7 @@ public class AvatarNameResolver : MonoBehaviour
                             // Gated by IsStoryReady and IsStringVariableAlt; a saved one-character
                             // result that skips this assignment still fails the Length > 1 test
                             // below.
-                            if (StoryVariables.IsStoryReady() && StoryVariables.IsStringVariableAlt(variableName))
+                            if (StoryVariables.IsStoryReady() && StoryVariables.IsStringVariableSet(variableName))
                             {
                                 resolved = StoryVariables.GetStringVariable(variableName);
                             }
@@ -870,7 +870,7 @@ public class AvatarNameResolver : MonoBehaviour
                         { 
                             // IsStoryAvailable and IsStringVariable must both be true before the
                             // live store is read.
-                            if (StoryVariables.IsStoryAvailable() && StoryVariables.IsStringVariable(variableName))
+                            if (StoryVariables.IsStoryAvailable() && StoryVariables.IsStringVariableSet(variableName))
                             {
                                 resolved = StoryVariables.GetStringVariable(variableName);
                             }
@@ -945,7 +945,7 @@ public class AvatarNameResolver : MonoBehaviour
                         { 
                             // The live store is read only when IsStoryPresentAlt and
                             // IsStringVariable both hold.
-                            if (StoryVariables.IsStoryPresentAlt() && StoryVariables.IsStringVariable(variableName))
+                            if (StoryVariables.IsStoryPresentAlt() && StoryVariables.IsStringVariableSet(variableName))
                             {
                                 resolved = StoryVariables.GetStringVariable(variableName);
                             }
@@ -1020,7 +1020,7 @@ public class AvatarNameResolver : MonoBehaviour
                         { 
                             // Requires IsStoryAttached and IsStringVariableAlt; otherwise the
                             // empty or null saved result carries into the next test and fails it.
-                            if (StoryVariables.IsStoryAttached() && StoryVariables.IsStringVariableAlt(variableName))
+                            if (StoryVariables.IsStoryAttached() && StoryVariables.IsStringVariableSet(variableName))
                             {
                                 resolved = StoryVariables.GetStringVariable(variableName);
                             }
@@ -1244,7 +1244,7 @@ public class AvatarNameResolver : MonoBehaviour
                         else 
                         { 
                             // Requires IsStoryAssigned and IsStringVariable.
-                            if (StoryVariables.IsStoryAssigned() && StoryVariables.IsStringVariable(variableName))
+                            if (StoryVariables.IsStoryAssigned() && StoryVariables.IsStringVariableSet(variableName))
                             {
                                 resolved = StoryVariables.GetStringVariable(variableName);
                             }
@@ -1321,7 +1321,7 @@ public class AvatarNameResolver : MonoBehaviour
                         { 
                             // Requires IsStoryPresent and IsStringVariable before the live store
                             // is read.
-                            if (StoryVariables.IsStoryPresent() && StoryVariables.IsStringVariable(variableName))
+                            if (StoryVariables.IsStoryPresent() && StoryVariables.IsStringVariableSet(variableName))
                             {
                                 resolved = StoryVariables.GetStringVariable(variableName);
                             }
@@ -1395,7 +1395,7 @@ public class AvatarNameResolver : MonoBehaviour
                         { 
                             // Gated by IsStoryPresentAlt and IsStringVariableAlt; when false, the
                             // empty or null saved result reaches the next test and fails it.
-                            if (StoryVariables.IsStoryPresentAlt() && StoryVariables.IsStringVariableAlt(variableName))
+                            if (StoryVariables.IsStoryPresentAlt() && StoryVariables.IsStringVariableSet(variableName))
                             {
                                 resolved = StoryVariables.GetStringVariable(variableName);
                             }
@@ -1637,7 +1637,7 @@ public class AvatarNameResolver : MonoBehaviour
                         else 
                         { 
                             // Gated by IsStoryAssigned and IsStringVariableAlt.
-                            if (StoryVariables.IsStoryAssigned() && StoryVariables.IsStringVariableAlt(variableName))
+                            if (StoryVariables.IsStoryAssigned() && StoryVariables.IsStringVariableSet(variableName))
                             {
                                 resolved = StoryVariables.GetStringVariable(variableName);
                             }
@@ -1711,7 +1711,7 @@ public class AvatarNameResolver : MonoBehaviour
                         else 
                         { 
                             // Requires IsStoryReady and IsStringVariableAlt.
-                            if (StoryVariables.IsStoryReady() && StoryVariables.IsStringVariableAlt(variableName))
+                            if (StoryVariables.IsStoryReady() && StoryVariables.IsStringVariableSet(variableName))
                             {
                                 resolved = StoryVariables.GetStringVariable(variableName);
                             }

@@ -68,39 +68,39 @@ public class BadgeUnlockTracker
 				// Any language not matched below uses the English list.
 				if (LanguageManager.Instance.GetSelectedLanguage() == LanguageCode.Russian)
 				{
-					badgeAnthologyIds = GameUtils.ParseIntArrayAlt(AssetsManager.Instance3.lobbyDataAsset.completedAnthologiesForBadgesRu, ',');
+					badgeAnthologyIds = GameUtils.ParseIntArrayAlt(AssetsManager.Instance2.lobbyDataAsset.completedAnthologiesForBadgesRu, ',');
 				}
 				else if (LanguageManager.Instance.GetSelectedLanguage() == LanguageCode.tr)
 				{
-					badgeAnthologyIds = GameUtils.ParseIntArrayAlt(AssetsManager.Instance3.lobbyDataAsset.completedAnthologiesForBadgesTr, ',');
+					badgeAnthologyIds = GameUtils.ParseIntArrayAlt(AssetsManager.Instance2.lobbyDataAsset.completedAnthologiesForBadgesTr, ',');
 				}
 				else if (LanguageManager.Instance.GetSelectedLanguage() == LanguageCode.es)
 				{
-					badgeAnthologyIds = GameUtils.ParseIntArrayAlt(AssetsManager.Instance3.lobbyDataAsset.completedAnthologiesForBadgesEs, ',');
+					badgeAnthologyIds = GameUtils.ParseIntArrayAlt(AssetsManager.Instance2.lobbyDataAsset.completedAnthologiesForBadgesEs, ',');
 				}
 				else if (LanguageManager.Instance.GetSelectedLanguage() == LanguageCode.pl)
 				{
-					badgeAnthologyIds = GameUtils.ParseIntArrayAlt(AssetsManager.Instance3.lobbyDataAsset.completedAnthologiesForBadgesPl, ',');
+					badgeAnthologyIds = GameUtils.ParseIntArrayAlt(AssetsManager.Instance2.lobbyDataAsset.completedAnthologiesForBadgesPl, ',');
 				}
 				else if (LanguageManager.Instance.GetSelectedLanguage() == LanguageCode.ro)
 				{
-					badgeAnthologyIds = GameUtils.ParseIntArrayAlt(AssetsManager.Instance3.lobbyDataAsset.completedAnthologiesForBadgesRo, ',');
+					badgeAnthologyIds = GameUtils.ParseIntArrayAlt(AssetsManager.Instance2.lobbyDataAsset.completedAnthologiesForBadgesRo, ',');
 				}
 				else if (LanguageManager.Instance.GetSelectedLanguage() == LanguageCode.cz)
 				{
-					badgeAnthologyIds = GameUtils.ParseIntArrayAlt(AssetsManager.Instance3.lobbyDataAsset.completedAnthologiesForBadgesCz, ',');
+					badgeAnthologyIds = GameUtils.ParseIntArrayAlt(AssetsManager.Instance2.lobbyDataAsset.completedAnthologiesForBadgesCz, ',');
 				}
 				else if (LanguageManager.Instance.GetSelectedLanguage() == LanguageCode.de)
 				{
-					badgeAnthologyIds = GameUtils.ParseIntArrayAlt(AssetsManager.Instance3.lobbyDataAsset.completedAnthologiesForBadgesDe, ',');
+					badgeAnthologyIds = GameUtils.ParseIntArrayAlt(AssetsManager.Instance2.lobbyDataAsset.completedAnthologiesForBadgesDe, ',');
 				}
 				else if (LanguageManager.Instance.GetSelectedLanguage() == LanguageCode.fr)
 				{
-					badgeAnthologyIds = GameUtils.ParseIntArrayAlt(AssetsManager.Instance3.lobbyDataAsset.completedAnthologiesForBadgesFr, ',');
+					badgeAnthologyIds = GameUtils.ParseIntArrayAlt(AssetsManager.Instance2.lobbyDataAsset.completedAnthologiesForBadgesFr, ',');
 				}
 				else
 				{
-					badgeAnthologyIds = GameUtils.ParseIntArrayAlt(AssetsManager.Instance3.lobbyDataAsset.completedAnthologiesForBadgesEn, ',');
+					badgeAnthologyIds = GameUtils.ParseIntArrayAlt(AssetsManager.Instance2.lobbyDataAsset.completedAnthologiesForBadgesEn, ',');
 				}
 				// An empty parse result is turned into null so both arrays share one "not loaded"
 				// state.
@@ -132,9 +132,9 @@ public class BadgeUnlockTracker
 			UnlockedBadges = new List<int>();
 			// Badge 0 unlocks if any entry of OPABIGCFPPJ equals 0. Badges 2 and 10 below follow
 			// the same rule for the values 2 and 10.
-			for (int num = 0; num < Account.Instance3.Profile.OPABIGCFPPJ.Count; num++)
+			for (int num = 0; num < Account.Instance2.Profile.OPABIGCFPPJ.Count; num++)
 			{
-				if (Account.Instance3.Profile.OPABIGCFPPJ[num].AsInt == 0)
+				if (Account.Instance2.Profile.OPABIGCFPPJ[num].AsInt == 0)
 				{
 					UnlockSocialBadge(0);
 					break;
@@ -142,9 +142,9 @@ public class BadgeUnlockTracker
 			}
 			// Badge 1 is always unlocked; its profile key also carries HJFHPJNPDCP.
 			UnlockSocialBadge(1);
-			for (int j = 0; j < Account.Instance3.Profile.OPABIGCFPPJ.Count; j++)
+			for (int j = 0; j < Account.Instance2.Profile.OPABIGCFPPJ.Count; j++)
 			{
-				if (2 == Account.Instance3.Profile.OPABIGCFPPJ[j].AsInt)
+				if (2 == Account.Instance2.Profile.OPABIGCFPPJ[j].AsInt)
 				{
 					UnlockSocialBadge(2);
 					break;
@@ -155,7 +155,7 @@ public class BadgeUnlockTracker
 			if (badgeAnthologyIds != null)
 			{
 				int num2 = 0;
-				List<int> list = Account.Instance3.GetFullyAvailableAnthologies();
+				List<int> list = Account.Instance2.GetFullyAvailableAnthologies();
 				for (int i = 0; i < badgeAnthologyIds.Length; i++)
 				{
 					if (list.Contains(badgeAnthologyIds[i]))
@@ -181,13 +181,13 @@ public class BadgeUnlockTracker
 					}
 				}
 			}
-			if (Account.Instance3.Profile.DrawRefreshSeconds >= GameBalance.Instance2.GetSbdgValue(9))
+			if (Account.Instance2.Profile.DrawRefreshSeconds >= GameBalance.Instance.GetSbdgValue(9))
 			{
 				UnlockSocialBadge(9);
 			}
-			for (int k = 0; k < Account.Instance3.Profile.OPABIGCFPPJ.Count; k++)
+			for (int k = 0; k < Account.Instance2.Profile.OPABIGCFPPJ.Count; k++)
 			{
-				if (10 == Account.Instance3.Profile.OPABIGCFPPJ[k].AsInt)
+				if (10 == Account.Instance2.Profile.OPABIGCFPPJ[k].AsInt)
 				{
 					UnlockSocialBadge(10);
 					break;
@@ -223,7 +223,7 @@ public class BadgeUnlockTracker
 		{
 			return;
 		}
-		List<ThresholdLookup> list = Account.Instance3.Profile.HNPJJFPAFLF();
+		List<ThresholdLookup> list = Account.Instance2.Profile.HNPJJFPAFLF();
 		int num = 0;
 		for (int i = 0; i < list.Count; i++)
 		{
@@ -292,13 +292,13 @@ public class BadgeUnlockTracker
 			string text = "socialbadge" + badgeId;
 			if (badgeId == 1)
 			{
-				text += Account.Instance3.Profile.HJFHPJNPDCP;
+				text += Account.Instance2.Profile.HJFHPJNPDCP;
 			}
-			for (int i = 0; i < Account.Instance3.Profile.EDOHIGFCPJP.Count; i++)
+			for (int i = 0; i < Account.Instance2.Profile.EDOHIGFCPJP.Count; i++)
 			{
 				// A key already present in EDOHIGFCPJP means the badge is known, so FBDBMJMLJAO is
 				// not set and no message is queued.
-				if (((string)Account.Instance3.Profile.EDOHIGFCPJP[i]).Equals(text))
+				if (((string)Account.Instance2.Profile.EDOHIGFCPJP[i]).Equals(text))
 				{
 					flag = false;
 					break;
@@ -306,7 +306,7 @@ public class BadgeUnlockTracker
 			}
 			if (flag)
 			{
-				Account.Instance3.Profile.FBDBMJMLJAO = true;
+				Account.Instance2.Profile.FBDBMJMLJAO = true;
 				NotificationQueue2.Instance.EnqueueSocialBadgeMessage(ProfileMessageType.profileMessageNewBadge, badgeId, text);
 			}
 		}
@@ -319,7 +319,7 @@ public class BadgeUnlockTracker
 	public void UnlockNinthBadgeIfComplete()
 	{
 		// Unlocks badge 499 when the unlocked count equals LCLDBDFDJKI() minus one.
-		if (AssetsManager.Instance3.lobbyDataAsset.LCLDBDFDJKI() - 1 == UnlockedBadges.Count)
+		if (AssetsManager.Instance2.lobbyDataAsset.LCLDBDFDJKI() - 1 == UnlockedBadges.Count)
 		{
 			UnlockSocialBadge(499);
 		}
@@ -329,9 +329,9 @@ public class BadgeUnlockTracker
 	{
 		// Counts the EDOHIGFCPJP entries whose text lacks "locked" and sets FBDBMJMLJAO when that
 		// number differs from the unlocked count.
-		if (CountUnlockedEntries(Account.Instance3.Profile.EDOHIGFCPJP) != UnlockedBadges.Count)
+		if (CountUnlockedEntries(Account.Instance2.Profile.EDOHIGFCPJP) != UnlockedBadges.Count)
 		{
-			Account.Instance3.Profile.FBDBMJMLJAO = true;
+			Account.Instance2.Profile.FBDBMJMLJAO = true;
 		}
 	}
 
@@ -483,7 +483,7 @@ public class BadgeUnlockTracker
 			{
 				// A record is considered only if its revision does not exceed the app's revision
 				// and its flag is set.
-				if (RecordStore.Instance.HasRevisionAtMost(i, AppManager.Instance2.GetRevision()) && RecordStore.Instance.HasQfbFlag(i))
+				if (RecordStore.Instance.HasRevisionAtMost(i, AppManager.Instance.GetRevision()) && RecordStore.Instance.HasQfbFlag(i))
 				{
 					List<int> list = RecordStore.Instance.GetAvcIds(i);
 					if (CardCarousel.Instance.AllCardsOwned(list))
@@ -511,8 +511,8 @@ public class BadgeUnlockTracker
 		{
 			// The owned count is divided by the total from profile data for the same ids to give
 			// badge 3's progress.
-			int num = Account.Instance3.Profile.HCCHMOOOGCG(badgeAnthologyIds);
-			int num2 = AssetLookup.CountAchievements(AssetsManager.Instance3.profileDataAsset.PFDJCLFNJBD(), badgeAnthologyIds);
+			int num = Account.Instance2.Profile.HCCHMOOOGCG(badgeAnthologyIds);
+			int num2 = AssetLookup.CountAchievements(AssetsManager.Instance2.profileDataAsset.PFDJCLFNJBD(), badgeAnthologyIds);
 			double percent = (double)num / (double)num2 * 100.0;
 			badgeProgress[3] = (int)Mathf.Ceil((float)percent);
 			// Reaching or exceeding the total unlocks badge 3. Otherwise a rounded-up 100 is held

@@ -65,7 +65,7 @@ public partial class ChoiceExtendedManager:MonoBehaviour
         // otherwise. The "fullscreen" flag is passed through in both cases.
         if(choiceSession.ChoiceSource.category==StoryStepChoiceMeta.AssetCategory.cue || choiceSession.ChoiceSource.category==StoryStepChoiceMeta.AssetCategory.item)
         {
-            string itemId = analytics.Body.JAJMGFDPEPO(choiceSession.ChoiceSource.Assets[GetChoiceIndex(choiceIndex)].MNPFBKOBLEF);
+            string itemId = analytics.Body.JAJMGFDPEPO(choiceSession.ChoiceSource.Assets[GetChoiceIndex(choiceIndex)].Label);
             if(IsChoiceAvailable(GetChoiceIndex(choiceIndex)))
             {
                 AddStoryItem(storyItemPrefabPrem, AssetLookup.FindStoryItem(itemId), true, characterSlot, choiceSession.ChoiceSource.Flags.Contains("fullscreen"));            
@@ -79,13 +79,13 @@ public partial class ChoiceExtendedManager:MonoBehaviour
         {
             // When the asset's MNPFBKOBLEF value passes IsPlayerTarget, the player character is
             // shown centred instead of an NPC, and the NPC emotion step is skipped.
-            if(IsPlayerTarget(choiceSession.ChoiceSource.Assets[GetChoiceIndex(choiceIndex)].MNPFBKOBLEF))
+            if(IsPlayerTarget(choiceSession.ChoiceSource.Assets[GetChoiceIndex(choiceIndex)].Label))
             {
                 ShowChoiceCharacterChecked(true, characterSlot, analytics.Body.MAOMKJCPLMP(), TextAlignment.center);
             }
             else
             {
-                string npcId = analytics.Body.JAJMGFDPEPO(choiceSession.ChoiceSource.Assets[GetChoiceIndex(choiceIndex)].MNPFBKOBLEF);
+                string npcId = analytics.Body.JAJMGFDPEPO(choiceSession.ChoiceSource.Assets[GetChoiceIndex(choiceIndex)].Label);
                 try
                 {
                     // Remapping runs only when storyNpcAssets exists and the id is not found
@@ -162,10 +162,10 @@ public partial class ChoiceExtendedManager:MonoBehaviour
         // itemTitle keeps its previous text.
         if(GetChoiceIndex(choiceIndex)<choiceSession.ChoiceSource.Assets.Count)
         {
-            string title = choiceSession.ChoiceSource.Assets[GetChoiceIndex(choiceIndex)].IBONBCPPHGJ();
+            string title = choiceSession.ChoiceSource.Assets[GetChoiceIndex(choiceIndex)].GetTitle();
             try
             {
-                title = StoryVariables.ResolvePercentVariables(choiceSession.ChoiceSource.Assets[GetChoiceIndex(choiceIndex)].IBONBCPPHGJ());
+                title = StoryVariables.ResolvePercentVariables(choiceSession.ChoiceSource.Assets[GetChoiceIndex(choiceIndex)].GetTitle());
             }
             catch(Exception titleException)
             {
@@ -191,19 +191,19 @@ public partial class ChoiceExtendedManager:MonoBehaviour
             // JAJMGFDPEPO conversion the part categories use.
             if(choiceSession.ChoiceSource.category==StoryStepChoiceMeta.AssetCategory.emotion)
             {
-                playerCharacters[playerCharacters.Count-1].SetEmotion(AssetAvatarComponent.ParseFaceEmotionE(choiceSession.ChoiceSource.Assets[GetChoiceIndex(choiceIndex)].MNPFBKOBLEF), AppearAnimation.appearImmediate, CharacterEmotion.neutral);
+                playerCharacters[playerCharacters.Count-1].SetEmotion(AssetAvatarComponent.ParseFaceEmotionE(choiceSession.ChoiceSource.Assets[GetChoiceIndex(choiceIndex)].Label), AppearAnimation.appearImmediate, CharacterEmotion.neutral);
             }
 
             if(choiceSession.ChoiceSource.category==StoryStepChoiceMeta.AssetCategory.clothes)
             {
-                string clothesId = analytics.Body.JAJMGFDPEPO(choiceSession.ChoiceSource.Assets[GetChoiceIndex(choiceIndex)].MNPFBKOBLEF);
+                string clothesId = analytics.Body.JAJMGFDPEPO(choiceSession.ChoiceSource.Assets[GetChoiceIndex(choiceIndex)].Label);
                 playerCharacters[playerCharacters.Count-1].SetClothesComponent(AssetLookup.FindAvatarComponentById(AvatarPartSlot.clothes, clothesId, null));
                 playerCharacters[playerCharacters.Count-1].ForceUpdateComponentsInterVisibility();
             }
 
             if(choiceSession.ChoiceSource.category==StoryStepChoiceMeta.AssetCategory.hair)
             {
-                string hairId = analytics.Body.JAJMGFDPEPO(choiceSession.ChoiceSource.Assets[GetChoiceIndex(choiceIndex)].MNPFBKOBLEF);
+                string hairId = analytics.Body.JAJMGFDPEPO(choiceSession.ChoiceSource.Assets[GetChoiceIndex(choiceIndex)].Label);
 
                 playerCharacters[playerCharacters.Count-1].SetHairComponent(AssetLookup.FindAvatarComponentById(AvatarPartSlot.hair, hairId, null));
                 playerCharacters[playerCharacters.Count-1].ForceUpdateComponentsInterVisibility();
@@ -212,7 +212,7 @@ public partial class ChoiceExtendedManager:MonoBehaviour
 
             if(choiceSession.ChoiceSource.category==StoryStepChoiceMeta.AssetCategory.face)
             {
-                string faceId = analytics.Body.JAJMGFDPEPO(choiceSession.ChoiceSource.Assets[GetChoiceIndex(choiceIndex)].MNPFBKOBLEF);
+                string faceId = analytics.Body.JAJMGFDPEPO(choiceSession.ChoiceSource.Assets[GetChoiceIndex(choiceIndex)].Label);
                 playerCharacters[playerCharacters.Count-1].SetFaceComponent(AssetLookup.FindAvatarComponentById(AvatarPartSlot.face, faceId, null));
                 playerCharacters[playerCharacters.Count-1].ForceUpdateComponentsInterVisibility();
 
@@ -223,7 +223,7 @@ public partial class ChoiceExtendedManager:MonoBehaviour
             // is returned, a debug message is logged and the previous face stays.
             if(choiceSession.ChoiceSource.category==StoryStepChoiceMeta.AssetCategory.body)
             {
-                string bodyId = analytics.Body.JAJMGFDPEPO(choiceSession.ChoiceSource.Assets[GetChoiceIndex(choiceIndex)].MNPFBKOBLEF);
+                string bodyId = analytics.Body.JAJMGFDPEPO(choiceSession.ChoiceSource.Assets[GetChoiceIndex(choiceIndex)].Label);
                 playerCharacters[playerCharacters.Count-1].SetBodyComponent(AssetLookup.FindAvatarComponentById(AvatarPartSlot.body, bodyId, null));
                 AssetAvatarComponent firstAvailableFaceAsset = AssetLookup.FindFaceComponentByParent(AvatarPartSlot.face, bodyId, wardrobeSettings);
                 if(null!=firstAvailableFaceAsset)
@@ -237,7 +237,7 @@ public partial class ChoiceExtendedManager:MonoBehaviour
 
             if(choiceSession.ChoiceSource.category==StoryStepChoiceMeta.AssetCategory.trinket)
             {
-                string trinketId = analytics.Body.JAJMGFDPEPO(choiceSession.ChoiceSource.Assets[GetChoiceIndex(choiceIndex)].MNPFBKOBLEF);
+                string trinketId = analytics.Body.JAJMGFDPEPO(choiceSession.ChoiceSource.Assets[GetChoiceIndex(choiceIndex)].Label);
 
                 playerCharacters[playerCharacters.Count-1].SetTrinketComponent(AssetLookup.FindAvatarComponentById(AvatarPartSlot.trinket, trinketId, null));
                 playerCharacters[playerCharacters.Count-1].ForceUpdateComponentsInterVisibility();
@@ -245,7 +245,7 @@ public partial class ChoiceExtendedManager:MonoBehaviour
 
             if(choiceSession.ChoiceSource.category==StoryStepChoiceMeta.AssetCategory.overlay)
             {
-                string overlayId = analytics.Body.JAJMGFDPEPO(choiceSession.ChoiceSource.Assets[GetChoiceIndex(choiceIndex)].MNPFBKOBLEF);
+                string overlayId = analytics.Body.JAJMGFDPEPO(choiceSession.ChoiceSource.Assets[GetChoiceIndex(choiceIndex)].Label);
 
                 playerCharacters[playerCharacters.Count-1].SetOverlayComponent(AssetLookup.FindAvatarComponentById(AvatarPartSlot.overlay, overlayId, null));
                 playerCharacters[playerCharacters.Count-1].ForceUpdateComponentsInterVisibility();
@@ -288,10 +288,10 @@ public partial class ChoiceExtendedManager:MonoBehaviour
             if(!isInitial)
             {
                 environmentChanging = true;
-                EventDispatcher.Instance.Dispatch(onChoiceExtendedEnvironmentChange, choiceSession.ChoiceSource.Assets[GetChoiceIndex(choiceIndex)].MNPFBKOBLEF);
+                EventDispatcher.Instance.Dispatch(onChoiceExtendedEnvironmentChange, choiceSession.ChoiceSource.Assets[GetChoiceIndex(choiceIndex)].Label);
             }else
             {
-                EventDispatcher.Instance.Dispatch(onChoiceExtendedEnvironmentChangeOnInit, choiceSession.ChoiceSource.Assets[GetChoiceIndex(choiceIndex)].MNPFBKOBLEF);
+                EventDispatcher.Instance.Dispatch(onChoiceExtendedEnvironmentChangeOnInit, choiceSession.ChoiceSource.Assets[GetChoiceIndex(choiceIndex)].Label);
             }
         }
         // The payload is the new layer's value, plus a comma and the previous layer when one was
@@ -302,12 +302,12 @@ public partial class ChoiceExtendedManager:MonoBehaviour
             hasShownEnergyHint = true;
             if(currentLayerName!=null && currentLayerName.Length>0)
             {
-                EventDispatcher.Instance.Dispatch(onChoiceExtendedLayerChange, choiceSession.ChoiceSource.Assets[GetChoiceIndex(choiceIndex)].MNPFBKOBLEF+","+currentLayerName);
+                EventDispatcher.Instance.Dispatch(onChoiceExtendedLayerChange, choiceSession.ChoiceSource.Assets[GetChoiceIndex(choiceIndex)].Label+","+currentLayerName);
             }else
             {
-                EventDispatcher.Instance.Dispatch(onChoiceExtendedLayerChange, choiceSession.ChoiceSource.Assets[GetChoiceIndex(choiceIndex)].MNPFBKOBLEF);
+                EventDispatcher.Instance.Dispatch(onChoiceExtendedLayerChange, choiceSession.ChoiceSource.Assets[GetChoiceIndex(choiceIndex)].Label);
             }
-            currentLayerName = choiceSession.ChoiceSource.Assets[GetChoiceIndex(choiceIndex)].MNPFBKOBLEF;
+            currentLayerName = choiceSession.ChoiceSource.Assets[GetChoiceIndex(choiceIndex)].Label;
         }
         // An ambient event goes out only when the source has a track for this option; otherwise
         // this call does not touch the ambience.

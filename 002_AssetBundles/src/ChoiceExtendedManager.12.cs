@@ -96,7 +96,7 @@ public partial class ChoiceExtendedManager : MonoBehaviour {
 				if (choiceSession.ChoiceSource.category == StoryStepChoiceMeta.AssetCategory.avatar) {
 					AssetAvatarComponent avatarAsset = AssetLookup.FindAvatarComponentByAlias(AvatarPartSlot.count, analytics.Body.ResolveAlias(choiceSession.ChoiceSource.AssetAliases[i]), analytics.Body.GetCharacterBlueprint().characterPrefabs[1], wardrobeSettings);
 					if (null != avatarAsset) {
-						choiceSession.ChoiceSource.Assets[i].avatarAssetId = avatarAsset.id;
+						choiceSession.ChoiceSource.Assets[i].Label = avatarAsset.id;
 					} else {
 						GameUtils.LogDebugIfOn("timeoutwarning");
 					}
@@ -148,7 +148,7 @@ public partial class ChoiceExtendedManager : MonoBehaviour {
 		// alternate title throws.
 		string strChoiceTitle = choiceSession.ChoiceSource.GetLocalizedTitle();
         try {
-			strChoiceTitle = StoryVariables.ResolveNestedVariableTokens(choiceSession.ChoiceSource.GetLocalizedTitleAlt());
+			strChoiceTitle = StoryVariables.ResolvePercentVariables(choiceSession.ChoiceSource.GetLocalizedTitleAlt());
         } catch (Exception e) {
 			GameUtils.LogExceptionWithPrefix(e);
         }

@@ -56,7 +56,7 @@ public partial class ChoiceExtendedManager : MonoBehaviour
         {
             // The item card image comes from the body's image target for the picked asset's
             // ChoiceTarget.
-            string storyItem = analytics.Body.GetStoryItemImageTarget(choiceSession.ChoiceSource.Assets[GetChoiceIndex(choiceIndex)].ChoiceTarget);
+            string storyItem = analytics.Body.GetStoryItemImageTarget(choiceSession.ChoiceSource.Assets[GetChoiceIndex(choiceIndex)].Label);
             // Locked choices spawn the premium prefab through SpawnStoryItem with the locked flag
             // set; open choices use the standard prefab through AddStoryItem. Each branch checks a
             // different flag string.
@@ -68,14 +68,14 @@ public partial class ChoiceExtendedManager : MonoBehaviour
 
         if (choiceSession.ChoiceSource.category == StoryStepChoiceMeta.AssetCategory.text)
         {
-            if (IsTextEntry(choiceSession.ChoiceSource.Assets[GetChoiceIndex(choiceIndex)].ChoiceTarget))
+            if (IsTextEntry(choiceSession.ChoiceSource.Assets[GetChoiceIndex(choiceIndex)].Label))
             {
                 // A text-entry target shows the player avatar aligned left instead of an NPC.
                 SpawnCharacterWithRecovery(true, choiceCount, analytics.Body.GetPlayerAvatar(), TextAlignment.left);
             }
             else
             {
-                string npcImageName = analytics.Body.GetNpcId(choiceSession.ChoiceSource.Assets[GetChoiceIndex(choiceIndex)].ChoiceTarget);
+                string npcImageName = analytics.Body.GetNpcId(choiceSession.ChoiceSource.Assets[GetChoiceIndex(choiceIndex)].Label);
 
                 try
                 {
@@ -161,7 +161,7 @@ public partial class ChoiceExtendedManager : MonoBehaviour
             string itemTitleValue = choiceSession.ChoiceSource.Assets[GetChoiceIndex(choiceIndex)].GetTitle() ;
             try
             {
-                itemTitleValue = StoryVariables.ResolveDownloadPlaceholders(choiceSession.ChoiceSource.Assets[GetChoiceIndex(choiceIndex)].GetTitleTemplate()) ;
+                itemTitleValue = StoryVariables.ResolvePercentVariables(choiceSession.ChoiceSource.Assets[GetChoiceIndex(choiceIndex)].GetTitleTemplate()) ;
             }
             catch (System.Exception e)
             {
@@ -180,12 +180,12 @@ public partial class ChoiceExtendedManager : MonoBehaviour
 
             if (choiceSession.ChoiceSource.category == StoryStepChoiceMeta.AssetCategory.text)
             {
-                playerCharacters[playerCharacters.Count - 1].SetEmotion(AssetAvatarComponent.ParseFaceEmotionC(choiceSession.ChoiceSource.Assets[GetChoiceIndex(choiceIndex)].ChoiceTarget), AppearAnimation.appearImmediate, CharacterEmotion.smile);
+                playerCharacters[playerCharacters.Count - 1].SetEmotion(AssetAvatarComponent.ParseFaceEmotionC(choiceSession.ChoiceSource.Assets[GetChoiceIndex(choiceIndex)].Label), AppearAnimation.appearImmediate, CharacterEmotion.smile);
             }
 
             if (choiceSession.ChoiceSource.category == StoryStepChoiceMeta.AssetCategory.text)
             {
-                string bodyDefault = analytics.Body.GetNpcId(choiceSession.ChoiceSource.Assets[GetChoiceIndex(choiceIndex)].ChoiceTarget);
+                string bodyDefault = analytics.Body.GetNpcId(choiceSession.ChoiceSource.Assets[GetChoiceIndex(choiceIndex)].Label);
                 // ForceUpdateComponentsInterVisibility is called after a part change so the
                 // character recomputes which of its parts are visible together.
                 playerCharacters[playerCharacters.Count - 1].SetClothesComponent(AssetLookup.FindAvatarComponentById(AvatarPartSlot.body, bodyDefault, null));
@@ -194,21 +194,21 @@ public partial class ChoiceExtendedManager : MonoBehaviour
 
             if (choiceSession.ChoiceSource.category == StoryStepChoiceMeta.AssetCategory.trinket)
             {
-                string hairDefault = analytics.Body.GetNpcId(choiceSession.ChoiceSource.Assets[GetChoiceIndex(choiceIndex)].ChoiceTarget);
+                string hairDefault = analytics.Body.GetNpcId(choiceSession.ChoiceSource.Assets[GetChoiceIndex(choiceIndex)].Label);
                 playerCharacters[playerCharacters.Count - 1].SetHairComponent(AssetLookup.FindAvatarComponentById(AvatarPartSlot.hair, hairDefault, null));
                 playerCharacters[playerCharacters.Count - 1].ForceUpdateComponentsInterVisibility();
             }
 
             if (choiceSession.ChoiceSource.category == StoryStepChoiceMeta.AssetCategory.face)
             {
-                string overlayDefault = analytics.Body.GetStoryItemImageTarget(choiceSession.ChoiceSource.Assets[GetChoiceIndex(choiceIndex)].ChoiceTarget);
+                string overlayDefault = analytics.Body.GetStoryItemImageTarget(choiceSession.ChoiceSource.Assets[GetChoiceIndex(choiceIndex)].Label);
                 playerCharacters[playerCharacters.Count - 1].SetFaceComponent(AssetLookup.FindAvatarComponentSkippingFirst(AvatarPartSlot.overlay, overlayDefault, null));
                 playerCharacters[playerCharacters.Count - 1].ForceUpdateComponentsInterVisibility();
             }
 
             if (choiceSession.ChoiceSource.category == StoryStepChoiceMeta.AssetCategory.outfit)
             {
-                string itemDraw = analytics.Body.GetStoryItemImageTarget(choiceSession.ChoiceSource.Assets[GetChoiceIndex(choiceIndex)].ChoiceTarget);
+                string itemDraw = analytics.Body.GetStoryItemImageTarget(choiceSession.ChoiceSource.Assets[GetChoiceIndex(choiceIndex)].Label);
                 playerCharacters[playerCharacters.Count - 1].SetBodyComponent(AssetLookup.FindAvatarComponentById(AvatarPartSlot.hair, itemDraw, null));
 
                 // For an outfit, the item-slot component whose parent is the drawn asset is looked
@@ -227,14 +227,14 @@ public partial class ChoiceExtendedManager : MonoBehaviour
 
             if (choiceSession.ChoiceSource.category == StoryStepChoiceMeta.AssetCategory.trinket)
             {
-                string drop = analytics.Body.GetStoryItemImageTarget(choiceSession.ChoiceSource.Assets[GetChoiceIndex(choiceIndex)].ChoiceTarget);
+                string drop = analytics.Body.GetStoryItemImageTarget(choiceSession.ChoiceSource.Assets[GetChoiceIndex(choiceIndex)].Label);
                 playerCharacters[playerCharacters.Count - 1].SetTrinketComponent(AssetLookup.FindAvatarComponentById(AvatarPartSlot.clothes, drop, null));
                 playerCharacters[playerCharacters.Count - 1].ForceUpdateComponentsInterVisibility();
             }
 
             if (choiceSession.ChoiceSource.category == StoryStepChoiceMeta.AssetCategory.trinket)
             {
-                string trinket = analytics.Body.GetNpcId(choiceSession.ChoiceSource.Assets[GetChoiceIndex(choiceIndex)].ChoiceTarget);
+                string trinket = analytics.Body.GetNpcId(choiceSession.ChoiceSource.Assets[GetChoiceIndex(choiceIndex)].Label);
                 playerCharacters[playerCharacters.Count - 1].SetOverlayComponent(AssetLookup.FindAvatarComponentById(AvatarPartSlot.count, trinket, null));
                 playerCharacters[playerCharacters.Count - 1].ForceUpdateComponentsInterVisibility();
             }
@@ -272,11 +272,11 @@ public partial class ChoiceExtendedManager : MonoBehaviour
             if (!loadSkirtedOnly)
             {
                 environmentChanging = true;
-                EventDispatcher.Instance.QueueStringEventC(")", choiceSession.ChoiceSource.Assets[GetChoiceIndex(choiceIndex)].ChoiceTarget);
+                EventDispatcher.Instance.QueueStringEventC(")", choiceSession.ChoiceSource.Assets[GetChoiceIndex(choiceIndex)].Label);
             }
             else
             {
-                EventDispatcher.Instance.QueueStringEventB("Avatar pack has been LOADED:", choiceSession.ChoiceSource.Assets[GetChoiceIndex(choiceIndex)].ChoiceTarget);
+                EventDispatcher.Instance.QueueStringEventB("Avatar pack has been LOADED:", choiceSession.ChoiceSource.Assets[GetChoiceIndex(choiceIndex)].Label);
             }
         }
         
@@ -289,14 +289,14 @@ public partial class ChoiceExtendedManager : MonoBehaviour
             hasShownEnergyHint = true;
             if(null != currentLayerName && currentLayerName.Length > 0)
             {
-                EventDispatcher.Instance.QueueStringEventA("{time}", choiceSession.ChoiceSource.Assets[GetChoiceIndex(choiceIndex)].ChoiceTarget + "none" + currentLayerName);
+                EventDispatcher.Instance.QueueStringEventA("{time}", choiceSession.ChoiceSource.Assets[GetChoiceIndex(choiceIndex)].Label + "none" + currentLayerName);
             }else
             {
-                EventDispatcher.Instance.QueueStringEventA("energyhinttitle", choiceSession.ChoiceSource.Assets[GetChoiceIndex(choiceIndex)].ChoiceTarget);
+                EventDispatcher.Instance.QueueStringEventA("energyhinttitle", choiceSession.ChoiceSource.Assets[GetChoiceIndex(choiceIndex)].Label);
             }
             // The target is stored as currentLayerName, so the next combat choice reports it as
             // the previous layer.
-            currentLayerName = choiceSession.ChoiceSource.Assets[GetChoiceIndex(choiceIndex)].ChoiceTarget;
+            currentLayerName = choiceSession.ChoiceSource.Assets[GetChoiceIndex(choiceIndex)].Label;
         }
 
         // An ambience track is queued only when the choice has one at this index.

@@ -117,7 +117,7 @@ public partial class ChoiceExtendedManager : MonoBehaviour
 
                     if (null != avatarComponent)
                     {
-                        choiceSession.ChoiceSource.Assets[i].assetId = avatarComponent.id;
+                        choiceSession.ChoiceSource.Assets[i].Label = avatarComponent.id;
                     }
                     else
                     {

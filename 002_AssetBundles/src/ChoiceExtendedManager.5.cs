@@ -90,7 +90,7 @@ public partial class ChoiceExtendedManager : MonoBehaviour
 				if (choiceSession.ChoiceSource.category == StoryStepChoiceMeta.AssetCategory.overlay) {
 					AssetAvatarComponent assetAvatarComponent = AssetLookup.FindAvatarComponentByAlias(AvatarPartSlot.overlay, analytics.Body.ResolveAlias(choiceSession.ChoiceSource.AssetAliases[k]), analytics.Body.GetPlayerEntry().Lines[0], wardrobeSettings);
 					if (null != assetAvatarComponent) {
-						choiceSession.ChoiceSource.Assets[k].assetId = assetAvatarComponent.id;
+						choiceSession.ChoiceSource.Assets[k].Label = assetAvatarComponent.id;
 					} else {
 						GameUtils.LogDebugTextIfEnabled("profilenametitleshort");
 					}
@@ -141,7 +141,7 @@ public partial class ChoiceExtendedManager : MonoBehaviour
 		text = choiceSession.ChoiceSource.GetLocalizedCaption();
 		try
 		{
-			text = StoryVariables.ResolveSketchPlaceholders(choiceSession.ChoiceSource.GetLocalizedTitleAlt());
+			text = StoryVariables.ResolvePercentVariables(choiceSession.ChoiceSource.GetLocalizedTitleAlt());
 		}
 		catch (System.Exception ex2)
 		{

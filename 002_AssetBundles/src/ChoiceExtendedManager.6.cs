@@ -232,7 +232,7 @@ public partial class ChoiceExtendedManager : MonoBehaviour
 					AssetAvatarComponent assetAvatarComponent = AssetLookup.FindTrinketComponent(AvatarPartSlot.count, analytics.Body.ResolveAlias(choiceSession.ChoiceSource.AssetAliases[k]), analytics.Body.GetOutfit().partIds[1], wardrobeSettings);
 					if ((UnityEngine.Object)null != (UnityEngine.Object)assetAvatarComponent)
 					{
-						choiceSession.ChoiceSource.Assets[k].assetId = assetAvatarComponent.id;
+						choiceSession.ChoiceSource.Assets[k].Label = assetAvatarComponent.id;
 					}
 					else
 					{
@@ -297,7 +297,7 @@ public partial class ChoiceExtendedManager : MonoBehaviour
 		string mLocalizedText = choiceSession.ChoiceSource.GetLocalizedHeading();
 		try
 		{
-			mLocalizedText = StoryVariables.ResolveSketchPlaceholders(choiceSession.ChoiceSource.GetLocalizedHeading());
+			mLocalizedText = StoryVariables.ResolvePercentVariables(choiceSession.ChoiceSource.GetLocalizedHeading());
 		}
 		catch (Exception e2)
 		{

@@ -133,7 +133,7 @@ public partial class ChoiceExtendedManager : MonoBehaviour
 
 					if (null != avatarComponent)
 					{
-						choiceSession.ChoiceSource.Assets[i].MNPFBKOBLEF = avatarComponent.id;
+						choiceSession.ChoiceSource.Assets[i].Label = avatarComponent.id;
 					}
 					else
 					{
@@ -208,7 +208,7 @@ public partial class ChoiceExtendedManager : MonoBehaviour
 
 		try
 		{
-			caption = StoryVariables.ResolveNestedVariableTokens(choiceSession.ChoiceSource.GetLocalizedCaption());
+			caption = StoryVariables.ResolvePercentVariables(choiceSession.ChoiceSource.GetLocalizedCaption());
 		}
 		catch (Exception captionException)
 		{

@@ -288,7 +288,7 @@ public partial class ChoiceExtendedOneToManyManager : MonoBehaviour
         title = ChoiceData.Meta.GetLocalizedTitleSixth();
         try
         {
-            title = StoryVariables.ResolveColumnPlaceholders(ChoiceData.Meta.GetLocalizedTitleSeventh());
+            title = StoryVariables.ResolvePercentVariables(ChoiceData.Meta.GetLocalizedTitleSeventh());
         }
         catch (Exception exception)
         {

@@ -80,7 +80,7 @@ public partial class ChoiceExtendedOneToManyManager : MonoBehaviour
 		title = ChoiceData.Meta.GetLocalizedTitleNineteenth();
 		try
 		{
-			title = StoryVariables.ResolveQuotedPlaceholders(ChoiceData.Meta.GetLocalizedTitleEleventh());
+			title = StoryVariables.ResolvePercentVariables(ChoiceData.Meta.GetLocalizedTitleEleventh());
 		}
 		catch (Exception e)
 		{

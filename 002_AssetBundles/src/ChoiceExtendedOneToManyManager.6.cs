@@ -125,7 +125,7 @@ public partial class ChoiceExtendedOneToManyManager : UnityEngine.MonoBehaviour
         {
             // Any nested variable tokens in the title are resolved here. If this throws, the
             // exception is logged and the fallback caption from above stays.
-            dialogueCaption = StoryVariables.ResolveNestedVariableTokens(ChoiceData.Meta.GetLocalizedTitleEighteenth());
+            dialogueCaption = StoryVariables.ResolvePercentVariables(ChoiceData.Meta.GetLocalizedTitleEighteenth());
         }
         catch (global::System.Exception testCaptionSaveData)
         {

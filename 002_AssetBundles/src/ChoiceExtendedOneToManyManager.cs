@@ -179,7 +179,7 @@ public partial class ChoiceExtendedOneToManyManager : MonoBehaviour {
         // throws, the thirteenth title is what gets shown.
         title2 = ChoiceData.Meta.GetLocalizedTitleThirteenth();
         try {
-            title2 = StoryVariables.ResolveLocalizedTokens(ChoiceData.Meta.GetLocalizedTitleFourth());
+            title2 = StoryVariables.ResolvePercentVariables(ChoiceData.Meta.GetLocalizedTitleFourth());
         } catch (Exception ex4) {
             GameUtils.LogException3(ex4);
         }

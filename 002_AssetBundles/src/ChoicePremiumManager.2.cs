@@ -660,7 +660,7 @@ public partial class ChoicePremiumManager : MonoBehaviour
 		choiceIndex = index;
  
 		string choiceTextStr = rowReader.ReadSelectedLanguageRow();
-		choiceTextStr = StoryVariables.ResolveStorySavePlaceholders( choiceTextStr );
+		choiceTextStr = StoryVariables.ResolvePercentVariables( choiceTextStr );
 		choiceText.SetText( choiceTextStr, false );
 
 		// Only more than one extra row changes the button's RectTransform; 0 or 1 leaves it as is.

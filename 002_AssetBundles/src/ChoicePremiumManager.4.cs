@@ -398,7 +398,7 @@ public partial class ChoicePremiumManager : MonoBehaviour
         choiceIndex = choiceID;
         string text = cardItem.ReadSelectedLanguageRow();
 
-        text = StoryVariables.ResolveSketchPlaceholders(text);
+        text = StoryVariables.ResolvePercentVariables(text);
 
         choiceText.SetText(text, true);
 

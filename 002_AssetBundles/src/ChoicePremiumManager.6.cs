@@ -337,7 +337,7 @@ public partial class ChoicePremiumManager : MonoBehaviour
 
         // The row text has its placeholders resolved before it is shown.
         string tmpChoice = c_Purchasing.ReadSelectedLanguageRow();
-        tmpChoice = StoryVariables.ResolveDownloadPlaceholders(tmpChoice);
+        tmpChoice = StoryVariables.ResolvePercentVariables(tmpChoice);
         choiceText.SetText(tmpChoice, false);
 
         if(c_OldPrice > 0)

@@ -36,12 +36,12 @@ public class ContentAnthologyAchievementGridItem : MonoBehaviour {
 		spriteName = sprite.name;
 		if (!profile.IsChecksumMatch(spriteName)) {
 			// Any other theme value leaves the previous sprite in place.
-			switch (Account.Instance3.GetBrightness()) {
+			switch (Account.Instance2.GetBrightness()) {
 				case ThemeVariant.bright:
-					imageThumb.sprite = AssetsManager.Instance3.lobbyDataAsset.achievementLockedSprites[0];
+					imageThumb.sprite = AssetsManager.Instance2.lobbyDataAsset.achievementLockedSprites[0];
 					break;
 				case ThemeVariant.dark:
-					imageThumb.sprite = AssetsManager.Instance3.lobbyDataAsset.achievementLockedSprites[1];
+					imageThumb.sprite = AssetsManager.Instance2.lobbyDataAsset.achievementLockedSprites[1];
 					break;
 			}
 		} else {

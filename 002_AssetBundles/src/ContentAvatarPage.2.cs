@@ -41,7 +41,7 @@ public partial class ContentAvatarPage : MonoBehaviour
         List<int> allAvatars = GetLiveAvatarIdsWithOwnedFilter();
         // This is the account's own list, not a copy. It is only read through Contains below,
         // unless it is replaced by the widened copy.
-        List<int> availableAvatars = Account.Instance3.CompletedChapterIds;
+        List<int> availableAvatars = Account.Instance2.CompletedChapterIds;
 
         PassProductInfo dataRowEvent = EntryRegistry.FindLatestEntryByKey(PassCategory.eventPass, false);
 
@@ -59,7 +59,7 @@ public partial class ContentAvatarPage : MonoBehaviour
         // The single | evaluates IsIndexValid even when okay is already true. When the whole
         // condition holds, the available list becomes a copy of allAvatars, so every candidate
         // passes the Contains test. A null Profile keeps the completed chapter ids.
-        if (Account.Instance3.Profile != null && (Account.Instance3.Profile.IsIndexValid() | okay))
+        if (Account.Instance2.Profile != null && (Account.Instance2.Profile.IsIndexValid() | okay))
         {
             availableAvatars = new List<int>(allAvatars);
         }
@@ -81,7 +81,7 @@ public partial class ContentAvatarPage : MonoBehaviour
                 {
                     // Second filter: the id also needs a live profile theme or avatar-frame info
                     // data. Ids with neither are skipped without a tile.
-                    if (AssetLookup.HasLiveProfileTheme(avatarId) || AssetsManager.Instance3.profileDataAsset.GetInfoDataForAvatarFrame(avatarId) != null)
+                    if (AssetLookup.HasLiveProfileTheme(avatarId) || AssetsManager.Instance2.profileDataAsset.GetInfoDataForAvatarFrame(avatarId) != null)
                     {
                         GameObject newGridItem = Instantiate(gridItem, contentGridAvatarFramesTransform);
                         allGridItems.Add(newGridItem.transform);
@@ -117,7 +117,7 @@ public partial class ContentAvatarPage : MonoBehaviour
             ThemedFrameAnimator.CreateAndRegisterReplacing(avatarImageThumb, 0);
         }
 
-        foreach (var sprite in AssetsManager.Instance3.profileDataAsset.GetAllSprites())
+        foreach (var sprite in AssetsManager.Instance2.profileDataAsset.GetAllSprites())
         {
             GameObject newGridItem = Instantiate(gridItem, contentGridAvatarTransform);
             allGridItems.Add(newGridItem.transform);
@@ -155,7 +155,7 @@ public partial class ContentAvatarPage : MonoBehaviour
         liveAvatarTitle.SetActive(true);
 
         List<int> allCharacters = CollectLiveAvatarIdsSkipFirst();
-        List<int> availableCharacters = Account.Instance3.CompletedChapterIds;
+        List<int> availableCharacters = Account.Instance2.CompletedChapterIds;
 
         PassProductInfo dataRowEvent = EntryRegistry.FindActiveEntryByKey(PassCategory.eventPass, true);
         // okay starts false, and a type-1 pass assigns false again, so widening here depends on
@@ -169,7 +169,7 @@ public partial class ContentAvatarPage : MonoBehaviour
             }
         }
 
-        if (Account.Instance3.Profile != null && (Account.Instance3.Profile.IsSelectionValid() | okay))
+        if (Account.Instance2.Profile != null && (Account.Instance2.Profile.IsSelectionValid() | okay))
         {
             availableCharacters = new List<int>(allCharacters);
         }
@@ -186,7 +186,7 @@ public partial class ContentAvatarPage : MonoBehaviour
                 int avatarId = allCharacters[i];
                 if (availableCharacters.Contains(avatarId))
                 {
-                    if (AssetLookup.HasLiveProfileTheme(avatarId) || AssetsManager.Instance3.profileDataAsset.GetInfoDataForAvatarFrame(avatarId) != null)
+                    if (AssetLookup.HasLiveProfileTheme(avatarId) || AssetsManager.Instance2.profileDataAsset.GetInfoDataForAvatarFrame(avatarId) != null)
                     {
                         GameObject newGridItem = Instantiate(gridItem, contentGridAvatarFramesTransform);
                         allGridItems.Add(newGridItem.transform);
@@ -215,7 +215,7 @@ public partial class ContentAvatarPage : MonoBehaviour
             ThemedFrameAnimator.CreateAndRegister(avatarImageThumb, 0);
         }
 
-        foreach (var sprite in AssetsManager.Instance3.profileDataAsset.GetAllSprites())
+        foreach (var sprite in AssetsManager.Instance2.profileDataAsset.GetAllSprites())
         {
             GameObject newGridItem = Instantiate(gridItem, contentGridAvatarTransform);
             allGridItems.Add(newGridItem.transform);
@@ -311,7 +311,7 @@ public partial class ContentAvatarPage : MonoBehaviour
         liveAvatarTitle.SetActive(true);
 
         List<int> allAvatars = CollectEventCharacterIds();
-        List<int> availableAvatars = Account.Instance3.CompletedChapterIds;
+        List<int> availableAvatars = Account.Instance2.CompletedChapterIds;
 
         PassProductInfo dataRowEvent = EntryRegistry.FindEntryByKeyAlt(PassCategory.gamePass, false);
         // okay starts true, and a type-0 pass assigns true again, so the pass lookup does not
@@ -325,7 +325,7 @@ public partial class ContentAvatarPage : MonoBehaviour
             }
         }
 
-        if (Account.Instance3.Profile != null && (Account.Instance3.Profile.IsSelectionValid() | okay))
+        if (Account.Instance2.Profile != null && (Account.Instance2.Profile.IsSelectionValid() | okay))
         {
             availableAvatars = new List<int>(allAvatars);
         }
@@ -344,7 +344,7 @@ public partial class ContentAvatarPage : MonoBehaviour
                 {
                     // Eligibility here checks GetInfoDataForCharacterFrame rather than
                     // avatar-frame data.
-                    if (AssetLookup.HasLiveProfileTheme(avatarId) || AssetsManager.Instance3.profileDataAsset.GetInfoDataForCharacterFrame(avatarId) != null)
+                    if (AssetLookup.HasLiveProfileTheme(avatarId) || AssetsManager.Instance2.profileDataAsset.GetInfoDataForCharacterFrame(avatarId) != null)
                     {
                         GameObject newGridItem = Instantiate(gridItem, contentGridAvatarFramesTransform);
                         allGridItems.Add(newGridItem.transform);
@@ -373,7 +373,7 @@ public partial class ContentAvatarPage : MonoBehaviour
         }
 
         // Plain tiles come from the character sprite set, not the avatar sprites.
-        foreach (var sprite in AssetsManager.Instance3.profileDataAsset.GetAllCharacterSprites())
+        foreach (var sprite in AssetsManager.Instance2.profileDataAsset.GetAllCharacterSprites())
         {
             GameObject newGridItem = Instantiate(gridItem, contentGridAvatarTransform);
             allGridItems.Add(newGridItem.transform);
@@ -409,7 +409,7 @@ public partial class ContentAvatarPage : MonoBehaviour
         liveAvatarTitle.SetActive(true);
 
         List<int> allAvatars = BuildLiveThemeIds();
-        List<int> availableAvatars = Account.Instance3.CompletedChapterIds;
+        List<int> availableAvatars = Account.Instance2.CompletedChapterIds;
 
         PassProductInfo dataRowEvent = EntryRegistry.FindEntryByKeyOrAlt(PassCategory.gamePass, true);
         // okay is true unless a type-0 pass is found. In that case, a pass of type 0 with
@@ -423,7 +423,7 @@ public partial class ContentAvatarPage : MonoBehaviour
             }
         }
 
-        if (Account.Instance3.Profile != null && (Account.Instance3.Profile.IsSelectionValid() | okay))
+        if (Account.Instance2.Profile != null && (Account.Instance2.Profile.IsSelectionValid() | okay))
         {
             availableAvatars = new List<int>(allAvatars);
         }
@@ -438,7 +438,7 @@ public partial class ContentAvatarPage : MonoBehaviour
                 if (availableAvatars.Contains(avatarId))
                 {
                     // Eligibility here checks GetInfoDataForLiveFrame.
-                    if (AssetLookup.HasLiveProfileTheme(avatarId) || AssetsManager.Instance3.profileDataAsset.GetInfoDataForLiveFrame(avatarId) != null)
+                    if (AssetLookup.HasLiveProfileTheme(avatarId) || AssetsManager.Instance2.profileDataAsset.GetInfoDataForLiveFrame(avatarId) != null)
                     {
                         GameObject newGridItem = Instantiate(gridItem, contentGridAvatarFramesTransform);
                         allGridItems.Add(newGridItem.transform);
@@ -467,7 +467,7 @@ public partial class ContentAvatarPage : MonoBehaviour
             ThemedFrameAnimator.CreateAndRegisterPlaying(avatarImageThumb, 1);
         }
 
-        foreach (var sprite in AssetsManager.Instance3.profileDataAsset.GetAllCharacterSprites())
+        foreach (var sprite in AssetsManager.Instance2.profileDataAsset.GetAllCharacterSprites())
         {
             GameObject newGridItem = Instantiate(gridItem, contentGridAvatarTransform);
             allGridItems.Add(newGridItem.transform);
@@ -519,7 +519,7 @@ public partial class ContentAvatarPage : MonoBehaviour
         liveAvatarTitle.SetActive(true);
 
         List<int> allCharacters = CollectCharacterIds();
-        List<int> availableCharacters = Account.Instance3.CompletedChapterIds;
+        List<int> availableCharacters = Account.Instance2.CompletedChapterIds;
 
         PassProductInfo dataRowEvent = EntryRegistry.FindEntryByKeyAndFlag(PassCategory.gamePass, false);
         // okay is true unless a type-1 pass is found. A type-1 pass leaves the widening to
@@ -533,7 +533,7 @@ public partial class ContentAvatarPage : MonoBehaviour
             }
         }
 
-        if (Account.Instance3.Profile != null && (Account.Instance3.Profile.IsIndexValid() | okay))
+        if (Account.Instance2.Profile != null && (Account.Instance2.Profile.IsIndexValid() | okay))
         {
             availableCharacters = new List<int>(allCharacters);
         }
@@ -550,7 +550,7 @@ public partial class ContentAvatarPage : MonoBehaviour
                 if (availableCharacters.Contains(avatarId))
                 {
                     // Eligibility here checks GetInfoDataForAvatarFrameAlt.
-                    if (AssetLookup.HasLiveProfileTheme(avatarId) || AssetsManager.Instance3.profileDataAsset.GetInfoDataForAvatarFrameAlt(avatarId) != null)
+                    if (AssetLookup.HasLiveProfileTheme(avatarId) || AssetsManager.Instance2.profileDataAsset.GetInfoDataForAvatarFrameAlt(avatarId) != null)
                     {
                         GameObject newGridItem = Instantiate(gridItem, contentGridAvatarFramesTransform);
                         allGridItems.Add(newGridItem.transform);
@@ -579,7 +579,7 @@ public partial class ContentAvatarPage : MonoBehaviour
             ThemedFrameAnimator.CreateAndRegisterPaused(avatarImageThumb, 0);
         }
 
-        foreach (var sprite in AssetsManager.Instance3.profileDataAsset.GetAllSprites())
+        foreach (var sprite in AssetsManager.Instance2.profileDataAsset.GetAllSprites())
         {
             GameObject newGridItem = Instantiate(gridItem, contentGridAvatarTransform);
             allGridItems.Add(newGridItem.transform);
@@ -616,7 +616,7 @@ public partial class ContentAvatarPage : MonoBehaviour
         liveAvatarTitle.SetActive(true);
 
         List<int> allAvatars = GetUnlockedAvatarIdsAlt();
-        List<int> availableAvatars = Account.Instance3.CompletedChapterIds;
+        List<int> availableAvatars = Account.Instance2.CompletedChapterIds;
 
         PassProductInfo dataRowEvent = EntryRegistry.FindActiveEntryByKey(PassCategory.gamePass, true);
         // okay is true unless a type-0 pass is found, in which case IsIndexValid alone decides
@@ -630,7 +630,7 @@ public partial class ContentAvatarPage : MonoBehaviour
             }
         }
 
-        if (Account.Instance3.Profile != null && (Account.Instance3.Profile.IsIndexValid() | okay))
+        if (Account.Instance2.Profile != null && (Account.Instance2.Profile.IsIndexValid() | okay))
         {
             availableAvatars = new List<int>(allAvatars);
         }
@@ -647,7 +647,7 @@ public partial class ContentAvatarPage : MonoBehaviour
                 if (availableAvatars.Contains(avatarId))
                 {
                     // Eligibility here checks GetInfoDataForCharacterFrameAlt.
-                    if (AssetLookup.HasLiveProfileTheme(avatarId) || AssetsManager.Instance3.profileDataAsset.GetInfoDataForCharacterFrameAlt(avatarId) != null)
+                    if (AssetLookup.HasLiveProfileTheme(avatarId) || AssetsManager.Instance2.profileDataAsset.GetInfoDataForCharacterFrameAlt(avatarId) != null)
                     {
                         GameObject newGridItem = Instantiate(gridItem, contentGridAvatarFramesTransform);
                         allGridItems.Add(newGridItem.transform);
@@ -676,7 +676,7 @@ public partial class ContentAvatarPage : MonoBehaviour
         }
 
         // Plain tiles come from the alternate sprite set, GetAllSpritesAlt.
-        foreach (var sprite in AssetsManager.Instance3.profileDataAsset.GetAllSpritesAlt())
+        foreach (var sprite in AssetsManager.Instance2.profileDataAsset.GetAllSpritesAlt())
         {
             GameObject newGridItem = Instantiate(gridItem, contentGridAvatarTransform);
             allGridItems.Add(newGridItem.transform);

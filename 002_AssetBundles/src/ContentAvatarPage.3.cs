@@ -50,7 +50,7 @@ public partial class ContentAvatarPage : MonoBehaviour
         defaultAvatarTitle.SetActive(false);
         liveAvatarTitle.SetActive(false);
         List<int> list = GetUnlockedAvatarIds();
-        List<int> list2 = Account.Instance3.CompletedChapterIds;
+        List<int> list2 = Account.Instance2.CompletedChapterIds;
         // flag starts true and becomes false only when an event pass exists with PassType 0.
         PassProductInfo passInfo = EntryRegistry.FindEntryByKeyAlt(PassCategory.eventPass, false);
         bool flag = true;
@@ -61,7 +61,7 @@ public partial class ContentAvatarPage : MonoBehaviour
         // The non-short-circuit | calls IsIndexValid whenever Profile is non-null. When the test
         // holds, list2 becomes a copy of the unlocked ids, so every unlocked id passes the
         // Contains check below.
-        if (Account.Instance3.Profile != null && (Account.Instance3.Profile.IsIndexValid() | flag))
+        if (Account.Instance2.Profile != null && (Account.Instance2.Profile.IsIndexValid() | flag))
         {
             list2 = new List<int>(list);
         }
@@ -76,7 +76,7 @@ public partial class ContentAvatarPage : MonoBehaviour
                 {
                     // An id with neither a live profile theme nor a character theme asset gets no
                     // tile, even when unlocked and completed.
-                    if (AssetLookup.HasLiveProfileTheme(num) || !(null == AssetsManager.Instance3.profileDataAsset.GetCharacterTheme(num)))
+                    if (AssetLookup.HasLiveProfileTheme(num) || !(null == AssetsManager.Instance2.profileDataAsset.GetCharacterTheme(num)))
                     {
                         GameObject gameObject = Instantiate(gridItem, contentGridAvatarFramesTransform);
                         allGridItems.Add(gameObject.transform);
@@ -102,7 +102,7 @@ public partial class ContentAvatarPage : MonoBehaviour
         }
         // The sprite grid is filled on every call, whichever live branch ran. These tiles also
         // join allGridItems.
-        foreach (Sprite sprite in AssetsManager.Instance3.profileDataAsset.GetCharacterSprites())
+        foreach (Sprite sprite in AssetsManager.Instance2.profileDataAsset.GetCharacterSprites())
         {
             GameObject gameObject = Instantiate(gridItem, contentGridAvatarTransform);
             allGridItems.Add(gameObject.transform);
@@ -129,7 +129,7 @@ public partial class ContentAvatarPage : MonoBehaviour
         defaultAvatarTitle.SetActive(true);
         liveAvatarTitle.SetActive(true);
         List<int> list = BuildCharacterThemeIds();
-        List<int> list2 = Account.Instance3.CompletedChapterIds;
+        List<int> list2 = Account.Instance2.CompletedChapterIds;
         PassProductInfo passInfo = EntryRegistry.FindLatestEntryByKey(PassCategory.gamePass, true);
         // flag is false on every path, so list2 is replaced only when the profile is non-null and
         // IsIndexValid returns true.
@@ -138,7 +138,7 @@ public partial class ContentAvatarPage : MonoBehaviour
         {
             flag = false;
         }
-        if (Account.Instance3.Profile != null && (Account.Instance3.Profile.IsIndexValid() | flag))
+        if (Account.Instance2.Profile != null && (Account.Instance2.Profile.IsIndexValid() | flag))
         {
             list2 = new List<int>(list);
         }
@@ -153,7 +153,7 @@ public partial class ContentAvatarPage : MonoBehaviour
                 int num = list[i];
                 if (list2.Contains(num))
                 {
-                    if (AssetLookup.HasLiveProfileTheme(num) || !(null == AssetsManager.Instance3.profileDataAsset.GetAvatarTheme(num)))
+                    if (AssetLookup.HasLiveProfileTheme(num) || !(null == AssetsManager.Instance2.profileDataAsset.GetAvatarTheme(num)))
                     {
                         GameObject gameObject = Instantiate(gridItem, contentGridAvatarFramesTransform);
                         allGridItems.Add(gameObject.transform);
@@ -171,7 +171,7 @@ public partial class ContentAvatarPage : MonoBehaviour
             liveAvatarsNotification.SetActive(true);
             ThemedFrameAnimator.CreateAndRegisterDeferred(avatarImageThumb, 1);
         }
-        foreach (Sprite sprite in AssetsManager.Instance3.profileDataAsset.GetAvatarSprites())
+        foreach (Sprite sprite in AssetsManager.Instance2.profileDataAsset.GetAvatarSprites())
         {
             GameObject gameObject = Instantiate(gridItem, contentGridAvatarTransform);
             allGridItems.Add(gameObject.transform);
@@ -252,7 +252,7 @@ public partial class ContentAvatarPage : MonoBehaviour
         defaultAvatarTitle.SetActive(false);
         liveAvatarTitle.SetActive(false);
         List<int> list = CollectLiveAvatarIdsFromStart();
-        List<int> list2 = Account.Instance3.CompletedChapterIds;
+        List<int> list2 = Account.Instance2.CompletedChapterIds;
         PassProductInfo passInfo = EntryRegistry.FindEntryByKeyOrDefault(PassCategory.gamePass, true);
         // flag stays true unless a game pass entry with PassType 1 is found. With no entry at all,
         // any non-null profile gets every live id.
@@ -261,7 +261,7 @@ public partial class ContentAvatarPage : MonoBehaviour
         {
             flag = false;
         }
-        if (Account.Instance3.Profile != null && (Account.Instance3.Profile.IsIndexValid() | flag))
+        if (Account.Instance2.Profile != null && (Account.Instance2.Profile.IsIndexValid() | flag))
         {
             list2 = new List<int>(list);
         }
@@ -275,7 +275,7 @@ public partial class ContentAvatarPage : MonoBehaviour
                 int num = list[i];
                 if (list2.Contains(num))
                 {
-                    if (AssetLookup.HasLiveProfileTheme(num) || !(null == AssetsManager.Instance3.profileDataAsset.GetFrameTheme(num)))
+                    if (AssetLookup.HasLiveProfileTheme(num) || !(null == AssetsManager.Instance2.profileDataAsset.GetFrameTheme(num)))
                     {
                         GameObject gameObject = Instantiate(gridItem, contentGridAvatarFramesTransform);
                         allGridItems.Add(gameObject.transform);
@@ -296,7 +296,7 @@ public partial class ContentAvatarPage : MonoBehaviour
         }
         // Outlined sprites fill the lower grid here, in place of the plain avatar sprites the
         // other methods use.
-        foreach (Sprite sprite in AssetsManager.Instance3.profileDataAsset.GetOutlinedAvatarSprites())
+        foreach (Sprite sprite in AssetsManager.Instance2.profileDataAsset.GetOutlinedAvatarSprites())
         {
             GameObject gameObject = Instantiate(gridItem, contentGridAvatarTransform);
             allGridItems.Add(gameObject.transform);

@@ -26,7 +26,7 @@ public partial class ContentAvatarPage : MonoBehaviour
 
         // By default only these ids count as available; the check below can replace this with
         // every collected id.
-        List<int> availableLiveProfileThemeIds = Account.Instance3.CompletedChapterIds;
+        List<int> availableLiveProfileThemeIds = Account.Instance2.CompletedChapterIds;
         var currentEventPass = EntryRegistry.GetGamePassProgress(PassCategory.gamePass, true);
         var forceDummyEventPass = false;
         if (currentEventPass != null && currentEventPass.PassType == 1)
@@ -37,7 +37,7 @@ public partial class ContentAvatarPage : MonoBehaviour
         // The single | evaluates IsIndexValid even when the pass already forces it. Example:
         // collected [3,7] and completed [7] shows only 7, but a true condition copies [3,7] and
         // shows both.
-        if (Account.Instance3.Profile != null && (Account.Instance3.Profile
+        if (Account.Instance2.Profile != null && (Account.Instance2.Profile
             .IsIndexValid() | forceDummyEventPass))
         {
             availableLiveProfileThemeIds = new List<int>(liveProfileThemeIds);
@@ -60,7 +60,7 @@ public partial class ContentAvatarPage : MonoBehaviour
                 // A tile is made only when the id is available and either lookup finds its theme.
                 if (availableLiveProfileThemeIds.Contains(liveProfileThemeId))
                 {
-                    if (AssetLookup.HasLiveProfileTheme(liveProfileThemeId) || null != AssetsManager.Instance3.profileDataAsset.GetLiveProfileThemeByIndex(liveProfileThemeId))
+                    if (AssetLookup.HasLiveProfileTheme(liveProfileThemeId) || null != AssetsManager.Instance2.profileDataAsset.GetLiveProfileThemeByIndex(liveProfileThemeId))
                     {
                         GameObject itemCreated = Instantiate(gridItem, contentGridAvatarFramesTransform);
                         allGridItems.Add(itemCreated.transform);
@@ -82,7 +82,7 @@ public partial class ContentAvatarPage : MonoBehaviour
 
 
 
-        foreach (var sprite in AssetsManager.Instance3.profileDataAsset.AvatarDefaultCharacter())
+        foreach (var sprite in AssetsManager.Instance2.profileDataAsset.AvatarDefaultCharacter())
         {
             GameObject itemCreated = Instantiate(gridItem, contentGridAvatarTransform);
             allGridItems.Add(itemCreated.transform);

@@ -22,7 +22,7 @@ public partial class ContentAvatarPage : MonoBehaviour
 		// Candidate ids come from CollectCharacterIds, while the unlocked list starts as the
 		// completed chapter ids.
 		List<int> allLiveAvatarThemes = this.CollectCharacterIds();
-		List<int> collection = Account.Instance3.CompletedChapterIds;
+		List<int> collection = Account.Instance2.CompletedChapterIds;
 		PassProductInfo levelPassItemPurchased = EntryRegistry.FindEntryByKeyAlt(PassCategory.eventPass, true);
 		// The flag stays true unless an eventPass entry is found with PassType 0, so having no
 		// entry at all still counts as eligible.
@@ -31,7 +31,7 @@ public partial class ContentAvatarPage : MonoBehaviour
 		{
 			flag = false;
 		}
-		if (Account.Instance3.Profile != null && (Account.Instance3.Profile.IsSelectionValid() || flag))
+		if (Account.Instance2.Profile != null && (Account.Instance2.Profile.IsSelectionValid() || flag))
 		{
 			// Eligible profiles unlock every candidate, through a copy so later changes to either
 			// list stay separate.
@@ -46,7 +46,7 @@ public partial class ContentAvatarPage : MonoBehaviour
 				int num = allLiveAvatarThemes[i];
 				// A tile is made only for an unlocked id that has a live theme or a non-null
 				// overlay sprite.
-				if (collection.Contains(num) && (AssetLookup.HasLiveProfileTheme(num) || !(null == AssetsManager.Instance3.profileDataAsset.GetLiveProfileOverlaySprite(num))))
+				if (collection.Contains(num) && (AssetLookup.HasLiveProfileTheme(num) || !(null == AssetsManager.Instance2.profileDataAsset.GetLiveProfileOverlaySprite(num))))
 				{
 					GameObject gameObject = UnityEngine.Object.Instantiate<GameObject>(this.gridItem, this.contentGridAvatarFramesTransform);
 					this.allGridItems.Add(gameObject.transform);
@@ -68,7 +68,7 @@ public partial class ContentAvatarPage : MonoBehaviour
 			// animator instead.
 			ThemedFrameAnimator.CreateAndRegisterReplacing(this.avatarImageThumb, 1);
 		}
-		foreach (Sprite sprite in AssetsManager.Instance3.profileDataAsset.GetAvatarItems())
+		foreach (Sprite sprite in AssetsManager.Instance2.profileDataAsset.GetAvatarItems())
 		{
 			GameObject gameObject2 = UnityEngine.Object.Instantiate<GameObject>(this.gridItem, this.contentGridAvatarTransform);
 			this.allGridItems.Add(gameObject2.transform);

@@ -44,12 +44,12 @@ public partial class ContentAvatarPage : MonoBehaviour
         {
             // The list stays empty unless profileDataAsset6 exists and Contains() reports true, so
             // the live themes alone fill it.
-            if (null != AssetsManager.Instance3.profileDataAsset6 && AssetsManager.Instance3.profileDataAsset6.Contains())
+            if (null != AssetsManager.Instance2.profileDataAsset6 && AssetsManager.Instance2.profileDataAsset6.Contains())
             {
-                allCharsThemeIdId = AssetsManager.Instance3.profileDataAsset6.ReturnAll();
+                allCharsThemeIdId = AssetsManager.Instance2.profileDataAsset6.ReturnAll();
             }
 
-            List<AssetLiveProfileTheme> allLiveProfileThemes = AssetsManager.Instance3.profileDataAsset.ReturnAllLiveProfileThemes();
+            List<AssetLiveProfileTheme> allLiveProfileThemes = AssetsManager.Instance2.profileDataAsset.ReturnAllLiveProfileThemes();
 
             // Null entries are skipped and an index already in the list is not added again, which
             // keeps ids unique before the sort.
@@ -68,10 +68,10 @@ public partial class ContentAvatarPage : MonoBehaviour
             // ever matches.
             int latestEventProfileThemeId = -1;
             List<int> latestEventProfileAvatarsIndexes = new List<int>();
-            if (null != AssetsManager.Instance3.lobbyDataAsset)
+            if (null != AssetsManager.Instance2.lobbyDataAsset)
             {
-                latestEventProfileThemeId = AssetsManager.Instance3.lobbyDataAsset.maxLiveProfileThemeId;
-                latestEventProfileAvatarsIndexes = (AssetsManager.Instance3.lobbyDataAsset.GetEventProfileAvatars());
+                latestEventProfileThemeId = AssetsManager.Instance2.lobbyDataAsset.maxLiveProfileThemeId;
+                latestEventProfileAvatarsIndexes = (AssetsManager.Instance2.lobbyDataAsset.GetEventProfileAvatars());
             }
 
             //ignore latest event profile avatars
@@ -117,7 +117,7 @@ public partial class ContentAvatarPage : MonoBehaviour
             List<int> allThemes = BuildCharacterAvatarIds();
             // Starts from the account's completed chapter ids. The list is replaced with a copy of
             // all themes when the profile check below passes.
-            List<int> unlockedThemes = Account.Instance3.CompletedChapterIds;
+            List<int> unlockedThemes = Account.Instance2.CompletedChapterIds;
 
             //check if gamePass is expired
             PassProductInfo gamePassEventData = EntryRegistry.FindEntryByKeyOrDefault(PassCategory.gamePass, false);
@@ -129,7 +129,7 @@ public partial class ContentAvatarPage : MonoBehaviour
                 gamePassExpired = false;
             }
 
-            if (Account.Instance3.Profile != null && (Account.Instance3.Profile.IsSelectionValid() || gamePassExpired))
+            if (Account.Instance2.Profile != null && (Account.Instance2.Profile.IsSelectionValid() || gamePassExpired))
             {
                 unlockedThemes = new List<int>(allThemes);
             }
@@ -149,7 +149,7 @@ public partial class ContentAvatarPage : MonoBehaviour
                         // A theme is kept only if it has a live profile theme or a theme asset.
                         // Ids with neither are skipped silently.
                         if (!AssetLookup.HasLiveProfileTheme(theme)
-                            && null == AssetsManager.Instance3.profileDataAsset.ReturnTheme(theme))
+                            && null == AssetsManager.Instance2.profileDataAsset.ReturnTheme(theme))
                         {
                             continue;
                         }
@@ -184,7 +184,7 @@ public partial class ContentAvatarPage : MonoBehaviour
             }
 
             //default themes
-            foreach (Sprite sprite in AssetsManager.Instance3.profileDataAsset.ReturnAll())
+            foreach (Sprite sprite in AssetsManager.Instance2.profileDataAsset.ReturnAll())
             {
                 // One tile per sprite from profileDataAsset.ReturnAll(), with no unlock filtering
                 // in this lower grid.
@@ -223,7 +223,7 @@ public partial class ContentAvatarPage : MonoBehaviour
 
             //live themes
             List<int> allThemes = CollectEventAvatarIds();
-            List<int> unlockedThemes = Account.Instance3.CompletedChapterIds;
+            List<int> unlockedThemes = Account.Instance2.CompletedChapterIds;
 
             //check if gamePass is expired
             PassProductInfo gamePassEventData = EntryRegistry.FindEntryByKeyOrAlt(PassCategory.gamePass, true);
@@ -236,7 +236,7 @@ public partial class ContentAvatarPage : MonoBehaviour
                 gamePassExpired = true;
             }
 
-            if (Account.Instance3.Profile != null && (Account.Instance3.Profile.IsSelectionValid() || gamePassExpired))
+            if (Account.Instance2.Profile != null && (Account.Instance2.Profile.IsSelectionValid() || gamePassExpired))
             {
                 unlockedThemes = new List<int>(allThemes);
             }
@@ -256,7 +256,7 @@ public partial class ContentAvatarPage : MonoBehaviour
                         // Only the frame lookup is used as the fallback check in this method. Ids
                         // with no live theme and no frame are skipped.
                         if (!AssetLookup.HasLiveProfileTheme(theme)
-                            && null == AssetsManager.Instance3.profileDataAsset.ReturnFrame(theme))
+                            && null == AssetsManager.Instance2.profileDataAsset.ReturnFrame(theme))
                         {
                             continue;
                         }
@@ -286,7 +286,7 @@ public partial class ContentAvatarPage : MonoBehaviour
             }
 
             //default themes
-            foreach (Sprite sprite in AssetsManager.Instance3.profileDataAsset.ReturnAll_Frame())
+            foreach (Sprite sprite in AssetsManager.Instance2.profileDataAsset.ReturnAll_Frame())
             {
                 var go = Instantiate(gridItem, contentGridAvatarTransform);
                 allGridItems.Add(go.transform);
@@ -322,7 +322,7 @@ public partial class ContentAvatarPage : MonoBehaviour
 
         //live themes
         List<int> allThemes = GetLiveAvatarIdsFromSecondTheme();
-        List<int> unlockedThemes = Account.Instance3.CompletedChapterIds;
+        List<int> unlockedThemes = Account.Instance2.CompletedChapterIds;
 
         //check if gamePass is expired
         PassProductInfo gamePassEventData = EntryRegistry.GetGamePassProgress(PassCategory.gamePass, false);
@@ -335,7 +335,7 @@ public partial class ContentAvatarPage : MonoBehaviour
             gamePassExpired = true;
         }
 
-        if (Account.Instance3.Profile != null && (Account.Instance3.Profile.IsIndexValid() || gamePassExpired))
+        if (Account.Instance2.Profile != null && (Account.Instance2.Profile.IsIndexValid() || gamePassExpired))
         {
             unlockedThemes = new List<int>(allThemes);
         }
@@ -352,7 +352,7 @@ public partial class ContentAvatarPage : MonoBehaviour
                 if (unlockedThemes.Contains(theme))
                 {
                     if (!AssetLookup.HasLiveProfileTheme(theme)
-                        && null == AssetsManager.Instance3.profileDataAsset.ReturnTheme(theme))
+                        && null == AssetsManager.Instance2.profileDataAsset.ReturnTheme(theme))
                     {
                         continue;
                     }
@@ -381,7 +381,7 @@ public partial class ContentAvatarPage : MonoBehaviour
         }
 
         //default themes
-        foreach (Sprite sprite in AssetsManager.Instance3.profileDataAsset.ReturnAll_Avartar())
+        foreach (Sprite sprite in AssetsManager.Instance2.profileDataAsset.ReturnAll_Avartar())
         {
             var go = Instantiate(gridItem, contentGridAvatarTransform);
             allGridItems.Add(go.transform);
@@ -416,7 +416,7 @@ public partial class ContentAvatarPage : MonoBehaviour
 
         //live themes
         List<int> allThemes = CollectLiveAvatarIdsSkipFirst();
-        List<int> unlockedThemes = Account.Instance3.CompletedChapterIds;
+        List<int> unlockedThemes = Account.Instance2.CompletedChapterIds;
 
         //check if eventPass is expired
         PassProductInfo eventPassData = EntryRegistry.FindEntryByKeyOrDefault(PassCategory.eventPass, true);
@@ -429,7 +429,7 @@ public partial class ContentAvatarPage : MonoBehaviour
             eventPassExpired = true;
         }
 
-        if (Account.Instance3.Profile != null && (Account.Instance3.Profile.IsIndexValid() || eventPassExpired))
+        if (Account.Instance2.Profile != null && (Account.Instance2.Profile.IsIndexValid() || eventPassExpired))
         {
             unlockedThemes = new List<int>(allThemes);
         }
@@ -449,7 +449,7 @@ public partial class ContentAvatarPage : MonoBehaviour
                     // The fallback asset check uses ReturnEventFrame, so an id with no live theme
                     // and no event frame gets no tile.
                     if (!AssetLookup.HasLiveProfileTheme(theme)
-                        && null == AssetsManager.Instance3.profileDataAsset.ReturnEventFrame(theme))
+                        && null == AssetsManager.Instance2.profileDataAsset.ReturnEventFrame(theme))
                     {
                         continue;
                     }
@@ -476,7 +476,7 @@ public partial class ContentAvatarPage : MonoBehaviour
         }
 
         //default themes
-        foreach (Sprite sprite in AssetsManager.Instance3.profileDataAsset.ReturnAllEventFrames())
+        foreach (Sprite sprite in AssetsManager.Instance2.profileDataAsset.ReturnAllEventFrames())
         {
             var go = Instantiate(gridItem, contentGridAvatarTransform);
             allGridItems.Add(go.transform);
@@ -513,7 +513,7 @@ public partial class ContentAvatarPage : MonoBehaviour
 
         //live themes
         List<int> allThemes = CollectCharacterIds();
-        List<int> unlockedThemes = Account.Instance3.CompletedChapterIds;
+        List<int> unlockedThemes = Account.Instance2.CompletedChapterIds;
 
         //check if gamePass is expired
         PassProductInfo gamePassEventData = EntryRegistry.FindLatestEntryByKey(PassCategory.gamePass, false);
@@ -525,7 +525,7 @@ public partial class ContentAvatarPage : MonoBehaviour
             gamePassExpired = false;
         }
 
-        if (Account.Instance3.Profile != null && (Account.Instance3.Profile.IsIndexValid() || gamePassExpired))
+        if (Account.Instance2.Profile != null && (Account.Instance2.Profile.IsIndexValid() || gamePassExpired))
         {
             unlockedThemes = new List<int>(allThemes);
         }
@@ -547,7 +547,7 @@ public partial class ContentAvatarPage : MonoBehaviour
                     // ReturnThemeFrame is the fallback lookup for ids without a live profile
                     // theme.
                     if (!AssetLookup.HasLiveProfileTheme(theme)
-                        && null == AssetsManager.Instance3.profileDataAsset.ReturnThemeFrame(theme))
+                        && null == AssetsManager.Instance2.profileDataAsset.ReturnThemeFrame(theme))
                     {
                         continue;
                     }
@@ -575,7 +575,7 @@ public partial class ContentAvatarPage : MonoBehaviour
         }
 
         //default themes
-        foreach (Sprite sprite in AssetsManager.Instance3.profileDataAsset.ReturnAllCharacterAvatars())
+        foreach (Sprite sprite in AssetsManager.Instance2.profileDataAsset.ReturnAllCharacterAvatars())
         {
             var go = Instantiate(gridItem, contentGridAvatarTransform);
             allGridItems.Add(go.transform);

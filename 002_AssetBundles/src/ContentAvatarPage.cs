@@ -53,11 +53,11 @@ public partial class ContentAvatarPage : MonoBehaviour
 		List<int> retList = new List<int>();
 		try
 		{
-			if (null != AssetsManager.Instance3.profileDataAsset6 && AssetsManager.Instance3.profileDataAsset6.IsOnLiveStreamingMaintenance())
+			if (null != AssetsManager.Instance2.profileDataAsset6 && AssetsManager.Instance2.profileDataAsset6.IsOnLiveStreamingMaintenance())
 			{
-				retList = AssetsManager.Instance3.profileDataAsset6.GetMainetenceLiveAvatarThemes();
+				retList = AssetsManager.Instance2.profileDataAsset6.GetMainetenceLiveAvatarThemes();
 			}
-			var allLiveIndexes = AssetsManager.Instance3.profileDataAsset.GetLiveProfileAvatarThemes();
+			var allLiveIndexes = AssetsManager.Instance2.profileDataAsset.GetLiveProfileAvatarThemes();
 			for (var i = 0; i < allLiveIndexes.Count; i++)
 			{
 				var item = allLiveIndexes[i];
@@ -77,10 +77,10 @@ public partial class ContentAvatarPage : MonoBehaviour
 
 			var liveProfileStates = new List<int>();
 
-			if (null != AssetsManager.Instance3.lobbyDataAsset)
+			if (null != AssetsManager.Instance2.lobbyDataAsset)
 			{
-				max_live_profileAvartarId = AssetsManager.Instance3.lobbyDataAsset.maxLiveProfileThemeId;
-				liveProfileStates = AssetsManager.Instance3.lobbyDataAsset.GetLiveProfileThemeState();
+				max_live_profileAvartarId = AssetsManager.Instance2.lobbyDataAsset.maxLiveProfileThemeId;
+				liveProfileStates = AssetsManager.Instance2.lobbyDataAsset.GetLiveProfileThemeState();
 			}
 			bool debuger = false;
 													

@@ -20,7 +20,7 @@ public class ContentChatItem : ContentScrollItemHider{
         if(!isContinuation)
         {
             // The portrait is looked up by the story data's title text, not by the nickname.
-            profileImage.sprite = AssetsManager.Instance3.profileDataAsset.GetProfileSprite(incomingGift.GetTitleText());
+            profileImage.sprite = AssetsManager.Instance2.profileDataAsset.GetProfileSprite(incomingGift.GetTitleText());
             nameText.SetText(nickname, true);
         }
         

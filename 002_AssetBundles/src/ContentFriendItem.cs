@@ -85,12 +85,12 @@ public class ContentFriendItem : MonoBehaviour
         }
 
         matchText.SetText(friend.MatchPercent.ToString(), true);
-        profileImage.sprite = AssetsManager.Instance3.profileDataAsset.GetProfileSprite(friend.GetTitleText());
+        profileImage.sprite = AssetsManager.Instance2.profileDataAsset.GetProfileSprite(friend.GetTitleText());
 
         string displayName = "";
         if (friend.Nickname.Length == 0)
         {
-            displayName = "<" + LocalizationManager2.Instance2.GetText("profilenametitleshort") + ">";
+            displayName = "<" + LocalizationManager2.Instance.GetText("profilenametitleshort") + ">";
         }
         else
         {
@@ -100,7 +100,7 @@ public class ContentFriendItem : MonoBehaviour
         nameText.GetComponent<ContentFlexibleText>().SetText(nameText, displayName, isFavoriteFriend, false);
 
         int displayLevel = friend.Level + 1;
-        levelText.text = LocalizationManager2.Instance2.GetText("profilenamelevellong") + " " + displayLevel.ToString();
+        levelText.text = LocalizationManager2.Instance.GetText("profilenamelevellong") + " " + displayLevel.ToString();
 
         LayoutRebuilder.ForceRebuildLayoutImmediate(levelText.GetComponent<RectTransform>());
 

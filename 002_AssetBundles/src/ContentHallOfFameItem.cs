@@ -88,7 +88,7 @@ public class ContentHallOfFameItem : MonoBehaviour
             containerToHide.SetActive(value: true);
         }
         // The player's own row shows a label in place of the profile button.
-        if (Account.Instance3.Profile.IsSameIdentifier(profile))
+        if (Account.Instance2.Profile.IsSameIdentifier(profile))
         {
             ourProfileText.gameObject.SetActive(value: true);
             profileButton.gameObject.SetActive(value: false);
@@ -103,7 +103,7 @@ public class ContentHallOfFameItem : MonoBehaviour
         // An empty nickname falls back to a localized placeholder inside angle brackets.
         if (profile.Nickname.Length == 0)
         {
-            a = "<" + LocalizationManager2.Instance2.GetLocalizedText("profilenametitleshort") + ">";
+            a = "<" + LocalizationManager2.Instance.GetLocalizedText("profilenametitleshort") + ">";
         }
         else
         {
@@ -115,7 +115,7 @@ public class ContentHallOfFameItem : MonoBehaviour
         LayoutRebuilder.ForceRebuildLayoutImmediate(nameText.GetComponent<RectTransform>());
         // The stored level starts at zero, so a stored 0 shows as level 1.
         int num = profile.Level + 1;
-        levelText.text = LocalizationManager2.Instance2.GetLocalizedText("profilenamelevellong") + " " + num;
+        levelText.text = LocalizationManager2.Instance.GetLocalizedText("profilenamelevellong") + " " + num;
         LayoutRebuilder.ForceRebuildLayoutImmediate(levelText.GetComponent<RectTransform>());
         historicalRank.gameObject.SetActive(value: true);
         string b = "";
@@ -127,7 +127,7 @@ public class ContentHallOfFameItem : MonoBehaviour
         }
         else
         {
-            b = LocalizationManager2.Instance2.GetLocalizedText("nastring");
+            b = LocalizationManager2.Instance.GetLocalizedText("nastring");
             historicalRank.gameObject.SetActive(value: false);
         }
         historicalRankText.text = b;
@@ -176,7 +176,7 @@ public class ContentHallOfFameItem : MonoBehaviour
         {
             frameAnimation.enabled = false;
         }
-        profileImage.sprite = AssetsManager.Instance3.profileDataAsset.FindThemeSpriteF(profile.GetTitleText());
+        profileImage.sprite = AssetsManager.Instance2.profileDataAsset.FindThemeSpriteF(profile.GetTitleText());
     }
 
     private void OnDestroy()

@@ -24,4 +24,17 @@ public class DebugSettings : ScriptableObject
 	}
 
 	public static float customSpeedFactor = 1f;
+
+	// The timed code scales its durations through this one factor under several names.
+	public float FDICLAMKKPP(float multiplier = 1f) { return GetSpeedBelow099OrOne(multiplier); }
+	public float GetWalkthroughDelayCoefficient(float multiplier = 1f) { return GetSpeedBelow099OrOne(multiplier); }
+	public float GetTimeMultiplier(float multiplier = 1f) { return GetSpeedBelow099OrOne(multiplier); }
+	public float ScaleDuration(float multiplier = 1f) { return GetSpeedBelow099OrOne(multiplier); }
+	public float GetAnimationSpeedMultiplier(float multiplier = 1f) { return GetSpeedBelow099OrOne(multiplier); }
+	public float GetStoryLogoFadeAnimationMultiplier(float multiplier = 1f) { return GetSpeedBelow099OrOne(multiplier); }
+	public float GetSpeedMultiplier(float multiplier = 1f) { return GetSpeedBelow099OrOne(multiplier); }
+	public float GetDurationMultiplier(float multiplier = 1f) { return GetSpeedBelow099OrOne(multiplier); }
+	public float TimeScale(float multiplier = 1f) { return GetSpeedBelow099OrOne(multiplier); }
+	public float GetTimeScale(float multiplier = 1f) { return GetSpeedBelow099OrOne(multiplier); }
+	public float GetDelayMultiplier(float multiplier = 1f) { return GetSpeedBelow099OrOne(multiplier); }
 }

@@ -36,5 +36,13 @@ public enum LanguageCode
     e1cz,
     e1de,
     e1ct,
-    count
+    count,
+    /// <summary>
+    /// No language given. Further names of en and of this value that callers use follow.
+    /// </summary>
+    NONE = -1,
+    Unknown = NONE,
+    dusty = NONE,
+    English = en,
+    default_lang = en
 }

@@ -477,4 +477,25 @@ public class LanguageManager : MonoBehaviour
 	public LanguageCode GetCurrentLanguageFour() { return GetSelectedLanguage(); }
 	public LanguageCode GetCurrentLanguageFive() { return GetSelectedLanguage(); }
 	public LanguageCode GetCurrentLanguageSix() { return GetSelectedLanguage(); }
+
+	/// <summary>
+	/// The language alias parsers are FromString; the file name checks are Localizable and the
+	/// file name rewrites LocalizeFileName, under the names their callers use.
+	/// </summary>
+	public static LanguageCode ParseLanguageAlias(string value) { return FromString(value); }
+	public static LanguageCode ParseLanguageAliasExtended(string value) { return FromString(value); }
+	public bool IsLocalizedSubscribePrefix(string fileName) { return Localizable(fileName); }
+	public bool IsLocalizedLayerVideo(string fileName) { return Localizable(fileName); }
+	public bool IsLocalizedAnthologyTitle(string fileName) { return Localizable(fileName); }
+	public bool IsLocalizedGpskuPrefix(string fileName) { return Localizable(fileName); }
+	public bool IsLocalizedCountryPrefix(string fileName) { return Localizable(fileName); }
+	public bool IsLocalizedPrefixAvailable(string fileName) { return Localizable(fileName); }
+	public bool IsLocalizedBackEnvPrefix(string fileName) { return Localizable(fileName); }
+	public bool IsLocalizedAssetBundlePrefix(string fileName) { return Localizable(fileName); }
+	public string LocalizeChatClose(string fileName) { return LocalizeFileName(fileName); }
+	public string ReplaceEmsvLanguageTag(string fileName) { return LocalizeFileName(fileName); }
+	public string LocalizeSplitsTag(string fileName) { return LocalizeFileName(fileName); }
+	public string LocalizeSetAvatarIndex(string fileName) { return LocalizeFileName(fileName); }
+	public string LocalizeReturnUrlPrefix(string fileName) { return LocalizeFileName(fileName); }
+	public string LocalizeTimeoutWarning(string fileName) { return LocalizeFileName(fileName); }
 }

@@ -21,41 +21,41 @@ public partial class ProfileItem2 : MonoBehaviour
 	/// </summary>
 	private IEnumerator DownloadProfileThemePreview(int _previewIndex)
 	{
-		AssetsManager.Instance3.GetLoadingProgressSnapshot().Reset(0);
-		CommonUserInterface.Instance2.ShowConnectingAnimationWithHint("", 0);
+		AssetsManager.Instance2.GetLoadingProgressSnapshot().Reset(0);
+		CommonUserInterface.Instance.ShowConnectingAnimationWithHint("", 0);
 		// Pauses the live-themes loader during this download; only the skip branch below
 		// dispatches the start event again.
-		EventDispatcher.Instance2.Dispatch(onLiveProfileThemesLoaderStop, 0f);
+		EventDispatcher.Instance.Dispatch(onLiveProfileThemesLoaderStop, 0f);
 		// Polls every 0.05 seconds, so the bundle is never queued while another load is running.
-		while (AssetsManager.Instance3.IsBusy())
+		while (AssetsManager.Instance2.IsBusy())
 		{
 			yield return new WaitForSeconds(0.05f);
 		}
 		yield return new WaitForSeconds(0.2f);
 		// Checked after the waits because the balance can switch themes off while this coroutine
 		// is waiting.
-		if (GameBalance.Instance2 != null && GameBalance.Instance2.IsFdpptSet())
+		if (GameBalance.Instance != null && GameBalance.Instance.IsFdpptSet())
 		{
 			GameUtils.LogWarning2("ProfileItem2._DownloadProfileThemePreview(): public profile themes got disabled by the balance (fdppt) meanwhile, preview part " + _previewIndex.ToString() + " skipped");
 			// Clears the preview state so that a later preview request starts fresh.
 			this.downloadingPreviewPart = -1;
 			this.isFavoritesLoaded = false;
 			this.previewCoroutine = null;
-			CommonUserInterface.Instance2.HideConnectingAnimation();
-			EventDispatcher.Instance2.Dispatch(onLiveProfileThemesLoaderStart, 0f);
+			CommonUserInterface.Instance.HideConnectingAnimation();
+			EventDispatcher.Instance.Dispatch(onLiveProfileThemesLoaderStart, 0f);
 			yield break;
 		}
 		// Waits for idle a second time, since a load may have begun during the 0.2 second delay.
-		while (AssetsManager.Instance3.IsBusy())
+		while (AssetsManager.Instance2.IsBusy())
 		{
 			yield return new WaitForSeconds(0.05f);
 		}
-		AssetsManager.Instance3.QueuePublicProfileThemePreviewBundle(_previewIndex);
+		AssetsManager.Instance2.QueuePublicProfileThemePreviewBundle(_previewIndex);
 		// Syncs the progress snapshot to the queued bundle and sets it to span 0 to 1 before the
 		// download starts.
-		AssetsManager.Instance3.GetLoadingProgressSnapshot().SyncToQueue(SpeedPreset.Fast);
-		AssetsManager.Instance3.GetLoadingProgressSnapshot().Resync(0f, 1f);
-		AssetsManager.Instance3.DownloadQueuedAssetBundles(ProfileThemePreviewDownloadSuccess, ProfileThemePreviewDownloadFailed, false);
+		AssetsManager.Instance2.GetLoadingProgressSnapshot().SyncToQueue(SpeedPreset.Fast);
+		AssetsManager.Instance2.GetLoadingProgressSnapshot().Resync(0f, 1f);
+		AssetsManager.Instance2.DownloadQueuedAssetBundles(ProfileThemePreviewDownloadSuccess, ProfileThemePreviewDownloadFailed, false);
 		// Cleared right after the hand-off, so a new preview can start while the callbacks are
 		// still pending.
 		this.previewCoroutine = null;
@@ -68,14 +68,14 @@ public partial class ProfileItem2 : MonoBehaviour
 	/// </summary>
 	private IEnumerator DownloadOtherPlayersPublicProfileTheme(int _index)
 	{
-		EventDispatcher.Instance2.Dispatch(onLiveProfileThemesLoaderStop, 0f);
+		EventDispatcher.Instance.Dispatch(onLiveProfileThemesLoaderStop, 0f);
 		this.isCollectingGift2 = true;
-		while (AssetsManager.Instance3.IsBusy())
+		while (AssetsManager.Instance2.IsBusy())
 		{
 			yield return new WaitForSeconds(0.05f);
 		}
 		yield return new WaitForSeconds(0.2f);
-		if (GameBalance.Instance2 != null && GameBalance.Instance2.IsFdpptSet())
+		if (GameBalance.Instance != null && GameBalance.Instance.IsFdpptSet())
 		{
 			GameUtils.LogWarning2("ProfileItem2._DownloadOtherPlayersPublicProfileTheme(): public profile themes got disabled by the balance (fdppt) meanwhile, theme " + _index.ToString() + " skipped");
 			this.otherThemeCoroutine = null;
@@ -84,17 +84,17 @@ public partial class ProfileItem2 : MonoBehaviour
 			this.RefreshOtherPlayerTheme();
 			yield break;
 		}
-		while (AssetsManager.Instance3.IsBusy())
+		while (AssetsManager.Instance2.IsBusy())
 		{
 			yield return new WaitForSeconds(0.05f);
 		}
-		AssetsManager.Instance3.QueuePublicProfileThemeBundle(_index);
+		AssetsManager.Instance2.QueuePublicProfileThemeBundle(_index);
 		this.otherThemeCoroutine = null;
-		AssetsManager.Instance3.DownloadQueuedAssetBundles(OtherPlayerPublicProfileThemeDownloadSuccess, OtherPlayerPublicProfileThemeDownloadFailed, true);
+		AssetsManager.Instance2.DownloadQueuedAssetBundles(OtherPlayerPublicProfileThemeDownloadSuccess, OtherPlayerPublicProfileThemeDownloadFailed, true);
 		// Being busy right after the call is taken as the download having been accepted. If the
 		// manager is idle, the request counts as refused, so the pending state is cleared and
 		// RefreshOtherPlayerTheme shows the default art.
-		if (AssetsManager.Instance3.IsBusy())
+		if (AssetsManager.Instance2.IsBusy())
 		{
 			this.isThemeDownloading = true;
 		}
@@ -121,15 +121,15 @@ public partial class ProfileItem2 : MonoBehaviour
 
 	private IEnumerator DownloadPublicProfileTheme(int _index)
 	{
-		AssetsManager.Instance3.GetLoadingProgressSnapshot().Reset(0);
-		CommonUserInterface.Instance2.ShowConnectingAnimationWithHint("", 0);
-		EventDispatcher.Instance2.Dispatch(onLiveProfileThemesLoaderStop, 0f);
-		while (AssetsManager.Instance3.IsBusy())
+		AssetsManager.Instance2.GetLoadingProgressSnapshot().Reset(0);
+		CommonUserInterface.Instance.ShowConnectingAnimationWithHint("", 0);
+		EventDispatcher.Instance.Dispatch(onLiveProfileThemesLoaderStop, 0f);
+		while (AssetsManager.Instance2.IsBusy())
 		{
 			yield return new WaitForSeconds(0.05f);
 		}
 		yield return new WaitForSeconds(0.2f);
-		if (GameBalance.Instance2 != null && GameBalance.Instance2.IsFdpptSet())
+		if (GameBalance.Instance != null && GameBalance.Instance.IsFdpptSet())
 		{
 			GameUtils.LogWarning2("ProfileItem2._DownloadPublicProfileTheme(): public profile themes are disabled by the balance (fdppt), theme " + _index.ToString() + " skipped");
 			this.currentThemeId = -1;
@@ -140,18 +140,18 @@ public partial class ProfileItem2 : MonoBehaviour
 				this.ResetPageState();
 			}
 			this.themeDownloadCoroutine = null;
-			CommonUserInterface.Instance2.HideConnectingAnimation();
-			EventDispatcher.Instance2.Dispatch(onLiveProfileThemesLoaderStart, 0f);
+			CommonUserInterface.Instance.HideConnectingAnimation();
+			EventDispatcher.Instance.Dispatch(onLiveProfileThemesLoaderStart, 0f);
 			yield break;
 		}
-		while (AssetsManager.Instance3.IsBusy())
+		while (AssetsManager.Instance2.IsBusy())
 		{
 			yield return new WaitForSeconds(0.05f);
 		}
-		AssetsManager.Instance3.QueuePublicProfileThemeBundle(_index);
-		AssetsManager.Instance3.GetLoadingProgressSnapshot().SyncToQueue(SpeedPreset.Fast);
-		AssetsManager.Instance3.GetLoadingProgressSnapshot().Resync(0f, 1f);
-		AssetsManager.Instance3.DownloadQueuedAssetBundles(PublicProfileThemeDownloadSuccess, PublicProfileThemeDownloadFailed, false);
+		AssetsManager.Instance2.QueuePublicProfileThemeBundle(_index);
+		AssetsManager.Instance2.GetLoadingProgressSnapshot().SyncToQueue(SpeedPreset.Fast);
+		AssetsManager.Instance2.GetLoadingProgressSnapshot().Resync(0f, 1f);
+		AssetsManager.Instance2.DownloadQueuedAssetBundles(PublicProfileThemeDownloadSuccess, PublicProfileThemeDownloadFailed, false);
 		this.themeDownloadCoroutine = null;
 		yield break;
 	}

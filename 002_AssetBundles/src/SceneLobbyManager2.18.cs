@@ -38,7 +38,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 
 	private void StartFilterCoroutine(StoryFilter filter)
 	{
-		StartCoroutine(RunOfferwallRoutine(filter));
+		StartCoroutine(ShowContent(filter));
 	}
 
 	private void RefreshIfLobbyScreen()

@@ -505,7 +505,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 				{
 					FocusItem focus = focusItem.GetComponent<FocusItem>();
 					StoryHintKind focusHint = anthologyStates[anthologyPreview2.index];
-					if (IsUnavailableHint(focusHint) || IsHintUnavailable(focus.GetAnthologyHint()))
+					if (IsUnavailableHint(focusHint) || IsUnavailableHint(focus.GetAnthologyHint()))
 					{
 						focus.RefreshAnthologyHint(focusHint, GetTagSprite(focusHint));
 					}

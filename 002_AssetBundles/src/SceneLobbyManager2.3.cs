@@ -332,7 +332,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
                 GameObject thumbItem = GameObject.Instantiate<GameObject>((smallItemPrefab), container.GetComponent<RectTransform>());
                 listThumbnails.Add(thumbItem);
                 thumbItem.GetComponent<ThumbnailItem>().SetContent(tempAssetAnthologyPreview2, delegate { OpenFocusItem(tempAssetAnthologyPreview2); },
-                    anthologyStates[tempAssetAnthologyPreview2.index], defaultTagSprite, inDevelopmentTagSprite, completedTagSprite, onHiatusTagSprite, EntryLoader.FindEntryOrDefaultZeroFiltered(tempAssetAnthologyPreview2.index), FindAnthologyFilter(tempAssetAnthologyPreview2.index));
+                    anthologyStates[tempAssetAnthologyPreview2.index], defaultTagSprite, inDevelopmentTagSprite, completedTagSprite, onHiatusTagSprite, EntryLoader.FindEntryOrDefaultZeroFiltered(tempAssetAnthologyPreview2.index), FindFilterForAnthology(tempAssetAnthologyPreview2.index));
                 int siblinIndex = thumbItem.transform.GetSiblingIndex();
                 if (container.transform.childCount > 0 && null != container.transform.GetChild(1).GetComponent<CoverCardItem>())
                 {

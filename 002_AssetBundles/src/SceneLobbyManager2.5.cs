@@ -204,7 +204,7 @@ public partial class SceneLobbyManager2 : UnityEngine.MonoBehaviour
         }
         else
         {
-            this.StartCoroutine(this.LoadLobbyRoutine());
+            this.StartCoroutine(this.OpenSkinShopRoutine());
         }
         return;
     }

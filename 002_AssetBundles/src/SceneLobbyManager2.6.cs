@@ -492,7 +492,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
         }
         if (1 == Account.Instance2.Multiplier)
         {
-            AudioManager.SharedInstance.PlayMusic("lobby", true);
+            AudioManager.SharedInstance.PlayMusic("lobby", true, -1f, false);
         }
         for (int particleIndex = 0; particleIndex < lobbyParticles.Count; ++particleIndex)
         {

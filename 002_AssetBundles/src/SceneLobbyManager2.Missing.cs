@@ -143,6 +143,15 @@ public partial class SceneLobbyManager2 : MonoBehaviour
     {
         return null == AssetLookup.FindAnthologyPreview2(anthologyIndex);
     }
+    /// <summary>
+    /// The story needs its prequel anthology finished first: the player is told which one.
+    /// </summary>
+    private void OnNeedToCompleteAnthology(int anthologyIndex)
+    {
+        CommonUserInterface.Instance.HideConnectingAnimation();
+        string message = LocalizationManager2.Instance.GetLocalizedText("needtocompleteanthology").Replace("{anthology}", LocalizationManager2.Instance.GetLocalizedText("anthologytitle" + anthologyIndex));
+        CommonUserInterface.Instance.ShowGenericPopup(LocalizationManager2.Instance.GetLocalizedText("importanttitle"), message, LocalizationManager2.Instance.GetLocalizedText("ok"), UiScreenId.popupSignInQuestion, 0f, 28);
+    }
 }
 
 /// <summary>

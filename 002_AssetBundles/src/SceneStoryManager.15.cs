@@ -113,7 +113,7 @@ public partial class SceneStoryManager : MonoBehaviour
 				int coveredAssets = 0;
 				for (int j = 0; j < choiceMeta.Assets.Count; ++j)
 				{
-					string assetName = choiceMeta.Assets[j].assetName;
+					string assetName = choiceMeta.Assets[j].Label;
 					string mappedName = storyBody.GetMappedAssetName(assetName);
 					// An asset counts as covered when its raw or mapped name equals the look, or
 					// when the character registry for the look lists either name.

@@ -149,7 +149,7 @@ public partial class SceneStoryManager : MonoBehaviour
 					fastForwardManager = gameObject2.GetComponent<StoryInterfaceFastForwardManager>();
 					if (null != fastForwardManager)
 					{
-						LayoutHelper.SetAnchor(fastForwardManager.GetComponent<RectTransform>(), AnchorPosition.MiddleRight, 0, 0);
+						LayoutHelper.SetAnchor(fastForwardManager.GetComponent<RectTransform>(), GridAlignment.MiddleRight, 0, 0);
 						LayoutHelper.SetPivot(fastForwardManager.GetComponent<RectTransform>(), GridAlignment.MiddleRight);
 					}
 					fastForwardManager.gameObject.SetActive(false);
@@ -167,7 +167,7 @@ public partial class SceneStoryManager : MonoBehaviour
 					autoReaderManager = gameObject2.GetComponent<StoryInterfaceAutoReaderManager>();
 					if (null != autoReaderManager)
 					{
-						LayoutHelper.SetAnchor(autoReaderManager.GetComponent<RectTransform>(), AnchorPosition.MiddleRight, 0, 0);
+						LayoutHelper.SetAnchor(autoReaderManager.GetComponent<RectTransform>(), GridAlignment.MiddleRight, 0, 0);
 						LayoutHelper.SetPivot(autoReaderManager.GetComponent<RectTransform>(), GridAlignment.MiddleRight);
 						autoReaderManager.gameObject.SetActive(false);
 					}

@@ -99,11 +99,11 @@ public partial class SceneStoryManager : MonoBehaviour {
                 // The key is lowercased but the ValueKind names are compared as they stand, with a
                 // case-sensitive EndsWith.
                 if (key.ToLower().EndsWith(ValueKind._float.ToString())) {
-                    if (StoryVariables.IsVariableMissing(key.Substring(1, key.IndexOf(ValueKind._text.ToString())))) {
+                    if (StoryVariables.HasVariableNonNull(key.Substring(1, key.IndexOf(ValueKind._text.ToString())))) {
                         if (value.Equals("' c=")) {
                             StoryVariables.SetBoolVariableSimple(key.Substring(0, key.IndexOf(ValueKind.count.ToString())), true);
                         } else {
-                            StoryVariables.SetBoolVariableFinal(key.Substring(0, key.IndexOf(ValueKind.count.ToString())), false);
+                            StoryVariables.SetBoolVariableSimple(key.Substring(0, key.IndexOf(ValueKind.count.ToString())), false);
                         }
                     } else {
                         GameUtils.LogDebugIfOn("sfxtimeoutwarning" + key);
@@ -117,16 +117,16 @@ public partial class SceneStoryManager : MonoBehaviour {
                         GameUtils.LogDebugIfOn("PremiumChoicePurchased(2) - Could not parse choice data:" + key);
                     }
                 } else if (key.ToLower().EndsWith(ValueKind._int.ToString())) {
-                    if (StoryVariables.HasVariableOrTrue(key.Substring(0, key.IndexOf(ValueKind._string.ToString())))) {
-                        StoryVariables.SetStringVariableValue(key.Substring(0, key.IndexOf(ValueKind._int.ToString())), value);
+                    if (StoryVariables.HasVariableNonNull(key.Substring(0, key.IndexOf(ValueKind._string.ToString())))) {
+                        StoryVariables.SetTextVariable(key.Substring(0, key.IndexOf(ValueKind._int.ToString())), value);
                     } else {
                         GameUtils.LogDebugIfOn("@" + key);
                     }
                 } else if (key.ToLower().EndsWith(ValueKind._bool.ToString())) {
-                    if (StoryVariables.HasNoVariable(key.Substring(0, key.IndexOf(ValueKind._float.ToString())))) {
+                    if (StoryVariables.HasVariableNonNull(key.Substring(0, key.IndexOf(ValueKind._float.ToString())))) {
                         // The whole saved value goes to AddItemsToListByBracket in one call, which
                         // splits it into list items.
-                        StoryVariables.AddItemsToListByBracket(key.Substring(0, key.IndexOf(ValueKind._list.ToString())), value);
+                        StoryVariables.AddItemsToListVariable(key.Substring(0, key.IndexOf(ValueKind._list.ToString())), value);
                     } else {
                         GameUtils.LogDebugLineIfEnabled("$AVATARCONFIG" + key);
                     }

@@ -33,8 +33,8 @@ public class StoryChatSystemMessageManager : MonoBehaviour
 	/// </summary>
 	public void BindMessage01(SaveRecord record, ChatMessage message)
 	{
-		((TMP_Text)body).text = StoryVariables.ResolveColumnPlaceholders(record.Primary);
-		((TMP_Text)body).SetText(StoryVariables.ResolveNestedVariableTokens(record.Primary), false);
+		((TMP_Text)body).text = StoryVariables.ResolvePercentVariables(record.Primary);
+		((TMP_Text)body).SetText(StoryVariables.ResolvePercentVariables(record.Primary), false);
 		// The icon is chosen from Tertiary, independently of the text just resolved from Primary.
 		AssetStoryItem assetStoryItem = AssetLookup.FindStoryItem(record.Tertiary);
 		// The cast selects Unity's equality, so a destroyed asset counts as missing as well as a
@@ -57,7 +57,7 @@ public class StoryChatSystemMessageManager : MonoBehaviour
 	public void BindMessage02(SaveRecord record, ChatMessage message)
 	{
 		((TMP_Text)body).text = StoryVariables.ResolvePercentVariables(record.Primary);
-		((TMP_Text)body).SetText(StoryVariables.ResolveSketchPlaceholders(record.Primary));
+		((TMP_Text)body).SetText(StoryVariables.ResolvePercentVariables(record.Primary));
 		AssetStoryItem assetStoryItem = AssetLookup.FindStoryItem(record.Tertiary);
 		if (null != (UnityEngine.Object)assetStoryItem)
 		{
@@ -72,7 +72,7 @@ public class StoryChatSystemMessageManager : MonoBehaviour
 	/// </summary>
 	public void BindMessage03(SaveRecord record, ChatMessage message)
 	{
-		((TMP_Text)body).text = StoryVariables.ResolveQuotedPlaceholders(record.Primary);
+		((TMP_Text)body).text = StoryVariables.ResolvePercentVariables(record.Primary);
 		((TMP_Text)body).SetText(StoryVariables.ResolvePercentVariables(record.Primary));
 		AssetStoryItem assetStoryItem = AssetLookup.FindStoryItem(record.Tertiary);
 		if (null != (UnityEngine.Object)assetStoryItem)
@@ -88,8 +88,8 @@ public class StoryChatSystemMessageManager : MonoBehaviour
 	/// </summary>
 	public void BindMessage04(SaveRecord record, ChatMessage message)
 	{
-		((TMP_Text)body).text = StoryVariables.ResolveSketchPlaceholders(record.Primary);
-		((TMP_Text)body).SetText(StoryVariables.ResolveLocalizedTokens(record.Primary));
+		((TMP_Text)body).text = StoryVariables.ResolvePercentVariables(record.Primary);
+		((TMP_Text)body).SetText(StoryVariables.ResolvePercentVariables(record.Primary));
 		AssetStoryItem assetStoryItem = AssetLookup.FindStoryItem(record.Tertiary);
 		if (null != (UnityEngine.Object)assetStoryItem)
 		{
@@ -104,8 +104,8 @@ public class StoryChatSystemMessageManager : MonoBehaviour
 	/// </summary>
 	public void BindMessage05(SaveRecord record, ChatMessage message)
 	{
-		((TMP_Text)body).text = StoryVariables.ResolveSketchPlaceholders(record.Primary);
-		((TMP_Text)body).SetText(StoryVariables.ResolveQuotedPlaceholders(record.Primary), false);
+		((TMP_Text)body).text = StoryVariables.ResolvePercentVariables(record.Primary);
+		((TMP_Text)body).SetText(StoryVariables.ResolvePercentVariables(record.Primary), false);
 		AssetStoryItem assetStoryItem = AssetLookup.FindStoryItem(record.Tertiary);
 		if (null != (UnityEngine.Object)assetStoryItem)
 		{
@@ -136,8 +136,8 @@ public class StoryChatSystemMessageManager : MonoBehaviour
 	/// </summary>
 	public void BindMessage06(SaveRecord record, ChatMessage message)
 	{
-		((TMP_Text)body).text = StoryVariables.ResolveSketchPlaceholders(record.Primary);
-		((TMP_Text)body).SetText(StoryVariables.ResolveLocalizedTokens(record.Primary), false);
+		((TMP_Text)body).text = StoryVariables.ResolvePercentVariables(record.Primary);
+		((TMP_Text)body).SetText(StoryVariables.ResolvePercentVariables(record.Primary), false);
 		AssetStoryItem assetStoryItem = AssetLookup.FindStoryItem(record.Tertiary);
 		if (null != (UnityEngine.Object)assetStoryItem)
 		{
@@ -152,8 +152,8 @@ public class StoryChatSystemMessageManager : MonoBehaviour
 	/// </summary>
 	public void BindMessage07(SaveRecord record, ChatMessage message)
 	{
-		((TMP_Text)body).text = StoryVariables.ResolveStorySavePlaceholders(record.Primary);
-		((TMP_Text)body).SetText(StoryVariables.ResolveStorySavePlaceholders(record.Primary));
+		((TMP_Text)body).text = StoryVariables.ResolvePercentVariables(record.Primary);
+		((TMP_Text)body).SetText(StoryVariables.ResolvePercentVariables(record.Primary));
 		AssetStoryItem assetStoryItem = AssetLookup.FindStoryItem(record.Tertiary);
 		if (null != (UnityEngine.Object)assetStoryItem)
 		{
@@ -177,8 +177,8 @@ public class StoryChatSystemMessageManager : MonoBehaviour
 	/// </summary>
 	public void BindMessage08(SaveRecord record, ChatMessage message)
 	{
-		((TMP_Text)body).text = StoryVariables.ResolveNestedVariableTokens(record.Primary);
-		((TMP_Text)body).SetText(StoryVariables.ResolveDownloadPlaceholders(record.Primary));
+		((TMP_Text)body).text = StoryVariables.ResolvePercentVariables(record.Primary);
+		((TMP_Text)body).SetText(StoryVariables.ResolvePercentVariables(record.Primary));
 		// The lookup runs only after the body is set, so a failure in either resolver stops the
 		// call before the icon changes.
 		AssetStoryItem assetStoryItem = AssetLookup.FindStoryItem(record.Tertiary);
@@ -195,8 +195,8 @@ public class StoryChatSystemMessageManager : MonoBehaviour
 	/// </summary>
 	public void BindMessage09(SaveRecord record, ChatMessage message)
 	{
-		((TMP_Text)body).text = StoryVariables.ResolveColumnPlaceholders(record.Primary);
-		((TMP_Text)body).SetText(StoryVariables.ResolveLocalizedTokens(record.Primary));
+		((TMP_Text)body).text = StoryVariables.ResolvePercentVariables(record.Primary);
+		((TMP_Text)body).SetText(StoryVariables.ResolvePercentVariables(record.Primary));
 		AssetStoryItem assetStoryItem = AssetLookup.FindStoryItem(record.Tertiary);
 		if (null != (UnityEngine.Object)assetStoryItem)
 		{
@@ -211,8 +211,8 @@ public class StoryChatSystemMessageManager : MonoBehaviour
 	/// </summary>
 	public void BindMessage10(SaveRecord record, ChatMessage message)
 	{
-		((TMP_Text)body).text = StoryVariables.ResolveNestedVariableTokens(record.Primary);
-		((TMP_Text)body).SetText(StoryVariables.ResolveQuotedPlaceholders(record.Primary), false);
+		((TMP_Text)body).text = StoryVariables.ResolvePercentVariables(record.Primary);
+		((TMP_Text)body).SetText(StoryVariables.ResolvePercentVariables(record.Primary), false);
 		AssetStoryItem assetStoryItem = AssetLookup.FindStoryItem(record.Tertiary);
 		if (null != (UnityEngine.Object)assetStoryItem)
 		{
@@ -226,8 +226,8 @@ public class StoryChatSystemMessageManager : MonoBehaviour
 	/// </summary>
 	public void BindMessage11(SaveRecord record, ChatMessage message)
 	{
-		((TMP_Text)body).text = StoryVariables.ResolveColumnPlaceholders(record.Primary);
-		((TMP_Text)body).SetText(StoryVariables.ResolveColumnPlaceholders(record.Primary), false);
+		((TMP_Text)body).text = StoryVariables.ResolvePercentVariables(record.Primary);
+		((TMP_Text)body).SetText(StoryVariables.ResolvePercentVariables(record.Primary), false);
 		AssetStoryItem assetStoryItem = AssetLookup.FindStoryItem(record.Tertiary);
 		if (null != (UnityEngine.Object)assetStoryItem)
 		{
@@ -242,8 +242,8 @@ public class StoryChatSystemMessageManager : MonoBehaviour
 	/// </summary>
 	public void BindMessage12(SaveRecord record, ChatMessage message)
 	{
-		((TMP_Text)body).text = StoryVariables.ResolveDownloadPlaceholders(record.Primary);
-		((TMP_Text)body).SetText(StoryVariables.ResolveSketchPlaceholders(record.Primary));
+		((TMP_Text)body).text = StoryVariables.ResolvePercentVariables(record.Primary);
+		((TMP_Text)body).SetText(StoryVariables.ResolvePercentVariables(record.Primary));
 		AssetStoryItem assetStoryItem = AssetLookup.FindStoryItem(record.Tertiary);
 		if (null != (UnityEngine.Object)assetStoryItem)
 		{
@@ -258,8 +258,8 @@ public class StoryChatSystemMessageManager : MonoBehaviour
 	/// </summary>
 	public void BindMessage13(SaveRecord record, ChatMessage message)
 	{
-		((TMP_Text)body).text = StoryVariables.ResolveColumnPlaceholders(record.Primary);
-		((TMP_Text)body).SetText(StoryVariables.ResolveStorySavePlaceholders(record.Primary), false);
+		((TMP_Text)body).text = StoryVariables.ResolvePercentVariables(record.Primary);
+		((TMP_Text)body).SetText(StoryVariables.ResolvePercentVariables(record.Primary), false);
 		AssetStoryItem assetStoryItem = AssetLookup.FindStoryItem(record.Tertiary);
 		if (null != (UnityEngine.Object)assetStoryItem)
 		{
@@ -275,7 +275,7 @@ public class StoryChatSystemMessageManager : MonoBehaviour
 	public void BindMessage14(SaveRecord record, ChatMessage message)
 	{
 		((TMP_Text)body).text = StoryVariables.ResolvePercentVariables(record.Primary);
-		((TMP_Text)body).SetText(StoryVariables.ResolveDownloadPlaceholders(record.Primary), false);
+		((TMP_Text)body).SetText(StoryVariables.ResolvePercentVariables(record.Primary), false);
 		AssetStoryItem assetStoryItem = AssetLookup.FindStoryItem(record.Tertiary);
 		if (null != (UnityEngine.Object)assetStoryItem)
 		{
@@ -289,8 +289,8 @@ public class StoryChatSystemMessageManager : MonoBehaviour
 	/// </summary>
 	public void BindMessage15(SaveRecord record, ChatMessage message)
 	{
-		((TMP_Text)body).text = StoryVariables.ResolveDownloadPlaceholders(record.Primary);
-		((TMP_Text)body).SetText(StoryVariables.ResolveLocalizedTokens(record.Primary), false);
+		((TMP_Text)body).text = StoryVariables.ResolvePercentVariables(record.Primary);
+		((TMP_Text)body).SetText(StoryVariables.ResolvePercentVariables(record.Primary), false);
 		AssetStoryItem assetStoryItem = AssetLookup.FindStoryItem(record.Tertiary);
 		if (null != (UnityEngine.Object)assetStoryItem)
 		{
@@ -305,8 +305,8 @@ public class StoryChatSystemMessageManager : MonoBehaviour
 	/// </summary>
 	public void BindMessage16(SaveRecord record, ChatMessage message)
 	{
-		((TMP_Text)body).text = StoryVariables.ResolveStorySavePlaceholders(record.Primary);
-		((TMP_Text)body).SetText(StoryVariables.ResolveSketchPlaceholders(record.Primary));
+		((TMP_Text)body).text = StoryVariables.ResolvePercentVariables(record.Primary);
+		((TMP_Text)body).SetText(StoryVariables.ResolvePercentVariables(record.Primary));
 		AssetStoryItem assetStoryItem = AssetLookup.FindStoryItem(record.Tertiary);
 		if (null != (UnityEngine.Object)assetStoryItem)
 		{
@@ -322,7 +322,7 @@ public class StoryChatSystemMessageManager : MonoBehaviour
 	public void BindMessage17(SaveRecord record, ChatMessage message)
 	{
 		((TMP_Text)body).text = StoryVariables.ResolvePercentVariables(record.Primary);
-		((TMP_Text)body).SetText(StoryVariables.ResolveSketchPlaceholders(record.Primary));
+		((TMP_Text)body).SetText(StoryVariables.ResolvePercentVariables(record.Primary));
 		AssetStoryItem assetStoryItem = AssetLookup.FindStoryItem(record.Tertiary);
 		if (null != (UnityEngine.Object)assetStoryItem)
 		{
@@ -337,8 +337,8 @@ public class StoryChatSystemMessageManager : MonoBehaviour
 	/// </summary>
 	public void BindMessage18(SaveRecord record, ChatMessage message)
 	{
-		((TMP_Text)body).text = StoryVariables.ResolveDownloadPlaceholders(record.Primary);
-		((TMP_Text)body).SetText(StoryVariables.ResolveQuotedPlaceholders(record.Primary), false);
+		((TMP_Text)body).text = StoryVariables.ResolvePercentVariables(record.Primary);
+		((TMP_Text)body).SetText(StoryVariables.ResolvePercentVariables(record.Primary), false);
 		AssetStoryItem assetStoryItem = AssetLookup.FindStoryItem(record.Tertiary);
 		if (null != (UnityEngine.Object)assetStoryItem)
 		{
@@ -352,8 +352,8 @@ public class StoryChatSystemMessageManager : MonoBehaviour
 	/// </summary>
 	public void BindMessage19(SaveRecord record, ChatMessage message)
 	{
-		((TMP_Text)body).text = StoryVariables.ResolveQuotedPlaceholders(record.Primary);
-		((TMP_Text)body).SetText(StoryVariables.ResolveSketchPlaceholders(record.Primary), false);
+		((TMP_Text)body).text = StoryVariables.ResolvePercentVariables(record.Primary);
+		((TMP_Text)body).SetText(StoryVariables.ResolvePercentVariables(record.Primary), false);
 		AssetStoryItem assetStoryItem = AssetLookup.FindStoryItem(record.Tertiary);
 		if (null != (UnityEngine.Object)assetStoryItem)
 		{
@@ -368,8 +368,8 @@ public class StoryChatSystemMessageManager : MonoBehaviour
 	/// </summary>
 	public void BindMessage20(SaveRecord record, ChatMessage message)
 	{
-		((TMP_Text)body).text = StoryVariables.ResolveQuotedPlaceholders(record.Primary);
-		((TMP_Text)body).SetText(StoryVariables.ResolveNestedVariableTokens(record.Primary));
+		((TMP_Text)body).text = StoryVariables.ResolvePercentVariables(record.Primary);
+		((TMP_Text)body).SetText(StoryVariables.ResolvePercentVariables(record.Primary));
 		AssetStoryItem assetStoryItem = AssetLookup.FindStoryItem(record.Tertiary);
 		if (null != (UnityEngine.Object)assetStoryItem)
 		{
@@ -383,8 +383,8 @@ public class StoryChatSystemMessageManager : MonoBehaviour
 	/// </summary>
 	public void BindMessage21(SaveRecord record, ChatMessage message)
 	{
-		((TMP_Text)body).text = StoryVariables.ResolveNestedVariableTokens(record.Primary);
-		((TMP_Text)body).SetText(StoryVariables.ResolveNestedVariableTokens(record.Primary), false);
+		((TMP_Text)body).text = StoryVariables.ResolvePercentVariables(record.Primary);
+		((TMP_Text)body).SetText(StoryVariables.ResolvePercentVariables(record.Primary), false);
 		AssetStoryItem assetStoryItem = AssetLookup.FindStoryItem(record.Tertiary);
 		if (null != (UnityEngine.Object)assetStoryItem)
 		{
@@ -398,8 +398,8 @@ public class StoryChatSystemMessageManager : MonoBehaviour
 	/// </summary>
 	public void BindMessage22(SaveRecord record, ChatMessage message)
 	{
-		((TMP_Text)body).text = StoryVariables.ResolveStorySavePlaceholders(record.Primary);
-		((TMP_Text)body).SetText(StoryVariables.ResolveLocalizedTokens(record.Primary), false);
+		((TMP_Text)body).text = StoryVariables.ResolvePercentVariables(record.Primary);
+		((TMP_Text)body).SetText(StoryVariables.ResolvePercentVariables(record.Primary), false);
 		AssetStoryItem assetStoryItem = AssetLookup.FindStoryItem(record.Tertiary);
 		if (null != (UnityEngine.Object)assetStoryItem)
 		{
@@ -413,8 +413,8 @@ public class StoryChatSystemMessageManager : MonoBehaviour
 	/// </summary>
 	public void BindMessage23(SaveRecord record, ChatMessage message)
 	{
-		((TMP_Text)body).text = StoryVariables.ResolveQuotedPlaceholders(record.Primary);
-		((TMP_Text)body).SetText(StoryVariables.ResolveQuotedPlaceholders(record.Primary));
+		((TMP_Text)body).text = StoryVariables.ResolvePercentVariables(record.Primary);
+		((TMP_Text)body).SetText(StoryVariables.ResolvePercentVariables(record.Primary));
 		AssetStoryItem assetStoryItem = AssetLookup.FindStoryItem(record.Tertiary);
 		if (null != (UnityEngine.Object)assetStoryItem)
 		{
@@ -428,7 +428,7 @@ public class StoryChatSystemMessageManager : MonoBehaviour
 	/// </summary>
 	public void BindMessage24(SaveRecord record, ChatMessage message)
 	{
-		((TMP_Text)body).text = StoryVariables.ResolveSketchPlaceholders(record.Primary);
+		((TMP_Text)body).text = StoryVariables.ResolvePercentVariables(record.Primary);
 		((TMP_Text)body).SetText(StoryVariables.ResolvePercentVariables(record.Primary), false);
 		AssetStoryItem assetStoryItem = AssetLookup.FindStoryItem(record.Tertiary);
 		if (null != (UnityEngine.Object)assetStoryItem)
@@ -444,8 +444,8 @@ public class StoryChatSystemMessageManager : MonoBehaviour
 	/// </summary>
 	public void BindMessage25(SaveRecord record, ChatMessage message)
 	{
-		((TMP_Text)body).text = StoryVariables.ResolveLocalizedTokens(record.Primary);
-		((TMP_Text)body).SetText(StoryVariables.ResolveNestedVariableTokens(record.Primary));
+		((TMP_Text)body).text = StoryVariables.ResolvePercentVariables(record.Primary);
+		((TMP_Text)body).SetText(StoryVariables.ResolvePercentVariables(record.Primary));
 		AssetStoryItem assetStoryItem = AssetLookup.FindStoryItem(record.Tertiary);
 		if (null != (UnityEngine.Object)assetStoryItem)
 		{
@@ -460,8 +460,8 @@ public class StoryChatSystemMessageManager : MonoBehaviour
 	/// </summary>
 	public void BindMessage26(SaveRecord record, ChatMessage message)
 	{
-		((TMP_Text)body).text = StoryVariables.ResolveSketchPlaceholders(record.Primary);
-		((TMP_Text)body).SetText(StoryVariables.ResolveDownloadPlaceholders(record.Primary));
+		((TMP_Text)body).text = StoryVariables.ResolvePercentVariables(record.Primary);
+		((TMP_Text)body).SetText(StoryVariables.ResolvePercentVariables(record.Primary));
 		// A story item found for a record whose text failed to resolve is never applied, because
 		// the resolvers run before this lookup.
 		AssetStoryItem assetStoryItem = AssetLookup.FindStoryItem(record.Tertiary);
@@ -478,7 +478,7 @@ public class StoryChatSystemMessageManager : MonoBehaviour
 	public void BindMessage27(SaveRecord record, ChatMessage message)
 	{
 		((TMP_Text)body).text = StoryVariables.ResolvePercentVariables(record.Primary);
-		((TMP_Text)body).SetText(StoryVariables.ResolveQuotedPlaceholders(record.Primary), false);
+		((TMP_Text)body).SetText(StoryVariables.ResolvePercentVariables(record.Primary), false);
 		AssetStoryItem assetStoryItem = AssetLookup.FindStoryItem(record.Tertiary);
 		if (null != (UnityEngine.Object)assetStoryItem)
 		{
@@ -492,8 +492,8 @@ public class StoryChatSystemMessageManager : MonoBehaviour
 	/// </summary>
 	public void BindMessage28(SaveRecord record, ChatMessage message)
 	{
-		((TMP_Text)body).text = StoryVariables.ResolveLocalizedTokens(record.Primary);
-		((TMP_Text)body).SetText(StoryVariables.ResolveNestedVariableTokens(record.Primary));
+		((TMP_Text)body).text = StoryVariables.ResolvePercentVariables(record.Primary);
+		((TMP_Text)body).SetText(StoryVariables.ResolvePercentVariables(record.Primary));
 		AssetStoryItem assetStoryItem = AssetLookup.FindStoryItem(record.Tertiary);
 		if (null != (UnityEngine.Object)assetStoryItem)
 		{
@@ -508,8 +508,8 @@ public class StoryChatSystemMessageManager : MonoBehaviour
 	/// </summary>
 	public void BindMessage29(SaveRecord record, ChatMessage message)
 	{
-		((TMP_Text)body).text = StoryVariables.ResolveLocalizedTokens(record.Primary);
-		((TMP_Text)body).SetText(StoryVariables.ResolveLocalizedTokens(record.Primary));
+		((TMP_Text)body).text = StoryVariables.ResolvePercentVariables(record.Primary);
+		((TMP_Text)body).SetText(StoryVariables.ResolvePercentVariables(record.Primary));
 		AssetStoryItem assetStoryItem = AssetLookup.FindStoryItem(record.Tertiary);
 		if (null != (UnityEngine.Object)assetStoryItem)
 		{
@@ -524,8 +524,8 @@ public class StoryChatSystemMessageManager : MonoBehaviour
 	/// </summary>
 	public void BindMessage30(SaveRecord record, ChatMessage message)
 	{
-		((TMP_Text)body).text = StoryVariables.ResolveStorySavePlaceholders(record.Primary);
-		((TMP_Text)body).SetText(StoryVariables.ResolveQuotedPlaceholders(record.Primary), false);
+		((TMP_Text)body).text = StoryVariables.ResolvePercentVariables(record.Primary);
+		((TMP_Text)body).SetText(StoryVariables.ResolvePercentVariables(record.Primary), false);
 		AssetStoryItem assetStoryItem = AssetLookup.FindStoryItem(record.Tertiary);
 		if (null != (UnityEngine.Object)assetStoryItem)
 		{
@@ -540,8 +540,8 @@ public class StoryChatSystemMessageManager : MonoBehaviour
 	/// </summary>
 	public void BindMessage31(SaveRecord record, ChatMessage message)
 	{
-		((TMP_Text)body).text = StoryVariables.ResolveLocalizedTokens(record.Primary);
-		((TMP_Text)body).SetText(StoryVariables.ResolveColumnPlaceholders(record.Primary));
+		((TMP_Text)body).text = StoryVariables.ResolvePercentVariables(record.Primary);
+		((TMP_Text)body).SetText(StoryVariables.ResolvePercentVariables(record.Primary));
 		AssetStoryItem assetStoryItem = AssetLookup.FindStoryItem(record.Tertiary);
 		if (null != (UnityEngine.Object)assetStoryItem)
 		{
@@ -555,8 +555,8 @@ public class StoryChatSystemMessageManager : MonoBehaviour
 	/// </summary>
 	public void BindMessage32(SaveRecord record, ChatMessage message)
 	{
-		((TMP_Text)body).text = StoryVariables.ResolveLocalizedTokens(record.Primary);
-		((TMP_Text)body).SetText(StoryVariables.ResolveColumnPlaceholders(record.Primary));
+		((TMP_Text)body).text = StoryVariables.ResolvePercentVariables(record.Primary);
+		((TMP_Text)body).SetText(StoryVariables.ResolvePercentVariables(record.Primary));
 		AssetStoryItem assetStoryItem = AssetLookup.FindStoryItem(record.Tertiary);
 		if (null != (UnityEngine.Object)assetStoryItem)
 		{
@@ -570,8 +570,8 @@ public class StoryChatSystemMessageManager : MonoBehaviour
 	/// </summary>
 	public void BindMessage33(SaveRecord record, ChatMessage message)
 	{
-		((TMP_Text)body).text = StoryVariables.ResolveSketchPlaceholders(record.Primary);
-		((TMP_Text)body).SetText(StoryVariables.ResolveNestedVariableTokens(record.Primary), false);
+		((TMP_Text)body).text = StoryVariables.ResolvePercentVariables(record.Primary);
+		((TMP_Text)body).SetText(StoryVariables.ResolvePercentVariables(record.Primary), false);
 		AssetStoryItem assetStoryItem = AssetLookup.FindStoryItem(record.Tertiary);
 		if (null != (UnityEngine.Object)assetStoryItem)
 		{
@@ -586,8 +586,8 @@ public class StoryChatSystemMessageManager : MonoBehaviour
 	/// </summary>
 	public void BindMessage34(SaveRecord record, ChatMessage message)
 	{
-		((TMP_Text)body).text = StoryVariables.ResolveColumnPlaceholders(record.Primary);
-		((TMP_Text)body).SetText(StoryVariables.ResolveColumnPlaceholders(record.Primary));
+		((TMP_Text)body).text = StoryVariables.ResolvePercentVariables(record.Primary);
+		((TMP_Text)body).SetText(StoryVariables.ResolvePercentVariables(record.Primary));
 		AssetStoryItem assetStoryItem = AssetLookup.FindStoryItem(record.Tertiary);
 		if (null != (UnityEngine.Object)assetStoryItem)
 		{
@@ -603,7 +603,7 @@ public class StoryChatSystemMessageManager : MonoBehaviour
 	public void BindMessage35(SaveRecord record, ChatMessage message)
 	{
 		((TMP_Text)body).text = StoryVariables.ResolvePercentVariables(record.Primary);
-		((TMP_Text)body).SetText(StoryVariables.ResolveDownloadPlaceholders(record.Primary), false);
+		((TMP_Text)body).SetText(StoryVariables.ResolvePercentVariables(record.Primary), false);
 		AssetStoryItem assetStoryItem = AssetLookup.FindStoryItem(record.Tertiary);
 		if (null != (UnityEngine.Object)assetStoryItem)
 		{
@@ -617,8 +617,8 @@ public class StoryChatSystemMessageManager : MonoBehaviour
 	/// </summary>
 	public void BindMessage36(SaveRecord record, ChatMessage message)
 	{
-		((TMP_Text)body).text = StoryVariables.ResolveNestedVariableTokens(record.Primary);
-		((TMP_Text)body).SetText(StoryVariables.ResolveColumnPlaceholders(record.Primary), false);
+		((TMP_Text)body).text = StoryVariables.ResolvePercentVariables(record.Primary);
+		((TMP_Text)body).SetText(StoryVariables.ResolvePercentVariables(record.Primary), false);
 		AssetStoryItem assetStoryItem = AssetLookup.FindStoryItem(record.Tertiary);
 		if (null != (UnityEngine.Object)assetStoryItem)
 		{
@@ -633,8 +633,8 @@ public class StoryChatSystemMessageManager : MonoBehaviour
 	/// </summary>
 	public void BindMessage37(SaveRecord record, ChatMessage message)
 	{
-		((TMP_Text)body).text = StoryVariables.ResolveLocalizedTokens(record.Primary);
-		((TMP_Text)body).SetText(StoryVariables.ResolveColumnPlaceholders(record.Primary), false);
+		((TMP_Text)body).text = StoryVariables.ResolvePercentVariables(record.Primary);
+		((TMP_Text)body).SetText(StoryVariables.ResolvePercentVariables(record.Primary), false);
 		AssetStoryItem assetStoryItem = AssetLookup.FindStoryItem(record.Tertiary);
 		if (null != (UnityEngine.Object)assetStoryItem)
 		{
@@ -649,8 +649,8 @@ public class StoryChatSystemMessageManager : MonoBehaviour
 	/// </summary>
 	public void BindMessage38(SaveRecord record, ChatMessage message)
 	{
-		((TMP_Text)body).text = StoryVariables.ResolveLocalizedTokens(record.Primary);
-		((TMP_Text)body).SetText(StoryVariables.ResolveLocalizedTokens(record.Primary), false);
+		((TMP_Text)body).text = StoryVariables.ResolvePercentVariables(record.Primary);
+		((TMP_Text)body).SetText(StoryVariables.ResolvePercentVariables(record.Primary), false);
 		AssetStoryItem assetStoryItem = AssetLookup.FindStoryItem(record.Tertiary);
 		if (null != (UnityEngine.Object)assetStoryItem)
 		{
@@ -666,8 +666,8 @@ public class StoryChatSystemMessageManager : MonoBehaviour
 	/// </summary>
 	public void BindMessage39(SaveRecord record, ChatMessage message)
 	{
-		((TMP_Text)body).text = StoryVariables.ResolveStorySavePlaceholders(record.Primary);
-		((TMP_Text)body).SetText(StoryVariables.ResolveNestedVariableTokens(record.Primary));
+		((TMP_Text)body).text = StoryVariables.ResolvePercentVariables(record.Primary);
+		((TMP_Text)body).SetText(StoryVariables.ResolvePercentVariables(record.Primary));
 		AssetStoryItem assetStoryItem = AssetLookup.FindStoryItem(record.Tertiary);
 		if (null != (UnityEngine.Object)assetStoryItem)
 		{

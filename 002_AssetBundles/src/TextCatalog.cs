@@ -8,4 +8,20 @@ public class TextCatalog
 	public string DefaultText = "";
 	public string[] PrimaryEncodedTexts;
 	public string[] SecondaryEncodedTexts;
+
+	/// <summary>
+	/// The title in the selected language; the asset name when the asset has no title text.
+	/// </summary>
+	public string GetTitle()
+	{
+		if (PrimaryEncodedTexts != null)
+		{
+			string title = PrimaryEncodedTexts[(int)LanguageManager.Instance.GetSelectedLanguage()];
+			if (!string.IsNullOrEmpty(title))
+			{
+				return title;
+			}
+		}
+		return DefaultText;
+	}
 }
