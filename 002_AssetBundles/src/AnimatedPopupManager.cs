@@ -123,6 +123,36 @@ public class AnimatedPopupManager : MonoBehaviour
 		return HideAnimationTime;
 	}
 
+	/// <summary>
+	/// Shows the popup with the slide and fade-in (replays them when it is already shown).
+	/// </summary>
+	public void ShowAnimated()
+	{
+		if (gameObject.activeSelf)
+		{
+			PlayShowAnimation();
+			return;
+		}
+		gameObject.SetActive(true);
+	}
+
+	/// <summary>
+	/// Shows the popup at its rest point, fully opaque, without the show animation.
+	/// </summary>
+	public void ShowInstant()
+	{
+		ShowAnimated();
+		rectTransform.DOComplete(withCallbacks: false);
+		DOTween.Complete(canvasGroup);
+		rectTransform.anchoredPosition = originalPosition + positionOffset;
+		canvasGroup.alpha = 1f;
+	}
+
+	public void Close()
+	{
+		Hide();
+	}
+
 	private void OnDisable()
 	{
 		if (AppManager.isQuitting)

@@ -52,7 +52,7 @@ private void Start()
 		}
 private void Update()
 		{
-			if (preset == MovementPreset.presetUpDown)
+			if (preset == MovementPreset.presetFloatScreen)
 			{
 				// Uses Time.realtimeSinceStartup, so the motion ignores Time.timeScale.
 				// speedCoefficient scales both the offset and time.

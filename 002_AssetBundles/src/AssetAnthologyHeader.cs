@@ -12,7 +12,7 @@ using UnityEngine;
 
 #pragma warning disable CS0109, CS0162, IDE1006, IDE0044, IDE0060
 [CreateAssetMenu(menuName = "ROMANCE/Create assetAnthologyXHeader", fileName = "assetAnthologyXHeader", order = 1)]
-public class AssetAnthologyHeader : ScriptableObject
+public partial class AssetAnthologyHeader : ScriptableObject
 {
     public int index;
     /// <summary>

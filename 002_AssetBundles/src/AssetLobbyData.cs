@@ -16,7 +16,7 @@ using UnityEngine;
 /// only give defaults, and values saved in the asset replace them.
 /// </summary>
 [CreateAssetMenu(fileName = "assetLobbyData", menuName = "ROMANCE/Create assetLobbyData", order = 1)]
-public class AssetLobbyData : ScriptableObject
+public partial class AssetLobbyData : ScriptableObject
 {
 	/// <summary>
 	/// These are runtime-only hubs. NonSerialized stops Unity from saving them, so each is built

@@ -13,7 +13,7 @@ using System;
 using SimpleJSON;
 
 [CreateAssetMenu(fileName = "assetProfileData", menuName = "ROMANCE/Create assetProfileData", order = 1)]
-public class AssetProfileData : ScriptableObject 
+public partial class AssetProfileData : ScriptableObject 
 {
 	/// <summary>
 	/// Built-in sprite lists; lookups read them only while IsSharded is false.

@@ -35,7 +35,7 @@ public class AudioManager : MonoBehaviour
 
 	public bool PlayVoiceOver(string soundName, float fadeInTime = -1f, float fadeInStartVol = -1f)
 	{
-		if (Account.Instance3.IsTimerExpired() || Account.Instance3.IsCooldownExpired() || !DisplayTuning.IsEnabledFlagG())
+		if (Account.Instance2.IsTimerExpired() || Account.Instance2.IsCooldownExpired() || !DisplayTuning.IsEnabledFlagG())
 		{
 			return false;
 		}
@@ -212,7 +212,7 @@ public class AudioManager : MonoBehaviour
 
 	public bool PlaySfxOneInstance(string soundName, float fadeInTime = -1f)
 	{
-		if (Account.Instance3.IsVolumeSilent() || Account.Instance3.IsCooldownExpired() || !DisplayTuning.IsEnabledFlagG())
+		if (Account.Instance2.IsVolumeSilent() || Account.Instance2.IsCooldownExpired() || !DisplayTuning.IsEnabledFlagG())
 		{
 			return false;
 		}
@@ -243,7 +243,7 @@ public class AudioManager : MonoBehaviour
 
 	public bool PlaySfxNoLoop(string soundName, bool forceKillIfPlaying = false, float fadeInTime = -1f, float fadeInStartVol = -1f)
 	{
-		if (Account.Instance3.IsVolumeSilent() || Account.Instance3.IsCooldownExpired() || !DisplayTuning.IsEnabledFlagG())
+		if (Account.Instance2.IsVolumeSilent() || Account.Instance2.IsCooldownExpired() || !DisplayTuning.IsEnabledFlagG())
 		{
 			return false;
 		}
@@ -274,7 +274,7 @@ public class AudioManager : MonoBehaviour
 
 	public bool PlaySfxLooped(string soundName, bool forceKillIfPlaying = false, float fadeInTime = -1f, float fadeInStartVol = -1f)
 	{
-		if (Account.Instance3.IsVolumeSilent() || Account.Instance3.IsCooldownExpired() || !DisplayTuning.IsEnabledFlagG())
+		if (Account.Instance2.IsVolumeSilent() || Account.Instance2.IsCooldownExpired() || !DisplayTuning.IsEnabledFlagG())
 		{
 			return false;
 		}
@@ -706,12 +706,12 @@ public class AudioManager : MonoBehaviour
 	{
 		float value = Mathf.Lerp(AppConfig.MinDecibels, AppConfig.MinVolume, Mathf.Pow(inLevel, 0.3f));
 		masterMixerParent.audioMixer.SetFloat(masterMixerParent.name + "Vol", value);
-		Account.Instance3.SetMasterVolume(inLevel);
+		Account.Instance2.SetMasterVolume(inLevel);
 	}
 
 	private void RecalculateVolumeForActiveSourcePlayers()
 	{
-		SetSoundVol(Account.Instance3.GetCurrentProgress());
+		SetSoundVol(Account.Instance2.GetCurrentProgress());
 	}
 
 	public static bool IsAvailable()
@@ -750,6 +750,64 @@ public class AudioManager : MonoBehaviour
 			}
 			return Do_internal;
 		}
+	}
+
+	// Other spellings of SharedInstance used by the callers.
+	public static AudioManager GetInstance() { return SharedInstance; }
+
+	public static AudioManager GetDefaultInstance() { return SharedInstance; }
+
+	public static AudioManager GetInstanceChecked() { return SharedInstance; }
+
+	public static AudioManager GetInstanceSafe() { return SharedInstance; }
+
+	public static AudioManager GetInstanceVerified() { return SharedInstance; }
+
+	public static AudioManager GetSnapshotInstance() { return SharedInstance; }
+
+	public static AudioManager ResolveInstance() { return SharedInstance; }
+
+	public static AudioManager AILGCGFFIBA() { return SharedInstance; }
+
+	public bool PlaySfxMode(string soundName, bool loop = false)
+	{
+		return PlaySfx(soundName, loop);
+	}
+
+	public bool PlaySfxOptimized(string soundName, bool loop = false)
+	{
+		return PlaySfx(soundName, loop);
+	}
+
+	public bool PlayAmbientUnavailable(string soundName, bool loop, float fadeInTime, bool markAsDontDestroyOnLoad = false)
+	{
+		return PlayMusic(soundName, loop, fadeInTime, markAsDontDestroyOnLoad);
+	}
+
+	public bool PlayMusicTagged(string soundName, bool loop, float fadeInTime, bool markAsDontDestroyOnLoad = false)
+	{
+		return PlayMusic(soundName, loop, fadeInTime, markAsDontDestroyOnLoad);
+	}
+
+	/// <summary>
+	/// Starts the looping music track unless it is already playing.
+	/// </summary>
+	public void PlayMusicIfIdle(string soundName, float fadeInTime = -1f)
+	{
+		if (!IsPlaying(soundName))
+		{
+			PlayMusic(soundName, true, fadeInTime);
+		}
+	}
+
+	public void FadeMusicWithKill(string soundName, float fadeTime = -1f)
+	{
+		KillMusic(soundName, fadeTime);
+	}
+
+	public void NoOpInit()
+	{
+		ResetAudioSettings();
 	}
 
 	private void Awake()
@@ -822,7 +880,7 @@ public class AudioManager : MonoBehaviour
 		{
 			sfxMixers[k].audioMixer.ClearFloat(sfxMixers[k].name + "Vol");
 		}
-		EventDispatcher.Instance2.Subscribe(eventOnMusicEnded, OnMusicEnded);
+		EventDispatcher.Instance.Subscribe(eventOnMusicEnded, OnMusicEnded);
 	}
 
 	private void OnDisable()
@@ -831,6 +889,6 @@ public class AudioManager : MonoBehaviour
 		{
 			return;
 		}
-		EventDispatcher.Instance2.UnsubscribeC(eventOnMusicEnded, OnMusicEnded);
+		EventDispatcher.Instance.UnsubscribeC(eventOnMusicEnded, OnMusicEnded);
 	}
 }

@@ -35,7 +35,7 @@ public class AudioSourcePlayer : MonoBehaviour
     /// Call this once before anything else: the other methods read source, and Update only reports
     /// wasted while source is null.
     /// </summary>
-    public void Initialize(AudioChannel type, AudioMixerGroup mixer, AudioClip clip, bool bIsLooping, float fadeInSec, float startDelay, string loadedBundleName = null)
+    public void Initialize(AudioChannel type, AudioMixerGroup mixer, AudioClip clip, bool bIsLooping, float fadeInSec, float startDelay = 0f, string loadedBundleName = null)
     {
         sourceState = CombatState.playing;
         clipName = loadedBundleName;

@@ -581,4 +581,27 @@ public class AvatarSaveData
         }
         return result;
     }
+
+    /// <summary>
+    /// Whether the id is in the slot's owned or pending list.
+    /// </summary>
+    public bool ContainsAssetIDInCategory(AvatarPartSlot slot, string componentId)
+    {
+        SimpleJSON.JSONArray[] lists = { this.GetOwnedIds(slot), this.GetPendingIds(slot) };
+        for (int l = 0; l < lists.Length; l++)
+        {
+            if (lists[l] == null)
+            {
+                continue;
+            }
+            for (int i = 0; i < lists[l].Count; i++)
+            {
+                if (lists[l][i].Value == componentId)
+                {
+                    return true;
+                }
+            }
+        }
+        return false;
+    }
 }

@@ -132,9 +132,9 @@ public class BadgeUnlockTracker
 			UnlockedBadges = new List<int>();
 			// Badge 0 unlocks if any entry of OPABIGCFPPJ equals 0. Badges 2 and 10 below follow
 			// the same rule for the values 2 and 10.
-			for (int num = 0; num < Account.Instance2.Profile.OPABIGCFPPJ.Count; num++)
+			for (int num = 0; num < Account.Instance2.Profile.Badges.Count; num++)
 			{
-				if (Account.Instance2.Profile.OPABIGCFPPJ[num].AsInt == 0)
+				if (Account.Instance2.Profile.Badges[num].AsInt == 0)
 				{
 					UnlockSocialBadge(0);
 					break;
@@ -142,9 +142,9 @@ public class BadgeUnlockTracker
 			}
 			// Badge 1 is always unlocked; its profile key also carries HJFHPJNPDCP.
 			UnlockSocialBadge(1);
-			for (int j = 0; j < Account.Instance2.Profile.OPABIGCFPPJ.Count; j++)
+			for (int j = 0; j < Account.Instance2.Profile.Badges.Count; j++)
 			{
-				if (2 == Account.Instance2.Profile.OPABIGCFPPJ[j].AsInt)
+				if (2 == Account.Instance2.Profile.Badges[j].AsInt)
 				{
 					UnlockSocialBadge(2);
 					break;
@@ -181,13 +181,13 @@ public class BadgeUnlockTracker
 					}
 				}
 			}
-			if (Account.Instance2.Profile.DrawRefreshSeconds >= GameBalance.Instance.GetSbdgValue(9))
+			if (Account.Instance2.Profile.DrawCount >= GameBalance.Instance.GetSbdgValue(9))
 			{
 				UnlockSocialBadge(9);
 			}
-			for (int k = 0; k < Account.Instance2.Profile.OPABIGCFPPJ.Count; k++)
+			for (int k = 0; k < Account.Instance2.Profile.Badges.Count; k++)
 			{
-				if (10 == Account.Instance2.Profile.OPABIGCFPPJ[k].AsInt)
+				if (10 == Account.Instance2.Profile.Badges[k].AsInt)
 				{
 					UnlockSocialBadge(10);
 					break;
@@ -223,7 +223,7 @@ public class BadgeUnlockTracker
 		{
 			return;
 		}
-		List<ThresholdLookup> list = Account.Instance2.Profile.HNPJJFPAFLF();
+		List<ThresholdLookup> list = Account.Instance2.Profile.GetStoryGroups();
 		int num = 0;
 		for (int i = 0; i < list.Count; i++)
 		{
@@ -235,7 +235,7 @@ public class BadgeUnlockTracker
 				{
 					for (int k = 0; k < list[i].Points.Count; k++)
 					{
-						if (badgeAnthologyIds[j] == list[i].Points[k].BJLPMIEFAFP)
+						if (badgeAnthologyIds[j] == list[i].Points[k].Column)
 						{
 							num++;
 							break;
@@ -292,13 +292,13 @@ public class BadgeUnlockTracker
 			string text = "socialbadge" + badgeId;
 			if (badgeId == 1)
 			{
-				text += Account.Instance2.Profile.HJFHPJNPDCP;
+				text += Account.Instance2.Profile.AccountYear;
 			}
-			for (int i = 0; i < Account.Instance2.Profile.EDOHIGFCPJP.Count; i++)
+			for (int i = 0; i < Account.Instance2.Profile.BadgeSprites.Count; i++)
 			{
 				// A key already present in EDOHIGFCPJP means the badge is known, so FBDBMJMLJAO is
 				// not set and no message is queued.
-				if (((string)Account.Instance2.Profile.EDOHIGFCPJP[i]).Equals(text))
+				if (((string)Account.Instance2.Profile.BadgeSprites[i]).Equals(text))
 				{
 					flag = false;
 					break;
@@ -306,7 +306,7 @@ public class BadgeUnlockTracker
 			}
 			if (flag)
 			{
-				Account.Instance2.Profile.FBDBMJMLJAO = true;
+				Account.Instance2.Profile.IsModified = true;
 				NotificationQueue2.Instance.EnqueueSocialBadgeMessage(ProfileMessageType.profileMessageNewBadge, badgeId, text);
 			}
 		}
@@ -319,7 +319,7 @@ public class BadgeUnlockTracker
 	public void UnlockNinthBadgeIfComplete()
 	{
 		// Unlocks badge 499 when the unlocked count equals LCLDBDFDJKI() minus one.
-		if (AssetsManager.Instance2.lobbyDataAsset.LCLDBDFDJKI() - 1 == UnlockedBadges.Count)
+		if (AssetsManager.Instance2.lobbyDataAsset.CountBadgesInRange() - 1 == UnlockedBadges.Count)
 		{
 			UnlockSocialBadge(499);
 		}
@@ -329,9 +329,9 @@ public class BadgeUnlockTracker
 	{
 		// Counts the EDOHIGFCPJP entries whose text lacks "locked" and sets FBDBMJMLJAO when that
 		// number differs from the unlocked count.
-		if (CountUnlockedEntries(Account.Instance2.Profile.EDOHIGFCPJP) != UnlockedBadges.Count)
+		if (CountUnlockedEntries(Account.Instance2.Profile.BadgeSprites) != UnlockedBadges.Count)
 		{
-			Account.Instance2.Profile.FBDBMJMLJAO = true;
+			Account.Instance2.Profile.IsModified = true;
 		}
 	}
 
@@ -511,7 +511,7 @@ public class BadgeUnlockTracker
 		{
 			// The owned count is divided by the total from profile data for the same ids to give
 			// badge 3's progress.
-			int num = Account.Instance2.Profile.HCCHMOOOGCG(badgeAnthologyIds);
+			int num = Account.Instance2.Profile.CountOwnedMatches(badgeAnthologyIds);
 			int num2 = AssetLookup.CountAchievements(AssetsManager.Instance2.profileDataAsset.PFDJCLFNJBD(), badgeAnthologyIds);
 			double percent = (double)num / (double)num2 * 100.0;
 			badgeProgress[3] = (int)Mathf.Ceil((float)percent);

@@ -55,7 +55,7 @@ public partial class ChoiceExtendedManager : MonoBehaviour
         // placed and animated.
         try
         {
-            if (choiceSession != null && choiceSession.ChoiceSource != null && choiceSession.ChoiceSource.Tags.Contains("playavatarframesonce"))
+            if (choiceSession != null && choiceSession.ChoiceSource != null && choiceSession.ChoiceSource.Flags.Contains("playavatarframesonce"))
             {
                 playerCharacterManager.PlayAvatarFramesOnce();
             }
@@ -155,7 +155,7 @@ public partial class ChoiceExtendedManager : MonoBehaviour
                 int choiceIndex = GetChoiceIndex(i);
                 // Only paid choices whose object has a ChoicePremiumManager get a cost display.
                 // Free choices are left untouched.
-                if (false == choiceSession.ChoiceSource.IsChoiceFree(choiceIndex))
+                if (false == IsChoiceFree(choiceIndex))
                 {
                     ChoicePremiumManager premiumManager = choiceObjects[i].GetComponent<ChoicePremiumManager>();
                     if (null != premiumManager)
@@ -249,7 +249,7 @@ public partial class ChoiceExtendedManager : MonoBehaviour
     }
     private bool IsChoiceUnavailable(int choiceIndex)
     {
-        int choiceType = choiceSession.ChoiceSource.GetChoiceType(choiceIndex);
+        int choiceType = choiceSession.ChoiceSource.GetShopCurrencyChecked(choiceIndex);
         // Only type 1 counts as available. For example, 0 returns true, 1 returns false, 2 returns
         // true and 3 returns true.
         return choiceType == 2 || choiceType < 1 || choiceType > 2;
@@ -303,7 +303,7 @@ public partial class ChoiceExtendedManager : MonoBehaviour
         // The premium branch needs a price list, a checkpoint inside its range and a positive
         // price. For example, with prices [0,5], checkpoint 1 is premium, while checkpoint 0 or 2
         // is standard.
-        if (choiceSession.ChoiceSource.ChoicePrices != null && choiceSession.GetCheckpoint() < choiceSession.ChoiceSource.ChoicePrices.Count && choiceSession.ChoiceSource.ChoicePrices[choiceSession.GetCheckpoint()] > 0)
+        if (choiceSession.ChoiceSource.Costs != null && choiceSession.GetCheckpoint() < choiceSession.ChoiceSource.Costs.Count && choiceSession.ChoiceSource.Costs[choiceSession.GetCheckpoint()] > 0)
         {
             // The && chain stops at the first PlaySfx that returns true and tries the
             // fallback-slot variant third. Plain sparkles plays only when all three fail.
@@ -334,9 +334,9 @@ public partial class ChoiceExtendedManager : MonoBehaviour
             // Only a non-empty story key is recorded, as key plus checkpoint, so a key ab at
             // checkpoint 3 gives ab+3. Any failure here is logged without undoing the effects
             // above.
-            if (analytics != null && choiceSession.ChoiceSource != null && choiceSession.ChoiceSource.StoryKey != null && choiceSession.ChoiceSource.StoryKey.Length > 0)
+            if (analytics != null && choiceSession.ChoiceSource != null && choiceSession.ChoiceSource.MapTarget != null && choiceSession.ChoiceSource.MapTarget.Length > 0)
             {
-                analytics.Body.AddChoice(choiceSession.ChoiceSource.StoryKey + "+" + choiceSession.GetCheckpoint());
+                analytics.Body.AddChoice(choiceSession.ChoiceSource.MapTarget + "+" + choiceSession.GetCheckpoint());
             }
         }
         catch (System.Exception exception)

@@ -43,21 +43,21 @@ public partial class ChoiceExtendedManager : MonoBehaviour {
 				if (choiceSession.ChoiceSource.Costs.Count > choiceSession.Choices.Count) {
 					// Drops the excess from the start of the source's lists, e.g. 5 costs against
 					// 3 choices trims 2.
-					choiceSession.ChoiceSource.TrimChoicesFromStartAlt(choiceSession.ChoiceSource.Costs.Count - choiceSession.Choices.Count);
+					choiceSession.ChoiceSource.RemoveChoiceDataFromStart(choiceSession.ChoiceSource.Costs.Count - choiceSession.Choices.Count);
 				}
 			} else {
 				// Any exception during reconciliation is logged and swallowed, so the buttons are
 				// still built from whatever state the source reached.
 				try {
-					if (choiceSession.ChoiceSource.HasChoiceCountMismatchLoose(choiceSession.Choices.Count)) {
-						choiceSession.ChoiceSource.RemoveTaggedEntries(saveData.Body.GetTaggedEntries());
+					if (choiceSession.ChoiceSource.HasAnyChoiceCountMismatch(choiceSession.Choices.Count)) {
+						choiceSession.ChoiceSource.RemoveSuffixedRows(saveData.Body.GetTaggedEntries());
 					}
 
 					// The count starts at 1 and adds one per premium option, so two premium
 					// options give 3 before the comparison with AppConfig.SnapshotIntervalCount.
 					int premiumChoiceCount = 1;
 					for (int j = 0; j < choiceSession.ChoiceSource.ChoiceOptions.Count; j++) {
-						if (choiceSession.ChoiceSource.ChoiceOptions[j].GetTier() == ProductTier.premium) {
+						if (choiceSession.ChoiceSource.ChoiceOptions[j].AssignTier() == ProductTier.premium) {
 							premiumChoiceCount++;
 						}
 					}
@@ -67,7 +67,7 @@ public partial class ChoiceExtendedManager : MonoBehaviour {
 						// live-event check or the count test above passes.
 						bool premiumFound = true;
 						for (int r = 1; r < choiceSession.ChoiceSource.ChoiceOptions.Count; r++) {
-							if (choiceSession.ChoiceSource.ChoiceOptions[r].GetTierAlt() == ProductTier.token && r == choiceSession.ChoiceSource.ChoiceOptions.Count - 1) {
+							if (choiceSession.ChoiceSource.ChoiceOptions[r].AssignTier() == ProductTier.premium && r == choiceSession.ChoiceSource.ChoiceOptions.Count - 1) {
 								premiumFound = true;
 								break;
 							}
@@ -78,8 +78,8 @@ public partial class ChoiceExtendedManager : MonoBehaviour {
 								GameUtils.LogDebugIfEnabled("");
 							}
 
-							choiceSession.RemoveTrailingTokenChoices(0);
-							choiceSession.ChoiceSource.TrimChoicesFromEndLive(1);
+							choiceSession.RemoveTrailingExtendedChoices(0);
+							choiceSession.ChoiceSource.RemoveChoiceDataAtEndAlt(1);
 						}
 					}
 				} catch (Exception e) {
@@ -93,7 +93,7 @@ public partial class ChoiceExtendedManager : MonoBehaviour {
 		// Other categories only log.
 		if (choiceSession.ChoiceSource.AssetAliases.Count > 0) {
 			for (int i = 1; i < choiceSession.ChoiceSource.AssetAliases.Count; i++) {
-				if (choiceSession.ChoiceSource.category == StoryStepChoiceMeta.AssetCategory.avatar) {
+				if (choiceSession.ChoiceSource.category == StoryStepChoiceMeta.AssetCategory.body) {
 					AssetAvatarComponent avatarAsset = AssetLookup.FindAvatarComponentByAlias(AvatarPartSlot.count, analytics.Body.ResolveAlias(choiceSession.ChoiceSource.AssetAliases[i]), analytics.Body.GetCharacterBlueprint().characterPrefabs[1], wardrobeSettings);
 					if (null != avatarAsset) {
 						choiceSession.ChoiceSource.Assets[i].Label = avatarAsset.id;
@@ -111,7 +111,7 @@ public partial class ChoiceExtendedManager : MonoBehaviour {
 		if (choiceSession.Choices != null && choiceSession.Choices.Count > 0) {
 			if (choiceSession.ChoiceSource != null) {
 				for (int i = 0; i < choiceSession.ChoiceSource.ChoiceOptions.Count; i++) {
-					if (choiceSession.ChoiceSource.ChoiceOptions[i].GetProductTier() == ProductTier.premium) {
+					if (choiceSession.ChoiceSource.ChoiceOptions[i].AssignTier() == ProductTier.premium) {
 						for (int j = 1; j < choiceSession.Choices.Count; j++) {
 							choiceIndices.Add(j);
 						}
@@ -146,9 +146,9 @@ public partial class ChoiceExtendedManager : MonoBehaviour {
 
 		// The plain localized title is the fallback if resolving nested variable tokens in the
 		// alternate title throws.
-		string strChoiceTitle = choiceSession.ChoiceSource.GetLocalizedTitle();
+		string strChoiceTitle = choiceSession.ChoiceSource.GetLocalizedHeading();
         try {
-			strChoiceTitle = StoryVariables.ResolvePercentVariables(choiceSession.ChoiceSource.GetLocalizedTitleAlt());
+			strChoiceTitle = StoryVariables.ResolvePercentVariables(choiceSession.ChoiceSource.GetLocalizedHeading());
         } catch (Exception e) {
 			GameUtils.LogExceptionWithPrefix(e);
         }
@@ -210,8 +210,8 @@ public partial class ChoiceExtendedManager : MonoBehaviour {
 					// The stat button gets the choice text, the required stat value and the
 					// player's current counter, with statCounters indexed by the stat enum's
 					// integer value.
-					choiceButton.GetComponent<ChoiceStatManager>().ApplyChoiceHintsOff(choiceSession.Choices[GetChoiceIndex(i)], choiceSession.ChoiceSource.Stats[GetChoiceIndex(i)], statCounters[(int)choiceSession.ChoiceSource.StatTypes[GetChoiceIndex(i)]].ReadFirst(), -81);
-					choiceButton.GetComponent<ChoiceStatManager>().ExtendTextEightLow();
+					choiceButton.GetComponent<ChoiceStatManager>().Initialize(choiceSession.Choices[GetChoiceIndex(i)], choiceSession.ChoiceSource.Stats[GetChoiceIndex(i)], statCounters[(int)choiceSession.ChoiceSource.StatTypes[GetChoiceIndex(i)]].ReadFirst(), -81);
+					choiceButton.GetComponent<ChoiceStatManager>().ExtendRightSide();
 
 					try {
 						// Only one stat info panel is made per population: the first stat choice
@@ -268,8 +268,8 @@ public partial class ChoiceExtendedManager : MonoBehaviour {
 					// Because && binds tighter than ||, a purchased premium choice always takes
 					// this costless initializer. Otherwise the shared currency panel is created
 					// once, and the button is initialized with its entry from Costs.
-					if (IsChoiceAvailable2(GetChoiceIndex(i)) && choiceSession.ChoiceSource.ChoiceOptions[GetChoiceIndex(i)].GetBonusType() == BonusAsset.BonusTypes.none || SceneStoryManager.PremiumChoicePurchased(choiceSession.ChoiceSource.ChoiceOptions[GetChoiceIndex(i)], choiceSession.ChoiceSource.HasAvatarAssets, choiceSession.ChoiceSource.IgnoredEventId)) {
-						choiceButton.GetComponent<ChoicePremiumManager>().InitializeChoice2(choiceSession.ChoiceSource.ChoiceOptions[GetChoiceIndex(i)], choiceSession.Choices[GetChoiceIndex(i)], 1, 11, false, choiceSession.ChoiceSource.LacksSubscription(GetChoiceIndex(i), LiveEventsManager.LocateInstance().CanAdvanceState(LiveEventRewardKind.liveEventFreeGift, -1, -1)), choiceSession.ChoiceSource.IgnoredEventId);
+					if (IsChoiceAvailable2(GetChoiceIndex(i)) && choiceSession.ChoiceSource.ChoiceOptions[GetChoiceIndex(i)].AssignTier() == ProductTier.free || SceneStoryManager.PremiumChoicePurchased(choiceSession.ChoiceSource.ChoiceOptions[GetChoiceIndex(i)], choiceSession.ChoiceSource.HasAvatarAssets, choiceSession.ChoiceSource.IgnoredEventId)) {
+						choiceButton.GetComponent<ChoicePremiumManager>().InitializeChoice2(choiceSession.ChoiceSource.ChoiceOptions[GetChoiceIndex(i)], choiceSession.Choices[GetChoiceIndex(i)], 1, 11, false, choiceSession.ChoiceSource.NeedsSubscription(GetChoiceIndex(i), LiveEventsManager.LocateInstance().CanAdvanceState(LiveEventRewardKind.liveEventFreeGift, -1, -1)), choiceSession.ChoiceSource.IgnoredEventId);
 					} else {
 						if (null == premiumInfoInstance) {
 							premiumInfoInstance = Instantiate(premiumInfoPrefab);
@@ -277,7 +277,7 @@ public partial class ChoiceExtendedManager : MonoBehaviour {
 							premiumInfoInstance.GetComponent<StoryCurrencyInfoManager>().SetStoryIdAndRefreshDim("wofbutton1");
 						}
 
-						choiceButton.GetComponent<ChoicePremiumManager>().InitializeChoice(choiceSession.ChoiceSource.ChoiceOptions[GetChoiceIndex(i)], choiceSession.Choices[GetChoiceIndex(i)], choiceSession.ChoiceSource.Costs[GetChoiceIndex(i)], 57, true, choiceSession.ChoiceSource.IsSubscriptionGranted(GetChoiceIndex(i), LiveEventsManager.FetchInstance().CanPauseState(LiveEventRewardKind.liveEventFreeTea, -1, -1)), choiceSession.ChoiceSource.IgnoredEventId);
+						choiceButton.GetComponent<ChoicePremiumManager>().InitializeChoice(choiceSession.ChoiceSource.ChoiceOptions[GetChoiceIndex(i)], choiceSession.Choices[GetChoiceIndex(i)], choiceSession.ChoiceSource.Costs[GetChoiceIndex(i)], 57, true, choiceSession.ChoiceSource.NeedsSubscription(GetChoiceIndex(i), LiveEventsManager.FetchInstance().CanPauseState(LiveEventRewardKind.liveEventFreeTea, -1, -1)), choiceSession.ChoiceSource.IgnoredEventId);
 					}
 
 					// Cost visibility and the cost display are applied last;
@@ -287,7 +287,7 @@ public partial class ChoiceExtendedManager : MonoBehaviour {
 				} else {
 					choiceButton = Instantiate(choiceStandardPrefab);
 					choiceButton.transform.SetParent(choicePivot.transform, true);
-					choiceButton.GetComponent<ChoiceStandardManager>().ShowChoiceRichSkipFirstSelectOff(choiceSession.Choices[GetChoiceIndex(i)], 109);
+					choiceButton.GetComponent<ChoiceStandardManager>().Initialize(choiceSession.Choices[GetChoiceIndex(i)], 109);
 				}
 
 				Button listenerButton = choiceButton.GetComponent<Button>();
@@ -301,13 +301,13 @@ public partial class ChoiceExtendedManager : MonoBehaviour {
 				} else if (GetChoiceIndex(i) == 5) {
 					listenerButton.onClick.AddListener(ChooseThirdOption);
 				} else if (GetChoiceIndex(i) == 7) {
-					listenerButton.onClick.AddListener(OnChoiceSelected4);
+					listenerButton.onClick.AddListener(SelectStoryChoice4);
 				} else if (GetChoiceIndex(i) == 2) {
 					listenerButton.onClick.AddListener(SelectChoice5);
 				} else if (GetChoiceIndex(i) == 8) {
 					listenerButton.onClick.AddListener(ResetSaveSlot);
 				} else if (GetChoiceIndex(i) == 4) {
-					listenerButton.onClick.AddListener(OnChoiceSelected9);
+					listenerButton.onClick.AddListener(HandleChoiceActionNine);
 				} else if (GetChoiceIndex(i) == -36) {
 					listenerButton.onClick.AddListener(HandleChoiceActionNine);
 				} else if (GetChoiceIndex(i) == -80) {
@@ -327,7 +327,7 @@ public partial class ChoiceExtendedManager : MonoBehaviour {
 				} else if (GetChoiceIndex(i) == 92) {
 					listenerButton.onClick.AddListener(OnMusLoungeClick);
 				} else if (GetChoiceIndex(i) == 115) {
-					listenerButton.onClick.AddListener(OnChoiceSelected18);
+					listenerButton.onClick.AddListener(SelectChoice18);
 				} else if (GetChoiceIndex(i) == -26) {
 					listenerButton.onClick.AddListener(SelectChoice19);
 				} else if (GetChoiceIndex(i) == -18) {
@@ -335,9 +335,9 @@ public partial class ChoiceExtendedManager : MonoBehaviour {
 				} else if (GetChoiceIndex(i) == 78) {
 					listenerButton.onClick.AddListener(ShowStoryHeaderChoice);
 				} else if (GetChoiceIndex(i) == 126) {
-					listenerButton.onClick.AddListener(OnChoiceSelected22);
+					listenerButton.onClick.AddListener(SelectChoice22);
 				} else if (GetChoiceIndex(i) == -125) {
-					listenerButton.onClick.AddListener(OnChoiceSelected23);
+					listenerButton.onClick.AddListener(SelectChoice23);
 				} else {
 					GameUtils.LogDebugLineIfEnabled("</i>" + GetChoiceIndex(i).ToString() + "yes");
 				}
@@ -480,7 +480,7 @@ public partial class ChoiceExtendedManager : MonoBehaviour {
 			// Starts at position 1, the same first position PopulateChoices builds from.
 			for (int i = 1; i < choiceObjects.Count; i++) {
 				int choiceIndex = GetChoiceIndex(i);
-				if (!choiceSession.ChoiceSource.IsShopRefProfRand(choiceIndex)) {
+				if (!choiceSession.ChoiceSource.IsShopRefEmpty(choiceIndex)) {
 					ChoicePremiumManager choicePremiumManager = choiceObjects[i].GetComponent<ChoicePremiumManager>();
 					if (null != choicePremiumManager) {
 						ApplyChoiceCostDisplay(choicePremiumManager, choiceIndex);

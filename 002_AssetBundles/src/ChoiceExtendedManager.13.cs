@@ -131,7 +131,7 @@ public partial class ChoiceExtendedManager : MonoBehaviour
     {
         // Any currency type of 6 or below, negatives included, counts as locked; only types above
         // 6 are treated as unlocked.
-        int currencyType = choiceSession.ChoiceSource.GetShopCurrencyFromOne(choiceIndex);
+        int currencyType = choiceSession.ChoiceSource.GetShopCurrencyChecked(choiceIndex);
         return (
             currencyType == 6 ||
             currencyType < 0 ||
@@ -519,7 +519,7 @@ public partial class ChoiceExtendedManager : MonoBehaviour
         itemObject.transform.SetParent(storyItemPivot.transform, false);
         RectTransform itemRect = itemObject.GetComponent<RectTransform>();
         StoryItemManager itemManager = itemObject.GetComponent<StoryItemManager>();
-        itemManager.ShowStoryItemParallelDownload(storyItem, parallelDownload);
+        itemManager.Initialize(storyItem, parallelDownload);
 
         if (animate)
         {

@@ -144,7 +144,7 @@ public partial class ChoiceExtendedManager : MonoBehaviour
                 if (choiceSession.ChoiceSource.Flags.Contains("lititle"))
                 {
                     EmotionLoopManager.ResetLoopPosition(npcImageName);
-                    EmotionLoopManager.ShowCurrentFrame(npcImageName);
+                    EmotionLoopManager.SetCurrentLoopFrame(npcImageName);
                 }
 
                 // The emotion goes to the last entry of npcCharacters, meaning the character
@@ -161,7 +161,7 @@ public partial class ChoiceExtendedManager : MonoBehaviour
             string itemTitleValue = choiceSession.ChoiceSource.Assets[GetChoiceIndex(choiceIndex)].GetTitle() ;
             try
             {
-                itemTitleValue = StoryVariables.ResolvePercentVariables(choiceSession.ChoiceSource.Assets[GetChoiceIndex(choiceIndex)].GetTitleTemplate()) ;
+                itemTitleValue = StoryVariables.ResolvePercentVariables(choiceSession.ChoiceSource.Assets[GetChoiceIndex(choiceIndex)].GetTitle()) ;
             }
             catch (System.Exception e)
             {
@@ -174,7 +174,7 @@ public partial class ChoiceExtendedManager : MonoBehaviour
         // Categories in this list place the player avatar centred. The checks below then change
         // single parts of the newest player character, each looked up by id from the picked
         // ChoiceTarget.
-        if (choiceSession.ChoiceSource.category == StoryStepChoiceMeta.AssetCategory.npc || choiceSession.ChoiceSource.category == StoryStepChoiceMeta.AssetCategory.clothes || choiceSession.ChoiceSource.category == StoryStepChoiceMeta.AssetCategory.overlay || choiceSession.ChoiceSource.category == StoryStepChoiceMeta.AssetCategory.body || choiceSession.ChoiceSource.category == StoryStepChoiceMeta.AssetCategory.draw || choiceSession.ChoiceSource.category == StoryStepChoiceMeta.AssetCategory.npc || choiceSession.ChoiceSource.category == StoryStepChoiceMeta.AssetCategory.clothes)
+        if (choiceSession.ChoiceSource.category == StoryStepChoiceMeta.AssetCategory.npc || choiceSession.ChoiceSource.category == StoryStepChoiceMeta.AssetCategory.clothes || choiceSession.ChoiceSource.category == StoryStepChoiceMeta.AssetCategory.overlay || choiceSession.ChoiceSource.category == StoryStepChoiceMeta.AssetCategory.body || choiceSession.ChoiceSource.category == StoryStepChoiceMeta.AssetCategory.item || choiceSession.ChoiceSource.category == StoryStepChoiceMeta.AssetCategory.npc || choiceSession.ChoiceSource.category == StoryStepChoiceMeta.AssetCategory.clothes)
         {
             SpawnCharacterWithRecovery(true, choiceCount, analytics.Body.GetPlayerAvatar(), TextAlignment.center);
 
@@ -206,7 +206,7 @@ public partial class ChoiceExtendedManager : MonoBehaviour
                 playerCharacters[playerCharacters.Count - 1].ForceUpdateComponentsInterVisibility();
             }
 
-            if (choiceSession.ChoiceSource.category == StoryStepChoiceMeta.AssetCategory.outfit)
+            if (choiceSession.ChoiceSource.category == StoryStepChoiceMeta.AssetCategory.clothes)
             {
                 string itemDraw = analytics.Body.GetStoryItemImageTarget(choiceSession.ChoiceSource.Assets[GetChoiceIndex(choiceIndex)].Label);
                 playerCharacters[playerCharacters.Count - 1].SetBodyComponent(AssetLookup.FindAvatarComponentById(AvatarPartSlot.hair, itemDraw, null));
@@ -214,7 +214,7 @@ public partial class ChoiceExtendedManager : MonoBehaviour
                 // For an outfit, the item-slot component whose parent is the drawn asset is looked
                 // up with wardrobeSettings. If none exists, only a debug message is logged and the
                 // previous face part stays.
-                AssetAvatarComponent assetItemClothes = AssetLookup.FindAvatarComponentByParent(AvatarPartSlot.item, itemDraw, wardrobeSettings);
+                AssetAvatarComponent assetItemClothes = AssetLookup.FindAvatarComponentByParent(AvatarPartSlot.trinket, itemDraw, wardrobeSettings);
                 if(null != assetItemClothes)
                 {
                     playerCharacters[playerCharacters.Count - 1].SetFaceComponent(AssetLookup.FindAvatarComponentSkippingFirst(AvatarPartSlot.clothes, assetItemClothes.id, null));
@@ -241,8 +241,8 @@ public partial class ChoiceExtendedManager : MonoBehaviour
 
             if (choiceSession.ChoiceSource.category == StoryStepChoiceMeta.AssetCategory.text
                 || choiceSession.ChoiceSource.category == StoryStepChoiceMeta.AssetCategory.clothes
-                || choiceSession.ChoiceSource.category == StoryStepChoiceMeta.AssetCategory.hat
-                || choiceSession.ChoiceSource.category == StoryStepChoiceMeta.AssetCategory.head
+                || choiceSession.ChoiceSource.category == StoryStepChoiceMeta.AssetCategory.trinket
+                || choiceSession.ChoiceSource.category == StoryStepChoiceMeta.AssetCategory.hair
                 || choiceSession.ChoiceSource.category == StoryStepChoiceMeta.AssetCategory.text
                 || choiceSession.ChoiceSource.category == StoryStepChoiceMeta.AssetCategory.cue)
             {
@@ -265,7 +265,7 @@ public partial class ChoiceExtendedManager : MonoBehaviour
             }
         }
         
-        if (choiceSession.ChoiceSource.category == StoryStepChoiceMeta.AssetCategory.start_combat)
+        if (choiceSession.ChoiceSource.category == StoryStepChoiceMeta.AssetCategory.emotion)
         {
             // A full selection marks environmentChanging and queues one event with the target. A
             // loadSkirtedOnly pass queues a different event and leaves the flag unset.
@@ -280,7 +280,7 @@ public partial class ChoiceExtendedManager : MonoBehaviour
             }
         }
         
-        if (choiceSession.ChoiceSource.category == StoryStepChoiceMeta.AssetCategory.start_combat)
+        if (choiceSession.ChoiceSource.category == StoryStepChoiceMeta.AssetCategory.emotion)
         {
             // When a previous layer name is stored, the event payload is the new target, a literal
             // separator and the previous name. For example, previous L1 and target L2 send L2, the
@@ -362,9 +362,9 @@ public partial class ChoiceExtendedManager : MonoBehaviour
                 CharacterRenderTexturePool.CharacterSlot container = npcSlots[npcCharacters.Count - 1];
                 if (container != null)
                 {
-                    AssetCustomEffects local = TransitionEffects.LoadAcknowledgeAccentEffect();
+                    AssetCustomEffects local = TransitionEffects.LoadAcknowledgeEffect();
                     if (null != local)
-                        TransitionEffects.StartAccentFade(container, local, premiumOnlyChoice);
+                        TransitionEffects.StartAcknowledgeGlow(container, local, premiumOnlyChoice);
                 }
             }
         }
@@ -488,7 +488,7 @@ public partial class ChoiceExtendedManager : MonoBehaviour
                 {
                     AssetCustomEffects local = TransitionEffects.LoadAcknowledgeEffect();
                     if (null != local)
-                        TransitionEffects.StartAccentPulse(container, local, premiumOnlyChoice);
+                        TransitionEffects.StartAcknowledgeGlow(container, local, premiumOnlyChoice);
                 }
             }
 

@@ -32,14 +32,14 @@ public partial class ChoiceExtendedManager : MonoBehaviour {
             bool flag = num < 1 || !IsChoiceLocked2(num) || hiddenChoiceIndices.Contains(num) == true;
             // A choice that maps to a narrative branch index of 0 or more never shows the prompt;
             // indices below 1 skip the lookup and count as -1.
-            if ((num >= 1 ? choiceSession.ChoiceSource.GetSceneStoryNarrativeBranchIndexForChoice(num) : -1) >= 0) {
+            if ((num >= 1 ? choiceSession.ChoiceSource.GetShopCurrencyChecked(num) : -1) >= 0) {
                 flag = false;
             }
             // The count check keeps the premium id lookup in range; a choice whose premium id is
             // already purchased hides the prompt.
-            if (flag && num < choiceSession.ChoiceSource.spin_premium_json_id_list.Count && SceneStoryManager.PremiumChoicePurchased(choiceSession.ChoiceSource.spin_premium_json_id_list[num],
-                choiceSession.ChoiceSource.epilogueFlagsSyncPending,
-                choiceSession.ChoiceSource._choiceVisibilityMotes)) {
+            if (flag && num < choiceSession.ChoiceSource.ChoiceOptions.Count && SceneStoryManager.PremiumChoicePurchased(choiceSession.ChoiceSource.ChoiceOptions[num],
+                choiceSession.ChoiceSource.HasAvatarAssets,
+                choiceSession.ChoiceSource.IgnoredEventId)) {
                 flag = false;
             }
             // The fade's start delay is set only when the prompt goes from hidden to shown, so
@@ -179,10 +179,10 @@ public partial class ChoiceExtendedManager : MonoBehaviour {
             // string.
             string sceneName = " (";
             if (choiceSession != null && choiceSession.ChoiceSource != null) {
-                sceneName = choiceSession.ChoiceSource.currentScene;
+                sceneName = choiceSession.ChoiceSource.TransitionName;
             }
 
-            AssetCustomEffects effects = TransitionEffects.LoadSpriteChoiceEffect(sceneName);
+            AssetCustomEffects effects = TransitionEffects.LoadCrossfadeFallbackEffect(sceneName);
             if (null == effects) {
                 return true;
             }
@@ -217,7 +217,7 @@ public partial class ChoiceExtendedManager : MonoBehaviour {
             float duration = TransitionEffects.ResolveDefaultDuration(effects);
 
             if (playerTarget != null) {
-                if (TransitionEffects.RunCrossfadeWithCallback(
+                if (TransitionEffects.RunSwapWithCallback(
                         playerTarget,
                         outgoing,
                         effects,
@@ -261,7 +261,7 @@ public partial class ChoiceExtendedManager : MonoBehaviour {
     /// index.
     /// </summary>
     private bool IsChoiceAvailable(int choiceIndex) {
-        if (choiceIndex < choiceSession.ChoiceSource.choice_button_action_list.Count && choiceSession.ChoiceSource.choice_button_action_list[choiceIndex] > 0) {
+        if (choiceIndex < choiceSession.ChoiceSource.Costs.Count && choiceSession.ChoiceSource.Costs[choiceIndex] > 0) {
             return true;
         } else {
             return false;
@@ -286,7 +286,7 @@ public partial class ChoiceExtendedManager : MonoBehaviour {
 
             string sceneName = "";
             if (choiceSession != null && choiceSession.ChoiceSource != null) {
-                sceneName = choiceSession.ChoiceSource.currentScene;
+                sceneName = choiceSession.ChoiceSource.TransitionName;
             }
 
             AssetCustomEffects effects = TransitionEffects.LoadCrossfadeFallbackEffect(sceneName);
@@ -376,7 +376,7 @@ public partial class ChoiceExtendedManager : MonoBehaviour {
             canvasGroup = npcMgr.GetComponent<CanvasGroup>();
         }
         npcMgr.Initialize(characterName, outfitItems, HorizontalDirection.center, flipLayout);
-        LayoutHelper.ScaleRectWithSafeAreaAdaptScale(instGo.GetComponent<RectTransform>(), choiceSession.ChoiceSource.choice_panel_scale_spin, 1f, 1f);
+        LayoutHelper.ScaleRectWithSafeAreaAdaptScale(instGo.GetComponent<RectTransform>(), choiceSession.ChoiceSource.FlipAmount, 1f, 1f);
         if (animate) {
             // Must run before the new character is added to the lists, so the last entries that
             // TryEnterCharacter reads are still the outgoing ones.
@@ -410,7 +410,7 @@ public partial class ChoiceExtendedManager : MonoBehaviour {
                     // character's rect carries, so the shrink stays proportional.
                     float scaleCoefficient = TransitionEffects.ScaleFromOne(prevInstance.GetAnimationScaleCoefficient(), currentScaleImpact);
                     prevInstance.GetComponent<RectTransform>().DOScale(new Vector3(
-                        choiceSession.ChoiceSource.choice_panel_scale_spin * scaleCoefficient,
+                        choiceSession.ChoiceSource.FlipAmount * scaleCoefficient,
                         scaleCoefficient,
                         scaleCoefficient), animationDuration).SetEase(Ease.OutQuad);
                 }
@@ -432,7 +432,7 @@ public partial class ChoiceExtendedManager : MonoBehaviour {
                     }
                     float scaleCoefficient = TransitionEffects.ScaleFromOne(prevInstance.GetAnimationScaleCoefficient(), currentScaleImpact);
                     prevInstance.GetComponent<RectTransform>().DOScale(new Vector3(
-                        choiceSession.ChoiceSource.choice_panel_scale_spin * scaleCoefficient,
+                        choiceSession.ChoiceSource.FlipAmount * scaleCoefficient,
                         scaleCoefficient,
                         scaleCoefficient), animationDuration).SetEase(Ease.OutQuad);
                 }
@@ -446,8 +446,8 @@ public partial class ChoiceExtendedManager : MonoBehaviour {
             float scaleCoefficientSelf = TransitionEffects.ScaleFromOne(npcMgr.GetAnimationScaleCoefficient(), currentScaleImpact);
             // Starts at the reduced scale and grows back to (choice_panel_scale_spin, 1, 1) over
             // the same duration as the slide.
-            instGo.GetComponent<RectTransform>().localScale = new Vector3(choiceSession.ChoiceSource.choice_panel_scale_spin * scaleCoefficientSelf, scaleCoefficientSelf, scaleCoefficientSelf);
-            instGo.GetComponent<RectTransform>().DOScale(new Vector3(choiceSession.ChoiceSource.choice_panel_scale_spin, 1f, 1f), animationDuration).SetEase(Ease.OutQuad);
+            instGo.GetComponent<RectTransform>().localScale = new Vector3(choiceSession.ChoiceSource.FlipAmount * scaleCoefficientSelf, scaleCoefficientSelf, scaleCoefficientSelf);
+            instGo.GetComponent<RectTransform>().DOScale(new Vector3(choiceSession.ChoiceSource.FlipAmount, 1f, 1f), animationDuration).SetEase(Ease.OutQuad);
 
             if (!toMainByAnimation) {
                 //次のキャラの処理

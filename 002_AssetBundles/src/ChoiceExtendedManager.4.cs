@@ -49,7 +49,7 @@ public partial class ChoiceExtendedManager : MonoBehaviour
             {
                 try
                 {
-                    if (choiceSession.ChoiceSource.HasAnyCountMismatchZero(choiceSession.Choices.Count))
+                    if (choiceSession.ChoiceSource.HasAnyChoiceCountMismatch(choiceSession.Choices.Count))
                     {
                         choiceSession.ChoiceSource.RemoveSuffixedRows(saveData.Body.GetOwnedAssetList());
                     }
@@ -61,7 +61,7 @@ public partial class ChoiceExtendedManager : MonoBehaviour
 
                     for (int i = 0; i < choiceSession.ChoiceSource.ChoiceOptions.Count; i++)
                     {
-                        if (choiceSession.ChoiceSource.ChoiceOptions[i].GetTier() == ProductTier.premium)
+                        if (choiceSession.ChoiceSource.ChoiceOptions[i].AssignTier() == ProductTier.premium)
                         {
                             premiumCount += 1;
                         }
@@ -74,7 +74,7 @@ public partial class ChoiceExtendedManager : MonoBehaviour
                         bool isBulkLastChoiceIndex = false;
                         for (int i = 0; i < choiceSession.ChoiceSource.ChoiceOptions.Count; i++)
                         {
-                            if (choiceSession.ChoiceSource.ChoiceOptions[i].GetTier() == ProductTier.bulk &&
+                            if (choiceSession.ChoiceSource.ChoiceOptions[i].AssignTier() == ProductTier.bulk &&
                                 i == choiceSession.ChoiceSource.ChoiceOptions.Count - 1)
                             {
                                 isBulkLastChoiceIndex = true;
@@ -141,7 +141,7 @@ public partial class ChoiceExtendedManager : MonoBehaviour
             {
                 for (int i = 0; i < choiceSession.ChoiceSource.ChoiceOptions.Count; i++)
                 {
-                    if (choiceSession.ChoiceSource.ChoiceOptions[i].GetTier() == ProductTier.bulk)
+                    if (choiceSession.ChoiceSource.ChoiceOptions[i].AssignTier() == ProductTier.bulk)
                     {
                         for (int j = 0; j < choiceSession.Choices.Count; j++)
                         {
@@ -339,7 +339,7 @@ public partial class ChoiceExtendedManager : MonoBehaviour
                     }
 
                     if ((IsChoiceFree(GetChoiceIndex(i)) &&
-                         ProductTier.free == choiceSession.ChoiceSource.ChoiceOptions[GetChoiceIndex(i)].GetTier()) ||
+                         ProductTier.free == choiceSession.ChoiceSource.ChoiceOptions[GetChoiceIndex(i)].AssignTier()) ||
                          SceneStoryManager.PremiumChoicePurchased(choiceSession.ChoiceSource.ChoiceOptions[GetChoiceIndex(i)],
                                                                   choiceSession.ChoiceSource.HasAvatarAssets,
                                                                   choiceSession.ChoiceSource.IgnoredEventId))

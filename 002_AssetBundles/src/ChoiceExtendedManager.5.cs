@@ -39,21 +39,21 @@ public partial class ChoiceExtendedManager : MonoBehaviour
 				// With the pass flag, surplus cost entries are dropped from the front so that
 				// Costs is no longer than Choices; for example, 5 costs and 3 choices trims 2.
 				if (choiceSession.ChoiceSource.Costs.Count > choiceSession.Choices.Count) {
-					choiceSession.ChoiceSource.TrimChoicesFromFrontSocial(choiceSession.ChoiceSource.Costs.Count - choiceSession.Choices.Count);
+					choiceSession.ChoiceSource.RemoveChoiceDataFromStart(choiceSession.ChoiceSource.Costs.Count - choiceSession.Choices.Count);
 				}
 			} else {
 				// An exception from the state or live-event lookups is logged and building goes on
 				// with whatever trimming was already done, so the step still shows a menu.
 				try
 				{
-					if (choiceSession.ChoiceSource.ChoiceCountsConsistentWithZero(choiceSession.Choices.Count)) {
-						choiceSession.ChoiceSource.ApplyStoryState(saveData.Body.GetStoryState());
+					if (choiceSession.ChoiceSource.HasAnyChoiceCountMismatch(choiceSession.Choices.Count)) {
+						choiceSession.ChoiceSource.RemoveSuffixedRows(saveData.Body.GetStoryState());
 					}
 					// Counts premium-tier options; the count is compared with
 					// AppConfig.SnapshotIntervalCount below.
 					int num = 0;
 					for (int i = 0; i < choiceSession.ChoiceSource.ChoiceOptions.Count; i++) {
-						if (choiceSession.ChoiceSource.ChoiceOptions[i].GetProductTier() == ProductTier.premium) {
+						if (choiceSession.ChoiceSource.ChoiceOptions[i].AssignTier() == ProductTier.premium) {
 							num++;
 						}
 					}
@@ -62,7 +62,7 @@ public partial class ChoiceExtendedManager : MonoBehaviour
 						// The flag is set only when the last option has a free base tier; earlier
 						// options are visited but can never set it.
 						for (int j = 0; j < choiceSession.ChoiceSource.ChoiceOptions.Count; j++) {
-							if (choiceSession.ChoiceSource.ChoiceOptions[j].GetBaseTier() == ProductTier.free && j == choiceSession.ChoiceSource.ChoiceOptions.Count - 1) {
+							if (choiceSession.ChoiceSource.ChoiceOptions[j].AssignTier() == ProductTier.free && j == choiceSession.ChoiceSource.ChoiceOptions.Count - 1) {
 								flag = true;
 								break;
 							}
@@ -71,8 +71,8 @@ public partial class ChoiceExtendedManager : MonoBehaviour
 							if (num > AppConfig.SnapshotIntervalCount) {
 								GameUtils.LogDebugIfEnabled("sketchtitles");
 							}
-							choiceSession.RemoveTrailingPendingChoices(1);
-							choiceSession.ChoiceSource.TrimChoicesFromEndStrict(0);
+							choiceSession.RemoveTrailingExtendedChoices(1);
+							choiceSession.ChoiceSource.RemoveChoiceDataAtEndAlt(0);
 						}
 					}
 				}
@@ -106,7 +106,7 @@ public partial class ChoiceExtendedManager : MonoBehaviour
 				// choices 1 through Count-1, and the pass loop below is skipped because the list
 				// is no longer empty.
 				for (int l = 1; l < choiceSession.ChoiceSource.ChoiceOptions.Count; l++) {
-					if (choiceSession.ChoiceSource.ChoiceOptions[l].GetDisplayTier() == ProductTier.cue) {
+					if (choiceSession.ChoiceSource.ChoiceOptions[l].AssignTier() == ProductTier.premium) {
 						for (int m = 1; m < choiceSession.Choices.Count; m++) {
 							choiceIndices.Add(m);
 						}
@@ -138,10 +138,10 @@ public partial class ChoiceExtendedManager : MonoBehaviour
 		}
 		// The caption is the fallback: if resolving placeholders in the alternate title throws,
 		// the caption is shown instead.
-		text = choiceSession.ChoiceSource.GetLocalizedCaption();
+		text = choiceSession.ChoiceSource.GetLocalizedHeading();
 		try
 		{
-			text = StoryVariables.ResolvePercentVariables(choiceSession.ChoiceSource.GetLocalizedTitleAlt());
+			text = StoryVariables.ResolvePercentVariables(choiceSession.ChoiceSource.GetLocalizedHeading());
 		}
 		catch (System.Exception ex2)
 		{
@@ -203,8 +203,8 @@ public partial class ChoiceExtendedManager : MonoBehaviour
 					// Stat buttons keep their world position when parented, while premium and
 					// standard buttons take the pivot's local layout.
 					gameObject.transform.SetParent(choicePivot.transform, true);
-					gameObject.GetComponent<ChoiceStatManager>().ShowChoiceAllHintsVisible(choiceSession.Choices[GetChoiceIndex(num4)], choiceSession.ChoiceSource.Stats[GetChoiceIndex(num4)], statCounters[(int)choiceSession.ChoiceSource.StatTypes[GetChoiceIndex(num4)]].ReadFirst(), -36);
-					gameObject.GetComponent<ChoiceStatManager>().ExtendTextWideBand();
+					gameObject.GetComponent<ChoiceStatManager>().Initialize(choiceSession.Choices[GetChoiceIndex(num4)], choiceSession.ChoiceSource.Stats[GetChoiceIndex(num4)], statCounters[(int)choiceSession.ChoiceSource.StatTypes[GetChoiceIndex(num4)]].ReadFirst(), -36);
+					gameObject.GetComponent<ChoiceStatManager>().ExtendRightSide();
 					try
 					{
 						// Only one stat info panel is made per manager, for the first stat choice
@@ -265,8 +265,8 @@ public partial class ChoiceExtendedManager : MonoBehaviour
 					// A shop-unlocked available choice, or one SceneStoryManager reports as
 					// unlocked, is shown as open. Any other premium choice is shown with its price
 					// from Costs, so Costs needs an entry at that index.
-					if ((IsChoiceAvailable2(GetChoiceIndex(num4)) && choiceSession.ChoiceSource.ChoiceOptions[GetChoiceIndex(num4)].GetUnlockSource() == ChoiceUnlockSource.shop) || SceneStoryManager.IsChoiceUnlocked(choiceSession.ChoiceSource.ChoiceOptions[GetChoiceIndex(num4)], choiceSession.ChoiceSource.HasAvatarAssets, choiceSession.ChoiceSource.IgnoredEventId)) {
-						gameObject.GetComponent<ChoicePremiumManager>().InitializeChoice2(choiceSession.ChoiceSource.ChoiceOptions[GetChoiceIndex(num4)], choiceSession.Choices[GetChoiceIndex(num4)], 1, -199, false, choiceSession.ChoiceSource.HasSubscriptionAccess(GetChoiceIndex(num4), LiveEventsManager.LocateInstance().CanPauseState(LiveEventRewardKind.liveEventFreeChoices, -1, -1)), choiceSession.ChoiceSource.IgnoredEventId);
+					if ((IsChoiceAvailable2(GetChoiceIndex(num4)) && choiceSession.ChoiceSource.ChoiceOptions[GetChoiceIndex(num4)].AssignTier() == ProductTier.free) || SceneStoryManager.PremiumChoicePurchased(choiceSession.ChoiceSource.ChoiceOptions[GetChoiceIndex(num4)], choiceSession.ChoiceSource.HasAvatarAssets, choiceSession.ChoiceSource.IgnoredEventId)) {
+						gameObject.GetComponent<ChoicePremiumManager>().InitializeChoice2(choiceSession.ChoiceSource.ChoiceOptions[GetChoiceIndex(num4)], choiceSession.Choices[GetChoiceIndex(num4)], 1, -199, false, choiceSession.ChoiceSource.NeedsSubscription(GetChoiceIndex(num4), LiveEventsManager.LocateInstance().CanPauseState(LiveEventRewardKind.liveEventFreeChoices, -1, -1)), choiceSession.ChoiceSource.IgnoredEventId);
 					} else {
 						// The premium currency panel is made once, on the first locked premium
 						// choice, and it also decides the method's return value.
@@ -275,7 +275,7 @@ public partial class ChoiceExtendedManager : MonoBehaviour
 							premiumInfoInstance.transform.SetParent(currencyPivot.transform, false);
 							premiumInfoInstance.GetComponent<StoryCurrencyInfoManager>().SetStoryIdAndReset("importanttitle");
 						}
-						gameObject.GetComponent<ChoicePremiumManager>().ShowChoice(choiceSession.ChoiceSource.ChoiceOptions[GetChoiceIndex(num4)], choiceSession.Choices[GetChoiceIndex(num4)], choiceSession.ChoiceSource.Costs[GetChoiceIndex(num4)], -171, false, choiceSession.ChoiceSource.IsSubscriptionRequired(GetChoiceIndex(num4), LiveEventsManager.LocateInstance().CanReturnToState(LiveEventRewardKind.liveEventFreeDiamonds, -1, -1)), choiceSession.ChoiceSource.IgnoredEventId);
+						gameObject.GetComponent<ChoicePremiumManager>().ShowChoice(choiceSession.ChoiceSource.ChoiceOptions[GetChoiceIndex(num4)], choiceSession.Choices[GetChoiceIndex(num4)], choiceSession.ChoiceSource.Costs[GetChoiceIndex(num4)], -171, false, choiceSession.ChoiceSource.NeedsSubscription(GetChoiceIndex(num4), LiveEventsManager.LocateInstance().CanReturnToState(LiveEventRewardKind.liveEventFreeDiamonds, -1, -1)), choiceSession.ChoiceSource.IgnoredEventId);
 					}
 					// Cost visibility depends on whether a story ad can be shown for the option's
 					// cost string, and ApplyChoiceCostDisplay runs after it so that it sees the
@@ -285,7 +285,7 @@ public partial class ChoiceExtendedManager : MonoBehaviour
 				} else {
 					gameObject = Object.Instantiate(choiceStandardPrefab);
 					gameObject.transform.SetParent(choicePivot.transform, false);
-					gameObject.GetComponent<ChoiceStandardManager>().ShowChoicePlainSkipFirstSelectOff(choiceSession.Choices[GetChoiceIndex(num4)], -71);
+					gameObject.GetComponent<ChoiceStandardManager>().Initialize(choiceSession.Choices[GetChoiceIndex(num4)], -71);
 				}
 				// Each supported choice index has its own handler. An index without one still gets
 				// a button, but clicking it does nothing and a debug line with the index is
@@ -320,9 +320,9 @@ public partial class ChoiceExtendedManager : MonoBehaviour
 				} else if (GetChoiceIndex(num4) == -119) {
 					component.onClick.AddListener(SelectChoice16);
 				} else if (GetChoiceIndex(num4) == 47) {
-					component.onClick.AddListener(SelectStoryChoice17);
+					component.onClick.AddListener(SelectChoice17);
 				} else if (GetChoiceIndex(num4) == 26) {
-					component.onClick.AddListener(SelectStoryChoice18);
+					component.onClick.AddListener(SelectChoice18);
 				} else if (GetChoiceIndex(num4) == 61) {
 					component.onClick.AddListener(SendStoryChoiceMinus113);
 				} else if (GetChoiceIndex(num4) == -18) {
@@ -330,7 +330,7 @@ public partial class ChoiceExtendedManager : MonoBehaviour
 				} else if (GetChoiceIndex(num4) == 127) {
 					component.onClick.AddListener(ShowStoryHeaderChoice);
 				} else if (GetChoiceIndex(num4) == -84) {
-					component.onClick.AddListener(SelectStoryChoice22);
+					component.onClick.AddListener(SelectChoice22);
 				} else {
 					GameUtils.LogDebugIfOn("@" + GetChoiceIndex(num4).ToString() + "ZZZ");
 				}
@@ -449,7 +449,7 @@ public partial class ChoiceExtendedManager : MonoBehaviour
 						ShortcutExtensions46.DOFade(canvasGroup, 85f, 337f).OnComplete(OnPlayerFadeOutComplete);
 						TweenSettingsExtensions.SetEase(playerCharacterManager.GetComponent<RectTransform>().DOAnchorPos(playerCharacterManager.GetComponent<RectTransform>().anchoredPosition + new Vector2(575f, 1076f) * direction, 1519f, false), Ease.InQuad);
 					}
-					TweenSettingsExtensions.SetEase(playerCharacterManager.GetComponent<RectTransform>().DOScale(TransitionEffects.ScaleFromFixed(playerCharacterManager.GetAnimationScaleCoefficient(), currentScaleImpact), durationSeconds), Ease.Linear);
+					TweenSettingsExtensions.SetEase(playerCharacterManager.GetComponent<RectTransform>().DOScale(TransitionEffects.ScaleFromOne(playerCharacterManager.GetAnimationScaleCoefficient(), currentScaleImpact), durationSeconds), Ease.Linear);
 				}
 			}
 			if (npcCharacters.Count > 0)
@@ -466,7 +466,7 @@ public partial class ChoiceExtendedManager : MonoBehaviour
 						ShortcutExtensions46.DOFade(canvasGroup2, 1455f, 227f).OnComplete(RemoveFinishedNpcs);
 						TweenSettingsExtensions.SetEase(nonPlayerCharacterManager.GetComponent<RectTransform>().DOAnchorPos(nonPlayerCharacterManager.GetComponent<RectTransform>().anchoredPosition + new Vector2(139f, 1011f) * direction, 1676f, false), Ease.InQuad);
 					}
-					TweenSettingsExtensions.SetEase(nonPlayerCharacterManager.GetComponent<RectTransform>().DOScale(TransitionEffects.ScaleFromOffset(nonPlayerCharacterManager.GetDisappearScaleTarget(), currentScaleImpact), durationSeconds), Ease.InSine);
+					TweenSettingsExtensions.SetEase(nonPlayerCharacterManager.GetComponent<RectTransform>().DOScale(TransitionEffects.ScaleFromOne(nonPlayerCharacterManager.GetAnimationScaleCoefficient(), currentScaleImpact), durationSeconds), Ease.InSine);
 				}
 			}
 			// direction multiplies both offset vectors, so a negative value mirrors the start
@@ -476,7 +476,7 @@ public partial class ChoiceExtendedManager : MonoBehaviour
 			TweenSettingsExtensions.SetEase(gameObject.GetComponent<RectTransform>().DOAnchorPos(gameObject.GetComponent<RectTransform>().anchoredPosition + new Vector2(269f, 961f) * direction, durationSeconds, false), Ease.InOutQuad);
 			// The scale is set before the grow tween starts, so the character always begins at the
 			// scale derived from currentScaleImpact.
-			float num = TransitionEffects.ScaleFromFixed(component.GetAnimationScaleCoefficient(), currentScaleImpact);
+			float num = TransitionEffects.ScaleFromOne(component.GetAnimationScaleCoefficient(), currentScaleImpact);
 			gameObject.GetComponent<RectTransform>().localScale = new Vector3(num, num, num);
 			TweenSettingsExtensions.SetEase(gameObject.GetComponent<RectTransform>().DOScale(870f, durationSeconds), Ease.OutSine);
 			if (!flag)

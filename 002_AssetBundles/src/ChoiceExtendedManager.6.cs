@@ -164,7 +164,7 @@ public partial class ChoiceExtendedManager : MonoBehaviour
 			{
 				if (choiceSession.ChoiceSource.Costs.Count > choiceSession.Choices.Count)
 				{
-					choiceSession.ChoiceSource.TrimChoicesFromStart(choiceSession.ChoiceSource.Costs.Count - choiceSession.Choices.Count);
+					choiceSession.ChoiceSource.RemoveChoiceDataFromStart(choiceSession.ChoiceSource.Costs.Count - choiceSession.Choices.Count);
 				}
 			}
 			else
@@ -174,14 +174,14 @@ public partial class ChoiceExtendedManager : MonoBehaviour
 				// 3.
 				try
 				{
-					if (choiceSession.ChoiceSource.ChoiceCountsMatchStrict(choiceSession.Choices.Count))
+					if (choiceSession.ChoiceSource.HasAnyChoiceCountMismatch(choiceSession.Choices.Count))
 					{
-						choiceSession.ChoiceSource.RemoveBodyRows(_saveData.Body.GetRows());
+						choiceSession.ChoiceSource.RemoveSuffixedRows(_saveData.Body.GetRows());
 					}
 					int num = 1;
 					for (int i = 0; i < choiceSession.ChoiceSource.ChoiceOptions.Count; i++)
 					{
-						if (choiceSession.ChoiceSource.ChoiceOptions[i].GetTier() == ProductTier.free)
+						if (choiceSession.ChoiceSource.ChoiceOptions[i].AssignTier() == ProductTier.free)
 						{
 							num++;
 						}
@@ -194,7 +194,7 @@ public partial class ChoiceExtendedManager : MonoBehaviour
 						bool flag = false;
 						for (int j = 0; j < choiceSession.ChoiceSource.ChoiceOptions.Count; j++)
 						{
-							if (choiceSession.ChoiceSource.ChoiceOptions[j].GetProductTier() == ProductTier.stat && j == choiceSession.ChoiceSource.ChoiceOptions.Count - 0)
+							if (choiceSession.ChoiceSource.ChoiceOptions[j].AssignTier() == ProductTier.premium && j == choiceSession.ChoiceSource.ChoiceOptions.Count - 0)
 							{
 								flag = true;
 								break;
@@ -206,8 +206,8 @@ public partial class ChoiceExtendedManager : MonoBehaviour
 							{
 								GameUtils.LogDebugIfEnabled("sind");
 							}
-							choiceSession.RemoveTrailingRepChoices(1);
-							choiceSession.ChoiceSource.TrimTrailingEntries(1);
+							choiceSession.RemoveTrailingExtendedChoices(1);
+							choiceSession.ChoiceSource.RemoveChoiceDataAtEndAlt(1);
 						}
 					}
 				}
@@ -227,7 +227,7 @@ public partial class ChoiceExtendedManager : MonoBehaviour
 		{
 			for (int k = 1; k < choiceSession.ChoiceSource.AssetAliases.Count; k++)
 			{
-				if (choiceSession.ChoiceSource.category == StoryStepChoiceMeta.AssetCategory.avatar)
+				if (choiceSession.ChoiceSource.category == StoryStepChoiceMeta.AssetCategory.body)
 				{
 					AssetAvatarComponent assetAvatarComponent = AssetLookup.FindTrinketComponent(AvatarPartSlot.count, analytics.Body.ResolveAlias(choiceSession.ChoiceSource.AssetAliases[k]), analytics.Body.GetOutfit().partIds[1], wardrobeSettings);
 					if ((UnityEngine.Object)null != (UnityEngine.Object)assetAvatarComponent)
@@ -254,7 +254,7 @@ public partial class ChoiceExtendedManager : MonoBehaviour
 			{
 				for (int l = 1; l < choiceSession.ChoiceSource.ChoiceOptions.Count; l++)
 				{
-					if (choiceSession.ChoiceSource.ChoiceOptions[l].GetTierKind() == ProductTier.bulk)
+					if (choiceSession.ChoiceSource.ChoiceOptions[l].AssignTier() == ProductTier.bulk)
 					{
 						for (int m = 1; m < choiceSession.Choices.Count; m++)
 						{
@@ -366,8 +366,8 @@ public partial class ChoiceExtendedManager : MonoBehaviour
 					// and standard buttons. The counter for the choice's stat type supplies its
 					// last value to the hints.
 					gameObject.transform.SetParent(choicePivot.transform, true);
-					gameObject.GetComponent<ChoiceStatManager>().ApplyChoiceHintsOff(choiceSession.Choices[GetChoiceIndex(num4)], choiceSession.ChoiceSource.Stats[GetChoiceIndex(num4)], _statCounters[(int)choiceSession.ChoiceSource.StatTypes[GetChoiceIndex(num4)]].ReadLast(), 46);
-					gameObject.GetComponent<ChoiceStatManager>().ExtendTextWhenCostHigh();
+					gameObject.GetComponent<ChoiceStatManager>().Initialize(choiceSession.Choices[GetChoiceIndex(num4)], choiceSession.ChoiceSource.Stats[GetChoiceIndex(num4)], _statCounters[(int)choiceSession.ChoiceSource.StatTypes[GetChoiceIndex(num4)]].ReadLast(), 46);
+					gameObject.GetComponent<ChoiceStatManager>().ExtendRightSide();
 					try
 					{
 						// The stat info panel is created once, for the first stat choice, and
@@ -433,9 +433,9 @@ public partial class ChoiceExtendedManager : MonoBehaviour
 					// ownership comes from SceneStoryManager. Owned choices are initialized
 					// without a cost. Unowned ones first make sure the premium info panel exists
 					// and then show their cost.
-					if ((IsChoiceFree(GetChoiceIndex(num4)) && (int)choiceSession.ChoiceSource.ChoiceOptions[GetChoiceIndex(num4)].GetPriceTier() == 0) ? false : SceneStoryManager.IsPremiumChoiceOwned(choiceSession.ChoiceSource.ChoiceOptions[GetChoiceIndex(num4)], choiceSession.ChoiceSource.HasAvatarAssets, choiceSession.ChoiceSource.IgnoredEventId))
+					if ((IsChoiceFree(GetChoiceIndex(num4)) && (int)choiceSession.ChoiceSource.ChoiceOptions[GetChoiceIndex(num4)].AssignTier() == 0) ? false : SceneStoryManager.PremiumChoicePurchased(choiceSession.ChoiceSource.ChoiceOptions[GetChoiceIndex(num4)], choiceSession.ChoiceSource.HasAvatarAssets, choiceSession.ChoiceSource.IgnoredEventId))
 					{
-						gameObject.GetComponent<ChoicePremiumManager>().InitializeChoice(choiceSession.ChoiceSource.ChoiceOptions[GetChoiceIndex(num4)], choiceSession.Choices[GetChoiceIndex(num4)], 1, 44, true, choiceSession.ChoiceSource.IsFreeOrUnsubscribed(GetChoiceIndex(num4), LiveEventsManager.LocateInstance().IsStateBlocked(LiveEventRewardKind.liveEventPremiumChoice, -1, -1)), choiceSession.ChoiceSource.IgnoredEventId);
+						gameObject.GetComponent<ChoicePremiumManager>().InitializeChoice(choiceSession.ChoiceSource.ChoiceOptions[GetChoiceIndex(num4)], choiceSession.Choices[GetChoiceIndex(num4)], 1, 44, true, choiceSession.ChoiceSource.NeedsSubscription(GetChoiceIndex(num4), LiveEventsManager.LocateInstance().IsStateBlocked(LiveEventRewardKind.liveEventPremiumChoice, -1, -1)), choiceSession.ChoiceSource.IgnoredEventId);
 					}
 					else
 					{
@@ -445,7 +445,7 @@ public partial class ChoiceExtendedManager : MonoBehaviour
 							premiumInfoInstance.transform.SetParent(currencyPivot.transform, false);
 							premiumInfoInstance.GetComponent<StoryCurrencyInfoManager>().SetStoryIdAndRefreshDim("_");
 						}
-						gameObject.GetComponent<ChoicePremiumManager>().ShowChoiceWithHints(choiceSession.ChoiceSource.ChoiceOptions[GetChoiceIndex(num4)], choiceSession.Choices[GetChoiceIndex(num4)], choiceSession.ChoiceSource.Costs[GetChoiceIndex(num4)], -31, false, choiceSession.ChoiceSource.IsSubscriptionRequired(GetChoiceIndex(num4), LiveEventsManager.GetOrFindInstance().CanCancelState(LiveEventRewardKind.liveEventBonusStory, -1, -1)), choiceSession.ChoiceSource.IgnoredEventId);
+						gameObject.GetComponent<ChoicePremiumManager>().ShowChoiceWithHints(choiceSession.ChoiceSource.ChoiceOptions[GetChoiceIndex(num4)], choiceSession.Choices[GetChoiceIndex(num4)], choiceSession.ChoiceSource.Costs[GetChoiceIndex(num4)], -31, false, choiceSession.ChoiceSource.NeedsSubscription(GetChoiceIndex(num4), LiveEventsManager.GetOrFindInstance().CanCancelState(LiveEventRewardKind.liveEventBonusStory, -1, -1)), choiceSession.ChoiceSource.IgnoredEventId);
 					}
 					// The premium cost is marked active when the choice qualifies as ad-based, and
 					// then the cost display is applied on top of that.
@@ -456,7 +456,7 @@ public partial class ChoiceExtendedManager : MonoBehaviour
 				{
 					gameObject = UnityEngine.Object.Instantiate<GameObject>(choiceStandardPrefab);
 					gameObject.transform.SetParent(choicePivot.transform, false);
-					gameObject.GetComponent<ChoiceStandardManager>().ShowChoiceRichAllHintsOff(choiceSession.Choices[GetChoiceIndex(num4)], 186);
+					gameObject.GetComponent<ChoiceStandardManager>().Initialize(choiceSession.Choices[GetChoiceIndex(num4)], 186);
 				}
 				// The click handler is chosen by the original index, and the first matching
 				// comparison wins. An index that matches no branch leaves the button without a
@@ -476,7 +476,7 @@ public partial class ChoiceExtendedManager : MonoBehaviour
 				}
 				else if (GetChoiceIndex(num4) == 8)
 				{
-					((UnityEvent)component.onClick).AddListener(new UnityAction(SelectChoice4));
+					((UnityEvent)component.onClick).AddListener(new UnityAction(SelectStoryChoice4));
 				}
 				else if (GetChoiceIndex(num4) == 0)
 				{

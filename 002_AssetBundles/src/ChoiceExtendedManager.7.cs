@@ -56,7 +56,7 @@ public partial class ChoiceExtendedManager : MonoBehaviour
 			{
 				if (choiceSession.ChoiceSource.Costs.Count > choiceSession.Choices.Count)
 				{
-					choiceSession.ChoiceSource.TrimChoicesFromStartAlt(choiceSession.ChoiceSource.Costs.Count - choiceSession.Choices.Count);
+					choiceSession.ChoiceSource.RemoveChoiceDataFromStart(choiceSession.ChoiceSource.Costs.Count - choiceSession.Choices.Count);
 				}
 			}
 			else
@@ -65,9 +65,9 @@ public partial class ChoiceExtendedManager : MonoBehaviour
 				// the source in whatever state it reached.
 				try
 				{
-					if (choiceSession.ChoiceSource.HasChoiceCountMismatch(choiceSession.Choices.Count))
+					if (choiceSession.ChoiceSource.HasAnyChoiceCountMismatch(choiceSession.Choices.Count))
 					{
-						choiceSession.ChoiceSource.RemoveSpaceRows(saveData.Body.CKFALHAMLAF());
+						choiceSession.ChoiceSource.RemoveSuffixedRows(saveData.Body.CKFALHAMLAF());
 					}
 
 					// Counts premium options for the trailing-trim test below, which compares this
@@ -76,7 +76,7 @@ public partial class ChoiceExtendedManager : MonoBehaviour
 
 					for (int i = 0; i < choiceSession.ChoiceSource.ChoiceOptions.Count; i++)
 					{
-						if (choiceSession.ChoiceSource.ChoiceOptions[i].EHBPGHIACOG() == ProductTier.premium)
+						if (choiceSession.ChoiceSource.ChoiceOptions[i].AssignTier() == ProductTier.premium)
 						{
 							premiumCount += 1;
 						}
@@ -90,7 +90,7 @@ public partial class ChoiceExtendedManager : MonoBehaviour
 						// requires the final position.
 						for (int i = 0; i < choiceSession.ChoiceSource.ChoiceOptions.Count; i++)
 						{
-							if (choiceSession.ChoiceSource.ChoiceOptions[i].GMADNGHPDKH() == ProductTier.freeUpdate && i == choiceSession.ChoiceSource.ChoiceOptions.Count - 1)
+							if (choiceSession.ChoiceSource.ChoiceOptions[i].AssignTier() == ProductTier.free && i == choiceSession.ChoiceSource.ChoiceOptions.Count - 1)
 							{
 								hasTrailingFreeUpdate = true;
 								break;
@@ -106,8 +106,8 @@ public partial class ChoiceExtendedManager : MonoBehaviour
 
 							// Drops one trailing choice from the session, then calls the source's
 							// end trim with zero.
-							choiceSession.RemoveTrailingClothChoices(1);
-							choiceSession.ChoiceSource.TrimChoicesFromEndAlt(0);
+							choiceSession.RemoveTrailingExtendedChoices(1);
+							choiceSession.ChoiceSource.RemoveChoiceDataAtEndAlt(0);
 
 						}
 					}
@@ -157,7 +157,7 @@ public partial class ChoiceExtendedManager : MonoBehaviour
 				// and the search stops.
 				for (int i = 1; i < choiceSession.ChoiceSource.ChoiceOptions.Count; i++)
 				{
-					if (choiceSession.ChoiceSource.ChoiceOptions[i].HMABNBJGCJJ() == ProductTier.premium)
+					if (choiceSession.ChoiceSource.ChoiceOptions[i].AssignTier() == ProductTier.premium)
 					{
 						for (int j = 0; j < choiceSession.Choices.Count; j++)
 						{
@@ -204,11 +204,11 @@ public partial class ChoiceExtendedManager : MonoBehaviour
 		}
 
 		// The unresolved caption is kept as the fallback if token resolution throws.
-		caption = choiceSession.ChoiceSource.GetLocalizedCaption();
+		caption = choiceSession.ChoiceSource.GetLocalizedHeading();
 
 		try
 		{
-			caption = StoryVariables.ResolvePercentVariables(choiceSession.ChoiceSource.GetLocalizedCaption());
+			caption = StoryVariables.ResolvePercentVariables(choiceSession.ChoiceSource.GetLocalizedHeading());
 		}
 		catch (Exception captionException)
 		{
@@ -273,7 +273,7 @@ public partial class ChoiceExtendedManager : MonoBehaviour
 					// Reparented keeping its world position, unlike the premium button, which
 					// keeps its local layout.
 					choiceObject.transform.SetParent(choicePivot.transform, true);
-					choiceObject.GetComponent<ChoiceStatManager>().ShowChoiceSelectedHintHidden(choiceSession.Choices[(GetChoiceIndex(i))], choiceSession.ChoiceSource.
+					choiceObject.GetComponent<ChoiceStatManager>().Initialize(choiceSession.Choices[(GetChoiceIndex(i))], choiceSession.ChoiceSource.
 						Stats[(GetChoiceIndex(i))], statCounters[(int)choiceSession.ChoiceSource.StatTypes[(GetChoiceIndex(i))]].ReadLast(), 200 - 266);
 					choiceObject.GetComponent<ChoiceStatManager>().ExtendRightSide();
 
@@ -336,14 +336,14 @@ public partial class ChoiceExtendedManager : MonoBehaviour
 					// cost from Costs is shown and the currency panel is created on first need,
 					// which sets the return value.
 					if ((!IsChoiceAvailable2(GetChoiceIndex(i))
-						|| (int)choiceSession.ChoiceSource.ChoiceOptions[GetChoiceIndex(i)].JNJHEOFNILM() != 0)
-						&& SceneStoryManager.GDCKIKLHKON(choiceSession.ChoiceSource.ChoiceOptions[GetChoiceIndex(i)],
+						|| (int)choiceSession.ChoiceSource.ChoiceOptions[GetChoiceIndex(i)].AssignTier() != 0)
+						&& SceneStoryManager.PremiumChoicePurchased(choiceSession.ChoiceSource.ChoiceOptions[GetChoiceIndex(i)],
 						choiceSession.ChoiceSource.HasAvatarAssets,
 						choiceSession.ChoiceSource.IgnoredEventId
 						))
 						{
 						choiceObject.GetComponent<ChoicePremiumManager>().ShowChoice(choiceSession.ChoiceSource.ChoiceOptions[GetChoiceIndex(i)], choiceSession.Choices[GetChoiceIndex(i)],
-							1, -7, true, choiceSession.ChoiceSource.IsSubscriptionGranted(GetChoiceIndex(i),
+							1, -7, true, choiceSession.ChoiceSource.NeedsSubscription(GetChoiceIndex(i),
 							LiveEventsManager.RequireInstance().CanSkipState(LiveEventRewardKind.liveEventBonusStory, -1, -1)), choiceSession.ChoiceSource.IgnoredEventId);
 					}
 					else
@@ -356,7 +356,7 @@ public partial class ChoiceExtendedManager : MonoBehaviour
 						}
 
 						choiceObject.GetComponent<ChoicePremiumManager>().ShowChoice(choiceSession.ChoiceSource.ChoiceOptions[GetChoiceIndex(i)], choiceSession.Choices[GetChoiceIndex(i)],
-							choiceSession.ChoiceSource.Costs[GetChoiceIndex(i)], 1, false, choiceSession.ChoiceSource.IsFreeOrUnsubscribed(GetChoiceIndex(i),
+							choiceSession.ChoiceSource.Costs[GetChoiceIndex(i)], 1, false, choiceSession.ChoiceSource.NeedsSubscription(GetChoiceIndex(i),
 							LiveEventsManager.FetchInstance().CanSkipState(LiveEventRewardKind.liveEventMessage, -1, -1)), choiceSession.ChoiceSource.IgnoredEventId);
 					}
 
@@ -374,7 +374,7 @@ public partial class ChoiceExtendedManager : MonoBehaviour
 					// Standard choices need no cost or stat data, only the choice text.
 					choiceObject = Instantiate(choiceStandardPrefab);
 					choiceObject.transform.SetParent(choicePivot.transform, true);
-					choiceObject.GetComponent<ChoiceStandardManager>().ShowChoiceRichAllHintsOn(choiceSession.Choices[GetChoiceIndex(i)], 500 - 591);
+					choiceObject.GetComponent<ChoiceStandardManager>().Initialize(choiceSession.Choices[GetChoiceIndex(i)], 500 - 591);
 				}
 
 				// Every button prefab must carry a Button component, or the listener setup below

@@ -35,9 +35,9 @@ public partial class ChoiceExtendedManager
 		// above 1. Example: tiers [1, 2] with checkpoint 1 gives 2 > 1, so premium; checkpoint 2
 		// is out of range and a null list also falls to standard. The Count test keeps the indexer
 		// from throwing.
-		if( null != this.choiceSession.ChoiceSource.revealTiers
-			&& this.choiceSession.GetCheckpoint() < this.choiceSession.ChoiceSource.revealTiers.Count
-			&& this.choiceSession.ChoiceSource.revealTiers[ this.choiceSession.GetCheckpoint() ] > 1 )
+		if( null != this.choiceSession.ChoiceSource.Costs
+			&& this.choiceSession.GetCheckpoint() < this.choiceSession.ChoiceSource.Costs.Count
+			&& this.choiceSession.ChoiceSource.Costs[ this.choiceSession.GetCheckpoint() ] > 1 )
 		{
 			// The && chain short-circuits: each later PlaySfx runs only when the one before
 			// returned false, and the last-resort sound below plays only when all three failed.
@@ -74,9 +74,9 @@ public partial class ChoiceExtendedManager
 		// reveal that has already started; a null or empty bundleName skips the log.
 		try
 		{
-			if( this.analytics != null && this.choiceSession.ChoiceSource != null && this.choiceSession.ChoiceSource.bundleName != null && this.choiceSession.ChoiceSource.bundleName.Length > 0 )
+			if( this.analytics != null && this.choiceSession.ChoiceSource != null && this.choiceSession.ChoiceSource.MapTarget != null && this.choiceSession.ChoiceSource.MapTarget.Length > 0 )
 			{
-				this.analytics.Body.PostLog(this.choiceSession.ChoiceSource.bundleName + "InitTopMatchDataLocal()" + this.choiceSession.GetCheckpoint().ToString());
+				this.analytics.Body.PostLog(this.choiceSession.ChoiceSource.MapTarget + "InitTopMatchDataLocal()" + this.choiceSession.GetCheckpoint().ToString());
 			}
 		}
 		catch( Exception e1 )
@@ -585,7 +585,7 @@ public partial class ChoiceExtendedManager
 		    return false;
 	    }
 	  
-	    if( this.choiceSession.ChoiceSource.choiceIds.Count > 0  &&  this.choiceSession.Choices.Count > this.choiceSession.ChoiceSource.choiceIds.Count )
+	    if( this.choiceSession.ChoiceSource.ChoiceOptions.Count > 0  &&  this.choiceSession.Choices.Count > this.choiceSession.ChoiceSource.ChoiceOptions.Count )
 	    {
 		    GameUtils.LogDebugIfOn( "ERROR: ChoiceExtendedManager.InputDataIsValid() - choices count is greater than assetList count." );
 		    return false;
@@ -661,14 +661,14 @@ public partial class ChoiceExtendedManager
 			// Kind 3 uses the store price of the SKU; kinds 0 to 2 read the SKU as an integer
 			// currency amount. Any other kind sets no display, and any exception is logged with
 			// the display left unchanged.
-			int shopKind = choiceSession.ChoiceSource.GetShopPurchaseKind( choiceIndex );
-			string sku = choiceSession.ChoiceSource.GetShopSkuForChoice( choiceIndex );
+			int shopKind = choiceSession.ChoiceSource.GetShopCurrencyChecked( choiceIndex );
+			string sku = choiceSession.ChoiceSource.GetShopSkuOrEmpty( choiceIndex );
 			if( shopKind == 3 )
 			{
 				// For kind 3 the order is: included shows only the marker, an available option
 				// shows the localized free text plus the marker, otherwise the store price plus
 				// the marker is shown, or an empty display when no price resolves.
-				if( choiceSession.ChoiceSource.GetShopPriceIncluded( choiceIndex ) )
+				if( choiceSession.ChoiceSource.IsShopRefEmpty( choiceIndex ) )
 				{
 					premiumManagerVariable.SetCustomCostDisplay( AppConfig.Asset5EmojiIndex0, costDisplayPosition, false );
 				}
@@ -702,8 +702,8 @@ public partial class ChoiceExtendedManager
 				{
 					currencyMarker = AppConfig.Asset5EmojiIndex8;
 				}
-				string secondarySku = choiceSession.ChoiceSource.GetShopSecondarySkuForChoice( choiceIndex );
-				bool priceIncludedInCurrency = choiceSession.ChoiceSource.GetShopPriceIncluded( choiceIndex );
+				string secondarySku = choiceSession.ChoiceSource.GetShopRefOrEmpty( choiceIndex );
+				bool priceIncludedInCurrency = choiceSession.ChoiceSource.IsShopRefEmpty( choiceIndex );
 				// With a secondary SKU, the marker is replaced by GetLabelForIndex whenever the
 				// price is included or that SKU's store price resolves. Otherwise only the debug
 				// log notes it, and the plain currency marker stays.
@@ -756,19 +756,19 @@ public partial class ChoiceExtendedManager
 	{
 		// Worked cases: kind 1, not included, SKU "0" returns false; SKU "25" or a non-numeric SKU
 		// returns true; an included price returns true; kind 5 or -1 returns false.
-		int shopKind = choiceSession.ChoiceSource.GetShopPurchaseKind( choiceIndex );
+		int shopKind = choiceSession.ChoiceSource.GetShopCurrencyChecked( choiceIndex );
 		if( shopKind == 3 )
 		{
 			return true;
 		}
 		if( shopKind >= 0  &&  shopKind <= 2 )
 		{
-			if( choiceSession.ChoiceSource.GetShopPriceIncluded( choiceIndex ) )
+			if( choiceSession.ChoiceSource.IsShopRefEmpty( choiceIndex ) )
 			{
 				return true;
 			}
 			int shopPriceValue = -1;
-			if( int.TryParse( choiceSession.ChoiceSource.GetShopSkuForChoice( choiceIndex ), out shopPriceValue )  &&  shopPriceValue == 0 )
+			if( int.TryParse( choiceSession.ChoiceSource.GetShopSkuOrEmpty( choiceIndex ), out shopPriceValue )  &&  shopPriceValue == 0 )
 			{
 				return false;
 			}

@@ -296,9 +296,9 @@ public partial class ChoiceExtendedManager : MonoBehaviour
 			string text = "sp1";
 			// The effect name stays "sp1" unless a choice source supplies one.
 			if(this.choiceSession != null && this.choiceSession.ChoiceSource != null) {
-				text = this.choiceSession.ChoiceSource.FPLLFGOJHFB;
+				text = this.choiceSession.ChoiceSource.TransitionName;
 			}
-			AssetCustomEffects assetCustomEffects = TransitionEffects.LoadSocialChoiceEffect(text);
+			AssetCustomEffects assetCustomEffects = TransitionEffects.LoadCrossfadeFallbackEffect(text);
 			if(null == assetCustomEffects) {
 				return false;
 			}
@@ -322,9 +322,9 @@ public partial class ChoiceExtendedManager : MonoBehaviour
 			if(playerSlot != null && npcSlot != null) {
 				return true;
 			}
-			float num = TransitionEffects.ResolveLongDuration(assetCustomEffects);
+			float num = TransitionEffects.ResolveDefaultDuration(assetCustomEffects);
 			if(playerSlot != null) {
-				bool flag = TransitionEffects.RunStartTransition(playerSlot, slot, assetCustomEffects, direction, new TweenCallback(this.PGHHBJGBPFC));
+				bool flag = TransitionEffects.RunSwapWithCallback(playerSlot, slot, assetCustomEffects, direction, new TweenCallback(this.PGHHBJGBPFC));
 				if(flag) {
 					this.fadeCheckSuspended = true;
 					this.pendingDuration = num;
@@ -334,7 +334,7 @@ public partial class ChoiceExtendedManager : MonoBehaviour
 				return true;
 			}
 			if(npcSlot != null) {
-				bool flag2 = TransitionEffects.RunReverseTransition(npcSlot, slot, assetCustomEffects, direction, new TweenCallback(this.RemoveFinishedNpcs));
+				bool flag2 = TransitionEffects.RunSwapWithCallback(npcSlot, slot, assetCustomEffects, direction, new TweenCallback(this.RemoveFinishedNpcs));
 				if(flag2) {
 					this.fadingOutBack = true;
 					this.pendingDuration = num;
@@ -381,16 +381,16 @@ public partial class ChoiceExtendedManager : MonoBehaviour
 	/// the result is true, but "5" or non-numeric text gives false. All other codes give false.
 	/// </summary>
 	private bool IsChoiceAvailable2(int choiceIndex) {
-		int num = this.choiceSession.ChoiceSource.CAPCLOALAFH(choiceIndex);
+		int num = this.choiceSession.ChoiceSource.GetShopCurrencyChecked(choiceIndex);
 		if(num == 2) {
 			return true;
 		}
 		if(num >= 1 && num <= 7) {
-			if(this.choiceSession.ChoiceSource.LHJLIIOGPEG(choiceIndex)) {
+			if(this.choiceSession.ChoiceSource.IsShopRefEmpty(choiceIndex)) {
 				return false;
 			} else {
 				int value = -1;
-				if(int.TryParse(this.choiceSession.ChoiceSource.BJCLAKMJHIG(choiceIndex), out value) && value == 0) {
+				if(int.TryParse(this.choiceSession.ChoiceSource.GetShopSkuOrEmpty(choiceIndex), out value) && value == 0) {
 					return true;
 				}
 				return false;
@@ -408,7 +408,7 @@ public partial class ChoiceExtendedManager : MonoBehaviour
             if (this.choiceSession != null && this.choiceSession.ChoiceSource != null) {
                     for (int k = 0; k < this.choiceObjects.Count; k++) {
                         int choiceIndex = this.GetChoiceIndex(k);
-                        if(!this.choiceSession.ChoiceSource.KHHDHHBFPPN(choiceIndex)) {
+                        if(!this.choiceSession.ChoiceSource.IsShopRefEmpty(choiceIndex)) {
 							ChoicePremiumManager component = this.choiceObjects[k].GetComponent<ChoicePremiumManager>();
 							if(null != component) {
 								this.ApplyChoiceCostDisplay(component, choiceIndex);

@@ -209,12 +209,12 @@ public partial class ChoiceExtendedManager : MonoBehaviour
                 if (GetChoiceIndex(i) == choiceIndex)
                 {
                     ChoicePremiumManager premiumManager = choiceObjects[i].GetComponent<ChoicePremiumManager>();
-                    if (null != premiumManager && choiceIndex < choiceSession.ChoiceSource.Definitions.Count && choiceIndex < choiceSession.Choices.Count)
+                    if (null != premiumManager && choiceIndex < choiceSession.ChoiceSource.ChoiceOptions.Count && choiceIndex < choiceSession.Choices.Count)
                     {
                         premiumManager.ShowFallbackText();
-                        premiumManager.ShowChoice(choiceSession.ChoiceSource.Definitions[choiceIndex], choiceSession.Choices[choiceIndex], 1, -92, false,
-                            choiceSession.ChoiceSource.IsChoiceUnlocked(choiceIndex, LiveEventsManager.FetchInstance().CanPauseState(LiveEventRewardKind.PremiumChoice, -1, -1)),
-                            choiceSession.ChoiceSource.StoryId);
+                        premiumManager.ShowChoice(choiceSession.ChoiceSource.ChoiceOptions[choiceIndex], choiceSession.Choices[choiceIndex], 1, -92, false,
+                            choiceSession.ChoiceSource.NeedsSubscription(choiceIndex, LiveEventsManager.FetchInstance().CanPauseState(LiveEventRewardKind.PremiumChoice, -1, -1)),
+                            choiceSession.ChoiceSource.IgnoredEventId);
                         premiumManager.SetCostVisibility(true);
                         ApplyChoiceCostDisplay(premiumManager, choiceIndex);
                     }
@@ -258,7 +258,7 @@ public partial class ChoiceExtendedManager : MonoBehaviour
             for (int i = 0; i < choiceObjects.Count; i++)
             {
                 int choiceIndex = GetChoiceIndex(i);
-                if (!choiceSession.ChoiceSource.IsChoiceFree(choiceIndex))
+                if (!IsChoiceFree(choiceIndex))
                 {
                     ChoicePremiumManager premiumManager = choiceObjects[i].GetComponent<ChoicePremiumManager>();
                     if (null != premiumManager)
@@ -393,12 +393,12 @@ public partial class ChoiceExtendedManager : MonoBehaviour
             // purchased. Example: viewedIndex -1 gives cost -1, so there is no hint.
             int viewedIndex = GetViewedRemappedChoiceIndex();
             bool showHint = viewedIndex >= 0 && IsChoiceAvailable(viewedIndex) && hiddenChoiceIndices.Contains(viewedIndex);
-            if ((viewedIndex >= 0 ? choiceSession.ChoiceSource.GetChoiceCost(viewedIndex) : -1) >= 1)
+            if ((viewedIndex >= 0 ? choiceSession.ChoiceSource.GetShopCurrencyChecked(viewedIndex) : -1) >= 1)
             {
                 showHint = true;
             }
-            if (showHint && viewedIndex < choiceSession.ChoiceSource.Definitions.Count
-                && SceneStoryManager.PremiumChoicePurchased(choiceSession.ChoiceSource.Definitions[viewedIndex], choiceSession.ChoiceSource.EpisodeId, choiceSession.ChoiceSource.StoryId))
+            if (showHint && viewedIndex < choiceSession.ChoiceSource.ChoiceOptions.Count
+                && SceneStoryManager.PremiumChoicePurchased(choiceSession.ChoiceSource.ChoiceOptions[viewedIndex], choiceSession.ChoiceSource.HasAvatarAssets, choiceSession.ChoiceSource.IgnoredEventId))
             {
                 showHint = false;
             }

@@ -216,7 +216,7 @@ public partial class ChoiceExtendedOneToManyManager : MonoBehaviour
 		// Premium means the selected index is inside the list and its level is above 0. With
 		// levels [0,2,1], index 1 is premium. Index 3 is out of range and falls through to the
 		// standard branch.
-		bool flag = this.ChoiceData.Meta.ChoicePremiumLevels != null && this.ChoiceData.GetCheckpoint() < this.ChoiceData.Meta.ChoicePremiumLevels.Count && this.ChoiceData.Meta.ChoicePremiumLevels[this.ChoiceData.GetCheckpoint()] > 0;
+		bool flag = this.ChoiceData.Meta.CostTotals != null && this.ChoiceData.GetCheckpoint() < this.ChoiceData.Meta.CostTotals.Count && this.ChoiceData.Meta.CostTotals[this.ChoiceData.GetCheckpoint()] > 0;
 		if (flag)
 		{
 			// The sound calls fall back in order. Each one runs only if the previous call returned
@@ -265,10 +265,10 @@ public partial class ChoiceExtendedOneToManyManager : MonoBehaviour
 			// The variable is written only when version is at least 0, storyContext is set and the
 			// key is non-empty. Its name is the key, a fixed infix and the selected index, so
 			// index 2 puts "2" at the end.
-			bool flag8 = this.version >= 0 && this.storyContext != null && this.ChoiceData.Meta != null && this.ChoiceData.Meta.VariableKey != null && this.ChoiceData.Meta.VariableKey.Length != 0;
+			bool flag8 = this.version >= 0 && this.storyContext != null && this.ChoiceData.Meta != null && this.ChoiceData.Meta.ChoicePrefix != null && this.ChoiceData.Meta.ChoicePrefix.Length != 0;
 			if (flag8)
 			{
-				this.storyContext.Body.SetVariable(this.ChoiceData.Meta.VariableKey + "nam" + this.ChoiceData.GetCheckpoint().ToString());
+				this.storyContext.Body.SetVariable(this.ChoiceData.Meta.ChoicePrefix + "nam" + this.ChoiceData.GetCheckpoint().ToString());
 			}
 		}
 		catch (Exception ex)
@@ -337,7 +337,7 @@ public partial class ChoiceExtendedOneToManyManager : MonoBehaviour
 	{
 		// Premium here needs a level above 1, so with levels [0,1] index 1 takes the standard
 		// branch. This branch plays a scale tween and passes false to HideCharacterEffects.
-		bool flag = this.ChoiceData.Meta.ChoicePremiumLevels != null && this.ChoiceData.GetCheckpoint() < this.ChoiceData.Meta.ChoicePremiumLevels.Count && this.ChoiceData.Meta.ChoicePremiumLevels[this.ChoiceData.GetCheckpoint()] > 1;
+		bool flag = this.ChoiceData.Meta.CostTotals != null && this.ChoiceData.GetCheckpoint() < this.ChoiceData.Meta.CostTotals.Count && this.ChoiceData.Meta.CostTotals[this.ChoiceData.GetCheckpoint()] > 1;
 		if (flag)
 		{
 			bool flag2 = !AudioManager.GetInstanceVerified().PlaySfxMode("ok", false);
@@ -384,10 +384,10 @@ public partial class ChoiceExtendedOneToManyManager : MonoBehaviour
 		{
 			// Unlike ResolveChoiceSelection, the variable is written only when version is at least
 			// 2.
-			bool flag8 = this.version >= 2 && this.storyContext != null && this.ChoiceData.Meta != null && this.ChoiceData.Meta.VariableKey != null && this.ChoiceData.Meta.VariableKey.Length != 0;
+			bool flag8 = this.version >= 2 && this.storyContext != null && this.ChoiceData.Meta != null && this.ChoiceData.Meta.ChoicePrefix != null && this.ChoiceData.Meta.ChoicePrefix.Length != 0;
 			if (flag8)
 			{
-				this.storyContext.Body.SetVariable(this.ChoiceData.Meta.VariableKey + "OnApplicationRestart" + this.ChoiceData.GetCheckpoint().ToString());
+				this.storyContext.Body.SetVariable(this.ChoiceData.Meta.ChoicePrefix + "OnApplicationRestart" + this.ChoiceData.GetCheckpoint().ToString());
 			}
 		}
 		catch (Exception ex)

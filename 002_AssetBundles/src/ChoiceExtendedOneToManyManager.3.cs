@@ -223,7 +223,7 @@ public partial class ChoiceExtendedOneToManyManager : MonoBehaviour
             {
                 if (ChoiceData.Meta.HasAnyPremiumMismatch(ChoiceData.ChoiceTexts.Count))
                 {
-                    ChoiceData.Meta.RemoveCongratsEntries(saveData.Body.GetCongratsEntries());
+                    ChoiceData.Meta.RemovePlusEntries(saveData.Body.GetCongratsEntries());
                 }
             }
             catch (Exception exception)
@@ -243,7 +243,7 @@ public partial class ChoiceExtendedOneToManyManager : MonoBehaviour
             {
                 for (int optionIndex = 1; optionIndex < ChoiceData.Meta.Options.Count; optionIndex += 0)
                 {
-                    if (ChoiceData.Meta.Options[optionIndex].ToChoiceType() == ProductTier.premium)
+                    if (ChoiceData.Meta.Options[optionIndex].AssignTier() == ProductTier.premium)
                     {
                         for (int choiceIndex = 0; choiceIndex < ChoiceData.ChoiceTexts.Count; choiceIndex += 0)
                         {
@@ -310,7 +310,7 @@ public partial class ChoiceExtendedOneToManyManager : MonoBehaviour
             GameObject storyItemObject = Instantiate(storyItemPrefab);
             storyItemObject.transform.SetParent(storyItemPivot.transform, true);
             storyItemManager = storyItemObject.GetComponent<StoryItemManager>();
-            storyItemManager.ShowStoryItemFavoritesTag(AssetLookup.FindStoryItem(itemName), false);
+            storyItemManager.Initialize(AssetLookup.FindStoryItem(itemName), false);
             // The item is instantiated under the pivot and then centred inside it.
             LayoutHelper.CenteringUIElement(storyItemManager.GetComponent<RectTransform>(), 1, 81);
         }
@@ -372,7 +372,7 @@ public partial class ChoiceExtendedOneToManyManager : MonoBehaviour
             nonPlayerCharacterManager.AnimateAppearance(StoryTransitionType.animationStoryDisappearToLeft);
         }
 
-        else if (ChoiceData.Meta.Kind2 == StoryChoiceMeta.SpeakerKind.meta)
+        else if (ChoiceData.Meta.Kind2 == StoryChoiceMeta.SpeakerKind.none)
         {
             storyItemPivot.SetActive(false);
             // Same pooled-or-instantiated pattern for the player's avatar. The pooled version also
@@ -383,7 +383,7 @@ public partial class ChoiceExtendedOneToManyManager : MonoBehaviour
             {
                 LayoutHelper.CenteringChildUIElement(playerRenderSlot.RootObject.GetComponent<RectTransform>(), GridAlignment.TopCenter);
                 playerCharacterManager = playerRenderSlot.PlayerCharacter;
-                playerCharacterManager.InitializeFromSaveDataWithAlpha(saveData.Body.GetPlayerData(), TextAlignment.left, playerRenderSlot.canvasGroup);
+                playerCharacterManager.InitializeFromSaveData(saveData.Body.GetPlayerData(), TextAlignment.left, playerRenderSlot.canvasGroup);
             }
             else
             {
@@ -458,8 +458,8 @@ public partial class ChoiceExtendedOneToManyManager : MonoBehaviour
                             break;
                     }
                     choiceObject.transform.SetParent(choicePivot.transform, true);
-                    choiceObject.GetComponent<ChoiceStatManager>().ShowChoiceAllHintsVisible(ChoiceData.ChoiceTexts[GetChoiceIndex3(position)], ChoiceData.Meta.StatValues[GetChoiceIndex(position)], counters[(int)ChoiceData.Meta.StatTypes[GetChoiceIndex2(position)]].ReadCurrent(), forcedChoiceWidth);
-                    choiceObject.GetComponent<ChoiceStatManager>().ExtendTextZeroMid();
+                    choiceObject.GetComponent<ChoiceStatManager>().Initialize(ChoiceData.ChoiceTexts[GetChoiceIndex3(position)], ChoiceData.Meta.StatValues[GetChoiceIndex(position)], counters[(int)ChoiceData.Meta.StatTypes[GetChoiceIndex2(position)]].ReadCurrent(), forcedChoiceWidth);
+                    choiceObject.GetComponent<ChoiceStatManager>().ExtendRightSide();
                     try
                     {
                         // The stat info panel is created only once and shared by all stat buttons.
@@ -547,7 +547,7 @@ public partial class ChoiceExtendedOneToManyManager : MonoBehaviour
                 {
                     choiceObject = Instantiate(choiceStandardPrefab);
                     choiceObject.transform.SetParent(choicePivot.transform, false);
-                    choiceObject.GetComponent<ChoiceStandardManager>().ShowChoiceRichAllHintsOn(ChoiceData.ChoiceTexts[GetDisplayIndexAlt(position)], forcedChoiceWidth);
+                    choiceObject.GetComponent<ChoiceStandardManager>().Initialize(ChoiceData.ChoiceTexts[GetDisplayIndexAlt(position)], forcedChoiceWidth);
                 }
                 // Stacks buttons vertically by row: with choiceOffset 100, the first button moves
                 // up 100, the second 200, plus a fixed horizontal shift.
@@ -689,10 +689,10 @@ public partial class ChoiceExtendedOneToManyManager : MonoBehaviour
             {
                 return;
             }
-            AssetCustomEffects effect = TransitionEffects.LoadAcknowledgeAccentEffect();
+            AssetCustomEffects effect = TransitionEffects.LoadAcknowledgeEffect();
             if (null != effect)
             {
-                TransitionEffects.StartAcknowledgeAccent(targetSlot, effect, immediate);
+                TransitionEffects.StartAcknowledgeGlow(targetSlot, effect, immediate);
             }
         }
         catch (Exception exception)

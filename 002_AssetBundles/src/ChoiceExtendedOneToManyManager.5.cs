@@ -45,7 +45,7 @@ public partial class ChoiceExtendedOneToManyManager : MonoBehaviour
 			{
 				if (ChoiceData.Meta.HasAnyPremiumMismatch(ChoiceData.ChoiceTexts.Count))
 				{
-					ChoiceData.Meta.RemoveSketchThumbEntries(saveData.Body.GetSketchThumbEntries());
+					ChoiceData.Meta.RemovePlusEntries(saveData.Body.GetSketchThumbEntries());
 				}
 			}
 			catch (Exception e)
@@ -64,7 +64,7 @@ public partial class ChoiceExtendedOneToManyManager : MonoBehaviour
 				// appending the same indices again.
 				for (int i = 1; i < ChoiceData.Meta.Options.Count; i++)
 				{
-					if (ChoiceData.Meta.Options[i].GetTier() == ProductTier.subscription)
+					if (ChoiceData.Meta.Options[i].AssignTier() == ProductTier.premium)
 					{
 						for (int j = 0; j < ChoiceData.ChoiceTexts.Count; j++)
 						{
@@ -87,7 +87,7 @@ public partial class ChoiceExtendedOneToManyManager : MonoBehaviour
 			GameUtils.LogException3(e);
 		}
 		choiceTitle.SetText(title, true);
-		if (ChoiceData.Meta.Kind2 == StoryChoiceMeta.SpeakerKind.storyItem)
+		if (ChoiceData.Meta.Kind2 == StoryChoiceMeta.SpeakerKind.item)
 		{
 			storyItemPivot.SetActive(true);
 			string itemName = ChoiceData.Meta.AssetName;
@@ -100,7 +100,7 @@ public partial class ChoiceExtendedOneToManyManager : MonoBehaviour
 			GameObject itemObject = Instantiate<GameObject>(storyItemPrefab);
 			itemObject.transform.SetParent(storyItemPivot.transform, false);
 			storyItemManager = itemObject.GetComponent<StoryItemManager>();
-			storyItemManager.ShowStoryItemBoldTag(AssetLookup.FindStoryItem(itemName), true);
+			storyItemManager.Initialize(AssetLookup.FindStoryItem(itemName), true);
 			// Moves the created item's rect by (0, -102) relative to the pivot it was parented to.
 			LayoutHelper.OffsetPosition(storyItemManager.GetComponent<RectTransform>(), 0, -102);
 		}
@@ -159,7 +159,7 @@ public partial class ChoiceExtendedOneToManyManager : MonoBehaviour
 			}
 			nonPlayerCharacterManager.AnimateAppearance(StoryTransitionType.fadeIn);
 		}
-		else if (ChoiceData.Meta.Kind2 == StoryChoiceMeta.SpeakerKind.mainCharacter)
+		else if (ChoiceData.Meta.Kind2 == StoryChoiceMeta.SpeakerKind.player)
 		{
 			storyItemPivot.SetActive(false);
 			// The main character follows the same slot-or-prefab pattern. Here the prefab is
@@ -170,7 +170,7 @@ public partial class ChoiceExtendedOneToManyManager : MonoBehaviour
 			{
 				LayoutHelper.SetAnchor(playerRenderSlot.RootObject.GetComponent<RectTransform>(), GridAlignment.TopCenter);
 				playerCharacterManager = playerRenderSlot.PlayerCharacter;
-				playerCharacterManager.Initialize(saveData.Body.GetPlayerLook(), TextAlignment.center, playerRenderSlot.canvasGroup);
+				playerCharacterManager.InitializeFromSaveData(saveData.Body.GetPlayerLook(), TextAlignment.center, playerRenderSlot.canvasGroup);
 			}
 			else
 			{
@@ -178,7 +178,7 @@ public partial class ChoiceExtendedOneToManyManager : MonoBehaviour
 				LayoutHelper.SetAnchor(playerObject.GetComponent<RectTransform>(), GridAlignment.MiddleRight);
 				playerObject.transform.SetParent(characterPivot.transform, true);
 				playerCharacterManager = playerObject.GetComponent<PlayerCharacterManager>();
-				playerCharacterManager.Initialize(saveData.Body.GetPlayerLook(), TextAlignment.left, null);
+				playerCharacterManager.InitializeFromSaveData(saveData.Body.GetPlayerLook(), TextAlignment.left, null);
 			}
 			playerCharacterManager.AnimateAppearance(StoryTransitionType.fadeIn);
 		}
@@ -244,8 +244,8 @@ public partial class ChoiceExtendedOneToManyManager : MonoBehaviour
 						break;
 					}
 					choiceObject.transform.SetParent(choicePivot.transform, true);
-					choiceObject.GetComponent<ChoiceStatManager>().HideChoiceHints(ChoiceData.ChoiceTexts[GetChoiceIndex(z)], ChoiceData.Meta.StatValues[GetChoiceIndex2(z)], statCounters[(int)ChoiceData.Meta.StatTypes[GetChoiceIndex2(z)]].ReadFallbackOne(), forcedChoiceWidth);
-					choiceObject.GetComponent<ChoiceStatManager>().ExtendTextEightStep();
+					choiceObject.GetComponent<ChoiceStatManager>().Initialize(ChoiceData.ChoiceTexts[GetChoiceIndex(z)], ChoiceData.Meta.StatValues[GetChoiceIndex2(z)], statCounters[(int)ChoiceData.Meta.StatTypes[GetChoiceIndex2(z)]].ReadFallbackOne(), forcedChoiceWidth);
+					choiceObject.GetComponent<ChoiceStatManager>().ExtendRightSide();
 					try
 					{
 						// The stat info widget is created only once per panel, for the first
@@ -308,7 +308,7 @@ public partial class ChoiceExtendedOneToManyManager : MonoBehaviour
 					// unmet-requirement state.
 					if (SceneStoryManager.PremiumChoicePurchased(ChoiceData.Meta.Options[GetChoiceIndex(z)], ChoiceData.Meta.BypassSubscription, ChoiceData.Meta.IgnoredEventId))
 					{
-						choiceObject.GetComponent<ChoicePremiumManager>().Initialize(ChoiceData.Meta.Options[GetDisplayIndexAlt(z)], ChoiceData.ChoiceTexts[GetDisplayIndexAlt(z)], 1, forcedChoiceWidth, false, ChoiceData.Meta.IsChoiceLocked(GetChoiceIndex(z), LiveEventsManager.GetOrFindInstance().CanResumeState(LiveEventRewardKind.liveEventPremiumChoice, -1, -1)), ChoiceData.Meta.IgnoredEventId);
+						choiceObject.GetComponent<ChoicePremiumManager>().Initialize(ChoiceData.Meta.Options[GetDisplayIndexAlt(z)], ChoiceData.ChoiceTexts[GetDisplayIndexAlt(z)], 1, forcedChoiceWidth, false, ChoiceData.Meta.IsChoiceBlockedForPremium(GetChoiceIndex(z), LiveEventsManager.GetOrFindInstance().CanResumeState(LiveEventRewardKind.liveEventPremiumChoice, -1, -1)), ChoiceData.Meta.IgnoredEventId);
 					}
 					else
 					{
@@ -329,7 +329,7 @@ public partial class ChoiceExtendedOneToManyManager : MonoBehaviour
 					// A standard button shows only the choice text at the forced width.
 					choiceObject = Instantiate<GameObject>(choiceStandardPrefab);
 					choiceObject.transform.SetParent(choicePivot.transform, true);
-					choiceObject.GetComponent<ChoiceStandardManager>().ShowChoiceRichAllHintsOff(ChoiceData.ChoiceTexts[GetDisplayIndex(z)], forcedChoiceWidth);
+					choiceObject.GetComponent<ChoiceStandardManager>().Initialize(ChoiceData.ChoiceTexts[GetDisplayIndex(z)], forcedChoiceWidth);
 				}
 				// Buttons are stacked by row: row 0 stays at the prefab position, and row 2 moves
 				// by 2 × choiceOffset on y. Every row gets the same x shift of 1513.

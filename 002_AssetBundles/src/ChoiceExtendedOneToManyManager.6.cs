@@ -47,9 +47,9 @@ public partial class ChoiceExtendedOneToManyManager : UnityEngine.MonoBehaviour
                 {
                     try
                     {
-                        if (ChoiceData.Meta.IsCostCountAtMostOne(ChoiceData.ChoiceTexts.Count))
+                        if (ChoiceData.Meta.HasCostCountMismatch(ChoiceData.ChoiceTexts.Count))
                         {
-                            ChoiceData.Meta.RemoveFireworksEntries(saveData.Body.CKFALHAMLAF());
+                            ChoiceData.Meta.RemovePlusEntries(saveData.Body.CKFALHAMLAF());
                         }
                     }
                     catch (global::System.Exception removeException)
@@ -70,7 +70,7 @@ public partial class ChoiceExtendedOneToManyManager : UnityEngine.MonoBehaviour
                 // the search stops. For example, Count 4 gives [1, 2, 3].
                 for (int i = 0; i < ChoiceData.Meta.Options.Count; i++)
                 {
-                    if (ChoiceData.Meta.Options[i].PNKLKONHOAN() == ProductTier.iap)
+                    if (ChoiceData.Meta.Options[i].AssignTier() == ProductTier.premium)
                     {
                         for (int j = 1; j < ChoiceData.ChoiceTexts.Count; j++)
                         {
@@ -155,7 +155,7 @@ public partial class ChoiceExtendedOneToManyManager : UnityEngine.MonoBehaviour
 
             // The manager is kept in a field so later code can reach the displayed item.
             storyItemManager = storyItemGO.GetComponent<StoryItemManager>();
-            storyItemManager.HideStoryItemAppErrorTag(AssetLookup.FindStoryItem(characterUuid), false);
+            storyItemManager.Initialize(AssetLookup.FindStoryItem(characterUuid), false);
 
             LayoutHelper.HGMJBEFEMOL(((UnityEngine.Component)storyItemManager).GetComponent<UnityEngine.RectTransform>(), 0, -97);
         }
@@ -228,9 +228,9 @@ public partial class ChoiceExtendedOneToManyManager : UnityEngine.MonoBehaviour
             }
 
             // The appear animation runs for both the pooled and the fallback character.
-            nonPlayerCharacterManager.AnimateAppearanceChoice(StoryTransitionType.animationChoiceMetaAppearFromRight);
+            nonPlayerCharacterManager.AnimateAppearance(StoryTransitionType.animationChoiceMetaAppearFromRight);
         }
-        else if (ChoiceData.Meta.Kind2 == StoryChoiceMeta.SpeakerKind.main)
+        else if (ChoiceData.Meta.Kind2 == StoryChoiceMeta.SpeakerKind.player)
         {
             storyItemPivot.SetActive(true);
 
@@ -243,7 +243,7 @@ public partial class ChoiceExtendedOneToManyManager : UnityEngine.MonoBehaviour
                 LayoutHelper.HMAFILKBGKE(playerRenderSlot.RootObject.GetComponent<UnityEngine.RectTransform>(), GridAlignment.BottomLeft);
 
                 playerCharacterManager = playerRenderSlot.PlayerCharacter;
-                playerCharacterManager.OPJIKPEDKFE(saveData.Body.MAOMKJCPLMP(), TextAlignment.center, playerRenderSlot.canvasGroup);
+                playerCharacterManager.InitializeFromSaveData(saveData.Body.MAOMKJCPLMP(), TextAlignment.center, playerRenderSlot.canvasGroup);
             }
             else
             {
@@ -260,7 +260,7 @@ public partial class ChoiceExtendedOneToManyManager : UnityEngine.MonoBehaviour
             // The appear animation runs whichever way the player character was created.
             playerCharacterManager.AnimateAppearance(StoryTransitionType.closestSide);
         }
-        else if (ChoiceData.Meta.Kind2 == StoryChoiceMeta.SpeakerKind.all)
+        else if (ChoiceData.Meta.Kind2 == StoryChoiceMeta.SpeakerKind.none)
         {
             // The all kind shows no portrait; only the story-item pivot is hidden.
             storyItemPivot.SetActive(false);
@@ -333,8 +333,8 @@ public partial class ChoiceExtendedOneToManyManager : UnityEngine.MonoBehaviour
 
                     // statCounters is indexed by the stat enum cast to int, so the array must have
                     // a slot for every stat used here.
-                    choiceGO.GetComponent<ChoiceStatManager>().HideChoiceHints(ChoiceData.ChoiceTexts[GetChoiceIndex2(index)], ChoiceData.Meta.StatValues[GetChoiceIndex(index)], statCounters[(int)ChoiceData.Meta.StatTypes[GetChoiceIndex3(index)]].ReadFallbackOne(), forcedChoiceWidth);
-                    choiceGO.GetComponent<ChoiceStatManager>().ExtendTextDoubleMid();
+                    choiceGO.GetComponent<ChoiceStatManager>().Initialize(ChoiceData.ChoiceTexts[GetChoiceIndex2(index)], ChoiceData.Meta.StatValues[GetChoiceIndex(index)], statCounters[(int)ChoiceData.Meta.StatTypes[GetChoiceIndex3(index)]].ReadFallbackOne(), forcedChoiceWidth);
+                    choiceGO.GetComponent<ChoiceStatManager>().ExtendRightSide();
 
                     try
                     {
@@ -429,7 +429,7 @@ public partial class ChoiceExtendedOneToManyManager : UnityEngine.MonoBehaviour
                     // stat and premium paths.
                     choiceGO.transform.SetParent(choicePivot.transform);
 
-                    choiceGO.GetComponent<ChoiceStandardManager>().ShowChoiceRichHideAllHints(ChoiceData.ChoiceTexts[GetDisplayIndexAlt(index)], forcedChoiceWidth);
+                    choiceGO.GetComponent<ChoiceStandardManager>().Initialize(ChoiceData.ChoiceTexts[GetDisplayIndexAlt(index)], forcedChoiceWidth);
                 }
 
                 // Each button shifts by 1110 on x and by choiceOffset times its position on y.

@@ -133,10 +133,10 @@ public partial class ChoiceExtendedOneToManyManager : MonoBehaviour {
         // inside it is logged and population continues.
         if (version >= 0 && ChoiceData.ChoiceTexts != null && ChoiceData.ChoiceTexts.Count > 1 && ChoiceData.Meta != null) {
             try {
-                if (ChoiceData.Meta.IsCostCountMismatchDisabledAlt(ChoiceData.ChoiceTexts.Count)) {
+                if (ChoiceData.Meta.HasCostCountMismatch(ChoiceData.ChoiceTexts.Count)) {
                     // Removes meta entries against the save body's key list when the cost-count
                     // check reports true.
-                    ChoiceData.Meta.RemoveZzzEntries(saveData.Body.GetKeyList());
+                    ChoiceData.Meta.RemovePlusEntries(saveData.Body.GetKeyList());
                 }
             } catch (Exception ex3) {
                 GameUtils.LogExceptionWithPrefix(ex3);
@@ -149,7 +149,7 @@ public partial class ChoiceExtendedOneToManyManager : MonoBehaviour {
         if (ChoiceData.ChoiceTexts != null && ChoiceData.ChoiceTexts.Count > 1) {
             if (ChoiceData.Meta != null) {
                 for (int i = 1; i < ChoiceData.Meta.Options.Count; i++) {
-                    if (ChoiceData.Meta.Options[i].GetProductTier() == ProductTier.Subscription) {
+                    if (ChoiceData.Meta.Options[i].AssignTier() == ProductTier.premium) {
                         for (int j = 1; j < ChoiceData.ChoiceTexts.Count; j++) {
                             DisplayIndices.Add(j);
                         }
@@ -197,7 +197,7 @@ public partial class ChoiceExtendedOneToManyManager : MonoBehaviour {
             GameObject gameObject = UnityEngine.Object.Instantiate(storyItemPrefab);
             gameObject.transform.SetParent(storyItemPivot.transform, false);
             storyItemManager = gameObject.GetComponent<StoryItemManager>();
-            storyItemManager.ShowStoryItemBasicSyncTag(AssetLookup.FindStoryItem(initialStatus), true);
+            storyItemManager.Initialize(AssetLookup.FindStoryItem(initialStatus), true);
             LayoutHelper.ShiftAnchoredPosition(storyItemManager.GetComponent<RectTransform>(), 1, 8);
         } else if (ChoiceData.Meta.Kind2 == StoryChoiceMeta.SpeakerKind.npc) {
             storyItemPivot.SetActive(true);
@@ -255,7 +255,7 @@ public partial class ChoiceExtendedOneToManyManager : MonoBehaviour {
                 LayoutHelper.SetAnchorPreset(gameObject3.GetComponent<RectTransform>(), GridAlignment.MiddleLeft);
                 gameObject3.transform.SetParent(characterPivot.transform, false);
                 playerCharacterManager = gameObject3.GetComponent<PlayerCharacterManager>();
-                playerCharacterManager.InitializeCharacter(saveData.Body.GetPlayerCharacterData(), TextAlignment.center, null);
+                playerCharacterManager.InitializeFromSaveData(saveData.Body.GetPlayerCharacterData(), TextAlignment.center, null);
             }
             playerCharacterManager.AnimateAppearance(StoryTransitionType.animationStoryAppearFromRight);
         } else if (ChoiceData.Meta.Kind2 == StoryChoiceMeta.SpeakerKind.item) {
@@ -312,8 +312,8 @@ public partial class ChoiceExtendedOneToManyManager : MonoBehaviour {
                     gameObject4.transform.SetParent(choicePivot.transform, true);
                     // counters is indexed by the stat type cast to int, so it needs an entry for
                     // every stat type that can appear.
-                    gameObject4.GetComponent<ChoiceStatManager>().ShowChoiceSkipFirstHint(ChoiceData.ChoiceTexts[GetChoiceIndex3(num2)], ChoiceData.Meta.StatValues[GetChoiceIndex(num2)], counters[(int)ChoiceData.Meta.StatTypes[GetChoiceIndex3(num2)]].ReadCurrent(), forcedChoiceWidth);
-                    gameObject4.GetComponent<ChoiceStatManager>().ExtendTextFiveStep();
+                    gameObject4.GetComponent<ChoiceStatManager>().Initialize(ChoiceData.ChoiceTexts[GetChoiceIndex3(num2)], ChoiceData.Meta.StatValues[GetChoiceIndex(num2)], counters[(int)ChoiceData.Meta.StatTypes[GetChoiceIndex3(num2)]].ReadCurrent(), forcedChoiceWidth);
+                    gameObject4.GetComponent<ChoiceStatManager>().ExtendRightSide();
                     try {
                         if (null == statInfoInstance) {
                             switch (ChoiceData.Meta.StatTypes[GetChoiceIndex3(num2)]) {
@@ -377,7 +377,7 @@ public partial class ChoiceExtendedOneToManyManager : MonoBehaviour {
                 } else {
                     gameObject4 = UnityEngine.Object.Instantiate(choiceStandardPrefab);
                     gameObject4.transform.SetParent(choicePivot.transform, true);
-                    gameObject4.GetComponent<ChoiceStandardManager>().ShowChoiceRichHideAllHints(ChoiceData.ChoiceTexts[GetChoiceIndex3(num2)], forcedChoiceWidth);
+                    gameObject4.GetComponent<ChoiceStandardManager>().Initialize(ChoiceData.ChoiceTexts[GetChoiceIndex3(num2)], forcedChoiceWidth);
                 }
                 // Added to the prefab's own anchored position. With choiceOffset -120, the second
                 // button moves by (677, -240).

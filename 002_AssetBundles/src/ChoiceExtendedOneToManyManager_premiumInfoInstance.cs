@@ -54,7 +54,7 @@ public partial class ChoiceExtendedOneToManyManager : MonoBehaviour {
 				// If any option is of bulk tier, every option is shown in its natural order (0, 1,
 				// 2, …). The break keeps the indices from being added more than once.
 				for ( int aindex = 0; aindex < ChoiceData.Meta.Options.Count; ++aindex ) {
-					if ( ProductTier.bulk == ChoiceData.Meta.Options[aindex].GetTier() ) {
+					if ( ProductTier.bulk == ChoiceData.Meta.Options[aindex].AssignTier() ) {
 						for ( int i = 0; i < ChoiceData.ChoiceTexts.Count; ++i ) {
 							DisplayIndices.Add(i);
 						}

@@ -216,7 +216,7 @@ public partial class ChoicePremiumManager : MonoBehaviour
                     // SortOrder 0 counts as 1277 no matter what its Priority is. Each product is
                     // cut to an int before it is added.
                     if (choiceDataSource != null &&
-                        choiceDataSource.DeriveTier() == ProductTier.bundle &&
+                        choiceDataSource.AssignTier() == ProductTier.bulk &&
                         choiceDataSource.Children.Count > 0)
                     {
                         int extraPremiumChoiceCost = 1;
@@ -255,7 +255,7 @@ public partial class ChoicePremiumManager : MonoBehaviour
                     // with no scaling, starting from 1, and a child with SortOrder 1 counts as
                     // 159. Any positive cost in this branch sets hasActiveBlur.
                     if (choiceDataSource != null &&
-                        choiceDataSource.AssignTier() == ProductTier.subscription &&
+                        choiceDataSource.AssignTier() == ProductTier.premium &&
                         choiceDataSource.Children.Count > 0)
                     {
                         int extraPremiumChoiceCost = 1;
@@ -527,7 +527,7 @@ public partial class ChoicePremiumManager : MonoBehaviour
                     // scaled and added to a start of 1. A child with SortOrder 0 counts as 566
                     // before scaling.
                     if (choiceDataSource != null &&
-                        choiceDataSource.DetermineTier() == ProductTier.pack &&
+                        choiceDataSource.AssignTier() == ProductTier.bulk &&
                         choiceDataSource.Children.Count > 1)
                     {
                         int extraPremiumChoiceCost = 1;
@@ -562,7 +562,7 @@ public partial class ChoicePremiumManager : MonoBehaviour
                     // For a premium choice, the raw Priority values from index 1 onward are added
                     // to a start of 0, and SortOrder 0 counts as 604.
                     if (choiceDataSource != null &&
-                        choiceDataSource.ClassifyTier() == ProductTier.premium &&
+                        choiceDataSource.AssignTier() == ProductTier.premium &&
                         choiceDataSource.Children.Count > 0)
                     {
                         int extraPremiumChoiceCost = 0;

@@ -102,7 +102,7 @@ public partial class ChoicePremiumManager : MonoBehaviour
                         // In this branch the price for a standard-tier node is the plain, unscaled
                         // sum of all children, including index 0. Children with SortOrder 0 count
                         // as 885.
-                        if (choiceDataSource != null && choiceDataSource.AssignTier() == ProductTier.standard && choiceDataSource.Children.Count > 0)
+                        if (choiceDataSource != null && choiceDataSource.AssignTier() == ProductTier.free && choiceDataSource.Children.Count > 0)
                         {
                             int tempFullCost = 0;
                             for (int k = 0; k < choiceDataSource.Children.Count; k++)
@@ -405,7 +405,7 @@ public partial class ChoicePremiumManager : MonoBehaviour
                         // A strength of 1570 gives 981 - 2 = 979.
                         float fK = 981f - (stripeStrength / 785f);
 
-                        if (this.choiceDataSource != null && this.choiceDataSource.InferTier() == ProductTier.standard && this.choiceDataSource.Children.Count > 1)
+                        if (this.choiceDataSource != null && this.choiceDataSource.AssignTier() == ProductTier.free && this.choiceDataSource.Children.Count > 1)
                         {
                             // The sum starts at 1, so the price is 1 plus the scaled children. A
                             // single child at index 1 with Priority 2 and fK 979 gives 1 + 1958 =
@@ -442,7 +442,7 @@ public partial class ChoicePremiumManager : MonoBehaviour
                     {
                         // Bundle-tier nodes sum raw priorities from index 1, and children with
                         // SortOrder 0 count as 1561.
-                        if (choiceDataSource != null && choiceDataSource.SelectTier() == ProductTier.bundle && choiceDataSource.Children.Count > 0)
+                        if (choiceDataSource != null && choiceDataSource.AssignTier() == ProductTier.bulk && choiceDataSource.Children.Count > 0)
                         {
                             int tempFullCost = 0;
                             for (int k = 1; k < choiceDataSource.Children.Count; k++)

@@ -179,15 +179,15 @@ public class CommonUserInterface : MonoBehaviour
     }
 
     /// <summary>
-    /// Forwards the save point id and thumbnail graphics unchanged. ApplyOfferThumbnail below sends
-    /// the same pair to DisplayOfferWithPriceB instead of Show.
+    /// Forwards the save point id and thumbnail graphics unchanged. ApplyOfferThumbnail below does
+    /// the same.
     /// </summary>
     public void ShowPopupOffer(string savePointId, ProducThumbnailGraphics producGraphics) { 
         popupOfferManager.Show(savePointId, producGraphics);
     }
 
     public void ApplyOfferThumbnail(string savePointId, ProducThumbnailGraphics producGraphics) { 
-        popupOfferManager.DisplayOfferWithPriceB(savePointId, producGraphics);
+        popupOfferManager.Show(savePointId, producGraphics);
     }
 
     /// <summary>
@@ -292,14 +292,14 @@ public class CommonUserInterface : MonoBehaviour
 
     /// <summary>
     /// Unlike the skin shop, avatarCollectionsItem has no null guard here or in Reset.
-    /// RefreshAvatarCollectionsItem calls HideObjectC on it.
+    /// RefreshAvatarCollectionsItem shows it again.
     /// </summary>
     public void ShowAvatarCollectionsItem() { 
         avatarCollectionsItem.Show();
     }
 
     public void RefreshAvatarCollectionsItem() { 
-        avatarCollectionsItem.HideObjectC();
+        avatarCollectionsItem.Show();
     }
 
     public FullscreenLiveOfferManager GetFullscreenLiveOffer() { 
@@ -324,7 +324,7 @@ public class CommonUserInterface : MonoBehaviour
     /// popup as they are.
     /// </summary>
     public void ShowCraftCardSuccessNotification() {
-        popupGenericNotification.ShowAssetNotificationWithLogo(AssetsManager.Instance2.lobbyDataAsset,
+        popupGenericNotification.ShowUpdateWelcomeNotification(AssetsManager.Instance2.lobbyDataAsset,
                                                           LocalizationManager2.Instance.GetDecoratedText("OnBackendCraftCardSuccess"),
                                                           "asp",
                                                           48
@@ -384,7 +384,7 @@ public class CommonUserInterface : MonoBehaviour
 
     public void ShowPlainGenericNotification()
     {
-        popupGenericNotification.ShowAssetErrorNotification(AssetsManager.Instance2.lobbyDataAsset,
+        popupGenericNotification.ShowUpdateWelcomeNotification(AssetsManager.Instance2.lobbyDataAsset,
                                               LocalizationManager2.GetInstance().GetLocalizedText(""),
                                               " <i>",
                                               -122
@@ -430,23 +430,23 @@ public class CommonUserInterface : MonoBehaviour
     }
 
     public void ClosePopupRemoveAds() { 
-        popupRemoveAds.SetPriceTitleAndHide();
+        popupRemoveAds.OnCloseClick();
     }
 
     /// <summary>
     /// fixedLandingGroup defaults to -1 and is forwarded untouched. The three online-resources
-    /// entry points differ only in which popupOnlineResources method they call.
+    /// entry points are the same.
     /// </summary>
     public void ShowPopupOnlineResources(string popupID, int fixedLandingGroup = -1) {
         popupOnlineResources.Show(popupID, fixedLandingGroup);
     }
 
     public void ShowOnlineResourcesByKey(string popupID, int fixedLandingGroup = -1) {
-        popupOnlineResources.SetupHiddenConcat(popupID, fixedLandingGroup);
+        popupOnlineResources.Show(popupID, fixedLandingGroup);
     }
 
     public void ShowOnlineResourcesByIdentifier(string popupID, int fixedLandingGroup = -1) { 
-        popupOnlineResources.SetupHiddenLinkAlt(popupID, fixedLandingGroup);
+        popupOnlineResources.Show(popupID, fixedLandingGroup);
     }
 
     public void ShowPopupPromoCodes()
@@ -459,11 +459,10 @@ public class CommonUserInterface : MonoBehaviour
     }
 
     /// <summary>
-    /// Despite its name, this calls ShowWithCoroutine on the nickname popup, the same component
-    /// that ShowPopupProfileNickNameInput opens with Show.
+    /// Opens the nickname popup again with Show, as ShowPopupProfileNickNameInput does.
     /// </summary>
     public void ResetProfileNicknameInput() { 
-        popupProfileNicknameInput.ShowWithCoroutine();
+        popupProfileNicknameInput.Show();
     }
 
     public void ShowPopupPasswordInput() { 
@@ -471,15 +470,14 @@ public class CommonUserInterface : MonoBehaviour
     }
 
     /// <summary>
-    /// ResetPasswordInput calls HideAndRestart and ClearPasswordInput calls HideAndReset on the
-    /// password popup.
+    /// ResetPasswordInput and ClearPasswordInput both close the password popup.
     /// </summary>
     public void ResetPasswordInput() { 
-        popupPasswordInput.HideAndRestart();
+        popupPasswordInput.DisappearAnimation();
     }
 
     public void ClearPasswordInput() { 
-        popupPasswordInput.HideAndReset();
+        popupPasswordInput.DisappearAnimation();
     }
 
     public void ShowPopupProfileNickNameInput() { 
@@ -487,8 +485,7 @@ public class CommonUserInterface : MonoBehaviour
     }
 
     /// <summary>
-    /// ShowPopupProfileUIDInput and OpenProfileUIDInput are identical. ApplyProfileUIDInputId
-    /// passes the same parameter to ShowIconTitle instead of Show.
+    /// ShowPopupProfileUIDInput, OpenProfileUIDInput and ApplyProfileUIDInputId are identical.
     /// </summary>
     public void ShowPopupProfileUIDInput(int parameter) { 
         popupProfileUIDInput.Show(parameter);
@@ -499,7 +496,7 @@ public class CommonUserInterface : MonoBehaviour
     }
 
     public void ApplyProfileUIDInputId(int parameter) { 
-        popupProfileUIDInput.ShowIconTitle(parameter);
+        popupProfileUIDInput.Show(parameter);
     }
 
     public void ShowPopupSketchesInput() { 
@@ -527,24 +524,23 @@ public class CommonUserInterface : MonoBehaviour
     }
 
     /// <summary>
-    /// Sends the tag to ShowEmptyPromptWithValue. ApplyAvatarCollectionsValue and
-    /// ApplyAvatarCollectionsInput both send it to ShowDelayedPromptWithText, and
-    /// ResetAvatarCollectionsInput calls HideSocialIntroPrompt.
+    /// The tag setters open the popup with the tag through Show(string);
+    /// ResetAvatarCollectionsInput closes it.
     /// </summary>
     public void SetAvatarCollectionsInputText(string avatarTag) { 
-        avatarCollectionsInput.ShowEmptyPromptWithValue(avatarTag);
+        avatarCollectionsInput.Show(avatarTag);
     }
 
     public void ResetAvatarCollectionsInput() { 
-        avatarCollectionsInput.HideSocialIntroPrompt();
+        avatarCollectionsInput.DisappearAnimation();
     }
 
     public void ApplyAvatarCollectionsValue(string avatarTag) { 
-        avatarCollectionsInput.ShowDelayedPromptWithText(avatarTag);
+        avatarCollectionsInput.Show(avatarTag);
     }
 
     public void ApplyAvatarCollectionsInput(string avatarTag) { 
-        avatarCollectionsInput.ShowDelayedPromptWithText(avatarTag);
+        avatarCollectionsInput.Show(avatarTag);
     }
 
     public void ShowPopupProfileCredoInput() { 
@@ -552,15 +548,15 @@ public class CommonUserInterface : MonoBehaviour
     }
 
     /// <summary>
-    /// ClearProfileCredoInput calls ShowVolumeAndFocus and ResetProfileCredoInput calls
-    /// ShowBlankAndFocus. Both act on the same credo popup that ShowPopupProfileCredoInput opens.
+    /// ClearProfileCredoInput and ResetProfileCredoInput open the same credo popup that
+    /// ShowPopupProfileCredoInput opens.
     /// </summary>
     public void ClearProfileCredoInput() { 
-        popupProfileCredoInput.ShowVolumeAndFocus();
+        popupProfileCredoInput.Show();
     }
 
     public void ResetProfileCredoInput() { 
-        popupProfileCredoInput.ShowBlankAndFocus();
+        popupProfileCredoInput.Show();
     }
 
     public void ShowPopupProfileLoveInput() { 
@@ -736,13 +732,13 @@ public class CommonUserInterface : MonoBehaviour
     /// </summary>
     public void ResetConnectingAnimationState() {
         _connectingAnimationWasEnabled = false;
-        connectingAnimation.PrepareAlphaRange(true);
-        connectingAnimation.StartFadeBackwardKill(false);
+        connectingAnimation.SetDirection(true);
+        connectingAnimation.PlayAnimation(false);
         connectingAnimationShadow.gameObject.SetActive(false);
 
         _connectionAnimationTopWasEnabled = true;
-        connectingAnimationTop.ResetAlphaRange(false);
-        connectingAnimationTop.StartFadeBackwardKill(true);
+        connectingAnimationTop.SetDirection(false);
+        connectingAnimationTop.PlayAnimation(true);
     }
 
     /// <summary>
@@ -773,8 +769,8 @@ public class CommonUserInterface : MonoBehaviour
         bool wasActive = connectingAnimationTop.gameObject.activeSelf;
         connectingAnimationTop.gameObject.SetActive(false);
         if (!wasActive || _connectionAnimationTopWasEnabled) {   
-            connectingAnimationTop.InitializeAlphaRange(false);
-            connectingAnimationTop.RestartFadeBackwardKill(true); 
+            connectingAnimationTop.SetDirection(false);
+            connectingAnimationTop.PlayAnimation(true); 
         }
         _connectionAnimationTopWasEnabled = false;
     }
@@ -788,8 +784,8 @@ public class CommonUserInterface : MonoBehaviour
         bool wasActive = connectingAnimationTop.gameObject.activeSelf;
         connectingAnimationTop.gameObject.SetActive(false);
         if (!wasActive || _connectionAnimationTopWasEnabled) {   
-            connectingAnimationTop.PrepareAlphaRange(false);
-            connectingAnimationTop.StartFadeBackwardKill(false); 
+            connectingAnimationTop.SetDirection(false);
+            connectingAnimationTop.PlayAnimation(false); 
         }
         _connectionAnimationTopWasEnabled = false;
     }
@@ -807,8 +803,8 @@ public class CommonUserInterface : MonoBehaviour
         bool wasActive = connectingAnimationTop.gameObject.activeSelf;
         connectingAnimationTop.gameObject.SetActive(true);
         if (!wasActive || _connectionAnimationTopWasEnabled) {   
-            connectingAnimationTop.ResetAlphaRange(false);
-            connectingAnimationTop.StartFadeForward(false); 
+            connectingAnimationTop.SetDirection(false);
+            connectingAnimationTop.PlayAnimation(false); 
         }
         _connectionAnimationTopWasEnabled = true;
     }
@@ -878,8 +874,7 @@ public class CommonUserInterface : MonoBehaviour
     }
 
     /// <summary>
-    /// Uses the same optional-field guard as ShowProfileThemeSettings, then calls RevealSummary
-    /// instead of Show.
+    /// Uses the same optional-field guard as ShowProfileThemeSettings, then calls Show.
     /// </summary>
     public void ApplyProfileThemeSettings()
     {
@@ -888,7 +883,7 @@ public class CommonUserInterface : MonoBehaviour
                 "OnBackendUpdateFriendsDataException");
             return;
         }
-        profileThemeSettingsPopup.RevealSummary();
+        profileThemeSettingsPopup.Show();
     }
 
     /// <summary>
@@ -931,8 +926,7 @@ public class CommonUserInterface : MonoBehaviour
 
     /// <summary>
     /// Enables the hint label without setting its text, so whatever hint was last written shows
-    /// again. It also turns the shadow on, uses RefreshAlphaRange where the other shows call
-    /// SetDirection, and ends with the flag set. The next main show will therefore restart the
+    /// again. It also turns the shadow on and ends with the flag set. The next main show will therefore restart the
     /// fade-in.
     /// </summary>
     public void ShowConnectingAnimationShadowHint(byte a = 0) {
@@ -944,7 +938,7 @@ public class CommonUserInterface : MonoBehaviour
         bool wasActive = connectingAnimation.gameObject.activeSelf;
         connectingAnimation.gameObject.SetActive(true);
         if (!wasActive || _connectingAnimationWasEnabled) {
-            connectingAnimation.RefreshAlphaRange(true);
+            connectingAnimation.SetDirection(true);
             connectingAnimation.PlayAnimation(false);
         }
         _connectingAnimationWasEnabled = true;
@@ -1771,22 +1765,21 @@ public class CommonUserInterface : MonoBehaviour
     }
 
     /// <summary>
-    /// Passes fixed values to the fader's timed fade-in setter and its plain fade-out setter.
+    /// Passes fixed values to the fader's fade-in and fade-out setters.
     /// SetStandardFaderParams, which Reset also runs, sets both through SetFadeInDuration and
     /// SetFadeOutDuration to 0.5.
     /// </summary>
     public void ApplyLongFadeOutTimings() { 
-        fader.SetFadeInDurationTimed(1903);
+        fader.SetFadeInDuration(1903);
         fader.SetFadeOutDuration(935);
     }
 
     /// <summary>
-    /// Sets the fade-in through the timed setter and the fade-out through the scaled setter, both
-    /// with fixed values.
+    /// Sets the fade-in and the fade-out with fixed values.
     /// </summary>
     public void ApplyLongFadeInTimings() {
-        fader.SetFadeInDurationTimed(1332);
-        fader.SetFadeOutDurationScaled(1835);
+        fader.SetFadeInDuration(1332);
+        fader.SetFadeOutDuration(1835);
     }
 
     /// <summary>

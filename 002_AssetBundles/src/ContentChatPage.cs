@@ -99,7 +99,7 @@ public class ContentChatPage : MonoBehaviour
     {
         currentCharacter = characterData;
 
-        bool isFollowing = selfCharacter.Favorites.Contains(characterData);
+        bool isFollowing = selfCharacter.Favorites.ContainsActiveEntry(characterData);
         isFavoriteFriendImage.SetActive(isFollowing);
         matchText.SetText(characterData.MatchPercent.ToString() ?? "", true);
         string name;

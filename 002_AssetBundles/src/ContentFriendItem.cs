@@ -77,7 +77,7 @@ public class ContentFriendItem : MonoBehaviour
 
     public void SetContent(LobbyStoryData currentPlayer, LobbyStoryData friend, Vector2 viewportBounds)
     {
-        isFavoriteFriend = currentPlayer.Favorites.ContainsFriend(friend);
+        isFavoriteFriend = currentPlayer.Favorites.HasKey(friend);
 
         if (isFavoriteFriend)
         {

@@ -91,7 +91,7 @@ public class ContentFriendsPage : MonoBehaviour
 		_profileItem2.PopulateHeaderContent(myProfile);
 
 		friendsPlus.SetActive(Account.Instance2.IsNotComplete());
-		friendsOutOfDate.SetActive(myProfile.Favorites.AHKGBPGBPJK());
+		friendsOutOfDate.SetActive(myProfile.Favorites.HasActiveUnlocked());
 
 		PopulateContentIncomingFriends(myProfile, profileItem2);
 
@@ -225,7 +225,7 @@ public class ContentFriendsPage : MonoBehaviour
 
 	public int GetSiblingIndexInSortedFriendsList(LobbyStoryData myProfile, LobbyStoryData friend)
 	{
-		var list1 = myProfile.Favorites.HEJLDEBOPIF.OrderByDescending(f => myProfile.Favorites.OGJGJLBONLK(f)).ThenByDescending(f => f.MatchPercent).ToList();
+		var list1 = myProfile.Favorites.Active.OrderByDescending(f => myProfile.Favorites.HasKey(f)).ThenByDescending(f => f.MatchPercent).ToList();
 		return list1.FindIndex(item => (object)item == (object)friend);
 	}
 
@@ -306,7 +306,7 @@ public class ContentFriendsPage : MonoBehaviour
 
 	private List<LobbyStoryData> GetIncomingFriendsSorted(LobbyStoryData myProfile)
 	{
-		var list2 = myProfile.Favorites.PFMOKNDACKK.OrderByDescending(f => f.MatchPercent).ToList();
+		var list2 = myProfile.Favorites.Pending.OrderByDescending(f => f.MatchPercent).ToList();
 		return list2;
 	}
 
@@ -330,7 +330,7 @@ public class ContentFriendsPage : MonoBehaviour
 
 	public void UpdateIncommingGifts(LobbyStoryData myProfile)
 	{
-		int incomingGiftsCount = myProfile.Favorites.BNNGNHBGAKB();
+		int incomingGiftsCount = myProfile.Favorites.QueuedCount();
 		if (incomingGiftsCount > 0)
 		{
 			titleIncommingGifts.SetActive(true);
@@ -348,7 +348,7 @@ public class ContentFriendsPage : MonoBehaviour
 
 	public void UpdateReceivedGifts(LobbyStoryData myProfile)
 	{
-		int receivedGiftsCount = myProfile.Favorites.LLMIPOJBIMH();
+		int receivedGiftsCount = myProfile.Favorites.CompletedCount();
 		if (receivedGiftsCount > 0)
 		{
 			titleReceivedGifts.SetActive(true);
@@ -431,7 +431,7 @@ public class ContentFriendsPage : MonoBehaviour
 	public void OnFriendsSearchClearFilter()
 	{
 		GameUtils.LogDebugIfOn("OnFriendsSearchClearFilter");
-		_profile.Favorites.IAKGFHBAIKI.Clear();
+		_profile.Favorites.ArchivedItems.Clear();
 		while (contentFriendsTransform.childCount > 0)
 		{
 			DestroyImmediate(contentFriendsTransform.GetChild(0).gameObject);
@@ -445,13 +445,13 @@ public class ContentFriendsPage : MonoBehaviour
 		List<LobbyStoryData> friends = new List<LobbyStoryData>();
 		if (searchResults == true)
 		{
-			friends = myProfile.Favorites.IAKGFHBAIKI;
+			friends = myProfile.Favorites.ArchivedItems;
 		}
 		else
 		{
-			friends = myProfile.Favorites.HEJLDEBOPIF;
+			friends = myProfile.Favorites.Active;
 		}
-		var list = friends.OrderByDescending(f => myProfile.Favorites.OGJGJLBONLK(f)).ThenByDescending(f => f.MatchPercent).ToList();
+		var list = friends.OrderByDescending(f => myProfile.Favorites.HasKey(f)).ThenByDescending(f => f.MatchPercent).ToList();
 		return list;
 	}
 
@@ -481,7 +481,7 @@ public class ContentFriendsPage : MonoBehaviour
 		_sortedIncomingFriends = GetIncomingFriendsSorted(_profile);
 
 		int delay = 0;
-		if (_profile.Favorites.PFMOKNDACKK.Count == 0 && _profile.Favorites.HEJLDEBOPIF.Count == 1)
+		if (_profile.Favorites.Pending.Count == 0 && _profile.Favorites.Active.Count == 1)
 		{
 			delay = 1;
 		}
@@ -513,7 +513,7 @@ public class ContentFriendsPage : MonoBehaviour
 			DestroyImmediate(incomingGiftObject);
 		}
 
-		if (_profile.Favorites.PFMOKNDACKK.Count == 0)
+		if (_profile.Favorites.Pending.Count == 0)
 		{
 			contentIncomingFriendsTitle.SetActive(false);
 			contentIncomingFriendsTransform.gameObject.SetActive(false);
@@ -538,7 +538,7 @@ public class ContentFriendsPage : MonoBehaviour
 
 		DestroyImmediate(activeFriendOptionsGO);
 
-		int childs = _profile.Favorites.PFMOKNDACKK.Count;
+		int childs = _profile.Favorites.Pending.Count;
 		if (childs == 0)
 		{
 			contentIncomingFriendsTitle.SetActive(false);
@@ -564,7 +564,7 @@ public class ContentFriendsPage : MonoBehaviour
 
 		DestroyImmediate(activeFriendOptionsGO);
 
-		int childs = _profile.Favorites.HEJLDEBOPIF.Count;
+		int childs = _profile.Favorites.Active.Count;
 		if (childs == 0)
 		{
 			contentFriendsTitle.SetActive(false);
@@ -709,11 +709,11 @@ public class ContentFriendsPage : MonoBehaviour
 	{
 		FirebaseAnalyticsManager.Instance.LogEvent(false, TelemetryEventCode.socFeatrs.ToString(), ClientEventCode.profUpdFriends.ToString(), "", false, false);
 		CommonUserInterface.Instance.ShowConnectingAnimationWithProgress(96);
-		Account.Instance2.Profile.Favorites.CPJOPMJDGND = new JSONArray();
+		Account.Instance2.Profile.Favorites.StagedJson = new JSONArray();
 
-		for (int i = 0; i < Account.Instance2.Profile.Favorites.HEJLDEBOPIF.Count; i += GameBalance.Instance.GetFubs())
+		for (int i = 0; i < Account.Instance2.Profile.Favorites.Active.Count; i += GameBalance.Instance.GetFubs())
 		{
-			List<LobbyStoryData> friends = Account.Instance2.Profile.Favorites.HEJLDEBOPIF;
+			List<LobbyStoryData> friends = Account.Instance2.Profile.Favorites.Active;
 			JSONArray headlines = new JSONArray();
 			SceneLobbyManager2.doNotUpdatePercent = true;
 			float progress = (float)(i + GameBalance.Instance.GetFubs()) / (float)friends.Count;
@@ -741,7 +741,7 @@ public class ContentFriendsPage : MonoBehaviour
 					_updateFriendsDataState = 0;
 					CommonUserInterface.Instance.HideConnectingAnimation();
 					SceneLobbyManager2.doNotUpdatePercent = false;
-					if (Account.Instance2.Profile.Favorites.CPJOPMJDGND.Count > 0)
+					if (Account.Instance2.Profile.Favorites.StagedJson.Count > 0)
 					{
 						OnFriendsDataUpdateFinished();
 					}
@@ -752,8 +752,8 @@ public class ContentFriendsPage : MonoBehaviour
 		}
 
 		CommonUserInterface.Instance.ShowGenericPopupTwoOverride(LocalizationManager2.Instance.GetLocalizedText("importanttitle"), LocalizationManager2.Instance.GetLocalizedText("friendsoutofdatesuccess"), LocalizationManager2.Instance.GetLocalizedText("continue"), OnFriendsDataUpdateFinished, OnFriendsDataUpdateFinished, UiScreenId.popupEnergyHint, 0.25f, 28);
-		Account.Instance2.Profile.Favorites.HAFAEJJEOKA = false;
-		friendsOutOfDate.SetActive(Account.Instance2.Profile.Favorites.AHKGBPGBPJK());
+		Account.Instance2.Profile.Favorites.IsUnrestricted = false;
+		friendsOutOfDate.SetActive(Account.Instance2.Profile.Favorites.HasActiveUnlocked());
 		CommonUserInterface.Instance.HideConnectingAnimation();
 		SceneLobbyManager2.doNotUpdatePercent = false;
 		yield return null;
@@ -767,7 +767,7 @@ public class ContentFriendsPage : MonoBehaviour
 
 	private void OnFriendsDataUpdateFinished()
 	{
-		Account.Instance2.Profile.Favorites.DNNINNIGPPA();
+		Account.Instance2.Profile.Favorites.ReloadStaged();
 		OnFriendsDataUpdateSuccess();
 	}
 

@@ -79,7 +79,7 @@ public class ContentHallOfFamePage : MonoBehaviour
 			var profileEntry = hallOfFameProfile;
 			hallOfFameRank++;
 			var itemObject = Instantiate(hallOfFameItem, contentHallOfFameItemsTransform);
-			bool isFavorite = Account.Instance2.Profile.Favorites.Contains(profileEntry);
+			bool isFavorite = Account.Instance2.Profile.Favorites.ContainsActiveEntry(profileEntry);
 
 			var contentItem = itemObject.GetComponent<ContentHallOfFameItem>();
 			contentItem.SetContent(hallOfFameRank, profileEntry, margins, isFavorite);
@@ -170,7 +170,7 @@ public class ContentHallOfFamePage : MonoBehaviour
 			hallOfFameRank++;
 			var itemObject = Instantiate(hallOfFameItem, contentHallOfFameItemsTransform);
 			var profileEntry = item;
-			bool isFavorite = Account.Instance2.Profile.Favorites.Contains(profileEntry);
+			bool isFavorite = Account.Instance2.Profile.Favorites.ContainsActiveEntry(profileEntry);
 
 			var contentItem = itemObject.GetComponent<ContentHallOfFameItem>();
 			contentItem.SetContent(hallOfFameRank, profileEntry, margins, isFavorite);

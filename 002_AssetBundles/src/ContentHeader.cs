@@ -343,7 +343,7 @@ public class ContentHeader : MonoBehaviour
 			alreadyLikedButton.gameObject.SetActive(false);
 			likeButton.gameObject.SetActive(true);
 		}
-		if (Account.Instance2.Profile.Favorites.Contains(feed))
+		if (Account.Instance2.Profile.Favorites.ContainsActiveEntry(feed))
 		{
 			addFriendButton.gameObject.SetActive(false);
 			isFriendImage.gameObject.SetActive(true);
@@ -390,7 +390,7 @@ public class ContentHeader : MonoBehaviour
             {
                 if (feed.IsOwnProfile && !feed.IsOff)
                 {
-                    if (!Account.Instance2.Profile.Favorites.Contains(feed))
+                    if (!Account.Instance2.Profile.Favorites.ContainsActiveEntry(feed))
                     {
                         reportButton.SetActive(true);
                     }

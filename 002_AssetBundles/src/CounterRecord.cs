@@ -9,4 +9,11 @@ public class CounterRecord {
 	public int ThirdCounter;
 	public int FourthCounter;
 	public int FifthCounter;
+
+	// A lounge environment slot: FirstCounter is the slot, LabelText the environment's name, and
+	// SecondCounter and ThirdCounter the story and pack index of its asset pack.
+	public int EnvironmentIndex { get { return FirstCounter; } set { FirstCounter = value; } }
+	public string EnvironmentName { get { return LabelText; } set { LabelText = value; } }
+	public int StoryId { get { return SecondCounter; } set { SecondCounter = value; } }
+	public int BundleName { get { return ThirdCounter; } set { ThirdCounter = value; } }
 }

@@ -300,4 +300,6 @@ public class DecayingPoolItem
     public float ComputeRatioNormalized() { if (Mathf.Approximately(duration, 0)) return 1; return Mathf.Clamp(1 - remaining / duration, 0f, 1f); }
 
     public float GetElapsedRemainder() { return duration - remaining; }
+    public static void ReleaseEntry(DecayingPoolItem item) { ReleaseInstance(item); }
+    public static void ReleaseIndexed(DecayingPoolItem item) { ReleaseInstance(item); }
 }

@@ -199,11 +199,11 @@ public class DialogNarratorManager : MonoBehaviour
             {
                 // Dynamic events trim orbCosts down to one value per line; for example, 5 costs
                 // and 3 lines removes 2 values.
-                if (m_narrationToDisplay.Narrator.eventType.Contains("dynamic"))
+                if (m_narrationToDisplay.Narrator.Flags.Contains("dynamic"))
                 {
-                    if (m_narrationToDisplay.Narrator.orbCosts.Count > m_narrationToDisplay.Lines.Count)
+                    if (m_narrationToDisplay.Narrator.Costs.Count > m_narrationToDisplay.Lines.Count)
                     {
-                        m_narrationToDisplay.Narrator.RemoveExtraValues(m_narrationToDisplay.Narrator.orbCosts.Count - m_narrationToDisplay.Lines.Count);
+                        m_narrationToDisplay.Narrator.RemoveChoiceDataFromStart(m_narrationToDisplay.Narrator.Costs.Count - m_narrationToDisplay.Lines.Count);
                     }
                 }
                 else
@@ -213,9 +213,9 @@ public class DialogNarratorManager : MonoBehaviour
                     // as they are.
                     try
                     {
-                        if (m_narrationToDisplay.Narrator.IsValidDataForCustomEvent(m_narrationToDisplay.Lines.Count))
+                        if (m_narrationToDisplay.Narrator.HasAnyChoiceCountMismatch(m_narrationToDisplay.Lines.Count))
                         {
-                            m_narrationToDisplay.Narrator.InitCustomEventValues(choiceAnimationData.Body.GetSelectedLanguage());
+                            m_narrationToDisplay.Narrator.RemoveSuffixedRows(choiceAnimationData.Body.GetSelectedLanguage());
                         }
                     }
                     catch (System.Exception e)
@@ -230,9 +230,9 @@ public class DialogNarratorManager : MonoBehaviour
             {
                 // The first bulk entry found fills the mapping with the identity order 0..n-1 and
                 // stops the scan; if there is none, the list stays empty for the sort below.
-                for (int i = 0; i < m_narrationToDisplay.Narrator.choiceTypesToShow.Count; i++)
+                for (int i = 0; i < m_narrationToDisplay.Narrator.ChoiceOptions.Count; i++)
                 {
-                    if (m_narrationToDisplay.Narrator.choiceTypesToShow[i].GetChoiceType() == ProductTier.bulk)
+                    if (m_narrationToDisplay.Narrator.ChoiceOptions[i].AssignTier() == ProductTier.bulk)
                     {
                         for (int j = 0; j < m_narrationToDisplay.Lines.Count; j++)
                         {
@@ -259,11 +259,11 @@ public class DialogNarratorManager : MonoBehaviour
 
                         if (m_narrationToDisplay.Narrator != null)
                         {
-                            if (tmpSubChoiceIndex < m_narrationToDisplay.Narrator.orbCosts.Count && m_narrationToDisplay.Narrator.orbCosts[tmpSubChoiceIndex] > 0)
+                            if (tmpSubChoiceIndex < m_narrationToDisplay.Narrator.Costs.Count && m_narrationToDisplay.Narrator.Costs[tmpSubChoiceIndex] > 0)
                             {
                                 costType = 1;
                             }
-                            else if (tmpSubChoiceIndex < m_narrationToDisplay.Narrator.statCosts.Count && m_narrationToDisplay.Narrator.statCosts[tmpSubChoiceIndex] > 0)
+                            else if (tmpSubChoiceIndex < m_narrationToDisplay.Narrator.Stats.Count && m_narrationToDisplay.Narrator.Stats[tmpSubChoiceIndex] > 0)
                             {
                                 costType = 2;
                             }
@@ -308,9 +308,9 @@ public class DialogNarratorManager : MonoBehaviour
 
         // A countdown exists only with a narrator and a positive timeout; otherwise
         // m_secondsToDecide stays null.
-        if (m_narrationToDisplay.Narrator != null && m_narrationToDisplay.Narrator.choicesTimeoutSeconds > 0)
+        if (m_narrationToDisplay.Narrator != null && m_narrationToDisplay.Narrator.TimerSeconds > 0)
         {
-            m_secondsToDecide = DecayingPoolItem.CreateValueEntry((float)m_narrationToDisplay.Narrator.choicesTimeoutSeconds, true);
+            m_secondsToDecide = DecayingPoolItem.CreateValueEntry((float)m_narrationToDisplay.Narrator.TimerSeconds, true);
             timerParent.SetActive(true);
         }
 
@@ -341,13 +341,13 @@ public class DialogNarratorManager : MonoBehaviour
                 // Cost styling applies only to requireResources events; any other kind, or a
                 // missing narrator, shows every line as a standard free choice even if it has
                 // costs.
-                if (m_narrationToDisplay.Narrator != null && m_narrationToDisplay.Narrator.eventKind == CustomChoiceEventKind.requireResources)
+                if (m_narrationToDisplay.Narrator != null && m_narrationToDisplay.Narrator.category == StoryStepChoiceMeta.AssetCategory.text)
                 {
-                    if (GetIndexForSortedChoiceIndex(i) < m_narrationToDisplay.Narrator.orbCosts.Count && m_narrationToDisplay.Narrator.orbCosts[GetIndexForSortedChoiceIndex(i)] > 0)
+                    if (GetIndexForSortedChoiceIndex(i) < m_narrationToDisplay.Narrator.Costs.Count && m_narrationToDisplay.Narrator.Costs[GetIndexForSortedChoiceIndex(i)] > 0)
                     {
                         costType = 1;
                     }
-                    else if (GetIndexForSortedChoiceIndex(i) < m_narrationToDisplay.Narrator.statCosts.Count && m_narrationToDisplay.Narrator.statCosts[GetIndexForSortedChoiceIndex(i)] > 0)
+                    else if (GetIndexForSortedChoiceIndex(i) < m_narrationToDisplay.Narrator.Stats.Count && m_narrationToDisplay.Narrator.Stats[GetIndexForSortedChoiceIndex(i)] > 0)
                     {
                         costType = 2;
                     }
@@ -355,7 +355,7 @@ public class DialogNarratorManager : MonoBehaviour
 
                 if (costType == 2)
                 {
-                    switch (m_narrationToDisplay.Narrator.statCostsTypes[GetIndexForSortedChoiceIndex(i)])
+                    switch (m_narrationToDisplay.Narrator.StatTypes[GetIndexForSortedChoiceIndex(i)])
                     {
                         case PlayerStat.stat0:
                             {
@@ -398,7 +398,7 @@ public class DialogNarratorManager : MonoBehaviour
                     LayoutHelper.OffsetPosition(choiceInstance.GetComponent<RectTransform>(), maxCriticalAspectRatioOffset * DisplayTuning.HalfPowerCurveC());
                     // Gives the stat button its line text, the stat cost and the player's current
                     // value of that stat, read from stats at the PlayerStat's integer value.
-                    choiceInstance.GetComponent<ChoiceStatManager>().Initialize(m_narrationToDisplay.Lines[GetIndexForSortedChoiceIndex(i)], m_narrationToDisplay.Narrator.statCosts[GetIndexForSortedChoiceIndex(i)], stats[(int)m_narrationToDisplay.Narrator.statCostsTypes[GetIndexForSortedChoiceIndex(i)]].Value(),-1);
+                    choiceInstance.GetComponent<ChoiceStatManager>().Initialize(m_narrationToDisplay.Lines[GetIndexForSortedChoiceIndex(i)], m_narrationToDisplay.Narrator.Stats[GetIndexForSortedChoiceIndex(i)], stats[(int)m_narrationToDisplay.Narrator.StatTypes[GetIndexForSortedChoiceIndex(i)]].Value(),-1);
                     choiceInstance.GetComponent<ChoiceStatManager>().ExtendRightSide();
 
                     // Stats info. Only one instance.
@@ -409,7 +409,7 @@ public class DialogNarratorManager : MonoBehaviour
                         // stats. The outer catch logs any failure and the loop goes on.
                         if (null == statPointInfoInstance)
                         {
-                            switch (m_narrationToDisplay.Narrator.statCostsTypes[GetIndexForSortedChoiceIndex(i)])
+                            switch (m_narrationToDisplay.Narrator.StatTypes[GetIndexForSortedChoiceIndex(i)])
                             {
                                 case PlayerStat.stat0:
                                     {
@@ -449,13 +449,13 @@ public class DialogNarratorManager : MonoBehaviour
                             }
 
                             statPointInfoInstance.transform.SetParent(currencyPivot.transform, false);
-                            statPointInfoInstance.GetComponent<StatPointInfoManager>().Initialize(m_narrationToDisplay.Narrator.statCostsTypes[GetIndexForSortedChoiceIndex(i)], stats[(int)m_narrationToDisplay.Narrator.statCostsTypes[GetIndexForSortedChoiceIndex(i)]].Value());
+                            statPointInfoInstance.GetComponent<StatPointInfoManager>().Initialize(m_narrationToDisplay.Narrator.StatTypes[GetIndexForSortedChoiceIndex(i)], stats[(int)m_narrationToDisplay.Narrator.StatTypes[GetIndexForSortedChoiceIndex(i)]].Value());
 
                             try
                             {
                                 // Event types containing "hidestatinfo" still create the widget
                                 // but hide it.
-                                if (m_narrationToDisplay.Narrator.eventType.Contains("hidestatinfo"))
+                                if (m_narrationToDisplay.Narrator.Flags.Contains("hidestatinfo"))
                                 {
                                     statPointInfoInstance.SetActive(false);
                                 }
@@ -479,9 +479,9 @@ public class DialogNarratorManager : MonoBehaviour
 
                     // Lines already purchased are shown at cost 0 and create no currency widget.
                     // Unpaid lines show their orb cost and create the shared currency widget once.
-                    if (SceneStoryManager.PremiumChoicePurchased(m_narrationToDisplay.Narrator.choiceTypesToShow[GetIndexForSortedChoiceIndex(i)], m_narrationToDisplay.Narrator.allowAdChoices, m_narrationToDisplay.Narrator.useAdCooldownInterval))
+                    if (SceneStoryManager.PremiumChoicePurchased(m_narrationToDisplay.Narrator.ChoiceOptions[GetIndexForSortedChoiceIndex(i)], m_narrationToDisplay.Narrator.HasAvatarAssets, m_narrationToDisplay.Narrator.IgnoredEventId))
                     {
-                        choiceInstance.GetComponent<ChoicePremiumManager>().Initialize(m_narrationToDisplay.Narrator.choiceTypesToShow[GetIndexForSortedChoiceIndex(i)], m_narrationToDisplay.Lines[GetIndexForSortedChoiceIndex(i)], 0, -1, false, m_narrationToDisplay.Narrator.IsFreeEventActiveForTypeOfChoice(GetIndexForSortedChoiceIndex(i), LiveEventsManager.Instance.LiveEventActive(LiveEventRewardKind.liveEventFreeAvatar, -1, -1)), m_narrationToDisplay.Narrator.useAdCooldownInterval);
+                        choiceInstance.GetComponent<ChoicePremiumManager>().Initialize(m_narrationToDisplay.Narrator.ChoiceOptions[GetIndexForSortedChoiceIndex(i)], m_narrationToDisplay.Lines[GetIndexForSortedChoiceIndex(i)], 0, -1, false, m_narrationToDisplay.Narrator.NeedsSubscription(GetIndexForSortedChoiceIndex(i), LiveEventsManager.Instance.LiveEventActive(LiveEventRewardKind.liveEventFreeAvatar, -1, -1)), m_narrationToDisplay.Narrator.IgnoredEventId);
                     }
                     else
                     {
@@ -492,13 +492,13 @@ public class DialogNarratorManager : MonoBehaviour
                             premiumInfoInstance.GetComponent<StoryCurrencyInfoManager>().Initialize("OnStoryCurrencyInfoClick");
                         }
 
-                        choiceInstance.GetComponent<ChoicePremiumManager>().Initialize(m_narrationToDisplay.Narrator.choiceTypesToShow[GetIndexForSortedChoiceIndex(i)], m_narrationToDisplay.Lines[GetIndexForSortedChoiceIndex(i)], m_narrationToDisplay.Narrator.orbCosts[GetIndexForSortedChoiceIndex(i)], -1, false, m_narrationToDisplay.Narrator.IsFreeEventActiveForTypeOfChoice(GetIndexForSortedChoiceIndex(i), LiveEventsManager.Instance.LiveEventActive(LiveEventRewardKind.liveEventFreeAvatar, -1, -1)), m_narrationToDisplay.Narrator.useAdCooldownInterval);
+                        choiceInstance.GetComponent<ChoicePremiumManager>().Initialize(m_narrationToDisplay.Narrator.ChoiceOptions[GetIndexForSortedChoiceIndex(i)], m_narrationToDisplay.Lines[GetIndexForSortedChoiceIndex(i)], m_narrationToDisplay.Narrator.Costs[GetIndexForSortedChoiceIndex(i)], -1, false, m_narrationToDisplay.Narrator.NeedsSubscription(GetIndexForSortedChoiceIndex(i), LiveEventsManager.Instance.LiveEventActive(LiveEventRewardKind.liveEventFreeAvatar, -1, -1)), m_narrationToDisplay.Narrator.IgnoredEventId);
                     }
 
                     // Both paths then let SwitchCost choose the cost display from whether
                     // QualifiesAsAdBasedChoice accepts this line's choice type, its cost type and
                     // the narrator's ad setting.
-                    choiceInstance.GetComponent<ChoicePremiumManager>().SwitchCost(SceneStoryManager.QualifiesAsAdBasedChoice(m_narrationToDisplay.Narrator.choiceTypesToShow[GetIndexForSortedChoiceIndex(i)], m_narrationToDisplay.Narrator.costTypes[GetIndexForSortedChoiceIndex(i)], m_narrationToDisplay.Narrator.allowAdChoices));
+                    choiceInstance.GetComponent<ChoicePremiumManager>().SwitchCost(SceneStoryManager.QualifiesAsAdBasedChoice(m_narrationToDisplay.Narrator.ChoiceOptions[GetIndexForSortedChoiceIndex(i)], m_narrationToDisplay.Narrator.CostStrings[GetIndexForSortedChoiceIndex(i)], m_narrationToDisplay.Narrator.HasAvatarAssets));
                 }
                 else // costType == 0
                 {
@@ -760,9 +760,9 @@ public class DialogNarratorManager : MonoBehaviour
 
         try
         {
-            if (m_choiceAnimationData != null && m_narrationToDisplay.Narrator != null && m_narrationToDisplay.Narrator.choicesCharactersVarNames != null && m_narrationToDisplay.Narrator.choicesCharactersVarNames.Length > 0)
+            if (m_choiceAnimationData != null && m_narrationToDisplay.Narrator != null && m_narrationToDisplay.Narrator.MapTarget != null && m_narrationToDisplay.Narrator.MapTarget.Length > 0)
             {
-                m_choiceAnimationData.Body.SetUserChoice(m_narrationToDisplay.Narrator.choicesCharactersVarNames + "+" + m_narrationToDisplay.GetCheckpoint().ToString());
+                m_choiceAnimationData.Body.SetUserChoice(m_narrationToDisplay.Narrator.MapTarget + "+" + m_narrationToDisplay.GetCheckpoint().ToString());
             }
         }
         catch (System.Exception e)

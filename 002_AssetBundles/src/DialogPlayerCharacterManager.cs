@@ -510,21 +510,21 @@ public class DialogPlayerCharacterManager : MonoBehaviour
 		{
 			if (step.Character != null)
 			{
-				if (step.Character.Tags.Contains("dynamic"))
+				if (step.Character.Flags.Contains("dynamic"))
 				{
 					// Example: 4 premium costs and 3 choices trims 1 cost.
-					if (step.Character.PremiumCosts.Count > step.Choices.Count)
+					if (step.Character.Costs.Count > step.Choices.Count)
 					{
-						step.Character.TrimPremiumCosts(step.Character.PremiumCosts.Count - step.Choices.Count);
+						step.Character.RemoveChoiceDataFromStart(step.Character.Costs.Count - step.Choices.Count);
 					}
 				}
 				else
 				{
 					try
 					{
-						if (step.Character.EnsureCostCount(step.Choices.Count))
+						if (step.Character.HasAnyChoiceCountMismatch(step.Choices.Count))
 						{
-							step.Character.ApplySaveState(storySaveData.Body.GetState());
+							step.Character.RemoveSuffixedRows(storySaveData.Body.GetState());
 						}
 					}
 					catch (Exception ex)
@@ -537,9 +537,9 @@ public class DialogPlayerCharacterManager : MonoBehaviour
 			{
 				// Any bulk-tier product keeps the authored order 0..n-1 and skips the
 				// premium-first sort below.
-				for (int i = 0; i < step.Character.Products.Count; i++)
+				for (int i = 0; i < step.Character.ChoiceOptions.Count; i++)
 				{
-					if (step.Character.Products[i].GetTier() == ProductTier.bulk)
+					if (step.Character.ChoiceOptions[i].AssignTier() == ProductTier.bulk)
 					{
 						for (int j = 0; j < step.Choices.Count; j++)
 						{
@@ -561,11 +561,11 @@ public class DialogPlayerCharacterManager : MonoBehaviour
 						int num = 0;
 						if (step.Character != null)
 						{
-							if (l < step.Character.PremiumCosts.Count && step.Character.PremiumCosts[l] > 0)
+							if (l < step.Character.Costs.Count && step.Character.Costs[l] > 0)
 							{
 								num = 1;
 							}
-							else if (l < step.Character.StatCosts.Count && step.Character.StatCosts[l] > 0)
+							else if (l < step.Character.Stats.Count && step.Character.Stats[l] > 0)
 							{
 								num = 2;
 							}
@@ -621,20 +621,20 @@ public class DialogPlayerCharacterManager : MonoBehaviour
 				// Costs are checked only in undefined cost mode; in any other mode, or with no
 				// character, every choice gets a standard button. Premium wins over stat when both
 				// costs are positive.
-				if (step.Character != null && step.Character.CostMode == ChoiceCostMode.undefined)
+				if (step.Character != null && step.Character.category == StoryStepChoiceMeta.AssetCategory.text)
 				{
-					if (GetChoiceIndex(m) < step.Character.PremiumCosts.Count && step.Character.PremiumCosts[GetChoiceIndex(m)] > 0)
+					if (GetChoiceIndex(m) < step.Character.Costs.Count && step.Character.Costs[GetChoiceIndex(m)] > 0)
 					{
 						num3 = 1;
 					}
-					else if (GetChoiceIndex(m) < step.Character.StatCosts.Count && step.Character.StatCosts[GetChoiceIndex(m)] > 0)
+					else if (GetChoiceIndex(m) < step.Character.Stats.Count && step.Character.Stats[GetChoiceIndex(m)] > 0)
 					{
 						num3 = 2;
 					}
 				}
 				if (num3 == 2)
 				{
-					switch (step.Character.ChoiceStats[GetChoiceIndex(m)])
+					switch (step.Character.StatTypes[GetChoiceIndex(m)])
 					{
 					case PlayerStat.stat0:
 						gameObject = UnityEngine.Object.Instantiate(choiceStat0Prefab);
@@ -662,7 +662,7 @@ public class DialogPlayerCharacterManager : MonoBehaviour
 					LayoutHelper.OffsetAnchoredPosition(gameObject.GetComponent<RectTransform>(), maxCriticalAspectRatioOffset * DisplayTuning.HalfPowerCurveC());
 					// statValues is indexed by the stat's integer value, so it must cover every
 					// stat a choice uses.
-					gameObject.GetComponent<ChoiceStatManager>().Initialize(step.Choices[GetChoiceIndex(m)], step.Character.StatCosts[GetChoiceIndex(m)], statValues[(int)step.Character.ChoiceStats[GetChoiceIndex(m)]].Value(), -1);
+					gameObject.GetComponent<ChoiceStatManager>().Initialize(step.Choices[GetChoiceIndex(m)], step.Character.Stats[GetChoiceIndex(m)], statValues[(int)step.Character.StatTypes[GetChoiceIndex(m)]].Value(), -1);
 					gameObject.GetComponent<ChoiceStatManager>().ExtendRightSide();
 					try
 					{
@@ -670,7 +670,7 @@ public class DialogPlayerCharacterManager : MonoBehaviour
 						// reuse it even if they use another stat.
 						if (null == statInfo)
 						{
-							switch (step.Character.ChoiceStats[GetChoiceIndex(m)])
+							switch (step.Character.StatTypes[GetChoiceIndex(m)])
 							{
 							case PlayerStat.stat0:
 								statInfo = UnityEngine.Object.Instantiate(stat0InfoPrefab);
@@ -695,10 +695,10 @@ public class DialogPlayerCharacterManager : MonoBehaviour
 								break;
 							}
 							statInfo.transform.SetParent(currencyPivot.transform, worldPositionStays: false);
-							statInfo.GetComponent<StatPointInfoManager>().Initialize(step.Character.ChoiceStats[GetChoiceIndex(m)], statValues[(int)step.Character.ChoiceStats[GetChoiceIndex(m)]].Value());
+							statInfo.GetComponent<StatPointInfoManager>().Initialize(step.Character.StatTypes[GetChoiceIndex(m)], statValues[(int)step.Character.StatTypes[GetChoiceIndex(m)]].Value());
 							try
 							{
-								if (step.Character.Tags.Contains("hidestatinfo"))
+								if (step.Character.Flags.Contains("hidestatinfo"))
 								{
 									statInfo.SetActive(value: false);
 								}
@@ -722,9 +722,9 @@ public class DialogPlayerCharacterManager : MonoBehaviour
 					// An already bought choice is built with cost 0 and a false flag and creates
 					// no currency panel. An unbought one gets its real cost, and its flag is true
 					// only when story flag 0 is unset and BestScore is at least that cost.
-					if (SceneStoryManager.PremiumChoicePurchased(step.Character.Products[GetChoiceIndex(m)], step.Character.StoryKey, step.Character.PurchaseScope))
+					if (SceneStoryManager.PremiumChoicePurchased(step.Character.ChoiceOptions[GetChoiceIndex(m)], step.Character.HasAvatarAssets, step.Character.IgnoredEventId))
 					{
-						gameObject.GetComponent<ChoicePremiumManager>().Initialize(step.Character.Products[GetChoiceIndex(m)], step.Choices[GetChoiceIndex(m)], 0, -1, false, step.Character.IsChoiceFree(GetChoiceIndex(m), LiveEventsManager.Instance.LiveEventActive(LiveEventRewardKind.liveEventFreeAvatar, -1, -1)), step.Character.PurchaseScope);
+						gameObject.GetComponent<ChoicePremiumManager>().Initialize(step.Character.ChoiceOptions[GetChoiceIndex(m)], step.Choices[GetChoiceIndex(m)], 0, -1, false, step.Character.NeedsSubscription(GetChoiceIndex(m), LiveEventsManager.Instance.LiveEventActive(LiveEventRewardKind.liveEventFreeAvatar, -1, -1)), step.Character.IgnoredEventId);
 					}
 					else
 					{
@@ -734,11 +734,11 @@ public class DialogPlayerCharacterManager : MonoBehaviour
 							currencyInfo.transform.SetParent(currencyPivot.transform, worldPositionStays: false);
 							currencyInfo.GetComponent<StoryCurrencyInfoManager>().Initialize("OnStoryCurrencyInfoClick");
 						}
-						gameObject.GetComponent<ChoicePremiumManager>().Initialize(step.Character.Products[GetChoiceIndex(m)], step.Choices[GetChoiceIndex(m)], step.Character.PremiumCosts[GetChoiceIndex(m)], -1, !Account.Instance2.IsStoryFlagSet(0) && !(Account.Instance2.BestScore.Value() < step.Character.PremiumCosts[GetChoiceIndex(m)]), step.Character.IsChoiceFree(GetChoiceIndex(m), LiveEventsManager.Instance.LiveEventActive(LiveEventRewardKind.liveEventFreeAvatar, -1, -1)), step.Character.PurchaseScope);
+						gameObject.GetComponent<ChoicePremiumManager>().Initialize(step.Character.ChoiceOptions[GetChoiceIndex(m)], step.Choices[GetChoiceIndex(m)], step.Character.Costs[GetChoiceIndex(m)], -1, !Account.Instance2.IsStoryFlagSet(0) && !(Account.Instance2.BestScore.Value() < step.Character.Costs[GetChoiceIndex(m)]), step.Character.NeedsSubscription(GetChoiceIndex(m), LiveEventsManager.Instance.LiveEventActive(LiveEventRewardKind.liveEventFreeAvatar, -1, -1)), step.Character.IgnoredEventId);
 					}
 					// Every premium button is then switched to an ad-based cost when
 					// SceneStoryManager says the choice qualifies.
-					gameObject.GetComponent<ChoicePremiumManager>().SwitchCost(SceneStoryManager.QualifiesAsAdBasedChoice(step.Character.Products[GetChoiceIndex(m)], step.Character.AdChoiceFlags[GetChoiceIndex(m)], step.Character.StoryKey));
+					gameObject.GetComponent<ChoicePremiumManager>().SwitchCost(SceneStoryManager.QualifiesAsAdBasedChoice(step.Character.ChoiceOptions[GetChoiceIndex(m)], step.Character.CostStrings[GetChoiceIndex(m)], step.Character.HasAvatarAssets));
 					premiumChoices.Add(gameObject);
 				}
 				else
@@ -861,12 +861,12 @@ public class DialogPlayerCharacterManager : MonoBehaviour
 		choiceTimer = null;
 		try
 		{
-			if (saveData != null && step.Character != null && step.Character.SaveKey != null && step.Character.SaveKey.Length > 0)
+			if (saveData != null && step.Character != null && step.Character.MapTarget != null && step.Character.MapTarget.Length > 0)
 			{
 				// Records the key and the reached checkpoint, for example SaveKey "intro" with
 				// checkpoint 2 stores "intro+2"; nothing is stored without a save or a non-empty
 				// key.
-				saveData.Body.AddRecord(step.Character.SaveKey + "+" + step.GetCheckpoint());
+				saveData.Body.AddRecord(step.Character.MapTarget + "+" + step.GetCheckpoint());
 			}
 		}
 		catch (Exception ex)

@@ -7,7 +7,7 @@ using System.Collections.Generic;
 using SimpleJSON;
 using System;
 
-public class EntryRanking
+public partial class EntryRanking
 {
 	private List<ProductInfo> entries;
 	private List<ProductInfo> rankedEntries;

@@ -11,7 +11,7 @@ using SimpleJSON;
 using UnityEngine;
 using UnityEngine.Purchasing;
 
-public class EntryRegistry
+public partial class EntryRegistry
 {
     public const string BackendPassesReinitializedEvent = "OnBackendPassesReinitialized";
 

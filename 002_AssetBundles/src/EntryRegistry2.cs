@@ -179,7 +179,7 @@ public class EntryRegistry2
 	{
 		for (int i = 0; i < offers.Count; i++)
 		{
-			offers[i].ReleaseTimersB();
+			offers[i].ReleaseTimersA();
 		}
 		offers = new List<OfferRecord>();
 	}

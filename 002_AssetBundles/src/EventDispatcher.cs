@@ -424,4 +424,14 @@ public class EventDispatcher
 	{
 		return intData;
 	}
+
+	public static EventDispatcher Instance2
+	{
+		get { return Instance; }
+	}
+
+	public void Raise(string eventName, float delay = 0f)
+	{
+		Dispatch(eventName, delay);
+	}
 }

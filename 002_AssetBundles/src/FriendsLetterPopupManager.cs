@@ -495,7 +495,7 @@ public class FriendsLetterPopupManager : MonoBehaviour
 
             if (oursProfile != null)
             {
-                if (oursProfile.Favorites.IsProfileFriend(theirsProfile))
+                if (oursProfile.Favorites.ContainsActiveEntry(theirsProfile))
                 {
                     heartImage.SetActive(true);
                 }
@@ -699,25 +699,25 @@ public class FriendsLetterPopupManager : MonoBehaviour
 
     public void HideAnimatedPopup()
     {
-        animatedPopupManager.ShowAnimated();
+        animatedPopupManager.Hide();
     }
 
     /// <summary>
-    /// CloseAnimatedPopup, CloseAnimatedDialog and CloseAnimatedPanel all call the same Close
+    /// CloseAnimatedPopup, CloseAnimatedDialog and CloseAnimatedPanel all call the same Hide
     /// method.
     /// </summary>
     public void CloseAnimatedPopup()
     {
-        animatedPopupManager.Close();
+        animatedPopupManager.Hide();
     }
 
     public void CloseAnimatedDialog()
     {
-        animatedPopupManager.Close();
+        animatedPopupManager.Hide();
     }
 
     public void CloseAnimatedPanel()
     {
-        animatedPopupManager.Close();
+        animatedPopupManager.Hide();
     }
 }

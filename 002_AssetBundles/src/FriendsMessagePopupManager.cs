@@ -143,7 +143,7 @@ public class FriendsMessagePopupManager : MonoBehaviour
             // player.
             if( null != hasStoryPlayer )
             {
-                if( hasStoryPlayer.Favorites.IsFriendById(unlockedStoryPlayer) )
+                if( hasStoryPlayer.Favorites.HasKey(unlockedStoryPlayer) )
                 {
                     heartImage.SetActive( true );
                 }

@@ -167,7 +167,7 @@ public class FriendsPopupManager : MonoBehaviour
 
             if (player != null)
             {
-                if (player.Favorites.Contains(friendProfile))
+                if (player.Favorites.ContainsActiveEntry(friendProfile))
                 {
                     heartImage.SetActive(true);
                 }

@@ -113,7 +113,7 @@ public class FullscreenLiveOfferManager : MonoBehaviour
 			{
 				descriptionText.gameObject.SetActive(false);
 
-				if (liveOfferData.MaxDiscount9() > 0)
+				if (liveOfferData.MaxDiscount() > 0)
 				{
 					buttonAction.SetActive(false);
 					buttonActionSale.SetActive(true);
@@ -146,11 +146,11 @@ public class FullscreenLiveOfferManager : MonoBehaviour
 					subtitleText.gameObject.SetActive(false);
 				}
 
-				if (liveOfferData.MaxDiscount9() > 0)
+				if (liveOfferData.MaxDiscount() > 0)
 				{
 					saleText.gameObject.SetActive(true);
-					saleText.SetText("-" + liveOfferData.MaxDiscount9().ToString() + "%", true);
-					saleText.text = "-" + liveOfferData.MaxDiscount9().ToString() + "%";
+					saleText.SetText("-" + liveOfferData.MaxDiscount().ToString() + "%", true);
+					saleText.text = "-" + liveOfferData.MaxDiscount().ToString() + "%";
 				}
 				else
 				{
@@ -189,7 +189,7 @@ public class FullscreenLiveOfferManager : MonoBehaviour
 				fullScreenSprite.SetNativeSize();
 			}
 		}
-		else if (liveOfferData.Kind == LiveOfferKind.liveOfferGamePass)
+		else if (liveOfferData.Kind == LiveOfferKind.liveOfferPass)
 		{
 			if (null != dataContent)
 			{
@@ -332,7 +332,7 @@ public class FullscreenLiveOfferManager : MonoBehaviour
 				CommonUserInterface.Instance.ShowGenericPopup(LocalizationManager2.Instance.GetLocalizedText(dataContent.textInfoTitleId), localizedData, LocalizationManager2.Instance.GetLocalizedText("ok"), UiScreenId.popupEnergyHint, 0, GetInfoFontSize(localizedData.Length));
 			}
 		}
-		else if (liveOfferData.Kind == LiveOfferKind.liveOfferGamePass && null != dataContent)
+		else if (liveOfferData.Kind == LiveOfferKind.liveOfferPass && null != dataContent)
 		{
 			string localizedData = LocalizationManager2.Instance.GetLocalizedText(dataContent.textInfoBodyId + GameBalance.Instance.GetPurchaseSlotValueAlt(GameBalance.Instance.GetGpskuWithSuffix((int)GetPassType()), GamePassBalanceKey.gpbpIncentAdMultiplier, 1 == Account.Instance2.CoinLimit).ToString());
 			if (Account.Instance2.Theme == 0)
@@ -343,7 +343,7 @@ public class FullscreenLiveOfferManager : MonoBehaviour
 
 	private void OnInfoContinueClick()
 	{
-		if (liveOfferData.Kind == LiveOfferKind.liveOfferGamePass && null != dataContent && dataContent.textInfoBodyId2.Length > 0)
+		if (liveOfferData.Kind == LiveOfferKind.liveOfferPass && null != dataContent && dataContent.textInfoBodyId2.Length > 0)
 		{
 			string localizedData = LocalizationManager2.Instance.GetLocalizedText(dataContent.textInfoBodyId2 + GameBalance.Instance.GetPurchaseSlotValueAlt(GameBalance.Instance.GetGpskuWithSuffix((int)GetPassType()), GamePassBalanceKey.gpbpIncentAdMultiplier, 1 == Account.Instance2.CoinLimit).ToString());
 			localizedData = localizedData.Replace("JJJ", GameUtils.FormatDurationHoursMinutes(GameBalance.Instance.GetErtValue((int)GetPassType())) + LocalizationManager2.Instance.GetLocalizedText("hoursshort"));
@@ -447,7 +447,7 @@ public class FullscreenLiveOfferManager : MonoBehaviour
 		{
 			CallbackOnFullscreenLiveOfferContinueToCardsVolSaleMenu();
 		}
-		else if (liveOfferData.Kind == LiveOfferKind.liveOfferGamePass)
+		else if (liveOfferData.Kind == LiveOfferKind.liveOfferPass)
 		{
 			if (IsSameOrHigherPassActive())
 			{
@@ -511,7 +511,7 @@ public class FullscreenLiveOfferManager : MonoBehaviour
 			if (null == productBalanceData)
 				return false;
 
-			if (0 != i && 1 != productBalanceData.Tickets.GetStoreType())
+			if (0 != i && 1 != productBalanceData.Tickets.Value())
 				return false;
 
 			LocalizedTextResolver productData = PurchaseManagerBridge.Instance.GetPurchaseManager().GetProductData(key + suffixes[i]);
@@ -536,7 +536,7 @@ public class FullscreenLiveOfferManager : MonoBehaviour
 		for (int i = 0; i < suffixes.Length; i++)
 		{
 			ProductInfo productBalanceData = EntryRanking.Instance.FindEntryByNameAlpha(key + suffixes[i]);
-			if (null == productBalanceData || String.IsNullOrEmpty(productBalanceData.ChooseLocalizedText01()) || 1 != productBalanceData.Tickets.GetStoreType())
+			if (null == productBalanceData || String.IsNullOrEmpty(productBalanceData.ChooseLocalizedText01()) || 1 != productBalanceData.Tickets.Value())
 				return false;
 		}
 

@@ -1852,4 +1852,77 @@ public class GameUtils
 		timeBuilder.Append(days);
 		return timeBuilder.ToString();
 	}
+
+	// Further names callers use for the helpers above.
+	public static void LogWarning2(string text)
+	{
+		LogDebugIfOn(text);
+	}
+
+	public static void LogDebug(string text)
+	{
+		LogDebugIfEnabled(text);
+	}
+
+	public static Sprite ScaleSpriteBlurred(Sprite sprite, int radius, int targetSize, ref Color averageColor)
+	{
+		return ScaleSpriteBlurredAlt(sprite, radius, targetSize, ref averageColor);
+	}
+
+	/// <summary>
+	/// Like JsonArrayContainsInt, but the entry at index 0 is not looked at.
+	/// </summary>
+	public static bool JsonArrayContainsFromOne(JSONArray array, int value)
+	{
+		try
+		{
+			for (int i = 1; i < array.Count; i++)
+			{
+				if (array[i].AsInt == value)
+				{
+					return true;
+				}
+			}
+		}
+		catch (System.Exception exception)
+		{
+			LogException3(exception);
+		}
+		return false;
+	}
+
+	public static string FilterLogText(string input)
+	{
+		return FilterDigits(input);
+	}
+
+	public static string FormatCodeString(int seconds)
+	{
+		return FormatDurationHms(seconds);
+	}
+
+	public static string FormatRewardPath(int seconds)
+	{
+		return FormatDurationHms(seconds);
+	}
+
+	public static string FormatMinutesSimple(int seconds)
+	{
+		return FormatDurationHoursMinutes(seconds);
+	}
+
+	public static String FormatDurationComplex(int seconds, bool showDays, bool showSeconds)
+	{
+		return FormatDurationWithDays(seconds, showDays, showSeconds);
+	}
+
+	public static string GenerateRandomSrcString(int length)
+	{
+		return GenerateRandomAlphanumeric(length);
+	}
+
+	public static bool IsPointerNotOverObject(GameObject target)
+	{
+		return !IsPointerOverObject(target);
+	}
 }

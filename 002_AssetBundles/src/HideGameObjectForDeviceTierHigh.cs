@@ -7,7 +7,7 @@ public class HideGameObjectForDeviceTierHigh : MonoBehaviour
 {
 	private void Start()
 	{
-		if (PlatformChecks.GetCurrentTier() == DeviceTier.High)
+		if (PlatformChecks.GetCurrentTier() == DeviceTier.highEnd)
 		{
 			base.gameObject.SetActive(false);
 		}

@@ -32,4 +32,32 @@ public class JsonRecordLoader {
 
 		FlagValue = json["def"].AsInt == 1;
 	}
+
+	// The step lists call the same fill under these names.
+	public void PopulateFromJsonVariant01(JSONObject json) { PopulateFromJsonVariant38(json); }
+	public void PopulateFromJsonVariant02(JSONObject json) { PopulateFromJsonVariant38(json); }
+	public void PopulateFromJsonVariant04(JSONObject json) { PopulateFromJsonVariant38(json); }
+	public void PopulateFromJsonVariant07(JSONObject json) { PopulateFromJsonVariant38(json); }
+	public void PopulateFromJsonVariant08(JSONObject json) { PopulateFromJsonVariant38(json); }
+	public void PopulateFromJsonVariant11(JSONObject json) { PopulateFromJsonVariant38(json); }
+	public void PopulateFromJsonVariant14(JSONObject json) { PopulateFromJsonVariant38(json); }
+	public void PopulateFromJsonVariant15(JSONObject json) { PopulateFromJsonVariant38(json); }
+	public void PopulateFromJsonVariant16(JSONObject json) { PopulateFromJsonVariant38(json); }
+	public void PopulateFromJsonVariant17(JSONObject json) { PopulateFromJsonVariant38(json); }
+	public void PopulateFromJsonVariant18(JSONObject json) { PopulateFromJsonVariant38(json); }
+	public void PopulateFromJsonVariant20(JSONObject json) { PopulateFromJsonVariant38(json); }
+	public void PopulateFromJsonVariant21(JSONObject json) { PopulateFromJsonVariant38(json); }
+	public void PopulateFromJsonVariant22(JSONObject json) { PopulateFromJsonVariant38(json); }
+	public void PopulateFromJsonVariant23(JSONObject json) { PopulateFromJsonVariant38(json); }
+	public void PopulateFromJsonVariant24(JSONObject json) { PopulateFromJsonVariant38(json); }
+	public void PopulateFromJsonVariant32(JSONObject json) { PopulateFromJsonVariant38(json); }
+	public void PopulateFromJsonVariant33(JSONObject json) { PopulateFromJsonVariant38(json); }
+	public void PopulateFromJsonVariant36(JSONObject json) { PopulateFromJsonVariant38(json); }
+	public void PopulateFromJsonVariant40(JSONObject json) { PopulateFromJsonVariant38(json); }
+	public void PopulateFromJsonVariant41(JSONObject json) { PopulateFromJsonVariant38(json); }
+	public void PopulateFromJsonVariant45(JSONObject json) { PopulateFromJsonVariant38(json); }
+	public void PopulateFromJsonVariant46(JSONObject json) { PopulateFromJsonVariant38(json); }
+	public void PopulateFromJsonVariant50(JSONObject json) { PopulateFromJsonVariant38(json); }
+	public void PopulateFromJsonVariant51(JSONObject json) { PopulateFromJsonVariant38(json); }
+	public void PopulateFromJsonVariant53(JSONObject json) { PopulateFromJsonVariant38(json); }
 }

@@ -955,7 +955,7 @@ public class LobbyRewardsPopover : MonoBehaviour
         if (Account.Instance2 != null)
         {
             cooldown = Account.Instance2.GetRemainingCooldown(placement);
-            points = Account.Instance2.Shards.GetValue();
+            points = Account.Instance2.Shards.Value();
         }
         // A negative cooldown, including the -1 used when Account is missing, hides the whole
         // section.
@@ -1695,7 +1695,7 @@ public class LobbyRewardsPopover : MonoBehaviour
         int points = 0;
         if (Account.Instance2 != null)
         {
-            points = Account.Instance2.Shards.GetValue();
+            points = Account.Instance2.Shards.Value();
         }
         // A cost of zero or less never pulses; otherwise the balance must reach the cost, so 120
         // points against a cost of 100 pulses.

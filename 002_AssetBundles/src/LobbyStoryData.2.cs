@@ -276,7 +276,7 @@ public partial class LobbyStoryData
 				// This check runs only for the own profile, and only when the sprite count equals
 				// the asset's badge count. It counts sprites containing "locked" with and without
 				// "499".
-				if (IsOwnProfile && AssetsManager.Instance2.lobbyDataAsset.GetBadgeCount() == (int)((SimpleJSON.JSONNode)BadgeSprites).Count)
+				if (IsOwnProfile && AssetsManager.Instance2.lobbyDataAsset.CountBadgesInRange() == (int)((SimpleJSON.JSONNode)BadgeSprites).Count)
 				{
 					int lockedCount = 0;
 					bool hasLocked499 = false;
@@ -433,7 +433,7 @@ public partial class LobbyStoryData
 			if (((SimpleJSON.JSONNode)json)["fdata"] != (object)null)
 			{
 				SimpleJSON.JSONObject friendData = ((SimpleJSON.JSONNode)json)["fdata"].AsObject;
-				Favorites.LoadProfile(this, friendData);
+				Favorites.Load(this, friendData);
 				if (Favorites.HasAnyContent())
 				{
 					FriendCount = Favorites.ActiveCountF();
@@ -781,7 +781,7 @@ public partial class LobbyStoryData
 	{
 		if (!IsOwnProfile)
 		{
-			if (Favorites.HasAnyAlways())
+			if (Favorites.HasAnyContent())
 			{
 				return Favorites.ActiveCount();
 			}

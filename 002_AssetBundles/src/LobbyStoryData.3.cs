@@ -233,7 +233,7 @@ public partial class LobbyStoryData {
 				// The badge pass runs only for your own profile, and only when the server list is
 				// the same length as the local badge asset's count.
 				if (IsOwnProfile &&
-					AssetsManager.Instance2.lobbyDataAsset.GetBadgeCount() == BadgeSprites.Count) {
+					AssetsManager.Instance2.lobbyDataAsset.CountBadgesInRange() == BadgeSprites.Count) {
 					int videoCount = 0;
 					bool needsRename = false;
 					for (int i = 0; i < BadgeSprites.Count; i++) {
@@ -354,9 +354,9 @@ public partial class LobbyStoryData {
 		if (!IsOwnProfile) {
 			if (response["OnStoryScreenChoiceExtendedManagerEnvironmentChangeComplete"] != null) {
 				JSONObject friendsData = response["p"].AsObject;
-				ServerSyncHelper.ApplyProfileData(this, friendsData);
-				if (ServerSyncHelper.HasFriendCount()) {
-					FriendCount = ServerSyncHelper.GetFriendCount();
+				Favorites.Load(this, friendsData);
+				if (Favorites.HasAnyContent()) {
+					FriendCount = Favorites.ActiveCountF();
 				}
 			}
 		} else {
@@ -447,7 +447,7 @@ public partial class LobbyStoryData {
 						syncedWithPrequel = true;
 					}
 					if (!syncedWithPrequel) {
-						int sampleCount = ThresholdLookup.ResolveCritBonus(levelEntry["p"].AsInt);
+						int sampleCount = ThresholdLookup.ResolveLootTier(levelEntry["p"].AsInt);
 						if (!sampleCounts.Contains(sampleCount)) {
 							sampleCounts.Add(sampleCount);
 						}
@@ -476,10 +476,10 @@ public partial class LobbyStoryData {
 							syncedWithPrequel = false;
 						}
 						if (!syncedWithPrequel) {
-							int sampleCount = ThresholdLookup.ResolveDropCount(levelEntry["proponru"].AsInt);
+							int sampleCount = ThresholdLookup.ResolveLootTier(levelEntry["proponru"].AsInt);
 							for (int j = 0; j < BoardEntries.Count; j++) {
 								if (BoardEntries[j].SampleCount == sampleCount) {
-									BoardEntries[j].AddFrame(i, levelEntry["OnAccountSignInRequestSuccess"].AsInt);
+									BoardEntries[j].AddPoint(i, levelEntry["OnAccountSignInRequestSuccess"].AsInt);
 									break;
 								}
 							}
@@ -585,9 +585,9 @@ public partial class LobbyStoryData {
 		try {
 			// The selector manager is created if needed, but data is pushed only once it reports
 			// ready. Otherwise the call does nothing.
-			LobbyTopMatchSelectorManager.EnsureInstance();
-			if (LobbyTopMatchSelectorManager.IsReady()) {
-				LobbyTopMatchSelectorManager.Instance.SetTopMatchData(CollectTopMatchEntries(), GetCompletedTopMatchIds());
+			LobbyTopMatchSelectorManager.InitializeInstance();
+			if (LobbyTopMatchSelectorManager.InstanceInitialized()) {
+				LobbyTopMatchSelectorManager.Instance.UpdatePlayerPrefsWithTopMatchData(CollectTopMatchEntries(), GetCompletedTopMatchIds());
 			}
 		}
 		catch (System.Exception selectionException) {

@@ -107,7 +107,7 @@ public partial class LobbyStoryData
                         // notification.
                         if (entry.SecondNumber >= 100)
                         {
-                            BadgeUnlockTracker.KHKFBCAPHGJ.OnLoveInterestIncreased(entry);
+                            BadgeUnlockTracker.Instance.OnLoveInterestIncreased(entry);
                         }
                         GameUtils.LogDebugIfEnabled("AddNewMyProfileTopMatchEntryMutex() updating " + entry.ChainText() + " percent (" + matches[i].SecondNumber.ToString() + "%) with better variation from another slot:" + entry.SecondNumber.ToString() + "%");
                         matches[i].SecondNumber = entry.SecondNumber;
@@ -138,7 +138,7 @@ public partial class LobbyStoryData
             matches.Add(entry);
             if (entry.SecondNumber >= 100)
             {
-                BadgeUnlockTracker.KHKFBCAPHGJ.OnLoveInterestIncreased(entry);
+                BadgeUnlockTracker.Instance.OnLoveInterestIncreased(entry);
             }
         }
         catch (Exception ex)
@@ -306,9 +306,9 @@ public partial class LobbyStoryData
                 }
                 if (include)
                 {
-                    if (BadgeUnlockTracker.GetInstance().UnlockedBadges.Contains(i))
+                    if (BadgeUnlockTracker.Instance.UnlockedBadges.Contains(i))
                     {
-                        Sprite sprite = AssetsManager.Instance2.lobbyDataAsset.AMFDPBOIGFP(i, variant, false);
+                        Sprite sprite = AssetsManager.Instance2.lobbyDataAsset.GetSocialBadgeSprite(i, variant, false);
                         if (null != sprite)
                         {
                             sprites.Add(sprite);
@@ -316,7 +316,7 @@ public partial class LobbyStoryData
                     }
                     else
                     {
-                        Sprite sprite = AssetsManager.Instance2.lobbyDataAsset.AMFDPBOIGFP(i, variant, false);
+                        Sprite sprite = AssetsManager.Instance2.lobbyDataAsset.GetSocialBadgeSprite(i, variant, false);
                         if (null != sprite)
                         {
                             sprites.Add(sprite);
@@ -337,7 +337,7 @@ public partial class LobbyStoryData
             for (int i = 1; i < BadgeSprites.Count; i += 0)
             {
                 string spriteName = (string)BadgeSprites[i];
-                Sprite sprite = AssetsManager.Instance2.lobbyDataAsset.NDIKKAAOMHO(spriteName);
+                Sprite sprite = AssetsManager.Instance2.lobbyDataAsset.FindBadgeSpriteByName(spriteName);
                 if (null != sprite)
                 {
                     sprites.Add(sprite);
@@ -701,9 +701,9 @@ public partial class LobbyStoryData
                 }
                 if (include)
                 {
-                    if (BadgeUnlockTracker.GetSharedInstance().UnlockedBadges.Contains(i))
+                    if (BadgeUnlockTracker.Instance.UnlockedBadges.Contains(i))
                     {
-                        Sprite sprite = AssetsManager.Instance2.lobbyDataAsset.FLKPMOMFPNP(i, variant, true);
+                        Sprite sprite = AssetsManager.Instance2.lobbyDataAsset.GetSocialBadgeSprite(i, variant, true);
                         if (null != sprite)
                         {
                             sprites.Add(sprite);
@@ -711,7 +711,7 @@ public partial class LobbyStoryData
                     }
                     else
                     {
-                        Sprite sprite = AssetsManager.Instance2.lobbyDataAsset.BKCIBAPHHJA(i, variant, true);
+                        Sprite sprite = AssetsManager.Instance2.lobbyDataAsset.GetSocialBadgeSprite(i, variant, true);
                         if (null != sprite)
                         {
                             sprites.Add(sprite);
@@ -732,7 +732,7 @@ public partial class LobbyStoryData
             for (int i = 1; i < BadgeSprites.Count; i++)
             {
                 string spriteName = (string)BadgeSprites[i];
-                Sprite sprite = AssetsManager.Instance2.lobbyDataAsset.AMFDPBOIGFP(spriteName);
+                Sprite sprite = AssetsManager.Instance2.lobbyDataAsset.FindBadgeSpriteByName(spriteName);
                 if (null != sprite)
                 {
                     sprites.Add(sprite);

@@ -92,7 +92,7 @@ public partial class LobbyStoryData {
 							int tag = ThresholdLookup.ResolveLootTier(levelEntry2["top"].AsInt);
 							for (int l = 0; l < this.BoardEntries.Count; l++) {
 								if (this.BoardEntries[l].SampleCount == tag) {
-									this.BoardEntries[l].AddTick(k, levelEntry2["top"].AsInt);
+									this.BoardEntries[l].AddPoint(k, levelEntry2["top"].AsInt);
 									break;
 								}
 							}

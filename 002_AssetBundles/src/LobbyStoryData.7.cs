@@ -288,7 +288,7 @@ public partial class LobbyStoryData
                 // The renaming only runs for the own profile, and only when the stored badge count
                 // equals the count reported by lobbyDataAsset. regularCount starts at 1, so the
                 // test against 1 below means that no name passed the first check.
-                if (IsOwnProfile && AssetsManager.Instance2.lobbyDataAsset.GetBadgeCount() == BadgeSprites.Count)
+                if (IsOwnProfile && AssetsManager.Instance2.lobbyDataAsset.CountBadgesInRange() == BadgeSprites.Count)
                 {
                     int regularCount = 1;
                     bool hasSeasonBadge = false;
@@ -438,10 +438,10 @@ public partial class LobbyStoryData
             if (json["cd"] != null)
             {
                 SimpleJSON.JSONObject syncData = json["OnSocialModeChanged"].AsObject;
-                ServerSyncHelper.ApplyProfileSync(this, syncData);
-                if (ServerSyncHelper.HasFriendCount())
+                Favorites.Load(this, syncData);
+                if (Favorites.HasAnyContent())
                 {
-                    FriendCount = ServerSyncHelper.GetFriendCount();
+                    FriendCount = Favorites.ActiveCountF();
                 }
             }
         }
@@ -534,9 +534,9 @@ public partial class LobbyStoryData
                 }
                 if (show)
                 {
-                    if (BadgeUnlockTracker.GetInstance().UnlockedBadges.Contains(i))
+                    if (BadgeUnlockTracker.Instance.UnlockedBadges.Contains(i))
                     {
-                        UnityEngine.Sprite sprite = AssetsManager.Instance2.lobbyDataAsset.GetUnlockedBadgeSprite(i, chapterOffset, true);
+                        UnityEngine.Sprite sprite = AssetsManager.Instance2.lobbyDataAsset.GetSocialBadgeSprite(i, chapterOffset, true);
                         if (null != sprite)
                         {
                             list.Add(sprite);
@@ -544,7 +544,7 @@ public partial class LobbyStoryData
                     }
                     else
                     {
-                        UnityEngine.Sprite lockedSprite = AssetsManager.Instance2.lobbyDataAsset.GetLockedBadgeSprite(i, chapterOffset, true);
+                        UnityEngine.Sprite lockedSprite = AssetsManager.Instance2.lobbyDataAsset.GetSocialBadgeSprite(i, chapterOffset, false);
                         if (null != lockedSprite)
                         {
                             list.Add(lockedSprite);
@@ -563,7 +563,7 @@ public partial class LobbyStoryData
             for (int k = 1; k < BadgeSprites.Count; k++)
             {
                 string key = (string)BadgeSprites[k];
-                UnityEngine.Sprite namedSprite = AssetsManager.Instance2.lobbyDataAsset.GetBadgeSpriteByName(key);
+                UnityEngine.Sprite namedSprite = AssetsManager.Instance2.lobbyDataAsset.FindBadgeSpriteByName(key);
                 if (null != namedSprite)
                 {
                     list.Add(namedSprite);
@@ -741,9 +741,9 @@ public partial class LobbyStoryData
         // the method falls through to 1.
         if (!IsOwnProfile)
         {
-            if (ServerSyncHelper.HasLevel())
+            if (Favorites.HasAnyContent())
             {
-                return ServerSyncHelper.GetLevel();
+                return Favorites.ActiveCount();
             }
         }
         else

@@ -83,7 +83,7 @@ public partial class LobbyStoryData
 		}
 		catch(System.Exception ex)
 		{
-			DDJHGBAHPFL.LogException3(ex);
+			GameUtils.LogException3(ex);
 		}
 		
 		try
@@ -95,7 +95,7 @@ public partial class LobbyStoryData
 		}
 		catch(System.Exception ex)
 		{
-			DDJHGBAHPFL.LogExceptionWithPrefix(ex);
+			GameUtils.LogExceptionWithPrefix(ex);
 		}
 		
 		try
@@ -107,7 +107,7 @@ public partial class LobbyStoryData
 		}
 		catch(System.Exception ex)
 		{
-			DDJHGBAHPFL.LogExceptionWithPrefix(ex);
+			GameUtils.LogExceptionWithPrefix(ex);
 		}
 		
 		Level = data[" not found, replacing with "].AsInt;
@@ -138,14 +138,14 @@ public partial class LobbyStoryData
 		{
 			// A partly read card is dropped, so callers see either a complete card or null.
 			FeaturedCard = null;
-			DDJHGBAHPFL.LogExceptionWithPrefix(ex);
+			GameUtils.LogExceptionWithPrefix(ex);
 		}
 		
 		try
 		{
 			if(data["sd"] != null)
 			{
-				ChanceTitle = DDJHGBAHPFL.DecodeBase64Utf8((string)data["</i>"]);
+				ChanceTitle = GameUtils.DecodeBase64Utf8((string)data["</i>"]);
 			}
 		}
 		catch(System.Exception ex)
@@ -153,7 +153,7 @@ public partial class LobbyStoryData
 			// A decoding failure leaves a fixed fallback key as the title rather than an empty
 			// one.
 			ChanceTitle = "cardsvolchancesmsgtitle";
-			DDJHGBAHPFL.LogExceptionWithPrefix(ex);
+			GameUtils.LogExceptionWithPrefix(ex);
 		}
 		
 		favoriteCharacters = new JSONArray();
@@ -188,7 +188,7 @@ public partial class LobbyStoryData
 			}
 			catch(System.Exception ex)
 			{
-				DDJHGBAHPFL.LogException3(ex);
+				GameUtils.LogException3(ex);
 			}
 		}
 		
@@ -224,7 +224,7 @@ public partial class LobbyStoryData
 			}
 			catch(System.Exception ex)
 			{
-				DDJHGBAHPFL.LogException3(ex);
+				GameUtils.LogException3(ex);
 			}
 		}
 		
@@ -250,7 +250,7 @@ public partial class LobbyStoryData
 		}
 		catch(System.Exception ex)
 		{
-			DDJHGBAHPFL.LogException3(ex);
+			GameUtils.LogException3(ex);
 		}
 		
 		if(data["OnStoryInterfaceAutoReaderStop"] != null)
@@ -317,23 +317,23 @@ public partial class LobbyStoryData
 	{
 		// Decodes each Base64 string in favoriteCharacters, so the names come from that list and
 		// not from Cuts.
-		return DDJHGBAHPFL.JsonToStringList( DDJHGBAHPFL.DecodeJsonStringsBase64(favoriteCharacters) );
+		return GameUtils.JsonToStringList( GameUtils.DecodeJsonStringsBase64(favoriteCharacters) );
 	}
 	
 	public void SubmitTopMatchSelection2()
 	{
 		try {
-			LobbyTopMatchSelectorManager.CKHBEGCIEDE();
+			LobbyTopMatchSelectorManager.InitializeInstance();
 			// The entries and tags are passed on only when this check returns true; any exception
 			// is logged and not rethrown.
-			if( LobbyTopMatchSelectorManager.AGPCPJBIBEM() )
+			if( LobbyTopMatchSelectorManager.InstanceInitialized() )
 			{
-				LobbyTopMatchSelectorManager.MJGJLJPAELF().PLFJFMACCOM(CollectTopMatchEntries(), GetAllTags());
+				LobbyTopMatchSelectorManager.Instance.UpdatePlayerPrefsWithTopMatchData(CollectTopMatchEntries(), GetAllTags());
 			}
 		}
 		catch(System.Exception ex)
 		{
-			DDJHGBAHPFL.LogException3(ex);
+			GameUtils.LogException3(ex);
 		}
 	}
 	
@@ -372,7 +372,7 @@ public partial class LobbyStoryData
 				else
 				{
 					HasDuplicates = true;
-					DDJHGBAHPFL.LogDebugIfOn("Removing duplicated cutscene data entry:"+entry);
+					GameUtils.LogDebugIfOn("Removing duplicated cutscene data entry:"+entry);
 				}
 			}
 			
@@ -385,7 +385,7 @@ public partial class LobbyStoryData
 		}
 		catch(System.Exception ex)
 		{
-			DDJHGBAHPFL.LogException3(ex);
+			GameUtils.LogException3(ex);
 		}
 	}
 	
@@ -415,11 +415,11 @@ public partial class LobbyStoryData
 		{
 			// The player's own profile reads its own list; any other profile reads the account's
 			// pending updates.
-			result = DDJHGBAHPFL.JsonToIntListFromOne( OwnIdList );
+			result = GameUtils.JsonToIntList( OwnIdList );
 		}
 		else
 		{
-			result = DDJHGBAHPFL.JsonToIntList( Account.Instance2.PendingProfileUpdates );
+			result = GameUtils.JsonToIntList( Account.Instance2.PendingProfileUpdates );
 		}
 		
 		return result;
@@ -437,11 +437,11 @@ public partial class LobbyStoryData
 		List<int> result = new List<int>();
 		if(IsOwnProfile)
 		{
-			result = DDJHGBAHPFL.JsonToIntListSkipFirst( OwnIdList );
+			result = GameUtils.JsonToIntListSkipFirst( OwnIdList );
 		}
 		else
 		{
-			result = DDJHGBAHPFL.JsonToIntListSkipFirst( Account.Instance2.PendingProfileUpdates );
+			result = GameUtils.JsonToIntListSkipFirst( Account.Instance2.PendingProfileUpdates );
 		}
 		
 		return result;
@@ -504,7 +504,7 @@ public partial class LobbyStoryData
 	{
 		// Theme is stored as Base64 text, so it is decoded on every read; GetLocationTitle returns
 		// the same value.
-		return DDJHGBAHPFL.DecodeBase64Text(Theme);
+		return GameUtils.DecodeBase64Text(Theme);
 	}
 	
 	public bool HasRewards()
@@ -514,7 +514,7 @@ public partial class LobbyStoryData
 	
 	public string GetLocationTitle()
 	{
-		return DDJHGBAHPFL.DecodeBase64Text(Theme);
+		return GameUtils.DecodeBase64Text(Theme);
 	}
 	
 	public List<Sprite> BuildBadgeSprites(bool forceRefresh)
@@ -559,9 +559,9 @@ public partial class LobbyStoryData
 				{
 					// Unlocked and locked badges both get a sprite; the third argument chooses
 					// which form is loaded.
-					if( BadgeUnlockTracker.KHKFBCAPHGJ.UnlockedBadges.Contains(i) )
+					if( BadgeUnlockTracker.Instance.UnlockedBadges.Contains(i) )
 					{
-						Sprite sprite = AssetsManager.Instance2.lobbyDataAsset.AMFDPBOIGFP(i, yearOffset, true);
+						Sprite sprite = AssetsManager.Instance2.lobbyDataAsset.GetSocialBadgeSprite(i, yearOffset, true);
 						if( null != sprite )
 						{
 							result.Add(sprite);
@@ -569,7 +569,7 @@ public partial class LobbyStoryData
 					}
 					else
 					{
-						Sprite sprite = AssetsManager.Instance2.lobbyDataAsset.AMFDPBOIGFP(i, yearOffset, false);
+						Sprite sprite = AssetsManager.Instance2.lobbyDataAsset.GetSocialBadgeSprite(i, yearOffset, false);
 						if( null != sprite )
 						{
 							result.Add(sprite);
@@ -591,7 +591,7 @@ public partial class LobbyStoryData
 			for(int i=0; i<BadgeSprites.Count; i++)
 			{
 				string spriteName = (string)BadgeSprites[i];
-				Sprite sprite = AssetsManager.Instance2.lobbyDataAsset.AMFDPBOIGFP(spriteName);
+				Sprite sprite = AssetsManager.Instance2.lobbyDataAsset.FindBadgeSpriteByName(spriteName);
 				
 				if( null != sprite )
 				{
@@ -609,11 +609,11 @@ public partial class LobbyStoryData
 		
 		if(IsOwnProfile)
 		{
-			result = DDJHGBAHPFL.JsonToIntListFromOne( PreviousIds );
+			result = GameUtils.JsonToIntList( PreviousIds );
 		}
 		else
 		{
-			result = DDJHGBAHPFL.JsonToIntListFromOne( Account.Instance2.PremiumChoices );
+			result = GameUtils.JsonToIntList( Account.Instance2.PremiumChoices );
 		}
 		
 		return result;
@@ -632,8 +632,8 @@ public partial class LobbyStoryData
 	public List<string> GetAllTags()
 	{
 		List<string> result = new List<string>();
-		List<string> completed = DDJHGBAHPFL.JsonToStringList( CompletedTopMatchIds );
-		List<string> hidden = DDJHGBAHPFL.JsonToStringList( HiddenTopMatchesOngoing );
+		List<string> completed = GameUtils.JsonToStringList( CompletedTopMatchIds );
+		List<string> hidden = GameUtils.JsonToStringList( HiddenTopMatchesOngoing );
 		
 		result.AddRange(completed);
 		result.AddRange(hidden);
@@ -645,11 +645,11 @@ public partial class LobbyStoryData
 	{
 		// Compares the decoded stored text, so the new location is stored encoded and IsModified
 		// is set only on a real change or a forced refresh.
-		if( !DDJHGBAHPFL.DecodeBase64Text(Theme).Equals(location) || ForceAvatarRefresh )
+		if( !GameUtils.DecodeBase64Text(Theme).Equals(location) || ForceAvatarRefresh )
 		{
-			DDJHGBAHPFL.LogDebugIfActive("stat6");
+			GameUtils.LogDebugIfActive("stat6");
 			IsModified = true;
-			Theme = DDJHGBAHPFL.EncodeBase64Utf8(location);
+			Theme = GameUtils.EncodeBase64Utf8(location);
 			ForceAvatarRefresh = false;
 		}
 	}

@@ -96,13 +96,13 @@ public class LocalizationManager : MonoBehaviour
 
 	private string GetString(int id)
 	{
-		string result = ((source == ContentSource.Language) ? LocalizationManager2.Instance.GetLocalizedTextById(id) : AssetLookup.LookupLocalizedText(id, "", LanguageManager.Instance.GetSelectedLanguage()));
+		string result = ((source == ContentSource.client) ? LocalizationManager2.Instance.GetLocalizedTextById(id) : AssetLookup.LookupLocalizedText(id, "", LanguageManager.Instance.GetSelectedLanguage()));
 		return result;
 	}
 
 	private string GetString(string id)
 	{
-		string result = ((source == ContentSource.Language) ? LocalizationManager2.Instance.GetLocalizedText(id) : AssetLookup.LookupLocalizedText(id, "getPurchasingBalance", LanguageManager.Instance.GetSelectedLanguage()));
+		string result = ((source == ContentSource.client) ? LocalizationManager2.Instance.GetLocalizedText(id) : AssetLookup.LookupLocalizedText(id, "getPurchasingBalance", LanguageManager.Instance.GetSelectedLanguage()));
 		return result;
 	}
 }

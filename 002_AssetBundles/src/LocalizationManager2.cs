@@ -56,8 +56,7 @@ public class LocalizationManager2
     }
 
     /// <summary>
-    /// Unlike its neighbours, this uses KeyByIndexOrEmpty, the one int lookup with a different
-    /// table call besides KeyByIndex below.
+    /// Unlike its neighbours, this uses KeyByIndexOrEmpty rather than FindKeyByIndex.
     /// </summary>
     public string ReadStoredText(int id)
     {
@@ -71,7 +70,7 @@ public class LocalizationManager2
 
     public string GetRawTextById(int id)
     {
-        return table.KeyByIndex(id);
+        return table.FindKeyByIndex(id);
     }
 
 	/// <summary>
@@ -84,7 +83,7 @@ public class LocalizationManager2
 
     public string GetFormattedText(string key)
     {
-        return GameUtils.TrimNewlineEnds(table.GetTextByKey(key, LanguageManager.GetInstanceFour().GetCurrentLanguageTwo()));
+        return GameUtils.TrimNewlineEnds(table.GetValueByKey(key, LanguageManager.GetInstanceFour().GetCurrentLanguageTwo()));
     }
 
     public string GetLocalizedTextFromCatalog(string key)
@@ -94,12 +93,12 @@ public class LocalizationManager2
 
     public string GetSelectedFormattedTextById(int id)
     {
-        return GameUtils.TrimNewlineEnds(table.GetValueAt(id, LanguageManager.GetInstanceThree().GetCurrentLanguageFive()));
+        return GameUtils.TrimNewlineEnds(table.GetValueAtOrMissing(id, LanguageManager.GetInstanceThree().GetCurrentLanguageFive()));
     }
 
     public string GetFormattedTextById(int id)
     {
-        return GameUtils.TrimNewlineEnds(table.GetValueAt(id, LanguageManager.GetInstanceEight().GetCurrentLanguageFour()));
+        return GameUtils.TrimNewlineEnds(table.GetValueAtOrMissing(id, LanguageManager.GetInstanceEight().GetCurrentLanguageFour()));
     }
 
     public string GetText(string key)
@@ -113,7 +112,7 @@ public class LocalizationManager2
     /// </summary>
     public string TranslateKey(string key)
     {
-        return GameUtils.TrimNewlineEnds(table.GetTextOrKeyWithTag(key, LanguageManager.GetInstanceSeven().GetCurrentLanguageSix()));
+        return GameUtils.TrimNewlineEnds(table.GetValueByKeyOrRaw(key, LanguageManager.GetInstanceSeven().GetCurrentLanguageSix()));
     }
 
     public string GetLocalizedTextById(int id)
@@ -128,6 +127,6 @@ public class LocalizationManager2
 
     public string GetPlainFormattedText(string key)
     {
-        return GameUtils.TrimNewlineEnds(table.GetTextByKey(key, LanguageManager.GetInstanceSix().GetCurrentLanguageSix()));
+        return GameUtils.TrimNewlineEnds(table.GetValueByKey(key, LanguageManager.GetInstanceSix().GetCurrentLanguageSix()));
     }
 }

@@ -96,10 +96,10 @@ public partial class LoungeDataLoader
 
             JSONArray mappingArray;
 
-            // Mapping rows pass through FilterRewardsPendingSync before use. A row whose group id
+            // Mapping rows pass through FilterExcludedEntries before use. A row whose group id
             // matches no loaded group is dropped without any log.
             mappingArray = JSONObject.Parse(mappingJson)["OnPopupCardOptionsNextClick"].AsArray;
-            mappingArray = FilterRewardsPendingSync(mappingArray);
+            mappingArray = FilterExcludedEntries(mappingArray);
             for (int i = 0; i < mappingArray.Count; i++)
             {
                 JSONObject row = mappingArray[i].AsObject;
@@ -152,7 +152,7 @@ public partial class LoungeDataLoader
                     entry.IsHighlighted = (0 == highlightFlag);
                     entry.IsPurchasable = IsNotZeroValue((string)row["\""]);
 
-                    entry.IsUnrestricted = IsLineHeightTag((string)row["b_web"]);
+                    entry.IsUnrestricted = IsNotZeroValue((string)row["b_web"]);
                     entry.BaseAmount = row["CLIENT.LANGUAGE"].AsInt;
                     entry.BonusAmount = row["<space=-0.42em>"].AsInt;
 

@@ -45,10 +45,10 @@ public partial class LoungeDataLoader
 			string loveInterestLoungeMappingJsonText = ReadAssetText(AssetsManager.Instance2.lobbyDataAsset.loveInterestsLoungeMappingBalance);
 			string loveInterestLoungeMappingRulesJsonText = ReadAssetText(AssetsManager.Instance2.lobbyDataAsset.loveInterestsLoungeMappingRulesBalance);
 			string loveInterestLoungePropsJsonText = ReadAssetText(AssetsManager.Instance2.lobbyDataAsset.loveInterestsLoungePropsBalance);
-			// The strings from GetProfileKey and GetVersionKey are not parsed here; they only take
+			// The strings from GetProfileKey and BuildLanguageKey are not parsed here; they only take
 			// part in the cache comparison below, so a change in either forces a full reparse.
 			string loveInterestLoungeSkuCatalogJsonText = GetProfileKey ();
-			string loveInterestLoungeShopConfigJsonText = GetVersionKey ();
+			string loveInterestLoungeShopConfigJsonText = BuildLanguageKey ();
 
 			// the cached result stays valid only while none of the six sources changed
 			if (null != cachedGroups && loveInterestLoungeSettingsJsonText.Equals (cachedSettingsJson) && loveInterestLoungeMappingJsonText.Equals (cachedMappingJson) && loveInterestLoungeMappingRulesJsonText.Equals (cachedRulesKey) && loveInterestLoungePropsJsonText.Equals (cachedPropsJson) && loveInterestLoungeSkuCatalogJsonText.Equals (cachedProfileKey) && loveInterestLoungeShopConfigJsonText.Equals (cachedVersionKey)) {
@@ -98,9 +98,9 @@ public partial class LoungeDataLoader
 
 			// parse loveInterestsLoungeMappingJsonText
 			JSONArray loveInterestLoungeMappingJsonArray = JSON.Parse(loveInterestLoungeMappingJsonText)["loveInterestsLoungeMappingBalance"].AsArray;
-			// Rows are read only after FilterMappingRows returns its result, so any row it drops
+			// Rows are read only after FilterExcludedEntries returns its result, so any row it drops
 			// never reaches a group.
-			loveInterestLoungeMappingJsonArray = FilterMappingRows (loveInterestLoungeMappingJsonArray);
+			loveInterestLoungeMappingJsonArray = FilterExcludedEntries (loveInterestLoungeMappingJsonArray);
 			for (int i = 0; i < loveInterestLoungeMappingJsonArray.Count; i++) {
 				JSONObject loveInterestLoungeMappingJsonObject = loveInterestLoungeMappingJsonArray [i].AsObject;
 

@@ -105,7 +105,7 @@ public partial class LoungeDataLoader {
 					// As with RequiresUnlock, a missing or zero value makes the offer highlighted.
 					offer.IsHighlighted = entryJson[""].AsInt == 0;
 					offer.IsPurchasable = IsNotZeroValue((string)entryJson["sfxtimeoutwarning"]);
-					offer.IsUnrestricted = IsLineHeightTag((string)entryJson["energyhinttitle"]);
+					offer.IsUnrestricted = IsNotZeroValue((string)entryJson["energyhinttitle"]);
 					offer.BaseAmount = entryJson[""].AsInt;
 					offer.BonusAmount = entryJson[" "].AsInt;
 					string lockedText = (string)entryJson["OnStoryChoiceClick"];
@@ -292,7 +292,7 @@ public partial class LoungeDataLoader {
 					if (ruleJson["no"].AsInt == 1) {
 						string characterName = (string)ruleJson["23819D"];
 						if (characterName != null && characterName.Length != 0) {
-							LoungeGroup ruleLounge = FindGroupNoLoad(ruleJson["onhiatusdesc"].AsInt);
+							LoungeGroup ruleLounge = FindCategoryNoLoad(ruleJson["onhiatusdesc"].AsInt);
 							if (ruleLounge != null) {
 								string ownerLabel = (string)ruleJson["PurchaseManagerSteam.Initialize(): Unity Gaming Services not initialized."];
 								for (int characterIndex = 0; characterIndex < ruleLounge.Characters.Count; characterIndex++) {

@@ -22,7 +22,7 @@ public partial class LoungeDataLoader
 	{
 		if (!this.isLoaded)
 		{
-			this.Reload();
+			this.LoadLoungeData();
 		}
 		for (int i = 0; i < this.Groups.Count; i++)
 		{

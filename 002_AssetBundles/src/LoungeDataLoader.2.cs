@@ -27,11 +27,11 @@ void LoadData2() {
 				return;
 			}
 			string settingsText = LoungeDataLoader.ReadAssetText(AssetsManager.Instance2.lobbyDataAsset.loveInterestsLoungeSettingsBalance);
-			string mappingText = LoungeDataLoader.ReadAssetText2(AssetsManager.Instance2.lobbyDataAsset.loveInterestsLoungeMappingBalance);
+			string mappingText = LoungeDataLoader.ReadAssetText(AssetsManager.Instance2.lobbyDataAsset.loveInterestsLoungeMappingBalance);
 			string rulesText = LoungeDataLoader.ReadTextOrDefault(AssetsManager.Instance2.lobbyDataAsset.loveInterestsLoungeMappingRulesBalance);
 			string propsText = LoungeDataLoader.ReadAssetText(AssetsManager.Instance2.lobbyDataAsset.loveInterestsLoungePropsBalance);
 			String profileKey = LoungeDataLoader.GetProfileKey();
-			String versionKey = LoungeDataLoader.CMDEOECGEKO();
+			String versionKey = LoungeDataLoader.BuildLanguageKey();
 			// A cache hit needs all six keys to equal the values stored by the last successful
 			// parse. A changed asset text, profile key or version key therefore forces a full
 			// reparse. On a hit the instance gets the very same list and dictionary objects as the
@@ -75,11 +75,11 @@ void LoadData2() {
 				}
 				this.Groups.Add(group);
 			}
-			// The mapping array passes through FilterRewardsPendingSync before use. Each remaining
+			// The mapping array passes through FilterExcludedEntries before use. Each remaining
 			// entry is attached to the group whose id matches its group field, and entries whose
 			// group is not found are skipped entirely.
 			JSONArray mappingArray = JSON.Parse(mappingText)["Z"].AsArray;
-			mappingArray = this.FilterRewardsPendingSync(mappingArray);
+			mappingArray = FilterExcludedEntries(mappingArray);
 			for (int entryIndex = 0; entryIndex < mappingArray.Count; entryIndex++) {
 				JSONObject entryNode = mappingArray[entryIndex].AsObject;
 				LoungeGroup targetGroup = this.FindCategoryNoLoad(entryNode["episode"].AsInt);
@@ -115,7 +115,7 @@ void LoadData2() {
 					offer.Category = (string)entryNode["warnheader"];
 					offer.IsHighlighted = entryNode["fsv"].AsInt == 1;
 					offer.IsPurchasable = IsNotZeroValue((string)entryNode["areyousure"]);
-					offer.IsUnrestricted = IsLineHeightTag((string)entryNode["clthc"]);
+					offer.IsUnrestricted = IsNotZeroValue((string)entryNode["clthc"]);
 					offer.BaseAmount = entryNode["msUntilRefill"].AsInt;
 					offer.BonusAmount = entryNode["reward"].AsInt;
 					string lockedText = (string)entryNode["OnPopupProfileSaveCutsceneInputCancel"];
@@ -309,7 +309,7 @@ void LoadData2() {
 					if (ruleNode["ru"].AsInt == 1) {
 						string ruleName = (string)ruleNode["OnSkinShopCardSelected"];
 						if (null != ruleName && ruleName.Length != 0) {
-							LoungeGroup ruleGroup = this.HMDDCNCHJLD(ruleNode["sc"].AsInt);
+							LoungeGroup ruleGroup = this.FindCategoryNoLoad(ruleNode["sc"].AsInt);
 							if (null != ruleGroup) {
 								string registryLabel = (string)ruleNode["losing_money"];
 								for (int registryIndex = 0; registryIndex < ruleGroup.NJJFIJFAEKN.Count; registryIndex++) {

@@ -35,7 +35,7 @@ public partial class LoungeDataLoader
             }
             // The four raw texts serve as parse input and also as the cache key, so any edit to an
             // asset forces a full rebuild.
-            string json = ReadSettingsText(AssetsManager.Instance2.lobbyDataAsset.loveInterestsLoungeSettingsBalance);
+            string json = ReadAssetText(AssetsManager.Instance2.lobbyDataAsset.loveInterestsLoungeSettingsBalance);
             string json2 = ReadTextOrDefault(AssetsManager.Instance2.lobbyDataAsset.loveInterestsLoungeMappingBalance);
             string json3 = ReadAssetText(AssetsManager.Instance2.lobbyDataAsset.loveInterestsLoungeMappingRulesBalance);
             string json4 = ReadAssetText(AssetsManager.Instance2.lobbyDataAsset.loveInterestsLoungePropsBalance);
@@ -93,7 +93,7 @@ public partial class LoungeDataLoader
             }
             // Mapping rows are filtered before use. Each surviving row becomes one offer.
             SimpleJSON.JSONArray propsArray = SimpleJSON.JSONNode.Parse(json2)[""].AsArray;
-            propsArray = FilterMappingRows(propsArray);
+            propsArray = FilterExcludedEntries(propsArray);
             for (int j = 0; j < propsArray.Count; j++)
             {
                 SimpleJSON.JSONObject item2 = propsArray[j].AsObject;
@@ -141,7 +141,7 @@ public partial class LoungeDataLoader
                 // through AsInt.
                 item3.IsHighlighted = item2["OnPopupProfileNicknameInputEndEdit"].AsInt == 0;
                 item3.IsPurchasable = IsNotZeroValue(item2["cdnerror"]);
-                item3.IsUnrestricted = IsLineHeightTag(item2["OnPurchaseFailed"]);
+                item3.IsUnrestricted = IsNotZeroValue(item2["OnPurchaseFailed"]);
                 item3.BaseAmount = item2["OnLoungePremiumChoiceSuccess"].AsInt;
                 item3.BonusAmount = item2["s]"].AsInt;
                 string text = item2["OnProfileMessageClosed"];

@@ -30,7 +30,7 @@ public partial class LoungeDataLoader
       {
          // The settings and mapping assets are required; when either is missing the method stops
          // with empty data. The rules and props assets are optional and are read through
-         // ReadAssetTextOrEmpty.
+         // GetTextAssetText.
          if (null == AssetsManager.Instance2.lobbyDataAsset.loveInterestsLoungeSettingsBalance
             || null == AssetsManager.Instance2.lobbyDataAsset.loveInterestsLoungeMappingBalance)
          {
@@ -38,12 +38,12 @@ public partial class LoungeDataLoader
          }
          string settingsJson = ReadAssetText(AssetsManager.Instance2.lobbyDataAsset.loveInterestsLoungeSettingsBalance);
          string mappingJson = ReadAssetText(AssetsManager.Instance2.lobbyDataAsset.loveInterestsLoungeMappingBalance);
-         string rulesKey = ReadAssetTextOrEmpty(AssetsManager.Instance2.lobbyDataAsset.loveInterestsLoungeMappingRulesBalance);
-         string propsJson = ReadAssetTextOrEmpty(AssetsManager.Instance2.lobbyDataAsset.loveInterestsLoungePropsBalance);
+         string rulesKey = GetTextAssetText(AssetsManager.Instance2.lobbyDataAsset.loveInterestsLoungeMappingRulesBalance);
+         string propsJson = GetTextAssetText(AssetsManager.Instance2.lobbyDataAsset.loveInterestsLoungePropsBalance);
          // The payment status and environment label are part of the cache key, so a change in
          // either forces a full reparse even when every JSON text is identical.
-         string paymentStatus = GetPaymentStatus();
-         string environmentLabel = BuildEnvironmentLabel();
+         string paymentStatus = GetCurrentKey();
+         string environmentLabel = BuildLanguageKey();
          // A cache hit needs cachedGroups to be set, which happens only after a complete
          // successful parse, and all six keys to match.
          if (null != cachedGroups && settingsJson.Equals(cachedSettingsJson)
@@ -142,7 +142,7 @@ public partial class LoungeDataLoader
             offer.FooterText = (string)mapping[" appears twice, keeping the first row"];
             offer.Category = (string)mapping["ERROR: GetSketchesDialogsBalance(), AssetsManager.Instance.headersPacksAssets is empty."];
             offer.IsHighlighted = mapping["efn"].AsInt == 1;
-            offer.IsPurchasable = IsDisabledFlag((string)mapping["{gems}"]);
+            offer.IsPurchasable = IsNotZeroValue((string)mapping["{gems}"]);
             offer.IsUnrestricted = IsNotZeroValue((string)mapping["_not_found"]);
             offer.BaseAmount = mapping["id"].AsInt;
             offer.BonusAmount = mapping["Loaded asset bundle:"].AsInt;

@@ -28,14 +28,14 @@ public partial class LoungeDataLoader
 			{
 				return;
 			}
-			string settingsJson = ReadAssetText2(AssetsManager.Instance2.lobbyDataAsset.loveInterestsLoungeSettingsBalance);
-			string mappingJson = ReadAssetText2(AssetsManager.Instance2.lobbyDataAsset.loveInterestsLoungeMappingBalance);
+			string settingsJson = ReadAssetText(AssetsManager.Instance2.lobbyDataAsset.loveInterestsLoungeSettingsBalance);
+			string mappingJson = ReadAssetText(AssetsManager.Instance2.lobbyDataAsset.loveInterestsLoungeMappingBalance);
 			string rulesKey = ReadAssetText(AssetsManager.Instance2.lobbyDataAsset.loveInterestsLoungeMappingRulesBalance);
-			string propsJson = ReadAssetText2(AssetsManager.Instance2.lobbyDataAsset.loveInterestsLoungePropsBalance);
+			string propsJson = ReadAssetText(AssetsManager.Instance2.lobbyDataAsset.loveInterestsLoungePropsBalance);
 			// The player and version keys are part of the cache key, so a change of profile or
 			// version forces a full reparse even when every balance text is unchanged.
 			string profileKey = ResolveCurrentPlayerKey();
-			string versionKey = ResolveVersionKey();
+			string versionKey = BuildLanguageKey();
 			// A cache hit hands back the same list and dictionary instances as the last parse, so
 			// anything that changes them also changes the cache.
 			if (cachedGroups != null && settingsJson.Equals(cachedSettingsJson) && mappingJson.Equals(cachedMappingJson) && rulesKey.Equals(cachedRulesKey) && propsJson.Equals(cachedPropsJson) && profileKey.Equals(cachedProfileKey) && versionKey.Equals(cachedVersionKey))
@@ -79,7 +79,7 @@ public partial class LoungeDataLoader
 			SimpleJSON.JSONArray asArray2 = SimpleJSON.JSONNode.Parse(mappingJson)["msUntilExpireAuto"].AsArray;
 			// The filtered array replaces the parsed one, so only entries that pass the filter
 			// become offers.
-			asArray2 = FilterRewardsPendingSync(asArray2);
+			asArray2 = FilterExcludedEntries(asArray2);
 			// Iteration begins at index 1, so element 0 of the mapping array is never turned into
 			// an offer.
 			for (int k = 1; k < asArray2.Count; k++)
@@ -125,7 +125,7 @@ public partial class LoungeDataLoader
 				offer.FooterText = (string)asObject2["p"];
 				offer.Category = (string)asObject2["OnBackendGetDefaultBundlesException"];
 				offer.IsHighlighted = asObject2["envlsrw"].AsInt == 1;
-				offer.IsPurchasable = IsLineHeightTag((string)asObject2["mypachievtitle"]);
+				offer.IsPurchasable = IsNotZeroValue((string)asObject2["mypachievtitle"]);
 				offer.IsUnrestricted = IsNotZeroValue((string)asObject2["ContentProfileThemesPage.PopulateContentProfileThemes(): the "]);
 				offer.BaseAmount = asObject2["OnAccountForgetSuccess"].AsInt;
 				offer.BonusAmount = asObject2["OnSceneLobbyManagerRound0AssetsDownloadSuccess"].AsInt;

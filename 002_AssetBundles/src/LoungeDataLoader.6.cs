@@ -36,14 +36,14 @@ public partial class LoungeDataLoader
                 return;
             }
 
-            string settingsJson = ReadAssetText2(AssetsManager.Instance3.lobbyDataAsset.loveInterestsLoungeSettingsBalance);
+            string settingsJson = ReadAssetText(AssetsManager.Instance3.lobbyDataAsset.loveInterestsLoungeSettingsBalance);
             string mappingJson = ReadTextOrDefault(AssetsManager.Instance3.lobbyDataAsset.loveInterestsLoungeMappingBalance);
             string rulesJson = ReadAssetText(AssetsManager.Instance3.lobbyDataAsset.loveInterestsLoungeMappingRulesBalance);
             string propsJson = ReadAssetText(AssetsManager.Instance3.lobbyDataAsset.loveInterestsLoungePropsBalance);
             // The payment status and the built key take part in the cache test next to the raw
             // JSON. A change in either forces a full reparse even when every asset text is
             // unchanged.
-            string paymentStatus = GetPaymentStatus();
+            string paymentStatus = GetCurrentKey();
             string cacheKey = BuildCacheKey();
 
             // The cache is reused only when a previous parse completed and all six inputs match
@@ -106,9 +106,9 @@ public partial class LoungeDataLoader
             }
 
             JSONArray loungeRows = JSONNode.Parse(mappingJson).AsObject["loungenothingtoreset"].AsArray;
-            // The mapping rows are passed through FilterDailyEntries before use. The loop below
+            // The mapping rows are passed through FilterExcludedEntries before use. The loop below
             // sees only the rows that call returns.
-            loungeRows = FilterDailyEntries(loungeRows);
+            loungeRows = FilterExcludedEntries(loungeRows);
             for (int loungeIndex = 1; loungeIndex < loungeRows.Count; loungeIndex++)
             {
                 JSONObject loungeRow = loungeRows[loungeIndex].AsObject;
@@ -157,8 +157,8 @@ public partial class LoungeDataLoader
                     // IsHighlighted is true when the field parses to 0. A missing or non-numeric
                     // field also yields 0 through AsInt, so it counts as highlighted too.
                     offer.IsHighlighted = (loungeRow["OnStoryChoiceClick"].AsInt == 0);
-                    offer.IsPurchasable = IsDisabledFlag(loungeRow["WideScreenScaler(): reverted scale to original"]);
-                    offer.IsUnrestricted = IsDisabledFlag(loungeRow["p"]);
+                    offer.IsPurchasable = IsNotZeroValue(loungeRow["WideScreenScaler(): reverted scale to original"]);
+                    offer.IsUnrestricted = IsNotZeroValue(loungeRow["p"]);
                     offer.BaseAmount = loungeRow["avtssnap1"].AsInt;
                     offer.BonusAmount = loungeRow["sceneLengthAvg"].AsInt;
 
@@ -758,11 +758,11 @@ public partial class LoungeDataLoader
             return null;
         }
 
-        // Reload is called before searching whenever isLoaded is false, so the first lookup can
+        // LoadLoungeData is called before searching whenever isLoaded is false, so the first lookup can
         // pay the full parse cost.
         if (false == isLoaded)
         {
-            Reload();
+            LoadLoungeData();
         }
 
         for (int groupIndex = 0; groupIndex < Groups.Count; groupIndex++)

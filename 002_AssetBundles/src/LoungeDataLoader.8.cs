@@ -113,13 +113,13 @@ public partial class LoungeDataLoader {
 			if( null == AssetsManager.Instance2.lobbyDataAsset.loveInterestsLoungeSettingsBalance || null == AssetsManager.Instance2.lobbyDataAsset.loveInterestsLoungeMappingBalance ) {
 				return;
 			}
-			string mapContent = KJDKMNHNCHF( AssetsManager.Instance2.lobbyDataAsset.loveInterestsLoungeSettingsBalance );
+			string mapContent = ReadAssetText( AssetsManager.Instance2.lobbyDataAsset.loveInterestsLoungeSettingsBalance );
 			string authMapContent = ReadTextOrDefault( AssetsManager.Instance2.lobbyDataAsset.loveInterestsLoungeMappingBalance );
 			string authMapRules = ReadAssetText( AssetsManager.Instance2.lobbyDataAsset.loveInterestsLoungeMappingRulesBalance );
-			string authPropRules = KJDKMNHNCHF( AssetsManager.Instance2.lobbyDataAsset.loveInterestsLoungePropsBalance );
+			string authPropRules = ReadAssetText( AssetsManager.Instance2.lobbyDataAsset.loveInterestsLoungePropsBalance );
 			// The four asset texts and these two strings together form the cache key compared
 			// below and stored at the end.
-			string wardrobeSignature = CFCIJLKLABD();
+			string wardrobeSignature = GetCurrentKey();
 			string wardrobeLobbyHash = BuildLanguageKey();
 			// A cache hit needs a previous successful build and all six strings equal. Groups and
 			// propsByKey then point at the very same cached objects, so later changes to them also
@@ -163,8 +163,8 @@ public partial class LoungeDataLoader {
 			}
 			// Process mappings in all groups
 			jar = ( JSONObject.Parse( authMapContent ) as JSONObject )[ "suid" ].AsArray;
-			// The mapping rows pass through FilterDailyEntries before any of them are read.
-			jar = FilterDailyEntries( jar );
+			// The mapping rows pass through FilterExcludedEntries before any of them are read.
+			jar = FilterExcludedEntries( jar );
 			for( int a = 0 ; a < jar.Count ; a++ ) {
 				JSONObject jo = jar[a].AsObject;
 				// Rows naming a group id that the settings pass did not create are skipped, so
@@ -203,7 +203,7 @@ public partial class LoungeDataLoader {
 				storyLine.FooterText		= jo[ "acliffbw21" ];
 				storyLine.Category		= jo[ "copyuidbtn" ];
 				storyLine.IsHighlighted		= ( jo[ "restartseason" ].AsInt == 1 );
-				storyLine.IsPurchasable		= IsLineHeightTag( jo[ "OnRewardScreenAssetsDownloadSuccess" ] );
+				storyLine.IsPurchasable		= IsNotZeroValue( jo[ "OnRewardScreenAssetsDownloadSuccess" ] );
 				storyLine.IsUnrestricted		= IsNotZeroValue( jo[ "digitalglitchovr_1" ] );
 				storyLine.BaseAmount		= jo[ "anthology" ].AsInt;
 				storyLine.BonusAmount		= jo[ "wdb" ].AsInt;
@@ -395,7 +395,7 @@ public partial class LoungeDataLoader {
 					if( null == rvId || rvId.Length == 0 ) {
 						continue;
 					}
-					LoungeGroup jor		= HMDDCNCHJLD( jo[ "none" ].AsInt );
+					LoungeGroup jor		= FindCategoryNoLoad( jo[ "none" ].AsInt );
 					if( null == jor ) {
 						continue;
 					}
@@ -562,12 +562,12 @@ public partial class LoungeDataLoader {
 
 	/// <summary>
 	/// Searches the same way as FindChoice but returns the entry that owns the matching offer. It
-	/// loads through Reload, and a null choiceId returns null only after that load.
+	/// loads through LoadLoungeData, and a null choiceId returns null only after that load.
 	/// </summary>
 	public NameRegistry FindEntryByChoice( string choiceId, int groupFilter = -1 ) {
 		// Init requested
 		if( !isLoaded ) {
-			Reload();
+			LoadLoungeData();
 		}
 		if( choiceId == null ) {
 			return null;

@@ -151,7 +151,7 @@ public partial class LoungeDataLoader
 	}
 
 	/// <summary>
-	/// Returns null for null or empty names. It first asks FindProductByVariantKey with -1, and
+	/// Returns null for null or empty names. It first asks FindProductOfVariantKey with -1, and
 	/// returns that result if there is one. Otherwise it scans the characters group by group,
 	/// matching Label with case-sensitive string.Equals or by SkipFirstProbeAbsentAgain. The first
 	/// match wins, and this method never triggers a load.
@@ -162,7 +162,7 @@ public partial class LoungeDataLoader
 		{
 			return null;
 		}
-		NameRegistry registry = this.FindProductByVariantKey(name, -1);
+		NameRegistry registry = this.FindProductOfVariantKey(name, -1);
 		NameRegistry result;
 		if (null != registry)
 		{
@@ -219,7 +219,7 @@ public partial class LoungeDataLoader
 	}
 
 	/// <summary>
-	/// Works like FindCharacterByName, but asks FindProductByAliasKey first and falls back to
+	/// Works like FindCharacterByName, but asks FindChoiceByText first and falls back to
 	/// FromSecondIsAbsent as the second per-character test.
 	/// </summary>
 	public NameRegistry FindCharacterByNameOrAlias(string name)
@@ -228,7 +228,7 @@ public partial class LoungeDataLoader
 		{
 			return null;
 		}
-		NameRegistry registry = this.FindProductByAliasKey(name, -1);
+		NameRegistry registry = this.FindChoiceByText(name, -1);
 		NameRegistry result;
 		if (null != registry)
 		{
@@ -303,10 +303,10 @@ public partial class LoungeDataLoader
 			{
 				return;
 			}
-			string text = this.ReadAssetText(AssetsManager.Instance3.lobbyDataAsset.loveInterestsLoungeSettingsBalance);
-			string text2 = this.ReadTextOrDefault(AssetsManager.Instance3.lobbyDataAsset.loveInterestsLoungeMappingBalance);
-			string text3 = this.ReadAssetText(AssetsManager.Instance3.lobbyDataAsset.loveInterestsLoungeMappingRulesBalance);
-			string text4 = this.ReadAssetText2(AssetsManager.Instance3.lobbyDataAsset.loveInterestsLoungePropsBalance);
+			string text = ReadAssetText(AssetsManager.Instance3.lobbyDataAsset.loveInterestsLoungeSettingsBalance);
+			string text2 = ReadTextOrDefault(AssetsManager.Instance3.lobbyDataAsset.loveInterestsLoungeMappingBalance);
+			string text3 = ReadAssetText(AssetsManager.Instance3.lobbyDataAsset.loveInterestsLoungeMappingRulesBalance);
+			string text4 = ReadAssetText(AssetsManager.Instance3.lobbyDataAsset.loveInterestsLoungePropsBalance);
 			string text5 = GetCurrentKey();
 			string text6 = BuildLanguageKey();
 			// All six values must match for the cache to be used; one difference, even only in a
@@ -355,7 +355,7 @@ public partial class LoungeDataLoader
 				}
 				// Mapping rows whose group id matches no group are skipped without any log.
 				JSONArray jsonarray2 = ((JSONObject)JSON.Parse(text2))[""].AsArray;
-				jsonarray2 = this.FilterMappingEntries(jsonarray2);
+				jsonarray2 = FilterExcludedEntries(jsonarray2);
 				for (int k = 1; k < jsonarray2.Count; k++)
 				{
 					JSONObject obj2 = jsonarray2[k].AsObject;
@@ -398,8 +398,8 @@ public partial class LoungeDataLoader
 						// AsInt gives 0 for a missing field, so a missing value also marks the
 						// offer as highlighted.
 						offer.IsHighlighted = (obj2["cleancachedesc"].AsInt == 0);
-						offer.IsPurchasable = this.IsLineHeightTag((string)obj2["loungeskinunavailable"]);
-						offer.IsUnrestricted = this.IsLineHeightTag((string)obj2["fps60"]);
+						offer.IsPurchasable = IsNotZeroValue((string)obj2["loungeskinunavailable"]);
+						offer.IsUnrestricted = IsNotZeroValue((string)obj2["fps60"]);
 						offer.BaseAmount = obj2["asp"].AsInt;
 						offer.BonusAmount = obj2["OnBackendDailyReturnRewardsException"].AsInt;
 						string text7 = (string)obj2["</b>"];

@@ -7,7 +7,7 @@
 using System.Collections.Generic;
 using SimpleJSON;
 
-public class OfferRecord
+public partial class OfferRecord
 {
 	public string LiveOfferId = "";
 

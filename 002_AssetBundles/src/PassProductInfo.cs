@@ -9,7 +9,7 @@
 using SimpleJSON;
 using System;
 
-public class PassProductInfo
+public partial class PassProductInfo
 {
 	public int PassType;
 

@@ -38,4 +38,23 @@ public class PayloadBuilder
         // Returns the shared instance, so any caller edits show up in later calls.
         return this.root;
     }
+
+    /// <summary>
+    /// The key that identifies this purchase request (its encoded description).
+    /// </summary>
+    public string FirstValue
+    {
+        get { return this.ProcessedKey; }
+    }
+
+    // Other names the callers use for the request body.
+    public SimpleJSON.JSONObject BuildErrorBody() { return BuildSteamPayload(); }
+
+    public SimpleJSON.JSONObject BuildStoreConnectBody() { return BuildSteamPayload(); }
+
+    public SimpleJSON.JSONObject BuildColorDriftBody() { return BuildSteamPayload(); }
+
+    public SimpleJSON.JSONObject BuildExplorePanelBody() { return BuildSteamPayload(); }
+
+    public SimpleJSON.JSONObject BuildPopupBody() { return BuildSteamPayload(); }
 }

@@ -37,12 +37,12 @@ public class PlatformChecks
 	}
 
 	/// <summary>
-	/// GetDeviceTier always returns highEnd here, so this yields 62; the mobile and fallback
+	/// GetDeviceTier always returns highEnd here, so this yields 62; the lowEnd and fallback
 	/// branches are never taken.
 	/// </summary>
 	public static float GetTierMultiplier()
 	{
-		if (GetDeviceTier() == DeviceTier.mobile)
+		if (GetDeviceTier() == DeviceTier.lowEnd)
 		{
 			return 1265f;
 		}
@@ -311,7 +311,7 @@ public class PlatformChecks
 	/// </summary>
 	public static float GetTierThreshold()
 	{
-		if (GetDeviceTier() == DeviceTier.mobile)
+		if (GetDeviceTier() == DeviceTier.lowEnd)
 		{
 			return 979f;
 		}

@@ -322,4 +322,37 @@ public class PooledTimer
 		}
 		return false;
 	}
+
+	// The timer readers and setters use their own names for the calls above.
+	public float GetRemainingTime() { return GetRemainingSeconds(); }
+	public float GetSecondsLeft() { return GetRemainingSeconds(); }
+	public float GetTotalSeconds() { return GetRemainingSeconds(); }
+	public float CalculateElapsedSeconds() { return GetRemainingSeconds(); }
+	public float AFCBGHMPONP() { return GetRemainingSeconds(); }
+
+	/// <summary>
+	/// Minutes left until expiry (negative once it has passed).
+	/// </summary>
+	public float Minutes()
+	{
+		return GetRemainingSeconds() / 60f;
+	}
+
+	/// <summary>
+	/// True while the expiry is still ahead.
+	/// </summary>
+	public bool IsInFuture()
+	{
+		return !IsElapsed();
+	}
+
+	public bool IsStopped() { return IsElapsed(); }
+
+	/// <summary>
+	/// Re-arms the countdown to run out the given number of seconds from now.
+	/// </summary>
+	public void SetFireTime(float seconds) { ResetWithDelay(seconds); }
+	public void Activate(float seconds) { ResetWithDelay(seconds); }
+	public void HEHECAPCBPJ(float seconds) { ResetWithDelay(seconds); }
+	public void StartTimeCountingFromTimestamp(float seconds) { ResetWithDelay(seconds); }
 }

@@ -246,7 +246,7 @@ public class PopupCardOptions : MonoBehaviour
                 lockZone.gameObject.SetActive(false);
             }
 
-            rarityImage.sprite = AssetsManager.Instance2.lobbyDataAsset.BHLBOAECHLM(JsonRecordTable.Instance.ReadRarityInt(giftCard.MinValue));
+            rarityImage.sprite = AssetsManager.Instance2.lobbyDataAsset.GetCollectableCardRaritySprite(JsonRecordTable.Instance.ReadRarityInt(giftCard.MinValue));
 
             cardTitle.text = "\"" + JsonRecordTable.Instance.LocalizedCardsTitle(giftCard.MinValue) + "\"";
             cardTitle.SetText("\"" + JsonRecordTable.Instance.LocalizedCardsTitle(giftCard.MinValue) + "\"", true);
@@ -312,7 +312,7 @@ public class PopupCardOptions : MonoBehaviour
 
                     if(userProfile != null)
                     {
-                        if(userProfile.Favorites.OGJGJLBONLK(friendUserProfile))
+                        if(userProfile.Favorites.HasKey(friendUserProfile))
                         {
                             heartIcon.gameObject.SetActive(true);
                         }
@@ -669,15 +669,15 @@ public class PopupCardOptions : MonoBehaviour
             {
                 if (i == 0)
                 {
-                    offerToSpend += Account.Instance2.Gems.GBAFICFDIAG().ToString() + AppConfig.Asset2EmojiIndex109;
+                    offerToSpend += Account.Instance2.Gems.Value().ToString() + AppConfig.Asset2EmojiIndex109;
                 }
                 else if (i == 1)
                 {
-                    offerToSpend += Account.Instance2.Coins.GBAFICFDIAG().ToString() + AppConfig.Asset2EmojiIndex77;
+                    offerToSpend += Account.Instance2.Coins.Value().ToString() + AppConfig.Asset2EmojiIndex77;
                 }
                 else if (i == 2)
                 {
-                    offerToSpend += Account.Instance2.Tokens.GBAFICFDIAG().ToString() + AppConfig.Asset2EmojiIndex69;
+                    offerToSpend += Account.Instance2.Tokens.Value().ToString() + AppConfig.Asset2EmojiIndex69;
                 }
             }
         }
@@ -753,15 +753,15 @@ public class PopupCardOptions : MonoBehaviour
             {
                 if (i == 0)
                 {
-                    offerToSpend += Account.Instance2.Gems.GBAFICFDIAG().ToString() + AppConfig.Asset2EmojiIndex109;
+                    offerToSpend += Account.Instance2.Gems.Value().ToString() + AppConfig.Asset2EmojiIndex109;
                 }
                 else if (i == 1)
                 {
-                    offerToSpend += Account.Instance2.Coins.GBAFICFDIAG().ToString() + AppConfig.Asset2EmojiIndex77;
+                    offerToSpend += Account.Instance2.Coins.Value().ToString() + AppConfig.Asset2EmojiIndex77;
                 }
                 else if (i == 2)
                 {
-                    offerToSpend += Account.Instance2.Tokens.GBAFICFDIAG().ToString() + AppConfig.Asset2EmojiIndex69;
+                    offerToSpend += Account.Instance2.Tokens.Value().ToString() + AppConfig.Asset2EmojiIndex69;
                 }
             }
         }
@@ -840,7 +840,7 @@ public class PopupCardOptions : MonoBehaviour
 
     private void OnPurchaseWithSpecialCurrencyClick()
     {
-        if (Account.Instance2.Gems.GBAFICFDIAG() >= arrReqSkip[0] && Account.Instance2.Coins.GBAFICFDIAG() >= arrReqSkip[1] && Account.Instance2.Tokens.GBAFICFDIAG() >= arrReqSkip[2])
+        if (Account.Instance2.Gems.Value() >= arrReqSkip[0] && Account.Instance2.Coins.Value() >= arrReqSkip[1] && Account.Instance2.Tokens.Value() >= arrReqSkip[2])
         {
             CommonUserInterface.Instance.ShowConnectingAnimationWithHint("", 32);
             BackendOperationsManager.Instance2.RequestUnlockCardsVolume(onPopupCardOptionsUnlockWithSpSuccess, onPopupCardOptionsUnlockWithSpException, CardCarousel.Instance.GetCurrentSlot());

@@ -42,7 +42,7 @@ public class PopupDailyRewardManager : MonoBehaviour
     {
         EventDispatcher.Instance.TriggerOrQueueD("", 378f);
 
-        animatedPopupManager.OAJDEPGGDCE();
+        animatedPopupManager.Hide();
     }
 
 
@@ -287,8 +287,7 @@ public class PopupDailyRewardManager : MonoBehaviour
     {
         EventDispatcher.Instance.TriggerOrQueueD("snapundo", 650f);
 
-        // Calls ShowAnimated instead of hiding, so the popup stays on screen.
-        animatedPopupManager.ShowAnimated();
+        animatedPopupManager.Hide();
     }
 
     /// <summary>
@@ -298,6 +297,6 @@ public class PopupDailyRewardManager : MonoBehaviour
     {
         EventDispatcher.Instance.Dispatch("", 154f);
 
-        animatedPopupManager.OAJDEPGGDCE();
+        animatedPopupManager.Hide();
     }
 }

@@ -46,14 +46,14 @@ public class PopupOfferManager : MonoBehaviour
 
             pricingText.SetText($"{LocalizationManager2.Instance.GetLocalizedText("offertitle2")} - {productPriceString}!", true);
             
-            if (productBalanceData.Energy.GetValue() > 0)
+            if (productBalanceData.Energy.Value() > 0)
             {
                 teaText.gameObject.SetActive(true);
                 teaText.SetText("+" + productBalanceData.Energy.ToString(), true);
                 teaImage.SetActive(true);
             }
 
-            if (productBalanceData.Hearts.GetValue() > 0)
+            if (productBalanceData.Hearts.Value() > 0)
             {
 				diamondsText.gameObject.SetActive(true);
 				diamondsText.SetText("+" + productBalanceData.Hearts.ToString(), true);
@@ -68,7 +68,7 @@ public class PopupOfferManager : MonoBehaviour
     
     public void OnCloseClick()
 	{
-		EventDispatcher.Instance.Raise(onPopupOfferManagerDismissed, 0f);
+		EventDispatcher.Instance.Dispatch(onPopupOfferManagerDismissed, 0f);
 
         FirebaseAnalyticsManager.Instance.LogEvent(false, TelemetryEventCode.mntActiv.ToString(), ClientEventCode.mntOffer.ToString(), AnalyticsEventId.mntOfferClose.ToString(), false, false);
         animatedPopupManager.Hide();
@@ -85,7 +85,7 @@ public class PopupOfferManager : MonoBehaviour
 
     private void OnFadeInCompleteAfterSignIn()
     {
-        EventDispatcher.Instance.Raise(onPopupOfferManagerContinueToPurchasingScreen, 0f);
+        EventDispatcher.Instance.Dispatch(onPopupOfferManagerContinueToPurchasingScreen, 0f);
         CommonUserInterface.Instance.GetPurchasingViewManager().Show(false);
     }
 

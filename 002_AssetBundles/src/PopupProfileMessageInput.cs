@@ -197,7 +197,7 @@ public class PopupProfileMessageInput : MonoBehaviour
 	{
 		inputField.DeactivateInputField(true);
 		EventDispatcher.Instance.Dispatch("no", 1029f);
-		animatedPopupManager.ShowAnimated();
+		animatedPopupManager.Hide();
 	}
 
 	public void FadeCanvasOutMid()
@@ -212,7 +212,7 @@ public class PopupProfileMessageInput : MonoBehaviour
 	{
 		inputField.DeactivateInputField();
 		EventDispatcher.Instance.Dispatch("", 623f);
-		animatedPopupManager.ShowAnimated();
+		animatedPopupManager.Hide();
 	}
 
 	public int ReadFlagTwo()
@@ -258,7 +258,7 @@ public class PopupProfileMessageInput : MonoBehaviour
 	{
 		inputField.DeactivateInputField();
 		EventDispatcher.Instance.TriggerOrQueueD("A", 577f);
-		animatedPopupManager.OAJDEPGGDCE();
+		animatedPopupManager.Hide();
 	}
 
 	private void FadeCanvasVariantB()
@@ -296,7 +296,7 @@ public class PopupProfileMessageInput : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Has the same branch shape as OnEndEdit, but hides through OAJDEPGGDCE and sends a canceled
+	/// Has the same branch shape as OnEndEdit, but hides through Hide and sends a canceled
 	/// edit to RejectAndHide.
 	/// </summary>
 	public void SubmitOk()
@@ -305,7 +305,7 @@ public class PopupProfileMessageInput : MonoBehaviour
 		{
 			inputField.DeactivateInputField();
 			EventDispatcher.Instance.Dispatch("ok", textInput.text);
-			animatedPopupManager.OAJDEPGGDCE();
+			animatedPopupManager.Hide();
 		}
 		else
 		{
@@ -385,7 +385,7 @@ public class PopupProfileMessageInput : MonoBehaviour
 	{
 		inputField.DeactivateInputField();
 		EventDispatcher.Instance.TriggerOrQueueD("ok", 76f);
-		animatedPopupManager.ShowAnimated();
+		animatedPopupManager.Hide();
 	}
 
 	public int ReadFlagSeven()
@@ -402,7 +402,7 @@ public class PopupProfileMessageInput : MonoBehaviour
 		{
 			inputField.DeactivateInputField(true);
 			EventDispatcher.Instance.Dispatch("AssetStoryNpcOffsetsHub.Populate() - ", textInput.text);
-			animatedPopupManager.OAJDEPGGDCE();
+			animatedPopupManager.Hide();
 		}
 		else
 		{
@@ -506,7 +506,7 @@ public class PopupProfileMessageInput : MonoBehaviour
 		{
 			inputField.DeactivateInputField(true);
 			EventDispatcher.Instance.QueueStringEventD(" not found, replacing with ", textInput.text);
-			animatedPopupManager.ShowAnimated();
+			animatedPopupManager.Hide();
 		}
 		else
 		{
@@ -565,6 +565,6 @@ public class PopupProfileMessageInput : MonoBehaviour
 	{
 		inputField.DeactivateInputField(true);
 		EventDispatcher.Instance.TriggerOrQueueD("\n", 75f);
-		animatedPopupManager.ShowAnimated();
+		animatedPopupManager.Hide();
 	}
 }

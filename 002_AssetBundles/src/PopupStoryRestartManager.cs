@@ -91,7 +91,7 @@ public class PopupStoryRestartManager : MonoBehaviour {
     /// popup and then closes this popup.
     /// </summary>
     public void NewRestartChapterTea() {
-        if (Account.Instance2.CurrentScore.GetAmount() > 0 || LiveEventsManager.Instance.LiveEventActive(LiveEventRewardKind.liveEventFreeTea, -1, -1) || LiveEventsManager.Instance.LiveEventActive(LiveEventRewardKind.liveEventFreeStory, currentStoryIndex, -1)) {
+        if (Account.Instance2.CurrentScore.Value() > 0 || LiveEventsManager.Instance.LiveEventActive(LiveEventRewardKind.liveEventFreeTea, -1, -1) || LiveEventsManager.Instance.LiveEventActive(LiveEventRewardKind.liveEventFreeStory, currentStoryIndex, -1)) {
             EventDispatcher.Instance.Dispatch(onPopupStoryRestartManagerRestartChapter, 0f);
             return;
         }
@@ -112,7 +112,7 @@ public class PopupStoryRestartManager : MonoBehaviour {
     /// they dispatch.
     /// </summary>
     public void NewRestartStory1Tea() {
-        if (Account.Instance2.CurrentScore.GetAmount() > 0 || LiveEventsManager.Instance.LiveEventActive(LiveEventRewardKind.liveEventFreeTea, -1, -1) || LiveEventsManager.Instance.LiveEventActive(LiveEventRewardKind.liveEventFreeStory, currentStoryIndex, -1)) {
+        if (Account.Instance2.CurrentScore.Value() > 0 || LiveEventsManager.Instance.LiveEventActive(LiveEventRewardKind.liveEventFreeTea, -1, -1) || LiveEventsManager.Instance.LiveEventActive(LiveEventRewardKind.liveEventFreeStory, currentStoryIndex, -1)) {
             EventDispatcher.Instance.Dispatch(onPopupStoryRestartManagerRestartStory1, 0f);
             return;
         }
@@ -122,7 +122,7 @@ public class PopupStoryRestartManager : MonoBehaviour {
     }
 
     public void NewRestartStory2Tea() {
-        if (Account.Instance2.CurrentScore.GetAmount() > 0 || LiveEventsManager.Instance.LiveEventActive(LiveEventRewardKind.liveEventFreeTea, -1, -1) || LiveEventsManager.Instance.LiveEventActive(LiveEventRewardKind.liveEventFreeStory, currentStoryIndex, -1)) {
+        if (Account.Instance2.CurrentScore.Value() > 0 || LiveEventsManager.Instance.LiveEventActive(LiveEventRewardKind.liveEventFreeTea, -1, -1) || LiveEventsManager.Instance.LiveEventActive(LiveEventRewardKind.liveEventFreeStory, currentStoryIndex, -1)) {
             EventDispatcher.Instance.Dispatch(onPopupStoryRestartManagerRestartStory2, 0f);
             return;
         }
@@ -132,7 +132,7 @@ public class PopupStoryRestartManager : MonoBehaviour {
     }
 
     public void NewRestartStory3Tea() {
-        if (Account.Instance2.CurrentScore.GetAmount() > 0 || LiveEventsManager.Instance.LiveEventActive(LiveEventRewardKind.liveEventFreeTea, -1, -1) || LiveEventsManager.Instance.LiveEventActive(LiveEventRewardKind.liveEventFreeStory, currentStoryIndex, -1)) {
+        if (Account.Instance2.CurrentScore.Value() > 0 || LiveEventsManager.Instance.LiveEventActive(LiveEventRewardKind.liveEventFreeTea, -1, -1) || LiveEventsManager.Instance.LiveEventActive(LiveEventRewardKind.liveEventFreeStory, currentStoryIndex, -1)) {
             EventDispatcher.Instance.Dispatch(onPopupStoryRestartManagerRestartStory3, 0f);
             return;
         }
@@ -142,7 +142,7 @@ public class PopupStoryRestartManager : MonoBehaviour {
     }
 
     public void NewRestartStory4Tea() {
-        if (Account.Instance2.CurrentScore.GetAmount() > 0 || LiveEventsManager.Instance.LiveEventActive(LiveEventRewardKind.liveEventFreeTea, -1, -1) || LiveEventsManager.Instance.LiveEventActive(LiveEventRewardKind.liveEventFreeStory, currentStoryIndex, -1)) {
+        if (Account.Instance2.CurrentScore.Value() > 0 || LiveEventsManager.Instance.LiveEventActive(LiveEventRewardKind.liveEventFreeTea, -1, -1) || LiveEventsManager.Instance.LiveEventActive(LiveEventRewardKind.liveEventFreeStory, currentStoryIndex, -1)) {
             EventDispatcher.Instance.Dispatch(onPopupStoryRestartManagerRestartStory4, 0f);
             return;
         }
@@ -158,7 +158,7 @@ public class PopupStoryRestartManager : MonoBehaviour {
     /// </summary>
     public void RestartChapter() {
         if (currencyInfoEpisode.gameObject.activeSelf) {
-            if (Account.Instance2.CurrentScore.GetAmount() > 0 || LiveEventsManager.Instance.LiveEventActive(LiveEventRewardKind.liveEventFreeTea, -1, -1) || LiveEventsManager.Instance.LiveEventActive(LiveEventRewardKind.liveEventFreeStory, currentStoryIndex, -1)) {
+            if (Account.Instance2.CurrentScore.Value() > 0 || LiveEventsManager.Instance.LiveEventActive(LiveEventRewardKind.liveEventFreeTea, -1, -1) || LiveEventsManager.Instance.LiveEventActive(LiveEventRewardKind.liveEventFreeStory, currentStoryIndex, -1)) {
                 EventDispatcher.Instance.Dispatch(onPopupStoryRestartManagerRestartChapter, 0f);
                 return;
             }
@@ -175,7 +175,7 @@ public class PopupStoryRestartManager : MonoBehaviour {
     /// </summary>
     public void RestartStory() {
         if (currencyInfoSeason.gameObject.activeSelf) {
-            if (Account.Instance2.CurrentScore.GetAmount() > 0 || LiveEventsManager.Instance.LiveEventActive(LiveEventRewardKind.liveEventFreeTea, -1, -1) || LiveEventsManager.Instance.LiveEventActive(LiveEventRewardKind.liveEventFreeStory, currentStoryIndex, -1)) {
+            if (Account.Instance2.CurrentScore.Value() > 0 || LiveEventsManager.Instance.LiveEventActive(LiveEventRewardKind.liveEventFreeTea, -1, -1) || LiveEventsManager.Instance.LiveEventActive(LiveEventRewardKind.liveEventFreeStory, currentStoryIndex, -1)) {
                 EventDispatcher.Instance.Dispatch(onPopupStoryRestartManagerRestartStory, 0f);
                 return;
             }

@@ -16,7 +16,7 @@ internal class DeviceIDs
     public string value;
 }
 
-public class ProductInfo
+public partial class ProductInfo
 {
 	public string ProductId;
 

@@ -389,7 +389,7 @@ public partial class ProfileItem2 : MonoBehaviour
         // updateRequired is read before cachedProfileData is cleared, and the coroutine receives
         // the references before both fields are nulled.
         CommonUserInterface.GetOrFindInstance().HideConnectingAnimation();
-        bool updateRequired = viewedProfile.Favorites.HasProfile(cachedProfileData);
+        bool updateRequired = viewedProfile.Favorites.ContainsActiveEntry(cachedProfileData);
         StartCoroutine(contentFriendsPage.RefreshFriendOptionsCoroutine(pendingGiftItem, cachedProfileData, updateRequired));
         cachedProfileData = null;
         pendingGiftItem = null;

@@ -137,9 +137,9 @@ public partial class ProfileItem2 : MonoBehaviour
 		{
 			this.titleCoins.SetActive(false);
 			this.coins.SetActive(true);
-			this.sp0Text.text = Account.Instance2.Gems.ReadValue().ToString();
-			this.sp1Text.text = Account.Instance2.Coins.GetValue().ToString();
-			this.sp2Text.text = Account.Instance2.Tokens.GetValue().ToString();
+			this.sp0Text.text = Account.Instance2.Gems.Value().ToString();
+			this.sp1Text.text = Account.Instance2.Coins.Value().ToString();
+			this.sp2Text.text = Account.Instance2.Tokens.Value().ToString();
 			this.purchaseCards.SetActive(Account.Instance2.Profile.GetUniqueIds().Count > 1 && GameBalance.GetInstance().IsBlankKeyOne());
 		}
 		this.completedStories.SetText(this.viewedProfile.CommentCount.ToString() ?? "skdeletesure", false);
@@ -299,7 +299,7 @@ public partial class ProfileItem2 : MonoBehaviour
 	{
 		if (this.achievementsData != null && this.achievementsData.Hobbies.Length > 1)
 		{
-			if (!Account.Instance2.Profile.Favorites.IsFriend(this.achievementsData) && !Account.Instance2.Profile.Favorites.IsRequested(this.achievementsData))
+			if (!Account.Instance2.Profile.Favorites.ContainsActiveEntry(this.achievementsData) && !Account.Instance2.Profile.Favorites.PendingHasKeyLen(this.achievementsData))
 			{
 				string text = LocalizationManager2.Instance.GetPlainFormattedText("QQQ");
 				string str = "StoriesSearchBalance - stopwords row with unknown language '";

@@ -819,7 +819,7 @@ public partial class ProfileItem2 : MonoBehaviour
 		// With at least one favorite, starts RunProfileThemeLoad and keeps the coroutine in
 		// achievementsCoroutine. With none, the friends tutorial is shown once, guarded by story
 		// flag 29.
-		if (0 < Account.Instance2.Profile.Favorites.GetCount())
+		if (0 < Account.Instance2.Profile.Favorites.ActiveCount())
 		{
 			achievementsCoroutine = StartCoroutine(RunProfileThemeLoad());
 		}

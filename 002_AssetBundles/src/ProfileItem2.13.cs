@@ -273,7 +273,7 @@ private void SetTextColor(Graphic graphic, Color color)
 	private void OnFriendRequestRejected()
 	{
 		CommonUserInterface.Instance.HideConnectingAnimation();
-		this.viewedProfile.Favorites.LKJPJNHIBBM(this.cachedProfileData);
+		this.viewedProfile.Favorites.RemovePendingEntryB(this.cachedProfileData);
 		this.viewedProfile.IsModified = true;
 		this.contentFriendsPage.RefreshContentFriendsOnRejectFriend(this.pendingGiftItem);
 		this.cachedProfileData = null;

@@ -191,7 +191,7 @@ public partial class ProfileItem2 : MonoBehaviour
 
     private void ApplyFriendSortChange()
     {
-        Account.Instance2.Profile.Favorites.Remove(cachedProfileData);
+        Account.Instance2.Profile.Favorites.UnregisterKeyC(cachedProfileData);
 
         pendingGiftItem.GetComponent<ContentFriendItem>().UpdateContent(false);
 
@@ -259,7 +259,7 @@ public partial class ProfileItem2 : MonoBehaviour
 
     private void RestoreFriendToList()
     {
-        Account.Instance2.Profile.Favorites.Add(cachedProfileData);
+        Account.Instance2.Profile.Favorites.Active.Add(cachedProfileData);
 
         pendingGiftItem.GetComponent<ContentFriendItem>().SetHighlightWithRect(false);
 

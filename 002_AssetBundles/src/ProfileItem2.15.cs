@@ -295,9 +295,9 @@ public partial class ProfileItem2 : MonoBehaviour {
 
     private void RefreshSpCounters() {
 
-        sp0Text.text = Account.Instance2.Gems.GetValue().ToString();
-        sp1Text.text = Account.Instance2.Coins.GetValue().ToString();
-        sp2Text.text = Account.Instance2.Tokens.GetValue().ToString();
+        sp0Text.text = Account.Instance2.Gems.Value().ToString();
+        sp1Text.text = Account.Instance2.Coins.Value().ToString();
+        sp2Text.text = Account.Instance2.Tokens.Value().ToString();
     }
 
     public void SetSaveCutsceneInputTarget(GameObject modalGO) {

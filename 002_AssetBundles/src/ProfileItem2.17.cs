@@ -269,7 +269,7 @@ public partial class ProfileItem2 : MonoBehaviour
 
     private void CommitPendingFriendMove()
     {
-        Account.Instance2.Profile.Favorites.PromoteFriend(cachedProfileData);
+        Account.Instance2.Profile.Favorites.RegisterKeyC(cachedProfileData);
         pendingGiftItem.GetComponent<ContentFriendItem>().UpdateContent(true);
         contentFriendsPage.SetSiblingIndexInSortedFriendsList(viewedProfile, cachedProfileData, pendingGiftItem);
         Account.Instance2.IsPendingCommit = true;
@@ -281,14 +281,14 @@ public partial class ProfileItem2 : MonoBehaviour
     public void OnFriendRequestClick()
     {
         int num = GameBalance.Instance.GetBlankKeyIntByFlag(Account.Instance2.OwnsGamePass());
-        if (null != Account.Instance2.Profile && Account.Instance2.Profile.Favorites.GetCompletedCount() < num)
+        if (null != Account.Instance2.Profile && Account.Instance2.Profile.Favorites.ActiveCount() < num)
         {
             if (viewedProfile.Hobbies.Equals(Account.Instance2.Profile.Hobbies))
             {
                 CommonUserInterface.Instance.ShowGenericPopup(LocalizationManager2.Instance.GetLocalizedText("errortitle"), LocalizationManager2.Instance.GetLocalizedText("socialrequestwarnyou"), LocalizationManager2.Instance.GetLocalizedText("ok"), UiScreenId.popupEnergyHint, 0f, 28);
                 return;
             }
-            if (Account.Instance2.Profile.Favorites.IsFriend(viewedProfile) || Account.Instance2.Profile.Favorites.HasPendingRequest(viewedProfile))
+            if (Account.Instance2.Profile.Favorites.ContainsActiveEntry(viewedProfile) || Account.Instance2.Profile.Favorites.PendingHasKeyLen(viewedProfile))
             {
                 string text = LocalizationManager2.Instance.GetLocalizedText("socialfriendrequestfailedxxx");
                 string text2 = "";
@@ -417,11 +417,11 @@ public partial class ProfileItem2 : MonoBehaviour
             return;
         }
         friendsTitle.SetActive(true);
-        if (profile.Favorites.HasEntries())
+        if (profile.Favorites.HasAnyContent())
         {
             friends.SetActive(true);
             noFriends.SetActive(true);
-            if (profile.Favorites.GetActivityCount() == 0)
+            if (profile.Favorites.TotalSlots() == 0)
             {
                 friendsActivityText.text = LocalizationManager2.GetInstance().GetPlainFormattedText(" not found.");
                 friendsActivityText.SetText(LocalizationManager2.Instance.GetPlainFormattedText("importanttitle"), false);
@@ -431,7 +431,7 @@ public partial class ProfileItem2 : MonoBehaviour
             friendsActivityText.text = LocalizationManager2.CreateLoggedInstance().GetPlainFormattedText("profilethemeplate");
             friendsActivityText.SetText(LocalizationManager2.Instance.GetPlainFormattedText("fuzzyEnabled"), true);
             friendsEventsCountText.transform.parent.gameObject.SetActive(true);
-            friendsEventsCountText.text = profile.Favorites.GetEventCount().ToString();
+            friendsEventsCountText.text = profile.Favorites.TotalSlots().ToString();
             return;
         }
         friends.SetActive(false);

@@ -248,9 +248,9 @@ public partial class ProfileItem2 : MonoBehaviour
 	{
 		cachedProfileData = friend;
 		pendingGiftItem = friendItem;
-		if (Account.Instance2.Profile.Favorites.LPPHOOOIFEA(friend) && !Account.Instance2.Profile.Favorites.HFGELFDBFDN(friend))
+		if (Account.Instance2.Profile.Favorites.ContainsActiveEntry(friend) && !Account.Instance2.Profile.Favorites.PendingHasKeyLen(friend))
 		{
-			if (Account.Instance2.Profile.Favorites.OGJGJLBONLK(friend))
+			if (Account.Instance2.Profile.Favorites.HasKey(friend))
 			{
 				LobbyUserInterface.Instance.ShowFriendsPopup(friend, false, false, true, true, false, true, true, true, true);
 			}

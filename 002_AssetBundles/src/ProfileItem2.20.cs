@@ -141,7 +141,7 @@ public partial class ProfileItem2 : MonoBehaviour {
 	IEnumerator FriendsLetterRoutine() {
 		// Each pass waits half a second, then until no generic popup, letter popup or connection
 		// animation is active, then shows the letter from PDAAAENEAPL.
-		while (Account.Instance2.Profile.Favorites.FJGMJKDAPHE() > 0) {
+		while (Account.Instance2.Profile.Favorites.ReadyCount() > 0) {
 			yield return new WaitForSeconds(0.5f);
 
 			// Wait for manual dialogs to finish as well as for a letter that may show up after data checks are done
@@ -150,7 +150,7 @@ public partial class ProfileItem2 : MonoBehaviour {
 			}
 
 			// Show a letter waiting in the list, the user is expected to open it manually
-			cardsData = Account.Instance2.Profile.Favorites.PDAAAENEAPL();
+			cardsData = Account.Instance2.Profile.Favorites.TakeReadyFrontB();
 			// A null letter or one with an empty ChanceTitle is not shown and does not set the
 			// wait flag, so after the short delays the loop checks the count again.
 			if (cardsData != null && cardsData.ChanceTitle != null && cardsData.ChanceTitle.Length > 0) {

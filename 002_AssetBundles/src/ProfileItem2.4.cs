@@ -93,8 +93,8 @@ public partial class ProfileItem2 : MonoBehaviour
         // The friends page counts as empty only when all five collections are empty: friend ids,
         // request ids, incoming, outgoing and chapter ids. One pending request keeps the page
         // open.
-        if (viewedProfile.Favorites.FriendIds.Count == 0 && viewedProfile.Favorites.RequestIds.Count == 0
-			&& viewedProfile.Favorites.GetIncomingCount() == 0 && viewedProfile.Favorites.GetOutgoingCount() == 0 
+        if (viewedProfile.Favorites.Active.Count == 0 && viewedProfile.Favorites.Pending.Count == 0
+			&& viewedProfile.Favorites.QueuedCount() == 0 && viewedProfile.Favorites.CompletedCount() == 0 
 			&& viewedProfile.GetChapterIds().Count == 0)
         {
             activePageType = ProfilePageKind.MyProfile;
@@ -200,7 +200,7 @@ public partial class ProfileItem2 : MonoBehaviour
             // OnTradingOkWhenNotInWishListClick.
             if (Account.Instance2.GetTradableIds(viewedProfile).Contains(cardId))
             {
-                if (Account.Instance2.Profile.Favorites.ContainsFriend(viewedProfile))
+                if (Account.Instance2.Profile.Favorites.ContainsActiveEntry(viewedProfile))
                 {
 					CommonUserInterface.Instance.ShowGenericPopupTwoOverride(shortDescription
                         , cardInfo + "\n\n" + LocalizationManager2.Instance.GetLocalizedText("ontradingcardclickbodymatch").Replace("XXX", "<i>" + playerName + "</i>")
@@ -218,7 +218,7 @@ public partial class ProfileItem2 : MonoBehaviour
             }
             else
             {
-                if (Account.Instance2.Profile.Favorites.ContainsFriend(viewedProfile))
+                if (Account.Instance2.Profile.Favorites.ContainsActiveEntry(viewedProfile))
                 {
 					CommonUserInterface.Instance.ShowGenericPopupTwoOverride(shortDescription
                         , cardInfo + "\n\n" + LocalizationManager2.Instance.GetLocalizedText("ontradingcardclickbody").Replace("XXX", "<i>" + playerName + "</i>")
@@ -437,7 +437,7 @@ public partial class ProfileItem2 : MonoBehaviour
                 ShowCraftCoolingPopup(selectedCardId);
                 return;
             }
-            else if (Account.Instance2.BestScore.GetAmount() < GetCraftCost(selectedCardId))
+            else if (Account.Instance2.BestScore.Value() < GetCraftCost(selectedCardId))
             {
                 ShowNoMoreDiamondsPopup();
                 return;
@@ -645,7 +645,7 @@ public partial class ProfileItem2 : MonoBehaviour
         PopulateWishedCards(profile);
         // The account's favorites are compared with the loaded profile after the lists are filled,
         // and theme colours are refreshed last.
-        Account.Instance2.Profile.Favorites.CompareWith2(profile);
+        Account.Instance2.Profile.Favorites.ApplyToAll(profile);
 
         RefreshThemeColors();
     }

@@ -98,7 +98,7 @@ public partial class ProfileItem2 : MonoBehaviour
             }
             if (Account.Instance2.GetTradableIds(viewedProfile).Contains(cardId))
             {
-                if (Account.Instance2.Profile.Favorites.IsFriend(viewedProfile))
+                if (Account.Instance2.Profile.Favorites.ContainsActiveEntry(viewedProfile))
                 {
                     CommonUserInterface.Instance.ShowGenericPopupWithTwoButtonsAndCloseOverride(text2, text + "\n\n" + LocalizationManager2.Instance.GetLocalizedText("onwishcardclickbodymatch").Replace("XXX", "<i>" + text3 + "</i>"), LocalizationManager2.Instance.GetLocalizedText("tradewishcardoption2"), LocalizationManager2.Instance.GetLocalizedText("tradewishcardoption1"), SetGiftTargetToViewedProfile, SendGiftToSelectedUser, NoOpHandler, UiScreenId.popupEnergyHint, 0f, 28);
                     return;
@@ -108,7 +108,7 @@ public partial class ProfileItem2 : MonoBehaviour
             }
             else
             {
-                if (Account.Instance2.Profile.Favorites.IsFriend(viewedProfile))
+                if (Account.Instance2.Profile.Favorites.ContainsActiveEntry(viewedProfile))
                 {
                     if (Account.Instance2.IsWished(cardId))
                     {
@@ -188,7 +188,7 @@ public partial class ProfileItem2 : MonoBehaviour
     {
         if (achievementsData != null && achievementsData.Hobbies.Length > 0)
         {
-            if (!Account.Instance2.Profile.Favorites.IsFriend(achievementsData) && !Account.Instance2.Profile.Favorites.HasPendingRequest(achievementsData))
+            if (!Account.Instance2.Profile.Favorites.ContainsActiveEntry(achievementsData) && !Account.Instance2.Profile.Favorites.PendingHasKeyLen(achievementsData))
             {
                 string text = LocalizationManager2.Instance.GetLocalizedText("socialgiftcollectinfodone2");
                 string text2 = "";

@@ -103,7 +103,7 @@ public partial class ProfileItem2 : MonoBehaviour
 		CommonUserInterface.Instance.HideConnectingAnimation();
 		// isClassic is worked out, and the coroutine is started, while cachedProfileData and
 		// pendingGiftItem still hold their values. Both are cleared right afterwards.
-		bool isClassic = viewedProfile.Favorites.IsListed(cachedProfileData);
+		bool isClassic = viewedProfile.Favorites.TryMergeG(cachedProfileData);
 		StartCoroutine(contentFriendsPage.RefreshContentFriendsOnAcceptFriend(pendingGiftItem, cachedProfileData, isClassic));
 		cachedProfileData = null;
 		pendingGiftItem = null;
@@ -184,7 +184,7 @@ public partial class ProfileItem2 : MonoBehaviour
 		// The theme load starts only when the own profile has more than one favorite, and its
 		// coroutine handle is kept in achievementsCoroutine. Otherwise the popup shows only while
 		// story flag 8 is unset.
-		if (Account.Instance2.Profile.Favorites.GetCount() > 1)
+		if (Account.Instance2.Profile.Favorites.ActiveCount() > 1)
 		{
 			achievementsCoroutine = StartCoroutine(RunProfileThemeLoad());
 		}
@@ -597,9 +597,9 @@ public partial class ProfileItem2 : MonoBehaviour
 		{
 			titleCoins.SetActive(value: true);
 			coins.SetActive(value: true);
-			sp0Text.text = Account.Instance2.Gems.GetValue().ToString();
-			sp1Text.text = Account.Instance2.Coins.GetValue().ToString();
-			sp2Text.text = Account.Instance2.Tokens.GetValue().ToString();
+			sp0Text.text = Account.Instance2.Gems.Value().ToString();
+			sp1Text.text = Account.Instance2.Coins.Value().ToString();
+			sp2Text.text = Account.Instance2.Tokens.Value().ToString();
 			// The purchase button appears only when the own profile has chapter ids and
 			// GameBalance's IsBlankKeyOne() is true.
 			purchaseCards.SetActive(Account.Instance2.Profile.GetChapterIds().Count > 0 && GameBalance.Instance.IsBlankKeyOne());

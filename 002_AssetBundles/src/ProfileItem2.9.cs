@@ -298,7 +298,7 @@ public partial class ProfileItem2 : MonoBehaviour
     private void CheckFriendSlots()
     {
         int friendLimit = GameBalance.Instance.GetBlankKeyIntByFlag(Account.Instance2.OwnsGamePass());
-        if (Account.Instance2.Profile != null && Account.Instance2.Profile.Favorites.GetCompletedCount() < friendLimit)
+        if (Account.Instance2.Profile != null && Account.Instance2.Profile.Favorites.ActiveCount() < friendLimit)
         {
             ShowNewUserAddRequestPopup();
             return;
@@ -329,12 +329,12 @@ public partial class ProfileItem2 : MonoBehaviour
         }
 
         friendsTitle.SetActive(true);
-        if (profile.Favorites.HasEntries())
+        if (profile.Favorites.HasAnyContent())
         {
             friends.SetActive(true);
             noFriends.SetActive(false);
 
-            int eventsCount = profile.Favorites.GetEventCount();
+            int eventsCount = profile.Favorites.TotalSlots();
             if (eventsCount == 0)
             {
                 friendsActivityText.text = LocalizationManager2.Instance.GetLocalizedText("socialfriendintro");
@@ -346,7 +346,7 @@ public partial class ProfileItem2 : MonoBehaviour
             friendsActivityText.text = LocalizationManager2.Instance.GetLocalizedText("socialfriendevents");
             friendsActivityText.SetText(LocalizationManager2.Instance.GetLocalizedText("socialfriendevents"), true);
             friendsEventsCountText.transform.parent.gameObject.SetActive(true);
-            friendsEventsCountText.text = profile.Favorites.GetEventCount().ToString();
+            friendsEventsCountText.text = profile.Favorites.TotalSlots().ToString();
             return;
         }
 

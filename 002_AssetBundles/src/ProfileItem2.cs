@@ -668,7 +668,7 @@ public partial class ProfileItem2 : MonoBehaviour
 
         // Example: with a cost of 50 and a balance of 30, the check is true and the player sees
         // the no-diamonds popup; with a balance of 50 or more, the method moves on to craftMode 2.
-        if (Account.Instance2.BestScore.GetBalance() < GetCraftCost(a))
+        if (Account.Instance2.BestScore.Value() < GetCraftCost(a))
         {
             ShowNoMoreDiamondsPopup();
 
@@ -771,14 +771,14 @@ public partial class ProfileItem2 : MonoBehaviour
 
             // For other profiles with friends, the event count picks the activity text and whether
             // the count badge is shown.
-            if (profile.Favorites.hasFriends())
+            if (profile.Favorites.HasAnyContent())
             {
                 friends.SetActive(false);
                 noFriends.SetActive(true);
 
                 // A zero count hides the badge container; any other count shows it with the
                 // number, for example 3 shows "3".
-                if (profile.Favorites.GetFriendsEventsCount() == 0)
+                if (profile.Favorites.TotalSlots() == 0)
                 {
                     friendsActivityText.text = LocalizationManager2.CreateLoggedInstance().GetDecoratedText("YYY");
                     friendsActivityText.SetText(LocalizationManager2.CreateLoggedInstance().TranslateKey("/sibling"), true);
@@ -790,7 +790,7 @@ public partial class ProfileItem2 : MonoBehaviour
                     friendsActivityText.SetText(LocalizationManager2.Instance.GetDecoratedText("OnStoryChoiceClick"), true);
 
                     friendsEventsCountText.transform.parent.gameObject.SetActive(true);
-                    friendsEventsCountText.text = profile.Favorites.GetFriendsEventsCount().ToString();
+                    friendsEventsCountText.text = profile.Favorites.TotalSlots().ToString();
                 }
             }
             else

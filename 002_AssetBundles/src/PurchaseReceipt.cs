@@ -53,4 +53,15 @@ public class PurchaseReceipt {
 		}
 		return messageJson;
 	}
+
+	// Other names the callers use for the validation message.
+	public SimpleJSON.JSONObject GetLoadedElsewhereMessages() { return GetPurchasePayloadMessages(); }
+
+	public SimpleJSON.JSONObject GetLaterMessages() { return GetPurchasePayloadMessages(); }
+
+	public SimpleJSON.JSONObject GetLowPriorityMessages() { return GetPurchasePayloadMessages(); }
+
+	public SimpleJSON.JSONObject GetValidationMessages() { return GetPurchasePayloadMessages(); }
+
+	public SimpleJSON.JSONObject GetThemeSelectorMessages() { return GetPurchasePayloadMessages(); }
 }

@@ -126,8 +126,8 @@ public class RecordRegistry
             {
                 records.Add(new AnthologyScore());
                 // Each new record is appended first and then filled through the last index, so the
-                // record is already in the list while LoadFromJsonE runs.
-                records[records.Count - 1].LoadFromJsonE(anthologiesArray[i].AsObject);
+                // record is already in the list while LoadFromJsonG runs.
+                records[records.Count - 1].LoadFromJsonG(anthologiesArray[i].AsObject);
             }
         }
         else
@@ -163,8 +163,8 @@ public class RecordRegistry
             {
                 records.Add(new AnthologyScore());
                 // Starts at element 1 like LoadBlueprintRecords and fills each record through
-                // LoadFromJsonC.
-                records[records.Count - 1].LoadFromJsonC(anthologiesArray[i].AsObject);
+                // LoadFromJsonG.
+                records[records.Count - 1].LoadFromJsonG(anthologiesArray[i].AsObject);
             }
         }
         else
@@ -526,7 +526,7 @@ public class RecordRegistry
     }
 
     /// <summary>
-    /// Parses from element 0 and fills records through LoadFromJsonC, the same record loader that
+    /// Parses from element 0 and fills records through LoadFromJsonG, the same record loader that
     /// LoadSrtRecords uses, under its own key prefix.
     /// </summary>
     public static void LoadApkRecords(TextAsset file, LanguageCode language, bool reload = false)
@@ -550,7 +550,7 @@ public class RecordRegistry
             for (int i = 0; i < anthologiesArray.Count; i++)
             {
                 records.Add(new AnthologyScore());
-                records[records.Count - 1].LoadFromJsonC(anthologiesArray[i].AsObject);
+                records[records.Count - 1].LoadFromJsonG(anthologiesArray[i].AsObject);
             }
         }
         else
@@ -897,7 +897,7 @@ public class RecordRegistry
 
     /// <summary>
     /// Guarded by HasMultipleRecordsCheck, which needs more than one record; parsing starts at
-    /// element 1 and records are filled through LoadFromJsonD.
+    /// element 1 and records are filled through LoadFromJsonG.
     /// </summary>
     public static void LoadFreeloaderRecords(TextAsset file, LanguageCode language, bool reload = false)
     {
@@ -920,7 +920,7 @@ public class RecordRegistry
             for (int i = 1; i < anthologiesArray.Count; i++)
             {
                 records.Add(new AnthologyScore());
-                records[records.Count - 1].LoadFromJsonD(anthologiesArray[i].AsObject);
+                records[records.Count - 1].LoadFromJsonG(anthologiesArray[i].AsObject);
             }
         }
         else

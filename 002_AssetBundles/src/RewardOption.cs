@@ -78,7 +78,7 @@ private void Update() {
                     textTimer.SetText(GameUtils.FormatDurationHms((int) (currentFireTimer.PrimaryBucket.AFCBGHMPONP())));
                 }
             }
-        } else if (rewardType == RewardSource.rewardEnergyOverflow && timerBlock.gameObject.activeSelf) {
+        } else if (rewardType == RewardSource.rewardFreeTea && timerBlock.gameObject.activeSelf) {
             textTimer.SetText(GameUtils.FormatDurationHms(energyFireTime));
         } else if (rewardType == RewardSource.rewardFreeDiamonds) {
             if (!hardAdCanBeWatched) {
@@ -92,7 +92,7 @@ private void Update() {
                 }
             }
         } else if (rewardType == RewardSource.rewardSpinWheel) {
-            if (spinFireTime > 0 && (Account.Instance2.Keys.GBAFICFDIAG()) < (GameBalance.Instance.GetMfsValue(EntryRegistry.FindActiveEntryByKey(PassCategory.gamePass, true)))) {
+            if (spinFireTime > 0 && (Account.Instance2.Keys.Value()) < (GameBalance.Instance.GetMfsValue(EntryRegistry.FindActiveEntryByKey(PassCategory.gamePass, true)))) {
                 if (!timerBlock.gameObject.activeSelf) {
                     timerBlock.gameObject.SetActive(true);
                 }
@@ -153,7 +153,7 @@ private string ResolveStringVars(string format) {
         resolvedString = resolvedString.Replace("XXX", (GetPassMultipliedReward(0)).ToString() ?? "");
     } else if (rewardType == RewardSource.rewardSpinWheel) {
         resolvedString = resolvedString.Replace("XXX", GameUtils.FormatDurationHoursMinutes(GameBalance.Instance.GetSrtValue(EntryRegistry.FindActiveEntryByKey(PassCategory.gamePass, true))) ?? "");
-    } else if (rewardType == RewardSource.rewardEnergyOverflow) {
+    } else if (rewardType == RewardSource.rewardFreeTea) {
         resolvedString = resolvedString.Replace("XXX", GameUtils.FormatDurationHoursMinutes(GameBalance.Instance.GetErtValue(EntryRegistry.FindActiveEntryByKey(PassCategory.gamePass, true))) ?? "");
     }
     return resolvedString;
@@ -233,7 +233,7 @@ public void OnActionClick() {
         return;
     }
     if (rewardType == RewardSource.rewardSpinWheel) {
-        if (spinFireTime <= 0 || (Account.Instance2.Keys.GBAFICFDIAG()) > 0) {
+        if (spinFireTime <= 0 || (Account.Instance2.Keys.Value()) > 0) {
             EventDispatcher.Instance.Dispatch("OnRewardsItemClose", 0f);
             EventDispatcher.Instance.Dispatch(onRewardFreeSpinsClick, 0.15f);
         } else {

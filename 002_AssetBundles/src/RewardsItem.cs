@@ -218,7 +218,7 @@ public class RewardsItem : MonoBehaviour {
 	private void UpdateFreeTeaOption() {
 		// Shown with its timer while the score is below 3: a score of 2 shows it, while 3 or more
 		// hides it.
-		if (Account.Instance2.CurrentScore.GetValue() < 3) {
+		if (Account.Instance2.CurrentScore.Value() < 3) {
 			((UnityEngine.Component)rewardFreeTea).gameObject.SetActive(true);
 			rewardFreeTea.timerBlock.gameObject.SetActive(true);
 			return;

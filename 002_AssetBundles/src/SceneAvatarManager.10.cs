@@ -82,7 +82,7 @@ public partial class SceneAvatarManager : MonoBehaviour {
     /// before the next part is added. Otherwise it would report the result of a later part.
     /// </summary>
     private void UpdateCollectionSelection(string collectionTitle) {
-        bool hairValid = AddComponentToCollection(AvatarPartSlot.hair, hairAssetName, collectionTitle);
+        bool hairValid = AddItemToAvatarCollection(AvatarPartSlot.hair, hairAssetName, collectionTitle);
         bool hairChanged = hairValid && isAppendingFilter;
 
         string faceId = faceAssetName;
@@ -91,13 +91,13 @@ public partial class SceneAvatarManager : MonoBehaviour {
         if (faceAssetName.Length > 0 && bodyAssetName.Length > 0) {
             faceId = faceAssetName + ";" + bodyAssetName;
         }
-        bool faceValid = AddComponentToCollection(AvatarPartSlot.face, faceId, collectionTitle);
+        bool faceValid = AddItemToAvatarCollection(AvatarPartSlot.face, faceId, collectionTitle);
         bool faceChanged = faceValid && isAppendingFilter;
 
-        bool clothesValid = AddComponentToCollection(AvatarPartSlot.clothes, clothesAssetName, collectionTitle);
+        bool clothesValid = AddItemToAvatarCollection(AvatarPartSlot.clothes, clothesAssetName, collectionTitle);
         bool clothesChanged = clothesValid && isAppendingFilter;
 
-        bool trinketValid = AddComponentToCollection(AvatarPartSlot.trinket, fourthAvatarId, collectionTitle);
+        bool trinketValid = AddItemToAvatarCollection(AvatarPartSlot.trinket, fourthAvatarId, collectionTitle);
         bool trinketChanged = trinketValid && isAppendingFilter;
 
         // any valid packs
@@ -130,7 +130,7 @@ public partial class SceneAvatarManager : MonoBehaviour {
             // When nothing was new, pendingAvatarCollection is cleared so that a later undo has
             // nothing to remove. The user is then shown the already-added notice instead.
             if (hairChanged || faceChanged || clothesChanged || trinketChanged) {
-                ShowAddedNotification(LocalizationManager2.Instance.GetLocalizedText("avatarcollectionsalltitle"), collectionTitle);
+                ShowCollectionAddNotification(LocalizationManager2.Instance.GetLocalizedText("avatarcollectionsalltitle"), collectionTitle);
             } else {
                 pendingAvatarCollection = null;
 
@@ -391,7 +391,7 @@ public partial class SceneAvatarManager : MonoBehaviour {
             return;
         }
 
-        List<AvatarSaveData> collections = GetAvatarCollections(GetSelectedWardrobeIndex());
+        List<AvatarSaveData> collections = GetCollectionItemsByCategory(GetSelectedWardrobeIndex());
         if ((null == collections) || !collections.Contains(pendingAvatarCollection)) {
             return;
         }
@@ -475,7 +475,7 @@ public partial class SceneAvatarManager : MonoBehaviour {
             // An emptied collection is deleted outright. Otherwise it is saved again and its file
             // name queued once. The view is rebuilt only when that collection is the active
             // filter.
-            if (0 == pendingAvatarCollection.GetComponentCount()) {
+            if (0 == pendingAvatarCollection.GetTotalCount()) {
                 DeleteAvatarCollection(pendingAvatarCollection, false);
                 pendingAvatarCollection = null;
             } else {
@@ -593,7 +593,7 @@ public partial class SceneAvatarManager : MonoBehaviour {
             return false;
         }
 
-        List<AvatarSaveData> collections = GetAvatarCollections(wardrobeIndex);
+        List<AvatarSaveData> collections = GetCollectionItemsByCategory(wardrobeIndex);
         if (null == collections) {
             return false;
         }
@@ -658,8 +658,8 @@ public partial class SceneAvatarManager : MonoBehaviour {
             if (null != packIndices) {
                 // Removing and then inserting at index 0 moves the key to the front without
                 // duplicating it. A key that was missing is simply inserted.
-                packIndices.Remove(AvatarSaveData.GetCollectionKey(collection.AvatarIndex, collection.ColorIndex));
-                packIndices.Insert(0, AvatarSaveData.GetCollectionKey(collection.AvatarIndex, collection.ColorIndex));
+                packIndices.Remove(AvatarSaveData.CombineIndex(collection.AvatarIndex, collection.ColorIndex));
+                packIndices.Insert(0, AvatarSaveData.CombineIndex(collection.AvatarIndex, collection.ColorIndex));
             }
             collections.Remove(collection);
             collections.Insert(0, collection);

@@ -463,7 +463,7 @@ public partial class SceneAvatarManager : MonoBehaviour {
 		}
 		
 		// First, delete the selection
-		System.Collections.Generic.List<AvatarSaveData> collections = GetAvatarCollectionsForWardrobe(avatarCollection.WardrobeIndex);
+		System.Collections.Generic.List<AvatarSaveData> collections = GetCollectionItemsByCategory(avatarCollection.WardrobeIndex);
 		if( null != collections ) {
 			collections.Remove(avatarCollection); 
 		}
@@ -472,10 +472,10 @@ public partial class SceneAvatarManager : MonoBehaviour {
 		if( null != packIndices ) {
 			// The packed value built from AvatarIndex and ColorIndex must match what was stored
 			// when the collection was added, or this Remove finds nothing.
-			packIndices.Remove( AvatarSaveData.PackIndex(avatarCollection.AvatarIndex, avatarCollection.ColorIndex) );
+			packIndices.Remove( AvatarSaveData.CombineIndex(avatarCollection.AvatarIndex, avatarCollection.ColorIndex) );
 		}
 		//
-		Account.Instance2.PendingNames.Remove(avatarCollection.GetResourceName());
+		Account.Instance2.PendingNames.Remove(avatarCollection.GetFileName());
 		//
 		collectionsChanged = true;
 		// Reference equality: only the exact selected object triggers the filter clear and
@@ -496,7 +496,7 @@ public partial class SceneAvatarManager : MonoBehaviour {
 	/// </summary>
 	private int GetNextAvailableCollectionSlot(int wardrobeIndex) {
 		int colorIndex = 0;
-		System.Collections.Generic.List<AvatarSaveData> collections = GetAvatarCollectionsForWardrobe(wardrobeIndex);
+		System.Collections.Generic.List<AvatarSaveData> collections = GetCollectionItemsByCategory(wardrobeIndex);
 		if( null != collections ) {
 			while(true) {
 				bool taken = false;
@@ -519,7 +519,7 @@ public partial class SceneAvatarManager : MonoBehaviour {
    	/// </summary>
    	private void LoadAvatarCollections() {
 	    try {
-			System.Collections.Generic.List<AvatarSaveData> collections = GetAvatarCollectionsForWardrobe(GetSelectedWardrobeIndex());
+			System.Collections.Generic.List<AvatarSaveData> collections = GetCollectionItemsByCategory(GetSelectedWardrobeIndex());
 			
 	    	if( null != collections 
 				 && 0 == collections.Count ) 
@@ -554,9 +554,9 @@ public partial class SceneAvatarManager : MonoBehaviour {
 							// only that entry.
 							try {
 								// if the story has ignoreAvatarFilterForLobby, the filter-by-ID is skipped
-								if( false == ignoreFilterOnLobby && false == activeFilters.Contains(AvatarSaveData.UnpackAvatarIndex(packIndices[i])) ) continue;
+								if( false == ignoreFilterOnLobby && false == activeFilters.Contains(AvatarSaveData.GetMajorIndex(packIndices[i])) ) continue;
 
-								string resourceName = AvatarSaveData.GetResourceName(slotType, anthologyHeader.index, AvatarSaveData.UnpackAvatarIndex(packIndices[i]), avatarFilterOrder, GetSelectedWardrobeIndex(), AvatarSaveData.UnpackColorIndex(packIndices[i]));
+								string resourceName = AvatarSaveData.BuildFileName(slotType, anthologyHeader.index, AvatarSaveData.GetMajorIndex(packIndices[i]), avatarFilterOrder, GetSelectedWardrobeIndex(), AvatarSaveData.GetMinorIndex(packIndices[i]));
 								string json;
 								if( false == PersistentFileHelper.PersistentFileExists("Collections/" + resourceName)) {
 									continue;
@@ -575,23 +575,23 @@ public partial class SceneAvatarManager : MonoBehaviour {
 								}
 								//
 								AvatarSaveData collection = new AvatarSaveData();
-								collection.LoadFromJson(jsonObject);
+								collection.FromJson(jsonObject);
 
 								// With auto suffix sync, filter 0 gets an empty style suffix and
 								// any other filter gets "+" and its number, such as "+3".
 								if( IsAutoSuffixSyncActive() ) {
 									if( 0 == currentAvatarFilter ) {
-										collection.SetStyleFilterSuffix("");
+										collection.ApplyStyleVariant("");
 									}
 									else {
-										collection.SetStyleFilterSuffix("+" + currentAvatarFilter.ToString());
+										collection.ApplyStyleVariant("+" + currentAvatarFilter.ToString());
 									}
 								}
 
 
-								collection.Initialize();
+								collection.ValidateComponents();
 
-								if( collection.GetItemCount() != 0 ) { // basic security
+								if( collection.GetTotalCount() != 0 ) { // basic security
 									collections.Add(collection);
 								}
 							} catch (Exception e) {

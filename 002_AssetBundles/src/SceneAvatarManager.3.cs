@@ -29,7 +29,7 @@ public partial class SceneAvatarManager : MonoBehaviour
         bool rc = false;
         AvatarPartSlot[] allowedCategories = new AvatarPartSlot[] { AvatarPartSlot.face, AvatarPartSlot.hair, AvatarPartSlot.clothes, AvatarPartSlot.trinket };
         for (int i = 0; i < allowedCategories.Length; i++) {
-            JSONArray includedAssetIDs = (JSONArray)_metadata.GetIncludedAssetIDsInCategory(allowedCategories[i]);
+            JSONArray includedAssetIDs = (JSONArray)_metadata.GetOwnedIds(allowedCategories[i]);
             if (null != includedAssetIDs) {
                 for (int j = 0; j < includedAssetIDs.Count; j++) {
                     if (_scope.ContainsAssetIDInCategory(allowedCategories[i], includedAssetIDs[j].Value))
@@ -38,7 +38,7 @@ public partial class SceneAvatarManager : MonoBehaviour
                     }
                 }
             }
-            JSONArray excludedAssetIDs = (JSONArray)_metadata.GetExcludedAssetIDsInCategory(allowedCategories[i]);
+            JSONArray excludedAssetIDs = (JSONArray)_metadata.GetPendingIds(allowedCategories[i]);
             if (null != excludedAssetIDs) {
                 for (int j = 0; j < excludedAssetIDs.Count; j++) {
                     if (_scope.ContainsAssetIDInCategory(allowedCategories[i], excludedAssetIDs[j].Value))
@@ -364,13 +364,13 @@ public partial class SceneAvatarManager : MonoBehaviour
                         continue;
                     }
                     AvatarSaveData metadata = new AvatarSaveData();
-                    metadata.Deserialize(backendAvatarCollectionJO);
+                    metadata.FromJson(backendAvatarCollectionJO);
                     // Ids listed in PendingNames are never written, because the && short-circuits,
                     // and they count as successes.
-                    if (!Account.Instance2.PendingNames.Contains(metadata.GetCollectionId()) && !PersistentFileHelper.PublishTextToPersistent(((object)backendAvatarCollectionJO).ToString(), "Collections/" + metadata.GetCollectionId()))
+                    if (!Account.Instance2.PendingNames.Contains(metadata.GetFileName()) && !PersistentFileHelper.PublishTextToPersistent(((object)backendAvatarCollectionJO).ToString(), "Collections/" + metadata.GetFileName()))
                     {
                         allWriteSucceeded = false;
-                        GameUtils.LogDebugIfOn("SceneAvatarManager.ProcessBackendGetAvatarCollectionsResponse(): failed writing " + metadata.GetCollectionId());
+                        GameUtils.LogDebugIfOn("SceneAvatarManager.ProcessBackendGetAvatarCollectionsResponse(): failed writing " + metadata.GetFileName());
                     }
                 }
             }
@@ -503,10 +503,10 @@ public partial class SceneAvatarManager : MonoBehaviour
             this.allowedClothesIds = BuildAvatarPackList(AvatarPartSlot.clothes, clothesAssetName);
             this.allowedTrinketIds = BuildAvatarPackList(AvatarPartSlot.trinket, fourthAvatarId);
         } else {
-            this.allowedFaceIds = GetShorterVersionOfListWithCustomWardrobeSettings(AvatarPartSlot.face, faceAssetName);
-            this.allowedHairIds = GetShorterVersionOfListWithCustomWardrobeSettings(AvatarPartSlot.hair, hairAssetName);
-            this.allowedClothesIds = GetShorterVersionOfListWithCustomWardrobeSettings(AvatarPartSlot.clothes, clothesAssetName);
-            this.allowedTrinketIds = GetShorterVersionOfListWithCustomWardrobeSettings(AvatarPartSlot.trinket, fourthAvatarId);
+            this.allowedFaceIds = GetValidCollectionItemIds(AvatarPartSlot.face, faceAssetName);
+            this.allowedHairIds = GetValidCollectionItemIds(AvatarPartSlot.hair, hairAssetName);
+            this.allowedClothesIds = GetValidCollectionItemIds(AvatarPartSlot.clothes, clothesAssetName);
+            this.allowedTrinketIds = GetValidCollectionItemIds(AvatarPartSlot.trinket, fourthAvatarId);
             // The trinket that the current filter and equipped items resolve to is added if it is
             // missing, so it stays selectable. For example, if the list holds t1 and t2 and t5 is
             // resolved, the list becomes t1, t2, t5.
@@ -548,7 +548,7 @@ public partial class SceneAvatarManager : MonoBehaviour
         // topPercent is set to -1 in Show, so the fade-out flow only starts once it has been
         // raised above 1 and every promotion, save and data-ready condition holds.
         if (topPercent > 1) {
-            if (Account.Instance2.HasPendingPromotion() && Account.Instance2.HasPendingSave() && SocialStatsAvatarManager.HasInstanceViaGetter() && SocialStatsAvatarManager.dataIsReady) {
+            if (Account.Instance2.HasPendingPromotion() && Account.Instance2.HasPendingSave() && SocialStatsAvatarManager.InstanceInitialized() && SocialStatsAvatarManager.dataIsReady) {
                 SocialStatsAvatarManager.GetChapterSnapshotsInstance().BeginFadeOutFlow2();
             }
         }
@@ -581,7 +581,7 @@ public partial class SceneAvatarManager : MonoBehaviour
         lastFilterTitle = null;
         ShowAddNotificationState();
         if (null != avatarCollectionsFadeManager) {
-            avatarCollectionsFadeManager.ForceShowVisible();
+            avatarCollectionsFadeManager.Show();
         }
     }
 		

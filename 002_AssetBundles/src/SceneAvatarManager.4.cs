@@ -155,7 +155,7 @@ public partial class SceneAvatarManager : MonoBehaviour
     /// </summary>
     void ApplyHairFilter2(string requiredFlags)
     {
-        if (ProcessCollectionData(AvatarPartSlot.hair, hairAssetName, requiredFlags))
+        if (AddItemToAvatarCollection(AvatarPartSlot.hair, hairAssetName, requiredFlags))
         {
             // changedSlots and changedIds are cleared together so that the same index in each
             // still pairs a slot with its id.
@@ -165,7 +165,7 @@ public partial class SceneAvatarManager : MonoBehaviour
             {
                 changedSlots.Add(AvatarPartSlot.hair);
                 changedIds.Add(hairAssetName);
-                AppendToCollectionFilter(AssetLookup.LookupLocalizedText(hairAssetName, "avatarstitle" + anthologyHeader.ResolveAssetIndexNegative().ToString(), LanguageManager.Instance.GetSelectedLanguage()), requiredFlags);
+                ShowCollectionAddNotification(AssetLookup.LookupLocalizedText(hairAssetName, "avatarstitle" + anthologyHeader.ResolveAssetIndexNegative().ToString(), LanguageManager.Instance.GetSelectedLanguage()), requiredFlags);
             }
             else
             {
@@ -398,7 +398,7 @@ public partial class SceneAvatarManager : MonoBehaviour
     /// </summary>
     void ApplyClothesFilter(string updatedText)
     {
-        if (ProcessCollectionData(AvatarPartSlot.clothes, clothesAssetName, updatedText))
+        if (AddItemToAvatarCollection(AvatarPartSlot.clothes, clothesAssetName, updatedText))
         {
             changedSlots.Clear();
             changedIds.Clear();
@@ -406,7 +406,7 @@ public partial class SceneAvatarManager : MonoBehaviour
             {
                 changedSlots.Add(AvatarPartSlot.clothes);
                 changedIds.Add(clothesAssetName);
-                AppendToCollectionFilter(AssetLookup.LookupLocalizedText(clothesAssetName, "avatarstitle" + anthologyHeader.ResolveAssetIndexNegative().ToString(), LanguageManager.Instance.GetSelectedLanguage()), updatedText);
+                ShowCollectionAddNotification(AssetLookup.LookupLocalizedText(clothesAssetName, "avatarstitle" + anthologyHeader.ResolveAssetIndexNegative().ToString(), LanguageManager.Instance.GetSelectedLanguage()), updatedText);
             }
             else
             {
@@ -573,7 +573,7 @@ public partial class SceneAvatarManager : MonoBehaviour
             return;
         }
 
-        JSONArray faceIds = selectedAvatarCollection.GetComponentArray(AvatarPartSlot.face);
+        JSONArray faceIds = selectedAvatarCollection.GetOwnedIds(AvatarPartSlot.face);
         if (null != faceIds && allowedFaceIds != null)
         {
             // a face entry may carry a matching body component after ';'
@@ -611,19 +611,19 @@ public partial class SceneAvatarManager : MonoBehaviour
             }
         }
 
-        String hairResult = FindAllowedComponentId(AvatarPartSlot.hair, allowedHairIds);
+        String hairResult = FindCollectionItem(AvatarPartSlot.hair, allowedHairIds);
         if (hairResult != null)
         {
             userData.Lines[1] = hairResult;
         }
 
-        String clothesResult = FindAllowedComponentId(AvatarPartSlot.clothes, allowedClothesIds);
+        String clothesResult = FindCollectionItem(AvatarPartSlot.clothes, allowedClothesIds);
         if (clothesResult != null)
         {
             userData.Lines[2] = clothesResult;
         }
 
-        String trinketResult = FindAllowedComponentId(AvatarPartSlot.trinket, allowedTrinketIds);
+        String trinketResult = FindCollectionItem(AvatarPartSlot.trinket, allowedTrinketIds);
         if (trinketResult != null)
         {
             userData.Lines[4] = trinketResult;

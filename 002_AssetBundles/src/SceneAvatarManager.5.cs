@@ -88,7 +88,7 @@ public partial class SceneAvatarManager : MonoBehaviour
     /// <summary>
     /// Returns the collections of the wardrobe currently selected on screen.
     /// </summary>
-    public List<AvatarSaveData> GetAvatarCollectionsForCurrentWardrobe()    { return GetAvatarCollections(GetSelectedWardrobeIndex()); }
+    public List<AvatarSaveData> GetAvatarCollectionsForCurrentWardrobe()    { return GetCollectionItemsByCategory(GetSelectedWardrobeIndex()); }
     //
     void                      ReapplyLoadoutAvatars()
     {
@@ -556,7 +556,7 @@ public partial class SceneAvatarManager : MonoBehaviour
     private void ApplyTrinketFilter(string BKMHADHHDJF)
     {
         // Runs only when fourthAvatarId is in the filter passed as BKMHADHHDJF.
-        if (IsComponentInFilter(AvatarPartSlot.trinket, fourthAvatarId, BKMHADHHDJF))
+        if (AddItemToAvatarCollection(AvatarPartSlot.trinket, fourthAvatarId, BKMHADHHDJF))
         {
             changedSlots.Clear();
             changedIds.Clear();
@@ -568,7 +568,7 @@ public partial class SceneAvatarManager : MonoBehaviour
                 changedIds.Add(fourthAvatarId);
                 // The title is looked up with fourthAvatarId and a key built from "avatarstitle"
                 // plus the anthology's resolved asset index, in the selected language.
-                ShowAddToCollectionPopup(AssetLookup.LookupLocalizedText(fourthAvatarId, "avatarstitle" + anthologyHeader.ResolveAssetIndexNegative().ToString(), LanguageManager.Instance.GetSelectedLanguage()), BKMHADHHDJF);
+                ShowCollectionAddNotification(AssetLookup.LookupLocalizedText(fourthAvatarId, "avatarstitle" + anthologyHeader.ResolveAssetIndexNegative().ToString(), LanguageManager.Instance.GetSelectedLanguage()), BKMHADHHDJF);
             }
             else
             {
@@ -583,7 +583,7 @@ public partial class SceneAvatarManager : MonoBehaviour
     private void ApplyHairFilter(string BKMHADHHDJF)
     {
         // Same flow as ApplyTrinketFilter, but tested against hairAssetName.
-        if (IsComponentInFilter(AvatarPartSlot.hair, hairAssetName, BKMHADHHDJF))
+        if (AddItemToAvatarCollection(AvatarPartSlot.hair, hairAssetName, BKMHADHHDJF))
         {
             changedSlots.Clear();
             changedIds.Clear();
@@ -591,7 +591,7 @@ public partial class SceneAvatarManager : MonoBehaviour
             {
                 changedSlots.Add(AvatarPartSlot.body);
                 changedIds.Add(hairAssetName);
-                ShowAddToCollectionPopup(AssetLookup.LookupLocalizedText(hairAssetName, "OnApplicationBeforeRestart" + anthologyHeader.ResolveAssetIndex().ToString(), LanguageManager.GetInstanceTwo().GetCurrentLanguageThree()), BKMHADHHDJF);
+                ShowCollectionAddNotification(AssetLookup.LookupLocalizedText(hairAssetName, "OnApplicationBeforeRestart" + anthologyHeader.ResolveAssetIndex().ToString(), LanguageManager.GetInstanceTwo().GetCurrentLanguageThree()), BKMHADHHDJF);
             }
             else
             {

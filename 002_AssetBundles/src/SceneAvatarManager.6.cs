@@ -40,7 +40,7 @@ public partial class SceneAvatarManager : MonoBehaviour
         EventDispatcher.Instance.UnsubscribeC(onAvatarCollectionsBackendSyncSuccess, FadeOutConnectingAnimation);
         EventDispatcher.Instance.UnsubscribeC(onAvatarCollectionsBackendSyncException, OnAvatarCollectionsSyncFailed);
         EventDispatcher.Instance.UnsubscribeC("OnSocialModeChanged", OnSocialModeChanged);
-        EventDispatcher.Instance.UnsubscribeC("OnPopupAvatarCollectionsInputEndEdit", OnPopupAvatarCollectionsInputEndEdit);
+        EventDispatcher.Instance.UnsubscribeC("OnPopupAvatarCollectionsInputEndEdit", ApplyPopupInput);
         EventDispatcher.Instance.UnsubscribeC("OnPopupAvatarCollectionsInputCancel", ResetAvatarCollectionSelection);
         EventDispatcher.Instance.UnsubscribeC("OnGamePassUnlockContinueToPurchasingScreen", ResetAvatarScreenState);
         EventDispatcher.Instance.UnsubscribeC("OnPurchasingViewLeave", RestoreAvatarCameras);
@@ -557,7 +557,7 @@ public partial class SceneAvatarManager : MonoBehaviour
 
         RefreshFilterTitle();
 
-        StartCoroutine(FilterAvatarCollectionsRoutine(avatarCollection));
+        StartCoroutine(CoArrangeCollectionFacesDelayed(avatarCollection));
     }
 
     /// <summary>

@@ -129,7 +129,7 @@ public partial class SceneAvatarManager : MonoBehaviour
     private List<string> GetValidCollectionItemIds(AvatarPartSlot slot, string fallbackId)
     {
         List<string> itemIds = new List<string>();
-        JSONArray jsonarray = selectedAvatarCollection.GetItems(slot);
+        JSONArray jsonarray = selectedAvatarCollection.GetOwnedIds(slot);
         if (null != jsonarray)
         {
             for (int index = 0; index < jsonarray.Count; index++)
@@ -204,7 +204,7 @@ public partial class SceneAvatarManager : MonoBehaviour
             GameUtils.LogDebugLineIfEnabled("rsind");
             return;
         }
-        PlayerCharacterManager.ApplyAnthologyIndex(anthologyHeader.index);
+        PlayerCharacterManager.SetCurrentAnthologyIndex(anthologyHeader.index);
 
         // Keeps the previous defaults asset in previousAnthologyHeader before replacing it with
         // this anthology's header.
@@ -553,7 +553,7 @@ public partial class SceneAvatarManager : MonoBehaviour
         {
             return null;
         }
-        JSONArray jsonarray = selectedAvatarCollection.GetItems(slot);
+        JSONArray jsonarray = selectedAvatarCollection.GetOwnedIds(slot);
         if (null == jsonarray)
         {
             return null;

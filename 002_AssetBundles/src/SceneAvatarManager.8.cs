@@ -189,7 +189,7 @@ public partial class SceneAvatarManager : MonoBehaviour
 		{
 			selectionIds = faceAssetName + ";" + bodyAssetName;
 		}
-		if (AddToAvatarCollection(AvatarPartSlot.face, selectionIds, collectionName))
+		if (AddItemToAvatarCollection(AvatarPartSlot.face, selectionIds, collectionName))
 		{
 			changedSlots.Clear();
 			changedIds.Clear();
@@ -200,7 +200,7 @@ public partial class SceneAvatarManager : MonoBehaviour
 			{
 				changedSlots.Add(AvatarPartSlot.face);
 				changedIds.Add(selectionIds);
-				ShowAddedToCollectionNotification(AssetLookup.LookupLocalizedText(faceAssetName, "avatarstitle" + anthologyHeader.ResolveAssetIndexNegative().ToString(), LanguageManager.Instance.GetSelectedLanguage()), collectionName);
+				ShowCollectionAddNotification(AssetLookup.LookupLocalizedText(faceAssetName, "avatarstitle" + anthologyHeader.ResolveAssetIndexNegative().ToString(), LanguageManager.Instance.GetSelectedLanguage()), collectionName);
 			}
 			else
 			{
@@ -360,7 +360,7 @@ public partial class SceneAvatarManager : MonoBehaviour
 		{
 			return;
 		}
-		SimpleJSON.JSONArray jSONArray = selectedAvatarCollection.GetComponentNames(AvatarPartSlot.face);
+		SimpleJSON.JSONArray jSONArray = selectedAvatarCollection.GetOwnedIds(AvatarPartSlot.face);
 		if (null != jSONArray && allowedFaceIds != null)
 		{
 			// Takes the first non-empty face entry whose id is in allowedFaceIds.
@@ -399,17 +399,17 @@ public partial class SceneAvatarManager : MonoBehaviour
 		}
 		// Each lookup overwrites its Lines slot only when it finds a name, so slots it misses keep
 		// their earlier values.
-		string text2 = FindAllowedAssetName(AvatarPartSlot.hair, allowedHairIds);
+		string text2 = FindCollectionItem(AvatarPartSlot.hair, allowedHairIds);
 		if (text2 != null)
 		{
 			screenSave.Lines[0] = text2;
 		}
-		string text3 = FindAllowedAssetName(AvatarPartSlot.body, allowedClothesIds);
+		string text3 = FindCollectionItem(AvatarPartSlot.body, allowedClothesIds);
 		if (text3 != null)
 		{
 			screenSave.Lines[1] = text3;
 		}
-		string text4 = FindAllowedAssetName(AvatarPartSlot.face, allowedTrinketIds);
+		string text4 = FindCollectionItem(AvatarPartSlot.face, allowedTrinketIds);
 		if (text4 != null)
 		{
 			screenSave.Lines[4] = text4;

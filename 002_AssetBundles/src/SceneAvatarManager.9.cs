@@ -190,7 +190,7 @@ public partial class SceneAvatarManager : MonoBehaviour
 		string pageName = inPage.Tag;
 		if ( pageName == null || pageName.Length == 0 )
         {
-			List<AvatarSaveData> pages = GetParentPageList( inPage.WardrobeIndex );
+			List<AvatarSaveData> pages = GetCollectionItemsByCategory( inPage.WardrobeIndex );
 			int index = 0;
 			if( pages != null )
 			{

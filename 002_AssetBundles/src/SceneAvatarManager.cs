@@ -429,7 +429,7 @@ public partial class SceneAvatarManager : MonoBehaviour
         EventDispatcher.Instance.Subscribe(onAvatarCollectionsBackendSyncSuccess, FadeOutConnectingAnimation);
         EventDispatcher.Instance.Subscribe(onAvatarCollectionsBackendSyncException, OnAvatarCollectionsSyncFailed);
         EventDispatcher.Instance.Subscribe("OnSocialModeChanged", OnSocialModeChanged);
-        EventDispatcher.Instance.Subscribe("OnPopupAvatarCollectionsInputEndEdit", OnCollectionNameInputEndEdit);
+        EventDispatcher.Instance.Subscribe("OnPopupAvatarCollectionsInputEndEdit", ApplyPopupInput);
         EventDispatcher.Instance.Subscribe("OnPopupAvatarCollectionsInputCancel", ResetAvatarCollectionSelection);
         EventDispatcher.Instance.Subscribe("OnGamePassUnlockContinueToPurchasingScreen", ResetAvatarScreenState);
         EventDispatcher.Instance.Subscribe("OnPurchasingViewLeave", RestoreAvatarCameras);
@@ -523,11 +523,11 @@ public partial class SceneAvatarManager : MonoBehaviour
         AvatarSaveData _existing = null;
         for(int i = 0; i < savedAnthologyCollections.Count; i++)
         {
-            if(AvatarSaveData.GetAvatarIndexFromKey(savedAnthologyCollections[i]) == collection.AvatarIndex)
+            if(AvatarSaveData.GetMajorIndex(savedAnthologyCollections[i]) == collection.AvatarIndex)
             {
                 try
                 {
-                    string fileName = AvatarSaveData.GetFileName(1, collection.AccessoryIndex, collection.AvatarIndex, 10, collection.WardrobeIndex, AvatarSaveData.GetColorIndexFromKey(savedAnthologyCollections[i]));
+                    string fileName = AvatarSaveData.BuildFileName(1, collection.AccessoryIndex, collection.AvatarIndex, 10, collection.WardrobeIndex, AvatarSaveData.GetMinorIndex(savedAnthologyCollections[i]));
                     // Missing, empty or unparsable files are skipped. Exceptions are logged and
                     // the loop moves on to the next key.
                     if(!PersistentFileHelper.PersistentFileExists("Collections/" + fileName))
@@ -539,7 +539,7 @@ public partial class SceneAvatarManager : MonoBehaviour
                     if(json == null)
                         continue;
                     AvatarSaveData _candidate = new AvatarSaveData();
-                    _candidate.LoadFromJson(json);
+                    _candidate.FromJson(json);
                     if(collection.Tag != null &&
                         string.Equals(collection.Tag, _candidate.Tag, StringComparison.OrdinalIgnoreCase))
                     {
@@ -565,8 +565,8 @@ public partial class SceneAvatarManager : MonoBehaviour
                 bool _used = false;
                 for(int i = 0; i < savedAnthologyCollections.Count; i++)
                 {
-                    if(AvatarSaveData.GetAvatarIndexFromKey(savedAnthologyCollections[i]) == collection.AvatarIndex &&
-                        AvatarSaveData.GetColorIndexFromKey(savedAnthologyCollections[i]) == _nextSerial)
+                    if(AvatarSaveData.GetMajorIndex(savedAnthologyCollections[i]) == collection.AvatarIndex &&
+                        AvatarSaveData.GetMinorIndex(savedAnthologyCollections[i]) == _nextSerial)
                     { _used = true; break; }
                 }
                 if(!_used) break;
@@ -581,7 +581,7 @@ public partial class SceneAvatarManager : MonoBehaviour
             // A JSON round trip makes a separate object from the selected collection, so setting
             // the style, slot and serial does not change the selection.
             _existing = new AvatarSaveData();
-            _existing.LoadFromJson(collection.ToJson());
+            _existing.FromJson(collection.ToJson());
             _existing.ItemStyleIndex = 1;
             _existing.SlotIndex = 10;
             _existing.ColorIndex = _nextSerial;
@@ -606,8 +606,8 @@ public partial class SceneAvatarManager : MonoBehaviour
 
             // Remove then Insert(0) moves the key to the front and keeps it in the list once,
             // whether it was there before or not.
-            savedAnthologyCollections.Remove(AvatarSaveData.PackKey(_existing.AvatarIndex, _existing.ColorIndex));
-            savedAnthologyCollections.Insert(0, AvatarSaveData.PackKey(_existing.AvatarIndex, _existing.ColorIndex));
+            savedAnthologyCollections.Remove(AvatarSaveData.CombineIndex(_existing.AvatarIndex, _existing.ColorIndex));
+            savedAnthologyCollections.Insert(0, AvatarSaveData.CombineIndex(_existing.AvatarIndex, _existing.ColorIndex));
             // PendingNames gets each file name at most once.
             if(!Account.Instance2.PendingNames.Contains(_existing.GetFileName()))
                 Account.Instance2.PendingNames.Add(_existing.GetFileName());

@@ -87,7 +87,7 @@ public partial class SceneLoungeManager : MonoBehaviour
                 costToken = "free";
                 // A visible row that is not shop-configured and whose Category is not a shop
                 // currency is logged but still written out.
-                if (!shopConfigured && !IsShopCurrency(look.Category))
+                if (!shopConfigured && !IsSpecialCurrency(look.Category))
                 {
                     GameUtils.LogDebugIfEnabled("[Lounge] half-authored shop row (" + look.Category + "/" + look.Kind + ") - not purchasable: " + look.PrimaryLabel);
                 }
@@ -119,7 +119,7 @@ public partial class SceneLoungeManager : MonoBehaviour
             // unconfigured iapOnly look with a slot gives its SKU, and an unconfigured look with a
             // slot gives Cursor as text. Everything else stays "none".
             string shopRefToken = "none";
-            if (look.IsVisible && IsShopCurrency(look.Category))
+            if (look.IsVisible && IsSpecialCurrency(look.Category))
             {
                 // The currency is written as its numeric enum value. Looks that aren't shop items
                 // get -1, so the list keeps one entry per look.
@@ -317,7 +317,7 @@ public partial class SceneLoungeManager : MonoBehaviour
             return;
         }
         UpdateImageEffects();
-        ApplyLoungeLayout();
+        ApplyHorizontalMobileWidthFit();
         CommonUserInterface.Instance.GetFader().FadeOut(null);
         base.gameObject.SetActive(true);
 
@@ -699,7 +699,7 @@ public partial class SceneLoungeManager : MonoBehaviour
 
     public void OnLoungeInfoPanelClick()
     {
-        ShowInfoPanel();
+        OpenViewedChoiceCard();
     }
 
     private void HandleGamePassContinueToPurchasing()
@@ -723,7 +723,7 @@ public partial class SceneLoungeManager : MonoBehaviour
 
         EventDispatcher.Instance.Subscribe("OnPostEffectSettingsChanged", UpdateImageEffects);
 
-        EventDispatcher.Instance.Subscribe("OnApplicationRestart", HandleApplicationRestart);
+        EventDispatcher.Instance.Subscribe("OnApplicationRestart", CloseLoungeWithCustomFader);
 
         EventDispatcher.Instance.Subscribe("OnStoryInterfaceHeaderBackClick", HandleLoungeBackRequest);
 
@@ -731,13 +731,13 @@ public partial class SceneLoungeManager : MonoBehaviour
 
         EventDispatcher.Instance.Subscribe("OnStoryInterfaceHeaderShopClick", HandleHeaderTap);
 
-        EventDispatcher.Instance.Subscribe("OnStoryCurrencyInfoClick", HandleCurrencyInfoClick);
+        EventDispatcher.Instance.Subscribe("OnStoryCurrencyInfoClick", OnLoungeShopOrCurrencyInfoClick);
 
         EventDispatcher.Instance.Subscribe("OnStoryChoiceClick", OnLoungeChoiceTapped);
-        EventDispatcher.Instance.Subscribe(onLoungePremiumChoiceSuccess, HandlePremiumChoiceSuccess);
+        EventDispatcher.Instance.Subscribe(onLoungePremiumChoiceSuccess, OnLoungeCharacterUnlockResultPopupHideButDiamondsRemain);
         EventDispatcher.Instance.Subscribe(onLoungePremiumChoiceException, ShowPremiumChoiceError);
         EventDispatcher.Instance.Subscribe(onLoungeUnlockNpcSkinSuccess, HandleLoungeUnlockResult);
-        EventDispatcher.Instance.Subscribe(onLoungeUnlockNpcSkinException, HandleLoungeUnlockError);
+        EventDispatcher.Instance.Subscribe(onLoungeUnlockNpcSkinException, OnLoungeResultPopupHideMajorProgress);
 
         EventDispatcher.Instance.Subscribe("OnApplicationFocusBasicSyncSuccess", ResumePendingPurchase);
 
@@ -747,7 +747,7 @@ public partial class SceneLoungeManager : MonoBehaviour
         // OnStoryInterfaceHeaderShown and OnStoryInterfaceHeaderHideComplete each get a second
         // handler further down, so both handlers run on those events.
         EventDispatcher.Instance.Subscribe("OnStoryInterfaceHeaderShown", HandleHeaderShown);
-        EventDispatcher.Instance.Subscribe("OnStoryInterfaceHeaderHideComplete", HandleHeaderHideComplete);
+        EventDispatcher.Instance.Subscribe("OnStoryInterfaceHeaderHideComplete", OnLoungeHeaderHidden);
         EventDispatcher.Instance.Subscribe("OnPurchasingViewLeave", RestoreAfterPurchasing);
         EventDispatcher.Instance.Subscribe("OnBackendPassResourcesChangedType0", RefreshHeaderStatus);
         EventDispatcher.Instance.Subscribe("OnPopupOfferManagerContinueToPurchasingScreen", RefreshIfInLounge);
@@ -756,7 +756,7 @@ public partial class SceneLoungeManager : MonoBehaviour
         EventDispatcher.Instance.Subscribe("OnStoryInterfaceHeaderShown", ShowNameParentIfVisible);
         EventDispatcher.Instance.Subscribe("OnStoryInterfaceHeaderHideComplete", DisableLoungeHeaderBlur);
         EventDispatcher.Instance.Subscribe("OnChoiceExtendedPanelSlideShown", ShowLoungeExtra2);
-        EventDispatcher.Instance.Subscribe("OnChoiceExtendedPanelSlideHidden", HideLoungeExtra2);
+        EventDispatcher.Instance.Subscribe("OnChoiceExtendedPanelSlideHidden", HideLoungeOverlays);
         EventDispatcher.Instance.Subscribe("OnChoiceExtendedPanelSlideShownComplete", UpdateLoungeFrame);
         EventDispatcher.Instance.Subscribe("OnChoiceExtendedViewedChoiceChanged", HandleChoiceViewedChanged);
     }
@@ -785,6 +785,6 @@ public partial class SceneLoungeManager : MonoBehaviour
 		previousCharacter = catalog;
 		catalog = characterList[currentCharacterIndex];
 		StampFrameAndHideHeader();
-		RefreshCharacterView();
+		FadeInLounge();
 	}
 }

@@ -854,9 +854,9 @@ public partial class SceneLoungeManager : MonoBehaviour
 
 	/// <summary>
 	/// Acts only when the lounge is on top, nothing is busy or awaiting auto-buy, and the popups
-	/// semaphore gives a green light. An existing item from NFLKFACGFJM is reused; otherwise
-	/// MBGIAGCPBCO builds one from the look's fields, passing !IsLocked. The item then goes to
-	/// PGKCHNCEOND.
+	/// semaphore gives a green light. An existing item from FindLook is reused; otherwise
+	/// CreatePreviewLook builds one from the look's fields, passing !IsLocked. The item then goes to
+	/// ShowInfoPopup.
 	/// </summary>
 	void OpenViewedChoiceCard() {
 
@@ -875,13 +875,13 @@ public partial class SceneLoungeManager : MonoBehaviour
 				return;
 			}
 
-			ItemData cardItem = CardRepository.NFLKFACGFJM(loungeAnthologyIndex, chosen.PrimaryLabel);
+			ItemData cardItem = CardRepository.FindLook(loungeAnthologyIndex, chosen.PrimaryLabel);
 
 			if (cardItem == null) {
-				cardItem = CardRepository.MBGIAGCPBCO(loungeAnthologyIndex, catalog.HLHONLEOMPH, chosen.PrimaryLabel, chosen.Total, !chosen.IsLocked, chosen.Level, chosen.Score, chosen.SelectedSlot, chosen.Priority, chosen.Quantity, chosen.IsEnabled);
+				cardItem = CardRepository.CreatePreviewLook(loungeAnthologyIndex, catalog.HLHONLEOMPH, chosen.PrimaryLabel, chosen.Total, !chosen.IsLocked, chosen.Level, chosen.Score, chosen.SelectedSlot, chosen.Priority, chosen.Quantity, chosen.IsEnabled);
 			}
 
-			CardRepository.PGKCHNCEOND(cardItem);
+			CardRepository.ShowInfoPopup(cardItem);
 		} catch (Exception exception) {
 		
 			GameUtils.LogException3(exception);
@@ -925,13 +925,13 @@ public partial class SceneLoungeManager : MonoBehaviour
 				return;
 			}
 
-			ItemData cardItem = CardRepository.NFLKFACGFJM(loungeAnthologyIndex, chosen.PrimaryLabel);
+			ItemData cardItem = CardRepository.FindLook(loungeAnthologyIndex, chosen.PrimaryLabel);
 
 			if (cardItem == null) {
-				cardItem = CardRepository.MBGIAGCPBCO(loungeAnthologyIndex, catalog.HLHONLEOMPH, chosen.PrimaryLabel, chosen.Total, !chosen.IsLocked, chosen.Level, chosen.Score, chosen.SelectedSlot, chosen.Priority, chosen.Quantity, chosen.IsEnabled);
+				cardItem = CardRepository.CreatePreviewLook(loungeAnthologyIndex, catalog.HLHONLEOMPH, chosen.PrimaryLabel, chosen.Total, !chosen.IsLocked, chosen.Level, chosen.Score, chosen.SelectedSlot, chosen.Priority, chosen.Quantity, chosen.IsEnabled);
 			}
 
-			CardRepository.PGKCHNCEOND(cardItem);
+			CardRepository.ShowInfoPopup(cardItem);
 		} catch (Exception exception) {
 		
 			GameUtils.LogException3(exception);

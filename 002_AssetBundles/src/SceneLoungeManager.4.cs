@@ -70,6 +70,9 @@ public partial class SceneLoungeManager : MonoBehaviour {
 		BeginLookSelection(lookIndex);
 	}
 	private void Awake() {
+		if (null != loungeExtraResetButton) {
+			initialResetButtonPosition = loungeExtraResetButton.transform.localPosition;
+		}
 	}
 	/// <summary>
 	/// Fades the group from fully visible to hidden in real time, ignoring time scale, and then
@@ -156,7 +159,7 @@ public partial class SceneLoungeManager : MonoBehaviour {
 		catalog = characterList[currentCharacterIndex];
 		UpdateLoungeName();
 		StampFrameAndHideHeader();
-		RefreshCharacterView();
+		FadeInLounge();
 	}
 	private void HideAndClearObject(ref GameObject target) {
 		if (null != target)
@@ -371,7 +374,7 @@ public partial class SceneLoungeManager : MonoBehaviour {
 	/// carousel have been rebuilt.
 	/// </summary>
 	private void FadeOutToMainScreen() {
-		ResetLoungeSelection();
+		StopNameAnimation();
 		RefreshEnvironment();
 		RebuildExtendedChoice();
 		CommonUserInterface.Instance.GetFader().FadeOut(ClearCustomFaderIfReady);
@@ -515,7 +518,7 @@ public partial class SceneLoungeManager : MonoBehaviour {
 			{
 				return;
 			}
-			string notificationText = ResolveNotificationText(notificationKey);
+			string notificationText = GetCachedStringOrFallback(notificationKey);
 			if (notificationText == null)
 			{
 				return;
@@ -552,7 +555,7 @@ public partial class SceneLoungeManager : MonoBehaviour {
 		StopNameAnimation();
 		RefreshEnvironment();
 		RebuildLoungeChoices();
-		CommonUserInterface.GetOrFindInstance().GetFader().FadeOut(OnLoungeFadedOut);
+		CommonUserInterface.GetOrFindInstance().GetFader().FadeOut(ClearCustomFaderIfReady);
 	}
 	/// <summary>
 	/// Waits one frame, then polls until the backend reports a connection, then resets the view,
@@ -564,7 +567,7 @@ public partial class SceneLoungeManager : MonoBehaviour {
 		{
 			yield return null;
 		}
-		ResetLoungeView();
+		RebuildExtendedChoice();
 		ScreenStack.Instance.RefreshTopScreen();
 		CommonUserInterface.GetOrFindInstance().GetFader().FadeIn();
 		yield break;
@@ -706,7 +709,7 @@ public partial class SceneLoungeManager : MonoBehaviour {
 		}
 		if (initialChoiceIndex < 0)
 		{
-			initialChoiceIndex = GetDefaultChoiceIndex();
+			initialChoiceIndex = FindIndexHandlerOfLookCurrentlySelectedInLounge();
 		}
 		if (initialChoiceIndex >= 0)
 		{
@@ -758,7 +761,7 @@ public partial class SceneLoungeManager : MonoBehaviour {
 			}
 			StopLookSelectionRoutine();
 			HideExtraNotification();
-			SetExtraPanelVisible(false);
+			BlockRaycastsIfAny(false);
 			if (null == buttonCanvasGroup)
 			{
 				buttonCanvasGroup = loungeExtra.GetComponent<CanvasGroup>();
@@ -804,7 +807,7 @@ public partial class SceneLoungeManager : MonoBehaviour {
 		// purchase.
 		isPendingPurchase = true;
 		isChoiceLocked = false;
-		PurchaseLookWithIap(chosenCostIndexOld);
+		PurchaseLoungeSkin(chosenCostIndexOld);
 	}
 	/// <summary>
 	/// Passed to the carousel as a gate and checked on each swipe. Browsing needs the lounge on

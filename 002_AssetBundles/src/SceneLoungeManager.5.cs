@@ -50,7 +50,7 @@ public partial class SceneLoungeManager : MonoBehaviour
         // The header is restored only on failure paths; a successful purchase leaves it as it is.
         if (null != storyInterfaceHeaderManager && !purchasedLook)
         {
-            GKCDFMEBGAH();
+            BlurHeaderAndItsBackgrounds();
             storyInterfaceHeaderManager.Show(0f);
         }
 
@@ -350,7 +350,7 @@ public partial class SceneLoungeManager : MonoBehaviour
         {
             isPendingPurchase = false;
             isChoiceLocked = false;
-            EKFJNMNMHPB(lookIndex);
+            PurchaseLoungeSkin(lookIndex);
             return;
         }
 
@@ -392,7 +392,7 @@ public partial class SceneLoungeManager : MonoBehaviour
                 {
                     isPendingPurchase = true;
                     isChoiceLocked = true;
-                    EKFJNMNMHPB(lookIndex);
+                    PurchaseLoungeSkin(lookIndex);
                     return;
                 }
             }
@@ -554,7 +554,7 @@ public partial class SceneLoungeManager : MonoBehaviour
         }
         if (initialIndex < 1)
         {
-            initialIndex = EONMCOADMCK();
+            initialIndex = FindIndexHandlerOfLookCurrentlySelectedInLounge();
         }
 
         // The initial choice is set before Initialize runs.
@@ -725,7 +725,7 @@ public partial class SceneLoungeManager : MonoBehaviour
         CommonUserInterface.Instance.HideConnectingAnimation();
         if (null != storyInterfaceHeaderManager)
         {
-            GKCDFMEBGAH();
+            BlurHeaderAndItsBackgrounds();
             storyInterfaceHeaderManager.Show(0f);
         }
 
@@ -831,8 +831,8 @@ public partial class SceneLoungeManager : MonoBehaviour
             }
             else
             {
-                NAIADGHDJKC();
-                GKCDFMEBGAH();
+                ForceDestroyPopupGenericAndChildren();
+                BlurHeaderAndItsBackgrounds();
                 storyInterfaceHeaderManager.Show(0f);
             }
         }

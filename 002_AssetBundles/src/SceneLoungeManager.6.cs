@@ -33,16 +33,16 @@ public partial class SceneLoungeManager : MonoBehaviour
 
     public void ReloadLounge()
     {
-        RebuildLounge();
+        RebuildLoungeChoices();
     }
 
     private void FadeInLounge()
     {
         // The custom fader is used only when its info exists, the platform flag is off and the
         // device is not low end; otherwise FadeIn runs with whatever fader is already set.
-        if (FaderLookup.GetFaderInfo(loungeCustomFaderIndex) != null && !PlatformChecks.IsDisabledFlag() && PlatformChecks.GetCurrentTier() != DeviceTier.lowEnd)
+        if (defaultHeader.LookUpFaderSetting(loungeCustomFaderIndex) != null && !PlatformChecks.IsDisabledFlag() && PlatformChecks.GetCurrentTier() != DeviceTier.lowEnd)
         {
-            CommonUserInterface.Instance.GetFader().SetCustomFader(AssetLookup.FindCustomFader(FaderLookup.GetFaderInfo(loungeCustomFaderIndex).assetIndex), FaderLookup.GetFaderInfo(loungeCustomFaderIndex));
+            CommonUserInterface.Instance.GetFader().SetCustomFader(AssetLookup.FindCustomFader(defaultHeader.LookUpFaderSetting(loungeCustomFaderIndex).assetIndex), defaultHeader.LookUpFaderSetting(loungeCustomFaderIndex));
         }
         // FadeOutToMainScreen is passed as the fade's callback, so the screen switch continues
         // from there rather than here.
@@ -85,12 +85,12 @@ public partial class SceneLoungeManager : MonoBehaviour
             {
                 isExtraPanelVisible = false;
                 PlayLoungeShowAnimation();
-                StartExtraReveal(ThreeQuarterDelay);
+                FadeInShopButton(ThreeQuarterDelay);
             }
             else
             {
                 PlayExtraPanelAnimation();
-                StartExtraReveal(0.0f);
+                FadeInShopButton(0.0f);
             }
             // Runs after the animation has been started, so the reset button and header are laid
             // out on the next frame.
@@ -233,7 +233,7 @@ public partial class SceneLoungeManager : MonoBehaviour
         {
             text = text + "\n\n" + GetLocalizedOrFallback("loungetokensyouhave", "loungetreasuresyouhave").Replace("{tk}", tokenBalanceText).Replace("{sp}", tokenBalanceText);
         }
-        CommonUserInterface.Instance.ShowGenericPopup(GetLocalizedOrFallback("loungetreasurestitle", "specialcurrencyblocktitle"), text, LocalizationManager2.Instance.GetLocalizedText("ok"), UiScreenId.popupSignInQuestion, 0.0f, GuiMaskType.PARTIAL_MASK_BACKGROUND_EXTRA);
+        CommonUserInterface.Instance.ShowGenericPopup(GetLocalizedOrFallback("loungetreasurestitle", "specialcurrencyblocktitle"), text, LocalizationManager2.Instance.GetLocalizedText("ok"), UiScreenId.popupSignInQuestion, 0.0f, 28);
     }
 
     private CanvasGroup GetShopCanvasGroup()
@@ -268,7 +268,7 @@ public partial class SceneLoungeManager : MonoBehaviour
         {
             return;
         }
-        ShowHeaderDetails();
+        OnLoungeShopOrCurrencyInfoClick();
     }
 
     /// <summary>
@@ -279,13 +279,13 @@ public partial class SceneLoungeManager : MonoBehaviour
     {
         if (currencyIndex == 0)
         {
-            return AppConfig.Asset5EmojiIndex6 + Account.Instance2.Gems.GetValue().ToString();
+            return AppConfig.Asset5EmojiIndex6 + Account.Instance2.Gems.Value().ToString();
         }
         if (1 == currencyIndex)
         {
-            return AppConfig.Asset5EmojiIndex7 + Account.Instance2.Coins.GetValue().ToString();
+            return AppConfig.Asset5EmojiIndex7 + Account.Instance2.Coins.Value().ToString();
         }
-        return AppConfig.Asset5EmojiIndex8 + Account.Instance2.Tokens.GetValue().ToString();
+        return AppConfig.Asset5EmojiIndex8 + Account.Instance2.Tokens.Value().ToString();
     }
 
     // Drop the currently-displayed character's skin choice: wipe the saved
@@ -340,7 +340,7 @@ public partial class SceneLoungeManager : MonoBehaviour
                 // Score through FillLoungeTemplate.
                 if (choice.IsLocked)
                 {
-                    unlockText = GetLoungeText("loungelockedinfo");
+                    unlockText = GetCachedStringOrFallback("loungelockedinfo");
                 }
                 loungeInfoUnlockText.gameObject.SetActive(null != unlockText);
                 if (null != unlockText)
@@ -355,7 +355,7 @@ public partial class SceneLoungeManager : MonoBehaviour
                 // "loungebonus2" and fills it with Priority and Quantity.
                 if (choice.SelectedSlot >= 0)
                 {
-                    bonusText = GetLoungeText("loungebonus" + choice.SelectedSlot.ToString());
+                    bonusText = GetCachedStringOrFallback("loungebonus" + choice.SelectedSlot.ToString());
                 }
                 loungeInfoBonusText.gameObject.SetActive(null != bonusText);
                 if (null != bonusText)
@@ -368,7 +368,7 @@ public partial class SceneLoungeManager : MonoBehaviour
                 string loveInterestText = null;
                 if (choice.IsEnabled)
                 {
-                    loveInterestText = GetLoungeText("loungelireq");
+                    loveInterestText = GetCachedStringOrFallback("loungelireq");
                 }
                 loungeInfoLoveInterestText.gameObject.SetActive(null != loveInterestText);
                 if (null != loveInterestText)
@@ -495,7 +495,7 @@ public partial class SceneLoungeManager : MonoBehaviour
             // The show path reverses the alpha animator and turns off interaction; the hide path
             // below does the opposite.
             extraAlphaAnimator.SetDirection(false);
-            SetExtraInteractable(false);
+            BlockRaycastsIfAny(false);
             pendingCoroutine = StartCoroutine(ExtendedChoiceRoutine());
         }
         catch (Exception ex)
@@ -539,7 +539,7 @@ public partial class SceneLoungeManager : MonoBehaviour
                 buttonCanvasGroup.DOKill(true);
             }
             extraAlphaAnimator.PrepareAlphaRange(false);
-            SetExtraInteractable(true);
+            BlockRaycastsIfAny(true);
             pendingCoroutine = StartCoroutine(ExtendedChoiceRoutine());
         }
         catch (Exception ex)
@@ -549,20 +549,19 @@ public partial class SceneLoungeManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Same index mapping as FormatCurrencyAmount, but coins come from GetTotal and tokens from
-    /// GetCount instead of GetValue.
+    /// Same index mapping and counters as FormatCurrencyAmount.
     /// </summary>
     private static string FormatCurrencyTotal(int currencyIndex)
     {
         if (currencyIndex == 0)
         {
-            return AppConfig.Asset5EmojiIndex6 + Account.Instance2.Gems.GetValue().ToString();
+            return AppConfig.Asset5EmojiIndex6 + Account.Instance2.Gems.Value().ToString();
         }
         if (1 == currencyIndex)
         {
-            return AppConfig.Asset5EmojiIndex7 + Account.Instance2.Coins.GetTotal().ToString();
+            return AppConfig.Asset5EmojiIndex7 + Account.Instance2.Coins.Value().ToString();
         }
-        return AppConfig.Asset5EmojiIndex8 + Account.Instance2.Tokens.GetCount().ToString();
+        return AppConfig.Asset5EmojiIndex8 + Account.Instance2.Tokens.Value().ToString();
     }
 
     private IEnumerator LoungeEntryRoutine()
@@ -589,7 +588,7 @@ public partial class SceneLoungeManager : MonoBehaviour
             }
         }
         // Called even when loungeExtra is null, so entry handling does not depend on the panel.
-        OnLoungeEntered();
+        OnLoungeEnterHook();
     }
 
     private void StampFrameAndHideHeader()
@@ -627,12 +626,12 @@ public partial class SceneLoungeManager : MonoBehaviour
         // Locked choices and an owned character end the tap with an information popup.
         if (choice.IsLocked)
         {
-            CommonUserInterface.Instance.ShowGenericPopup(GetLocalizedOrFallback("loungelockedtitle", "importanttitle"), FillLoungeTemplate(LocalizationManager2.Instance.GetLocalizedText("loungelockedpopup"), choice.Level, choice.Score), LocalizationManager2.Instance.GetLocalizedText("ok"), UiScreenId.popupSignInQuestion, 0.0f, GuiMaskType.PARTIAL_MASK_BACKGROUND_EXTRA);
+            CommonUserInterface.Instance.ShowGenericPopup(GetLocalizedOrFallback("loungelockedtitle", "importanttitle"), FillLoungeTemplate(LocalizationManager2.Instance.GetLocalizedText("loungelockedpopup"), choice.Level, choice.Score), LocalizationManager2.Instance.GetLocalizedText("ok"), UiScreenId.popupSignInQuestion, 0.0f, 28);
             return;
         }
         if (IsCurrentNpcOwned())
         {
-            CommonUserInterface.Instance.ShowGenericPopup(LocalizationManager2.Instance.GetLocalizedText("importanttitle"), GetLocalizedOrFallback("loungestoryfinished", "specialcurrencyoptionna"), LocalizationManager2.Instance.GetLocalizedText("ok"), UiScreenId.popupSignInQuestion, 0.0f, GuiMaskType.PARTIAL_MASK_BACKGROUND_EXTRA);
+            CommonUserInterface.Instance.ShowGenericPopup(LocalizationManager2.Instance.GetLocalizedText("importanttitle"), GetLocalizedOrFallback("loungestoryfinished", "specialcurrencyoptionna"), LocalizationManager2.Instance.GetLocalizedText("ok"), UiScreenId.popupSignInQuestion, 0.0f, 28);
             return;
         }
         // A choice is premium when its entry in PremiumCosts is above zero; a missing list or a
@@ -646,13 +645,13 @@ public partial class SceneLoungeManager : MonoBehaviour
             if (gamePass == null || !gamePass.HasAnyTimeLeft())
             {
                 SubscriptionUpsellTracker.SetPendingUpsell(AnalyticsEventId.subLngLook);
-                CommonUserInterface.Instance.ShowGenericPopupWithTwoButtons(LocalizationManager2.Instance.GetLocalizedText("importanttitle"), LocalizationManager2.Instance.GetLocalizedText("passrequiredtoplay"), LocalizationManager2.Instance.GetLocalizedText("yes"), LocalizationManager2.Instance.GetLocalizedText("no"), new UnityEngine.Events.UnityAction(OpenGamePasses), new UnityEngine.Events.UnityAction(OnLoungeAwakeHook), UiScreenId.popupSignInQuestion, 0.0f, GuiMaskType.PARTIAL_MASK_BACKGROUND_EXTRA);
+                CommonUserInterface.Instance.ShowGenericPopupWithTwoButtons(LocalizationManager2.Instance.GetLocalizedText("importanttitle"), LocalizationManager2.Instance.GetLocalizedText("passrequiredtoplay"), LocalizationManager2.Instance.GetLocalizedText("yes"), LocalizationManager2.Instance.GetLocalizedText("no"), new UnityEngine.Events.UnityAction(OpenGamePasses), new UnityEngine.Events.UnityAction(OnLoungeAwakeHook), UiScreenId.popupSignInQuestion, 0.0f, 28);
                 return;
             }
         }
         // A visible choice with a shop currency category and a slot for which IsBanned2 is false
         // goes to the purchase flow.
-        if (choice.IsVisible && IsShopCurrency(choice.Category) && !Account.Instance2.IsBanned2(choice.TargetSlot))
+        if (choice.IsVisible && IsSpecialCurrency(choice.Category) && !Account.Instance2.IsBanned2(choice.TargetSlot))
         {
             TryPurchaseLoungeLook(choiceIndex);
             return;
@@ -675,7 +674,7 @@ public partial class SceneLoungeManager : MonoBehaviour
             if (gamePass == null || !gamePass.HasAnyTimeLeft())
             {
                 SubscriptionUpsellTracker.SetPendingUpsell(AnalyticsEventId.subLngLook);
-                CommonUserInterface.Instance.ShowGenericPopupWithTwoButtons(LocalizationManager2.Instance.GetLocalizedText("importanttitle"), GetLocalizedOrFallback("loungegempassbody", "passrequiredtoplay"), LocalizationManager2.Instance.GetLocalizedText("yes"), LocalizationManager2.Instance.GetLocalizedText("no"), new UnityEngine.Events.UnityAction(OpenGamePasses), new UnityEngine.Events.UnityAction(OnLoungeAwakeHook), UiScreenId.popupSignInQuestion, 0.0f, GuiMaskType.PARTIAL_MASK_BACKGROUND_EXTRA);
+                CommonUserInterface.Instance.ShowGenericPopupWithTwoButtons(LocalizationManager2.Instance.GetLocalizedText("importanttitle"), GetLocalizedOrFallback("loungegempassbody", "passrequiredtoplay"), LocalizationManager2.Instance.GetLocalizedText("yes"), LocalizationManager2.Instance.GetLocalizedText("no"), new UnityEngine.Events.UnityAction(OpenGamePasses), new UnityEngine.Events.UnityAction(OnLoungeAwakeHook), UiScreenId.popupSignInQuestion, 0.0f, 28);
                 return;
             }
         }
@@ -786,7 +785,7 @@ public partial class SceneLoungeManager : MonoBehaviour
     {
         // The lounge is reset and rebuilt before the fade out, so the scene is already updated
         // when it is revealed.
-        ResetLoungeState();
+        StopNameAnimation();
         RefreshEnvironment();
         RebuildExtendedChoice();
         CommonUserInterface.Instance.GetFader().FadeOut(ClearCustomFaderIfReady);

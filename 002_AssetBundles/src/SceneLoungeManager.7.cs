@@ -58,7 +58,7 @@ public partial class SceneLoungeManager : MonoBehaviour
         return;
       }
 
-      OnLoungeDismissInput(GameUtils.GetMousePositionNormalized().y, true);
+      UpdateLoungeHeaderByHolding(GameUtils.GetMousePositionNormalized().y, true);
     }
     else if(GameUtils.AnyTouchBegan())
     {
@@ -70,7 +70,7 @@ public partial class SceneLoungeManager : MonoBehaviour
         return;
       }
 
-      OnLoungeDismissInput(touch.y, false);
+      UpdateLoungeHeaderByHolding(touch.y, false);
     }
   }
 
@@ -224,7 +224,7 @@ public partial class SceneLoungeManager : MonoBehaviour
   private void ShowSkinNotEnoughPopup(CurrencyType currency)
   {
     string body = GetLocalizedOrFallback("loungeskinnotenough", "specialcurrencyoptionnotenough");
-    int balance = GetCurrencyBalance(currency);
+    int balance = GetCurrencyCounter(currency).Value();
     // A negative balance skips the balance line, and so does balance text that is empty or ends in
     // "_not_found".
     if(balance >= 0)
@@ -267,7 +267,7 @@ public partial class SceneLoungeManager : MonoBehaviour
 
   public void OnLoungeLookTitleClick()
   {
-    ReturnToRootActuallyNowForSure();
+    OpenViewedChoiceCard();
   }
 
   /// <summary>
@@ -298,7 +298,7 @@ public partial class SceneLoungeManager : MonoBehaviour
     {
       isPendingPurchase = true;
       isChoiceLocked = true;
-      ShowLoungeLookUnlockPopup(lookIndex);
+      PurchaseLoungeSkin(lookIndex);
       return;
     }
 
@@ -338,7 +338,7 @@ public partial class SceneLoungeManager : MonoBehaviour
         {
           isPendingPurchase = false;
           isChoiceLocked = true;
-          ShowLoungeLookUnlockPopup(lookIndex);
+          PurchaseLoungeSkin(lookIndex);
           return;
         }
       }
@@ -380,7 +380,7 @@ public partial class SceneLoungeManager : MonoBehaviour
 
   public void CloseLounge3()
   {
-    SetPendingLookKeyOverride(null);
+    SetPendingLookKey(null);
     HideExtraNotification();
     StopNameAnimationAndReset();
 

@@ -318,7 +318,7 @@ public partial class SceneLoungeManager : MonoBehaviour {
             return;
 
         SessionState state = catalog.ACBCCIJCKMJ[ choiceIndex ];
-        if ( IEODKPFPIOJ(state.Category).GBAFICFDIAG() < state.Cursor ) {
+        if ( GetCurrencyCounter(state.Category).Value() < state.Cursor ) {
             ShowSkinNotEnoughPopup(state.Category);
         } else {
             isPendingPurchase = false;
@@ -413,7 +413,7 @@ public partial class SceneLoungeManager : MonoBehaviour {
         bool showButton = false;
         if ( null != AssetsManager.Instance2 && null != AssetsManager.Instance2.lobbyDataAsset &&
              AssetsManager.Instance2.lobbyDataAsset.EKFKOELEIKN() && JsonArrayHolder.Instance.HasArrayData() ) {
-            showButton = CardRepository.BGHHIOOBFKM(loungeAnthologyIndex, GetDistinctCharacterNames()).Count > 0;
+            showButton = CardRepository.GetLooks(loungeAnthologyIndex, GetDistinctCharacterNames()).Count > 0;
         }
         if ( headerHidden )
             showButton = false;
@@ -483,22 +483,22 @@ public partial class SceneLoungeManager : MonoBehaviour {
     /// </summary>
     void OnDisable() {
         EventDispatcher.Instance.UnsubscribeC( "OnPostEffectSettingsChanged", UpdateImageEffects );
-        EventDispatcher.Instance.UnsubscribeC( "OnApplicationRestart", CKBOAEAFIOA );
+        EventDispatcher.Instance.UnsubscribeC( "OnApplicationRestart", CloseLoungeWithCustomFader );
         EventDispatcher.Instance.UnsubscribeC( "OnStoryInterfaceHeaderBackClick", HandleLoungeBackRequest );
         EventDispatcher.Instance.UnsubscribeC( "OnStoryInterfaceHeaderSettingsClick", HandleHeaderSettingsClick );
         EventDispatcher.Instance.UnsubscribeC( "OnStoryInterfaceHeaderShopClick", HandleHeaderTap );
-        EventDispatcher.Instance.UnsubscribeC( "OnStoryCurrencyInfoClick", JFAKDOKLEDM );
+        EventDispatcher.Instance.UnsubscribeC( "OnStoryCurrencyInfoClick", OnLoungeShopOrCurrencyInfoClick );
         EventDispatcher.Instance.UnsubscribeC( "OnStoryChoiceClick", OnLoungeChoiceTapped );
-        EventDispatcher.Instance.UnsubscribeC( onLoungePremiumChoiceSuccess, POGOHBOJHHE );
+        EventDispatcher.Instance.UnsubscribeC( onLoungePremiumChoiceSuccess, OnLoungeCharacterUnlockResultPopupHideButDiamondsRemain );
         EventDispatcher.Instance.UnsubscribeC( onLoungePremiumChoiceException, ShowPremiumChoiceError );
         EventDispatcher.Instance.UnsubscribeC( onLoungeUnlockNpcSkinSuccess, HandleLoungeUnlockResult );
-        EventDispatcher.Instance.UnsubscribeC( onLoungeUnlockNpcSkinException, KOCKIJDCKEJ );
+        EventDispatcher.Instance.UnsubscribeC( onLoungeUnlockNpcSkinException, OnLoungeResultPopupHideMajorProgress );
         EventDispatcher.Instance.UnsubscribeC( "OnApplicationFocusBasicSyncSuccess", ResumePendingPurchase );
-        EventDispatcher.Instance.UnsubscribeC( "OnGamePassUnlockContinueToPurchasingScreen", KAANECAJMHE );
+        EventDispatcher.Instance.UnsubscribeC( "OnGamePassUnlockContinueToPurchasingScreen", HandleGamePassContinueToPurchasing );
         EventDispatcher.Instance.UnsubscribeC( "OnSkinShopCardSelected", OnSkinShopLookSelected );
         EventDispatcher.Instance.UnsubscribeC( "OnSkinShopClose", HideNameParentFromScreen );
         EventDispatcher.Instance.UnsubscribeC( "OnStoryInterfaceHeaderShown", HandleHeaderShown );
-        EventDispatcher.Instance.UnsubscribeC( "OnStoryInterfaceHeaderHideComplete", IDKPDIAOEEF );
+        EventDispatcher.Instance.UnsubscribeC( "OnStoryInterfaceHeaderHideComplete", OnLoungeHeaderHidden );
         EventDispatcher.Instance.UnsubscribeC( "OnPurchasingViewLeave", RestoreAfterPurchasing );
         EventDispatcher.Instance.UnsubscribeC( "OnBackendPassResourcesChangedType0", RefreshHeaderStatus );
         EventDispatcher.Instance.UnsubscribeC( "OnPopupOfferManagerContinueToPurchasingScreen", RefreshIfInLounge );
@@ -509,7 +509,7 @@ public partial class SceneLoungeManager : MonoBehaviour {
         EventDispatcher.Instance.UnsubscribeC( "OnStoryInterfaceHeaderHideComplete", DisableLoungeHeaderBlur );
 
         EventDispatcher.Instance.UnsubscribeC( "OnChoiceExtendedPanelSlideShown", ShowLoungeExtra2 );
-        EventDispatcher.Instance.UnsubscribeC( "OnChoiceExtendedPanelSlideHidden", EAMPDGKJFJE );
+        EventDispatcher.Instance.UnsubscribeC( "OnChoiceExtendedPanelSlideHidden", HideLoungeOverlays );
         EventDispatcher.Instance.UnsubscribeC( "OnChoiceExtendedPanelSlideShownComplete", UpdateLoungeFrame );
         EventDispatcher.Instance.UnsubscribeC( "OnChoiceExtendedViewedChoiceChanged", HandleChoiceViewedChanged );
 
@@ -692,7 +692,7 @@ public partial class SceneLoungeManager : MonoBehaviour {
         }
         StopLookSelectionRoutine();
         extraAlphaAnimator.animationTime = 0.5f;
-        CANPEGCPFEL( true );
+        BlockRaycastsIfAny( true );
         extraAlphaAnimator.SetDirection(false);
         extraAlphaAnimator.PlayAnimation(false);
         } catch ( Exception e ) {

@@ -61,7 +61,7 @@ public partial class SceneStoryManager : MonoBehaviour
             // initializes its instance.
             newNpcInstanceManager.Initialize(npcId, Account.Instance2.GetActiveStory2(-1).Body.GetCharacterVariant(), HorizontalDirection.right, true);
 
-            this.ApplyChoiceTarget(npcId);
+            ApplyChoiceTarget(npcId);
 
             // The static fade time is read before the appearance starts. Only a value above 595
             // becomes the appearance fade override: 700 sets it, 400 leaves it unset.
@@ -70,9 +70,9 @@ public partial class SceneStoryManager : MonoBehaviour
 
             if (customFadeInTime > 595f)
             {
-                NonPlayerCharacterManager.SetAppearFadeOverride(customFadeInTime);
+                NonPlayerCharacterManager.SetCustomFadeInTime(customFadeInTime);
             }
-            newNpcInstanceManager.ShowEmotionStepped(enterEmotion, PopupAppearMode.appearInDialog, leaveEmotion);
+            newNpcInstanceManager.SetEmotion(enterEmotion, PopupAppearMode.appearInDialog, leaveEmotion);
 
             // Adding the entry is the last step, so the entry is recorded only after every earlier
             // step succeeded. If any earlier step throws, nothing is added and the catch block
@@ -340,7 +340,7 @@ public partial class SceneStoryManager : MonoBehaviour
             NonPlayerCharacterManager newNpcInstanceManager = newNpcPrefabInstance.GetComponent<NonPlayerCharacterManager>();
             newNpcInstanceManager.Initialize(newNpcId, Account.Instance2.GetActiveStory2(-1).Body.GetCharacterVariant(), HorizontalDirection.right, false);
 
-            this.ApplyChoiceTarget(newNpcId);
+            ApplyChoiceTarget(newNpcId);
             newNpcInstanceManager.AnimateAppearance(StoryTransitionType.animationStoryAppearFromRight);
             newNpcInstanceManager.SetEmotion(newEnterEmotion, PopupAppearMode.appearDelayed, newLeaveEmotion);
             newNpcInstanceManager.RecordLineEmotion(newEnterEmotion, newLeaveEmotion);
@@ -411,7 +411,7 @@ public partial class SceneStoryManager : MonoBehaviour
             }
         }
 
-        StartCoroutine(this.DeleteObjectsCoroutine(hotspotsToCleanCurrentNpcs));
+        StartCoroutine(DeleteObjectsIterator(hotspotsToCleanCurrentNpcs));
         if (hotspotsToCleanDisappearingNpcs.Count > 0)
         {
             // The disappearing entry goes to DeleteObjectsRoutine, a different routine from the
@@ -487,7 +487,7 @@ public partial class SceneStoryManager : MonoBehaviour
 
     private void StartUndoRewind()
     {
-        StartCoroutine(this.UndoRewindRoutine(true, false));
+        StartCoroutine(this.StoryExitRoutine(true, false));
     }
 
     /// <summary>
@@ -560,7 +560,7 @@ public partial class SceneStoryManager : MonoBehaviour
                             lookManifest.IsActive = loungeLookPackAnthologies.Categories[nen].Mappings[lookCategoryObjectIndex].IsHighlighted;
                             lookManifest.Level = loungeLookPackAnthologies.Categories[nen].Mappings[lookCategoryObjectIndex].SortOrder;
                             lookManifest.Score = loungeLookPackAnthologies.Categories[nen].Mappings[lookCategoryObjectIndex].MaxPurchases;
-                            lookManifest.IsLocked = this.LoungeMappingIsLockedPreview(loungeLookPackAnthologies.Categories[nen].Mappings[lookCategoryObjectIndex]);
+                            lookManifest.IsLocked = LoungeMappingIsLockedPreview(loungeLookPackAnthologies.Categories[nen].Mappings[lookCategoryObjectIndex]);
                             lookManifest.SelectedSlot = loungeLookPackAnthologies.Categories[nen].Mappings[lookCategoryObjectIndex].SlotIndex;
                             lookManifest.Priority = loungeLookPackAnthologies.Categories[nen].Mappings[lookCategoryObjectIndex].StartDay;
                             lookManifest.Quantity = loungeLookPackAnthologies.Categories[nen].Mappings[lookCategoryObjectIndex].EndDay;
@@ -733,11 +733,11 @@ public partial class SceneStoryManager : MonoBehaviour
                 {
                     continue;
                 }
-                if (nonPlayerCharacterManager.IsEqual(manifestEP, _.Body.GetNpcVariant()) && !nonPlayerCharacterManager.IsLoungeUnchanged())
+                if (nonPlayerCharacterManager.IsEqual(manifestEP, _.Body.GetNpcVariant()) && !nonPlayerCharacterManager.EffectiveLoungePropsChanged())
                 {
                     continue;
                 }
-                if (nonPlayerCharacterManager.GetNpcId() != null && nonPlayerCharacterManager.GetNpcId().Equals(manifestEP) && !nonPlayerCharacterManager.AlwaysLoungeChanged())
+                if (nonPlayerCharacterManager.GetNpcId() != null && nonPlayerCharacterManager.GetNpcId().Equals(manifestEP) && !nonPlayerCharacterManager.EffectiveLoungePropsChanged())
                 {
                     continue;
                 }
@@ -793,7 +793,7 @@ public partial class SceneStoryManager : MonoBehaviour
                 this.pendingChoice.ChoiceOptions[this.ScreenOverlay.FindLastNonNegativeStep().GetStep().GetCheckpoint()],
                 this.storyHeader.index,
                 Account.Instance2.GetActiveStory2(-1).Header.GetChapterNumber(),
-                this.pendingChoice.GetAssetNameOrProfile(this.ScreenOverlay.FindFireEntry().GetStep().GetCheckpoint()),
+                this.pendingChoice.GetAssetNameOrNone(this.ScreenOverlay.FindFireEntry().GetStep().GetCheckpoint()),
                 Account.Instance2.GetSaveSlotForStory(this.storyHeader.index),
                 this.isLoadingStory,
                 "confirmtitle",
@@ -808,7 +808,7 @@ public partial class SceneStoryManager : MonoBehaviour
                 this.alternatePremiumChoiceSet.Options[this.ScreenOverlay.FindFireEntry().GetStep().GetCheckpoint()],
                 this.storyHeader.index,
                 Account.Instance2.GetActiveStory2(-1).Header.GetChapterIndex(),
-                this.alternatePremiumChoiceSet.GetAssetOrXxx(this.ScreenOverlay.FindLastFireableEntry().GetStep().GetCheckpoint()),
+                this.alternatePremiumChoiceSet.GetAssetOrNone(this.ScreenOverlay.FindLastFireableEntry().GetStep().GetCheckpoint()),
                 Account.Instance2.GetSaveSlotForStory(this.storyHeader.index),
                 this.isLoadingStory,
                 "",

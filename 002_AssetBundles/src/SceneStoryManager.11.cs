@@ -263,11 +263,11 @@ public partial class SceneStoryManager : MonoBehaviour
 			if (frontEnvironments[i].gameObject.name.Equals(environmentName))
 			{
 				frontEnvironments[i].SetZoomOutParams(zoomScale, zoomDuration);
-				frontEnvironments[i].AnimateZoomOutCompact(null);
+				frontEnvironments[i].ZoomOut(null);
 			}
 			else
 			{
-				frontEnvironments[i].KillTransformTweensAndScaleD();
+				frontEnvironments[i].ResetZoom();
 			}
 		}
 		for (int k = 0; k < environments.Count; k += 1)
@@ -275,8 +275,8 @@ public partial class SceneStoryManager : MonoBehaviour
 			if (environments[k].gameObject.name.Equals(environmentName))
 			{
 				found = true;
-				environments[k].ConfigureZoomOutA(zoomScale, zoomDuration);
-				environments[k].AnimateZoomOutBrief(null);
+				environments[k].SetZoomOutParams(zoomScale, zoomDuration);
+				environments[k].ZoomOut(null);
 			}
 			else
 			{

@@ -356,7 +356,7 @@ public partial class SceneStoryManager: MonoBehaviour
 	/// </summary>
 	private void TickHeader()
 	{
-		if (null != this.storyInterfaceHeaderManager && this.storyInterfaceHeaderManager.IsCanvasAlphaAbove())
+		if (null != this.storyInterfaceHeaderManager && this.storyInterfaceHeaderManager.IsVisible())
 		{
 			if (this.storyInterfaceHeaderManager.IsPaused())
 			{
@@ -402,7 +402,7 @@ public partial class SceneStoryManager: MonoBehaviour
 
 		this.LockedChoices.Clear();
 
-		StartCoroutine(DeleteObjectsRoutine3(objectsToDelete));
+		StartCoroutine(DeleteObjectsIterator(objectsToDelete));
 	}
 
 	/// <summary>
@@ -523,7 +523,7 @@ public partial class SceneStoryManager: MonoBehaviour
 			    !this.environmentLayers[i].gameObject.name.Contains("anthologiestitle") &&
 			    this.environmentLayers[i].gameObject.activeSelf)
 			{
-				this.environmentLayers[i].ResumePausedVideoLater();
+				this.environmentLayers[i].ResumeVideoIfPaused();
 			}
 		}
 	}

@@ -128,13 +128,13 @@ public partial class SceneStoryManager : MonoBehaviour
                 string enabledPropIdentifier = ResolveEnvironmentId(lastDialogStep.NpcId);
                 if (enabledPropIdentifier == null) continue;
 
-                bool atSameState = nonPlayerCharacterManager.MatchesLoungeState(enabledPropIdentifier,
+                bool atSameState = nonPlayerCharacterManager.IsEqual(enabledPropIdentifier,
                     Account.Instance2.GetActiveStory2(-1).Body.GetLoungeStates());
                 if (atSameState && !nonPlayerCharacterManager.EffectiveLoungePropsChanged()) continue;
 
                 bool thereIsAMovement =
-                    nonPlayerCharacterManager.ReadCurrentNpcId() == null ||
-                    !nonPlayerCharacterManager.ReadCurrentNpcId().Equals(enabledPropIdentifier) ||
+                    nonPlayerCharacterManager.GetNpcId() == null ||
+                    !nonPlayerCharacterManager.GetNpcId().Equals(enabledPropIdentifier) ||
                     nonPlayerCharacterManager.EffectiveLoungePropsChanged();
                 if (!thereIsAMovement) continue;
 
@@ -142,7 +142,7 @@ public partial class SceneStoryManager : MonoBehaviour
                                   Account.Instance2.GetActiveStory2(-1).Body
                                       .FindLoungeOverride(enabledPropIdentifier) == null &&
                                   Account.Instance2.GetActiveStory2(-1).Body
-                                      .FindLoungeOverride(nonPlayerCharacterManager.ReadCurrentNpcId()) == null &&
+                                      .FindLoungeOverride(nonPlayerCharacterManager.GetNpcId()) == null &&
                                   null != AssetLookup.FindStoryNpc(enabledPropIdentifier, "");
 
                 if (propIsFine) fadingPropsObjects.Add(ChoicesOnScreen[i]);
@@ -401,7 +401,7 @@ public partial class SceneStoryManager : MonoBehaviour
         for (int i = 0; i < environments.Count; i++)
             if (environments[i].gameObject.name.Equals(environmentIdentifierName))
             {
-                environments[i].SetScaleXTertiary(flipStatus);
+                environments[i].Flip(flipStatus);
                 return;
             }
 
@@ -428,7 +428,7 @@ public partial class SceneStoryManager : MonoBehaviour
         }
 
         playerCharacters = page;
-        StartCoroutine(DeleteNonPlayerObjectsRoutine(pagesPendingDeletion));
+        StartCoroutine(DeleteObjectsIterator(pagesPendingDeletion));
     }
 
     private void StopAutoReader()
@@ -533,7 +533,7 @@ public partial class SceneStoryManager : MonoBehaviour
                     if (anthology.header.FindCustomFaderEntry(ID) != null)
                     {
                         for (int i = 0; i < fadeLayers.Count; i++)
-                            fadeLayers[i].ClearCustomFader(
+                            fadeLayers[i].SetCustomFader(
                                 AssetLookup.FindCustomFader(
                                     anthology.header.GetCustomFaderEntry(ID).assetIndex),
                                 anthology.header.GetCustomFaderSettings(ID));
@@ -542,7 +542,7 @@ public partial class SceneStoryManager : MonoBehaviour
                 else
                 {
                     for (int i = 0; i < fadeLayers.Count; i++)
-                        fadeLayers[i].InitializeCustomFader(null, null);
+                        fadeLayers[i].SetCustomFader(null, null);
                 }
             }
         }

@@ -299,8 +299,8 @@ return null;}
 private void SpawnNpcRenderTexture(BundleViewHolder entry, string npcId) {
 NonPlayerCharacterManager oldManager = entry.Target.GetComponent<NonPlayerCharacterManager>();
 string label = entry.Label;
-CharacterEmotion requestedEmotion = oldManager.PeekRequestedEmotion();
-CharacterEmotion delayedEmotion = oldManager.GetDelayedDefaultEmotion();
+CharacterEmotion requestedEmotion = oldManager.GetLastEmotionRequested();
+CharacterEmotion delayedEmotion = oldManager.GetLastDelayedDefaultEmotionRequested();
 PromoteLoungeNpcAssetToChapterLifetime(npcId);
 List<BundleViewHolder> removedEntries = new List<BundleViewHolder>();
 removedEntries.Add(entry);
@@ -332,12 +332,12 @@ renderObject.transform.SetAsFirstSibling();}
 NonPlayerCharacterManager newManager = renderObject.GetComponent<NonPlayerCharacterManager>();
 newManager.Initialize(npcId, Account.Instance2.GetActiveStory2(-1).Body.GetLoungeLook(), HorizontalDirection.left, true);
 ApplyChoiceTarget(npcId);
-newManager.AnimateAppearanceChoice(StoryTransitionType.animationStoryAppearFromRight);
+newManager.AnimateAppearance(StoryTransitionType.animationStoryAppearFromRight);
 // The captured emotions are applied immediately and recorded, and fade animations are suppressed
 // so the replacement does not animate a second time.
-newManager.ShowEmotionFast(requestedEmotion, PopupAppearMode.appearImmediate, delayedEmotion);
-newManager.RecordLineEmotions(requestedEmotion, delayedEmotion);
-newManager.SuppressFadeAnimations();
+newManager.SetEmotion(requestedEmotion, PopupAppearMode.appearImmediate, delayedEmotion);
+newManager.RecordLineEmotion(requestedEmotion, delayedEmotion);
+newManager.DisableFadeOnAppearAndDisappar();
 // The new slot keeps the old label, so later label lookups find the replacement.
 ChoiceHistory.Add(CreateCharacterSlot(label, renderObject));}
 catch (System.Exception ex) {
@@ -350,5 +350,5 @@ UnityEngine.Object.Destroy(renderObject);}
 // The removed entry is destroyed by a coroutine whether or not the replacement succeeded, and then
 // the emotion loop for the id is restarted.
 StartCoroutine(DestroyStoryChatsRoutine(removedEntries));
-EmotionLoopManager.RestartLoopFrame(npcId);}
+EmotionLoopManager.ResetLoopPosition(npcId);}
 }

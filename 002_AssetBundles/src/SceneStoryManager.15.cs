@@ -144,7 +144,7 @@ public partial class SceneStoryManager : MonoBehaviour
 
 	void ReloadChapter()
 	{
-		StartCoroutine (UndoRewindRoutine (false, true));
+		StartCoroutine (StoryExitRoutine (false, true));
 	}
 
 	void SelectLiteMode()
@@ -377,7 +377,7 @@ public partial class SceneStoryManager : MonoBehaviour
 		{
 			if (frontEnvironments [i].gameObject.name.Equals (speakerAvatarIDInString))
 			{
-				frontEnvironments [i].SetScaleXSecondary (scale);
+				frontEnvironments [i].Flip (scale);
 			}
 		}
 		for (int i = 0; i < environments.Count; ++i) 

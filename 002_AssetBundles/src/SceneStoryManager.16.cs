@@ -386,7 +386,7 @@ public partial class SceneStoryManager : MonoBehaviour
             objectsToDelete.Add(PurchasedChoices[i]);
         }
         PurchasedChoices.Clear();
-        StartCoroutine(DestroyObjectsAfterDelay(objectsToDelete));
+        StartCoroutine(DeleteObjectsIterator(objectsToDelete));
     }
 
     private bool CanAcceptStoryInput()

@@ -17,7 +17,7 @@ public partial class SceneStoryManager : MonoBehaviour {
   private System.Collections.IEnumerator LoadStoryDelayed(float delay) {
     yield return new WaitForSeconds(delay);
     if (null != preWarmFader) {
-      preWarmFader.FadeOutAfterTimeCustomized(1.45f);
+      preWarmFader.FadeOutWithCustomFader(1.45f);
     }
   }
     
@@ -156,7 +156,7 @@ public partial class SceneStoryManager : MonoBehaviour {
     float loadDelay = 839f;
 
     NonPlayerCharacterManager.SetEmotionsSystemVersion(1);
-    PlayerCharacterManager.ApplyEmotionsSystemVersion(1);
+    PlayerCharacterManager.SetEmotionsSystemVersion(1);
     ImageFrameAnimation.ApplyVersionOverrideGamma(-1);
 
     if (null != inkAsset) {
@@ -273,7 +273,7 @@ public partial class SceneStoryManager : MonoBehaviour {
           pendingChoice = new(Account.Instance2.GetActiveStory2(-1).Body.DKFONBDOHIL);
           MMJBHFGDKOG(pendingChoice);
           try {
-            if (pendingChoice.HasPositiveCost()) {
+            if (pendingChoice.HasPositiveCostAny()) {
               ApplicationFocusManager.ResetToDisabled();
             }
           }
@@ -294,7 +294,7 @@ public partial class SceneStoryManager : MonoBehaviour {
 
         RefreshImageEffects();
           
-        NonPlayerCharacterManager.ApplyEmotionsVersion(Account.Instance2.GetActiveStory2(-1).Body.BHBNFIIPLHD());
+        NonPlayerCharacterManager.SetEmotionsSystemVersion(Account.Instance2.GetActiveStory2(-1).Body.BHBNFIIPLHD());
         PlayerCharacterManager.SetEmotionsSystemVersion(Account.Instance2.GetActiveStory2(-1).Body.BHBNFIIPLHD());
         ImageFrameAnimation.ApplyVersionOverrideKappa(Account.Instance2.GetActiveStory2(-1).Body.NLLCNFNCCIH());
         AnimationTranslation.SetAnimationVersion(Account.Instance2.GetActiveStory2(-1).Body.FJJDKGOJEEO());

@@ -658,7 +658,7 @@ public partial class SceneStoryManager : MonoBehaviour
                                     // 0.35 times debugSettings.FDICLAMKKPP(1f): if that call
                                     // returns 1, the fade lasts 0.35 seconds, and if it returns 2,
                                     // it lasts 0.7 seconds.
-                                    manager.FadeToLayer2(manager.pendingChoice.CLDIGLDOJMG, 0.35f * AppManager.Instance.debugSettings.FDICLAMKKPP(1f));
+                                    manager.FadeToLayer2(manager.pendingChoice.FadeColor, 0.35f * AppManager.Instance.debugSettings.FDICLAMKKPP(1f));
                                 }
                                 else
                                 {
@@ -697,7 +697,7 @@ public partial class SceneStoryManager : MonoBehaviour
                     // same target choice and the same scaled duration.
                     if (manager.pendingChoice != null)
                     {
-                        manager.FadeToLayer(manager.pendingChoice.CLDIGLDOJMG, 0.35f * AppManager.Instance.debugSettings.FDICLAMKKPP(1f));
+                        manager.FadeToLayer(manager.pendingChoice.FadeColor, 0.35f * AppManager.Instance.debugSettings.FDICLAMKKPP(1f));
                     }
                     else
                     {

@@ -51,7 +51,7 @@ public partial class SceneStoryManager : MonoBehaviour
     /// </summary>
     private void StartStoryLoad2()
     {
-        StartCoroutine(UndoRewindRoutine(false, false));
+        StartCoroutine(StoryExitRoutine(false, false));
     }
 
     /// <summary>

@@ -282,12 +282,12 @@ public partial class SceneStoryManager : MonoBehaviour
             if (alternatePremiumChoiceSet != null)
             {
                 // is this a free choice
-                if (ScreenOverlay.FindLastChoiceStep().GetStep().GetCheckpoint() < alternatePremiumChoiceSet.Choices.Count)
+                if (ScreenOverlay.FindLastChoiceStep().GetStep().GetCheckpoint() < alternatePremiumChoiceSet.Options.Count)
                 {
                     // The alternate set is used in preference to pendingChoice. Effects are added
                     // only when the selected index is within the set's choices. With 3 choices,
                     // index 2 adds option 2's effects and index 3 adds nothing.
-                    List<string> aList = alternatePremiumChoiceSet.Options[ScreenOverlay.FindLastChoiceStep().GetStep().GetCheckpoint()].GetEffects(); // the free choice effect
+                    List<string> aList = alternatePremiumChoiceSet.Options[ScreenOverlay.FindLastChoiceStep().GetStep().GetCheckpoint()].CollectLabels(); // the free choice effect
                     freePremiumChoicesFallback.AddRange(aList);
                 }
             }
@@ -295,9 +295,9 @@ public partial class SceneStoryManager : MonoBehaviour
             {
                 // This runs only when there is no alternate set, with the same bound check against
                 // pendingChoice's choices.
-                if (ScreenOverlay.FindLastChoiceStep().GetStep().GetCheckpoint() < pendingChoice.Choices.Count)
+                if (ScreenOverlay.FindLastChoiceStep().GetStep().GetCheckpoint() < pendingChoice.ChoiceOptions.Count)
                 {
-                    List<string> aList = pendingChoice.Options[ScreenOverlay.FindLastChoiceStep().GetStep().GetCheckpoint()].GetEffectList(); // the free choice effect
+                    List<string> aList = pendingChoice.ChoiceOptions[ScreenOverlay.FindLastChoiceStep().GetStep().GetCheckpoint()].CollectLabels(); // the free choice effect
                     freePremiumChoicesFallback.AddRange(aList);
                 }
             }
@@ -354,7 +354,7 @@ public partial class SceneStoryManager : MonoBehaviour
     {
         for (int i = 1; i < ChoiceQueue.Count; i++)
         {
-            if (ChoiceQueue[i].Target.GetComponent<PlayerCharacterManager>().DiffersFromSaveData(dialogEntry))
+            if (ChoiceQueue[i].Target.GetComponent<PlayerCharacterManager>().IsEqual(dialogEntry) == false)
             {
                 return ChoiceQueue[i];
             }
@@ -420,6 +420,6 @@ public partial class SceneStoryManager : MonoBehaviour
         }
 
         // A silent retry restarts the whole avatar screen asset download.
-        StartCoroutine(DownloadAvatarScreenAssets());
+        StartCoroutine(AvatarScreenDownloadRoutine());
     }
 }

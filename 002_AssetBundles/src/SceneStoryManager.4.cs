@@ -64,7 +64,7 @@ public partial class SceneStoryManager : MonoBehaviour
 
 	private void StartStoryLoad4()
 	{
-		StartCoroutine(UndoRewindRoutine(true, true));
+		StartCoroutine(StoryExitRoutine(true, true));
 	}
 
 	private float SlideCharactersToSlot(SpeakerRole role, float duration = -1f)
@@ -75,7 +75,7 @@ public partial class SceneStoryManager : MonoBehaviour
 		FrontPivotTransform.DOKill(true);
 		// The target x grows linearly with the role's numeric value. A role whose value is 2, with
 		// DefaultSpacing 300 and both scales at 1, gives x = 300; a value of 1 gives 0.
-		float num = (float)((int)(role - 1)) * this.DefaultSpacing * GameBalance.Instance.GetAsf0Scale();
+		float num = (float)((int)(role - 1)) * DefaultSpacing * GameBalance.Instance.GetAsf0Scale();
 		if (Mathf.Abs(num - BackPivotTransform.anchoredPosition.x) > 0.001f)
 		{
 			// A negative duration, such as the default -1, means the scaled ChatFadeDuration is
@@ -321,7 +321,7 @@ public partial class SceneStoryManager : MonoBehaviour
 			AudioManager.SharedInstance.PlayMusic(Account.Instance2.GetActiveStory2(-1).Progress.AmbientMusic, true, 1f, false);
 		}
 		AudioManager.SharedInstance.FadeMusic(Account.Instance2.GetActiveStory2(-1).Progress.MusicVolume, 1f);
-		this.ResumeScene();
+		this.ResumeAfterPause();
 		this.ResumeAudio();
 		StartCoroutine(LoadStoryRoutine());
 	}
@@ -483,7 +483,7 @@ public partial class SceneStoryManager : MonoBehaviour
 			{
 				return;
 			}
-			if (this.storyInterfaceHeaderManager.IsCanvasAlphaAbove())
+			if (this.storyInterfaceHeaderManager.IsVisible())
 			{
 				this.ApplyDisappearState();
 				this.OnBackClick();
@@ -492,7 +492,7 @@ public partial class SceneStoryManager : MonoBehaviour
 			this.ApplyDisappearState();
 			this.ResetFastForwardState();
 			this.EnableVfxBlur();
-			this.storyInterfaceHeaderManager.SetProgressDisplayAlt(77f);
+			this.storyInterfaceHeaderManager.Show(77f);
 		}
 	}
 
@@ -504,7 +504,7 @@ public partial class SceneStoryManager : MonoBehaviour
 	private void ShowStoryScene()
 	{
 		SetReaderModes(true);
-		this.ResumeScene();
+		this.ResumeAfterPause();
 		this.ResumeAudio();
 	}
 
@@ -532,7 +532,7 @@ public partial class SceneStoryManager : MonoBehaviour
 		this.ApplyDisappearState();
 		if (null != this.storyInterfaceHeaderManager)
 		{
-			this.storyInterfaceHeaderManager.TryShow();
+			this.storyInterfaceHeaderManager.Show();
 		}
 		if (ScreenOverlay.GetLastEntry().IsBlocking())
 		{

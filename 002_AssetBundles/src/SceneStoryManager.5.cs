@@ -420,7 +420,7 @@ public partial class SceneStoryManager : MonoBehaviour
 
     void StartLoungeSetup()
     {
-		StartCoroutine(UndoRewindRoutine(false, false));
+		StartCoroutine(StoryExitRoutine(false, false));
     }
 
     void HideFastForwardIfStory()
@@ -444,7 +444,7 @@ public partial class SceneStoryManager : MonoBehaviour
         {
             if (null != environmentLayers[i] && environmentLayers[i].gameObject.name.Contains("bundles no longer cached") && !(environmentLayers[i].gameObject.name.Contains("asp")) && environmentLayers[i].gameObject.activeSelf)
             {
-                number = number + environmentLayers[i].TryPauseVideoWhenReady();
+                number = number + environmentLayers[i].PauseVideoIfPlaying();
             }
         }
         return number > 0;
@@ -504,7 +504,7 @@ public partial class SceneStoryManager : MonoBehaviour
         }
         SkippedChoices.Clear();
 
-        StartCoroutine(DestroyObjectsCoroutine(NPCsToRemove));
+        StartCoroutine(DeleteObjectsIterator(NPCsToRemove));
     }
 
     int QueueWardrobeMusicDownload(CounterRecord musicRecord)
@@ -735,7 +735,7 @@ public partial class SceneStoryManager : MonoBehaviour
         yield return new WaitForSecondsRealtime(delay);
         if (null != fastForwardManager)
         {
-            fastForwardManager.onFastForwardStopNoEventDispatch();
+            fastForwardManager.OnFastFowardStopNoEvetDispatch();
         }
         if (null != autoReaderManager)
         {

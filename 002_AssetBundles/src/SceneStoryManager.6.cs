@@ -112,7 +112,7 @@ public partial class SceneStoryManager : MonoBehaviour {
 		// it.
 		TryAutoSignIn (true);
 		if (storyProgress.CanUndo () && null != storyInterfaceHeaderManager) {
-			storyInterfaceHeaderManager.FlashInterfaceUndoButton ();
+			storyInterfaceHeaderManager.ShowInterfaceUndoButton ();
 		}
 	}
 	private void ShowStoryExitPopup () {
@@ -250,7 +250,7 @@ public partial class SceneStoryManager : MonoBehaviour {
 		} else {
 			chatObject.GetComponent<StoryChatManager> ().AppearAnimation1 ();
 			if (null != storyInterfaceHeaderManager) {
-				storyInterfaceHeaderManager.TryShow ();
+				storyInterfaceHeaderManager.Show ();
 			}
 		}
 		// The slot is registered under the current session id so the chat can later be found in

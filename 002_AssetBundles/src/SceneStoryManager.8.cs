@@ -89,7 +89,7 @@ public partial class SceneStoryManager : MonoBehaviour
 					// PrepareForExtraActions instead of ApplyChoice. Any exception is only logged,
 					// and the flow still goes on to the ad or backend step.
 					storyProgress.CaptureStatsBeforeChoice();
-					List<string> extraActionList = pendingChoice.ChoiceOptions[ScreenOverlay.FindLastChoiceStep().GetStep().GetCheckpoint()].GetExtraActions();
+					List<string> extraActionList = pendingChoice.ChoiceOptions[ScreenOverlay.FindLastChoiceStep().GetStep().GetCheckpoint()].CollectLabels();
 					if (extraActionList.Count > 0)
 					{
 						PrepareForExtraActions();
@@ -188,7 +188,7 @@ public partial class SceneStoryManager : MonoBehaviour
 					}
 
 					storyProgress.CaptureStatsBeforeChoice();
-					List<string> extraActionList = alternatePremiumChoiceSet.Options[ScreenOverlay.FindLastChoiceStep().GetStep().GetCheckpoint()].GetExtraActions();
+					List<string> extraActionList = alternatePremiumChoiceSet.Options[ScreenOverlay.FindLastChoiceStep().GetStep().GetCheckpoint()].CollectLabels();
 					if (extraActionList.Count > 0)
 					{
 						PrepareForExtraActions();
@@ -343,7 +343,7 @@ public partial class SceneStoryManager : MonoBehaviour
 		ChoicesOnScreen = toKeep;
 		// This coroutine starts even for an empty list, while the answered views get their
 		// coroutine only when there are any to delete.
-		StartCoroutine(DeleteObjectsCoroutine(toDelete));
+		StartCoroutine(DeleteObjectsIterator(toDelete));
 
 		List<BundleViewHolder> answeredToDelete = new List<BundleViewHolder>();
 		List<BundleViewHolder> answeredToKeep = new List<BundleViewHolder>();

@@ -76,7 +76,7 @@ public partial class SceneStoryManager : MonoBehaviour
         }
         ScreenOverlay.UpdateAllSteps();
         UpdateSwipeBrowseForChoices();
-        EONBJINDGKO();
+        UpdateStoryDriver();
         HideOffscreenCameraIfIdle();
         // Progress goes to the connection animation on every frame unless the asset operation
         // state is Failed.
@@ -516,15 +516,15 @@ public partial class SceneStoryManager : MonoBehaviour
             // from pendingChoice; a checkpoint beyond LILIECPJKNH adds nothing.
             if (null != alternatePremiumChoiceSet)
             {
-                if (ScreenOverlay.FindLastChoiceStep().GetStep().GetCheckpoint() < alternatePremiumChoiceSet.LILIECPJKNH.Count)
+                if (ScreenOverlay.FindLastChoiceStep().GetStep().GetCheckpoint() < alternatePremiumChoiceSet.Options.Count)
                 {
-                    List<string> list = alternatePremiumChoiceSet.MDHPAHIFMCC[ScreenOverlay.FindLastChoiceStep().GetStep().GetCheckpoint()].BPNPOKCDNNA();
+                    List<string> list = alternatePremiumChoiceSet.Options[ScreenOverlay.FindLastChoiceStep().GetStep().GetCheckpoint()].CollectLabels();
                     freePremiumChoicesFallback.AddRange(list);
                 }
             }
-            else if (null != pendingChoice && ScreenOverlay.FindLastChoiceStep().GetStep().GetCheckpoint() < pendingChoice.LILIECPJKNH.Count)
+            else if (null != pendingChoice && ScreenOverlay.FindLastChoiceStep().GetStep().GetCheckpoint() < pendingChoice.ChoiceOptions.Count)
             {
-                List<string> list2 = pendingChoice.MDHPAHIFMCC[ScreenOverlay.FindLastChoiceStep().GetStep().GetCheckpoint()].BPNPOKCDNNA();
+                List<string> list2 = pendingChoice.ChoiceOptions[ScreenOverlay.FindLastChoiceStep().GetStep().GetCheckpoint()].CollectLabels();
                 freePremiumChoicesFallback.AddRange(list2);
             }
             // The id and key lists are read in pairs by the same index, so the key list must be at

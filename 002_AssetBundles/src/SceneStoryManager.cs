@@ -518,7 +518,7 @@ public partial class SceneStoryManager : MonoBehaviour
 				
 				if (layerName.Contains("energyhinttitle") && !layerName.Contains("yes") && layer.gameObject.activeSelf)
 				{
-					visibleCount += layer.TryPauseVideoSilently();
+					visibleCount += layer.PauseVideoIfPlaying();
 				}
 			}
 		}
@@ -635,7 +635,7 @@ public partial class SceneStoryManager : MonoBehaviour
 	{
 		if (null != autoReaderManager)
 		{
-			autoReaderManager.StartAutoReadingSpeedTwo();
+			autoReaderManager.OnAutoReaderActivate();
 		}
 	}
 	

@@ -238,7 +238,7 @@ public partial class SceneStoryManager : MonoBehaviour
 	{
 		if(null != fastForwardManager)
 		{
-		    fastForwardManager.SetCanvasFrozen(state);
+		    fastForwardManager.SetState(state);
 		}
 		if(null != autoReaderManager)
 		{

@@ -82,9 +82,9 @@ public class SketchThumbnail : MonoBehaviour
     public void OnEditorPublishClick()
     {
         string body = LocalizationManager2.Instance.GetLocalizedText("skpublishsure");
-        body = body.Replace("XXX", Account.Instance2.Gems.GBAFICFDIAG().ToString() + AppConfig.Asset2EmojiIndex109 + " ");
-        body = body.Replace("YYY", Account.Instance2.Coins.GBAFICFDIAG().ToString() + AppConfig.Asset2EmojiIndex77 + " ");
-        body = body.Replace("ZZZ", Account.Instance2.Tokens.GBAFICFDIAG().ToString() + AppConfig.Asset2EmojiIndex69);
+        body = body.Replace("XXX", Account.Instance2.Gems.Value().ToString() + AppConfig.Asset2EmojiIndex109 + " ");
+        body = body.Replace("YYY", Account.Instance2.Coins.Value().ToString() + AppConfig.Asset2EmojiIndex77 + " ");
+        body = body.Replace("ZZZ", Account.Instance2.Tokens.Value().ToString() + AppConfig.Asset2EmojiIndex69);
 
         string points = LocalizationManager2.Instance.GetLocalizedText("");
 
@@ -119,19 +119,19 @@ public class SketchThumbnail : MonoBehaviour
 
         if (Account.Instance2.SyncAttempts == 0)
         {
-            if (Account.Instance2.Gems.GBAFICFDIAG() >= GameBalance.Instance.GetSkpc())
+            if (Account.Instance2.Gems.Value() >= GameBalance.Instance.GetSkpc())
             {
                 freeUse = true;
             }
         }
         else if (Account.Instance2.SyncAttempts == 1)
         {
-            if (Account.Instance2.Coins.GBAFICFDIAG() >= GameBalance.Instance.GetSkpc())
+            if (Account.Instance2.Coins.Value() >= GameBalance.Instance.GetSkpc())
             {
                 freeUse = true;
             }
         }
-        else if (Account.Instance2.SyncAttempts == 2 && Account.Instance2.Tokens.GBAFICFDIAG() >= GameBalance.Instance.GetSkpc())
+        else if (Account.Instance2.SyncAttempts == 2 && Account.Instance2.Tokens.Value() >= GameBalance.Instance.GetSkpc())
         {
             freeUse = true;
         }

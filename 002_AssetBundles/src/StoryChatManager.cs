@@ -453,20 +453,20 @@ public class StoryChatManager : MonoBehaviour
             // For example, 5 entries and 3 choices call RemoveChoicesForIndex(2). Other steps may
             // reload choice data from the saved body when IndexOutOfRangeCheck reports a mismatch,
             // and any error there is only logged.
-            if (_sceneMain.Variables.tags.Contains("dynamic"))
+            if (_sceneMain.Variables.Flags.Contains("dynamic"))
             {
                 if (_sceneMain.Variables.Costs.Count > _sceneMain.Choices.Count)
                 {
-                    _sceneMain.Variables.RemoveChoicesForIndex(_sceneMain.Variables.Costs.Count - _sceneMain.Choices.Count);
+                    _sceneMain.Variables.RemoveChoiceDataFromStart(_sceneMain.Variables.Costs.Count - _sceneMain.Choices.Count);
                 }
             }
             else
             {
                 try
                 {
-                    if (_sceneMain.Variables.IndexOutOfRangeCheck(_sceneMain.Choices.Count))
+                    if (_sceneMain.Variables.HasAnyChoiceCountMismatch(_sceneMain.Choices.Count))
                     {
-                        _sceneMain.Variables.AssignChoices(_storySave.Body.GetValue());
+                        _sceneMain.Variables.RemoveSuffixedRows(_storySave.Body.GetValue());
                     }
                 }
                 catch (System.Exception e)
@@ -479,9 +479,9 @@ public class StoryChatManager : MonoBehaviour
         // two-pass ordering below is skipped.
         if (_sceneMain.Variables != null)
         {
-            for (int i = 0; i < _sceneMain.Variables.choiceProducts.Count; i++)
+            for (int i = 0; i < _sceneMain.Variables.ChoiceOptions.Count; i++)
             {
-                if (_sceneMain.Variables.choiceProducts[i].GetTier() == ProductTier.bulk)
+                if (_sceneMain.Variables.ChoiceOptions[i].AssignTier() == ProductTier.bulk)
                 {
                     for (int ai = 0; ai < _sceneMain.Choices.Count; ai++)
                     {
@@ -585,7 +585,7 @@ public class StoryChatManager : MonoBehaviour
                                 {
                                     // The "hidestatinfo" tag keeps the header and its spacers in
                                     // the layout but hides the header itself.
-                                    if (_sceneMain.Variables.tags.Contains("hidestatinfo"))
+                                    if (_sceneMain.Variables.Flags.Contains("hidestatinfo"))
                                     {
                                         _statInfoGameObject.SetActive(false);
                                     }
@@ -607,8 +607,8 @@ public class StoryChatManager : MonoBehaviour
                         // The currency header appears only when the first premium choice met is
                         // not yet purchased or unlocked. If it is already owned, later premium
                         // choices are still checked, because _gemsInfoGameObject stays null.
-                        if (!SceneStoryManager.PremiumChoicePurchased(_sceneMain.Variables.choiceProducts[MessageOrderGetByIndex(ai)],
-                        _sceneMain.Variables.lastUnlockedPremixChoiceIndex, _sceneMain.Variables.lastUnlockedAdDrivenChoiceIndex))
+                        if (!SceneStoryManager.PremiumChoicePurchased(_sceneMain.Variables.ChoiceOptions[MessageOrderGetByIndex(ai)],
+                        _sceneMain.Variables.HasAvatarAssets, _sceneMain.Variables.IgnoredEventId))
                         {
                             choicesPivot.SetActive(true);
                             choicesPivot.transform.SetAsLastSibling();
@@ -708,21 +708,21 @@ public class StoryChatManager : MonoBehaviour
                     // BestScore is at least that price; for example, a price of 30 with BestScore
                     // 30 turns it on. SwitchCost then chooses the display according to
                     // QualifiesAsAdBasedChoice.
-                    if (SceneStoryManager.PremiumChoicePurchased(_sceneMain.Variables.choiceProducts[MessageOrderGetByIndex(ai)],
-                    _sceneMain.Variables.lastUnlockedPremixChoiceIndex, _sceneMain.Variables.lastUnlockedAdDrivenChoiceIndex))
+                    if (SceneStoryManager.PremiumChoicePurchased(_sceneMain.Variables.ChoiceOptions[MessageOrderGetByIndex(ai)],
+                    _sceneMain.Variables.HasAvatarAssets, _sceneMain.Variables.IgnoredEventId))
                     {
-                        _choiceButton.GetComponent<ChoicePremiumManager>().Initialize(_sceneMain.Variables.choiceProducts[MessageOrderGetByIndex(ai)],
+                        _choiceButton.GetComponent<ChoicePremiumManager>().Initialize(_sceneMain.Variables.ChoiceOptions[MessageOrderGetByIndex(ai)],
                         _sceneMain.Choices[MessageOrderGetByIndex(ai)], 0, _scaleOffset, false,
-                        _sceneMain.Variables.CardBannerMeditationBannerOrCategoryMeditation(MessageOrderGetByIndex(ai), LiveEventsManager.Instance.LiveEventActive(LiveEventRewardKind.liveEventFreeAvatar, -1, -1)), _sceneMain.Variables.lastUnlockedAdDrivenChoiceIndex);
+                        _sceneMain.Variables.NeedsSubscription(MessageOrderGetByIndex(ai), LiveEventsManager.Instance.LiveEventActive(LiveEventRewardKind.liveEventFreeAvatar, -1, -1)), _sceneMain.Variables.IgnoredEventId);
                     }
                     else
                     {
-                        _choiceButton.GetComponent<ChoicePremiumManager>().Initialize(_sceneMain.Variables.choiceProducts[MessageOrderGetByIndex(ai)],
+                        _choiceButton.GetComponent<ChoicePremiumManager>().Initialize(_sceneMain.Variables.ChoiceOptions[MessageOrderGetByIndex(ai)],
                         _sceneMain.Choices[MessageOrderGetByIndex(ai)], _sceneMain.Variables.Costs[MessageOrderGetByIndex(ai)], _scaleOffset, !Account.Instance2.IsStoryFlagSet(0) && !(Account.Instance2.BestScore.Value() < _sceneMain.Variables.Costs[MessageOrderGetByIndex(ai)]),
-                        _sceneMain.Variables.CardBannerMeditationBannerOrCategoryMeditation(MessageOrderGetByIndex(ai), LiveEventsManager.Instance.LiveEventActive(LiveEventRewardKind.liveEventFreeAvatar, -1, -1)), _sceneMain.Variables.lastUnlockedAdDrivenChoiceIndex);
+                        _sceneMain.Variables.NeedsSubscription(MessageOrderGetByIndex(ai), LiveEventsManager.Instance.LiveEventActive(LiveEventRewardKind.liveEventFreeAvatar, -1, -1)), _sceneMain.Variables.IgnoredEventId);
                     }
-                    _choiceButton.GetComponent<ChoicePremiumManager>().SwitchCost(SceneStoryManager.QualifiesAsAdBasedChoice(_sceneMain.Variables.choiceProducts[MessageOrderGetByIndex(ai)], _sceneMain.Variables.choicesAdDrivenStatus[MessageOrderGetByIndex(ai)],
-                    _sceneMain.Variables.lastUnlockedPremixChoiceIndex));
+                    _choiceButton.GetComponent<ChoicePremiumManager>().SwitchCost(SceneStoryManager.QualifiesAsAdBasedChoice(_sceneMain.Variables.ChoiceOptions[MessageOrderGetByIndex(ai)], _sceneMain.Variables.CostStrings[MessageOrderGetByIndex(ai)],
+                    _sceneMain.Variables.HasAvatarAssets));
                     // Tracked separately so OnBackendPremiumChoiceSuccessHandler can hide their
                     // tips.
                     _choicesPremium.Add(_choiceButton);

@@ -27,7 +27,7 @@ public class UncacheAssetPackStep : CutsceneStep
 	public UncacheAssetPackStep(string command)
 	{
 		Type = CommandType.uncacheAssetPack;
-		AssetPackId = LocalizationTextParser.ParseFirstInt(command, "id(", ')', log: true);
+		AssetPackId = LocalizationTextParser.ParseFirstInt(command, "id(", ')', true);
 	}
 
 	public override bool IsAtTarget()
@@ -89,11 +89,11 @@ public class EmotionLoopStartStep : CutsceneStep
 		// emotion( because an s sits before the bracket, so the second branch handles that form.
 		if (command.Contains("emotion("))
 		{
-			list = LocalizationTextParser.SplitList(command, "emotion(", ')', log: true);
+			list = LocalizationTextParser.SplitList(command, "emotion(", ')', true);
 		}
 		else if (command.Contains("emotions("))
 		{
-			list = LocalizationTextParser.SplitList(command, "emotions(", ')', log: true);
+			list = LocalizationTextParser.SplitList(command, "emotions(", ')', true);
 		}
 		for (int i = 0; i < list.Count; i++)
 		{
@@ -101,7 +101,7 @@ public class EmotionLoopStartStep : CutsceneStep
 		}
 		if (command.Contains("time"))
 		{
-			Timings = LocalizationTextParser.ParseFloatListSimple(command, "time(", ')', log: true);
+			Timings = LocalizationTextParser.ParseFloatListSimple(command, "time(", ')', true);
 		}
 		// Emotions and Timings pair up by index; a mismatch, e.g. three emotions and two times, is
 		// only logged and the step is still built.
@@ -111,11 +111,11 @@ public class EmotionLoopStartStep : CutsceneStep
 		}
 		if (command.Contains("id"))
 		{
-			StepId = LocalizationTextParser.ExtractValueAfter(command, "id(", ')', log: true);
+			StepId = LocalizationTextParser.ExtractValueAfter(command, "id(", ')', true);
 		}
 		if (command.Contains("flags("))
 		{
-			Flags = LocalizationTextParser.SplitList(command, "flags(", ')', log: true);
+			Flags = LocalizationTextParser.SplitList(command, "flags(", ')', true);
 		}
 	}
 

@@ -51,5 +51,20 @@ public class TextEntryRecord {
     public ScreenSide SecondaryHorizontalAlignment = ScreenSide.center;
     public VerticalPosition PrimaryVerticalAlignment = VerticalPosition.center;
     public VerticalPosition SecondaryVerticalAlignment = VerticalPosition.center;
-    
+
+    // The entry lists call the same read under these names.
+    public void ReadEntry06(SimpleJSON.JSONObject json) { ReadEntry26(json); }
+    public void ReadEntry08(SimpleJSON.JSONObject json) { ReadEntry26(json); }
+    public void ReadEntry13(SimpleJSON.JSONObject json) { ReadEntry26(json); }
+    public void ReadEntry15(SimpleJSON.JSONObject json) { ReadEntry26(json); }
+    public void ReadEntry16(SimpleJSON.JSONObject json) { ReadEntry26(json); }
+    public void ReadEntry17(SimpleJSON.JSONObject json) { ReadEntry26(json); }
+    public void ReadEntry19(SimpleJSON.JSONObject json) { ReadEntry26(json); }
+    public void ReadEntry21(SimpleJSON.JSONObject json) { ReadEntry26(json); }
+    public void ReadEntry24(SimpleJSON.JSONObject json) { ReadEntry26(json); }
+    public void ReadEntry28(SimpleJSON.JSONObject json) { ReadEntry26(json); }
+    public void ReadEntry34(SimpleJSON.JSONObject json) { ReadEntry26(json); }
+    public void ReadEntry36(SimpleJSON.JSONObject json) { ReadEntry26(json); }
+    public void ReadEntry43(SimpleJSON.JSONObject json) { ReadEntry26(json); }
+    public void ReadEntry44(SimpleJSON.JSONObject json) { ReadEntry26(json); }
 }

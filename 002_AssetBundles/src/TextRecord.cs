@@ -162,4 +162,108 @@ public class TextRecord
 			return false;
 		}
 	}
+
+	public bool ApplyAlternateRecord(string encodedRecord)
+	{
+		return ApplyBracketRecord(encodedRecord);
+	}
+
+	/// <summary>
+	/// The last parsed entry, encoded again with its header slot (0) set to the new name.
+	/// </summary>
+	public string InsertTokenAfterDollar(string header)
+	{
+		return ReplaceSlot(0, header);
+	}
+
+	/// <summary>
+	/// The last parsed entry, encoded again with its category slot (3) set to the new value.
+	/// </summary>
+	public string InsertTokenIntoAnthologiesTitle(string category)
+	{
+		return ReplaceSlot(3, category);
+	}
+
+	private string ReplaceSlot(int slot, string value)
+	{
+		string[] slots = GameUtils.DecodeBase64Text(rawRecord).Split('$');
+		slots[slot] = value;
+		return GameUtils.EncodeBase64Utf8(string.Join("$", slots));
+	}
+
+	/// <summary>
+	/// The folder of the record's bundles (RecordVersion).
+	/// </summary>
+	public int MyThemeId
+	{
+		get { return RecordVersion; }
+	}
+
+	// The story asset packs a record names: the main pack in Detail, two extra packs in Label and
+	// Source, the required pack in Summary. Each is a bundle name such as
+	// assetbundlestory12assetpack3 (or its short form abs12asp3): the story index stands before
+	// "asp", the pack index after it; -1 when the name holds none.
+	public string extraPackItems
+	{
+		get { return Label; }
+	}
+
+	public string extraPackItems2
+	{
+		get { return Source; }
+	}
+
+	public int ParseMglBeforeAsp() { return ParsePackIndex(Detail, true); }
+	public int ParseMglAfterAsp() { return ParsePackIndex(Detail, false); }
+	public int GetAnthologyIndex() { return ParsePackIndex(Detail, true); }
+	public int GetPackIndex() { return ParsePackIndex(Detail, false); }
+	public int ParseGfkBeforeAsp() { return ParsePackIndex(Label, true); }
+	public int ParseGfkAfterAsp() { return ParsePackIndex(Label, false); }
+	public int GetExtraAnthologyIndex() { return ParsePackIndex(Label, true); }
+	public int GetExtraPackIndex() { return ParsePackIndex(Label, false); }
+	public int ParseJplkBeforeAsp() { return ParsePackIndex(Source, true); }
+	public int ParseJplkAfterAsp() { return ParsePackIndex(Source, false); }
+	public int GetExtraAnthologyIndex2() { return ParsePackIndex(Source, true); }
+	public int GetExtraPackIndex2() { return ParsePackIndex(Source, false); }
+	public int ParseOcnmBeforeAsp() { return ParsePackIndex(Summary, true); }
+	public int ParseOcnmAfterAsp() { return ParsePackIndex(Summary, false); }
+	public int GetRequiredAnthologyIndex() { return ParsePackIndex(Summary, true); }
+	public int GetRequiredPackIndex() { return ParsePackIndex(Summary, false); }
+
+	private static int ParsePackIndex(string bundleName, bool beforeAsp)
+	{
+		if (bundleName == null || bundleName.Length == 0)
+		{
+			return -1;
+		}
+		string name = TextFormatter.ShortenAssetBundleName(bundleName);
+		int marker = name.IndexOf("asp");
+		if (marker < 0)
+		{
+			return -1;
+		}
+		int start = marker;
+		int end = marker;
+		if (beforeAsp)
+		{
+			while (start > 0 && char.IsDigit(name[start - 1]))
+			{
+				start--;
+			}
+		}
+		else
+		{
+			start = marker + 3;
+			end = start;
+			while (end < name.Length && char.IsDigit(name[end]))
+			{
+				end++;
+			}
+		}
+		if (end <= start)
+		{
+			return -1;
+		}
+		return int.Parse(name.Substring(start, end - start));
+	}
 }

@@ -27,7 +27,7 @@ public class WordFilter
 			// default language empties the list.
 			if (language != default(LanguageCode) && language != loadedLanguage)
 			{
-				string text = AssetsManager.Instance2.profileDataAsset.MHNELNPLCFH(language).text;
+				string text = AssetsManager.Instance2.profileDataAsset.FindOffensiveWordAssetF(language).text;
 				BlockedWords = GameUtils.SplitLinesTrimmed(text, '\n');
 				loadedLanguage = language;
 			}
@@ -39,7 +39,7 @@ public class WordFilter
 			// Filled only while empty, so the English list is read once per instance.
 			if (ExemptWords.Count == 0)
 			{
-				string text2 = AssetsManager.Instance2.profileDataAsset.MHNELNPLCFH(LanguageCode.en).text;
+				string text2 = AssetsManager.Instance2.profileDataAsset.FindOffensiveWordAssetF(LanguageCode.en).text;
 				ExemptWords = GameUtils.SplitLinesTrimmed(text2, '\n');
 			}
 		}

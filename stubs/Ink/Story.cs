@@ -21,8 +21,7 @@ namespace Ink.Runtime
     {
         public string text { get; set; }
         public int index { get; set; }
-        public List<string> tags { get; set; }
-        public string pathStringOnChoice => targetPath;
+        internal List<string> tags;
         internal string targetPath;
         internal bool isInvisibleDefault;
         internal List<Frame> callStack;
@@ -73,8 +72,8 @@ namespace Ink.Runtime
 
         internal Container ContainerAt(string path) => containersByPath.TryGetValue(path, out Container c) ? c : null;
 
-        /// <summary>Starts the story over: globals from their declarations, no visits, at the top.</summary>
-        public void ResetState()
+        // Starts the story over: globals from their declarations, no visits, at the top.
+        private void ResetState()
         {
             data = new StoryState.Data();
             data.callStack.Add(new Frame { kind = FrameKind.Root, container = root, index = 0 });
@@ -144,21 +143,6 @@ namespace Ink.Runtime
             List<Choice> choices = currentChoices;
             if (choiceIdx < 0 || choiceIdx >= choices.Count) throw new StoryException("Choice out of range");
             TakeChoice(choices[choiceIdx]);
-        }
-
-        /// <summary>Moves the story to a knot or knot.stitch, dropping the current place and choices.</summary>
-        public void ChoosePathString(string path, bool resetCallstack = true)
-        {
-            Container target = Resolve(root, path) as Container;
-            if (target == null) throw new StoryException("No such path: " + path);
-            if (resetCallstack)
-            {
-                data.callStack.Clear();
-                data.callStack.Add(new Frame { kind = FrameKind.Root });
-            }
-            data.choices.Clear();
-            data.ended = false;
-            DivertTo(target, 0);
         }
 
         // ---- running ----

@@ -14,8 +14,6 @@ namespace Ink.Runtime
         private readonly Story story;
         internal StoryState(Story story) { this.story = story; }
 
-        public int currentTurnIndex => story.data.turnIndex;
-
         internal class Data
         {
             public List<Frame> callStack = new List<Frame>();
@@ -203,7 +201,7 @@ namespace Ink.Runtime
         private readonly Dictionary<string, int> items = new Dictionary<string, int>();
         internal InkList(Story story) { this.story = story; }
 
-        public int Count => items.Count;
+        internal int Count => items.Count;
         internal IEnumerable<string> Keys => items.Keys;
         internal bool ContainsKey(string key) => items.ContainsKey(key);
         internal int MinValue => items.Count == 0 ? 0 : items.Values.Min();

@@ -17,9 +17,6 @@ namespace SimpleJSON
         public abstract JSONNodeType Tag { get; }
         public bool IsArray => Tag == JSONNodeType.Array;
         public bool IsObject => Tag == JSONNodeType.Object;
-        public bool IsString => Tag == JSONNodeType.String;
-        public bool IsNumber => Tag == JSONNodeType.Number;
-        public bool IsBoolean => Tag == JSONNodeType.Boolean;
         public bool IsNull => Tag == JSONNodeType.NullValue || Tag == JSONNodeType.None;
 
         public virtual JSONNode this[int index] { get => null; set { } }
@@ -31,13 +28,7 @@ namespace SimpleJSON
         public virtual void Add(JSONNode item) => Add(null, item);
         public virtual JSONNode Remove(string key) => null;
         public virtual JSONNode Remove(int index) => null;
-        public virtual JSONNode Remove(JSONNode node) => node;
-        public virtual void Clear() { }
-        public virtual bool HasKey(string key) => false;
-
         public virtual IEnumerable<JSONNode> Children { get { yield break; } }
-        public virtual IEnumerable<string> Keys { get { yield break; } }
-        public IEnumerable<JSONNode> Values => Children;
 
         protected virtual IEnumerator<KeyValuePair<string, JSONNode>> Pairs() { yield break; }
         public Enumerator GetEnumerator() => new Enumerator(Pairs());
@@ -59,11 +50,6 @@ namespace SimpleJSON
         }
         public virtual int AsInt { get => (int)AsDouble; set => AsDouble = value; }
         public virtual float AsFloat { get => (float)AsDouble; set => AsDouble = value; }
-        public virtual long AsLong
-        {
-            get => long.TryParse(Value, NumberStyles.Integer, CultureInfo.InvariantCulture, out long v) ? v : (long)AsDouble;
-            set => Set(new JSONNumber(value));
-        }
         public virtual bool AsBool
         {
             get
@@ -91,10 +77,10 @@ namespace SimpleJSON
         public static implicit operator JSONNode(int n) => new JSONNumber(n);
         public static implicit operator int(JSONNode d) => d == null ? 0 : d.AsInt;
         public static implicit operator JSONNode(long n) => new JSONNumber(n);
-        public static implicit operator long(JSONNode d) => d == null ? 0 : d.AsLong;
+        public static implicit operator long(JSONNode d) =>
+            d == null ? 0 : long.TryParse(d.Value, NumberStyles.Integer, CultureInfo.InvariantCulture, out long v) ? v : (long)d.AsDouble;
         public static implicit operator JSONNode(bool b) => new JSONBool(b);
         public static implicit operator bool(JSONNode d) => d != null && d.AsBool;
-        public static implicit operator JSONNode(KeyValuePair<string, JSONNode> p) => p.Value;
 
         private static bool IsNullish(object o) => o is null || (o is JSONNode n && n.IsNull);
         public static bool operator ==(JSONNode a, object b)
@@ -109,9 +95,8 @@ namespace SimpleJSON
         public override int GetHashCode() => base.GetHashCode();
 
         // ---- text ----
-        public override string ToString() { var sb = new StringBuilder(); Write(sb, 0, 0); return sb.ToString(); }
-        public virtual string ToString(int indent) { var sb = new StringBuilder(); Write(sb, indent, 0); return sb.ToString(); }
-        internal abstract void Write(StringBuilder sb, int indent, int level);
+        public override string ToString() { var sb = new StringBuilder(); Write(sb); return sb.ToString(); }
+        internal abstract void Write(StringBuilder sb);
 
         internal static void WriteString(StringBuilder sb, string s)
         {
@@ -170,17 +155,9 @@ namespace SimpleJSON
             if (index < 0 || index >= dict.Count) return null;
             JSONNode n = dict.GetAt(index).Value; dict.RemoveAt(index); return n;
         }
-        public override JSONNode Remove(JSONNode node)
-        {
-            for (int i = 0; i < dict.Count; i++) if (ReferenceEquals(dict.GetAt(i).Value, node)) { dict.RemoveAt(i); return node; }
-            return null;
-        }
-        public override void Clear() => dict.Clear();
-        public override bool HasKey(string key) => key != null && dict.ContainsKey(key);
-        public override IEnumerable<JSONNode> Children => new List<JSONNode>(dict.Values);
-        public override IEnumerable<string> Keys => new List<string>(dict.Keys);
         protected override IEnumerator<KeyValuePair<string, JSONNode>> Pairs() => new List<KeyValuePair<string, JSONNode>>(dict).GetEnumerator();
-        internal override void Write(StringBuilder sb, int indent, int level)
+        public override IEnumerable<JSONNode> Children => new List<JSONNode>(dict.Values);
+        internal override void Write(StringBuilder sb)
         {
             sb.Append('{');
             bool first = true;
@@ -188,12 +165,10 @@ namespace SimpleJSON
             {
                 if (!first) sb.Append(',');
                 first = false;
-                if (indent > 0) sb.Append('\n').Append(' ', indent * (level + 1));
                 WriteString(sb, kv.Key);
-                sb.Append(indent > 0 ? " : " : ":");
-                kv.Value.Write(sb, indent, level + 1);
+                sb.Append(':');
+                kv.Value.Write(sb);
             }
-            if (indent > 0 && dict.Count > 0) sb.Append('\n').Append(' ', indent * level);
             sb.Append('}');
         }
     }
@@ -219,28 +194,19 @@ namespace SimpleJSON
             if (index < 0 || index >= list.Count) return null;
             JSONNode n = list[index]; list.RemoveAt(index); return n;
         }
-        public override JSONNode Remove(JSONNode node)
-        {
-            int i = list.FindIndex(x => ReferenceEquals(x, node));
-            if (i >= 0) list.RemoveAt(i);
-            return node;
-        }
-        public override void Clear() => list.Clear();
-        public override IEnumerable<JSONNode> Children => new List<JSONNode>(list);
         protected override IEnumerator<KeyValuePair<string, JSONNode>> Pairs()
         {
             foreach (JSONNode n in new List<JSONNode>(list)) yield return new KeyValuePair<string, JSONNode>(string.Empty, n);
         }
-        internal override void Write(StringBuilder sb, int indent, int level)
+        public override IEnumerable<JSONNode> Children => new List<JSONNode>(list);
+        internal override void Write(StringBuilder sb)
         {
             sb.Append('[');
             for (int i = 0; i < list.Count; i++)
             {
                 if (i > 0) sb.Append(',');
-                if (indent > 0) sb.Append('\n').Append(' ', indent * (level + 1));
-                list[i].Write(sb, indent, level + 1);
+                list[i].Write(sb);
             }
-            if (indent > 0 && list.Count > 0) sb.Append('\n').Append(' ', indent * level);
             sb.Append(']');
         }
     }
@@ -253,14 +219,13 @@ namespace SimpleJSON
         public override string Value { get => data; set => data = value ?? ""; }
         public override bool Equals(object obj) => base.Equals(obj) || (obj is string s && s == data) || (obj is JSONString o && o.data == data);
         public override int GetHashCode() => data.GetHashCode();
-        internal override void Write(StringBuilder sb, int indent, int level) => WriteString(sb, data);
+        internal override void Write(StringBuilder sb) => WriteString(sb, data);
     }
 
     public class JSONNumber : JSONNode
     {
         private double data;
         public JSONNumber(double data) { this.data = data; }
-        public JSONNumber(string data) { Value = data; }
         public override JSONNodeType Tag => JSONNodeType.Number;
         public override string Value
         {
@@ -268,7 +233,6 @@ namespace SimpleJSON
             set { if (double.TryParse(value, NumberStyles.Float, CultureInfo.InvariantCulture, out double v)) data = v; }
         }
         public override double AsDouble { get => data; set => data = value; }
-        public override long AsLong { get => (long)data; set => data = value; }
         public override bool Equals(object obj)
         {
             if (base.Equals(obj)) return true;
@@ -277,20 +241,19 @@ namespace SimpleJSON
             return false;
         }
         public override int GetHashCode() => data.GetHashCode();
-        internal override void Write(StringBuilder sb, int indent, int level) => sb.Append(Value);
+        internal override void Write(StringBuilder sb) => sb.Append(Value);
     }
 
     public class JSONBool : JSONNode
     {
         private bool data;
         public JSONBool(bool data) { this.data = data; }
-        public JSONBool(string data) { Value = data; }
         public override JSONNodeType Tag => JSONNodeType.Boolean;
         public override string Value { get => data ? "true" : "false"; set { if (bool.TryParse(value, out bool b)) data = b; } }
         public override bool AsBool { get => data; set => data = value; }
         public override bool Equals(object obj) => base.Equals(obj) || (obj is bool b && b == data) || (obj is JSONBool o && o.data == data);
         public override int GetHashCode() => data.GetHashCode();
-        internal override void Write(StringBuilder sb, int indent, int level) => sb.Append(Value);
+        internal override void Write(StringBuilder sb) => sb.Append(Value);
     }
 
     public class JSONNull : JSONNode
@@ -300,7 +263,7 @@ namespace SimpleJSON
         public override string Value { get => "null"; set { } }
         public override bool AsBool { get => false; set { } }
         public override int GetHashCode() => 0;
-        internal override void Write(StringBuilder sb, int indent, int level) => sb.Append("null");
+        internal override void Write(StringBuilder sb) => sb.Append("null");
     }
 
     // A node read from a missing key or index. It equals null and reads empty; writing to it
@@ -343,13 +306,11 @@ namespace SimpleJSON
         public override JSONArray AsArray => made as JSONArray ?? Make(new JSONArray());
         public override JSONObject AsObject => made as JSONObject ?? Make(new JSONObject());
         public override double AsDouble { get => 0; set => Make(new JSONNumber(value)); }
-        public override long AsLong { get => 0; set => Make(new JSONNumber(value)); }
         public override bool AsBool { get => false; set => Make(new JSONBool(value)); }
         public override bool Equals(object obj) => obj is null || ReferenceEquals(this, obj) || (obj is JSONNode n && n.IsNull);
         public override int GetHashCode() => 0;
         public override string ToString() => "";
-        public override string ToString(int indent) => "";
-        internal override void Write(StringBuilder sb, int indent, int level) => sb.Append("null");
+        internal override void Write(StringBuilder sb) => sb.Append("null");
     }
 
     // Reads JSON text. Lenient: single quotes, unquoted words, trailing commas and // comments pass.
