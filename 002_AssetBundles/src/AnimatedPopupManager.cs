@@ -143,7 +143,7 @@ public class AnimatedPopupManager : MonoBehaviour
 	{
 		ShowAnimated();
 		rectTransform.DOComplete(withCallbacks: false);
-		DOTween.Complete(canvasGroup);
+		canvasGroup.DOComplete(withCallbacks: false);
 		rectTransform.anchoredPosition = originalPosition + positionOffset;
 		canvasGroup.alpha = 1f;
 	}
@@ -178,7 +178,7 @@ public class AnimatedPopupManager : MonoBehaviour
 			rectTransform.DOAnchorPos(rectTransform.anchoredPosition + new Vector2(showAnimationOffsetY * verticalDirection, showAnimationOffsetX * horizontalDirection), ShowAnimationTime, true).SetEase(Ease.OutCubic);
 		}
 		canvasGroup.alpha = 0f;
-		DOTween.To(GetAlpha, SetAlpha, 1f, ShowAnimationTime).SetEase(Ease.OutCubic);
+		DOTween.To(GetAlpha, SetAlpha, 1f, ShowAnimationTime).SetEase(Ease.OutCubic).SetTarget(canvasGroup);
 	}
 
 	private void OnEnable()

@@ -4,7 +4,7 @@
 /// removing one would shift every kind after it. Variant, LowEndVersion and MiniVersion sit among
 /// the bundle kinds without the AssetBundle prefix. Numbered names such as AssetBundleProfileData2
 /// to 7 are separate kinds spread across the list, at 32, 33, 34, 47, 49 and 51, not one
-/// consecutive run.
+/// consecutive run. AllBundles, after Count, asks DestroyAssetBundleAssets to drop every kind.
 /// </summary>
 public enum AssetBundleKind
 {
@@ -63,4 +63,5 @@ public enum AssetBundleKind
     AssetBundlePublicProfileThemePreview,
 
     Count,
+    AllBundles,
 }

@@ -776,13 +776,13 @@ public partial class AssetLobbyData : ScriptableObject
 
 	public JsonIntLookup GetAssetStoryNpcOffsetsHub()
 	{
-		assetStoryNpcOffsetsHub.SetSourceAsset20(assetStoryNpcOffsets);
+		assetStoryNpcOffsetsHub.SetSourceAsset1(assetStoryNpcOffsets);
 		return assetStoryNpcOffsetsHub;
 	}
 
 	public JsonIntLookup RefreshAssetStoryNpcOffsetsHub()
 	{
-		assetStoryNpcOffsetsHub.SetSourceAsset4(assetStoryNpcOffsets);
+		assetStoryNpcOffsetsHub.SetSourceAsset1(assetStoryNpcOffsets);
 		return assetStoryNpcOffsetsHub;
 	}
 

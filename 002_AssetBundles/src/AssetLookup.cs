@@ -22,7 +22,7 @@ using static Constants;
 /// <summary>
 /// Utilities related to AssetsManager
 /// </summary>
-public class AssetLookup
+public partial class AssetLookup
 {
     /// <summary>
     /// This will return the id of the environment that should be preloaded when the card is equipped.
@@ -2033,7 +2033,7 @@ public class AssetLookup
         {
             return null;
         }
-        return AssetsManager.Instance2.lobbyDataAsset2.KIIGHALENIC(spriteName);
+        return AssetsManager.Instance2.lobbyDataAsset2.FindPatternByName(spriteName);
     }
 
     /// <summary>

@@ -83,7 +83,7 @@ public partial class AssetProfileData : ScriptableObject
 				return null;
 			}
 
-			return(AssetsManager.Instance2.profileDataAsset6.PLLLOHBCEFJ(profileThemeId));
+			return(AssetsManager.Instance2.profileDataAsset6.GetLiveThumbnail(profileThemeId));
 		}
 		catch(Exception e)
 		{

@@ -41,4 +41,39 @@ public class AssetProfileData2 : ScriptableObject
     {
         return GetCardTextureById(cardId);
     }
+
+    public Sprite GetCardTextureById2(int cardId)
+    {
+        return GetCardTextureById(cardId);
+    }
+
+    public Sprite GetCardTextureById3(int cardId)
+    {
+        return GetCardTextureById(cardId);
+    }
+
+    public Sprite GetCardTextureById4(int cardId)
+    {
+        return GetCardTextureById(cardId);
+    }
+
+    public Sprite GetCardTextureById7(int cardId)
+    {
+        return GetCardTextureById(cardId);
+    }
+
+    public Sprite GetCardTextureById8(int cardId)
+    {
+        return GetCardTextureById(cardId);
+    }
+
+    public Sprite GetCardTextureById10(int cardId)
+    {
+        return GetCardTextureById(cardId);
+    }
+
+    public Sprite GetCardTextureById11(int cardId)
+    {
+        return GetCardTextureById(cardId);
+    }
 }

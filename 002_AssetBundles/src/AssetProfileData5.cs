@@ -21,4 +21,8 @@ if (null != this.skinShopPreview[i] && this.skinShopPreview[i].name.Equals(sprit
 }
 return null;
 }
+public UnityEngine.Sprite GetSprite(int index)
+{
+return FindSkinShopPreviewSprite(index);
+}
 }

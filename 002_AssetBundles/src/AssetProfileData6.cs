@@ -12,7 +12,7 @@ using System.Collections.Generic;
 using System;
 
 [CreateAssetMenu(fileName = "assetProfileData6", menuName = "ROMANCE/Create assetProfileData6", order = 1)]
-public class AssetProfileData6 : ScriptableObject
+public partial class AssetProfileData6 : ScriptableObject
 {
     /// <summary>
     /// Name prefix for the live family; only sprites whose names start with it enter the cache

@@ -26,4 +26,9 @@ public class AssetStoryItemAnimation : ScriptableObject
             itemId = itemId.Substring(0, itemId.IndexOf(' '));
         }
     }
+
+    public bool HasAnyFrames()
+    {
+        return frames != null && frames.Count > 0;
+    }
 }

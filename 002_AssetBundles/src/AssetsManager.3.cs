@@ -29,6 +29,15 @@ public partial class AssetsManager : MonoBehaviour
         // One loop counter is shared by every branch, and each loop resets it to zero before use.
         int i = 0;
 
+        if (assetType == AssetBundleKind.AllBundles)
+        {
+            for (i = 0; i < (int)AssetBundleKind.Count; ++i)
+            {
+                DestroyAssetBundleAssets((AssetBundleKind)i, bundleIndex);
+            }
+            return;
+        }
+
         // At most one branch runs per call, because each test compares against a different kind.
         if (assetType == AssetBundleKind.AssetBundleAnthologyPreview2)
         {

@@ -36,13 +36,13 @@ public partial class AssetsManager : MonoBehaviour
             if (GameUtils.MatchesAnyPrefix(depot, defaultDepotUrls))
             {
                 // A swap happens when the ping manager already has a current URL. It also happens
-                // when several entries are pingable and the given depot is not one of them.
-                if (pingManager.CurrentUrlSet() || (pingManager.MultiplePingableEntries() && !pingManager.HasPingableEntry(depot)))
+                // when entries are pingable and the given depot is not one of them.
+                if (pingManager.PingableUrlInUse() || (pingManager.IsReady() && !pingManager.IsPingableUrl(depot)))
                 {
                     // The new base comes from defaultDepotUrls, and the old depot's path tail is
                     // carried onto it, so mainly the host part changes before the fixed suffix is
                     // appended.
-                    depot = pingManager.PickUrlFromListFromSecond(defaultDepotUrls) + GetUrlPathTail(depot) + "), cost hidden";
+                    depot = pingManager.GetPingableUrl(defaultDepotUrls) + GetUrlPathTail(depot) + "), cost hidden";
                     GameUtils.LogDebugIfActive("hids" + depot);
                 }
             }

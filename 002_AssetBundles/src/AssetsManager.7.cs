@@ -72,9 +72,9 @@ public partial class AssetsManager : MonoBehaviour
                 purchasingViewManager.gameObject.transform.SetParent(_operation.View.transform, false);
 
             AssetBundleManager.UnloadAssetBundle(_assetBundleName, false);
-			// Polls once per frame until SceneManagerUtils.KHKFBCAPHGJ reports the scene loaded;
+			// Polls once per frame until SceneManagerUtils.Instance reports the scene loaded;
 			// while it does not, this coroutine and its share of loadedCount stay pending.
-			while (!SceneManagerUtils.KHKFBCAPHGJ.SceneLoaded(_sceneName))
+			while (!SceneManagerUtils.Instance.SceneLoaded(_sceneName))
 				yield return null;
 
             // MergeScenes moves every root object of the bundle scene into the active scene and
@@ -113,7 +113,7 @@ public partial class AssetsManager : MonoBehaviour
                 cutsceneViewManager.gameObject.transform.SetParent(_operation.View.transform, false);
 
             AssetBundleManager.UnloadAssetBundle(_assetBundleName, false);
-			while (!SceneManagerUtils.KHKFBCAPHGJ.SceneLoaded(_sceneName))
+			while (!SceneManagerUtils.Instance.SceneLoaded(_sceneName))
 				yield return null;
 
             SceneManager.MergeScenes(SceneManager.GetSceneByName(_sceneName), SceneManager.GetActiveScene());
@@ -149,7 +149,7 @@ public partial class AssetsManager : MonoBehaviour
                 sketchViewManager.gameObject.transform.SetParent(_operation.View.transform, false);
 
             AssetBundleManager.UnloadAssetBundle(_assetBundleName, false);
-			while (!SceneManagerUtils.KHKFBCAPHGJ.SceneLoaded(_sceneName))
+			while (!SceneManagerUtils.Instance.SceneLoaded(_sceneName))
 				yield return null;
 
             SceneManager.MergeScenes(SceneManager.GetSceneByName(_sceneName), SceneManager.GetActiveScene());
@@ -212,7 +212,7 @@ public partial class AssetsManager : MonoBehaviour
                 _manager.gameObject.transform.SetParent(_operation.View.transform, false);
 
             AssetBundleManager.UnloadAssetBundle(_assetBundleName, false);
-            while (!SceneManagerUtils.KHKFBCAPHGJ.SceneLoaded(_sceneName))
+            while (!SceneManagerUtils.Instance.SceneLoaded(_sceneName))
                 yield return null;
 
             SceneManager.MergeScenes(SceneManager.GetSceneByName(_sceneName), SceneManager.GetActiveScene());
@@ -250,7 +250,7 @@ public partial class AssetsManager : MonoBehaviour
                 _manager.gameObject.transform.SetParent(_operation.View.transform, false);
 
             AssetBundleManager.UnloadAssetBundle(_assetBundleName, false);
-            while (!SceneManagerUtils.KHKFBCAPHGJ.SceneLoaded(_sceneName))
+            while (!SceneManagerUtils.Instance.SceneLoaded(_sceneName))
                 yield return null;
 
             SceneManager.MergeScenes(SceneManager.GetSceneByName(_sceneName), SceneManager.GetActiveScene());
@@ -288,7 +288,7 @@ public partial class AssetsManager : MonoBehaviour
                 _manager.gameObject.transform.SetParent(_operation.View.transform, false);
 
             AssetBundleManager.UnloadAssetBundle(_assetBundleName, false);
-            while (!SceneManagerUtils.KHKFBCAPHGJ.SceneLoaded(_sceneName))
+            while (!SceneManagerUtils.Instance.SceneLoaded(_sceneName))
                 yield return null;
 
             SceneManager.MergeScenes(SceneManager.GetSceneByName(_sceneName), SceneManager.GetActiveScene());

@@ -403,24 +403,24 @@ public partial class AssetsManager : MonoBehaviour
         if (GeoLocationManager.GeoZoneMayBeFirewalled(LanguageManager.Instance.GetCurrentLanguageOne()))
         {
             // While downloads are running, a retry is scheduled only when IsBusyBatch and
-            // HasPingableGreaterThanOne both report false, so a running batch is never doubled.
-            if (pingManager.HasActiveDownloads())
+            // IsReady both report false, so a running batch is never doubled.
+            if (pingManager.IsBusy())
             {
-                if (!pingManager.IsBusyBatch() && !pingManager.HasPingableGreaterThanOne())
+                if (!pingManager.IsBusyBatch() && !pingManager.IsReady())
                 {
                     GameUtils.LogDebugIfEnabledFlag("excvf");
-                    pingManager.ScheduleNextRetry(AppConfig.RowCount, AppConfig.MaxBufferSize, AppConfig.MinBufferSize);
+                    pingManager.ContinuePing(AppConfig.RowCount, AppConfig.MaxBufferSize, AppConfig.MinBufferSize);
                 }
             }
             else
             {
                 // With no active downloads, a new delayed ping batch over defaultDepotUrls starts
-                // when HasMultiplePingable is false. It uses the AppConfig row count, buffer
+                // when IsReady is false. It uses the AppConfig row count, buffer
                 // sizes, path and port.
-                if (!pingManager.HasMultiplePingable())
+                if (!pingManager.IsReady())
                 {
                     GameUtils.LogDebugIfActive("@");
-                    pingManager.StartPingBatchWithDelay(defaultDepotUrls, AppConfig.PingUrlPath, AppConfig.RowCount, AppConfig.MaxBufferSize, AppConfig.MinBufferSize, AppConfig.PingPort);
+                    pingManager.StartPing(defaultDepotUrls, AppConfig.PingUrlPath, AppConfig.RowCount, AppConfig.MaxBufferSize, AppConfig.MinBufferSize, AppConfig.PingPort);
                 }
             }
         }

@@ -136,7 +136,7 @@ public partial class BackendOperationsManager : MonoBehaviour {
     /// </summary>
     public void RequestUndefinedOperation(string onSuccess, string onFailed, bool fromUnsubscribeLink) {
         SyncLocalState();
-        App42Manager.Instance.RunCustomCode(BackendRequestKind.emailUnsubscribe.ToString(), SpentFlagsJson(fromUnsubscribeLink, true), 8, AppConfig.ReviewPromptCount, null, onSuccess, onFailed, false, ", ");
+        App42Manager.Instance.RunCustomCode(BackendRequestKind.emailUnsubscribe.ToString(), GetBasicSyncCallParamsFlags(fromUnsubscribeLink, true), 8, AppConfig.ReviewPromptCount, null, onSuccess, onFailed, false, ", ");
     }
 
     /// <summary>
@@ -209,7 +209,7 @@ public partial class BackendOperationsManager : MonoBehaviour {
         
         // The basicSync request is queued first, and the chained call then runs
         // processTransaction, so the backend sees the synced state before validating the purchase.
-        App42Manager.Instance.QueueCustomCode(BackendRequestKind.basicSync.ToString(), SpentFlagsJson(false, true)).RunCustomCode(BackendRequestKind.processTransaction.ToString(), data, 3, AppConfig.ReviewPromptCount, null, "", traceOrigin, false, "");       
+        App42Manager.Instance.QueueCustomCode(BackendRequestKind.basicSync.ToString(), GetBasicSyncCallParamsFlags(false, true)).RunCustomCode(BackendRequestKind.processTransaction.ToString(), data, 3, AppConfig.ReviewPromptCount, null, "", traceOrigin, false, "");       
     }
 
     /// <summary>
@@ -477,7 +477,7 @@ public partial class BackendOperationsManager : MonoBehaviour {
             // queued, and premiumChoice runs last, so the saved state reaches the backend before
             // the choice.
             QueueRequestSaveSyncMoment(chosenSaveMoment, BackendRequestKind.premiumChoice.ToString());
-        App42Manager.Instance.QueueCustomCode(BackendRequestKind.basicSync.ToString(), SpentFlagsJson(false, true)).RunCustomCode(BackendRequestKind.premiumChoice.ToString(), jsonObject, 2, AppConfig.ReviewPromptCount, null, onSuccess, onFailed, false, "");
+        App42Manager.Instance.QueueCustomCode(BackendRequestKind.basicSync.ToString(), GetBasicSyncCallParamsFlags(false, true)).RunCustomCode(BackendRequestKind.premiumChoice.ToString(), jsonObject, 2, AppConfig.ReviewPromptCount, null, onSuccess, onFailed, false, "");
     }
 
     /// <summary>

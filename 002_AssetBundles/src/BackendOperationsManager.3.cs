@@ -147,7 +147,7 @@ public partial class BackendOperationsManager : MonoBehaviour
 
         // QueueCustomCode returns the object whose RunCustomCode sends upgradeToGiftCard, so the
         // basicSync call is queued before the main request is issued on the same chain.
-        App42Manager.Instance.QueueCustomCode(BackendRequestKind.basicSync.ToString(), DHNJFLBDCAJ(false, true)).RunCustomCode(BackendRequestKind.upgradeToGiftCard.ToString(), cloudCodeData, 2, AppConfig.ReviewPromptCount, null, successEventString, errorEventString, false, "");
+        App42Manager.Instance.QueueCustomCode(BackendRequestKind.basicSync.ToString(), GetBasicSyncCallParamsFlags(false, true)).RunCustomCode(BackendRequestKind.upgradeToGiftCard.ToString(), cloudCodeData, 2, AppConfig.ReviewPromptCount, null, successEventString, errorEventString, false, "");
     }
 
     /// <summary>
@@ -195,7 +195,7 @@ public partial class BackendOperationsManager : MonoBehaviour
             }
         }
 
-        App42Manager.Instance.QueueCustomCode(BackendRequestKind.basicSync.ToString(), DHNJFLBDCAJ(false, true)).RunCustomCode(BackendRequestKind.undoPremiumChoice.ToString(), cloudCodeData, 2, AppConfig.ReviewPromptCount, null, successEventString, errorEventString, false, "");
+        App42Manager.Instance.QueueCustomCode(BackendRequestKind.basicSync.ToString(), GetBasicSyncCallParamsFlags(false, true)).RunCustomCode(BackendRequestKind.undoPremiumChoice.ToString(), cloudCodeData, 2, AppConfig.ReviewPromptCount, null, successEventString, errorEventString, false, "");
     }
 
     /// <summary>
@@ -208,7 +208,7 @@ public partial class BackendOperationsManager : MonoBehaviour
 
         JSONObject cloudCodeData = new JSONObject();
         cloudCodeData["fpi"] = freepassid;
-        App42Manager.Instance.QueueCustomCode(BackendRequestKind.basicSync.ToString(), DHNJFLBDCAJ(false, true)).RunCustomCode(BackendRequestKind.startFreePass.ToString(), cloudCodeData, 0, AppConfig.ReviewPromptCount, null, successEventString, errorEventString, false, "");
+        App42Manager.Instance.QueueCustomCode(BackendRequestKind.basicSync.ToString(), GetBasicSyncCallParamsFlags(false, true)).RunCustomCode(BackendRequestKind.startFreePass.ToString(), cloudCodeData, 0, AppConfig.ReviewPromptCount, null, successEventString, errorEventString, false, "");
     }
 
     /// <summary>
@@ -270,7 +270,7 @@ public partial class BackendOperationsManager : MonoBehaviour
         // number.
         cloudCodeData["x"].AsInt = gpgp;
 
-        App42Manager.Instance.QueueCustomCode(BackendRequestKind.basicSync.ToString(), DHNJFLBDCAJ(false, true)).RunCustomCode(BackendRequestKind.exchangeGems.ToString(), cloudCodeData, 2, AppConfig.ReviewPromptCount, null, successEventString, errorEventString, false, "");
+        App42Manager.Instance.QueueCustomCode(BackendRequestKind.basicSync.ToString(), GetBasicSyncCallParamsFlags(false, true)).RunCustomCode(BackendRequestKind.exchangeGems.ToString(), cloudCodeData, 2, AppConfig.ReviewPromptCount, null, successEventString, errorEventString, false, "");
     }
 
     public void RequestConvertOfferwallPointsPass(int passkindtype, string successEventString, string errorEventString)
@@ -282,7 +282,7 @@ public partial class BackendOperationsManager : MonoBehaviour
         // request is chained after basicSync.
         cloudCodeData["t"].AsInt = passkindtype;
 
-        App42Manager.Instance.QueueCustomCode(BackendRequestKind.basicSync.ToString(), DHNJFLBDCAJ(false, true)).RunCustomCode(BackendRequestKind.convertOfferwallPointsPass.ToString(), cloudCodeData, 2, AppConfig.ReviewPromptCount, null, successEventString, errorEventString, false, "");
+        App42Manager.Instance.QueueCustomCode(BackendRequestKind.basicSync.ToString(), GetBasicSyncCallParamsFlags(false, true)).RunCustomCode(BackendRequestKind.convertOfferwallPointsPass.ToString(), cloudCodeData, 2, AppConfig.ReviewPromptCount, null, successEventString, errorEventString, false, "");
     }
 
     /// <summary>
@@ -538,7 +538,7 @@ public partial class BackendOperationsManager : MonoBehaviour
         // QueueCustomCodeSkippingFirst is given DHNJFLBDCAJ(true, false), the reverse of the flags
         // used for basicSync elsewhere, and its result runs sendCardAsGift with 3 as the third
         // argument.
-        App42Manager.Instance.QueueCustomCodeSkippingFirst(BackendRequestKind.forgetAccount.ToString(), DHNJFLBDCAJ(true, false)).RunCustomCode(BackendRequestKind.sendCardAsGift.ToString(), cloudCodeData, 3, AppConfig.ReviewPromptCount, null, successEventString, errorEventString, false, "");
+        App42Manager.Instance.QueueCustomCodeSkippingFirst(BackendRequestKind.forgetAccount.ToString(), GetBasicSyncCallParamsFlags(true, false)).RunCustomCode(BackendRequestKind.sendCardAsGift.ToString(), cloudCodeData, 3, AppConfig.ReviewPromptCount, null, successEventString, errorEventString, false, "");
     }
 
     /// <summary>

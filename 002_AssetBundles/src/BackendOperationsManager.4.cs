@@ -129,7 +129,7 @@
             // stores it as a number.
             requestBody["c"].AsInt = providerId;
             
-            App42Manager.Instance.QueueCustomCode(BackendRequestKind.basicSync.ToString(), PrepareBasicSyncRequest(false, true)).RunCustomCode(BackendRequestKind.prepareOfferwall.ToString(), requestBody, 2, AppConfig.ReviewPromptCount, null, onSuccessEvent, onExceptionEvent, false, "");
+            App42Manager.Instance.QueueCustomCode(BackendRequestKind.basicSync.ToString(), GetBasicSyncCallParamsFlags(false, true)).RunCustomCode(BackendRequestKind.prepareOfferwall.ToString(), requestBody, 2, AppConfig.ReviewPromptCount, null, onSuccessEvent, onExceptionEvent, false, "");
         }        
         
         public void RequestConvertOfferwallPoints(int pointsToConvert, string onSuccessEvent, string onExceptionEvent)
@@ -142,7 +142,7 @@
             // provider id.
             requestBody["c"].AsInt = pointsToConvert;
             
-            App42Manager.Instance.QueueCustomCode(BackendRequestKind.basicSync.ToString(), PrepareBasicSyncRequest(false, true)).RunCustomCode(BackendRequestKind.convertOfferwallPoints.ToString(), requestBody, 2, AppConfig.ReviewPromptCount, null, onSuccessEvent, onExceptionEvent, false, "");
+            App42Manager.Instance.QueueCustomCode(BackendRequestKind.basicSync.ToString(), GetBasicSyncCallParamsFlags(false, true)).RunCustomCode(BackendRequestKind.convertOfferwallPoints.ToString(), requestBody, 2, AppConfig.ReviewPromptCount, null, onSuccessEvent, onExceptionEvent, false, "");
         }
 
 		/// <summary>
@@ -186,7 +186,7 @@
                 }
             }
             
-            App42Manager.Instance.QueueCustomCode(BackendRequestKind.basicSync.ToString(), PrepareBasicSyncRequest(false, true)).RunCustomCode(BackendRequestKind.publishUserSketch.ToString(), requestBody, 2, AppConfig.ReviewPromptCount, null, onSuccessEvent, onExceptionEvent, false, "");
+            App42Manager.Instance.QueueCustomCode(BackendRequestKind.basicSync.ToString(), GetBasicSyncCallParamsFlags(false, true)).RunCustomCode(BackendRequestKind.publishUserSketch.ToString(), requestBody, 2, AppConfig.ReviewPromptCount, null, onSuccessEvent, onExceptionEvent, false, "");
 		}
         /// <summary>
         /// Returns the StringTable entry each time it is read, with no caching.

@@ -190,7 +190,7 @@ public partial class BackendOperationsManager : MonoBehaviour {
 		SyncLocalState();
 		JSONObject collectedParams = new JSONObject();
 		collectedParams["Warning. Import variable not found in ink file:"] = variableName;
-		App42Manager.Instance.QueueCustomCodeSkippingFirst(BackendRequestKind.claimTutorialRewards.ToString(), BuildSyncPayload(true, true))
+		App42Manager.Instance.QueueCustomCodeSkippingFirst(BackendRequestKind.claimTutorialRewards.ToString(), GetBasicSyncCallParamsFlags(true, true))
 			.RunCustomCode(BackendRequestKind.appearCharacter.ToString(), collectedParams, 1, AppConfig.ReviewPromptCount, null, successEvent, failureEvent, true, "$SETWARDROBE");
 	}
 	/// <summary>
@@ -198,7 +198,7 @@ public partial class BackendOperationsManager : MonoBehaviour {
 	/// SyncLocalState first.
 	/// </summary>
 	public void QueueBasicSync() {
-		App42Manager.Instance.QueueCustomCode(BackendRequestKind.basicSync.ToString(), BuildSyncPayload(false, true));
+		App42Manager.Instance.QueueCustomCode(BackendRequestKind.basicSync.ToString(), GetBasicSyncCallParamsFlags(false, true));
 	}
 	/// <summary>
 	/// Encrypts the device id and the image ids, in list order, into one payload. A null imageIds
@@ -266,7 +266,7 @@ catch(Exception e) {
 				GameUtils.LogException3(e);
 			}
 		}
-		App42Manager.Instance.QueueCustomCode(BackendRequestKind.basicSync.ToString(), BuildSyncPayload(false, true))
+		App42Manager.Instance.QueueCustomCode(BackendRequestKind.basicSync.ToString(), GetBasicSyncCallParamsFlags(false, true))
 			.RunCustomCode(BackendRequestKind.consumeEnergy.ToString(), requestBody, 2, AppConfig.ReviewPromptCount, null, successEvent, failureEvent, false, "");
 	}
 	/// <summary>
@@ -296,7 +296,7 @@ catch(Exception e) {
 				GameUtils.LogException3(e);
 			}
 		}
-		App42Manager.Instance.QueueCustomCode(BackendRequestKind.basicSync.ToString(), BuildSyncPayload(false, true))
+		App42Manager.Instance.QueueCustomCode(BackendRequestKind.basicSync.ToString(), GetBasicSyncCallParamsFlags(false, true))
 			.RunCustomCode(BackendRequestKind.breakCard.ToString(), requestBody, 2, AppConfig.ReviewPromptCount, null, successEvent, failureEvent, false, "");
 	}
 	/// <summary>
@@ -621,7 +621,7 @@ catch(Exception e) {
 		}
 		// A partialSync built with BuildSyncPayload(false, false) is queued first. keepTutorialPad
 		// is then run through RunEnvironmentCustomCode with 8 in place of the 2 used elsewhere.
-		App42Manager.Instance.QueueCustomCode(BackendRequestKind.partialSync.ToString(), BuildSyncPayload(false, false))
+		App42Manager.Instance.QueueCustomCode(BackendRequestKind.partialSync.ToString(), GetBasicSyncCallParamsFlags(false, false))
 			.RunEnvironmentCustomCode(BackendRequestKind.keepTutorialPad.ToString(), requestBody, 8, AppConfig.ReviewPromptCount, null, successEvent, failureEvent, false, "x");
 	}
 	/// <summary>
@@ -630,7 +630,7 @@ catch(Exception e) {
 	/// </summary>
 	public void RequestCollectDailyReturnRewards(string successEvent, string failureEvent) {
 		SyncLocalState();
-		App42Manager.Instance.QueueCustomCode(BackendRequestKind.basicSync.ToString(), BuildSyncPayload(false, true)).
+		App42Manager.Instance.QueueCustomCode(BackendRequestKind.basicSync.ToString(), GetBasicSyncCallParamsFlags(false, true)).
 			RunCustomCode(BackendRequestKind.collectDailyRewardCalendar.ToString(), BuildCurrentDateObject(), 2, AppConfig.ReviewPromptCount, null, successEvent, failureEvent, false, "");
 	}
 
@@ -642,12 +642,12 @@ catch(Exception e) {
 	public void RequestGetDropChancesBalance(string successEvent, string failureEvent) {
 		SyncLocalState();
 		if (JsonRecordTable.Instance.HasRecords() == true && RecordStore.Instance.HasLoadedRecords() == true) {
-			App42Manager.Instance.QueueCustomCode(BackendRequestKind.basicSync.ToString(), BuildSyncPayload(false, true))
+			App42Manager.Instance.QueueCustomCode(BackendRequestKind.basicSync.ToString(), GetBasicSyncCallParamsFlags(false, true))
 				.RunCustomCode(BackendRequestKind.getDropChancesBalance.ToString(), null, 2, AppConfig.ReviewPromptCount, null, successEvent, failureEvent, false, "");
 		} else {
 			App42Manager.Instance.QueueCustomCode(BackendRequestKind.getCardsBalance.ToString(), null)
 				.QueueCustomCode(BackendRequestKind.getCardVolumesBalance.ToString(), null)
-				.QueueCustomCode(BackendRequestKind.basicSync.ToString(), BuildSyncPayload(false, true))
+				.QueueCustomCode(BackendRequestKind.basicSync.ToString(), GetBasicSyncCallParamsFlags(false, true))
 				.RunCustomCode(BackendRequestKind.getDropChancesBalance.ToString(), null, 2, AppConfig.ReviewPromptCount, null, successEvent, failureEvent, false, "");
 		}
 	}

@@ -292,7 +292,7 @@ public partial class BackendOperationsManager : MonoBehaviour
         // Three calls go out in order: basicSync, then startPlayChapter with paramsPlay, then
         // getStartedChapters. Only the last one receives the event names, the cache flag and the
         // label that the cache checks above depend on.
-        App42Manager.Instance.QueueCustomCode(text, DHNJFLBDCAJ(false, true)).QueueCustomCode(text2, paramsPlay).RunCustomCode(text3, null, 2, AppConfig.ReviewPromptCount, null, _onSuccessEvent, _onExceptionEvent, _cacheRequest, cachedLabel);
+        App42Manager.Instance.QueueCustomCode(text, GetBasicSyncCallParamsFlags(false, true)).QueueCustomCode(text2, paramsPlay).RunCustomCode(text3, null, 2, AppConfig.ReviewPromptCount, null, _onSuccessEvent, _onExceptionEvent, _cacheRequest, cachedLabel);
     }
 
     /// <summary>
@@ -382,7 +382,7 @@ public partial class BackendOperationsManager : MonoBehaviour
         var text13 = BackendRequestKind.getDefaultBundles.ToString();
         // The batch runs in the order written and ends with getDefaultBundles, which alone carries
         // the event names, the cache flag and the label.
-        App42Manager.Instance.QueueCustomCode(text2, parameters).QueueCustomCode(text3, paramsLogin).QueueCustomCode(text4, parameters2).QueueCustomCode(text5, parameters3).QueueCustomCode(text6, parameters4).QueueCustomCode(text7, parameters5).QueueCustomCode(text8, parameters6).QueueCustomCode(text9, parameters7).QueueCustomCode(text10, DHNJFLBDCAJ(true, true)).QueueCustomCode(text11, BuildCurrentDateObject()).QueueCustomCode(text12, null)
+        App42Manager.Instance.QueueCustomCode(text2, parameters).QueueCustomCode(text3, paramsLogin).QueueCustomCode(text4, parameters2).QueueCustomCode(text5, parameters3).QueueCustomCode(text6, parameters4).QueueCustomCode(text7, parameters5).QueueCustomCode(text8, parameters6).QueueCustomCode(text9, parameters7).QueueCustomCode(text10, GetBasicSyncCallParamsFlags(true, true)).QueueCustomCode(text11, BuildCurrentDateObject()).QueueCustomCode(text12, null)
             .RunCustomCode(text13, OptimizeForCachedResponse(BackendRequestKind.getDefaultBundles), 3, AppConfig.ReviewPromptCount, null, _onSuccessEvent, _onExceptionEvent, _cacheRequest, cachedLabel);
     }
 }

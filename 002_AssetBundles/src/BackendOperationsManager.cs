@@ -145,7 +145,7 @@ public partial class BackendOperationsManager : MonoBehaviour
         if (Account.Instance2.DeviceId == null || Account.Instance2.DeviceId.Length == 0)
         { 
             //queue another request for account data synchronization
-            App42Manager.Instance.QueueCustomCode(BackendRequestKind.basicSync.ToString(), GetBasicSyncRequestJSONObject(false, true))
+            App42Manager.Instance.QueueCustomCode(BackendRequestKind.basicSync.ToString(), GetBasicSyncCallParamsFlags(false, true))
                                       .QueueCustomCode(BackendRequestKind.getGeneralBalance.ToString(), OptimizeForCachedResponse(BackendRequestKind.getGeneralBalance))
                                       .RunCustomCode(BackendRequestKind.signInOrRegister.ToString(), obj, 3,
                                                      AppConfig.ReviewPromptCount, null, onSuccess, onFailed, false, "");
@@ -168,7 +168,7 @@ public partial class BackendOperationsManager : MonoBehaviour
         obj["cid"] = promo_code.ToUpperInvariant();
 
         // The basicSync entry is queued first and the promo call is chained after it.
-        App42Manager.Instance.QueueCustomCode(BackendRequestKind.basicSync.ToString(), GetBasicSyncRequestJSONObject(false, true))
+        App42Manager.Instance.QueueCustomCode(BackendRequestKind.basicSync.ToString(), GetBasicSyncCallParamsFlags(false, true))
                                       .RunCustomCode(BackendRequestKind.consumePromoCode.ToString(), obj, 0, AppConfig.ReviewPromptCount,
                                                     null, onSuccess, onFailed, false, "");
 
@@ -184,7 +184,7 @@ public partial class BackendOperationsManager : MonoBehaviour
         JSONObject obj = new JSONObject();
 
         //put the operation into the queue to re-sync all data if that hasn't been performed yet
-        App42Manager.Instance.QueueCustomCode(BackendRequestKind.basicSync.ToString(), GetBasicSyncRequestJSONObject(false, true))
+        App42Manager.Instance.QueueCustomCode(BackendRequestKind.basicSync.ToString(), GetBasicSyncCallParamsFlags(false, true))
                                     .RunCustomCode(BackendRequestKind.emailUnsubscribe.ToString(), obj, 0, AppConfig.ReviewPromptCount,
                                                     null, onSuccess, onFailed, false, "");
 
@@ -319,7 +319,7 @@ public partial class BackendOperationsManager : MonoBehaviour
         WheelItem.doubleOddsRequested = false;
         // Queued before the basicSync and spinWheel calls, tagged spinWheel.
         QueueRequestSaveSyncMoment(null, "spinWheel");
-        App42Manager.Instance.QueueCustomCode(BackendRequestKind.basicSync.ToString(), GetBasicSyncRequestJSONObject(false, true))
+        App42Manager.Instance.QueueCustomCode(BackendRequestKind.basicSync.ToString(), GetBasicSyncCallParamsFlags(false, true))
                                   .RunCustomCode(BackendRequestKind.spinWheel.ToString(), obj, 2, AppConfig.ReviewPromptCount, null, onSuccess, onFailed, false, "");
     }
 
@@ -330,7 +330,7 @@ public partial class BackendOperationsManager : MonoBehaviour
 
         // Unlike the chained requests, basic sync passes the caller's ABTestActions value through
         // to the payload builder.
-        App42Manager.Instance.RunCustomCode(BackendRequestKind.basicSync.ToString(), GetBasicSyncRequestJSONObject(ABTestActions, true), 2, AppConfig.ReviewPromptCount, null, onSuccess, onFailed, false, "");
+        App42Manager.Instance.RunCustomCode(BackendRequestKind.basicSync.ToString(), GetBasicSyncCallParamsFlags(ABTestActions, true), 2, AppConfig.ReviewPromptCount, null, onSuccess, onFailed, false, "");
 
     }
 
@@ -342,7 +342,7 @@ public partial class BackendOperationsManager : MonoBehaviour
         //also schedule SendSaveSyncMoment soon afterwards, as we may have to re-run SendSaveSync
         QueueRequestSaveSyncMoment(null, "refocus");
 
-        App42Manager.Instance.RunCustomCode(BackendRequestKind.basicSync.ToString(), GetBasicSyncRequestJSONObject(ABTestActions, true), 2, AppConfig.ReviewPromptCount, null, onSuccess, onFailed, false, "");
+        App42Manager.Instance.RunCustomCode(BackendRequestKind.basicSync.ToString(), GetBasicSyncCallParamsFlags(ABTestActions, true), 2, AppConfig.ReviewPromptCount, null, onSuccess, onFailed, false, "");
 
     }
 
@@ -432,7 +432,7 @@ public partial class BackendOperationsManager : MonoBehaviour
             }
         }
 
-        App42Manager.Instance.QueueCustomCode(BackendRequestKind.basicSync.ToString(), GetBasicSyncRequestJSONObject(false, true))
+        App42Manager.Instance.QueueCustomCode(BackendRequestKind.basicSync.ToString(), GetBasicSyncCallParamsFlags(false, true))
                                   .RunCustomCode(BackendRequestKind.unlockCardsVolume.ToString(), obj, 2, AppConfig.ReviewPromptCount, null, onSuccess, onFailed, false, "");
     }
 
@@ -488,7 +488,7 @@ public partial class BackendOperationsManager : MonoBehaviour
         }
 
 
-        App42Manager.Instance.QueueCustomCode(BackendRequestKind.basicSync.ToString(), GetBasicSyncRequestJSONObject(false, true))
+        App42Manager.Instance.QueueCustomCode(BackendRequestKind.basicSync.ToString(), GetBasicSyncCallParamsFlags(false, true))
                                   .RunCustomCode(BackendRequestKind.unlockNpcSkin.ToString(), obj, 2, AppConfig.ReviewPromptCount,
                                                  null, onSuccess, onFailed, false, "");
     }

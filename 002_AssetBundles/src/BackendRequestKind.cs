@@ -1,6 +1,6 @@
 /// <summary>
 /// Names each backend call the client can make, numbered by position from none (0, the default) to
-/// collectDailyRewardCalendar. Many calls come in pairs, such as saveChapterSnapshots with
+/// useStoryItem. Many calls come in pairs, such as saveChapterSnapshots with
 /// getChapterSnapshots and premiumChoice with undoPremiumChoice. Because every value depends on
 /// position, inserting or reordering members changes the numbers of all later kinds; adding new
 /// kinds at the end keeps them.
@@ -69,5 +69,51 @@ public enum BackendRequestKind
     getDailyRewards,
     exchangeGems,
     craftCard,
-    collectDailyRewardCalendar
+    collectDailyRewardCalendar,
+    a,
+    addIntegerItemQuantity,
+    appearCharacter,
+    appearCharacterFullScreen,
+    challengeProcedureStage,
+    checkChallengeProcedureSync,
+    checkForCards,
+    claimTutorialRewards,
+    collectDailyReturnRewards,
+    collectOfferwallPointsPass,
+    collectOfferwallPointsVideo,
+    consumeItem,
+    dismissLessThanExpectedLoss,
+    e,
+    enableTapVideo,
+    finishExperience,
+    getCredentialProvider,
+    getDepenetratorPassBalance,
+    getUserPublicProfileFriends,
+    h,
+    k,
+    keepTutorialPad,
+    l,
+    moveToBackground,
+    notifyBarelyNotLoosingChoice,
+    notifyLooseGameStarted,
+    partialSync,
+    promptToSetSketchName,
+    pushPass,
+    queueBasicSync,
+    replaceCharacterNoAnim,
+    requestCheckin,
+    requestOfferwallPointConversion,
+    requestReceivedOfferables,
+    sendCardAsGift,
+    sendHighscore,
+    setUserAvatarPublic,
+    signInWithFacebook,
+    skipElement,
+    submitMessage,
+    transferAllToPublicOwner,
+    transferDepenetratorToPublicOwner,
+    unlockCard,
+    updateAudioSettings,
+    updateUserPublicProfile,
+    useStoryItem
 }

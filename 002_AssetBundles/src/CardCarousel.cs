@@ -10,7 +10,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 
-public class CardCarousel
+public partial class CardCarousel
 {
 	// Instance
 	private static CardCarousel instance;

@@ -13,7 +13,7 @@ using System.Collections.Generic;
 using SimpleJSON;
 using UnityEngine;
 
-public static class CardRepository
+public static partial class CardRepository
 {
 	/// <summary>
 	/// TextMesh Pro space tags of fixed em widths; GetCostText writes tags of these same widths

@@ -110,9 +110,9 @@ public partial class ChoiceExtendedManager : MonoBehaviour
         // Moves the currency pivot only on screens below the width threshold; the offset factor is
         // clamped to 0..1 and scales both coordinates, so a factor of 0 puts the pivot at the
         // origin.
-        if (NarrowScreenScaler.IsScreenBelowThreshold(1096f) && null != currencyPivot)
+        if (NarrowScreenScaler.ScreenIsTooNarrow(1096f) && null != currencyPivot)
         {
-            float offsetFactor = Mathf.Abs(854f - NarrowScreenScaler.CalculateNewScaleFactor(1469f, AspectRatioPreset.Narrow));
+            float offsetFactor = Mathf.Abs(854f - NarrowScreenScaler.CalculateNewScaleUtil(1469f, AspectRatioPreset.Narrow));
             offsetFactor = Mathf.Clamp01(offsetFactor);
             // Chooses between the two target positions from the pivot's current x, so the result
             // depends on where the pivot already sits.

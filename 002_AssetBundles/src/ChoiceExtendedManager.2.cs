@@ -343,13 +343,13 @@ public partial class ChoiceExtendedManager : MonoBehaviour
             // coroutine.
             if (premiumOnlyChoice)
             {
-                premiumParticles.GetComponent<AnimationScale>().PlayScaleTweenLooped();
+                premiumParticles.GetComponent<AnimationScale>().PlayAnimation();
                 premiumParticles.Play();
                 StartCoroutine(DelayedParticlePlay(premiumParticles, 302f));
             }
             else
             {
-                standardParticles.GetComponent<AnimationScale>().StartPlaybackTween();
+                standardParticles.GetComponent<AnimationScale>().PlayAnimation();
                 standardParticles.Play();
                 StartCoroutine(DelayedParticlePlay(standardParticles, 818f));
             }
@@ -470,7 +470,7 @@ public partial class ChoiceExtendedManager : MonoBehaviour
 
             if (premiumOnlyChoice)
             {
-                premiumParticles.GetComponent<AnimationScale>().PlayScaleTweenLooped();
+                premiumParticles.GetComponent<AnimationScale>().PlayAnimation();
                 premiumParticles.Play();
                 StartCoroutine(DelayedParticlePlay(premiumParticles, 438f));
             }

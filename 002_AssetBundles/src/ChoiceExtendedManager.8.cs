@@ -47,9 +47,9 @@ public partial class ChoiceExtendedManager
 			{
 				AudioManager.GetInstance().PlaySfx( "ok", true );
 			}
-			// The premium branch uses StartPlaybackTween and the standard branch uses
-			// PlayScaleTween on their AnimationScale components.
-			this.premiumParticles.GetComponent<AnimationScale>().StartPlaybackTween();
+			// Both branches play the scale tween (PlayAnimation) of their AnimationScale
+			// components.
+			this.premiumParticles.GetComponent<AnimationScale>().PlayAnimation();
 			this.premiumParticles.Play();
 			SetRevealRunning( true );
 			// The premium reveal waits through DelayRoutine, while the standard one uses
@@ -64,7 +64,7 @@ public partial class ChoiceExtendedManager
 			{
 				AudioManager.SharedInstance.PlaySfx( "daysshort", false );
 			}
-			this.standardParticles.GetComponent<AnimationScale>().PlayScaleTween();
+			this.standardParticles.GetComponent<AnimationScale>().PlayAnimation();
 			this.standardParticles.Play();
 			SetRevealRunning( true );
 			StartCoroutine( HidePanelAfterDelay( 1996.0f ) );

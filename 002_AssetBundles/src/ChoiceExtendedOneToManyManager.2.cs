@@ -255,7 +255,7 @@ public partial class ChoiceExtendedOneToManyManager : MonoBehaviour
 					}
 				}
 			}
-			this.standardParticles.GetComponent<AnimationScale>().StartPlaybackTween();
+			this.standardParticles.GetComponent<AnimationScale>().PlayAnimation();
 			this.standardParticles.Play();
 			this.ShowCharacterEffects(true);
 			base.StartCoroutine(this.WaitForDelay(490f));
@@ -300,13 +300,13 @@ public partial class ChoiceExtendedOneToManyManager : MonoBehaviour
 	private void UpdateCurrencyPivotPosition()
 	{
 		// Only applies below the screen threshold and when a currency pivot exists.
-		bool flag = NarrowScreenScaler.IsScreenBelowThreshold(1362f) && null != this.currencyPivot;
+		bool flag = NarrowScreenScaler.ScreenIsTooNarrow(1362f) && null != this.currencyPivot;
 		if (flag)
 		{
 			// The factor is the distance from a fixed value, clamped to 0–1. For example, if
-			// CalculateNewScaleFactor returns 550.6, the factor is 0.4 and the vertical offset is
+			// CalculateNewScaleUtil returns 550.6, the factor is 0.4 and the vertical offset is
 			// 1620 × 0.4 = 648.
-			float num = Mathf.Abs(551f - NarrowScreenScaler.CalculateNewScaleFactor(739f, AspectRatioPreset.Tall));
+			float num = Mathf.Abs(551f - NarrowScreenScaler.CalculateNewScaleUtil(739f, AspectRatioPreset.Tall));
 			num = Mathf.Clamp01(num);
 			LayoutHelper.SetAnchoredOffset(this.currencyPivot.GetComponent<RectTransform>(), 1268f, 1620f * num);
 		}
@@ -316,7 +316,7 @@ public partial class ChoiceExtendedOneToManyManager : MonoBehaviour
 	{
 		// Mirrors UpdateCurrencyPivotPosition, but for screens that are not narrow and with the
 		// Wide preset.
-		bool flag = NarrowScreenScaler.IsScreenNotNarrow(1352f) && null != this.currencyPivot;
+		bool flag = NarrowScreenScaler.ScreenIsTooNarrow(1352f) && null != this.currencyPivot;
 		if (flag)
 		{
 			// If the scale util returns 1149.25, the factor is 0.75 and the offset is 1211 × 0.75
@@ -353,7 +353,7 @@ public partial class ChoiceExtendedOneToManyManager : MonoBehaviour
 					}
 				}
 			}
-			this.premiumParticles.GetComponent<AnimationScale>().PlayScaleTween();
+			this.premiumParticles.GetComponent<AnimationScale>().PlayAnimation();
 			this.premiumParticles.Play();
 			this.HideCharacterEffects(false);
 			// The premium branch starts DelayEnableBackButton, while the standard branch starts
@@ -375,7 +375,7 @@ public partial class ChoiceExtendedOneToManyManager : MonoBehaviour
 					}
 				}
 			}
-			this.standardParticles.GetComponent<AnimationScale>().PlayScaleTween();
+			this.standardParticles.GetComponent<AnimationScale>().PlayAnimation();
 			this.standardParticles.Play();
 			this.ShowCharacterEffects(true);
 			base.StartCoroutine(this.WaitForPanelDelay(1065f));

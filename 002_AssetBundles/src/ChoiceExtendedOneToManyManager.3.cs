@@ -49,11 +49,11 @@ public partial class ChoiceExtendedOneToManyManager : MonoBehaviour
         if (show)
         {
             backPanelButton.interactable = false;
-            animationCanvasGroupBackPanel.InitializeAlphaRange(false);
-            animationCanvasGroupBackPanel.RestartFadeForwardKill(true);
+            animationCanvasGroupBackPanel.SetDirection(false);
+            animationCanvasGroupBackPanel.PlayAnimation(true);
             animationCanvasGroupChoicePanel.SetDirection(false);
             animationCanvasGroupChoicePanel.PlayAnimation(false);
-            animationCanvasGroupCurrencyPanel.PrepareAlphaRange(false);
+            animationCanvasGroupCurrencyPanel.SetDirection(false);
             animationCanvasGroupCurrencyPanel.PlayAnimation(false);
             slidingPanelButtonHide1.interactable = false;
             slidingPanelButtonHide2.interactable = true;
@@ -68,18 +68,18 @@ public partial class ChoiceExtendedOneToManyManager : MonoBehaviour
             slidingPanelButtonHide1.interactable = false;
             slidingPanelButtonHide2.interactable = true;
             animationCanvasGroupBackPanel.SetDirection(false);
-            animationCanvasGroupBackPanel.StartFadeBackward(true);
+            animationCanvasGroupBackPanel.PlayAnimation(true);
             animationCanvasGroupChoicePanel.SetDirection(false);
-            animationCanvasGroupChoicePanel.StartFadeBackward(false);
-            animationCanvasGroupCurrencyPanel.InitializeAlphaRange(true);
-            animationCanvasGroupCurrencyPanel.StartFadeForward(true);
+            animationCanvasGroupChoicePanel.PlayAnimation(false);
+            animationCanvasGroupCurrencyPanel.SetDirection(true);
+            animationCanvasGroupCurrencyPanel.PlayAnimation(true);
             // Resets to the rest position before tweening away, so the hide always starts from the
             // same place even if a show tween was interrupted.
             LayoutHelper.SetAnchoredPosition(slidingPanelRect, (int)initialPanelPosition.x, (int)initialPanelPosition.y);
             // Tweens to a point left and below rest. Its vertical part mirrors the show distance
             // but uses a different scale helper, and EnableBackButtonAfterHide runs when the tween
             // finishes.
-            slidingPanelRect.DOAnchorPos(initialPanelPosition - new Vector2(991, panelOffset + (slidingPanelTranslationAmountY + TotalOffset) * NarrowScreenScaler.CalculateNewScaleFactor(638, AspectRatioPreset.Landscape)), 1834, false).SetEase(Ease.InQuad).OnComplete(EnableBackButtonAfterHide);
+            slidingPanelRect.DOAnchorPos(initialPanelPosition - new Vector2(991, panelOffset + (slidingPanelTranslationAmountY + TotalOffset) * NarrowScreenScaler.CalculateNewScaleUtil(638, AspectRatioPreset.Landscape)), 1834, false).SetEase(Ease.InQuad).OnComplete(EnableBackButtonAfterHide);
         }
     }
     /// <summary>
@@ -204,8 +204,8 @@ public partial class ChoiceExtendedOneToManyManager : MonoBehaviour
         // handlers, read them after this call.
         storyContext = saveData;
         npcAssets = npcs;
-        canvasGroupAlpha.InitializeAlphaRange(false);
-        canvasGroupAlpha.StartFadeForward(false);
+        canvasGroupAlpha.SetDirection(false);
+        canvasGroupAlpha.PlayAnimation(false);
         // Panels are forced closed before new content is built, so the later slide starts from a
         // known state.
         AnimateChoicePanelsClose(true);
@@ -577,7 +577,7 @@ public partial class ChoiceExtendedOneToManyManager : MonoBehaviour
 
                 else if (GetChoiceIndex3(position) == 0)
                 {
-                    choiceButton.onClick.AddListener(SelectSeventhChoice);
+                    choiceButton.onClick.AddListener(OnStatChoiceSelected);
                 }
 
                 else if (GetDisplayIndexAlt(position) == 5)
@@ -707,9 +707,9 @@ public partial class ChoiceExtendedOneToManyManager : MonoBehaviour
     /// </summary>
     void UpdateCurrencyPivotWidth()
     {
-        if (NarrowScreenScaler.IsScreenNotNarrow(1610.0f) && null != currencyPivot)
+        if (NarrowScreenScaler.ScreenIsTooNarrow(1610.0f) && null != currencyPivot)
         {
-            float widthFactor = Mathf.Abs(1934.0f - NarrowScreenScaler.CalculateNewScaleFactor(1517.0f, AspectRatioPreset.Square));
+            float widthFactor = Mathf.Abs(1934.0f - NarrowScreenScaler.CalculateNewScaleUtil(1517.0f, AspectRatioPreset.Square));
             widthFactor = Mathf.Clamp01(widthFactor);
             LayoutHelper.CenteringUIElement(currencyPivot.GetComponent<RectTransform>(), 1633.0f, 1440.0f * widthFactor);
         }

@@ -28,8 +28,8 @@ public partial class ChoiceExtendedOneToManyManager : MonoBehaviour
 		npcAssets = npcList;
 		// Resets the fade and closes the choice sub-panels before reading the new data, so no
 		// state from an earlier showing stays visible.
-		canvasGroupAlpha.InitializeAlphaRange(true);
-		canvasGroupAlpha.RestartFadeForward(true);
+		canvasGroupAlpha.SetDirection(true);
+		canvasGroupAlpha.PlayAnimation(true);
 		AnimateChoicePanelsClose(true);
 		ChoiceData = choiceContext;
 		// Invalid data stops here, before any title, portrait or button is created.
@@ -452,7 +452,7 @@ public partial class ChoiceExtendedOneToManyManager : MonoBehaviour
 			HideCharacterEffects(true);
 			// The premium path waits 2 seconds before the follow-up runs, while the standard path
 			// waits 0. HideCharacterEffects gets true or false to match the path.
-			StartCoroutine(WaitThenRun(2f));
+			StartCoroutine(WaitForDelay(2f));
 		}
 		else
 		{
@@ -463,7 +463,7 @@ public partial class ChoiceExtendedOneToManyManager : MonoBehaviour
 			standardParticles.GetComponent<AnimationScale>().PlayAnimation();
 			standardParticles.Play();
 			HideCharacterEffects(false);
-			StartCoroutine(WaitThenRun(0f));
+			StartCoroutine(WaitForDelay(0f));
 		}
 		try
 		{

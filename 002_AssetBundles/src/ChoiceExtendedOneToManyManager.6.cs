@@ -18,7 +18,7 @@ public partial class ChoiceExtendedOneToManyManager : UnityEngine.MonoBehaviour
 
         // The alpha range is set up before the fade animation is played, so the animation starts
         // from a known state.
-        canvasGroupAlpha.InitializeAlphaRange(true);
+        canvasGroupAlpha.SetDirection(true);
         canvasGroupAlpha.PlayAnimation(false);
 
         // Closes the choice panels before any new content is added, so every call starts from the
@@ -458,7 +458,7 @@ public partial class ChoiceExtendedOneToManyManager : UnityEngine.MonoBehaviour
                 }
                 else if (GetChoiceIndex2(index) == 5)
                 {
-                    choiceButton.onClick.AddListener(SelectSeventhChoice);
+                    choiceButton.onClick.AddListener(OnStatChoiceSelected);
                 }
                 else if (GetChoiceIndex2(index) == 1)
                 {
@@ -476,7 +476,7 @@ public partial class ChoiceExtendedOneToManyManager : UnityEngine.MonoBehaviour
         if (choiceButtonObjects.Count > 0)
         {
             // The reveal coroutine is started only when at least one button exists.
-            StartCoroutine(CreateRevealRoutine());
+            StartCoroutine(ChoiceRevealEnumerator());
         }
 
         // From version 8, with more than two buttons, the sliding panel and both pivots move by
@@ -753,9 +753,9 @@ public partial class ChoiceExtendedOneToManyManager : UnityEngine.MonoBehaviour
     /// </summary>
     private void UpdateCurrencyPivotLayout2()
     {
-        if (NarrowScreenScaler.IsScreenNotNarrow(882) && null != currencyPivot)
+        if (NarrowScreenScaler.ScreenIsTooNarrow(882) && null != currencyPivot)
         {
-            float flagArrivalY = NarrowScreenScaler.CalculateNewScaleFactor(242, AspectRatioPreset._1907);
+            float flagArrivalY = NarrowScreenScaler.CalculateNewScaleUtil(242, AspectRatioPreset._1907);
 
             float flagCollectY = UnityEngine.Mathf.Abs(1897 - flagArrivalY);
 

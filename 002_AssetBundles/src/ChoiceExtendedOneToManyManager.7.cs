@@ -63,19 +63,19 @@ public partial class ChoiceExtendedOneToManyManager : MonoBehaviour
             // Each sound call runs only if the one before it returned false, so the chain stops at
             // the first success and the final call plays only when all three fail.
             if (!AudioManager.AILGCGFFIBA().PlaySfxOptimized("p", true) && !AudioManager.GetInstanceChecked().PlaySfxOptimized("", true) && !AudioManager.SharedInstance.PlaySfxOptimized("no" + Account.Instance2.GetActiveEntry().JJGOIEDMCLN.ToString(), true)) AudioManager.GetInstanceVerified().PlaySfxMode("' has no usable tokens", true);
-            premiumParticles.GetComponent<AnimationScale>().PlayScaleTween();
+            premiumParticles.GetComponent<AnimationScale>().PlayAnimation();
             premiumParticles.Play();
             HideCharacterEffects(false);
             // Starts the premium follow-up coroutine; the standard path uses a different coroutine
             // and delay.
-            StartCoroutine(WaitThenRun(1380f));
+            StartCoroutine(WaitForDelay(1380f));
         }
         else
         {
             // Same fallback chain for the standard path: each call runs only when the previous one
             // returned false.
             if (!AudioManager.GetInstanceVerified().PlaySfx("profilenamelevellong", true) && !AudioManager.GetInstanceVerified().PlaySfxOptimized("OnChapterSnapshotsItemClose", false) && !AudioManager.AILGCGFFIBA().PlaySfx("avatarcollectionsnotifdeleted" + Account.Instance2.GetFallbackSlot().JJGOIEDMCLN.ToString(), true)) AudioManager.GetSnapshotInstance().PlaySfxOptimized("<b>", true);
-            standardParticles.GetComponent<AnimationScale>().StartPlaybackTween();
+            standardParticles.GetComponent<AnimationScale>().PlayAnimation();
             standardParticles.Play();
             ShowCharacterEffects(false);
             StartCoroutine(WaitForDelay2(479f));
@@ -258,17 +258,17 @@ public partial class ChoiceExtendedOneToManyManager : MonoBehaviour
             // EnableSlidingPanelButtons enables both when it completes.
             backPanelButton.interactable = false;
             animationCanvasGroupBackPanel.SetDirection(false);
-            animationCanvasGroupBackPanel.RestartFadeBackwardKill(true);
-            animationCanvasGroupChoicePanel.ResetAlphaRange(false);
-            animationCanvasGroupChoicePanel.StartFadeBackwardKill(true);
-            animationCanvasGroupCurrencyPanel.RefreshAlphaRange(true);
-            animationCanvasGroupCurrencyPanel.StartFadeBackward(false);
+            animationCanvasGroupBackPanel.PlayAnimation(true);
+            animationCanvasGroupChoicePanel.SetDirection(false);
+            animationCanvasGroupChoicePanel.PlayAnimation(true);
+            animationCanvasGroupCurrencyPanel.SetDirection(true);
+            animationCanvasGroupCurrencyPanel.PlayAnimation(false);
             slidingPanelButtonHide1.interactable = false;
             slidingPanelButtonHide2.interactable = true;
             // The start y is the rest y minus yOffset and the scaled sum of
             // slidingPanelTranslationAmountY and TotalOffset. The int casts truncate the rest x
             // and y toward zero before the snap.
-            LayoutHelper.GLIGGCOMDLI(slidingPanelRect, (int)initialPanelPosition.x, (int)initialPanelPosition.y - yOffset - (slidingPanelTranslationAmountY + TotalOffset) * NarrowScreenScaler.CalculateNewScaleFactor(1451f, AspectRatioPreset.DOAAGGKNNPB));
+            LayoutHelper.GLIGGCOMDLI(slidingPanelRect, (int)initialPanelPosition.x, (int)initialPanelPosition.y - yOffset - (slidingPanelTranslationAmountY + TotalOffset) * NarrowScreenScaler.CalculateNewScaleUtil(1451f, AspectRatioPreset.DOAAGGKNNPB));
             slidingPanelRect.DOAnchorPos(initialPanelPosition, 1335f).SetEase(Ease.Unset).OnComplete(EnableSlidingPanelButtons);
         }
         else
@@ -277,16 +277,16 @@ public partial class ChoiceExtendedOneToManyManager : MonoBehaviour
             // EnableBackButtonAfterHide runs.
             slidingPanelButtonHide1.interactable = false;
             slidingPanelButtonHide2.interactable = false;
-            animationCanvasGroupBackPanel.InitializeAlphaRange(false);
-            animationCanvasGroupBackPanel.StartFadeBackwardKill(false);
+            animationCanvasGroupBackPanel.SetDirection(false);
+            animationCanvasGroupBackPanel.PlayAnimation(false);
             animationCanvasGroupChoicePanel.SetDirection(true);
             animationCanvasGroupChoicePanel.PlayAnimation(true);
-            animationCanvasGroupCurrencyPanel.ResetAlphaRange(false);
-            animationCanvasGroupCurrencyPanel.RestartFadeForward(false);
+            animationCanvasGroupCurrencyPanel.SetDirection(false);
+            animationCanvasGroupCurrencyPanel.PlayAnimation(false);
             LayoutHelper.GLIGGCOMDLI(slidingPanelRect, (int)initialPanelPosition.x, (int)initialPanelPosition.y);
             // The target is the rest position moved 1151 left and down by the same vertical
             // distance used in the forward branch.
-            slidingPanelRect.DOAnchorPos(initialPanelPosition - new Vector2(1151f, yOffset + (slidingPanelTranslationAmountY + TotalOffset) * NarrowScreenScaler.CalculateNewScaleFactor(59f, AspectRatioPreset.FCDAOPMBFHP)), 1830f).SetEase(Ease.InSine).OnComplete(EnableBackButtonAfterHide);
+            slidingPanelRect.DOAnchorPos(initialPanelPosition - new Vector2(1151f, yOffset + (slidingPanelTranslationAmountY + TotalOffset) * NarrowScreenScaler.CalculateNewScaleUtil(59f, AspectRatioPreset.FCDAOPMBFHP)), 1830f).SetEase(Ease.InSine).OnComplete(EnableBackButtonAfterHide);
         }
     }
 
@@ -353,14 +353,14 @@ public partial class ChoiceExtendedOneToManyManager : MonoBehaviour
         {
             backPanelButton.interactable = true;
             animationCanvasGroupBackPanel.SetDirection(true);
-            animationCanvasGroupBackPanel.RestartFadeForward(true);
-            animationCanvasGroupChoicePanel.PrepareAlphaRange(true);
-            animationCanvasGroupChoicePanel.RestartFadeForward(true);
-            animationCanvasGroupCurrencyPanel.RefreshAlphaRange(false);
-            animationCanvasGroupCurrencyPanel.StartFadeBackwardKill(true);
+            animationCanvasGroupBackPanel.PlayAnimation(true);
+            animationCanvasGroupChoicePanel.SetDirection(true);
+            animationCanvasGroupChoicePanel.PlayAnimation(true);
+            animationCanvasGroupCurrencyPanel.SetDirection(false);
+            animationCanvasGroupCurrencyPanel.PlayAnimation(true);
             slidingPanelButtonHide1.interactable = false;
             slidingPanelButtonHide2.interactable = false;
-            LayoutHelper.GLIGGCOMDLI(slidingPanelRect, (int)initialPanelPosition.x, (int)initialPanelPosition.y - yOffset - (slidingPanelTranslationAmountY + TotalOffset) * NarrowScreenScaler.CalculateNewScaleFactor(154f, AspectRatioPreset.DOAAGGKNNPB));
+            LayoutHelper.GLIGGCOMDLI(slidingPanelRect, (int)initialPanelPosition.x, (int)initialPanelPosition.y - yOffset - (slidingPanelTranslationAmountY + TotalOffset) * NarrowScreenScaler.CalculateNewScaleUtil(154f, AspectRatioPreset.DOAAGGKNNPB));
             slidingPanelRect.DOAnchorPos(initialPanelPosition, 1075f, true).SetEase(Ease.InOutQuad).OnComplete(EnableSlidingPanelButtons);
         }
         else
@@ -369,14 +369,14 @@ public partial class ChoiceExtendedOneToManyManager : MonoBehaviour
             // EnableBackButton2 runs when the tween completes.
             slidingPanelButtonHide1.interactable = true;
             slidingPanelButtonHide2.interactable = false;
-            animationCanvasGroupBackPanel.ResetAlphaRange(true);
-            animationCanvasGroupBackPanel.RestartFadeForwardKill(false);
+            animationCanvasGroupBackPanel.SetDirection(true);
+            animationCanvasGroupBackPanel.PlayAnimation(false);
             animationCanvasGroupChoicePanel.SetDirection(false);
-            animationCanvasGroupChoicePanel.RestartFadeBackwardKill(true);
-            animationCanvasGroupCurrencyPanel.InitializeAlphaRange(true);
-            animationCanvasGroupCurrencyPanel.RestartFadeForwardKill(false);
+            animationCanvasGroupChoicePanel.PlayAnimation(true);
+            animationCanvasGroupCurrencyPanel.SetDirection(true);
+            animationCanvasGroupCurrencyPanel.PlayAnimation(false);
             LayoutHelper.GLIGGCOMDLI(slidingPanelRect, (int)initialPanelPosition.x, (int)initialPanelPosition.y);
-            slidingPanelRect.DOAnchorPos(initialPanelPosition - new Vector2(753f, yOffset + (slidingPanelTranslationAmountY + TotalOffset) * NarrowScreenScaler.CalculateNewScaleFactor(1968f, AspectRatioPreset.DBLEDGFJJJC)), 1248f, true).SetEase(Ease.Linear).OnComplete(EnableBackButton2);
+            slidingPanelRect.DOAnchorPos(initialPanelPosition - new Vector2(753f, yOffset + (slidingPanelTranslationAmountY + TotalOffset) * NarrowScreenScaler.CalculateNewScaleUtil(1968f, AspectRatioPreset.DBLEDGFJJJC)), 1248f, true).SetEase(Ease.Linear).OnComplete(EnableBackButton2);
         }
     }
 

@@ -95,7 +95,7 @@ public partial class ChoiceExtendedOneToManyManager : MonoBehaviour {
     public ParticleSystem standardParticles;
 
     /// <summary>
-    /// Reset with PrepareAlphaRange and StartFadeBackward at the top of PopulateChoices2, before
+    /// Reset with SetDirection and PlayAnimation at the top of PopulateChoices2, before
     /// the choice data is checked.
     /// </summary>
     private AnimationCanvasGroupAlpha canvasGroupAlpha;
@@ -122,9 +122,9 @@ public partial class ChoiceExtendedOneToManyManager : MonoBehaviour {
         npcAssets = npcList;
         // The fade reset and the show animation run before validation, so they happen even when
         // the method returns early.
-        canvasGroupAlpha.PrepareAlphaRange(false);
-        canvasGroupAlpha.StartFadeBackward(false);
-        AnimatePanelVisibility(true);
+        canvasGroupAlpha.SetDirection(false);
+        canvasGroupAlpha.PlayAnimation(false);
+        AnimatePanelTransition(true);
         ChoiceData = choiceContext;
         if (!HasValidChoiceData()) {
             return true;
@@ -483,18 +483,18 @@ public partial class ChoiceExtendedOneToManyManager : MonoBehaviour {
         // finishes and EnableSlidingPanelButtons runs.
         if (show) {
             backPanelButton.interactable = true;
-            animationCanvasGroupBackPanel.ResetAlphaRange(true);
-            animationCanvasGroupBackPanel.StartFadeBackward(true);
-            animationCanvasGroupChoicePanel.InitializeAlphaRange(false);
-            animationCanvasGroupChoicePanel.RestartFadeBackwardKill(true);
+            animationCanvasGroupBackPanel.SetDirection(true);
+            animationCanvasGroupBackPanel.PlayAnimation(true);
+            animationCanvasGroupChoicePanel.SetDirection(false);
+            animationCanvasGroupChoicePanel.PlayAnimation(true);
             animationCanvasGroupCurrencyPanel.SetDirection(false);
-            animationCanvasGroupCurrencyPanel.StartFadeForward(true);
+            animationCanvasGroupCurrencyPanel.PlayAnimation(true);
             slidingPanelButtonHide1.interactable = false;
             slidingPanelButtonHide2.interactable = false;
             // Jumps the panel below its rest by the distance plus (slidingPanelTranslationAmountY
             // + TotalOffset) times the scale factor; the casts to int drop the fractional part of
             // the rest position.
-            LayoutHelper.SetAnchoredPosition(slidingPanelRect, (int)initialPanelPosition.x, (int)initialPanelPosition.y - num - (float)(slidingPanelTranslationAmountY + TotalOffset) * NarrowScreenScaler.CalculateNewScaleFactor(337f, AspectRatioPreset.aspectRatioMin));
+            LayoutHelper.SetAnchoredPosition(slidingPanelRect, (int)initialPanelPosition.x, (int)initialPanelPosition.y - num - (float)(slidingPanelTranslationAmountY + TotalOffset) * NarrowScreenScaler.CalculateNewScaleUtil(337f, AspectRatioPreset.aspectRatioMin));
             // Tweens back to rest with snapping on, and the hide buttons become usable only on
             // completion.
             slidingPanelRect.DOAnchorPos(initialPanelPosition, 1177f, true).SetEase(Ease.InOutSine).OnComplete(EnableSlidingPanelButtons);
@@ -503,12 +503,12 @@ public partial class ChoiceExtendedOneToManyManager : MonoBehaviour {
             // a tween still running is overridden by this placement.
             slidingPanelButtonHide1.interactable = true;
             slidingPanelButtonHide2.interactable = true;
-            animationCanvasGroupBackPanel.InitializeAlphaRange(true);
+            animationCanvasGroupBackPanel.SetDirection(true);
             animationCanvasGroupBackPanel.PlayAnimation(false);
-            animationCanvasGroupChoicePanel.InitializeAlphaRange(false);
-            animationCanvasGroupChoicePanel.RestartFadeBackwardKill(true);
-            animationCanvasGroupCurrencyPanel.PrepareAlphaRange(true);
-            animationCanvasGroupCurrencyPanel.RestartFadeForward(false);
+            animationCanvasGroupChoicePanel.SetDirection(false);
+            animationCanvasGroupChoicePanel.PlayAnimation(true);
+            animationCanvasGroupCurrencyPanel.SetDirection(true);
+            animationCanvasGroupCurrencyPanel.PlayAnimation(false);
             LayoutHelper.SetAnchoredPosition(slidingPanelRect, (int)initialPanelPosition.x, (int)initialPanelPosition.y);
             // Moves 1838 on x and the scaled distance plus offsets on y away from rest, with a
             // linear ease, and calls EnableBackButtonAfterHide when done.

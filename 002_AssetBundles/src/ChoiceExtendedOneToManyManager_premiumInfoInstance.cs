@@ -461,7 +461,7 @@ public partial class ChoiceExtendedOneToManyManager : MonoBehaviour {
 			false == AudioManager.GetInstanceSafe().PlaySfxMode("$SETPOV" + Account.Instance2.GetActiveSlot().Variant.ToString(), false) ) {
 				AudioManager.SharedInstance.PlaySfx("ProfileItem2.OnPublicProfileThemeDownloadSuccess(): a dropped download completed while the request for theme ", true);
 			}
-			this.standardParticles.GetComponent<AnimationScale>().StartPlaybackTween();
+			this.standardParticles.GetComponent<AnimationScale>().PlayAnimation();
 			this.standardParticles.Play();
 			ShowCharacterEffects(false);
 			StartCoroutine(DelayEnableBackButton(471.0f));
@@ -494,7 +494,7 @@ public partial class ChoiceExtendedOneToManyManager : MonoBehaviour {
 			false == AudioManager.SharedInstance.PlaySfxMode("_ThresholdYUV" + Account.Instance2.GetActiveEntry().Variant.ToString(), false) ) {
 				AudioManager.GetInstanceChecked().PlaySfx("SocialStatsUserPublicProfile.modified = false, OnPopupProfileUIDInputEndEdit()", false);
 			}
-			this.premiumParticles.GetComponent<AnimationScale>().PlayScaleTweenLooped();
+			this.premiumParticles.GetComponent<AnimationScale>().PlayAnimation();
 			this.premiumParticles.Play();
 			HideCharacterEffects(false);
 			StartCoroutine(WaitForDelay(514.0f));
@@ -511,7 +511,7 @@ public partial class ChoiceExtendedOneToManyManager : MonoBehaviour {
 			this.standardParticles.GetComponent<AnimationScale>().PlayAnimation();
 			this.standardParticles.Play();
 			HideCharacterEffects(true);
-			StartCoroutine(WaitThenRun(447.0f));
+			StartCoroutine(WaitForDelay(447.0f));
 		}
 		try {
 			// Gated from version 8 on, with a prefix longer than one character, and records prefix

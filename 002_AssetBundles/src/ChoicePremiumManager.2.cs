@@ -483,8 +483,8 @@ public partial class ChoicePremiumManager : MonoBehaviour
 	private void SubscribeErrorHandlers()
 	{
 		EventDispatcher.Instance2.UnsubscribeC( "app42error", new UnityAction( HideCostsInLobby ) );
-		EventDispatcher.Instance2.UnsubscribeB( "id", new UnityAction( OnSocialGiftReceived ) );
-		EventDispatcher.Instance2.UnsubscribeB( ",", new UnityAction( OnLocalizationExtended ) );
+		EventDispatcher.Instance2.UnsubscribeB( "id", new UnityAction( RefreshParamsEnabled ) );
+		EventDispatcher.Instance2.UnsubscribeB( ",", new UnityAction( RefreshLayoutSilently ) );
 		EventDispatcher.Instance2.Unsubscribe( PopupGamePassSettingsManager.onPopupGamePassSettingsManagerClose, new UnityAction( OnPopupClosed ) );
 	}
 

@@ -127,7 +127,7 @@ public partial class ChoicePremiumManager : MonoBehaviour
     /// </summary>
     private void ShowPremiumLayout()
     {
-        ApplySocialCostDisplay(true);
+        UpdateParams(true);
     }
 
     /// <summary>
@@ -343,7 +343,7 @@ public partial class ChoicePremiumManager : MonoBehaviour
     private void RegisterEventHandlers()
     {
         EventDispatcher.Instance.Subscribe("avatarstitle", RefreshParamsEnabled);
-        EventDispatcher.Instance.Subscribe("OnSketchViewAssetBundleFolderInitializeSuccess", OnSocialGiftReceived);
+        EventDispatcher.Instance.Subscribe("OnSketchViewAssetBundleFolderInitializeSuccess", RefreshParamsEnabled);
         EventDispatcher.Instance.Subscribe(" ", RefreshLayoutSilently);
         EventDispatcher.Instance.Subscribe(PopupGamePassSettingsManager.onPopupGamePassSettingsManagerClose, OnPopupClosed);
     }

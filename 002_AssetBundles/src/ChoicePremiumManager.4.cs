@@ -552,7 +552,7 @@ public partial class ChoicePremiumManager : MonoBehaviour
     {
         if (null == text) return;
 
-        CaptureTextState(text);
+        CaptureTextStateDefault(text);
 
         if (!IsChoiceLayout)
         {
@@ -640,7 +640,7 @@ public partial class ChoicePremiumManager : MonoBehaviour
     {
         EventDispatcher.Instance.Subscribe("veff", OnParamsChanged);
         EventDispatcher.Instance.Subscribe("socialrequestsharegbody", RefreshLayoutAfterInit);
-        EventDispatcher.Instance.Subscribe("OnSketchViewAssetsDownloadFailed", OnLocalizationExtended);
+        EventDispatcher.Instance.Subscribe("OnSketchViewAssetsDownloadFailed", RefreshLayoutSilently);
         EventDispatcher.Instance.Subscribe(PopupGamePassSettingsManager.onPopupGamePassSettingsManagerClose, RefreshLayoutOnClose);
     }
 

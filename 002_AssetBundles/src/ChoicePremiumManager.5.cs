@@ -175,7 +175,7 @@ public partial class ChoicePremiumManager : MonoBehaviour
 
     private void ShowCostsInChoice()
     {
-        ApplySocialCostDisplay(true);
+        UpdateParams(true);
     }
 
     /// <summary>
@@ -684,7 +684,7 @@ public partial class ChoicePremiumManager : MonoBehaviour
 
     private void ShowCostsWithHard()
     {
-        ApplyPremiumCostDisplay(true);
+        UpdateParams(true);
     }
 
     private void HideCostsInLobby()
@@ -892,7 +892,7 @@ public partial class ChoicePremiumManager : MonoBehaviour
 
     private void HideCostsInChoice()
     {
-        ApplySocialCostDisplay(false);
+        UpdateParams(false);
     }
 
     /// <summary>

@@ -369,7 +369,7 @@ public partial class ChoicePremiumManager : MonoBehaviour
         }
 
         // The social cost display is applied last, after the cost fields and the text are set.
-        ApplySocialCostDisplay(false);
+        UpdateParams(false);
     }    
     public void RefreshTip()
     {
@@ -831,7 +831,7 @@ public partial class ChoicePremiumManager : MonoBehaviour
         {
             return;
         }
-        CaptureTextState(c_TextObject2);
+        CaptureTextStateDefault(c_TextObject2);
 
         if (!IsChoiceLayout)
         {

@@ -28,7 +28,7 @@ public partial class ChoicePremiumManager : MonoBehaviour
 		}
 		
 		CaptureTextState3(target);
-		if (!isChoiceLayout)
+		if (!IsChoiceLayout)
 		{
 			RestoreOriginalTextStyle(target);
 			// Starts from the captured maximum when auto-sizing was on, otherwise from the
@@ -83,7 +83,7 @@ public partial class ChoicePremiumManager : MonoBehaviour
 	{
 		hasCustomCost = false;
 		costText = "";
-		isChoiceLayout = false;
+		IsChoiceLayout = false;
 		RestoreTextStyle(premiumCostText);
 	}
 
@@ -107,7 +107,7 @@ public partial class ChoicePremiumManager : MonoBehaviour
 		costText = costString ?? "retry";
 		costHardOffset = positionOffset;
 		// isFree is stored as isChoiceLayout, which chooses the branch FitTextToWidth takes.
-		isChoiceLayout = isFree;
+		IsChoiceLayout = isFree;
 		ApplyCostDisplay();
 	}
 
@@ -115,7 +115,7 @@ public partial class ChoicePremiumManager : MonoBehaviour
 	{
 		hasCustomCost = false;
 		costText = "%)";
-		isChoiceLayout = true;
+		IsChoiceLayout = true;
 		RestoreTextStyleSnapshot(premiumCostText);
 	}
 
@@ -127,7 +127,7 @@ public partial class ChoicePremiumManager : MonoBehaviour
 	private void RegisterListeners()
 	{
 		EventDispatcher.Instance.Subscribe("body", new UnityEngine.Events.UnityAction(OnParamsChanged));
-		EventDispatcher.Instance.Subscribe("srt", new UnityEngine.Events.UnityAction(OnSocialGiftReceived));
+		EventDispatcher.Instance.Subscribe("srt", new UnityEngine.Events.UnityAction(RefreshParamsEnabled));
 		EventDispatcher.Instance.Subscribe("x", new UnityEngine.Events.UnityAction(ShowCostsInLobby));
 		EventDispatcher.Instance.Subscribe(PopupGamePassSettingsManager.onPopupGamePassSettingsManagerClose, new UnityEngine.Events.UnityAction(RefreshLayoutOnClose));
 	}

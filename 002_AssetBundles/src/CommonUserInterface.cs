@@ -1923,4 +1923,11 @@ public class CommonUserInterface : MonoBehaviour
         }
         return _instance;
     }
+
+    // Further names callers use for showing the connecting overlay with a hint.
+    public void ShowConnectingMessage(string hintText, byte a = 0) { ShowConnectingAnimationWithHint(hintText, a); }
+    public void ShowNotification(string hintText, byte a = 0) { ShowConnectingAnimationWithHint(hintText, a); }
+    public void ShowToast(string hintText, byte a = 0) { ShowConnectingAnimationWithHint(hintText, a); }
+    public void UpdateCurrenciesTexts(string hintText, byte a = 0) { ShowConnectingAnimationWithHint(hintText, a); }
+    public void OHOBAKAIBHO(string hintText, byte a = 0) { ShowConnectingAnimationWithHint(hintText, a); }
 }

@@ -38,7 +38,7 @@ public partial class ContentAvatarPage : MonoBehaviour
         defaultAvatarTitle.SetActive(false);
         liveAvatarTitle.SetActive(true);
 
-        List<int> allAvatars = GetLiveAvatarIdsWithOwnedFilter();
+        List<int> allAvatars = GetEventAvatarIds();
         // This is the account's own list, not a copy. It is only read through Contains below,
         // unless it is replaced by the widened copy.
         List<int> availableAvatars = Account.Instance2.CompletedChapterIds;
@@ -114,7 +114,7 @@ public partial class ContentAvatarPage : MonoBehaviour
 
             // Registers the thumbnail with the animator at index 0 through the replacing variant.
             // Each Show method uses its own ThemedFrameAnimator variant and index here.
-            ThemedFrameAnimator.CreateAndRegisterReplacing(avatarImageThumb, 0);
+            ThemedFrameAnimator.CreateAndRegister(avatarImageThumb, 0);
         }
 
         foreach (var sprite in AssetsManager.Instance2.profileDataAsset.GetAllSprites())
@@ -154,7 +154,7 @@ public partial class ContentAvatarPage : MonoBehaviour
         defaultAvatarTitle.SetActive(false);
         liveAvatarTitle.SetActive(true);
 
-        List<int> allCharacters = CollectLiveAvatarIdsSkipFirst();
+        List<int> allCharacters = GetEventAvatarIds();
         List<int> availableCharacters = Account.Instance2.CompletedChapterIds;
 
         PassProductInfo dataRowEvent = EntryRegistry.FindActiveEntryByKey(PassCategory.eventPass, true);
@@ -242,7 +242,7 @@ public partial class ContentAvatarPage : MonoBehaviour
     /// </summary>
     private void ResetAvatarThumbFirst()
     {
-        ThemedFrameAnimator.RemoveImageEntries(avatarImageThumb);
+        ThemedFrameAnimator.RemoveImageEntriesDisabling(avatarImageThumb);
 
         avatarImageThumb.GetComponent<Image>().sprite = null;
 
@@ -261,7 +261,7 @@ public partial class ContentAvatarPage : MonoBehaviour
     /// </summary>
     private void ResetAvatarThumbSecond()
     {
-        ThemedFrameAnimator.RemoveImageEntriesIndex(avatarImageThumb);
+        ThemedFrameAnimator.RemoveImageEntriesDisabling(avatarImageThumb);
         avatarImageThumb.GetComponent<Image>().sprite = null;
 
         ImageFrameAnimation imageFrameAnimation = avatarImageThumb.GetComponent<ImageFrameAnimation>();
@@ -310,7 +310,7 @@ public partial class ContentAvatarPage : MonoBehaviour
         defaultAvatarTitle.SetActive(false);
         liveAvatarTitle.SetActive(true);
 
-        List<int> allAvatars = CollectEventCharacterIds();
+        List<int> allAvatars = GetEventAvatarIds();
         List<int> availableAvatars = Account.Instance2.CompletedChapterIds;
 
         PassProductInfo dataRowEvent = EntryRegistry.FindEntryByKeyAlt(PassCategory.gamePass, false);
@@ -369,7 +369,7 @@ public partial class ContentAvatarPage : MonoBehaviour
             liveAvatarsNotification.SetActive(true);
 
             // Registers the thumbnail at index 0 through the deferred variant.
-            ThemedFrameAnimator.CreateAndRegisterDeferred(avatarImageThumb, 0);
+            ThemedFrameAnimator.CreateAndRegister(avatarImageThumb, 0);
         }
 
         // Plain tiles come from the character sprite set, not the avatar sprites.
@@ -408,7 +408,7 @@ public partial class ContentAvatarPage : MonoBehaviour
         defaultAvatarTitle.SetActive(true);
         liveAvatarTitle.SetActive(true);
 
-        List<int> allAvatars = BuildLiveThemeIds();
+        List<int> allAvatars = GetAvailableLiveProfileThemeIds();
         List<int> availableAvatars = Account.Instance2.CompletedChapterIds;
 
         PassProductInfo dataRowEvent = EntryRegistry.FindEntryByKeyOrAlt(PassCategory.gamePass, true);
@@ -464,7 +464,7 @@ public partial class ContentAvatarPage : MonoBehaviour
             // animation is started at index 1.
             liveAvatarsNotification.SetActive(false);
 
-            ThemedFrameAnimator.CreateAndRegisterPlaying(avatarImageThumb, 1);
+            ThemedFrameAnimator.CreateAndRegister(avatarImageThumb, 1);
         }
 
         foreach (var sprite in AssetsManager.Instance2.profileDataAsset.GetAllCharacterSprites())
@@ -491,7 +491,7 @@ public partial class ContentAvatarPage : MonoBehaviour
     /// </summary>
     private void ResetAvatarThumbThird()
     {
-        ThemedFrameAnimator.RemoveImageEntries(avatarImageThumb);
+        ThemedFrameAnimator.RemoveImageEntriesDisabling(avatarImageThumb);
         avatarImageThumb.GetComponent<Image>().sprite = null;
 
         ImageFrameAnimation imageFrameAnimation = avatarImageThumb.GetComponent<ImageFrameAnimation>();
@@ -518,7 +518,7 @@ public partial class ContentAvatarPage : MonoBehaviour
         defaultAvatarTitle.SetActive(true);
         liveAvatarTitle.SetActive(true);
 
-        List<int> allCharacters = CollectCharacterIds();
+        List<int> allCharacters = CollectLiveAvatarIdsFromStart();
         List<int> availableCharacters = Account.Instance2.CompletedChapterIds;
 
         PassProductInfo dataRowEvent = EntryRegistry.FindEntryByKeyAndFlag(PassCategory.gamePass, false);
@@ -576,7 +576,7 @@ public partial class ContentAvatarPage : MonoBehaviour
 
             // Registers the thumbnail at index 0 through the paused variant and hides the
             // notification.
-            ThemedFrameAnimator.CreateAndRegisterPaused(avatarImageThumb, 0);
+            ThemedFrameAnimator.CreateAndRegister(avatarImageThumb, 0);
         }
 
         foreach (var sprite in AssetsManager.Instance2.profileDataAsset.GetAllSprites())
@@ -615,7 +615,7 @@ public partial class ContentAvatarPage : MonoBehaviour
         defaultAvatarTitle.SetActive(false);
         liveAvatarTitle.SetActive(true);
 
-        List<int> allAvatars = GetUnlockedAvatarIdsAlt();
+        List<int> allAvatars = GetGamePassAvatarIds();
         List<int> availableAvatars = Account.Instance2.CompletedChapterIds;
 
         PassProductInfo dataRowEvent = EntryRegistry.FindActiveEntryByKey(PassCategory.gamePass, true);
@@ -672,7 +672,7 @@ public partial class ContentAvatarPage : MonoBehaviour
             liveAvatarsNotification.SetActive(true);
 
             // Starts the thumbnail animation at index 1 and shows the notification.
-            ThemedFrameAnimator.CreateAndRegisterPlaying(avatarImageThumb, 1);
+            ThemedFrameAnimator.CreateAndRegister(avatarImageThumb, 1);
         }
 
         // Plain tiles come from the alternate sprite set, GetAllSpritesAlt.
@@ -711,7 +711,7 @@ public partial class ContentAvatarPage : MonoBehaviour
     /// </summary>
     private void ResetAvatarThumbFourth()
     {
-        ThemedFrameAnimator.RemoveImageEntriesIndex(avatarImageThumb);
+        ThemedFrameAnimator.RemoveImageEntriesDisabling(avatarImageThumb);
         avatarImageThumb.GetComponent<Image>().sprite = null;
 
         ImageFrameAnimation imageFrameAnimation = avatarImageThumb.GetComponent<ImageFrameAnimation>();

@@ -49,7 +49,7 @@ public partial class ContentAvatarPage : MonoBehaviour
         Vector2 viewportMargins = context.profileItem2.CalculateViewportUpDownMargins(avatarScrollView);
         defaultAvatarTitle.SetActive(false);
         liveAvatarTitle.SetActive(false);
-        List<int> list = GetUnlockedAvatarIds();
+        List<int> list = GetGamePassAvatarIds();
         List<int> list2 = Account.Instance2.CompletedChapterIds;
         // flag starts true and becomes false only when an event pass exists with PassType 0.
         PassProductInfo passInfo = EntryRegistry.FindEntryByKeyAlt(PassCategory.eventPass, false);
@@ -98,7 +98,7 @@ public partial class ContentAvatarPage : MonoBehaviour
             liveAvatarsNotification.SetActive(false);
             // In this branch the notification stays hidden, and the thumbnail animation is
             // registered paused.
-            ThemedFrameAnimator.CreateAndRegisterPaused(avatarImageThumb, 1);
+            ThemedFrameAnimator.CreateAndRegister(avatarImageThumb, 1);
         }
         // The sprite grid is filled on every call, whichever live branch ran. These tiles also
         // join allGridItems.
@@ -128,7 +128,7 @@ public partial class ContentAvatarPage : MonoBehaviour
         Vector2 viewportMargins = context.profileItem2.CalculateViewportUpDownMargins(avatarScrollView);
         defaultAvatarTitle.SetActive(true);
         liveAvatarTitle.SetActive(true);
-        List<int> list = BuildCharacterThemeIds();
+        List<int> list = GetGamePassAvatarIds();
         List<int> list2 = Account.Instance2.CompletedChapterIds;
         PassProductInfo passInfo = EntryRegistry.FindLatestEntryByKey(PassCategory.gamePass, true);
         // flag is false on every path, so list2 is replaced only when the profile is non-null and
@@ -169,7 +169,7 @@ public partial class ContentAvatarPage : MonoBehaviour
         else
         {
             liveAvatarsNotification.SetActive(true);
-            ThemedFrameAnimator.CreateAndRegisterDeferred(avatarImageThumb, 1);
+            ThemedFrameAnimator.CreateAndRegister(avatarImageThumb, 1);
         }
         foreach (Sprite sprite in AssetsManager.Instance2.profileDataAsset.GetAvatarSprites())
         {
@@ -200,7 +200,7 @@ public partial class ContentAvatarPage : MonoBehaviour
     /// </summary>
     private void ResetAvatarThumb3()
     {
-        ThemedFrameAnimator.RemoveImageEntries(avatarImageThumb);
+        ThemedFrameAnimator.RemoveImageEntriesDisabling(avatarImageThumb);
         avatarImageThumb.GetComponent<Image>().sprite = null;
         ImageFrameAnimation component = avatarImageThumb.GetComponent<ImageFrameAnimation>();
         if (component != null)
@@ -214,7 +214,7 @@ public partial class ContentAvatarPage : MonoBehaviour
     /// </summary>
     private void ClearAvatarThumbAnimation()
     {
-        ThemedFrameAnimator.RemoveImageEntries(avatarImageThumb);
+        ThemedFrameAnimator.RemoveImageEntriesDisabling(avatarImageThumb);
         avatarImageThumb.GetComponent<Image>().sprite = null;
         ImageFrameAnimation component = avatarImageThumb.GetComponent<ImageFrameAnimation>();
         if (component != null)
@@ -228,7 +228,7 @@ public partial class ContentAvatarPage : MonoBehaviour
     /// </summary>
     private void ClearAvatarThumbImage()
     {
-        ThemedFrameAnimator.RemoveImageEntries(avatarImageThumb);
+        ThemedFrameAnimator.RemoveImageEntriesDisabling(avatarImageThumb);
         avatarImageThumb.GetComponent<Image>().sprite = null;
         ImageFrameAnimation component = avatarImageThumb.GetComponent<ImageFrameAnimation>();
         if (component != null)
@@ -292,7 +292,7 @@ public partial class ContentAvatarPage : MonoBehaviour
         else
         {
             liveAvatarsNotification.SetActive(true);
-            ThemedFrameAnimator.CreateAndRegisterDeferred(avatarImageThumb, 1);
+            ThemedFrameAnimator.CreateAndRegister(avatarImageThumb, 1);
         }
         // Outlined sprites fill the lower grid here, in place of the plain avatar sprites the
         // other methods use.

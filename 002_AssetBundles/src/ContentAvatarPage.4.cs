@@ -34,7 +34,7 @@ public partial class ContentAvatarPage : MonoBehaviour
         Vector2 viewportUpDownMargins = profileItem2.GetViewportVerticalBounds(avatarScrollView);
         defaultAvatarTitle.SetActive(false);
         liveAvatarTitle.SetActive(true);
-        List<int> countryBorderList = GetUnlockedAvatarIds();
+        List<int> countryBorderList = GetGamePassAvatarIds();
         // By default an id counts as unlocked only if it appears among the completed chapter ids.
         List<int> unlockedCountryBorderList = Account.Instance2.CompletedChapterIds;
         PassProductInfo dataPass = EntryRegistry.FindEntryByKeyFlagged(PassCategory.gamePass, true);
@@ -121,7 +121,7 @@ public partial class ContentAvatarPage : MonoBehaviour
         Vector2 viewportUpDownMargins = profileItem2.CalculateViewportUpDownMargins(avatarScrollView);
         defaultAvatarTitle.SetActive(false);
         liveAvatarTitle.SetActive(false);
-        List<int> countryBorderList = GetLiveAvatarIdsWithLobbyLimit();
+        List<int> countryBorderList = GetEventAvatarIds();
         List<int> unlockedCountryBorderList = Account.Instance2.CompletedChapterIds;
         PassProductInfo dataPass = EntryRegistry.FindEntryByKeyAndFlag(PassCategory.eventPass, true);
         // Here flag starts false and turns true only when an active event pass entry has PassType
@@ -163,7 +163,7 @@ public partial class ContentAvatarPage : MonoBehaviour
             liveAvatarsNotification.SetActive(false);
             // This branch uses the replacing registration variant for the thumbnail, with the same
             // argument 0.
-            ThemedFrameAnimator.CreateAndRegisterReplacing(avatarImageThumb, 0);
+            ThemedFrameAnimator.CreateAndRegister(avatarImageThumb, 0);
         }
         foreach (Sprite avatarSprite in AssetsManager.Instance2.profileDataAsset.GetDefaultCharacterSprites())
         {
@@ -190,7 +190,7 @@ public partial class ContentAvatarPage : MonoBehaviour
         defaultAvatarTitle.SetActive(true);
         liveAvatarTitle.SetActive(true);
         // Candidates come from the character theme id builder, unlike the avatar methods.
-        List<int> countryBorderList = BuildCharacterThemeIds();
+        List<int> countryBorderList = GetGamePassAvatarIds();
         List<int> unlockedCountryBorderList = Account.Instance2.CompletedChapterIds;
         PassProductInfo dataPass = EntryRegistry.FindActiveEntryByKey(PassCategory.gamePass, true);
         bool flag = false;
@@ -228,7 +228,7 @@ public partial class ContentAvatarPage : MonoBehaviour
         else
         {
             liveAvatarsNotification.SetActive(true);
-            ThemedFrameAnimator.CreateAndRegisterReplacing(avatarImageThumb, 0);
+            ThemedFrameAnimator.CreateAndRegister(avatarImageThumb, 0);
         }
 
         // The second grid is filled from the default avatar sprites, each tile tagged as a
@@ -311,7 +311,7 @@ public partial class ContentAvatarPage : MonoBehaviour
     /// </summary>
     private void ClearAvatarThumb()
     {
-        ThemedFrameAnimator.RemoveImageEntriesScan(avatarImageThumb);
+        ThemedFrameAnimator.RemoveImageEntriesDisabling(avatarImageThumb);
         avatarImageThumb.GetComponent<Image>().sprite = null;
         ImageFrameAnimation component = avatarImageThumb.GetComponent<ImageFrameAnimation>();
         if (component != null)
@@ -328,7 +328,7 @@ public partial class ContentAvatarPage : MonoBehaviour
     /// </summary>
     private void ResetAvatarThumb()
     {
-        ThemedFrameAnimator.RemoveImageEntriesIndex(avatarImageThumb);
+        ThemedFrameAnimator.RemoveImageEntriesDisabling(avatarImageThumb);
         avatarImageThumb.GetComponent<Image>().sprite = null;
         ImageFrameAnimation component = avatarImageThumb.GetComponent<ImageFrameAnimation>();
         if (component != null)
@@ -349,7 +349,7 @@ public partial class ContentAvatarPage : MonoBehaviour
         Vector2 viewportUpDownMargins = profileItem2.CalculateViewportUpDownMargins(avatarScrollView);
         defaultAvatarTitle.SetActive(true);
         liveAvatarTitle.SetActive(true);
-        List<int> countryBorderList = BuildAvatarThemeIds();
+        List<int> countryBorderList = GetGamePassAvatarIds();
         List<int> unlockedCountryBorderList = Account.Instance2.CompletedChapterIds;
         // Looks up the game pass entry with false as the flag; a PassType 0 entry turns flag on
         // and unlocks all candidates.
@@ -429,7 +429,7 @@ public partial class ContentAvatarPage : MonoBehaviour
         Vector2 viewportUpDownMargins = profileItem2.GetViewportVerticalBounds(avatarScrollView);
         defaultAvatarTitle.SetActive(true);
         liveAvatarTitle.SetActive(true);
-        List<int> countryBorderList = GetLiveAvatarIdsWithLobbyLimit();
+        List<int> countryBorderList = GetEventAvatarIds();
         List<int> unlockedCountryBorderList = Account.Instance2.CompletedChapterIds;
         PassProductInfo dataPass = EntryRegistry.FindEntryByKeyFlagged(PassCategory.eventPass, false);
         // flag starts true and turns false only when an active event pass entry has PassType 0.
@@ -468,7 +468,7 @@ public partial class ContentAvatarPage : MonoBehaviour
             liveAvatarsNotification.SetActive(true);
             // The deferred registration is used with argument 1, unlike the other views, which
             // pass 0.
-            ThemedFrameAnimator.CreateAndRegisterDeferred(avatarImageThumb, 1);
+            ThemedFrameAnimator.CreateAndRegister(avatarImageThumb, 1);
         }
 
         // Free avatar sprites fill the second grid, not the default set.

@@ -21,7 +21,7 @@ public partial class ContentAvatarPage : MonoBehaviour
 		this.liveAvatarTitle.SetActive(true);
 		// Candidate ids come from CollectCharacterIds, while the unlocked list starts as the
 		// completed chapter ids.
-		List<int> allLiveAvatarThemes = this.CollectCharacterIds();
+		List<int> allLiveAvatarThemes = this.CollectLiveAvatarIdsFromStart();
 		List<int> collection = Account.Instance2.CompletedChapterIds;
 		PassProductInfo levelPassItemPurchased = EntryRegistry.FindEntryByKeyAlt(PassCategory.eventPass, true);
 		// The flag stays true unless an eventPass entry is found with PassType 0, so having no
@@ -66,7 +66,7 @@ public partial class ContentAvatarPage : MonoBehaviour
 			this.liveAvatarsNotification.SetActive(false);
 			// With one or no unlocked id, no live tiles are spawned and the thumbnail gets an
 			// animator instead.
-			ThemedFrameAnimator.CreateAndRegisterReplacing(this.avatarImageThumb, 1);
+			ThemedFrameAnimator.CreateAndRegister(this.avatarImageThumb, 1);
 		}
 		foreach (Sprite sprite in AssetsManager.Instance2.profileDataAsset.GetAvatarItems())
 		{

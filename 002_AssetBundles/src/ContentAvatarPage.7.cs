@@ -114,7 +114,7 @@ public partial class ContentAvatarPage : MonoBehaviour
             defaultAvatarTitle.SetActive(true);
             liveAvatarTitle.SetActive(false);
 
-            List<int> allThemes = BuildCharacterAvatarIds();
+            List<int> allThemes = GetAvailableLiveProfileThemeIds();
             // Starts from the account's completed chapter ids. The list is replaced with a copy of
             // all themes when the profile check below passes.
             List<int> unlockedThemes = Account.Instance2.CompletedChapterIds;
@@ -180,7 +180,7 @@ public partial class ContentAvatarPage : MonoBehaviour
                 liveAvatarsNotification.SetActive(true);
                 // When the upper grid is skipped, the thumbnail is registered with the deferred
                 // animator variant, passing 0.
-                ThemedFrameAnimator.CreateAndRegisterDeferred(avatarImageThumb, 0);
+                ThemedFrameAnimator.CreateAndRegister(avatarImageThumb, 0);
             }
 
             //default themes
@@ -222,7 +222,7 @@ public partial class ContentAvatarPage : MonoBehaviour
             liveAvatarTitle.SetActive(false);
 
             //live themes
-            List<int> allThemes = CollectEventAvatarIds();
+            List<int> allThemes = GetEventAvatarIds();
             List<int> unlockedThemes = Account.Instance2.CompletedChapterIds;
 
             //check if gamePass is expired
@@ -321,7 +321,7 @@ public partial class ContentAvatarPage : MonoBehaviour
         liveAvatarTitle.SetActive(true);
 
         //live themes
-        List<int> allThemes = GetLiveAvatarIdsFromSecondTheme();
+        List<int> allThemes = GetAvailableLiveProfileThemeIds();
         List<int> unlockedThemes = Account.Instance2.CompletedChapterIds;
 
         //check if gamePass is expired
@@ -377,7 +377,7 @@ public partial class ContentAvatarPage : MonoBehaviour
             // With too few unlocked themes, the notification is hidden and the thumbnail is
             // registered with value 1.
             liveAvatarsNotification.SetActive(false);
-            ThemedFrameAnimator.CreateAndRegisterDeferred(avatarImageThumb, 1);
+            ThemedFrameAnimator.CreateAndRegister(avatarImageThumb, 1);
         }
 
         //default themes
@@ -415,7 +415,7 @@ public partial class ContentAvatarPage : MonoBehaviour
         liveAvatarTitle.SetActive(true);
 
         //live themes
-        List<int> allThemes = CollectLiveAvatarIdsSkipFirst();
+        List<int> allThemes = GetEventAvatarIds();
         List<int> unlockedThemes = Account.Instance2.CompletedChapterIds;
 
         //check if eventPass is expired
@@ -472,7 +472,7 @@ public partial class ContentAvatarPage : MonoBehaviour
         else
         {
             liveAvatarsNotification.SetActive(true);
-            ThemedFrameAnimator.CreateAndRegisterDeferred(avatarImageThumb, 1);
+            ThemedFrameAnimator.CreateAndRegister(avatarImageThumb, 1);
         }
 
         //default themes
@@ -512,7 +512,7 @@ public partial class ContentAvatarPage : MonoBehaviour
         liveAvatarTitle.SetActive(true);
 
         //live themes
-        List<int> allThemes = CollectCharacterIds();
+        List<int> allThemes = CollectLiveAvatarIdsFromStart();
         List<int> unlockedThemes = Account.Instance2.CompletedChapterIds;
 
         //check if gamePass is expired
@@ -571,7 +571,7 @@ public partial class ContentAvatarPage : MonoBehaviour
         else
         {
             liveAvatarsNotification.SetActive(false);
-            ThemedFrameAnimator.CreateAndRegisterDeferred(avatarImageThumb, 0);
+            ThemedFrameAnimator.CreateAndRegister(avatarImageThumb, 0);
         }
 
         //default themes

@@ -110,7 +110,7 @@ public partial class ContentAvatarPage : MonoBehaviour
 
 	private void ResetThumbnailSprite()
 	{
-		ThemedFrameAnimator.RemoveImageEntriesIndex(avatarImageThumb);
+		ThemedFrameAnimator.RemoveImageEntriesDisabling(avatarImageThumb);
 		// The sprite is cleared before the frame animation component is removed, so the image does
 		// not keep showing its last frame.
 		avatarImageThumb.GetComponent<Image>().sprite = null;
@@ -123,7 +123,7 @@ public partial class ContentAvatarPage : MonoBehaviour
 	}
 	private void ResetThumbnailFrames()
 	{
-		ThemedFrameAnimator.RemoveImageEntriesScan(avatarImageThumb);
+		ThemedFrameAnimator.RemoveImageEntriesDisabling(avatarImageThumb);
 		avatarImageThumb.GetComponent<Image>().sprite = null;
 
 		var imageFrameAttached = avatarImageThumb.GetComponent<ImageFrameAnimation>();
@@ -134,7 +134,7 @@ public partial class ContentAvatarPage : MonoBehaviour
 	}
 	private void ResetThumbnailImage()
 	{
-		ThemedFrameAnimator.RemoveImageEntries(avatarImageThumb);
+		ThemedFrameAnimator.RemoveImageEntriesDisabling(avatarImageThumb);
 		avatarImageThumb.GetComponent<Image>().sprite = null;
 
 		var imageFrameAttached = avatarImageThumb.GetComponent<ImageFrameAnimation>();

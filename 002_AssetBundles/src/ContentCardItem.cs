@@ -104,7 +104,7 @@ public class ContentCardItem : MonoBehaviour
 				var surplus = CardCarousel.GetSharedInstance().FindStatByIdAlt(cardConfigId).Count;
 				if( surplus > 1)
 				{
-					giftText.text = CardCarousel.Instance.FindStatEntry(cardConfigId).Count.ToString();
+					giftText.text = CardCarousel.Instance.FindStatById(cardConfigId).Count.ToString();
 					giftContainer.SetActive(false);
 				}
 				else
@@ -607,7 +607,7 @@ public class ContentCardItem : MonoBehaviour
 				
 				if( surplus > 1)
 				{
-					giftText.text = CardCarousel.Instance.FindStatEntry(cardConfigId).Count.ToString();
+					giftText.text = CardCarousel.Instance.FindStatById(cardConfigId).Count.ToString();
 					giftContainer.SetActive(false);
 				}
 				else
@@ -655,11 +655,11 @@ public class ContentCardItem : MonoBehaviour
             }
             else
             {
-				var surplus = CardCarousel.Instance.FindStatEntry(cardConfigId).Count;
+				var surplus = CardCarousel.Instance.FindStatById(cardConfigId).Count;
 				
 				if( surplus > 1)
 				{
-					giftText.text = CardCarousel.GetInstance().FindStatEntry(cardConfigId).Count.ToString();
+					giftText.text = CardCarousel.GetInstance().FindStatById(cardConfigId).Count.ToString();
 					giftContainer.SetActive(false);
 				}
 				else
@@ -778,7 +778,7 @@ public class ContentCardItem : MonoBehaviour
             }
             else
             {
-				var surplus = CardCarousel.GetInstance().FindStatByIdThird(cardConfigId).Count;
+				var surplus = CardCarousel.GetInstance().FindStatByIdBis(cardConfigId).Count;
 				
 				if (surplus > 1)
 				{
@@ -968,7 +968,7 @@ public class ContentCardItem : MonoBehaviour
             }
             else
             {
-				var surplus = CardCarousel.GetInstance().FindStatByIdThird(cardConfigId).Count;
+				var surplus = CardCarousel.GetInstance().FindStatByIdBis(cardConfigId).Count;
 				
 				if( surplus > 1)
 				{
@@ -1112,7 +1112,7 @@ public class ContentCardItem : MonoBehaviour
 				
 				if (surplus > 0)
 				{
-					giftText.text = CardCarousel.GetSharedInstance().FindStatByIdThird(cardConfigId).Count.ToString();
+					giftText.text = CardCarousel.GetSharedInstance().FindStatByIdBis(cardConfigId).Count.ToString();
 					giftContainer.SetActive(true);
 				}
 				else
@@ -1163,7 +1163,7 @@ public class ContentCardItem : MonoBehaviour
 				
 				if (surplus > 1)
 				{
-					giftText.text = CardCarousel.GetInstance().FindStatEntry(cardConfigId).Count.ToString();
+					giftText.text = CardCarousel.GetInstance().FindStatById(cardConfigId).Count.ToString();
 					giftContainer.SetActive(false);
 				}
 				else
@@ -1214,7 +1214,7 @@ public class ContentCardItem : MonoBehaviour
 				
 				if (surplus > 1)
 				{
-					giftText.text = CardCarousel.Instance.FindStatByIdThird(cardConfigId).Count.ToString();
+					giftText.text = CardCarousel.Instance.FindStatByIdBis(cardConfigId).Count.ToString();
 					giftContainer.SetActive(true);
 				}
 				else
@@ -1265,7 +1265,7 @@ public class ContentCardItem : MonoBehaviour
 				
 				if( surplus > 1)
 				{
-					giftText.text = CardCarousel.Instance.FindStatEntry(cardConfigId).Count.ToString();
+					giftText.text = CardCarousel.Instance.FindStatById(cardConfigId).Count.ToString();
 					giftContainer.SetActive(false);
 				}
 				else
@@ -1468,7 +1468,7 @@ public class ContentCardItem : MonoBehaviour
             }
             else
             {
-				var surplus = CardCarousel.GetSharedInstance().FindStatByIdThird(cardConfigId).Count;
+				var surplus = CardCarousel.GetSharedInstance().FindStatByIdBis(cardConfigId).Count;
 				if( surplus > 1)
 				{
 					giftText.text = CardCarousel.Instance.FindStatByIdBis(cardConfigId).Count.ToString();
@@ -1632,7 +1632,7 @@ public class ContentCardItem : MonoBehaviour
 				
 				if( surplus > 0)
 				{
-					giftText.text = CardCarousel.GetInstance().FindStatByIdThird(cardConfigId).Count.ToString();
+					giftText.text = CardCarousel.GetInstance().FindStatByIdBis(cardConfigId).Count.ToString();
 					giftContainer.SetActive(true);
 				}
 				else
@@ -1727,7 +1727,7 @@ public class ContentCardItem : MonoBehaviour
             }
             else
             {
-				var surplus = CardCarousel.Instance.FindStatByIdThird(cardConfigId).Count;
+				var surplus = CardCarousel.Instance.FindStatByIdBis(cardConfigId).Count;
 				
 				if( surplus > 1)
 				{
@@ -1779,7 +1779,7 @@ public class ContentCardItem : MonoBehaviour
             }
             else
             {
-				var surplus = CardCarousel.Instance.FindStatByIdThird(cardConfigId).Count;
+				var surplus = CardCarousel.Instance.FindStatByIdBis(cardConfigId).Count;
 				
 				if( surplus > 0)
 				{

@@ -68,7 +68,7 @@ public class ContentCutsceneItem : MonoBehaviour
 	public void SetContent(ValueTuple<int, int, LobbyStoryData, UnityAction<GameObject>, UnityAction<TextRecord, GameObject, GameObject>, UnityAction<TextRecord>, UnityAction, ValueTuple<RectTransform, bool>> newContent)
 	{
 		this.contentData = newContent;
-		this.thumbImage.sprite = AssetsManager.Instance2.profileDataLocalizedAsset.ANEBJDJPLFB(this.contentData.Item1);
+		this.thumbImage.sprite = AssetsManager.Instance2.profileDataLocalizedAsset.FindSpriteEndingWithIndex01(this.contentData.Item1);
 		this.cutsceneCountText.text = this.contentData.Item2.ToString();
 		this.anthologyTitleText.text = AssetLookup.LookupLocalizedText("anthology" + this.contentData.Item1.ToString(), "anthologiestitle", LanguageManager.Instance.GetSelectedLanguage());
 		// Titles longer than 17 characters are cut to 15 plus "...", so a 20-character title ends

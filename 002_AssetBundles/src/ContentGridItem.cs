@@ -12,7 +12,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 
-public class ContentGridItem : MonoBehaviour {
+public partial class ContentGridItem : MonoBehaviour {
     [SerializeField] private Image imageThumb;
     [SerializeField] private GameObject selectedBorder;
     public Button gridButton;

@@ -1,11 +1,11 @@
 /*
  * Shared static storage for IntRange entries and a filtered list, with a limit of thirty; each of
- * the four clearing methods empties Entries in the same way.
+ * the clearing methods empties Entries in the same way.
  */
 using System.Collections.Generic;
 using SimpleJSON;
 
-public class EntryLoader {
+public partial class EntryLoader {
     /// <summary>
     /// Public and not readonly, so any caller can change this limit at runtime.
     /// </summary>

@@ -376,7 +376,7 @@ public partial class FocusItem : MonoBehaviour
 		LoungeGroup lounge = null;
 		try {
 			if (CurrentPreviewIndex >= 0 && null != AssetsManager.Instance2 && null != AssetsManager.Instance2.lobbyDataAsset) {
-				lounge = AssetsManager.Instance2.lobbyDataAsset.GetLoungeData().FindLounge(CurrentPreviewIndex);
+				lounge = AssetsManager.Instance2.lobbyDataAsset.GetLoungeData().GetCategoryById(CurrentPreviewIndex);
 			}
 		} catch (System.Exception e) {
 			GameUtils.LogException3(e);
@@ -485,7 +485,7 @@ public partial class FocusItem : MonoBehaviour
 		LoungeGroup lounge = null;
 		try {
 			if (CurrentPreviewIndex >= 1 && null != AssetsManager.Instance2 && null != AssetsManager.Instance2.lobbyDataAsset) {
-				lounge = AssetsManager.Instance2.lobbyDataAsset.GetLoungeData().FindBonus(CurrentPreviewIndex);
+				lounge = AssetsManager.Instance2.lobbyDataAsset.GetLoungeData().GetCategoryById(CurrentPreviewIndex);
 			}
 		} catch (System.Exception e) {
 			GameUtils.LogException3(e);
@@ -544,7 +544,7 @@ public partial class FocusItem : MonoBehaviour
 		LoungeGroup lounge = null;
 		try {
 			if (CurrentPreviewIndex >= 1 && null != AssetsManager.Instance2 && null != AssetsManager.Instance2.lobbyDataAsset) {
-				lounge = AssetsManager.Instance2.lobbyDataAsset.GetUnlockData().FindUnlock(CurrentPreviewIndex);
+				lounge = AssetsManager.Instance2.lobbyDataAsset.GetUnlockData().GetCategoryById(CurrentPreviewIndex);
 			}
 		} catch (System.Exception e) {
 			GameUtils.LogExceptionWithPrefix(e);

@@ -168,7 +168,7 @@ public partial class FocusItem : MonoBehaviour
             closeButton.interactable = false;
             chapterSnapshotsFade.SetActive(true);
             chapterSnapshotsItem.InitializeSnapshots(currentAnthologyIndex);
-            StartCoroutine(FadeTransition(chapterSnapshotsFade, chapterSnapshotsItem.gameObject, 648, false));
+            StartCoroutine(FadeSaveSlotsIn(chapterSnapshotsFade, chapterSnapshotsItem.gameObject, 648, false));
 
         } catch (Exception e) {
             GameUtils.LogExceptionWithPrefix(e);

@@ -364,7 +364,7 @@ public partial class FocusItem : MonoBehaviour
 		{
 			if (CurrentPreviewIndex >= 0 && null != AssetsManager.Instance2 && null != AssetsManager.Instance2.lobbyDataAsset)
 			{
-				loungeGroup = AssetsManager.Instance2.lobbyDataAsset.GetLoungeGroups().GetGroupAt(CurrentPreviewIndex);
+				loungeGroup = AssetsManager.Instance2.lobbyDataAsset.GetLoungeGroups().GetCategoryById(CurrentPreviewIndex);
 			}
 		}
 		catch (Exception e)

@@ -38,9 +38,9 @@ public partial class FocusItem : MonoBehaviour
             saveSlotsItem.InitializeSlots(currentAnthologyIndex);
             StartCoroutine(FadeSaveSlotsIn(saveSlotsFade, saveSlotsItem.gameObject, 318, false));
             // The && short-circuits. When flag 47 is clear, neither the entry lookup nor
-            // HasBlockingConflict runs.
+            // HasOtherUnlockedChapter runs.
             if (Account.Instance2.IsStoryFlagSet(47) &&
-                HasBlockingConflict(Account.Instance2.FindEntryById(currentAnthologyIndex)))
+                HasOtherUnlockedChapter(Account.Instance2.FindEntryById(currentAnthologyIndex)))
                 saveSlotsItem.ShowExpiredPassHint();
         }
         catch (Exception ex)
@@ -122,7 +122,7 @@ public partial class FocusItem : MonoBehaviour
             restartButton.SetActive(false);
             avatarButton.SetActive(false);
             saveSlotsButton.SetActive(true);
-            // This early return skips the layoutStep checks and DescribeGreekWords, so those run
+            // This early return skips the layoutStep checks and RefreshAvatarIcon, so those run
             // only for the non-stats layout.
             return;
         }
@@ -168,11 +168,11 @@ public partial class FocusItem : MonoBehaviour
         }
         catch (Exception ex)
         {
-            // Exceptions are logged, and execution still reaches DescribeGreekWords below.
+            // Exceptions are logged, and execution still reaches RefreshAvatarIcon below.
             GameUtils.LogException3(ex);
         }
 
-        DescribeGreekWords();
+        RefreshAvatarIcon();
     }
 
     /// <summary>

@@ -181,7 +181,7 @@ public partial class FocusItem : MonoBehaviour {
 		logo.rectTransform.anchoredPosition = new Vector2(logoBasePosition.x + preview.logoOffsetX, preview.logoOffsetY);
 		logo.rectTransform.localScale = new Vector3(preview.logoScaleFactor, preview.logoScaleFactor, preview.logoScaleFactor) * 231f;
 
-		RefreshActiveView();
+		RefreshItemDisplay();
 
 		// SET ANTHOLOGY STATS :
 		{

@@ -6,7 +6,7 @@
  * between card mode and the other layout, then calls UpdateAvatarButtonIcon, whose outcome lands
  * in avatarIconFailed and is read by IsLoungeUsable. Favourite handlers write the Favorite flag on
  * the account's anthology entry, while save slots and chapter snapshots open through the
- * FadeTransition coroutine.
+ * FadeSaveSlotsIn coroutine.
  */
 using DG.Tweening;
 using System;
@@ -37,7 +37,7 @@ public partial class FocusItem : MonoBehaviour
 		// IsClosing latches: once the event has under one second left while the panel is focused
 		// and the timer is not suppressed, the ended tag and its localized text are set, and this
 		// block does not run again while IsClosing stays true.
-		if (isFocused && !isTimerSuppressed && !IsClosing && LiveEvent.Current.GetRemainingSeconds() < 1f)
+		if (isFocused && !isTimerSuppressed && !IsClosing && CardInfo.PrimaryBucket.GetRemainingSeconds() < 1f)
 		{
 			IsClosing = true;
 			tagTimerEnd.gameObject.SetActive(true);
@@ -115,7 +115,7 @@ public partial class FocusItem : MonoBehaviour
 			// In card mode, free-diamond and free-story events use one pair of heights for the
 			// play card and card objects and hide the play card. Every other case uses the second
 			// pair and shows it. cardObjects is hidden afterwards in both branches.
-			if (LiveEvent.ActiveKind == LiveEventRewardKind.liveEventFreeDiamonds || LiveEvent.ActiveKind == LiveEventRewardKind.liveEventFreeStory)
+			if (CardInfo.Kind == LiveEventRewardKind.liveEventFreeDiamonds || CardInfo.Kind == LiveEventRewardKind.liveEventFreeStory)
 			{
 				float y = 563f;
 				int num = 85;
@@ -225,7 +225,7 @@ public partial class FocusItem : MonoBehaviour
 			closeButton.interactable = true;
 			saveSlotsFade.SetActive(false);
 			saveSlotsItem.InitializeSlots(currentAnthologyIndex);
-			StartCoroutine(FadeTransition(saveSlotsFade, saveSlotsItem.gameObject, 1290f, false));
+			StartCoroutine(FadeSaveSlotsIn(saveSlotsFade, saveSlotsItem.gameObject, 1290f, false));
 			// The expired-pass hint is added only when unlock 30 is set and
 			// HasOtherUnlockedChapter accepts the account's entry for this anthology.
 			if (Account.Instance2.IsUnlocked(30) && HasOtherUnlockedChapter(Account.Instance2.FindAnthologyEntry(currentAnthologyIndex)))
@@ -708,7 +708,7 @@ public partial class FocusItem : MonoBehaviour
 			closeButton.interactable = false;
 			chapterSnapshotsFade.SetActive(true);
 			chapterSnapshotsItem.InitializeSnapshots(currentAnthologyIndex);
-			StartCoroutine(FadeTransition(chapterSnapshotsFade, chapterSnapshotsItem.gameObject, 0.1f, true));
+			StartCoroutine(FadeSaveSlotsIn(chapterSnapshotsFade, chapterSnapshotsItem.gameObject, 0.1f, true));
 		}
 		catch (Exception exception)
 		{

@@ -126,7 +126,7 @@ public partial class FocusItem : MonoBehaviour {
 			closeButton.interactable = false;
 			saveSlotsFade.SetActive(true);
 			saveSlotsItem.InitializeSlots ( currentAnthologyIndex );
-			StartCoroutine(FadeTransition(saveSlotsFade, saveSlotsItem.gameObject, 0.1f, true));
+			StartCoroutine(FadeSaveSlotsIn(saveSlotsFade, saveSlotsItem.gameObject, 0.1f, true));
 			// The expired-pass hint is added on top of the opened panel only when story flag 25 is
 			// set and the current anthology entry has another unlocked chapter.
 			if ( Account.Instance2.IsStoryFlagSet( 25 ) && HasOtherUnlockedChapter( Account.Instance2.FindAnthologyEntry( currentAnthologyIndex ) ) )
@@ -249,9 +249,8 @@ public partial class FocusItem : MonoBehaviour {
 				GameUtils.LogException3( ex );
 			}
 			
-			// Season and bonus layouts finish with RefreshCardState, whereas the episode layout
-			// finishes with RefreshAvatarIcon.
-			RefreshCardState();
+			// Season, bonus and episode layouts all finish with RefreshAvatarIcon.
+			RefreshAvatarIcon();
 		}
 	}
 
@@ -296,7 +295,7 @@ public partial class FocusItem : MonoBehaviour {
 
 	/// <summary>
 	/// Follows the same order as OnSaveSlotsClick, but fades with FadeSaveSlotsIn and checks the
-	/// entry from FindEntryById against HasBlockingConflict. Exceptions are logged with a prefix.
+	/// entry from FindEntryById against HasOtherUnlockedChapter. Exceptions are logged with a prefix.
 	/// </summary>
 	public void ShowSaveSlotsAnimated(){
 		try{
@@ -304,7 +303,7 @@ public partial class FocusItem : MonoBehaviour {
 			saveSlotsFade.SetActive(true);
 			saveSlotsItem.InitializeSlots ( currentAnthologyIndex );
 			StartCoroutine(FadeSaveSlotsIn(saveSlotsFade, saveSlotsItem.gameObject, 877f, false));
-			if ( Account.Instance2.IsStoryFlagSet( -108 ) && HasBlockingConflict( Account.Instance2.FindEntryById( currentAnthologyIndex ) ) )
+			if ( Account.Instance2.IsStoryFlagSet( -108 ) && HasOtherUnlockedChapter( Account.Instance2.FindEntryById( currentAnthologyIndex ) ) )
 			{
 				saveSlotsItem.ShowExpiredPassHint();
 			}
@@ -487,7 +486,7 @@ public partial class FocusItem : MonoBehaviour {
 				GameUtils.LogException3( ex );
 			}
 
-			RefreshCardState();
+			RefreshAvatarIcon();
 		}
 	}
 	
@@ -742,7 +741,7 @@ public partial class FocusItem : MonoBehaviour {
 
 	/// <summary>
 	/// The hint kind is always stored. The icon is replaced only when both the target image and the
-	/// new sprite exist, so a null icon keeps the current one, and RefreshInactiveView then
+	/// new sprite exist, so a null icon keeps the current one, and OnLanguageChange then
 	/// redraws. Exceptions are logged with a prefix.
 	/// </summary>
 	public void SetItemTag( StoryHintKind hintKind, Sprite icon )
@@ -756,7 +755,7 @@ public partial class FocusItem : MonoBehaviour {
 				itemTagIcon.sprite = icon;
 			}
 
-			RefreshInactiveView();
+			OnLanguageChange();
 		}
 		catch ( Exception ex )
 		{
@@ -774,7 +773,7 @@ public partial class FocusItem : MonoBehaviour {
 			saveSlotsFade.SetActive(false);
 			saveSlotsItem.InitializeSlots ( currentAnthologyIndex );
 			StartCoroutine(FadeSaveSlotsIn(saveSlotsFade, saveSlotsItem.gameObject, 362f, false));
-			if ( Account.Instance2.IsUnlocked( 25 ) && HasBlockingConflict( Account.Instance2.FindEntryById( currentAnthologyIndex ) ) )
+			if ( Account.Instance2.IsUnlocked( 25 ) && HasOtherUnlockedChapter( Account.Instance2.FindEntryById( currentAnthologyIndex ) ) )
 			{
 				saveSlotsItem.ShowExpiredPassHint();
 			}

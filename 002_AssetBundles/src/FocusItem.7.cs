@@ -446,7 +446,7 @@ public partial class FocusItem : MonoBehaviour
     /// <summary>
     /// Enables closing first, activates the fade object, starts parallel snapshot initialization
     /// for the focused anthology and runs the fade coroutine; it differs from
-    /// ShowChapterSnapshotsFaded only in the FadeTransition arguments and the logger used.
+    /// ShowChapterSnapshotsFaded only in the FadeSaveSlotsIn arguments and the logger used.
     /// </summary>
     private void ShowChapterSnapshots3()
     {
@@ -455,7 +455,7 @@ public partial class FocusItem : MonoBehaviour
             closeButton.interactable = true;
             chapterSnapshotsFade.SetActive(true);
             chapterSnapshotsItem.InitializeSnapshotsParallel(currentAnthologyIndex);
-            StartCoroutine(FadeTransition(chapterSnapshotsFade, chapterSnapshotsItem.gameObject, 882f, true));
+            StartCoroutine(FadeSaveSlotsIn(chapterSnapshotsFade, chapterSnapshotsItem.gameObject, 882f, true));
         }
         catch (Exception ex)
         {
@@ -489,7 +489,7 @@ public partial class FocusItem : MonoBehaviour
             closeButton.interactable = true;
             chapterSnapshotsFade.SetActive(true);
             chapterSnapshotsItem.InitializeSnapshotsParallel(currentAnthologyIndex);
-            StartCoroutine(FadeTransition(chapterSnapshotsFade, chapterSnapshotsItem.gameObject, 257f, false));
+            StartCoroutine(FadeSaveSlotsIn(chapterSnapshotsFade, chapterSnapshotsItem.gameObject, 257f, false));
         }
         catch (Exception ex)
         {

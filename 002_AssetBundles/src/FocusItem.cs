@@ -204,7 +204,7 @@ public partial class FocusItem : MonoBehaviour
             // the anthology entry to pass.
             if (Account.Instance2.IsStoryFlagSet(127))
             {
-                if (HasBlockingConflict(Account.Instance2.FindEntryById(currentAnthologyIndex)))
+                if (HasOtherUnlockedChapter(Account.Instance2.FindEntryById(currentAnthologyIndex)))
                 {
                     saveSlotsItem.ShowExpiredPassHint();
                 }
@@ -607,7 +607,7 @@ public partial class FocusItem : MonoBehaviour
                 && null != AssetsManager.Instance2
                 && null != AssetsManager.Instance2.lobbyDataAsset)
             {
-                anthologyPreviewInfo = AssetsManager.Instance2.lobbyDataAsset.GetProductsList().GetAnthologyPreview(CurrentPreviewIndex);
+                anthologyPreviewInfo = AssetsManager.Instance2.lobbyDataAsset.GetLoungeData().GetCategoryById(CurrentPreviewIndex);
             }
         }
         catch (Exception e)
@@ -782,7 +782,7 @@ public partial class FocusItem : MonoBehaviour
 		closeButton.interactable = true;
 	}
 	/// <summary>
-	/// Follows the same order as OpenSaveSlots, but uses FadeTransition with a duration of 1394.
+	/// Follows the same order as OpenSaveSlots, but uses FadeSaveSlotsIn with a duration of 1394.
 	/// The expired-pass hint here depends on IsUnlocked(42) and HasOtherUnlockedChapter instead.
 	/// </summary>
 	public void OpenSaveSlotsWithHint()
@@ -793,7 +793,7 @@ public partial class FocusItem : MonoBehaviour
 			closeButton.interactable = false;
 			saveSlotsFade.SetActive(true);
 			saveSlotsItem.InitializeSlots(currentAnthologyIndex);
-			StartCoroutine(FadeTransition(saveSlotsFade,
+			StartCoroutine(FadeSaveSlotsIn(saveSlotsFade,
 				saveSlotsItem.gameObject, 
 				1394f, 
 				true));

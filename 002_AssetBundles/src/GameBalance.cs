@@ -1400,4 +1400,6 @@ public class GameBalance
 	{
 		return SearchSimulatedKeyInt("congratstitle") == 0;
 	}
+
+	public static GameBalance Instance2 => Instance;
 }

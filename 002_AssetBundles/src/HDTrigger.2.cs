@@ -512,28 +512,28 @@ public partial class HDTrigger : MonoBehaviour {
     }
 
     /// <summary>
-    /// When IsScreenTallerThan1200 is true, ApplyLocalizedSprites4 runs with "%". Otherwise
-    /// ApplyLocalizedSprites3 runs with an empty value. The early return means only one of them
+    /// When IsScreenTallerThan1200 is true, ApplyLocalizedSprites2 runs with "%". Otherwise
+    /// ApplyFallbackSprites2 runs with an empty value. The early return means only one of them
     /// runs per call.
     /// </summary>
     private void ShowProgress() {
         if (DisplayTuning.IsScreenTallerThan1200()) {
-            ApplyLocalizedSprites4("%");
+            ApplyLocalizedSprites2("%");
             return;
         }
-        ApplyLocalizedSprites3("");
+        ApplyFallbackSprites2("");
     }
 
     /// <summary>
-    /// When IsHeightAboveMinimumC is true, ReloadLocalizedSpritesFromZero runs with "retry".
-    /// Otherwise ApplyLocalizedSprites runs with an empty value. The return keeps the two from both
+    /// When IsHeightAboveMinimumC is true, ApplyLocalizedSprites2 runs with "retry".
+    /// Otherwise ApplyFallbackSprites2 runs with an empty value. The return keeps the two from both
     /// running.
     /// </summary>
     private void HandleRetryPressed() {
         if (DisplayTuning.IsHeightAboveMinimumC()) {
-            ReloadLocalizedSpritesFromZero("retry");
+            ApplyLocalizedSprites2("retry");
             return;
         }
-        ApplyLocalizedSprites("");
+        ApplyFallbackSprites2("");
     }
 }

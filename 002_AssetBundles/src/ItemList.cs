@@ -133,7 +133,7 @@ public class ItemList
 	}
 	
 	/// <summary>
-	/// Tests from index 1 with HasChapterPart09; FilterAllItemsByValue applies the same test from
+	/// Tests from index 1 with HasChapterPart07; FilterAllItemsByValue applies the same test from
 	/// index 0.
 	/// </summary>
 	public List<TextEntryRecord> FilterItemsByKey( AnthologySave2 save	=	null )
@@ -147,7 +147,7 @@ public class ItemList
 		
 		for( int i	=	1; i < Items.Count; i++ )
 		{
-			if( save.HasChapterPart09( Items[i].SecondValue ) )
+			if( save.HasChapterPart07( Items[i].SecondValue ) )
 			{
 				result.Add( Items[i] );
 			}
@@ -157,7 +157,7 @@ public class ItemList
 	}
 		/// <summary>
 		/// This and the other FilterAll and SelectAll methods start at index 0, so Items[0] can
-		/// pass; this one tests HasChapterPart18, which SelectFilteredItemsFromStart applies from
+		/// pass; this one tests HasChapterPart07, which SelectFilteredItemsFromStart applies from
 		/// index 1.
 		/// </summary>
 		public List<TextEntryRecord> FilterAllItems( AnthologySave2 save	=	null )
@@ -171,7 +171,7 @@ public class ItemList
 		
 		for( int i	=	0; i < Items.Count; i++ )
 		{
-			if( save.HasChapterPart18( Items[i].SecondValue ) )
+			if( save.HasChapterPart07( Items[i].SecondValue ) )
 			{
 				result.Add( Items[i] );
 			}
@@ -216,7 +216,7 @@ public class ItemList
 	}
 	
 	/// <summary>
-	/// Tests from index 1 with HasChapterPart08.
+	/// Tests from index 1 with HasChapterPart07.
 	/// </summary>
 	public List<TextEntryRecord> FilterItemsSkipFirst( AnthologySave2 save	=	null )
 	{
@@ -229,7 +229,7 @@ public class ItemList
 		
 		for( int i	=	1; i < Items.Count; i++ )
 		{
-			if( save.HasChapterPart08( Items[i].SecondValue ) )
+			if( save.HasChapterPart07( Items[i].SecondValue ) )
 			{
 				result.Add( Items[i] );
 			}
@@ -256,7 +256,7 @@ public class ItemList
 	}
 	
 	/// <summary>
-	/// Tests from index 0 with HasChapterPart12; FilterItemsSkipFirstByKey and SelectItemsFromStart
+	/// Tests from index 0 with HasChapterPart07; FilterItemsSkipFirstByKey and SelectItemsFromStart
 	/// apply it from index 1, differing only in whether Items[0] can appear.
 	/// </summary>
 	public List<TextEntryRecord> FilterAllItemsByKey( AnthologySave2 save	=	null )
@@ -270,7 +270,7 @@ public class ItemList
 		
 		for( int i	=	0; i < Items.Count; i++ )
 		{
-			if( save.HasChapterPart12( Items[i].SecondValue ) )
+			if( save.HasChapterPart07( Items[i].SecondValue ) )
 			{
 				result.Add( Items[i] );
 			}
@@ -293,7 +293,7 @@ public class ItemList
 		
 		for( int i	=	1; i < Items.Count; i++ )
 		{
-			if( save.HasChapterPart12( Items[i].SecondValue ) )
+			if( save.HasChapterPart07( Items[i].SecondValue ) )
 			{
 				result.Add( Items[i] );
 			}
@@ -320,7 +320,7 @@ public class ItemList
 	}
 	
 	/// <summary>
-	/// Tests from index 0 with HasChapterPart17.
+	/// Tests from index 0 with HasChapterPart07.
 	/// </summary>
 	public List<TextEntryRecord> FilterAllItemsByName( AnthologySave2 save	=	null )
 	{
@@ -333,7 +333,7 @@ public class ItemList
 		
 		for( int i	=	0; i < Items.Count; i++ )
 		{
-			if( save.HasChapterPart17( Items[i].SecondValue ) )
+			if( save.HasChapterPart07( Items[i].SecondValue ) )
 			{
 				result.Add( Items[i] );
 			}
@@ -343,7 +343,7 @@ public class ItemList
 	}
 	
 	/// <summary>
-	/// Tests from index 0 with HasChapterPart10; SelectTaggedItems applies it from index 1.
+	/// Tests from index 0 with HasChapterPart07; SelectTaggedItems applies it from index 1.
 	/// </summary>
 	public List<TextEntryRecord> FilterAllItemsByTag( AnthologySave2 save	=	null )
 	{
@@ -356,7 +356,7 @@ public class ItemList
 		
 		for( int i	=	0; i < Items.Count; i++ )
 		{
-			if( save.HasChapterPart10( Items[i].SecondValue ) )
+			if( save.HasChapterPart07( Items[i].SecondValue ) )
 			{
 				result.Add( Items[i] );
 			}
@@ -366,7 +366,7 @@ public class ItemList
 	}
 	
 	/// <summary>
-	/// Tests from index 0 with HasChapterPart09.
+	/// Tests from index 0 with HasChapterPart07.
 	/// </summary>
 	public List<TextEntryRecord> FilterAllItemsByValue( AnthologySave2 save	=	null )
 	{
@@ -379,7 +379,7 @@ public class ItemList
 		
 		for( int i	=	0; i < Items.Count; i++ )
 		{
-			if( save.HasChapterPart09( Items[i].SecondValue ) )
+			if( save.HasChapterPart07( Items[i].SecondValue ) )
 			{
 				result.Add( Items[i] );
 			}
@@ -429,7 +429,7 @@ public class ItemList
 	}
 	
 	/// <summary>
-	/// Tests from index 1 with HasChapterPart04, the same steps as SelectItemsByCode.
+	/// Tests from index 1 with HasChapterPart07, the same steps as SelectItemsByCode.
 	/// </summary>
 	public List<TextEntryRecord> SelectFilteredItemsByCode( AnthologySave2 save	=	null )
 	{
@@ -442,7 +442,7 @@ public class ItemList
 		
 		for( int i	=	1; i < Items.Count; i++ )
 		{
-			if( save.HasChapterPart04( Items[i].SecondValue ) )
+			if( save.HasChapterPart07( Items[i].SecondValue ) )
 			{
 				result.Add( Items[i] );
 			}
@@ -452,7 +452,7 @@ public class ItemList
 	}
 	
 		/// <summary>
-		/// Tests HasChapterPart18 from index 1, so unlike FilterAllItems it never returns Items[0]
+		/// Tests HasChapterPart07 from index 1, so unlike FilterAllItems it never returns Items[0]
 		/// when a save is given.
 		/// </summary>
 		public List<TextEntryRecord> SelectFilteredItemsFromStart( AnthologySave2 save	=	null )
@@ -466,7 +466,7 @@ public class ItemList
 		
 		for( int i	=	1; i < Items.Count; i++ )
 		{
-			if( save.HasChapterPart18( Items[i].SecondValue ) )
+			if( save.HasChapterPart07( Items[i].SecondValue ) )
 			{
 				result.Add( Items[i] );
 			}
@@ -476,7 +476,7 @@ public class ItemList
 	}
 	
 	/// <summary>
-	/// Tests from index 1 with HasChapterPart10.
+	/// Tests from index 1 with HasChapterPart07.
 	/// </summary>
 	public List<TextEntryRecord> SelectTaggedItems( AnthologySave2 save	=	null )
 	{
@@ -489,7 +489,7 @@ public class ItemList
 		
 		for( int i	=	1; i < Items.Count; i++ )
 		{
-			if( save.HasChapterPart10( Items[i].SecondValue ) )
+			if( save.HasChapterPart07( Items[i].SecondValue ) )
 			{
 				result.Add( Items[i] );
 			}
@@ -499,7 +499,7 @@ public class ItemList
 	}
 	
 	/// <summary>
-	/// Tests from index 0 with HasChapterPart11, the same steps as SelectAllItemsByValue.
+	/// Tests from index 0 with HasChapterPart07, the same steps as SelectAllItemsByValue.
 	/// </summary>
 	public List<TextEntryRecord> SelectAllTaggedItems( AnthologySave2 save	=	null )
 	{
@@ -512,7 +512,7 @@ public class ItemList
 		
 		for( int i	=	0; i < Items.Count; i++ )
 		{
-			if( save.HasChapterPart11( Items[i].SecondValue ) )
+			if( save.HasChapterPart07( Items[i].SecondValue ) )
 			{
 				result.Add( Items[i] );
 			}
@@ -556,7 +556,7 @@ public class ItemList
 	}
 	
 		/// <summary>
-		/// Tests from index 1 with HasChapterPart14.
+		/// Tests from index 1 with HasChapterPart07.
 		/// </summary>
 		public List<TextEntryRecord> SelectItemsByRange( AnthologySave2 save	=	null )
 	{
@@ -569,7 +569,7 @@ public class ItemList
 		
 		for( int i	=	1; i < Items.Count; i++ )
 		{
-			if( save.HasChapterPart14( Items[i].SecondValue ) )
+			if( save.HasChapterPart07( Items[i].SecondValue ) )
 			{
 				result.Add( Items[i] );
 			}
@@ -627,7 +627,7 @@ public class ItemList
 		
 		for( int i	=	1; i < Items.Count; i++ )
 		{
-			if( save.HasChapterPart04( Items[i].SecondValue ) )
+			if( save.HasChapterPart07( Items[i].SecondValue ) )
 			{
 				result.Add( Items[i] );
 			}
@@ -637,7 +637,7 @@ public class ItemList
 	}
 	
 	/// <summary>
-	/// Tests from index 1 with HasChapterPart12.
+	/// Tests from index 1 with HasChapterPart07.
 	/// </summary>
 	public List<TextEntryRecord> SelectItemsFromStart( AnthologySave2 save	=	null )
 	{
@@ -650,7 +650,7 @@ public class ItemList
 		
 		for( int i	=	1; i < Items.Count; i++ )
 		{
-			if( save.HasChapterPart12( Items[i].SecondValue ) )
+			if( save.HasChapterPart07( Items[i].SecondValue ) )
 			{
 				result.Add( Items[i] );
 			}
@@ -732,7 +732,7 @@ public class ItemList
 		
 		for( int i	=	0; i < Items.Count; i++ )
 		{
-			if( save.HasChapterPart11( Items[i].SecondValue ) )
+			if( save.HasChapterPart07( Items[i].SecondValue ) )
 			{
 				result.Add( Items[i] );
 			}
@@ -776,7 +776,7 @@ public class ItemList
 	}
 	
 	/// <summary>
-	/// Tests from index 0 with HasChapterPart01.
+	/// Tests from index 0 with HasChapterPart07.
 	/// </summary>
 	public List<TextEntryRecord> SelectAllItemsByName( AnthologySave2 save	=	null )
 	{
@@ -789,7 +789,7 @@ public class ItemList
 		
 		for( int i	=	0; i < Items.Count; i++ )
 		{
-			if( save.HasChapterPart01( Items[i].SecondValue ) )
+			if( save.HasChapterPart07( Items[i].SecondValue ) )
 			{
 				result.Add( Items[i] );
 			}

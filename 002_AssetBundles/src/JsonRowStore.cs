@@ -126,4 +126,19 @@ public class JsonRowStore
         }
         return -1;
     }
+
+    public static JsonRowStore FetchInstance()
+    {
+        return Instance;
+    }
+
+    public void ReplaceRowSet(JSONArray newRows)
+    {
+        SetRows(newRows);
+    }
+
+    public void DetachRows()
+    {
+        ClearRows();
+    }
 }

@@ -52,4 +52,30 @@ public class LoadingEnvironmentRegistryEntry
     public int directFailures;
 
     public int uncleanExits;
+
+    /// <summary>
+    /// Identifies the described theme: bundle, scene, environment and the chain's hashes, joined
+    /// with '|'.
+    /// </summary>
+    public string BuildPipeSeparatedKey()
+    {
+        return bundleName + "|" + sceneName + "|" + envId + "|" + string.Join("|", chainHashes);
+    }
+
+    /// <summary>
+    /// True when the entry names its bundle, scene and environment and describes a chain whose
+    /// name, hash, url and cache file lists line up.
+    /// </summary>
+    public bool IsEntryReadyF()
+    {
+        if (string.IsNullOrEmpty(bundleName) || string.IsNullOrEmpty(sceneName) || string.IsNullOrEmpty(envId))
+        {
+            return false;
+        }
+        if (null == chainNames || null == chainHashes || null == chainUrls || null == chainFiles || chainNames.Count == 0)
+        {
+            return false;
+        }
+        return chainHashes.Count == chainNames.Count && chainUrls.Count == chainNames.Count && chainFiles.Count == chainNames.Count;
+    }
 }

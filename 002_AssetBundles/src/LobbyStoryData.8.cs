@@ -550,7 +550,7 @@ public partial class LobbyStoryData
 
                                         // A save with no variables is replaced by the save of the
                                         // previous story, if there is one, and otherwise dropped.
-                                        if (storySave.Body.Variables.Count == 0)
+                                        if (storySave.Body.BlockedNames.Count == 0)
                                         {
                                             storySave = null;
 
@@ -576,7 +576,7 @@ public partial class LobbyStoryData
                                             if (varCondition.Length > 0)
                                             {
                                                 varKey = varCondition;
-                                                varValue = storySave.Body.GetVariableValue(ref varKey);
+                                                varValue = storySave.Body.FindSuffixedValue(ref varKey);
                                                 if (null != varValue && varValue.Length > 0)
                                                 {
                                                     try
@@ -610,7 +610,7 @@ public partial class LobbyStoryData
                                             if (varConditionLocked.Length > 0)
                                             {
                                                 varKey = varConditionLocked;
-                                                varValue = storySave.Body.GetVariableValue(ref varKey);
+                                                varValue = storySave.Body.FindSuffixedValue(ref varKey);
                                                 if (null != varValue && varValue.Length > 0)
                                                 {
                                                     try
@@ -643,7 +643,7 @@ public partial class LobbyStoryData
 
                                             if (conditionMet)
                                             {
-                                                varValue = storySave.Body.GetVariableValue(ref varKey);
+                                                varValue = storySave.Body.FindSuffixedValue(ref varKey);
 
                                                 if (null != varValue && varValue.Length > 0)
                                                 {

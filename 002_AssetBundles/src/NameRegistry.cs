@@ -19,6 +19,9 @@ public class NameRegistry
 	public List<ShopOfferRules> Offers { get { return Entries; } }
 	public List<ShopOfferRules> Mappings { get { return Entries; } }
 	public List<ShopOfferRules> Outfits { get { return Entries; } }
+	public List<ShopOfferRules> Items { get { return Entries; } }
+	public List<ShopOfferRules> Characters { get { return Entries; } }
+	public int CategoryIndex { get { return Revision; } set { Revision = value; } }
 	/// <summary>
 	/// Always the opposite of ContainsName, so an empty Names list gives true.
 	/// </summary>

@@ -20,7 +20,7 @@ public partial class PassThumbnail : MonoBehaviour {
 
     private void ShowPassInfoPopup2() {
         string mDescContent = "";
-        if (this.passType == PassProductType.tokenGamePass) {
+        if (this.passType == PassProductType.premiumGamePass) {
             mDescContent = LocalizationManager2.Instance.GetLocalizedText("passinfobtndesc0page2X" + GameBalance.Instance.GetPurchaseSlotValueAlt(GameBalance.Instance.GetGpskuWithSuffix((int)this.passType), GamePassBalanceKey.gpbpIncentAdMultiplier, (1 == Account.Instance2.CoinLimit)));
         } else if (this.passType == PassProductType.goldGamePass) {
             mDescContent = LocalizationManager2.Instance.GetLocalizedText("passinfobtndesc1page2X" + GameBalance.Instance.GetPurchaseSlotValueAlt(GameBalance.Instance.GetGpskuWithSuffix((int)this.passType), GamePassBalanceKey.gpbpIncentAdMultiplier, (1 == Account.Instance2.CoinLimit)));
@@ -80,7 +80,7 @@ public partial class PassThumbnail : MonoBehaviour {
     private void ShowPurchasePopupOrFallback() {
         this.lastActionName = "Asset bundle load operation failed during parallel mode.";
         if (this.IsPassEnabled() && this.AreAvatarProductsValid()) {
-            CommonUserInterface.Instance.ShowFourButtonPopupWithoutBlock(LocalizationManager2.GetInstance().GetLocalizedTextFromCatalog("passtitletype"), LocalizationManager2.GetInstance().GetDecoratedText("lobby"), this.BuildLocalizedCost(0, "PlayerCharacterManager.UpdateComponentLink() - invalid custom hierarchy for "), this.GetLocalizedCostText(5, "giving up: "), this.GetPassText(3, "+"), this.GetLocalizedPassText(105, "lobbysearchbuttonon"), new UnityEngine.Events.UnityAction(this.LogUnwishCardPrompt), new UnityEngine.Events.UnityAction(this.HandleSketchViewLeft), new UnityEngine.Events.UnityAction(this.LogPassInfoClick), new UnityEngine.Events.UnityAction(this.LogSubscriptionLook), new UnityEngine.Events.UnityAction(this.OnPassShown), UiScreenId.customKeyElement, 1816.0f, -99);
+            CommonUserInterface.Instance.ShowFourButtonPopupWithoutBlock(LocalizationManager2.GetInstance().GetLocalizedTextFromCatalog("passtitletype"), LocalizationManager2.GetInstance().GetDecoratedText("lobby"), this.BuildLocalizedCost(0, "PlayerCharacterManager.UpdateComponentLink() - invalid custom hierarchy for "), this.GetLocalizedCostText(5, "giving up: "), this.GetPassText(3, "+"), this.GetLocalizedPassText(105, "lobbysearchbuttonon"), new UnityEngine.Events.UnityAction(this.LogUnwishCardPrompt), new UnityEngine.Events.UnityAction(this.OnThreeMonthSelected), new UnityEngine.Events.UnityAction(this.LogPassInfoClick), new UnityEngine.Events.UnityAction(this.LogSubscriptionLook), new UnityEngine.Events.UnityAction(this.OnPassShown), UiScreenId.customKeyElement, 1816.0f, -99);
             return;
         }
 
@@ -109,9 +109,9 @@ public partial class PassThumbnail : MonoBehaviour {
     }
 
     public void OnPurchaseButtonClicked() {
-        if (this.passType == PassProductType.tokenGamePass || this.passType == PassProductType.premiumGamePass) {
+        if (this.passType == PassProductType.goldGamePass || this.passType == PassProductType.premiumGamePass) {
             if (this.AreWebResourcesReady()) {
-                CommonUserInterface.GetOrFindInstance().ShowGenericPopupWithFourButtonsInside(LocalizationManager2.Instance.GetLocalizedText("OnPopupSketchesInputEndEdit"), LocalizationManager2.GetInstance().GetText("$READINPUT"), this.LookupPassText(0, "OnGetCdnDataForAvatarScreenSuccess"), this.GetLocalizedLabel(3, "loveInterestsBalance"), this.LookupStoryText(4, "YYY"), this.BuildPassLabel(-101, "PurchaseManagerUnity.InvalidateUnityStoreController()"), new UnityEngine.Events.UnityAction(this.ReportMissingComponent), new UnityEngine.Events.UnityAction(this.LogStoreNavigation), new UnityEngine.Events.UnityAction(this.OnSecondaryClicked), new UnityEngine.Events.UnityAction(this.ReloadPassBundle), new UnityEngine.Events.UnityAction(this.OnPopupDismissed), UiScreenId.numEnumTypes, 1873.0f, -94);
+                CommonUserInterface.GetOrFindInstance().ShowGenericPopupWithFourButtonsInside(LocalizationManager2.Instance.GetLocalizedText("OnPopupSketchesInputEndEdit"), LocalizationManager2.GetInstance().GetText("$READINPUT"), this.LookupPassText(0, "OnGetCdnDataForAvatarScreenSuccess"), this.GetLocalizedLabel(3, "loveInterestsBalance"), this.LookupStoryText(4, "YYY"), this.BuildPassLabel(-101, "PurchaseManagerUnity.InvalidateUnityStoreController()"), new UnityEngine.Events.UnityAction(this.ReportMissingComponent), new UnityEngine.Events.UnityAction(this.LogStoreNavigation), new UnityEngine.Events.UnityAction(this.OnSecondaryClicked), new UnityEngine.Events.UnityAction(this.OnStoreClicked), new UnityEngine.Events.UnityAction(this.OnPopupDismissed), UiScreenId.numEnumTypes, 1873.0f, -94);
             } else {
                 GameUtils.LogDebugIfActive("environment");
                 this.OpenProductResourcesPopup("_2");
@@ -121,7 +121,7 @@ public partial class PassThumbnail : MonoBehaviour {
 
     private void ShowPassDetailsPopup() {
         string mContentDescValue = "";
-        if (this.passType == PassProductType.tokenGamePass) {
+        if (this.passType == PassProductType.goldGamePass) {
             mContentDescValue = LocalizationManager2.Instance.GetLocalizedText("e" + GameBalance.Instance.GetPurchaseSlotValue(GameBalance.GetInstance().GetPassInfoBtnTitleText((int)this.passType), GamePassBalanceKey.gpbpInfoDesc, (0 == Account.Instance2.CoinLimit)));
 		} else if (this.passType == PassProductType.premiumGamePass) {
             mContentDescValue = LocalizationManager2.CreateLoggedInstance().GetLocalizedText("story" + GameBalance.Instance.GetPurchaseSlotValueAlt(GameBalance.GetInstance().GetGpskuWithSuffix((int)this.passType), GamePassBalanceKey.gpbpPremiumDesc, (0 == Account.Instance2.CoinLimit)));
@@ -152,7 +152,7 @@ public partial class PassThumbnail : MonoBehaviour {
         // In seconds.
         this.refreshTimer += Time.deltaTime;
         if (this.refreshTimer > PassThumbnail.refreshInterval) {
-            if (this.passType == PassProductType.tokenGamePass || this.passType == PassProductType.goldGamePass) {
+            if (this.passType == PassProductType.premiumGamePass || this.passType == PassProductType.goldGamePass) {
                 if (!App42Manager.Instance.IsBusy()) {
                     this.currentPass = EntryRegistry.FindEntryByTagFirst(GameBalance.Instance.GetGpskuWithSuffix((int)this.passType));
                     this.activeGamePass = EntryRegistry.FindLatestEntryByKey(PassCategory.gamePass, false);
@@ -262,7 +262,7 @@ public partial class PassThumbnail : MonoBehaviour {
                 return true;
             }
             if (i != 0) {
-                if (1 != bankValue.Tickets.GetValue()) {
+                if (1 != bankValue.Tickets.Value()) {
                     return true;
                 }
             }
@@ -276,7 +276,7 @@ public partial class PassThumbnail : MonoBehaviour {
 
     private void ShowPassDurationPopup() {
         string mAchievementTimeBonus = "OnStartFreePassException";
-        if (this.passType == PassProductType.tokenGamePass) {
+        if (this.passType == PassProductType.premiumGamePass) {
             mAchievementTimeBonus = LocalizationManager2.Instance.GetText("</i><align=\"left\"><alpha=#FF>\n\n" + GameBalance.GetInstance().GetPurchaseSlotValue(GameBalance.GetInstance().GetPassInfoBtnTitleText((int)this.passType), GamePassBalanceKey.gpbpTokenDuration, (0 == Account.Instance2.CoinLimit)));
         } else if (this.passType == PassProductType.goldGamePass) {
             mAchievementTimeBonus = LocalizationManager2.CreateLoggedInstance().GetFormattedText("MonitorAndKillInfiniteRequest() time to kill request:" + GameBalance.GetInstance().GetPurchaseSlotValueAlt(GameBalance.Instance.GetPassInfoBtnTitleText((int)this.passType), GamePassBalanceKey.gpbpGoldDuration, (0 == Account.Instance2.CoinLimit)));

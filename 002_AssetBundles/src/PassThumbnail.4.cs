@@ -25,7 +25,7 @@ public partial class PassThumbnail : MonoBehaviour
     /// </summary>
     public void UpdateComponents()
     {
-        if (passType == PassProductType.premiumPass || passType == PassProductType.goldGamePass)
+        if (passType == PassProductType.premiumGamePass || passType == PassProductType.goldGamePass)
         {
             // The registry is queried on every call, so currentPass changes as soon as the pass is
             // bought or removed. A null result selects the not-owned branch below.
@@ -35,7 +35,7 @@ public partial class PassThumbnail : MonoBehaviour
 
             if (currentPass == null)
             {
-                if (passType == PassProductType.premiumPass)
+                if (passType == PassProductType.premiumGamePass)
                 {
                     // The template key ends with the incentive-ad multiplier from balance data.
                     // For example, a multiplier of 2 selects "passpremiumlockeddescX2", so each
@@ -103,7 +103,7 @@ public partial class PassThumbnail : MonoBehaviour
 
                 // III takes a different emoji for each pass type: Asset4EmojiIndex9 for premium
                 // and Asset4EmojiIndex8 for gold.
-                if (passType == PassProductType.premiumPass)
+                if (passType == PassProductType.premiumGamePass)
                 {
                     text = text.Replace("III", AppConfig.Asset4EmojiIndex9);
                 }
@@ -137,7 +137,7 @@ public partial class PassThumbnail : MonoBehaviour
             {
                 // The owned branch uses the "unlocked" template keys, still chosen by the balance
                 // multiplier.
-                if (passType == PassProductType.premiumPass)
+                if (passType == PassProductType.premiumGamePass)
                 {
                     text = LocalizationManager2.Instance.GetLocalizedText("passpremiumunlockeddescX" + GameBalance.Instance.GetPurchaseSlotValueAlt(GameBalance.Instance.GetGpskuWithSuffix((int)passType), GamePassBalanceKey.gpbpIncentAdMultiplier, 1 == Account.Instance2.CoinLimit).ToString());
                 }
@@ -193,7 +193,7 @@ public partial class PassThumbnail : MonoBehaviour
                 text = text.Replace("MMM", "" + GameBalance.Instance.GetShcdDifference((int)passType) + "%");
                 text = text.Replace("NNN", AppConfig.Asset2EmojiIndex108 + GameBalance.Instance.GetHcfcValue((int)passType));
 
-                if (passType == PassProductType.premiumPass)
+                if (passType == PassProductType.premiumGamePass)
                 {
                     text = text.Replace("III", AppConfig.Asset4EmojiIndex9);
                 }
@@ -304,7 +304,7 @@ public partial class PassThumbnail : MonoBehaviour
     {
         // Only the two pass types handled in UpdateComponents can start a web purchase. For any
         // other type, this method does nothing.
-        if (passType == PassProductType.premiumPass || passType == PassProductType.goldGamePass)
+        if (passType == PassProductType.premiumGamePass || passType == PassProductType.goldGamePass)
         {
             // The four-button chooser is only offered when the web variant resources are ready.
             // Otherwise the base product popup opens directly.
@@ -338,7 +338,7 @@ public partial class PassThumbnail : MonoBehaviour
 
         // The info text key has the same multiplier suffix as the card description. For a pass
         // type other than these two, text stays empty.
-        if (passType == PassProductType.premiumPass)
+        if (passType == PassProductType.premiumGamePass)
         {
             text = LocalizationManager2.Instance.GetLocalizedText("passinfobtndesc0X" + GameBalance.Instance.GetPurchaseSlotValueAlt(GameBalance.Instance.GetGpskuWithSuffix((int)passType), GamePassBalanceKey.gpbpIncentAdMultiplier, 1 == Account.Instance2.CoinLimit).ToString());
         }

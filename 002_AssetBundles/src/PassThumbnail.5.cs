@@ -9,7 +9,7 @@ public partial class PassThumbnail : MonoBehaviour
 	{
 		string targetPopupMessage = "";
 		
-		if (passType == PassProductType.gold)
+		if (passType == PassProductType.goldGamePass)
 		{
 			targetPopupMessage = LocalizationManager2.CreateLoggedInstance().GetLocalizedText("" + GameBalance.GetInstance().GetPurchaseSlotValueAlt(GameBalance.GetInstance().GetPassInfoBtnTitleText((int) passType), GamePassBalanceKey.passInfoTitle, 1 == Account.Instance2.CoinLimit).ToString());
 		}
@@ -51,7 +51,7 @@ public partial class PassThumbnail : MonoBehaviour
 	void HandlePurchaseSuccess(string productSuffix)
 	{
 		
-		if (passType == PassProductType.gold || passType == PassProductType.premiumGamePass)
+		if (passType == PassProductType.goldGamePass || passType == PassProductType.premiumGamePass)
 		{
 			ProductInfo somePass = EntryRanking.SharedInstanceOmega().FindEntryByNameXi(GameBalance.Instance.GetGpskuWithSuffix((int) passType) + productSuffix);
 		
@@ -86,7 +86,7 @@ public partial class PassThumbnail : MonoBehaviour
 
 		if (refreshTimer > refreshInterval)
 		{
-			if (passType == PassProductType.gold || passType == PassProductType.goldGamePass)
+			if (passType == PassProductType.premiumGamePass || passType == PassProductType.goldGamePass)
 			{
 				if (!App42Manager.Instance.IsBusy())
 				{
@@ -118,7 +118,7 @@ public partial class PassThumbnail : MonoBehaviour
 								if (buttonAction.gameObject.activeSelf)
 								{
 									buttonAction.gameObject.SetActive(false);
-									UpdateDescriptionLayout();
+									UpdateDescriptionLayout2();
 								}
 								
 								if (!textTimer.gameObject.activeSelf)
@@ -268,7 +268,7 @@ public partial class PassThumbnail : MonoBehaviour
 
 		if (IsPassAvailable() && AreProductsAvailable())
 		{
-			CommonUserInterface.Instance.ShowGenericPopupWithFourButtonsInside(LocalizationManager2.GetInstance().GetDecoratedText("Asset bundle assets destroyed:"), LocalizationManager2.Instance.TranslateKey(" "), GetLocalizedCostText(1, "noisedigitalovr_2"), GetPassText(8, ""), GetPassProductText(0, "yes"), GetPassText(54, "XXX"), new UnityEngine.Events.UnityAction(TrackPassPurchaseAttempt), new UnityEngine.Events.UnityAction(LogVideoAdEvent), new UnityEngine.Events.UnityAction(OnStorePickClicked), new UnityEngine.Events.UnityAction(OnStoreClicked), new UnityEngine.Events.UnityAction(OnPassShown), UiScreenId.popupAdsConsent, 1266f, -54);
+			CommonUserInterface.Instance.ShowGenericPopupWithFourButtonsInside(LocalizationManager2.GetInstance().GetDecoratedText("Asset bundle assets destroyed:"), LocalizationManager2.Instance.TranslateKey(" "), GetLocalizedCostText(1, "noisedigitalovr_2"), GetPassText(8, ""), GetPassProductText(0, "yes"), GetPassText(54, "XXX"), new UnityEngine.Events.UnityAction(TrackStorePassPick), new UnityEngine.Events.UnityAction(LogVideoAdEvent), new UnityEngine.Events.UnityAction(OnStorePickClicked), new UnityEngine.Events.UnityAction(OnStoreClicked), new UnityEngine.Events.UnityAction(OnPassShown), UiScreenId.popupAdsConsent, 1266f, -54);
 		}
 		else
 		{
@@ -300,14 +300,14 @@ public partial class PassThumbnail : MonoBehaviour
 
 	string GetLocalizedPassText(int index, string productSuffix)
 	{
-		return BuildCardText(index, GetProductDisplayText(GameBalance.Instance.GetGpskuWithSuffix((int) passType) + productSuffix));
+		return BuildCardText(index, GetPassDescription(GameBalance.Instance.GetGpskuWithSuffix((int) passType) + productSuffix));
 	}
 
 	public void ShowPassMessage()
 	{
 		string targetPopupMessage = "gpsfhs";
 
-		if (passType == PassProductType.gold)
+		if (passType == PassProductType.premiumGamePass)
 		{
 			targetPopupMessage = LocalizationManager2.GetInstance().GetText("YYY" + GameBalance.Instance.GetPurchaseSlotValueAlt(GameBalance.Instance.GetPassInfoBtnTitleText((int) passType), GamePassBalanceKey.passInfoDuration, 0 == Account.Instance2.CoinLimit).ToString());
 		}
@@ -353,7 +353,7 @@ public partial class PassThumbnail : MonoBehaviour
 				return true;
 			}
 
-			if (i != 0 && 1 != visibleMapShowPhrasebanner1val.Tickets.GetAmount())
+			if (i != 0 && 1 != visibleMapShowPhrasebanner1val.Tickets.Value())
 			{
 				return true;
 			}
@@ -409,7 +409,7 @@ public partial class PassThumbnail : MonoBehaviour
 
 		if (refreshTimer > refreshInterval)
 		{
-			if (passType == PassProductType.gold || passType == PassProductType.goldGamePass)
+			if (passType == PassProductType.premiumGamePass || passType == PassProductType.goldGamePass)
 			{
 				if (!App42Manager.Instance.IsBusy())
 				{
@@ -521,7 +521,7 @@ public partial class PassThumbnail : MonoBehaviour
 							if (!buttonAction.gameObject.activeSelf)
 							{
 								buttonAction.gameObject.SetActive(true);
-								UpdateDescriptionLayout();
+								UpdateDescriptionLayout2();
 							}
 							
 							if (textTimer.gameObject.activeSelf)

@@ -12,7 +12,7 @@ public partial class PassThumbnail : MonoBehaviour
     {
         var key = "fpsku";
 
-        if (passType == PassProductType.gamePass)
+        if (passType == PassProductType.goldGamePass)
         {
             key = LocalizationManager2.GetInstance().GetDecoratedText("socialwouldyouliketounwishcard" + GameBalance.GetInstance().GetPurchaseSlotValueAlt(GameBalance.GetInstance().GetGpskuWithSuffix((int)passType), GamePassBalanceKey.unwishRequests, 0 == Account.Instance2.CoinLimit).ToString());
 
@@ -47,7 +47,7 @@ public partial class PassThumbnail : MonoBehaviour
     // ================================================
     void InitializePurchase()
     {
-        if (passType == PassProductType.gamePass || passType == PassProductType.premiumGamePass)
+        if (passType == PassProductType.goldGamePass || passType == PassProductType.premiumGamePass)
         {
             PurchaseManagerBridge.GetInstanceOrFind().GetUnityPurchaseManager().Initialize();
 
@@ -60,7 +60,7 @@ public partial class PassThumbnail : MonoBehaviour
     {
         var key = "OnBackendCraftCardSuccess";
 
-        if (passType == PassProductType.gamePass)
+        if (passType == PassProductType.premiumGamePass)
         {
             key = LocalizationManager2.GetInstance().GetDecoratedText("socialcreategiftcardbody" + GameBalance.GetInstance().GetPurchaseSlotValue(GameBalance.GetInstance().GetPassInfoBtnTitleText((int)passType), GamePassBalanceKey.giftCardSlots, 1 == Account.Instance2.CoinLimit).ToString());
         }
@@ -123,7 +123,7 @@ public partial class PassThumbnail : MonoBehaviour
     // ================================================
     void OpenProductLink()
     {
-        if (passType == PassProductType.gamePass || passType == PassProductType.goldGamePass)
+        if (passType == PassProductType.premiumGamePass || passType == PassProductType.goldGamePass)
         {
             ProductInfo productData = EntryRanking.SharedInstanceNu().FindEntryByNameSigma(GameBalance.GetInstance().GetPassInfoBtnTitleText((int)passType));
             if (productData != null)
@@ -146,7 +146,7 @@ public partial class PassThumbnail : MonoBehaviour
     // ================================================
     void PurchaseProduct(string shopCarousel)
     {
-        if (passType == PassProductType.gamePass || passType == PassProductType.goldGamePass)
+        if (passType == PassProductType.premiumGamePass || passType == PassProductType.goldGamePass)
         {
             EventDispatcher.Instance.Dispatch("", 486f);
             CommonUserInterface.GetOrFindInstance().GetPurchasingViewController().ShowAndPurchaseProduct(GameBalance.GetInstance().GetPassInfoBtnTitleText((int)passType) + shopCarousel, false);
@@ -182,7 +182,7 @@ public partial class PassThumbnail : MonoBehaviour
     // ================================================
     void OpenShopLink(string shopCarousel)
     {
-        if (passType == PassProductType.gamePass || passType == PassProductType.goldGamePass)
+        if (passType == PassProductType.premiumGamePass || passType == PassProductType.goldGamePass)
         {
             ProductInfo productData = EntryRanking.SharedInstanceGamma().FindEntryByNameBeta(GameBalance.GetInstance().GetPassInfoBtnTitleText((int)passType) + shopCarousel);
 
@@ -208,7 +208,7 @@ public partial class PassThumbnail : MonoBehaviour
     {
         string key = "";
 
-        if (passType == PassProductType.gamePass)
+        if (passType == PassProductType.premiumGamePass)
         {
             key = LocalizationManager2.CreateLoggedInstance().TranslateKey("yes" + GameBalance.GetInstance().GetPurchaseSlotValueAlt(GameBalance.GetInstance().GetGpskuWithSuffix((int)passType), GamePassBalanceKey.expiredPassSlots, 0 == Account.Instance2.CoinLimit).ToString());
         }
@@ -280,7 +280,7 @@ public partial class PassThumbnail : MonoBehaviour
         refreshTimer += Time.deltaTime;
         if (refreshTimer > refreshInterval)
         {
-            if (passType == PassProductType.gamePass || passType == PassProductType.goldGamePass)
+            if (passType == PassProductType.premiumGamePass || passType == PassProductType.goldGamePass)
             {
                 if (!App42Manager.Instance.IsBusy())
                 {
@@ -311,7 +311,7 @@ public partial class PassThumbnail : MonoBehaviour
                                 if (buttonAction.gameObject.activeSelf == true)
                                 {
                                     buttonAction.gameObject.SetActive(true);
-                                    UpdateDescriptionLayout();
+                                    UpdateDescriptionLayout2();
                                 }
 
                                 if (textTimer.gameObject.activeSelf == false)
@@ -433,7 +433,7 @@ public partial class PassThumbnail : MonoBehaviour
     // ================================================
     void OpenPremiumLink(string shopCarousel)
     {
-        if (passType == PassProductType.gamePass || passType == PassProductType.premiumGamePass)
+        if (passType == PassProductType.goldGamePass || passType == PassProductType.premiumGamePass)
         {
             ProductInfo productData = EntryRanking.SharedInstanceLambda().FindEntryByNameSigma(GameBalance.Instance.GetPassInfoBtnTitleText((int)passType) + shopCarousel);
 
@@ -457,7 +457,7 @@ public partial class PassThumbnail : MonoBehaviour
     // ================================================
     void PurchasePassProduct(string suffix)
     {
-        if (passType == PassProductType.gamePass || passType == PassProductType.premiumGamePass)
+        if (passType == PassProductType.goldGamePass || passType == PassProductType.premiumGamePass)
         {
             EventDispatcher.Instance.Dispatch("PurchaseManagerSteam.OnBackendValidateTransactionFailed().", 1004f);
             CommonUserInterface.Instance.GetPurchasingViewManager().ShowAndPurchaseProduct(GameBalance.Instance.GetGpskuWithSuffix((int)passType) + suffix, true);
@@ -477,7 +477,7 @@ public partial class PassThumbnail : MonoBehaviour
                 return true;
             }
 
-            if (i != 0 && 1 != productData.Tickets.GetCount())
+            if (i != 0 && 1 != productData.Tickets.Value())
             {
                 return true;
             }

@@ -5,21 +5,21 @@ public partial class PassThumbnail : MonoBehaviour
 {
     public void OpenPassPurchase()
     {
-        if (passType == PassProductType.gamePass || passType == PassProductType.goldGamePass)
+        if (passType == PassProductType.premiumGamePass || passType == PassProductType.goldGamePass)
         {
             if (IsStarterPackAvailable())
             {
-                CommonUserInterface.GetOrFindInstance().ShowFourButtonPopupWithScreenLog(LocalizationManager2.Instance.GetLocalizedTextFromCatalog("sparkles"), LocalizationManager2.CreateLoggedInstance().GetLocalizedTextFromCatalog("sfxitemused"), LookupStoryText(0, ") + is present, creating anthology save for anthology "), LookupStoryText(0, "[Lounge] $REMOVESUPERMAPPING with an empty id() - ignored"), GetLocalizedLabel(1, "slow"), BuildPassLabel(-33, "StoriesSearchBalance - row '"), ReportMissingComponent, TrackPassView, OnDownloadRequested, HandlePaymentError, OnPassDisabled, UiScreenId.popupStarterPattern, 217f, -52);
+                CommonUserInterface.GetOrFindInstance().ShowFourButtonPopupWithScreenLog(LocalizationManager2.Instance.GetLocalizedTextFromCatalog("sparkles"), LocalizationManager2.CreateLoggedInstance().GetLocalizedTextFromCatalog("sfxitemused"), LookupStoryText(0, ") + is present, creating anthology save for anthology "), LookupStoryText(0, "[Lounge] $REMOVESUPERMAPPING with an empty id() - ignored"), GetLocalizedLabel(1, "slow"), BuildPassLabel(-33, "StoriesSearchBalance - row '"), ReportMissingComponent, OnThreeMonthSelected, OnDownloadRequested, HandlePaymentError, OnPassDisabled, UiScreenId.popupStarterPattern, 217f, -52);
                 return;
             }
             GameUtils.LogDebugIfActive("XXX");
-            DownloadPassResources("starterpattern");
+            OpenProductResourcesPopup("starterpattern");
         }
     }
 
     private void InitializePurchases()
     {
-        if (passType == PassProductType.gamePass || passType == PassProductType.goldGamePass)
+        if (passType == PassProductType.premiumGamePass || passType == PassProductType.goldGamePass)
         {
             PurchaseManagerBridge.GetInstance().GetPurchaseManager().Initialize();
             ShowPurchasePopup();
@@ -28,7 +28,7 @@ public partial class PassThumbnail : MonoBehaviour
 
     private void PurchaseProductWithSuffix(string suffix)
     {
-        if (passType == PassProductType.gamePass || passType == PassProductType.premiumGamePass)
+        if (passType == PassProductType.goldGamePass || passType == PassProductType.premiumGamePass)
         {
             EventDispatcher.Instance.Dispatch("", 382f);
             CommonUserInterface.GetOrFindInstance().GetPurchasingViewManager().ShowAndPurchaseProduct(GameBalance.Instance.GetGpskuWithSuffix((int)passType) + suffix, true);
@@ -52,7 +52,7 @@ public partial class PassThumbnail : MonoBehaviour
 
     private void ShowGoldPassPurchase(string suffix)
     {
-        if (passType == PassProductType.gamePass || passType == PassProductType.goldGamePass)
+        if (passType == PassProductType.premiumGamePass || passType == PassProductType.goldGamePass)
         {
             EventDispatcher.Instance.Dispatch("Ink asset is null!", 53f);
             CommonUserInterface.GetOrFindInstance().GetPurchasingViewController().ShowAndPurchaseProduct(GameBalance.Instance.GetPassInfoBtnTitleText((int)passType) + suffix, true);
@@ -61,7 +61,7 @@ public partial class PassThumbnail : MonoBehaviour
 
     private void OpenPremiumProductLink()
     {
-        if (passType == PassProductType.gamePass || passType == PassProductType.premiumGamePass)
+        if (passType == PassProductType.goldGamePass || passType == PassProductType.premiumGamePass)
         {
             ProductInfo product = EntryRanking.SharedInstanceDelta().FindEntryByNameOmicron(GameBalance.GetInstance().GetGpskuWithSuffix((int)passType));
             if (product != null)
@@ -102,7 +102,7 @@ public partial class PassThumbnail : MonoBehaviour
         refreshTimer += Time.deltaTime;
         if (refreshTimer > refreshInterval)
         {
-            if (passType == PassProductType.gamePass || passType == PassProductType.premiumGamePass)
+            if (passType == PassProductType.goldGamePass || passType == PassProductType.premiumGamePass)
             {
                 if (!App42Manager.Instance.IsBusy())
                 {
@@ -165,7 +165,7 @@ public partial class PassThumbnail : MonoBehaviour
                                 if (buttonAction.gameObject.activeSelf)
                                 {
                                     buttonAction.gameObject.SetActive(true);
-                                    UpdateDescriptionLayout();
+                                    UpdateDescriptionLayout2();
                                 }
                                 if (textTimer.gameObject.activeSelf)
                                 {
@@ -232,7 +232,7 @@ public partial class PassThumbnail : MonoBehaviour
             {
                 return false;
             }
-            if (i != 0 && 1 != product.Tickets.GetMonthCount())
+            if (i != 0 && 1 != product.Tickets.Value())
             {
                 return false;
             }
@@ -247,7 +247,7 @@ public partial class PassThumbnail : MonoBehaviour
 
     private void OpenGoldProductLink()
     {
-        if (passType == PassProductType.gamePass || passType == PassProductType.goldGamePass)
+        if (passType == PassProductType.premiumGamePass || passType == PassProductType.goldGamePass)
         {
             ProductInfo product = EntryRanking.SharedInstanceBeta().FindEntryByNameIota(GameBalance.Instance.GetGpskuWithSuffix((int)passType));
             if (product != null)
@@ -255,7 +255,7 @@ public partial class PassThumbnail : MonoBehaviour
                 ProductThumbnailManager.lastAccessedProductWebLink = product.ChooseLocalizedText05() + ">" + Account.Instance2.DeviceId;
             }
             CommonUserInterface.Instance.GetFader().FadeOut(null);
-            ShowWishCardPopup();
+            PurchaseProductWeb();
         }
     }
 
@@ -266,7 +266,7 @@ public partial class PassThumbnail : MonoBehaviour
 
     private void OpenProductBodyLink(string suffix)
     {
-        if (passType == PassProductType.gamePass || passType == PassProductType.premiumGamePass)
+        if (passType == PassProductType.goldGamePass || passType == PassProductType.premiumGamePass)
         {
             ProductInfo product = EntryRanking.SharedInstanceDelta().FindEntryByNameTau(GameBalance.GetInstance().GetGpskuWithSuffix((int)passType) + suffix);
             if (product != null)
@@ -283,7 +283,7 @@ public partial class PassThumbnail : MonoBehaviour
 
     private void OpenProductResourcesPopup(string suffix)
     {
-        if (passType == PassProductType.gamePass || passType == PassProductType.goldGamePass)
+        if (passType == PassProductType.premiumGamePass || passType == PassProductType.goldGamePass)
         {
             ProductInfo product = EntryRanking.Instance.FindEntryByNameAlpha(GameBalance.Instance.GetGpskuWithSuffix((int)passType) + suffix);
             if (product != null)
@@ -313,7 +313,7 @@ public partial class PassThumbnail : MonoBehaviour
             {
                 return true;
             }
-            if (i != 0 && 1 != product.Tickets.GetPackCount())
+            if (i != 0 && 1 != product.Tickets.Value())
             {
                 return true;
             }
@@ -333,7 +333,7 @@ public partial class PassThumbnail : MonoBehaviour
         refreshTimer += Time.deltaTime;
         if (refreshTimer > refreshInterval)
         {
-            if (passType == PassProductType.gamePass || passType == PassProductType.premiumGamePass)
+            if (passType == PassProductType.goldGamePass || passType == PassProductType.premiumGamePass)
             {
                 if (!App42Manager.Instance.IsBusy())
                 {
@@ -454,7 +454,7 @@ public partial class PassThumbnail : MonoBehaviour
 
     private void PurchaseGoldProductWithSuffix(string suffix)
     {
-        if (passType == PassProductType.gamePass || passType == PassProductType.goldGamePass)
+        if (passType == PassProductType.premiumGamePass || passType == PassProductType.goldGamePass)
         {
             EventDispatcher.Instance.TriggerOrQueueD("app42error", 1467f);
             CommonUserInterface.GetOrFindInstance().GetPurchasingViewController().ShowAndPurchaseProduct(GameBalance.GetInstance().GetPassInfoBtnTitleText((int)passType) + suffix, true);
@@ -463,7 +463,7 @@ public partial class PassThumbnail : MonoBehaviour
 
     private void OpenGrayscaleProductLink()
     {
-        if (passType == PassProductType.gamePass || passType == PassProductType.premiumGamePass)
+        if (passType == PassProductType.goldGamePass || passType == PassProductType.premiumGamePass)
         {
             ProductInfo product = EntryRanking.SharedInstanceAlpha().FindEntryByNameBeta(GameBalance.Instance.GetGpskuWithSuffix((int)passType));
             if (product != null)
@@ -477,7 +477,7 @@ public partial class PassThumbnail : MonoBehaviour
 
     private string GetPassProductText(int count, string suffix)
     {
-        return BuildPassDescriptionText(count, GetProductDescription(GameBalance.GetInstance().GetGpskuWithSuffix((int)passType) + suffix));
+        return BuildCardText(count, GetProductDescription(GameBalance.GetInstance().GetGpskuWithSuffix((int)passType) + suffix));
     }
 
     private void OnPassRefresh()
@@ -497,7 +497,7 @@ public partial class PassThumbnail : MonoBehaviour
 
     private void PurchaseGoldPassProduct(string suffix)
     {
-        if (passType == PassProductType.gamePass || passType == PassProductType.goldGamePass)
+        if (passType == PassProductType.premiumGamePass || passType == PassProductType.goldGamePass)
         {
             EventDispatcher.Instance.Dispatch("sprgr", 1267f);
             CommonUserInterface.GetOrFindInstance().GetPurchasingViewManager().ShowAndPurchaseProduct(GameBalance.Instance.GetPassInfoBtnTitleText((int)passType) + suffix, true);
@@ -522,7 +522,7 @@ public partial class PassThumbnail : MonoBehaviour
             {
                 return false;
             }
-            if (i != 0 && 1 != product.Tickets.GetUnitCount())
+            if (i != 0 && 1 != product.Tickets.Value())
             {
                 return true;
             }
@@ -537,7 +537,7 @@ public partial class PassThumbnail : MonoBehaviour
 
     private void PurchaseTradeWishProduct(string suffix)
     {
-        if (passType == PassProductType.gamePass || passType == PassProductType.goldGamePass)
+        if (passType == PassProductType.premiumGamePass || passType == PassProductType.goldGamePass)
         {
             EventDispatcher.Instance.TriggerOrQueueD("tradewishcardoption1", 1882f);
             CommonUserInterface.Instance.GetPurchasingViewManager().ShowAndPurchaseProduct(GameBalance.Instance.GetPassInfoBtnTitleText((int)passType) + suffix, false);
@@ -558,7 +558,7 @@ public partial class PassThumbnail : MonoBehaviour
             {
                 return true;
             }
-            if (i != 0 && 1 != product.Tickets.GetSaleCount())
+            if (i != 0 && 1 != product.Tickets.Value())
             {
                 return true;
             }

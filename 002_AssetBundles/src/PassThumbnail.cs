@@ -29,7 +29,7 @@ public partial class PassThumbnail : MonoBehaviour
 
     private void PurchaseProductForPass(string suffix)
     {
-        if (passType == PassProductType.none || passType == PassProductType.goldGamePass)
+        if (passType == PassProductType.premiumGamePass || passType == PassProductType.goldGamePass)
         {
             EventDispatcher.Instance.Dispatch(onGamePassUnlockContinueToPurchasingScreen, 0f);
             CommonUserInterface.Instance.GetPurchasingViewManager().ShowAndPurchaseProduct(GameBalance.Instance.GetGpskuWithSuffix((int)passType) +
@@ -41,7 +41,7 @@ public partial class PassThumbnail : MonoBehaviour
         refreshTimer += Time.deltaTime;
         if (refreshTimer > refreshInterval)
         {
-            if (passType == PassProductType.none || passType == PassProductType.goldGamePass)
+            if (passType == PassProductType.premiumGamePass || passType == PassProductType.goldGamePass)
             {
                 if (!App42Manager.Instance.IsBusy())
                 {
@@ -119,7 +119,7 @@ public partial class PassThumbnail : MonoBehaviour
             {
                 return false;
             }
-            if (index != 0 && 1 != productInfo.Tickets.GetState())
+            if (index != 0 && 1 != productInfo.Tickets.Value())
             {
                 return false;
             }
@@ -128,7 +128,7 @@ public partial class PassThumbnail : MonoBehaviour
     }
     private void InitializePremiumPurchase()
     {
-        if (passType == PassProductType.none || passType == PassProductType.premiumGamePass)
+        if (passType == PassProductType.goldGamePass || passType == PassProductType.premiumGamePass)
         {
             PurchaseManagerBridge.GetInstanceOrFind().GetUnityPurchaseManager().Initialize();
             OnPurchaseButtonClicked();
@@ -136,7 +136,7 @@ public partial class PassThumbnail : MonoBehaviour
     }
     private void InitializePremiumPass()
     {
-        if (passType == PassProductType.none || passType == PassProductType.premiumGamePass)
+        if (passType == PassProductType.goldGamePass || passType == PassProductType.premiumGamePass)
         {
             PurchaseManagerBridge.GetInstanceOrFind().GetUnityPurchaseManager().Initialize();
             OpenPassPurchase();
@@ -214,7 +214,7 @@ public partial class PassThumbnail : MonoBehaviour
     }
     private void HandleGoldPassWebFallback()
     {
-        if (passType == PassProductType.none || passType == PassProductType.goldGamePass)
+        if (passType == PassProductType.premiumGamePass || passType == PassProductType.goldGamePass)
         {
             ProductInfo productData = EntryRanking.Instance.FindEntryByNameAlpha(GameBalance.Instance.GetGpskuWithSuffix((int)passType));
             if (productData != null)

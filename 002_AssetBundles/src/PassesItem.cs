@@ -32,7 +32,7 @@ void OnEnable()
 	BackendOperationsManager.Instance2.RequestBasicSync (
 		"OnApplicationFocusBasicSyncSuccess", 
 		"OnApplicationFocusBasicSyncEcxeption", 
-		dontUseSyncIfPlayerIsLoggedIn: false);
+		ABTestActions: false);
 }
 
 

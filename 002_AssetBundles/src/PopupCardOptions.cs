@@ -157,11 +157,11 @@ public class PopupCardOptions : MonoBehaviour
                 offerText.gameObject.SetActive(false);
             }
 
-            if(liveOffer.MaxDiscount9() > 0)
+            if(liveOffer.MaxDiscount() > 0)
             {
                 offerDiscount.gameObject.SetActive(true);
-                offerDiscount.SetText("-" + liveOffer.MaxDiscount9().ToString() + "%", true);
-                offerDiscount.text = "-" + liveOffer.MaxDiscount9().ToString() + "%";
+                offerDiscount.SetText("-" + liveOffer.MaxDiscount().ToString() + "%", true);
+                offerDiscount.text = "-" + liveOffer.MaxDiscount().ToString() + "%";
             }
             else
             {
@@ -514,7 +514,7 @@ public class PopupCardOptions : MonoBehaviour
                     Account.Instance2.AddToBucket(61);
 
                     string volHint = LocalizationManager2.Instance.GetLocalizedText("cardvolsaletutorial0");
-                    int discountInt = liveOffer.ParseIapSkuCode2() + 1;
+                    int discountInt = liveOffer.ParseIapSkuCode() + 1;
                     volHint = volHint.Replace("XXX", discountInt.ToString() ?? "");
                     CommonUserInterface.Instance.ShowGenericPopup(LocalizationManager2.Instance.GetLocalizedText("energyhinttitle"), volHint, LocalizationManager2.Instance.GetLocalizedText("continue"), UiScreenId.popupTools, 1f);
                 }
@@ -880,7 +880,7 @@ public class PopupCardOptions : MonoBehaviour
                 LoadingThemeSubscription.ShowLoadingThemeSubscribePopup(new UnityAction(OnLoadingThemeSubscribeClick), new UnityAction(OnUseAsLoadingThemeCancel));
                 return;
             }
-            LoadingThemeController.GHHNPOHHJOB(cardId);
+            LoadingThemeController.ApplyLoadingTheme(cardId);
         }
         catch (Exception themeException)
         {

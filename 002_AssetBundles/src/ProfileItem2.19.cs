@@ -10,7 +10,7 @@ public partial class ProfileItem2 : MonoBehaviour
 	{
 		SceneLobbyManager2.doNotUpdatePercent = false;
 		profileWindowActive = false;
-		ThemedFrameAnimator.ResetRegistry();
+		ThemedFrameAnimator.ClearAll();
 		EventDispatcher.Instance.Dispatch(onLiveProfileThemesLoaderStop, 0f);
 		EventDispatcher.Instance.UnsubscribeC("OnCutsceneViewLeft", new UnityAction(RestoreMainView));
 		EventDispatcher.Instance.UnsubscribeC(CutsceneAssetBundleFolderInitializeSuccess, new UnityAction(StartRefreshRoutine));

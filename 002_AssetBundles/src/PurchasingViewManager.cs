@@ -16,7 +16,7 @@ using UnityEngine;
 /// Subscribes to its events only while enabled, so the GameObject must be active for purchase
 /// results to reach it. Leaving deactivates the object, which removes the subscriptions again.
 /// </summary>
-public class PurchasingViewManager : MonoBehaviour
+public partial class PurchasingViewManager : MonoBehaviour
 {
 	// Here the constants reside
 

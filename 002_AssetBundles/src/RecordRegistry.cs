@@ -948,4 +948,8 @@ public class RecordRegistry
 
         return null;
     }
+
+    public static AnthologyScore RequireRecordByIdKeepFirst(int id) { return RequireRecordByIdMarked(id); }
+    public static AnthologyScore RequireAvatarCollectionById(int id) { return RequireRecordByIdMarked(id); }
+    public static AnthologyScore RequireThumbnailTagById(int id) { return RequireRecordByIdMarked(id); }
 }

@@ -196,7 +196,7 @@ public partial class SceneAvatarManager : MonoBehaviour {
     /// but only when canDiscard is false.
     /// </summary>
     private IEnumerator FadeInAfterDelay(float delay) {
-        RefreshAvatarView(false, true);
+        SetSlidingPanelShown(false, true);
 
         if ((topPercent > 0) && Account.Instance2.IsSocialIntegrationPending() && Account.Instance2.HasPendingSave() && SocialStatsAvatarManager.InstanceInitialized() && SocialStatsAvatarManager.dataIsReady) {
             // hide stats button if necessary
@@ -224,7 +224,7 @@ public partial class SceneAvatarManager : MonoBehaviour {
             AudioManager.SharedInstance.KillMusic("", CommonUserInterface.Instance.GetFader().GetFadeInDuration());
         }
 
-        RefreshAvatarView(false, true);
+        SetSlidingPanelShown(false, true);
 
         // Saves the selection before OptionalLines is cleared and the custom fader is installed.
         SaveSelectionToState(true);
@@ -419,7 +419,7 @@ public partial class SceneAvatarManager : MonoBehaviour {
                 }
 
                 if (Account.Instance2.CurrentStoryIndex >= 0) {
-                    DialogEntry storyEntry = Account.Instance2.GetStorySaveSafe(Account.Instance2.CurrentStoryIndex, -1).Body.GetWardrobeEntry(Account.Instance2.GetFallbackSlot().WardrobeIndex);
+                    DialogEntry storyEntry = Account.Instance2.GetStorySaveSafe(Account.Instance2.CurrentStoryIndex, -1).Body.GetActiveAvatar(Account.Instance2.GetFallbackSlot().WardrobeIndex);
 
                     if (lobbyIsEmpty) { // FirstStory -> AnthologyStory avatar sync
                         for (int i = 0; i < storyEntry.Lines.Length; i++) {
@@ -545,11 +545,11 @@ public partial class SceneAvatarManager : MonoBehaviour {
     private int GetSlotValue(StorySaveData storySave, AnthologySave anthologySave, int wardrobeIndex) {
         if (null != storySave) {
             if (0 == wardrobeIndex) {
-                return storySave.Body.AccessoryId;
+                return storySave.Body.Priority;
             } else if (1 == wardrobeIndex) {
-                return storySave.Body.AdValue;
+                return storySave.Body.Weight;
             } else if (2 == wardrobeIndex) {
-                return storySave.Body.AbsoluteValue;
+                return storySave.Body.Tick;
             }
         } else if (null != anthologySave) {
             if (0 == wardrobeIndex) {

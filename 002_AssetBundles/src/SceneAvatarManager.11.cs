@@ -37,7 +37,7 @@ public partial class SceneAvatarManager : MonoBehaviour
 
 		CommonUserInterface.Instance.HideConnectingAnimation();
 
-		CommonUserInterface.Instance.ShowSettings(false, anthologyHeader.enablePostEffects);
+		CommonUserInterface.Instance.ShowSettings(false, anthologyHeader.enablePostEffects, false);
 	}
 
 	IEnumerator CoArrangeCollectionFacesDelayed(AvatarSaveData _avatarCollection)

@@ -319,7 +319,7 @@ public partial class SceneAvatarManager : MonoBehaviour {
 		
 		
 		EventDispatcher.Instance.UnsubscribeC ("nsktk", OnSocialModeChanged);
-		EventDispatcher.Instance.Unsubscribe("socialcollectedcardopenv2", OnSocialCollectedCardOpen);
+		EventDispatcher.Instance.Unsubscribe("socialcollectedcardopenv2", ApplyPopupInput);
 		
 		EventDispatcher.Instance.Unsubscribe("psk", ResetAvatarCollectionSelection);
 		EventDispatcher.Instance.UnsubscribeC (")", ResetAvatarScreenState);
@@ -369,11 +369,11 @@ public partial class SceneAvatarManager : MonoBehaviour {
 	{
 		if( null != storySave ) {
 			if(slotIndex == 0) {
-				storySave.Body.AccessoryId = value;
+				storySave.Body.Priority = value;
 			} else if(slotIndex == 1) {
-				storySave.Body.AdValue = value;
+				storySave.Body.Weight = value;
 			} else if(slotIndex == 2) {
-				storySave.Body.AbsoluteValue = value;
+				storySave.Body.Tick = value;
 			}
 		} else if( null != anthologySave ) {
 			if(slotIndex == 0) {
@@ -786,7 +786,7 @@ public partial class SceneAvatarManager : MonoBehaviour {
 		if( null != AssetsManager.Instance2 ) {
 			if( null != AssetsManager.Instance2.lobbyDataAsset ) {
 				if( null != AssetsManager.Instance2.lobbyDataAsset.avatarCollectionsSettingsBalance ) {
-					settings = AssetsManager.Instance2.lobbyDataAsset.GetAvatarCollectionsSettingsBalance().GetStatusForStory(anthologyHeader.index);
+					settings = AssetsManager.Instance2.lobbyDataAsset.GetAvatarCollectionsSettingsBalance().FindEntryById(anthologyHeader.index);
 				}
 			}
 		}

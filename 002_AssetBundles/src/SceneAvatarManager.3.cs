@@ -232,7 +232,7 @@ public partial class SceneAvatarManager : MonoBehaviour
         }
 
         isAnimatingCharacters = false;
-        ApplyScreenTints(true, false);
+        SetSlidingPanelShown(true, false);
         CommonUserInterface.Instance.GetFader().FadeOut(null);
 
         environmentObject = _environmentObject;
@@ -407,7 +407,7 @@ public partial class SceneAvatarManager : MonoBehaviour
         // Clearing the list means a second call enables nothing more.
         disabledCanvases.Clear();
         if (PassesItem.reopenOnPurchasingScreenLeft) {
-            OpenHubStoreAreaLibrary();
+            OpenGamePasses();
         }
     }
 
@@ -537,19 +537,19 @@ public partial class SceneAvatarManager : MonoBehaviour
         avatarCollectionsSelectedFilterTitle.SetText(title, true);
         avatarCollectionsSelectedFilterTitle.text = title;
         if (titleChanged) {
-            PulseFilterTitle();
+            PulseSelectedFilterTitle();
         }
     }
 
     public void OnSocialStatsClosed()
     {
-        ApplyScreenTints(false, false);
+        SetSlidingPanelShown(false, false);
 
         // topPercent is set to -1 in Show, so the fade-out flow only starts once it has been
         // raised above 1 and every promotion, save and data-ready condition holds.
         if (topPercent > 1) {
             if (Account.Instance2.HasPendingPromotion() && Account.Instance2.HasPendingSave() && SocialStatsAvatarManager.InstanceInitialized() && SocialStatsAvatarManager.dataIsReady) {
-                SocialStatsAvatarManager.GetChapterSnapshotsInstance().BeginFadeOutFlow2();
+                SocialStatsAvatarManager.Instance.Hide();
             }
         }
     }

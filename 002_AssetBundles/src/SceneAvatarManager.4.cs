@@ -36,7 +36,7 @@ public partial class SceneAvatarManager : MonoBehaviour
         // The fallback slot's mode value picks the entry index, and the entry for that index
         // becomes the lobby target used by SaveSelectionToState and BuildAvatar2.
         selectedAvatarIndex = Account.Instance2.GetFallbackSlot().GetModeValue();
-        currentAvatarSlot = Account.Instance2.GetFallbackSlot().GetOrAddItem(selectedAvatarIndex);
+        currentAvatarSlot = Account.Instance2.GetFallbackSlot().GetOrCreateItem(selectedAvatarIndex);
         
         if (ScreenStack.PopScreenReturnPrevious() == UiScreenId.screenStory)
         {
@@ -57,7 +57,7 @@ public partial class SceneAvatarManager : MonoBehaviour
                         {
                             GameUtils.LogDebugIfEnabled("ok" + selectedAvatarIndex.ToString() + "OnFriendsPopupAddToFavClick" + Account.Instance2.GetActiveEntry().ResolveDefinitionValue(-1).ToString() + "");
                             selectedAvatarIndex = Account.Instance2.GetActiveSlot().GetAnthologyValue(-1);
-                            Account.Instance2.GetFallbackSlot().SetPrimaryValue(selectedAvatarIndex);
+                            Account.Instance2.GetFallbackSlot().SetWardrobeIndex(selectedAvatarIndex, Account.Instance2.GetFallbackSlot().WardrobeIndex);
                             currentAvatarSlot = Account.Instance2.GetActiveEntry().GetOrCreateItem(selectedAvatarIndex);
                             // Index 0 and non-zero indexes take different rename calls on
                             // different slots.
@@ -81,7 +81,7 @@ public partial class SceneAvatarManager : MonoBehaviour
 
         // Panels are located and the trinket type made active before ApplyAvatarSelection runs, so
         // the selection is applied after both are in place.
-        FindPanelsAtSlidingPanelPrefab();
+        RefreshAvatarComponents();
         SetActiveComponentType(AvatarPartSlot.trinket);
 
         ApplyAvatarSelection(
@@ -127,13 +127,13 @@ public partial class SceneAvatarManager : MonoBehaviour
                     StorySaveData lastStory = Account.Instance2.FindLastAvailableStory(anthologyHeader);
                     if (lastStory != null)
                     {
-                        for (int i = 1; i < lastStory.Body.ActiveTags.Count; i++)
+                        for (int i = 1; i < lastStory.Body.DisabledEffects.Count; i++)
                         {
-                            ShowOrHideEnvironmentLayer(lastStory.Body.ActiveTags[i], 1808f, 1292f, 831f, false);
+                            ShowOrHideEnvironmentLayer(lastStory.Body.DisabledEffects[i], 1808f, 1292f, 831f, false);
                         }
-                        for (int i = 0; i < lastStory.Body.ActiveBadges.Count; i++)
+                        for (int i = 0; i < lastStory.Body.EnabledEffects.Count; i++)
                         {
-                            ShowOrHideEnvironmentLayer(lastStory.Body.ActiveBadges[i], 1260f, 890f, 1350f, true);
+                            ShowOrHideEnvironmentLayer(lastStory.Body.EnabledEffects[i], 1260f, 890f, 1350f, true);
                         }
                     }
                 }
@@ -322,7 +322,7 @@ public partial class SceneAvatarManager : MonoBehaviour
 
     public void ShowPanel()
     {
-        ToggleVisibility(true, false);
+        SetSlidingPanelShown(true, false);
 
         // The social stats panel opens only when topPercent is positive, social integration and a
         // save are pending, and the manager exists and has its data ready.

@@ -106,7 +106,7 @@ public partial class SceneAvatarManager : MonoBehaviour
             }
             else
             {
-                loadout = Account.Instance2.GetActiveStory2(-1).Body.GetWardrobeEntry(wardrobeIndex);
+                loadout = Account.Instance2.GetActiveStory2(-1).Body.GetActiveAvatar(wardrobeIndex);
             }
 
             // Lines is indexed by slot: 0 body, 1 hair, 2 clothes, 3 face, 4 trinket, 5 overlay.
@@ -120,7 +120,7 @@ public partial class SceneAvatarManager : MonoBehaviour
                 {
                     // The part is stored together with its parent pack index and the wardrobe it
                     // belongs to.
-                    Account.Instance2.GetActiveStory2(-1).Body.AddComponent2(component.id, component.GetParentPackHeader().index, wardrobeIndex);
+                    Account.Instance2.GetActiveStory2(-1).Body.AddWardrobeItem(component.id, component.GetParentPackHeader().index, wardrobeIndex);
                 }
             }
 
@@ -129,7 +129,7 @@ public partial class SceneAvatarManager : MonoBehaviour
                 component = AssetLookup.FindAvatarComponentById(AvatarPartSlot.hair, loadout.Lines[1], null);
                 if (AvatarComponentMatchesWardrobePack(component, wardrobeIndex))
                 {
-                    Account.Instance2.GetActiveStory2(-1).Body.AddComponent2(component.id, component.GetParentPackHeader().index, wardrobeIndex);
+                    Account.Instance2.GetActiveStory2(-1).Body.AddWardrobeItem(component.id, component.GetParentPackHeader().index, wardrobeIndex);
                 }
             }
 
@@ -138,7 +138,7 @@ public partial class SceneAvatarManager : MonoBehaviour
                 component = AssetLookup.FindAvatarComponentById(AvatarPartSlot.body, loadout.Lines[0], null);
                 if (AvatarComponentMatchesWardrobePack(component, wardrobeIndex))
                 {
-                    Account.Instance2.GetActiveStory2(-1).Body.AddComponent2(component.id, component.GetParentPackHeader().index, wardrobeIndex);
+                    Account.Instance2.GetActiveStory2(-1).Body.AddWardrobeItem(component.id, component.GetParentPackHeader().index, wardrobeIndex);
                 }
             }
 
@@ -147,7 +147,7 @@ public partial class SceneAvatarManager : MonoBehaviour
                 component = AssetLookup.FindAvatarComponentById(AvatarPartSlot.face, loadout.Lines[3], null);
                 if (AvatarComponentMatchesWardrobePack(component, wardrobeIndex))
                 {
-                    Account.Instance2.GetActiveStory2(-1).Body.AddComponent2(component.id, component.GetParentPackHeader().index, wardrobeIndex);
+                    Account.Instance2.GetActiveStory2(-1).Body.AddWardrobeItem(component.id, component.GetParentPackHeader().index, wardrobeIndex);
                 }
             }
 
@@ -156,7 +156,7 @@ public partial class SceneAvatarManager : MonoBehaviour
                 component = AssetLookup.FindAvatarComponentById(AvatarPartSlot.trinket, loadout.Lines[4], null);
                 if (AvatarComponentMatchesWardrobePack(component, wardrobeIndex))
                 {
-                    Account.Instance2.GetActiveStory2(-1).Body.AddComponent2(component.id, component.GetParentPackHeader().index, wardrobeIndex);
+                    Account.Instance2.GetActiveStory2(-1).Body.AddWardrobeItem(component.id, component.GetParentPackHeader().index, wardrobeIndex);
                 }
             }
             
@@ -166,7 +166,7 @@ public partial class SceneAvatarManager : MonoBehaviour
                 component = AssetLookup.FindAvatarComponentById(AvatarPartSlot.overlay, loadout.Lines[5], null);
                 if (AvatarComponentMatchesWardrobePack(component, wardrobeIndex))
                 {
-                    Account.Instance2.GetActiveStory2(-1).Body.AddComponent2(component.id, component.GetParentPackHeader().index, wardrobeIndex);
+                    Account.Instance2.GetActiveStory2(-1).Body.AddWardrobeItem(component.id, component.GetParentPackHeader().index, wardrobeIndex);
                 }
             }
         }
@@ -271,15 +271,15 @@ public partial class SceneAvatarManager : MonoBehaviour
         {
             if (0 == KGBLFMLHHMD)
             {
-                return KEKIAKDFGBF.Body.AbsoluteIndices;
+                return KEKIAKDFGBF.Body.TimelineIds;
             }
             else if (1 == KGBLFMLHHMD)
             {
-                return KEKIAKDFGBF.Body.AbTestIndices;
+                return KEKIAKDFGBF.Body.TimelineStarts;
             }
             else if (2 == KGBLFMLHHMD)
             {
-                return KEKIAKDFGBF.Body.AcliValuesSlot2;
+                return KEKIAKDFGBF.Body.TimelineEnds;
             }
         }
         else if (null != HDCCJNBKEDE)

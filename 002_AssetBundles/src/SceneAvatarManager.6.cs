@@ -109,7 +109,7 @@ public partial class SceneAvatarManager : MonoBehaviour
                         {
                             GameUtils.LogDebugIfEnabled("SceneAvatarManager.RFInitializeAndBuildAvatar(), silent update for avatar index on active slot, was:" + selectedAvatarIndex.ToString() + ", setting to:" + Account.Instance2.GetFallbackSlot().GetAnthologyValue(-1).ToString() + ", also auto-syncing all avatar elements with new index.");
                             selectedAvatarIndex = Account.Instance2.GetFallbackSlot().GetAnthologyValue(-1);
-                            Account.Instance2.GetFallbackSlot().SetActiveIndex2(selectedAvatarIndex);
+                            Account.Instance2.GetFallbackSlot().SetWardrobeIndex(selectedAvatarIndex, Account.Instance2.GetFallbackSlot().WardrobeIndex);
                             currentAvatarSlot = Account.Instance2.GetFallbackSlot().FindOrCreateAvatarItem(selectedAvatarIndex);
                             // Index 0 passes an empty suffix to ReplaceComponents, and any other
                             // index passes "+" and the number, so index 3 gives "+3".
@@ -133,7 +133,7 @@ public partial class SceneAvatarManager : MonoBehaviour
             }
         }
 
-        PrepareAvatarRebuild();
+        RefreshAvatarComponents();
 
         // The face tab is selected before the build, so the screen always opens on the face slot.
         SetActiveComponentType(AvatarPartSlot.face);
@@ -174,14 +174,14 @@ public partial class SceneAvatarManager : MonoBehaviour
                     storySave = Account.Instance2.FindLastAvailableStory(anthologyHeader);
                     if (null != storySave)
                     {
-                        for (int i = 0; i < storySave.Body.ActiveTags.Count; ++i)
+                        for (int i = 0; i < storySave.Body.DisabledEffects.Count; ++i)
                         {
-                            ShowOrHideEnvironmentLayer(storySave.Body.ActiveTags[i], 1f, 1f, 0f, true);
+                            ShowOrHideEnvironmentLayer(storySave.Body.DisabledEffects[i], 1f, 1f, 0f, true);
                         }
 
-                        for (int i = 0; i < storySave.Body.ActiveBadges.Count; ++i)
+                        for (int i = 0; i < storySave.Body.EnabledEffects.Count; ++i)
                         {
-                            ShowOrHideEnvironmentLayer(storySave.Body.ActiveBadges[i], 0f, 0f, 0f, false);
+                            ShowOrHideEnvironmentLayer(storySave.Body.EnabledEffects[i], 0f, 0f, 0f, false);
                         }
                     }
                 }
@@ -613,7 +613,7 @@ public partial class SceneAvatarManager : MonoBehaviour
         LoadWardrobeItemIds();
         InitializeAndBuildAvatar(true, true, 1);
         UpdateScrollButtonsInteractable();
-        ActivateAvatarPanels(true, true);
+        SetSlidingPanelShown(true, true);
     }
 
     /// <summary>
@@ -669,7 +669,7 @@ public partial class SceneAvatarManager : MonoBehaviour
             ClearAvatarCollectionFilter();
         }
 
-        PrepareAvatarRebuild();
+        RefreshAvatarComponents();
         BuildAvatar2(bodyAssetComponent, hairAssetComponent, clothesAssetComponent, countAvatar, hairAvatar, clothesAvatar, true, -1, false);
 
         wasPreviousSoundsAssetsAvailable = true;

@@ -198,7 +198,7 @@ public partial class SceneAvatarManager : MonoBehaviour
             }
         }
         hasInitialized = true;
-        anthologyHeader = AssetLookup.FindAnthologyHeader(Account.Instance2.GetActiveEntry().HeaderIndex);
+        anthologyHeader = AssetLookup.FindAnthologyHeader(Account.Instance2.GetActiveEntry().AnthologyIndex);
         if (null == anthologyHeader)
         {
             GameUtils.LogDebugLineIfEnabled("rsind");
@@ -313,7 +313,7 @@ public partial class SceneAvatarManager : MonoBehaviour
                     // record; GetOrCreateRecord is called for that record. Results come back
                     // through the success and exception callbacks.
                     BackendOperationsManager.Instance2.RequestGetSocialStatsAvatar(anthologyHeader.index,
-                    Account.Instance2.GetOrCreateRecord(anthologyHeader.index).GetStatsKey(),
+                    Account.Instance2.GetOrCreateRecord(anthologyHeader.index).CountAvatarVariants(),
                     onSocialStatsAvatarScreenSuccess, onSocialStatsAvatarScreenException);
                 }
             }
@@ -448,9 +448,9 @@ public partial class SceneAvatarManager : MonoBehaviour
         }
         else if (ScreenStack.PopScreenReturnPrevious() == UiScreenId.screenStory)
         {
-            currentLoadout = Account.Instance2.GetActiveStory2(-1).Body.GetLoadout();
-            currentAvatarFilter = Account.Instance2.GetActiveStory2(-1).Body.GetAvatarFilter();
-            storyHeader = AssetLookup.FindStoryHeaderByIndex(Account.Instance2.GetActiveStory2(-1).Header.HeaderIndex);
+            currentLoadout = Account.Instance2.GetActiveStory2(-1).Body.GetActiveAvatar();
+            currentAvatarFilter = Account.Instance2.GetActiveStory2(-1).Body.GetAvatarIndex();
+            storyHeader = AssetLookup.FindStoryHeaderByIndex(Account.Instance2.GetActiveStory2(-1).Header.Index);
             bodyAssetComponent = AssetLookup.SelectAvatarComponent(currentLoadout.Lines[0], AvatarPartSlot.body, NavigationDirection.none,
             storyHeader, anthologyHeader, null, currentAvatarFilter, equippedItemIds, wardrobeSettings, GetSelectedWardrobeIndex());
             hairAssetComponent = AssetLookup.SelectAvatarComponent(currentLoadout.Lines[1], AvatarPartSlot.hair, NavigationDirection.none,

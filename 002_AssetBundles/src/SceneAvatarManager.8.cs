@@ -97,7 +97,7 @@ public partial class SceneAvatarManager : MonoBehaviour
 	private void ConfirmSubscriptionRequired()
 	{
 		SubscriptionUpsellTracker.LogPendingUpsell();
-		ShowSubscriptionOffer();
+		ShowGamePasses();
 	}
 
 	/// <summary>
@@ -298,7 +298,7 @@ public partial class SceneAvatarManager : MonoBehaviour
 
 	public void HidePanel()
 	{
-		SetPanelVisible(false, false);
+		SetSlidingPanelShown(false, false);
 		// Social stats are hidden only when topPercent is positive, social integration and a save
 		// are pending, and the manager exists with its data ready.
 		if (topPercent > 0 && Account.Instance2.IsSocialIntegrationPending() && Account.Instance2.HasPendingSave() && SocialStatsAvatarManager.InstanceInitialized() && SocialStatsAvatarManager.dataIsReady)
@@ -469,7 +469,7 @@ public partial class SceneAvatarManager : MonoBehaviour
 		}
 		// Past those checks, every remaining path returns false, including a matching order id and
 		// the scan of custom filtering options.
-		int num = anthologySave.GetAvatarOrderId(avatar.WardrobeIndex);
+		int num = anthologySave.GetAvatarIndex(avatar.WardrobeIndex);
 		if (num == avatar.AvatarIndex)
 		{
 			return false;

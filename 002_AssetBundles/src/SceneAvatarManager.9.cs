@@ -36,93 +36,93 @@ public partial class SceneAvatarManager : MonoBehaviour
 			ApplicationFocusManager.Deactivate();
 
 			// The three header lists map to slot arguments 0, 1 and 2. A pack is destroyed only
-			// when all four checks fail: it is not unlocked, not a promo for the active purchase
-			// pack, not unlocked through a subscription, and not unlocked temporarily.
+			// when all four checks fail: it is not among the story's packs for that wardrobe, not
+			// kept by an owned game pass, not used by a saved avatar, and not exposed by the story.
 			for(int i = 0; i < anthologyHeader.avatarScreenAvatarPacks.Count; i++)
 			{	
-				if(!Account.Instance2.GetActiveStory2(-1).Progress.IsAvatarUnlocked(anthologyHeader.avatarScreenAvatarPacks[i], 0))
-					if(!PackUsageChecker.IsAvatarPackForPromo(Account.Instance2.GetActiveStory2(-1).Purchases.GetActivePack(), anthologyHeader.avatarScreenAvatarPacks[i]))
-						if(!Account.Instance2.GetActiveStory2(-1).Progress.IsAvatarUnlockedDueSub(anthologyHeader.avatarScreenAvatarPacks[i], 0))
-							if(!Account.Instance2.GetActiveStory2(-1).Progress.IsAvatarUnlockedTemporarily(anthologyHeader.avatarScreenAvatarPacks[i], 0))
+				if(!Account.Instance2.GetActiveStory2(-1).Body.DependsOnPack(anthologyHeader.avatarScreenAvatarPacks[i], 0))
+					if(!PackUsageChecker.IsAvatarPackForPromo(Account.Instance2.OwnsGamePass(), anthologyHeader.avatarScreenAvatarPacks[i]))
+						if(!Account.Instance2.GetActiveStory2(-1).Body.AvatarPackIsUsedByAnyAvatarWardrobe(anthologyHeader.avatarScreenAvatarPacks[i], 0))
+							if(!Account.Instance2.GetActiveStory2(-1).Body.IsPackListed(anthologyHeader.avatarScreenAvatarPacks[i], 0))
 								AssetsManager.Instance2.DestroyAssetBundleAssets(AssetBundleKind.AssetBundleAvatarPack, anthologyHeader.avatarScreenAvatarPacks[i]);
 			}
 			// Same four checks as the first list, but with slot 1.
 			for(int i = 0; i < anthologyHeader.avatarScreenAvatarPacks1.Count; i++)
 			{
-				if(!Account.Instance2.GetActiveStory2(-1).Progress.IsAvatarUnlocked(anthologyHeader.avatarScreenAvatarPacks1[i], 1))
-					if(!PackUsageChecker.IsAvatarPackForPromo(Account.Instance2.GetActiveStory2(-1).Purchases.GetActivePack(), anthologyHeader.avatarScreenAvatarPacks1[i]))
-						if(!Account.Instance2.GetActiveStory2(-1).Progress.IsAvatarUnlockedDueSub(anthologyHeader.avatarScreenAvatarPacks1[i], 1))
-							if(!Account.Instance2.GetActiveStory2(-1).Progress.IsAvatarUnlockedTemporarily(anthologyHeader.avatarScreenAvatarPacks1[i], 1))
+				if(!Account.Instance2.GetActiveStory2(-1).Body.DependsOnPack(anthologyHeader.avatarScreenAvatarPacks1[i], 1))
+					if(!PackUsageChecker.IsAvatarPackForPromo(Account.Instance2.OwnsGamePass(), anthologyHeader.avatarScreenAvatarPacks1[i]))
+						if(!Account.Instance2.GetActiveStory2(-1).Body.AvatarPackIsUsedByAnyAvatarWardrobe(anthologyHeader.avatarScreenAvatarPacks1[i], 1))
+							if(!Account.Instance2.GetActiveStory2(-1).Body.IsPackListed(anthologyHeader.avatarScreenAvatarPacks1[i], 1))
 								AssetsManager.Instance2.DestroyAssetBundleAssets(AssetBundleKind.AssetBundleAvatarPack, anthologyHeader.avatarScreenAvatarPacks1[i]);
 			}
 			// Same four checks again, with slot 2.
 			for(int i = 0; i < anthologyHeader.avatarScreenAvatarPacks2.Count; i++)
 			{
-				if(!Account.Instance2.GetActiveStory2(-1).Progress.IsAvatarUnlocked(anthologyHeader.avatarScreenAvatarPacks2[i], 2))
-					if(!PackUsageChecker.IsAvatarPackForPromo(Account.Instance2.GetActiveStory2(-1).Purchases.GetActivePack(), anthologyHeader.avatarScreenAvatarPacks2[i]))
-						if(!Account.Instance2.GetActiveStory2(-1).Progress.IsAvatarUnlockedDueSub(anthologyHeader.avatarScreenAvatarPacks2[i], 2))
-							if(!Account.Instance2.GetActiveStory2(-1).Progress.IsAvatarUnlockedTemporarily(anthologyHeader.avatarScreenAvatarPacks2[i], 2))
+				if(!Account.Instance2.GetActiveStory2(-1).Body.DependsOnPack(anthologyHeader.avatarScreenAvatarPacks2[i], 2))
+					if(!PackUsageChecker.IsAvatarPackForPromo(Account.Instance2.OwnsGamePass(), anthologyHeader.avatarScreenAvatarPacks2[i]))
+						if(!Account.Instance2.GetActiveStory2(-1).Body.AvatarPackIsUsedByAnyAvatarWardrobe(anthologyHeader.avatarScreenAvatarPacks2[i], 2))
+							if(!Account.Instance2.GetActiveStory2(-1).Body.IsPackListed(anthologyHeader.avatarScreenAvatarPacks2[i], 2))
 								AssetsManager.Instance2.DestroyAssetBundleAssets(AssetBundleKind.AssetBundleAvatarPack, anthologyHeader.avatarScreenAvatarPacks2[i]);
 			}
 			
 
-			// For the pack ids held in Progress, the plain unlocked check is not used. Instead the
-			// pack is kept if it is on either header free list, or unlocked through a
-			// subscription, temporarily, or as a promo; otherwise its bundle is destroyed.
-			for(int i = 0; i < Account.Instance2.GetActiveStory2(-1).Progress.avatarPackIDs.Count; i++)
+			// For the pack ids held in the story body, the plain unlocked check is not used. Instead the
+			// pack is kept if it is on either header free list, used by a saved avatar, exposed by
+			// the story, or kept by an owned game pass; otherwise its bundle is destroyed.
+			for(int i = 0; i < Account.Instance2.GetActiveStory2(-1).Body.PackIds.Count; i++)
 			{
-				if(!Account.Instance2.GetActiveStory2(-1).Progress.IsAvatarUnlockedDueSub(Account.Instance2.GetActiveStory2(-1).Progress.avatarPackIDs[i], 0) &&
-					!Account.Instance2.GetActiveStory2(-1).Progress.IsAvatarUnlockedTemporarily(Account.Instance2.GetActiveStory2(-1).Progress.avatarPackIDs[i], 0) &&
-					!PackUsageChecker.IsAvatarPackForPromo(Account.Instance2.GetActiveStory2(-1).Purchases.GetActivePack(), Account.Instance2.GetActiveStory2(-1).Progress.avatarPackIDs[i]) &&
-					!anthologyHeader.IsAvatarOnFreeList(Account.Instance2.GetActiveStory2(-1).Progress.avatarPackIDs[i], 0) &&
-					!anthologyHeader.IsAvatarOnFreeListExtraData(Account.Instance2.GetActiveStory2(-1).Progress.avatarPackIDs[i], 0))
+				if(!Account.Instance2.GetActiveStory2(-1).Body.AvatarPackIsUsedByAnyAvatarWardrobe(Account.Instance2.GetActiveStory2(-1).Body.PackIds[i], 0) &&
+					!Account.Instance2.GetActiveStory2(-1).Body.IsPackListed(Account.Instance2.GetActiveStory2(-1).Body.PackIds[i], 0) &&
+					!PackUsageChecker.IsAvatarPackForPromo(Account.Instance2.OwnsGamePass(), Account.Instance2.GetActiveStory2(-1).Body.PackIds[i]) &&
+					!anthologyHeader.IsAvatarOnFreeList(Account.Instance2.GetActiveStory2(-1).Body.PackIds[i], 0) &&
+					!anthologyHeader.IsAvatarOnFreeListExtraData(Account.Instance2.GetActiveStory2(-1).Body.PackIds[i], 0))
 				{
-					AssetsManager.Instance2.DestroyAssetBundleAssets(AssetBundleKind.AssetBundleAvatarPack, Account.Instance2.GetActiveStory2(-1).Progress.avatarPackIDs[i]);
-					GameUtils.LogDebugIfEnabledFlag("Avatar pack has been destroyed:" + Account.Instance2.GetActiveStory2(-1).Progress.avatarPackIDs[i].ToString());
+					AssetsManager.Instance2.DestroyAssetBundleAssets(AssetBundleKind.AssetBundleAvatarPack, Account.Instance2.GetActiveStory2(-1).Body.PackIds[i]);
+					GameUtils.LogDebugIfEnabledFlag("Avatar pack has been destroyed:" + Account.Instance2.GetActiveStory2(-1).Body.PackIds[i].ToString());
 				}
 				else
 				{
 					// Every id that escapes destruction is logged as kept, so each entry in the
 					// list produces exactly one log line.
-					GameUtils.LogDebugIfEnabled("Avatar pack has been kept:" + Account.Instance2.GetActiveStory2(-1).Progress.avatarPackIDs[i].ToString());
+					GameUtils.LogDebugIfEnabled("Avatar pack has been kept:" + Account.Instance2.GetActiveStory2(-1).Body.PackIds[i].ToString());
 				}
 			}
 
 			// The secondary id list uses slot 1 for both the unlock checks and the free-list
 			// checks.
-			for(int i = 0; i < Account.Instance2.GetActiveStory2(-1).Progress.avatarPackIDsSecondary.Count; i++)
+			for(int i = 0; i < Account.Instance2.GetActiveStory2(-1).Body.BottomIds.Count; i++)
 			{
-				if(!Account.Instance2.GetActiveStory2(-1).Progress.IsAvatarUnlockedDueSub(Account.Instance2.GetActiveStory2(-1).Progress.avatarPackIDsSecondary[i], 1) &&
-					!Account.Instance2.GetActiveStory2(-1).Progress.IsAvatarUnlockedTemporarily(Account.Instance2.GetActiveStory2(-1).Progress.avatarPackIDsSecondary[i], 1) &&
-					!PackUsageChecker.IsAvatarPackForPromo(Account.Instance2.GetActiveStory2(-1).Purchases.GetActivePack(), Account.Instance2.GetActiveStory2(-1).Progress.avatarPackIDsSecondary[i]) &&
-					!anthologyHeader.IsAvatarOnFreeList(Account.Instance2.GetActiveStory2(-1).Progress.avatarPackIDsSecondary[i], 1) &&
-					!anthologyHeader.IsAvatarOnFreeListExtraData(Account.Instance2.GetActiveStory2(-1).Progress.avatarPackIDsSecondary[i], 1))
+				if(!Account.Instance2.GetActiveStory2(-1).Body.AvatarPackIsUsedByAnyAvatarWardrobe(Account.Instance2.GetActiveStory2(-1).Body.BottomIds[i], 1) &&
+					!Account.Instance2.GetActiveStory2(-1).Body.IsPackListed(Account.Instance2.GetActiveStory2(-1).Body.BottomIds[i], 1) &&
+					!PackUsageChecker.IsAvatarPackForPromo(Account.Instance2.OwnsGamePass(), Account.Instance2.GetActiveStory2(-1).Body.BottomIds[i]) &&
+					!anthologyHeader.IsAvatarOnFreeList(Account.Instance2.GetActiveStory2(-1).Body.BottomIds[i], 1) &&
+					!anthologyHeader.IsAvatarOnFreeListExtraData(Account.Instance2.GetActiveStory2(-1).Body.BottomIds[i], 1))
 				{
-					AssetsManager.Instance2.DestroyAssetBundleAssets(AssetBundleKind.AssetBundleAvatarPack, Account.Instance2.GetActiveStory2(-1).Progress.avatarPackIDsSecondary[i]);
-					GameUtils.LogDebugIfEnabledFlag("Avatar pack has been destroyed:" + Account.Instance2.GetActiveStory2(-1).Progress.avatarPackIDsSecondary[i].ToString());
+					AssetsManager.Instance2.DestroyAssetBundleAssets(AssetBundleKind.AssetBundleAvatarPack, Account.Instance2.GetActiveStory2(-1).Body.BottomIds[i]);
+					GameUtils.LogDebugIfEnabledFlag("Avatar pack has been destroyed:" + Account.Instance2.GetActiveStory2(-1).Body.BottomIds[i].ToString());
 				}
 				else
 				{
-					GameUtils.LogDebugIfEnabled("Avatar pack has been kept:" + Account.Instance2.GetActiveStory2(-1).Progress.avatarPackIDsSecondary[i].ToString());
+					GameUtils.LogDebugIfEnabled("Avatar pack has been kept:" + Account.Instance2.GetActiveStory2(-1).Body.BottomIds[i].ToString());
 				}
 			}
 
 			// The collection id list uses slot 2, and still destroys under the AvatarPack bundle
 			// kind.
-			for(int i = 0; i < Account.Instance2.GetActiveStory2(-1).Progress.avatarCollectionIDs.Count; i++)
+			for(int i = 0; i < Account.Instance2.GetActiveStory2(-1).Body.ShoesItemIds.Count; i++)
 			{
-				if(!Account.Instance2.GetActiveStory2(-1).Progress.IsAvatarUnlockedDueSub(Account.Instance2.GetActiveStory2(-1).Progress.avatarCollectionIDs[i], 2) &&
-					!Account.Instance2.GetActiveStory2(-1).Progress.IsAvatarUnlockedTemporarily(Account.Instance2.GetActiveStory2(-1).Progress.avatarCollectionIDs[i], 2) &&
-					!PackUsageChecker.IsAvatarPackForPromo(Account.Instance2.GetActiveStory2(-1).Purchases.GetActivePack(), Account.Instance2.GetActiveStory2(-1).Progress.avatarCollectionIDs[i]) &&
-					!anthologyHeader.IsAvatarOnFreeList(Account.Instance2.GetActiveStory2(-1).Progress.avatarCollectionIDs[i], 2) &&
-					!anthologyHeader.IsAvatarOnFreeListExtraData(Account.Instance2.GetActiveStory2(-1).Progress.avatarCollectionIDs[i], 2))
+				if(!Account.Instance2.GetActiveStory2(-1).Body.AvatarPackIsUsedByAnyAvatarWardrobe(Account.Instance2.GetActiveStory2(-1).Body.ShoesItemIds[i], 2) &&
+					!Account.Instance2.GetActiveStory2(-1).Body.IsPackListed(Account.Instance2.GetActiveStory2(-1).Body.ShoesItemIds[i], 2) &&
+					!PackUsageChecker.IsAvatarPackForPromo(Account.Instance2.OwnsGamePass(), Account.Instance2.GetActiveStory2(-1).Body.ShoesItemIds[i]) &&
+					!anthologyHeader.IsAvatarOnFreeList(Account.Instance2.GetActiveStory2(-1).Body.ShoesItemIds[i], 2) &&
+					!anthologyHeader.IsAvatarOnFreeListExtraData(Account.Instance2.GetActiveStory2(-1).Body.ShoesItemIds[i], 2))
 				{
-					AssetsManager.Instance2.DestroyAssetBundleAssets(AssetBundleKind.AssetBundleAvatarPack, Account.Instance2.GetActiveStory2(-1).Progress.avatarCollectionIDs[i]);
-					GameUtils.LogDebugIfEnabledFlag("Avatar pack has been destroyed:" + Account.Instance2.GetActiveStory2(-1).Progress.avatarCollectionIDs[i].ToString());
+					AssetsManager.Instance2.DestroyAssetBundleAssets(AssetBundleKind.AssetBundleAvatarPack, Account.Instance2.GetActiveStory2(-1).Body.ShoesItemIds[i]);
+					GameUtils.LogDebugIfEnabledFlag("Avatar pack has been destroyed:" + Account.Instance2.GetActiveStory2(-1).Body.ShoesItemIds[i].ToString());
 				}
 				else
 				{
-					GameUtils.LogDebugIfEnabled("Avatar pack has been kept:" + Account.Instance2.GetActiveStory2(-1).Progress.avatarCollectionIDs[i].ToString());
+					GameUtils.LogDebugIfEnabled("Avatar pack has been kept:" + Account.Instance2.GetActiveStory2(-1).Body.ShoesItemIds[i].ToString());
 				}
 			}
 			
@@ -131,14 +131,14 @@ public partial class SceneAvatarManager : MonoBehaviour
 			// the active purchase pack. Extension packs use their own bundle kind.
 			for(int i = 0; i < anthologyHeader.avatarScreenAvatarExtensionPacks.Count; i++)
 			{
-				if(!PackUsageChecker.IsArItemInSubscription(Account.Instance2.GetActiveStory2(-1).Purchases.GetActivePack(), anthologyHeader.avatarScreenAvatarExtensionPacks[i]))
+				if(!PackUsageChecker.IsArItemInSubscription(Account.Instance2.OwnsGamePass(), anthologyHeader.avatarScreenAvatarExtensionPacks[i]))
 					AssetsManager.Instance2.DestroyAssetBundleAssets(AssetBundleKind.AssetBundleAvatarExtensionPack, anthologyHeader.avatarScreenAvatarExtensionPacks[i]);
 			}
 		}
 		else if(ScreenStack.PopScreenReturnPrevious() == UiScreenId.screenLobby)
 		{
 			// On the way back to the lobby, all header-listed packs and extension packs are
-			// destroyed with no checks. The Progress id lists are not visited in this branch.
+			// destroyed with no checks. The story body id lists are not visited in this branch.
 			ApplicationFocusManager.Activate();
 			
 			for(int i = 0; i < anthologyHeader.avatarScreenAvatarPacks.Count; i++)
@@ -216,7 +216,7 @@ public partial class SceneAvatarManager : MonoBehaviour
 		LoadWardrobeItemIds();
 		InitializeAndBuildAvatar( false, false, 1 );
 		UpdateScrollButtonsInteractable();
-		ShowHideTopEyewearContent( true, true );
+		SetSlidingPanelShown(true, true);
 	}
 
 	/// <summary>
@@ -328,23 +328,23 @@ public partial class SceneAvatarManager : MonoBehaviour
 
 	/// <summary>
 	/// Requires anthologyHeader to be set. Each header list passes its own slot (0, 1 or 2) to
-	/// FilterToLastSelected, matching the indices used when packs are destroyed.
+	/// AddAvatarPackHiddenExposedWardrobe, matching the indices used when packs are destroyed.
 	/// </summary>
 	private void PrepareAvatarPacks()
 	{
 		for(int i = 0; i < anthologyHeader.avatarScreenAvatarPacks.Count; i++)
 		{
-			Account.Instance2.GetActiveStory2(-1).Progress.FilterToLastSelected( anthologyHeader.avatarScreenAvatarPacks[ i ], 0 );
+			Account.Instance2.GetActiveStory2(-1).Body.AddAvatarPackHiddenExposedWardrobe( anthologyHeader.avatarScreenAvatarPacks[ i ], 0 );
 		}
 
 		for(int i = 0; i < anthologyHeader.avatarScreenAvatarPacks1.Count; i++)
 		{
-			Account.Instance2.GetActiveStory2(-1).Progress.FilterToLastSelected( anthologyHeader.avatarScreenAvatarPacks1[ i ], 1 );
+			Account.Instance2.GetActiveStory2(-1).Body.AddAvatarPackHiddenExposedWardrobe( anthologyHeader.avatarScreenAvatarPacks1[ i ], 1 );
 		}
 
 		for(int i = 0; i < anthologyHeader.avatarScreenAvatarPacks2.Count; i++)
 		{
-			Account.Instance2.GetActiveStory2(-1).Progress.FilterToLastSelected( anthologyHeader.avatarScreenAvatarPacks2[i], 2 );
+			Account.Instance2.GetActiveStory2(-1).Body.AddAvatarPackHiddenExposedWardrobe( anthologyHeader.avatarScreenAvatarPacks2[i], 2 );
 		}
 	}
 	

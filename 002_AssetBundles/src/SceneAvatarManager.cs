@@ -466,22 +466,22 @@ public partial class SceneAvatarManager : MonoBehaviour
                 // Wardrobe indices 0, 1 and 2 map to the first, second and third wardrobe item
                 // lists of the active story's progress. Any other index is logged and the empty
                 // list is kept.
-                if(Account.Instance2.GetActiveStory2(-1).StoryProgress2.WardrobeIndex == 0)
+                if(Account.Instance2.GetActiveStory2(-1).Body.WardrobeIndex == 0)
                 {
-                    equippedItemIds = Account.Instance2.GetActiveStory2(-1).StoryProgress2.FirstWardrobeItems;
+                    equippedItemIds = Account.Instance2.GetActiveStory2(-1).Body.PinnedTags;
                     return;
                 }
-                if(Account.Instance2.GetActiveStory2(-1).StoryProgress2.WardrobeIndex == 1)
+                if(Account.Instance2.GetActiveStory2(-1).Body.WardrobeIndex == 1)
                 {
-                    equippedItemIds = Account.Instance2.GetActiveStory2(-1).StoryProgress2.SecondWardrobeItems;
+                    equippedItemIds = Account.Instance2.GetActiveStory2(-1).Body.BottomExtraPaths;
                     return;
                 }
-                if(Account.Instance2.GetActiveStory2(-1).StoryProgress2.WardrobeIndex == 2)
+                if(Account.Instance2.GetActiveStory2(-1).Body.WardrobeIndex == 2)
                 {
-                    equippedItemIds = Account.Instance2.GetActiveStory2(-1).StoryProgress2.ThirdWardrobeItems;
+                    equippedItemIds = Account.Instance2.GetActiveStory2(-1).Body.LockedTags;
                     return;
                 }
-                GameUtils.LogDebugIfOn("SceneAvatarManager.Show(), unsupported wardrobe index:" + Account.Instance2.GetActiveStory2(-1).StoryProgress2.WardrobeIndex.ToString());
+                GameUtils.LogDebugIfOn("SceneAvatarManager.Show(), unsupported wardrobe index:" + Account.Instance2.GetActiveStory2(-1).Body.WardrobeIndex.ToString());
             }
             catch(System.Exception exception)
             {

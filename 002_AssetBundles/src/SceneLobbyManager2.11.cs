@@ -407,7 +407,7 @@ public partial class SceneLobbyManager2: MonoBehaviour
             // The counters start at the totals minus the amounts just rewarded. A current score of
             // 150 with LastRewardIndex 30 shows 120. The fields are then set to -1, so the reward
             // is not applied again on the next entry.
-            SetCurrencyCounters(Account.Instance2.CurrentScore.GetValue() - Account.Instance2.LastRewardIndex, Account.Instance2.BestScore.GetValue() - Account.Instance2.CurrentRankIndex);
+            SetCurrencyCounters(Account.Instance2.CurrentScore.Value() - Account.Instance2.LastRewardIndex, Account.Instance2.BestScore.Value() - Account.Instance2.CurrentRankIndex);
             Account.Instance2.LastRewardIndex = -1;
             Account.Instance2.CurrentRankIndex = -1;
             return;
@@ -416,7 +416,7 @@ public partial class SceneLobbyManager2: MonoBehaviour
         {
             // Same pattern for the daily reward: the counters subtract BestScoreIndex and
             // HeartCount, and all three reward fields are reset to -1.
-            SetCurrencyCounters(Account.Instance2.CurrentScore.GetValue() - Account.Instance2.BestScoreIndex, Account.Instance2.BestScore.GetValue() - Account.Instance2.HeartCount);
+            SetCurrencyCounters(Account.Instance2.CurrentScore.Value() - Account.Instance2.BestScoreIndex, Account.Instance2.BestScore.Value() - Account.Instance2.HeartCount);
             Account.Instance2.BestScoreIndex = -1;
             Account.Instance2.HeartCount = -1;
             Account.Instance2.DrawRefreshSeconds = -1;
@@ -739,7 +739,7 @@ public partial class SceneLobbyManager2: MonoBehaviour
                         {
                             // Compared against BestScore: a price of 50 with a balance of 40 shows
                             // the no-diamonds popup.
-                            if(Account.Instance2.BestScore.GetValue() < num)
+                            if(Account.Instance2.BestScore.Value() < num)
                             {
                                 ShowNoDiamondsPopup();
                             }

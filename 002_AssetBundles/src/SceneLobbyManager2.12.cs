@@ -239,7 +239,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
                 return;
             }
             AssetAnthologyPreview2 preview = AssetLookup.FindAnthologyPreview2(entry.GroupId);
-            LoungeGroup loungeGroup = AssetsManager.Instance2.lobbyDataAsset.GetLoungeGroups().FindByGroupId(entry.GroupId);
+            LoungeGroup loungeGroup = AssetsManager.Instance2.lobbyDataAsset.GetLoungeGroups().GetCategoryById(entry.GroupId);
             if (loungeGroup == null || !loungeGroup.IsAvailable || !GameBalance.Instance.IsLngfeEnabled())
             {
                 CommonUserInterface.Instance.ShowGenericPopup(LocalizationManager2.Instance.GetLocalizedText("importanttitle"), LocalizationManager2.Instance.GetLocalizedText("loungenotavailable"), LocalizationManager2.Instance.GetLocalizedText("ok"), UiScreenId.popupSignInQuestion);

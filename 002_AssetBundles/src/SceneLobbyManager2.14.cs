@@ -175,8 +175,8 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 	{
 		// The tea counter shows CurrentScore and the diamonds counter shows BestScore, each
 		// animated through AnimationTextIncrement with the same 1f and 0f arguments.
-		teaText.GetComponent<AnimationTextIncrement>().Set(Account.Instance2.CurrentScore.GetValue(), 1f, 0f);
-		diamondsText.GetComponent<AnimationTextIncrement>().Set(Account.Instance2.BestScore.GetValue(), 1f, 0f);
+		teaText.GetComponent<AnimationTextIncrement>().Set(Account.Instance2.CurrentScore.Value(), 1f, 0f);
+		diamondsText.GetComponent<AnimationTextIncrement>().Set(Account.Instance2.BestScore.Value(), 1f, 0f);
 	}
 
 	/// <summary>

@@ -120,7 +120,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 		int owned = 0;
 		if(Account.Instance2!=null)
 		{
-			owned = Account.Instance2.Shards.GBAFICFDIAG();
+			owned = Account.Instance2.Shards.Value();
 		}
 
 		if(required>0 && owned<required)
@@ -254,7 +254,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 			return;
 		}
 		
-		if(Account.Instance2.BestScore.GBAFICFDIAG() < price)
+		if(Account.Instance2.BestScore.Value() < price)
 		{
 			ShowNoDiamondsPopup();
 			return;

@@ -39,7 +39,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 		{
 			ShowOfferwallFailurePopup(tileIndex);
 		}
-		else if (Account.Instance2.BestScore.GetValue() < cost)
+		else if (Account.Instance2.BestScore.Value() < cost)
 		{
 			ShowNoDiamondsPopup();
 		}

@@ -811,7 +811,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
             {
                 return false;
             }
-            List<SelectionTracker> rows = AssetsManager.Instance2.lobbyDataAsset.GetLayout().GetRows();
+            List<SelectionTracker> rows = AssetsManager.Instance2.lobbyDataAsset.GetLayout().GetFranchiseEntries();
             for (int i = 0; i < rows.Count; i++)
             {
                 for (int j = 0; j < rows[i].SelectedIndices.Count; j++)

@@ -97,7 +97,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 		// the failure are still requested.
 		try
 		{
-			LoungeGroup loungeGroup = AssetsManager.Instance2.lobbyDataAsset.GetLoungeCatalog().GetGroupByIndex(this.currentAnthology.header.index);
+			LoungeGroup loungeGroup = AssetsManager.Instance2.lobbyDataAsset.GetLoungeCatalog().GetCategoryById(this.currentAnthology.header.index);
 			// If the lounge is already ready, or no group matches the anthology index, the list
 			// stays empty and the method falls through to LoadLoungeRoutine.
 			if (loungeGroup != null && !this.isLoungeReady)

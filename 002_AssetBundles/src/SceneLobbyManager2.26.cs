@@ -194,7 +194,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
         }
         else
         {
-            teaText.GetComponent<AnimationTextIncrement>().Set(Account.Instance2.CurrentScore.GetValue(),-1,0);
+            teaText.GetComponent<AnimationTextIncrement>().Set(Account.Instance2.CurrentScore.Value(),-1,0);
         }
 
         if(diamondsAmount >= 0)
@@ -203,7 +203,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
         }
         else
         {
-            diamondsText.GetComponent<AnimationTextIncrement>().Set(Account.Instance2.BestScore.GetValue(),-1,0);
+            diamondsText.GetComponent<AnimationTextIncrement>().Set(Account.Instance2.BestScore.Value(),-1,0);
         }
     }
 	
@@ -287,7 +287,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
     private void OnWheelSpinRequested()
     {
         if(spinsTimer.IsElapsed() || spinsFireTime <= 0 ||
-            Account.Instance2.Keys.GetValue() > 0)
+            Account.Instance2.Keys.Value() > 0)
         {
             OnWheelOfFortuneClick();
         }
@@ -474,7 +474,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
             
         int owned = 0;
         if(null != Account.Instance2)
-            owned = Account.Instance2.Shards.GetValue();
+            owned = Account.Instance2.Shards.Value();
             
         if(target > 0 && owned < target)
             return target - owned;

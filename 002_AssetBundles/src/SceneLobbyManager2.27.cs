@@ -419,7 +419,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
     /// </summary>
     void UpdateEnergyTimer()
     {
-        if (Account.Instance2.CurrentScore.GetAmount() == 0)
+        if (Account.Instance2.CurrentScore.Value() == 0)
         {
             energyTimerBlock.SetActive(true);
 
@@ -428,7 +428,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 
             if (energyTimer.ConsumeTrigger())
             {
-                Account.Instance2.CurrentScore.Add(1);
+                Account.Instance2.CurrentScore.AddToValue(1);
                 SetCurrencyCounters(-1, -1);
             }
         }
@@ -439,7 +439,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 
         // While the amount is below 3, the remaining energy seconds are published to RewardOption.
         // The spin timer's remaining seconds are published on every call.
-        if (Account.Instance2.CurrentScore.GetAmount() < 3 && energyTimer != null)
+        if (Account.Instance2.CurrentScore.Value() < 3 && energyTimer != null)
         {
             RewardOption.energyFireTime = (int)energyTimer.GetRemainingSeconds();
         }
@@ -695,7 +695,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
             CardImporter.ImportSketchDialogEntries(AssetLookup.GetSketchDialogs(), false);
         }
 
-        SketchStore.Instance.ClearCachesOnClose();
+        SketchStore.Instance.ClearAllCaches();
 
         try
         {

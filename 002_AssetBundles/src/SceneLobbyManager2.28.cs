@@ -72,39 +72,39 @@ public partial class SceneLobbyManager2 : MonoBehaviour
             StepLoader.ClearFallbackSteps();
             CardImporter.ClearChoiceCards();
             JsonRowStore.FetchInstance().ClearRows();
-            AssetsManager.Instance2.DestroyAssetBundleAssets(AssetBundleKind.isAvatarPack, -1);
-            AssetsManager.Instance2.DestroyAssetBundleAssets(AssetBundleKind.isProfilePack, -1);
-            AssetsManager.Instance2.DestroyAssetBundleAssets(AssetBundleKind.storyCommon, -1);
+            AssetsManager.Instance2.DestroyAssetBundleAssets(AssetBundleKind.AssetBundleAvatarPack, -1);
+            AssetsManager.Instance2.DestroyAssetBundleAssets(AssetBundleKind.AssetBundleProfilePack, -1);
+            AssetsManager.Instance2.DestroyAssetBundleAssets(AssetBundleKind.AssetBundleCommonPack, -1);
             AssetsManager.Instance2.DestroyAssetBundleAssets(AssetBundleKind.AssetBundleLobbyData, -1);
             AssetsManager.Instance2.DestroyAssetBundleAssets(AssetBundleKind.AssetBundleTextPack, -1);
-            AssetsManager.Instance2.DestroyAssetBundleAssets(AssetBundleKind.AssetBundleAnthologyPreview, -1);
+            AssetsManager.Instance2.DestroyAssetBundleAssets(AssetBundleKind.AssetBundleAnthologyPreview2, -1);
             AssetsManager.Instance2.DestroyAssetBundleAssets(AssetBundleKind._deprecated0, -1);
             AssetsManager.Instance2.DestroyAssetBundleAssets(AssetBundleKind.AssetBundleAvatarPack, -1);
             AssetsManager.Instance2.DestroyAssetBundleAssets(AssetBundleKind.AssetBundlePurchasingView, -1);
             AssetsManager.Instance2.DestroyAssetBundleAssets(AssetBundleKind.AssetBundleAnthologyAvatar, -1);
             AssetsManager.Instance2.DestroyAssetBundleAssets(AssetBundleKind.AssetBundleProfileData2, -1);
-            AssetsManager.Instance2.DestroyAssetBundleAssets(AssetBundleKind.isAchievementPack2, -1);
+            AssetsManager.Instance2.DestroyAssetBundleAssets(AssetBundleKind.AssetBundleIconsPack, -1);
             AssetsManager.Instance2.DestroyAssetBundleAssets(AssetBundleKind._deprecated5, -1);
-            AssetsManager.Instance2.DestroyAssetBundleAssets(AssetBundleKind.AssetBundleStoryMap2, -1);
-            AssetsManager.Instance2.DestroyAssetBundleAssets(AssetBundleKind.AssetBundleFlowerPack2, -1);
+            AssetsManager.Instance2.DestroyAssetBundleAssets(AssetBundleKind.AssetBundleStoryAssetPack, -1);
+            AssetsManager.Instance2.DestroyAssetBundleAssets(AssetBundleKind.AssetBundleKeepAlivePack, -1);
             AssetsManager.Instance2.DestroyAssetBundleAssets(AssetBundleKind.AssetBundleAnthologyReward, -1);
             AssetsManager.Instance2.DestroyAssetBundleAssets(AssetBundleKind.AssetBundleProfileData3, -1);
             AssetsManager.Instance2.DestroyAssetBundleAssets(AssetBundleKind.AssetBundleLobbyData2, -1);
-            AssetsManager.Instance2.DestroyAssetBundleAssets(AssetBundleKind.isAchievementPack3, -1);
-            AssetsManager.Instance2.DestroyAssetBundleAssets(AssetBundleKind.AssetBundleCharacterBook, -1);
+            AssetsManager.Instance2.DestroyAssetBundleAssets(AssetBundleKind.AssetBundleIconsPack, -1);
+            AssetsManager.Instance2.DestroyAssetBundleAssets(AssetBundleKind.AssetBundleNpcAnimationPack, -1);
             AssetsManager.Instance2.DestroyAssetBundleAssets(AssetBundleKind.AssetBundleAnthologyAvatar, -1);
-            AssetsManager.Instance2.DestroyAssetBundleAssets(AssetBundleKind.AssetBundlePreviewAvatarPack, -1);
-            AssetsManager.Instance2.DestroyAssetBundleAssets(AssetBundleKind.AssetBundleFlowerPack2, -1);
-            AssetsManager.Instance2.DestroyAssetBundleAssets(AssetBundleKind.AssetBundleAtlasProfilePack, -1);
-            AssetsManager.Instance2.DestroyAssetBundleAssets(AssetBundleKind.AssetBundleLobbyData3, -1);
-            AssetsManager.Instance2.DestroyAssetBundleAssets(AssetBundleKind.AssetBundleAnthology, -1);
-            AssetsManager.Instance2.DestroyAssetBundleAssets(AssetBundleKind.AssetBundleWardrobe, -1);
+            AssetsManager.Instance2.DestroyAssetBundleAssets(AssetBundleKind.AssetBundleAnthologyAvatar, -1);
+            AssetsManager.Instance2.DestroyAssetBundleAssets(AssetBundleKind.AssetBundleKeepAlivePack, -1);
+            AssetsManager.Instance2.DestroyAssetBundleAssets(AssetBundleKind.AssetBundleProfilePack, -1);
+            AssetsManager.Instance2.DestroyAssetBundleAssets(AssetBundleKind.AssetBundleLobbyData, -1);
+            AssetsManager.Instance2.DestroyAssetBundleAssets(AssetBundleKind.AssetBundleAnthologyLounge, -1);
+            AssetsManager.Instance2.DestroyAssetBundleAssets(AssetBundleKind.AssetBundleAvatarExtensionPack, -1);
             AssetsManager.Instance2.DestroyAssetBundleAssets(AssetBundleKind.AssetBundleSketchesData, -1);
-            AssetsManager.Instance2.DestroyAssetBundleAssets(AssetBundleKind.AssetBundleSketchesData2, -1);
-            AssetsManager.Instance2.DestroyAssetBundleAssets(AssetBundleKind.AssetBundleSketchesData3, -1);
-            AssetsManager.Instance2.DestroyAssetBundleAssets(AssetBundleKind.AssetBundleSketchesData4, -1);
-            AssetsManager.Instance2.DestroyAssetBundleAssets(AssetBundleKind.AssetBundleStory2, -1);
-            AssetsManager.Instance2.DestroyAssetBundleAssets(AssetBundleKind.AssetBundleStory3, -1);
+            AssetsManager.Instance2.DestroyAssetBundleAssets(AssetBundleKind.AssetBundleSketchThumbnail, -1);
+            AssetsManager.Instance2.DestroyAssetBundleAssets(AssetBundleKind.AssetBundleSketchActors, -1);
+            AssetsManager.Instance2.DestroyAssetBundleAssets(AssetBundleKind.AssetBundleSketchView, -1);
+            AssetsManager.Instance2.DestroyAssetBundleAssets(AssetBundleKind.AssetBundleStorySplash, -1);
+            AssetsManager.Instance2.DestroyAssetBundleAssets(AssetBundleKind.AssetBundleStoryAssetPack, -1);
             AssetsManager.Instance2.DestroyAssetBundleAssets(AssetBundleKind._deprecated2, -1);
             // BundleIdSentinel is cast to AssetBundleKind, so this value is passed in the same way
             // as the named kinds.
@@ -116,49 +116,49 @@ public partial class SceneLobbyManager2 : MonoBehaviour
             StoriesSearchBalance.Reset();
             AssetsManager.Instance2.DestroyAssetBundleAssets(AssetBundleKind.AssetBundleLobbyData, -1);
             AssetsManager.Instance2.DestroyAssetBundleAssets(AssetBundleKind.AssetBundleAvatarPack, -1);
-            AssetsManager.Instance2.DestroyAssetBundleAssets(AssetBundleKind.AssetBundleAtlasAvatarPack, -1);
+            AssetsManager.Instance2.DestroyAssetBundleAssets(AssetBundleKind.AssetBundleAvatarPack, -1);
             AssetsManager.Instance2.DestroyAssetBundleAssets(AssetBundleKind._deprecated0, -1);
         }
         else
         {
             // First call without a reset: a different set of kinds is destroyed here.
-            AssetsManager.Instance2.DestroyAssetBundleAssets(AssetBundleKind.AssetBundleAvatarPack2, -1);
-            AssetsManager.Instance2.DestroyAssetBundleAssets(AssetBundleKind.AssetBundleLobbyData4, -1);
-            AssetsManager.Instance2.DestroyAssetBundleAssets(AssetBundleKind.AssetBundleSketchesData5, -1);
+            AssetsManager.Instance2.DestroyAssetBundleAssets(AssetBundleKind.AssetBundleAvatarPack, -1);
+            AssetsManager.Instance2.DestroyAssetBundleAssets(AssetBundleKind.AssetBundleLobbyData2, -1);
+            AssetsManager.Instance2.DestroyAssetBundleAssets(AssetBundleKind.AssetBundleSketchesData, -1);
             AssetsManager.Instance2.DestroyAssetBundleAssets(AssetBundleKind.AssetBundleProfileData6, -1);
             AssetsManager.Instance2.DestroyAssetBundleAssets(AssetBundleKind._deprecated2, -1);
-            AssetsManager.Instance2.DestroyAssetBundleAssets(AssetBundleKind.AssetBundleStory4, -1);
+            AssetsManager.Instance2.DestroyAssetBundleAssets(AssetBundleKind.AssetBundleStoryAssetPackActivate, -1);
             AssetsManager.Instance2.DestroyAssetBundleAssets(AssetBundleKind.AssetBundleStory, -1);
             AssetsManager.Instance2.DestroyAssetBundleAssets(AssetBundleKind.AssetBundleStory, -1);
             AssetsManager.Instance2.DestroyAssetBundleAssets(AssetBundleKind.AssetBundleTextPack, -1);
-            AssetsManager.Instance2.DestroyAssetBundleAssets(AssetBundleKind.isAchievementPack4, -1);
-            AssetsManager.Instance2.DestroyAssetBundleAssets(AssetBundleKind.isAchievementPack5, -1);
+            AssetsManager.Instance2.DestroyAssetBundleAssets(AssetBundleKind.AssetBundleIconsPack, -1);
+            AssetsManager.Instance2.DestroyAssetBundleAssets(AssetBundleKind.AssetBundleIconsPack, -1);
             AssetsManager.Instance2.DestroyAssetBundleAssets(AssetBundleKind.AssetBundleAvatarExtensionPack, -1);
             AssetsManager.Instance2.DestroyAssetBundleAssets(AssetBundleKind.LowEndVersion, -1);
-            AssetsManager.Instance2.DestroyAssetBundleAssets(AssetBundleKind.AssetBundleAvatarExtensionPack2, -1);
-            AssetsManager.Instance2.DestroyAssetBundleAssets(AssetBundleKind.isProfilePack2, -1);
-            AssetsManager.Instance2.DestroyAssetBundleAssets(AssetBundleKind.isAvatarPack2, -1);
-            AssetsManager.Instance2.DestroyAssetBundleAssets(AssetBundleKind.AssetBundleAnthologyReward2, -1);
+            AssetsManager.Instance2.DestroyAssetBundleAssets(AssetBundleKind.AssetBundleAvatarExtensionPack, -1);
+            AssetsManager.Instance2.DestroyAssetBundleAssets(AssetBundleKind.AssetBundleProfilePack, -1);
+            AssetsManager.Instance2.DestroyAssetBundleAssets(AssetBundleKind.AssetBundleAvatarPack, -1);
+            AssetsManager.Instance2.DestroyAssetBundleAssets(AssetBundleKind.AssetBundleAnthologyReward, -1);
             AssetsManager.Instance2.DestroyAssetBundleAssets(AssetBundleKind._deprecated3, -1);
-            AssetsManager.Instance2.DestroyAssetBundleAssets(AssetBundleKind.AssetBundleWardrobe, -1);
-            AssetsManager.Instance2.DestroyAssetBundleAssets(AssetBundleKind.AssetBundleAnthologyReward2, -1);
-            AssetsManager.Instance2.DestroyAssetBundleAssets(AssetBundleKind.AssetBundleAnthology2, -1);
-            AssetsManager.Instance2.DestroyAssetBundleAssets(AssetBundleKind.AssetBundleLobbyData5, -1);
+            AssetsManager.Instance2.DestroyAssetBundleAssets(AssetBundleKind.AssetBundleAvatarExtensionPack, -1);
+            AssetsManager.Instance2.DestroyAssetBundleAssets(AssetBundleKind.AssetBundleAnthologyReward, -1);
+            AssetsManager.Instance2.DestroyAssetBundleAssets(AssetBundleKind.AssetBundleAnthologyLounge, -1);
+            AssetsManager.Instance2.DestroyAssetBundleAssets(AssetBundleKind.AssetBundleLobbyData, -1);
             AssetsManager.Instance2.DestroyAssetBundleAssets(AssetBundleKind.AssetBundleProfileData5, -1);
             AssetsManager.Instance2.DestroyAssetBundleAssets(AssetBundleKind.AssetBundleStoryAssetPackActivate, -1);
-            AssetsManager.Instance2.DestroyAssetBundleAssets(AssetBundleKind.AssetBundleWardrobe2, -1);
+            AssetsManager.Instance2.DestroyAssetBundleAssets(AssetBundleKind.AssetBundleAvatarExtensionPack, -1);
             AssetsManager.Instance2.DestroyAssetBundleAssets(AssetBundleKind.AssetBundleProfilePack, -1);
             // This extra group is destroyed only when PlatformChecks.IsFeatureOn returns false.
             if (false == PlatformChecks.IsFeatureOn())
             {
                 AssetsManager.Instance2.DestroyAssetBundleAssets(AssetBundleKind.AssetBundleProfileData4, -1);
                 AssetsManager.Instance2.DestroyAssetBundleAssets((AssetBundleKind)BundleIdSentinel, -1);
-                AssetsManager.Instance2.DestroyAssetBundleAssets(AssetBundleKind.AssetBundlePurchasingView2, -1);
-                AssetsManager.Instance2.DestroyAssetBundleAssets(AssetBundleKind.AssetBundleAnthologyReward2, -1);
-                AssetsManager.Instance2.DestroyAssetBundleAssets(AssetBundleKind.AssetBundleStoryMap3, -1);
-                AssetsManager.Instance2.DestroyAssetBundleAssets(AssetBundleKind.AssetBundleStoryMap2, -1);
-                AssetsManager.Instance2.DestroyAssetBundleAssets(AssetBundleKind.isAchievementPack5, -1);
-                AssetsManager.Instance2.DestroyAssetBundleAssets(AssetBundleKind.AssetBundleLobbyData6, -1);
+                AssetsManager.Instance2.DestroyAssetBundleAssets(AssetBundleKind.AssetBundlePurchasingView, -1);
+                AssetsManager.Instance2.DestroyAssetBundleAssets(AssetBundleKind.AssetBundleAnthologyReward, -1);
+                AssetsManager.Instance2.DestroyAssetBundleAssets(AssetBundleKind.AssetBundleStoryAssetPack, -1);
+                AssetsManager.Instance2.DestroyAssetBundleAssets(AssetBundleKind.AssetBundleStoryAssetPack, -1);
+                AssetsManager.Instance2.DestroyAssetBundleAssets(AssetBundleKind.AssetBundleIconsPack, -1);
+                AssetsManager.Instance2.DestroyAssetBundleAssets(AssetBundleKind.AssetBundleLobbyData2, -1);
             }
         }
         // Set on every call that reaches this point, whichever branch ran. That routes all later

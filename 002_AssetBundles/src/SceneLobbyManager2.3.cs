@@ -323,7 +323,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
             {
                 GameObject thumbItem = GameObject.Instantiate<GameObject>((smallItemPrefab), container.GetComponent<RectTransform>());
                 listThumbnails.Add(thumbItem);
-                thumbItem.GetComponent<ThumbnailItem>().ApplyAnthologyContentForSecondHint(tempAssetAnthologyPreview2, delegate { OpenFocusItem(tempAssetAnthologyPreview2); },
+                thumbItem.GetComponent<ThumbnailItem>().SetContent(tempAssetAnthologyPreview2, delegate { OpenFocusItem(tempAssetAnthologyPreview2); },
                     anthologyIcons[tempAssetAnthologyPreview2.index], defaultTagSprite, inDevelopmentTagSprite, completedTagSprite, onHiatusTagSprite, null, FindFilterForAnthology(tempAssetAnthologyPreview2.index));
                 ApplyThumbnailChips(thumbItem.GetComponent<ThumbnailItem>(), htcId, filter);
             }
@@ -347,7 +347,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
             {
                 GameObject thumbItem = GameObject.Instantiate<GameObject>((smallItemPrefab), container.GetComponent<RectTransform>());
                 listThumbnails.Add(thumbItem);
-                thumbItem.GetComponent<ThumbnailItem>().ApplyAnthologyContentForThirdHint(tempAssetAnthologyPreview2, delegate { OpenFocusItem(tempAssetAnthologyPreview2); },
+                thumbItem.GetComponent<ThumbnailItem>().SetContent(tempAssetAnthologyPreview2, delegate { OpenFocusItem(tempAssetAnthologyPreview2); },
                     (filter == StoryFilter.filterSpecialOffers) ? GetDisplayHintStatus(tempAssetAnthologyPreview2.index) : anthologyStates[tempAssetAnthologyPreview2.index],
                     defaultTagSprite, inDevelopmentTagSprite, completedTagSprite, onHiatusTagSprite, null, FindFilterForAnthology(tempAssetAnthologyPreview2.index));
                 ApplyThumbnailChips(thumbItem.GetComponent<ThumbnailItem>(), htcId, filter);

@@ -116,7 +116,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
                 ? TelemetryEventCode.ecnmyPayer.ToString()
                 : TelemetryEventCode.ecnmyFree.ToString();
 
-            var score = account.CurrentScore.GetValue();
+            var score = account.CurrentScore.Value();
             string engAmt = ClientEventCode.engAmt.ToString();
             // Each balance is logged under the first bucket it fits, and values above the top
             // bucket log nothing. Example: a score of 7 logs under10, and a score of 800 logs no
@@ -130,7 +130,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
             else if (score <= 500)
                 FirebaseAnalyticsManager.Instance.LogEvent(false, economy, engAmt, AnalyticsEventId.under500.ToString(), false, false);
 
-            var best = account.BestScore.GetValue();
+            var best = account.BestScore.Value();
             string hardAmt = ClientEventCode.hardAmt.ToString();
             // Buckets here start at under100. A best score of 250 logs under500, and one above
             // 100000 logs nothing.
@@ -147,7 +147,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
             else if (best <= 100000)
                 FirebaseAnalyticsManager.Instance.LogEvent(false, economy, hardAmt, AnalyticsEventId.under100000.ToString(), false, false);
 
-            var gems = account.Gems.GetValue();
+            var gems = account.Gems.Value();
             string sp0Amt = ClientEventCode.sp0Amt.ToString();
             // Gems, coins and tokens share the same three buckets, so a value above 10000 sends no
             // event.
@@ -158,7 +158,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
             else if (gems <= 10000)
                 FirebaseAnalyticsManager.Instance.LogEvent(false, economy, sp0Amt, AnalyticsEventId.under10000.ToString(), false, false);
 
-            var coins = account.Coins.GetValue();
+            var coins = account.Coins.Value();
             string sp1Amt = ClientEventCode.sp1Amt.ToString();
             if (coins <= 1000)
                 FirebaseAnalyticsManager.Instance.LogEvent(false, economy, sp1Amt, AnalyticsEventId.under1000.ToString(), false, false);
@@ -167,7 +167,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
             else if (coins <= 10000)
                 FirebaseAnalyticsManager.Instance.LogEvent(false, economy, sp1Amt, AnalyticsEventId.under10000.ToString(), false, false);
 
-            var tokens = account.Tokens.GetValue();
+            var tokens = account.Tokens.Value();
             string sp2Amt = ClientEventCode.sp2Amt.ToString();
             if (tokens <= 1000)
                 FirebaseAnalyticsManager.Instance.LogEvent(false, economy, sp2Amt, AnalyticsEventId.under1000.ToString(), false, false);

@@ -198,7 +198,7 @@ public partial class SceneLobbyManager2 : UnityEngine.MonoBehaviour
         }
         // With no skins, only an OK popup appears. LocalizeWithFallback receives two keys for its
         // text.
-        if (!CardRepository.HasSkins())
+        if (!CardRepository.HasAnyLounge())
         {
             CommonUserInterface.Instance.ShowGenericPopup(LocalizationManager2.Instance.GetLocalizedText("importanttitle"), LocalizeWithFallback("skinshopnoskinslanguage", "skinshopempty"), LocalizationManager2.Instance.GetLocalizedText("ok"), UiScreenId.popupSignInQuestion, 0f, 28);
         }

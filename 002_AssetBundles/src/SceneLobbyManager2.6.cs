@@ -575,7 +575,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
             {
                 return result;
             }
-            List<SelectionTracker> franchises = AssetsManager.Instance2.lobbyDataAsset.GetLobbyData().GetFranchises();
+            List<SelectionTracker> franchises = AssetsManager.Instance2.lobbyDataAsset.GetFranchises().GetFranchiseEntries();
             for (int i = 0; i < franchises.Count; ++i)
             {
                 if (null == franchises[i] || franchises[i].SelectedIndices.Count == 0) { continue; }

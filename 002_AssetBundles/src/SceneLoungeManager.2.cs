@@ -323,7 +323,7 @@ public partial class SceneLoungeManager : MonoBehaviour
 
         StartCoroutine(StartTutorialCheck());
 
-        loungeState = AssetsManager.Instance2.lobbyDataAsset.GetLobbyData().GetLoungeState(loungeAnthologyIndex);
+        loungeState = AssetsManager.Instance2.lobbyDataAsset.GetLoungeData().GetCategoryById(loungeAnthologyIndex);
         RefreshShopButton(true);
         // An out-of-range index wraps to 0. A pending character id then wins if it matches, and it
         // is cleared either way. If characterList is empty, catalog keeps its earlier value.

@@ -152,7 +152,7 @@ public partial class SceneLoungeManager : MonoBehaviour
             if (catalog != null && catalog.CharacterId != null && null != AssetsManager.Instance2.lobbyDataAsset)
             {
                 // Primary source: lobby_data rows in the selected language.
-                NameRegistry lobbyDataRow = AssetsManager.Instance2.lobbyDataAsset.GetTable().FindRow(catalog.CharacterId, loungeAnthologyIndex);
+                NameRegistry lobbyDataRow = AssetsManager.Instance2.lobbyDataAsset.GetTable().FindCharacter(catalog.CharacterId, loungeAnthologyIndex);
                 if (lobbyDataRow != null && lobbyDataRow.Prefix != null && lobbyDataRow.Prefix.Length > 0)
                 {
                     string localizedTitle = AssetLookup.GetLocalizedString(lobbyDataRow.Prefix, "lititle", LanguageManager.Instance.GetSelectedLanguage());
@@ -538,7 +538,7 @@ public partial class SceneLoungeManager : MonoBehaviour
                 // unlike the show path.
                 buttonCanvasGroup.DOKill(true);
             }
-            extraAlphaAnimator.PrepareAlphaRange(false);
+            extraAlphaAnimator.SetDirection(false);
             BlockRaycastsIfAny(true);
             pendingCoroutine = StartCoroutine(ExtendedChoiceRoutine());
         }
@@ -580,7 +580,7 @@ public partial class SceneLoungeManager : MonoBehaviour
             }
             if (null != animator)
             {
-                animator.Play();
+                animator.PlayAnimation();
             }
             else
             {

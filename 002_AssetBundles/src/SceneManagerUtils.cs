@@ -109,4 +109,9 @@ public class SceneManagerUtils : MonoBehaviour
         scenes = tempScenes;
 
     }
+
+    public static SceneManagerUtils KHKFBCAPHGJ
+    {
+        get { return Instance; }
+    }
 }

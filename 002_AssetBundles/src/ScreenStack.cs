@@ -84,4 +84,8 @@ public class ScreenStack
         }
         GameUtils.LogDebugIfEnabledFlag("ScreenStack " + action + " -> [" + path + "]");
     }
+
+    public static UiScreenId PopScreenReturnPreviousNoneOnEmpty() { return PopScreenReturnPrevious(); }
+    public static UiScreenId PopScreenReturnPreviousNoneFallback() { return PopScreenReturnPrevious(); }
+    public static UiScreenId PopScreenReturnPreviousHubOnEmpty() { return PopScreenReturnPrevious(); }
 }

@@ -13,7 +13,7 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 
-public class ShopOfferRules
+public partial class ShopOfferRules
 {
 	public string Label;
 

@@ -234,6 +234,13 @@ public class SketchStore {
         return result;
     }
     /// <summary>
+    /// Writes the saved lists (ToJson) to SketchesFileName; Account.SaveAll calls it right after
+    /// the account file is written.
+    /// </summary>
+    public void OnSaveHook() {
+        PersistentFileHelper.PublishTextToPersistent(this.ToJson().ToString(), SketchesFileName);
+    }
+    /// <summary>
     /// Compares titles with string.Equals, which is case-sensitive. Only the first match is
     /// removed, so later sketches with the same title stay in the list.
     /// </summary>

@@ -1176,7 +1176,7 @@ public class SketchesItem : MonoBehaviour
             {
                 // A null result means no copy was made, and the player gets a notice instead of a
                 // page refresh.
-                AnthologySave2 sketchCopy = SketchStore.Instance.AddSketchWithKeySeven(sketchThumbnailRef.GetSketchId());
+                AnthologySave2 sketchCopy = SketchStore.Instance.AddSketchEntry(sketchThumbnailRef.GetSketchId());
 
                 if (sketchCopy == null)
                 {

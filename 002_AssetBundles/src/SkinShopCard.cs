@@ -238,14 +238,14 @@ public class SkinShopCard : MonoBehaviour
 
             if (null != nameText)
             {
-                nameText.SetText(CardRepository.GetDisplayName(currentData.DisplayName, currentData.GroupId));
+                nameText.SetText(CardRepository.GetCharacterTitle(currentData.DisplayName, currentData.GroupId));
             }
 
             FitCardNamePlate();
 
             if (null != infoText)
             {
-                infoText.SetText(CardRepository.GetInfoText(currentData));
+                infoText.SetText(CardRepository.GetSummaryText(currentData));
             }
 
             ReprocessGradeScreeningBlueprint();
@@ -264,12 +264,12 @@ public class SkinShopCard : MonoBehaviour
 
             if (null != ownedText)
             {
-                var ownedLabel = CardRepository.GetLocalizedText("skinshopowned");
+                var ownedLabel = CardRepository.GetTextOrNull("skinshopowned");
                 ownedText.SetText(ownedLabel != null ? ownedLabel : "");
             }
 
             // Discount badge: only for items not owned, with a discount, unless suppressed.
-            bool hasDiscount = !currentData.IsLocked && CardRepository.IsDiscountHidden(currentData);
+            bool hasDiscount = !currentData.IsLocked && CardRepository.IsFreeWithToken(currentData);
             if (null != discountBadge)
                 discountBadge.SetActive(
                     !currentData.IsLocked && currentData.Quantity > 0 && !hasDiscount);
@@ -304,15 +304,15 @@ public class SkinShopCard : MonoBehaviour
         {
             if (null == currentData)
                 return;
-            string title = CardRepository.GetInfoPopupTitle(currentData);
-            string description = CardRepository.GetInfoPopupText(currentData);
+            string title = CardRepository.GetInfoTitle(currentData);
+            string description = CardRepository.GetShopInfoText(currentData);
             if (null == title || 0 == title.Length
                 || null == description || 0 == description.Length)
             {
                 GameUtils.LogDebugIfEnabled("[SkinShop] info popup skipped, texts not imported: " + currentData.Description);
                 return;
             }
-            int size = CardRepository.GetPopupTextSize(description);
+            int size = CardRepository.GetInfoFontSize(description);
             CommonUserInterface.Instance.ShowGenericPopup(title, description,
                 LocalizationManager2.Instance.GetLocalizedText("ok"),
                 UiScreenId.popupSkinShopInfo, 0f, size);
@@ -337,7 +337,7 @@ public class SkinShopCard : MonoBehaviour
         try
         {
             if (null != infoTitleText)
-                infoTitleText.SetText(CardRepository.GetTitleRowText(currentData));
+                infoTitleText.SetText(CardRepository.GetLookName(currentData));
             // Rarity icon, only when the level maps to a sprite.
             if (null != infoTitleIcon && null != infoRarityIcons &&
                 currentData.Level >= 0 &&
@@ -349,7 +349,7 @@ public class SkinShopCard : MonoBehaviour
             if (null != infoRowTitle)
                 infoRowTitle.SetActive(true);
             // Unlock row: key icon when favorite, lock icon otherwise.
-            string unlockStr = CardRepository.GetUnlockRowText(currentData);
+            string unlockStr = CardRepository.GetUnlockText(currentData);
             if (null != infoRowUnlock)
                 infoRowUnlock.SetActive(null != unlockStr);
             if (null != unlockStr && null != infoUnlockText)
@@ -359,14 +359,14 @@ public class SkinShopCard : MonoBehaviour
             if (null != infoUnlockIconLock)
                 infoUnlockIconLock.SetActive(!currentData.IsFavorite);
 
-            string bonusStr = CardRepository.GetBonusRowText(currentData);
+            string bonusStr = CardRepository.GetBonusText(currentData);
             if (null != infoRowBonus)
                 infoRowBonus.SetActive(null != bonusStr);
             if (null != bonusStr && null != infoBonusText)
                 infoBonusText.SetText(bonusStr);
 
             // Love interest row: shown only when defined, else hidden.
-            string loveInterestStr = CardRepository.GetLoveInterestRowText(currentData);
+            string loveInterestStr = CardRepository.GetRequirementText(currentData);
             if (null != infoRowLoveInterest)
                 infoRowLoveInterest.SetActive(null != loveInterestStr);
             if (null != loveInterestStr && null != infoLoveInterestText)
@@ -390,7 +390,7 @@ public class SkinShopCard : MonoBehaviour
         try
         {
             var displayName = GameUtils.TruncateWithSuffix(
-                CardRepository.GetDisplayName(currentData.DisplayName, currentData.GroupId),
+                CardRepository.GetCharacterTitle(currentData.DisplayName, currentData.GroupId),
                 NAME_MAX_LENGTH, NAME_ELLIPSIS);
             var altName = AssetLookup.LookupLocalizedText("anthology" + currentData.GroupId.ToString(),
                 "anthologiestitle", LanguageManager.Instance.GetSelectedLanguage());

@@ -247,7 +247,7 @@ public class WheelItem : MonoBehaviour
 
     public void OnDoubleCardsOddsClick()
     {
-        if (Account.Instance2.Tickets.GetValue() > 0 || doubleOddsRequested == true) return;
+        if (Account.Instance2.Tickets.Value() > 0 || doubleOddsRequested == true) return;
         if (GameBalance.Instance.GetCoddsm() <= 2)
         {
             CommonUserInterface.Instance.ShowGenericPopupWithTwoButtons(LocalizationManager2.Instance.GetLocalizedText("areyousure"), LocalizationManager2.Instance.GetLocalizedText("woftutorial1"), LocalizationManager2.Instance.GetLocalizedText("yes"), LocalizationManager2.Instance.GetLocalizedText("no"), OnDoubleOddsAccepted, OnDoubleOddsDeclined, UiScreenId.popupTools, 0f, 28);
@@ -297,7 +297,7 @@ public class WheelItem : MonoBehaviour
     public void OnResourceDropChancesClick(int resourceIndex)
     {
         string message = LocalizationManager2.Instance.GetLocalizedText("spinres" + resourceIndex.ToString() + "hint");
-        float percent = SheetTable.Instance.GetItemTotal((WheelOfFortuneReward)resourceIndex, Account.Instance2.Tickets.GetValue() > 0 || doubleOddsRequested);
+        float percent = SheetTable.Instance.GetItemTotal((WheelOfFortuneReward)resourceIndex, Account.Instance2.Tickets.Value() > 0 || doubleOddsRequested);
         message = message.Replace("XXX", percent.ToString("F2") + "%");
         CommonUserInterface.Instance.ShowGenericPopup(LocalizationManager2.Instance.GetLocalizedText("energyhinttitle"),
             message, LocalizationManager2.Instance.GetLocalizedText("ok"), UiScreenId.popupBonusUnlock, 0f, 28);
@@ -411,7 +411,7 @@ public class WheelItem : MonoBehaviour
 
     private void RefreshDoubleOdds()
     {
-        if (Account.Instance2.Tickets.GetValue() <= 0 && doubleOddsRequested == false)
+        if (Account.Instance2.Tickets.Value() <= 0 && doubleOddsRequested == false)
         {
             EnableDoubleOddsButton();
         }
@@ -550,7 +550,7 @@ public class WheelItem : MonoBehaviour
 
     private void RefreshDoubleOddsIcons()
     {
-        if (Account.Instance2.Tickets.GetValue() <= 0 && doubleOddsRequested == false)
+        if (Account.Instance2.Tickets.Value() <= 0 && doubleOddsRequested == false)
         {
             doubleOddsIconButton.SetActive(false);
 
@@ -575,7 +575,7 @@ public class WheelItem : MonoBehaviour
         for (int rewardIndex = 0; rewardIndex < 10; rewardIndex++)
         {
             WheelOfFortuneReward reward = (WheelOfFortuneReward)rewardIndex;
-            float percent = SheetTable.Instance.GetItemTotal(reward, Account.Instance2.Tickets.GetValue() > 0 || doubleOddsRequested);
+            float percent = SheetTable.Instance.GetItemTotal(reward, Account.Instance2.Tickets.Value() > 0 || doubleOddsRequested);
             string message = "";
 
             if (percent > 5f)
@@ -670,11 +670,11 @@ public class WheelItem : MonoBehaviour
         string message = "";
         if (GameBalance.Instance.GetCoddsm() <= 2)
         {
-            message = LocalizationManager2.Instance.GetLocalizedText("spinsdoubleoddshint").Replace("XXX", Account.Instance2.Tickets.GetValue().ToString());
+            message = LocalizationManager2.Instance.GetLocalizedText("spinsdoubleoddshint").Replace("XXX", Account.Instance2.Tickets.Value().ToString());
         }
         else
         {
-            message = LocalizationManager2.Instance.GetLocalizedText("spinsdoubleoddshint3").Replace("XXX", Account.Instance2.Tickets.GetValue().ToString());
+            message = LocalizationManager2.Instance.GetLocalizedText("spinsdoubleoddshint3").Replace("XXX", Account.Instance2.Tickets.Value().ToString());
         }
 
         CommonUserInterface.Instance.ShowGenericPopup(LocalizationManager2.Instance.GetLocalizedText("energyhinttitle"),
@@ -882,24 +882,24 @@ public class WheelItem : MonoBehaviour
             }
             else
             {
-                message = message.Replace("YYY", AppConfig.Asset2EmojiIndex108).Replace("WWW", AppConfig.Asset2EmojiIndex108).Replace("XXX", spinWheelAmount.ToString()).Replace("ZZZ", Account.Instance2.BestScore.GetValue().ToString());
+                message = message.Replace("YYY", AppConfig.Asset2EmojiIndex108).Replace("WWW", AppConfig.Asset2EmojiIndex108).Replace("XXX", spinWheelAmount.ToString()).Replace("ZZZ", Account.Instance2.BestScore.Value().ToString());
             }
         }
         else if (wofReward == WheelOfFortuneReward.wofResourcesTea)
         {
-            message = message.Replace("YYY", AppConfig.Asset2EmojiIndex3).Replace("WWW", AppConfig.Asset2EmojiIndex3).Replace("XXX", spinWheelAmount.ToString()).Replace("ZZZ", Account.Instance2.CurrentScore.GetValue().ToString());
+            message = message.Replace("YYY", AppConfig.Asset2EmojiIndex3).Replace("WWW", AppConfig.Asset2EmojiIndex3).Replace("XXX", spinWheelAmount.ToString()).Replace("ZZZ", Account.Instance2.CurrentScore.Value().ToString());
         }
         else if (wofReward == WheelOfFortuneReward.wofResourcesSp0)
         {
-            message = message.Replace("YYY", AppConfig.Asset2EmojiIndex109).Replace("WWW", AppConfig.Asset2EmojiIndex109).Replace("XXX", spinWheelAmount.ToString()).Replace("ZZZ", Account.Instance2.Gems.GetValue().ToString());
+            message = message.Replace("YYY", AppConfig.Asset2EmojiIndex109).Replace("WWW", AppConfig.Asset2EmojiIndex109).Replace("XXX", spinWheelAmount.ToString()).Replace("ZZZ", Account.Instance2.Gems.Value().ToString());
         }
         else if (wofReward == WheelOfFortuneReward.wofResourcesSp1)
         {
-            message = message.Replace("YYY", AppConfig.Asset2EmojiIndex77).Replace("WWW", AppConfig.Asset2EmojiIndex77).Replace("XXX", spinWheelAmount.ToString()).Replace("ZZZ", Account.Instance2.Coins.GetValue().ToString());
+            message = message.Replace("YYY", AppConfig.Asset2EmojiIndex77).Replace("WWW", AppConfig.Asset2EmojiIndex77).Replace("XXX", spinWheelAmount.ToString()).Replace("ZZZ", Account.Instance2.Coins.Value().ToString());
         }
         else if (wofReward == WheelOfFortuneReward.wofResourcesSp2)
         {
-            message = message.Replace("YYY", AppConfig.Asset2EmojiIndex69).Replace("WWW", AppConfig.Asset2EmojiIndex69).Replace("XXX", spinWheelAmount.ToString()).Replace("ZZZ", Account.Instance2.Tokens.GetValue().ToString());
+            message = message.Replace("YYY", AppConfig.Asset2EmojiIndex69).Replace("WWW", AppConfig.Asset2EmojiIndex69).Replace("XXX", spinWheelAmount.ToString()).Replace("ZZZ", Account.Instance2.Tokens.Value().ToString());
         }
         else if (wofReward == WheelOfFortuneReward.wofResourcesCard0)
         {
@@ -991,21 +991,21 @@ public class WheelItem : MonoBehaviour
         ProductInfo profileData0_purchase = EntryRanking.Instance.FindEntryByNameAlpha(GameBalance.Instance.GetSpskuById(0));
         if (profileData0_purchase != null)
         {
-            pack1_cost = pack1_cost.Replace("XXX", profileData0_purchase.Coins.GetValue().ToString()).Replace("YYY", AppConfig.Asset2EmojiIndex21).Replace("ZZZ", GetLocalizedCostData(0));
+            pack1_cost = pack1_cost.Replace("XXX", profileData0_purchase.Coins.Value().ToString()).Replace("YYY", AppConfig.Asset2EmojiIndex21).Replace("ZZZ", GetLocalizedCostData(0));
         }
 
         string pack2_cost = LocalizationManager2.Instance.GetLocalizedText("spinsbuttoncustomize");
         ProductInfo profileData1_purchase = EntryRanking.Instance.FindEntryByNameAlpha(GameBalance.Instance.GetSpskuById(1));
         if (profileData1_purchase != null)
         {
-            pack2_cost = pack2_cost.Replace("XXX", profileData1_purchase.Coins.GetValue().ToString()).Replace("YYY", AppConfig.Asset2EmojiIndex21).Replace("ZZZ", GetLocalizedCostData(1));
+            pack2_cost = pack2_cost.Replace("XXX", profileData1_purchase.Coins.Value().ToString()).Replace("YYY", AppConfig.Asset2EmojiIndex21).Replace("ZZZ", GetLocalizedCostData(1));
         }
 
         string pack3_cost = LocalizationManager2.Instance.GetLocalizedText("spinsbuttoncustomize");
         ProductInfo profileData2_purchase = EntryRanking.Instance.FindEntryByNameAlpha(GameBalance.Instance.GetSpskuById(2));
         if (profileData2_purchase != null)
         {
-            pack3_cost = pack3_cost.Replace("XXX", profileData2_purchase.Coins.GetValue().ToString()).Replace("YYY", AppConfig.Asset2EmojiIndex21).Replace("ZZZ", GetLocalizedCostData(2));
+            pack3_cost = pack3_cost.Replace("XXX", profileData2_purchase.Coins.Value().ToString()).Replace("YYY", AppConfig.Asset2EmojiIndex21).Replace("ZZZ", GetLocalizedCostData(2));
         }
 
         CommonUserInterface.Instance.ShowGenericPopupWithThreeButtonsInside(LocalizationManager2.Instance.GetLocalizedText("spinstitlenomorespins"), LocalizationManager2.Instance.GetLocalizedText("spinsbodymorespins"), 
@@ -1136,7 +1136,7 @@ public class WheelItem : MonoBehaviour
 
     public void OnSpinWheelButtonPointerDown()
     {
-        if (Account.Instance2.Keys.GetValue() <= 0)
+        if (Account.Instance2.Keys.Value() <= 0)
         {
             OnPurchaseSpinsClick();
             return;
@@ -1257,7 +1257,7 @@ public class WheelItem : MonoBehaviour
 
     private void UpdateSpinsTimer()
     {
-        if (Account.Instance2.Keys.GetValue() < GameBalance.Instance.GetMfsValue(EntryRegistry.FindActiveEntryByKey(PassCategory.gamePass, true)))
+        if (Account.Instance2.Keys.Value() < GameBalance.Instance.GetMfsValue(EntryRegistry.FindActiveEntryByKey(PassCategory.gamePass, true)))
         {
             if (timerText.gameObject.activeSelf == false) timerText.gameObject.SetActive(true);
             timerText.text = GameUtils.FormatDurationHms((int)SpinsFireScheduler.GetRemainingSeconds());
@@ -1265,10 +1265,10 @@ public class WheelItem : MonoBehaviour
 
             if (SpinsFireScheduler.ConsumeTrigger() == true)
             {
-                Account.Instance2.Keys.Add(1);
+                Account.Instance2.Keys.AddToValue(1);
                 RefreshSpinsText();
 
-                if (Account.Instance2.Keys.GetValue() < GameBalance.Instance.GetMfsValue(EntryRegistry.FindActiveEntryByKey(PassCategory.gamePass, true)))
+                if (Account.Instance2.Keys.Value() < GameBalance.Instance.GetMfsValue(EntryRegistry.FindActiveEntryByKey(PassCategory.gamePass, true)))
                 {
                     SpinsFireScheduler.ResetWithDelay(GameBalance.Instance.GetSrtValue(EntryRegistry.FindActiveEntryByKey(PassCategory.gamePass, true)));
                     return;
@@ -1304,7 +1304,7 @@ public class WheelItem : MonoBehaviour
         CommonUserInterface.Instance.FreezeUX();
         BackendOperationsManager.Instance2.RequestSpinWheel(volChancesOffer, onBackendRequestSpinWheelSuccess, onBackendRequestSpinWheelException);
 
-        if (Account.Instance2.Keys.GetValue() <= GameBalance.Instance.GetMfsValue(EntryRegistry.FindActiveEntryByKey(PassCategory.gamePass, true)))
+        if (Account.Instance2.Keys.Value() <= GameBalance.Instance.GetMfsValue(EntryRegistry.FindActiveEntryByKey(PassCategory.gamePass, true)))
         {
             FirebaseAnalyticsManager.Instance.LogEvent(false, TelemetryEventCode.wofSpin.ToString(), ClientEventCode.wofFree.ToString(), "", false, false);
         }
@@ -1316,14 +1316,14 @@ public class WheelItem : MonoBehaviour
 
     private void RefreshSpinsText()
     {
-        spinsText.text = Account.Instance2.Keys.GetValue().ToString();
-        spinsText.SetText(Account.Instance2.Keys.GetValue().ToString());
+        spinsText.text = Account.Instance2.Keys.Value().ToString();
+        spinsText.SetText(Account.Instance2.Keys.Value().ToString());
     }
 
     public void OnSpinWheelButtonPointerUp()
     {
         if (spinRequestCount == spinProcessedCount) return;
-        if (Account.Instance2.Keys.GetValue() <= 0) return;
+        if (Account.Instance2.Keys.Value() <= 0) return;
         spinProcessedCount++;
 
         spinWheelEventTrigger.enabled = false;
@@ -1366,7 +1366,7 @@ public class WheelItem : MonoBehaviour
 
     private void OnDoubleOddsAccepted()
     {
-        if (Account.Instance2.BestScore.GetValue() < GameBalance.Instance.GetWofcoic())
+        if (Account.Instance2.BestScore.Value() < GameBalance.Instance.GetWofcoic())
         {
             CommonUserInterface.Instance.GetPurchasingViewManager().SetResourcesFilter(CurrencyType2.hardCurrency);
             CommonUserInterface.Instance.ShowGenericPopupTwoOverride(LocalizationManager2.Instance.GetLocalizedText("holdontitle"), LocalizationManager2.Instance.GetLocalizedText("nomorediamonds"), LocalizationManager2.Instance.GetLocalizedText("yes"),

@@ -1,0 +1,17 @@
+/*
+ * The lobby reads an offer's kind as its Status: Pending is the pass offer (LiveOfferKind
+ * liveOfferPass, value 0), the one whose pass the lobby opens on entry; the other values follow
+ * LiveOfferKind's order.
+ */
+
+public enum EntryStatus
+{
+    Pending = LiveOfferKind.liveOfferPass,
+    CardsVolSale = LiveOfferKind.liveOfferCardsVolSale,
+    CardsVolChances = LiveOfferKind.liveOfferCardsVolChances
+}
+
+public partial class OfferRecord
+{
+    public EntryStatus Status { get { return (EntryStatus)Kind; } }
+}
