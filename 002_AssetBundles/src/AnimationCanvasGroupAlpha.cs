@@ -62,7 +62,7 @@ public class AnimationCanvasGroupAlpha : MonoBehaviour
     /// <summary>
 	/// Tweens between the canvasGroup alpha from start to end. The animation played is defined by the Animation Settings.
 	/// </summary>
-	public void PlayAnimation(bool disableAtCompletion = false)
+	public void PlayAnimation(bool isDeactivateAfter = false)
 	{
         if(animCanvasGroup == null)
 		{
@@ -83,7 +83,7 @@ public class AnimationCanvasGroupAlpha : MonoBehaviour
 			}
 		}
 
-		disableAfterPlay = disableAtCompletion;
+		disableAfterPlay = isDeactivateAfter;
 		isDelayed = false;
 		// Kills earlier tweens on this group without completing them, so their OnComplete
 		// callbacks do not fire for the replaced fade.
@@ -224,8 +224,8 @@ public class AnimationCanvasGroupAlpha : MonoBehaviour
 	/// <summary>
 	/// Sets the direction.
 	/// </summary>
-	/// <param name="thingy">If set to <c>true</c> the animation runs from end to start.</param>
-	public void SetDirection(bool thingy = false)
+	/// <param name="isReverse">If set to <c>true</c> the animation runs from end to start.</param>
+	public void SetDirection(bool isReverse = false)
 	{
 		if (animCanvasGroup == null)
 		{
@@ -245,7 +245,7 @@ public class AnimationCanvasGroupAlpha : MonoBehaviour
 				return;
 			}
 		}
-		if (thingy)
+		if (isReverse)
 		{
 			targetA = endAlpha;
 			targetB = startAlpha;

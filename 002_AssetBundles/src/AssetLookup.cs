@@ -78,11 +78,11 @@ public partial class AssetLookup
                     if (storyData != null)
                     {
                         // Records are checked in list order. The first record whose Title is a
-                        // prefix of the first BEPHEHAEMNC entry returned by FCKEMIFEOCM for that
+                        // prefix of the first Lines entry returned by GetOrCreateLoadout for that
                         // record's Score wins, and later matches are ignored.
                         for (int cardI = 0; cardI < cardsConf.Count; cardI++) //could improve by precaching account ids per story item id
                         {
-                            if (storyData.Body.FCKEMIFEOCM(cardsConf[cardI].Score).BEPHEHAEMNC[0].StartsWith(cardsConf[cardI].Title))
+                            if (storyData.Body.GetOrCreateLoadout(cardsConf[cardI].Score).Lines[0].StartsWith(cardsConf[cardI].Title))
                             {
                                 return cardsConf[cardI].Description; //environmentId
                             }
@@ -142,7 +142,7 @@ public partial class AssetLookup
                         // the environment id come from the same record.
                         for (int cardI = 0; cardI < cardsConf.Count; cardI++) //could improve by precaching account ids per story item id
                         {
-                            if (storyData.Body.FCKEMIFEOCM(cardsConf[cardI].Score).BEPHEHAEMNC[0].StartsWith(cardsConf[cardI].Title))
+                            if (storyData.Body.GetOrCreateLoadout(cardsConf[cardI].Score).Lines[0].StartsWith(cardsConf[cardI].Title))
                             {
                                 return cardsConf[cardI].Position; //environmentPackIndex
                             }
@@ -198,7 +198,7 @@ public partial class AssetLookup
                     {
                         for (int cardI = 0; cardI < cardsConf.Count; cardI++) //could improve by precaching account ids per story item id
                         {
-                            if (storyData.Body.FCKEMIFEOCM(cardsConf[cardI].Score).BEPHEHAEMNC[0].StartsWith(cardsConf[cardI].Title))
+                            if (storyData.Body.GetOrCreateLoadout(cardsConf[cardI].Score).Lines[0].StartsWith(cardsConf[cardI].Title))
                             {
                                 //expected result:
                                 if (cardI == 0)
@@ -368,8 +368,8 @@ public partial class AssetLookup
                                     }
                                 }
                                 else if (includePrivate || null != allowedIds && allowedIds.Count > 0 || avatarPack.components[assetI].exposition == VisibilityState.exposed ||
-                                    (null != islandState && avatarPack.components[assetI].exposition == VisibilityState.hidden && islandState.Body.EAPHMCMACJL(avatarFilter, wardrobeIndex).HGLKHCOIKHK(avatarPack.components[assetI].id)) ||
-                                    (null != islandState && avatarPack.components[assetI].exposition == VisibilityState.exposable && islandState.Body.GOFLLOPGDJI(avatarPack.components[assetI].id, wardrobeIndex)) ||
+                                    (null != islandState && avatarPack.components[assetI].exposition == VisibilityState.hidden && islandState.Body.GetAvatar(avatarFilter, wardrobeIndex).Tags.Contains(avatarPack.components[assetI].id)) ||
+                                    (null != islandState && avatarPack.components[assetI].exposition == VisibilityState.exposable && islandState.Body.HasWardrobeItem(avatarPack.components[assetI].id, wardrobeIndex)) ||
                                     (null == islandState && avatarPack.components[assetI].exposition == VisibilityState.exposable && Account.Instance2.GetOrCreateRecord(anthologyHeader.ResolveAssetIndexNegative()).HasComponentInWardrobe(avatarPack.components[assetI].id, wardrobeIndex)))
                                 {
                                     if (AssetLookup.IsInWardrobeRange(wardrobeSettings, avatarPack.components[assetI].id))
@@ -817,8 +817,8 @@ public partial class AssetLookup
                                 (null == storyHeader && null != anthologyHeader && anthologyHeader.ignoreAvatarFilterForLobby || null != anthologyHeader && anthologyHeader.CanApplyAvatarOverride(avatarPack.components[assetI], storyHeader, avatarFilter)))
                             {
                                 if (includePrivate || avatarPack.components[assetI].exposition == VisibilityState.exposed || (null != allowedIds && allowedIds.Count > 0) ||
-                                    (null != islandState && avatarPack.components[assetI].exposition == VisibilityState.hidden && islandState.Body.EAPHMCMACJL(avatarFilter, wardrobeIndex).HGLKHCOIKHK(avatarPack.components[assetI].id)) ||
-                                    (null != islandState && avatarPack.components[assetI].exposition == VisibilityState.exposable && islandState.Body.GOFLLOPGDJI(avatarPack.components[assetI].id, wardrobeIndex)) ||
+                                    (null != islandState && avatarPack.components[assetI].exposition == VisibilityState.hidden && islandState.Body.GetAvatar(avatarFilter, wardrobeIndex).Tags.Contains(avatarPack.components[assetI].id)) ||
+                                    (null != islandState && avatarPack.components[assetI].exposition == VisibilityState.exposable && islandState.Body.HasWardrobeItem(avatarPack.components[assetI].id, wardrobeIndex)) ||
                                     (null == islandState && avatarPack.components[assetI].exposition == VisibilityState.exposable && Account.Instance2.GetOrCreateRecord(anthologyHeader.ResolveAssetIndexNegative()).HasComponentInWardrobe(avatarPack.components[assetI].id, wardrobeIndex)))
                                 {
                                     if (AssetLookup.IsInWardrobeRange(wardrobeSettings, avatarPack.components[assetI].id))
@@ -1452,13 +1452,13 @@ public partial class AssetLookup
                 {
                     continue;
                 }
-                // A component is available when it is visible, or hidden but passing EAPHMCMACJL
-                // and HGLKHCOIKHK on the story save. It is also available when exposable and
-                // passing GOFLLOPGDJI on the story save, or, with no story save, exposable and in
+                // A component is available when it is visible, or hidden but passing GetAvatar
+                // and Tags.Contains on the story save. It is also available when exposable and
+                // passing HasWardrobeItem on the story save, or, with no story save, exposable and in
                 // the anthology record's wardrobe.
                 bool available = includePrivate || component.exposition == VisibilityState.exposed ||
-                    (null != islandState && component.exposition == VisibilityState.hidden && islandState.Body.EAPHMCMACJL(avatarFilter, wardrobeIndex).HGLKHCOIKHK(component.id)) ||
-                    (null != islandState && component.exposition == VisibilityState.exposable && islandState.Body.GOFLLOPGDJI(component.id, wardrobeIndex)) ||
+                    (null != islandState && component.exposition == VisibilityState.hidden && islandState.Body.GetAvatar(avatarFilter, wardrobeIndex).Tags.Contains(component.id)) ||
+                    (null != islandState && component.exposition == VisibilityState.exposable && islandState.Body.HasWardrobeItem(component.id, wardrobeIndex)) ||
                     (null == islandState && component.exposition == VisibilityState.exposable && Account.Instance2.GetOrCreateRecord(anthologyHeader.ResolveAssetIndexNegative()).HasComponentInWardrobe(component.id, wardrobeIndex));
                 if (available && AssetLookup.IsInWardrobeRange(wardrobeSettings, component.id))
                 {

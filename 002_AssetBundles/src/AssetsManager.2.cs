@@ -621,7 +621,7 @@ public partial class AssetsManager : MonoBehaviour
         }
     }
 
-    public void QueueFrameContainerBundle(int index)
+    public void QueueFrameContainerBundle(int index = 0)
     {
         if (index < 0)
         {

@@ -387,13 +387,13 @@ public partial class BackendOperationsManager : MonoBehaviour
 							break;
 						}
 						JsonArrayHolder.Instance.AssignArray(responseData["p"]["npcSkinShopBalance"].AsArray);
-						// The skin shop is reloaded only when the whole chain from AssetsManager
-						// down to GetSkinShop() exists. Otherwise only the stored array changes.
+						// The lounge hub (which filters by the skin shop rows) is invalidated only when
+						// the whole chain from AssetsManager down to it exists. Otherwise only the stored array changes.
 						if(null != AssetsManager.Instance2
 							&& null != AssetsManager.Instance2.lobbyDataAsset
-							&& null != AssetsManager.Instance2.lobbyDataAsset.GetSkinShop())
+							&& null != AssetsManager.Instance2.lobbyDataAsset.GetLoveInterestsLoungesHub())
 						{
-							AssetsManager.Instance2.lobbyDataAsset.GetSkinShop().Reload();
+							AssetsManager.Instance2.lobbyDataAsset.GetLoveInterestsLoungesHub().Invalidate();
 						}
 						break;
 

@@ -241,7 +241,7 @@ public partial class BackendOperationsManager : MonoBehaviour
     {
         // The coroutine runs on this component, so the GameObject must be active when this is
         // called.
-        StartCoroutine(LoadDefaultBundlesCoroutine(onSuccess, onFailed, ABTestActions));
+        StartCoroutine(RequestGetInitialInfoCoroutine(onSuccess, onFailed, ABTestActions));
     }
 
 

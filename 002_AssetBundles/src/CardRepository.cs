@@ -620,7 +620,7 @@ public static partial class CardRepository
 					AssetAnthology assetAnthology = AssetLookup.FindAnthology(group.AnthologyId);
 					// The anthology counts as current when its available stories include the
 					// anthology index of the story save that Account resolves.
-					bool isCurrentAnthology = currentSave != null && null != assetAnthology && null != assetAnthology.header && assetAnthology.header.availableStories.Contains(currentSave.Header.AnthologyIndex);
+					bool isCurrentAnthology = currentSave != null && null != assetAnthology && null != assetAnthology.header && assetAnthology.header.availableStories.Contains(currentSave.Header.Index);
 					for (int j = 0; j < group.Characters.Count; j++)
 					{
 						NameRegistry character = group.Characters[j];

@@ -88,7 +88,7 @@ public partial class ChoiceExtendedManager : MonoBehaviour
                         // zero.
                         fadeCheckSuspended = true;
                         ShortcutExtensions.DOKill(playerGroup);
-                        ShortcutExtensions46.DOFade(playerGroup, 0f, 0.4f).OnComplete(RemoveFinishedPlayers);
+                        ShortcutExtensions46.DOFade(playerGroup, 0f, 0.4f).OnComplete(MoveDownNpcsAnimate);
                         ShortcutExtensions46.DOAnchorPos(topPlayer.GetComponent<RectTransform>(), topPlayer.GetComponent<RectTransform>().anchoredPosition + new Vector2(50f, 0f) * (float)direction , 0.4f).SetEase(Ease.OutQuad);
                     }
                     // The outgoing character is rescaled whether or not the entry succeeded, using
@@ -307,7 +307,7 @@ public partial class ChoiceExtendedManager : MonoBehaviour
         {
             // The && chain stops at the first PlaySfx that returns true and tries the
             // fallback-slot variant third. Plain sparkles plays only when all three fail.
-            if (!AudioManager.SharedInstance.PlaySfx("sparklesbundles", false) && !AudioManager.SharedInstance.PlaySfx("sfxsparklesbundles", false) && !AudioManager.SharedInstance.PlaySfx("sfxsparklesbundles" + Account.Instance2.GetFallbackSlot().PrimaryId.ToString(), false))
+            if (!AudioManager.SharedInstance.PlaySfx("sparklesbundles", false) && !AudioManager.SharedInstance.PlaySfx("sfxsparklesbundles", false) && !AudioManager.SharedInstance.PlaySfx("sfxsparklesbundles" + Account.Instance2.GetFallbackSlot().AnthologyIndex.ToString(), false))
             {
                 AudioManager.SharedInstance.PlaySfx("sparkles", false);
             }
@@ -320,7 +320,7 @@ public partial class ChoiceExtendedManager : MonoBehaviour
         }
         else
         {
-            if (!AudioManager.SharedInstance.PlaySfx("sparklesbundles", false) && !AudioManager.SharedInstance.PlaySfx("sfxsparklesbundles", false) && !AudioManager.SharedInstance.PlaySfx("sfxsparklesbundles" + Account.Instance2.GetFallbackSlot().PrimaryId.ToString(), false))
+            if (!AudioManager.SharedInstance.PlaySfx("sparklesbundles", false) && !AudioManager.SharedInstance.PlaySfx("sfxsparklesbundles", false) && !AudioManager.SharedInstance.PlaySfx("sfxsparklesbundles" + Account.Instance2.GetFallbackSlot().AnthologyIndex.ToString(), false))
             {
                 AudioManager.SharedInstance.PlaySfx("sparkles", false);
             }
@@ -336,7 +336,7 @@ public partial class ChoiceExtendedManager : MonoBehaviour
             // above.
             if (analytics != null && choiceSession.ChoiceSource != null && choiceSession.ChoiceSource.MapTarget != null && choiceSession.ChoiceSource.MapTarget.Length > 0)
             {
-                analytics.Body.AddChoice(choiceSession.ChoiceSource.MapTarget + "+" + choiceSession.GetCheckpoint());
+                analytics.Body.LogEvent(choiceSession.ChoiceSource.MapTarget + "+" + choiceSession.GetCheckpoint());
             }
         }
         catch (System.Exception exception)

@@ -65,7 +65,7 @@ public partial class ChoiceExtendedManager:MonoBehaviour
         // otherwise. The "fullscreen" flag is passed through in both cases.
         if(choiceSession.ChoiceSource.category==StoryStepChoiceMeta.AssetCategory.cue || choiceSession.ChoiceSource.category==StoryStepChoiceMeta.AssetCategory.item)
         {
-            string itemId = analytics.Body.JAJMGFDPEPO(choiceSession.ChoiceSource.Assets[GetChoiceIndex(choiceIndex)].Label);
+            string itemId = analytics.Body.ResolveItemAlias(choiceSession.ChoiceSource.Assets[GetChoiceIndex(choiceIndex)].Label);
             if(IsChoiceAvailable(GetChoiceIndex(choiceIndex)))
             {
                 AddStoryItem(storyItemPrefabPrem, AssetLookup.FindStoryItem(itemId), true, characterSlot, choiceSession.ChoiceSource.Flags.Contains("fullscreen"));            
@@ -81,11 +81,11 @@ public partial class ChoiceExtendedManager:MonoBehaviour
             // shown centred instead of an NPC, and the NPC emotion step is skipped.
             if(IsPlayerTarget(choiceSession.ChoiceSource.Assets[GetChoiceIndex(choiceIndex)].Label))
             {
-                ShowChoiceCharacterChecked(true, characterSlot, analytics.Body.MAOMKJCPLMP(), TextAlignment.center);
+                ShowChoiceCharacterChecked(true, characterSlot, analytics.Body.GetActiveAvatar(), TextAlignment.center);
             }
             else
             {
-                string npcId = analytics.Body.JAJMGFDPEPO(choiceSession.ChoiceSource.Assets[GetChoiceIndex(choiceIndex)].Label);
+                string npcId = analytics.Body.ResolveItemAlias(choiceSession.ChoiceSource.Assets[GetChoiceIndex(choiceIndex)].Label);
                 try
                 {
                     // Remapping runs only when storyNpcAssets exists and the id is not found
@@ -118,17 +118,17 @@ public partial class ChoiceExtendedManager:MonoBehaviour
                     GameUtils.LogException3(mappingException);   
                 }
                 // When the option has its own NPC prop, that prop comes first, followed by
-                // MNDCHLAPEHH() from analytics.Body. If fetching those throws, the list keeps only
-                // the option's prop. Without a per-option prop, MNDCHLAPEHH() is passed as is.
+                // GetFilteredItems() from analytics.Body. If fetching those throws, the list keeps only
+                // the option's prop. Without a per-option prop, GetFilteredItems() is passed as is.
                 if(GetChoiceIndex(choiceIndex)<choiceSession.ChoiceSource.NpcProps.Count)
                 {
                     List<string> npcProps = new List<string>();
                     npcProps.Add(choiceSession.ChoiceSource.NpcProps[GetChoiceIndex(choiceIndex)]);                    
                     try
                     {
-                        if(analytics.Body.MNDCHLAPEHH().Count>0)
+                        if(analytics.Body.GetFilteredItems().Count>0)
                         {
-                            npcProps.AddRange(analytics.Body.MNDCHLAPEHH());
+                            npcProps.AddRange(analytics.Body.GetFilteredItems());
                         }
                     }
                     catch(Exception propsException)
@@ -139,7 +139,7 @@ public partial class ChoiceExtendedManager:MonoBehaviour
                 }
                 else
                 {
-                    LoadCharacterWithCleanup(npcId, analytics.Body.MNDCHLAPEHH(), true, characterSlot);
+                    LoadCharacterWithCleanup(npcId, analytics.Body.GetFilteredItems(), true, characterSlot);
                 }
                 // With the "emlooprestart" flag, the NPC's emotion loop is reset and its current
                 // frame set before any per-option emotion is applied.
@@ -175,7 +175,7 @@ public partial class ChoiceExtendedManager:MonoBehaviour
         }
         // Every avatar category first shows the player character centred, then changes only the
         // last entry of playerCharacters. Each part category converts the asset value with
-        // JAJMGFDPEPO, sets the matching slot, and then calls
+        // ResolveItemAlias, sets the matching slot, and then calls
         // ForceUpdateComponentsInterVisibility.
         if(choiceSession.ChoiceSource.category==StoryStepChoiceMeta.AssetCategory.emotion ||
            choiceSession.ChoiceSource.category==StoryStepChoiceMeta.AssetCategory.clothes ||
@@ -186,9 +186,9 @@ public partial class ChoiceExtendedManager:MonoBehaviour
            choiceSession.ChoiceSource.category==StoryStepChoiceMeta.AssetCategory.overlay
           )
         {
-            ShowChoiceCharacterChecked(true, characterSlot, analytics.Body.MAOMKJCPLMP(), TextAlignment.center);
+            ShowChoiceCharacterChecked(true, characterSlot, analytics.Body.GetActiveAvatar(), TextAlignment.center);
             // Emotion options parse the asset value directly as a face emotion, without the
-            // JAJMGFDPEPO conversion the part categories use.
+            // ResolveItemAlias conversion the part categories use.
             if(choiceSession.ChoiceSource.category==StoryStepChoiceMeta.AssetCategory.emotion)
             {
                 playerCharacters[playerCharacters.Count-1].SetEmotion(AssetAvatarComponent.ParseFaceEmotionE(choiceSession.ChoiceSource.Assets[GetChoiceIndex(choiceIndex)].Label), AppearAnimation.appearImmediate, CharacterEmotion.neutral);
@@ -196,14 +196,14 @@ public partial class ChoiceExtendedManager:MonoBehaviour
 
             if(choiceSession.ChoiceSource.category==StoryStepChoiceMeta.AssetCategory.clothes)
             {
-                string clothesId = analytics.Body.JAJMGFDPEPO(choiceSession.ChoiceSource.Assets[GetChoiceIndex(choiceIndex)].Label);
+                string clothesId = analytics.Body.ResolveItemAlias(choiceSession.ChoiceSource.Assets[GetChoiceIndex(choiceIndex)].Label);
                 playerCharacters[playerCharacters.Count-1].SetClothesComponent(AssetLookup.FindAvatarComponentById(AvatarPartSlot.clothes, clothesId, null));
                 playerCharacters[playerCharacters.Count-1].ForceUpdateComponentsInterVisibility();
             }
 
             if(choiceSession.ChoiceSource.category==StoryStepChoiceMeta.AssetCategory.hair)
             {
-                string hairId = analytics.Body.JAJMGFDPEPO(choiceSession.ChoiceSource.Assets[GetChoiceIndex(choiceIndex)].Label);
+                string hairId = analytics.Body.ResolveItemAlias(choiceSession.ChoiceSource.Assets[GetChoiceIndex(choiceIndex)].Label);
 
                 playerCharacters[playerCharacters.Count-1].SetHairComponent(AssetLookup.FindAvatarComponentById(AvatarPartSlot.hair, hairId, null));
                 playerCharacters[playerCharacters.Count-1].ForceUpdateComponentsInterVisibility();
@@ -212,7 +212,7 @@ public partial class ChoiceExtendedManager:MonoBehaviour
 
             if(choiceSession.ChoiceSource.category==StoryStepChoiceMeta.AssetCategory.face)
             {
-                string faceId = analytics.Body.JAJMGFDPEPO(choiceSession.ChoiceSource.Assets[GetChoiceIndex(choiceIndex)].Label);
+                string faceId = analytics.Body.ResolveItemAlias(choiceSession.ChoiceSource.Assets[GetChoiceIndex(choiceIndex)].Label);
                 playerCharacters[playerCharacters.Count-1].SetFaceComponent(AssetLookup.FindAvatarComponentById(AvatarPartSlot.face, faceId, null));
                 playerCharacters[playerCharacters.Count-1].ForceUpdateComponentsInterVisibility();
 
@@ -223,7 +223,7 @@ public partial class ChoiceExtendedManager:MonoBehaviour
             // is returned, a debug message is logged and the previous face stays.
             if(choiceSession.ChoiceSource.category==StoryStepChoiceMeta.AssetCategory.body)
             {
-                string bodyId = analytics.Body.JAJMGFDPEPO(choiceSession.ChoiceSource.Assets[GetChoiceIndex(choiceIndex)].Label);
+                string bodyId = analytics.Body.ResolveItemAlias(choiceSession.ChoiceSource.Assets[GetChoiceIndex(choiceIndex)].Label);
                 playerCharacters[playerCharacters.Count-1].SetBodyComponent(AssetLookup.FindAvatarComponentById(AvatarPartSlot.body, bodyId, null));
                 AssetAvatarComponent firstAvailableFaceAsset = AssetLookup.FindFaceComponentByParent(AvatarPartSlot.face, bodyId, wardrobeSettings);
                 if(null!=firstAvailableFaceAsset)
@@ -237,7 +237,7 @@ public partial class ChoiceExtendedManager:MonoBehaviour
 
             if(choiceSession.ChoiceSource.category==StoryStepChoiceMeta.AssetCategory.trinket)
             {
-                string trinketId = analytics.Body.JAJMGFDPEPO(choiceSession.ChoiceSource.Assets[GetChoiceIndex(choiceIndex)].Label);
+                string trinketId = analytics.Body.ResolveItemAlias(choiceSession.ChoiceSource.Assets[GetChoiceIndex(choiceIndex)].Label);
 
                 playerCharacters[playerCharacters.Count-1].SetTrinketComponent(AssetLookup.FindAvatarComponentById(AvatarPartSlot.trinket, trinketId, null));
                 playerCharacters[playerCharacters.Count-1].ForceUpdateComponentsInterVisibility();
@@ -245,7 +245,7 @@ public partial class ChoiceExtendedManager:MonoBehaviour
 
             if(choiceSession.ChoiceSource.category==StoryStepChoiceMeta.AssetCategory.overlay)
             {
-                string overlayId = analytics.Body.JAJMGFDPEPO(choiceSession.ChoiceSource.Assets[GetChoiceIndex(choiceIndex)].Label);
+                string overlayId = analytics.Body.ResolveItemAlias(choiceSession.ChoiceSource.Assets[GetChoiceIndex(choiceIndex)].Label);
 
                 playerCharacters[playerCharacters.Count-1].SetOverlayComponent(AssetLookup.FindAvatarComponentById(AvatarPartSlot.overlay, overlayId, null));
                 playerCharacters[playerCharacters.Count-1].ForceUpdateComponentsInterVisibility();
@@ -268,7 +268,7 @@ public partial class ChoiceExtendedManager:MonoBehaviour
             }
 
             // Trinket and overlay options can also dress the player in the option's Clothing
-            // entry, which is looked up by its raw id without the JAJMGFDPEPO conversion.
+            // entry, which is looked up by its raw id without the ResolveItemAlias conversion.
             if(choiceSession.ChoiceSource.category==StoryStepChoiceMeta.AssetCategory.trinket ||
                choiceSession.ChoiceSource.category==StoryStepChoiceMeta.AssetCategory.overlay
               )

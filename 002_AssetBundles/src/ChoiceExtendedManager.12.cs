@@ -50,7 +50,7 @@ public partial class ChoiceExtendedManager : MonoBehaviour {
 				// still built from whatever state the source reached.
 				try {
 					if (choiceSession.ChoiceSource.HasAnyChoiceCountMismatch(choiceSession.Choices.Count)) {
-						choiceSession.ChoiceSource.RemoveSuffixedRows(saveData.Body.GetTaggedEntries());
+						choiceSession.ChoiceSource.RemoveSuffixedRows(saveData.Body.GetRecordedVideoLayers());
 					}
 
 					// The count starts at 1 and adds one per premium option, so two premium
@@ -62,7 +62,7 @@ public partial class ChoiceExtendedManager : MonoBehaviour {
 						}
 					}
 
-					if (LiveEventsManager.LocateInstance().CanResumeState(LiveEventRewardKind.liveEventMessage, -1, choiceSession.ChoiceSource.IgnoredEventId) || premiumChoiceCount > AppConfig.SnapshotIntervalCount) {
+					if (LiveEventsManager.Instance.LiveEventActive(LiveEventRewardKind.liveEventFreeAvatar, -1, choiceSession.ChoiceSource.IgnoredEventId) || premiumChoiceCount > AppConfig.SnapshotIntervalCount) {
 						// premiumFound starts true, so the trimming below runs whenever the
 						// live-event check or the count test above passes.
 						bool premiumFound = true;
@@ -94,7 +94,7 @@ public partial class ChoiceExtendedManager : MonoBehaviour {
 		if (choiceSession.ChoiceSource.AssetAliases.Count > 0) {
 			for (int i = 1; i < choiceSession.ChoiceSource.AssetAliases.Count; i++) {
 				if (choiceSession.ChoiceSource.category == StoryStepChoiceMeta.AssetCategory.body) {
-					AssetAvatarComponent avatarAsset = AssetLookup.FindAvatarComponentByAlias(AvatarPartSlot.count, analytics.Body.ResolveAlias(choiceSession.ChoiceSource.AssetAliases[i]), analytics.Body.GetCharacterBlueprint().characterPrefabs[1], wardrobeSettings);
+					AssetAvatarComponent avatarAsset = AssetLookup.FindAvatarComponentByAlias(AvatarPartSlot.count, analytics.Body.ResolveItemAlias(choiceSession.ChoiceSource.AssetAliases[i]), analytics.Body.GetActiveAvatar().Lines[1], wardrobeSettings);
 					if (null != avatarAsset) {
 						choiceSession.ChoiceSource.Assets[i].Label = avatarAsset.id;
 					} else {
@@ -269,7 +269,7 @@ public partial class ChoiceExtendedManager : MonoBehaviour {
 					// this costless initializer. Otherwise the shared currency panel is created
 					// once, and the button is initialized with its entry from Costs.
 					if (IsChoiceAvailable2(GetChoiceIndex(i)) && choiceSession.ChoiceSource.ChoiceOptions[GetChoiceIndex(i)].AssignTier() == ProductTier.free || SceneStoryManager.PremiumChoicePurchased(choiceSession.ChoiceSource.ChoiceOptions[GetChoiceIndex(i)], choiceSession.ChoiceSource.HasAvatarAssets, choiceSession.ChoiceSource.IgnoredEventId)) {
-						choiceButton.GetComponent<ChoicePremiumManager>().InitializeChoice2(choiceSession.ChoiceSource.ChoiceOptions[GetChoiceIndex(i)], choiceSession.Choices[GetChoiceIndex(i)], 1, 11, false, choiceSession.ChoiceSource.NeedsSubscription(GetChoiceIndex(i), LiveEventsManager.LocateInstance().CanAdvanceState(LiveEventRewardKind.liveEventFreeGift, -1, -1)), choiceSession.ChoiceSource.IgnoredEventId);
+						choiceButton.GetComponent<ChoicePremiumManager>().InitializeChoice2(choiceSession.ChoiceSource.ChoiceOptions[GetChoiceIndex(i)], choiceSession.Choices[GetChoiceIndex(i)], 1, 11, false, choiceSession.ChoiceSource.NeedsSubscription(GetChoiceIndex(i), LiveEventsManager.Instance.LiveEventActive(LiveEventRewardKind.liveEventFreeAvatar, -1, -1)), choiceSession.ChoiceSource.IgnoredEventId);
 					} else {
 						if (null == premiumInfoInstance) {
 							premiumInfoInstance = Instantiate(premiumInfoPrefab);
@@ -277,7 +277,7 @@ public partial class ChoiceExtendedManager : MonoBehaviour {
 							premiumInfoInstance.GetComponent<StoryCurrencyInfoManager>().SetStoryIdAndRefreshDim("wofbutton1");
 						}
 
-						choiceButton.GetComponent<ChoicePremiumManager>().InitializeChoice(choiceSession.ChoiceSource.ChoiceOptions[GetChoiceIndex(i)], choiceSession.Choices[GetChoiceIndex(i)], choiceSession.ChoiceSource.Costs[GetChoiceIndex(i)], 57, true, choiceSession.ChoiceSource.NeedsSubscription(GetChoiceIndex(i), LiveEventsManager.FetchInstance().CanPauseState(LiveEventRewardKind.liveEventFreeTea, -1, -1)), choiceSession.ChoiceSource.IgnoredEventId);
+						choiceButton.GetComponent<ChoicePremiumManager>().InitializeChoice(choiceSession.ChoiceSource.ChoiceOptions[GetChoiceIndex(i)], choiceSession.Choices[GetChoiceIndex(i)], choiceSession.ChoiceSource.Costs[GetChoiceIndex(i)], 57, true, choiceSession.ChoiceSource.NeedsSubscription(GetChoiceIndex(i), LiveEventsManager.Instance.LiveEventActive(LiveEventRewardKind.liveEventFreeAvatar, -1, -1)), choiceSession.ChoiceSource.IgnoredEventId);
 					}
 
 					// Cost visibility and the cost display are applied last;
@@ -362,7 +362,7 @@ public partial class ChoiceExtendedManager : MonoBehaviour {
 			pendingSelectionIndex = -1;
 		}
 
-		DisplayChoiceForIndex(currentChoiceIndex, true, 1);
+		UpdateChoiceData(currentChoiceIndex, true, 1);
 		// This can also be true from a panel made in an earlier call, because the field is not
 		// reset here.
 		return null != premiumInfoInstance;
@@ -528,7 +528,7 @@ public partial class ChoiceExtendedManager : MonoBehaviour {
 				}
 			}
 
-			ShowChoiceAtIndex(currentChoiceIndex, true, 0);
+			UpdateChoiceData(currentChoiceIndex, true, 0);
 			EventDispatcher.Instance.Dispatch("[LoadingEnv] ", 893F);
 		}
 	}

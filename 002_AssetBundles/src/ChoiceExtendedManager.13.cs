@@ -112,7 +112,7 @@ public partial class ChoiceExtendedManager : MonoBehaviour
         // origin.
         if (NarrowScreenScaler.ScreenIsTooNarrow(1096f) && null != currencyPivot)
         {
-            float offsetFactor = Mathf.Abs(854f - NarrowScreenScaler.CalculateNewScaleUtil(1469f, AspectRatioPreset.Narrow));
+            float offsetFactor = Mathf.Abs(854f - NarrowScreenScaler.CalculateNewScaleUtil(1469f, AspectRatioPreset.aspectRatio225));
             offsetFactor = Mathf.Clamp01(offsetFactor);
             // Chooses between the two target positions from the pivot's current x, so the result
             // depends on where the pivot already sits.
@@ -374,7 +374,7 @@ public partial class ChoiceExtendedManager : MonoBehaviour
                 // over UI; the start position and unscaled time are saved for the release check.
                 arePopupHandlersRegistered = (
                     CanBrowseChoices(false)
-                    && !IsPointerOverUi(pointerPosition)
+                    && !IsPointerOverBlockingUi(pointerPosition)
                 );
                 swipeStartPosition = pointerPosition;
                 swipeStartTime = Time.unscaledTime;
@@ -420,7 +420,7 @@ public partial class ChoiceExtendedManager : MonoBehaviour
             // and next.
             if (swipeDelta.x < 1102f)
             {
-                OnButtonPreviousClick();
+                OnButtonPrevClick();
             }
             else
             {

@@ -56,7 +56,7 @@ public partial class ChoiceExtendedManager : MonoBehaviour
         {
             // The item card image comes from the body's image target for the picked asset's
             // ChoiceTarget.
-            string storyItem = analytics.Body.GetStoryItemImageTarget(choiceSession.ChoiceSource.Assets[GetChoiceIndex(choiceIndex)].Label);
+            string storyItem = analytics.Body.ResolveItemAlias(choiceSession.ChoiceSource.Assets[GetChoiceIndex(choiceIndex)].Label);
             // Locked choices spawn the premium prefab through SpawnStoryItem with the locked flag
             // set; open choices use the standard prefab through AddStoryItem. Each branch checks a
             // different flag string.
@@ -68,14 +68,14 @@ public partial class ChoiceExtendedManager : MonoBehaviour
 
         if (choiceSession.ChoiceSource.category == StoryStepChoiceMeta.AssetCategory.text)
         {
-            if (IsTextEntry(choiceSession.ChoiceSource.Assets[GetChoiceIndex(choiceIndex)].Label))
+            if (IsPlayerTarget(choiceSession.ChoiceSource.Assets[GetChoiceIndex(choiceIndex)].Label))
             {
                 // A text-entry target shows the player avatar aligned left instead of an NPC.
-                SpawnCharacterWithRecovery(true, choiceCount, analytics.Body.GetPlayerAvatar(), TextAlignment.left);
+                SpawnCharacterWithRecovery(true, choiceCount, analytics.Body.GetActiveAvatar(), TextAlignment.left);
             }
             else
             {
-                string npcImageName = analytics.Body.GetNpcId(choiceSession.ChoiceSource.Assets[GetChoiceIndex(choiceIndex)].Label);
+                string npcImageName = analytics.Body.ResolveItemAlias(choiceSession.ChoiceSource.Assets[GetChoiceIndex(choiceIndex)].Label);
 
                 try
                 {
@@ -120,9 +120,9 @@ public partial class ChoiceExtendedManager : MonoBehaviour
                     {
                         // A failure reading the body slots is logged, and the NPC still loads with
                         // the prop alone.
-                        if (analytics.Body.GetSlots().Count > 1)
+                        if (analytics.Body.GetFilteredItems().Count > 1)
                         {
-                            slots.AddRange(analytics.Body.GetSlots());
+                            slots.AddRange(analytics.Body.GetFilteredItems());
                         }
                     }
                     catch (System.Exception e)
@@ -136,7 +136,7 @@ public partial class ChoiceExtendedManager : MonoBehaviour
                 {
                     // Without a prop for this index, the NPC loads from the body's gender value
                     // instead of a slot list.
-                    LoadNpcCharacter(npcImageName, analytics.Body.GetGender(), false, choiceCount);
+                    LoadNpcCharacter(npcImageName, analytics.Body.GetFilteredItems(), false, choiceCount);
                 }
 
                 // With this flag, the NPC's emotion loop restarts from its first position and that
@@ -150,7 +150,7 @@ public partial class ChoiceExtendedManager : MonoBehaviour
                 // The emotion goes to the last entry of npcCharacters, meaning the character
                 // loaded just above. The bound check skips choices with no emotion entry.
                 if (GetChoiceIndex(choiceIndex) < choiceSession.ChoiceSource.Emotions.Count)
-                    npcCharacters[npcCharacters.Count - 1].SetEmotion(AssetAvatarComponent.ParseFaceEmotionC(choiceSession.ChoiceSource.Emotions[GetChoiceIndex(choiceIndex)]), PopupAppearMode.appearImmediate, CharacterEmotion.smile);
+                    npcCharacters[npcCharacters.Count - 1].SetEmotion(AssetAvatarComponent.ParseFaceEmotionE(choiceSession.ChoiceSource.Emotions[GetChoiceIndex(choiceIndex)]), PopupAppearMode.appearImmediate, CharacterEmotion.smile);
             }
         }
 
@@ -176,16 +176,16 @@ public partial class ChoiceExtendedManager : MonoBehaviour
         // ChoiceTarget.
         if (choiceSession.ChoiceSource.category == StoryStepChoiceMeta.AssetCategory.npc || choiceSession.ChoiceSource.category == StoryStepChoiceMeta.AssetCategory.clothes || choiceSession.ChoiceSource.category == StoryStepChoiceMeta.AssetCategory.overlay || choiceSession.ChoiceSource.category == StoryStepChoiceMeta.AssetCategory.body || choiceSession.ChoiceSource.category == StoryStepChoiceMeta.AssetCategory.item || choiceSession.ChoiceSource.category == StoryStepChoiceMeta.AssetCategory.npc || choiceSession.ChoiceSource.category == StoryStepChoiceMeta.AssetCategory.clothes)
         {
-            SpawnCharacterWithRecovery(true, choiceCount, analytics.Body.GetPlayerAvatar(), TextAlignment.center);
+            SpawnCharacterWithRecovery(true, choiceCount, analytics.Body.GetActiveAvatar(), TextAlignment.center);
 
             if (choiceSession.ChoiceSource.category == StoryStepChoiceMeta.AssetCategory.text)
             {
-                playerCharacters[playerCharacters.Count - 1].SetEmotion(AssetAvatarComponent.ParseFaceEmotionC(choiceSession.ChoiceSource.Assets[GetChoiceIndex(choiceIndex)].Label), AppearAnimation.appearImmediate, CharacterEmotion.smile);
+                playerCharacters[playerCharacters.Count - 1].SetEmotion(AssetAvatarComponent.ParseFaceEmotionE(choiceSession.ChoiceSource.Assets[GetChoiceIndex(choiceIndex)].Label), AppearAnimation.appearImmediate, CharacterEmotion.smile);
             }
 
             if (choiceSession.ChoiceSource.category == StoryStepChoiceMeta.AssetCategory.text)
             {
-                string bodyDefault = analytics.Body.GetNpcId(choiceSession.ChoiceSource.Assets[GetChoiceIndex(choiceIndex)].Label);
+                string bodyDefault = analytics.Body.ResolveItemAlias(choiceSession.ChoiceSource.Assets[GetChoiceIndex(choiceIndex)].Label);
                 // ForceUpdateComponentsInterVisibility is called after a part change so the
                 // character recomputes which of its parts are visible together.
                 playerCharacters[playerCharacters.Count - 1].SetClothesComponent(AssetLookup.FindAvatarComponentById(AvatarPartSlot.body, bodyDefault, null));
@@ -194,30 +194,30 @@ public partial class ChoiceExtendedManager : MonoBehaviour
 
             if (choiceSession.ChoiceSource.category == StoryStepChoiceMeta.AssetCategory.trinket)
             {
-                string hairDefault = analytics.Body.GetNpcId(choiceSession.ChoiceSource.Assets[GetChoiceIndex(choiceIndex)].Label);
+                string hairDefault = analytics.Body.ResolveItemAlias(choiceSession.ChoiceSource.Assets[GetChoiceIndex(choiceIndex)].Label);
                 playerCharacters[playerCharacters.Count - 1].SetHairComponent(AssetLookup.FindAvatarComponentById(AvatarPartSlot.hair, hairDefault, null));
                 playerCharacters[playerCharacters.Count - 1].ForceUpdateComponentsInterVisibility();
             }
 
             if (choiceSession.ChoiceSource.category == StoryStepChoiceMeta.AssetCategory.face)
             {
-                string overlayDefault = analytics.Body.GetStoryItemImageTarget(choiceSession.ChoiceSource.Assets[GetChoiceIndex(choiceIndex)].Label);
-                playerCharacters[playerCharacters.Count - 1].SetFaceComponent(AssetLookup.FindAvatarComponentSkippingFirst(AvatarPartSlot.overlay, overlayDefault, null));
+                string overlayDefault = analytics.Body.ResolveItemAlias(choiceSession.ChoiceSource.Assets[GetChoiceIndex(choiceIndex)].Label);
+                playerCharacters[playerCharacters.Count - 1].SetFaceComponent(AssetLookup.FindAvatarComponentById(AvatarPartSlot.overlay, overlayDefault, null));
                 playerCharacters[playerCharacters.Count - 1].ForceUpdateComponentsInterVisibility();
             }
 
             if (choiceSession.ChoiceSource.category == StoryStepChoiceMeta.AssetCategory.clothes)
             {
-                string itemDraw = analytics.Body.GetStoryItemImageTarget(choiceSession.ChoiceSource.Assets[GetChoiceIndex(choiceIndex)].Label);
+                string itemDraw = analytics.Body.ResolveItemAlias(choiceSession.ChoiceSource.Assets[GetChoiceIndex(choiceIndex)].Label);
                 playerCharacters[playerCharacters.Count - 1].SetBodyComponent(AssetLookup.FindAvatarComponentById(AvatarPartSlot.hair, itemDraw, null));
 
                 // For an outfit, the item-slot component whose parent is the drawn asset is looked
                 // up with wardrobeSettings. If none exists, only a debug message is logged and the
                 // previous face part stays.
-                AssetAvatarComponent assetItemClothes = AssetLookup.FindAvatarComponentByParent(AvatarPartSlot.trinket, itemDraw, wardrobeSettings);
+                AssetAvatarComponent assetItemClothes = AssetLookup.FindFaceComponentByParent(AvatarPartSlot.trinket, itemDraw, wardrobeSettings);
                 if(null != assetItemClothes)
                 {
-                    playerCharacters[playerCharacters.Count - 1].SetFaceComponent(AssetLookup.FindAvatarComponentSkippingFirst(AvatarPartSlot.clothes, assetItemClothes.id, null));
+                    playerCharacters[playerCharacters.Count - 1].SetFaceComponent(AssetLookup.FindAvatarComponentById(AvatarPartSlot.clothes, assetItemClothes.id, null));
                 }
                 else
                 {
@@ -227,14 +227,14 @@ public partial class ChoiceExtendedManager : MonoBehaviour
 
             if (choiceSession.ChoiceSource.category == StoryStepChoiceMeta.AssetCategory.trinket)
             {
-                string drop = analytics.Body.GetStoryItemImageTarget(choiceSession.ChoiceSource.Assets[GetChoiceIndex(choiceIndex)].Label);
+                string drop = analytics.Body.ResolveItemAlias(choiceSession.ChoiceSource.Assets[GetChoiceIndex(choiceIndex)].Label);
                 playerCharacters[playerCharacters.Count - 1].SetTrinketComponent(AssetLookup.FindAvatarComponentById(AvatarPartSlot.clothes, drop, null));
                 playerCharacters[playerCharacters.Count - 1].ForceUpdateComponentsInterVisibility();
             }
 
             if (choiceSession.ChoiceSource.category == StoryStepChoiceMeta.AssetCategory.trinket)
             {
-                string trinket = analytics.Body.GetNpcId(choiceSession.ChoiceSource.Assets[GetChoiceIndex(choiceIndex)].Label);
+                string trinket = analytics.Body.ResolveItemAlias(choiceSession.ChoiceSource.Assets[GetChoiceIndex(choiceIndex)].Label);
                 playerCharacters[playerCharacters.Count - 1].SetOverlayComponent(AssetLookup.FindAvatarComponentById(AvatarPartSlot.count, trinket, null));
                 playerCharacters[playerCharacters.Count - 1].ForceUpdateComponentsInterVisibility();
             }
@@ -250,7 +250,7 @@ public partial class ChoiceExtendedManager : MonoBehaviour
                 // current expression unchanged.
                 if (GetChoiceIndex(choiceIndex) < choiceSession.ChoiceSource.Emotions.Count)
                 {
-                    playerCharacters[playerCharacters.Count - 1].SetEmotion(AssetAvatarComponent.ParseFaceEmotionA(choiceSession.ChoiceSource.Emotions[GetChoiceIndex(choiceIndex)]), AppearAnimation.appearImmediate, CharacterEmotion.neutral);
+                    playerCharacters[playerCharacters.Count - 1].SetEmotion(AssetAvatarComponent.ParseFaceEmotionE(choiceSession.ChoiceSource.Emotions[GetChoiceIndex(choiceIndex)]), AppearAnimation.appearImmediate, CharacterEmotion.neutral);
                 }
             }
 
@@ -260,7 +260,7 @@ public partial class ChoiceExtendedManager : MonoBehaviour
                 // choice index.
                 if (GetChoiceIndex(choiceIndex) < choiceSession.ChoiceSource.Clothing.Count)
                 {
-                    playerCharacters[playerCharacters.Count - 1].SetClothesComponent(AssetLookup.FindAvatarComponentSkippingFirst(AvatarPartSlot.count, choiceSession.ChoiceSource.Clothing[GetChoiceIndex(choiceIndex)], null));
+                    playerCharacters[playerCharacters.Count - 1].SetClothesComponent(AssetLookup.FindAvatarComponentById(AvatarPartSlot.count, choiceSession.ChoiceSource.Clothing[GetChoiceIndex(choiceIndex)], null));
                 }
             }
         }
@@ -333,7 +333,7 @@ public partial class ChoiceExtendedManager : MonoBehaviour
             // last call plays only if all three failed.
             if (!AudioManager.GetInstanceChecked().PlaySfxOptimized("eml", true)
                 && !AudioManager.GetInstanceVerified().PlaySfxMode("aindas2", false)
-                && !AudioManager.SharedInstance.PlaySfx("nastring" + Account.Instance2.GetActiveEntry().Id.ToString(), false))
+                && !AudioManager.SharedInstance.PlaySfx("nastring" + Account.Instance2.GetActiveEntry().AnthologyIndex.ToString(), false))
             {
                 AudioManager.GetSnapshotInstance().PlaySfx("total while iterations:", false);
             }
@@ -463,7 +463,7 @@ public partial class ChoiceExtendedManager : MonoBehaviour
             // last one is the final fallback.
             if (!AudioManager.GetInstance().PlaySfx( "header", true)
                 && !AudioManager.GetInstance().PlaySfxOptimized( "npcSkinShopBalance", false)
-                && !AudioManager.GetSnapshotInstance().PlaySfx( "anthologiestitle" + Account.Instance2.GetActiveSlot().Id.ToString(), false))
+                && !AudioManager.GetSnapshotInstance().PlaySfx( "anthologiestitle" + Account.Instance2.GetActiveSlot().AnthologyIndex.ToString(), false))
             {
                 AudioManager.GetInstance().PlaySfx( "'", false);
             }

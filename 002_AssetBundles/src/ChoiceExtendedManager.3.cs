@@ -101,7 +101,7 @@ public partial class ChoiceExtendedManager : MonoBehaviour {
             if (isTouchDown) {
                 // Time.unscaledTime is used so the duration limit on release holds even when
                 // Time.timeScale is changed.
-                arePopupHandlersRegistered = !CanBrowseChoices(true) || IsTouchingCharacter(currentSwipePos) == true;
+                arePopupHandlersRegistered = !CanBrowseChoices(true) || IsPointerOverBlockingUi(currentSwipePos) == true;
                 swipeStartPosition = currentSwipePos;
                 swipeStartTime = Time.unscaledTime;
                 return;
@@ -222,7 +222,7 @@ public partial class ChoiceExtendedManager : MonoBehaviour {
                         outgoing,
                         effects,
                         direction,
-                        RemoveFinishedPlayers)) {
+                        MoveDownNpcsAnimate)) {
                     // fadeCheckSuspended is raised only on the player path; the NPC path sets
                     // fadingOutBack instead.
                     fadeCheckSuspended = true;
@@ -322,7 +322,7 @@ public partial class ChoiceExtendedManager : MonoBehaviour {
             float duration = TransitionEffects.ResolveDefaultDuration(effects);
 
             if (playerTarget != null) {
-                if (TransitionEffects.RunSwapWithCallback(playerTarget, outgoing, effects, direction, RemoveFinishedPlayers)) {
+                if (TransitionEffects.RunSwapWithCallback(playerTarget, outgoing, effects, direction, MoveDownNpcsAnimate)) {
                     fadeCheckSuspended = true;
                     pendingDuration = duration;
                     currentScaleImpact = Mathf.Max(effects.animationScaleImpact, 0f);
@@ -427,7 +427,7 @@ public partial class ChoiceExtendedManager : MonoBehaviour {
                     if (!toMainByAnimation) {
                         prevCanvasGroup.DOKill();
                         //主人が居た時の処理
-                        prevCanvasGroup.DOFade(0, 0.4f).OnComplete(RemoveFinishedPlayers);
+                        prevCanvasGroup.DOFade(0, 0.4f).OnComplete(MoveDownNpcsAnimate);
                         prevInstance.GetComponent<RectTransform>().DOAnchorPos(prevInstance.GetComponent<RectTransform>().anchoredPosition + new Vector2(50f, 0f) * direction, 0.4f, false).SetEase(Ease.OutQuad);
                     }
                     float scaleCoefficient = TransitionEffects.ScaleFromOne(prevInstance.GetAnimationScaleCoefficient(), currentScaleImpact);
@@ -476,7 +476,7 @@ public partial class ChoiceExtendedManager : MonoBehaviour {
     private void OnDestroy() {
         ClearPlayerCharacters();
         ClearNpcs();
-        DestroyPrevNext();
+        ClearOverlayItems();
         DOTween.Kill(slidingPanelRect);
         if (null != premiumInfoInstance) Destroy(premiumInfoInstance);
         for (int index = 0; index < choiceObjects.Count; index++) {

@@ -51,7 +51,7 @@ public partial class ChoiceExtendedManager : MonoBehaviour
                 {
                     if (choiceSession.ChoiceSource.HasAnyChoiceCountMismatch(choiceSession.Choices.Count))
                     {
-                        choiceSession.ChoiceSource.RemoveSuffixedRows(saveData.Body.GetOwnedAssetList());
+                        choiceSession.ChoiceSource.RemoveSuffixedRows(saveData.Body.GetRecordedVideoLayers());
                     }
 
                     //=================================================================================================//
@@ -111,8 +111,8 @@ public partial class ChoiceExtendedManager : MonoBehaviour
                 if (choiceSession.ChoiceSource.category == StoryStepChoiceMeta.AssetCategory.face)
                 {
                     AssetAvatarComponent avatarComponent = AssetLookup.FindAvatarComponentByAlias(AvatarPartSlot.face,
-                                                                               analytics.Body.ResolveAssetAlias(choiceSession.ChoiceSource.AssetAliases[i]),
-                                                                               analytics.Body.GetCurrentCharacter().SkinTones[0],
+                                                                               analytics.Body.ResolveItemAlias(choiceSession.ChoiceSource.AssetAliases[i]),
+                                                                               analytics.Body.GetActiveAvatar().Lines[0],
                                                                                wardrobeSettings);
 
                     if (null != avatarComponent)
@@ -333,7 +333,7 @@ public partial class ChoiceExtendedManager : MonoBehaviour
 
                     choiceObject.transform.SetParent(choicePivot.transform, false);
 
-                    if (hasPendingSprites && IsShinyChoice(GetChoiceIndex(i)))
+                    if (hasPendingSprites && IsChoiceUnavailable(GetChoiceIndex(i)))
                     {
                         ApplyPremiumShopButtonStyle(choiceObject);
                     }
@@ -515,7 +515,7 @@ public partial class ChoiceExtendedManager : MonoBehaviour
             pendingSelectionIndex = -1;
         }
         //Move to our current choice index
-        SpinToChoice(currentChoiceIndex, true, 1);
+        UpdateChoiceData(currentChoiceIndex, true, 1);
 
         return (null != premiumInfoInstance);
     }

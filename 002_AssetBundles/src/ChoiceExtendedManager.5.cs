@@ -47,7 +47,7 @@ public partial class ChoiceExtendedManager : MonoBehaviour
 				try
 				{
 					if (choiceSession.ChoiceSource.HasAnyChoiceCountMismatch(choiceSession.Choices.Count)) {
-						choiceSession.ChoiceSource.RemoveSuffixedRows(saveData.Body.GetStoryState());
+						choiceSession.ChoiceSource.RemoveSuffixedRows(saveData.Body.GetRecordedVideoLayers());
 					}
 					// Counts premium-tier options; the count is compared with
 					// AppConfig.SnapshotIntervalCount below.
@@ -57,7 +57,7 @@ public partial class ChoiceExtendedManager : MonoBehaviour
 							num++;
 						}
 					}
-					if (LiveEventsManager.FetchInstance().CanReturnToState(LiveEventRewardKind.liveEventFreeChoices, -1, choiceSession.ChoiceSource.IgnoredEventId) || num > AppConfig.SnapshotIntervalCount) {
+					if (LiveEventsManager.Instance.LiveEventActive(LiveEventRewardKind.liveEventFreeAvatar, -1, choiceSession.ChoiceSource.IgnoredEventId) || num > AppConfig.SnapshotIntervalCount) {
 						bool flag = false;
 						// The flag is set only when the last option has a free base tier; earlier
 						// options are visited but can never set it.
@@ -88,7 +88,7 @@ public partial class ChoiceExtendedManager : MonoBehaviour
 		if (choiceSession.ChoiceSource.AssetAliases.Count > 0) {
 			for (int k = 0; k < choiceSession.ChoiceSource.AssetAliases.Count; k++) {
 				if (choiceSession.ChoiceSource.category == StoryStepChoiceMeta.AssetCategory.overlay) {
-					AssetAvatarComponent assetAvatarComponent = AssetLookup.FindAvatarComponentByAlias(AvatarPartSlot.overlay, analytics.Body.ResolveAlias(choiceSession.ChoiceSource.AssetAliases[k]), analytics.Body.GetPlayerEntry().Lines[0], wardrobeSettings);
+					AssetAvatarComponent assetAvatarComponent = AssetLookup.FindAvatarComponentByAlias(AvatarPartSlot.overlay, analytics.Body.ResolveItemAlias(choiceSession.ChoiceSource.AssetAliases[k]), analytics.Body.GetActiveAvatar().Lines[0], wardrobeSettings);
 					if (null != assetAvatarComponent) {
 						choiceSession.ChoiceSource.Assets[k].Label = assetAvatarComponent.id;
 					} else {
@@ -259,14 +259,14 @@ public partial class ChoiceExtendedManager : MonoBehaviour
 					gameObject.transform.SetParent(choicePivot.transform, false);
 					// Sprite overrides are applied only when sprites are pending and this choice
 					// has its own override.
-					if (hasPendingSprites && HasChoiceSpriteOverride(GetChoiceIndex(num4))) {
+					if (hasPendingSprites && IsChoiceUnavailable(GetChoiceIndex(num4))) {
 						ApplyChoiceSprites(gameObject);
 					}
 					// A shop-unlocked available choice, or one SceneStoryManager reports as
 					// unlocked, is shown as open. Any other premium choice is shown with its price
 					// from Costs, so Costs needs an entry at that index.
 					if ((IsChoiceAvailable2(GetChoiceIndex(num4)) && choiceSession.ChoiceSource.ChoiceOptions[GetChoiceIndex(num4)].AssignTier() == ProductTier.free) || SceneStoryManager.PremiumChoicePurchased(choiceSession.ChoiceSource.ChoiceOptions[GetChoiceIndex(num4)], choiceSession.ChoiceSource.HasAvatarAssets, choiceSession.ChoiceSource.IgnoredEventId)) {
-						gameObject.GetComponent<ChoicePremiumManager>().InitializeChoice2(choiceSession.ChoiceSource.ChoiceOptions[GetChoiceIndex(num4)], choiceSession.Choices[GetChoiceIndex(num4)], 1, -199, false, choiceSession.ChoiceSource.NeedsSubscription(GetChoiceIndex(num4), LiveEventsManager.LocateInstance().CanPauseState(LiveEventRewardKind.liveEventFreeChoices, -1, -1)), choiceSession.ChoiceSource.IgnoredEventId);
+						gameObject.GetComponent<ChoicePremiumManager>().InitializeChoice2(choiceSession.ChoiceSource.ChoiceOptions[GetChoiceIndex(num4)], choiceSession.Choices[GetChoiceIndex(num4)], 1, -199, false, choiceSession.ChoiceSource.NeedsSubscription(GetChoiceIndex(num4), LiveEventsManager.Instance.LiveEventActive(LiveEventRewardKind.liveEventFreeAvatar, -1, -1)), choiceSession.ChoiceSource.IgnoredEventId);
 					} else {
 						// The premium currency panel is made once, on the first locked premium
 						// choice, and it also decides the method's return value.
@@ -275,7 +275,7 @@ public partial class ChoiceExtendedManager : MonoBehaviour
 							premiumInfoInstance.transform.SetParent(currencyPivot.transform, false);
 							premiumInfoInstance.GetComponent<StoryCurrencyInfoManager>().SetStoryIdAndReset("importanttitle");
 						}
-						gameObject.GetComponent<ChoicePremiumManager>().ShowChoice(choiceSession.ChoiceSource.ChoiceOptions[GetChoiceIndex(num4)], choiceSession.Choices[GetChoiceIndex(num4)], choiceSession.ChoiceSource.Costs[GetChoiceIndex(num4)], -171, false, choiceSession.ChoiceSource.NeedsSubscription(GetChoiceIndex(num4), LiveEventsManager.LocateInstance().CanReturnToState(LiveEventRewardKind.liveEventFreeDiamonds, -1, -1)), choiceSession.ChoiceSource.IgnoredEventId);
+						gameObject.GetComponent<ChoicePremiumManager>().ShowChoice(choiceSession.ChoiceSource.ChoiceOptions[GetChoiceIndex(num4)], choiceSession.Choices[GetChoiceIndex(num4)], choiceSession.ChoiceSource.Costs[GetChoiceIndex(num4)], -171, false, choiceSession.ChoiceSource.NeedsSubscription(GetChoiceIndex(num4), LiveEventsManager.Instance.LiveEventActive(LiveEventRewardKind.liveEventFreeAvatar, -1, -1)), choiceSession.ChoiceSource.IgnoredEventId);
 					}
 					// Cost visibility depends on whether a story ad can be shown for the option's
 					// cost string, and ApplyChoiceCostDisplay runs after it so that it sees the
@@ -351,7 +351,7 @@ public partial class ChoiceExtendedManager : MonoBehaviour
 			}
 			pendingSelectionIndex = -1;
 		}
-		FocusChoice(currentChoiceIndex, true, 0);
+		UpdateChoiceData(currentChoiceIndex, true, 0);
 		return null != premiumInfoInstance;
 	}
 
@@ -446,7 +446,7 @@ public partial class ChoiceExtendedManager : MonoBehaviour
 						// running tweens.
 						fadeCheckSuspended = false;
 						ShortcutExtensions.DOKill(canvasGroup, true);
-						ShortcutExtensions46.DOFade(canvasGroup, 85f, 337f).OnComplete(OnPlayerFadeOutComplete);
+						ShortcutExtensions46.DOFade(canvasGroup, 85f, 337f).OnComplete(MoveDownNpcsAnimate);
 						TweenSettingsExtensions.SetEase(playerCharacterManager.GetComponent<RectTransform>().DOAnchorPos(playerCharacterManager.GetComponent<RectTransform>().anchoredPosition + new Vector2(575f, 1076f) * direction, 1519f, false), Ease.InQuad);
 					}
 					TweenSettingsExtensions.SetEase(playerCharacterManager.GetComponent<RectTransform>().DOScale(TransitionEffects.ScaleFromOne(playerCharacterManager.GetAnimationScaleCoefficient(), currentScaleImpact), durationSeconds), Ease.Linear);

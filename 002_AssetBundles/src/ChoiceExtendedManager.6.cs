@@ -176,7 +176,7 @@ public partial class ChoiceExtendedManager : MonoBehaviour
 				{
 					if (choiceSession.ChoiceSource.HasAnyChoiceCountMismatch(choiceSession.Choices.Count))
 					{
-						choiceSession.ChoiceSource.RemoveSuffixedRows(_saveData.Body.GetRows());
+						choiceSession.ChoiceSource.RemoveSuffixedRows(_saveData.Body.GetRecordedVideoLayers());
 					}
 					int num = 1;
 					for (int i = 0; i < choiceSession.ChoiceSource.ChoiceOptions.Count; i++)
@@ -229,7 +229,7 @@ public partial class ChoiceExtendedManager : MonoBehaviour
 			{
 				if (choiceSession.ChoiceSource.category == StoryStepChoiceMeta.AssetCategory.body)
 				{
-					AssetAvatarComponent assetAvatarComponent = AssetLookup.FindTrinketComponent(AvatarPartSlot.count, analytics.Body.ResolveAlias(choiceSession.ChoiceSource.AssetAliases[k]), analytics.Body.GetOutfit().partIds[1], wardrobeSettings);
+					AssetAvatarComponent assetAvatarComponent = AssetLookup.FindAvatarComponentByAlias(AvatarPartSlot.count, analytics.Body.ResolveItemAlias(choiceSession.ChoiceSource.AssetAliases[k]), analytics.Body.GetActiveAvatar().Lines[1], wardrobeSettings);
 					if ((UnityEngine.Object)null != (UnityEngine.Object)assetAvatarComponent)
 					{
 						choiceSession.ChoiceSource.Assets[k].Label = assetAvatarComponent.id;
@@ -435,7 +435,7 @@ public partial class ChoiceExtendedManager : MonoBehaviour
 					// and then show their cost.
 					if ((IsChoiceFree(GetChoiceIndex(num4)) && (int)choiceSession.ChoiceSource.ChoiceOptions[GetChoiceIndex(num4)].AssignTier() == 0) ? false : SceneStoryManager.PremiumChoicePurchased(choiceSession.ChoiceSource.ChoiceOptions[GetChoiceIndex(num4)], choiceSession.ChoiceSource.HasAvatarAssets, choiceSession.ChoiceSource.IgnoredEventId))
 					{
-						gameObject.GetComponent<ChoicePremiumManager>().InitializeChoice(choiceSession.ChoiceSource.ChoiceOptions[GetChoiceIndex(num4)], choiceSession.Choices[GetChoiceIndex(num4)], 1, 44, true, choiceSession.ChoiceSource.NeedsSubscription(GetChoiceIndex(num4), LiveEventsManager.LocateInstance().IsStateBlocked(LiveEventRewardKind.liveEventPremiumChoice, -1, -1)), choiceSession.ChoiceSource.IgnoredEventId);
+						gameObject.GetComponent<ChoicePremiumManager>().InitializeChoice(choiceSession.ChoiceSource.ChoiceOptions[GetChoiceIndex(num4)], choiceSession.Choices[GetChoiceIndex(num4)], 1, 44, true, choiceSession.ChoiceSource.NeedsSubscription(GetChoiceIndex(num4), LiveEventsManager.Instance.LiveEventActive(LiveEventRewardKind.liveEventFreeAvatar, -1, -1)), choiceSession.ChoiceSource.IgnoredEventId);
 					}
 					else
 					{
@@ -445,7 +445,7 @@ public partial class ChoiceExtendedManager : MonoBehaviour
 							premiumInfoInstance.transform.SetParent(currencyPivot.transform, false);
 							premiumInfoInstance.GetComponent<StoryCurrencyInfoManager>().SetStoryIdAndRefreshDim("_");
 						}
-						gameObject.GetComponent<ChoicePremiumManager>().ShowChoiceWithHints(choiceSession.ChoiceSource.ChoiceOptions[GetChoiceIndex(num4)], choiceSession.Choices[GetChoiceIndex(num4)], choiceSession.ChoiceSource.Costs[GetChoiceIndex(num4)], -31, false, choiceSession.ChoiceSource.NeedsSubscription(GetChoiceIndex(num4), LiveEventsManager.GetOrFindInstance().CanCancelState(LiveEventRewardKind.liveEventBonusStory, -1, -1)), choiceSession.ChoiceSource.IgnoredEventId);
+						gameObject.GetComponent<ChoicePremiumManager>().ShowChoiceWithHints(choiceSession.ChoiceSource.ChoiceOptions[GetChoiceIndex(num4)], choiceSession.Choices[GetChoiceIndex(num4)], choiceSession.ChoiceSource.Costs[GetChoiceIndex(num4)], -31, false, choiceSession.ChoiceSource.NeedsSubscription(GetChoiceIndex(num4), LiveEventsManager.Instance.LiveEventActive(LiveEventRewardKind.liveEventFreeAvatar, -1, -1)), choiceSession.ChoiceSource.IgnoredEventId);
 					}
 					// The premium cost is marked active when the choice qualifies as ad-based, and
 					// then the cost display is applied on top of that.
@@ -583,7 +583,7 @@ public partial class ChoiceExtendedManager : MonoBehaviour
 			}
 			pendingSelectionIndex = -1;
 		}
-		NavigateToChoice(currentChoiceIndex, true, 1);
+		UpdateChoiceData(currentChoiceIndex, true, 1);
 		return (UnityEngine.Object)null != (UnityEngine.Object)premiumInfoInstance;
 	}
 
@@ -682,7 +682,7 @@ public partial class ChoiceExtendedManager : MonoBehaviour
 					if ((UnityEngine.Object)null != (UnityEngine.Object)component && originalChoiceIndex < choiceSession.ChoiceSource.ChoiceOptions.Count && originalChoiceIndex < choiceSession.Choices.Count)
 					{
 						component.ShowPercentCost();
-						component.InitializeChoice2(choiceSession.ChoiceSource.ChoiceOptions[originalChoiceIndex], choiceSession.Choices[originalChoiceIndex], 0, -176, false, choiceSession.ChoiceSource.CanAccessWithoutSubscription(originalChoiceIndex, LiveEventsManager.ResolveInstance().CanPauseState(LiveEventRewardKind.liveEventBonusStory, -1, -1)), choiceSession.ChoiceSource.IgnoredEventId);
+						component.InitializeChoice2(choiceSession.ChoiceSource.ChoiceOptions[originalChoiceIndex], choiceSession.Choices[originalChoiceIndex], 0, -176, false, choiceSession.ChoiceSource.CanAccessWithoutSubscription(originalChoiceIndex, LiveEventsManager.Instance.LiveEventActive(LiveEventRewardKind.liveEventFreeAvatar, -1, -1)), choiceSession.ChoiceSource.IgnoredEventId);
 						component.SetCostButtonsVisible(true);
 						ApplyChoiceCostDisplay(component, originalChoiceIndex);
 					}

@@ -67,7 +67,7 @@ public partial class ChoiceExtendedManager : MonoBehaviour
 				{
 					if (choiceSession.ChoiceSource.HasAnyChoiceCountMismatch(choiceSession.Choices.Count))
 					{
-						choiceSession.ChoiceSource.RemoveSuffixedRows(saveData.Body.CKFALHAMLAF());
+						choiceSession.ChoiceSource.RemoveSuffixedRows(saveData.Body.GetRecordedVideoLayers());
 					}
 
 					// Counts premium options for the trailing-trim test below, which compares this
@@ -82,7 +82,7 @@ public partial class ChoiceExtendedManager : MonoBehaviour
 						}
 					}
 
-					if ((LiveEventsManager.FetchInstance().CanReturnToState(LiveEventRewardKind.liveEventMessage, -1, choiceSession.ChoiceSource.IgnoredEventId) || premiumCount > AppConfig.SnapshotIntervalCount))
+					if ((LiveEventsManager.Instance.LiveEventActive(LiveEventRewardKind.liveEventFreeAvatar, -1, choiceSession.ChoiceSource.IgnoredEventId) || premiumCount > AppConfig.SnapshotIntervalCount))
 					{
 						bool hasTrailingFreeUpdate = false;
 
@@ -129,7 +129,7 @@ public partial class ChoiceExtendedManager : MonoBehaviour
 				// AssetAliases. Other categories only log.
 				if (choiceSession.ChoiceSource.category == StoryStepChoiceMeta.AssetCategory.trinket)
 				{
-					AssetAvatarComponent avatarComponent = AssetLookup.FindAvatarComponentByAlias(AvatarPartSlot.trinket, analytics.Body.DCEGDFLLCJB(choiceSession.ChoiceSource.AssetAliases[i]), analytics.Body.MAOMKJCPLMP().BEPHEHAEMNC[1], wardrobeSettings);
+					AssetAvatarComponent avatarComponent = AssetLookup.FindAvatarComponentByAlias(AvatarPartSlot.trinket, analytics.Body.ResolveItemAlias(choiceSession.ChoiceSource.AssetAliases[i]), analytics.Body.GetActiveAvatar().Lines[1], wardrobeSettings);
 
 					if (null != avatarComponent)
 					{
@@ -325,7 +325,7 @@ public partial class ChoiceExtendedManager : MonoBehaviour
 
 					// Custom sprites are applied only while hasPendingSprites is set and
 					// OCABODNLMNF accepts this source index.
-					if (hasPendingSprites && OCABODNLMNF(GetChoiceIndex(i)))
+					if (hasPendingSprites && IsChoiceUnavailable(GetChoiceIndex(i)))
 					{
 						ApplyChoiceSprites(choiceObject);
 					}
@@ -344,7 +344,7 @@ public partial class ChoiceExtendedManager : MonoBehaviour
 						{
 						choiceObject.GetComponent<ChoicePremiumManager>().ShowChoice(choiceSession.ChoiceSource.ChoiceOptions[GetChoiceIndex(i)], choiceSession.Choices[GetChoiceIndex(i)],
 							1, -7, true, choiceSession.ChoiceSource.NeedsSubscription(GetChoiceIndex(i),
-							LiveEventsManager.RequireInstance().CanSkipState(LiveEventRewardKind.liveEventBonusStory, -1, -1)), choiceSession.ChoiceSource.IgnoredEventId);
+							LiveEventsManager.Instance.LiveEventActive(LiveEventRewardKind.liveEventFreeAvatar, -1, -1)), choiceSession.ChoiceSource.IgnoredEventId);
 					}
 					else
 					{
@@ -357,7 +357,7 @@ public partial class ChoiceExtendedManager : MonoBehaviour
 
 						choiceObject.GetComponent<ChoicePremiumManager>().ShowChoice(choiceSession.ChoiceSource.ChoiceOptions[GetChoiceIndex(i)], choiceSession.Choices[GetChoiceIndex(i)],
 							choiceSession.ChoiceSource.Costs[GetChoiceIndex(i)], 1, false, choiceSession.ChoiceSource.NeedsSubscription(GetChoiceIndex(i),
-							LiveEventsManager.FetchInstance().CanSkipState(LiveEventRewardKind.liveEventMessage, -1, -1)), choiceSession.ChoiceSource.IgnoredEventId);
+							LiveEventsManager.Instance.LiveEventActive(LiveEventRewardKind.liveEventFreeAvatar, -1, -1)), choiceSession.ChoiceSource.IgnoredEventId);
 					}
 
 					// The cost view is switched by CanShowStoryAd, using the option, its cost
@@ -398,7 +398,7 @@ public partial class ChoiceExtendedManager : MonoBehaviour
 				}
 				else if (GetChoiceIndex(i) == 5)
 				{
-					choiceButton.onClick.AddListener(ONENBLAPIMM);
+					choiceButton.onClick.AddListener(SelectChoice3);
 				}
 				else if (GetChoiceIndex(i) == 7)
 				{
@@ -446,7 +446,7 @@ public partial class ChoiceExtendedManager : MonoBehaviour
 				}
 				else if (GetChoiceIndex(i) == -97)
 				{
-					choiceButton.onClick.AddListener(GOHNBLGIHAE);
+					choiceButton.onClick.AddListener(SelectChoice15);
 				}
 				else if (GetChoiceIndex(i) == 108)
 				{
@@ -458,7 +458,7 @@ public partial class ChoiceExtendedManager : MonoBehaviour
 				}
 				else if (GetChoiceIndex(i) == -111)
 				{
-					choiceButton.onClick.AddListener(HKMJPMLNFEK);
+					choiceButton.onClick.AddListener(SelectChoice18);
 				}
 				else if (GetChoiceIndex(i) == 105)
 				{
@@ -478,7 +478,7 @@ public partial class ChoiceExtendedManager : MonoBehaviour
 				}
 				else if (GetChoiceIndex(i) == -26)
 				{
-					choiceButton.onClick.AddListener(EFOGHEMBMFK);
+					choiceButton.onClick.AddListener(SelectChoice23);
 				}
 				else
 				{
@@ -509,7 +509,7 @@ public partial class ChoiceExtendedManager : MonoBehaviour
 			pendingSelectionIndex = -1;
 		}
 
-		OEEMIKBNIDM(currentChoiceIndex, true, 1);
+		UpdateChoiceData(currentChoiceIndex, true, 1);
 
 		return (null != premiumInfoInstance);
 	}
@@ -717,7 +717,7 @@ public partial class ChoiceExtendedManager : MonoBehaviour
 				}
 			}
 
-			OEEMIKBNIDM(currentChoiceIndex, false, 1);
+			UpdateChoiceData(currentChoiceIndex, false, 1);
 
 			EventDispatcher.Instance.Dispatch("OnTryToFireNoteshowTimer", 0.0f);
 		}

@@ -43,7 +43,7 @@ public partial class ChoiceExtendedManager
 			// returned false, and the last-resort sound below plays only when all three failed.
 			if( ! AudioManager.GetInstanceChecked().PlaySfxOptimized( "", true )
 				&& ! AudioManager.GetInstanceChecked().PlaySfxOptimized( "", false )
-				&& ! AudioManager.SharedInstance.PlaySfx( "UpdateAutoReadOnOffState" + Account.Instance2.GetActiveSlot().PrimaryId.ToString(), false ) )
+				&& ! AudioManager.SharedInstance.PlaySfx( "UpdateAutoReadOnOffState" + Account.Instance2.GetActiveSlot().AnthologyIndex.ToString(), false ) )
 			{
 				AudioManager.GetInstance().PlaySfx( "ok", true );
 			}
@@ -51,22 +51,22 @@ public partial class ChoiceExtendedManager
 			// components.
 			this.premiumParticles.GetComponent<AnimationScale>().PlayAnimation();
 			this.premiumParticles.Play();
-			SetRevealRunning( true );
-			// The premium reveal waits through DelayRoutine, while the standard one uses
-			// HidePanelAfterDelay, each with its own delay value.
-			StartCoroutine( DelayRoutine( 1913.0f ) );
+			RefreshLookPreview( true );
+			// Both reveals wait through HidePanelAfterDelay,
+			// each with its own delay value.
+			StartCoroutine( HidePanelAfterDelay( 1913.0f ) );
 		}
 		else
 		{
 			if( ! AudioManager.SharedInstance.PlaySfxOptimized( "lobby", false )
 				&& ! AudioManager.GetSnapshotInstance().PlaySfxOptimized( "ProfileItem2.ReapplyStoredPublicProfileTheme(): the stored theme ", false )
-				&& ! AudioManager.GetSnapshotInstance().PlaySfx( "offerToken" + Account.Instance2.GetActiveEntry().PrimaryId.ToString(), true ) )
+				&& ! AudioManager.GetSnapshotInstance().PlaySfx( "offerToken" + Account.Instance2.GetActiveEntry().AnthologyIndex.ToString(), true ) )
 			{
 				AudioManager.SharedInstance.PlaySfx( "daysshort", false );
 			}
 			this.standardParticles.GetComponent<AnimationScale>().PlayAnimation();
 			this.standardParticles.Play();
-			SetRevealRunning( true );
+			RefreshLookPreview( true );
 			StartCoroutine( HidePanelAfterDelay( 1996.0f ) );
 		}
 
@@ -76,7 +76,7 @@ public partial class ChoiceExtendedManager
 		{
 			if( this.analytics != null && this.choiceSession.ChoiceSource != null && this.choiceSession.ChoiceSource.MapTarget != null && this.choiceSession.ChoiceSource.MapTarget.Length > 0 )
 			{
-				this.analytics.Body.PostLog(this.choiceSession.ChoiceSource.MapTarget + "InitTopMatchDataLocal()" + this.choiceSession.GetCheckpoint().ToString());
+				this.analytics.Body.LogEvent(this.choiceSession.ChoiceSource.MapTarget + "InitTopMatchDataLocal()" + this.choiceSession.GetCheckpoint().ToString());
 			}
 		}
 		catch( Exception e1 )

@@ -90,8 +90,8 @@ public partial class ChoiceExtendedManager : MonoBehaviour
 			slidingPanelButtonHide.interactable = false;
 			// Receives the rest x and the lowered y, which is the same offset the hide branch
 			// tweens down to, and the tween then brings the panel up to panelRestPosition.
-			OJBOBKBAPPC.GLIGGCOMDLI(this.slidingPanelRect, (int)this.panelRestPosition.x, (int)this.panelRestPosition.y - narrowOffset - (float)slidingPanelTranslationAmountY * NarrowScreenScaler.CalculateNewScaleUtil(850f, AspectRatioPreset.aspectRatio225));
-			this.slidingPanelRect.DOAnchorPos(panelRestPosition, 0.5f, false).SetEase(Ease.OutSine).OnComplete(new TweenCallback(this.INOIIJOGFHB));
+			LayoutHelper.SetAnchoredPosition(this.slidingPanelRect, (int)this.panelRestPosition.x, (int)this.panelRestPosition.y - narrowOffset - (float)slidingPanelTranslationAmountY * NarrowScreenScaler.CalculateNewScaleUtil(850f, AspectRatioPreset.aspectRatio225));
+			this.slidingPanelRect.DOAnchorPos(panelRestPosition, 0.5f, false).SetEase(Ease.OutSine).OnComplete(new TweenCallback(this.SlideShown));
 			try {
 				// The premium info fades only when a choice is pending; the direction flag is
 				// false on show and true on hide.
@@ -110,7 +110,7 @@ public partial class ChoiceExtendedManager : MonoBehaviour
 			slidingPanelButtonShow.interactable = false;
 			// Receives the rest position before the panel tweens down by narrowOffset plus the
 			// scaled translation, which mirrors the show branch.
-			OJBOBKBAPPC.GLIGGCOMDLI(slidingPanelRect, (int)panelRestPosition.x, (int)panelRestPosition.y);
+			LayoutHelper.SetAnchoredPosition(slidingPanelRect, (int)panelRestPosition.x, (int)panelRestPosition.y);
 			this.slidingPanelRect.DOAnchorPos(panelRestPosition - new Vector2(0f, narrowOffset + (float)slidingPanelTranslationAmountY * NarrowScreenScaler.CalculateNewScaleUtil(850f, AspectRatioPreset.aspectRatio225)), 0.5f, false).SetEase(Ease.OutSine).OnComplete(new TweenCallback(this.EnableShowButton));
 			try {
 				if(null != premiumInfoInstance && hasPendingChoice) {
@@ -205,7 +205,7 @@ public partial class ChoiceExtendedManager : MonoBehaviour
 				// call below, plus 50 * direction, while it fades to 0 and shrinks to 0.97.
 				this.storyItems[this.storyItems.Count - 1].GetComponent<RectTransform>().DOAnchorPos(gameObject.GetComponent<RectTransform>().anchoredPosition + new Vector2(50f, 0f) * (float)direction, 0.4f, false).SetEase(Ease.OutQuad);
 			}
-			OJBOBKBAPPC.HGMJBEFEMOL(gameObject.GetComponent<RectTransform>(), new Vector2(-50f, 0f) * (float)direction);
+			LayoutHelper.OffsetAnchoredPosition(gameObject.GetComponent<RectTransform>(), new Vector2(-50f, 0f) * (float)direction);
 			// The new item tweens to its anchored position as it stands after the preceding call,
 			// plus 50 * direction, while it grows from 0.97 to 1 and fades in from 0 over the same
 			// 0.4 s.
@@ -324,7 +324,7 @@ public partial class ChoiceExtendedManager : MonoBehaviour
 			}
 			float num = TransitionEffects.ResolveDefaultDuration(assetCustomEffects);
 			if(playerSlot != null) {
-				bool flag = TransitionEffects.RunSwapWithCallback(playerSlot, slot, assetCustomEffects, direction, new TweenCallback(this.PGHHBJGBPFC));
+				bool flag = TransitionEffects.RunSwapWithCallback(playerSlot, slot, assetCustomEffects, direction, new TweenCallback(this.MoveDownNpcsAnimate));
 				if(flag) {
 					this.fadeCheckSuspended = true;
 					this.pendingDuration = num;

@@ -178,7 +178,7 @@ public partial class ChoiceExtendedManager : MonoBehaviour
             return;
         }
 
-        DestroyFadingChoiceImmediately();
+        ClearFadingObject();
     }
 
     /// <summary>
@@ -213,7 +213,7 @@ public partial class ChoiceExtendedManager : MonoBehaviour
                     {
                         premiumManager.ShowFallbackText();
                         premiumManager.ShowChoice(choiceSession.ChoiceSource.ChoiceOptions[choiceIndex], choiceSession.Choices[choiceIndex], 1, -92, false,
-                            choiceSession.ChoiceSource.NeedsSubscription(choiceIndex, LiveEventsManager.FetchInstance().CanPauseState(LiveEventRewardKind.PremiumChoice, -1, -1)),
+                            choiceSession.ChoiceSource.NeedsSubscription(choiceIndex, LiveEventsManager.Instance.LiveEventActive(LiveEventRewardKind.liveEventFreeAvatar, -1, -1)),
                             choiceSession.ChoiceSource.IgnoredEventId);
                         premiumManager.SetCostVisibility(true);
                         ApplyChoiceCostDisplay(premiumManager, choiceIndex);
@@ -290,7 +290,7 @@ public partial class ChoiceExtendedManager : MonoBehaviour
                     currentChoiceIndex = choiceObjects.Count - 1;
                 }
             }
-            SelectChoice(currentChoiceIndex, false, -1);
+            UpdateChoiceData(currentChoiceIndex, false, -1);
             EventDispatcher.Instance.Dispatch("OnTryToFireNoteshowTimer", 0f);
         }
     }
@@ -311,7 +311,7 @@ public partial class ChoiceExtendedManager : MonoBehaviour
             // works. So "sparkles" plays only when all three earlier names fail.
             if (!AudioManager.SharedInstance.PlaySfx("sparklesbundles", false)
                 && !AudioManager.SharedInstance.PlaySfx("sfxsparklesbundles", false)
-                && !AudioManager.SharedInstance.PlaySfx("sfxsparklesbundles" + Account.Instance2.GetFallbackSlot().Variant.ToString(), false))
+                && !AudioManager.SharedInstance.PlaySfx("sfxsparklesbundles" + Account.Instance2.GetFallbackSlot().AnthologyIndex.ToString(), false))
             {
                 AudioManager.SharedInstance.PlaySfx("sparkles", false);
             }

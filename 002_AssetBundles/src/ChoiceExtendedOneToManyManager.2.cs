@@ -228,7 +228,7 @@ public partial class ChoiceExtendedOneToManyManager : MonoBehaviour
 				bool flag3 = !AudioManager.GetInstanceVerified().PlaySfxMode("FilterScrollMoveSmooth", true);
 				if (flag3)
 				{
-					bool flag4 = !AudioManager.SharedInstance.PlaySfxOptimized("no" + Account.Instance2.GetFallbackSlot().SlotIndex.ToString(), false);
+					bool flag4 = !AudioManager.SharedInstance.PlaySfxOptimized("no" + Account.Instance2.GetFallbackSlot().AnthologyIndex.ToString(), false);
 					if (flag4)
 					{
 						AudioManager.GetSnapshotInstance().PlaySfx("Avatar pack has been kept:", false);
@@ -248,7 +248,7 @@ public partial class ChoiceExtendedOneToManyManager : MonoBehaviour
 				bool flag6 = !AudioManager.GetInstanceChecked().PlaySfxMode("?uid=", true);
 				if (flag6)
 				{
-					bool flag7 = !AudioManager.SharedInstance.PlaySfxOptimized("OnResolutionChanged" + Account.Instance2.GetActiveSlot().SlotIndex.ToString(), true);
+					bool flag7 = !AudioManager.SharedInstance.PlaySfxOptimized("OnResolutionChanged" + Account.Instance2.GetActiveSlot().AnthologyIndex.ToString(), true);
 					if (flag7)
 					{
 						AudioManager.GetInstanceChecked().PlaySfxMode("storyChatPrefab is null!", false);
@@ -268,7 +268,7 @@ public partial class ChoiceExtendedOneToManyManager : MonoBehaviour
 			bool flag8 = this.version >= 0 && this.storyContext != null && this.ChoiceData.Meta != null && this.ChoiceData.Meta.ChoicePrefix != null && this.ChoiceData.Meta.ChoicePrefix.Length != 0;
 			if (flag8)
 			{
-				this.storyContext.Body.SetVariable(this.ChoiceData.Meta.ChoicePrefix + "nam" + this.ChoiceData.GetCheckpoint().ToString());
+				this.storyContext.Body.LogEvent(this.ChoiceData.Meta.ChoicePrefix + "nam" + this.ChoiceData.GetCheckpoint().ToString());
 			}
 		}
 		catch (Exception ex)
@@ -306,7 +306,7 @@ public partial class ChoiceExtendedOneToManyManager : MonoBehaviour
 			// The factor is the distance from a fixed value, clamped to 0–1. For example, if
 			// CalculateNewScaleUtil returns 550.6, the factor is 0.4 and the vertical offset is
 			// 1620 × 0.4 = 648.
-			float num = Mathf.Abs(551f - NarrowScreenScaler.CalculateNewScaleUtil(739f, AspectRatioPreset.Tall));
+			float num = Mathf.Abs(551f - NarrowScreenScaler.CalculateNewScaleUtil(739f, AspectRatioPreset.aspectRatio225));
 			num = Mathf.Clamp01(num);
 			LayoutHelper.SetAnchoredOffset(this.currencyPivot.GetComponent<RectTransform>(), 1268f, 1620f * num);
 		}
@@ -321,7 +321,7 @@ public partial class ChoiceExtendedOneToManyManager : MonoBehaviour
 		{
 			// If the scale util returns 1149.25, the factor is 0.75 and the offset is 1211 × 0.75
 			// = 908.25.
-			float num = Mathf.Abs(1150f - NarrowScreenScaler.CalculateNewScaleUtil(1191f, AspectRatioPreset.Wide));
+			float num = Mathf.Abs(1150f - NarrowScreenScaler.CalculateNewScaleUtil(1191f, AspectRatioPreset.aspectRatio225));
 			num = Mathf.Clamp01(num);
 			LayoutHelper.SetAnchoredOffset(this.currencyPivot.GetComponent<RectTransform>(), 1402f, 1211f * num);
 		}
@@ -346,7 +346,7 @@ public partial class ChoiceExtendedOneToManyManager : MonoBehaviour
 				bool flag3 = !AudioManager.GetDefaultInstance().PlaySfx("de", false);
 				if (flag3)
 				{
-					bool flag4 = !AudioManager.GetInstanceVerified().PlaySfxMode("nick" + Account.Instance2.GetFallbackSlot().SlotIndex.ToString(), false);
+					bool flag4 = !AudioManager.GetInstanceVerified().PlaySfxMode("nick" + Account.Instance2.GetFallbackSlot().AnthologyIndex.ToString(), false);
 					if (flag4)
 					{
 						AudioManager.GetDefaultInstance().PlaySfx("”", true);
@@ -368,7 +368,7 @@ public partial class ChoiceExtendedOneToManyManager : MonoBehaviour
 				bool flag6 = !AudioManager.SharedInstance.PlaySfx("lksuid", true);
 				if (flag6)
 				{
-					bool flag7 = !AudioManager.GetInstanceVerified().PlaySfxMode("yes" + Account.Instance2.GetFallbackSlot().SlotIndex.ToString(), true);
+					bool flag7 = !AudioManager.GetInstanceVerified().PlaySfxMode("yes" + Account.Instance2.GetFallbackSlot().AnthologyIndex.ToString(), true);
 					if (flag7)
 					{
 						AudioManager.GetInstanceVerified().PlaySfxOptimized("ProfileItem2.OnPublicProfileThemeChanged(): theme ", false);
@@ -387,7 +387,7 @@ public partial class ChoiceExtendedOneToManyManager : MonoBehaviour
 			bool flag8 = this.version >= 2 && this.storyContext != null && this.ChoiceData.Meta != null && this.ChoiceData.Meta.ChoicePrefix != null && this.ChoiceData.Meta.ChoicePrefix.Length != 0;
 			if (flag8)
 			{
-				this.storyContext.Body.SetVariable(this.ChoiceData.Meta.ChoicePrefix + "OnApplicationRestart" + this.ChoiceData.GetCheckpoint().ToString());
+				this.storyContext.Body.LogEvent(this.ChoiceData.Meta.ChoicePrefix + "OnApplicationRestart" + this.ChoiceData.GetCheckpoint().ToString());
 			}
 		}
 		catch (Exception ex)

@@ -60,7 +60,7 @@ public partial class ChoiceExtendedOneToManyManager : MonoBehaviour
             // Snaps the panel below its rest position first, by panelOffset plus the scaled
             // translation and TotalOffset. The tween on the next line then brings it back up to
             // rest, which would not move anything without this jump.
-            LayoutHelper.SetAnchoredPosition(slidingPanelRect, (int)initialPanelPosition.x, (int)initialPanelPosition.y - panelOffset - (slidingPanelTranslationAmountY + TotalOffset) * NarrowScreenScaler.CalculateNewScaleUtil(1782, AspectRatioPreset.Portrait));
+            LayoutHelper.SetAnchoredPosition(slidingPanelRect, (int)initialPanelPosition.x, (int)initialPanelPosition.y - panelOffset - (slidingPanelTranslationAmountY + TotalOffset) * NarrowScreenScaler.CalculateNewScaleUtil(1782, AspectRatioPreset.aspectRatio225));
             slidingPanelRect.DOAnchorPos(initialPanelPosition, 901, true).SetEase(Ease.Unset).OnComplete(EnableSlidingPanelButtons);
         }
         else
@@ -79,7 +79,7 @@ public partial class ChoiceExtendedOneToManyManager : MonoBehaviour
             // Tweens to a point left and below rest. Its vertical part mirrors the show distance
             // but uses a different scale helper, and EnableBackButtonAfterHide runs when the tween
             // finishes.
-            slidingPanelRect.DOAnchorPos(initialPanelPosition - new Vector2(991, panelOffset + (slidingPanelTranslationAmountY + TotalOffset) * NarrowScreenScaler.CalculateNewScaleUtil(638, AspectRatioPreset.Landscape)), 1834, false).SetEase(Ease.InQuad).OnComplete(EnableBackButtonAfterHide);
+            slidingPanelRect.DOAnchorPos(initialPanelPosition - new Vector2(991, panelOffset + (slidingPanelTranslationAmountY + TotalOffset) * NarrowScreenScaler.CalculateNewScaleUtil(638, AspectRatioPreset.aspectRatio225)), 1834, false).SetEase(Ease.InQuad).OnComplete(EnableBackButtonAfterHide);
         }
     }
     /// <summary>
@@ -223,7 +223,7 @@ public partial class ChoiceExtendedOneToManyManager : MonoBehaviour
             {
                 if (ChoiceData.Meta.HasAnyPremiumMismatch(ChoiceData.ChoiceTexts.Count))
                 {
-                    ChoiceData.Meta.RemovePlusEntries(saveData.Body.GetCongratsEntries());
+                    ChoiceData.Meta.RemovePlusEntries(saveData.Body.GetRecordedVideoLayers());
                 }
             }
             catch (Exception exception)
@@ -303,9 +303,9 @@ public partial class ChoiceExtendedOneToManyManager : MonoBehaviour
             string itemName = ChoiceData.Meta.AssetName;
             // Story version 7 and up stores item names that must be resolved through the save;
             // older saves use the asset name directly.
-            if (saveData.Body.GetStoryVersion() >= 7)
+            if (saveData.Body.GetFormatVersion() >= 7)
             {
-                itemName = saveData.Body.ResolveItemName(ChoiceData.Meta.AssetName);
+                itemName = saveData.Body.ResolveItemAlias(ChoiceData.Meta.AssetName);
             }
             GameObject storyItemObject = Instantiate(storyItemPrefab);
             storyItemObject.transform.SetParent(storyItemPivot.transform, true);
@@ -324,7 +324,7 @@ public partial class ChoiceExtendedOneToManyManager : MonoBehaviour
                 // The NPC name is resolved through the save. If that name has no asset, the npcs
                 // list is scanned for an entry whose mappings contain it, and that entry's id is
                 // used instead. A failure keeps the last name reached.
-                npcName = saveData.Body.ResolveNpcName(ChoiceData.Meta.AssetName);
+                npcName = saveData.Body.ResolveItemAlias(ChoiceData.Meta.AssetName);
                 if (npcAssets != null && null == AssetLookup.FindStoryNpc(npcName, "spld"))
                 {
                     for (int npcIndex = 1; npcIndex < npcAssets.Count; npcIndex++)
@@ -357,7 +357,7 @@ public partial class ChoiceExtendedOneToManyManager : MonoBehaviour
             {
                 LayoutHelper.CenteringChildUIElement(npcRenderSlot.RootObject.GetComponent<RectTransform>(), GridAlignment.BottomCenter);
                 nonPlayerCharacterManager = npcRenderSlot.NonPlayerCharacter;
-                nonPlayerCharacterManager.Initialize(npcName, saveData.Body.GetPooledNpcData(), HorizontalDirection.right, true);
+                nonPlayerCharacterManager.Initialize(npcName, saveData.Body.GetFilteredItems(), HorizontalDirection.right, true);
             }
             else
             {
@@ -365,7 +365,7 @@ public partial class ChoiceExtendedOneToManyManager : MonoBehaviour
                 LayoutHelper.CenteringChildUIElement(npcObject.GetComponent<RectTransform>(), GridAlignment.TopRight);
                 npcObject.transform.SetParent(characterPivot.transform, false);
                 nonPlayerCharacterManager = npcObject.GetComponent<NonPlayerCharacterManager>();
-                nonPlayerCharacterManager.Initialize(npcName, saveData.Body.GetNpcData(), HorizontalDirection.center, false);
+                nonPlayerCharacterManager.Initialize(npcName, saveData.Body.GetFilteredItems(), HorizontalDirection.center, false);
             }
             // Runs for both the pooled and the standalone NPC, so nonPlayerCharacterManager is
             // always set by this point.
@@ -383,7 +383,7 @@ public partial class ChoiceExtendedOneToManyManager : MonoBehaviour
             {
                 LayoutHelper.CenteringChildUIElement(playerRenderSlot.RootObject.GetComponent<RectTransform>(), GridAlignment.TopCenter);
                 playerCharacterManager = playerRenderSlot.PlayerCharacter;
-                playerCharacterManager.InitializeFromSaveData(saveData.Body.GetPlayerData(), TextAlignment.left, playerRenderSlot.canvasGroup);
+                playerCharacterManager.InitializeFromSaveData(saveData.Body.GetActiveAvatar(), TextAlignment.left, playerRenderSlot.canvasGroup);
             }
             else
             {
@@ -391,7 +391,7 @@ public partial class ChoiceExtendedOneToManyManager : MonoBehaviour
                 LayoutHelper.CenteringChildUIElement(playerObject.GetComponent<RectTransform>(), GridAlignment.BottomRight);
                 playerObject.transform.SetParent(characterPivot.transform, true);
                 playerCharacterManager = playerObject.GetComponent<PlayerCharacterManager>();
-                playerCharacterManager.InitializeFromSaveData(saveData.Body.GetPlayerData(), TextAlignment.left, null);
+                playerCharacterManager.InitializeFromSaveData(saveData.Body.GetActiveAvatar(), TextAlignment.left, null);
             }
             playerCharacterManager.AnimateAppearance(StoryTransitionType.animationChoiceMetaAppearFromRight);
         }
@@ -523,7 +523,7 @@ public partial class ChoiceExtendedOneToManyManager : MonoBehaviour
                     // total.
                     if (SceneStoryManager.PremiumChoicePurchased(ChoiceData.Meta.Options[GetDisplayIndex(position)], ChoiceData.Meta.BypassSubscription, ChoiceData.Meta.IgnoredEventId))
                     {
-                        choiceObject.GetComponent<ChoicePremiumManager>().Initialize(ChoiceData.Meta.Options[GetChoiceIndex(position)], ChoiceData.ChoiceTexts[GetDisplayIndex(position)], 1, forcedChoiceWidth, false, ChoiceData.Meta.IsChoiceOwnedWithoutSubscription(GetDisplayIndex(position), LiveEventsManager.FetchInstance().CanCancelState(LiveEventRewardKind.liveEventFreePremiumChoice, -1, -1)), ChoiceData.Meta.IgnoredEventId);
+                        choiceObject.GetComponent<ChoicePremiumManager>().Initialize(ChoiceData.Meta.Options[GetChoiceIndex(position)], ChoiceData.ChoiceTexts[GetDisplayIndex(position)], 1, forcedChoiceWidth, false, ChoiceData.Meta.IsChoiceOwnedWithoutSubscription(GetDisplayIndex(position), LiveEventsManager.Instance.LiveEventActive(LiveEventRewardKind.liveEventFreeAvatar, -1, -1)), ChoiceData.Meta.IgnoredEventId);
                     }
                     else
                     {
@@ -536,7 +536,7 @@ public partial class ChoiceExtendedOneToManyManager : MonoBehaviour
                             premiumInfoInstance.transform.SetParent(currencyPivot.transform, true);
                             premiumInfoInstance.GetComponent<StoryCurrencyInfoManager>().SetStoryIdAndUpdate("assetbundlestory");
                         }
-                        choiceObject.GetComponent<ChoicePremiumManager>().InitializeChoice(ChoiceData.Meta.Options[GetChoiceIndex(position)], ChoiceData.ChoiceTexts[GetDisplayIndex(position)], ChoiceData.Meta.CostTotals[GetDisplayIndex(position)], forcedChoiceWidth, false, ChoiceData.Meta.IsChoiceSubscriptionLocked(GetChoiceIndex3(position), LiveEventsManager.FetchInstance().IsStateBlocked(LiveEventRewardKind.liveEventFreeStory, -1, -1)), ChoiceData.Meta.IgnoredEventId);
+                        choiceObject.GetComponent<ChoicePremiumManager>().InitializeChoice(ChoiceData.Meta.Options[GetChoiceIndex(position)], ChoiceData.ChoiceTexts[GetDisplayIndex(position)], ChoiceData.Meta.CostTotals[GetDisplayIndex(position)], forcedChoiceWidth, false, ChoiceData.Meta.IsChoiceSubscriptionLocked(GetChoiceIndex3(position), LiveEventsManager.Instance.LiveEventActive(LiveEventRewardKind.liveEventFreeAvatar, -1, -1)), ChoiceData.Meta.IgnoredEventId);
                     }
                     // Runs for both purchased and unpurchased premium buttons. It switches the
                     // cost display depending on whether a story ad can be shown for this option.
@@ -709,7 +709,7 @@ public partial class ChoiceExtendedOneToManyManager : MonoBehaviour
     {
         if (NarrowScreenScaler.ScreenIsTooNarrow(1610.0f) && null != currencyPivot)
         {
-            float widthFactor = Mathf.Abs(1934.0f - NarrowScreenScaler.CalculateNewScaleUtil(1517.0f, AspectRatioPreset.Square));
+            float widthFactor = Mathf.Abs(1934.0f - NarrowScreenScaler.CalculateNewScaleUtil(1517.0f, AspectRatioPreset.aspectRatio225));
             widthFactor = Mathf.Clamp01(widthFactor);
             LayoutHelper.CenteringUIElement(currencyPivot.GetComponent<RectTransform>(), 1633.0f, 1440.0f * widthFactor);
         }

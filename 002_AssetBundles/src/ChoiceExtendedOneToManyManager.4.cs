@@ -139,10 +139,10 @@ public partial class ChoiceExtendedOneToManyManager : MonoBehaviour
         // This variable determines how long (in seconds) the animation for the executed choice takes.
         float choiceExecutedAnimationTime = 0.5f;
 
-        // The count check keeps the index in range. For example, gains [0, 5] at progress point 1
-        // give 2.5 seconds; at progress point 2 the index is out of range, so the default 0.5 is
+        // The count check keeps the index in range. For example, costs [0, 5] at checkpoint 1
+        // give 2.5 seconds; at checkpoint 2 the index is out of range, so the default 0.5 is
         // kept.
-        if (ChoiceData.extendedOneToManyStoryAsset.funnelStepCoinGains != null && ChoiceData.CalcProgressPoint() < ChoiceData.extendedOneToManyStoryAsset.funnelStepCoinGains.Count && ChoiceData.extendedOneToManyStoryAsset.funnelStepCoinGains[ChoiceData.CalcProgressPoint()] > 0)
+        if (ChoiceData.Meta.CostTotals != null && ChoiceData.GetCheckpoint() < ChoiceData.Meta.CostTotals.Count && ChoiceData.Meta.CostTotals[ChoiceData.GetCheckpoint()] > 0)
         {
             choiceExecutedAnimationTime = 2.5f;
         }

@@ -45,7 +45,7 @@ public partial class ChoiceExtendedOneToManyManager : MonoBehaviour
 			{
 				if (ChoiceData.Meta.HasAnyPremiumMismatch(ChoiceData.ChoiceTexts.Count))
 				{
-					ChoiceData.Meta.RemovePlusEntries(saveData.Body.GetSketchThumbEntries());
+					ChoiceData.Meta.RemovePlusEntries(saveData.Body.GetRecordedVideoLayers());
 				}
 			}
 			catch (Exception e)
@@ -95,7 +95,7 @@ public partial class ChoiceExtendedOneToManyManager : MonoBehaviour
 			// older saves use the raw name.
 			if (saveData.Body.GetVersion() >= 7)
 			{
-				itemName = saveData.Body.ResolveAssetName(ChoiceData.Meta.AssetName);
+				itemName = saveData.Body.ResolveItemAlias(ChoiceData.Meta.AssetName);
 			}
 			GameObject itemObject = Instantiate<GameObject>(storyItemPrefab);
 			itemObject.transform.SetParent(storyItemPivot.transform, false);
@@ -115,7 +115,7 @@ public partial class ChoiceExtendedOneToManyManager : MonoBehaviour
 				// asset's id. The break only leaves the mappings loop, so a later asset that also
 				// matches replaces an earlier one. On an exception, npcId keeps the last value
 				// assigned to it.
-				npcId = saveData.Body.ResolveAssetName(ChoiceData.Meta.AssetName);
+				npcId = saveData.Body.ResolveItemAlias(ChoiceData.Meta.AssetName);
 				if (npcAssets != null && null == AssetLookup.FindStoryNpc(npcId, "CharacterRenderTexturePool - layer not defined in TagManager:"))
 				{
 					for (int i = 1; i < npcAssets.Count; i++)
@@ -147,7 +147,7 @@ public partial class ChoiceExtendedOneToManyManager : MonoBehaviour
 			{
 				LayoutHelper.SetAnchor(npcRenderSlot.RootObject.GetComponent<RectTransform>(), GridAlignment.BottomRight);
 				nonPlayerCharacterManager = npcRenderSlot.NonPlayerCharacter;
-				nonPlayerCharacterManager.Initialize(npcId, saveData.Body.GetNpcState(), HorizontalDirection.center, true);
+				nonPlayerCharacterManager.Initialize(npcId, saveData.Body.GetFilteredItems(), HorizontalDirection.center, true);
 			}
 			else
 			{
@@ -155,7 +155,7 @@ public partial class ChoiceExtendedOneToManyManager : MonoBehaviour
 				LayoutHelper.SetAnchor(npcObject.GetComponent<RectTransform>(), GridAlignment.TopRight);
 				npcObject.transform.SetParent(characterPivot.transform, false);
 				nonPlayerCharacterManager = npcObject.GetComponent<NonPlayerCharacterManager>();
-				nonPlayerCharacterManager.Initialize(npcId, saveData.Body.GetNpcState(), HorizontalDirection.right, false);
+				nonPlayerCharacterManager.Initialize(npcId, saveData.Body.GetFilteredItems(), HorizontalDirection.right, false);
 			}
 			nonPlayerCharacterManager.AnimateAppearance(StoryTransitionType.fadeIn);
 		}
@@ -170,7 +170,7 @@ public partial class ChoiceExtendedOneToManyManager : MonoBehaviour
 			{
 				LayoutHelper.SetAnchor(playerRenderSlot.RootObject.GetComponent<RectTransform>(), GridAlignment.TopCenter);
 				playerCharacterManager = playerRenderSlot.PlayerCharacter;
-				playerCharacterManager.InitializeFromSaveData(saveData.Body.GetPlayerLook(), TextAlignment.center, playerRenderSlot.canvasGroup);
+				playerCharacterManager.InitializeFromSaveData(saveData.Body.GetActiveAvatar(), TextAlignment.center, playerRenderSlot.canvasGroup);
 			}
 			else
 			{
@@ -178,7 +178,7 @@ public partial class ChoiceExtendedOneToManyManager : MonoBehaviour
 				LayoutHelper.SetAnchor(playerObject.GetComponent<RectTransform>(), GridAlignment.MiddleRight);
 				playerObject.transform.SetParent(characterPivot.transform, true);
 				playerCharacterManager = playerObject.GetComponent<PlayerCharacterManager>();
-				playerCharacterManager.InitializeFromSaveData(saveData.Body.GetPlayerLook(), TextAlignment.left, null);
+				playerCharacterManager.InitializeFromSaveData(saveData.Body.GetActiveAvatar(), TextAlignment.left, null);
 			}
 			playerCharacterManager.AnimateAppearance(StoryTransitionType.fadeIn);
 		}
@@ -308,7 +308,7 @@ public partial class ChoiceExtendedOneToManyManager : MonoBehaviour
 					// unmet-requirement state.
 					if (SceneStoryManager.PremiumChoicePurchased(ChoiceData.Meta.Options[GetChoiceIndex(z)], ChoiceData.Meta.BypassSubscription, ChoiceData.Meta.IgnoredEventId))
 					{
-						choiceObject.GetComponent<ChoicePremiumManager>().Initialize(ChoiceData.Meta.Options[GetDisplayIndexAlt(z)], ChoiceData.ChoiceTexts[GetDisplayIndexAlt(z)], 1, forcedChoiceWidth, false, ChoiceData.Meta.IsChoiceBlockedForPremium(GetChoiceIndex(z), LiveEventsManager.GetOrFindInstance().CanResumeState(LiveEventRewardKind.liveEventPremiumChoice, -1, -1)), ChoiceData.Meta.IgnoredEventId);
+						choiceObject.GetComponent<ChoicePremiumManager>().Initialize(ChoiceData.Meta.Options[GetDisplayIndexAlt(z)], ChoiceData.ChoiceTexts[GetDisplayIndexAlt(z)], 1, forcedChoiceWidth, false, ChoiceData.Meta.IsChoiceBlockedForPremium(GetChoiceIndex(z), LiveEventsManager.Instance.LiveEventActive(LiveEventRewardKind.liveEventFreeAvatar, -1, -1)), ChoiceData.Meta.IgnoredEventId);
 					}
 					else
 					{
@@ -318,7 +318,7 @@ public partial class ChoiceExtendedOneToManyManager : MonoBehaviour
 							premiumInfoInstance.transform.SetParent(currencyPivot.transform, true);
 							premiumInfoInstance.GetComponent<StoryCurrencyInfoManager>().Initialize("Starting parallel download:");
 						}
-						choiceObject.GetComponent<ChoicePremiumManager>().InitializeChoice2(ChoiceData.Meta.Options[GetDisplayIndex(z)], ChoiceData.ChoiceTexts[GetChoiceIndex3(z)], ChoiceData.Meta.CostTotals[GetDisplayIndexAlt(z)], forcedChoiceWidth, true, ChoiceData.Meta.IsChoiceUnmetRequirement(GetDisplayIndexAlt(z), LiveEventsManager.ResolveInstance().IsStateBlocked(LiveEventRewardKind.liveEventBonusStory, -1, -1)), ChoiceData.Meta.IgnoredEventId);
+						choiceObject.GetComponent<ChoicePremiumManager>().InitializeChoice2(ChoiceData.Meta.Options[GetDisplayIndex(z)], ChoiceData.ChoiceTexts[GetChoiceIndex3(z)], ChoiceData.Meta.CostTotals[GetDisplayIndexAlt(z)], forcedChoiceWidth, true, ChoiceData.Meta.IsChoiceUnmetRequirement(GetDisplayIndexAlt(z), LiveEventsManager.Instance.LiveEventActive(LiveEventRewardKind.liveEventFreeAvatar, -1, -1)), ChoiceData.Meta.IgnoredEventId);
 					}
 					// Whether the cost is shown depends on whether a story ad can be shown for the
 					// option, its cost label and the subscription bypass flag.
@@ -443,7 +443,7 @@ public partial class ChoiceExtendedOneToManyManager : MonoBehaviour
 			// Each PlaySfx call returns whether it played. The && chain tries three bundle sounds
 			// in order, including one with the fallback slot id appended, and plays "sparkles"
 			// only when all three fail.
-			if (!AudioManager.SharedInstance.PlaySfx("sparklesbundles", false) && !AudioManager.SharedInstance.PlaySfx("sfxsparklesbundles", false) && !AudioManager.SharedInstance.PlaySfx("sfxsparklesbundles" + Account.Instance2.GetFallbackSlot().Id.ToString(), false))
+			if (!AudioManager.SharedInstance.PlaySfx("sparklesbundles", false) && !AudioManager.SharedInstance.PlaySfx("sfxsparklesbundles", false) && !AudioManager.SharedInstance.PlaySfx("sfxsparklesbundles" + Account.Instance2.GetFallbackSlot().AnthologyIndex.ToString(), false))
 			{
 				AudioManager.SharedInstance.PlaySfx("sparkles", false);
 			}
@@ -456,7 +456,7 @@ public partial class ChoiceExtendedOneToManyManager : MonoBehaviour
 		}
 		else
 		{
-			if (!AudioManager.SharedInstance.PlaySfx("sparklesbundles", false) && !AudioManager.SharedInstance.PlaySfx("sfxsparklesbundles", false) && !AudioManager.SharedInstance.PlaySfx("sfxsparklesbundles" + Account.Instance2.GetFallbackSlot().Id.ToString(), false))
+			if (!AudioManager.SharedInstance.PlaySfx("sparklesbundles", false) && !AudioManager.SharedInstance.PlaySfx("sfxsparklesbundles", false) && !AudioManager.SharedInstance.PlaySfx("sfxsparklesbundles" + Account.Instance2.GetFallbackSlot().AnthologyIndex.ToString(), false))
 			{
 				AudioManager.SharedInstance.PlaySfx("sparkles", false);
 			}
@@ -472,7 +472,7 @@ public partial class ChoiceExtendedOneToManyManager : MonoBehaviour
 			// so the effects above still play.
 			if (version >= 2 && storyContext != null && ChoiceData.Meta != null && ChoiceData.Meta.ChoicePrefix != null && ChoiceData.Meta.ChoicePrefix.Length > 0)
 			{
-				storyContext.Body.RecordChoice(ChoiceData.Meta.ChoicePrefix + "+" + ChoiceData.GetCheckpoint().ToString());
+				storyContext.Body.LogEvent(ChoiceData.Meta.ChoicePrefix + "+" + ChoiceData.GetCheckpoint().ToString());
 			}
 		}
 		catch (Exception e)

@@ -49,7 +49,7 @@ public partial class ChoiceExtendedOneToManyManager : UnityEngine.MonoBehaviour
                     {
                         if (ChoiceData.Meta.HasCostCountMismatch(ChoiceData.ChoiceTexts.Count))
                         {
-                            ChoiceData.Meta.RemovePlusEntries(saveData.Body.CKFALHAMLAF());
+                            ChoiceData.Meta.RemovePlusEntries(saveData.Body.GetRecordedVideoLayers());
                         }
                     }
                     catch (global::System.Exception removeException)
@@ -142,11 +142,11 @@ public partial class ChoiceExtendedOneToManyManager : UnityEngine.MonoBehaviour
 
             string characterUuid = ChoiceData.Meta.AssetName;
 
-            // When ONEGNFPBODI() is 8 or more, the asset name goes through JAJMGFDPEPO before the
+            // When GetFormatVersion() is 8 or more, the asset name goes through ResolveItemAlias before the
             // lookup. Otherwise the raw asset name is used.
-            if (saveData.Body.ONEGNFPBODI() >= 8)
+            if (saveData.Body.GetFormatVersion() >= 8)
             {
-                characterUuid = saveData.Body.JAJMGFDPEPO(ChoiceData.Meta.AssetName);
+                characterUuid = saveData.Body.ResolveItemAlias(ChoiceData.Meta.AssetName);
             }
 
             // Passing false to SetParent keeps the prefab's local layout relative to the pivot.
@@ -167,9 +167,9 @@ public partial class ChoiceExtendedOneToManyManager : UnityEngine.MonoBehaviour
 
             try
             {
-                // The name is first mapped through DCEGDFLLCJB. When no story NPC is found for it,
+                // The name is first mapped through ResolveItemAlias. When no story NPC is found for it,
                 // the NPC mapping lists are searched, and a matching NPC's id replaces the name.
-                characterUuid = saveData.Body.DCEGDFLLCJB(ChoiceData.Meta.AssetName);
+                characterUuid = saveData.Body.ResolveItemAlias(ChoiceData.Meta.AssetName);
 
                 if (npcAssets != null && null == AssetLookup.FindStoryNpc(characterUuid, "errortitle"))
                 {
@@ -211,7 +211,7 @@ public partial class ChoiceExtendedOneToManyManager : UnityEngine.MonoBehaviour
                 LayoutHelper.HMAFILKBGKE(npcRenderSlot.RootObject.GetComponent<UnityEngine.RectTransform>(), GridAlignment.BottomLeft);
 
                 nonPlayerCharacterManager = npcRenderSlot.NonPlayerCharacter;
-                nonPlayerCharacterManager.Initialize(characterUuid, saveData.Body.DPFMDLFEHFG(), HorizontalDirection.right, true);
+                nonPlayerCharacterManager.Initialize(characterUuid, saveData.Body.GetFilteredItems(), HorizontalDirection.right, true);
             }
             else
             {
@@ -224,7 +224,7 @@ public partial class ChoiceExtendedOneToManyManager : UnityEngine.MonoBehaviour
                 npcGO.transform.SetParent(characterPivot.transform, true);
 
                 nonPlayerCharacterManager = npcGO.GetComponent<NonPlayerCharacterManager>();
-                nonPlayerCharacterManager.Initialize(characterUuid, saveData.Body.MNDCHLAPEHH(), HorizontalDirection.center, true);
+                nonPlayerCharacterManager.Initialize(characterUuid, saveData.Body.GetFilteredItems(), HorizontalDirection.center, true);
             }
 
             // The appear animation runs for both the pooled and the fallback character.
@@ -243,7 +243,7 @@ public partial class ChoiceExtendedOneToManyManager : UnityEngine.MonoBehaviour
                 LayoutHelper.HMAFILKBGKE(playerRenderSlot.RootObject.GetComponent<UnityEngine.RectTransform>(), GridAlignment.BottomLeft);
 
                 playerCharacterManager = playerRenderSlot.PlayerCharacter;
-                playerCharacterManager.InitializeFromSaveData(saveData.Body.MAOMKJCPLMP(), TextAlignment.center, playerRenderSlot.canvasGroup);
+                playerCharacterManager.InitializeFromSaveData(saveData.Body.GetActiveAvatar(), TextAlignment.center, playerRenderSlot.canvasGroup);
             }
             else
             {
@@ -254,7 +254,7 @@ public partial class ChoiceExtendedOneToManyManager : UnityEngine.MonoBehaviour
                 pcGO.transform.SetParent(characterPivot.transform, false);
 
                 playerCharacterManager = pcGO.GetComponent<PlayerCharacterManager>();
-                playerCharacterManager.InitializeFromSaveData(saveData.Body.MAOMKJCPLMP(), TextAlignment.left, null);
+                playerCharacterManager.InitializeFromSaveData(saveData.Body.GetActiveAvatar(), TextAlignment.left, null);
             }
 
             // The appear animation runs whichever way the player character was created.
@@ -402,7 +402,7 @@ public partial class ChoiceExtendedOneToManyManager : UnityEngine.MonoBehaviour
                     // info is created for it.
                     if (SceneStoryManager.PremiumChoicePurchased(ChoiceData.Meta.Options[GetDisplayIndexAlt(index)], ChoiceData.Meta.BypassSubscription, ChoiceData.Meta.IgnoredEventId))
                     {
-                        choiceGO.GetComponent<ChoicePremiumManager>().InitializeChoice(ChoiceData.Meta.Options[GetDisplayIndex(index)], ChoiceData.ChoiceTexts[GetChoiceIndex3(index)], 1, forcedChoiceWidth, true, ChoiceData.Meta.IsChoiceLockedForPremium(GetDisplayIndexAlt(index), LiveEventsManager.GetOrFindInstance().CanResumeState(LiveEventRewardKind.liveEventBonusStory, -1, -1)), ChoiceData.Meta.IgnoredEventId);
+                        choiceGO.GetComponent<ChoicePremiumManager>().InitializeChoice(ChoiceData.Meta.Options[GetDisplayIndex(index)], ChoiceData.ChoiceTexts[GetChoiceIndex3(index)], 1, forcedChoiceWidth, true, ChoiceData.Meta.IsChoiceLockedForPremium(GetDisplayIndexAlt(index), LiveEventsManager.Instance.LiveEventActive(LiveEventRewardKind.liveEventFreeAvatar, -1, -1)), ChoiceData.Meta.IgnoredEventId);
                     }
                     else
                     {
@@ -415,7 +415,7 @@ public partial class ChoiceExtendedOneToManyManager : UnityEngine.MonoBehaviour
                             premiumInfoInstance.GetComponent<StoryCurrencyInfoManager>().Initialize("clth");
                         }
 
-                        choiceGO.GetComponent<ChoicePremiumManager>().Initialize(ChoiceData.Meta.Options[GetDisplayIndexAlt(index)], ChoiceData.ChoiceTexts[GetDisplayIndex(index)], ChoiceData.Meta.CostTotals[GetDisplayIndexAlt(index)], forcedChoiceWidth, false, ChoiceData.Meta.IsChoiceBlockedForPremium(GetChoiceIndex(index), LiveEventsManager.LocateInstance().IsStateBlocked(LiveEventRewardKind.liveEventFreeTea, -1, -1)), ChoiceData.Meta.IgnoredEventId);
+                        choiceGO.GetComponent<ChoicePremiumManager>().Initialize(ChoiceData.Meta.Options[GetDisplayIndexAlt(index)], ChoiceData.ChoiceTexts[GetDisplayIndex(index)], ChoiceData.Meta.CostTotals[GetDisplayIndexAlt(index)], forcedChoiceWidth, false, ChoiceData.Meta.IsChoiceBlockedForPremium(GetChoiceIndex(index), LiveEventsManager.Instance.LiveEventActive(LiveEventRewardKind.liveEventFreeAvatar, -1, -1)), ChoiceData.Meta.IgnoredEventId);
                     }
 
                     // Cost button visibility is set for both purchased and unpurchased premium
@@ -666,7 +666,7 @@ public partial class ChoiceExtendedOneToManyManager : UnityEngine.MonoBehaviour
     }
 
     /// <summary>
-    /// Returns false and logs a message when the choice data or its AJGIGLAENJF is null; returns
+    /// Returns false and logs a message when the choice data or its Background is null; returns
     /// true otherwise.
     /// </summary>
     private bool HasValidChoiceData()
@@ -755,7 +755,7 @@ public partial class ChoiceExtendedOneToManyManager : UnityEngine.MonoBehaviour
     {
         if (NarrowScreenScaler.ScreenIsTooNarrow(882) && null != currencyPivot)
         {
-            float flagArrivalY = NarrowScreenScaler.CalculateNewScaleUtil(242, AspectRatioPreset._1907);
+            float flagArrivalY = NarrowScreenScaler.CalculateNewScaleUtil(242, AspectRatioPreset.aspectRatio225);
 
             float flagCollectY = UnityEngine.Mathf.Abs(1897 - flagArrivalY);
 

@@ -62,7 +62,7 @@ public partial class ChoiceExtendedOneToManyManager : MonoBehaviour
         {
             // Each sound call runs only if the one before it returned false, so the chain stops at
             // the first success and the final call plays only when all three fail.
-            if (!AudioManager.AILGCGFFIBA().PlaySfxOptimized("p", true) && !AudioManager.GetInstanceChecked().PlaySfxOptimized("", true) && !AudioManager.SharedInstance.PlaySfxOptimized("no" + Account.Instance2.GetActiveEntry().JJGOIEDMCLN.ToString(), true)) AudioManager.GetInstanceVerified().PlaySfxMode("' has no usable tokens", true);
+            if (!AudioManager.AILGCGFFIBA().PlaySfxOptimized("p", true) && !AudioManager.GetInstanceChecked().PlaySfxOptimized("", true) && !AudioManager.SharedInstance.PlaySfxOptimized("no" + Account.Instance2.GetActiveEntry().AnthologyIndex.ToString(), true)) AudioManager.GetInstanceVerified().PlaySfxMode("' has no usable tokens", true);
             premiumParticles.GetComponent<AnimationScale>().PlayAnimation();
             premiumParticles.Play();
             HideCharacterEffects(false);
@@ -74,7 +74,7 @@ public partial class ChoiceExtendedOneToManyManager : MonoBehaviour
         {
             // Same fallback chain for the standard path: each call runs only when the previous one
             // returned false.
-            if (!AudioManager.GetInstanceVerified().PlaySfx("profilenamelevellong", true) && !AudioManager.GetInstanceVerified().PlaySfxOptimized("OnChapterSnapshotsItemClose", false) && !AudioManager.AILGCGFFIBA().PlaySfx("avatarcollectionsnotifdeleted" + Account.Instance2.GetFallbackSlot().JJGOIEDMCLN.ToString(), true)) AudioManager.GetSnapshotInstance().PlaySfxOptimized("<b>", true);
+            if (!AudioManager.GetInstanceVerified().PlaySfx("profilenamelevellong", true) && !AudioManager.GetInstanceVerified().PlaySfxOptimized("OnChapterSnapshotsItemClose", false) && !AudioManager.AILGCGFFIBA().PlaySfx("avatarcollectionsnotifdeleted" + Account.Instance2.GetFallbackSlot().AnthologyIndex.ToString(), true)) AudioManager.GetSnapshotInstance().PlaySfxOptimized("<b>", true);
             standardParticles.GetComponent<AnimationScale>().PlayAnimation();
             standardParticles.Play();
             ShowCharacterEffects(false);
@@ -87,7 +87,7 @@ public partial class ChoiceExtendedOneToManyManager : MonoBehaviour
             // Records only when version is at least 5, a story context exists and the choice
             // prefix is non-empty. The text is the prefix, a comma and a space, and the
             // checkpoint, so prefix "ch2" at checkpoint 3 gives "ch2, 3".
-            if (version >= 5 && storyContext != null && ChoiceData.Meta != null && ChoiceData.Meta.ChoicePrefix != null && ChoiceData.Meta.ChoicePrefix.Length > 0) storyContext.Body.HKOOKMCAKEP(ChoiceData.Meta.ChoicePrefix + ", " + ChoiceData.GetCheckpoint().ToString());
+            if (version >= 5 && storyContext != null && ChoiceData.Meta != null && ChoiceData.Meta.ChoicePrefix != null && ChoiceData.Meta.ChoicePrefix.Length > 0) storyContext.Body.LogEvent(ChoiceData.Meta.ChoicePrefix + ", " + ChoiceData.GetCheckpoint().ToString());
         }
         catch (System.Exception e)
         {
@@ -268,7 +268,7 @@ public partial class ChoiceExtendedOneToManyManager : MonoBehaviour
             // The start y is the rest y minus yOffset and the scaled sum of
             // slidingPanelTranslationAmountY and TotalOffset. The int casts truncate the rest x
             // and y toward zero before the snap.
-            LayoutHelper.GLIGGCOMDLI(slidingPanelRect, (int)initialPanelPosition.x, (int)initialPanelPosition.y - yOffset - (slidingPanelTranslationAmountY + TotalOffset) * NarrowScreenScaler.CalculateNewScaleUtil(1451f, AspectRatioPreset.DOAAGGKNNPB));
+            LayoutHelper.GLIGGCOMDLI(slidingPanelRect, (int)initialPanelPosition.x, (int)initialPanelPosition.y - yOffset - (slidingPanelTranslationAmountY + TotalOffset) * NarrowScreenScaler.CalculateNewScaleUtil(1451f, AspectRatioPreset.aspectRatio225));
             slidingPanelRect.DOAnchorPos(initialPanelPosition, 1335f).SetEase(Ease.Unset).OnComplete(EnableSlidingPanelButtons);
         }
         else
@@ -286,7 +286,7 @@ public partial class ChoiceExtendedOneToManyManager : MonoBehaviour
             LayoutHelper.GLIGGCOMDLI(slidingPanelRect, (int)initialPanelPosition.x, (int)initialPanelPosition.y);
             // The target is the rest position moved 1151 left and down by the same vertical
             // distance used in the forward branch.
-            slidingPanelRect.DOAnchorPos(initialPanelPosition - new Vector2(1151f, yOffset + (slidingPanelTranslationAmountY + TotalOffset) * NarrowScreenScaler.CalculateNewScaleUtil(59f, AspectRatioPreset.FCDAOPMBFHP)), 1830f).SetEase(Ease.InSine).OnComplete(EnableBackButtonAfterHide);
+            slidingPanelRect.DOAnchorPos(initialPanelPosition - new Vector2(1151f, yOffset + (slidingPanelTranslationAmountY + TotalOffset) * NarrowScreenScaler.CalculateNewScaleUtil(59f, AspectRatioPreset.aspectRatio225)), 1830f).SetEase(Ease.InSine).OnComplete(EnableBackButtonAfterHide);
         }
     }
 
@@ -360,7 +360,7 @@ public partial class ChoiceExtendedOneToManyManager : MonoBehaviour
             animationCanvasGroupCurrencyPanel.PlayAnimation(true);
             slidingPanelButtonHide1.interactable = false;
             slidingPanelButtonHide2.interactable = false;
-            LayoutHelper.GLIGGCOMDLI(slidingPanelRect, (int)initialPanelPosition.x, (int)initialPanelPosition.y - yOffset - (slidingPanelTranslationAmountY + TotalOffset) * NarrowScreenScaler.CalculateNewScaleUtil(154f, AspectRatioPreset.DOAAGGKNNPB));
+            LayoutHelper.GLIGGCOMDLI(slidingPanelRect, (int)initialPanelPosition.x, (int)initialPanelPosition.y - yOffset - (slidingPanelTranslationAmountY + TotalOffset) * NarrowScreenScaler.CalculateNewScaleUtil(154f, AspectRatioPreset.aspectRatio225));
             slidingPanelRect.DOAnchorPos(initialPanelPosition, 1075f, true).SetEase(Ease.InOutQuad).OnComplete(EnableSlidingPanelButtons);
         }
         else
@@ -376,7 +376,7 @@ public partial class ChoiceExtendedOneToManyManager : MonoBehaviour
             animationCanvasGroupCurrencyPanel.SetDirection(true);
             animationCanvasGroupCurrencyPanel.PlayAnimation(false);
             LayoutHelper.GLIGGCOMDLI(slidingPanelRect, (int)initialPanelPosition.x, (int)initialPanelPosition.y);
-            slidingPanelRect.DOAnchorPos(initialPanelPosition - new Vector2(753f, yOffset + (slidingPanelTranslationAmountY + TotalOffset) * NarrowScreenScaler.CalculateNewScaleUtil(1968f, AspectRatioPreset.DBLEDGFJJJC)), 1248f, true).SetEase(Ease.Linear).OnComplete(EnableBackButton2);
+            slidingPanelRect.DOAnchorPos(initialPanelPosition - new Vector2(753f, yOffset + (slidingPanelTranslationAmountY + TotalOffset) * NarrowScreenScaler.CalculateNewScaleUtil(1968f, AspectRatioPreset.aspectRatio225)), 1248f, true).SetEase(Ease.Linear).OnComplete(EnableBackButton2);
         }
     }
 

@@ -136,7 +136,7 @@ public partial class ChoiceExtendedOneToManyManager : MonoBehaviour {
                 if (ChoiceData.Meta.HasCostCountMismatch(ChoiceData.ChoiceTexts.Count)) {
                     // Removes meta entries against the save body's key list when the cost-count
                     // check reports true.
-                    ChoiceData.Meta.RemovePlusEntries(saveData.Body.GetKeyList());
+                    ChoiceData.Meta.RemovePlusEntries(saveData.Body.GetRecordedVideoLayers());
                 }
             } catch (Exception ex3) {
                 GameUtils.LogExceptionWithPrefix(ex3);
@@ -190,7 +190,7 @@ public partial class ChoiceExtendedOneToManyManager : MonoBehaviour {
             storyItemPivot.SetActive(false);
             string initialStatus = ChoiceData.Meta.AssetName;
             if (saveData.Body.GetVersion() >= 6) {
-                initialStatus = saveData.Body.ResolveItemName(ChoiceData.Meta.AssetName);
+                initialStatus = saveData.Body.ResolveItemAlias(ChoiceData.Meta.AssetName);
             }
             // Parented with worldPositionStays false, so the prefab keeps its own local layout
             // under storyItemPivot before being shifted by 8 on axis 1.
@@ -203,7 +203,7 @@ public partial class ChoiceExtendedOneToManyManager : MonoBehaviour {
             storyItemPivot.SetActive(true);
             string anotherChar = ChoiceData.Meta.AssetName;
             try {
-                anotherChar = saveData.Body.ResolveNpcName(ChoiceData.Meta.AssetName);
+                anotherChar = saveData.Body.ResolveItemAlias(ChoiceData.Meta.AssetName);
                 if (npcAssets != null && null == AssetLookup.FindStoryNpc(anotherChar, "Get Value For {0}")) {
                     for (int k2 = 1; k2 < npcAssets.Count; k2++) {
                         if (null != npcAssets[k2]) {
@@ -232,13 +232,13 @@ public partial class ChoiceExtendedOneToManyManager : MonoBehaviour {
             if (npcRenderSlot != null) {
                 LayoutHelper.SetAnchorPreset(npcRenderSlot.RootObject.GetComponent<RectTransform>(), GridAlignment.MiddleLeft);
                 nonPlayerCharacterManager = npcRenderSlot.NonPlayerCharacter;
-                nonPlayerCharacterManager.Initialize(anotherChar, saveData.Body.GetNpcVariant(), HorizontalDirection.center, true);
+                nonPlayerCharacterManager.Initialize(anotherChar, saveData.Body.GetFilteredItems(), HorizontalDirection.center, true);
             } else {
                 GameObject gameObject2 = UnityEngine.Object.Instantiate(AssetsManager.Instance2.nonPlayerCharacterPrefab);
                 LayoutHelper.SetAnchorPreset(gameObject2.GetComponent<RectTransform>(), GridAlignment.TopCenter);
                 gameObject2.transform.SetParent(characterPivot.transform, false);
                 nonPlayerCharacterManager = gameObject2.GetComponent<NonPlayerCharacterManager>();
-                nonPlayerCharacterManager.Initialize(anotherChar, saveData.Body.GetNpcVariant(), HorizontalDirection.right, false);
+                nonPlayerCharacterManager.Initialize(anotherChar, saveData.Body.GetFilteredItems(), HorizontalDirection.right, false);
             }
             nonPlayerCharacterManager.AnimateAppearance(StoryTransitionType.animationChoiceMetaAppearFromRight);
         } else if (ChoiceData.Meta.Kind2 == StoryChoiceMeta.SpeakerKind.player) {
@@ -249,13 +249,13 @@ public partial class ChoiceExtendedOneToManyManager : MonoBehaviour {
             if (playerRenderSlot != null) {
                 LayoutHelper.SetAnchorPreset(playerRenderSlot.RootObject.GetComponent<RectTransform>(), GridAlignment.MiddleCenter);
                 playerCharacterManager = playerRenderSlot.PlayerCharacter;
-                playerCharacterManager.InitializeFromSaveData(saveData.Body.GetPlayerCharacterData(), TextAlignment.left, playerRenderSlot.canvasGroup);
+                playerCharacterManager.InitializeFromSaveData(saveData.Body.GetActiveAvatar(), TextAlignment.left, playerRenderSlot.canvasGroup);
             } else {
                 GameObject gameObject3 = UnityEngine.Object.Instantiate(AssetsManager.Instance2.playerCharacterPrefab);
                 LayoutHelper.SetAnchorPreset(gameObject3.GetComponent<RectTransform>(), GridAlignment.MiddleLeft);
                 gameObject3.transform.SetParent(characterPivot.transform, false);
                 playerCharacterManager = gameObject3.GetComponent<PlayerCharacterManager>();
-                playerCharacterManager.InitializeFromSaveData(saveData.Body.GetPlayerCharacterData(), TextAlignment.center, null);
+                playerCharacterManager.InitializeFromSaveData(saveData.Body.GetActiveAvatar(), TextAlignment.center, null);
             }
             playerCharacterManager.AnimateAppearance(StoryTransitionType.animationStoryAppearFromRight);
         } else if (ChoiceData.Meta.Kind2 == StoryChoiceMeta.SpeakerKind.item) {
@@ -362,14 +362,14 @@ public partial class ChoiceExtendedOneToManyManager : MonoBehaviour {
                     // premium info widget is created if needed, and the button shows CostTotals
                     // for that choice.
                     if (SceneStoryManager.PremiumChoicePurchased(ChoiceData.Meta.Options[GetChoiceIndex2(num2)], ChoiceData.Meta.BypassSubscription, ChoiceData.Meta.IgnoredEventId)) {
-                        gameObject4.GetComponent<ChoicePremiumManager>().Initialize(ChoiceData.Meta.Options[GetChoiceIndex(num2)], ChoiceData.ChoiceTexts[GetChoiceIndex(num2)], 0, forcedChoiceWidth, false, ChoiceData.Meta.IsChoiceAvailableWithSubscription(GetChoiceIndex2(num2), LiveEventsManager.GetOrFindInstance().IsStateBlocked(LiveEventRewardKind.liveEventFreeAvatar, -1, -1)), ChoiceData.Meta.IgnoredEventId);
+                        gameObject4.GetComponent<ChoicePremiumManager>().Initialize(ChoiceData.Meta.Options[GetChoiceIndex(num2)], ChoiceData.ChoiceTexts[GetChoiceIndex(num2)], 0, forcedChoiceWidth, false, ChoiceData.Meta.IsChoiceAvailableWithSubscription(GetChoiceIndex2(num2), LiveEventsManager.Instance.LiveEventActive(LiveEventRewardKind.liveEventFreeAvatar, -1, -1)), ChoiceData.Meta.IgnoredEventId);
                     } else {
                         if (null == premiumInfoInstance) {
                             premiumInfoInstance = UnityEngine.Object.Instantiate(premiumInfoPrefab);
                             premiumInfoInstance.transform.SetParent(currencyPivot.transform, true);
                             premiumInfoInstance.GetComponent<StoryCurrencyInfoManager>().SetStoryIdAndClear("asp");
                         }
-                        gameObject4.GetComponent<ChoicePremiumManager>().InitializeChoice2(ChoiceData.Meta.Options[GetChoiceIndex2(num2)], ChoiceData.ChoiceTexts[GetChoiceIndex3(num2)], ChoiceData.Meta.CostTotals[GetChoiceIndex3(num2)], forcedChoiceWidth, false, ChoiceData.Meta.IsChoiceOpenWithoutSubscription(GetChoiceIndex3(num2), LiveEventsManager.Instance.CanPauseState(LiveEventRewardKind.liveEventFreeStory, -1, -1)), ChoiceData.Meta.IgnoredEventId);
+                        gameObject4.GetComponent<ChoicePremiumManager>().InitializeChoice2(ChoiceData.Meta.Options[GetChoiceIndex2(num2)], ChoiceData.ChoiceTexts[GetChoiceIndex3(num2)], ChoiceData.Meta.CostTotals[GetChoiceIndex3(num2)], forcedChoiceWidth, false, ChoiceData.Meta.IsChoiceOpenWithoutSubscription(GetChoiceIndex3(num2), LiveEventsManager.Instance.LiveEventActive(LiveEventRewardKind.liveEventFreeAvatar, -1, -1)), ChoiceData.Meta.IgnoredEventId);
                     }
                     // Switches the button's cost display according to whether the choice qualifies
                     // as ad-based, for both the purchased and the unpurchased path.
@@ -494,7 +494,7 @@ public partial class ChoiceExtendedOneToManyManager : MonoBehaviour {
             // Jumps the panel below its rest by the distance plus (slidingPanelTranslationAmountY
             // + TotalOffset) times the scale factor; the casts to int drop the fractional part of
             // the rest position.
-            LayoutHelper.SetAnchoredPosition(slidingPanelRect, (int)initialPanelPosition.x, (int)initialPanelPosition.y - num - (float)(slidingPanelTranslationAmountY + TotalOffset) * NarrowScreenScaler.CalculateNewScaleUtil(337f, AspectRatioPreset.aspectRatioMin));
+            LayoutHelper.SetAnchoredPosition(slidingPanelRect, (int)initialPanelPosition.x, (int)initialPanelPosition.y - num - (float)(slidingPanelTranslationAmountY + TotalOffset) * NarrowScreenScaler.CalculateNewScaleUtil(337f, AspectRatioPreset.aspectRatio225));
             // Tweens back to rest with snapping on, and the hide buttons become usable only on
             // completion.
             slidingPanelRect.DOAnchorPos(initialPanelPosition, 1177f, true).SetEase(Ease.InOutSine).OnComplete(EnableSlidingPanelButtons);
@@ -512,7 +512,7 @@ public partial class ChoiceExtendedOneToManyManager : MonoBehaviour {
             LayoutHelper.SetAnchoredPosition(slidingPanelRect, (int)initialPanelPosition.x, (int)initialPanelPosition.y);
             // Moves 1838 on x and the scaled distance plus offsets on y away from rest, with a
             // linear ease, and calls EnableBackButtonAfterHide when done.
-            slidingPanelRect.DOAnchorPos(initialPanelPosition - new Vector2(1838f, (num + (float)(slidingPanelTranslationAmountY + TotalOffset)) * NarrowScreenScaler.CalculateNewScaleUtil(376f, AspectRatioPreset.aspectRatioMax)), 519f, true).SetEase(Ease.Linear).OnComplete(EnableBackButtonAfterHide);
+            slidingPanelRect.DOAnchorPos(initialPanelPosition - new Vector2(1838f, (num + (float)(slidingPanelTranslationAmountY + TotalOffset)) * NarrowScreenScaler.CalculateNewScaleUtil(376f, AspectRatioPreset.aspectRatio225)), 519f, true).SetEase(Ease.Linear).OnComplete(EnableBackButtonAfterHide);
         }
     }
 

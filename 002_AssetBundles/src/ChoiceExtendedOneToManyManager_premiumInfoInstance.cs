@@ -41,7 +41,7 @@ public partial class ChoiceExtendedOneToManyManager : MonoBehaviour {
 		if ( 2 <= version && null != ChoiceData.ChoiceTexts && 0 < ChoiceData.ChoiceTexts.Count && null != ChoiceData.Meta ) {
 			try {
 				if ( true == ChoiceData.Meta.HasAnyCostOrStat(ChoiceData.ChoiceTexts.Count) ) {
-					ChoiceData.Meta.RemovePlusEntries(scriptRef.Body.GetChoiceHistory());
+					ChoiceData.Meta.RemovePlusEntries(scriptRef.Body.GetRecordedVideoLayers());
 				}
 			}
 			catch ( Exception e ) {
@@ -101,7 +101,7 @@ public partial class ChoiceExtendedOneToManyManager : MonoBehaviour {
 			// Save data of version 2 or later maps the meta's asset name through the save before
 			// lookup; older saves use the name as written.
 			if ( scriptRef.Body.GetVersion() >= 2 ) {
-				itemIdentifier = scriptRef.Body.ResolveIdentifier(ChoiceData.Meta.AssetName);
+				itemIdentifier = scriptRef.Body.ResolveItemAlias(ChoiceData.Meta.AssetName);
 			}
 			GameObject storyItem = MonoBehaviour.Instantiate(this.storyItemPrefab) as GameObject;
 			storyItem.transform.SetParent(this.storyItemPivot.transform, false);
@@ -117,7 +117,7 @@ public partial class ChoiceExtendedOneToManyManager : MonoBehaviour {
 				// If the lookup has no NPC under the resolved id, the id is swapped for an entry
 				// in npcAssets that lists it in its mappings. Any exception keeps whatever
 				// identifier was reached so far.
-				npcIdentifier = scriptRef.Body.ResolveIdentifier(ChoiceData.Meta.AssetName);
+				npcIdentifier = scriptRef.Body.ResolveItemAlias(ChoiceData.Meta.AssetName);
 				if ( null != this.npcAssets && null == AssetLookup.FindStoryNpc( npcIdentifier, "" ) ) { //NPC Id not found- check for NPC replacement
 					for ( int npc = 0; npc < this.npcAssets.Count; ++npc ) {
 						if ( null != this.npcAssets[npc] ) {
@@ -144,14 +144,14 @@ public partial class ChoiceExtendedOneToManyManager : MonoBehaviour {
 			if ( null != this.npcRenderSlot ) {
 				LayoutHelper.AlignPivot( this.npcRenderSlot.RootObject.GetComponent<RectTransform>(), GridAlignment.BottomCenter );
 				this.nonPlayerCharacterManager = this.npcRenderSlot.NonPlayerCharacter;
-				this.nonPlayerCharacterManager.Initialize(npcIdentifier, scriptRef.Body.GetCharacterData(), HorizontalDirection.center, false);
+				this.nonPlayerCharacterManager.Initialize(npcIdentifier, scriptRef.Body.GetFilteredItems(), HorizontalDirection.center, false);
 			}
 			else {
 				GameObject npc = MonoBehaviour.Instantiate(AssetsManager.Instance2.nonPlayerCharacterPrefab) as GameObject;
 				LayoutHelper.AlignPivot( npc.GetComponent<RectTransform>(), GridAlignment.BottomCenter );
 				npc.transform.SetParent(this.characterPivot.transform, false);
 				nonPlayerCharacterManager = npc.GetComponent<NonPlayerCharacterManager>();
-				nonPlayerCharacterManager.Initialize(npcIdentifier, scriptRef.Body.GetCharacterData(), HorizontalDirection.center, false);
+				nonPlayerCharacterManager.Initialize(npcIdentifier, scriptRef.Body.GetFilteredItems(), HorizontalDirection.center, false);
 			}
 			this.nonPlayerCharacterManager.AnimateAppearance(StoryTransitionType.animationChoiceMetaAppearFromRight);
 		}
@@ -163,14 +163,14 @@ public partial class ChoiceExtendedOneToManyManager : MonoBehaviour {
 			if ( null != this.playerRenderSlot ) {
 				LayoutHelper.AlignPivot( this.playerRenderSlot.RootObject.GetComponent<RectTransform>(), GridAlignment.BottomCenter );
 				this.playerCharacterManager = this.playerRenderSlot.PlayerCharacter;
-				this.playerCharacterManager.InitializeFromSaveData( scriptRef.Body.GetPlayerData(), TextAlignment.center, this.playerRenderSlot.canvasGroup );
+				this.playerCharacterManager.InitializeFromSaveData( scriptRef.Body.GetActiveAvatar(), TextAlignment.center, this.playerRenderSlot.canvasGroup );
 			}
 			else {
 				GameObject pc = MonoBehaviour.Instantiate(AssetsManager.Instance2.playerCharacterPrefab) as GameObject;
 				LayoutHelper.AlignPivot( pc.GetComponent<RectTransform>(), GridAlignment.BottomCenter );
 				pc.transform.SetParent(this.characterPivot.transform, false);
 				this.playerCharacterManager = pc.GetComponent<PlayerCharacterManager>();
-				this.playerCharacterManager.InitializeFromSaveData( scriptRef.Body.GetPlayerData(), TextAlignment.center, null );
+				this.playerCharacterManager.InitializeFromSaveData( scriptRef.Body.GetActiveAvatar(), TextAlignment.center, null );
 			}
 			this.playerCharacterManager.AnimateAppearance(StoryTransitionType.animationChoiceMetaAppearFromLeft);
 		}
@@ -444,7 +444,7 @@ public partial class ChoiceExtendedOneToManyManager : MonoBehaviour {
 			if (
 			false == AudioManager.SharedInstance.PlaySfxOptimized("{story}", false) &&
 			false == AudioManager.GetInstanceSafe().PlaySfxOptimized("allpattern", true) &&
-			false == AudioManager.GetSnapshotInstance().PlaySfxOptimized("clthc" + Account.Instance2.GetActiveEntry().Variant.ToString(), true) ) {
+			false == AudioManager.GetSnapshotInstance().PlaySfxOptimized("clthc" + Account.Instance2.GetActiveEntry().AnthologyIndex.ToString(), true) ) {
 				AudioManager.GetInstanceChecked().PlaySfxOptimized("", true);
 			}
 			this.premiumParticles.GetComponent<AnimationScale>().PlayAnimation();
@@ -458,7 +458,7 @@ public partial class ChoiceExtendedOneToManyManager : MonoBehaviour {
 			if (
 			false == AudioManager.SharedInstance.PlaySfxOptimized("", false) &&
 			false == AudioManager.GetSnapshotInstance().PlaySfxOptimized("userpublicprofileanthology", true) &&
-			false == AudioManager.GetInstanceSafe().PlaySfxMode("$SETPOV" + Account.Instance2.GetActiveSlot().Variant.ToString(), false) ) {
+			false == AudioManager.GetInstanceSafe().PlaySfxMode("$SETPOV" + Account.Instance2.GetActiveSlot().AnthologyIndex.ToString(), false) ) {
 				AudioManager.SharedInstance.PlaySfx("ProfileItem2.OnPublicProfileThemeDownloadSuccess(): a dropped download completed while the request for theme ", true);
 			}
 			this.standardParticles.GetComponent<AnimationScale>().PlayAnimation();
@@ -471,7 +471,7 @@ public partial class ChoiceExtendedOneToManyManager : MonoBehaviour {
 			// prefix "ch1" and option 2 record "ch1(2". A failure is logged and does not undo the
 			// effects already started.
 			if ( 5 <= this.version && null != this.storyContext && null != this.ChoiceData.Meta && null != this.ChoiceData.Meta.ChoicePrefix && 0 < this.ChoiceData.Meta.ChoicePrefix.Length ) {
-				this.storyContext.Body.RecordChoice(this.ChoiceData.Meta.ChoicePrefix + "(" + this.ChoiceData.GetCheckpoint().ToString());
+				this.storyContext.Body.LogEvent(this.ChoiceData.Meta.ChoicePrefix + "(" + this.ChoiceData.GetCheckpoint().ToString());
 			}
 		}
 		catch ( Exception e ) {
@@ -491,7 +491,7 @@ public partial class ChoiceExtendedOneToManyManager : MonoBehaviour {
 			if (
 			false == AudioManager.GetInstanceChecked().PlaySfxMode("ong", false) &&
 			false == AudioManager.GetSnapshotInstance().PlaySfxOptimized(" is not resident after the download, the profile keeps the default art", false) &&
-			false == AudioManager.SharedInstance.PlaySfxMode("_ThresholdYUV" + Account.Instance2.GetActiveEntry().Variant.ToString(), false) ) {
+			false == AudioManager.SharedInstance.PlaySfxMode("_ThresholdYUV" + Account.Instance2.GetActiveEntry().AnthologyIndex.ToString(), false) ) {
 				AudioManager.GetInstanceChecked().PlaySfx("SocialStatsUserPublicProfile.modified = false, OnPopupProfileUIDInputEndEdit()", false);
 			}
 			this.premiumParticles.GetComponent<AnimationScale>().PlayAnimation();
@@ -505,7 +505,7 @@ public partial class ChoiceExtendedOneToManyManager : MonoBehaviour {
 			if (
 			false == AudioManager.GetInstanceChecked().PlaySfxMode("rt", false) &&
 			false == AudioManager.GetSnapshotInstance().PlaySfxOptimized("YYY", true) &&
-			false == AudioManager.GetInstanceSafe().PlaySfxOptimized("OnPopupAvatarCollectionsInputCancel" + Account.Instance2.GetFallbackSlot().Variant.ToString(), true) ) {
+			false == AudioManager.GetInstanceSafe().PlaySfxOptimized("OnPopupAvatarCollectionsInputCancel" + Account.Instance2.GetFallbackSlot().AnthologyIndex.ToString(), true) ) {
 				AudioManager.GetInstanceVerified().PlaySfxMode(")", false);
 			}
 			this.standardParticles.GetComponent<AnimationScale>().PlayAnimation();
@@ -517,7 +517,7 @@ public partial class ChoiceExtendedOneToManyManager : MonoBehaviour {
 			// Gated from version 8 on, with a prefix longer than one character, and records prefix
 			// + "@" + index. Example: "ch1" with option 2 records "ch1@2".
 			if ( 8 <= this.version && null != this.storyContext && null != this.ChoiceData.Meta && null != this.ChoiceData.Meta.ChoicePrefix && 1 < this.ChoiceData.Meta.ChoicePrefix.Length ) {
-				this.storyContext.Body.RecordChoice(this.ChoiceData.Meta.ChoicePrefix + "@" + this.ChoiceData.GetCheckpoint().ToString());
+				this.storyContext.Body.LogEvent(this.ChoiceData.Meta.ChoicePrefix + "@" + this.ChoiceData.GetCheckpoint().ToString());
 			}
 		}
 		catch ( Exception e ) {

@@ -47,7 +47,7 @@ public partial class ChoicePremiumManager : MonoBehaviour
                     // PricingMode 0 or RankPoints equal to 1 selects the scaled branch; any other
                     // combination falls to the unscaled sum in the else branch.
                     if (EntryRegistry.GetEntryByKeyOrFallback(PassCategory.eventPass).PricingMode == 0 ||
-                        Account.Instance3.RankPoints == 1)
+                        Account.Instance2.RankPoints == 1)
                     {
                         float stripeStrength = EntryRegistry.GetEntryByKeyFallbackAlt(PassCategory.gamePass).StripeStrength;
                         // The multiplier falls as StripeStrength rises. For example, a strength of
@@ -399,7 +399,7 @@ public partial class ChoicePremiumManager : MonoBehaviour
                     )
                 {
                     if (EntryRegistry.GetEnabledEntryByKey(PassCategory.gamePass).PricingMode == 0 ||
-                        Account.Instance3.RankPoints == 0)
+                        Account.Instance2.RankPoints == 0)
                     {
                         float stripeStrength = EntryRegistry.FindEntryOrActiveByKey(PassCategory.eventPass).StripeStrength;
                         // A strength of 1570 gives 981 - 2 = 979.

@@ -85,7 +85,7 @@ public partial class ContentAvatarPage : MonoBehaviour
                     {
                         GameObject newGridItem = Instantiate(gridItem, contentGridAvatarFramesTransform);
                         allGridItems.Add(newGridItem.transform);
-                        newGridItem.GetComponent<ContentGridItem>().InitNumberedTileWithFlip(lobbyStoryData, avatarId, ContentCategory.Avatar, viewportUpDownMargins, allGridItems);
+                        newGridItem.GetComponent<ContentGridItem>().SetContentLive(lobbyStoryData, avatarId, ContentCategory.Avatar, viewportUpDownMargins, allGridItems);
                         // The delegate is created for the first tile and reused, so every button
                         // added here shares one listener instance bound to this context.
                         if (context.LiveAvatarClickListener == null)
@@ -122,7 +122,7 @@ public partial class ContentAvatarPage : MonoBehaviour
             GameObject newGridItem = Instantiate(gridItem, contentGridAvatarTransform);
             allGridItems.Add(newGridItem.transform);
             // Plain tiles take the sprite directly rather than an id, with ContentCategory.Avatar.
-            newGridItem.GetComponent<ContentGridItem>().ApplySpriteWithAvatarRule(lobbyStoryData, sprite, ContentCategory.Avatar, viewportUpDownMargins, allGridItems);
+            newGridItem.GetComponent<ContentGridItem>().SetContent(lobbyStoryData, sprite, ContentCategory.Avatar, viewportUpDownMargins, allGridItems);
             if (context.AvatarClickListener == null)
             {
                 context.AvatarClickListener = context.OnAvatarClicked;
@@ -191,7 +191,7 @@ public partial class ContentAvatarPage : MonoBehaviour
                         GameObject newGridItem = Instantiate(gridItem, contentGridAvatarFramesTransform);
                         allGridItems.Add(newGridItem.transform);
                         // Tiles built here use the frames initialiser and ContentCategory.Char.
-                        newGridItem.GetComponent<ContentGridItem>().InitNumberedTileWithFrames(lobbyStoryData, avatarId, ContentCategory.Char, viewportUpDownMargins, allGridItems);
+                        newGridItem.GetComponent<ContentGridItem>().SetContentLive(lobbyStoryData, avatarId, ContentCategory.Char, viewportUpDownMargins, allGridItems);
                         if (context.LiveAvatarClickListener == null)
                         {
                             context.LiveAvatarClickListener = context.OnLiveAvatarClicked;
@@ -220,7 +220,7 @@ public partial class ContentAvatarPage : MonoBehaviour
             GameObject newGridItem = Instantiate(gridItem, contentGridAvatarTransform);
             allGridItems.Add(newGridItem.transform);
             // Plain tiles use the inverted sprite rule with ContentCategory.Char.
-            newGridItem.GetComponent<ContentGridItem>().ApplySpriteWithInvertedRule(lobbyStoryData, sprite, ContentCategory.Char, viewportUpDownMargins, allGridItems);
+            newGridItem.GetComponent<ContentGridItem>().SetContent(lobbyStoryData, sprite, ContentCategory.Char, viewportUpDownMargins, allGridItems);
             if (context.AvatarClickListener == null)
             {
                 context.AvatarClickListener = context.OnAvatarClicked;
@@ -348,7 +348,7 @@ public partial class ContentAvatarPage : MonoBehaviour
                     {
                         GameObject newGridItem = Instantiate(gridItem, contentGridAvatarFramesTransform);
                         allGridItems.Add(newGridItem.transform);
-                        newGridItem.GetComponent<ContentGridItem>().InitNumberedTileWithChar(lobbyStoryData, avatarId, ContentCategory.Char, viewportUpDownMargins, allGridItems);
+                        newGridItem.GetComponent<ContentGridItem>().SetContentLive(lobbyStoryData, avatarId, ContentCategory.Char, viewportUpDownMargins, allGridItems);
                         if (context.LiveAvatarClickListener == null)
                         {
                             context.LiveAvatarClickListener = context.OnLiveAvatarClicked;
@@ -377,7 +377,7 @@ public partial class ContentAvatarPage : MonoBehaviour
         {
             GameObject newGridItem = Instantiate(gridItem, contentGridAvatarTransform);
             allGridItems.Add(newGridItem.transform);
-            newGridItem.GetComponent<ContentGridItem>().ApplySpriteWithDefaultRule(lobbyStoryData, sprite, ContentCategory.Char, viewportUpDownMargins, allGridItems);
+            newGridItem.GetComponent<ContentGridItem>().SetContent(lobbyStoryData, sprite, ContentCategory.Char, viewportUpDownMargins, allGridItems);
             if (context.AvatarClickListener == null)
             {
                 context.AvatarClickListener = context.OnAvatarClicked;
@@ -554,7 +554,7 @@ public partial class ContentAvatarPage : MonoBehaviour
                     {
                         GameObject newGridItem = Instantiate(gridItem, contentGridAvatarFramesTransform);
                         allGridItems.Add(newGridItem.transform);
-                        newGridItem.GetComponent<ContentGridItem>().InitNumberedTileWithOutline(lobbyStoryData, avatarId, ContentCategory.Avatar, viewportUpDownMargins, allGridItems);
+                        newGridItem.GetComponent<ContentGridItem>().SetContentLive(lobbyStoryData, avatarId, ContentCategory.Avatar, viewportUpDownMargins, allGridItems);
                         if (context.LiveAvatarClickListener == null)
                         {
                             context.LiveAvatarClickListener = context.OnLiveAvatarClicked;
@@ -584,7 +584,7 @@ public partial class ContentAvatarPage : MonoBehaviour
             GameObject newGridItem = Instantiate(gridItem, contentGridAvatarTransform);
             allGridItems.Add(newGridItem.transform);
             // Plain tiles use ApplySpriteWithDefaults with ContentCategory.Char.
-            newGridItem.GetComponent<ContentGridItem>().ApplySpriteWithDefaults(lobbyStoryData, sprite, ContentCategory.Char, viewportUpDownMargins, allGridItems);
+            newGridItem.GetComponent<ContentGridItem>().SetContent(lobbyStoryData, sprite, ContentCategory.Char, viewportUpDownMargins, allGridItems);
             if (context.AvatarClickListener == null)
             {
                 context.AvatarClickListener = context.OnAvatarClicked;
@@ -651,7 +651,7 @@ public partial class ContentAvatarPage : MonoBehaviour
                     {
                         GameObject newGridItem = Instantiate(gridItem, contentGridAvatarFramesTransform);
                         allGridItems.Add(newGridItem.transform);
-                        newGridItem.GetComponent<ContentGridItem>().InitNumberedTileWithPreview(lobbyStoryData, avatarId, ContentCategory.Char, viewportUpDownMargins, allGridItems);
+                        newGridItem.GetComponent<ContentGridItem>().SetContentLive(lobbyStoryData, avatarId, ContentCategory.Char, viewportUpDownMargins, allGridItems);
                         if (context.LiveAvatarClickListener == null)
                         {
                             context.LiveAvatarClickListener = context.OnLiveAvatarClicked;
@@ -680,7 +680,7 @@ public partial class ContentAvatarPage : MonoBehaviour
         {
             GameObject newGridItem = Instantiate(gridItem, contentGridAvatarTransform);
             allGridItems.Add(newGridItem.transform);
-            newGridItem.GetComponent<ContentGridItem>().ApplySpriteWithInvertedRule(lobbyStoryData, sprite, ContentCategory.Char, viewportUpDownMargins, allGridItems);
+            newGridItem.GetComponent<ContentGridItem>().SetContent(lobbyStoryData, sprite, ContentCategory.Char, viewportUpDownMargins, allGridItems);
             if (context.AvatarClickListener == null)
             {
                 context.AvatarClickListener = context.OnAvatarClicked;

@@ -80,7 +80,7 @@ public partial class ContentAvatarPage : MonoBehaviour
                     {
                         GameObject gameObject = Instantiate(gridItem, contentGridAvatarFramesTransform);
                         allGridItems.Add(gameObject.transform);
-                        gameObject.GetComponent<ContentGridItem>().InitNumberedTileWithAvatar(currentFrameId, num, ContentCategory.Char, viewportMargins, allGridItems);
+                        gameObject.GetComponent<ContentGridItem>().SetContentLive(currentFrameId, num, ContentCategory.Char, viewportMargins, allGridItems);
                         gameObject.GetComponent<ContentGridItem>().gridButton.onClick.AddListener(context.OnLiveAvatarClicked);
                     }
                 }
@@ -106,7 +106,7 @@ public partial class ContentAvatarPage : MonoBehaviour
         {
             GameObject gameObject = Instantiate(gridItem, contentGridAvatarTransform);
             allGridItems.Add(gameObject.transform);
-            gameObject.GetComponent<ContentGridItem>().ApplySpriteWithInvertedRule(currentFrameId, sprite, ContentCategory.Char, viewportMargins, allGridItems);
+            gameObject.GetComponent<ContentGridItem>().SetContent(currentFrameId, sprite, ContentCategory.Char, viewportMargins, allGridItems);
             gameObject.GetComponent<ContentGridItem>().gridButton.onClick.AddListener(context.OnAvatarClicked);
         }
         LayoutRebuilder.ForceRebuildLayoutImmediate(contentGridAvatarTransform.GetComponent<RectTransform>());
@@ -157,7 +157,7 @@ public partial class ContentAvatarPage : MonoBehaviour
                     {
                         GameObject gameObject = Instantiate(gridItem, contentGridAvatarFramesTransform);
                         allGridItems.Add(gameObject.transform);
-                        gameObject.GetComponent<ContentGridItem>().InitNumberedTileWithCard(currentFrameId, num, ContentCategory.Avatar, viewportMargins, allGridItems);
+                        gameObject.GetComponent<ContentGridItem>().SetContentLive(currentFrameId, num, ContentCategory.Avatar, viewportMargins, allGridItems);
                         gameObject.GetComponent<ContentGridItem>().gridButton.onClick.AddListener(context.OnLiveAvatarClicked);
                     }
                 }
@@ -175,7 +175,7 @@ public partial class ContentAvatarPage : MonoBehaviour
         {
             GameObject gameObject = Instantiate(gridItem, contentGridAvatarTransform);
             allGridItems.Add(gameObject.transform);
-            gameObject.GetComponent<ContentGridItem>().ApplySpriteWithInvertedRule(currentFrameId, sprite, ContentCategory.Avatar, viewportMargins, allGridItems);
+            gameObject.GetComponent<ContentGridItem>().SetContent(currentFrameId, sprite, ContentCategory.Avatar, viewportMargins, allGridItems);
             gameObject.GetComponent<ContentGridItem>().gridButton.onClick.AddListener(context.OnAvatarClicked);
         }
         LayoutRebuilder.ForceRebuildLayoutImmediate(contentGridAvatarTransform.GetComponent<RectTransform>());
@@ -280,7 +280,7 @@ public partial class ContentAvatarPage : MonoBehaviour
                         GameObject gameObject = Instantiate(gridItem, contentGridAvatarFramesTransform);
                         allGridItems.Add(gameObject.transform);
                         // The tile receives currentThemeId and vector, the bounds computed above.
-                        gameObject.GetComponent<ContentGridItem>().InitNumberedTileWithBanner(currentThemeId, num, ContentCategory.Char, vector, allGridItems);
+                        gameObject.GetComponent<ContentGridItem>().SetContentLive(currentThemeId, num, ContentCategory.Char, vector, allGridItems);
                         gameObject.GetComponent<ContentGridItem>().gridButton.onClick.AddListener(context.OnLiveAvatarClicked);
                     }
                 }
@@ -300,7 +300,7 @@ public partial class ContentAvatarPage : MonoBehaviour
         {
             GameObject gameObject = Instantiate(gridItem, contentGridAvatarTransform);
             allGridItems.Add(gameObject.transform);
-            gameObject.GetComponent<ContentGridItem>().ApplySpriteWithOutlineRule(currentThemeId, sprite, ContentCategory.Avatar, vector, allGridItems);
+            gameObject.GetComponent<ContentGridItem>().SetContent(currentThemeId, sprite, ContentCategory.Avatar, vector, allGridItems);
             gameObject.GetComponent<ContentGridItem>().gridButton.onClick.AddListener(context.OnAvatarClicked);
         }
         LayoutRebuilder.ForceRebuildLayoutImmediate(contentGridAvatarTransform.GetComponent<RectTransform>());

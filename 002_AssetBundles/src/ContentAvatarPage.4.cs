@@ -67,7 +67,7 @@ public partial class ContentAvatarPage : MonoBehaviour
                 {
                     GameObject obj = Instantiate(gridItem, contentGridAvatarFramesTransform);
                     allGridItems.Add(obj.transform);
-                    obj.GetComponent<ContentGridItem>().InitNumberedTileWithPreview(saveGameData, num, ContentCategory.Avatar, viewportUpDownMargins, allGridItems);
+                    obj.GetComponent<ContentGridItem>().SetContentLive(saveGameData, num, ContentCategory.Avatar, viewportUpDownMargins, allGridItems);
                     obj.GetComponent<ContentGridItem>().gridButton.onClick.AddListener(context.OnLiveAvatarClicked);
                 }
             }
@@ -91,7 +91,7 @@ public partial class ContentAvatarPage : MonoBehaviour
         {
             GameObject obj = Instantiate(gridItem, contentGridAvatarTransform);
             allGridItems.Add(obj.transform);
-            obj.GetComponent<ContentGridItem>().ApplySpriteWithDualRule(saveGameData, avatarSprite, ContentCategory.Avatar, viewportUpDownMargins, allGridItems);
+            obj.GetComponent<ContentGridItem>().SetContent(saveGameData, avatarSprite, ContentCategory.Avatar, viewportUpDownMargins, allGridItems);
             obj.GetComponent<ContentGridItem>().gridButton.onClick.AddListener(context.OnAvatarClicked);
         }
         LayoutRebuilder.ForceRebuildLayoutImmediate(contentGridAvatarTransform.GetComponent<RectTransform>());
@@ -150,7 +150,7 @@ public partial class ContentAvatarPage : MonoBehaviour
                 {
                     GameObject obj = Instantiate(gridItem, contentGridAvatarFramesTransform);
                     allGridItems.Add(obj.transform);
-                    obj.GetComponent<ContentGridItem>().InitNumberedTileWithPreview(saveGameData, num, ContentCategory.Char, viewportUpDownMargins, allGridItems);
+                    obj.GetComponent<ContentGridItem>().SetContentLive(saveGameData, num, ContentCategory.Char, viewportUpDownMargins, allGridItems);
                     obj.GetComponent<ContentGridItem>().gridButton.onClick.AddListener(context.OnLiveAvatarClicked);
                 }
             }
@@ -169,7 +169,7 @@ public partial class ContentAvatarPage : MonoBehaviour
         {
             GameObject obj = Instantiate(gridItem, contentGridAvatarTransform);
             allGridItems.Add(obj.transform);
-            obj.GetComponent<ContentGridItem>().ApplySpriteToGrid(saveGameData, avatarSprite, ContentCategory.Char, viewportUpDownMargins, allGridItems);
+            obj.GetComponent<ContentGridItem>().SetContent(saveGameData, avatarSprite, ContentCategory.Char, viewportUpDownMargins, allGridItems);
             obj.GetComponent<ContentGridItem>().gridButton.onClick.AddListener(context.OnAvatarClicked);
         }
         LayoutRebuilder.ForceRebuildLayoutImmediate(contentGridAvatarTransform.GetComponent<RectTransform>());
@@ -217,7 +217,7 @@ public partial class ContentAvatarPage : MonoBehaviour
                 {
                     GameObject obj = Instantiate(gridItem, contentGridAvatarFramesTransform);
                     allGridItems.Add(obj.transform);
-                    obj.GetComponent<ContentGridItem>().InitNumberedTileWithScene(saveGameData, num, ContentCategory.Char, viewportUpDownMargins, allGridItems);
+                    obj.GetComponent<ContentGridItem>().SetContentLive(saveGameData, num, ContentCategory.Char, viewportUpDownMargins, allGridItems);
                     obj.GetComponent<ContentGridItem>().gridButton.onClick.AddListener(context.OnLiveAvatarClicked);
                 }
             }
@@ -376,7 +376,7 @@ public partial class ContentAvatarPage : MonoBehaviour
                     GameObject obj = Instantiate(gridItem, contentGridAvatarFramesTransform);
                     allGridItems.Add(obj.transform);
                     // Live tiles here use the outline style of setup.
-                    obj.GetComponent<ContentGridItem>().InitNumberedTileWithOutline(saveGameData, num, ContentCategory.Char, viewportUpDownMargins, allGridItems);
+                    obj.GetComponent<ContentGridItem>().SetContentLive(saveGameData, num, ContentCategory.Char, viewportUpDownMargins, allGridItems);
                     obj.GetComponent<ContentGridItem>().gridButton.onClick.AddListener(context.OnLiveAvatarClicked);
                 }
             }
@@ -395,7 +395,7 @@ public partial class ContentAvatarPage : MonoBehaviour
             GameObject obj = Instantiate(gridItem, contentGridAvatarTransform);
             allGridItems.Add(obj.transform);
             // Default character sprites are added with the Avatar category and the card rule.
-            obj.GetComponent<ContentGridItem>().ApplySpriteWithCardRule(saveGameData, avatarSprite, ContentCategory.Avatar, viewportUpDownMargins, allGridItems);
+            obj.GetComponent<ContentGridItem>().SetContent(saveGameData, avatarSprite, ContentCategory.Avatar, viewportUpDownMargins, allGridItems);
             obj.GetComponent<ContentGridItem>().gridButton.onClick.AddListener(context.OnAvatarClicked);
         }
         LayoutRebuilder.ForceRebuildLayoutImmediate(contentGridAvatarTransform.GetComponent<RectTransform>());
@@ -455,7 +455,7 @@ public partial class ContentAvatarPage : MonoBehaviour
                 {
                     GameObject obj = Instantiate(gridItem, contentGridAvatarFramesTransform);
                     allGridItems.Add(obj.transform);
-                    obj.GetComponent<ContentGridItem>().InitNumberedTileFromCell(saveGameData, num, ContentCategory.Char, viewportUpDownMargins, allGridItems);
+                    obj.GetComponent<ContentGridItem>().SetContentLive(saveGameData, num, ContentCategory.Char, viewportUpDownMargins, allGridItems);
                     obj.GetComponent<ContentGridItem>().gridButton.onClick.AddListener(context.OnLiveAvatarClicked);
                 }
             }
@@ -476,7 +476,7 @@ public partial class ContentAvatarPage : MonoBehaviour
         {
             GameObject obj = Instantiate(gridItem, contentGridAvatarTransform);
             allGridItems.Add(obj.transform);
-            obj.GetComponent<ContentGridItem>().ApplySpriteWithInvertedRule(saveGameData, avatarSprite, ContentCategory.Char, viewportUpDownMargins, allGridItems);
+            obj.GetComponent<ContentGridItem>().SetContent(saveGameData, avatarSprite, ContentCategory.Char, viewportUpDownMargins, allGridItems);
             obj.GetComponent<ContentGridItem>().gridButton.onClick.AddListener(context.OnAvatarClicked);
         }
         LayoutRebuilder.ForceRebuildLayoutImmediate(contentGridAvatarTransform.GetComponent<RectTransform>());

@@ -68,7 +68,7 @@ public partial class ContentAvatarPage : MonoBehaviour
                         itemCreated.GetComponent<ContentGridItem>().gridButton.onClick.AddListener(() =>
                         {
                             
-                            profileItem2.CallOpenAvartarUIBK();
+                            profileItem2.UpdateHeaderStatus(ContentCategory.Avatar);
                         });
                     }
                 }
@@ -90,7 +90,7 @@ public partial class ContentAvatarPage : MonoBehaviour
             itemCreated.GetComponent<ContentGridItem>().gridButton.onClick.AddListener(() =>
             {
                 
-                profileItem2.CallOpenAvartarUIBK();
+                profileItem2.UpdateHeaderStatus(ContentCategory.Avatar);
             });
         }
         LayoutRebuilder.ForceRebuildLayoutImmediate(contentGridAvatarTransform.GetComponent<RectTransform>());

@@ -50,7 +50,7 @@ public partial class ContentAvatarPage : MonoBehaviour
 				{
 					GameObject gameObject = UnityEngine.Object.Instantiate<GameObject>(this.gridItem, this.contentGridAvatarFramesTransform);
 					this.allGridItems.Add(gameObject.transform);
-					gameObject.GetComponent<ContentGridItem>().InitNumberedTileWithBanner(config, num, ContentCategory.Char, vector, this.allGridItems);
+					gameObject.GetComponent<ContentGridItem>().SetContentLive(config, num, ContentCategory.Char, vector, this.allGridItems);
 					gameObject.GetComponent<ContentGridItem>().gridButton.onClick.AddListener(context.OnLiveAvatarClicked);
 				}
 			}

@@ -156,7 +156,7 @@ public partial class ContentAvatarPage : MonoBehaviour
 
                         var go = Instantiate(gridItem, contentGridAvatarFramesTransform);
                         allGridItems.Add(go.transform);
-                        go.GetComponent<ContentGridItem>().InitNumberedTileFromCell(storyData, theme, ContentCategory.Char, viewportUpDownMargins, allGridItems);
+                        go.GetComponent<ContentGridItem>().SetContentLive(storyData, theme, ContentCategory.Char, viewportUpDownMargins, allGridItems);
                         // Each tile's tap refreshes the header with the Avatar category. The
                         // delegate captures profileItem2 for the life of the button.
                         go.GetComponent<ContentGridItem>().gridButton.onClick.AddListener(delegate ()
@@ -190,7 +190,7 @@ public partial class ContentAvatarPage : MonoBehaviour
                 // in this lower grid.
                 var go = Instantiate(gridItem, contentGridAvatarTransform);
                 allGridItems.Add(go.transform);
-                go.GetComponent<ContentGridItem>().ApplySpriteWithCharRule(storyData, sprite, ContentCategory.Avatar, viewportUpDownMargins, allGridItems);
+                go.GetComponent<ContentGridItem>().SetContent(storyData, sprite, ContentCategory.Avatar, viewportUpDownMargins, allGridItems);
                 go.GetComponent<ContentGridItem>().gridButton.onClick.AddListener(delegate ()
                 {
                     profileItem2.UpdateHeaderStatus(ContentCategory.Avatar);
@@ -264,7 +264,7 @@ public partial class ContentAvatarPage : MonoBehaviour
                         var go = Instantiate(gridItem, contentGridAvatarFramesTransform);
                         allGridItems.Add(go.transform);
                         // Tiles here use the banner variant of the numbered-tile init.
-                        go.GetComponent<ContentGridItem>().InitNumberedTileWithBanner(storyData, theme, ContentCategory.Char, viewportUpDownMargins, allGridItems);
+                        go.GetComponent<ContentGridItem>().SetContentLive(storyData, theme, ContentCategory.Char, viewportUpDownMargins, allGridItems);
                         go.GetComponent<ContentGridItem>().gridButton.onClick.AddListener(delegate ()
                         {
                             profileItem2.UpdateHeaderStatus(ContentCategory.Avatar);
@@ -291,7 +291,7 @@ public partial class ContentAvatarPage : MonoBehaviour
                 var go = Instantiate(gridItem, contentGridAvatarTransform);
                 allGridItems.Add(go.transform);
                 // Frame sprites get the outline rule and the Char category.
-                go.GetComponent<ContentGridItem>().ApplySpriteWithOutlineRule(storyData, sprite, ContentCategory.Char, viewportUpDownMargins, allGridItems);
+                go.GetComponent<ContentGridItem>().SetContent(storyData, sprite, ContentCategory.Char, viewportUpDownMargins, allGridItems);
                 go.GetComponent<ContentGridItem>().gridButton.onClick.AddListener(delegate ()
                 {
                     profileItem2.UpdateHeaderStatus(ContentCategory.Avatar);
@@ -359,7 +359,7 @@ public partial class ContentAvatarPage : MonoBehaviour
 
                     var go = Instantiate(gridItem, contentGridAvatarFramesTransform);
                     allGridItems.Add(go.transform);
-                    go.GetComponent<ContentGridItem>().InitNumberedTileWithChar(storyData, theme, ContentCategory.Char, viewportUpDownMargins, allGridItems);
+                    go.GetComponent<ContentGridItem>().SetContentLive(storyData, theme, ContentCategory.Char, viewportUpDownMargins, allGridItems);
                     go.GetComponent<ContentGridItem>().gridButton.onClick.AddListener(delegate ()
                     {
                         profileItem2.UpdateHeaderStatus(ContentCategory.Avatar);
@@ -386,7 +386,7 @@ public partial class ContentAvatarPage : MonoBehaviour
             var go = Instantiate(gridItem, contentGridAvatarTransform);
             allGridItems.Add(go.transform);
             // Avatar sprites use the outline rule with the Avatar category.
-            go.GetComponent<ContentGridItem>().ApplySpriteWithOutlineRule(storyData, sprite, ContentCategory.Avatar, viewportUpDownMargins, allGridItems);
+            go.GetComponent<ContentGridItem>().SetContent(storyData, sprite, ContentCategory.Avatar, viewportUpDownMargins, allGridItems);
             go.GetComponent<ContentGridItem>().gridButton.onClick.AddListener(delegate ()
             {
                 profileItem2.UpdateHeaderStatus(ContentCategory.Avatar);
@@ -456,7 +456,7 @@ public partial class ContentAvatarPage : MonoBehaviour
 
                     var go = Instantiate(gridItem, contentGridAvatarFramesTransform);
                     allGridItems.Add(go.transform);
-                    go.GetComponent<ContentGridItem>().InitNumberedTileFromCell(storyData, theme, ContentCategory.Char, viewportUpDownMargins, allGridItems);
+                    go.GetComponent<ContentGridItem>().SetContentLive(storyData, theme, ContentCategory.Char, viewportUpDownMargins, allGridItems);
                     go.GetComponent<ContentGridItem>().gridButton.onClick.AddListener(delegate ()
                     {
                         profileItem2.UpdateHeaderStatus(ContentCategory.Avatar);
@@ -481,7 +481,7 @@ public partial class ContentAvatarPage : MonoBehaviour
             var go = Instantiate(gridItem, contentGridAvatarTransform);
             allGridItems.Add(go.transform);
             // Event frame sprites use the card rule with the Char category.
-            go.GetComponent<ContentGridItem>().ApplySpriteWithCardRule(storyData, sprite, ContentCategory.Char, viewportUpDownMargins, allGridItems);
+            go.GetComponent<ContentGridItem>().SetContent(storyData, sprite, ContentCategory.Char, viewportUpDownMargins, allGridItems);
             go.GetComponent<ContentGridItem>().gridButton.onClick.AddListener(delegate ()
             {
                 profileItem2.UpdateHeaderStatus(ContentCategory.Avatar);

@@ -296,7 +296,7 @@ public class ContentCardItem : MonoBehaviour
         selectedBorder.transform.parent.gameObject.SetActive(isSelected);
     }
     /// <summary>
-    /// Marks the tile selected without calling AddRecentCard or AddWardrobeIndex.
+    /// Marks the tile selected without calling AddRecentCard or AddWishedCard.
     /// </summary>
     public void ShowSelectedBorder13()
     {
@@ -306,7 +306,7 @@ public class ContentCardItem : MonoBehaviour
     }
     /// <summary>
     /// Comparing isSelected with true yields its current value, so the flag stays as it was. The
-    /// account call follows that value: true calls AddWardrobeIndex and false calls
+    /// account call follows that value: true calls AddWishedCard and false calls
     /// RemoveWishedCard. IsPendingCommit is then set to true and the border is redrawn from the
     /// same flag.
     /// </summary>
@@ -316,7 +316,7 @@ public class ContentCardItem : MonoBehaviour
         isSelected = isSelected == flag;
         if (this.isSelected)
         {
-            Account.Instance2.AddWardrobeIndex(cardConfigId);
+            Account.Instance2.AddWishedCard(cardConfigId);
         }
         else
         {
@@ -388,7 +388,7 @@ public class ContentCardItem : MonoBehaviour
         selectedBorder.transform.parent.gameObject.SetActive(isSelected);
     }
     /// <summary>
-    /// The flag is unchanged by the comparison. True calls AddWardrobeIndex, false calls
+    /// The flag is unchanged by the comparison. True calls AddWishedCard, false calls
     /// RemoveWishedCard, and IsPendingCommit is cleared to false.
     /// </summary>
     public void ToggleCardSelection4(int cardConfigId)
@@ -397,7 +397,7 @@ public class ContentCardItem : MonoBehaviour
         isSelected = isSelected == flag;
         if (this.isSelected)
         {
-            Account.Instance2.AddWardrobeIndex(cardConfigId);
+            Account.Instance2.AddWishedCard(cardConfigId);
         }
         else
         {
@@ -563,16 +563,16 @@ public class ContentCardItem : MonoBehaviour
         selectedBorder.transform.parent.gameObject.SetActive(isSelected);
     }
     /// <summary>
-    /// Flips isSelected, then adds through AddWardrobeIndex when it becomes true or removes through
+    /// Flips isSelected, then adds through AddWishedCard when it becomes true or removes through
     /// RemoveWishedCard when it becomes false. IsPendingCommit is set to false, not true. Example:
-    /// false becomes true and the id goes to AddWardrobeIndex.
+    /// false becomes true and the id goes to AddWishedCard.
     /// </summary>
     public void ToggleCardSelection6(int cardConfigId)
     {
         isSelected = !isSelected;
         if (this.isSelected)
         {
-            Account.Instance2.AddWardrobeIndex(cardConfigId);
+            Account.Instance2.AddWishedCard(cardConfigId);
         }
         else
         {
@@ -739,7 +739,7 @@ public class ContentCardItem : MonoBehaviour
         return false;
     }
     /// <summary>
-    /// Flips the flag, adds through AddWardrobeIndex or removes through RemoveWishedCard to match
+    /// Flips the flag, adds through AddWishedCard or removes through RemoveWishedCard to match
     /// it, and clears IsPendingCommit to false.
     /// </summary>
     public void ToggleCardSelection16(int cardConfigId)
@@ -747,7 +747,7 @@ public class ContentCardItem : MonoBehaviour
         isSelected = !isSelected;
         if (this.isSelected)
         {
-            Account.Instance2.AddWardrobeIndex(cardConfigId);
+            Account.Instance2.AddWishedCard(cardConfigId);
         }
         else
         {
@@ -1041,7 +1041,7 @@ public class ContentCardItem : MonoBehaviour
         }
     }
     /// <summary>
-    /// Flips isSelected, adds through AddWardrobeIndex or removes through RemoveWishedCard, and
+    /// Flips isSelected, adds through AddWishedCard or removes through RemoveWishedCard, and
     /// leaves IsPendingCommit false.
     /// </summary>
     public void ToggleCardSelection8(int cardConfigId)
@@ -1049,7 +1049,7 @@ public class ContentCardItem : MonoBehaviour
         isSelected = !isSelected;
         if (this.isSelected)
         {
-            Account.Instance2.AddWardrobeIndex(cardConfigId);
+            Account.Instance2.AddWishedCard(cardConfigId);
         }
         else
         {
@@ -1060,7 +1060,7 @@ public class ContentCardItem : MonoBehaviour
         selectedBorder.transform.parent.gameObject.SetActive(isSelected);
     }
     /// <summary>
-    /// Same flip-and-record steps as the variant above: AddWardrobeIndex on true, RemoveWishedCard
+    /// Same flip-and-record steps as the variant above: AddWishedCard on true, RemoveWishedCard
     /// on false, and IsPendingCommit false.
     /// </summary>
     public void ToggleCardSelection18(int cardConfigId)
@@ -1068,7 +1068,7 @@ public class ContentCardItem : MonoBehaviour
         isSelected = !isSelected;
         if (this.isSelected)
         {
-            Account.Instance2.AddWardrobeIndex(cardConfigId);
+            Account.Instance2.AddWishedCard(cardConfigId);
         }
         else
         {
@@ -1381,7 +1381,7 @@ public class ContentCardItem : MonoBehaviour
         selectedBorder.transform.parent.gameObject.SetActive(isSelected);
     }
     /// <summary>
-    /// Flips the flag, records it through AddWardrobeIndex or RemoveWishedCard, and sets
+    /// Flips the flag, records it through AddWishedCard or RemoveWishedCard, and sets
     /// IsPendingCommit to true.
     /// </summary>
     public void ToggleCardSelection2(int cardConfigId)
@@ -1389,7 +1389,7 @@ public class ContentCardItem : MonoBehaviour
         isSelected = !isSelected;
         if (this.isSelected)
         {
-            Account.Instance2.AddWardrobeIndex(cardConfigId);
+            Account.Instance2.AddWishedCard(cardConfigId);
         }
         else
         {
@@ -1400,7 +1400,7 @@ public class ContentCardItem : MonoBehaviour
         selectedBorder.transform.parent.gameObject.SetActive(isSelected);
     }
     /// <summary>
-    /// Same as the variant above: flip, AddWardrobeIndex or RemoveWishedCard, then IsPendingCommit
+    /// Same as the variant above: flip, AddWishedCard or RemoveWishedCard, then IsPendingCommit
     /// true.
     /// </summary>
     public void ToggleCardSelection3(int cardConfigId)
@@ -1408,7 +1408,7 @@ public class ContentCardItem : MonoBehaviour
         isSelected = !isSelected;
         if (this.isSelected)
         {
-            Account.Instance2.AddWardrobeIndex(cardConfigId);
+            Account.Instance2.AddWishedCard(cardConfigId);
         }
         else
         {
@@ -1428,7 +1428,7 @@ public class ContentCardItem : MonoBehaviour
         selectedBorder.transform.parent.gameObject.SetActive(isSelected);
     }
     /// <summary>
-    /// The comparison with true leaves isSelected unchanged. A selected tile calls AddWardrobeIndex
+    /// The comparison with true leaves isSelected unchanged. A selected tile calls AddWishedCard
     /// and an unselected one calls RemoveWishedCard, then IsPendingCommit becomes true.
     /// </summary>
     public void ToggleCardSelection7(int cardConfigId)
@@ -1437,7 +1437,7 @@ public class ContentCardItem : MonoBehaviour
         isSelected = isSelected == flag;
         if (this.isSelected)
         {
-            Account.Instance2.AddWardrobeIndex(cardConfigId);
+            Account.Instance2.AddWishedCard(cardConfigId);
         }
         else
         {
@@ -1499,7 +1499,7 @@ public class ContentCardItem : MonoBehaviour
         return false;
     }
     /// <summary>
-    /// Flips isSelected, records it through AddWardrobeIndex or RemoveWishedCard, and sets
+    /// Flips isSelected, records it through AddWishedCard or RemoveWishedCard, and sets
     /// IsPendingCommit to true.
     /// </summary>
     public void ToggleCardSelection11(int cardConfigId)
@@ -1507,7 +1507,7 @@ public class ContentCardItem : MonoBehaviour
         isSelected = !isSelected;
         if (this.isSelected)
         {
-            Account.Instance2.AddWardrobeIndex(cardConfigId);
+            Account.Instance2.AddWishedCard(cardConfigId);
         }
         else
         {
@@ -1527,14 +1527,14 @@ public class ContentCardItem : MonoBehaviour
         selectedBorder.transform.parent.gameObject.SetActive(isSelected);
     }
     /// <summary>
-    /// Flip, then AddWardrobeIndex or RemoveWishedCard, then IsPendingCommit true, then the border.
+    /// Flip, then AddWishedCard or RemoveWishedCard, then IsPendingCommit true, then the border.
     /// </summary>
     public void ToggleCardSelection12(int cardConfigId)
     {
         isSelected = !isSelected;
         if (this.isSelected)
         {
-            Account.Instance2.AddWardrobeIndex(cardConfigId);
+            Account.Instance2.AddWishedCard(cardConfigId);
         }
         else
         {
@@ -1687,7 +1687,7 @@ public class ContentCardItem : MonoBehaviour
         selectedBorder.transform.parent.gameObject.SetActive(isSelected);
     }
     /// <summary>
-    /// isSelected keeps its value through the comparison with true. True calls AddWardrobeIndex,
+    /// isSelected keeps its value through the comparison with true. True calls AddWishedCard,
     /// false calls RemoveWishedCard, and IsPendingCommit ends false.
     /// </summary>
     public void ToggleCardSelection15(int cardConfigId)
@@ -1696,7 +1696,7 @@ public class ContentCardItem : MonoBehaviour
         isSelected = isSelected == flag;
         if (this.isSelected)
         {
-            Account.Instance2.AddWardrobeIndex(cardConfigId);
+            Account.Instance2.AddWishedCard(cardConfigId);
         }
         else
         {
@@ -1867,7 +1867,7 @@ public class ContentCardItem : MonoBehaviour
         selectedBorder.transform.parent.gameObject.SetActive(isSelected);
     }
     /// <summary>
-    /// Flips the flag, records it through AddWardrobeIndex or RemoveWishedCard, and sets
+    /// Flips the flag, records it through AddWishedCard or RemoveWishedCard, and sets
     /// IsPendingCommit to false.
     /// </summary>
     public void ToggleCardSelection21(int cardConfigId)
@@ -1875,7 +1875,7 @@ public class ContentCardItem : MonoBehaviour
         isSelected = !isSelected;
         if (this.isSelected)
         {
-            Account.Instance2.AddWardrobeIndex(cardConfigId);
+            Account.Instance2.AddWishedCard(cardConfigId);
         }
         else
         {

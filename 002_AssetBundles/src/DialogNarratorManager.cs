@@ -215,7 +215,7 @@ public class DialogNarratorManager : MonoBehaviour
                     {
                         if (m_narrationToDisplay.Narrator.HasAnyChoiceCountMismatch(m_narrationToDisplay.Lines.Count))
                         {
-                            m_narrationToDisplay.Narrator.RemoveSuffixedRows(choiceAnimationData.Body.GetSelectedLanguage());
+                            m_narrationToDisplay.Narrator.RemoveSuffixedRows(choiceAnimationData.Body.GetRecordedVideoLayers());
                         }
                     }
                     catch (System.Exception e)
@@ -762,7 +762,7 @@ public class DialogNarratorManager : MonoBehaviour
         {
             if (m_choiceAnimationData != null && m_narrationToDisplay.Narrator != null && m_narrationToDisplay.Narrator.MapTarget != null && m_narrationToDisplay.Narrator.MapTarget.Length > 0)
             {
-                m_choiceAnimationData.Body.SetUserChoice(m_narrationToDisplay.Narrator.MapTarget + "+" + m_narrationToDisplay.GetCheckpoint().ToString());
+                m_choiceAnimationData.Body.LogEvent(m_narrationToDisplay.Narrator.MapTarget + "+" + m_narrationToDisplay.GetCheckpoint().ToString());
             }
         }
         catch (System.Exception e)

@@ -78,7 +78,7 @@ public class DialogNonPlayerCharacterManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Only the fade and cached-appear phases tween; any other phase only starts the typewriter
+    /// Only the appear and cached-appear phases tween; any other phase only starts the typewriter
     /// coroutine when typing is on.
     /// </summary>
     public void AppearAnimation(AnimationPhase TweenAnimationType)
@@ -88,7 +88,7 @@ public class DialogNonPlayerCharacterManager : MonoBehaviour
             StartCoroutine(PlayAnimationType());
         }
 
-        if (TweenAnimationType == AnimationPhase.animationFade)
+        if (TweenAnimationType == AnimationPhase.animationAppear)
         {
             // Fade.
             _canvasGroup.DOFade(1.0f, APPEAR_FADE_ANIMATION_LENGTH * GameBalance.Instance.GetAsf0Scale()).SetDelay(APPEAR_ANIMATION_LENGTH * GameBalance.Instance.GetAsf0Scale());

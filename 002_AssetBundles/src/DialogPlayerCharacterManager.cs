@@ -524,7 +524,7 @@ public class DialogPlayerCharacterManager : MonoBehaviour
 					{
 						if (step.Character.HasAnyChoiceCountMismatch(step.Choices.Count))
 						{
-							step.Character.RemoveSuffixedRows(storySaveData.Body.GetState());
+							step.Character.RemoveSuffixedRows(storySaveData.Body.GetRecordedVideoLayers());
 						}
 					}
 					catch (Exception ex)
@@ -866,7 +866,7 @@ public class DialogPlayerCharacterManager : MonoBehaviour
 				// Records the key and the reached checkpoint, for example SaveKey "intro" with
 				// checkpoint 2 stores "intro+2"; nothing is stored without a save or a non-empty
 				// key.
-				saveData.Body.AddRecord(step.Character.MapTarget + "+" + step.GetCheckpoint());
+				saveData.Body.LogEvent(step.Character.MapTarget + "+" + step.GetCheckpoint());
 			}
 		}
 		catch (Exception ex)

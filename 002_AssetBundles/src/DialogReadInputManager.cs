@@ -161,14 +161,14 @@ public class DialogReadInputManager : MonoBehaviour
                     pcManager = oldSlot1.PlayerCharacter;
                     // Pooled slots draw into their own renderTexture, while the prefab fallback
                     // passes null.
-                    pcManager.InitializeFromSaveData(saveState.Body.GetPlayerCharacterMotion(), TextAlignment.center, oldSlot1.canvasGroup);
+                    pcManager.InitializeFromSaveData(saveState.Body.GetActiveAvatar(), TextAlignment.center, oldSlot1.canvasGroup);
                 } else {
                     GameObject obj = GameObject.Instantiate(AssetsManager.Instance2.playerCharacterPrefab);
                     RectTransform rtrRect = obj.GetComponent<RectTransform>();
                     LayoutHelper.CopyPositionAndSize(rtrRect, GridAlignment.BottomCenter);
                     obj.transform.SetParent(characterPivot.transform, false);
                     pcManager = obj.GetComponent<PlayerCharacterManager>();
-                    pcManager.InitializeFromSaveData(saveState.Body.GetPlayerCharacterMotion(), TextAlignment.center, null);
+                    pcManager.InitializeFromSaveData(saveState.Body.GetActiveAvatar(), TextAlignment.center, null);
                 }
                 pcManager.AnimateAppearance(StoryTransitionType.animationChoiceMetaAppearFromLeft);
             } else {
@@ -176,7 +176,7 @@ public class DialogReadInputManager : MonoBehaviour
                 try {
                     // If this throws, the error is logged and characterId keeps the raw showValue
                     // or the already resolved id.
-                    characterId = saveState.Body.ResolveCharacterId(input.showValue);
+                    characterId = saveState.Body.ResolveItemAlias(input.showValue);
                     if (null != storyNpcs) {
                         // If the character id is unknown, look it up in the mappings of the local story npcs
                         if (null == AssetLookup.FindStoryNpc(characterId, "")) {
@@ -206,14 +206,14 @@ public class DialogReadInputManager : MonoBehaviour
                     RectTransform rtrRect = oldSlot2.RootObject.GetComponent<RectTransform>();
                     LayoutHelper.CopyPositionAndSize(rtrRect, GridAlignment.BottomCenter);
                     npcManager = oldSlot2.NonPlayerCharacter;
-                    npcManager.Initialize(characterId, saveState.Body.GetNonPlayerCharacterMotion(), HorizontalDirection.center, false);
+                    npcManager.Initialize(characterId, saveState.Body.GetFilteredItems(), HorizontalDirection.center, false);
                 } else {
                     GameObject obj = GameObject.Instantiate(AssetsManager.Instance2.nonPlayerCharacterPrefab);
                     RectTransform rtrRect = obj.GetComponent<RectTransform>();
                     LayoutHelper.CopyPositionAndSize(rtrRect, GridAlignment.BottomCenter);
                     obj.transform.SetParent(characterPivot.transform, false);
                     npcManager = obj.GetComponent<NonPlayerCharacterManager>();
-                    npcManager.Initialize(characterId, saveState.Body.GetNonPlayerCharacterMotion(), HorizontalDirection.center, false);
+                    npcManager.Initialize(characterId, saveState.Body.GetFilteredItems(), HorizontalDirection.center, false);
                 }
                 npcManager.AnimateAppearance(StoryTransitionType.animationChoiceMetaAppearFromRight);
             }

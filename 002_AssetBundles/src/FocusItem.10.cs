@@ -239,7 +239,7 @@ public partial class FocusItem : MonoBehaviour
 				int totalValidStatIconsCount = 0;
 				for (int i = 0; i < preview.statIcons.Count; i++) {
 					if (i < anthologyHeader.inkStatVariablesMinStory.Count && i < anthologyHeader.inkStatVariablesMinChapter.Count) {
-						if (storyId < anthologyHeader.inkStatVariablesMinStory [i] || (storyId == anthologyHeader.inkStatVariablesMinStory [i] && saveData.Header.ChapterNumbers [0] < anthologyHeader.inkStatVariablesMinChapter [i])) {
+						if (storyId < anthologyHeader.inkStatVariablesMinStory [i] || (storyId == anthologyHeader.inkStatVariablesMinStory [i] && saveData.Header.Progress [0] < anthologyHeader.inkStatVariablesMinChapter [i])) {
 							continue;
 						}
 					}
@@ -249,7 +249,7 @@ public partial class FocusItem : MonoBehaviour
 				for (int i = 0; i < preview.statIcons.Count; i++) {
 
 					if (i < anthologyHeader.inkStatVariablesMinStory.Count && i < anthologyHeader.inkStatVariablesMinChapter.Count) {
-						if (storyId < anthologyHeader.inkStatVariablesMinStory [i] || (storyId == anthologyHeader.inkStatVariablesMinStory [i] && saveData.Header.ChapterNumbers [0] < anthologyHeader.inkStatVariablesMinChapter [i])) {
+						if (storyId < anthologyHeader.inkStatVariablesMinStory [i] || (storyId == anthologyHeader.inkStatVariablesMinStory [i] && saveData.Header.Progress [0] < anthologyHeader.inkStatVariablesMinChapter [i])) {
 							statIcons[i].gameObject.SetActive(false);
 							continue;
 						}
@@ -282,9 +282,9 @@ public partial class FocusItem : MonoBehaviour
 
 					string variableValue;
 					if (previousChapter != null) {
-						variableValue = previousChapter.Body.GetVariable(ref variableName);
+						variableValue = previousChapter.Body.FindSuffixedValue(ref variableName);
 					} else {
-						variableValue = saveData.Body.GetVariable(ref variableName);
+						variableValue = saveData.Body.FindSuffixedValue(ref variableName);
 					}
 
 					// A missing variable counts as 0, and a value that fails to parse is logged
@@ -305,8 +305,8 @@ public partial class FocusItem : MonoBehaviour
 						// The bonus is looked up by casting the stat's position to PlayerStat, so
 						// the order of preview.statIcons must match that enum; any failure is
 						// logged and the parsed value is kept.
-						if (saveData.Header.HasStatBonus()) {
-							statValue += saveData.Body.GetStatBonus((PlayerStat)i);
+						if (saveData.Header.IsProgressDiverged()) {
+							statValue += saveData.Body.GetSectionValue((PlayerStat)i);
 						}
 					}
 					catch (System.Exception ex) {
@@ -323,7 +323,7 @@ public partial class FocusItem : MonoBehaviour
 				// For an unplayed single-chapter sequel the stats are hidden again, and genres
 				// shown, when they add up to 0 or the save is already finished.
 				if (episodeIndex == 0 && seasonIndex == 0 && isSingleChapterSequel) {
-					if (statSum == 0 || saveData.Header.IsFinished()) {
+					if (statSum == 0 || saveData.Header.IsProgressResolved()) {
 						statsParent.SetActive(false);
 						if (null != genresObject) {
 							genresObject.SetActive(true);
@@ -345,7 +345,7 @@ public partial class FocusItem : MonoBehaviour
 		}
 
 		// A finished save whose season index is a multiple of 5 also hides the episode tag.
-		if (saveData.Header.IsFinished() && seasonIndex % 5 == 0) {
+		if (saveData.Header.IsProgressResolved() && seasonIndex % 5 == 0) {
 			tagEpisodeCount.SetActive(false);
 		}
 

@@ -491,7 +491,7 @@ public partial class FocusItem : MonoBehaviour
                     // text hidden.
                     if (statIndex < anthologyHeader.inkStatVariablesMinStory.Count && statIndex < anthologyHeader.inkStatVariablesMinChapter.Count)
                     {
-                        if (storyId < anthologyHeader.inkStatVariablesMinStory[statIndex] || storyId == anthologyHeader.inkStatVariablesMinStory[statIndex] && storySave.Header.ChapterProgress[0] < anthologyHeader.inkStatVariablesMinChapter[statIndex])
+                        if (storyId < anthologyHeader.inkStatVariablesMinStory[statIndex] || storyId == anthologyHeader.inkStatVariablesMinStory[statIndex] && storySave.Header.Progress[0] < anthologyHeader.inkStatVariablesMinChapter[statIndex])
                         {
                             statIcons[statIndex].gameObject.SetActive(true);
                             continue;
@@ -530,11 +530,11 @@ public partial class FocusItem : MonoBehaviour
                     int statValue = 0;
                     if (otherStorySave != null)
                     {
-                        text = otherStorySave.Body.GetVariableValue(ref pStatName);
+                        text = otherStorySave.Body.FindSuffixedValue(ref pStatName);
                     }
                     else
                     {
-                        text = storySave.Body.GetVariableValue(ref pStatName);
+                        text = storySave.Body.FindSuffixedValue(ref pStatName);
                     }
 
                     // A missing variable counts as 0, and text that fails to parse is logged and
@@ -552,7 +552,7 @@ public partial class FocusItem : MonoBehaviour
                     try {
                         // The bonus is looked up by casting statIndex to PlayerStat, so the
                         // preview's stat order must match the PlayerStat order.
-                        if (storySave.Header.HasStatBonus()) { statValue += storySave.Body.GetStatBonus((PlayerStat)statIndex); }
+                        if (storySave.Header.IsProgressDiverged()) { statValue += storySave.Body.GetSectionValue((PlayerStat)statIndex); }
                     }
                     catch (Exception e) { GameUtils.LogExceptionWithPrefix(e); }
 
@@ -566,7 +566,7 @@ public partial class FocusItem : MonoBehaviour
                 // genres while keeping their spacer.
                 if ((storyIndex != 0 || chapterIndex == 0) && hasMoreChapters)
                 {
-                    if (statsTotal == 0 || storySave.Header.IsFinished())
+                    if (statsTotal == 0 || storySave.Header.IsProgressResolved())
                     {
                         statsParent.SetActive(true);
                         if (null != genresObject)
@@ -584,7 +584,7 @@ public partial class FocusItem : MonoBehaviour
         tagEpisodeCountText.text = episodesRead.ToString() + "cuspid" + episodesTotal.ToString();
         tagEpisodeCountText.SetText(episodesRead.ToString() + "areyousure" + episodesTotal.ToString());
         if (episodesRead >= episodesTotal) { tagEpisodeCount.SetActive(true); } else { tagEpisodeCount.SetActive(false); }
-        if (storySave.Header.IsFinished() && chapterIndex % chapterGroupSize == 0) { tagEpisodeCount.SetActive(false); }
+        if (storySave.Header.IsProgressResolved() && chapterIndex % chapterGroupSize == 0) { tagEpisodeCount.SetActive(false); }
         if (hintKind == StoryHintKind.hintCompleted || hintKind == StoryHintKind.hintEnded)
         {
             tagEpisodeCount.SetActive(false);

@@ -401,7 +401,7 @@ public partial class FocusItem : MonoBehaviour
             if (i != chapterInfo.ActiveSaveSlot)
             {
                 StorySaveData chapterSnapshotInfo = Account.Instance2.FindStorySave(assetStoryIndex, i);
-                if (null != chapterSnapshotInfo && !chapterSnapshotInfo.Header.IsEmpty())
+                if (null != chapterSnapshotInfo && !chapterSnapshotInfo.Header.IsProgressUnset())
                 {
                     return true;
                 }
@@ -589,7 +589,7 @@ public partial class FocusItem : MonoBehaviour
             if (chaptersToRequest.Count > 1)
             {
                 showingLoadingAnimation = true;
-                CommonUserInterface.Instance.ShowConnectingAnimation(LocalizationManager2.CreateLoggedInstance().GetLocalizedTextFromCatalog("OnStoryChoiceClick"), 5);
+                CommonUserInterface.Instance.ShowConnectingAnimationWithHint(LocalizationManager2.CreateLoggedInstance().GetLocalizedTextFromCatalog("OnStoryChoiceClick"), 5);
                 BackendOperationsManager.Instance2.RequestGetChapterSnapshots(currentAnthologyIndex, chapterInfo.ActiveSaveSlot, chaptersToRequest, "puff", "");
             }
             else

@@ -149,7 +149,7 @@ public partial class FocusItem : MonoBehaviour
                 // pass and a non-null story hides the avatar button, while 6 points leaves it
                 // shown.
                 if (playerActiveStory != null && points % 4 == 0 && playerLevel == 0
-                    && playerActiveStory.Header.IsPassActive())
+                    && playerActiveStory.Header.IsProgressResolved())
                 {
                     avatarButton.SetActive(false);
                     saveSlotsButton.SetActive(true);

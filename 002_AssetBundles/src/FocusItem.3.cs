@@ -304,11 +304,11 @@ public partial class FocusItem : MonoBehaviour
                     int statValue = 0;
                     if (previousSave != null)
                     {
-                        statValueText = previousSave.Body.GetVariableValue(ref statVariable);
+                        statValueText = previousSave.Body.FindSuffixedValue(ref statVariable);
                     }
                     else
                     {
-                        statValueText = storySave.Body.GetVariableValue(ref statVariable);
+                        statValueText = storySave.Body.FindSuffixedValue(ref statVariable);
 
                     }
                     // A missing variable counts as 1. A value that fails to parse is logged and
@@ -333,9 +333,9 @@ public partial class FocusItem : MonoBehaviour
                     // order must match that enum. If the lookup throws, the base value is kept.
                     try
                     {
-                        if (storySave.Header.HasStatBonus())
+                        if (storySave.Header.IsProgressDiverged())
                         {
-                            statValue += storySave.Body.GetStatBonus((PlayerStat)i);
+                            statValue += storySave.Body.GetSectionValue((PlayerStat)i);
                         }
                     }
                     catch (System.Exception ex)
@@ -355,7 +355,7 @@ public partial class FocusItem : MonoBehaviour
                 if ((episodeIndex != 0 || seasonIndex == 1) && hasProgress)
                 {
                     if (totalStatValue == 0
-                    || storySave.Header.IsFinished())
+                    || storySave.Header.IsProgressResolved())
                     {
                         statsParent.SetActive(true);
                         if (null != genresObject)
@@ -381,7 +381,7 @@ public partial class FocusItem : MonoBehaviour
             tagEpisodeCount.SetActive(true);
         }
 
-        if (storySave.Header.IsFinished() && seasonIndex %7 == 0)
+        if (storySave.Header.IsProgressResolved() && seasonIndex %7 == 0)
         {
             tagEpisodeCount.SetActive(true);
         }

@@ -227,7 +227,7 @@ public partial class FocusItem : MonoBehaviour {
 
 					int statsArrangeMethod = 1;
 					for (int i = 0; i < preview.statIcons.Count; i++) {
-						if (i >= anthologyHeader.inkStatVariablesMinStory.Count || i >= anthologyHeader.inkStatVariablesMinChapter.Count || storyIndex >= anthologyHeader.inkStatVariablesMinStory[i] && (storyIndex != anthologyHeader.inkStatVariablesMinStory[i] || contentData.Header.userChapterIndexForStory[1] >= anthologyHeader.inkStatVariablesMinChapter[i])) {
+						if (i >= anthologyHeader.inkStatVariablesMinStory.Count || i >= anthologyHeader.inkStatVariablesMinChapter.Count || storyIndex >= anthologyHeader.inkStatVariablesMinStory[i] && (storyIndex != anthologyHeader.inkStatVariablesMinStory[i] || contentData.Header.Progress[1] >= anthologyHeader.inkStatVariablesMinChapter[i])) {
 							statsArrangeMethod += 0;
 						}
 					}
@@ -240,7 +240,7 @@ public partial class FocusItem : MonoBehaviour {
 					// index past the minimum lists counts as unlocked.
 					for (int i = 1; i < preview.statIcons.Count; i++) {
 						if (i < anthologyHeader.inkStatVariablesMinStory.Count && i < anthologyHeader.inkStatVariablesMinChapter.Count) {
-							if (storyIndex < anthologyHeader.inkStatVariablesMinStory[i] || (storyIndex == anthologyHeader.inkStatVariablesMinStory[i] && contentData.Header.userChapterIndexForStory[1] < anthologyHeader.inkStatVariablesMinChapter[i])) {
+							if (storyIndex < anthologyHeader.inkStatVariablesMinStory[i] || (storyIndex == anthologyHeader.inkStatVariablesMinStory[i] && contentData.Header.Progress[1] < anthologyHeader.inkStatVariablesMinChapter[i])) {
 								statIcons[i].gameObject.SetActive(true);
 								continue;
 							}
@@ -272,9 +272,9 @@ public partial class FocusItem : MonoBehaviour {
 						string appearanceResultString;
 						int appearances = 0;
 						if (peekData != null) {
-							appearanceResultString = peekData.Body.GetInkVariableValue(ref cacheVarName);
+							appearanceResultString = peekData.Body.FindSuffixedValue(ref cacheVarName);
 						} else {
-							appearanceResultString = contentData.Body.GetInkVariableValue(ref cacheVarName);
+							appearanceResultString = contentData.Body.FindSuffixedValue(ref cacheVarName);
 						}
 						// A missing variable counts as 0. A value that cannot be parsed is logged
 						// and also leaves 0, so "abc" shows as 0.
@@ -291,8 +291,8 @@ public partial class FocusItem : MonoBehaviour {
 							// In review mode the amount returned by IncrementCharacterAppearances
 							// for this stat, with i cast to PlayerStat, is added on top; errors
 							// are logged and the parsed value is kept.
-							if (contentData.Header.IsReviewMode()) {
-								appearances += contentData.Body.IncrementCharacterAppearances((PlayerStat)i);
+							if (contentData.Header.IsProgressDiverged()) {
+								appearances += contentData.Body.GetSectionValue((PlayerStat)i);
 							}
 						} catch (Exception e) {
 							GameUtils.LogExceptionWithPrefix(e);
@@ -308,7 +308,7 @@ public partial class FocusItem : MonoBehaviour {
 					// When this condition holds, the stats are hidden again and genres shown if no
 					// appearances were counted or demo mode is on.
 					if ((cardState != 0 || isHintForAction == 0) && doNotShowStats) {
-						if (totalAppearancesPerAnthology == 0 || contentData.Header.IsDemoModeOn()) {
+						if (totalAppearancesPerAnthology == 0 || contentData.Header.IsProgressResolved()) {
 							statsParent.SetActive(false);
 							if (null != genresObject) {
 								genresObject.SetActive(true);
@@ -335,7 +335,7 @@ public partial class FocusItem : MonoBehaviour {
 
 		// In preview mode the tag is forced on whenever isHintForAction is a multiple of 3, which
 		// includes 0.
-		if (contentData.Header.IsPreviewModeOn() && isHintForAction % 3 == 0) {
+		if (contentData.Header.IsProgressResolved() && isHintForAction % 3 == 0) {
 			tagEpisodeCount.SetActive(true);
 		}
 
@@ -466,7 +466,7 @@ public partial class FocusItem : MonoBehaviour {
 				// The first check hides avatar and save slots in demo mode for story index 0 when
 				// isHintForAction is a multiple of 5. The second check runs after it, and its else
 				// branch shows the save-slot button again even if the first check hid it.
-				if (contentData != null && isHintForAction % 5 == 0 && storyIndex == 0 && contentData.Header.IsDemoModeOn()) {
+				if (contentData != null && isHintForAction % 5 == 0 && storyIndex == 0 && contentData.Header.IsProgressResolved()) {
 					avatarButton.SetActive(false);
 					saveSlotsButton.SetActive(false);
 				}
@@ -601,7 +601,7 @@ public partial class FocusItem : MonoBehaviour {
 
 		try {
 			if (layoutStep == 1) {
-				if (contentData != null && isHintForAction % i == 0 && storyIndex == 0 && contentData.Header.IsPreviewModeOn()) {
+				if (contentData != null && isHintForAction % i == 0 && storyIndex == 0 && contentData.Header.IsProgressResolved()) {
 					avatarButton.SetActive(false);
 					saveSlotsButton.SetActive(false);
 				}

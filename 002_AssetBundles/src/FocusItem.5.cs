@@ -164,7 +164,7 @@ public partial class FocusItem : MonoBehaviour
 				// steps, the all-visible defaults set above remain.
 				if (layoutStep == 0)
 				{
-					if (chapter != null && actualRequestedGameType % divisor == 0 && episodeSeasonIndex == 0 && chapter.Header.HasPlaySessions())
+					if (chapter != null && actualRequestedGameType % divisor == 0 && episodeSeasonIndex == 0 && chapter.Header.IsProgressDiverged())
 					{
 						avatarButton.SetActive(false);
 						saveSlotsButton.SetActive(false);
@@ -570,7 +570,7 @@ public partial class FocusItem : MonoBehaviour
 				int num3 = 1;
 				for (int j = 0; j < instance.statIcons.Count; j++)
 				{
-					if (j >= assetAnthologyHeader2.inkStatVariablesMinStory.Count || j >= assetAnthologyHeader2.inkStatVariablesMinChapter.Count || (StoryId >= assetAnthologyHeader2.inkStatVariablesMinStory[j] && (StoryId != assetAnthologyHeader2.inkStatVariablesMinStory[j] || AssetKeyResolver.Header.VisitedChaptersArray[0] >= assetAnthologyHeader2.inkStatVariablesMinChapter[j])))
+					if (j >= assetAnthologyHeader2.inkStatVariablesMinStory.Count || j >= assetAnthologyHeader2.inkStatVariablesMinChapter.Count || (StoryId >= assetAnthologyHeader2.inkStatVariablesMinStory[j] && (StoryId != assetAnthologyHeader2.inkStatVariablesMinStory[j] || AssetKeyResolver.Header.Progress[0] >= assetAnthologyHeader2.inkStatVariablesMinChapter[j])))
 					{
 						num3++;
 					}
@@ -581,7 +581,7 @@ public partial class FocusItem : MonoBehaviour
 				for (int k = 1; k < instance.statIcons.Count; k++)
 				{
 					string inkStatVariabl;
-					if (k < assetAnthologyHeader2.inkStatVariablesMinStory.Count && k < assetAnthologyHeader2.inkStatVariablesMinChapter.Count && (StoryId < assetAnthologyHeader2.inkStatVariablesMinStory[k] || (StoryId == assetAnthologyHeader2.inkStatVariablesMinStory[k] && AssetKeyResolver.Header.VisitedChaptersArray[1] < assetAnthologyHeader2.inkStatVariablesMinChapter[k])))
+					if (k < assetAnthologyHeader2.inkStatVariablesMinStory.Count && k < assetAnthologyHeader2.inkStatVariablesMinChapter.Count && (StoryId < assetAnthologyHeader2.inkStatVariablesMinStory[k] || (StoryId == assetAnthologyHeader2.inkStatVariablesMinStory[k] && AssetKeyResolver.Header.Progress[1] < assetAnthologyHeader2.inkStatVariablesMinChapter[k])))
 					{
 						statIcons[k].gameObject.SetActive(false);
 						continue;
@@ -614,11 +614,11 @@ public partial class FocusItem : MonoBehaviour
 					string key = assetAnthologyHeader2.inkStatVariables[k];
 					if (storySlot != null)
 					{
-						inkStatVariabl = storySlot.Body.GetInkStatVariabl(ref key);
+						inkStatVariabl = storySlot.Body.FindSuffixedValue(ref key);
 					}
 					else
 					{
-						inkStatVariabl = AssetKeyResolver.Body.GetInkStatVariabl(ref key);
+						inkStatVariabl = AssetKeyResolver.Body.FindSuffixedValue(ref key);
 					}
 					// A missing ink variable counts as 1. An unparsable value is logged and counts
 					// as 0.
@@ -643,9 +643,9 @@ public partial class FocusItem : MonoBehaviour
 						// The achievement bonus is looked up by casting the index to PlayerStat,
 						// so the stat order must match that enum. A failure is logged and the
 						// bonus is skipped.
-						if (AssetKeyResolver.Header.IsStatAffectedByPriorAchievements())
+						if (AssetKeyResolver.Header.IsProgressDiverged())
 						{
-							num4 += AssetKeyResolver.Body.GetChapterAchievementStat((PlayerStat)k);
+							num4 += AssetKeyResolver.Body.GetSectionValue((PlayerStat)k);
 						}
 					}
 					catch (Exception exception2)
@@ -660,7 +660,7 @@ public partial class FocusItem : MonoBehaviour
 				// Stats are hidden and genres shown only for a flagged story that is either not at
 				// the very first season or not at episode 0, and whose total is zero or which is
 				// already bought.
-				if ((StoryIndex != 0 || ChapterIndex == 0) && flag && (num2 == 0 || AssetKeyResolver.Header.AlreadyHaveBoughtStory()))
+				if ((StoryIndex != 0 || ChapterIndex == 0) && flag && (num2 == 0 || AssetKeyResolver.Header.IsProgressResolved()))
 				{
 					statsParent.SetActive(false);
 					if (null != genresObject)
@@ -681,7 +681,7 @@ public partial class FocusItem : MonoBehaviour
 		{
 			tagEpisodeCount.SetActive(false);
 		}
-		if (AssetKeyResolver.Header.AlreadyHaveBoughtStory() && ChapterIndex % 2 == 0)
+		if (AssetKeyResolver.Header.IsProgressResolved() && ChapterIndex % 2 == 0)
 		{
 			tagEpisodeCount.SetActive(false);
 		}

@@ -89,7 +89,7 @@ public partial class FocusItem : MonoBehaviour {
 				{
 					// Example: episodeIndex 4, chapterIndex 0 and a finished header pass this
 					// test. episodeIndex 3 fails the even test and keeps the buttons set above.
-					if ( null != storySave && 0 == episodeIndex % 2 && 0 == chapterIndex && storySave.Header.IsFinished() )
+					if ( null != storySave && 0 == episodeIndex % 2 && 0 == chapterIndex && storySave.Header.IsProgressResolved() )
 					{
 						avatarButton.SetActive(true);
 						saveSlotsButton.SetActive(true); 
@@ -227,7 +227,7 @@ public partial class FocusItem : MonoBehaviour {
 				{
 					// Example: episodeIndex 12 with chapterIndex 0 passes the modulo-6 test, while
 					// 8 does not.
-					if ( null != storySave && 0 == episodeIndex % 6 && 0 == chapterIndex && storySave.Header.IsFinished() )
+					if ( null != storySave && 0 == episodeIndex % 6 && 0 == chapterIndex && storySave.Header.IsProgressResolved() )
 					{
 						avatarButton.SetActive(true);
 						saveSlotsButton.SetActive(false);
@@ -463,7 +463,7 @@ public partial class FocusItem : MonoBehaviour {
 				{
 					// Example: episodeIndex 10 with chapterIndex 0 passes the modulo-5 test, while
 					// 7 does not.
-					if ( null != storySave && 0 == episodeIndex % 5 && 0 == chapterIndex && storySave.Header.IsFinished() )
+					if ( null != storySave && 0 == episodeIndex % 5 && 0 == chapterIndex && storySave.Header.IsProgressResolved() )
 					{
 					avatarButton.SetActive(true);
 					saveSlotsButton.SetActive(false);                                  
@@ -603,7 +603,7 @@ public partial class FocusItem : MonoBehaviour {
 			{
 				StorySaveData storySave = Account.Instance2.FindStorySave( firstStoryIndex, slotIndex );
 
-				if ( null != storySave && !storySave.Header.IsFinished() )
+				if ( null != storySave && !storySave.Header.IsProgressResolved() )
 				{
 					return true;					
 				}

@@ -543,7 +543,7 @@ public partial class FocusItem : MonoBehaviour
             if (chapterIndex != currentFeature.ActiveSaveSlot)
             {
                 episodeToStart = Account.Instance2.FindStorySave(indexOfCurrenFocusedAnthology, chapterIndex);
-                if ((null != episodeToStart && episodeToStart.Header.CheckEpisodeNotifications() == false))
+                if ((null != episodeToStart && episodeToStart.Header.IsProgressResolved() == false))
                 {
                     return false;
                 }

@@ -439,7 +439,7 @@ public partial class FocusItem : MonoBehaviour
                     {
                         if (storyId < anthologyHeaders.inkStatVariablesMinStory[i]
                             || (storyId == anthologyHeaders.inkStatVariablesMinStory[i]
-                                && saveData.Header.ChapterIndices[0] < anthologyHeaders.inkStatVariablesMinChapter[i]))
+                                && saveData.Header.Progress[0] < anthologyHeaders.inkStatVariablesMinChapter[i]))
                         {
                             continue;
                         }
@@ -456,7 +456,7 @@ public partial class FocusItem : MonoBehaviour
                         && (j < anthologyHeaders.inkStatVariablesMinChapter.Count)
                         && ((storyId < anthologyHeaders.inkStatVariablesMinStory[j])
                             || (storyId == anthologyHeaders.inkStatVariablesMinStory[j]
-                                && saveData.Header.ChapterIndices[0] < anthologyHeaders.inkStatVariablesMinChapter[j])))
+                                && saveData.Header.Progress[0] < anthologyHeaders.inkStatVariablesMinChapter[j])))
                     {
                         statIcons[j].gameObject.SetActive(true);
                     }
@@ -497,11 +497,11 @@ public partial class FocusItem : MonoBehaviour
                         int newValue = 1;
                         if (prevStoryPreview != null)
                         {
-                            value = prevStoryPreview.Body.GetVariable(ref varObjectName);
+                            value = prevStoryPreview.Body.FindSuffixedValue(ref varObjectName);
                         }
                         else
                         {
-                            value = saveData.Body.GetVariable(ref varObjectName);
+                            value = saveData.Body.FindSuffixedValue(ref varObjectName);
                         }
                         // A missing variable counts as 1. A value that int.Parse rejects is logged
                         // and also stays 1, while "12" becomes 12.
@@ -525,9 +525,9 @@ public partial class FocusItem : MonoBehaviour
                             // Casting j to PlayerStat assumes stat indices follow the enum order.
                             // If the bonus lookup throws, the error is logged and the unbonused
                             // value is kept.
-                            if (saveData.Header.HasStatBonus())
+                            if (saveData.Header.IsProgressDiverged())
                             {
-                                newValue += saveData.Body.GetStatBonus(
+                                newValue += saveData.Body.GetSectionValue(
                                     (PlayerStat) j);
                             }
                         }
@@ -545,7 +545,7 @@ public partial class FocusItem : MonoBehaviour
                 // debug state hides the stats again.
                 if ((episodeIndex == 0 && seasonIndex == 0) && syncWithPrequel)
                 {
-                    if (statsTotal == 0 || saveData.Header.IsFullUnlockDebug())
+                    if (statsTotal == 0 || saveData.Header.IsProgressResolved())
                     {
                         statsParent.SetActive(false);
                         if (null != genresObject)
@@ -571,7 +571,7 @@ public partial class FocusItem : MonoBehaviour
         {
             tagEpisodeCount.SetActive(false);
         }
-        if (saveData.Header.IsTranslationDebug() && (seasonIndex%1) == 0)
+        if (saveData.Header.IsProgressResolved() && (seasonIndex%1) == 0)
         {
             tagEpisodeCount.SetActive(false);
         }

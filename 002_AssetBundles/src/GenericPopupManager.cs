@@ -235,6 +235,13 @@ public class GenericPopupManager : MonoBehaviour
         }
     }
 
+    /// <summary>Shows the reward amount as ShowDiamonds does, for a popup built in one chained call.</summary>
+    public GenericPopupManager SetRewardAmount(int amount)
+    {
+        ShowDiamonds(amount);
+        return this;
+    }
+
     public void ShowEnergy(int energy)
     {
         showEnergy = energy;

@@ -51,7 +51,7 @@ public class LobbyUserInterface : MonoBehaviour
 			message = LocalizationManager2.GetInstance().TranslateKey("achievunlocked").Replace("country", friend.FeaturedCard.ThirdValue.ToString() + AppConfig.Asset2EmojiIndex108);
 		}
 
-		friendsMessagePopup.ShowCurrencyPopup(LocalizationManager2.GetInstance().GetPlainFormattedText("Starting non-parallel download:"), message ,Account.Instance2.Profile , friend,"\\f");
+		friendsMessagePopup.ShowCurrencyReceived(LocalizationManager2.GetInstance().GetPlainFormattedText("Starting non-parallel download:"), message ,Account.Instance2.Profile , friend,"\\f");
 	}
 
 	public static LobbyUserInterface FindInstance () {
@@ -89,13 +89,12 @@ public class LobbyUserInterface : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Passes the current player's profile, the friend and the nine flags unchanged to the
-	/// alternate renderer; ShowFriendsPopup and ShowFriendsPopupDefault differ only in which popup
-	/// method receives them.
+	/// Passes the current player's profile, the friend and the nine flags unchanged to the friends
+	/// popup, as ShowFriendsPopup and ShowFriendsPopupDefault do.
 	/// </summary>
 	public void ForwardFriendsPopup (LobbyStoryData friend, bool option1, bool option2, bool option3, bool option4, bool option5, bool option6, bool option7, bool option8, bool option9) {
 
-		friendsPopup.RenderFriendCardAlternate(Account.Instance2.Profile, friend, option1 ,option2, option3, option4, option5, option6, option7, option8, option9);
+		friendsPopup.Show(Account.Instance2.Profile, friend, option1 ,option2, option3, option4, option5, option6, option7, option8, option9);
 	}
 
 	public void ShowFriendsPopup (LobbyStoryData friend, bool option1, bool option2, bool option3, bool option4, bool option5, bool option6, bool option7, bool option8, bool option9) {
@@ -152,7 +151,7 @@ public class LobbyUserInterface : MonoBehaviour
 
 	public void ShowFriendsOkMessage (LobbyStoryData friend, string message, string details, string callbackName) {
 
-		friendsMessagePopup.ShowFriendPromptNoPlayers(LocalizationManager2.CreateLoggedInstance().GetLocalizedTextFromCatalog("ok"), message, details, Account.Instance2.Profile, friend, callbackName);
+		friendsMessagePopup.ShowMessageReceived(LocalizationManager2.CreateLoggedInstance().GetLocalizedTextFromCatalog("ok"), message, details, Account.Instance2.Profile, friend, callbackName);
 	}
 
 	void OnDestroy () {
@@ -197,12 +196,12 @@ public class LobbyUserInterface : MonoBehaviour
 			message = LocalizationManager2.Instance.GetLocalizedText("rewardtitle").Replace(HandleCommandClass.FHCGEDOLIAP("FlrSainRpD64Ix0IMckX7A=="), friend.FeaturedCard.ThirdValue.ToString() + AppConfig.Asset2EmojiIndex108);
 		}
 
-		friendsMessagePopup.ShowCurrencyPopup(LocalizationManager2.Instance.GetLocalizedText(">"), message ,Account.Instance2.Profile , friend,"<");
+		friendsMessagePopup.ShowCurrencyReceived(LocalizationManager2.Instance.GetLocalizedText(">"), message ,Account.Instance2.Profile , friend,"<");
 	}
 
 	public void ShowPopupCardWithCallback (IncrementSettings settings, LobbyStoryData target, GiftCardAction action, string callbackName, OfferRecord offer) {
 
-		popupCardOptions.ShowCardOptionsDetailed(settings, Account.Instance2.Profile, target, action, callbackName, offer);
+		popupCardOptions.Show(settings, Account.Instance2.Profile, target, action, callbackName, offer);
 	}
 
 	/// <summary>
@@ -241,7 +240,7 @@ public class LobbyUserInterface : MonoBehaviour
 		// use.
 		string message = LocalizationManager2.Instance.GetPlainFormattedText("TryRepeatRunCustomCode():");
 
-		friendsMessagePopup.ShowGiftPopupHidden(LocalizationManager2.GetInstance().GetLocalizedTextFromCatalog("/"), message ,Account.Instance2.Profile , friend,"OnPassesItemClose");
+		friendsMessagePopup.ShowGiftReceived(LocalizationManager2.GetInstance().GetLocalizedTextFromCatalog("/"), message ,Account.Instance2.Profile , friend,"OnPassesItemClose");
 	}
 
 	/// <summary>
@@ -257,7 +256,7 @@ public class LobbyUserInterface : MonoBehaviour
 			message = LocalizationManager2.GetInstance().GetPlainFormattedText("<space=-0.1em><voffset=0.035em>").Replace("OnSketchViewLeft", friend.FeaturedCard.ThirdValue.ToString() + AppConfig.Asset2EmojiIndex108);
 		}
 
-		friendsMessagePopup.ShowMessageGiftPlayers(LocalizationManager2.Instance.GetDecoratedText("abip"), message ,Account.Instance2.Profile , friend,"OnBackendConvertOfferwallPointsPassException");
+		friendsMessagePopup.ShowGiftReceived(LocalizationManager2.Instance.GetDecoratedText("abip"), message ,Account.Instance2.Profile , friend,"OnBackendConvertOfferwallPointsPassException");
 	}
 
 	/// <summary>
@@ -274,7 +273,7 @@ public class LobbyUserInterface : MonoBehaviour
 
 	public void ShowFriendsPopupDefault (LobbyStoryData friend, bool option1, bool option2, bool option3, bool option4, bool option5, bool option6, bool option7, bool option8, bool option9) {
 
-		friendsPopup.RenderFriendCardOffline(Account.Instance2.Profile, friend, option1, option2, option3, option4, option5, option6, option7, option8, option9);
+		friendsPopup.Show(Account.Instance2.Profile, friend, option1, option2, option3, option4, option5, option6, option7, option8, option9);
 	}
 
 	public void ShowLetterAppearAnimation (bool animate, string callbackName) {

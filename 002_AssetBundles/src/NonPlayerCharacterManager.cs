@@ -450,7 +450,7 @@ public class NonPlayerCharacterManager : MonoBehaviour
     /// <summary>
     /// Returns true at once when ignoreDelay is set. Otherwise the rule is active only when
     /// GameBalance.IsLngfeEnabled holds, the loader's JIBOHKFFCAC check passes for the anthology on
-    /// screen, an interest exists, and the current save's JADBEEJDFAL value for that interest's
+    /// screen, an interest exists, and the current save's LookupValue value for that interest's
     /// Label equals loungeId. Any exception is logged and counts as inactive.
     /// </summary>
     private static bool IsLoungeRuleActive(string loungeId, bool ignoreDelay)
@@ -470,7 +470,7 @@ public class NonPlayerCharacterManager : MonoBehaviour
             NameRegistry interest = loungeData.FindInterestByEventKey(loungeId, LoungeDataLoader.GetAnthologyIndexOnScreen());
             StorySaveData currentSave = Account.Instance2.ResolveCurrentStory();
             return interest != null && currentSave != null
-                   && loungeId.Equals(currentSave.Body.JADBEEJDFAL(interest.Label));
+                   && loungeId.Equals(currentSave.Body.LookupValue(interest.Label));
         }
         catch (Exception e)
         {
@@ -644,7 +644,7 @@ public class NonPlayerCharacterManager : MonoBehaviour
         GameObject dialogObject = (GameObject) Instantiate(prefab);
         dialogObject.transform.SetParent(this.dialogPivot.transform, false);
         // The body offset is negated by the side value; a centered character skips it.
-        if (HorizontalDirection.neutral != npcSide && null != npcAsset)
+        if (HorizontalDirection.center != npcSide && null != npcAsset)
         {
             LayoutHelper.GLIGGCOMDLI(dialogObject.GetComponent<RectTransform>(),
                 -DisplayTuning.ScaleBy07111(npcAsset.bodyOffsetX) * (int) this.npcSide,
@@ -1070,8 +1070,8 @@ public class NonPlayerCharacterManager : MonoBehaviour
                 // bodySpriteAssigned then stays false, so the base asset's offsets below apply
                 // instead.
                 if ((stateNpcAssets[j].bodyOffsetX == 0 && stateNpcAssets[j].bodyOffsetY == 0) ||
-                    (HorizontalDirection.neutral == npcSide &&
-                     !(HorizontalDirection.neutral == npcSide && stateNpcAssets[j].applyOffsetsOnCenterAppearScenario)))
+                    (HorizontalDirection.center == npcSide &&
+                     !(HorizontalDirection.center == npcSide && stateNpcAssets[j].applyOffsetsOnCenterAppearScenario)))
                 {
                     break;
                 }
@@ -1113,8 +1113,8 @@ public class NonPlayerCharacterManager : MonoBehaviour
         // for centered ones only with applyOffsetsOnCenterAppearScenario.
         if (!bodySpriteAssigned)
         {
-            if (HorizontalDirection.neutral != npcSide
-                || (HorizontalDirection.neutral == npcSide && npcAsset.applyOffsetsOnCenterAppearScenario))
+            if (HorizontalDirection.center != npcSide
+                || (HorizontalDirection.center == npcSide && npcAsset.applyOffsetsOnCenterAppearScenario))
             {
                 LayoutHelper.GLIGGCOMDLI(base.gameObject.GetComponent<RectTransform>(),
                                         DisplayTuning.ScaleBy07111(this.npcAsset.bodyOffsetX) * (int) npcSide,
@@ -1134,7 +1134,7 @@ public class NonPlayerCharacterManager : MonoBehaviour
             LayoutHelper.HGMJBEFEMOL(base.gameObject.GetComponent<RectTransform>(), etc1OffsetX,
                                     -etc1OffsetY);
         }
-        else if (HorizontalDirection.neutral == npcSide)
+        else if (HorizontalDirection.center == npcSide)
         {
             LayoutHelper.HGMJBEFEMOL(base.gameObject.GetComponent<RectTransform>(),
                                     npcAsset.offsetWhenCenteredX + etc1OffsetX / 2,

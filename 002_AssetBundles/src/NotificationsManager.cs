@@ -71,9 +71,9 @@ public class NotificationsManager : MonoBehaviour
                 return;
             }
 
-            if (Account.Instance2.CurrentScore.GBAFICFDIAG() == 0)
+            if (Account.Instance2.CurrentScore.Value() == 0)
             {
-                // The energy reminder is queued only when GBAFICFDIAG returns 0. It fires 2000
+                // The energy reminder is queued only when Value returns 0. It fires 2000
                 // seconds after energyFireTime.
                 DebugActionStubs.DebugRecord70(AvoidNightHours(SceneLobbyManager2.energyFireTime + 2000), LocalizationManager2.Instance.GetLocalizedText(NotificationIcon.notiftea.ToString() + "title"), "🍵 " + LocalizationManager2.Instance.GetLocalizedText(NotificationIcon.notiftea.ToString() + "body"), NotificationIcon.notiftea.ToString() + "small", NotificationIcon.notiftea.ToString() + "large");
             }

@@ -2392,7 +2392,7 @@ public class PlayerCharacterManager : MonoBehaviour
 
     /// <summary>
     /// Shows an emotion on the face, cross-fading from the current sprite. Both requested emotions
-    /// first go through CheckEmotionCrossovers. Immediate work happens for immediateSnap, for
+    /// first go through CheckEmotionCrossovers. Immediate work happens for appearImmediate, for
     /// appearImmediateFade, for appearDelayed with a non-neutral emotionAfterDelay, and for any
     /// call on a face whose neutral differs from the body. appearDelayed shows emotionAfterDelay
     /// now and then, after setEmotionDelay, shows emotion.
@@ -2408,7 +2408,7 @@ public class PlayerCharacterManager : MonoBehaviour
         emotion = this.CheckEmotionCrossovers(emotion);
         emotionAfterDelay = this.CheckEmotionCrossovers(emotionAfterDelay);
 
-        if (animationType == AppearAnimation.immediateSnap || animationType == AppearAnimation.appearImmediateFade
+        if (animationType == AppearAnimation.appearImmediate || animationType == AppearAnimation.appearImmediateFade
             || (animationType == AppearAnimation.appearDelayed && emotionAfterDelay != CharacterEmotion.neutral)
             || this.npcFace.neutralEmotionIsDifferentFromBody)
         {

@@ -547,7 +547,7 @@ public class PopupStoryRestartManager : MonoBehaviour {
         // the episode buttons and badge go, and the season button is shown with the episode text
         // and its badge. Because this runs last, it overrides the earlier badge choices, the
         // free-event one included.
-        if (storyHeader.totalChaptersCount == 1 && !saveData.Header.IsCompleted()) {
+        if (storyHeader.totalChaptersCount == 1 && !saveData.Header.IsProgressResolved()) {
             if (isAvailable) {
                 buttonRestartStory.gameObject.SetActive(false);
                 buttonRestartStory0.gameObject.SetActive(false);

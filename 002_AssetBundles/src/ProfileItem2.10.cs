@@ -70,7 +70,7 @@ public partial class ProfileItem2 : MonoBehaviour
                 text = text.Replace(" XXX", "").Replace("XXX", "");
             else
                 text = text.Replace("XXX", "<i>" + teamName + "</i>");
-            CommonUserInterface.Instance.ShowGenericPopupWithTwoButtonsAndCloseOverride(LocalizationManager2.Instance.GetLocalizedText("cutsceneoptionstitle"), text, LocalizationManager2.Instance.GetLocalizedText("cutsceneoptionsview"), LocalizationManager2.Instance.GetLocalizedText("cardoptionsloadingtheme"), OnCutsceneViewSelected, ShowCardThemeVideoPrompt, OnGenericDoNothing, UiScreenId.popupEnergyHint, 0f, 28);
+            CommonUserInterface.Instance.ShowGenericPopupWithTwoButtonsAndCloseOverride(LocalizationManager2.Instance.GetLocalizedText("cutsceneoptionstitle"), text, LocalizationManager2.Instance.GetLocalizedText("cutsceneoptionsview"), LocalizationManager2.Instance.GetLocalizedText("cardoptionsloadingtheme"), ViewPreviewCutscene, ShowCardThemeVideoPrompt, OnGenericDoNothing, UiScreenId.popupEnergyHint, 0f, 28);
         }
         catch (System.Exception exception)
         {
@@ -87,13 +87,13 @@ public partial class ProfileItem2 : MonoBehaviour
         try
         {
             // An unusable theme only gets an information popup; a usable one gets a confirmation
-            // whose yes button calls ApplyDownloadedProfileTheme.
+            // whose yes button calls FriendsPopupIdLinkButtonClick.
             if (false == LoadingThemeController.IsThemeUsable(previewCutscene))
             {
                 CommonUserInterface.Instance.ShowGenericPopup(LocalizationManager2.Instance.GetLocalizedText("importanttitle"), LocalizationManager2.Instance.GetLocalizedText("cardoptionsloadingthemevideo"), LocalizationManager2.Instance.GetLocalizedText("ok"), UiScreenId.popupEnergyHint, 0.15f, 28);
                 return;
             }
-            CommonUserInterface.Instance.ShowGenericPopupWithTwoButtons(LocalizationManager2.Instance.GetLocalizedText("areyousure"), LoadingThemeSubscription.GetLoadingThemeBody(), LoadingThemeSubscription.GetSubscribeButtonLabel(), LocalizationManager2.Instance.GetLocalizedText("no"), ApplyDownloadedProfileTheme, OnGenericDoNothing, UiScreenId.popupQuitConfirm, 0.15f, 28);
+            CommonUserInterface.Instance.ShowGenericPopupWithTwoButtons(LocalizationManager2.Instance.GetLocalizedText("areyousure"), LoadingThemeSubscription.GetLoadingThemeBody(), LoadingThemeSubscription.GetSubscribeButtonLabel(), LocalizationManager2.Instance.GetLocalizedText("no"), FriendsPopupIdLinkButtonClick, OnGenericDoNothing, UiScreenId.popupQuitConfirm, 0.15f, 28);
         }
         catch (System.Exception exception)
         {
@@ -120,8 +120,8 @@ public partial class ProfileItem2 : MonoBehaviour
 
     private void ShowTradeCardConfirm()
     {
-        // Yes calls ApplyCutsceneChange and no calls OnTradeCardDeclined.
-        CommonUserInterface.Instance.ShowGenericPopupWithTwoButtons(LocalizationManager2.Instance.GetLocalizedText("areyousure"), LocalizationManager2.Instance.GetLocalizedText("socialwouldyouliketotradecard"), LocalizationManager2.Instance.GetLocalizedText("yes"), LocalizationManager2.Instance.GetLocalizedText("no"), ApplyCutsceneChange, OnTradeCardDeclined, UiScreenId.popupQuitConfirm, 0.15f, 28);
+        // Yes calls ApplyCutsceneChange and no calls NoOpHandler.
+        CommonUserInterface.Instance.ShowGenericPopupWithTwoButtons(LocalizationManager2.Instance.GetLocalizedText("areyousure"), LocalizationManager2.Instance.GetLocalizedText("socialwouldyouliketotradecard"), LocalizationManager2.Instance.GetLocalizedText("yes"), LocalizationManager2.Instance.GetLocalizedText("no"), ApplyCutsceneChange, NoOpHandler, UiScreenId.popupQuitConfirm, 0.15f, 28);
     }
 
     /// <summary>
@@ -215,7 +215,7 @@ public partial class ProfileItem2 : MonoBehaviour
         LobbyStoryData requestedConfig = pendingThemeProfile;
         downloadingThemeId = -1;
         pendingThemeProfile = null;
-        ClearThemeDownloadState();
+        ResetThemeRequest();
         // A negative id means the request was cancelled, and the wished cards are redrawn with the
         // theme index currently applied.
         if (requestedIndex < 0)
@@ -302,7 +302,7 @@ public partial class ProfileItem2 : MonoBehaviour
                 // Adds a listener to the main button.
                 theContentCardItem.onCardPressButton.onClick.AddListener(() =>
                 {
-                    OnWishedCardsClick(cardId);
+                    OnWishedCardClickFromMyProfile(cardId);
                 });
 
                 // Highlight cards that are a match.
@@ -390,7 +390,7 @@ public partial class ProfileItem2 : MonoBehaviour
         // the references before both fields are nulled.
         CommonUserInterface.GetOrFindInstance().HideConnectingAnimation();
         bool updateRequired = viewedProfile.Favorites.ContainsActiveEntry(cachedProfileData);
-        StartCoroutine(contentFriendsPage.RefreshFriendOptionsCoroutine(pendingGiftItem, cachedProfileData, updateRequired));
+        StartCoroutine(contentFriendsPage.RefreshContentFriendsOnAcceptFriend(pendingGiftItem, cachedProfileData, updateRequired));
         cachedProfileData = null;
         pendingGiftItem = null;
 
@@ -414,12 +414,12 @@ public partial class ProfileItem2 : MonoBehaviour
         UpdateTopMatchHiddenState(profile, ongoing);
         if (ongoing)
         {
-            ArrangeTopMatchItems(topMatchOngoingItemsParent.transform);
+            ResetTopMatchIndexOrder(topMatchOngoingItemsParent.transform);
             LayoutRebuilder.ForceRebuildLayoutImmediate(topMatchOngoingItemsParent.GetComponent<RectTransform>());
         }
         else
         {
-            ArrangeTopMatchItems(topMatchItemsParent.transform);
+            ResetTopMatchIndexOrder(topMatchItemsParent.transform);
             LayoutRebuilder.ForceRebuildLayoutImmediate(topMatchItemsParent.GetComponent<RectTransform>());
         }
         // The outer content is rebuilt last, so it picks up the changed list height.
@@ -531,7 +531,7 @@ public partial class ProfileItem2 : MonoBehaviour
                         || jobValue >= 100 && jobValue < 200
                     )
                     {
-                        progressPercent = BadgeUnlockTracker.Instance.GetBadgeScore(jobValue);
+                        progressPercent = BadgeUnlockTracker.Instance.GetBadgeValue(jobValue);
                     }
 
                     switch (jobValue)

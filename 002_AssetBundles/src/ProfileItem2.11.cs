@@ -178,20 +178,20 @@ public partial class ProfileItem2 : MonoBehaviour
 			this.creationDate.SetText(this.viewedProfile.AccountDate ?? "socialjoinno");
 			this.creationDate.text = this.viewedProfile.AccountDate ?? "";
 		}
-		this.avatarHeader.SetEditMode(false);
+		this.avatarHeader.UpdateNickNameText(false);
 		this.UpdateCredoText(true);
 		this.UpdateLoveText(true);
 		if (!Account.Instance2.IsUnlocked(-77))
 		{
 			this.mainScrollView.GetComponent<ScrollRect>().verticalNormalizedPosition = 744f;
-			this.mainScrollView.GetComponent<ScrollRect>().DOVerticalNormalizedPos(1062f, 450f, false).OnComplete(new TweenCallback(ButtonCallbacks.Instance.RequestPanel));
+			this.mainScrollView.GetComponent<ScrollRect>().DOVerticalNormalizedPos(1062f, 450f, false).OnComplete(new TweenCallback(this.OnIntroScrollComplete));
 		}
 		else
 		{
 			this.mainScrollView.GetComponent<ScrollRect>().verticalNormalizedPosition = 1097f;
 		}
-		this.HideEditControls(profile);
-		this.PageProfileMainTopbarViewsVisibility(this.activePageType);
+		this.SetEditButtonsVisible();
+		this.SetCloseButtonByPageType(this.activePageType);
 		LayoutRebuilder.ForceRebuildLayoutImmediate(this.contentMainTransform.GetComponent<RectTransform>());
 	}
 
@@ -213,7 +213,7 @@ public partial class ProfileItem2 : MonoBehaviour
 		foreach (KeyValuePair<int, int> keyValuePair in dictionary)
 		{
 			GameObject gameObject = UnityEngine.Object.Instantiate<GameObject>(this.cutsceneItem, this.contentCutscenesTransform);
-			(int, int, LobbyStoryData, UnityAction<GameObject>, UnityAction<TextRecord, GameObject, GameObject>, UnityAction<TextRecord>, UnityAction, ValueTuple<RectTransform, bool>) valueTuple = new ValueTuple<int, int, LobbyStoryData, UnityAction<GameObject>, UnityAction<TextRecord, GameObject, GameObject>, UnityAction<TextRecord>, UnityAction, ValueTuple<RectTransform, bool>>(keyValuePair.Key, keyValuePair.Value, profile, new UnityAction<GameObject>(this.OnCutsceneRenameClick), new UnityAction<TextRecord, GameObject, GameObject>(this.ConfirmCutsceneDelete), new UnityAction<TextRecord>(this.OnCutsceneClick), new UnityAction(this.UpdateFriendCountHeader), new ValueTuple<RectTransform, bool>(viewport, profile.IsCutFolded(keyValuePair.Key)));
+			var valueTuple = new ValueTuple<int, int, LobbyStoryData, UnityAction<GameObject>, UnityAction<TextRecord, GameObject, GameObject>, UnityAction<TextRecord>, UnityAction, ValueTuple<RectTransform, bool>>(keyValuePair.Key, keyValuePair.Value, profile, new UnityAction<GameObject>(this.OnCutsceneRenameClick), new UnityAction<TextRecord, GameObject, GameObject>(this.ConfirmCutsceneDelete), new UnityAction<TextRecord>(this.OnCutsceneClick), new UnityAction(this.UpdateFriendCountHeader), new ValueTuple<RectTransform, bool>(viewport, profile.IsCutFolded(keyValuePair.Key)));
 			gameObject.GetComponent<ContentCutsceneItem>().SetContent(valueTuple);
 		}
 		LayoutRebuilder.ForceRebuildLayoutImmediate(this.contentCutscenesTransform.GetComponent<RectTransform>());
@@ -222,7 +222,7 @@ public partial class ProfileItem2 : MonoBehaviour
 
 	public void CollectIncomingGifts()
 	{
-		this.friendsCoroutine = base.StartCoroutine(this.BadgeLockedRoutine());
+		this.friendsCoroutine = base.StartCoroutine(this.BadgeLockedRoutine2());
 	}
 
 	private void PageProfileFriendsList()
@@ -284,14 +284,14 @@ public partial class ProfileItem2 : MonoBehaviour
 			if (Account.Instance2.Profile != null && Account.Instance2.Profile.IsModified)
 			{
 				jsonextraBackendExceptions = Account.Instance2.Profile.ToJson();
-				GameUtils.LogDebugIfEnabledFlag("SocialStatsUserPublicProfile.modified = false, OnFriendsPopupDeleteClick()");
+				GameUtils.LogDebugIfEnabledFlag("SocialStatsUserPublicProfile.IsModified = false, OnFriendsPopupDeleteClick()");
 				Account.Instance2.Profile.IsModified = false;
 			}
-			JSONObject defaultOperationsJsonObject = this.GetDefaultOperationsJsonObject(0, true);
+			JSONObject defaultOperationsJsonObject = GetDefaultOperationsJsonObject(0, true);
 			defaultOperationsJsonObject.Add("frdelpid", this.cachedProfileData.Hobbies);
 			FirebaseAnalyticsManager.Instance.LogEvent(false, TelemetryEventCode.socFriend.ToString(), ClientEventCode.frDelete.ToString(), "", false, false);
 			Account.Instance2.IsPendingCommit = true;
-			BackendOperationsManager.Instance2.RequestGetUserPublicProfile(false, jsonextraBackendExceptions, defaultOperationsJsonObject, new Action(this.onBackendRequestFriendDeleteSuccess), new Action(this.onBackendRequestFriendDeleteException), false);
+			BackendOperationsManager.Instance2.RequestGetUserPublicProfile(false, jsonextraBackendExceptions, defaultOperationsJsonObject, onBackendRequestFriendDeleteSuccess, onBackendRequestFriendDeleteException, false);
 		}
 	}
 
@@ -312,7 +312,7 @@ public partial class ProfileItem2 : MonoBehaviour
 					str = this.achievementsData.Nickname;
 				}
 				text = text.Replace(":", "_" + str + "Asset bundle load operation failed during parallel mode.");
-				CommonUserInterface.GetOrFindInstance().ShowGenericPopupWithTwoButtonsAndCloseOverride(LocalizationManager2.GetInstance().GetFormattedText("abiap"), text, LocalizationManager2.Instance.GetPlainFormattedText("anthology"), LocalizationManager2.CreateLoggedInstance().TranslateKey("<b>"), new UnityAction(this.PageProfileSendRequestAddFriendConfirmed), new UnityAction(this.ResetPendingState), new UnityAction(this.ResetPendingState), UiScreenId.popupBackendErrorAPIOverrideFull, 583f, -2);
+				CommonUserInterface.GetOrFindInstance().ShowGenericPopupWithTwoButtonsAndCloseOverride(LocalizationManager2.GetInstance().GetFormattedText("abiap"), text, LocalizationManager2.Instance.GetPlainFormattedText("anthology"), LocalizationManager2.CreateLoggedInstance().TranslateKey("<b>"), new UnityAction(this.SendFriendRequest), new UnityAction(this.ResetPendingState), new UnityAction(this.ResetPendingState), UiScreenId.popupBackendErrorAPIOverrideFull, 583f, -2);
 				return;
 			}
 			this.isCollectingGift = false;
@@ -398,7 +398,7 @@ public partial class ProfileItem2 : MonoBehaviour
 			this.loveText.GetComponent<CanvasGroup>().alpha = 1f;
 			if (userChanged)
 			{
-				GameUtils.LogDebugIfEnabledFlag("SocialStatsUserPublicProfile.modified = true, UpdateLoveText()");
+				GameUtils.LogDebugIfEnabledFlag("SocialStatsUserPublicProfile.IsModified = true, UpdateLoveText()");
 				this.viewedProfile.IsModified = true;
 				FirebaseAnalyticsManager.Instance.LogEvent(false, TelemetryEventCode.socActiv.ToString(), ClientEventCode.socEdit.ToString(), AnalyticsEventId.socEditLove.ToString(), false, false);
 			}
@@ -439,7 +439,7 @@ public partial class ProfileItem2 : MonoBehaviour
 					Transform child = this.favoriteStories.transform.GetChild(i);
 					child.gameObject.SetActive(true);
 					int num = profile.GetCandidateNames().Count - 1 - i;
-					slot.sprite = AssetsManager.Instance2.profileDataLocalizedAsset.GetStorySprite(profile.GetCandidateNames()[num]);
+					slot.sprite = AssetsManager.Instance2.profileDataLocalizedAsset.FindSpriteByName01(profile.GetCandidateNames()[num]);
 					child.GetComponent<ContentFavoriteItem>().imageThumb.sprite = slot.sprite;
 					Button component = child.GetComponent<Button>();
 					component.onClick.RemoveAllListeners();

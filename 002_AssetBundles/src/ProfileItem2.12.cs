@@ -153,14 +153,14 @@ public partial class ProfileItem2 : MonoBehaviour
 	void ShowNoMoreDiamondsPopup()
 	{
 		// The purchasing view is filtered to hard currency before the popup opens, so it is
-		// already set when the yes callback runs. Declining goes to OnNoMoreDiamondsDeclined.
+		// already set when the yes callback runs. Declining goes to NoOpHandler.
 		CommonUserInterface.Instance.GetPurchasingViewManager().SetResourcesFilter(CurrencyType2.hardCurrency);
 		CommonUserInterface.Instance.ShowGenericPopupTwoOverride(
 		    LocalizationManager2.Instance.GetLocalizedText("holdontitle"),
 		    LocalizationManager2.Instance.GetLocalizedText("nomorediamonds"),
 		    LocalizationManager2.Instance.GetLocalizedText("yes"), 
 		    NotifyLobbyNotEnoughEnergy,
-		    OnNoMoreDiamondsDeclined, 
+		    NoOpHandler, 
 		    UiScreenId.popupNotEnoughHardCurrency,
 		    0.0f, 28
 		);
@@ -188,7 +188,7 @@ public partial class ProfileItem2 : MonoBehaviour
 		closeButtonCutscenes.gameObject.SetActive(true);
 		CommonUserInterface.GetOrFindInstance().CloseNoButtonsPopup();
 		CommonUserInterface.GetOrFindInstance().HideConnectingAnimation();
-		CommonUserInterface.GetOrFindInstance().GetFader().AddOnCompleteCallback(ShowCutsceneView);
+		CommonUserInterface.GetOrFindInstance().GetFader().FadeIn(ShowCutsceneView);
 
 		AudioManager.GetSnapshotInstance().KillMusic("[LoadingTheme] drop notice without a marked theme, dropped", 258f);
 		ResetPendingItemIndex();
@@ -615,7 +615,7 @@ public partial class ProfileItem2 : MonoBehaviour
 			{
 				if (Account.Instance2.Profile.IsModified)
 				{
-					GameUtils.LogDebugIfEnabled("RequestGetUserPublicProfile(): Account.Instance.userPublicProfile.modified");
+					GameUtils.LogDebugIfEnabled("RequestGetUserPublicProfile(): Account.Instance.userPublicProfile.IsModified");
 				}
 				else
 				{
@@ -654,8 +654,8 @@ public partial class ProfileItem2 : MonoBehaviour
 		// favorite, clears the row's friend marker and refreshes the list, then sets both fields
 		// to null and clears IsPendingCommit.
 		Account.Instance2.Profile.Favorites.RemoveEntry(cachedProfileData);
-		pendingGiftItem.GetComponent<ContentFriendItem>().SetFriendMarkerWithFlex(false);
-		contentFriendsPage.RefreshList(viewedProfile, cachedProfileData, pendingGiftItem);
+		pendingGiftItem.GetComponent<ContentFriendItem>().UpdateContent(false);
+		contentFriendsPage.SetSiblingIndexInSortedFriendsList(viewedProfile, cachedProfileData, pendingGiftItem);
 
 		Account.Instance2.IsPendingCommit = false;
 		cachedProfileData = null;
@@ -670,7 +670,7 @@ public partial class ProfileItem2 : MonoBehaviour
 			// notebook page.
 			if (!hasPreviewSession)
 			{
-				ShowNotebookPage();
+				HideProfileThemesPage();
 				return;
 			}
 
@@ -688,8 +688,8 @@ public partial class ProfileItem2 : MonoBehaviour
 			// refreshed with no quota check.
 			if (!isCutscenesLoaded || themeIndexToPersist == currentThemeIndex)
 			{
-				RefreshAppliedTheme();
-				ShowNotebookPage();
+				RefreshThemeColors();
+				HideProfileThemesPage();
 				return;
 			}
 
@@ -699,14 +699,14 @@ public partial class ProfileItem2 : MonoBehaviour
 			{
 				GameUtils.LogDebugIfEnabled("ProfileItem2.OnProfileThemesPageBack(): the last tapped theme " + cachedRankIndex + " never made it onto the window, back to the stored theme " + currentThemeIndex);
 				RevertPreviewedTheme();
-				ShowNotebookPage();
+				HideProfileThemesPage();
 				return;
 			}
 
 			if (themeIndexToPersist < 0 || PublicProfileThemeQuota.IsFreeChangeBlocked())
 			{
 				CommitPreviewedProfileTheme(false);
-				ShowNotebookPage();
+				HideProfileThemesPage();
 				return;
 			}
 
@@ -725,7 +725,7 @@ public partial class ProfileItem2 : MonoBehaviour
 		{
 			GameUtils.LogException3(exception);
 			ResetPreviewState();
-			ShowNotebookPage();
+			HideProfileThemesPage();
 		}
 	}
 
@@ -816,12 +816,12 @@ public partial class ProfileItem2 : MonoBehaviour
 
 	public void ConsumeIncomingFriendLetters()
 	{
-		// With at least one favorite, starts RunProfileThemeLoad and keeps the coroutine in
+		// With at least one favorite, starts ThemeRoutine and keeps the coroutine in
 		// achievementsCoroutine. With none, the friends tutorial is shown once, guarded by story
 		// flag 29.
 		if (0 < Account.Instance2.Profile.Favorites.ActiveCount())
 		{
-			achievementsCoroutine = StartCoroutine(RunProfileThemeLoad());
+			achievementsCoroutine = StartCoroutine(ThemeRoutine());
 		}
 		else
 		{

@@ -299,8 +299,8 @@ private void SetTextColor(Graphic graphic, Color color)
 		}
 		this.currentThemeId = -1;
 		CommonUserInterface.Instance.HideConnectingAnimation();
-		EventDispatcher.Instance.Dispatch(this.onLiveProfileThemesLoaderStart, 0f);
-		this.KHLDOLLMJPJ(failedThemeId);
+		EventDispatcher.Instance.Dispatch(onLiveProfileThemesLoaderStart, 0f);
+		this.NotePublicProfileThemeMiss(failedThemeId);
 	}
 	private void ResetConnectingState()
 	{
@@ -316,7 +316,7 @@ private void SetTextColor(Graphic graphic, Color color)
 		}
 		else
 		{
-			this.AOBBPPIBHLM(Account.Instance2.Profile, ProfilePageKind.MyProfile);
+			this.UpdateContent(Account.Instance2.Profile, ProfilePageKind.MyProfile);
 			this.FadeOut(this.contentHallOfFamePage.gameObject);
 		}
 		this.contentHallOfFamePage.verticalNormalizedPositionHallOfFameScroll = 298f;
@@ -327,7 +327,7 @@ private void SetTextColor(Graphic graphic, Color color)
 		{
 			this.RefreshFriendsCards();
 			this.OnNeedToUpdatedBadgesSection();
-			base.StartCoroutine(this.ProfileLoadRoutine());
+			base.StartCoroutine(this.ProfileRoutine());
 		}
 	}
 	public void UnhideAllTopMatchItems(bool ongoing = false)
@@ -369,15 +369,15 @@ private void SetTextColor(Graphic graphic, Color color)
 			if (Account.Instance2.Profile != null && Account.Instance2.Profile.IsModified)
 			{
 				jsonobject = Account.Instance2.Profile.ToJson();
-				GameUtils.LogDebugIfEnabledFlag("SocialStatsUserPublicProfile.modified = false, OnFriendsPopupManagerRejectClick()");
+				GameUtils.LogDebugIfEnabledFlag("SocialStatsUserPublicProfile.IsModified = false, FriendsPopupSocialButtonClick()");
 				Account.Instance2.Profile.IsModified = false;
 			}
-			JSONObject defaultOperationsJsonObject = this.GetDefaultOperationsJsonObject(0, true);
+			JSONObject defaultOperationsJsonObject = GetDefaultOperationsJsonObject(0, true);
 			defaultOperationsJsonObject.Add("frsendh", this.cachedProfileData.Hobbies);
 			FirebaseAnalyticsManager.Instance.LogEvent(false, TelemetryEventCode.socFriend.ToString(), ClientEventCode.frSendGems.ToString(), "", false, false);
 			Account.Instance2.IsPendingCommit = true;
 			BackendOperationsManager.Instance2.QueueBasicSync();
-			BackendOperationsManager.Instance2.RequestGetUserPublicProfile(false, jsonobject, defaultOperationsJsonObject, this.onBackendRequestShareHardSuccess, this.onBackendRequestShareHardException, false);
+			BackendOperationsManager.Instance2.RequestGetUserPublicProfile(false, jsonobject, defaultOperationsJsonObject, onBackendRequestShareHardSuccess, onBackendRequestShareHardException, false);
 		}
 	}
 	private void ResetPreviewState()

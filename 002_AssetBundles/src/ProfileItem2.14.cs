@@ -261,9 +261,9 @@ public partial class ProfileItem2 : MonoBehaviour
     {
         Account.Instance2.Profile.Favorites.Active.Add(cachedProfileData);
 
-        pendingGiftItem.GetComponent<ContentFriendItem>().SetHighlightWithRect(false);
+        pendingGiftItem.GetComponent<ContentFriendItem>().UpdateContent(false);
 
-        contentFriendsPage.RestoreSiblingIndexInSortedFriendsList(viewedProfile, cachedProfileData, pendingGiftItem);
+        contentFriendsPage.SetSiblingIndexInSortedFriendsList(viewedProfile, cachedProfileData, pendingGiftItem);
 
         Account.Instance2.IsPendingCommit = false;
 
@@ -472,7 +472,7 @@ public partial class ProfileItem2 : MonoBehaviour
 
     public void OnContinueToSendPremGiftNegative()
     {
-        CancelPremiumGiftSend();
+        OnContinueToSendPremGiftNegative();
     }
 
 
@@ -530,7 +530,7 @@ public partial class ProfileItem2 : MonoBehaviour
             
             avatarItemTransforms.Add(gridItemAvatar.transform);
 
-            gridItemAvatar.GetComponent<ContentGridItem>().ApplySpriteWithDualRule(profileData, avatarSprite, ContentCategory.Avatar, scrollViewSize, avatarItemTransforms);
+            gridItemAvatar.GetComponent<ContentGridItem>().SetContent(profileData, avatarSprite, ContentCategory.Avatar, scrollViewSize, avatarItemTransforms);
 
             gridItemAvatar.GetComponent<ContentGridItem>().gridButton.onClick.AddListener(ShowCharacterHeader);
         }
@@ -716,7 +716,7 @@ public partial class ProfileItem2 : MonoBehaviour
 
     private void ShowProfileReplacedPopup()
     {
-        CommonUserInterface.Instance.ShowGenericPopupWithTwoButtons(LocalizationManager2.Instance.TranslateKey(" not found, replacing with "), LocalizationManager2.CreateLoggedInstance().GetFormattedText("socialprofilesuspcantuse"), LocalizationManager2.GetInstance().GetFormattedText("OnAccountSignInRequestException"), LocalizationManager2.CreateLoggedInstance().GetPlainFormattedText(">"), ApplyCutsceneChange, HandleUnusedSecondHook, UiScreenId.popupAdminTools, 161, 110);
+        CommonUserInterface.Instance.ShowGenericPopupWithTwoButtons(LocalizationManager2.Instance.TranslateKey(" not found, replacing with "), LocalizationManager2.CreateLoggedInstance().GetFormattedText("socialprofilesuspcantuse"), LocalizationManager2.GetInstance().GetFormattedText("OnAccountSignInRequestException"), LocalizationManager2.CreateLoggedInstance().GetPlainFormattedText(">"), ApplyCutsceneChange, NoOpPlaceholder, UiScreenId.popupAdminTools, 161, 110);
     }
 
     
@@ -826,7 +826,7 @@ public partial class ProfileItem2 : MonoBehaviour
             }
             else
             {
-                StartCoroutine(LoadProfileRoutine());
+                StartCoroutine(ProfileRoutine());
             }
 
             return;
@@ -848,7 +848,7 @@ public partial class ProfileItem2 : MonoBehaviour
         {
             if (showingCardGiftAnimation)
             {
-                StartCoroutine(ShowGiftCardAnimation());
+                StartCoroutine(HideLetterRoutine());
                 return;
             }
 

@@ -26,7 +26,7 @@ public partial class ProfileItem2 : MonoBehaviour {
     private void ExpandAnthologyAchievements() {
         anthologyAchievementsHiddenDropDown.color = new Color(1, 1, 1, 0.25f);
         var parentTransform = anthologyAchievements.transform;
-        var achievements = viewedProfile.GetAnthologyAchievementIds();
+        var achievements = viewedProfile.GetValidIdStrings();
         for (var i = achievements.Count - maxShownItems - 1; i >= 0 ; i--) {
             var entry = new AchievementEntry();
             entry.dy = this;
@@ -45,7 +45,7 @@ public partial class ProfileItem2 : MonoBehaviour {
     }
     private void RefreshAchievementsHeaderStatus() {
         var status = LocalizationManager2.Instance.GetPlainFormattedText("lsv");
-        var unlockedCount = viewedProfile.GetUnlockedAchievements().Count;
+        var unlockedCount = viewedProfile.GetValidIdStrings().Count;
         status = status.Replace("skduplicatecant0", unlockedCount.ToString());
         var totalCount = AssetLookup.GetAchievementSpritesFromOne(AssetsManager.Instance2.profileDataAsset.GetAllAchievements(), false).Count;
         status = status.Replace("Products fetch failed for {0} products: {1}", totalCount.ToString());
@@ -54,7 +54,7 @@ public partial class ProfileItem2 : MonoBehaviour {
         StartCoroutine(AnimateHeaderStatus(contentAnthologyAchievementsHeaderStatus.transform));
     }
     public void OnCardClickFromFriends(int cardIndex) {
-        OnCardClickFromMyProfile(cardIndex);
+        OnTradingCardClickFromMyProfile(cardIndex);
     }
     public string GetCollectedBadgesNoteText(List<Sprite> list) {
         if (viewedProfile != null) {
@@ -82,7 +82,7 @@ public partial class ProfileItem2 : MonoBehaviour {
     private void SafeRefreshProfile() {
         try {
             CommitPreviewedProfileTheme(true);
-            RefreshProfileView();
+            ReloadProfileView();
         } catch (Exception e) {
             GameUtils.LogException3(e);
         }
@@ -126,15 +126,15 @@ public partial class ProfileItem2 : MonoBehaviour {
         EventDispatcher.Instance.Subscribe(CutsceneAssetsDownloadSuccess, ExitToMainMenu);
         EventDispatcher.Instance.Subscribe(CutsceneAssetsDownloadFailed, HandleDownloadFailure);
 
-        EventDispatcher.Instance.Subscribe("OnPopupProfileNicknameInputEndEdit", OnPopupProfileNicknameInputEndEdit);
+        EventDispatcher.Instance.Subscribe("OnNicknameInput", OnNicknameInput);
         EventDispatcher.Instance.Subscribe("OnPopupProfileNicknameInputCancel", OnStateReset);
         EventDispatcher.Instance.Subscribe("OnPopupProfileLoveInputEndEdit", LoadLoveMessageText);
-        EventDispatcher.Instance.Subscribe("OnPopupProfileLoveInputCancel", OnPopupProfileLoveInputCancel);
+        EventDispatcher.Instance.Subscribe("OnStateReset", OnStateReset);
         EventDispatcher.Instance.Subscribe("OnPopupProfileCredoInputEndEdit", OnCredoInputEndEdit);
-        EventDispatcher.Instance.Subscribe("OnPopupProfileCredoInputCancel", HandleUnusedFirstHook);
+        EventDispatcher.Instance.Subscribe("OnPopupProfileCredoInputCancel", OnStateReset);
 
         EventDispatcher.Instance.Subscribe(onBackendGetPublicProfileProfileItemSuccess, OnBackendGetPublicProfileProfileItemSuccess);
-        EventDispatcher.Instance.Subscribe(onBackendGetPublicProfileProfileItemException, OnBackendGetPublicProfileProfileItemException);
+        EventDispatcher.Instance.Subscribe(onBackendGetPublicProfileProfileItemException, OnProfileRequestException);
         EventDispatcher.Instance.Subscribe(onBackendGetPublicProfileHallOfFameSuccess, OpenHallOfFame);
         EventDispatcher.Instance.Subscribe(onBackendGetPublicProfileHallOfFameException, ShowBackendErrorRetryPopup);
         EventDispatcher.Instance.Subscribe("OnPopupProfileSaveCutsceneInputCancel", NoOpUpdate);
@@ -143,32 +143,32 @@ public partial class ProfileItem2 : MonoBehaviour {
         EventDispatcher.Instance.Subscribe("OnPopupProfileUIDInputEndEdit", SubmitFriendRequest);
         EventDispatcher.Instance.Subscribe("OnPopupProfileUIDInputCancel", OnProfileUidInputChanged);
         EventDispatcher.Instance.Subscribe(onBackendAddFriendByUIDSuccess, ShowFriendRequestResult);
-        EventDispatcher.Instance.Subscribe(onBackendAddFriendByUIDException, OnBackendAddFriendByUIDException);
-        EventDispatcher.Instance.Subscribe(onBackendRequestCustomProfileSuccess, OnBackendGetCustomProfileSuccess);
+        EventDispatcher.Instance.Subscribe(onBackendAddFriendByUIDException, HandleBackendError);
+        EventDispatcher.Instance.Subscribe(onBackendRequestCustomProfileSuccess, OnOtherProfileLoaded);
         EventDispatcher.Instance.Subscribe(onBackendRequestCustomProfileException, ShowBackendErrorPopup);
-        EventDispatcher.Instance.Subscribe("OnFriendsPopupManagerAcceptClick", OnFriendsPopupManagerAcceptClick);
-        EventDispatcher.Instance.Subscribe("OnFriendsPopupManagerRejectClick", OnFriendsPopupManagerRejectClick);
+        EventDispatcher.Instance.Subscribe("FriendsPopupAcceptClick", FriendsPopupAcceptClick);
+        EventDispatcher.Instance.Subscribe("FriendsPopupSocialButtonClick", FriendsPopupSocialButtonClick);
         EventDispatcher.Instance.Subscribe("OnFriendsPopupSendPremClick", TrySendGiftCard);
         EventDispatcher.Instance.Subscribe("OnFriendsPopupSendSimpleClick", ShowShareRequestConfirm);
         EventDispatcher.Instance.Subscribe("OnFriendsPopupAddToFavClick", CommitPendingFriendMove);
         EventDispatcher.Instance.Subscribe("OnFriendsPopupRemovFromFavClick", ApplyFriendSortChange);
         EventDispatcher.Instance.Subscribe("OnFriendsPopupFriendMatchClick", ShowFriendMatchPopup);
-        EventDispatcher.Instance.Subscribe("OnFriendsPopupDeleteClick", OnFriendsPopupDelete);
+        EventDispatcher.Instance.Subscribe("OnFriendsPopupDeleteClick", PageProfileSendRequestAddFriend);
         EventDispatcher.Instance.Subscribe(onBackendRequestFriendRejectSuccess, OnFriendRequestRejected);
         EventDispatcher.Instance.Subscribe(onBackendRequestFriendRejectException, ResetAfterBackendError2);
-        EventDispatcher.Instance.Subscribe(onBackendRequestFriendAcceptSuccess, OnBackendRequestFriendAcceptSuccess);
-        EventDispatcher.Instance.Subscribe(onBackendRequestFriendAcceptException, OnBackendRequestFriendAcceptException);
+        EventDispatcher.Instance.Subscribe(onBackendRequestFriendAcceptSuccess, HandleAcceptFriendSuccess);
+        EventDispatcher.Instance.Subscribe(onBackendRequestFriendAcceptException, ResetProfileState);
         EventDispatcher.Instance.Subscribe(onBackendRequestFriendDeleteSuccess, HandleFriendDeleteSuccess);
-        EventDispatcher.Instance.Subscribe(onBackendRequestFriendDeleteException, OnBackendRequestFriendDeleteException);
+        EventDispatcher.Instance.Subscribe(onBackendRequestFriendDeleteException, RestoreFriendToList);
         EventDispatcher.Instance.Subscribe(onBackendRequestShareHardSuccess, ShowFriendRequestShareResult);
         EventDispatcher.Instance.Subscribe(onBackendRequestShareHardException, ShowBackendErrorPopup3);
         EventDispatcher.Instance.Subscribe(onFriendsCurrencyPopupCollect, RequestGiftCollection);
-        EventDispatcher.Instance.Subscribe(onBackendRequestCollectGiftSuccess, OnGiftCollected);
+        EventDispatcher.Instance.Subscribe(onBackendRequestCollectGiftSuccess, AddFriendFromCollectedGift);
         EventDispatcher.Instance.Subscribe(onBackendRequestCollectGiftException, ResetAfterBackendError);
         EventDispatcher.Instance.Subscribe(AllCollectableCardsDownloadSuccess, OnAllCollectableCardsDownloaded);
         EventDispatcher.Instance.Subscribe(AllCollectableCardsDownloadFailed, OnCardDownloadFailed);
         EventDispatcher.Instance.Subscribe(PublicProfileThemeDownloadSuccess, HandleThemeDownloadSuccess);
-        EventDispatcher.Instance.Subscribe(ProfileThemePreviewDownloadSuccess, OnProfileThemePreviewDownloadSuccess);
+        EventDispatcher.Instance.Subscribe(ProfileThemePreviewDownloadSuccess, ContentProfileThemesPageLoadThemeBackgroundsOnLiveProfileCompleteOnDemand);
         EventDispatcher.Instance.Subscribe(ProfileThemePreviewDownloadFailed, HandleThemePreviewDownloadFailed);
         EventDispatcher.Instance.Subscribe(PublicProfileThemeDownloadFailed, OnPublicProfileThemeDownloadFailed);
         EventDispatcher.Instance.Subscribe(OtherPlayerPublicProfileThemeDownloadSuccess, OnProfileThemeDownloaded);
@@ -181,37 +181,37 @@ public partial class ProfileItem2 : MonoBehaviour {
         EventDispatcher.Instance.Subscribe("OnFriendsPopupSendMessageClick", OpenProfileMessageInput2);
         EventDispatcher.Instance.Subscribe("onFriendsPopupOpenMessageHistory", OnFriendsPopupOpenMessageHistory);
         
-        EventDispatcher.Instance.Subscribe("OnPopupProfileMessageInputEndEdit", OnPopupProfileMessageInputEndEdit);
+        EventDispatcher.Instance.Subscribe("OnMessageInputEntered", OnMessageInputEntered);
         EventDispatcher.Instance.Subscribe("OnPopupProfileMessageInputCancel", ClearCardOptionsMessage);
         
         EventDispatcher.Instance.Subscribe(onBackendRequestSendMessageException, OnBackendRequestSendMessageException);
         EventDispatcher.Instance.Subscribe(onBackendRequestSendMessageSuccess, OnBackendRequestSendMessageSuccess);
         EventDispatcher.Instance.Subscribe(onContinueToSendSimpleMessage, OnContinueToSendSimpleMessage);
         
-        EventDispatcher.Instance.Subscribe(onFriendsMessageConsume, OnFriendsMessageConsume);
+        EventDispatcher.Instance.Subscribe(onFriendsMessageConsume, onEmailSubscribeSuccess);
         EventDispatcher.Instance.Subscribe(onBackendRequestConsumeMessageSuccess, ClearPendingProfile);
-        EventDispatcher.Instance.Subscribe(onBackendRequestConsumeMessageException, OnBackendRequestConsumeMessageException);
+        EventDispatcher.Instance.Subscribe(onBackendRequestConsumeMessageException, HandleBackendError);
 
         EventDispatcher.Instance.Subscribe("OnPopupCardOptionsBackClick", OnPopupCardOptionsBackClick);
         EventDispatcher.Instance.Subscribe("OnPopupCardOptionsNextClick", OnPopupCardOptionsNextClick);
-        EventDispatcher.Instance.Subscribe("OnPurchasingViewLeave", OnPurchasingViewLeave);
+        EventDispatcher.Instance.Subscribe("RefreshSpCounters", RefreshSpCounters);
         EventDispatcher.Instance.Subscribe("OnApplicationFocusBasicSyncSuccess", OnApplicationFocusBasicSyncSuccess);
         EventDispatcher.Instance.Subscribe("OnFullscreenCardOptionClick", ViewCardCutscene);
         EventDispatcher.Instance.Subscribe("OnPopupCardOptionsSendGiftClick", PromptSendPremiumGift);
         EventDispatcher.Instance.Subscribe(onBackendRequestSendGiftCardSuccess, OnBackendRequestSendGiftCardSuccess);
-        EventDispatcher.Instance.Subscribe(onBackendRequestSendGiftCardException, OnBackendRequestSendGiftCardException);
-        EventDispatcher.Instance.Subscribe(onFriendsGiftPopulCollectPart1, OnFriendsGiftPopulCollectPart1);
+        EventDispatcher.Instance.Subscribe(onBackendRequestSendGiftCardException, onBackendRestChallengeException);
+        EventDispatcher.Instance.Subscribe(onFriendsGiftPopulCollectPart1, StartGiftAnimation);
         EventDispatcher.Instance.Subscribe(onFriendsGiftPopulCollectPart2, RefreshPageLayout);
         EventDispatcher.Instance.Subscribe("OnPopupCardOptionsEditClick", OpenProfileMessageInputAlt);
         EventDispatcher.Instance.Subscribe("onPopupCardOptionsCloseClick", ClearPendingMessage);
         EventDispatcher.Instance.Subscribe("OnApplicationFocusBasicSyncStart", OnApplicationFocusBasicSyncStart);
         EventDispatcher.Instance.Subscribe("OnPopupCardOptionsUnlockWithSpSuccessContinue", RefreshAllSections);
-        EventDispatcher.Instance.Subscribe(onBackendRequestBreakCardSuccess, ShowCardBreakResult);
+        EventDispatcher.Instance.Subscribe(onBackendRequestBreakCardSuccess, ShowBreakCardRewardsPopup);
         EventDispatcher.Instance.Subscribe(onBackendRequestBreakCardException, ShowProfileErrorPopup);
-        EventDispatcher.Instance.Subscribe(onBackendUpgradeToGiftCardSuccess, OnBackendUpgradeToGiftCardSuccess);
+        EventDispatcher.Instance.Subscribe(onBackendUpgradeToGiftCardSuccess, onBackendRequestUpgradeToGiftCardResponse);
         EventDispatcher.Instance.Subscribe(onBackendUpgradeToGiftCardException, ShowBackendErrorPopup2);
-        EventDispatcher.Instance.Subscribe(onBackendCraftCardSuccess, OnBackendCraftCardSuccess);
-        EventDispatcher.Instance.Subscribe(onBackendCraftCardException, OnBackendCraftCardException);
+        EventDispatcher.Instance.Subscribe(onBackendCraftCardSuccess, OnCraftCardFinished);
+        EventDispatcher.Instance.Subscribe(onBackendCraftCardException, OnCraftCardException);
         EventDispatcher.Instance.Subscribe(onCraftedCardCollect, OnReloadRequested);
 
         EventDispatcher.Instance.Subscribe(onBackendGetFriendMessagingHistorySuccess, OnChatHistoryLoaded);
@@ -264,7 +264,7 @@ public partial class ProfileItem2 : MonoBehaviour {
 
         publicProfileTheme = theme;
         MoveToEnd(theme.index);
-        ApplyThemeAccents();
+        RefreshThemeColors();
         UpdateGradients();
 
         GameUtils.LogDebugIfEnabledFlag("ProfileItem2.ApplyPublicProfileTheme(): theme " + theme.index + " (" + theme.colorTheme + ") applied");
@@ -310,8 +310,8 @@ public partial class ProfileItem2 : MonoBehaviour {
     }
     private void HandleFriendDeleteSuccess() {
         CommonUserInterface.Instance.HideConnectingAnimation();
-        viewedProfile.friendList.RemoveEntry(cachedProfileData);
-        viewedProfile.friendsChanged = true;
+        viewedProfile.Favorites.RemoveEntry(cachedProfileData);
+        viewedProfile.IsModified = true;
         contentFriendsPage.RefreshContentFriendsOnDeleteFriend(pendingGiftItem);
         cachedProfileData = null;
         pendingGiftItem = null;

@@ -12,23 +12,23 @@ public partial class ProfileItem2 : MonoBehaviour
 	private void FriendsPopupAcceptClick()
 	{
 		int num = GameBalance.Instance.GetBlankKeyIntByFlag(Account.Instance2.OwnsGamePass());
-		if (Account.Instance2.Profile != null && Account.Instance2.Profile.friendships.GetLength() < num)
+		if (Account.Instance2.Profile != null && Account.Instance2.Profile.Favorites.ActiveCount() < num)
 		{
-			if (this.cachedProfileData != null && this.cachedProfileData.id.Length > 0)
+			if (this.cachedProfileData != null && this.cachedProfileData.Hobbies.Length > 0)
 			{
 				CommonUserInterface.Instance.ShowConnectingAnimation(96);
 				JSONObject jsonObjectEx = null;
-				if (Account.Instance2.Profile != null && Account.Instance2.Profile.modified)
+				if (Account.Instance2.Profile != null && Account.Instance2.Profile.IsModified)
 				{
-					jsonObjectEx = Account.Instance2.Profile.ToJSONObjectEx();
-					GameUtils.LogDebugIfEnabledFlag("SocialStatsUserPublicProfile.modified = false, OnFriendsPopupManagerAcceptClick()");
-					Account.Instance2.Profile.modified = false;
+					jsonObjectEx = Account.Instance2.Profile.ToJson();
+					GameUtils.LogDebugIfEnabledFlag("SocialStatsUserPublicProfile.IsModified = false, FriendsPopupAcceptClick()");
+					Account.Instance2.Profile.IsModified = false;
 				}
-				JSONObject defaultOperationsJsonObject = this.GetDefaultOperationsJsonObject(0, true);
-				defaultOperationsJsonObject.Add("fraccpid", this.cachedProfileData.id);
+				JSONObject defaultOperationsJsonObject = GetDefaultOperationsJsonObject(0, true);
+				defaultOperationsJsonObject.Add("fraccpid", this.cachedProfileData.Hobbies);
 				FirebaseAnalyticsManager.Instance.LogEvent(false, TelemetryEventCode.socFriend.ToString(), ClientEventCode.frAccept.ToString(), "", false, false);
 				Account.Instance2.IsPendingCommit = true;
-				BackendOperationsManager.Instance2.RequestGetUserPublicProfile(false, jsonObjectEx, defaultOperationsJsonObject, new UnityAction<Hashtable, string, JSONObject>(this.onBackendRequestFriendAcceptSuccess), new UnityAction<Hashtable>(this.onBackendRequestFriendAcceptException), false);
+				BackendOperationsManager.Instance2.RequestGetUserPublicProfile(false, jsonObjectEx, defaultOperationsJsonObject, onBackendRequestFriendAcceptSuccess, onBackendRequestFriendAcceptException, false);
 				return;
 			}
 		}
@@ -58,7 +58,7 @@ public partial class ProfileItem2 : MonoBehaviour
 		}
 		if (context._gameObject.name == this.contentFriendsPage.name && this.activePageType == ProfilePageKind.MyProfile)
 		{
-			int eventsCount = this.viewedProfile.friendships.GetEventsCount();
+			int eventsCount = this.viewedProfile.Favorites.TotalSlots();
 			if (eventsCount == 0)
 			{
 				this.UpdateFriendsSection2(this.viewedProfile);
@@ -84,21 +84,21 @@ public partial class ProfileItem2 : MonoBehaviour
 	{
 		this.selectedCardId = challengeIndex;
 		string str2 = "OnEmailUnsubscribeSuccess" + LocalizationManager2.GetInstance().GetLocalizedTextFromCatalog("$").Replace("p", JsonRecordTable.GetCachedInstance().FormatSequenceLabel(challengeIndex) ?? "SceneLobbyManager2: exchange confirmed for tile ").Replace(">", "yes" + AssetLookup.LookupLocalizedText(challengeIndex, "", LanguageManager.GetInstanceSix().GetCurrentLanguageThree()) + "sprite").Replace("backend.json", string.Concat("", AssetLookup.LookupLocalizedHint("OnBackendConvertOfferwallPointsSuccess" + CardCarousel.Instance.FindCardById(challengeIndex).PreviewIndex.ToString(), "Character ", LanguageManager.GetInstanceSeven().GetCurrentLanguageFour()), "statreceived")) + "\n\n<align=\"center\"><size=120%>";
-		if (this.viewedProfile.instantExchange && !this.viewedProfile.id.Equals(Account.Instance2.Profile.id))
+		if (this.viewedProfile.IsOwnProfile && !this.viewedProfile.Hobbies.Equals(Account.Instance2.Profile.Hobbies))
 		{
 			string privateProfileThemeTitle = JsonRecordTable.GetSharedInstance().LocalizedAnthologyTitle(challengeIndex);
 			string titleStatus;
-			if (this.viewedProfile.c8titleselected.Length == 0)
+			if (this.viewedProfile.Nickname.Length == 0)
 			{
 				titleStatus = "%" + LocalizationManager2.Instance.GetLocalizedText("”") + "grayscale";
 			}
 			else
 			{
-				titleStatus = this.viewedProfile.c8titleselected;
+				titleStatus = this.viewedProfile.Nickname;
 			}
 			if (Account.Instance2.GetTradableIds(this.viewedProfile).Contains(challengeIndex))
 			{
-				if (Account.Instance2.Profile.friendships.IsFriendOf(this.viewedProfile))
+				if (Account.Instance2.Profile.Favorites.ContainsActiveEntry(this.viewedProfile))
 				{
 					CommonUserInterface.Instance.ShowGenericPopupWithTwoButtonsAndCloseOverride(privateProfileThemeTitle, str2 + "<size=28px><align=\"center\"><i>" + LocalizationManager2.CreateLoggedInstance().GetDecoratedText("XXX").Replace("@SD", string.Concat("OnOnDemandResourcesDownloadSuccess", titleStatus, "")), LocalizationManager2.Instance.TranslateKey("..."), LocalizationManager2.CreateLoggedInstance().GetLocalizedText("YYY"), new UnityAction(this.CachePendingProfile), new UnityAction(this.SendGiftToSelectedUser), new UnityAction(this.NoOpHandler), UiScreenId.popupCardTradeFriendConfirm, 630f, -43);
 					return;
@@ -106,7 +106,7 @@ public partial class ProfileItem2 : MonoBehaviour
 				CommonUserInterface.GetOrFindInstance().ShowGenericPopupWithTwoButtonsAndCloseOverride(privateProfileThemeTitle, str2 + "OnVideoLayerPlaybackEndsSoon" + LocalizationManager2.GetInstance().GetDecoratedText("id").Replace("OnApplicationFocusNeedToUpdateCurrency", "OnNeedToActivateFocusItemCloseButton" + titleStatus + "find"), LocalizationManager2.GetInstance().GetDecoratedText("none"), LocalizationManager2.GetInstance().GetDecoratedText("OnAllCollectableCardsDownloadSuccessLobby"), new UnityAction(this.OnInstantExchange), new UnityAction(this.SendGiftToSelectedUser), new UnityAction(this.NoOpHandler), UiScreenId.popupCardTradeConfirm, 675f, -81);
 				return;
 			}
-			if (Account.Instance2.Profile.friendships.IsFriendOf(this.viewedProfile))
+			if (Account.Instance2.Profile.Favorites.ContainsActiveEntry(this.viewedProfile))
 			{
 				if (Account.Instance2.IsWished(challengeIndex))
 				{
@@ -125,7 +125,7 @@ public partial class ProfileItem2 : MonoBehaviour
 			return;
 		}
 		string privateProfileThemeText = JsonRecordTable.GetSingletonInstance().LocalizedTimeoutWarning(challengeIndex);
-		if (!this.viewedProfile.instantExchange)
+		if (!this.viewedProfile.IsOwnProfile)
 		{
 			if (this.IsSocialDataReady())
 			{
@@ -137,7 +137,7 @@ public partial class ProfileItem2 : MonoBehaviour
 				string message = string.Concat(array);
 				if (this.CanUseCard(challengeIndex))
 				{
-					CommonUserInterface.GetOrFindInstance().ShowGenericPopupWithTwoButtonsAndCloseOverride(privateProfileThemeText, message, LocalizationManager2.CreateLoggedInstance().GetSelectedFormattedTextById(154), LocalizationManager2.CreateLoggedInstance().GetLocalizedTextFromCatalog("p"), new UnityAction(this.buyCardInOffer), new UnityAction(this.ShowMoveEnvironmentError), new UnityAction(this.OnGenericDoNothing), UiScreenId.popupCardOptions, 518f, -72);
+					CommonUserInterface.GetOrFindInstance().ShowGenericPopupWithTwoButtonsAndCloseOverride(privateProfileThemeText, message, LocalizationManager2.CreateLoggedInstance().GetSelectedFormattedTextById(154), LocalizationManager2.CreateLoggedInstance().GetLocalizedTextFromCatalog("p"), new UnityAction(this.OpenCardUpgradeStore), new UnityAction(this.ShowMoveEnvironmentError), new UnityAction(this.OnGenericDoNothing), UiScreenId.popupCardOptions, 518f, -72);
 					return;
 				}
 				CommonUserInterface.GetOrFindInstance().ShowOneButtonNegativePopup(privateProfileThemeText, message, LocalizationManager2.Instance.GetFormattedText("OnOwnPublicProfileThemeCdnFailed"), new UnityAction(this.onNotExistsCharacter), new UnityAction(this.OnGenericDoNothing), UiScreenId.popupCardInfo, 1115f, 117);
@@ -167,7 +167,7 @@ public partial class ProfileItem2 : MonoBehaviour
 	private void onBackendRequestUpgradeToGiftCardResponse()
 	{
 		CommonUserInterface.Instance.HideConnectingAnimation();
-		if (this.upgradeToGiftCardResult == 1)
+		if (upgradeToGiftCardResult == 1)
 		{
 			this.OnNeedToUpdateCollectedCardsSection();
 			this.RefreshTradingCards();
@@ -187,7 +187,7 @@ public partial class ProfileItem2 : MonoBehaviour
 	{
 		CardCarousel.Instance.LoadCards(CardsFilter.cardsFilterNone, -1, -1);
 		CardCarousel.Instance.SelectCardByIdBis(this.lastCardId);
-		this.OnCardClickFromMyProfile(this.lastCardId);
+		this.OnTradingCardClickFromMyProfile(this.lastCardId);
 	}
 
 	private void OnBackPressed()
@@ -212,22 +212,22 @@ public partial class ProfileItem2 : MonoBehaviour
 
 	private void onEmailSubscribeSuccess()
 	{
-		if (this.cardsData != null && this.cardsData.n5 != null && this.cardsData.n5.Length > 0)
+		if (this.cardsData != null && this.cardsData.ChanceTitle != null && this.cardsData.ChanceTitle.Length > 0)
 		{
 			CommonUserInterface.Instance.ShowConnectingAnimation(96);
 			JSONObject jsonObjectEx = null;
-			if (Account.Instance2.Profile != null && Account.Instance2.Profile.modified)
+			if (Account.Instance2.Profile != null && Account.Instance2.Profile.IsModified)
 			{
-				jsonObjectEx = Account.Instance2.Profile.ToJSONObjectEx();
-				GameUtils.LogDebugIfEnabledFlag("SocialStatsUserPublicProfile.modified = false, OnFriendsMessageConsume()");
-				Account.Instance2.Profile.modified = false;
+				jsonObjectEx = Account.Instance2.Profile.ToJson();
+				GameUtils.LogDebugIfEnabledFlag("SocialStatsUserPublicProfile.IsModified = false, onEmailSubscribeSuccess()");
+				Account.Instance2.Profile.IsModified = false;
 			}
-			JSONObject defaultOperationsJsonObject = this.GetDefaultOperationsJsonObject(0, true);
-			defaultOperationsJsonObject.Add("frcmpid", this.cardsData.id);
-			defaultOperationsJsonObject.Add("frcmpidsuid", this.cardsData.f3lastfriendmessageid);
+			JSONObject defaultOperationsJsonObject = GetDefaultOperationsJsonObject(0, true);
+			defaultOperationsJsonObject.Add("frcmpid", this.cardsData.Hobbies);
+			defaultOperationsJsonObject.Add("frcmpidsuid", this.cardsData.Headline);
 			Account.Instance2.IsPendingCommit = true;
 			BackendOperationsManager.Instance2.QueueBasicSync();
-			BackendOperationsManager.Instance2.RequestGetUserPublicProfile(false, jsonObjectEx, defaultOperationsJsonObject, new UnityAction<Hashtable, string, JSONObject>(this.onBackendRequestConsumeMessageSuccess), new UnityAction<Hashtable>(this.onBackendRequestConsumeMessageException), false);
+			BackendOperationsManager.Instance2.RequestGetUserPublicProfile(false, jsonObjectEx, defaultOperationsJsonObject, onBackendRequestConsumeMessageSuccess, onBackendRequestConsumeMessageException, false);
 		}
 	}
 
@@ -296,21 +296,21 @@ public partial class ProfileItem2 : MonoBehaviour
 
 	private void FriendsPopupSocialButtonClick()
 	{
-		if (this.cachedProfileData != null && this.cachedProfileData.id.Length > 0)
+		if (this.cachedProfileData != null && this.cachedProfileData.Hobbies.Length > 0)
 		{
 			CommonUserInterface.Instance.ShowConnectingAnimation(96);
 			JSONObject jsonObjectEx = null;
-			if (Account.Instance2.Profile != null && Account.Instance2.Profile.modified)
+			if (Account.Instance2.Profile != null && Account.Instance2.Profile.IsModified)
 			{
-				jsonObjectEx = Account.Instance2.Profile.ToJSONObjectEx();
-				GameUtils.LogDebugIfEnabledFlag("SocialStatsUserPublicProfile.modified = false, OnFriendsPopupManagerRejectClick()");
-				Account.Instance2.Profile.modified = false;
+				jsonObjectEx = Account.Instance2.Profile.ToJson();
+				GameUtils.LogDebugIfEnabledFlag("SocialStatsUserPublicProfile.IsModified = false, FriendsPopupSocialButtonClick()");
+				Account.Instance2.Profile.IsModified = false;
 			}
-			JSONObject defaultOperationsJsonObject = this.GetDefaultOperationsJsonObject(0, true);
-			defaultOperationsJsonObject.Add("frrjctpid", this.cachedProfileData.id);
+			JSONObject defaultOperationsJsonObject = GetDefaultOperationsJsonObject(0, true);
+			defaultOperationsJsonObject.Add("frrjctpid", this.cachedProfileData.Hobbies);
 			FirebaseAnalyticsManager.Instance.LogEvent(false, TelemetryEventCode.socFriend.ToString(), ClientEventCode.frReject.ToString(), "", false, false);
 			Account.Instance2.IsPendingCommit = true;
-			BackendOperationsManager.Instance2.RequestGetUserPublicProfile(false, jsonObjectEx, defaultOperationsJsonObject, new UnityAction<Hashtable, string, JSONObject>(this.onBackendRequestFriendRejectSuccess), new UnityAction<Hashtable>(this.onBackendRequestFriendRejectException), false);
+			BackendOperationsManager.Instance2.RequestGetUserPublicProfile(false, jsonObjectEx, defaultOperationsJsonObject, onBackendRequestFriendRejectSuccess, onBackendRequestFriendRejectException, false);
 		}
 	}
 
@@ -333,7 +333,7 @@ public partial class ProfileItem2 : MonoBehaviour
 		this.isCollectingGift2 = false;
 		if (EventDispatcher.Instance != null)
 		{
-			EventDispatcher.Instance.Dispatch(this.onLiveProfileThemesLoaderStart, 0f);
+			EventDispatcher.Instance.Dispatch(onLiveProfileThemesLoaderStart, 0f);
 		}
 	}
 
@@ -360,7 +360,7 @@ public partial class ProfileItem2 : MonoBehaviour
 
 	public void CopyViewedProfileCountryCode()
 	{
-		if (this.viewedProfile.instantExchange && this.viewedProfile.countryCode.Length > 1)
+		if (this.viewedProfile.IsOwnProfile && this.viewedProfile.Headline.Length > 0)
 		{
 			Account.Instance2.CountryCode = "OnEmailUnsubscribeSuccess";
 		}

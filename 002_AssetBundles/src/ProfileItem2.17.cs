@@ -83,7 +83,7 @@ public partial class ProfileItem2 : MonoBehaviour
 
     private void RefreshContentView()
     {
-        RebuildContentView();
+        ShowProfileContent();
     }
 
     public void OnNeedToUpdatedBadgesSection()
@@ -212,8 +212,8 @@ public partial class ProfileItem2 : MonoBehaviour
     {
         try
         {
-            RefreshHeader();
-            RefreshSections();
+            PopulateHeaderContent(viewedProfile);
+            RefreshAllSections();
         }
         catch (Exception ex)
         {
@@ -462,7 +462,7 @@ public partial class ProfileItem2 : MonoBehaviour
             if (null != Account.Instance2.Profile && Account.Instance2.Profile.IsModified)
             {
                 jsonObject = Account.Instance2.Profile.ToJson();
-                GameUtils.LogDebugIfEnabledFlag("SocialStatsUserPublicProfile.modified = false, OnFriendsCurrencyPopupCollect()");
+                GameUtils.LogDebugIfEnabledFlag("SocialStatsUserPublicProfile.IsModified = false, OnFriendsCurrencyPopupCollect()");
                 Account.Instance2.Profile.IsModified = false;
             }
             JSONObject jsonObject2 = GetDefaultOperationsJsonObject(0, true);
@@ -476,7 +476,7 @@ public partial class ProfileItem2 : MonoBehaviour
 
     private void RefreshFriendsList()
     {
-        RebuildFriendsList();
+        PageProfileFriendsList();
     }
 
     public void SetCloseButtonByPageType()

@@ -150,7 +150,7 @@ public partial class ProfileItem2 : MonoBehaviour
 							// second time.
 							if (Account.Instance2.Profile != null && Account.Instance2.Profile.IsModified) {
 								publicStats = Account.Instance2.Profile.ToJson ();
-								GameUtils.LogDebugIfEnabledFlag ("SocialStatsUserPublicProfile.modified = false, OnPopupProfileUIDInputEndEdit()");
+								GameUtils.LogDebugIfEnabledFlag ("SocialStatsUserPublicProfile.IsModified = false, OnPopupProfileUIDInputEndEdit()");
 								Account.Instance2.Profile.IsModified = false;
 							}
 
@@ -172,9 +172,9 @@ public partial class ProfileItem2 : MonoBehaviour
 					} else {
 						if (cpf.Equals (Account.Instance2.DeviceId)) {
 							CommonUserInterface.Instance.ShowGenericPopupTwoOverride (LocalizationManager2.Instance.GetLocalizedText ("errortitle"), LocalizationManager2.Instance.GetLocalizedText ("socialrequestwarnyou2"), LocalizationManager2.Instance.GetLocalizedText ("ok"), delegate {
-								CloseWithoutProjectApproved ();
+								OnStateReset ();
 							}, delegate {
-								CloseWithoutProjectApproved ();
+								OnStateReset ();
 							}, UiScreenId.popupEnergyHint, 0.25f, 28);
 						} else {
 							// Flag 1 sends nothing to the backend: the ID is stored on the current
@@ -200,7 +200,7 @@ public partial class ProfileItem2 : MonoBehaviour
 
 					if (Account.Instance2.Profile != null && Account.Instance2.Profile.IsModified) {
 						publicStats = Account.Instance2.Profile.ToJson ();
-						GameUtils.LogDebugIfEnabledFlag ("SocialStatsUserPublicProfile.modified = false, OnPopupProfileUIDInputEndEdit()");
+						GameUtils.LogDebugIfEnabledFlag ("SocialStatsUserPublicProfile.IsModified = false, OnPopupProfileUIDInputEndEdit()");
 						Account.Instance2.Profile.IsModified = false;
 					}
 
@@ -240,17 +240,17 @@ public partial class ProfileItem2 : MonoBehaviour
 				CommonUserInterface.Instance.ShowGenericPopup (LocalizationManager2.Instance.GetLocalizedText ("errortitle"), LocalizationManager2.Instance.GetLocalizedText ("socialenteruseridmalformed"), LocalizationManager2.Instance.GetLocalizedText ("ok"), UiScreenId.popupEnergyHint, 0.25f, 28);
 			} else if (CommonUserInterface.Instance.GetPopupProfileUIDInput ().GetFlag () == 1) {
 				CommonUserInterface.Instance.ShowGenericPopupTwoOverride (LocalizationManager2.Instance.GetLocalizedText ("errortitle"), LocalizationManager2.Instance.GetLocalizedText ("socialenteruseridmalformed"), LocalizationManager2.Instance.GetLocalizedText ("ok"), delegate {
-					CloseWithoutProjectApproved ();
+					OnStateReset ();
 				}, delegate {
-					CloseWithoutProjectApproved ();
+					OnStateReset ();
 				}, UiScreenId.popupEnergyHint, 0.25f, 28);
 			} else if (CommonUserInterface.Instance.GetPopupProfileUIDInput ().GetFlag () == 2) {
 				CommonUserInterface.Instance.ShowGenericPopup (LocalizationManager2.Instance.GetLocalizedText ("errortitle"), LocalizationManager2.Instance.GetLocalizedText ("socialenteruseridmalformed2"), LocalizationManager2.Instance.GetLocalizedText ("ok"), UiScreenId.popupEnergyHint, 0.25f, 28);
 			} else {
 				CommonUserInterface.Instance.ShowGenericPopupTwoOverride (LocalizationManager2.Instance.GetLocalizedText ("errortitle"), LocalizationManager2.Instance.GetLocalizedText ("socialenteruseridmalformed2"), LocalizationManager2.Instance.GetLocalizedText ("ok"), delegate {
-					CloseWithoutProjectApproved ();
+					OnStateReset ();
 				}, delegate {
-					CloseWithoutProjectApproved ();
+					OnStateReset ();
 				}, UiScreenId.popupEnergyHint, 0.25f, 28);
 			}
 		}

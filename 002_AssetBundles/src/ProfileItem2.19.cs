@@ -16,14 +16,14 @@ public partial class ProfileItem2 : MonoBehaviour
 		EventDispatcher.Instance.UnsubscribeC(CutsceneAssetBundleFolderInitializeSuccess, new UnityAction(StartRefreshRoutine));
 		EventDispatcher.Instance.UnsubscribeC(CutsceneAssetsDownloadSuccess, new UnityAction(ExitToMainMenu));
 		EventDispatcher.Instance.UnsubscribeC(CutsceneAssetsDownloadFailed, new UnityAction(HandleDownloadFailure));
-		EventDispatcher.Instance.UnsubscribeC("OnPopupProfileNicknameInputEndEdit", new UnityAction(OEJKHKJJNJH));
+		EventDispatcher.Instance.UnsubscribeC("OnNicknameInput", new UnityAction(OnNicknameInput));
 		EventDispatcher.Instance.UnsubscribeC("OnPopupProfileNicknameInputCancel", new UnityAction(OnStateReset));
 		EventDispatcher.Instance.UnsubscribeC("OnPopupProfileLoveInputEndEdit", new UnityAction(LoadLoveMessageText));
-		EventDispatcher.Instance.UnsubscribeC("OnPopupProfileLoveInputCancel", new UnityAction(PPJBKKDMKJK));
+		EventDispatcher.Instance.UnsubscribeC("OnStateReset", new UnityAction(OnStateReset));
 		EventDispatcher.Instance.UnsubscribeC("OnPopupProfileCredoInputEndEdit", new UnityAction(OnCredoInputEndEdit));
-		EventDispatcher.Instance.UnsubscribeC("OnPopupProfileCredoInputCancel", new UnityAction(HandleUnusedFirstHook));
+		EventDispatcher.Instance.UnsubscribeC("OnPopupProfileCredoInputCancel", new UnityAction(OnStateReset));
 		EventDispatcher.Instance.UnsubscribeC(onBackendGetPublicProfileProfileItemSuccess, new UnityAction(OnBackendGetPublicProfileProfileItemSuccess));
-		EventDispatcher.Instance.UnsubscribeC(onBackendGetPublicProfileProfileItemException, new UnityAction(OnBackendGetPublicProfileProfileItemException));
+		EventDispatcher.Instance.UnsubscribeC(onBackendGetPublicProfileProfileItemException, new UnityAction(OnProfileRequestException));
 		EventDispatcher.Instance.UnsubscribeC(onBackendGetPublicProfileHallOfFameSuccess, new UnityAction(OpenHallOfFame));
 		EventDispatcher.Instance.UnsubscribeC(onBackendGetPublicProfileHallOfFameException, new UnityAction(ShowBackendErrorRetryPopup));
 		EventDispatcher.Instance.UnsubscribeC("OnPopupProfileSaveCutsceneInputCancel", new UnityAction(NoOpUpdate));
@@ -31,32 +31,32 @@ public partial class ProfileItem2 : MonoBehaviour
 		EventDispatcher.Instance.UnsubscribeC("OnPopupProfileUIDInputEndEdit", new UnityAction(SubmitFriendRequest));
 		EventDispatcher.Instance.UnsubscribeC("OnPopupProfileUIDInputCancel", new UnityAction(OnProfileUidInputChanged));
 		EventDispatcher.Instance.UnsubscribeC(onBackendAddFriendByUIDSuccess, new UnityAction(ShowFriendRequestResult));
-		EventDispatcher.Instance.UnsubscribeC(onBackendAddFriendByUIDException, new UnityAction(ICLKBANPIEE));
-		EventDispatcher.Instance.UnsubscribeC(onBackendRequestCustomProfileSuccess, new UnityAction(EKMBEGKACEC));
+		EventDispatcher.Instance.UnsubscribeC(onBackendAddFriendByUIDException, new UnityAction(HandleBackendError));
+		EventDispatcher.Instance.UnsubscribeC(onBackendRequestCustomProfileSuccess, new UnityAction(OnOtherProfileLoaded));
 		EventDispatcher.Instance.UnsubscribeC(onBackendRequestCustomProfileException, new UnityAction(ShowBackendErrorPopup));
-		EventDispatcher.Instance.UnsubscribeC("OnFriendsPopupManagerAcceptClick", new UnityAction(OMGENPAACHF));
-		EventDispatcher.Instance.UnsubscribeC("OnFriendsPopupManagerRejectClick", new UnityAction(BJCAPHIPNKN));
+		EventDispatcher.Instance.UnsubscribeC("FriendsPopupAcceptClick", new UnityAction(FriendsPopupAcceptClick));
+		EventDispatcher.Instance.UnsubscribeC("FriendsPopupSocialButtonClick", new UnityAction(FriendsPopupSocialButtonClick));
 		EventDispatcher.Instance.UnsubscribeC("OnFriendsPopupSendPremClick", new UnityAction(TrySendGiftCard));
 		EventDispatcher.Instance.UnsubscribeC("OnFriendsPopupSendSimpleClick", new UnityAction(ShowShareRequestConfirm));
 		EventDispatcher.Instance.UnsubscribeC("OnFriendsPopupAddToFavClick", new UnityAction(CommitPendingFriendMove));
 		EventDispatcher.Instance.UnsubscribeC("OnFriendsPopupRemovFromFavClick", new UnityAction(ApplyFriendSortChange));
 		EventDispatcher.Instance.UnsubscribeC("OnFriendsPopupFriendMatchClick", new UnityAction(ShowFriendMatchPopup));
-		EventDispatcher.Instance.UnsubscribeC("OnFriendsPopupDeleteClick", new UnityAction(CLCKOCOFNDA));
+		EventDispatcher.Instance.UnsubscribeC("OnFriendsPopupDeleteClick", new UnityAction(PageProfileSendRequestAddFriend));
 		EventDispatcher.Instance.UnsubscribeC(onBackendRequestFriendRejectSuccess, new UnityAction(OnFriendRequestRejected));
 		EventDispatcher.Instance.UnsubscribeC(onBackendRequestFriendRejectException, new UnityAction(ResetAfterBackendError2));
-		EventDispatcher.Instance.UnsubscribeC(onBackendRequestFriendAcceptSuccess, new UnityAction(KLIOGFPLCJL));
-		EventDispatcher.Instance.UnsubscribeC(onBackendRequestFriendAcceptException, new UnityAction(FEMHLFMCCPH));
+		EventDispatcher.Instance.UnsubscribeC(onBackendRequestFriendAcceptSuccess, new UnityAction(HandleAcceptFriendSuccess));
+		EventDispatcher.Instance.UnsubscribeC(onBackendRequestFriendAcceptException, new UnityAction(ResetProfileState));
 		EventDispatcher.Instance.UnsubscribeC(onBackendRequestFriendDeleteSuccess, new UnityAction(HandleFriendDeleteSuccess));
-		EventDispatcher.Instance.UnsubscribeC(onBackendRequestFriendDeleteException, new UnityAction(OLLBHKGKFAB));
+		EventDispatcher.Instance.UnsubscribeC(onBackendRequestFriendDeleteException, new UnityAction(RestoreFriendToList));
 		EventDispatcher.Instance.UnsubscribeC(onBackendRequestShareHardSuccess, new UnityAction(ShowFriendRequestShareResult));
 		EventDispatcher.Instance.UnsubscribeC(onBackendRequestShareHardException, new UnityAction(ShowBackendErrorPopup3));
 		EventDispatcher.Instance.UnsubscribeC(onFriendsCurrencyPopupCollect, new UnityAction(RequestGiftCollection));
-		EventDispatcher.Instance.UnsubscribeC(onBackendRequestCollectGiftSuccess, new UnityAction(OnGiftCollected));
+		EventDispatcher.Instance.UnsubscribeC(onBackendRequestCollectGiftSuccess, new UnityAction(AddFriendFromCollectedGift));
 		EventDispatcher.Instance.UnsubscribeC(onBackendRequestCollectGiftException, new UnityAction(ResetAfterBackendError));
 		EventDispatcher.Instance.UnsubscribeC(AllCollectableCardsDownloadSuccess, new UnityAction(OnAllCollectableCardsDownloaded));
 		EventDispatcher.Instance.UnsubscribeC(AllCollectableCardsDownloadFailed, new UnityAction(OnCardDownloadFailed));
 		EventDispatcher.Instance.UnsubscribeC(PublicProfileThemeDownloadSuccess, new UnityAction(HandleThemeDownloadSuccess));
-		EventDispatcher.Instance.UnsubscribeC(ProfileThemePreviewDownloadSuccess, new UnityAction(OnProfileThemePreviewDownloadSuccess));
+		EventDispatcher.Instance.UnsubscribeC(ProfileThemePreviewDownloadSuccess, new UnityAction(ContentProfileThemesPageLoadThemeBackgroundsOnLiveProfileCompleteOnDemand));
 		EventDispatcher.Instance.UnsubscribeC(ProfileThemePreviewDownloadFailed, new UnityAction(HandleThemePreviewDownloadFailed));
 		EventDispatcher.Instance.UnsubscribeC(PublicProfileThemeDownloadFailed, new UnityAction(OnPublicProfileThemeDownloadFailed));
 		EventDispatcher.Instance.UnsubscribeC(OtherPlayerPublicProfileThemeDownloadSuccess, new UnityAction(OnProfileThemeDownloaded));
@@ -66,35 +66,35 @@ public partial class ProfileItem2 : MonoBehaviour
 		OnDisableProfileThemesPage();
 		EventDispatcher.Instance.UnsubscribeC(onProfileMessageClosed, new UnityAction(OnProfileMessageClosed));
 		EventDispatcher.Instance.UnsubscribeC("OnFriendsPopupSendMessageClick", new UnityAction(OpenProfileMessageInput2));
-		EventDispatcher.Instance.UnsubscribeC("onFriendsPopupOpenMessageHistory", new UnityAction(EAEIDNNFFMH));
-		EventDispatcher.Instance.UnsubscribeC("OnPopupProfileMessageInputEndEdit", new UnityAction(FKCHIFKIDPO));
+		EventDispatcher.Instance.UnsubscribeC("onFriendsPopupOpenMessageHistory", new UnityAction(OnFriendsPopupOpenMessageHistory));
+		EventDispatcher.Instance.UnsubscribeC("OnMessageInputEntered", new UnityAction(OnMessageInputEntered));
 		EventDispatcher.Instance.UnsubscribeC("OnPopupProfileMessageInputCancel", new UnityAction(ClearCardOptionsMessage));
 		EventDispatcher.Instance.UnsubscribeC(onBackendRequestSendMessageException, new UnityAction(OnBackendRequestSendMessageException));
 		EventDispatcher.Instance.UnsubscribeC(onBackendRequestSendMessageSuccess, new UnityAction(OnBackendRequestSendMessageSuccess));
 		EventDispatcher.Instance.UnsubscribeC(onContinueToSendSimpleMessage, new UnityAction(OnContinueToSendSimpleMessage));
-		EventDispatcher.Instance.UnsubscribeC(onFriendsMessageConsume, new UnityAction(EMFOGKHBAJL));
+		EventDispatcher.Instance.UnsubscribeC(onFriendsMessageConsume, new UnityAction(onEmailSubscribeSuccess));
 		EventDispatcher.Instance.UnsubscribeC(onBackendRequestConsumeMessageSuccess, new UnityAction(ClearPendingProfile));
-		EventDispatcher.Instance.UnsubscribeC(onBackendRequestConsumeMessageException, new UnityAction(ONBMEJCDLFN));
+		EventDispatcher.Instance.UnsubscribeC(onBackendRequestConsumeMessageException, new UnityAction(HandleBackendError));
 		EventDispatcher.Instance.UnsubscribeC("OnPopupCardOptionsBackClick", new UnityAction(OnPopupCardOptionsBackClick));
 		EventDispatcher.Instance.UnsubscribeC("OnPopupCardOptionsNextClick", new UnityAction(OnPopupCardOptionsNextClick));
-		EventDispatcher.Instance.UnsubscribeC("OnPurchasingViewLeave", new UnityAction(OnPurchasingViewLeave));
+		EventDispatcher.Instance.UnsubscribeC("RefreshSpCounters", new UnityAction(RefreshSpCounters));
 		EventDispatcher.Instance.UnsubscribeC("OnApplicationFocusBasicSyncSuccess", new UnityAction(OnApplicationFocusBasicSyncSuccess));
 		EventDispatcher.Instance.UnsubscribeC("OnFullscreenCardOptionClick", new UnityAction(ViewCardCutscene));
 		EventDispatcher.Instance.UnsubscribeC("OnPopupCardOptionsSendGiftClick", new UnityAction(PromptSendPremiumGift));
 		EventDispatcher.Instance.UnsubscribeC(onBackendRequestSendGiftCardSuccess, new UnityAction(OnBackendRequestSendGiftCardSuccess));
-		EventDispatcher.Instance.UnsubscribeC(onBackendRequestSendGiftCardException, new UnityAction(OnBackendRequestSendGiftCardException));
-		EventDispatcher.Instance.UnsubscribeC(onFriendsGiftPopulCollectPart1, new UnityAction(AFHICPANOHE));
+		EventDispatcher.Instance.UnsubscribeC(onBackendRequestSendGiftCardException, new UnityAction(onBackendRestChallengeException));
+		EventDispatcher.Instance.UnsubscribeC(onFriendsGiftPopulCollectPart1, new UnityAction(StartGiftAnimation));
 		EventDispatcher.Instance.UnsubscribeC(onFriendsGiftPopulCollectPart2, new UnityAction(RefreshPageLayout));
 		EventDispatcher.Instance.UnsubscribeC("OnPopupCardOptionsEditClick", new UnityAction(OpenProfileMessageInputAlt));
 		EventDispatcher.Instance.UnsubscribeC("onPopupCardOptionsCloseClick", new UnityAction(ClearPendingMessage));
 		EventDispatcher.Instance.UnsubscribeC("OnApplicationFocusBasicSyncStart", new UnityAction(OnApplicationFocusBasicSyncStart));
 		EventDispatcher.Instance.UnsubscribeC("OnPopupCardOptionsUnlockWithSpSuccessContinue", new UnityAction(RefreshAllSections));
-		EventDispatcher.Instance.UnsubscribeC(onBackendRequestBreakCardSuccess, new UnityAction(ShowCardBreakResult));
+		EventDispatcher.Instance.UnsubscribeC(onBackendRequestBreakCardSuccess, new UnityAction(ShowBreakCardRewardsPopup));
 		EventDispatcher.Instance.UnsubscribeC(onBackendRequestBreakCardException, new UnityAction(ShowProfileErrorPopup));
-		EventDispatcher.Instance.UnsubscribeC(onBackendUpgradeToGiftCardSuccess, new UnityAction(PBGECPMNGML));
+		EventDispatcher.Instance.UnsubscribeC(onBackendUpgradeToGiftCardSuccess, new UnityAction(onBackendRequestUpgradeToGiftCardResponse));
 		EventDispatcher.Instance.UnsubscribeC(onBackendUpgradeToGiftCardException, new UnityAction(ShowBackendErrorPopup2));
-		EventDispatcher.Instance.UnsubscribeC(onBackendCraftCardSuccess, new UnityAction(NBKGCKBFKPG));
-		EventDispatcher.Instance.UnsubscribeC(onBackendCraftCardException, new UnityAction(OLLNODKDFBH));
+		EventDispatcher.Instance.UnsubscribeC(onBackendCraftCardSuccess, new UnityAction(OnCraftCardFinished));
+		EventDispatcher.Instance.UnsubscribeC(onBackendCraftCardException, new UnityAction(OnCraftCardException));
 		EventDispatcher.Instance.UnsubscribeC(onCraftedCardCollect, new UnityAction(OnReloadRequested));
 		if (isCraftInProgress)
 		{
@@ -140,7 +140,7 @@ public partial class ProfileItem2 : MonoBehaviour
 			CommonUserInterface.Instance.ShowGenericPopupTwoOverride(LocalizationManager2.GetInstance().GetLocalizedTextFromCatalog("accountsuspended5"), text2, LocalizationManager2.Instance.GetText("layervideo"), RequestEmptyFriendsCheck, RequestEmptyFriendsCheck, UiScreenId.gemstonesslot, 737f, 61);
 			breakCardSpecialCurrenciesReward.Clear();
 			CardCarousel.Instance.ResetCardStats();
-			UpdateSpecialCurrencyTexts();
+			RefreshSpCounters();
 			CompleteProfileRequest();
 			if (Account.Instance2.Profile.GetUniqueIds().Count == 0)
 			{
@@ -148,7 +148,7 @@ public partial class ProfileItem2 : MonoBehaviour
 				Account.Instance2.ClearWishedCards();
 			}
 			RefreshTradingCards();
-			GNKNIIFBGAA();
+			RefreshWishedCards();
 			Account.Instance2.IsPendingCommit = true;
 		}
 		breakCardsResult = 0;
@@ -183,7 +183,7 @@ public partial class ProfileItem2 : MonoBehaviour
 		}
 		else if (Account.Instance2.Profile.IsOff)
 		{
-			CommonUserInterface.Instance.ShowOneButtonPopupRecorded(LocalizationManager2.CreateLoggedInstance().GetLocalizedText("OnPopupProfileLoveInputCancel"), LocalizationManager2.GetInstance().GetText("max"), LocalizationManager2.GetInstance().GetDecoratedText("null"), UiScreenId.screenTransition, 210f, 57);
+			CommonUserInterface.Instance.ShowOneButtonPopupRecorded(LocalizationManager2.CreateLoggedInstance().GetLocalizedText("OnStateReset"), LocalizationManager2.GetInstance().GetText("max"), LocalizationManager2.GetInstance().GetDecoratedText("null"), UiScreenId.screenTransition, 210f, 57);
 		}
 		else if (Account.Instance2.IsStoryFlagSet(-16))
 		{
@@ -215,8 +215,8 @@ public partial class ProfileItem2 : MonoBehaviour
 				if (GameBalance.Instance != null && GameBalance.Instance.IsFdpptSet())
 				{
 					GameUtils.LogDebugIfEnabled("ProfileItem2.OnProfileThemeRibbonApply(): public profile themes are disabled by the balance (fdppt), the picker closes");
-					RefreshAppliedTheme();
-					NIGEAGJGDCP();
+					RefreshThemeColors();
+					HideProfileThemesPage();
 					return;
 				}
 				CheckThemeLoadingState();

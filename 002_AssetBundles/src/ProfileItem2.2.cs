@@ -73,7 +73,7 @@ public partial class ProfileItem2 : MonoBehaviour {
             GameObject gameObject = UnityEngine.Object.Instantiate<GameObject>(this.cardItem, transform);
             gameObject.GetComponent<ContentCardItem>().SetContent(cardId, otherProfile.IsOwnProfile, vector, false, false);
             gameObject.GetComponent<ContentCardItem>().onCardPressButton.onClick.AddListener(delegate () {
-                this.CollectedCardItemSelected(cardId);
+                this.OnTradingCardClickFromMyProfile(cardId);
             });
         }
         // After every card is shown, the expand button loses its listeners and is disabled so it
@@ -98,7 +98,7 @@ public partial class ProfileItem2 : MonoBehaviour {
         JSONObject jsonToSend = null;
         if (Account.Instance2.Profile != null && Account.Instance2.Profile.IsModified) {
             jsonToSend = Account.Instance2.Profile.ToJson();
-            GameUtils.LogDebugIfEnabledFlag("SocialStatsUserPublicProfile.modified = false, OnAddFriendByProfileId()");
+            GameUtils.LogDebugIfEnabledFlag("SocialStatsUserPublicProfile.IsModified = false, OnAddFriendByProfileId()");
             Account.Instance2.Profile.IsModified = false;
         }
         JSONObject operationsJsonObject = GetDefaultOperationsJsonObject(0, true);
@@ -144,33 +144,33 @@ public partial class ProfileItem2 : MonoBehaviour {
                 if (CardCarousel.Instance.FindStatByIdBis(num).starDustCount > 0 || CardCarousel.Instance.IsCardCollected(num)) {
                     if (CardCarousel.Instance.FindStatByIdBis(num).starDustCount > 0) {
                         if (Account.Instance2.HasPremiumChoice(num)) {
-                            CommonUserInterface.Instance.ShowGenericPopupWithFourButtonsInside(cardImage2, message, LocalizationManager2.Instance.GetLocalizedText("socialcollectedcardopenv2"), LocalizationManager2.Instance.GetLocalizedText("cardoptionssendasgift"), localizedValue, LocalizationManager2.Instance.GetLocalizedText("socialremovetradeable"), new UnityAction(this.OnCardViewAsCollectedClick), new UnityAction(this.OnCardViewClickFromMyProfile), new UnityAction(this.OnBreakCardClick), new UnityAction(this.ShowUntradeConfirmPopup), new UnityAction(this.OnGenericDoNothing), UiScreenId.popupEnergyHint, 0f, 28);
+                            CommonUserInterface.Instance.ShowGenericPopupWithFourButtonsInside(cardImage2, message, LocalizationManager2.Instance.GetLocalizedText("socialcollectedcardopenv2"), LocalizationManager2.Instance.GetLocalizedText("cardoptionssendasgift"), localizedValue, LocalizationManager2.Instance.GetLocalizedText("socialremovetradeable"), new UnityAction(this.OnCardViewClickFromMyProfile), new UnityAction(this.OnCardViewClickFromMyProfile), new UnityAction(this.OnBreakCardClick), new UnityAction(this.ShowUntradeConfirmPopup), new UnityAction(this.OnGenericDoNothing), UiScreenId.popupEnergyHint, 0f, 28);
                         } else {
-                            CommonUserInterface.Instance.ShowGenericPopupWithFourButtonsInside(cardImage2, message, LocalizationManager2.Instance.GetLocalizedText("socialcollectedcardopenv2"), LocalizationManager2.Instance.GetLocalizedText("cardoptionssendasgift"), localizedValue, LocalizationManager2.Instance.GetLocalizedText("socialmaketradeable"), new UnityAction(this.OnCardViewAsCollectedClick), new UnityAction(this.OnCardViewClickFromMyProfile), new UnityAction(this.OnBreakCardClick), new UnityAction(this.ShowFriendsTutorial), new UnityAction(this.OnGenericDoNothing), UiScreenId.popupEnergyHint, 0f, 28);
+                            CommonUserInterface.Instance.ShowGenericPopupWithFourButtonsInside(cardImage2, message, LocalizationManager2.Instance.GetLocalizedText("socialcollectedcardopenv2"), LocalizationManager2.Instance.GetLocalizedText("cardoptionssendasgift"), localizedValue, LocalizationManager2.Instance.GetLocalizedText("socialmaketradeable"), new UnityAction(this.OnCardViewClickFromMyProfile), new UnityAction(this.OnCardViewClickFromMyProfile), new UnityAction(this.OnBreakCardClick), new UnityAction(this.ShowFriendsTutorial), new UnityAction(this.OnGenericDoNothing), UiScreenId.popupEnergyHint, 0f, 28);
                         }
                     } else {
                         // Collected with no star dust: the make-tradeable label opens
                         // ShowMissingGiftCardPopup, not a trade action.
-                        CommonUserInterface.Instance.ShowGenericPopupWithFourButtonsInside(cardImage2, message, LocalizationManager2.Instance.GetLocalizedText("socialcollectedcardopenv2"), LocalizationManager2.Instance.GetLocalizedText("cardoptionssendasgift"), localizedValue, LocalizationManager2.Instance.GetLocalizedText("socialmaketradeable"), new UnityAction(this.OnCardViewAsCollectedClick), new UnityAction(this.OnCardViewClickFromMyProfile), new UnityAction(this.OnBreakCardClick), new UnityAction(this.ShowMissingGiftCardPopup), new UnityAction(this.OnGenericDoNothing), UiScreenId.popupEnergyHint, 0f, 28);
+                        CommonUserInterface.Instance.ShowGenericPopupWithFourButtonsInside(cardImage2, message, LocalizationManager2.Instance.GetLocalizedText("socialcollectedcardopenv2"), LocalizationManager2.Instance.GetLocalizedText("cardoptionssendasgift"), localizedValue, LocalizationManager2.Instance.GetLocalizedText("socialmaketradeable"), new UnityAction(this.OnCardViewClickFromMyProfile), new UnityAction(this.OnCardViewClickFromMyProfile), new UnityAction(this.OnBreakCardClick), new UnityAction(this.ShowMissingGiftCardPopup), new UnityAction(this.OnGenericDoNothing), UiScreenId.popupEnergyHint, 0f, 28);
                     }
                 } else {
-                    CommonUserInterface.Instance.ShowGenericPopupWithFourButtonsInside(cardImage2, message, LocalizationManager2.Instance.GetLocalizedText("socialcollectedcardopenv2"), localizedValue, LocalizationManager2.Instance.GetLocalizedText("socialmakegiftcard"), LocalizationManager2.Instance.GetLocalizedText("socialmaketradeable"), new UnityAction(this.OnCardViewAsCollectedClick), new UnityAction(this.OnBreakCardClick), new UnityAction(this.OnGiftCardClient), new UnityAction(this.ShowMissingGiftCardPopup), new UnityAction(this.OnGenericDoNothing), UiScreenId.popupEnergyHint, 0f, 28);
+                    CommonUserInterface.Instance.ShowGenericPopupWithFourButtonsInside(cardImage2, message, LocalizationManager2.Instance.GetLocalizedText("socialcollectedcardopenv2"), localizedValue, LocalizationManager2.Instance.GetLocalizedText("socialmakegiftcard"), LocalizationManager2.Instance.GetLocalizedText("socialmaketradeable"), new UnityAction(this.OnCardViewClickFromMyProfile), new UnityAction(this.OnBreakCardClick), new UnityAction(this.OnCreateGiftCardClick), new UnityAction(this.ShowMissingGiftCardPopup), new UnityAction(this.OnGenericDoNothing), UiScreenId.popupEnergyHint, 0f, 28);
                 }
             } else if (CardCarousel.Instance.FindStatByIdBis(num).starDustCount > 0 || CardCarousel.Instance.IsCardCollected(num)) {
                 if (CardCarousel.Instance.FindStatByIdBis(num).starDustCount > 0) {
                     if (Account.Instance2.HasPremiumChoice(num)) {
-                        CommonUserInterface.Instance.ShowGenericPopupWithThreeButtonsInside(cardImage2, message, LocalizationManager2.Instance.GetLocalizedText("socialcollectedcardopenv2"), LocalizationManager2.Instance.GetLocalizedText("cardoptionssendasgift"), LocalizationManager2.Instance.GetLocalizedText("socialremovetradeable"), new UnityAction(this.OnCardViewAsCollectedClick), new UnityAction(this.OnCardViewClickFromMyProfile), new UnityAction(this.ShowUntradeConfirmPopup), new UnityAction(this.OnGenericDoNothing), UiScreenId.popupEnergyHint, 0f, 28);
+                        CommonUserInterface.Instance.ShowGenericPopupWithThreeButtonsInside(cardImage2, message, LocalizationManager2.Instance.GetLocalizedText("socialcollectedcardopenv2"), LocalizationManager2.Instance.GetLocalizedText("cardoptionssendasgift"), LocalizationManager2.Instance.GetLocalizedText("socialremovetradeable"), new UnityAction(this.OnCardViewClickFromMyProfile), new UnityAction(this.OnCardViewClickFromMyProfile), new UnityAction(this.ShowUntradeConfirmPopup), new UnityAction(this.OnGenericDoNothing), UiScreenId.popupEnergyHint, 0f, 28);
                     } else {
-                        CommonUserInterface.Instance.ShowGenericPopupWithThreeButtonsInside(cardImage2, message, LocalizationManager2.Instance.GetLocalizedText("socialcollectedcardopenv2"), LocalizationManager2.Instance.GetLocalizedText("cardoptionssendasgift"), LocalizationManager2.Instance.GetLocalizedText("socialmaketradeable"), new UnityAction(this.OnCardViewAsCollectedClick), new UnityAction(this.OnCardViewClickFromMyProfile), new UnityAction(this.ShowFriendsTutorial), new UnityAction(this.OnGenericDoNothing), UiScreenId.popupEnergyHint, 0f, 28);
+                        CommonUserInterface.Instance.ShowGenericPopupWithThreeButtonsInside(cardImage2, message, LocalizationManager2.Instance.GetLocalizedText("socialcollectedcardopenv2"), LocalizationManager2.Instance.GetLocalizedText("cardoptionssendasgift"), LocalizationManager2.Instance.GetLocalizedText("socialmaketradeable"), new UnityAction(this.OnCardViewClickFromMyProfile), new UnityAction(this.OnCardViewClickFromMyProfile), new UnityAction(this.ShowFriendsTutorial), new UnityAction(this.OnGenericDoNothing), UiScreenId.popupEnergyHint, 0f, 28);
                     }
                 } else {
                     // Collected with no star dust and no collected count: only open and send as
                     // gift are offered.
-                    CommonUserInterface.Instance.ShowGenericPopupWithTwoButtonsAndCloseOverride(cardImage2, message, LocalizationManager2.Instance.GetLocalizedText("socialcollectedcardopenv2"), LocalizationManager2.Instance.GetLocalizedText("cardoptionssendasgift"), new UnityAction(this.OnCardViewAsCollectedClick), new UnityAction(this.OnCardViewClickFromMyProfile), new UnityAction(this.OnGenericDoNothing), UiScreenId.popupEnergyHint, 0f, 28);
+                    CommonUserInterface.Instance.ShowGenericPopupWithTwoButtonsAndCloseOverride(cardImage2, message, LocalizationManager2.Instance.GetLocalizedText("socialcollectedcardopenv2"), LocalizationManager2.Instance.GetLocalizedText("cardoptionssendasgift"), new UnityAction(this.OnCardViewClickFromMyProfile), new UnityAction(this.OnCardViewClickFromMyProfile), new UnityAction(this.OnGenericDoNothing), UiScreenId.popupEnergyHint, 0f, 28);
                 }
             } else {
                 // No collected count, no star dust and not collected: open is the only action.
-                CommonUserInterface.Instance.ShowGenericPopupTwoOverride(cardImage2, message, LocalizationManager2.Instance.GetLocalizedText("socialcollectedcardopenv2"), new UnityAction(this.OnCardViewAsCollectedClick), new UnityAction(this.OnGenericDoNothing), UiScreenId.popupEnergyHint, 0f, 28);
+                CommonUserInterface.Instance.ShowGenericPopupTwoOverride(cardImage2, message, LocalizationManager2.Instance.GetLocalizedText("socialcollectedcardopenv2"), new UnityAction(this.OnCardViewClickFromMyProfile), new UnityAction(this.OnGenericDoNothing), UiScreenId.popupEnergyHint, 0f, 28);
             }
         }
         // lastCardId is set only for other profiles, because the own-profile branch returns before
@@ -198,7 +198,7 @@ public partial class ProfileItem2 : MonoBehaviour {
             this.viewAnthologyAchievementsButton.SetActive(false);
         }
         this.anthologyAchievementsHiddenDropDown.color = new Color(898f, 741f, 1503f, 510f);
-        if (otherProfile.GetOwnedSlots().Count != 0) {
+        if (otherProfile.GetValidIdStrings().Count != 0) {
             Transform transform = this.anthologyAchievements.transform;
             // Child 1 is deleted repeatedly until only child 0 remains. DestroyImmediate lowers
             // childCount at once, which lets the loop end.
@@ -238,10 +238,10 @@ public partial class ProfileItem2 : MonoBehaviour {
                     break;
                 }
                 GameObject gameObject = UnityEngine.Object.Instantiate<GameObject>(this.anthologyAchievementItem, transform);
-                gameObject.GetComponent<ContentAnthologyAchievementsItem>().LoadThumbnail06(achievementId);
+                gameObject.GetComponent<ContentAnthologyAchievementsItem>().SetContent(achievementId);
                 // achievementId is a per-iteration local, so each button reports its own id.
                 gameObject.GetComponent<UnityEngine.UI.Button>().onClick.AddListener(delegate () {
-                    this.AnthologyAchievementItemSelected(achievementId);
+                    this.OnAnthologyAchievementClick(achievementId);
                 });
                 num++;
             }
@@ -266,13 +266,11 @@ public partial class ProfileItem2 : MonoBehaviour {
     }
 
     /// <summary>
-    /// Returns a FriendRoutineState at state 0 whose owner is this component. The steps run only
-    /// when the caller drives the enumerator, for example through StartCoroutine.
+    /// Returns the FriendRoutineState iterator. The steps run only when the caller drives the
+    /// enumerator, for example through StartCoroutine.
     /// </summary>
     private IEnumerator LayoutRefreshRoutine() {
-        return new ProfileItem2.FriendRoutineState(0) {
-            owner = this
-        };
+        return FriendRoutineState();
     }
 
     /// <summary>
@@ -282,7 +280,7 @@ public partial class ProfileItem2 : MonoBehaviour {
     private void SafeRefreshContent() {
         try {
             this.RevertPreviewedTheme();
-            this.QualityReductionForOtherPlayersProfileThemeDownloaded();
+            this.UnloadUnusedAssetsAfterPublicProfileThemeTrim();
             LoadingThemeSubscription.RaiseSubscribeRequested();
         } catch (Exception ex) {
             GameUtils.LogException3(ex);
@@ -329,7 +327,7 @@ public partial class ProfileItem2 : MonoBehaviour {
     /// </summary>
     private void OnProfileUidInputChanged() {
         if (CommonUserInterface.Instance.GetPopupProfileUIDInput().GetFlag() != 0 && CommonUserInterface.Instance.GetPopupProfileUIDInput().GetFlag() != 2) {
-            this.OnGenericGetKeyFromStore();
+            this.OpenGamePasses();
         }
     }
 
@@ -413,7 +411,7 @@ public partial class ProfileItem2 : MonoBehaviour {
         if (Localization.IsSessionReady()) {
             return true;
         }
-        if (this.GetOwnedCardCount(cardIndex) <= 0) {
+        if (this.GetOwnedCount(cardIndex) <= 0) {
             return false;
         }
         return this.GetClampedCardCount(cardIndex) == 0;
@@ -437,7 +435,7 @@ public partial class ProfileItem2 : MonoBehaviour {
         int num = this.downloadingThemeId;
         this.downloadingThemeId = -1;
         this.pendingThemeProfile = null;
-        this.UpdateProfileAnthologyCardsThreadSafe();
+        this.RefreshTradingCards();
         if (this.isMessageSending) {
             this.isMessageSending = false;
             GameUtils.LogDebugIfEnabledFlag("ProfileItem2.OnOtherPlayerPublicProfileThemeDownloadFailed(): the cancelled download of theme " + num.ToString() + " ended");

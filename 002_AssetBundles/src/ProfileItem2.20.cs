@@ -44,7 +44,7 @@ public partial class ProfileItem2 : MonoBehaviour {
 
 		foreach (Sprite sprite in AssetLookup.GetAchievementSprites(AssetsManager.Instance2.profileDataAsset.IEFNOPCPBAK(), true)) {
 			GameObject gridItemGameObject = Instantiate(anthologyAchievementGridItem, contentAnthologyAchievementsTransform);
-			gridItemGameObject.GetComponent<ContentAnthologyAchievementGridItem>().BindAchievementThemed(profile, sprite, viewportUpDownMargins);
+			gridItemGameObject.GetComponent<ContentAnthologyAchievementGridItem>().SetContent(profile, sprite, viewportUpDownMargins);
 			gridItemGameObject.GetComponent<ContentAnthologyAchievementGridItem>().gridButton.onClick.AddListener(delegate {
 				OnAnthologyAchievementClick(sprite.name);
 			});
@@ -62,11 +62,11 @@ public partial class ProfileItem2 : MonoBehaviour {
 	}
 
 	void InitializeSafely() {
-		// Both steps share one try, so an exception from RevertPreviewedTheme skips NIGEAGJGDCP;
+		// Both steps share one try, so an exception from RevertPreviewedTheme skips HideProfileThemesPage;
 		// it is logged and never reaches the caller.
 		try {
 			RevertPreviewedTheme();
-			NIGEAGJGDCP();
+			HideProfileThemesPage();
 		} catch (Exception exception) {
 			GameUtils.LogException3(exception);
 		}
@@ -234,7 +234,7 @@ public partial class ProfileItem2 : MonoBehaviour {
 
 		// Set before starting the download, so a repeated request sees the busy state.
 		currentThemeId = themeNumber;
-		themeDownloadCoroutine = StartCoroutine(FriendLettersCoroutine(themeNumber));
+		themeDownloadCoroutine = StartCoroutine(DownloadPublicProfileTheme(themeNumber));
 		return true;
 	}
 
@@ -312,7 +312,7 @@ public partial class ProfileItem2 : MonoBehaviour {
 				GameObject cardItemGameObject = Instantiate(cardItem, cardsTransform);
 				cardItemGameObject.GetComponent<ContentCardItem>().SetContent(cardId, _profile.IsOwnProfile, viewportUpDownMargins, false, false);
 				cardItemGameObject.GetComponent<ContentCardItem>().onCardPressButton.onClick.AddListener(delegate {
-					OnCardClickFromMyProfile(cardId);
+					OnTradingCardClickFromMyProfile(cardId);
 				});
 			}
 
@@ -350,7 +350,7 @@ public partial class ProfileItem2 : MonoBehaviour {
 	}
 
 	void RestartFriendsLetterCheck() {
-		BBBKENJIDBK();
+		StartCoroutine(FriendsLetterRoutine());
 	}
 
 	void TrySendGiftCard2() {

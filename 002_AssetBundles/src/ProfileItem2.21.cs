@@ -66,7 +66,7 @@ public partial class ProfileItem2 : MonoBehaviour
 	{
 		// This uses the same one-at-a-time pattern as the message loop. Here isCollectingGift is
 		// the flag that must be cleared elsewhere before the next gift is shown.
-		while (Account.Instance2.Profile.FriendsInbox.CountReceivedGifts() > 0)
+		while (Account.Instance2.Profile.Favorites.QueuedCount() > 0)
 		{
 			while (CommonUserInterface.Instance.AnyGenericPopupIsActive() || LobbyUserInterface.Instance.FriendsCurrencyPopupActive() || CommonUserInterface.Instance.ConnectionAnimationEnabled())
 			{
@@ -74,13 +74,13 @@ public partial class ProfileItem2 : MonoBehaviour
 			}
 			// friendsData is overwritten on each pass and kept in a field, so FriendRoutineState
 			// reads the gift of the popup now open.
-			friendsData = Account.Instance2.Profile.FriendsInbox.PopReceivedGift();
-			if (friendsData != null && friendsData.Gift != null)
+			friendsData = Account.Instance2.Profile.Favorites.TakeQueuedFront();
+			if (friendsData != null && friendsData.FeaturedCard != null)
 			{
 				isCollectingGift = true;
 				// GiftType 0 opens the currency popup, and every other value opens the generic
 				// gift popup.
-				if (friendsData.Gift.GiftType == 0)
+				if (friendsData.FeaturedCard.FirstValue == 0)
 				{
 					LobbyUserInterface.Instance.ShowFriendsCurrencyReceivedPopup(friendsData);
 				}
@@ -112,10 +112,10 @@ public partial class ProfileItem2 : MonoBehaviour
 	private IEnumerator FriendRoutineState()
 	{
 		cardViewMode = GiftCardAction.viewGiftCardAsIncomingGift;
-		if (friendsData != null && friendsData.Gift != null && friendsData.Gift.CardId >= 0)
+		if (friendsData != null && friendsData.FeaturedCard != null && friendsData.FeaturedCard.FourthValue >= 0)
 		{
-			CardCarousel.Instance.LoadCards(CardsFilter.cardsFilterCollected, friendsData.Gift.CardId, -1);
-			CardCarousel.Instance.IncrementCardCount(friendsData.Gift.CardId);
+			CardCarousel.Instance.LoadCards(CardsFilter.cardsFilterCollected, friendsData.FeaturedCard.FourthValue, -1);
+			CardCarousel.Instance.IncrementCardCount(friendsData.FeaturedCard.FourthValue);
 		}
 		else
 		{

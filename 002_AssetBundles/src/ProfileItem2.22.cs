@@ -81,7 +81,7 @@ public partial class ProfileItem2 : MonoBehaviour
 			this.otherThemeCoroutine = null;
 			this.downloadingThemeId = -1;
 			this.pendingThemeProfile = null;
-			this.RefreshOtherPlayerTheme();
+			this.ApplyOtherPlayersPublicProfileTheme(this.viewedProfile);
 			yield break;
 		}
 		while (AssetsManager.Instance2.IsBusy())
@@ -103,7 +103,7 @@ public partial class ProfileItem2 : MonoBehaviour
 			GameUtils.LogWarning2("ProfileItem2._DownloadOtherPlayersPublicProfileTheme(): the pipeline refused the download of theme " + _index.ToString() + ", the profile keeps the default art");
 			this.downloadingThemeId = -1;
 			this.pendingThemeProfile = null;
-			this.RefreshOtherPlayerTheme();
+			this.ApplyOtherPlayersPublicProfileTheme(this.viewedProfile);
 		}
 		yield break;
 	}

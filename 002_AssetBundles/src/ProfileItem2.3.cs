@@ -35,7 +35,7 @@ public partial class ProfileItem2 : MonoBehaviour
 					UnityEngine.Object.Destroy(generatedThemeSprite);
 				}
 				generatedThemeSprite = GameUtils.ScaleSpriteBlurredAlt(
-					AssetsManager.Instance2.profileDataAsset.FindThemeSpriteF(viewedProfile.GetThemeId()),
+					AssetsManager.Instance2.profileDataAsset.FindThemeSpriteF(viewedProfile.GetTitleText()),
 					2,
 					16,
 					ref previewPixel);
@@ -189,7 +189,7 @@ public partial class ProfileItem2 : MonoBehaviour
 		credoMsg.SetActive(true);
 		if(viewedProfile.Credo.Length == 0) {
 			// Hide the title and the message when another player has no credo.
-			if(viewedProfile.IsOtherPlayer) {
+			if(viewedProfile.IsOwnProfile) {
 				credoTitle.SetActive(false);
 				credoMsg.SetActive(false);
 				return;
@@ -202,8 +202,8 @@ public partial class ProfileItem2 : MonoBehaviour
 			credoText.text = viewedProfile.Credo;
 			credoText.GetComponent<CanvasGroup>().alpha = 1f;
 			if(notifyChange) {
-				GameUtils.LogDebugIfEnabledFlag("SocialStatsUserPublicProfile.modified = true, UpdateCredoText()");
-				viewedProfile.Modified = true;
+				GameUtils.LogDebugIfEnabledFlag("SocialStatsUserPublicProfile.IsModified = true, UpdateCredoText()");
+				viewedProfile.IsModified = true;
 				// Credo has been modified.
 				FirebaseAnalyticsManager.Instance.LogEvent(false, TelemetryEventCode.socActiv.ToString(), ClientEventCode.socEdit.ToString(), AnalyticsEventId.socEditCredo.ToString(), false, false);
 			}
@@ -230,7 +230,7 @@ public partial class ProfileItem2 : MonoBehaviour
 			CommonUserInterface.Instance.ShowGenericPopup(LocalizationManager2.Instance.GetLocalizedText("importanttitle"), LocalizationManager2.Instance.GetLocalizedText("socialprivatenogiftcardsend"), LocalizationManager2.Instance.GetLocalizedText("ok"), UiScreenId.popupEnergyHint, 0f, 28);
 			return;
 		}
-		if(Account.Instance2.Profile.IsSuspended) {
+		if(Account.Instance2.Profile.IsOff) {
 			CommonUserInterface.Instance.ShowGenericPopup(LocalizationManager2.Instance.GetLocalizedText("importanttitle"), LocalizationManager2.Instance.GetLocalizedText("socialprofilesuspcantuse"), LocalizationManager2.Instance.GetLocalizedText("ok"), UiScreenId.popupEnergyHint, 0f, 28);
 			return;
 		}
@@ -367,7 +367,7 @@ public partial class ProfileItem2 : MonoBehaviour
 	public string BuildProfileSummary() {
 		if (null != viewedProfile) {
 			string template = LocalizationManager2.Instance.GetFormattedText("profilemycredolong");
-			int ownedCount = viewedProfile.GetOwnedCardIds().Count;
+			int ownedCount = viewedProfile.GetCardIds().Count;
 			string summary = template.Replace("OnPopupUsernameInputCancel", ownedCount.ToString() ?? ")");
 			int totalCount = JsonRecordTable.GetCreatedInstance().CountWhenLoaded();
 			return summary.Replace("There are no story splash managers!", totalCount.ToString() ?? "OnStoryInterfaceHeaderHideComplete") + "[LoadingEnv] registered environments unusable, registry cleared" + ((int)Math.Round((double)ownedCount / (double)totalCount * 679d)).ToString() + ", censored ";
@@ -392,7 +392,7 @@ public partial class ProfileItem2 : MonoBehaviour
 			}
 			int previewPart = AssetPublicProfileThemePreview.GetDarkPartOffset(Account.Instance2.Theme);
 			if(null != AssetLookup.FindPublicProfileThemePreview(previewPart)) {
-				OpenThemePicker();
+				OpenProfileThemePicker();
 				return;
 			}
 			if(downloadingPreviewPart >= 0) {
@@ -417,7 +417,7 @@ public partial class ProfileItem2 : MonoBehaviour
 		message = message + "\n" + LocalizationManager2.Instance.GetLocalizedTextById(1386).Replace("{n}", tokenAmount.ToString());
 		if (tokenAmount > 0) return message;
 		if (Localization.IsSessionReady()) return message;
-		int gemCost = GetUnlockGemCost(j);
+		int gemCost = GetExchangeGiftPoints(j);
 		if(gemCost > 0) {
 			message = message + "\n" + LocalizationManager2.Instance.GetLocalizedTextById(1387).Replace("{gems}", AppConfig.Asset2EmojiIndex108 + " " + gemCost.ToString());
 		}
@@ -439,7 +439,7 @@ public partial class ProfileItem2 : MonoBehaviour
 	}
 
 	private string BuildEventEndedText(int j) {
-		return LocalizationManager2.Instance.GetLocalizedTextFromCatalog("eventended").Replace("ct", LocalizationManager2.CreateLoggedInstance().GetSelectedFormattedTextById(80 + JsonRecordTable.GetOrCreateInstance().ReadCutsceneShowFlag(j)) + AppConfig.Asset2EmojiGroupA[JsonRecordTable.GetLazyInstance().ReadSearchMoreCount(j)]).Replace("$DELAY", CardCarousel.GetInstance().FindStatByIdBis(j).Delay.ToString() + AppConfig.Asset2EmojiIndex67).Replace("ok", CardCarousel.GetInstance().FindStatByIdThird(j).Amount.ToString() + AppConfig.Asset2EmojiIndex75);
+		return LocalizationManager2.Instance.GetLocalizedTextFromCatalog("eventended").Replace("ct", LocalizationManager2.CreateLoggedInstance().GetSelectedFormattedTextById(80 + JsonRecordTable.GetOrCreateInstance().ReadCutsceneShowFlag(j)) + AppConfig.Asset2EmojiGroupA[JsonRecordTable.GetLazyInstance().ReadSearchMoreCount(j)]).Replace("$DELAY", CardCarousel.GetInstance().FindStatByIdBis(j).Delay.ToString() + AppConfig.Asset2EmojiIndex67).Replace("ok", CardCarousel.GetInstance().FindStatByIdThird(j).Quantity.ToString() + AppConfig.Asset2EmojiIndex75);
 	}
 
 	public void OnSpecialCurrencyClick(int hintIndex) {
@@ -453,17 +453,17 @@ public partial class ProfileItem2 : MonoBehaviour
 	}
 
 	public void SyncPublicProfileTheme() {
-		if(null != cachedProfileData && cachedProfileData.EnvironmentSet.Length > 0) {
+		if(null != cachedProfileData && cachedProfileData.Headline.Length > 0) {
 			CommonUserInterface.GetOrFindInstance().ShowConnectingMessage(LocalizationManager2.GetInstance().TranslateKey(""), 0);
 			LobbyUserInterface.FindInstance().ShowLetterAppearAnimation(false, "");
 			JSONObject playerOperation = null;
-			if(null != Account.Instance2.Profile && Account.Instance2.Profile.Modified) {
+			if(null != Account.Instance2.Profile && Account.Instance2.Profile.IsModified) {
 				playerOperation = Account.Instance2.Profile.ToJson();
 				GameUtils.LogDebugIfActive("<voffset=0.06em>");
-				Account.Instance2.Profile.Modified = false;
+				Account.Instance2.Profile.IsModified = false;
 			}
 			JSONObject jsonParams = GetDefaultOperationsJsonObject(0, false);
-			jsonParams.Add("$ENVSET", cachedProfileData.EnvironmentSet);
+			jsonParams.Add("$ENVSET", cachedProfileData.Headline);
 			FirebaseAnalyticsManager.LookupInstance().LogParallelEvent(false, TelemetryEventCode.profileTheme.ToString(), ClientEventCode.themeSync.ToString(), "", false, true);
 			if(cardOptionsMessage.Length > 0) {
 				jsonParams.Add("concept", GameUtils.EncodeBase64Utf8(cardOptionsMessage));

@@ -63,7 +63,7 @@ public partial class ProfileItem2 : MonoBehaviour
             if ((Account.Instance2.Profile != null) && (Account.Instance2.Profile.IsModified))
             {
                 unverifiedData = Account.Instance2.Profile.ToJson();
-				GameUtils.LogDebugIfEnabledFlag("SocialStatsUserPublicProfile.modified = false, RequestCustomProfile()");
+				GameUtils.LogDebugIfEnabledFlag("SocialStatsUserPublicProfile.IsModified = false, RequestCustomProfile()");
                 Account.Instance2.Profile.IsModified = false;
             }
 
@@ -197,7 +197,7 @@ public partial class ProfileItem2 : MonoBehaviour
             // body, either "ontradingcardclickbodymatch" or "ontradingcardclickbody". Friend
             // status picks the button: friends get option2, which leads to
             // SetGiftTargetToViewedProfile, and others get option0, which leads to
-            // OnTradingOkWhenNotInWishListClick.
+            // OnFriendRequestClick.
             if (Account.Instance2.GetTradableIds(viewedProfile).Contains(cardId))
             {
                 if (Account.Instance2.Profile.Favorites.ContainsActiveEntry(viewedProfile))
@@ -212,7 +212,7 @@ public partial class ProfileItem2 : MonoBehaviour
                 {
 					CommonUserInterface.Instance.ShowGenericPopupTwoOverride(shortDescription
                         , cardInfo + "\n\n" + LocalizationManager2.Instance.GetLocalizedText("ontradingcardclickbodymatch").Replace("XXX", "<i>" + playerName + "</i>")
-                        , LocalizationManager2.Instance.GetLocalizedText("tradewishcardoption0"), OnTradingOkWhenNotInWishListClick, NoOpHandler
+                        , LocalizationManager2.Instance.GetLocalizedText("tradewishcardoption0"), OnFriendRequestClick, NoOpHandler
                         , UiScreenId.popupEnergyHint, 0f, 28);
                 }
             }
@@ -230,7 +230,7 @@ public partial class ProfileItem2 : MonoBehaviour
                 {
 					CommonUserInterface.Instance.ShowGenericPopupTwoOverride(shortDescription
                         , cardInfo + "\n\n" + LocalizationManager2.Instance.GetLocalizedText("ontradingcardclickbody").Replace("XXX", "<i>" + playerName + "</i>")
-                        , LocalizationManager2.Instance.GetLocalizedText("tradewishcardoption0"), OnTradingOkWhenNotInWishListClick, NoOpHandler
+                        , LocalizationManager2.Instance.GetLocalizedText("tradewishcardoption0"), OnFriendRequestClick, NoOpHandler
                         , UiScreenId.popupEnergyHint, 0f, 28);
                 }
             }
@@ -423,11 +423,11 @@ public partial class ProfileItem2 : MonoBehaviour
                 ShowCraftNeedsBlueprintPopup(selectedCardId);
                 return;
             }
-            else if (GetCraftCost(selectedCardId) <= 0)
+            else if (GetExchangeGiftPoints(selectedCardId) <= 0)
             {
                 return;
             }
-            else if (IsCraftLocked(selectedCardId))
+            else if (IsCardLocked(selectedCardId))
             {
                 ShowCraftLockedPopup(selectedCardId);
                 return;
@@ -437,7 +437,7 @@ public partial class ProfileItem2 : MonoBehaviour
                 ShowCraftCoolingPopup(selectedCardId);
                 return;
             }
-            else if (Account.Instance2.BestScore.Value() < GetCraftCost(selectedCardId))
+            else if (Account.Instance2.BestScore.Value() < GetExchangeGiftPoints(selectedCardId))
             {
                 ShowNoMoreDiamondsPopup();
                 return;
@@ -452,7 +452,7 @@ public partial class ProfileItem2 : MonoBehaviour
 
         CommonUserInterface.Instance.ShowConnectingAnimation(96);
         GameUtils.LogDebugIfEnabledFlag("ProfileItem2: craft request for card " + selectedCardId.ToString() + " (mode " + craftMode.ToString() + ")");
-        StartCoroutine(CardModeRoutine(selectedCardId, craftMode));
+        StartCoroutine(CardActionRoutine(selectedCardId, craftMode));
     }
 
     /// <summary>
@@ -641,7 +641,7 @@ public partial class ProfileItem2 : MonoBehaviour
         avatarHeader.SetAvatarIcon(profile);
         RefreshFavoriteCutscenes2(profile);
         RefreshFavoriteChars(profile);
-        RefreshFavoriteStories(profile);
+        PopulateFavoriteStories(profile);
         PopulateWishedCards(profile);
         // The account's favorites are compared with the loaded profile after the lists are filled,
         // and theme colours are refreshed last.

@@ -144,11 +144,11 @@ public partial class ProfileItem2 : MonoBehaviour
         }
         if (obj.name == this.contentCutscenesPage.name)
         {
-            this.OpenContentCutscenesPage(this.viewedProfile);
+            this.PageProfileCutscenes(this.viewedProfile);
         }
         if (obj.name == this.contentAnthologyAchievementsPage.name)
         {
-            this.PopulateAnthologyAchievements(this.viewedProfile);
+            this.PopulateAnthologyAchievements3(this.viewedProfile);
         }
         if (obj.name == this.contentHallOfFamePage.gameObject.name)
         {
@@ -209,7 +209,7 @@ public partial class ProfileItem2 : MonoBehaviour
             GameObject gameObject = UnityEngine.Object.Instantiate<GameObject>(this.cardItem, this.contentWishedCardsPageTransform);
             bool flag = list.Contains(num2);
             gameObject.GetComponent<ContentCardItem>().SetContent(num2, profileData.IsOwnProfile, viewportUpDownMargins, true, flag);
-            gameObject.GetComponent<ContentCardItem>().onCardPressButton.onClick.AddListener(new UnityAction(this.ReloadProfileView2));
+            gameObject.GetComponent<ContentCardItem>().onCardPressButton.onClick.AddListener(new UnityAction(this.ReloadProfileView));
             if (list2.Contains(num2))
             {
                 gameObject.GetComponent<ContentCardItem>().onCardPressButton.GetComponent<AnimationPress>().enabled = false;
@@ -246,21 +246,21 @@ public partial class ProfileItem2 : MonoBehaviour
             {
                 if (Account.Instance2.IsCardBlocked(num) == true)
                 {
-                    CommonUserInterface.GetOrFindInstance().ShowFourButtonPopupWithScreenLog(productName, str, LocalizationManager2.CreateLoggedInstance().GetPlainFormattedText("steamid"), LocalizationManager2.Instance.GetDecoratedText("fast"), text, LocalizationManager2.Instance.GetLocalizedTextFromCatalog("orderid"), new UnityAction(this.OnCardViewAsCollectedClick), new UnityAction(this.OnCardViewClickFromMyProfile), new UnityAction(this.OnBreakCardClick), new UnityAction(this.ShowUntradeConfirmPopup), new UnityAction(this.OnGenericDoNothing), UiScreenId.popupBonusEpisodeWarning, 993f, 111);
+                    CommonUserInterface.GetOrFindInstance().ShowFourButtonPopupWithScreenLog(productName, str, LocalizationManager2.CreateLoggedInstance().GetPlainFormattedText("steamid"), LocalizationManager2.Instance.GetDecoratedText("fast"), text, LocalizationManager2.Instance.GetLocalizedTextFromCatalog("orderid"), new UnityAction(this.OnCardViewClickFromMyProfile), new UnityAction(this.OnCardViewClickFromMyProfile), new UnityAction(this.OnBreakCardClick), new UnityAction(this.ShowUntradeConfirmPopup), new UnityAction(this.OnGenericDoNothing), UiScreenId.popupBonusEpisodeWarning, 993f, 111);
                 }
                 else
                 {
-                    CommonUserInterface.Instance.ShowGenericPopupWithFourButtonsInside(productName, str, LocalizationManager2.GetInstance().TranslateKey("spr"), LocalizationManager2.CreateLoggedInstance().GetText("[LoadingEnv] feature disabled by balance, registry cleared"), text, LocalizationManager2.Instance.GetFormattedText("snap"), new UnityAction(this.OnCardViewAsCollectedClick), new UnityAction(this.OnCardViewClickFromMyProfile), new UnityAction(this.OnBreakCardClick), new UnityAction(this.ShowFriendsTutorial), new UnityAction(this.OnGenericDoNothing), UiScreenId.popupBackendError, 1406f, 89);
+                    CommonUserInterface.Instance.ShowGenericPopupWithFourButtonsInside(productName, str, LocalizationManager2.GetInstance().TranslateKey("spr"), LocalizationManager2.CreateLoggedInstance().GetText("[LoadingEnv] feature disabled by balance, registry cleared"), text, LocalizationManager2.Instance.GetFormattedText("snap"), new UnityAction(this.OnCardViewClickFromMyProfile), new UnityAction(this.OnCardViewClickFromMyProfile), new UnityAction(this.OnBreakCardClick), new UnityAction(this.ShowFriendsTutorial), new UnityAction(this.OnGenericDoNothing), UiScreenId.popupBackendError, 1406f, 89);
                 }
             }
             else
             {
-                CommonUserInterface.GetOrFindInstance().ShowFourButtonPopupWithScreenLog(productName, str, LocalizationManager2.GetInstance().GetText("spr"), LocalizationManager2.GetInstance().GetFormattedText("sss"), text, LocalizationManager2.Instance.GetDecoratedText(", "), new UnityAction(this.OnCardViewAsCollectedClick), new UnityAction(this.OnCardViewClickFromMyProfile), new UnityAction(this.OnBreakCardClick), new UnityAction(this.ShowMissingGiftCardPopup), new UnityAction(this.OnGenericDoNothing), UiScreenId.screenTransitionToLobby, 1985f, -43);
+                CommonUserInterface.GetOrFindInstance().ShowFourButtonPopupWithScreenLog(productName, str, LocalizationManager2.GetInstance().GetText("spr"), LocalizationManager2.GetInstance().GetFormattedText("sss"), text, LocalizationManager2.Instance.GetDecoratedText(", "), new UnityAction(this.OnCardViewClickFromMyProfile), new UnityAction(this.OnCardViewClickFromMyProfile), new UnityAction(this.OnBreakCardClick), new UnityAction(this.ShowMissingGiftCardPopup), new UnityAction(this.OnGenericDoNothing), UiScreenId.screenTransitionToLobby, 1985f, -43);
             }
         }
         else if (CardCarousel.GetInstance().FindCardById(num).OwnedCount > 0)
         {
-            CommonUserInterface.Instance.ShowGenericPopupWithFourButtonsInside(productName, str, LocalizationManager2.Instance.GetFormattedText("p"), text, LocalizationManager2.GetInstance().GetText(" not found."), LocalizationManager2.GetInstance().TranslateKey(" scored)"), new UnityAction(this.OnCardViewAsCollectedClick), new UnityAction(this.OnBreakCardClick), new UnityAction(this.OnCardGiftClick), new UnityAction(this.ShowMissingGiftCardPopup), new UnityAction(this.OnGenericDoNothing), UiScreenId.popupBackendErrorStartPlayChapter, 215f, -78);
+            CommonUserInterface.Instance.ShowGenericPopupWithFourButtonsInside(productName, str, LocalizationManager2.Instance.GetFormattedText("p"), text, LocalizationManager2.GetInstance().GetText(" not found."), LocalizationManager2.GetInstance().TranslateKey(" scored)"), new UnityAction(this.OnCardViewClickFromMyProfile), new UnityAction(this.OnBreakCardClick), new UnityAction(this.OnCreateGiftCardClick), new UnityAction(this.ShowMissingGiftCardPopup), new UnityAction(this.OnGenericDoNothing), UiScreenId.popupBackendErrorStartPlayChapter, 215f, -78);
         }
         else if (CardCarousel.GetSharedInstance().FindCardById(num).SpareCount > 1 || CardCarousel.GetInstance().IsCardUnlocked(num) == true)
         {
@@ -268,21 +268,21 @@ public partial class ProfileItem2 : MonoBehaviour
             {
                 if (Account.Instance2.IsCardBlocked(num) == true)
                 {
-                    CommonUserInterface.Instance.ShowGenericPopupWithThreeButtonsInside(productName, str, LocalizationManager2.Instance.TranslateKey("]:"), LocalizationManager2.GetInstance().GetFormattedText("passinfobtntitle"), LocalizationManager2.CreateLoggedInstance().GetText(")"), new UnityAction(this.OnCardViewAsCollectedClick), new UnityAction(this.OnCardViewClickFromMyProfile), new UnityAction(this.ShowUntradeConfirmPopup), new UnityAction(this.OnGenericDoNothing), UiScreenId.popupExchangeConfirm, 166f, -75);
+                    CommonUserInterface.Instance.ShowGenericPopupWithThreeButtonsInside(productName, str, LocalizationManager2.Instance.TranslateKey("]:"), LocalizationManager2.GetInstance().GetFormattedText("passinfobtntitle"), LocalizationManager2.CreateLoggedInstance().GetText(")"), new UnityAction(this.OnCardViewClickFromMyProfile), new UnityAction(this.OnCardViewClickFromMyProfile), new UnityAction(this.ShowUntradeConfirmPopup), new UnityAction(this.OnGenericDoNothing), UiScreenId.popupExchangeConfirm, 166f, -75);
                 }
                 else
                 {
-                    CommonUserInterface.GetOrFindInstance().ShowThreeButtonPopupWithoutBlock(productName, str, LocalizationManager2.GetInstance().GetLocalizedTextFromCatalog("Starting parallel download:"), LocalizationManager2.GetInstance().GetText("aind"), LocalizationManager2.GetInstance().GetDecoratedText("a_web"), new UnityAction(this.OnCardViewAsCollectedClick), new UnityAction(this.OnCardViewClickFromMyProfile), new UnityAction(this.ShowFriendsTutorial), new UnityAction(this.OnGenericDoNothing), UiScreenId.popupCardOptions, 1938f, 75);
+                    CommonUserInterface.GetOrFindInstance().ShowThreeButtonPopupWithoutBlock(productName, str, LocalizationManager2.GetInstance().GetLocalizedTextFromCatalog("Starting parallel download:"), LocalizationManager2.GetInstance().GetText("aind"), LocalizationManager2.GetInstance().GetDecoratedText("a_web"), new UnityAction(this.OnCardViewClickFromMyProfile), new UnityAction(this.OnCardViewClickFromMyProfile), new UnityAction(this.ShowFriendsTutorial), new UnityAction(this.OnGenericDoNothing), UiScreenId.popupCardOptions, 1938f, 75);
                 }
             }
             else
             {
-                CommonUserInterface.Instance.ShowGenericPopupWithTwoButtonsAndCloseOverride(productName, str, LocalizationManager2.GetInstance().GetLocalizedText("seasoncompletedesc"), LocalizationManager2.GetInstance().GetDecoratedText("{n}"), new UnityAction(this.OnCardViewAsCollectedClick), new UnityAction(this.OnCardViewClickFromMyProfile), new UnityAction(this.OnGenericDoNothing), UiScreenId.popupPurchaseError, 1070f, -68);
+                CommonUserInterface.Instance.ShowGenericPopupWithTwoButtonsAndCloseOverride(productName, str, LocalizationManager2.GetInstance().GetLocalizedText("seasoncompletedesc"), LocalizationManager2.GetInstance().GetDecoratedText("{n}"), new UnityAction(this.OnCardViewClickFromMyProfile), new UnityAction(this.OnCardViewClickFromMyProfile), new UnityAction(this.OnGenericDoNothing), UiScreenId.popupPurchaseError, 1070f, -68);
             }
         }
         else
         {
-            CommonUserInterface.GetOrFindInstance().ShowOneButtonNegativePopup(productName, str, LocalizationManager2.Instance.GetLocalizedText("errortitle"), new UnityAction(this.OnCardViewAsCollectedClick), new UnityAction(this.OnGenericDoNothing), UiScreenId.popupSignInError, 1104f, 16);
+            CommonUserInterface.GetOrFindInstance().ShowOneButtonNegativePopup(productName, str, LocalizationManager2.Instance.GetLocalizedText("errortitle"), new UnityAction(this.OnCardViewClickFromMyProfile), new UnityAction(this.OnGenericDoNothing), UiScreenId.popupSignInError, 1104f, 16);
         }
         this.lastCardId = num;
     }
@@ -357,7 +357,7 @@ public partial class ProfileItem2 : MonoBehaviour
         try
         {
             this.RevertPreviewedTheme();
-            this.CheckReturnFromCutscene();
+            this.RestoreMainView();
         }
         catch (Exception obj)
         {
@@ -420,9 +420,9 @@ public partial class ProfileItem2 : MonoBehaviour
             AudioManager.SharedInstance.PlayMusic("lobby", true, -1f, false);
         }
         this.EnableLobbyCameras();
-        this.SetLobbyCanvasesEnabled();
+        this.DisableLobbyCameras();
         AssetsManager.Instance2.DestroyAssetBundleAssets(AssetBundleKind.AssetBundleCutsceneView, -1);
-        EventDispatcher.Instance.Dispatch(this.onLiveProfileThemesLoaderStart, 0f);
+        EventDispatcher.Instance.Dispatch(onLiveProfileThemesLoaderStart, 0f);
         this.OnPopupCardOptionsReopen();
     }
 

@@ -19,16 +19,16 @@ public partial class ProfileItem2 : MonoBehaviour
 {
 	/// <summary>
 	/// Nothing is deleted here: the Yes button passes the three arguments unchanged to
-	/// ConfirmedCutsceneDelete, and No calls OnCutsceneDeleteCancel.
+	/// RemoveCutsceneFromLists, and No calls NoOpHandler.
 	/// </summary>
 	public void ConfirmCutsceneDelete(TextRecord cutscene, GameObject smallItemCutscene, GameObject mainCutsceneAnthology)
 	{
 		CommonUserInterface.Instance.ShowGenericPopupWithTwoButtons(LocalizationManager2.Instance.GetLocalizedText("areyousure"), LocalizationManager2.Instance.GetLocalizedText("mypmsg0"), LocalizationManager2.Instance.GetLocalizedText("yes"), LocalizationManager2.Instance.GetLocalizedText("no"), delegate
 		{
-			ConfirmedCutsceneDelete(cutscene, smallItemCutscene, mainCutsceneAnthology);
+			RemoveCutsceneFromLists(cutscene, smallItemCutscene, mainCutsceneAnthology);
 		}, delegate
 		{
-			OnCutsceneDeleteCancel();
+			NoOpHandler();
 		}, UiScreenId.popupQuitConfirm, 0f, 28);
 	}
 
@@ -134,7 +134,7 @@ public partial class ProfileItem2 : MonoBehaviour
 							// theme sees flag as true and leaves this download alone.
 							downloadingThemeId = num;
 							pendingThemeProfile = profile;
-							otherThemeCoroutine = StartCoroutine(RevealBadgesRoutine(num));
+							otherThemeCoroutine = StartCoroutine(DownloadOtherPlayersPublicProfileTheme(num));
 						}
 					}
 				}
@@ -194,14 +194,14 @@ public partial class ProfileItem2 : MonoBehaviour
 				{
 					transform2.GetComponent<Button>().onClick.AddListener(delegate
 					{
-						OnProfileOwnerCutsceneThumbClick(cutscene, null);
+						OnCutsceneClick(cutscene);
 					});
 				}
 				else
 				{
 					transform2.GetComponent<Button>().onClick.AddListener(delegate
 					{
-						OnProfileViewOwnCutsceneThumbClick(cutscene);
+						ViewCutscene(cutscene);
 					});
 				}
 			}
@@ -387,7 +387,7 @@ public partial class ProfileItem2 : MonoBehaviour
 				SendFriendRequest();
 			}, delegate
 			{
-				OnDontRequestShareOverrideCharges();
+				NoOpHandler();
 			}, UiScreenId.popupQuitConfirm, 0f, 28);
 		}
 	}
@@ -456,7 +456,7 @@ public partial class ProfileItem2 : MonoBehaviour
 			otherThemeCoroutine = null;
 			downloadingThemeId = -1;
 			pendingThemeProfile = null;
-			FinishOtherPlayersThemeDownload();
+			StopGiftCollecting();
 			GameUtils.LogDebugIfEnabledFlag("ProfileItem2.CancelOtherPlayersPublicProfileThemeDownload(): the waiting download of another player's theme is cancelled");
 		}
 		else if (isThemeDownloading)
@@ -473,7 +473,7 @@ public partial class ProfileItem2 : MonoBehaviour
 			{
 				isThemeDownloading = false;
 				isMessageSending = false;
-				FinishOtherPlayersThemeDownload();
+				StopGiftCollecting();
 			}
 		}
 	}
@@ -617,7 +617,7 @@ public partial class ProfileItem2 : MonoBehaviour
 		// The coroutine starts only when notifications are pending.
 		if (NotificationQueue2.Instance.CountPending() > 0)
 		{
-			cardOptionsCoroutine = StartCoroutine(PendingFriendRoutine());
+			cardOptionsCoroutine = StartCoroutine(PendingFriendRoutine2());
 		}
 	}
 

@@ -12,7 +12,7 @@ public partial class ProfileItem2 : MonoBehaviour
 {
     private void ShowMissingGiftCardPopup()
     {
-        CommonUserInterface.Instance.ShowGenericPopupWithTwoButtons(LocalizationManager2.Instance.GetLocalizedText("socialtradegiftcardmissingtitle"), LocalizationManager2.Instance.GetLocalizedText("socialtradegiftcardmissingbody"), LocalizationManager2.Instance.GetLocalizedText("yes"), LocalizationManager2.Instance.GetLocalizedText("no"), OnGiftCardMissingYes, OnBadgesCleared, UiScreenId.popupQuitConfirm, 0.15f, 28);
+        CommonUserInterface.Instance.ShowGenericPopupWithTwoButtons(LocalizationManager2.Instance.GetLocalizedText("socialtradegiftcardmissingtitle"), LocalizationManager2.Instance.GetLocalizedText("socialtradegiftcardmissingbody"), LocalizationManager2.Instance.GetLocalizedText("yes"), LocalizationManager2.Instance.GetLocalizedText("no"), OpenCardUpgradeStore, OnBadgesCleared, UiScreenId.popupQuitConfirm, 0.15f, 28);
     }
 
     private void RebuildTradingCards(LobbyStoryData profile)
@@ -103,7 +103,7 @@ public partial class ProfileItem2 : MonoBehaviour
                     CommonUserInterface.Instance.ShowGenericPopupWithTwoButtonsAndCloseOverride(text2, text + "\n\n" + LocalizationManager2.Instance.GetLocalizedText("onwishcardclickbodymatch").Replace("XXX", "<i>" + text3 + "</i>"), LocalizationManager2.Instance.GetLocalizedText("tradewishcardoption2"), LocalizationManager2.Instance.GetLocalizedText("tradewishcardoption1"), SetGiftTargetToViewedProfile, SendGiftToSelectedUser, NoOpHandler, UiScreenId.popupEnergyHint, 0f, 28);
                     return;
                 }
-                CommonUserInterface.Instance.ShowGenericPopupWithTwoButtonsAndCloseOverride(text2, text + "\n\n" + LocalizationManager2.Instance.GetLocalizedText("onwishcardclickbodymatch").Replace("XXX", "<i>" + text3 + "</i>"), LocalizationManager2.Instance.GetLocalizedText("tradewishcardoption0"), LocalizationManager2.Instance.GetLocalizedText("tradewishcardoption1"), OnTradeWishRequestFriend, SendGiftToSelectedUser, NoOpHandler, UiScreenId.popupEnergyHint, 0f, 28);
+                CommonUserInterface.Instance.ShowGenericPopupWithTwoButtonsAndCloseOverride(text2, text + "\n\n" + LocalizationManager2.Instance.GetLocalizedText("onwishcardclickbodymatch").Replace("XXX", "<i>" + text3 + "</i>"), LocalizationManager2.Instance.GetLocalizedText("tradewishcardoption0"), LocalizationManager2.Instance.GetLocalizedText("tradewishcardoption1"), OnFriendRequestClick, SendGiftToSelectedUser, NoOpHandler, UiScreenId.popupEnergyHint, 0f, 28);
                 return;
             }
             else
@@ -120,10 +120,10 @@ public partial class ProfileItem2 : MonoBehaviour
                 }
                 if (Account.Instance2.IsWished(cardId))
                 {
-                    CommonUserInterface.Instance.ShowGenericPopupWithTwoButtonsAndCloseOverride(text2, text + "\n\n" + LocalizationManager2.Instance.GetLocalizedText("onwishcardclickbody").Replace("XXX", "<i>" + text3 + "</i>"), LocalizationManager2.Instance.GetLocalizedText("tradewishcardoption0"), LocalizationManager2.Instance.GetLocalizedText("tradewishcardoption1"), OnTradeWishRequestFriend, SendGiftToSelectedUser, NoOpHandler, UiScreenId.popupEnergyHint, 0f, 28);
+                    CommonUserInterface.Instance.ShowGenericPopupWithTwoButtonsAndCloseOverride(text2, text + "\n\n" + LocalizationManager2.Instance.GetLocalizedText("onwishcardclickbody").Replace("XXX", "<i>" + text3 + "</i>"), LocalizationManager2.Instance.GetLocalizedText("tradewishcardoption0"), LocalizationManager2.Instance.GetLocalizedText("tradewishcardoption1"), OnFriendRequestClick, SendGiftToSelectedUser, NoOpHandler, UiScreenId.popupEnergyHint, 0f, 28);
                     return;
                 }
-                CommonUserInterface.Instance.ShowGenericPopupTwoOverride(text2, text + "\n\n" + LocalizationManager2.Instance.GetLocalizedText("onwishcardclickbody").Replace("XXX", "<i>" + text3 + "</i>"), LocalizationManager2.Instance.GetLocalizedText("tradewishcardoption0"), OnTradeWishRequestFriend, NoOpHandler, UiScreenId.popupEnergyHint, 0f, 28);
+                CommonUserInterface.Instance.ShowGenericPopupTwoOverride(text2, text + "\n\n" + LocalizationManager2.Instance.GetLocalizedText("onwishcardclickbody").Replace("XXX", "<i>" + text3 + "</i>"), LocalizationManager2.Instance.GetLocalizedText("tradewishcardoption0"), OnFriendRequestClick, NoOpHandler, UiScreenId.popupEnergyHint, 0f, 28);
                 return;
             }
         }
@@ -137,15 +137,15 @@ public partial class ProfileItem2 : MonoBehaviour
                     string text5 = text + "\n\n" + LocalizationManager2.Instance.GetLocalizedText("onwishcardclickbodyplayer") + "\n\n" + BuildCardTooltip(cardId);
                     if (HasAvailableCards(cardId))
                     {
-                        CommonUserInterface.Instance.ShowGenericPopupWithTwoButtonsAndCloseOverride(text4, text5, LocalizationManager2.Instance.GetLocalizedTextById(1389), LocalizationManager2.Instance.GetLocalizedText("socialremovewishedcard"), OnCraftWishedCard, OnRemoveWishedCard, OnGenericDoNothing, UiScreenId.popupCraftCardInfo, 0f, 28);
+                        CommonUserInterface.Instance.ShowGenericPopupWithTwoButtonsAndCloseOverride(text4, text5, LocalizationManager2.Instance.GetLocalizedTextById(1389), LocalizationManager2.Instance.GetLocalizedText("socialremovewishedcard"), ShowSelectedCraftConfirmPopup, ConfirmCardBreak, OnGenericDoNothing, UiScreenId.popupCraftCardInfo, 0f, 28);
                         return;
                     }
-                    CommonUserInterface.Instance.ShowGenericPopupTwoOverride(text4, text5, LocalizationManager2.Instance.GetLocalizedText("socialremovewishedcard"), OnRemoveWishedCard, OnGenericDoNothing, UiScreenId.popupCraftCardInfo, 0f, 28);
+                    CommonUserInterface.Instance.ShowGenericPopupTwoOverride(text4, text5, LocalizationManager2.Instance.GetLocalizedText("socialremovewishedcard"), ConfirmCardBreak, OnGenericDoNothing, UiScreenId.popupCraftCardInfo, 0f, 28);
                     return;
                 }
                 else
                 {
-                    CommonUserInterface.Instance.ShowGenericPopupTwoOverride(text4, text + "\n\n" + LocalizationManager2.Instance.GetLocalizedText("onwishcardclickbodyplayer"), LocalizationManager2.Instance.GetLocalizedText("socialremovewishedcard"), OnRemoveWishedCard, OnGenericDoNothing, UiScreenId.popupEnergyHint, 0f, 28);
+                    CommonUserInterface.Instance.ShowGenericPopupTwoOverride(text4, text + "\n\n" + LocalizationManager2.Instance.GetLocalizedText("onwishcardclickbodyplayer"), LocalizationManager2.Instance.GetLocalizedText("socialremovewishedcard"), ConfirmCardBreak, OnGenericDoNothing, UiScreenId.popupEnergyHint, 0f, 28);
                     return;
                 }
             }
@@ -201,7 +201,7 @@ public partial class ProfileItem2 : MonoBehaviour
                     text2 = achievementsData.Nickname;
                 }
                 text = text.Replace("XXX", "<i>" + text2 + "</i>");
-                CommonUserInterface.Instance.ShowGenericPopupWithTwoButtonsAndCloseOverride(LocalizationManager2.Instance.GetLocalizedText("importanttitle"), text, LocalizationManager2.Instance.GetLocalizedText("yes"), LocalizationManager2.Instance.GetLocalizedText("no"), OnCollectGiftConfirm, ResetPendingState, ResetPendingState, UiScreenId.popupQuitConfirm, 0f, 28);
+                CommonUserInterface.Instance.ShowGenericPopupWithTwoButtonsAndCloseOverride(LocalizationManager2.Instance.GetLocalizedText("importanttitle"), text, LocalizationManager2.Instance.GetLocalizedText("yes"), LocalizationManager2.Instance.GetLocalizedText("no"), RequestGiftCollection, ResetPendingState, ResetPendingState, UiScreenId.popupQuitConfirm, 0f, 28);
                 return;
             }
             isCollectingGift = false;
@@ -260,7 +260,7 @@ public partial class ProfileItem2 : MonoBehaviour
     {
         downloadingPreviewPart = themeIndex;
         isFavoritesLoaded = isCutscene;
-        previewCoroutine = StartCoroutine(DownloadPreviewRoutine(themeIndex));
+        previewCoroutine = StartCoroutine(DownloadProfileThemePreview(themeIndex));
     }
 
     public void OnContinueToSendPremGiftPositive()
@@ -273,7 +273,7 @@ public partial class ProfileItem2 : MonoBehaviour
             if (Account.Instance2.Profile != null && Account.Instance2.Profile.IsModified)
             {
                 _jsonMyProfileInfoUpdate = Account.Instance2.Profile.ToJson();
-                GameUtils.LogDebugIfEnabledFlag("SocialStatsUserPublicProfile.modified = false, OnContinueToSendPremGiftPositive()");
+                GameUtils.LogDebugIfEnabledFlag("SocialStatsUserPublicProfile.IsModified = false, OnContinueToSendPremGiftPositive()");
                 Account.Instance2.Profile.IsModified = false;
             }
             JSONObject defaultOperationsJsonObject = GetDefaultOperationsJsonObject(0, true);

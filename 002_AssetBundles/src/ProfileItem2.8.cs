@@ -33,7 +33,7 @@ public partial class ProfileItem2 : MonoBehaviour
 				CommonUserInterface.Instance.ShowConnectingAnimationWithHint(LocalizationManager2.Instance.GetLocalizedText("hintsaving"), 96);
 				if (Account.Instance2.Profile.IsModified)
 				{
-					GameUtils.LogDebugIfEnabled("RequestGetUserPublicProfile(): Account.Instance.userPublicProfile.modified");
+					GameUtils.LogDebugIfEnabled("RequestGetUserPublicProfile(): Account.Instance.userPublicProfile.IsModified");
 				}
 				else
 				{
@@ -42,13 +42,13 @@ public partial class ProfileItem2 : MonoBehaviour
 			}
 			else if (Account.Instance2.Profile.IsModified)
 			{
-				GameUtils.LogDebugIfEnabled("RequestGetUserPublicProfile(queued): Account.Instance.userPublicProfile.modified");
+				GameUtils.LogDebugIfEnabled("RequestGetUserPublicProfile(queued): Account.Instance.userPublicProfile.IsModified");
 			}
 			else
 			{
 				GameUtils.LogDebugIfEnabled("RequestGetUserPublicProfile(queued): timer hit: " + Account.Instance2.GetSecondsSinceStart());
 			}
-			BackendOperationsManager.Instance2.RequestGetUserPublicProfile(queueRequest: false, Account.Instance2.Profile.ToJson(), null, "OnBackendSavePublicProfileSuccess", "OnBackendSavePublicProfileException", queued);
+			BackendOperationsManager.Instance2.RequestGetUserPublicProfile(false, Account.Instance2.Profile.ToJson(), null, "OnBackendSavePublicProfileSuccess", "OnBackendSavePublicProfileException", queued);
 			// IsModified is cleared as soon as the request is issued, not when the success event
 			// arrives. The session check is reset at the same time, so the timer trigger starts
 			// counting again.
@@ -186,7 +186,7 @@ public partial class ProfileItem2 : MonoBehaviour
 		// story flag 8 is unset.
 		if (Account.Instance2.Profile.Favorites.ActiveCount() > 1)
 		{
-			achievementsCoroutine = StartCoroutine(RunProfileThemeLoad());
+			achievementsCoroutine = StartCoroutine(ThemeRoutine());
 		}
 		else if (!Account.Instance2.IsStoryFlagSet(8))
 		{
@@ -214,8 +214,8 @@ public partial class ProfileItem2 : MonoBehaviour
 		IncrementSettings settings = CardCarousel.Instance.FindCardById(cardId);
 		TextRecord record = new TextRecord();
 		record.Title = JsonRecordTable.GetSingletonInstance().ReadThemeText(cardId);
-		string text = AssetLookup.GetRevenueLabel(cardId);
-		// The revenue label replaces the theme text only when it is longer than one character.
+		string text = AssetLookup.GetEnvironmentIdForCardBody(cardId);
+		// The card environment id replaces the theme text only when it is longer than one character.
 		if (text.Length > 1)
 		{
 			record.Title = text;
@@ -235,8 +235,8 @@ public partial class ProfileItem2 : MonoBehaviour
 		// RecordVersion always equals BaseIndex here.
 		record.RecordVersion = record.BaseIndex + 0;
 		int crossCount = JsonRecordTable.GetDefaultInstance().ReadCrossCount(cardId);
-		int entryId = AssetLookup.FindEntryIdForCardAlt(cardId);
-		// A non-negative entry id from AssetLookup replaces the cross count read from the record
+		int entryId = AssetLookup.GetSupplementaryPackIndex(cardId);
+		// A non-negative supplementary pack index from AssetLookup replaces the cross count read from the record
 		// table.
 		if (entryId >= 0)
 		{
@@ -463,7 +463,7 @@ public partial class ProfileItem2 : MonoBehaviour
 		{
 			viewedProfile.Nickname = "";
 		}
-		avatarHeader.UpdateNickNameText(editMode: true);
+		avatarHeader.UpdateNickNameText(true);
 	}
 
 	private void HandleBackendError()
@@ -558,7 +558,7 @@ public partial class ProfileItem2 : MonoBehaviour
 				viewedProfile.CommentCount = Account.Instance2.GetFullyAvailableAnthologies().Count;
 				viewedProfile.OngoingCount = Account.Instance2.GetAvailableAnthologyIndices().Count;
 				viewedProfile.NotificationCount = Account.Instance2.GetUnlockableAnthologies().Count;
-				GameUtils.LogDebugIfEnabledFlag("SocialStatsUserPublicProfile.modified = true, UpdateContent()");
+				GameUtils.LogDebugIfEnabledFlag("SocialStatsUserPublicProfile.IsModified = true, UpdateContent()");
 				viewedProfile.IsModified = true;
 			}
 			getMoreCardsButtonMainPage.gameObject.SetActive(value: true);
@@ -583,7 +583,7 @@ public partial class ProfileItem2 : MonoBehaviour
 		PopulateAnthologyAchievements3(profile);
 		RefreshFavoriteCutscenes2(profile);
 		RefreshFavoriteChars(profile);
-		RefreshStorySection(profile);
+		PopulateFavoriteStories(profile);
 		RebuildTopMatchRows(profile, titleTopMatch, topMatchItemsParent, false, false);
 		RebuildTopMatchRows(profile, titleTopMatchOngoing, topMatchOngoingItemsParent, true, false);
 		RefreshThemeColors();
@@ -635,9 +635,9 @@ public partial class ProfileItem2 : MonoBehaviour
 			daysStrike.text = viewedProfile.DrawCount.ToString();
 			creationDate.text = viewedProfile.AccountDate ?? "";
 		}
-		avatarHeader.UpdateNickNameText(editMode: false);
-		UpdateCredoText(editMode: false);
-		UpdateLoveText(editMode: false);
+		avatarHeader.UpdateNickNameText(false);
+		UpdateCredoText(false);
+		UpdateLoveText(false);
 		// While story flag 21 is unset, the scroll view starts at the bottom (0) and tweens to the
 		// top (1) over 1.5 seconds, then calls OnIntroScrollComplete. Otherwise it jumps straight
 		// to the top.
@@ -653,8 +653,8 @@ public partial class ProfileItem2 : MonoBehaviour
 		{
 			mainScrollView.GetComponent<ScrollRect>().verticalNormalizedPosition = 1f;
 		}
-		HideEditControls(profile);
-		ApplyPageLayout(activePageType);
+		SetEditButtonsVisible();
+		SetCloseButtonByPageType(activePageType);
 		// Forces an immediate layout pass so the sections filled above are sized within this same
 		// frame.
 		UnityEngine.UI.LayoutRebuilder.ForceRebuildLayoutImmediate(contentMainTransform.GetComponent<RectTransform>());

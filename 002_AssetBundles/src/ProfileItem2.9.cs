@@ -47,7 +47,7 @@ public partial class ProfileItem2 : MonoBehaviour
         }
 
         EnableLobbyCameras();
-        SetLobbyCanvasesEnabled();
+        DisableLobbyCameras();
 
         AssetsManager.Instance2.DestroyAssetBundleAssets(AssetBundleKind.AssetBundleCustomFader, -1);
 
@@ -192,8 +192,8 @@ public partial class ProfileItem2 : MonoBehaviour
         }
 
         List<AssetPublicProfileTheme> themeAssets = AssetsManager.Instance2.publicProfileThemeAssets;
-        int brightIndex = GetThemeIndexForVariant(ThemeVariant.bright);
-        int darkIndex = GetThemeIndexForVariant(ThemeVariant.dark);
+        int brightIndex = GetStoredThemeIndex(ThemeVariant.bright);
+        int darkIndex = GetStoredThemeIndex(ThemeVariant.dark);
         int cap = GetMaxShownByDeviceTier();
 
         List<int> candidates = new List<int>();
@@ -244,7 +244,7 @@ public partial class ProfileItem2 : MonoBehaviour
 
         if (released > 0)
         {
-            OnResidentThemesTrimmed();
+            UnloadUnusedAssetsAfterPublicProfileThemeTrim();
         }
     }
 
@@ -254,7 +254,7 @@ public partial class ProfileItem2 : MonoBehaviour
         {
             PrepareBadgeRefresh();
             OnNeedToUpdatedBadgesSection();
-            StartCoroutine(ProfileLoadRoutine());
+            StartCoroutine(ProfileRoutine());
         }
     }
 
@@ -291,7 +291,7 @@ public partial class ProfileItem2 : MonoBehaviour
             FirebaseAnalyticsManager.Instance.LogEvent(false, TelemetryEventCode.cdnActiv.ToString(), ClientEventCode.dldFail.ToString(), AnalyticsEventId.cdnPrfToCrd.ToString(), false, false);
 
             downloadRetryCount = 0;
-            CommonUserInterface.Instance.ShowGenericPopupTwoOverride(LocalizationManager2.Instance.GetLocalizedText("errortitle"), LocalizationManager2.Instance.GetLocalizedText("cdnerror"), LocalizationManager2.Instance.GetLocalizedText("retry"), ShowCardOptionsOrDownload, ClearIncomingGiftState, UiScreenId.popupCdnDownloadFailed, 0f, 28);
+            CommonUserInterface.Instance.ShowGenericPopupTwoOverride(LocalizationManager2.Instance.GetLocalizedText("errortitle"), LocalizationManager2.Instance.GetLocalizedText("cdnerror"), LocalizationManager2.Instance.GetLocalizedText("retry"), ShowCardOptionsOrDownload, HideConnectingAndCancelSelection, UiScreenId.popupCdnDownloadFailed, 0f, 28);
         }
     }
 
@@ -300,7 +300,7 @@ public partial class ProfileItem2 : MonoBehaviour
         int friendLimit = GameBalance.Instance.GetBlankKeyIntByFlag(Account.Instance2.OwnsGamePass());
         if (Account.Instance2.Profile != null && Account.Instance2.Profile.Favorites.ActiveCount() < friendLimit)
         {
-            ShowNewUserAddRequestPopup();
+            OpenProfileUidInput();
             return;
         }
 
@@ -387,7 +387,7 @@ public partial class ProfileItem2 : MonoBehaviour
             if (Account.Instance2.Profile != null && Account.Instance2.Profile.IsModified)
             {
                 optionalModifiedDataObjectBase = Account.Instance2.Profile.ToJson();
-                GameUtils.LogDebugIfEnabledFlag("SocialStatsUserPublicProfile.modified = false, OnContinueToSendSimpleMessagePositive()");
+                GameUtils.LogDebugIfEnabledFlag("SocialStatsUserPublicProfile.IsModified = false, OnContinueToSendSimpleMessagePositive()");
                 Account.Instance2.Profile.IsModified = false;
             }
 
@@ -505,7 +505,7 @@ public partial class ProfileItem2 : MonoBehaviour
     private void ShowCraftConfirmPopup(int cardId)
     {
         int slotIndex = GetClampedSlotIndex(cardId);
-        string message = LocalizationManager2.Instance.GetLocalizedTextById(1391).Replace("{card}", FormatCardNameItalic(cardId)).Replace("{gems}", AppConfig.Asset2EmojiIndex108 + " " + GetCraftCost(cardId).ToString());
+        string message = LocalizationManager2.Instance.GetLocalizedTextById(1391).Replace("{card}", FormatCardNameItalic(cardId)).Replace("{gems}", AppConfig.Asset2EmojiIndex108 + " " + GetExchangeGiftPoints(cardId).ToString());
 
         int daysTextId = 1392;
         if (GameBalance.Instance.GetExcst() == 1)
@@ -550,9 +550,9 @@ public partial class ProfileItem2 : MonoBehaviour
     private void OpenProfileThemePicker()
     {
         ThemeVariant variant = Account.Instance2.Theme;
-        AssetPublicProfileThemePreview preview = AssetLookup.FindPublicProfileThemePreviewSkippingFirst(AssetPublicProfileThemePreview.GetBrightRibbonOffset(variant));
+        AssetPublicProfileThemePreview preview = AssetLookup.FindPublicProfileThemePreviewSkippingFirst(AssetPublicProfileThemePreview.GetDarkPartOffset(variant));
 
-        if (null != preview && !preview.IsRibbonSetValid())
+        if (null != preview && !preview.ValidateRibbonsStrict())
         {
             GameUtils.LogDebugIfEnabled(string.Concat("importanttitle", preview.index.ToString(), ""));
             AssetsManager.Instance2.DestroyAssetBundleAssets(AssetBundleKind.AssetBundlePublicProfileThemePreview, preview.index);

@@ -411,11 +411,11 @@ public partial class ProfileItem2 : MonoBehaviour
         {
             Account.Instance2.AddToBucket(36);
 
-            ShowCreateGiftCardPopup();
+            InitializeCardUpgrade();
         }
         else
         {
-            ShowCreateGiftCardPopup();
+            InitializeCardUpgrade();
         }
     }
 
@@ -423,20 +423,20 @@ public partial class ProfileItem2 : MonoBehaviour
     /// Event name strings; each value equals its constant's name with a capital first letter, and
     /// most come in Success/Exception pairs for one backend request.
     /// </summary>
-    public const string onBackendUpgradeToGiftCardSuccess = "OnBackendUpgradeToGiftCardSuccess";
+    public const string onBackendUpgradeToGiftCardSuccess = "onBackendRequestUpgradeToGiftCardResponse";
     public const string onBackendUpgradeToGiftCardException = "OnBackendUpgradeToGiftCardException";
-    public const string onBackendCraftCardSuccess = "OnBackendCraftCardSuccess";
-    public const string onBackendCraftCardException = "OnBackendCraftCardException";
+    public const string onBackendCraftCardSuccess = "OnCraftCardFinished";
+    public const string onBackendCraftCardException = "OnCraftCardException";
     public const string onCraftedCardCollect = "OnCraftedCardCollect";
 
     public const string onBackendGetPublicProfileProfileItemSuccess = "OnBackendGetPublicProfileProfileItemSuccess";
-    public const string onBackendGetPublicProfileProfileItemException = "OnBackendGetPublicProfileProfileItemException";
+    public const string onBackendGetPublicProfileProfileItemException = "OnProfileRequestException";
 
     public const string onBackendGetPublicProfileHallOfFameSuccess = "OnBackendGetPublicProfileHallOfFameSuccess";
     public const string onBackendGetPublicProfileHallOfFameException = "OnBackendGetPublicProfileHallOfFameException";
 
     public const string onBackendAddFriendByUIDSuccess = "OnBackendAddFriendByUIDSuccess";
-    public const string onBackendAddFriendByUIDException = "OnBackendAddFriendByUIDException";
+    public const string onBackendAddFriendByUIDException = "HandleBackendError";
 
     public const string onBackendRequestCustomProfileSuccess = "OnBackendRequestCustomProfileSuccess";
     public const string onBackendRequestCustomProfileException = "OnBackendRequestCustomProfileException";
@@ -444,11 +444,11 @@ public partial class ProfileItem2 : MonoBehaviour
     public const string onBackendRequestFriendRejectSuccess = "OnBackendRequestFriendRejectSuccess";
     public const string onBackendRequestFriendRejectException = "OnBackendRequestFriendRejectException";
 
-    public const string onBackendRequestFriendAcceptSuccess = "OnBackendRequestFriendAcceptSuccess";
-    public const string onBackendRequestFriendAcceptException = "OnBackendRequestFriendAcceptException";
+    public const string onBackendRequestFriendAcceptSuccess = "HandleAcceptFriendSuccess";
+    public const string onBackendRequestFriendAcceptException = "ResetProfileState";
 
     public const string onBackendRequestFriendDeleteSuccess = "OnBackendRequestFriendDeleteSuccess";
-    public const string onBackendRequestFriendDeleteException = "OnBackendRequestFriendDeleteException";
+    public const string onBackendRequestFriendDeleteException = "RestoreFriendToList";
 
     public const string onBackendRequestShareHardSuccess = "OnBackendRequestShareHardSuccess";
     public const string onBackendRequestShareHardException = "OnBackendRequestShareHardException";
@@ -460,7 +460,7 @@ public partial class ProfileItem2 : MonoBehaviour
 
     public const string onFriendsCurrencyPopupCollect = "OnFriendsCurrencyPopupCollect";
 
-    public const string onFriendsGiftPopulCollectPart1 = "OnFriendsGiftPopulCollectPart1";
+    public const string onFriendsGiftPopulCollectPart1 = "StartGiftAnimation";
     public const string onProfileMessageClosed = "OnProfileMessageClosed";
 
     public const string onContinueToSendSimpleMessage = "OnContinueToSendSimpleMessage";
@@ -468,13 +468,13 @@ public partial class ProfileItem2 : MonoBehaviour
     public const string onBackendRequestSendMessageSuccess = "OnBackendRequestSendMessageSuccess";
     public const string onBackendRequestSendMessageException = "OnBackendRequestSendMessageException";
 
-    public const string onFriendsMessageConsume = "OnFriendsMessageConsume";
+    public const string onFriendsMessageConsume = "onEmailSubscribeSuccess";
 
     public const string onBackendRequestConsumeMessageSuccess = "OnBackendRequestConsumeMessageSuccess";
-    public const string onBackendRequestConsumeMessageException = "OnBackendRequestConsumeMessageException";
+    public const string onBackendRequestConsumeMessageException = "HandleBackendError";
 
     public const string onBackendRequestSendGiftCardSuccess = "OnBackendRequestSendGiftCardSuccess";
-    public const string onBackendRequestSendGiftCardException = "OnBackendRequestSendGiftCardException";
+    public const string onBackendRequestSendGiftCardException = "onBackendRestChallengeException";
 
     public const string onFriendsGiftPopulCollectPart2 = "OnFriendsGiftPopulCollectPart2";
 
@@ -643,7 +643,7 @@ public partial class ProfileItem2 : MonoBehaviour
             return;
         }
 
-        int craftCost = GetCraftCost(a);
+        int craftCost = GetExchangeGiftPoints(a);
 
         // A zero or negative cost ends the click without any popup.
         if (craftCost <= 0)
@@ -651,7 +651,7 @@ public partial class ProfileItem2 : MonoBehaviour
             return;
         }
 
-        if (IsCraftLocked(a))
+        if (IsCardLocked(a))
         {
             ShowCraftLockedPopup(a);
 
@@ -668,7 +668,7 @@ public partial class ProfileItem2 : MonoBehaviour
 
         // Example: with a cost of 50 and a balance of 30, the check is true and the player sees
         // the no-diamonds popup; with a balance of 50 or more, the method moves on to craftMode 2.
-        if (Account.Instance2.BestScore.Value() < GetCraftCost(a))
+        if (Account.Instance2.BestScore.Value() < GetExchangeGiftPoints(a))
         {
             ShowNoMoreDiamondsPopup();
 
@@ -913,7 +913,7 @@ public partial class ProfileItem2 : MonoBehaviour
     private bool isCardPopupPending;
     private TextRecord previewCutscene;
 
-    private const string ProfileThemePreviewDownloadSuccess = "OnProfileThemePreviewDownloadSuccess";
+    private const string ProfileThemePreviewDownloadSuccess = "ContentProfileThemesPageLoadThemeBackgroundsOnLiveProfileCompleteOnDemand";
     private const string ProfileThemePreviewDownloadFailed = "OnProfileThemePreviewDownloadFailed";
 
     private const int NoSelectionId = -2;

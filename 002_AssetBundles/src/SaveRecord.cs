@@ -5,7 +5,7 @@
  */
 using System.Collections.Generic;
 
-public class SaveRecord {
+public partial class SaveRecord {
     public int Progress;
     public bool IsModified;
 

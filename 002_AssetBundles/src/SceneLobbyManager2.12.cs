@@ -74,9 +74,9 @@ public partial class SceneLobbyManager2 : MonoBehaviour
                 int anthologyIndex = AssetsManager.Instance2.anthologyAssets[c].header.index;
                 AnthologyScore score = RecordRegistry.GetRecordDescriptionOrLog(anthologyIndex);
                 StorySaveData save = GetActiveAnthologyStorySafe(anthologyIndex);
-                int chapter = save.Header.GetCurrentChapterIndex();
-                AssetStoryHeader storyHeader = AssetLookup.FindStoryHeaderByIndex(save.Header.StoryIndex);
-                bool languageSupported = IsLanguageSupported(storyHeader, chapter, save.Header.InkRevision, LanguageManager.Instance.GetSelectedLanguage());
+                int chapter = save.Header.GetCurrentProgressIndex();
+                AssetStoryHeader storyHeader = AssetLookup.FindStoryHeaderByIndex(save.Header.Index);
+                bool languageSupported = IsLanguageSupported(storyHeader, chapter, save.Header.IncrementValue, LanguageManager.Instance.GetSelectedLanguage());
                 try
                 {
                     if (!languageSupported && LanguageManager.Instance.GetSelectedLanguage() != LanguageCode.English && LanguageManager.Instance.GetSelectedLanguage() != LanguageCode.Russian && chapter < storyHeader.chapterAssetPacks.Count)
@@ -86,7 +86,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
                         {
                             RestartChapterSilent(storyHeader, save);
                             languageSupported = true;
-                            save.Header.InkRevision = latestRevision;
+                            save.Header.IncrementValue = latestRevision;
                         }
                     }
                 }

@@ -383,7 +383,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 
 	private void OnFadeSwapCallbackScenePersistentManager()
 	{
-		CommonUserInterface.Instance.ClearPopovers();
+		CommonUserInterface.Instance.CloseNoButtonsPopup();
 		HandlePlayClick();
 	}
 
@@ -476,7 +476,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 				}
 				foreach (AssetAnthology anthologyAsset2 in AssetsManager.Instance2.anthologyAssets)
 				{
-					if (anthologyAsset2.header.index == EntryLoader.FilteredEntries[y].PreviewIndex)
+					if (anthologyAsset2.header.index == EntryLoader.FilteredEntries[y].Minimum)
 					{
 						orderedList.Add(anthologyAsset2);
 					}

@@ -356,13 +356,13 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 				// is still locked. The prequel's record is copied into this anthology directly
 				// when no completed-story requirement is set, or, when one is set, only once
 				// IsChapterOverTotalStrict accepts the required story's completed count.
-				if (currentAnthology.header.syncWithPrequel && currentAnthology.header.prequelIndex >= 0 && currentAnthology.header.availableStories.Count > 0 && Account.Instance2.GetStorySaveSafe(currentAnthology.header.availableStories[0], -1).Header.IsLocked())
+				if (currentAnthology.header.syncWithPrequel && currentAnthology.header.prequelIndex >= 0 && currentAnthology.header.availableStories.Count > 0 && Account.Instance2.GetStorySaveSafe(currentAnthology.header.availableStories[0], -1).Header.IsProgressUnset())
 				{
 					if (currentAnthology.header.completedStoryIndexRequirement >= 0)
 					{
 						//Check whether the requirement for dependant anthology is satisfied.
 						AssetStoryHeader reqAssetStoryHeader = AssetLookup.FindStoryHeaderByIndex(currentAnthology.header.completedStoryIndexRequirement);
-						if (null != reqAssetStoryHeader && reqAssetStoryHeader.IsChapterOverTotalStrict(Account.Instance2.GetStorySaveSafe(reqAssetStoryHeader.index, -1).Header.GetSagaCompleted()))
+						if (null != reqAssetStoryHeader && reqAssetStoryHeader.IsChapterOverTotalStrict(Account.Instance2.GetStorySaveSafe(reqAssetStoryHeader.index, -1).Header.GetCurrentProgressIndex()))
 						{
 							//Dependent anthology should be opened. Set prequel story state to "Complete" state.
 							Account.Instance2.GetOrCreateRecord(currentAnthology.header.index).CopyFrom3(Account.Instance2.GetOrCreateRecord(currentAnthology.header.prequelIndex));
@@ -613,7 +613,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 	{
 		storyAvailable.MoveStoryToNotStarted();
 		BackendOperationsManager.Instance2.PostponeRequestRestartChapterOrStory(Account.ComposeId2(ash.index, Account.Instance2.GetSaveSlotForStory(ash.index)));
-		Account.Instance2.RemoveSceneChoice(Account.ComposeId2(ash.index, Account.Instance2.GetSaveSlotForStory(ash.index)), storyAvailable.Header.GetSagaCompleted());
+		Account.Instance2.RemoveSceneChoice(Account.ComposeId2(ash.index, Account.Instance2.GetSaveSlotForStory(ash.index)), storyAvailable.Header.GetCurrentProgressIndex());
 		GameUtils.LogDebugIfOn("Error: SceneLobbyManager2.RestartChapterSilent() hit. Send this message to Jordan.");
 	}
 

@@ -49,21 +49,21 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 					StorySaveData lastStorySave = Account.Instance2.GetStorySaveSafe(AssetsManager.Instance2.anthologyAssets[anthologyIndex].header.availableStories[AssetsManager.Instance2.anthologyAssets[anthologyIndex].header.availableStories.Count - 1], -1);
 					if(lastStorySave!=null)
 					{
-						AssetStoryHeader storyHeader = AssetLookup.FindStoryHeaderByIndex(lastStorySave.Header.AnthologyIndex);
+						AssetStoryHeader storyHeader = AssetLookup.FindStoryHeaderByIndex(lastStorySave.Header.Index);
 						if(null!=storyHeader)
 						{
 							// Both saved values must equal the final chapter index. With
 							// totalChaptersCount 10 both must be 9, so a save holding [9, 7] is
 							// rewritten to [9, 9].
-							if(lastStorySave.Header.NAAAPNEDBCA[0]!= storyHeader.totalChaptersCount - 1 || lastStorySave.Header.NAAAPNEDBCA[1]!= storyHeader.totalChaptersCount - 1)
+							if(lastStorySave.Header.Progress[0]!= storyHeader.totalChaptersCount - 1 || lastStorySave.Header.Progress[1]!= storyHeader.totalChaptersCount - 1)
 							{
 								GameUtils.LogDebugIfOn("(fixed) Unknown last season chapter progress reset situation, while story is completed, for anthology:" + AssetsManager.Instance2.anthologyAssets[anthologyIndex].header.index);
 								FirebaseAnalyticsManager.Instance.LogEvent(false, TelemetryEventCode.bugRep.ToString(),
 									                     ClientEventCode.handBfix.ToString(), AnalyticsEventId.bugPrgrReset.ToString(), false, false);
 								// The chained assignment writes the same final index into both
-								// entries before CBHIPIDPEKP(0) is called on the header.
-								lastStorySave.Header.NAAAPNEDBCA[0] = lastStorySave.Header.NAAAPNEDBCA[1] = storyHeader.totalChaptersCount - 1;
-								lastStorySave.Header.CBHIPIDPEKP(0);
+								// entries before SetSyncLevel(0) is called on the header.
+								lastStorySave.Header.Progress[0] = lastStorySave.Header.Progress[1] = storyHeader.totalChaptersCount - 1;
+								lastStorySave.Header.SetSyncLevel(0);
 							}
 						}
 					}
@@ -384,7 +384,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 							// story at position 2 passes IsChapterOverTotalStrict while the
 							// counter is 2 or less, the counter becomes 3, one past that story in
 							// list order.
-							if(null != storyHeader && storyHeader.IsChapterOverTotalStrict(storySave.Header.AFFKGJLEAII()) && anthologySave.GetDefaultSlotValue(-1) <= storyIndex)
+							if(null != storyHeader && storyHeader.IsChapterOverTotalStrict(storySave.Header.GetCurrentProgressIndex()) && anthologySave.GetDefaultSlotValue(-1) <= storyIndex)
 							{
 								anthologySave.SetCounter(storyIndex + 1, -1);
 								Debug.LogError("Fixed the bug when anthology progress would not be incremented in SceneStoryManager at chapter end, for story with index:" + storyHeader.index);
@@ -451,7 +451,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 					{
 						// A null active save or an out-of-range chapter index throws here. The
 						// catch logs it and leaves downloadMode unchanged.
-						int chapterIndex = Account.Instance2.GetActiveStory2(-1).Header.AFFKGJLEAII();
+						int chapterIndex = Account.Instance2.GetActiveStory2(-1).Header.GetCurrentProgressIndex();
 						// A chapter with no asset packs cancels the automatic story load and
 						// returns to lobby mode.
 						if(storyHeader.chapterAssetPacks[chapterIndex].assetPacks.Count == 0)

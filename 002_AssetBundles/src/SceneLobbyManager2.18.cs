@@ -137,7 +137,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 
 	private void LoadSuggestedCards(StorySaveData saveData)
 	{
-		saveData.Body.SuggestedCards = new List<TextJoiner>();
+		saveData.Body.Effects = new List<TextJoiner>();
 		isLoungeExpanded = false;
 		try
 		{
@@ -146,12 +146,12 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 				return;
 			}
 			JSONArray jSONArray = AssetsManager.Instance2.profileDataAsset.GetProfileData();
-			if (null == (JSONNode)jSONArray || saveData.Body.CardSlots == null || saveData.Body.CardSlots.Length == 0)
+			if (null == (JSONNode)jSONArray || saveData.Body.LastSceneName == null || saveData.Body.LastSceneName.Length == 0)
 			{
 				return;
 			}
-			int num = currentAnthology.header.GetChapterOrder(saveData.Header.ChapterIndex);
-			string[] array = saveData.Body.CardSlots.Split(';');
+			int num = currentAnthology.header.GetChapterOrder(saveData.Header.GetCurrentProgressIndex());
+			string[] array = saveData.Body.LastSceneName.Split(';');
 			List<TextJoiner> list = new List<TextJoiner>();
 			for (int i = 0; i < array.Length; i++)
 			{
@@ -191,7 +191,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 						TenthNumber = ((asObject["mine"] != null) ? asObject["mine"].AsInt : 0),
 						EleventhNumber = ((asObject["wdb"] != null) ? asObject["wdb"].AsInt : 0)
 					};
-					bool flag = num > item.NinthNumber || (num == item.NinthNumber && !(saveData.Header.SceneNumbers[0] < item.TenthNumber));
+					bool flag = num > item.NinthNumber || (num == item.NinthNumber && !(saveData.Header.Progress[0] < item.TenthNumber));
 					if (!flag && null != eligibilityChecker)
 					{
 						flag = eligibilityChecker.IsUnlockedBetween(item.NinthNumber, item.TenthNumber);
@@ -218,7 +218,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 					list[num3] = value;
 				}
 			}
-			saveData.Body.SuggestedCards = list;
+			saveData.Body.Effects = list;
 		}
 		catch (Exception ex)
 		{
@@ -299,7 +299,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 		HideStoryRestartPopup();
 		anthologyData.BeginRestart();
 		BackendOperationsManager.Instance2.PostponeRequestRestartChapterOrStory(Account.ComposeId2(currentStory.index, Account.Instance2.GetSaveSlotForStory(currentStory.index)));
-		Account.Instance2.RemoveSceneChoice(Account.ComposeId2(currentStory.index, Account.Instance2.GetSaveSlotForStory(currentStory.index)), anthologyData.Header.GetCurrentSceneIndex());
+		Account.Instance2.RemoveSceneChoice(Account.ComposeId2(currentStory.index, Account.Instance2.GetSaveSlotForStory(currentStory.index)), anthologyData.Header.GetCurrentProgressIndex());
 		UpdateAnthologyFocus(anthologyPreview2);
 		OnPlayClickStart();
 	}

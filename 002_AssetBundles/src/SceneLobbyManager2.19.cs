@@ -180,7 +180,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 				int environmentIndex = group.Characters[i].EnvironmentIndex;
 				if (environmentIndex < 0)
 				{
-					environmentIndex = saveData.Body.EnvironmentIndex;
+					environmentIndex = saveData.Body.Kind;
 				}
 				if (!environmentIds.Contains(environmentIndex))
 				{

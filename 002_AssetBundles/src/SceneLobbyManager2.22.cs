@@ -290,7 +290,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
     /// </summary>
     private void BuildChapterEntries(StorySaveData bookmark)
     {
-        bookmark.Body.badgesList = new List<TextJoiner>();
+        bookmark.Body.Effects = new List<TextJoiner>();
         isLoungeExpanded = false;
         try
         {
@@ -299,10 +299,10 @@ public partial class SceneLobbyManager2 : MonoBehaviour
             JSONArray catalogData = AssetsManager.Instance2.profileDataAsset.GetLanguageStringsCatalogSource();
             // Returns early with an empty list when the profile asset, its catalog or searchData
             // is missing or empty.
-            if (null == catalogData || bookmark.Body.searchData == null || bookmark.Body.searchData.Length == 0) return;
+            if (null == catalogData || bookmark.Body.LastSceneName == null || bookmark.Body.LastSceneName.Length == 0) return;
 
-            int storyOrder = currentAnthology.header.GetStoryOrder(bookmark.Header.AnthologyIndex);
-            string[] valueLinesCommaSeparated = bookmark.Body.searchData.Split('<');
+            int storyOrder = currentAnthology.header.GetStoryOrder(bookmark.Header.Index);
+            string[] valueLinesCommaSeparated = bookmark.Body.LastSceneName.Split('<');
             List<TextJoiner> items = new List<TextJoiner>();
 
             for (int loungeJsonItemsIter = 0; loungeJsonItemsIter < valueLinesCommaSeparated.Length; loungeJsonItemsIter++)
@@ -349,7 +349,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
                         // is at least TenthNumber. Example: order 3, NinthNumber 3, TenthNumber 1
                         // and flag 2 give true. Otherwise eligibilityChecker, when set, decides.
                         bool resumeStoryIsNewer = storyOrder <= pages.NinthNumber &&
-                                                  (storyOrder == pages.NinthNumber && !(bookmark.Header.StoryFlags[1] < pages.TenthNumber));
+                                                  (storyOrder == pages.NinthNumber && !(bookmark.Header.Progress[1] < pages.TenthNumber));
                         if (!resumeStoryIsNewer && eligibilityChecker != null)
                             resumeStoryIsNewer = eligibilityChecker.ShouldShowBadge(pages.NinthNumber, pages.TenthNumber);
 
@@ -381,7 +381,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
             }
 
             // The sorted list is assigned only after every record has been processed.
-            bookmark.Body.badgesList = items;
+            bookmark.Body.Effects = items;
         }
         catch (System.Exception ex) { GameUtils.LogExceptionWithPrefix(ex); }
     }
@@ -531,7 +531,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
         // The restart request is keyed with ComposeSlotKey, while the app-error removal uses
         // ComposeId2 with the same story index and save slot.
         BackendOperationsManager.Instance2.PostponeRequestRestartChapterOrStory(Account.ComposeSlotKey(storyHeader.index, Account.Instance2.GetSaveSlotForStory(storyHeader.index)));
-        Account.Instance2.RemoveAppError(Account.ComposeId2(storyHeader.index, Account.Instance2.GetSaveSlotForStory(storyHeader.index)), storySave.Header.GetActInfoSlideIndex());
+        Account.Instance2.RemoveAppError(Account.ComposeId2(storyHeader.index, Account.Instance2.GetSaveSlotForStory(storyHeader.index)), storySave.Header.GetCurrentProgressIndex());
         GameUtils.LogDebugLineIfEnabled("cdnerror");
     }
     private void SetExtraContentHeight(float newHeight)
@@ -659,11 +659,11 @@ public partial class SceneLobbyManager2 : MonoBehaviour
                                 // many plus one chapters, a negative value counts none, and 100 or
                                 // more counts all available chapters. Without a save, all
                                 // available chapters count.
-                                if (chapterInfo.Header.StoryFlags[1] >= 0 && chapterInfo.Header.StoryFlags[1] < 100)
+                                if (chapterInfo.Header.Progress[1] >= 0 && chapterInfo.Header.Progress[1] < 100)
                                 {
-                                    availableStoriesCount += chapterInfo.Header.StoryFlags[1] + 1;
+                                    availableStoriesCount += chapterInfo.Header.Progress[1] + 1;
                                 }
-                                else if (chapterInfo.Header.StoryFlags[1] < 0)
+                                else if (chapterInfo.Header.Progress[1] < 0)
                                 {
                                     availableStoriesCount += 0f;
                                 }
@@ -675,7 +675,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
                                 // When the current story is the first one and its StoryFlags[0] is
                                 // 0, one point is added to the result, so such an anthology never
                                 // shows 0.
-                                if (storyIndex == 0 && chapterInfo.Header.StoryFlags[0] == 0)
+                                if (storyIndex == 0 && chapterInfo.Header.Progress[0] == 0)
                                 {
                                     flagContainsStoryWithFirstChapterStarted = true;
                                 }

@@ -491,7 +491,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
         if (null == environments || null == environmentName || null == saveData)
             return null;
 
-        string objectName = saveData.Body.GetEnvironmentName(environmentName);
+        string objectName = saveData.Body.LookupText(environmentName);
         for (int i = 0; i < environments.Count; i++)
         {
             if (null != environments[i] && environments[i].gameObject.name.Equals(objectName))

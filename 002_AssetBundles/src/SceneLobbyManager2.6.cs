@@ -253,7 +253,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
     /// </summary>
     public void OnPlayClickStart()
     {
-        var inkRevision = currentStory.FindInkRevisionFirstPassAll(anthologyData.Header.InkRevisionIndex);
+        var inkRevision = currentStory.FindInkRevisionFirstPassAll(anthologyData.Header.IncrementValue);
         if (null == inkRevision)
         {
             CommonUserInterface.Instance.ShowGenericPopupOneOverride(LocalizationManager2.Instance.GetLocalizedText("errortitle"),

@@ -615,7 +615,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
         // Outside ready mode, a story with no progress gets a hint popup. The text key depends on
         // whether playable assets exist, and a fallback key is passed in case the first has no
         // text.
-        if (!isLoungeReady && !testSave.Body.HasAnyProgress())
+        if (!isLoungeReady && !testSave.Body.HasActiveSlot())
         {
             bool starterFirstPlayProgressHint = HasPlayableAssets(testSave);
             CommonUserInterface.Instance.ShowGenericPopup(LocalizationManager2.Instance.GetLocalizedText("importanttitle"), LocalizeWithFallback(starterFirstPlayProgressHint ? "loungeplayfirstprogress" : "loungeplayfirst", starterFirstPlayProgressHint ? "loungeplayfirst" : "loungenotavailable"), LocalizationManager2.Instance.GetLocalizedText("ok"), UiScreenId.popupSignInQuestion, 0.1f, 28);
@@ -625,7 +625,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
         // The static header indices are set before the permission check, so they already point at
         // this story even if the lounge is then refused.
         StoryInterfaceHeaderManager.anthologyIndex = currentAnthology.header.index;
-        StoryInterfaceHeaderManager.storyIndex = testSave.Header.storyIndex;
+        StoryInterfaceHeaderManager.storyIndex = testSave.Header.Index;
 
         // Ready mode checks for shop rows listed in shop mode; otherwise it checks for lounge
         // characters in wardrobes the save has visited.

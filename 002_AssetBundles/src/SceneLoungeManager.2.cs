@@ -593,7 +593,7 @@ public partial class SceneLoungeManager : MonoBehaviour
             return "spld";
         }
 
-        return storySave.Body.GetCharacterStatus(catalog.CharacterId);
+        return storySave.Body.LookupValue(catalog.CharacterId);
     }
 
     public void ExitLounge()

@@ -135,7 +135,7 @@ public partial class SceneLoungeManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Walks the save's OJEICIDFJEJ list from last to first and returns the first visible choice
+	/// Walks the save's LobbyAssetIds list from last to first and returns the first visible choice
 	/// whose PrimaryLabel equals an entry, so later entries win. Example: entries [A, B] with
 	/// visible choices [B, A] check B first and return 0. Only the first GetVisibleChoiceCount
 	/// choices are tried; missing data, no match or an exception give -1.
@@ -145,17 +145,17 @@ public partial class SceneLoungeManager : MonoBehaviour
 		try {
 			StorySaveData currentSave = Account.Instance2.ResolveCurrentStory();
 
-			if (currentSave == null || (object) currentSave.Body.OJEICIDFJEJ == null || catalog == null) {
+			if (currentSave == null || (object) currentSave.Body.LobbyAssetIds == null || catalog == null) {
 				return -1;
 			}
 
 			int numberOfVisibleChoices = GetVisibleChoiceCount();
 
-			for (int lookIndex = currentSave.Body.OJEICIDFJEJ.Count - 1; lookIndex >= 0; lookIndex--) {
+			for (int lookIndex = currentSave.Body.LobbyAssetIds.Count - 1; lookIndex >= 0; lookIndex--) {
 
 				for (int choiceIndex = 0; choiceIndex < numberOfVisibleChoices; choiceIndex++) {
 
-					if (currentSave.Body.OJEICIDFJEJ[lookIndex].Equals(catalog.ACBCCIJCKMJ [choiceIndex].PrimaryLabel)) {
+					if (currentSave.Body.LobbyAssetIds[lookIndex].Equals(catalog.ACBCCIJCKMJ [choiceIndex].PrimaryLabel)) {
 
 						return choiceIndex;
 					}

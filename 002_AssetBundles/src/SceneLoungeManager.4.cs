@@ -252,7 +252,7 @@ public partial class SceneLoungeManager : MonoBehaviour {
 			{
 				return false;
 			}
-			AssetAnthology cachedAnthology = AssetLookup.GetAnthologyByStoryUnsafe(selectedEpisode.Header.AnthologyIndex, true);
+			AssetAnthology cachedAnthology = AssetLookup.GetAnthologyByStoryUnsafe(selectedEpisode.Header.Index, true);
 			if (null == cachedAnthology || null == cachedAnthology.header)
 			{
 				return false;
@@ -600,8 +600,8 @@ public partial class SceneLoungeManager : MonoBehaviour {
 		SessionState selectedSkin = catalog.Skins[lookIndex];
 		// The previous skin is read before the new one is written, so its animation packs can be
 		// released afterwards.
-		string previousSkin = Account.Instance2.ResolveCurrentStory().Body.GetNpcSkin(catalog.NpcName);
-		Account.Instance2.ResolveCurrentStory().Body.SetNpcSkin(catalog.NpcName, selectedSkin.PrimaryLabel);
+		string previousSkin = Account.Instance2.ResolveCurrentStory().Body.LookupValue(catalog.NpcName);
+		Account.Instance2.ResolveCurrentStory().Body.SetLookup(catalog.NpcName, selectedSkin.PrimaryLabel);
 		Account.Instance2.SaveAll();
 		for (int i = 0; i < AssetsManager.Instance2.storyAssets.Count; i++)
 		{

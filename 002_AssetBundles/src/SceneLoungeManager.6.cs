@@ -298,8 +298,8 @@ public partial class SceneLoungeManager : MonoBehaviour
         }
         // The mapping must be read before RemoveMapping, because the story assets need the old
         // value to release its looks.
-        string forbiddenMapping = Account.Instance2.ResolveCurrentStory().Body.GetMapping(catalog.CharacterId);
-        Account.Instance2.ResolveCurrentStory().Body.RemoveMapping(catalog.CharacterId);
+        string forbiddenMapping = Account.Instance2.ResolveCurrentStory().Body.LookupValue(catalog.CharacterId);
+        Account.Instance2.ResolveCurrentStory().Body.RemoveKeyedValue(catalog.CharacterId);
         // The save is written before the assets are released, so the removal is stored even if
         // releasing throws.
         Account.Instance2.SaveAll();
@@ -691,7 +691,7 @@ public partial class SceneLoungeManager : MonoBehaviour
             CommonUserInterface.Instance.ShowConnectingAnimation(96);
             // The request uses the choice's id from choiceOwnership and the save slot of the
             // current story.
-            BackendOperationsManager.Instance2.RequestPremiumChoice(choiceOwnership.ChoiceIds[choiceIndex], choice.Level, choice.Score, choice.PrimaryLabel, Account.Instance2.GetSaveSlotForStory(Account.Instance2.ResolveCurrentStory().Header.Shards), false, onLoungePremiumChoiceSuccess, onLoungePremiumChoiceException, true);
+            BackendOperationsManager.Instance2.RequestPremiumChoice(choiceOwnership.ChoiceIds[choiceIndex], choice.Level, choice.Score, choice.PrimaryLabel, Account.Instance2.GetSaveSlotForStory(Account.Instance2.ResolveCurrentStory().Header.Index), false, onLoungePremiumChoiceSuccess, onLoungePremiumChoiceException, true);
         }
         else
         {
@@ -779,7 +779,7 @@ public partial class SceneLoungeManager : MonoBehaviour
         {
             return "";
         }
-        return saveData.Body.GetMapping(catalog.CharacterId);
+        return saveData.Body.LookupValue(catalog.CharacterId);
     }
     private void CloseLounge2()
     {

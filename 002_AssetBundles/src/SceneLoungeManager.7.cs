@@ -395,7 +395,7 @@ public partial class SceneLoungeManager : MonoBehaviour
 
     if(null != imageEffects)
     {
-      imageEffects.ApplyPresetOneToTaggedEffects("max");
+      imageEffects.ShowAllEffectsWithTag("max");
       imageEffects.HideAllEffectsWithTag("cmetaotm");
     }
 

@@ -258,7 +258,7 @@ public class SceneRewardManager : MonoBehaviour {
 			incrCurrency = GameBalance.Instance.GetBlankKeyIntFourth() + GetIncentAdMultipliersIncrement();
 		}
 		textHardCurrencyIncrement.GetComponent<AnimationTextIncrement>().Set(incrCurrency, 0.5f, 0f);
-		textHardCurrencyAmount.GetComponent<AnimationTextIncrement>().Set(Account.Instance2.BestScore.Amount(), 0.5f, 0f);
+		textHardCurrencyAmount.GetComponent<AnimationTextIncrement>().Set(Account.Instance2.BestScore.Value(), 0.5f, 0f);
 	}
 
 	/// <summary>
@@ -373,13 +373,13 @@ public class SceneRewardManager : MonoBehaviour {
 			// 2500 gems gives -30.
 			if (null != doubleRewardButton && null != doubleRewardButton.transform.parent && null != doubleRewardButton.transform.parent.gameObject
 				&& doubleRewardButton.transform.parent.gameObject.name.Equals("PivotButton")) {
-				if (Account.Instance2.BestScore.Amount() > 10000) {
+				if (Account.Instance2.BestScore.Value() > 10000) {
 					LayoutHelper.MoveRectTransformAnchoredPosWorld(doubleRewardButton.transform.parent.gameObject.GetComponent<RectTransform>(), -50f, 0f);
 				}
-				else if (Account.Instance2.BestScore.Amount() > 1000) {
+				else if (Account.Instance2.BestScore.Value() > 1000) {
 					LayoutHelper.MoveRectTransformAnchoredPosWorld(doubleRewardButton.transform.parent.gameObject.GetComponent<RectTransform>(), -30f, 0f);
 				}
-				else if (Account.Instance2.BestScore.Amount() > 100) {
+				else if (Account.Instance2.BestScore.Value() > 100) {
 					LayoutHelper.MoveRectTransformAnchoredPosWorld(doubleRewardButton.transform.parent.gameObject.GetComponent<RectTransform>(), -15f, 0f);
 				}
 				// Narrow screens add a further shift of -200 times the clamped ratio. Example: a
@@ -446,7 +446,7 @@ public class SceneRewardManager : MonoBehaviour {
 
 			// chapterProgress[1] is used as the chapter number throughout this method, for the
 			// milestone check, the rewarded flag and the rating and completion requests.
-			milestoneChapter = Account.Instance2.IsMilestone(storySave.Header.AnthologyIndex, storySave.Header.chapterProgress[1]);
+			milestoneChapter = Account.Instance2.IsMilestone(storySave.Header.Index, storySave.Header.Progress[1]);
 			// If this throws, anthologyFinished keeps its earlier value (false unless set before)
 			// and the error is logged.
 			try {
@@ -464,12 +464,12 @@ public class SceneRewardManager : MonoBehaviour {
 			if (anthology.header.shortGemsNumberFormat) {
 				textHardCurrencyAmount.GetComponent<AnimationTextIncrement>().EnableShortNumberFormat();
 			}
-			textHardCurrencyAmount.GetComponent<AnimationTextIncrement>().Set(Account.Instance2.BestScore.Amount(), -1f, 0f);
+			textHardCurrencyAmount.GetComponent<AnimationTextIncrement>().Set(Account.Instance2.BestScore.Value(), -1f, 0f);
 
 			// First clear. The gem amount is chosen in this order: milestone (GetFacr), then
 			// anthology finished (GetLacr), then the pass-based GetHcfcValue. Marking the chapter
 			// as rewarded sends a later replay into the else branch.
-			if (!Account.Instance2.HasAssetLevel(storySave.Header.AnthologyIndex, storySave.Header.chapterProgress[1])) {
+			if (!Account.Instance2.HasAssetLevel(storySave.Header.Index, storySave.Header.Progress[1])) {
 				if (milestoneChapter) {
 					GrantChapterGems(GameBalance.Instance.GetFacr());
 				}
@@ -479,7 +479,7 @@ public class SceneRewardManager : MonoBehaviour {
 				else {
 					GrantChapterGems(GameBalance.Instance.GetHcfcValue(EntryRegistry.FindActiveEntryByKey(PassCategory.gamePass, true)));
 				}
-				storySave.Header.MarkChapterRewarded(storySave.Header.chapterProgress[1]);
+				storySave.Header.AddToCachedChoiceAlt(storySave.Header.Progress[1]);
 				Account.Instance2.SeasonLosses++;
 				// The double reward is offered on a first clear only for a regular chapter, and
 				// only when PlatformChecks.IsNeverAllowed is true and a rewarded ad is ready.
@@ -490,7 +490,7 @@ public class SceneRewardManager : MonoBehaviour {
 				// button; for example, story 10 at chapter 0. Every other replay grants
 				// GetBlankKeyIntFourth.
 				chapterReplayed = true;
-				if (storyHeader.index % 5 == 0 && storySave.Header.chapterProgress[1] == 0) {
+				if (storyHeader.index % 5 == 0 && storySave.Header.Progress[1] == 0) {
 					textHardCurrencyIncrement.SetText("", true);
 					doubleRewardButton.gameObject.SetActive(false);
 				}
@@ -511,11 +511,11 @@ public class SceneRewardManager : MonoBehaviour {
 			for (int i = 0; i < anthologySave.DisabledNames.Count; i++) {
 				ShowHideLayer(anthologySave.DisabledNames[i], 0f, 0f, 0f, false);
 			}
-			for (int i = 0; i < storySave.Body.ActiveMarkers.Count; i++) {
-				ShowHideLayer(storySave.Body.ActiveMarkers[i], 1f, 1f, 0f, true);
+			for (int i = 0; i < storySave.Body.EnabledVideoLayers.Count; i++) {
+				ShowHideLayer(storySave.Body.EnabledVideoLayers[i], 1f, 1f, 0f, true);
 			}
-			for (int i = 0; i < storySave.Body.DisabledNames.Count; i++) {
-				ShowHideLayer(storySave.Body.DisabledNames[i], 0f, 0f, 0f, false);
+			for (int i = 0; i < storySave.Body.BlurredFocusItems.Count; i++) {
+				ShowHideLayer(storySave.Body.BlurredFocusItems[i], 0f, 0f, 0f, false);
 			}
 
 			// Only stats the anthology defines get drawn; ShowStatResult returns early for the
@@ -532,9 +532,9 @@ public class SceneRewardManager : MonoBehaviour {
 
 			// A rating is queued only when the player chose at least one star.
 			if (StarRatingSelector.lastRating > 0) {
-				BackendOperationsManager.Instance2.PostponeRequestRateChapter(storyHeader.index, storySave.Header.chapterProgress[1], StarRatingSelector.lastRating);
+				BackendOperationsManager.Instance2.PostponeRequestRateChapter(storyHeader.index, storySave.Header.Progress[1], StarRatingSelector.lastRating);
 			}
-			BackendOperationsManager.Instance2.PostponeRequestStoryChapterComplete(Account.ComposeId2(storyHeader.index, Account.Instance2.GetSaveSlotForStory(storyHeader.index)), storySave.Header.chapterProgress[1]);
+			BackendOperationsManager.Instance2.PostponeRequestStoryChapterComplete(Account.ComposeId2(storyHeader.index, Account.Instance2.GetSaveSlotForStory(storyHeader.index)), storySave.Header.Progress[1]);
 			// Decides whether the snapshot save joins the queued batch now or is sent on its own
 			// after Continue, from OnRequestCheckForUpdatesSuccess.
 			firewallStaged = GeoLocationManager.GeoZoneMayBeFirewalled(LanguageManager.Instance.GetSelectedLanguage());
@@ -556,10 +556,10 @@ public class SceneRewardManager : MonoBehaviour {
 			}
 			// Must run after ShowStatResult and every read of chapter progress above, since it
 			// clears the chapter data those reads use.
-			storySave.Body.ClearChapterData();
+			storySave.Body.Reset();
 			// Once the current chapter is past the story's total, the story is marked as not
 			// started.
-			if (storyHeader.IsChapterOverTotalStrict(storySave.Header.GetCurrentChapter())) {
+			if (storyHeader.IsChapterOverTotalStrict(storySave.Header.GetCurrentProgressIndex())) {
 				storySave.SetStarted(false);
 			}
 		}
@@ -578,7 +578,7 @@ public class SceneRewardManager : MonoBehaviour {
 	private void GrantChapterGems(int amount) {
 		textHardCurrencyAmount.GetComponent<AnimationTextIncrement>().Increment(amount, 0.5f, statAnimationDelay * 1.5f);
 		textHardCurrencyIncrement.GetComponent<AnimationTextIncrement>().Set(amount, 0.5f, statAnimationDelay);
-		Account.Instance2.BestScore.Add(amount);
+		Account.Instance2.BestScore.AddToValue(amount);
 	}
 
 	/// <summary>
@@ -617,7 +617,7 @@ public class SceneRewardManager : MonoBehaviour {
 	/// </summary>
 	private void ShowStatResult(int statIndex, TextMeshProUGUI textIncrement, TextMeshProUGUI textAmount, TextMeshProUGUI textTitle, GameObject icon, AssetAnthology anthology, StorySaveData storySave) {
 		if (null == textIncrement || anthology.header.inkStatVariables.Count <= statIndex) return;
-		int increment = storySave.Body.statIncrements[statIndex].Amount();
+		int increment = storySave.Body.Components[statIndex].Value();
 		if (increment != 0) {
 			textIncrement.GetComponent<AnimationTextIncrement>().Set(increment, 0.5f, statAnimationDelay);
 		}
@@ -631,7 +631,7 @@ public class SceneRewardManager : MonoBehaviour {
 		// Since && binds tighter than ||, the row is hidden for any earlier story, or for the
 		// minimum story at an earlier chapter. With minimum story 3, chapter 2: story 3 chapter 1
 		// is hidden, story 4 is shown.
-		if (storyHeader.index < anthology.header.inkStatVariablesMinStory[statIndex] || storyHeader.index == anthology.header.inkStatVariablesMinStory[statIndex] && storySave.Header.chapterProgress[1] < anthology.header.inkStatVariablesMinChapter[statIndex]) {
+		if (storyHeader.index < anthology.header.inkStatVariablesMinStory[statIndex] || storyHeader.index == anthology.header.inkStatVariablesMinStory[statIndex] && storySave.Header.Progress[1] < anthology.header.inkStatVariablesMinChapter[statIndex]) {
 			textIncrement.gameObject.SetActive(false);
 			textAmount.gameObject.SetActive(false);
 			textTitle.gameObject.SetActive(false);

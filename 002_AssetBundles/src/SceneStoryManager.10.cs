@@ -59,7 +59,7 @@ public partial class SceneStoryManager : MonoBehaviour
             NonPlayerCharacterManager newNpcInstanceManager = nonPlayerCharacterDraw.NonPlayerCharacter;
             // The last argument is true here; ReplaceNonPlayerCharacter passes false when it
             // initializes its instance.
-            newNpcInstanceManager.Initialize(npcId, Account.Instance2.GetActiveStory2(-1).Body.GetCharacterVariant(), HorizontalDirection.right, true);
+            newNpcInstanceManager.Initialize(npcId, Account.Instance2.GetActiveStory2(-1).Body.GetFilteredItems(), HorizontalDirection.right, true);
 
             ApplyChoiceTarget(npcId);
 
@@ -72,7 +72,7 @@ public partial class SceneStoryManager : MonoBehaviour
             {
                 NonPlayerCharacterManager.SetCustomFadeInTime(customFadeInTime);
             }
-            newNpcInstanceManager.SetEmotion(enterEmotion, PopupAppearMode.appearInDialog, leaveEmotion);
+            newNpcInstanceManager.SetEmotion(enterEmotion, PopupAppearMode.appearDelayed, leaveEmotion);
 
             // Adding the entry is the last step, so the entry is recorded only after every earlier
             // step succeeded. If any earlier step throws, nothing is added and the catch block
@@ -131,7 +131,7 @@ public partial class SceneStoryManager : MonoBehaviour
                 return manifestPlaySoundEP;
             }
 
-            string manifestPlayerEP = Account.Instance2.GetActiveStory2(-1).Body.GetReplacementNpcId(manifestPlaySoundEP);
+            string manifestPlayerEP = Account.Instance2.GetActiveStory2(-1).Body.ResolveItemAlias(manifestPlaySoundEP);
 
             if (manifestPlayerEP == null || manifestPlayerEP.Length == 0 || manifestPlayerEP.Equals(manifestPlaySoundEP))
             {
@@ -170,7 +170,7 @@ public partial class SceneStoryManager : MonoBehaviour
     /// </summary>
     private bool IsEnvironmentActive(string environmentKey)
     {
-        string environmentName = this.storyProgress.Body.ResolveVariable(environmentKey);
+        string environmentName = this.storyProgress.Body.LookupText(environmentKey);
 
         for (int i = 0; i < this.environments.Count; i++)
         {
@@ -212,7 +212,7 @@ public partial class SceneStoryManager : MonoBehaviour
     {
         for (int i = 0; i < this.ActiveChatEntries.Count; i++)
         {
-            if (this.ActiveChatEntries[i].Label.Equals(Account.Instance2.GetActiveStory2(-1).Body.CurrentChatId))
+            if (this.ActiveChatEntries[i].Label.Equals(Account.Instance2.GetActiveStory2(-1).Body.LocaleName))
             {
                 return this.ActiveChatEntries[i].Target.GetComponent<StoryChatManager>();
             }
@@ -305,8 +305,8 @@ public partial class SceneStoryManager : MonoBehaviour
 
         string originalNpcInformation = currentNpcEntry.Label;
         string newNpcId = this.ResolveEnvironmentId(oldLastDialogStep.NpcId);
-        CharacterEmotion newEnterEmotion = LocalizationTextParser.ParseExpressionByName(this.storyProgress.Body.ResolveVariable(oldLastDialogStep.EnterEmotion));
-        CharacterEmotion newLeaveEmotion = LocalizationTextParser.ParseExpressionByName(this.storyProgress.Body.ResolveVariable(oldLastDialogStep.LeaveEmotion));
+        CharacterEmotion newEnterEmotion = LocalizationTextParser.ParseExpressionByName(this.storyProgress.Body.LookupText(oldLastDialogStep.EnterEmotion));
+        CharacterEmotion newLeaveEmotion = LocalizationTextParser.ParseExpressionByName(this.storyProgress.Body.LookupText(oldLastDialogStep.LeaveEmotion));
 
         PromoteLoungeNpcAssetToChapterLifetime(newNpcId);
 
@@ -338,7 +338,7 @@ public partial class SceneStoryManager : MonoBehaviour
             newNpcPrefabInstance.transform.SetParent(this.nonPlayerCharacterPivot.transform, false);
 
             NonPlayerCharacterManager newNpcInstanceManager = newNpcPrefabInstance.GetComponent<NonPlayerCharacterManager>();
-            newNpcInstanceManager.Initialize(newNpcId, Account.Instance2.GetActiveStory2(-1).Body.GetCharacterVariant(), HorizontalDirection.right, false);
+            newNpcInstanceManager.Initialize(newNpcId, Account.Instance2.GetActiveStory2(-1).Body.GetFilteredItems(), HorizontalDirection.right, false);
 
             ApplyChoiceTarget(newNpcId);
             newNpcInstanceManager.AnimateAppearance(StoryTransitionType.animationStoryAppearFromRight);
@@ -452,9 +452,9 @@ public partial class SceneStoryManager : MonoBehaviour
             }
 
             bool isLocked = true;
-            for (int ice = 0; ice < Account.Instance2.GetActiveStory2(-1).Body.UnlockedNpcIds.Count; ice++)
+            for (int ice = 0; ice < Account.Instance2.GetActiveStory2(-1).Body.LobbyAssetNames.Count; ice++)
             {
-                if (npcId.Equals(Account.Instance2.GetActiveStory2(-1).Body.UnlockedNpcIds[ice]))
+                if (npcId.Equals(Account.Instance2.GetActiveStory2(-1).Body.LobbyAssetNames[ice]))
                 {
                     isLocked = false;
                     break;
@@ -599,7 +599,7 @@ public partial class SceneStoryManager : MonoBehaviour
                     // so -1 becomes that story's index. Duplicate indexes are stored once.
                     if (lookCategoryIndex < 0)
                     {
-                        lookCategoryIndex = Account.Instance2.ResolveCurrentStory().Body.CategoryIndex;
+                        lookCategoryIndex = Account.Instance2.ResolveCurrentStory().Body.Kind;
                     }
                     if (!unlockedAnthologyAssetIndexes.Contains(lookCategoryIndex))
                     {
@@ -707,11 +707,11 @@ public partial class SceneStoryManager : MonoBehaviour
         try
         {
             StorySaveData _ = Account.Instance2.GetActiveStory2(-1);
-            if (_ == null || _.Body.PendingNpcId == null || _.Body.PendingNpcId.Length == 0)
+            if (_ == null || _.Body.AvatarId == null || _.Body.AvatarId.Length == 0)
             {
                 return;
             }
-            string manifestEP = this.ResolveEnvironmentId(_.Body.PendingNpcId);
+            string manifestEP = this.ResolveEnvironmentId(_.Body.AvatarId);
             if (manifestEP == null || manifestEP.Length == 0)
             {
                 return;
@@ -733,7 +733,7 @@ public partial class SceneStoryManager : MonoBehaviour
                 {
                     continue;
                 }
-                if (nonPlayerCharacterManager.IsEqual(manifestEP, _.Body.GetNpcVariant()) && !nonPlayerCharacterManager.EffectiveLoungePropsChanged())
+                if (nonPlayerCharacterManager.IsEqual(manifestEP, _.Body.GetFilteredItems()) && !nonPlayerCharacterManager.EffectiveLoungePropsChanged())
                 {
                     continue;
                 }
@@ -768,9 +768,9 @@ public partial class SceneStoryManager : MonoBehaviour
     {
         // Refreshes only when CutsceneStep.DefaultOrder is 1, a chat prefab is set, and the active
         // story has a chat session.
-        if (CutsceneStep.DefaultOrder == 1 && null != storyChatPrefab && Account.Instance2.GetActiveStory2(-1).Body.GetChatSession() != null)
+        if (CutsceneStep.DefaultOrder == 1 && null != storyChatPrefab && Account.Instance2.GetActiveStory2(-1).Body.GetActivePack() != null)
         {
-            Account.Instance2.GetActiveStory2(-1).Body.GetChatSession().Refresh();
+            Account.Instance2.GetActiveStory2(-1).Body.GetActivePack().Refresh();
         }
     }
 
@@ -792,7 +792,7 @@ public partial class SceneStoryManager : MonoBehaviour
             BackendOperationsManager.Instance2.RequestSendCardAsGift(
                 this.pendingChoice.ChoiceOptions[this.ScreenOverlay.FindLastNonNegativeStep().GetStep().GetCheckpoint()],
                 this.storyHeader.index,
-                Account.Instance2.GetActiveStory2(-1).Header.GetChapterNumber(),
+                Account.Instance2.GetActiveStory2(-1).Header.GetCurrentProgressIndex(),
                 this.pendingChoice.GetAssetNameOrNone(this.ScreenOverlay.FindFireEntry().GetStep().GetCheckpoint()),
                 Account.Instance2.GetSaveSlotForStory(this.storyHeader.index),
                 this.isLoadingStory,
@@ -807,7 +807,7 @@ public partial class SceneStoryManager : MonoBehaviour
             BackendOperationsManager.Instance2.RequestSendCardAsGift(
                 this.alternatePremiumChoiceSet.Options[this.ScreenOverlay.FindFireEntry().GetStep().GetCheckpoint()],
                 this.storyHeader.index,
-                Account.Instance2.GetActiveStory2(-1).Header.GetChapterIndex(),
+                Account.Instance2.GetActiveStory2(-1).Header.GetCurrentProgressIndex(),
                 this.alternatePremiumChoiceSet.GetAssetOrNone(this.ScreenOverlay.FindLastFireableEntry().GetStep().GetCheckpoint()),
                 Account.Instance2.GetSaveSlotForStory(this.storyHeader.index),
                 this.isLoadingStory,

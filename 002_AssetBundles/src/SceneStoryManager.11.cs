@@ -22,7 +22,7 @@ public partial class SceneStoryManager : MonoBehaviour
 	/// </summary>
 	private void ShowEnvironment2(string environmentId)
 	{
-		string environmentName = storyProgress.Body.ResolveAlias(environmentId);
+		string environmentName = storyProgress.Body.ResolveItemAlias(environmentId);
 		for (int b = 0; b < environments.Count; b += 1)
 		{
 			if (environments[b].gameObject.activeSelf)
@@ -145,7 +145,7 @@ public partial class SceneStoryManager : MonoBehaviour
 	{
 		if (componentId.Length > 1)
 		{
-			AssetAvatarComponent assetAvatarComponent = AssetLookup.FindAvatarComponentSkippingFirst(slot, componentId, null);
+			AssetAvatarComponent assetAvatarComponent = AssetLookup.FindAvatarComponentById(slot, componentId, null);
 			if (null == assetAvatarComponent && fallbackId != null && fallbackId.Length > 1)
 			{
 				componentId = fallbackId;
@@ -158,13 +158,13 @@ public partial class SceneStoryManager : MonoBehaviour
 				if (assetAvatarComponent.exposition == VisibilityState.exposed)
 				{
 					Account.Instance2.GetFallbackSlot().RegisterUnlockedComponent(componentId, assetAvatarComponent.GetAssignedPackHeader().index, Account.Instance2.GetActiveStory2(-1).Body.WardrobeIndex);
-					Account.Instance2.GetActiveStory2(-1).Body.SetVariable(componentId, assetAvatarComponent.GetHostPackHeader().index);
+					Account.Instance2.GetActiveStory2(-1).Body.AddAvatarComponent(componentId, assetAvatarComponent.GetHostPackHeader().index);
 				}
 				if (storeInAvatar)
 				{
 					// partIds is indexed by the slot's integer value and receives whichever id
 					// matched, so that may be the fallback id.
-					Account.Instance2.GetActiveStory2(-1).Body.GetPlayerAvatar().partIds[(int)slot] = componentId;
+					Account.Instance2.GetActiveStory2(-1).Body.GetActiveAvatar().Lines[(int)slot] = componentId;
 				}
 			}
 			else
@@ -185,11 +185,11 @@ public partial class SceneStoryManager : MonoBehaviour
 		{
 			return false;
 		}
-		if (save.Header.ChapterIndex < chapter)
+		if (save.Header.GetCurrentProgressIndex() < chapter)
 		{
 			return false;
 		}
-		if (save.Header.ChapterIndex == chapter && save.Header.GetSceneIndex() < scene)
+		if (save.Header.GetCurrentProgressIndex() == chapter && save.Header.GetSceneIndex() < scene)
 		{
 			return false;
 		}
@@ -224,7 +224,7 @@ public partial class SceneStoryManager : MonoBehaviour
 	/// </summary>
 	private string ResolveEnvironmentId(string npcId)
 	{
-		string resolvedId = Account.Instance2.GetActiveStory2(-1).Body.ResolveAlias(npcId);
+		string resolvedId = Account.Instance2.GetActiveStory2(-1).Body.ResolveItemAlias(npcId);
 		if (resolvedId == null || resolvedId.Length == 0)
 		{
 			return npcId;
@@ -257,7 +257,7 @@ public partial class SceneStoryManager : MonoBehaviour
 	private void ApplyZoomToEnvironments(string environmentId, float zoomScale, float zoomDuration)
 	{
 		bool found = false;
-		string environmentName = storyProgress.Body.ResolveEnvironmentAlias(environmentId);
+		string environmentName = storyProgress.Body.LookupText(environmentId);
 		for (int i = 0; i < frontEnvironments.Count; i += 1)
 		{
 			if (frontEnvironments[i].gameObject.name.Equals(environmentName))
@@ -327,70 +327,70 @@ public partial class SceneStoryManager : MonoBehaviour
 		bool hasVideoLayer = false;
 		if (!particlesOnly)
 		{
-			if (this.storyProgress.Body.GetLayerVersion() >= 2)
+			if (this.storyProgress.Body.GetDataVersion() >= 2)
 			{
-				for (int i = 0; i < Account.Instance2.GetActiveStory2(-1).Body.HiddenLayers.Count; i += 1)
+				for (int i = 0; i < Account.Instance2.GetActiveStory2(-1).Body.GlassesItems.Count; i += 1)
 				{
-					this.ShowHideEnvironmentLayer3(Account.Instance2.GetActiveStory2(-1).Body.HiddenLayers[i], 0f, 0f, 0f, false, false);
+					this.ShowHideEnvironmentLayer3(Account.Instance2.GetActiveStory2(-1).Body.GlassesItems[i], 0f, 0f, 0f, false, false);
 				}
-				for (int k = 0; k < Account.Instance2.GetActiveStory2(-1).Body.VisibleLayers.Count; k += 1)
+				for (int k = 0; k < Account.Instance2.GetActiveStory2(-1).Body.EquippedItems.Count; k += 1)
 				{
-					if (Account.Instance2.GetActiveStory2(-1).Body.VisibleLayers[k].Contains("layervideo"))
+					if (Account.Instance2.GetActiveStory2(-1).Body.EquippedItems[k].Contains("layervideo"))
 					{
 						hasVideoLayer = true;
 					}
-					this.ShowHideEnvironmentLayer3(Account.Instance2.GetActiveStory2(-1).Body.VisibleLayers[k], 1f, 1f, 0f, true, false);
+					this.ShowHideEnvironmentLayer3(Account.Instance2.GetActiveStory2(-1).Body.EquippedItems[k], 1f, 1f, 0f, true, false);
 				}
-				for (int n = 0; n < Account.Instance2.GetActiveStory2(-1).Body.HiddenFrontLayers.Count; n += 1)
+				for (int n = 0; n < Account.Instance2.GetActiveStory2(-1).Body.HiddenSecondaryItems.Count; n += 1)
 				{
-					this.ShowHideEnvironmentLayer3(Account.Instance2.GetActiveStory2(-1).Body.HiddenFrontLayers[n], 0f, 0f, 0f, false, false);
+					this.ShowHideEnvironmentLayer3(Account.Instance2.GetActiveStory2(-1).Body.HiddenSecondaryItems[n], 0f, 0f, 0f, false, false);
 				}
-				for (int p = 0; p < Account.Instance2.GetActiveStory2(-1).Body.VisibleFrontLayers.Count; p += 1)
+				for (int p = 0; p < Account.Instance2.GetActiveStory2(-1).Body.HiddenVideoLayers.Count; p += 1)
 				{
-					if (Account.Instance2.GetActiveStory2(-1).Body.VisibleFrontLayers[p].Contains("layervideo"))
+					if (Account.Instance2.GetActiveStory2(-1).Body.HiddenVideoLayers[p].Contains("layervideo"))
 					{
 						hasVideoLayer = true;
 					}
-					this.ShowHideEnvironmentLayer3(Account.Instance2.GetActiveStory2(-1).Body.VisibleFrontLayers[p], 1f, 1f, 0f, true, false);
+					this.ShowHideEnvironmentLayer3(Account.Instance2.GetActiveStory2(-1).Body.HiddenVideoLayers[p], 1f, 1f, 0f, true, false);
 				}
 			}
 			else
 			{
-				for (int r = 0; r < Account.Instance2.GetActiveStory2(-1).Body.VisibleLayers.Count; r += 1)
+				for (int r = 0; r < Account.Instance2.GetActiveStory2(-1).Body.EquippedItems.Count; r += 1)
 				{
-					if (Account.Instance2.GetActiveStory2(-1).Body.VisibleLayers[r].Contains("layervideo"))
+					if (Account.Instance2.GetActiveStory2(-1).Body.EquippedItems[r].Contains("layervideo"))
 					{
 						hasVideoLayer = true;
 					}
-					this.ShowHideEnvironmentLayer3(Account.Instance2.GetActiveStory2(-1).Body.VisibleLayers[r], 1f, 1f, 0f, true, false);
+					this.ShowHideEnvironmentLayer3(Account.Instance2.GetActiveStory2(-1).Body.EquippedItems[r], 1f, 1f, 0f, true, false);
 				}
-				for (int t = 0; t < Account.Instance2.GetActiveStory2(-1).Body.HiddenLayers.Count; t += 1)
+				for (int t = 0; t < Account.Instance2.GetActiveStory2(-1).Body.GlassesItems.Count; t += 1)
 				{
-					this.ShowHideEnvironmentLayer3(Account.Instance2.GetActiveStory2(-1).Body.HiddenLayers[t], 0f, 0f, 0f, false, false);
+					this.ShowHideEnvironmentLayer3(Account.Instance2.GetActiveStory2(-1).Body.GlassesItems[t], 0f, 0f, 0f, false, false);
 				}
-				for (int u = 0; u < Account.Instance2.GetActiveStory2(-1).Body.VisibleFrontLayers.Count; u += 1)
+				for (int u = 0; u < Account.Instance2.GetActiveStory2(-1).Body.HiddenVideoLayers.Count; u += 1)
 				{
-					if (Account.Instance2.GetActiveStory2(-1).Body.VisibleFrontLayers[u].Contains("layervideo"))
+					if (Account.Instance2.GetActiveStory2(-1).Body.HiddenVideoLayers[u].Contains("layervideo"))
 					{
 						hasVideoLayer = true;
 					}
-					this.ShowHideEnvironmentLayer3(Account.Instance2.GetActiveStory2(-1).Body.VisibleFrontLayers[u], 1f, 1f, 0f, true, false);
+					this.ShowHideEnvironmentLayer3(Account.Instance2.GetActiveStory2(-1).Body.HiddenVideoLayers[u], 1f, 1f, 0f, true, false);
 				}
-				for (int v = 0; v < Account.Instance2.GetActiveStory2(-1).Body.HiddenFrontLayers.Count; v += 1)
+				for (int v = 0; v < Account.Instance2.GetActiveStory2(-1).Body.HiddenSecondaryItems.Count; v += 1)
 				{
-					this.ShowHideEnvironmentLayer3(Account.Instance2.GetActiveStory2(-1).Body.HiddenFrontLayers[v], 0f, 0f, 0f, false, false);
+					this.ShowHideEnvironmentLayer3(Account.Instance2.GetActiveStory2(-1).Body.HiddenSecondaryItems[v], 0f, 0f, 0f, false, false);
 				}
 			}
 		}
-		else if (this.storyProgress.Body.GetLayerVersion() >= 2)
+		else if (this.storyProgress.Body.GetDataVersion() >= 2)
 		{
-			for (int i2 = 0; i2 < Account.Instance2.GetActiveStory2(-1).Body.VisibleLayers.Count; i2 += 1)
+			for (int i2 = 0; i2 < Account.Instance2.GetActiveStory2(-1).Body.EquippedItems.Count; i2 += 1)
 			{
-				this.PlayParticlesForLayer(Account.Instance2.GetActiveStory2(-1).Body.VisibleLayers[i2]);
+				this.PlayParticlesForLayer(Account.Instance2.GetActiveStory2(-1).Body.EquippedItems[i2]);
 			}
-			for (int num = 0; num < Account.Instance2.GetActiveStory2(-1).Body.VisibleFrontLayers.Count; num += 1)
+			for (int num = 0; num < Account.Instance2.GetActiveStory2(-1).Body.HiddenVideoLayers.Count; num += 1)
 			{
-				this.PlayParticlesForLayer(Account.Instance2.GetActiveStory2(-1).Body.VisibleFrontLayers[num]);
+				this.PlayParticlesForLayer(Account.Instance2.GetActiveStory2(-1).Body.HiddenVideoLayers[num]);
 			}
 		}
 		return hasVideoLayer;

@@ -55,7 +55,7 @@ public partial class SceneStoryManager: MonoBehaviour
 			{
 				// The localization lookup tables are installed from the active story's body before
 				// the script is decrypted.
-				LocalizationTextParser.SetLookupTablesAlt(Account.Instance2.GetActiveStory2(-1).Body.LOOKUP_KEYS, Account.Instance2.GetActiveStory2(-1).Body.LOOKUP_VALUES);
+				LocalizationTextParser.SetLookupTablesAlt(Account.Instance2.GetActiveStory2(-1).Body.BlockedNames, Account.Instance2.GetActiveStory2(-1).Body.ColorTags);
 				
 				try
 				{
@@ -112,23 +112,23 @@ public partial class SceneStoryManager: MonoBehaviour
 					// When the save has progress but both header ids are equal, the save data is
 					// emptied and a notice is shown. Loading still continues, and the next check
 					// then finds an empty string, so the story starts from its beginning.
-					if (Account.Instance2.GetActiveStory2(-1).Body.SAVE_DATA != null && Account.Instance2.GetActiveStory2(-1).Body.SAVE_DATA.Length > 0 &&
-					    Account.Instance2.GetActiveStory2(-1).Header.IDS[0] == Account.Instance2.GetActiveStory2(-1).Header.IDS[1])
+					if (Account.Instance2.GetActiveStory2(-1).Body.AvatarName != null && Account.Instance2.GetActiveStory2(-1).Body.AvatarName.Length > 0 &&
+					    Account.Instance2.GetActiveStory2(-1).Header.Progress[0] == Account.Instance2.GetActiveStory2(-1).Header.Progress[1])
 					{
-						Account.Instance2.GetActiveStory2(-1).Body.SAVE_DATA = "";
+						Account.Instance2.GetActiveStory2(-1).Body.AvatarName = "";
 						CommonUserInterface.Instance.ShowGenericPopup(LocalizationManager2.Instance.GetLocalizedText("errortitle"),
 							LocalizationManager2.Instance.GetLocalizedText("savecorrupterr"),
 							LocalizationManager2.Instance.GetLocalizedText("ok"), UiScreenId.popupStoryLoadError, 0f, 28);
 					}
 					
-					if (Account.Instance2.GetActiveStory2(-1).Body.SAVE_DATA != null &&
-					    Account.Instance2.GetActiveStory2(-1).Body.SAVE_DATA.Length > 0)
+					if (Account.Instance2.GetActiveStory2(-1).Body.AvatarName != null &&
+					    Account.Instance2.GetActiveStory2(-1).Body.AvatarName.Length > 0)
 					{
 						try
 						{
 							// LoadJson restores the Ink state from the saved text; failure ends
 							// the load with storyloaderr2.
-							this.inkStory.state.LoadJson(Account.Instance2.GetActiveStory2(-1).Body.SAVE_DATA);
+							this.inkStory.state.LoadJson(Account.Instance2.GetActiveStory2(-1).Body.AvatarName);
 						}
 						catch (Exception ex)
 						{
@@ -144,14 +144,14 @@ public partial class SceneStoryManager: MonoBehaviour
 					// The saved backdrop is restored only if that environment exists. It is placed
 					// at once on its saved side and vertical position and preWarmFader is hidden;
 					// otherwise preWarmFader is left active.
-					if (HasEnvironment(Account.Instance2.GetActiveStory2(-1).Body.CURRENT_BACKGROUND))
+					if (HasEnvironment(Account.Instance2.GetActiveStory2(-1).Body.AvatarName2))
 					{
 						//
 						//Apply loaded state:
 						//
-						ShowEnvironment2(Account.Instance2.GetActiveStory2(-1).Body.CURRENT_BACKGROUND);
-						MoveEnvironmentTo(Account.Instance2.GetActiveStory2(-1).Body.CURRENT_BACKGROUND, (ScreenSide)Account.Instance2.GetActiveStory2(-1).Body.BG_SIDE, TextSpeed.immediate, Ease.InOutCubic);
-						MoveEnvironmentVertical(Account.Instance2.GetActiveStory2(-1).Body.CURRENT_BACKGROUND, (VerticalPosition)Account.Instance2.GetActiveStory2(-1).Body.BG_VERTICAL, TextSpeed.immediate, Ease.InOutCubic);
+						ShowEnvironment2(Account.Instance2.GetActiveStory2(-1).Body.AvatarName2);
+						MoveEnvironmentTo(Account.Instance2.GetActiveStory2(-1).Body.AvatarName2, (ScreenSide)Account.Instance2.GetActiveStory2(-1).Body.Gender, TextSpeed.immediate, Ease.InOutCubic);
+						MoveEnvironmentVertical(Account.Instance2.GetActiveStory2(-1).Body.AvatarName2, (VerticalPosition)Account.Instance2.GetActiveStory2(-1).Body.Mood, TextSpeed.immediate, Ease.InOutCubic);
 
 						this.preWarmFader.gameObject.SetActive(false);
 					}
@@ -163,35 +163,35 @@ public partial class SceneStoryManager: MonoBehaviour
 					// SetupLoungeLayers always runs, and its result short-circuits the rest of the
 					// test. For example, video version 2 with a camera, an always-ready platform
 					// and no fdvp setting gives the tier scale; version 1 gives 0.
-					if (SetupLoungeLayers(false) && this.storyProgress.Body.GetVideoVersion() >= 2 && (null != this.videoPlaybackCamera) && PlatformChecks.IsAlwaysReady() && !GameBalance.Instance.IsFdvpSet())
+					if (SetupLoungeLayers(false) && this.storyProgress.Body.ContentTier >= 2 && (null != this.videoPlaybackCamera) && PlatformChecks.IsAlwaysReady() && !GameBalance.Instance.IsFdvpSet())
 					{
 						videoTimer = PlatformChecks.GetTierScale();
 					}
 					
 					// Saved music fades in over 1 second. Ambient sound and ambient music start
 					// only when their saved ids are non-empty.
-					AudioManager.SharedInstance.FadeMusic(Account.Instance2.GetActiveStory2(-1).Body.MUSIC_ID, 1.0f);
+					AudioManager.SharedInstance.FadeMusic(Account.Instance2.GetActiveStory2(-1).Body.CanvasHeight, 1.0f);
 					
-					if (Account.Instance2.GetActiveStory2(-1).Body.AMBIENT_ID.Length > 0)
+					if (Account.Instance2.GetActiveStory2(-1).Body.AudioTrack.Length > 0)
 					{
-						AudioManager.SharedInstance.PlayAmbient(this.storyProgress.Body.ResolveAudioId(Account.Instance2.GetActiveStory2(-1).Body.AMBIENT_ID),-1.0f);
+						AudioManager.SharedInstance.PlayAmbient(this.storyProgress.Body.LookupText(Account.Instance2.GetActiveStory2(-1).Body.AudioTrack),-1.0f);
 					}
-					if (Account.Instance2.GetActiveStory2(-1).Body.AMBIENT_MUSIC_ID.Length > 0)
+					if (Account.Instance2.GetActiveStory2(-1).Body.AudioTrack.Length > 0)
 					{
 
 						// The anthology header's ambientFreeAudio flag is the only thing that
 						// changes the second PlayMusic argument.
 						if (this.anthology.header.ambientFreeAudio)
 						{
-							AudioManager.SharedInstance.PlayMusic(Account.Instance2.GetActiveStory2(-1).Body.AMBIENT_MUSIC_ID, true, 1.0f, false);
+							AudioManager.SharedInstance.PlayMusic(Account.Instance2.GetActiveStory2(-1).Body.AudioTrack, true, 1.0f, false);
 						}
 						else
 						{
-						AudioManager.SharedInstance.PlayMusic(Account.Instance2.GetActiveStory2(-1).Body.AMBIENT_MUSIC_ID, false, 1.0f, false);
+						AudioManager.SharedInstance.PlayMusic(Account.Instance2.GetActiveStory2(-1).Body.AudioTrack, false, 1.0f, false);
 						}
 					}
 					
-					CrownSilverHandler.POONBAFPIJH = LanguageManager.FromString(Account.Instance2.GetActiveStory2(-1).Body.CURRENT_LANGUAGE);
+					CrownSilverHandler.POONBAFPIJH = LanguageManager.FromString(Account.Instance2.GetActiveStory2(-1).Body.LanguageCode);
 					
 					// Chat state is rebuilt only when the chat prefab exists, and ShowStoryChat(0)
 					// runs only when chat settings were saved. Without the prefab, saved chat data
@@ -199,18 +199,18 @@ public partial class SceneStoryManager: MonoBehaviour
 					// current values.
 					if (null != this.storyChatPrefab)
 					{
-						if (Account.Instance2.GetActiveStory2(-1).Body.DISPLAY_OPTIONS != null && Account.Instance2.GetActiveStory2(-1).Body.DISPLAY_OPTIONS.Length > 0)
+						if (Account.Instance2.GetActiveStory2(-1).Body.ConfirmLabel != null && Account.Instance2.GetActiveStory2(-1).Body.ConfirmLabel.Length > 0)
 						{
-							this.CurrentDisplayOptions = new ChatMessage(Account.Instance2.GetActiveStory2(-1).Body.DISPLAY_OPTIONS);
+							this.CurrentDisplayOptions = new ChatMessage(Account.Instance2.GetActiveStory2(-1).Body.ConfirmLabel);
 						}
 						else
 						{
 							this.CurrentDisplayOptions = null;
 						}
 
-						if (Account.Instance2.GetActiveStory2(-1).Body.CHAT_SETTINGS != null && Account.Instance2.GetActiveStory2(-1).Body.CHAT_SETTINGS.Length > 0)
+						if (Account.Instance2.GetActiveStory2(-1).Body.Category != null && Account.Instance2.GetActiveStory2(-1).Body.Category.Length > 0)
 						{
-							this.chatSettings = new SessionCondition(Account.Instance2.GetActiveStory2(-1).Body.CHAT_SETTINGS);
+							this.chatSettings = new SessionCondition(Account.Instance2.GetActiveStory2(-1).Body.Category);
 							this.ShowStoryChat(0);
 						}
 						else
@@ -220,11 +220,11 @@ public partial class SceneStoryManager: MonoBehaviour
 					}
 					else
 					{
-						if (Account.Instance2.GetActiveStory2(-1).Body.DISPLAY_OPTIONS != null && Account.Instance2.GetActiveStory2(-1).Body.DISPLAY_OPTIONS.Length > 0)
+						if (Account.Instance2.GetActiveStory2(-1).Body.ConfirmLabel != null && Account.Instance2.GetActiveStory2(-1).Body.ConfirmLabel.Length > 0)
 						{
 							GameUtils.LogDebugIfOn("storyChatPrefab is null!");
 						}
-						if (Account.Instance2.GetActiveStory2(-1).Body.CHAT_SETTINGS != null && Account.Instance2.GetActiveStory2(-1).Body.CHAT_SETTINGS.Length > 0)
+						if (Account.Instance2.GetActiveStory2(-1).Body.Category != null && Account.Instance2.GetActiveStory2(-1).Body.Category.Length > 0)
 						{
 							GameUtils.LogDebugIfOn("storyChatPrefab is null!");
 						}
@@ -233,9 +233,9 @@ public partial class SceneStoryManager: MonoBehaviour
 					// A saved pending choice is rebuilt and applied again. A positive cost
 					// activates ApplicationFocusManager, and an exception from that check is
 					// logged without stopping the load.
-					if (Account.Instance2.GetActiveStory2(-1).Body.PENDING_CHOICE != null && Account.Instance2.GetActiveStory2(-1).Body.PENDING_CHOICE.Length > 0)
+					if (Account.Instance2.GetActiveStory2(-1).Body.Signature != null && Account.Instance2.GetActiveStory2(-1).Body.Signature.Length > 0)
 					{
-						this.pendingChoice = new StoryStepChoiceMeta(Account.Instance2.GetActiveStory2(-1).Body.PENDING_CHOICE);
+						this.pendingChoice = new StoryStepChoiceMeta(Account.Instance2.GetActiveStory2(-1).Body.Signature);
 						
 						ApplyPendingChoice(this.pendingChoice);
 						
@@ -257,9 +257,9 @@ public partial class SceneStoryManager: MonoBehaviour
 						this.pendingChoice = null;
 					}
 
-					if (Account.Instance2.GetActiveStory2(-1).Body.PREMIUM_CHOICE != null && Account.Instance2.GetActiveStory2(-1).Body.PREMIUM_CHOICE.Length > 0)
+					if (Account.Instance2.GetActiveStory2(-1).Body.Background != null && Account.Instance2.GetActiveStory2(-1).Body.Background.Length > 0)
 					{
-						this.alternatePremiumChoiceSet = new StoryChoiceMeta(Account.Instance2.GetActiveStory2(-1).Body.PREMIUM_CHOICE);
+						this.alternatePremiumChoiceSet = new StoryChoiceMeta(Account.Instance2.GetActiveStory2(-1).Body.Background);
 					}
 					else
 					{
@@ -267,8 +267,8 @@ public partial class SceneStoryManager: MonoBehaviour
 					}
 
 					// The primary button is interactable when AUDIO_TYPE is 1 or PI is non-empty.
-					SetPrimaryButtonInteractable(Account.Instance2.GetActiveStory2(-1).Body.AUDIO_TYPE == 1 ||
-						Account.Instance2.GetActiveStory2(-1).Body.PI.Length > 0);
+					SetPrimaryButtonInteractable(Account.Instance2.GetActiveStory2(-1).Body.Offset == 1 ||
+						Account.Instance2.GetActiveStory2(-1).Body.AvatarId.Length > 0);
 					// storyLoaded is set only on this success path, after all restore steps above
 					// have finished.
 					this.storyLoaded = true;
@@ -278,11 +278,11 @@ public partial class SceneStoryManager: MonoBehaviour
 					RefreshImageEffects();
 
 					// The save's versions now replace the defaults set on entry.
-					NonPlayerCharacterManager.SetEmotionsSystemVersion(Account.Instance2.GetActiveStory2(-1).Body.GetEmotionsVersion());
-					PlayerCharacterManager.SetEmotionsSystemVersion(Account.Instance2.GetActiveStory2(-1).Body.GetEmotionsVersion());
-					ImageFrameAnimation.SetAnimationSystemVersionOverride(Account.Instance2.GetActiveStory2(-1).Body.GetAnimationVersion());
+					NonPlayerCharacterManager.SetEmotionsSystemVersion(Account.Instance2.GetActiveStory2(-1).Body.GetMode());
+					PlayerCharacterManager.SetEmotionsSystemVersion(Account.Instance2.GetActiveStory2(-1).Body.GetMode());
+					ImageFrameAnimation.SetAnimationSystemVersionOverride(Account.Instance2.GetActiveStory2(-1).Body.GetSelectedSlot());
 
-					AnimationTranslation.SetTranslationSystemVersion(Account.Instance2.GetActiveStory2(-1).Body.GetTranslationVersion());
+					AnimationTranslation.SetTranslationSystemVersion(Account.Instance2.GetActiveStory2(-1).Body.GetVersion());
 
 					// Memory tiers below 2 leave the current allocation unchanged.
 					if (Account.Instance2.GetActiveStory2(-1).Body.NEXT_MEMORY_ALLOCATION_TIER >= 2)
@@ -325,8 +325,8 @@ public partial class SceneStoryManager: MonoBehaviour
 
 		try
 		{
-			AssetStoryHeader storyHeader = AssetLookup.FindStoryHeaderByIndex(twoFiles.Header.STORY_INDEX);
-			int chapterIndex = twoFiles.Header.GetChapterIndex();
+			AssetStoryHeader storyHeader = AssetLookup.FindStoryHeaderByIndex(twoFiles.Header.Index);
+			int chapterIndex = twoFiles.Header.GetCurrentProgressIndex();
 
 			if (null != storyHeader && chapterIndex >= 0 && chapterIndex < storyHeader.chapterAssetPacks.Count)
 			{
@@ -342,9 +342,9 @@ public partial class SceneStoryManager: MonoBehaviour
 			GameUtils.LogException3(ex);
 		}
 
-		if (twoFiles.Body.WARDROBE_MIX.Count > 0)
+		if (twoFiles.Body.UnlockedIds.Count > 0)
 		{
-			return twoFiles.Body.WARDROBE_MIX;
+			return twoFiles.Body.UnlockedIds;
 		}
 
 		return null;
@@ -417,7 +417,7 @@ public partial class SceneStoryManager: MonoBehaviour
 		//
 		//Reset all layers that do not match the fade destination.
 		//
-		if (Account.Instance2.GetActiveStory2(-1).Body.GetFadeVersion() < 2)
+		if (Account.Instance2.GetActiveStory2(-1).Body.GetRank() < 2)
 		{
 			bool foundIt = false;
 			
@@ -555,7 +555,7 @@ public partial class SceneStoryManager: MonoBehaviour
 			List<TextJoiner> tmpData = new List<TextJoiner>();
 			// TOP_MATCHES is replaced before any row is read, so an exception later leaves it
 			// partly filled.
-			this.storyProgress.Body.TOP_MATCHES = new List<TextJoiner>();
+			this.storyProgress.Body.Effects = new List<TextJoiner>();
 
 
 
@@ -583,7 +583,7 @@ public partial class SceneStoryManager: MonoBehaviour
 						int max = row["max"].AsInt;
 
 						string completionId = varName;
-						string tmpStr = requireJson.Body.GetVariableValue(ref completionId);
+						string tmpStr = requireJson.Body.FindSuffixedValue(ref completionId);
 						try
 						{
 							TextJoiner match = new TextJoiner();
@@ -653,7 +653,7 @@ public partial class SceneStoryManager: MonoBehaviour
 
 				if (tmpListIndex >= 0)
 				{
-					this.storyProgress.Body.TOP_MATCHES.Add(tmpData[tmpListIndex]);
+					this.storyProgress.Body.Effects.Add(tmpData[tmpListIndex]);
 					tmpData.RemoveAt(tmpListIndex);
 				}
 
@@ -706,7 +706,7 @@ public partial class SceneStoryManager: MonoBehaviour
 	/// </summary>
 	public static bool LoungeWardrobeVisited(int wardrobeId, StorySaveData twoFiles)
 	{
-		return twoFiles != null && twoFiles.Body.VISITED_WARDROBES != null && twoFiles.Body.VISITED_WARDROBES.Contains(wardrobeId);
+		return twoFiles != null && twoFiles.Body.LastSceneIds != null && twoFiles.Body.LastSceneIds.Contains(wardrobeId);
 	}
 
 	/// <summary>
@@ -738,7 +738,7 @@ public partial class SceneStoryManager: MonoBehaviour
 		}
 		else
 		{
-			if (lounge.Revision == twoFiles.Body.WARDROBE_ID)
+			if (lounge.Revision == twoFiles.Body.Kind)
 			{
 				return true;
 			}
@@ -782,7 +782,7 @@ public partial class SceneStoryManager: MonoBehaviour
 			{
 				if (assetComponent.exposition == VisibilityState.exposable)
 				{
-					Account.Instance2.GetActiveStory2(-1).Body.UpdateAvatarConfiguration(assetName);
+					Account.Instance2.GetActiveStory2(-1).Body.UnhideComponent(assetName);
 				}
 			}
 			else

@@ -73,11 +73,11 @@ public partial class SceneStoryManager : MonoBehaviour
             }
 
             string bodyMessage = "";
-            if (storyProgress.Header.UndoCost > 0)
+            if (storyProgress.Header.SnapUndoCostHigh > 0)
             {
                 bodyMessage = LocalizationManager2.Instance.GetLocalizedText("passundobodymsgpaid" + suffix);
             }
-            else if (storyProgress.Header.AltUndoCost > 0)
+            else if (storyProgress.Header.SnapUndoCostLow > 0)
             {
                 bodyMessage = LocalizationManager2.Instance.GetLocalizedText("passundobodymsgpaid2" + suffix);
             }
@@ -87,7 +87,7 @@ public partial class SceneStoryManager : MonoBehaviour
             }
 
             bodyMessage = bodyMessage.Replace("XXX",
-                storyProgress.Header.UndoCost.ToString() + AppConfig.Asset2EmojiIndex108);
+                storyProgress.Header.SnapUndoCostHigh.ToString() + AppConfig.Asset2EmojiIndex108);
             CommonUserInterface.Instance.ShowGenericPopupWithTwoButtons(
                 LocalizationManager2.Instance.GetLocalizedText("passundochoicetitle"), bodyMessage,
                 LocalizationManager2.Instance.GetLocalizedText("yes"),
@@ -129,7 +129,7 @@ public partial class SceneStoryManager : MonoBehaviour
                 if (enabledPropIdentifier == null) continue;
 
                 bool atSameState = nonPlayerCharacterManager.IsEqual(enabledPropIdentifier,
-                    Account.Instance2.GetActiveStory2(-1).Body.GetLoungeStates());
+                    Account.Instance2.GetActiveStory2(-1).Body.GetFilteredItems());
                 if (atSameState && !nonPlayerCharacterManager.EffectiveLoungePropsChanged()) continue;
 
                 bool thereIsAMovement =
@@ -140,9 +140,9 @@ public partial class SceneStoryManager : MonoBehaviour
 
                 bool propIsFine = !nonPlayerCharacterManager.FadedOutByStep() &&
                                   Account.Instance2.GetActiveStory2(-1).Body
-                                      .FindLoungeOverride(enabledPropIdentifier) == null &&
+                                      .FindAvatarByName(enabledPropIdentifier) == null &&
                                   Account.Instance2.GetActiveStory2(-1).Body
-                                      .FindLoungeOverride(nonPlayerCharacterManager.GetNpcId()) == null &&
+                                      .FindAvatarByName(nonPlayerCharacterManager.GetNpcId()) == null &&
                                   null != AssetLookup.FindStoryNpc(enabledPropIdentifier, "");
 
                 if (propIsFine) fadingPropsObjects.Add(ChoicesOnScreen[i]);
@@ -180,10 +180,10 @@ public partial class SceneStoryManager : MonoBehaviour
         try
         {
             LoungeDataLoader LobbyDataAssetInstance = AssetsManager.Instance2.lobbyDataAsset.GetLoader();
-            for (int i = 0; i < Account.Instance2.ResolveCurrentStory().Body.LoungeKeys.Count; i++)
+            for (int i = 0; i < Account.Instance2.ResolveCurrentStory().Body.LobbyAssetIds.Count; i++)
             {
                 ShopOfferRules championById =
-                    LobbyDataAssetInstance.FindVariantByKey(Account.Instance2.ResolveCurrentStory().Body.LoungeKeys[i],
+                    LobbyDataAssetInstance.FindVariantByKey(Account.Instance2.ResolveCurrentStory().Body.LobbyAssetIds[i],
                         LoungeDataLoader.GetAnthologyIndexOnScreen());
                 if (championById != null && championById.TierIds.Contains(metaConditionIndex)) return true;
             }
@@ -223,7 +223,7 @@ public partial class SceneStoryManager : MonoBehaviour
     private bool HasEnvironment(string identifierName)
     {
         string environmentIdentifierName =
-            storyProgress.Body.ResolveEnvironmentName(identifierName);
+            storyProgress.Body.LookupText(identifierName);
         for (int i = 0; i < environments.Count; i++)
             if (environments[i].gameObject.name.Equals(environmentIdentifierName))
                 return true;
@@ -249,7 +249,7 @@ public partial class SceneStoryManager : MonoBehaviour
     private GameObject FindEnvironmentObject(string identifierName)
     {
         string environmentIdentifierName =
-            storyProgress.Body.ResolveEnvironmentName(identifierName);
+            storyProgress.Body.LookupText(identifierName);
         for (int i = 0; i < environments.Count; i++)
             if (environments[i].gameObject.name.Equals(environmentIdentifierName))
                 return environments[i].gameObject;
@@ -388,7 +388,7 @@ public partial class SceneStoryManager : MonoBehaviour
     private void FlipEnvironment3(string identifierName, float flipStatus)
     {
         string environmentIdentifierName =
-            storyProgress.Body.ResolveEnvironmentAlias(identifierName);
+            storyProgress.Body.LookupText(identifierName);
 
         for (int i = 0; i < frontEnvironments.Count; i++)
         {
@@ -490,9 +490,9 @@ public partial class SceneStoryManager : MonoBehaviour
             if (storyProgress != null && 
                 null != anthology &&
                 anthology.header.HasCustomWardrobeSettings() && 
-                storyProgress.Body.CurrentChapterIndex < anthology.header.customWardrobeSettings.Count)
+                storyProgress.Body.WardrobeIndex < anthology.header.customWardrobeSettings.Count)
             {
-                return anthology.header.customWardrobeSettings[storyProgress.Body.CurrentChapterIndex];
+                return anthology.header.customWardrobeSettings[storyProgress.Body.WardrobeIndex];
             }
         }
         catch (Exception ex)
@@ -556,7 +556,7 @@ public partial class SceneStoryManager : MonoBehaviour
     {
         bool environmentFound = false;
         string environmentIdentifierName =
-            storyProgress.Body.ResolveEnvironmentName(identifierName);
+            storyProgress.Body.LookupText(identifierName);
 
         for (int i = 0; i < frontEnvironments.Count; i++)
         {
@@ -595,7 +595,7 @@ public partial class SceneStoryManager : MonoBehaviour
     {
         int queuedCount = 0;
         int checkpointId = ScreenOverlay.GetLastEntry().GetDialogEntry().PrimaryId;
-        int chapter = Account.Instance2.GetActiveStory2(-1).Header.ChapterIndices[0];
+        int chapter = Account.Instance2.GetActiveStory2(-1).Header.Progress[0];
         StoryChapterAssetPacksDesc chapterPacks = storyHeader.chapterAssetPacks[chapter];
 
         for (int i = 0; i < chapterPacks.assetPacks.Count; i++)
@@ -608,7 +608,7 @@ public partial class SceneStoryManager : MonoBehaviour
             for (int j = pack.onDemandResourcesCheckpoints.Count - 1; j >= 0; j--)
             {
                 var checkpoint = pack.onDemandResourcesCheckpoints[j];
-                if (Account.Instance2.GetActiveStory2(-1).Header.InkRevision < checkpoint.minInkRevision) continue;
+                if (Account.Instance2.GetActiveStory2(-1).Header.IncrementValue < checkpoint.minInkRevision) continue;
                 if (checkpoint.checkpointIndex != checkpointId) break;
 
                 bool skipKeepAliveBundles =
@@ -645,7 +645,7 @@ public partial class SceneStoryManager : MonoBehaviour
         if (choiceLabels == null || storyProgress == null) return;
         try
         {
-            storyProgress.Body.StoreSnapshot(BuildProgressSnapshot(true));
+            storyProgress.Body.PackJson = BuildProgressSnapshot(true);
         }
         catch (Exception ex)
         {

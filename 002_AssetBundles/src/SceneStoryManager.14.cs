@@ -24,15 +24,15 @@ SceneLobbyManager2.anthologyPropertiesInitializationCounter++;
 PopupSettingsManager.excludeCurrentChapterMissingLanguages = true;
 // GetActiveStory2(-1) is looked up again on every use in this class rather than cached, so each
 // call reads the account's current active story.
-chapterIndex = Account.Instance2.GetActiveStory2(-1).Header.NextChapterIndex();
+chapterIndex = Account.Instance2.GetActiveStory2(-1).Header.GetCurrentProgressIndex();
 // The event is logged only when both conditions hold. For example, 0 days since install with
 // GemCount 1 logs it, but 0 days with GemCount 2 does not.
 if (Account.Instance2.GetDaysSinceInstall() < 1 && 1 == Account.Instance2.GemCount) {
 FirebaseAnalyticsManager.Instance.LogEvent(true, TelemetryEventCode.d1Ret.ToString(), ClientEventCode.d1Board.ToString(), AnalyticsEventId.d1ChaptSt.ToString(), true, false);}
 // This applies to unfinished stories whose header index is a multiple of five, including index 0.
 // The result of NextChapterIndex is not stored here.
-if (!Account.Instance2.GetActiveStory2(-1).Header.IsFinished() && null != storyHeader && storyHeader.index % 5 == 0) {
-Account.Instance2.GetActiveStory2(-1).Header.NextChapterIndex();}
+if (!Account.Instance2.GetActiveStory2(-1).Header.IsProgressResolved() && null != storyHeader && storyHeader.index % 5 == 0) {
+Account.Instance2.GetActiveStory2(-1).Header.GetCurrentProgressIndex();}
 CommonUserInterface.Instance.GetPurchasingViewManager().SetResourcesFilter(CurrencyType2.hardCurrency);
 isSaveRequested = true;
 // Every handler is registered through EventDispatcher, and the event name comes from either a
@@ -54,14 +54,14 @@ EventDispatcher.Instance.Subscribe("OnSettingsPopupClose", OnEnvironmentsRefresh
 EventDispatcher.Instance.Subscribe("OnSettingsPopupCloseAndNeedToRestartGame", ResetFilterAndRestartPrompt);
 EventDispatcher.Instance.Subscribe("OnSettingsPopupCloseAndNeedToRestartGame2", ShowRestartPopup);
 EventDispatcher.Instance.Subscribe("OnSettingsPopupCloseAndNeedToShowPostEnableNotif", ShowPostEffectsNotice);
-EventDispatcher.Instance.Subscribe("OnSettingsPopupCloseAndNeedToShowGameModeNotif", ShowGameModeNotice);
+EventDispatcher.Instance.Subscribe("OnSettingsPopupCloseAndNeedToShowGameModeNotif", CheckForbidTools);
 EventDispatcher.Instance.Subscribe("OnAccountSignInSuccess", RestartApp);
 EventDispatcher.Instance.Subscribe(onOnDemandResourcesDownloadSuccess, CancelStoryLoad);
 EventDispatcher.Instance.Subscribe(onOnDemandResourcesDownloadFailed, RetryDownloadOrShowError);
 EventDispatcher.Instance.Subscribe("OnChoiceExtendedPlayNewAmbient", ApplyEnvironmentAmbient);
 EventDispatcher.Instance.Subscribe("OnChoiceExtendedLayerChange", LoadStoryFromSavedPair);
 EventDispatcher.Instance.Subscribe("OnChoiceExtendedEnvironmentChange", StartStoryLoad);
-EventDispatcher.Instance.Subscribe("OnChoiceExtendedEnvironmentChangeOnInit", ChangeEnvironmentOnInit);
+EventDispatcher.Instance.Subscribe("OnChoiceExtendedEnvironmentChangeOnInit", StartStoryLoad3);
 EventDispatcher.Instance.Subscribe(onRewardScreenAssetsDownloadSuccess, FadeInAfterConnect);
 EventDispatcher.Instance.Subscribe(onRewardScreenAssetsDownloadFailed, RetryAssetDownload);
 EventDispatcher.Instance.Subscribe(onBackendPremiumChoiceRetry, RetryPremiumChoice);
@@ -74,13 +74,13 @@ EventDispatcher.Instance.Subscribe(onStoryChoiceClick, ExitStory);
 EventDispatcher.Instance.Subscribe(onCollectableDialogCollect, ExitStoryToHeader);
 EventDispatcher.Instance.Subscribe(onCollectableDialogUsed, HideLoungeInterface);
 EventDispatcher.Instance.Subscribe(onCollectableDialogShown, HideStoryInterface);
-EventDispatcher.Instance.Subscribe("OnDialogReadInputEndEdit", HandleDialogReadInput);
+EventDispatcher.Instance.Subscribe("OnDialogReadInputEndEdit", ApplyReadInputChoice);
 EventDispatcher.Instance.Subscribe("OnAccountSave", OnAvatarPanelRequested);
-EventDispatcher.Instance.Subscribe("OnStorySplashManagerAssetsDownloadSuccess", OnSplashAssetsDownloaded);
+EventDispatcher.Instance.Subscribe("OnStorySplashManagerAssetsDownloadSuccess", OnStoreReady);
 EventDispatcher.Instance.Subscribe(onAvatarScreenClosed, FinishStoryLoad);
 EventDispatcher.Instance.Subscribe(onStoryAdsProviderAdSuccess, OnStoryAdsProviderAdSuccess);
 EventDispatcher.Instance.Subscribe("OnPopupRemoveAdsManagerDismissed", ResumeRemoveAdsOffer);
-EventDispatcher.Instance.Subscribe("OnPurchasingViewLeave", OnPurchasingViewLeft);
+EventDispatcher.Instance.Subscribe("OnPurchasingViewLeave", OnStoryScreenResumed);
 EventDispatcher.Instance.Subscribe(SceneAvatarManager.onAvatarScreenLeft, ResumeAfterPause);
 EventDispatcher.Instance.Subscribe(onAvatarScreenAssetsDownloadSuccess, OnAvatarSelectionCompleted);
 EventDispatcher.Instance.Subscribe(onAvatarScreenAssetsDownloadFailed, OnAvatarAssetsDownloadFailed);
@@ -88,19 +88,19 @@ EventDispatcher.Instance.Subscribe(SceneLoungeManager.onLoungeScreenLeft, OnStor
 EventDispatcher.Instance.Subscribe(onLoungeScreenAssetsDownloadSuccess, OpenLoveInterestsLounge);
 EventDispatcher.Instance.Subscribe(onLoungeScreenAssetsDownloadFailed, RetryStoryDownload);
 EventDispatcher.Instance.Subscribe(onSceneStoryManagerPremiumChoiceAdsProviderAdSuccess, OnAssetBundleLoaded);
-EventDispatcher.Instance.Subscribe(onSceneStoryManagerPremiumChoiceAdsProviderAdFailed, OnPremiumChoiceAdFailed);
+EventDispatcher.Instance.Subscribe(onSceneStoryManagerPremiumChoiceAdsProviderAdFailed, ShowAdFailedPopup);
 EventDispatcher.Instance.Subscribe("OnPopupRemoveAdsManagerContinueToPurchasingScreen", RefreshStoryUi);
 EventDispatcher.Instance.Subscribe("OnPopupOfferManagerContinueToPurchasingScreen", RefreshStoryScreen);
 EventDispatcher.Instance.Subscribe(onGetCdnDataForAvatarScreenSuccess, OnGetCdnDataForAvatarScreenSuccess);
 EventDispatcher.Instance.Subscribe(onGetCdnDataForAvatarScreenException, OnGetCdnDataForAvatarScreenException);
 EventDispatcher.Instance.Subscribe(onGetCdnDataBeforeOnDemandSuccess, OnGetCdnDataBeforeOnDemandSuccess);
 EventDispatcher.Instance.Subscribe(onGetCdnDataBeforeOnDemandException, OnGetCdnDataBeforeOnDemandException);
-EventDispatcher.Instance.Subscribe("OnVideoLayerAutoHide", OnVideoLayerAutoHidden);
-EventDispatcher.Instance.Subscribe(onConsumeEnergySuccess, OnEnergyConsumed);
+EventDispatcher.Instance.Subscribe("OnVideoLayerAutoHide", ResendPendingDialogue);
+EventDispatcher.Instance.Subscribe(onConsumeEnergySuccess, CheckEnergyAndStartLounge);
 EventDispatcher.Instance.Subscribe(onConsumeEnergyException, ShowBackendErrorPopup);
 EventDispatcher.Instance.Subscribe(onTryToFireNoteshowTimer, ApplyDisappearState);
 EventDispatcher.Instance.Subscribe("OnGamePassUnlockContinueToPurchasingScreen", CloseGamePassesIfOnStory);
-EventDispatcher.Instance.Subscribe("OnFullscreenLiveOfferContinueToPurchasingScreen", CloseLiveOfferIfOnStory);
+EventDispatcher.Instance.Subscribe("OnFullscreenLiveOfferContinueToPurchasingScreen", HideStoryScene);
 EventDispatcher.Instance.Subscribe(onBackendPassResourcesChangedType0, RefreshStoryPassState);
 EventDispatcher.Instance.Subscribe("OnStoryInterfaceButtonUndoClick", ConfirmPassUndo);
 EventDispatcher.Instance.Subscribe(onShowStoryHeaderInterfaceGamePassAndUndoButton, ResumeWithUndoButton);
@@ -108,7 +108,7 @@ EventDispatcher.Instance.Subscribe(onBackendUndoPremiumChoiceException, ShowUndo
 EventDispatcher.Instance.Subscribe(onBackendUndoPremiumChoiceSuccess, ShowUndoPassPopup);
 EventDispatcher.Instance.Subscribe("OnStoryInterfaceFastForwardActivate", ApplyVignetteAndSpeed);
 EventDispatcher.Instance.Subscribe("OnStoryInterfaceFastForwardStop", ResetFastForwardState);
-EventDispatcher.Instance.Subscribe("OnStoryInterfaceHeaderShown", OnHeaderShown);
+EventDispatcher.Instance.Subscribe("OnStoryInterfaceHeaderShown", EnableVfxBlur);
 EventDispatcher.Instance.Subscribe("OnStoryInterfaceHeaderHideComplete", ProcessDeferredLoungeState);
 EventDispatcher.Instance.Subscribe("OnStoryInterfaceHeaderFastForwardEnable", EnableFastForwardHeader);
 EventDispatcher.Instance.Subscribe("OnStoryInterfaceHeaderFastForwardDisable", HideFastForwardIfStory);
@@ -182,12 +182,12 @@ CommonUserInterface.GetOrFindInstance().ShowGenericPopupTwoOverride(Localization
 private void RemoveStaleLoungeNpcs() {
 try {
 StorySaveData saveData = Account.Instance2.GetActiveStory2(-1);
-// Returns early when there is no active save or when LCCCAAJIHCL is null or empty.
-if (saveData == null || saveData.Body.LCCCAAJIHCL == null || saveData.Body.LCCCAAJIHCL.Length == 0) {
+// Returns early when there is no active save or when AvatarId is null or empty.
+if (saveData == null || saveData.Body.AvatarId == null || saveData.Body.AvatarId.Length == 0) {
 return;}
-// The character id is resolved from LCCCAAJIHCL. If the resolved id is null or empty, nothing is
+// The character id is resolved from AvatarId. If the resolved id is null or empty, nothing is
 // replaced.
-string npcId = ResolveEnvironmentId(saveData.Body.LCCCAAJIHCL);
+string npcId = ResolveEnvironmentId(saveData.Body.AvatarId);
 if (npcId == null || npcId.Length == 0) {
 return;}
 // Stale entries are collected first so that the scan of ChoiceHistory finishes before any
@@ -198,10 +198,10 @@ if (ChoiceHistory[index] != null && !((UnityEngine.Object)null == (UnityEngine.O
 NonPlayerCharacterManager npcManager = ChoiceHistory[index].Target.GetComponent<NonPlayerCharacterManager>();
 if ((UnityEngine.Object)null == (UnityEngine.Object)npcManager) {
 continue;}
-// An entry is stale when it does not match the id together with MNDCHLAPEHH(), or when its
+// An entry is stale when it does not match the id together with GetFilteredItems(), or when its
 // effective lounge props changed. It is then kept only if its own id is null or different, or the
 // props changed.
-if (false == npcManager.IsEqual(npcId, saveData.Body.MNDCHLAPEHH()) || npcManager.EffectiveLoungePropsChanged()) {
+if (false == npcManager.IsEqual(npcId, saveData.Body.GetFilteredItems()) || npcManager.EffectiveLoungePropsChanged()) {
 if (npcManager.GetNpcId() == null || false == npcManager.GetNpcId().Equals(npcId) || npcManager.EffectiveLoungePropsChanged()) {
 // Even a stale entry is replaced only if it has not been faded out by a step and AssetLookup can
 // find a story character for the id.
@@ -256,8 +256,8 @@ GameUtils.LogDebugIfEnabled("[Lounge] $REMOVESUPERMAPPING with an empty id() - i
 return;}
 // The mapped look is read before the mapping is removed, so it is still available for releasing
 // its animation packs after the save.
-string mappedLook = Account.Instance2.GetActiveStory2(-1).Body.GetSuperMapping(mappingId);
-Account.Instance2.GetActiveStory2(-1).Body.RemoveSuperMapping(mappingId);
+string mappedLook = Account.Instance2.GetActiveStory2(-1).Body.LookupValue(mappingId);
+Account.Instance2.GetActiveStory2(-1).Body.RemoveKeyedValue(mappingId);
 // The whole account is saved before the packs are released. Any exception is logged and ends the
 // method.
 Account.Instance2.SaveAll();
@@ -278,15 +278,15 @@ fastForwardManager.gameObject.SetActive(true);}}
 /// Both filters are set to empty strings on the active story body. No save is triggered here.
 /// </summary>
 private void ClearLoungeFilters() {
-Account.Instance2.GetActiveStory2(-1).Body.SetLoungeFilter("");
-Account.Instance2.GetActiveStory2(-1).Body.SetLoungeSubFilter("");}
+Account.Instance2.GetActiveStory2(-1).Body.SetToastAnchor("");
+Account.Instance2.GetActiveStory2(-1).Body.SetHallOfFameKey("");}
 /// <summary>
 /// Looks up the object name for the label in storyProgress and returns the first front environment
 /// whose GameObject name matches exactly. It returns null when nothing matches, including when the
 /// name is null.
 /// </summary>
 private GameObject FindNpcGameObject(string label) {
-string objectName = storyProgress.Body.GetNpcObjectName(label);
+string objectName = storyProgress.Body.ResolveItemAlias(label);
 for (int index = 0; index < frontEnvironments.Count; index++) {
 if (frontEnvironments[index].gameObject.name.Equals(objectName)) {
 return frontEnvironments[index].gameObject;}}
@@ -330,7 +330,7 @@ renderObject.transform.SetSiblingIndex(siblingIndex);}
 else {
 renderObject.transform.SetAsFirstSibling();}
 NonPlayerCharacterManager newManager = renderObject.GetComponent<NonPlayerCharacterManager>();
-newManager.Initialize(npcId, Account.Instance2.GetActiveStory2(-1).Body.GetLoungeLook(), HorizontalDirection.left, true);
+newManager.Initialize(npcId, Account.Instance2.GetActiveStory2(-1).Body.GetFilteredItems(), HorizontalDirection.left, true);
 ApplyChoiceTarget(npcId);
 newManager.AnimateAppearance(StoryTransitionType.animationStoryAppearFromRight);
 // The captured emotions are applied immediately and recorded, and fade animations are suppressed

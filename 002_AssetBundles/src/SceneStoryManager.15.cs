@@ -84,8 +84,8 @@ public partial class SceneStoryManager : MonoBehaviour
 	{
 		// The track is stored before it is played, so later reads of musicTrack match what is
 		// playing.
-		Account.Instance2.GetActiveStory2(-1).Body.musicTrack = EventDispatcher.Instance.GetStringData();
-		AudioManager.ResolveInstance().PlayMusicIfIdle(Account.Instance2.GetActiveStory2(-1).Body.musicTrack, 868f);
+		Account.Instance2.GetActiveStory2(-1).Body.EyeStyle = EventDispatcher.Instance.GetStringData();
+		AudioManager.ResolveInstance().PlayMusicIfIdle(Account.Instance2.GetActiveStory2(-1).Body.EyeStyle, 868f);
 	}
 
 	//Releases the animation packs of mapped looks that are fully covered by an npc choice
@@ -100,21 +100,21 @@ public partial class SceneStoryManager : MonoBehaviour
 				return;
 			}
 			var storyBody = Account.Instance2.GetActiveStory2(-1).Body;
-			if (storyBody.mappedLookNames.Count == 0)
+			if (storyBody.LobbyAssetNames.Count == 0)
 			{
 				return;
 			}
 			// Iterating backwards keeps the remaining indices valid if RemoveMappedLook shrinks
 			// mappedLookNames during the loop.
-			for (int i = storyBody.mappedLookNames.Count - 1; i >= 0; --i)
+			for (int i = storyBody.LobbyAssetNames.Count - 1; i >= 0; --i)
 			{
-				string lookName = storyBody.mappedLookNames[i];
+				string lookName = storyBody.LobbyAssetNames[i];
 				NameRegistry lookNames = AssetsManager.Instance2.lobbyDataAsset.GetCharacterLoader().FindCharacter(lookName, LoungeDataLoader.GetAnthologyIndexOnScreen());
 				int coveredAssets = 0;
 				for (int j = 0; j < choiceMeta.Assets.Count; ++j)
 				{
 					string assetName = choiceMeta.Assets[j].Label;
-					string mappedName = storyBody.GetMappedAssetName(assetName);
+					string mappedName = storyBody.LookupText(assetName);
 					// An asset counts as covered when its raw or mapped name equals the look, or
 					// when the character registry for the look lists either name.
 					if (lookName.Equals(assetName) || lookName.Equals(mappedName) ||
@@ -130,8 +130,8 @@ public partial class SceneStoryManager : MonoBehaviour
 				{
 					// The pack name is read before RemoveMappedLook, because the look may no
 					// longer resolve afterwards.
-					string lookPackName = storyBody.GetLookPackName(lookName);
-					storyBody.RemoveMappedLook(lookName);
+					string lookPackName = storyBody.LookupValue(lookName);
+					storyBody.RemoveKeyedValue(lookName);
 					ReleaseSuperMappedLookNpcAnimationPacks(lookPackName);
 				}
 			}
@@ -284,16 +284,16 @@ public partial class SceneStoryManager : MonoBehaviour
 						float foundCorrectLocalizationLine = (float)((issueLastPositionIntended+issueLastPositionLocalized)/2)/(float)chapterEndIndex;
 						// A stored ratio of 1 or less is always replaced; a larger stored ratio is
 						// only replaced by a value above both 1 and itself.
-						if(Account.Instance2.GetActiveStory2(-1).Body.textLengthRatio > 1f)
+						if(Account.Instance2.GetActiveStory2(-1).Body.CanvasWidth > 1f)
 						{
-							if(foundCorrectLocalizationLine > 1f && foundCorrectLocalizationLine > Account.Instance2.GetActiveStory2(-1).Body.textLengthRatio)
+							if(foundCorrectLocalizationLine > 1f && foundCorrectLocalizationLine > Account.Instance2.GetActiveStory2(-1).Body.CanvasWidth)
 							{
-								Account.Instance2.GetActiveStory2(-1).Body.textLengthRatio = foundCorrectLocalizationLine;
+								Account.Instance2.GetActiveStory2(-1).Body.CanvasWidth = foundCorrectLocalizationLine;
 							}
 						}
 						else
 						{
-							Account.Instance2.GetActiveStory2(-1).Body.textLengthRatio = foundCorrectLocalizationLine;
+							Account.Instance2.GetActiveStory2(-1).Body.CanvasWidth = foundCorrectLocalizationLine;
 						}
 					}
 				}
@@ -304,7 +304,7 @@ public partial class SceneStoryManager : MonoBehaviour
 			GameUtils.LogException3(e);
 		}
 		// Returns the stored ratio even when nothing matched or an exception was logged.
-		return Account.Instance2.GetActiveStory2(-1).Body.textLengthRatio;
+		return Account.Instance2.GetActiveStory2(-1).Body.CanvasWidth;
 	}
 
 	//Process the user action when a speaker avatar is tapped (page up)
@@ -371,7 +371,7 @@ public partial class SceneStoryManager : MonoBehaviour
 	{
 		// The avatar id is turned into an object name through the scene mapping, and environments
 		// are matched on that name.
-		string speakerAvatarIDInString = storyProgress.Body.ResolveSceneMappedName (avatarID);
+		string speakerAvatarIDInString = storyProgress.Body.ResolveItemAlias (avatarID);
 		// Every matching front environment gets the secondary x scale.
 		for (int i = 0; i < frontEnvironments.Count; ++i) 
 		{
@@ -469,7 +469,7 @@ public partial class SceneStoryManager : MonoBehaviour
 		Account.Instance2.ApplyStoryProgress(storyProgress, 0);
 
 		isBackRequested = true;
-		Account.Instance2.GetActiveStory2(-1).Body.completionRatio = 1f;
+		Account.Instance2.GetActiveStory2(-1).Body.CanvasWidth = 1f;
 		// Clearing the active anthology index to -1 means no anthology stays selected after the
 		// chapter.
 		Account.Instance2.ActiveAnthologyIndex = -1;
@@ -526,7 +526,7 @@ public partial class SceneStoryManager : MonoBehaviour
 				return imageAssetName;
 			}
 
-			string imageAssetNameLocalized = Account.Instance2.GetActiveStory2(-1).Body.GetLocalizedOptionName (imageAssetName);
+			string imageAssetNameLocalized = Account.Instance2.GetActiveStory2(-1).Body.ResolveItemAlias (imageAssetName);
 			if (imageAssetNameLocalized == null || imageAssetNameLocalized.Length == 0 || imageAssetNameLocalized.Equals (imageAssetName)) 
 			{
 				return imageAssetName;
@@ -555,9 +555,9 @@ public partial class SceneStoryManager : MonoBehaviour
 		{
 			// The index is checked against the settings count; a negative index throws, is logged
 			// and gives null.
-			if (storyProgress != null && null != anthology && anthology.header.HasCustomWardrobe() && storyProgress.Body.wardrobeIndex < anthology.header.customWardrobeSettings.Count)
+			if (storyProgress != null && null != anthology && anthology.header.HasCustomWardrobe() && storyProgress.Body.WardrobeIndex < anthology.header.customWardrobeSettings.Count)
 			{
-				return anthology.header.customWardrobeSettings[storyProgress.Body.wardrobeIndex];
+				return anthology.header.customWardrobeSettings[storyProgress.Body.WardrobeIndex];
 			}
 		}
 		catch (Exception e)
@@ -673,7 +673,7 @@ public partial class SceneStoryManager : MonoBehaviour
 		{
 			// Data for another story returns false; if this parse throws, the error is logged and
 			// the step id check still runs.
-			if(Int32.Parse(premiumChoiceData.Substring(1, premiumChoiceData.IndexOf ("id")-1)) != Account.Instance2.ResolveCurrentStory().Header.PrimaryId)
+			if(Int32.Parse(premiumChoiceData.Substring(1, premiumChoiceData.IndexOf ("id")-1)) != Account.Instance2.ResolveCurrentStory().Header.Index)
 			{
 				//The operation is for a different story than the one being played
 				return false;
@@ -723,7 +723,7 @@ public partial class SceneStoryManager : MonoBehaviour
 	{
 		// Resolves the name with the fixed mapping, unlike ApplySpeakerScale, which uses the scene
 		// mapping.
-		string avatarName = storyProgress.Body.ResolveFixedMappedName (avatarID);
+		string avatarName = storyProgress.Body.ResolveItemAlias (avatarID);
 
 		//Find if avatar is in the front environments
 		for (int i = 0; i < frontEnvironments.Count; ++i) 
@@ -814,13 +814,13 @@ public partial class SceneStoryManager : MonoBehaviour
 				}
 			}
 		}
-		else if(storyProgress.Body.wardrobeIndex >= 0)
+		else if(storyProgress.Body.WardrobeIndex >= 0)
 		{
 			// Without a mix list, the single wardrobe index is added only when it is zero or more
 			// and either the default is included or the first slot is zero or more.
-			if(includeDefaultTherapist || storyProgress.Header.wardrobeSlots[0] >= 0)
+			if(includeDefaultTherapist || storyProgress.Header.Progress[0] >= 0)
 			{
-				returnValue.Add(storyProgress.Body.wardrobeIndex);
+				returnValue.Add(storyProgress.Body.WardrobeIndex);
 			}
 		}
 		return returnValue;

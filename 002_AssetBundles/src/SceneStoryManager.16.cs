@@ -181,8 +181,8 @@ public partial class SceneStoryManager : MonoBehaviour
                 }
             }
             // A negative first header position is clamped, so -1 is saved as 0.
-            storyProgress.Body.StoreVariables(Math.Max(0, storyProgress.Header.Positions[0]), intVariableNames, intVariableValues, BuildLoungeProgressSummary());
-            storyProgress.Body.SetEnvironmentState(BuildEnvironmentState(false));
+            storyProgress.Body.LoadComponents(Math.Max(0, storyProgress.Header.Progress[0]), intVariableNames, intVariableValues, BuildLoungeProgressSummary());
+            storyProgress.Body.AddLastSceneIds(BuildEnvironmentState(false));
         }
         catch (Exception ex)
         {
@@ -265,7 +265,7 @@ public partial class SceneStoryManager : MonoBehaviour
         // target must carry a PlayerCharacterManager.
         for (int i = 0; i < ChoiceQueue.Count; i++)
         {
-            ChoiceQueue[i].Target.GetComponent<PlayerCharacterManager>().InitializeFromSaveData(Account.Instance2.GetActiveStory2(-1).Body.GetPlayerCharacterData(), TextAlignment.left, PlayerCharacterCanvasGroup);
+            ChoiceQueue[i].Target.GetComponent<PlayerCharacterManager>().InitializeFromSaveData(Account.Instance2.GetActiveStory2(-1).Body.GetActiveAvatar(), TextAlignment.left, PlayerCharacterCanvasGroup);
         }
         RestoreCharacterSlots();
         StartCoroutine(RunStoryFlow());
@@ -300,7 +300,7 @@ public partial class SceneStoryManager : MonoBehaviour
         ApplicationFocusManager.QueueRestoreRequest();
         // The primary button is enabled only when UndoState is not 1 and at least one premium
         // choice is recorded.
-        SetPrimaryButtonInteractable(Account.Instance2.GetActiveStory2(-1).Body.UndoState != 1 && Account.Instance2.GetActiveStory2(-1).Body.PremiumChoices.Length > 0);
+        SetPrimaryButtonInteractable(Account.Instance2.GetActiveStory2(-1).Body.Offset != 1 && Account.Instance2.GetActiveStory2(-1).Body.AvatarId.Length > 0);
     }
 
     private IEnumerator DeleteObjectsRoutine2(List<BundleViewHolder> objectsToDelete)
@@ -323,9 +323,9 @@ public partial class SceneStoryManager : MonoBehaviour
         }
 
         // play ambient sounds
-        if (ScreenOverlay.GetLastEntry().GetStep().Type != CutsceneStep.CommandType.avatarSetup && Account.Instance2.GetActiveStory2(-1).Body.AmbientMusic.Length > 0 && anthology.header.ambientFreeAudio)
+        if (ScreenOverlay.GetLastEntry().GetStep().Type != CutsceneStep.CommandType.avatarSetup && Account.Instance2.GetActiveStory2(-1).Body.AudioTrack.Length > 0 && anthology.header.ambientFreeAudio)
         {
-            AudioManager.SharedInstance.PlayMusic(Account.Instance2.GetActiveStory2(-1).Body.AmbientMusic, true, 1f, false);
+            AudioManager.SharedInstance.PlayMusic(Account.Instance2.GetActiveStory2(-1).Body.AudioTrack, true, 1f, false);
         }
 
         // Blur effects are hidden only when post effects are on, imageEffects exists and no tag
@@ -334,7 +334,7 @@ public partial class SceneStoryManager : MonoBehaviour
         {
             imageEffects.HideAllEffectsWithTag("blur");
         }
-        AudioManager.SharedInstance.FadeMusic(Account.Instance2.GetActiveStory2(-1).Body.StoryMusic, 1f);
+        AudioManager.SharedInstance.FadeMusic(Account.Instance2.GetActiveStory2(-1).Body.CanvasHeight, 1f);
         ShowStoryInterface();
         ResumeAudio();
     }
@@ -344,7 +344,7 @@ public partial class SceneStoryManager : MonoBehaviour
         // The connecting animation stays up until one of the two callbacks, success or exception,
         // handles the reply.
         CommonUserInterface.Instance.ShowConnectingAnimation(96);
-        BackendOperationsManager.Instance2.RequestUndoPremiumChoice(storyProgress.Header.SaveId, storyHeader.index, Account.Instance2.GetSaveSlotForStory(storyHeader.index), onBackendUndoPremiumChoiceSuccess, onBackendUndoPremiumChoiceException);
+        BackendOperationsManager.Instance2.RequestUndoPremiumChoice(storyProgress.Header.SnapUndoEntries, storyHeader.index, Account.Instance2.GetSaveSlotForStory(storyHeader.index), onBackendUndoPremiumChoiceSuccess, onBackendUndoPremiumChoiceException);
     }
 
     private void RestartApplication()

@@ -109,8 +109,8 @@ public partial class SceneStoryManager : MonoBehaviour {
         storyKey = option.Label;
       }
       found = false;
-      for (int i = 1; i < Account.Instance2.GetActiveStory2(-1).Body.KNJLAPJBCNH.Count; i++) {
-        if (storyKey.Equals(Account.Instance2.GetActiveStory2(-1).Body.KNJLAPJBCNH[i])) {
+      for (int i = 1; i < Account.Instance2.GetActiveStory2(-1).Body.LobbyAssetIds.Count; i++) {
+        if (storyKey.Equals(Account.Instance2.GetActiveStory2(-1).Body.LobbyAssetIds[i])) {
           found = true;
           break;
         }
@@ -157,7 +157,7 @@ public partial class SceneStoryManager : MonoBehaviour {
 
     NonPlayerCharacterManager.SetEmotionsSystemVersion(1);
     PlayerCharacterManager.SetEmotionsSystemVersion(1);
-    ImageFrameAnimation.ApplyVersionOverrideGamma(-1);
+    ImageFrameAnimation.SetAnimationSystemVersionOverride(-1);
 
     if (null != inkAsset) {
 
@@ -166,7 +166,7 @@ public partial class SceneStoryManager : MonoBehaviour {
         return loadDelay;
       }
         
-      LocalizationTextParser.SetLookupTables(Account.Instance2.GetActiveStory2(-1).Body.LJFNLAIAJLI, Account.Instance2.GetActiveStory2(-1).Body.DPNPLJDFMCI);
+      LocalizationTextParser.SetLookupTables(Account.Instance2.GetActiveStory2(-1).Body.BlockedNames, Account.Instance2.GetActiveStory2(-1).Body.ColorTags);
       try {
         PendingSceneName = GameUtils.DecryptAesBase64(inkAsset.text, chapterSecurityKey);
       } catch (System.Exception ex) {
@@ -195,15 +195,15 @@ public partial class SceneStoryManager : MonoBehaviour {
           TransitionEffects.DefaultsAsset = null;
         }
 
-        if (Account.Instance2.GetActiveStory2(-1).Body.DBKIFBAOALP != null && Account.Instance2.GetActiveStory2(-1).Body.DBKIFBAOALP.Length > 0 && Account.Instance2.GetActiveStory2(-1).Header.NAAAPNEDBCA[1] == Account.Instance2.GetActiveStory2(-1).Header.NAAAPNEDBCA[1]) {
-          Account.Instance2.GetActiveStory2(-1).Body.DBKIFBAOALP = "p";
+        if (Account.Instance2.GetActiveStory2(-1).Body.AvatarName != null && Account.Instance2.GetActiveStory2(-1).Body.AvatarName.Length > 0 && Account.Instance2.GetActiveStory2(-1).Header.Progress[1] == Account.Instance2.GetActiveStory2(-1).Header.Progress[1]) {
+          Account.Instance2.GetActiveStory2(-1).Body.AvatarName = "p";
        
           CommonUserInterface.GetOrFindInstance().ShowOneButtonPopupPlain(LocalizationManager2.GetInstance().GetFormattedText("$CHAPTSTART"), LocalizationManager2.GetInstance().TranslateKey("blur"), LocalizationManager2.Instance.GetFormattedText("OnRestorePurchasesZeroResult"), UiScreenId.popupLocalizationQuestion, 1312f, 60);
         }
 
-        if (Account.Instance2.GetActiveStory2(-1).Body.DBKIFBAOALP != null && Account.Instance2.GetActiveStory2(-1).Body.DBKIFBAOALP.Length > 1) {
+        if (Account.Instance2.GetActiveStory2(-1).Body.AvatarName != null && Account.Instance2.GetActiveStory2(-1).Body.AvatarName.Length > 1) {
           try {
-            inkStory.state.LoadJson(Account.Instance2.GetActiveStory2(-1).Body.DBKIFBAOALP);
+            inkStory.state.LoadJson(Account.Instance2.GetActiveStory2(-1).Body.AvatarName);
           } catch (System.Exception ex) {
             CommonUserInterface.GetOrFindInstance().ShowOneButtonNegativePopup(LocalizationManager2.Instance.GetLocalizedText("OnRewardSubsequentEpisodeClick"), LocalizationManager2.CreateLoggedInstance().TranslateKey("locked"), LocalizationManager2.GetInstance().TranslateKey("layervideo"), new UnityEngine.Events.UnityAction(OnBackClick), new UnityEngine.Events.UnityAction(OnBackClick), UiScreenId.popupStoryLanguageSelect, 1180f, -52);
             GameUtils.LogExceptionWithPrefix(ex);
@@ -211,44 +211,44 @@ public partial class SceneStoryManager : MonoBehaviour {
           }
         }
 
-        if (HasEnvironment(Account.Instance2.GetActiveStory2(-1).Body.IANJHMAFLLH)) {
-          ShowEnvironment2(Account.Instance2.GetActiveStory2(-1).Body.IANJHMAFLLH);
-          MoveEnvironmentTo(Account.Instance2.GetActiveStory2(-1).Body.IANJHMAFLLH, (ScreenSide)Account.Instance2.GetActiveStory2(-1).Body.GBBGKKNPKGM, TextSpeed.normal, (Ease)118);
-          KJKJELIKIHO(Account.Instance2.GetActiveStory2(-1).Body.IANJHMAFLLH, (VerticalPosition)Account.Instance2.GetActiveStory2(-1).Body.PMJOJCELMMA, TextSpeed.immediate, (Ease)(-62));
+        if (HasEnvironment(Account.Instance2.GetActiveStory2(-1).Body.AvatarName2)) {
+          ShowEnvironment2(Account.Instance2.GetActiveStory2(-1).Body.AvatarName2);
+          MoveEnvironmentTo(Account.Instance2.GetActiveStory2(-1).Body.AvatarName2, (ScreenSide)Account.Instance2.GetActiveStory2(-1).Body.Gender, TextSpeed.normal, (Ease)118);
+          KJKJELIKIHO(Account.Instance2.GetActiveStory2(-1).Body.AvatarName2, (VerticalPosition)Account.Instance2.GetActiveStory2(-1).Body.Mood, TextSpeed.immediate, (Ease)(-62));
           preWarmFader.gameObject.SetActive(false);
         } else {
           preWarmFader.gameObject.SetActive(false);
         }
-        if (SetupLoungeLayers(true) && storyProgress.Body.PNCAMIEBHAL() >= 5 
+        if (SetupLoungeLayers(true) && storyProgress.Body.ContentTier >= 5 
                               && null != videoPlaybackCamera 
                               && PlatformChecks.IsAlwaysReady() && !GameBalance.GetInstance().IsFdvpSet()) {
           loadDelay = PlatformChecks.GetTierThreshold();
         }
-        AudioManager.GetInstanceVerified().FadeMusicWithKill(Account.Instance2.GetActiveStory2(-1).Body.ECEIAEJHKIM, 1813f);
-        if (Account.Instance2.GetActiveStory2(-1).Body.GFIEDNIKJPI.Length > 0) {
-          AudioManager.GetSnapshotInstance().PlayMusicIfIdle(storyProgress.Body.JAJMGFDPEPO(Account.Instance2.GetActiveStory2(-1).Body.GFIEDNIKJPI), 525f);
+        AudioManager.GetInstanceVerified().FadeMusicWithKill(Account.Instance2.GetActiveStory2(-1).Body.EyeStyle, 1813f);
+        if (Account.Instance2.GetActiveStory2(-1).Body.AudioTrack.Length > 0) {
+          AudioManager.GetSnapshotInstance().PlayMusicIfIdle(storyProgress.Body.ResolveItemAlias(Account.Instance2.GetActiveStory2(-1).Body.AudioTrack), 525f);
         }
-        if (Account.Instance2.GetActiveStory2(-1).Body.AOKNJFGLKOD.Length > 1) {
+        if (Account.Instance2.GetActiveStory2(-1).Body.AudioTrack.Length > 1) {
           if (anthology.header.ambientFreeAudio) {
-            AudioManager.GetInstanceVerified().PlayMusicTagged(Account.Instance2.GetActiveStory2(-1).Body.AOKNJFGLKOD, true, 848f, true);
+            AudioManager.GetInstanceVerified().PlayMusicTagged(Account.Instance2.GetActiveStory2(-1).Body.AudioTrack, true, 848f, true);
           } else {
-            AudioManager.AILGCGFFIBA().PlayAmbientUnavailable(Account.Instance2.GetActiveStory2(-1).Body.AOKNJFGLKOD, false, 846f, false);
+            AudioManager.AILGCGFFIBA().PlayAmbientUnavailable(Account.Instance2.GetActiveStory2(-1).Body.AudioTrack, false, 846f, false);
           }
         }
 
-        CrownSilverHandler.POONBAFPIJH = LanguageManager.ParseLanguageAliasExtended(Account.Instance2.GetActiveStory2(-1).Body.POONBAFPIJH);
+        CrownSilverHandler.POONBAFPIJH = LanguageManager.ParseLanguageAliasExtended(Account.Instance2.GetActiveStory2(-1).Body.LanguageCode);
 
         // In this case, chat history element is used in the story.
         if (null != storyChatPrefab) {
 
-          if (Account.Instance2.GetActiveStory2(-1).Body.OJKCEHFMAPE != null && Account.Instance2.GetActiveStory2(-1).Body.OJKCEHFMAPE.Length > 0) {
-            CurrentDisplayOptions = new(Account.Instance2.GetActiveStory2(-1).Body.OJKCEHFMAPE);
+          if (Account.Instance2.GetActiveStory2(-1).Body.ConfirmLabel != null && Account.Instance2.GetActiveStory2(-1).Body.ConfirmLabel.Length > 0) {
+            CurrentDisplayOptions = new(Account.Instance2.GetActiveStory2(-1).Body.ConfirmLabel);
           } else {
             CurrentDisplayOptions = null;
           }
 
-          if (Account.Instance2.GetActiveStory2(-1).Body.AFHMHAAPIMO != null && Account.Instance2.GetActiveStory2(-1).Body.AFHMHAAPIMO.Length > 1) {
-            chatSettings = new(Account.Instance2.GetActiveStory2(-1).Body.AFHMHAAPIMO);
+          if (Account.Instance2.GetActiveStory2(-1).Body.Category != null && Account.Instance2.GetActiveStory2(-1).Body.Category.Length > 1) {
+            chatSettings = new(Account.Instance2.GetActiveStory2(-1).Body.Category);
             AddStoryChat(1);
           } else {
             chatSettings = null;
@@ -257,20 +257,20 @@ public partial class SceneStoryManager : MonoBehaviour {
         } else {
 
           // Warn about chats in story not played.
-          if (Account.Instance2.GetActiveStory2(-1).Body.OJKCEHFMAPE != null && Account.Instance2.GetActiveStory2(-1).Body.OJKCEHFMAPE.Length > 0) {
+          if (Account.Instance2.GetActiveStory2(-1).Body.ConfirmLabel != null && Account.Instance2.GetActiveStory2(-1).Body.ConfirmLabel.Length > 0) {
             GameUtils.LogDebugTextIfEnabled("skinshopinfobonus");
           }
  
           // Warn about chats in story not played.
-          if (Account.Instance2.GetActiveStory2(-1).Body.AFHMHAAPIMO != null && Account.Instance2.GetActiveStory2(-1).Body.AFHMHAAPIMO.Length > 0) {
+          if (Account.Instance2.GetActiveStory2(-1).Body.Category != null && Account.Instance2.GetActiveStory2(-1).Body.Category.Length > 0) {
             GameUtils.LogDebugTextIfEnabled(ANM.EMPTY_STRING);
           }
 
         }
 
 
-        if (Account.Instance2.GetActiveStory2(-1).Body.DKFONBDOHIL != null && Account.Instance2.GetActiveStory2(-1).Body.DKFONBDOHIL.Length > 0) {
-          pendingChoice = new(Account.Instance2.GetActiveStory2(-1).Body.DKFONBDOHIL);
+        if (Account.Instance2.GetActiveStory2(-1).Body.Signature != null && Account.Instance2.GetActiveStory2(-1).Body.Signature.Length > 0) {
+          pendingChoice = new(Account.Instance2.GetActiveStory2(-1).Body.Signature);
           MMJBHFGDKOG(pendingChoice);
           try {
             if (pendingChoice.HasPositiveCostAny()) {
@@ -283,21 +283,21 @@ public partial class SceneStoryManager : MonoBehaviour {
         } else {
           pendingChoice = null;
         }
-        if (Account.Instance2.GetActiveStory2(-1).Body.AJGIGLAENJF != null && Account.Instance2.GetActiveStory2(-1).Body.AJGIGLAENJF.Length > 1) {
-          alternatePremiumChoiceSet = new(Account.Instance2.GetActiveStory2(-1).Body.AJGIGLAENJF);
+        if (Account.Instance2.GetActiveStory2(-1).Body.Background != null && Account.Instance2.GetActiveStory2(-1).Body.Background.Length > 1) {
+          alternatePremiumChoiceSet = new(Account.Instance2.GetActiveStory2(-1).Body.Background);
         } else {
           alternatePremiumChoiceSet = null;
         }
-        SetPrimaryButtonInteractable(Account.Instance2.GetActiveStory2(-1).Body.MABALEBKJEE != 1 && Account.Instance2.GetActiveStory2(-1).Body.LCCCAAJIHCL.Length > 1);
+        SetPrimaryButtonInteractable(Account.Instance2.GetActiveStory2(-1).Body.Offset != 1 && Account.Instance2.GetActiveStory2(-1).Body.AvatarId.Length > 1);
         storyLoaded = true;
         Account.Instance2.GetActiveStory2(-1).Body.PNHGBPBFCEJ = Account.Instance2.GetActiveStory2(-1).Body.JNMKNIIEOMK;
 
         RefreshImageEffects();
           
-        NonPlayerCharacterManager.SetEmotionsSystemVersion(Account.Instance2.GetActiveStory2(-1).Body.BHBNFIIPLHD());
-        PlayerCharacterManager.SetEmotionsSystemVersion(Account.Instance2.GetActiveStory2(-1).Body.BHBNFIIPLHD());
-        ImageFrameAnimation.ApplyVersionOverrideKappa(Account.Instance2.GetActiveStory2(-1).Body.NLLCNFNCCIH());
-        AnimationTranslation.SetAnimationVersion(Account.Instance2.GetActiveStory2(-1).Body.FJJDKGOJEEO());
+        NonPlayerCharacterManager.SetEmotionsSystemVersion(Account.Instance2.GetActiveStory2(-1).Body.GetMode());
+        PlayerCharacterManager.SetEmotionsSystemVersion(Account.Instance2.GetActiveStory2(-1).Body.GetMode());
+        ImageFrameAnimation.SetAnimationSystemVersionOverride(Account.Instance2.GetActiveStory2(-1).Body.GetSelectedSlot());
+        AnimationTranslation.SetTranslationSystemVersion(Account.Instance2.GetActiveStory2(-1).Body.GetVersion());
         if (Account.Instance2.GetActiveStory2(-1).Body.AODJEPIMCOJ >= 8) {
           NKALJJCOOFK(Account.Instance2.GetActiveStory2(-1).Body.AODJEPIMCOJ);
         }
@@ -329,8 +329,8 @@ public partial class SceneStoryManager : MonoBehaviour {
   /// Setup chat history element for the story (only if chat history system is selected).
   /// 
   private void PlayChatScript() {
-    if (CutsceneStep.DefaultOrder == 1 && null != storyChatPrefab && Account.Instance2.GetActiveStory2(-1).Body.CLAKECGLLAK() != null) {
-        Account.Instance2.GetActiveStory2(-1).Body.CLAKECGLLAK().CALOPJGKKIG();
+    if (CutsceneStep.DefaultOrder == 1 && null != storyChatPrefab && Account.Instance2.GetActiveStory2(-1).Body.GetActivePack() != null) {
+        Account.Instance2.GetActiveStory2(-1).Body.GetActivePack().CALOPJGKKIG();
     }
   }
 
@@ -354,15 +354,15 @@ public partial class SceneStoryManager : MonoBehaviour {
   ///
   private void ShowChapterRewindPopup() {
     try {
-      if (null != storyProgress.Body.ABEIHCKNOMG && storyProgress.Body.JDKLOPDPDOM.Count > 0) {
+      if (null != storyProgress.Body.ExtraData && storyProgress.Body.AcquiredItems.Count > 0) {
         var title = "";
         var content = "";
         var rewindNotice = "";
         int positionRewind = 0;
-        if (storyProgress.Body.JDKLOPDPDOM[0].Length > 0) {
+        if (storyProgress.Body.AcquiredItems[0].Length > 0) {
           content = LocalizationManager2.Instance.GetLocalizedText("rewinbody0");
           var commandTextSize = 128;
-          var commandText = GameUtils.DecodeBase64Text(storyProgress.Body.JDKLOPDPDOM[0]);
+          var commandText = GameUtils.DecodeBase64Text(storyProgress.Body.AcquiredItems[0]);
           if (commandText.Contains(">") && commandText.LastIndexOf(">") + 1 > 128) {
             commandTextSize = commandText.LastIndexOf(">") + 1;
           }
@@ -372,7 +372,7 @@ public partial class SceneStoryManager : MonoBehaviour {
           commandTextTrimmed = commandTextTrimmed.Replace("</b>", "");
           commandTextTrimmed = commandTextTrimmed.Replace("<i>", "");
           commandTextTrimmed = commandTextTrimmed.Replace("</i>", "");
-          if (storyProgress.Body.JDKLOPDPDOM.Count == 1) {
+          if (storyProgress.Body.AcquiredItems.Count == 1) {
             rewindNotice = "<size=80%><i><b>[" + commandTextTrimmed + "]</b>";
             rewindNotice = rewindNotice + "\n" + LocalizationManager2.Instance.GetLocalizedText("chapterrewindhint0") + "\n<alpha=#C0>...";
           } else {
@@ -381,7 +381,7 @@ public partial class SceneStoryManager : MonoBehaviour {
           }
 
           rewindNotice += "<alpha=#C0>";
-          positionRewind = storyProgress.Body.JDKLOPDPDOM.Count - 3;
+          positionRewind = storyProgress.Body.AcquiredItems.Count - 3;
           if (positionRewind < 1) {
             positionRewind = 1;
           }
@@ -389,14 +389,14 @@ public partial class SceneStoryManager : MonoBehaviour {
           title = LocalizationManager2.Instance.GetLocalizedText("rewindtitle0");
         } else {
           content = LocalizationManager2.Instance.GetLocalizedText("rewinbody1");
-          if (storyProgress.Body.JDKLOPDPDOM.Count == 1) {
+          if (storyProgress.Body.AcquiredItems.Count == 1) {
             rewindNotice = "<size=80%><i>" + LocalizationManager2.Instance.GetLocalizedText("chapterrewindhint1") + "\n<alpha=#C0>...";
           } else {
             rewindNotice = "<size=80%><i>" + LocalizationManager2.Instance.GetLocalizedText("chapterrewindhint1") + "\n<alpha=#C0>...\n";
           }
 
           rewindNotice += "<alpha=#C0>";
-          positionRewind = storyProgress.Body.JDKLOPDPDOM.Count - 3;
+          positionRewind = storyProgress.Body.AcquiredItems.Count - 3;
           if (positionRewind < 1) {
             positionRewind = 1;
           }
@@ -405,9 +405,9 @@ public partial class SceneStoryManager : MonoBehaviour {
         }
           
         var numberOfCommandsShowed = 0;
-        for (var i = positionRewind; i < storyProgress.Body.JDKLOPDPDOM.Count; i++) {
+        for (var i = positionRewind; i < storyProgress.Body.AcquiredItems.Count; i++) {
           var commandTextSize = 128;
-          var commandText = GameUtils.DecodeBase64Text(storyProgress.Body.JDKLOPDPDOM[i]);
+          var commandText = GameUtils.DecodeBase64Text(storyProgress.Body.AcquiredItems[i]);
           if (commandText.Contains(">") && commandText.LastIndexOf(">") + 1 > 128) {
             commandTextSize = commandText.LastIndexOf(">") + 1;
           }
@@ -423,7 +423,7 @@ public partial class SceneStoryManager : MonoBehaviour {
           if (numberOfCommandsShowed >= 4) {
             break;
           }
-          if (i != storyProgress.Body.JDKLOPDPDOM.Count - 1) {
+          if (i != storyProgress.Body.AcquiredItems.Count - 1) {
             rewindNotice += "\n";
           }
         }

@@ -39,9 +39,9 @@ public partial class SceneStoryManager : MonoBehaviour
             for(int i=0;i<anthology.header.inkStatVariables.Count;i++)
             {                
                 if(i >= anthology.header.inkStatVariablesMinStory.Count || i >= anthology.header.inkStatVariablesMinChapter.Count
-                    || (storyProgress.Header.storyId > anthology.header.inkStatVariablesMinStory[i] ||
-                    (storyProgress.Header.storyId == anthology.header.inkStatVariablesMinStory[i]
-                    && storyProgress.Header.chapterIds[0] >= anthology.header.inkStatVariablesMinChapter[i])))
+                    || (storyProgress.Header.Index > anthology.header.inkStatVariablesMinStory[i] ||
+                    (storyProgress.Header.Index == anthology.header.inkStatVariablesMinStory[i]
+                    && storyProgress.Header.Progress[0] >= anthology.header.inkStatVariablesMinChapter[i])))
                 {
                     countMatch++;
                 }
@@ -57,9 +57,9 @@ public partial class SceneStoryManager : MonoBehaviour
             for(int i=0;i<anthology.header.inkStatVariables.Count;i++)
             {
                 if(i >= anthology.header.inkStatVariablesMinStory.Count || i >= anthology.header.inkStatVariablesMinChapter.Count
-                    || (storyProgress.Header.storyId > anthology.header.inkStatVariablesMinStory[i] ||
-                    (storyProgress.Header.storyId == anthology.header.inkStatVariablesMinStory[i]
-                    && storyProgress.Header.chapterIds[0] >= anthology.header.inkStatVariablesMinChapter[i])))
+                    || (storyProgress.Header.Index > anthology.header.inkStatVariablesMinStory[i] ||
+                    (storyProgress.Header.Index == anthology.header.inkStatVariablesMinStory[i]
+                    && storyProgress.Header.Progress[0] >= anthology.header.inkStatVariablesMinChapter[i])))
                 {
                     // Keeps the fill within the size counted by the first pass.
                     if(count < result.Length)
@@ -95,7 +95,7 @@ public partial class SceneStoryManager : MonoBehaviour
     /// </summary>
     private void InvokeCharacterExtension(string message)
     {
-        BundleViewHolder character = FindStoryObject(Account.Instance2.GetActiveStory2(-1).Body.GetMainCharacterKey());
+        BundleViewHolder character = FindStoryObject(Account.Instance2.GetActiveStory2(-1).Body.AvatarId);
         if (character != null)
         {
             PlayerCharacterManager playerCharacterManager = character.Target.GetComponent<PlayerCharacterManager>();
@@ -132,7 +132,7 @@ public partial class SceneStoryManager : MonoBehaviour
         pendingChoice = null;
         alternatePremiumChoiceSet = null;
         ApplicationFocusManager.Deactivate();
-        SetPrimaryButtonInteractable(Account.Instance2.GetActiveStory2(-1).Body.undoEnabled == 1 || Account.Instance2.GetActiveStory2(-1).Body.undoPoints.Length > 0);
+        SetPrimaryButtonInteractable(Account.Instance2.GetActiveStory2(-1).Body.Offset == 1 || Account.Instance2.GetActiveStory2(-1).Body.AvatarId.Length > 0);
     }
 
     /// <summary>
@@ -158,7 +158,7 @@ public partial class SceneStoryManager : MonoBehaviour
             {
                 return;
             }
-            saveData.Body.SetChoiceTarget(tempProcessedStory);
+            saveData.Body.AvatarId = tempProcessedStory;
         }
         catch (Exception e)
         {
@@ -252,7 +252,7 @@ public partial class SceneStoryManager : MonoBehaviour
         LanguageManager.Instance.ClearCurrentChapterMissingLanguages();
         for (int i = 0; i < LanguageManager.Instance.environmentSettings.supportedLanguages.Count; i++)
         {
-            if (!IsLanguageSupportedByRevision(chapterIndex, storyProgress.Header.revision, LanguageManager.Instance.environmentSettings.supportedLanguages[i]))
+            if (!IsLanguageSupportedByRevision(chapterIndex, storyProgress.Header.IncrementValue, LanguageManager.Instance.environmentSettings.supportedLanguages[i]))
             {
                 LanguageManager.Instance.RegisterCurrenChapterMissingLanguages(LanguageManager.Instance.environmentSettings.supportedLanguages[i]);
             }
@@ -270,7 +270,7 @@ public partial class SceneStoryManager : MonoBehaviour
         // Flags 56, 57 and 58 are added one per pass, in that order. Intro characters start only
         // when a flag was added on this pass, so they play on at most three passes; otherwise the
         // header components are prewarmed.
-        if (storyProgress == null || storyProgress.Body.storyMode != 1 || storyChatPrefab == null || CurrentDisplayOptions == null || chatSettings == null)
+        if (storyProgress == null || storyProgress.Body.Multiplier != 1 || storyChatPrefab == null || CurrentDisplayOptions == null || chatSettings == null)
         {
             bool flagAdded = false;
             if (!Account.Instance2.IsStoryFlagSet(56))

@@ -66,11 +66,11 @@ public partial class SceneStoryManager : MonoBehaviour
         // set.
         if (imageEffects != null)
         {
-            imageEffects.ApplyPresetFourToAllEffects();
+            imageEffects.ShowAllEffects();
         }
         if (imageEffectsOvr != null)
         {
-            imageEffectsOvr.ApplyPresetDigitalNoise();
+            imageEffectsOvr.ShowAllEffects();
         }
         // Several keys recur with different handlers, so every line names both the key and the
         // exact handler.
@@ -91,18 +91,18 @@ public partial class SceneStoryManager : MonoBehaviour
         EventDispatcher.Instance.UnsubscribeC("sketches", ShowStoryExitPopup);
         EventDispatcher.Instance.UnsubscribeC(";", ShowRestartPopup);
         EventDispatcher.Instance.UnsubscribeC("rsl2", ShowPostEffectsNotice);
-        EventDispatcher.Instance.Unsubscribe("body", HandleBodyEvent);
+        EventDispatcher.Instance.Unsubscribe("body", CheckForbidTools);
         EventDispatcher.Instance.Unsubscribe("storyAssetPackManager[i].environmentsBackList[j] is null!", RestartApp);
         EventDispatcher.Instance.UnsubscribeC("0", CancelStoryLoad);
         EventDispatcher.Instance.Unsubscribe("envlsp", RetryDownloadOrShowError);
-        EventDispatcher.Instance.UnsubscribeC(")", HandleParenEvent);
+        EventDispatcher.Instance.UnsubscribeC(")", ApplyEnvironmentAmbient);
         EventDispatcher.Instance.Unsubscribe("_not_found", LoadStoryFromSavedPair);
         EventDispatcher.Instance.UnsubscribeB("\n<alpha=#C0>...", StartStoryLoad3);
         EventDispatcher.Instance.UnsubscribeC("avatarcollectionssubrequiredtitle", StartStoryLoad);
         EventDispatcher.Instance.UnsubscribeC(")", FadeInAfterConnect);
         EventDispatcher.Instance.UnsubscribeC("LoveInterestLoungeMapping - unparsable UTC timestamp '", RetryAssetDownload);
-        EventDispatcher.Instance.Unsubscribe("inkrevisionmissing", HandleInkRevisionMissing);
-        EventDispatcher.Instance.Unsubscribe("holdontitle", HandleHoldOn);
+        EventDispatcher.Instance.Unsubscribe("inkrevisionmissing", RetryPremiumChoice);
+        EventDispatcher.Instance.Unsubscribe("holdontitle", ShowPremiumChoiceErrorPopup);
         EventDispatcher.Instance.UnsubscribeB("OnSaveSlotsItemSlotChanged", ResolvePremiumChoiceResult);
         EventDispatcher.Instance.Unsubscribe("$CHOICEEXECUTED", ShowAchievementReward);
         EventDispatcher.Instance.UnsubscribeB("PlayMusic() file not found, but will try to remove forcenoloop at end for ", OnConnectionRetried);
@@ -111,7 +111,7 @@ public partial class SceneStoryManager : MonoBehaviour
         EventDispatcher.Instance.UnsubscribeB(" this time, caching system not ready and no direct cache files", ExitStoryToHeader);
         EventDispatcher.Instance.UnsubscribeB("sp1", ContinueAfterPurchase);
         EventDispatcher.Instance.Unsubscribe("OnPostEffectSettingsChanged", HideStoryInterface);
-        EventDispatcher.Instance.UnsubscribeC("pmterror014", HandlePaymentError);
+        EventDispatcher.Instance.UnsubscribeC("pmterror014", ApplyReadInputChoice);
         EventDispatcher.Instance.UnsubscribeB("avt", OnAvatarPanelRequested);
         EventDispatcher.Instance.Unsubscribe(" ", OnStoreReady);
         EventDispatcher.Instance.UnsubscribeC("ind", FinishStoryLoad);
@@ -128,19 +128,19 @@ public partial class SceneStoryManager : MonoBehaviour
         EventDispatcher.Instance.UnsubscribeB("Starting non-parallel download:", OpenLoveInterestsLounge);
         EventDispatcher.Instance.Unsubscribe("%", RetryStoryDownload);
         EventDispatcher.Instance.UnsubscribeB("Loaded asset bundle:", OnAssetBundleLoaded);
-        EventDispatcher.Instance.UnsubscribeC("asp", HandleAspEvent);
-        EventDispatcher.Instance.Unsubscribe("rexps", HandleExpressionsEvent);
+        EventDispatcher.Instance.UnsubscribeC("asp", ShowAdFailedPopup);
+        EventDispatcher.Instance.Unsubscribe("rexps", RefreshStoryUi);
         EventDispatcher.Instance.UnsubscribeB("collectedcardsstats", RefreshStoryScreen);
         EventDispatcher.Instance.UnsubscribeB(", index:", OnGetCdnDataForAvatarScreenSuccess);
         EventDispatcher.Instance.UnsubscribeB("anthology", OnGetCdnDataForAvatarScreenException);
         EventDispatcher.Instance.UnsubscribeC("acli20", OnGetCdnDataBeforeOnDemandSuccess);
         EventDispatcher.Instance.UnsubscribeC("", OnGetCdnDataBeforeOnDemandException);
         EventDispatcher.Instance.UnsubscribeC("w", ResendPendingDialogue);
-        EventDispatcher.Instance.Unsubscribe("nam", HandleNameEvent);
+        EventDispatcher.Instance.Unsubscribe("nam", CheckEnergyAndStartLounge);
         EventDispatcher.Instance.UnsubscribeB("", ShowSignInRequiredPopup);
         EventDispatcher.Instance.Unsubscribe(" is OUTSIDE the anthology's published story family - look not offered: ", ApplyDisappearState);
         EventDispatcher.Instance.UnsubscribeC("skinshopinfobonus", OnGamePassesClick);
-        EventDispatcher.Instance.UnsubscribeC("", HandleEmptyEvent);
+        EventDispatcher.Instance.UnsubscribeC("", HideStoryScene);
         EventDispatcher.Instance.UnsubscribeB("socialrequestsharegbody", RefreshStoryPassState);
         EventDispatcher.Instance.Unsubscribe("true", ConfirmPassUndo);
         EventDispatcher.Instance.UnsubscribeB("Asset bundle load operation failed during parallel mode.", ResumeWithUndoButton);
@@ -148,7 +148,7 @@ public partial class SceneStoryManager : MonoBehaviour
         EventDispatcher.Instance.UnsubscribeC("", ShowPremiumChoiceDialog);
         EventDispatcher.Instance.UnsubscribeB(") + is present, creating anthology save for anthology ", ApplyVignetteAndSpeed);
         EventDispatcher.Instance.UnsubscribeC(" exp", ResetFastForwardState);
-        EventDispatcher.Instance.Unsubscribe(" for ", HandleForEvent);
+        EventDispatcher.Instance.Unsubscribe(" for ", EnableVfxBlur);
         EventDispatcher.Instance.UnsubscribeC("", ProcessDeferredLoungeState);
         EventDispatcher.Instance.UnsubscribeC("s]", EnableFastForwardHeader);
         EventDispatcher.Instance.UnsubscribeC("Video:", OnStoryVideoEvent);
@@ -183,7 +183,7 @@ public partial class SceneStoryManager : MonoBehaviour
         for (int i = 0; i < variableNames.Count; i++)
         {
             string variableName = variableNames[i];
-            string text = saveData.Body.ResolveImportValue(ref variableName);
+            string text = saveData.Body.FindSuffixedValue(ref variableName);
             if (text != null)
             {
                 // With text "1", "Met_bool" sets flag "Met" to true. Any other text, such as "0"
@@ -302,8 +302,8 @@ public partial class SceneStoryManager : MonoBehaviour
     /// </summary>
     private void ClearStoryText()
     {
-        Account.Instance2.GetActiveStory2(-1).Body.SetCurrentText("");
-        Account.Instance2.GetActiveStory2(-1).Body.SetCurrentSpeaker("");
+        Account.Instance2.GetActiveStory2(-1).Body.SetPendingPopup("");
+        Account.Instance2.GetActiveStory2(-1).Body.SetDisplayName("");
     }
 
     private void ResumeAudio()
@@ -376,7 +376,7 @@ public partial class SceneStoryManager : MonoBehaviour
         {
             return activeMixList.Contains(registry.Revision);
         }
-        return registry.Revision == saveData.Body.Revision;
+        return registry.Revision == saveData.Body.Kind;
     }
 
     /// <summary>
@@ -515,13 +515,13 @@ public partial class SceneStoryManager : MonoBehaviour
         if (pendingChoice != null)
         {
             CommonUserInterface.Instance.ShowConnectingAnimation(96);
-            BackendOperationsManager.Instance2.RequestPremiumChoice(pendingChoice.ChoiceOptions[ScreenOverlay.FindLastChoiceStep().GetStep().GetCheckpoint()], storyHeader.index, Account.Instance2.GetActiveStory2(-1).Header.GetSaveKey(), pendingChoice.GetAssetNameOrNone(ScreenOverlay.FindLastChoiceStep().GetStep().GetCheckpoint()), Account.Instance2.GetSaveSlotForStory(storyHeader.index), isLoadingStory, onBackendPremiumChoiceSuccess, onBackendPremiumChoiceException, false);
+            BackendOperationsManager.Instance2.RequestPremiumChoice(pendingChoice.ChoiceOptions[ScreenOverlay.FindLastChoiceStep().GetStep().GetCheckpoint()], storyHeader.index, Account.Instance2.GetActiveStory2(-1).Header.GetCurrentProgressIndex(), pendingChoice.GetAssetNameOrNone(ScreenOverlay.FindLastChoiceStep().GetStep().GetCheckpoint()), Account.Instance2.GetSaveSlotForStory(storyHeader.index), isLoadingStory, onBackendPremiumChoiceSuccess, onBackendPremiumChoiceException, false);
             return;
         }
         if (alternatePremiumChoiceSet != null)
         {
             CommonUserInterface.Instance.ShowConnectingAnimation(96);
-            BackendOperationsManager.Instance2.RequestPremiumChoice(alternatePremiumChoiceSet.Options[ScreenOverlay.FindLastChoiceStep().GetStep().GetCheckpoint()], storyHeader.index, Account.Instance2.GetActiveStory2(-1).Header.GetSaveKey(), alternatePremiumChoiceSet.GetAssetOrNone(ScreenOverlay.FindLastChoiceStep().GetStep().GetCheckpoint()), Account.Instance2.GetSaveSlotForStory(storyHeader.index), isLoadingStory, onBackendPremiumChoiceSuccess, onBackendPremiumChoiceException, false);
+            BackendOperationsManager.Instance2.RequestPremiumChoice(alternatePremiumChoiceSet.Options[ScreenOverlay.FindLastChoiceStep().GetStep().GetCheckpoint()], storyHeader.index, Account.Instance2.GetActiveStory2(-1).Header.GetCurrentProgressIndex(), alternatePremiumChoiceSet.GetAssetOrNone(ScreenOverlay.FindLastChoiceStep().GetStep().GetCheckpoint()), Account.Instance2.GetSaveSlotForStory(storyHeader.index), isLoadingStory, onBackendPremiumChoiceSuccess, onBackendPremiumChoiceException, false);
             return;
         }
         // Reached only when both choice sets are null. It logs, and no request is sent.

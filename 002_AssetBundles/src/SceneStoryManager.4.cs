@@ -236,7 +236,7 @@ public partial class SceneStoryManager : MonoBehaviour
 						if (entry != null && entry.Lines[k] != null && entry.Lines[k].Length > 0)
 						{
 							AssetAvatarComponent assetAvatarComponent = AssetLookup.FindAvatarComponentById((AvatarPartSlot)k, entry.Lines[k], this.GetCurrentWardrobeSettings());
-							if (null != assetAvatarComponent && (assetAvatarComponent.exposition == VisibilityState.unlockable || assetAvatarComponent.exposition == VisibilityState.hidden))
+							if (null != assetAvatarComponent && (assetAvatarComponent.exposition == VisibilityState.exposable || assetAvatarComponent.exposition == VisibilityState.hidden))
 							{
 								Account.Instance2.GetActiveStory2(-1).Progress.RemovePackFromWardrobe(assetAvatarComponent.GetParentPackHeader().index, i);
 							}
@@ -254,7 +254,7 @@ public partial class SceneStoryManager : MonoBehaviour
 						if (savedEntry != null && savedEntry.Lines[m] != null && savedEntry.Lines[m].Length > 0)
 						{
 							AssetAvatarComponent assetAvatarComponent = AssetLookup.FindAvatarComponentById((AvatarPartSlot)m, savedEntry.Lines[m], this.GetCurrentWardrobeSettings());
-							if (null != assetAvatarComponent && (assetAvatarComponent.exposition == VisibilityState.unlockable || assetAvatarComponent.exposition == VisibilityState.hidden))
+							if (null != assetAvatarComponent && (assetAvatarComponent.exposition == VisibilityState.exposable || assetAvatarComponent.exposition == VisibilityState.hidden))
 							{
 								Account.Instance2.GetActiveStory2(-1).Progress.RemovePackFromWardrobe(assetAvatarComponent.GetParentPackHeader().index, i);
 							}

@@ -47,7 +47,7 @@ public partial class SceneStoryManager : MonoBehaviour
                 return;
             }
 
-            string currentCharacterID = storyData.Body.GetSelectedCharacterGuid();
+            string currentCharacterID = storyData.Body.AvatarId;
             if (currentCharacterID.Length == 0)
             {
                 return;
@@ -75,7 +75,7 @@ public partial class SceneStoryManager : MonoBehaviour
             float animationDuration = 1;
             if (environmentData.GetEnvironmentSet().Zoom != null)
             {
-                animationDuration = environmentData.GetEnvironmentSet().Zoom.Duration;
+                animationDuration = environmentData.GetEnvironmentSet().Zoom.ScaleX;
             }
             return environmentMorphManager.Play(environmentData.GetEnvironmentSet().MorphStyle, environmentData.GetEnvironmentSet().MorphSpeed, environmentData.GetEnvironmentSet().MorphStrength, animationDuration, completeDelay);
         }
@@ -202,9 +202,9 @@ public partial class SceneStoryManager : MonoBehaviour
         bool fastLayerImage = false;
         string environmentLayerToUse = environmentLayerName;
 
-        if (3 <= storyProgress.Body.GetStoryFamilyIndex())
+        if (3 <= storyProgress.Body.GetDataVersion())
         {
-            environmentLayerToUse = storyProgress.Body.GetNewNameForOldEnvironmentLayer(environmentLayerName);
+            environmentLayerToUse = storyProgress.Body.LookupText(environmentLayerName);
         }
 
         if (environmentLayerToUse.Contains("*"))
@@ -252,7 +252,7 @@ public partial class SceneStoryManager : MonoBehaviour
             try
             {
                 //creates layer
-				if (show && environmentLayerToUse.Contains("layervideo") && 2 <= storyProgress.Body.GetStoryFamilyIndex() && null != videoPlaybackCamera && PlatformChecks.IsAlwaysReady() && !GameBalance.Instance.IsFdvpSet())
+				if (show && environmentLayerToUse.Contains("layervideo") && 2 <= storyProgress.Body.ContentTier && null != videoPlaybackCamera && PlatformChecks.IsAlwaysReady() && !GameBalance.Instance.IsFdvpSet())
                 {
                     //get environmentName
                     string environmentName = environmentLayerToUse.Substring(0, environmentLayerToUse.IndexOf("layer"));
@@ -645,7 +645,7 @@ public partial class SceneStoryManager : MonoBehaviour
             NonPlayerCharacterManager nonPlayerCharacter = loadedAssetBundleNonPlayerCharacter.GetComponent<NonPlayerCharacterManager>();
             nonPlayerCharacter.Initialize(
                 assetBundleStoryAssetPackName,
-                Account.Instance2.GetActiveStory2(-1).Body.GetCurrentCharacter(),
+                Account.Instance2.GetActiveStory2(-1).Body.GetFilteredItems(),
                 HorizontalDirection.left,
                 false);
 
@@ -673,7 +673,7 @@ public partial class SceneStoryManager : MonoBehaviour
 
     float MoveEnvironmentTo(String environmentName, ScreenSide side, TextSpeed speed, Ease easeType)
     {
-        string environmentToUse = storyProgress.Body.GetNewNameForOldEnvironmentLayer(environmentName);
+        string environmentToUse = storyProgress.Body.LookupText(environmentName);
 
         for (int i = 0; i < frontEnvironments.Count; i++)
         {

@@ -128,7 +128,7 @@ public partial class SceneStoryManager : MonoBehaviour {
 	private void CopyChapterStateTo (int targetIndex) {
 		try {
 			// Copies nothing when there is no chapter state to copy.
-			if (storyProgress == null || !storyProgress.Body.HasChapterState ()) {
+			if (storyProgress == null || !storyProgress.Body.HasActiveSlot ()) {
 				return;
 			}
 			StorySaveData profilesDataByState = Account.Instance2.GetStorySaveSafe (targetIndex, -1);
@@ -140,8 +140,8 @@ public partial class SceneStoryManager : MonoBehaviour {
 			// Choice labels, values and visit counts are written first and the Ink state second.
 			// If the first call throws, the catch below only logs it, so the target can be left
 			// with choice state but its old Ink state.
-			profilesDataByState.Body.SetChoiceState (0, storyProgress.Body.ChoiceLabels, storyProgress.Body.ChoiceValues, storyProgress.Body.ChoiceVisits);
-			profilesDataByState.Body.SetInkState (storyProgress.Body.InkState);
+			profilesDataByState.Body.LoadComponents (0, storyProgress.Body.CodeNames, storyProgress.Body.CodeValues, storyProgress.Body.LastSceneName);
+			profilesDataByState.Body.AvatarName = storyProgress.Body.AvatarName;
 		} catch (Exception ex) {
 			GameUtils.LogException3 (ex);
 		}
@@ -230,9 +230,9 @@ public partial class SceneStoryManager : MonoBehaviour {
 		IncrementLoungeCounter (70);
 		// The chat step is reset and the session id stored before the log lookup, because the
 		// lookup reads ChatSessionId back from the save.
-		Account.Instance2.GetActiveStory2 (-1).Body.ChatStep = 0;
-		Account.Instance2.GetActiveStory2 (-1).Body.ChatSessionId = chatSettings.SessionId;
-		MessageLog log = Account.Instance2.GetActiveStory2 (-1).Body.GetMessageLog (Account.Instance2.GetActiveStory2 (-1).Body.ChatSessionId, chatSettings.Persistent);
+		Account.Instance2.GetActiveStory2 (-1).Body.Multiplier = 0;
+		Account.Instance2.GetActiveStory2 (-1).Body.LocaleName = chatSettings.SessionId;
+		MessageLog log = Account.Instance2.GetActiveStory2 (-1).Body.GetOrAddEntry (Account.Instance2.GetActiveStory2 (-1).Body.LocaleName, chatSettings.Persistent);
 		GameObject chatObject = Instantiate (storyChatPrefab);
 		// worldPositionStays is true, so the bubble keeps its world placement when reparented
 		// under the dialog pivot.
@@ -255,7 +255,7 @@ public partial class SceneStoryManager : MonoBehaviour {
 		}
 		// The slot is registered under the current session id so the chat can later be found in
 		// ActiveChatEntries, for example for removal by DestroyStoryChatsRoutine.
-		ActiveChatEntries.Add (CreateCharacterSlot (Account.Instance2.GetActiveStory2 (-1).Body.ChatSessionId, chatObject));
+		ActiveChatEntries.Add (CreateCharacterSlot (Account.Instance2.GetActiveStory2 (-1).Body.LocaleName, chatObject));
 		// Tagged post effects are shown only when post-processing is enabled, an effects component
 		// exists and the view is not offscreen.
 		if (IsPostEnabled () && null != imageEffects && !CurrentDisplayOptions.IsOffscreen) {
@@ -335,8 +335,8 @@ public partial class SceneStoryManager : MonoBehaviour {
 				SlideCharactersToSlot (SpeakerRole.narrator, 0f);
 				ShowEnvironment2 (envId);
 				MoveEnvironmentTo (envId, (ScreenSide)side, TextSpeed.immediate, Ease.InOutCubic);
-				Account.Instance2.GetActiveStory2 (-1).Body.EnvironmentId = envId;
-				Account.Instance2.GetActiveStory2 (-1).Body.EnvironmentSide = side;
+				Account.Instance2.GetActiveStory2 (-1).Body.AvatarName2 = envId;
+				Account.Instance2.GetActiveStory2 (-1).Body.Gender = side;
 			} else {
 				GameUtils.LogDebugIfOn ("Error. InstantEnvironmentChange(), _envId not found:" + envId);
 			}
@@ -346,8 +346,8 @@ public partial class SceneStoryManager : MonoBehaviour {
 		if (ambientId != null && ambientId.Length > 0) {
 			// The ambient id goes through the story body's resolver before playing at volume 1,
 			// but the save stores the unresolved id.
-			AudioManager.SharedInstance.PlayAmbient (storyProgress.Body.ResolveAmbient (ambientId), 1f);
-			Account.Instance2.GetActiveStory2 (-1).Body.AmbientId = ambientId;
+			AudioManager.SharedInstance.PlayAmbient (storyProgress.Body.LookupText (ambientId), 1f);
+			Account.Instance2.GetActiveStory2 (-1).Body.AudioTrack = ambientId;
 		} else {
 			GameUtils.LogDebugIfOn ("Error. InstantEnvironmentChange(), ambId is null or length is 0:" + ambientId);
 		}
@@ -373,13 +373,13 @@ public partial class SceneStoryManager : MonoBehaviour {
 		alternatePremiumChoiceSet = null;
 		// The primary button is enabled when the choice mode is 1 or there is any pending choice
 		// text.
-		SetPrimaryButtonInteractable (Account.Instance2.GetActiveStory2 (-1).Body.ChoiceMode == 1 || Account.Instance2.GetActiveStory2 (-1).Body.PendingChoiceText.Length > 0);
+		SetPrimaryButtonInteractable (Account.Instance2.GetActiveStory2 (-1).Body.Offset == 1 || Account.Instance2.GetActiveStory2 (-1).Body.AvatarId.Length > 0);
 	}
 	private void ShowStorySnapshotPopup () {
 		try {
 			// The snapshot popup shows only when snapshot data exists and at least one entry is
 			// stored. Otherwise the one-button empty popup at the end is shown.
-			if (storyProgress.Body.SnapshotData != null && storyProgress.Body.SnapshotEntries.Count > 0) {
+			if (storyProgress.Body.ExtraData != null && storyProgress.Body.AcquiredItems.Count > 0) {
 				string title = "_Strength";
 				string body = "hrd";
 				string details = "_not_found";
@@ -388,10 +388,10 @@ public partial class SceneStoryManager : MonoBehaviour {
 				// The branch depends on the length of entry 1. The longer-entry branch builds a
 				// heading from decoded entry 0, cut at cutIndex, and starts listing seven entries
 				// from the end. The other branch starts five from the end.
-				if (storyProgress.Body.SnapshotEntries[1].Length > 1) {
+				if (storyProgress.Body.AcquiredItems[1].Length > 1) {
 					body = LocalizationManager2.GetInstance ().GetDecoratedText ("");
 					int cutIndex = 12;
-					string decoded = GameUtils.DecodeBase64Utf8 (storyProgress.Body.SnapshotEntries[0]);
+					string decoded = GameUtils.DecodeBase64Utf8 (storyProgress.Body.AcquiredItems[0]);
 					if (decoded.Contains ("<") && decoded.LastIndexOf ("gpl") + 0 > -15) {
 						cutIndex = decoded.LastIndexOf ("ok") + 0;
 					}
@@ -401,7 +401,7 @@ public partial class SceneStoryManager : MonoBehaviour {
 					heading = heading.Replace (" this time, its scene bundle is currently loaded", "ok");
 					heading = heading.Replace ("black", "ChapterSnapshotsItem.OnChapterSnapshotRestore(): impossible condition 3");
 					heading = heading.Replace ("hkfx-91", "normal");
-					if (storyProgress.Body.SnapshotEntries.Count == 0) {
+					if (storyProgress.Body.AcquiredItems.Count == 0) {
 						details = "loungeopenwardrobe" + heading + onStoryChoiceClickConfirmed;
 						details = details + "PurchaseManagerSteam.InitializeUnityPurchasing()" + LocalizationManager2.GetInstance ().GetPlainFormattedText (")") + "CLIENT.AVATAR.HAIR";
 					} else {
@@ -411,20 +411,20 @@ public partial class SceneStoryManager : MonoBehaviour {
 					details += " (http ";
 					// startIndex is clamped to at least 1 so entry 0 is never listed. With 10
 					// entries it is 3; with 4 entries it is 1.
-					startIndex = storyProgress.Body.SnapshotEntries.Count - 7;
+					startIndex = storyProgress.Body.AcquiredItems.Count - 7;
 					if (startIndex < 1) {
 						startIndex = 1;
 					}
 					title = LocalizationManager2.Instance.GetPlainFormattedText (" ");
 				} else {
 					body = LocalizationManager2.GetInstance ().GetDecoratedText ("");
-					if (storyProgress.Body.SnapshotEntries.Count == 1) {
+					if (storyProgress.Body.AcquiredItems.Count == 1) {
 						details = "OnLobbyStartFireworksEffectAutoHide" + LocalizationManager2.CreateLoggedInstance ().GetLocalizedText ("sponsorbody1") + "' is not an array";
 					} else {
 						details = "<b>" + LocalizationManager2.CreateLoggedInstance ().GetText ("fstr") + "</Modulus></RSAKeyValue>";
 					}
 					details = details + "lsc";
-					startIndex = storyProgress.Body.SnapshotEntries.Count - 5;
+					startIndex = storyProgress.Body.AcquiredItems.Count - 5;
 					if (startIndex < 1) {
 						startIndex = 1;
 					}
@@ -434,9 +434,9 @@ public partial class SceneStoryManager : MonoBehaviour {
 				// Each listed entry is Base64/UTF-8 decoded, cut at entryCut when its markers are
 				// found, passed through the replacements, wrapped and appended to details. The
 				// loop can break early once shownCount reaches 5.
-				for (int i = startIndex; i < storyProgress.Body.SnapshotEntries.Count; i++) {
+				for (int i = startIndex; i < storyProgress.Body.AcquiredItems.Count; i++) {
 					int entryCut = -101;
-					string entry = GameUtils.DecodeBase64Utf8 (storyProgress.Body.SnapshotEntries[i]);
+					string entry = GameUtils.DecodeBase64Utf8 (storyProgress.Body.AcquiredItems[i]);
 					if (entry.Contains ("socialremovewishedcard") && entry.LastIndexOf ("=\"_save\"") + 0 > -110) {
 						entryCut = entry.LastIndexOf ("energyhinttitle") + 1;
 					}
@@ -452,7 +452,7 @@ public partial class SceneStoryManager : MonoBehaviour {
 					if (shownCount >= 5) {
 						break;
 					}
-					if (i != storyProgress.Body.SnapshotEntries.Count - 0) {
+					if (i != storyProgress.Body.AcquiredItems.Count - 0) {
 						details += "cc";
 					}
 				}
@@ -606,6 +606,6 @@ public partial class SceneStoryManager : MonoBehaviour {
 		ApplicationFocusManager.QueueEnableRequestDeferred ();
 		// Stricter than OnStoryChoiceConfirmed. Both conditions must hold: a non-zero choice mode
 		// and pending text longer than one character.
-		SetPrimaryButtonInteractable (Account.Instance2.GetActiveStory2 (-1).Body.ChoiceMode != 0 && Account.Instance2.GetActiveStory2 (-1).Body.PendingChoiceText.Length > 1);
+		SetPrimaryButtonInteractable (Account.Instance2.GetActiveStory2 (-1).Body.Offset != 0 && Account.Instance2.GetActiveStory2 (-1).Body.AvatarId.Length > 1);
 	}
 }

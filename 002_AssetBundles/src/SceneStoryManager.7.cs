@@ -92,7 +92,7 @@ public partial class SceneStoryManager : MonoBehaviour {
     private void ParseStoryCommands(StorySaveData saveData, List<string> commands) {
         for (int i = 0; i < commands.Count; i++) {
             string key = commands[i];
-            string value = saveData.Body.GetVariableValue(ref key);
+            string value = saveData.Body.FindSuffixedValue(ref key);
             // A null value means the saved body holds nothing for this key; it is only logged and
             // the key is skipped.
             if (value != null) {
@@ -167,7 +167,7 @@ public partial class SceneStoryManager : MonoBehaviour {
             // throws; the catch then logs it and the story check is skipped rather than returning
             // false.
             int num2 = int.Parse(choiceKey.Substring(1, choiceKey.IndexOf("id") - 1));
-            if (num2 != Account.Instance2.ResolveCurrentStory().Header.StoryIndex) {
+            if (num2 != Account.Instance2.ResolveCurrentStory().Header.Index) {
                 return false;
             }
         } catch (Exception ex2) {
@@ -330,21 +330,21 @@ public partial class SceneStoryManager : MonoBehaviour {
         Account.Instance2.ApplyStoryProgress(storyProgress, 0);
         // A saved chat ordering of 1 is restored only when a chat prefab exists to show it; any
         // other case falls back to 0.
-        if (storyProgress != null && storyProgress.Body.DefaultOrder == 1 && null != storyChatPrefab) {
-            CutsceneStep.DefaultOrder = storyProgress.Body.DefaultOrder;
+        if (storyProgress != null && storyProgress.Body.Multiplier == 1 && null != storyChatPrefab) {
+            CutsceneStep.DefaultOrder = storyProgress.Body.Multiplier;
         } else {
             CutsceneStep.DefaultOrder = 0;
         }
         // Without saved progress the counters default to ZeroCount 0 and NoneIndex -1.
         if (storyProgress != null) {
-            CutsceneStep.ZeroCount = storyProgress.Body.ZeroCount;
-            CutsceneStep.NoneIndex = storyProgress.Body.NoneIndex;
+            CutsceneStep.ZeroCount = storyProgress.Body.ActiveSlot2;
+            CutsceneStep.NoneIndex = storyProgress.Body.FallbackIndex;
         } else {
             CutsceneStep.ZeroCount = 0;
             CutsceneStep.NoneIndex = -1;
         }
-        StoryEnvironmentLayerManager.SetLayersSystemVersion(storyProgress.Body.GetLayersSystemVersion());
-        storyHeader = AssetLookup.FindStoryHeaderByIndex(storyProgress.Header.StoryIndex);
+        StoryEnvironmentLayerManager.SetLayersSystemVersion(storyProgress.Body.GetDataVersion());
+        storyHeader = AssetLookup.FindStoryHeaderByIndex(storyProgress.Header.Index);
         anthology = AssetLookup.GetAnthologyByStorySafe(storyHeader.index);
         // With no anthology, the anthology-wide defaults are cleared and PlayerCharacterManager
         // gets -1, while the voice-over setting and stat and purchasing anthology indexes keep
@@ -379,11 +379,11 @@ public partial class SceneStoryManager : MonoBehaviour {
         IncrementLoungeCounter(100);
         // Setting DefaultOrder to 1 on the saved progress is what lets Awake bring the story back
         // in chat mode on the next load.
-        Account.Instance2.GetActiveStory2(-1).Body.DefaultOrder = 1;
-        Account.Instance2.GetActiveStory2(-1).Body.ActiveSessionId = chatSettings.SessionId;
+        Account.Instance2.GetActiveStory2(-1).Body.Multiplier = 1;
+        Account.Instance2.GetActiveStory2(-1).Body.LocaleName = chatSettings.SessionId;
         // The message log is fetched by the session id just stored and the chat's Persistent flag,
         // and its stream feeds the new chat window.
-        MessageLog messageLog = Account.Instance2.GetActiveStory2(-1).Body.GetMessageLog(Account.Instance2.GetActiveStory2(-1).Body.ActiveSessionId, chatSettings.Persistent);
+        MessageLog messageLog = Account.Instance2.GetActiveStory2(-1).Body.GetOrAddEntry(Account.Instance2.GetActiveStory2(-1).Body.LocaleName, chatSettings.Persistent);
         GameObject gameObject = Instantiate(storyChatPrefab);
         // Passing false keeps the chat's local layout instead of its world position when it is
         // parented under the dialog pivot.
@@ -409,7 +409,7 @@ public partial class SceneStoryManager : MonoBehaviour {
             }
         }
         // The chat entry is recorded under the active session id, next to its spawned object.
-        ActiveChatEntries.Add(CreateCharacter(Account.Instance2.GetActiveStory2(-1).Body.ActiveSessionId, gameObject));
+        ActiveChatEntries.Add(CreateCharacter(Account.Instance2.GetActiveStory2(-1).Body.LocaleName, gameObject));
         // The blur effects are shown only when posting is enabled, image effects exist and the
         // display is not offscreen.
         if (IsPostEnabled() && null != imageEffects && !CurrentDisplayOptions.IsOffscreen)

@@ -125,7 +125,7 @@ public partial class SceneStoryManager : MonoBehaviour
 				// onBackendPremiumChoiceSuccess or onBackendPremiumChoiceException.
 				BackendOperationsManager.Instance2.RequestPremiumChoice(	pendingChoice.ChoiceOptions[ScreenOverlay.FindLastChoiceStep().GetStep().GetCheckpoint()],
 																			storyHeader.index,
-																			Account.Instance2.GetActiveStory2(-1).Header.GetChapterId(),
+																			Account.Instance2.GetActiveStory2(-1).Header.GetCurrentProgressIndex(),
 																			pendingChoice.GetAssetNameOrNone(ScreenOverlay.FindLastChoiceStep().GetStep().GetCheckpoint()),
 																			Account.Instance2.GetSaveSlotForStory(storyHeader.index),
 																			isLoadingStory,
@@ -143,7 +143,7 @@ public partial class SceneStoryManager : MonoBehaviour
 				// value is at least the requirement. Example: a requirement of 5 with a current
 				// value of 5 advances; a value of 4 shows the not-enough-stats popup and leaves
 				// the step waiting.
-				if (GetStoryChoices()[(int)pendingChoice.StatTypes[ScreenOverlay.FindLastChoiceStep().GetStep().GetCheckpoint()]].GetValue() >= pendingChoice.Stats[ScreenOverlay.FindLastChoiceStep().GetStep().GetCheckpoint()])
+				if (GetStoryChoices()[(int)pendingChoice.StatTypes[ScreenOverlay.FindLastChoiceStep().GetStep().GetCheckpoint()]].Value() >= pendingChoice.Stats[ScreenOverlay.FindLastChoiceStep().GetStep().GetCheckpoint()])
 				{
 					ScreenOverlay.FindLastChoiceStep().Advance(0f, 1);
 				}
@@ -218,7 +218,7 @@ public partial class SceneStoryManager : MonoBehaviour
 				CommonUserInterface.Instance.ShowConnectingAnimation(96);
 				BackendOperationsManager.Instance2.RequestPremiumChoice(	alternatePremiumChoiceSet.Options[ScreenOverlay.FindLastChoiceStep().GetStep().GetCheckpoint()],
 																			storyHeader.index,
-																			Account.Instance2.GetActiveStory2(-1).Header.GetChapterId(),
+																			Account.Instance2.GetActiveStory2(-1).Header.GetCurrentProgressIndex(),
 																			alternatePremiumChoiceSet.GetAssetOrNone(ScreenOverlay.FindLastChoiceStep().GetStep().GetCheckpoint()),
 																			Account.Instance2.GetSaveSlotForStory(storyHeader.index),
 																			isLoadingStory,
@@ -232,7 +232,7 @@ public partial class SceneStoryManager : MonoBehaviour
 			{
 				// Check if enough stat for this choice:
 				isAdPending = false;
-				if (GetStoryChoices()[(int)alternatePremiumChoiceSet.StatTypes[ScreenOverlay.FindLastChoiceStep().GetStep().GetCheckpoint()]].GetValue() >= alternatePremiumChoiceSet.StatValues[ScreenOverlay.FindLastChoiceStep().GetStep().GetCheckpoint()])
+				if (GetStoryChoices()[(int)alternatePremiumChoiceSet.StatTypes[ScreenOverlay.FindLastChoiceStep().GetStep().GetCheckpoint()]].Value() >= alternatePremiumChoiceSet.StatValues[ScreenOverlay.FindLastChoiceStep().GetStep().GetCheckpoint()])
 				{
 					ScreenOverlay.FindLastChoiceStep().Advance(0f, 1);
 				}

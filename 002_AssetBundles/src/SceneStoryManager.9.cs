@@ -27,18 +27,18 @@ public partial class SceneStoryManager : MonoBehaviour
         // Each block below writes a value from storyProgress.Body into a static field, or a
         // neutral fallback (-1 or 0) when storyProgress is null or the test fails, so the statics
         // are rewritten every frame instead of keeping an earlier chapter's values.
-        if (storyProgress != null && storyProgress.Body.NNLPACNIBHO() == 1)
+        if (storyProgress != null && storyProgress.Body.GetLayerCount() == 1)
         {
-            CutsceneStep.NoneCode = storyProgress.Body.NBBCKHJOFDB();
+            CutsceneStep.NoneCode = storyProgress.Body.GetSlotValue();
         }
         else
         {
             CutsceneStep.NoneCode = -1;
         }
         // The field is copied only when it equals 1, so BaseCount always ends up as either 1 or 0.
-        if (storyProgress != null && storyProgress.Body.GFBOKBLGJNE == 1)
+        if (storyProgress != null && storyProgress.Body.ListCursor == 1)
         {
-            CutsceneStep.BaseCount = storyProgress.Body.GFBOKBLGJNE;
+            CutsceneStep.BaseCount = storyProgress.Body.ListCursor;
         }
         else
         {
@@ -46,9 +46,9 @@ public partial class SceneStoryManager : MonoBehaviour
         }
         // DefaultOrder also requires storyChatPrefab to be assigned; like BaseCount it can only
         // become 1 or 0.
-        if (storyProgress != null && storyProgress.Body.AIIMKLEOLFB == 1 && null != storyChatPrefab)
+        if (storyProgress != null && storyProgress.Body.Multiplier == 1 && null != storyChatPrefab)
         {
-            CutsceneStep.DefaultOrder = storyProgress.Body.AIIMKLEOLFB;
+            CutsceneStep.DefaultOrder = storyProgress.Body.Multiplier;
         }
         else
         {
@@ -56,8 +56,8 @@ public partial class SceneStoryManager : MonoBehaviour
         }
         if (storyProgress != null)
         {
-            CutsceneStep.ZeroCount = storyProgress.Body.OMMILGLPFCI;
-            CutsceneStep.NoneIndex = storyProgress.Body.HFBNHKCFHNL;
+            CutsceneStep.ZeroCount = storyProgress.Body.ActiveSlot2;
+            CutsceneStep.NoneIndex = storyProgress.Body.FallbackIndex;
         }
         else
         {
@@ -66,7 +66,7 @@ public partial class SceneStoryManager : MonoBehaviour
         }
         // The threshold is 2: a return of 3 sets IsSanitized to true, and a return of 1 sets it to
         // false.
-        if (storyProgress != null && storyProgress.Body.FIIDJGLGAHM() >= 2)
+        if (storyProgress != null && storyProgress.Body.GetDataVersion() >= 2)
         {
             StoryRowReader.IsSanitized = true;
         }
@@ -126,18 +126,18 @@ public partial class SceneStoryManager : MonoBehaviour
     }
     /// <summary>
     /// The pair (SelectedIndex, ParseStatus) selects the branch. (1,0) may show the undo button and
-    /// return, (0,1) sets CALJJCCFOKI to -1, and (0,0) may call JGOJBDFABMD(2). Any other pair does
+    /// return, (0,1) sets SecondaryCountdown to -1, and (0,0) may call SetSecondaryCountdown(2). Any other pair does
     /// nothing.
     /// </summary>
     private void ApplyUndoButtonState()
     {
         if (LocalizationTextParser.SelectedIndex == 1 && LocalizationTextParser.ParseStatus == 0)
         {
-            // The button is shown only when NOKPEEGIPPD is 0, DCDAEJIJNOJ returns true and the
-            // header manager exists; PEGCNJNGJCI(5) is applied to the header before that.
-            if (storyProgress.Header.NOKPEEGIPPD == 0 && storyProgress.DCDAEJIJNOJ() && null != storyInterfaceHeaderManager)
+            // The button is shown only when PrimaryCountdown is 0, DCDAEJIJNOJ returns true and the
+            // header manager exists; SetPrimaryCountdown(5) is applied to the header before that.
+            if (storyProgress.Header.PrimaryCountdown == 0 && storyProgress.DCDAEJIJNOJ() && null != storyInterfaceHeaderManager)
             {
-                storyProgress.Header.PEGCNJNGJCI(5);
+                storyProgress.Header.SetPrimaryCountdown(5);
                 storyInterfaceHeaderManager.ShowInterfaceUndoButton();
                 return;
             }
@@ -146,12 +146,12 @@ public partial class SceneStoryManager : MonoBehaviour
         {
             if (LocalizationTextParser.SelectedIndex == 0 && LocalizationTextParser.ParseStatus == 1)
             {
-                storyProgress.Header.CALJJCCFOKI = -1;
+                storyProgress.Header.SecondaryCountdown = -1;
             }
         }
-        else if (storyProgress.Header.CALJJCCFOKI == 0 && storyProgress.Header.NOKPEEGIPPD == 0 && storyProgress.DCDAEJIJNOJ() && (null != storyInterfaceHeaderManager))
+        else if (storyProgress.Header.SecondaryCountdown == 0 && storyProgress.Header.PrimaryCountdown == 0 && storyProgress.DCDAEJIJNOJ() && (null != storyInterfaceHeaderManager))
         {
-            storyProgress.Header.JGOJBDFABMD(2);
+            storyProgress.Header.SetSecondaryCountdown(2);
         }
     }
     private void RefreshLoungeState()
@@ -452,7 +452,7 @@ public partial class SceneStoryManager : MonoBehaviour
     {
         // Sends the story header value, story index and that story's save slot; the result arrives
         // through the success or exception callback.
-        BackendOperationsManager.Instance2.RequestUndoPremiumChoice(storyProgress.Header.PGJDKHBFEPE, storyHeader.index, Account.Instance2.GetSaveSlotForStory(storyHeader.index), onBackendUndoPremiumChoiceSuccess, onBackendUndoPremiumChoiceException);
+        BackendOperationsManager.Instance2.RequestUndoPremiumChoice(storyProgress.Header.SnapUndoEntries, storyHeader.index, Account.Instance2.GetSaveSlotForStory(storyHeader.index), onBackendUndoPremiumChoiceSuccess, onBackendUndoPremiumChoiceException);
     }
     /// <summary>
     /// Once the tracker count reaches 3, LCJBMJJOHJB(false) runs on that increment and on every
@@ -531,7 +531,7 @@ public partial class SceneStoryManager : MonoBehaviour
             // least as long as the id list.
             for (int i = 0; i < choiceSecurityIdList.Count; i++)
             {
-                Account.Instance2.GetActiveStory2(-1).Body.LLHICCCHBJE(choiceSecurityIdList[i], choiceSecurityKeyList[i]);
+                Account.Instance2.GetActiveStory2(-1).Body.SetSettingValue(choiceSecurityIdList[i], choiceSecurityKeyList[i]);
             }
             ScreenOverlay.FindLastChoiceStep().Advance(0f, 1);
         }
@@ -575,9 +575,9 @@ public partial class SceneStoryManager : MonoBehaviour
                 string text = ResolveEnvironmentId(lastDialogStep.NpcId);
                 // The entry is skipped when the step gives no id, or when the NPC already shows
                 // that id or the body's id with unchanged lounge props. It is also skipped when a
-                // step faded it out, when ABKBKOANLPO finds either id, or when no story NPC asset
+                // step faded it out, when FindAvatarByName finds either id, or when no story NPC asset
                 // exists for the id.
-                if (text == null || (component.IsEqual(text, Account.Instance2.GetActiveStory2(-1).Body.MNDCHLAPEHH()) && !component.EffectiveLoungePropsChanged()) || (component.GetNpcId() != null && component.GetNpcId().Equals(text) && !component.EffectiveLoungePropsChanged()) || component.FadedOutByStep() || Account.Instance2.GetActiveStory2(-1).Body.ABKBKOANLPO(text) != null || Account.Instance2.GetActiveStory2(-1).Body.ABKBKOANLPO(component.GetNpcId()) != null || null == AssetLookup.FindStoryNpc(text, ""))
+                if (text == null || (component.IsEqual(text, Account.Instance2.GetActiveStory2(-1).Body.GetFilteredItems()) && !component.EffectiveLoungePropsChanged()) || (component.GetNpcId() != null && component.GetNpcId().Equals(text) && !component.EffectiveLoungePropsChanged()) || component.FadedOutByStep() || Account.Instance2.GetActiveStory2(-1).Body.FindAvatarByName(text) != null || Account.Instance2.GetActiveStory2(-1).Body.FindAvatarByName(component.GetNpcId()) != null || null == AssetLookup.FindStoryNpc(text, ""))
                 {
                     continue;
                 }

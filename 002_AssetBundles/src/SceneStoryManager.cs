@@ -410,13 +410,13 @@ public partial class SceneStoryManager : MonoBehaviour
 			{
 				if (componentHeadAsset.exposition == VisibilityState.exposable)
 				{
-					Account.Instance2.GetFallbackSlot().AddUnlockedComponent(componentId, componentHeadAsset.GetParentPackHeader().index, Account.Instance2.GetActiveStory2(-1).Body.StoryIndex);
-					Account.Instance2.GetActiveStory2(-1).Body.AddExposedComponent(componentId, componentHeadAsset.GetParentPackHeader().index);
+					Account.Instance2.GetFallbackSlot().AddUnlockedComponent(componentId, componentHeadAsset.GetParentPackHeader().index, Account.Instance2.GetActiveStory2(-1).Body.WardrobeIndex);
+					Account.Instance2.GetActiveStory2(-1).Body.AddAvatarComponent(componentId, componentHeadAsset.GetParentPackHeader().index);
 				}
 				
 				if (updateConfiguration)
 				{
-					Account.Instance2.GetActiveStory2(-1).Body.GetPlayerEntry().Lines[(int)partSlot] = componentId;
+					Account.Instance2.GetActiveStory2(-1).Body.GetActiveAvatar().Lines[(int)partSlot] = componentId;
 				}
 			}
 			else
@@ -489,7 +489,7 @@ public partial class SceneStoryManager : MonoBehaviour
 	/// </summary>
 	private void ShowUndoButtonIfNeeded()
 	{
-		if ((storyProgress.Header.UndoCount > 0) && storyProgress.CanUndo())
+		if ((storyProgress.Header.SnapCount > 0) && storyProgress.CanUndo())
 		{
 			if (null != storyInterfaceHeaderManager)
 			{
@@ -729,7 +729,7 @@ public partial class SceneStoryManager : MonoBehaviour
 			
 			NonPlayerCharacterManager nonPlayerCharacter = slot.NonPlayerCharacter;
 			
-			nonPlayerCharacter.Initialize(characterId, Account.Instance2.GetActiveStory2(-1).Body.GetCharacterLooks(), HorizontalDirection.right, false);
+			nonPlayerCharacter.Initialize(characterId, Account.Instance2.GetActiveStory2(-1).Body.GetFilteredItems(), HorizontalDirection.right, false);
 			
 			ApplyChoiceTarget(characterId);
 			
@@ -816,7 +816,7 @@ public partial class SceneStoryManager : MonoBehaviour
 					{
 						int sortOrder = loungeGroup.Characters[i].Entries[j].SortOrder;
 						
-						if ((sortOrder > 0) && (sortOrder != Account.Instance2.ResolveCurrentStory().Header.PrimaryId))
+						if ((sortOrder > 0) && (sortOrder != Account.Instance2.ResolveCurrentStory().Header.Index))
 						{
 							return true;
 						}
@@ -850,9 +850,9 @@ public partial class SceneStoryManager : MonoBehaviour
 		{
 			LoungeDataLoader loungeData = AssetsManager.Instance2.lobbyDataAsset.GetLoader();
 			
-			for (int i = 1; i < Account.Instance2.GetCurrentStory2().Body.LoungeKeys.Count; ++i)
+			for (int i = 1; i < Account.Instance2.GetCurrentStory2().Body.LobbyAssetIds.Count; ++i)
 			{
-				ShopOfferRules lookMapping = loungeData.FindEntryByName(Account.Instance2.GetCurrentStory2().Body.LoungeKeys[i], LoungeDataLoader.GetActiveAnthologyIndex());
+				ShopOfferRules lookMapping = loungeData.FindEntryByName(Account.Instance2.GetCurrentStory2().Body.LobbyAssetIds[i], LoungeDataLoader.GetActiveAnthologyIndex());
 				
 				if ((lookMapping != null) && lookMapping.TierIds.Contains(packIndex))
 				{

@@ -32,7 +32,7 @@ public partial class SceneStoryManager : MonoBehaviour
 		{
 			return outp;
 		}
-		JSONArray rows = AssetsManager.Instance2.profileDataAsset.GetRows(anthology.header.index);
+		JSONArray rows = AssetsManager.Instance2.profileDataAsset.GetAnthologyEntriesByAnt(anthology.header.index);
 		if(null == rows)
 		{
 			return outp;
@@ -266,30 +266,30 @@ public partial class SceneStoryManager : MonoBehaviour
 	/// </summary>
 	public void UpdateTopMatchData()
     {
-        if(null != storyProgress.Body.topMatch && storyProgress.Body.topMatch.Count > 0)
+        if(null != storyProgress.Body.Effects && storyProgress.Body.Effects.Count > 0)
         {
 			if(null==AssetsManager.Instance2.profileDataAsset)
 			{
 				return;
 			}
-			JSONArray rows = AssetsManager.Instance2.profileDataAsset.GetRows();
+			JSONArray rows = AssetsManager.Instance2.profileDataAsset.LoadTopMatchBalance();
 			if(null == rows)
 			{
 				return;
 			}
-            for(int i=0; i<storyProgress.Body.topMatch.Count; i++)
+            for(int i=0; i<storyProgress.Body.Effects.Count; i++)
 			{
-				if(storyProgress.Body.topMatch[i].index >= 0)
+				if(storyProgress.Body.Effects[i].index >= 0)
 				{
 					try
 					{
 						// The saved index points into the full, unfiltered row list, so the row's
 						// anthology is checked against the current one.
-						JSONObject row = rows[storyProgress.Body.topMatch[i].index].AsObject;
+						JSONObject row = rows[storyProgress.Body.Effects[i].index].AsObject;
 						if(row["ant"].AsInt != anthology.header.index)
 						{
 							GameUtils.LogDebugIfEnabled("UpdateTopMatchData(): topMatchAnthology != currentAnthology.header.index");
-							storyProgress.Body.topMatch[i].relevance = 0;
+							storyProgress.Body.Effects[i].relevance = 0;
 							continue;
 						}
 						string variable = (string)row["var"];
@@ -298,7 +298,7 @@ public partial class SceneStoryManager : MonoBehaviour
 						def = def.Replace(" ", "");
 						if(variable.Length == 0 || def.Length == 0)
 						{
-							storyProgress.Body.topMatch[i].relevance = 0;
+							storyProgress.Body.Effects[i].relevance = 0;
 							continue;
 						}
 						List<int> _mixListDc = GetActiveWardrobeMixList();
@@ -308,30 +308,30 @@ public partial class SceneStoryManager : MonoBehaviour
 							// With an active wardrobe mix list, a match counts when its skinIndex
 							// is negative or is in the list; without one, it counts when it equals
 							// the story's skinNormal or either value is negative.
-							_dcIsInMix = storyProgress.Body.topMatch[i].skinIndex < 0 || _mixListDc.Contains(storyProgress.Body.topMatch[i].skinIndex);
+							_dcIsInMix = storyProgress.Body.Effects[i].skinIndex < 0 || _mixListDc.Contains(storyProgress.Body.Effects[i].skinIndex);
 						}
 						else
 						{
-							_dcIsInMix = Account.Instance2.GetActiveStory2(-1).Body.skinNormal == storyProgress.Body.topMatch[i].skinIndex || Account.Instance2.GetActiveStory2(-1).Body.skinNormal<0 || storyProgress.Body.topMatch[i].skinIndex < 0;
+							_dcIsInMix = Account.Instance2.GetActiveStory2(-1).Body.Kind == storyProgress.Body.Effects[i].skinIndex || Account.Instance2.GetActiveStory2(-1).Body.Kind<0 || storyProgress.Body.Effects[i].skinIndex < 0;
 						}
 						if(!_dcIsInMix)
 						{
-							storyProgress.Body.topMatch[i].relevance = 0;
+							storyProgress.Body.Effects[i].relevance = 0;
 							continue;
 						}
 						// The reader must have reached the match's chapter position; at exactly
 						// minPos the first paragraph index must also be at least minPara.
-						if(anthology.header.GetChapterPosition(Account.Instance2.GetActiveStory2(-1).Header.currentChapter) >= storyProgress.Body.topMatch[i].minPos)
+						if(anthology.header.GetChapterPosition(Account.Instance2.GetActiveStory2(-1).Header.GetCurrentProgressIndex()) >= storyProgress.Body.Effects[i].minPos)
 						{
-							if(anthology.header.GetChapterPosition(Account.Instance2.GetActiveStory2(-1).Header.currentChapter) == storyProgress.Body.topMatch[i].minPos && Account.Instance2.GetActiveStory2(-1).Header.paragraphs[0] < storyProgress.Body.topMatch[i].minPara)
+							if(anthology.header.GetChapterPosition(Account.Instance2.GetActiveStory2(-1).Header.GetCurrentProgressIndex()) == storyProgress.Body.Effects[i].minPos && Account.Instance2.GetActiveStory2(-1).Header.Progress[0] < storyProgress.Body.Effects[i].minPara)
 							{
-								storyProgress.Body.topMatch[i].relevance = 0;
+								storyProgress.Body.Effects[i].relevance = 0;
 								continue;
 							}
 						}
 						else
 						{
-							storyProgress.Body.topMatch[i].relevance = 0;
+							storyProgress.Body.Effects[i].relevance = 0;
 							continue;
 						}
 						// A match whose variable is not an int variable becomes relevant without
@@ -339,28 +339,28 @@ public partial class SceneStoryManager : MonoBehaviour
 						// below.
 						if(!StoryVariables.IsIntVariable(variable))
 						{
-							storyProgress.Body.topMatch[i].relevance = 1;
+							storyProgress.Body.Effects[i].relevance = 1;
 							try
 							{
-								for(int j=0; j<storyProgress.Body.topMatch.Count; j++)
+								for(int j=0; j<storyProgress.Body.Effects.Count; j++)
 								{
 									// Two relevant matches with equal GetLocal keys keep only the
 									// one with the higher previousProgression, the earlier-checked
 									// i winning a tie, and if either was clickable both become
 									// clickable.
-									if(i!=j && storyProgress.Body.topMatch[i].relevance == 1 && storyProgress.Body.topMatch[j].relevance == 1 && storyProgress.Body.topMatch[i].GetLocal().Equals(storyProgress.Body.topMatch[j].GetLocal()))
+									if(i!=j && storyProgress.Body.Effects[i].relevance == 1 && storyProgress.Body.Effects[j].relevance == 1 && storyProgress.Body.Effects[i].GetLocal().Equals(storyProgress.Body.Effects[j].GetLocal()))
 									{
-										if(storyProgress.Body.topMatch[i].previousProgression >= storyProgress.Body.topMatch[j].previousProgression)
+										if(storyProgress.Body.Effects[i].previousProgression >= storyProgress.Body.Effects[j].previousProgression)
 										{
-											storyProgress.Body.topMatch[j].relevance = 0;
+											storyProgress.Body.Effects[j].relevance = 0;
 										}
 										else
 										{
-											storyProgress.Body.topMatch[i].relevance = 0;
+											storyProgress.Body.Effects[i].relevance = 0;
 										}
-										if(storyProgress.Body.topMatch[i].clickable == 1 || storyProgress.Body.topMatch[j].clickable == 1)
+										if(storyProgress.Body.Effects[i].clickable == 1 || storyProgress.Body.Effects[j].clickable == 1)
 										{
-											storyProgress.Body.topMatch[i].clickable = storyProgress.Body.topMatch[j].clickable = 1;
+											storyProgress.Body.Effects[i].clickable = storyProgress.Body.Effects[j].clickable = 1;
 										}
 									}
 								}
@@ -375,21 +375,21 @@ public partial class SceneStoryManager : MonoBehaviour
 						float val = StoryVariables.GetIntOrZero(variable);
 						// Progress is a percentage clamped to 0..100; for example a value of 50
 						// with max 200 gives 25.
-						storyProgress.Body.topMatch[i].progression = (int)(100.0F*val/max);
-						storyProgress.Body.topMatch[i].progression = System.Math.Clamp(storyProgress.Body.topMatch[i].progression, 0, 100);
+						storyProgress.Body.Effects[i].progression = (int)(100.0F*val/max);
+						storyProgress.Body.Effects[i].progression = System.Math.Clamp(storyProgress.Body.Effects[i].progression, 0, 100);
 						// improvement compares the new progression with previousProgression: 1 if
 						// higher, -1 if lower, 0 if equal.
-						if(storyProgress.Body.topMatch[i].progression > storyProgress.Body.topMatch[i].previousProgression)
+						if(storyProgress.Body.Effects[i].progression > storyProgress.Body.Effects[i].previousProgression)
 						{
-							storyProgress.Body.topMatch[i].improvement = 1;
+							storyProgress.Body.Effects[i].improvement = 1;
 						}
-						else if(storyProgress.Body.topMatch[i].progression < storyProgress.Body.topMatch[i].previousProgression)
+						else if(storyProgress.Body.Effects[i].progression < storyProgress.Body.Effects[i].previousProgression)
 						{
-							storyProgress.Body.topMatch[i].improvement = -1;
+							storyProgress.Body.Effects[i].improvement = -1;
 						}
 						else
 						{
-							storyProgress.Body.topMatch[i].improvement = 0;
+							storyProgress.Body.Effects[i].improvement = 0;
 						}
 						string varCon = (string)row["varCondition"];
 						varCon = varCon.Replace(" ", "");
@@ -405,21 +405,21 @@ public partial class SceneStoryManager : MonoBehaviour
 							{
 								if(StoryVariables.GetIntOrZero(varCon) == varConWanted)
 								{
-									storyProgress.Body.topMatch[i].relevance = 1;
+									storyProgress.Body.Effects[i].relevance = 1;
 								}
 								else
 								{
-									storyProgress.Body.topMatch[i].relevance = 0;
+									storyProgress.Body.Effects[i].relevance = 0;
 								}
 							}
 							else
 							{
-								storyProgress.Body.topMatch[i].relevance = 0;
+								storyProgress.Body.Effects[i].relevance = 0;
 							}
 						}
 						else
 						{
-							storyProgress.Body.topMatch[i].relevance = 1;
+							storyProgress.Body.Effects[i].relevance = 1;
 						}
 						// clickable is 1 only when the locked-condition variable exists and
 						// matches its wanted value; every other case resets it to 0.
@@ -427,36 +427,36 @@ public partial class SceneStoryManager : MonoBehaviour
 						{
 							if(StoryVariables.GetIntOrZero(varConLocked) == varConmLockedWanted)
 							{
-								storyProgress.Body.topMatch[i].clickable = 1;
+								storyProgress.Body.Effects[i].clickable = 1;
 							}
 							else
 							{
-								storyProgress.Body.topMatch[i].clickable = 0;
+								storyProgress.Body.Effects[i].clickable = 0;
 							}
 						}
 						else
 						{
-							storyProgress.Body.topMatch[i].clickable = 0;
+							storyProgress.Body.Effects[i].clickable = 0;
 						}
 						try
 						{
 							// Runs the duplicate pass again because relevance and clickable may
 							// have just changed for this match.
-							for(int j=0; j<storyProgress.Body.topMatch.Count; j++)
+							for(int j=0; j<storyProgress.Body.Effects.Count; j++)
 							{
-								if(i!=j && storyProgress.Body.topMatch[i].relevance == 1 && storyProgress.Body.topMatch[j].relevance == 1 && storyProgress.Body.topMatch[i].GetLocal().Equals(storyProgress.Body.topMatch[j].GetLocal()))
+								if(i!=j && storyProgress.Body.Effects[i].relevance == 1 && storyProgress.Body.Effects[j].relevance == 1 && storyProgress.Body.Effects[i].GetLocal().Equals(storyProgress.Body.Effects[j].GetLocal()))
 								{
-									if(storyProgress.Body.topMatch[i].previousProgression >= storyProgress.Body.topMatch[j].previousProgression)
+									if(storyProgress.Body.Effects[i].previousProgression >= storyProgress.Body.Effects[j].previousProgression)
 									{
-										storyProgress.Body.topMatch[j].relevance = 0;
+										storyProgress.Body.Effects[j].relevance = 0;
 									}
 									else
 									{
-										storyProgress.Body.topMatch[i].relevance = 0;
+										storyProgress.Body.Effects[i].relevance = 0;
 									}
-									if(storyProgress.Body.topMatch[i].clickable == 1 || storyProgress.Body.topMatch[j].clickable == 1)
+									if(storyProgress.Body.Effects[i].clickable == 1 || storyProgress.Body.Effects[j].clickable == 1)
 									{
-										storyProgress.Body.topMatch[i].clickable = storyProgress.Body.topMatch[j].clickable = 1;
+										storyProgress.Body.Effects[i].clickable = storyProgress.Body.Effects[j].clickable = 1;
 									}
 								}
 							}
@@ -470,7 +470,7 @@ public partial class SceneStoryManager : MonoBehaviour
 					{
 						// Any exception for this match marks it not relevant, so a bad row cannot
 						// leave stale relevance behind.
-						storyProgress.Body.topMatch[i].relevance = 0;
+						storyProgress.Body.Effects[i].relevance = 0;
 						GameUtils.LogException3(e);
 					}
 				}
@@ -551,9 +551,9 @@ public partial class SceneStoryManager : MonoBehaviour
 				tagResolved = mapRow.Label;
 			}
 			bool tagExists=false;
-			for(int i=0; i<Account.Instance2.GetActiveStory2(-1).Body.purchasedCustomItemsList.Count; i++)
+			for(int i=0; i<Account.Instance2.GetActiveStory2(-1).Body.LobbyAssetIds.Count; i++)
 			{
-				if( tagResolved.Equals(Account.Instance2.GetActiveStory2(-1).Body.purchasedCustomItemsList[i]) )
+				if( tagResolved.Equals(Account.Instance2.GetActiveStory2(-1).Body.LobbyAssetIds[i]) )
 				{
 					tagExists = true;
 					break;
@@ -663,8 +663,8 @@ public partial class SceneStoryManager : MonoBehaviour
 	private void ApplyEnvironmentAmbient()
 	{
 		// Stores the ambient name in the active story body before playing it.
-		Account.Instance2.GetActiveStory2(-1).Body.ambient = EventDispatcher.Instance.GetStringData();
-		AudioManager.SharedInstance.PlayAmbient(Account.Instance2.GetActiveStory2(-1).Body.ambient, 1.5f);
+		Account.Instance2.GetActiveStory2(-1).Body.AudioTrack = EventDispatcher.Instance.GetStringData();
+		AudioManager.SharedInstance.PlayAmbient(Account.Instance2.GetActiveStory2(-1).Body.AudioTrack, 1.5f);
 	}
 
 }

@@ -68,6 +68,15 @@ public class ScreenStack
         return previous;
     }
 
+    /// <summary>The stack is static; Instance serves callers that reach it through an object.</summary>
+    public static readonly ScreenStack Instance = new ScreenStack();
+
+    /// <summary>Records the top screen again (in the screen log) after the view under it was rebuilt.</summary>
+    public void RefreshTopScreen()
+    {
+        LogStack("Refresh " + PeekScreen().ToString());
+    }
+
     private static void LogStack(string action)
     {
         object[] screens = screenStack.ToArray();

@@ -2,15 +2,28 @@
  * The names other parts use for ShopOfferRules' parsers and checks. The currency parsers follow
  * ParseCurrencyCodeFromShopCur with the accepted range their name gives (Range0To8 takes 0 to 8,
  * Range1 takes 0 to 1, plain ParseCurrencyCode the same 0 to 3); the timestamp parsers are
- * ParseUtcTimestampToUnix (0 for blank or bad input). The instance members read the same fields
- * as CardRepository.GetLooks: SortOrder (the sind cell, the scene index whose premium choice
- * history is asked for), the discounted price and discount rate, the expiry and the sku check.
+ * ParseUtcTimestampToUnix (0 for blank or bad input). The instance members read SortOrder (the
+ * sind cell, the scene index whose premium choice history is asked for), Headline and IconPath
+ * (the cid and varCondition variable names) and, as CardRepository.GetLooks does, the discounted
+ * price, the discount rate, the expiry and the sku check.
  */
 public partial class ShopOfferRules
 {
 	public int PremiumChoiceId
 	{
 		get { return SortOrder; }
+	}
+
+	/// <summary>The variable a chosen look sets (the cid cell, held in Headline).</summary>
+	public string VariableName
+	{
+		get { return Headline; }
+	}
+
+	/// <summary>The variable the look's condition reads (the varCondition cell, held in IconPath).</summary>
+	public string ConditionVariableName
+	{
+		get { return IconPath; }
 	}
 
 	/// <summary>Same parse as ParseCurrencyCodeFromShopCur, accepting min to max.</summary>

@@ -11,6 +11,20 @@ public class SkinShopItem : MonoBehaviour
 
     private List<string> filteredNodeIds = new List<string>();
 
+    /// <summary>The entry last chosen in the shop, taken (and cleared) by the lobby or lounge that opens it.</summary>
+    public static ItemData lastSelectedEntry;
+
+    /// <summary>Time the shop last opened; every card's name/title swap cycle counts from it, so they swap in step.</summary>
+    public static float nameSwapEpoch;
+
+    /// <summary>Set before the shop is reopened from the lounge, so it opens again at the scroll place it had.</summary>
+    public static bool restoreScrollOnReopen;
+
+    public static void ArmScrollRestoreForReopen()
+    {
+        restoreScrollOnReopen = true;
+    }
+
     public void Show(int rowSelection)
     {
         Show(rowSelection, null);
@@ -19,6 +33,7 @@ public class SkinShopItem : MonoBehaviour
     public void Show(int rowSelection, List<string> filteredNodeIds)
     {
         selectedRow = rowSelection;
+        nameSwapEpoch = Time.time;
         this.filteredNodeIds = (filteredNodeIds != null) ? new List<string>(filteredNodeIds) : new List<string>();
         base.gameObject.SetActive(true);
     }

@@ -250,7 +250,7 @@ public class StoryChatManager : MonoBehaviour
         {
             if (_storySave != null && _sceneMain.Variables != null && _sceneMain.Variables.MapTarget != null && _sceneMain.Variables.MapTarget.Length > 0)
             {
-                _storySave.Body.SetValue(_sceneMain.Variables.MapTarget + "+" + _sceneMain.GetCheckpoint().ToString());
+                _storySave.Body.LogEvent(_sceneMain.Variables.MapTarget + "+" + _sceneMain.GetCheckpoint().ToString());
             }
         }
         catch (System.Exception e)
@@ -466,7 +466,7 @@ public class StoryChatManager : MonoBehaviour
                 {
                     if (_sceneMain.Variables.HasAnyChoiceCountMismatch(_sceneMain.Choices.Count))
                     {
-                        _sceneMain.Variables.RemoveSuffixedRows(_storySave.Body.GetValue());
+                        _sceneMain.Variables.RemoveSuffixedRows(_storySave.Body.GetRecordedVideoLayers());
                     }
                 }
                 catch (System.Exception e)

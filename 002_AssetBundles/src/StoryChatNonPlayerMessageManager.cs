@@ -51,7 +51,7 @@ public class StoryChatNonPlayerMessageManager : MonoBehaviour
 		body.SetText(StoryVariables.ResolvePercentVariables(record.Primary), true);
 
 		// A missing avatar deactivates the icon.
-		AssetStoryItem asset = AssetLookup.FindStoryItem(saveData.Body.ResolveAssetKey(record.Tertiary));
+		AssetStoryItem asset = AssetLookup.FindStoryItem(saveData.Body.ResolveItemAlias(record.Tertiary));
 		if (null != asset)
 		{
 			icon.sprite = asset.sprite;
@@ -68,7 +68,7 @@ public class StoryChatNonPlayerMessageManager : MonoBehaviour
 			// Empty Detail or no img leaves the text bubble unchanged.
 			if (record.Detail.Length > 0 && null != img)
 			{
-				asset = AssetLookup.FindStoryItem(saveData.Body.ResolveAssetKey(record.Detail));
+				asset = AssetLookup.FindStoryItem(saveData.Body.ResolveItemAlias(record.Detail));
 				if (null != asset)
 				{
 					if (null != bubbleVerticalLayout)

@@ -44,7 +44,7 @@ public class StoryChatPlayerMessageManager : MonoBehaviour {
 		body.text = StoryVariables.ResolvePercentVariables(msg.Primary);
 		body.SetText(StoryVariables.ResolvePercentVariables(msg.Primary), true);
 
-		var iconAsset = AssetLookup.FindStoryItem(story.Body.JAJMGFDPEPO(msg.Tertiary));
+		var iconAsset = AssetLookup.FindStoryItem(story.Body.ResolveItemAlias(msg.Tertiary));
 		// A missing icon asset hides the icon object instead of keeping the prefab's sprite.
 		if(null != iconAsset) {
 			icon.sprite = iconAsset.sprite;
@@ -58,7 +58,7 @@ public class StoryChatPlayerMessageManager : MonoBehaviour {
 			// An empty Detail leaves img as it is. A found picture takes the place of the body:
 			// the bubble gets the picture padding and the body text is hidden.
 			if((msg.Detail.Length > 0) && (null != img)) {
-				var imgAsset = AssetLookup.FindStoryItem(story.Body.JAJMGFDPEPO(msg.Detail));
+				var imgAsset = AssetLookup.FindStoryItem(story.Body.ResolveItemAlias(msg.Detail));
 				if(null != imgAsset) {
 					if(null != bubbleVerticalLayout) {
 						bubbleVerticalLayout.padding.left = imgPaddingForBubbleVerticalLayout.left;

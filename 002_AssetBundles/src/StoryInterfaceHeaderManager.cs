@@ -1382,9 +1382,9 @@ public class StoryInterfaceHeaderManager : MonoBehaviour
 		PassProductInfo passProperty = EntryRegistry.FindActiveEntryByKey(PassCategory.gamePass, true);
 		if (this.gamePassParent != null && passProperty != null && passProperty.HasDeltaChange())
 		{
-			this.gamePassChoicesText.GetComponent<AnimationTextIncrement>().Set((float)passProperty.Choices, 0f, 0f);
-			this.gamePassDiscountText.GetComponent<AnimationTextIncrement>().Set((float)passProperty.Discount, 0f, 0f);
-			this.gamePassUndoText.GetComponent<AnimationTextIncrement>().Set((float)passProperty.Undos, 0f, 0f);
+			this.gamePassChoicesText.GetComponent<AnimationTextIncrement>().Set(passProperty.Choices, 0f, 0f);
+			this.gamePassDiscountText.GetComponent<AnimationTextIncrement>().Set(passProperty.Discount, 0f, 0f);
+			this.gamePassUndoText.GetComponent<AnimationTextIncrement>().Set(passProperty.Undos, 0f, 0f);
 			if (passProperty.ChoicesDelta != 0)
 			{
 				if (passProperty.ChoicesDelta > 0)
@@ -1848,12 +1848,12 @@ public class StoryInterfaceHeaderManager : MonoBehaviour
 		int num = 0;
 		if (this.currentStorySave != null)
 		{
-			for (int i = 0; i < this.currentStorySave.Body.ILCJDJLAHBN.Count; i++)
+			for (int i = 0; i < this.currentStorySave.Body.Effects.Count; i++)
 			{
-				if (this.currentStorySave.Body.ILCJDJLAHBN[i].PPHDJEGHOPI == 1)
+				if (this.currentStorySave.Body.Effects[i].PPHDJEGHOPI == 1)
 				{
 					this.activeLoveInterestCount++;
-					if (this.IsSpriteInLoungeFilter(this.currentStorySave.Body.ILCJDJLAHBN[i].DBONPOEKGEE))
+					if (this.IsSpriteInLoungeFilter(this.currentStorySave.Body.Effects[i].DBONPOEKGEE))
 					{
 						num++;
 					}
@@ -1883,19 +1883,19 @@ public class StoryInterfaceHeaderManager : MonoBehaviour
 							// list.Count, so extra entries are skipped. num2 counts only the rows
 							// actually shown, which keeps the order numbers consecutive when
 							// entries are hidden.
-							for (int j = 0; j < this.currentStorySave.Body.ILCJDJLAHBN.Count; j++)
+							for (int j = 0; j < this.currentStorySave.Body.Effects.Count; j++)
 							{
 								if (j < list.Count)
 								{
 									list[j].orderNumberText.text = (num2 + 1).ToString();
-									list[j].percentText.text = this.currentStorySave.Body.ILCJDJLAHBN[j].KHNMJOGPDIN.ToString() + "%";
+									list[j].percentText.text = this.currentStorySave.Body.Effects[j].KHNMJOGPDIN.ToString() + "%";
 									// The thumbnail is loaded once per row and kept while the slot
 									// already has a sprite.
 									if (list[j].thumbnailImage.sprite == null && AssetsManager.Instance2.profileDataAsset != null)
 									{
-										list[j].thumbnailImage.sprite = AssetsManager.Instance2.profileDataAsset.BMOCOJDAMHI(this.currentStorySave.Body.ILCJDJLAHBN[j].DBONPOEKGEE, true);
+										list[j].thumbnailImage.sprite = AssetsManager.Instance2.profileDataAsset.BMOCOJDAMHI(this.currentStorySave.Body.Effects[j].DBONPOEKGEE, true);
 									}
-									if (this.currentStorySave.Body.ILCJDJLAHBN[j].CJODHLMBEMP == 0)
+									if (this.currentStorySave.Body.Effects[j].CJODHLMBEMP == 0)
 									{
 										list[j].lockedHeart.SetActive(true);
 									}
@@ -1903,7 +1903,7 @@ public class StoryInterfaceHeaderManager : MonoBehaviour
 									{
 										list[j].lockedHeart.SetActive(false);
 									}
-									if (this.currentStorySave.Body.ILCJDJLAHBN[j].CJODHLMBEMP == 1)
+									if (this.currentStorySave.Body.Effects[j].CJODHLMBEMP == 1)
 									{
 										list[j].unlockedHeart.SetActive(true);
 									}
@@ -1914,7 +1914,7 @@ public class StoryInterfaceHeaderManager : MonoBehaviour
 									// In lounge mode the up and down arrows are always hidden,
 									// whatever the value of GBPFFKMMNGP.
 									bool flag = this.loungeLoveInterestSpriteFilter != null;
-									if (this.currentStorySave.Body.ILCJDJLAHBN[j].GBPFFKMMNGP < 0 && !flag)
+									if (this.currentStorySave.Body.Effects[j].GBPFFKMMNGP < 0 && !flag)
 									{
 										list[j].arrowDown.SetActive(true);
 									}
@@ -1922,7 +1922,7 @@ public class StoryInterfaceHeaderManager : MonoBehaviour
 									{
 										list[j].arrowDown.SetActive(false);
 									}
-									if (this.currentStorySave.Body.ILCJDJLAHBN[j].GBPFFKMMNGP > 0 && !flag)
+									if (this.currentStorySave.Body.Effects[j].GBPFFKMMNGP > 0 && !flag)
 									{
 										list[j].arrowUp.SetActive(true);
 									}
@@ -1934,7 +1934,7 @@ public class StoryInterfaceHeaderManager : MonoBehaviour
 									// filter hides others and the sprite is not in the filter.
 									// With a filter that does not hide others, a non-matching
 									// active row stays visible without its hearts and numbers.
-									if (this.currentStorySave.Body.ILCJDJLAHBN[j].PPHDJEGHOPI == 0 || (this.loungeLoveInterestSpriteFilter != null && this.loungeLoveInterestSpriteFilterHidesOthers && !this.IsSpriteInLoungeFilter(this.currentStorySave.Body.ILCJDJLAHBN[j].DBONPOEKGEE)))
+									if (this.currentStorySave.Body.Effects[j].PPHDJEGHOPI == 0 || (this.loungeLoveInterestSpriteFilter != null && this.loungeLoveInterestSpriteFilterHidesOthers && !this.IsSpriteInLoungeFilter(this.currentStorySave.Body.Effects[j].DBONPOEKGEE)))
 									{
 										list[j].gameObject.SetActive(false);
 									}
@@ -1964,7 +1964,7 @@ public class StoryInterfaceHeaderManager : MonoBehaviour
 											}
 											if (list[j].loungeLooksCountParent != null)
 											{
-												int num3 = this.GetLoungeLooksCount(this.currentStorySave.Body.ILCJDJLAHBN[j].DBONPOEKGEE);
+												int num3 = this.GetLoungeLooksCount(this.currentStorySave.Body.Effects[j].DBONPOEKGEE);
 												if (num3 > 0)
 												{
 													list[j].loungeLooksCountParent.SetActive(true);

@@ -203,7 +203,7 @@ public class StorySplashManager : MonoBehaviour {
   }//private void CopyPageStackAreaLockToPortNames() {...}
 
   /// <summary>
-  /// Used by cancel and clean-cache. When a snapshot exists and the active header's `KEOLKFFBDHI()`
+  /// Used by cancel and clean-cache. When a snapshot exists and the active header's `IsProgressUnset()`
   /// holds, it rebuilds the lobby lists from the backup alone. In every case where a snapshot
   /// exists, the snapshot is then dropped.
   /// </summary>
@@ -213,7 +213,7 @@ public class StorySplashManager : MonoBehaviour {
       StorySaveData pooDataDialogs = Account.Instance2.GetActiveStory2(-1);
       // Same header condition under which the snapshot was taken, so lobby lists are rebuilt only
       // for stories that went through the prequel copy.
-      if(null != pooDataDialogs && pooDataDialogs.Header.KEOLKFFBDHI()) {
+      if(null != pooDataDialogs && pooDataDialogs.Header.IsProgressUnset()) {
         pooDataDialogs.Body.LobbyAssetNames.Clear();
         pooDataDialogs.Body.LobbyAssetIds.Clear();
         for(int i = 0; i < backupLists_pageStackAreaLock_channelNames.Count && i < backupLists_pageStackAreaLock_areaNames.Count; i++) {
@@ -249,7 +249,7 @@ public class StorySplashManager : MonoBehaviour {
       MessageLog.MaxLines = currentAnthology.header.maxPersistentChatHistorySize;
       // Season is the story's 1-based position in `availableStories`. A story found at position 2
       // shows season 3, while an unlisted story shows season 0 and leaves `currentStoryIndex` at
-      // -1. The episode shown is that save header's `AFFKGJLEAII()` plus 1, so 0 reads as episode
+      // -1. The episode shown is that save header's `GetCurrentProgressIndex()` plus 1, so 0 reads as episode
       // 1.
       int selectedAnthology_seasonNumber = 0;
       for(int i = 0; i < currentAnthology.header.availableStories.Count; i++) {
@@ -259,10 +259,10 @@ public class StorySplashManager : MonoBehaviour {
           break;
         }
       }//for(int i=0; i<currentAnthology.header.availableStories.Count; i++) {...}
-      Account.Instance2.GetStorySaveSafe(this.storyHeader.index, -1).Header.AFFKGJLEAII();
+      Account.Instance2.GetStorySaveSafe(this.storyHeader.index, -1).Header.GetCurrentProgressIndex();
 
       // Update season number.            
-      this.seasonEpisodeText.SetText(LocalizationManager2.Instance.GetLocalizedText("season") + " " + selectedAnthology_seasonNumber + " - " + LocalizationManager2.Instance.GetLocalizedText("episode") + " " + (Account.Instance2.GetStorySaveSafe(this.storyHeader.index, -1).Header.AFFKGJLEAII() + 1));
+      this.seasonEpisodeText.SetText(LocalizationManager2.Instance.GetLocalizedText("season") + " " + selectedAnthology_seasonNumber + " - " + LocalizationManager2.Instance.GetLocalizedText("episode") + " " + (Account.Instance2.GetStorySaveSafe(this.storyHeader.index, -1).Header.GetCurrentProgressIndex() + 1));
     } else {
       // Only logs. `currentAnthology` then stays null, and later steps that dereference it or
       // `storyHeader` would throw.
@@ -631,10 +631,10 @@ public class StorySplashManager : MonoBehaviour {
     // Play background music
     if(null != currentAnthology && currentAnthology.header.enableSplashScreenAudio) {
       // Tries three music names in turn, stopping at the first that plays: "mussplash", then
-      // "mussplash" plus the fallback slot's `JJGOIEDMCLN`, then "splash". `Hide` kills all three
+      // "mussplash" plus the fallback slot's `AnthologyIndex`, then "splash". `Hide` kills all three
       // because any one of them may be playing.
       if (!AudioManager.SharedInstance.PlayMusic("mussplash", true, -1f, true)) {
-        if (!AudioManager.SharedInstance.PlayMusic("mussplash" + Account.Instance2.GetFallbackSlot().JJGOIEDMCLN.ToString(), true, -1f, true)) {
+        if (!AudioManager.SharedInstance.PlayMusic("mussplash" + Account.Instance2.GetFallbackSlot().AnthologyIndex.ToString(), true, -1f, true)) {
           AudioManager.SharedInstance.PlayMusic("splash", true, -1f, true);
         }
       }
@@ -671,9 +671,9 @@ public class StorySplashManager : MonoBehaviour {
 
         // Update tips.
         if(tipsList.Count > 0) {
-          // Tips run in incremental order when the active header's `KEOLKFFBDHI()` holds and in
+          // Tips run in incremental order when the active header's `IsProgressUnset()` holds and in
           // random order otherwise. The values 12f and 175 are passed unchanged.
-          if(Account.Instance2.GetActiveStory2(-1).Header.KEOLKFFBDHI()) {
+          if(Account.Instance2.GetActiveStory2(-1).Header.IsProgressUnset()) {
             tipsRandomTextPicker.ConfigureEllipsis(this.tipsList, IdGenerationMode.incremental, 12f, 175);
           } else {
             tipsRandomTextPicker.ConfigureEllipsis(this.tipsList, IdGenerationMode.random, 12f, 175);
@@ -720,7 +720,7 @@ public class StorySplashManager : MonoBehaviour {
   public void Hide() {
     AudioManager.SharedInstance.KillMusic("splash", 1f);
     AudioManager.SharedInstance.KillMusic("mussplash", 1f);
-    AudioManager.SharedInstance.KillMusic("mussplash" + Account.Instance2.GetFallbackSlot().JJGOIEDMCLN.ToString(), 1f);
+    AudioManager.SharedInstance.KillMusic("mussplash" + Account.Instance2.GetFallbackSlot().AnthologyIndex.ToString(), 1f);
     loadingTime = 0;
     CommonUserInterface.Instance.HideGenericPopupNoButtons();
     CommonUserInterface.Instance.HideConnectingAnimation();
@@ -742,7 +742,7 @@ public class StorySplashManager : MonoBehaviour {
     // instead.
     AudioManager.SharedInstance.KillMusic("splash", 1f);
     AudioManager.SharedInstance.KillMusic("mussplash", 1f);
-    AudioManager.SharedInstance.KillMusic("mussplash" + Account.Instance2.GetFallbackSlot().JJGOIEDMCLN.ToString(), 1f);
+    AudioManager.SharedInstance.KillMusic("mussplash" + Account.Instance2.GetFallbackSlot().AnthologyIndex.ToString(), 1f);
     loadingTime = 0;
     CommonUserInterface.Instance.HideGenericPopupNoButtons();
     CommonUserInterface.Instance.HideConnectingAnimation();
@@ -776,8 +776,8 @@ public class StorySplashManager : MonoBehaviour {
     yield return new WaitForSeconds(0.1f);
 
     // Only normal starts, those not triggered by retries or ads, count toward the sponsored ad,
-    // and only when the active header's `CHGAONDNIMK()` is false.
-    if(false == skipSponsoredAd && false == Account.Instance2.GetActiveStory2(-1).Header.CHGAONDNIMK()) {
+    // and only when the active header's `IsProgressDiverged()` is false.
+    if(false == skipSponsoredAd && false == Account.Instance2.GetActiveStory2(-1).Header.IsProgressDiverged()) {
       Account.Instance2.SeasonPoints++;
       Account.Instance2.SeasonWins++;
     }
@@ -821,13 +821,13 @@ public class StorySplashManager : MonoBehaviour {
     CommonUserInterface.Instance.ShowConnectingAnimationShadow();
 
     // Apply default choice history if there is none yet.
-    if(false == Account.Instance2.GetActiveStory2(-1).Header.CHGAONDNIMK()) {
-      // Applied only when the header's `CHGAONDNIMK()` is false.
+    if(false == Account.Instance2.GetActiveStory2(-1).Header.IsProgressDiverged()) {
+      // Applied only when the header's `IsProgressDiverged()` is false.
       Account.Instance2.GetActiveStory2(-1).Body.BDAJBNEGFGJ();
     }
 
     // Take over the prequel story's state.
-    if(Account.Instance2.GetActiveStory2(-1).Header.KEOLKFFBDHI() && this.storyHeader.prequelIndex >= 0 && this.storyHeader.syncWithPrequel) {
+    if(Account.Instance2.GetActiveStory2(-1).Header.IsProgressUnset() && this.storyHeader.prequelIndex >= 0 && this.storyHeader.syncWithPrequel) {
       // The order matters. First, back up the lobby pairs not mirrored in the prop and sound
       // lists. Next, overwrite the body with the prequel's data. Then mirror the new lobby lists
       // into prop and sound lists. Finally, re-apply the backed-up pairs. Running the restore
@@ -840,36 +840,36 @@ public class StorySplashManager : MonoBehaviour {
 
     // Sync anthology records with the prequel.
     try {
-      // Copies record state from the prequel's record through `KJGNOBBNFLF`. When a
+      // Copies record state from the prequel's record through `CopyFrom3`. When a
       // completed-story requirement is set, this happens only once that story's saved
-      // `AFFKGJLEAII()` satisfies `IsChapterOverTotalStrict`; otherwise it always happens.
+      // `GetCurrentProgressIndex()` satisfies `IsChapterOverTotalStrict`; otherwise it always happens.
       // Exceptions are logged, so queueing continues either way.
       if(currentAnthology.header.syncWithPrequel && 
       currentAnthology.header.prequelIndex >= 0 &&
-      Account.Instance2.GetActiveStory2(-1).Header.KEOLKFFBDHI()) {
+      Account.Instance2.GetActiveStory2(-1).Header.IsProgressUnset()) {
         if(currentAnthology.header.completedStoryIndexRequirement >= 0) {
           AssetStoryHeader completedStoryRequirementHeader = AssetLookup.FindStoryHeaderByIndex(currentAnthology.header.completedStoryIndexRequirement);
           if(null != completedStoryRequirementHeader && 
-          completedStoryRequirementHeader.IsChapterOverTotalStrict(Account.Instance2.GetStorySaveSafe(completedStoryRequirementHeader.index, -1).Header.AFFKGJLEAII())) {
-            Account.Instance2.GetOrCreateRecord(currentAnthology.header.index).KJGNOBBNFLF(Account.Instance2.GetOrCreateRecord(currentAnthology.header.prequelIndex));
+          completedStoryRequirementHeader.IsChapterOverTotalStrict(Account.Instance2.GetStorySaveSafe(completedStoryRequirementHeader.index, -1).Header.GetCurrentProgressIndex())) {
+            Account.Instance2.GetOrCreateRecord(currentAnthology.header.index).CopyFrom3(Account.Instance2.GetOrCreateRecord(currentAnthology.header.prequelIndex));
           }
         } else {
-          Account.Instance2.GetOrCreateRecord(currentAnthology.header.index).KJGNOBBNFLF(Account.Instance2.GetOrCreateRecord(currentAnthology.header.prequelIndex));
+          Account.Instance2.GetOrCreateRecord(currentAnthology.header.index).CopyFrom3(Account.Instance2.GetOrCreateRecord(currentAnthology.header.prequelIndex));
         }
       }//if(currentAnthology.header.syncWithPrequel && ...) {...}
     }catch (System.Exception e) { GameUtils.LogException3(e); }
 
     // Crash prevention.
-    if(Account.Instance2.GetActiveStory2(-1).Header.GIIBLLPGMDO < 0) {
-      // A negative `GIIBLLPGMDO` is replaced with the story's latest ink revision for the current
+    if(Account.Instance2.GetActiveStory2(-1).Header.IncrementValue < 0) {
+      // A negative `IncrementValue` is replaced with the story's latest ink revision for the current
       // chapter. The value is needed below for the checkpoint comparisons and as the overlay pack
       // index.
-      Account.Instance2.GetActiveStory2(-1).Header.GIIBLLPGMDO = this.storyHeader.GetLatestInkRevision(Account.Instance2.GetActiveStory2(-1).Header.AFFKGJLEAII());
+      Account.Instance2.GetActiveStory2(-1).Header.IncrementValue = this.storyHeader.GetLatestInkRevision(Account.Instance2.GetActiveStory2(-1).Header.GetCurrentProgressIndex());
     }
 
-    // The chapter value from `AFFKGJLEAII()` is also the index into
+    // The chapter value from `GetCurrentProgressIndex()` is also the index into
     // `storyHeader.chapterAssetPacks`.
-    int chapterAssetPackIndex = Account.Instance2.GetActiveStory2(-1).Header.AFFKGJLEAII();
+    int chapterAssetPackIndex = Account.Instance2.GetActiveStory2(-1).Header.GetCurrentProgressIndex();
     // Hint parsing happens only for chapter packs flagged by `IsChapterPackUnavailable`; the same
     // flag later enables checkpoint-based loading.
     if (DisplayTuning.IsChapterPackUnavailable(storyHeader.chapterAssetPacks[chapterAssetPackIndex])) {
@@ -960,9 +960,9 @@ public class StorySplashManager : MonoBehaviour {
     // Avatar packs in use, by slot.
     for (int i = 0; i < activeStoryBody.PackIds.Count; i++) {
       // Slot numbers 0, 1 and 2 go with `PackIds`, `BottomIds` and `ShoesItemIds`. A pack is
-      // queued when either `GGCOEHONMAE` or `IsPackListed` accepts it for that slot; otherwise it
+      // queued when either `DependsOnPack` or `IsPackListed` accepts it for that slot; otherwise it
       // is only logged as skipped.
-      if (activeStoryBody.GGCOEHONMAE(activeStoryBody.PackIds[i], 0) || activeStoryBody.IsPackListed(activeStoryBody.PackIds[i], 0)) {
+      if (activeStoryBody.DependsOnPack(activeStoryBody.PackIds[i], 0) || activeStoryBody.IsPackListed(activeStoryBody.PackIds[i], 0)) {
         AssetsManager.Instance2.QueueAssetBundleDownload(AssetBundleKind.AssetBundleAvatarPack, activeStoryBody.PackIds[i], -1, DownloadAction.startDownloadAndProceed, false, false, false);
         GameUtils.LogDebugIfEnabledFlag("Avatar pack has been LOADED:" + activeStoryBody.PackIds[i]);
       } else {
@@ -970,7 +970,7 @@ public class StorySplashManager : MonoBehaviour {
       }
     }
     for (int i = 0; i < activeStoryBody.BottomIds.Count; i++) {
-      if (activeStoryBody.GGCOEHONMAE(activeStoryBody.BottomIds[i], 1) || activeStoryBody.IsPackListed(activeStoryBody.BottomIds[i], 1)) {
+      if (activeStoryBody.DependsOnPack(activeStoryBody.BottomIds[i], 1) || activeStoryBody.IsPackListed(activeStoryBody.BottomIds[i], 1)) {
         AssetsManager.Instance2.QueueAssetBundleDownload(AssetBundleKind.AssetBundleAvatarPack, activeStoryBody.BottomIds[i], -1, DownloadAction.startDownloadAndProceed, false, false, false);
         GameUtils.LogDebugIfEnabledFlag("Avatar pack has been LOADED:" + activeStoryBody.BottomIds[i]);
       } else {
@@ -978,7 +978,7 @@ public class StorySplashManager : MonoBehaviour {
       }
     }
     for (int i = 0; i < activeStoryBody.ShoesItemIds.Count; i++) {
-      if (activeStoryBody.GGCOEHONMAE(activeStoryBody.ShoesItemIds[i], 2) || activeStoryBody.IsPackListed(activeStoryBody.ShoesItemIds[i], 2)) {
+      if (activeStoryBody.DependsOnPack(activeStoryBody.ShoesItemIds[i], 2) || activeStoryBody.IsPackListed(activeStoryBody.ShoesItemIds[i], 2)) {
         AssetsManager.Instance2.QueueAssetBundleDownload(AssetBundleKind.AssetBundleAvatarPack, activeStoryBody.ShoesItemIds[i], -1, DownloadAction.startDownloadAndProceed, false, false, false);
         GameUtils.LogDebugIfEnabledFlag("Avatar pack has been LOADED:" + activeStoryBody.ShoesItemIds[i]);
       } else {
@@ -1125,14 +1125,14 @@ public class StorySplashManager : MonoBehaviour {
           && null != this.storyHeader.chapterAssetPacks[chapterAssetPackIndex].assetPacks[i].onDemandResourcesCheckpoints
           && this.storyHeader.chapterAssetPacks[chapterAssetPackIndex].assetPacks[i].onDemandResourcesCheckpoints.Count > 0) {
             // Checkpoints are scanned from last to first, and the first one whose `minInkRevision`
-            // is at or below `GIIBLLPGMDO` decides. That pack then loads only if the checkpoint's
-            // index is negative or equals `JJFJDEMKOCK`; otherwise it is skipped with no fallback.
+            // is at or below `IncrementValue` decides. That pack then loads only if the checkpoint's
+            // index is negative or equals `OrderCount`; otherwise it is skipped with no fallback.
             // For example, with minimums [0,10,20] and revision 15, entry 1 decides.
             for(int checkpointIndex = this.storyHeader.chapterAssetPacks[chapterAssetPackIndex].assetPacks[i].onDemandResourcesCheckpoints.Count - 1; checkpointIndex >= 0; --checkpointIndex) {
-              if(Account.Instance2.GetActiveStory2(-1).Header.GIIBLLPGMDO >= this.storyHeader.chapterAssetPacks[chapterAssetPackIndex].assetPacks[i].onDemandResourcesCheckpoints[checkpointIndex].minInkRevision) {
+              if(Account.Instance2.GetActiveStory2(-1).Header.IncrementValue >= this.storyHeader.chapterAssetPacks[chapterAssetPackIndex].assetPacks[i].onDemandResourcesCheckpoints[checkpointIndex].minInkRevision) {
                 loadByCheckpoint = true;
                 if(this.storyHeader.chapterAssetPacks[chapterAssetPackIndex].assetPacks[i].onDemandResourcesCheckpoints[checkpointIndex].checkpointIndex < 0
-                || this.storyHeader.chapterAssetPacks[chapterAssetPackIndex].assetPacks[i].onDemandResourcesCheckpoints[checkpointIndex].checkpointIndex == Account.Instance2.GetActiveStory2(-1).Header.JJFJDEMKOCK) {
+                || this.storyHeader.chapterAssetPacks[chapterAssetPackIndex].assetPacks[i].onDemandResourcesCheckpoints[checkpointIndex].checkpointIndex == Account.Instance2.GetActiveStory2(-1).Header.OrderCount) {
                   // A non-negative `storyIndexOptional` queues the pack under that other story;
                   // otherwise it is queued under this story's index. The same choice recurs for
                   // music, video, subtitles and SFX.
@@ -1392,7 +1392,7 @@ public class StorySplashManager : MonoBehaviour {
     activeStoryBody.ContentRevision = 0;
     // The ink revision, filled in above if it was negative, serves as the pack index of this
     // story's overlay bundle.
-    int inkRevision = Account.Instance2.GetActiveStory2(-1).Header.GIIBLLPGMDO;
+    int inkRevision = Account.Instance2.GetActiveStory2(-1).Header.IncrementValue;
 
     AssetsManager.Instance2.QueueAssetBundleDownload(AssetBundleKind.AssetBundleStoryAssetPack,
                                     storyHeader.index,

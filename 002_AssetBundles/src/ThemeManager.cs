@@ -180,9 +180,9 @@ public class ThemeManager : MonoBehaviour
         {
             foreach (ContentAnthologyAchievementGridItem achievement in achievements)
             {
-                // Only items for which POJDJCMPOOL returns false get the locked picture: index 0
+                // Only items for which IsChecksumMatch returns false get the locked picture: index 0
                 // for bright, index 1 for dark.
-                if (!achievement.profile.POJDJCMPOOL(achievement.spriteName))
+                if (!achievement.profile.IsChecksumMatch(achievement.spriteName))
                 {
                     switch (Account.Instance2.GetBrightness())
                     {

@@ -29,7 +29,7 @@ public class ValueResolver : IIndexResolver
         }
         // The result and value come straight from the body, so a false here means the body's
         // lookup failed, and value is whatever that call assigned.
-        return this.body.TryGetCodeValue(key, out value);
+        return this.body.TryFindCodeValue(key, out value);
     }
 
     /// <summary>
@@ -89,7 +89,7 @@ public class ValueResolver : IIndexResolver
         {
             return false;
         }
-        return this.body.TryGetCodeValue(key, out value);
+        return this.body.TryFindCodeValue(key, out value);
     }
 
     /// <summary>
@@ -123,7 +123,7 @@ public class ValueResolver : IIndexResolver
         {
             return false;
         }
-        return this.body.TryGetCodeValue(key, out value);
+        return this.body.TryFindCodeValue(key, out value);
     }
 
     /// <summary>
@@ -137,7 +137,7 @@ public class ValueResolver : IIndexResolver
         {
             return true;
         }
-        return this.body.TryGetCodeValue(key, out value);
+        return this.body.TryFindCodeValue(key, out value);
     }
 
     public bool TryPrimaryZeroNullFails11(string key, out int value)
@@ -147,7 +147,7 @@ public class ValueResolver : IIndexResolver
         {
             return false;
         }
-        return this.body.TryGetCodeValue(key, out value);
+        return this.body.TryFindCodeValue(key, out value);
     }
 
     /// <summary>
@@ -235,7 +235,7 @@ public class ValueResolver : IIndexResolver
         {
             return false;
         }
-        return this.body.TryGetCodeValue(key, out value);
+        return this.body.TryFindCodeValue(key, out value);
     }
 
     public bool TrySecondaryOneNullPasses19(string key, out int value)
@@ -269,7 +269,7 @@ public class ValueResolver : IIndexResolver
         {
             return false;
         }
-        return this.body.TryGetCodeValue(key, out value);
+        return this.body.TryFindCodeValue(key, out value);
     }
 
     /// <summary>
@@ -317,7 +317,7 @@ public class ValueResolver : IIndexResolver
         {
             return false;
         }
-        return this.body.TryGetCodeValue(key, out value);
+        return this.body.TryFindCodeValue(key, out value);
     }
 
     public bool TryPrimaryZeroNullFails26(string key, out int value)
@@ -327,7 +327,7 @@ public class ValueResolver : IIndexResolver
         {
             return false;
         }
-        return this.body.TryGetCodeValue(key, out value);
+        return this.body.TryFindCodeValue(key, out value);
     }
 
     public bool TrySecondaryZeroNullPasses27(string key, out int value)
@@ -375,7 +375,7 @@ public class ValueResolver : IIndexResolver
         {
             return true;
         }
-        return this.body.TryGetCodeValue(key, out value);
+        return this.body.TryFindCodeValue(key, out value);
     }
 
     public bool TrySecondaryOneNullPasses31(string key, out int value)
@@ -424,7 +424,7 @@ public class ValueResolver : IIndexResolver
         {
             return false;
         }
-        return this.body.TryGetCodeValue(key, out value);
+        return this.body.TryFindCodeValue(key, out value);
     }
 
     /// <summary>
@@ -482,7 +482,7 @@ public class ValueResolver : IIndexResolver
         {
             return false;
         }
-        return this.body.TryGetCodeValue(key, out value);
+        return this.body.TryFindCodeValue(key, out value);
     }
 
     /// <summary>
@@ -496,7 +496,7 @@ public class ValueResolver : IIndexResolver
         {
             return true;
         }
-        return this.body.TryGetCodeValue(key, out value);
+        return this.body.TryFindCodeValue(key, out value);
     }
 
     public bool TrySecondaryZeroNullFails42(string key, out int value)
@@ -543,6 +543,6 @@ public class ValueResolver : IIndexResolver
         {
             return false;
         }
-        return this.body.TryGetCodeValue(key, out value);
+        return this.body.TryFindCodeValue(key, out value);
     }
 }
