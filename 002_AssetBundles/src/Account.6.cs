@@ -714,7 +714,7 @@ public partial class Account
 	{
 		if (Profile != null)
 		{
-			return Profile.PremiumState == 1;
+			return Profile.MinLevel == 1;
 		}
 		return false;
 	}

@@ -45,8 +45,8 @@ public class AvatarNameResolver : MonoBehaviour
             // it.
             if (null != notificationText && variableName.Length > 0)
             {
-                int tenantId = Account.Instance2.GetFallbackSlot().StoryId;
-                // The slot's StoryId is mapped to a story index; a negative index ends the method
+                int tenantId = Account.Instance2.GetFallbackSlot().AnthologyIndex;
+                // The slot's AnthologyIndex is mapped to a story index; a negative index ends the method
                 // silently, with no log and no text change.
                 int id = AssetLookup.GetFirstStoryIndex(tenantId);
 
@@ -58,12 +58,12 @@ public class AvatarNameResolver : MonoBehaviour
 
                     if(translationData != null)
                     {
-                        // ResolveVariable takes its argument by ref, so it gets a local copy;
+                        // FindSuffixedValue takes its argument by ref, so it gets a local copy;
                         // whatever it writes back lands in parsed and never rebinds the
                         // variableName field.
                         string parsed = variableName;
                         string resolved = "ffavmod";
-                        resolved = Account.Instance2.FindStorySave2(id, -1).StoryProgress2.ResolveVariable(ref parsed);
+                        resolved = Account.Instance2.FindStorySave2(id, -1).Body.FindSuffixedValue(ref parsed);
                         
                         // Any non-empty value wins here; for example a one-character result "A" is
                         // shown immediately and the other sources are never consulted.
@@ -92,7 +92,7 @@ public class AvatarNameResolver : MonoBehaviour
                             else
                             {
                                 // The lookup key appends the story id to the name, e.g.
-                                // variableName "hero" with StoryId 12 gives "hero12", so each
+                                // variableName "hero" with AnthologyIndex 12 gives "hero12", so each
                                 // story can carry its own text for the same variable.
                                 resolved = AssetLookup.LookupLocalizedText((variableName + tenantId.ToString()),"onSuccessEvent", LanguageManager.GetInstanceEleven().GetCurrentLanguageOne());
 
@@ -138,7 +138,7 @@ public class AvatarNameResolver : MonoBehaviour
             // though the label exists.
             if (null != notificationText && variableName.Length > 1)
             {
-                int tenantId = Account.Instance2.GetActiveEntry().StoryId;
+                int tenantId = Account.Instance2.GetActiveEntry().AnthologyIndex;
                 int id = AssetLookup.GetFirstStoryIndex(tenantId);
 
                 if(id >= 0)
@@ -149,7 +149,7 @@ public class AvatarNameResolver : MonoBehaviour
                     {
                         string parsed = variableName;
                         string resolved = "frsgcnick";
-                        resolved = Account.Instance2.FindStorySave2(id, -1).StoryProgress2.ResolveVariable(ref parsed);
+                        resolved = Account.Instance2.FindStorySave2(id, -1).Body.FindSuffixedValue(ref parsed);
                         
                         // The saved value must be at least two characters; a shorter result falls
                         // through with resolved still holding it.
@@ -219,7 +219,7 @@ public class AvatarNameResolver : MonoBehaviour
         {
             if (null != notificationText && variableName.Length > 0)
             {
-                int tenantId = Account.Instance2.GetFallbackSlot().StoryId;
+                int tenantId = Account.Instance2.GetFallbackSlot().AnthologyIndex;
                 int id = AssetLookup.GetFirstStoryIndex(tenantId);
 
                 if(id >= 0)
@@ -232,7 +232,7 @@ public class AvatarNameResolver : MonoBehaviour
                         string resolved = "";
                         // The save checked on the line above is the one read here, so a non-null
                         // save always supplies the first attempt.
-                        resolved = translationData.StoryProgress2.ResolveVariable(ref parsed);
+                        resolved = translationData.Body.FindSuffixedValue(ref parsed);
                         
                         if (null != resolved && resolved.Length > 0)
                         {
@@ -297,7 +297,7 @@ public class AvatarNameResolver : MonoBehaviour
         {
             if (null != notificationText && variableName.Length > 1)
             {
-                int tenantId = Account.Instance2.GetFallbackSlot().StoryId;
+                int tenantId = Account.Instance2.GetFallbackSlot().AnthologyIndex;
                 int id = AssetLookup.GetFirstStoryIndex(tenantId);
 
                 // With GetFirstStoryIndex returning 0, this test fails and nothing is logged or
@@ -310,7 +310,7 @@ public class AvatarNameResolver : MonoBehaviour
                     {
                         string parsed = variableName;
                         string resolved = "{time}";
-                        resolved = translationData.StoryProgress2.ResolveVariable(ref parsed);
+                        resolved = translationData.Body.FindSuffixedValue(ref parsed);
                         
                         // A saved value must be at least two characters to be shown directly.
                         if (null != resolved && resolved.Length > 1)
@@ -377,7 +377,7 @@ public class AvatarNameResolver : MonoBehaviour
         {
             if (null != notificationText && variableName.Length > 0)
             {
-                int tenantId = Account.Instance2.GetFallbackSlot().StoryId;
+                int tenantId = Account.Instance2.GetFallbackSlot().AnthologyIndex;
                 int id = AssetLookup.GetFirstStoryIndex(tenantId);
 
                 if(id >= 0)
@@ -388,9 +388,9 @@ public class AvatarNameResolver : MonoBehaviour
                     {
                         string parsed = variableName;
                         string resolved = "OnSketchThumbnailPublish";
-                        // The same save object that passed the null check supplies StoryProgress2
+                        // The same save object that passed the null check supplies Body
                         // here.
-                        resolved = translationData.StoryProgress2.ResolveVariable(ref parsed);
+                        resolved = translationData.Body.FindSuffixedValue(ref parsed);
                         
                         if (null != resolved && resolved.Length > 0)
                         {
@@ -453,7 +453,7 @@ public class AvatarNameResolver : MonoBehaviour
         {
             if (null != notificationText && variableName.Length > 0)
             {
-                int tenantId = Account.Instance2.GetActiveSlot().StoryId;
+                int tenantId = Account.Instance2.GetActiveSlot().AnthologyIndex;
                 int id = AssetLookup.GetFirstStoryIndex(tenantId);
 
                 if(id >= 0)
@@ -465,7 +465,7 @@ public class AvatarNameResolver : MonoBehaviour
                         string parsed = variableName;
                         string resolved = "hacomp1";
                         // Resolved from the FindStorySave2 result that was just null-checked.
-                        resolved = translationData.StoryProgress2.ResolveVariable(ref parsed);
+                        resolved = translationData.Body.FindSuffixedValue(ref parsed);
                         
                         if (null != resolved && resolved.Length > 0)
                         {
@@ -530,7 +530,7 @@ public class AvatarNameResolver : MonoBehaviour
         {
             if (null != notificationText && variableName.Length > 1)
             {
-                int tenantId = Account.Instance2.GetActiveSlot().StoryId;
+                int tenantId = Account.Instance2.GetActiveSlot().AnthologyIndex;
                 int id = AssetLookup.GetFirstStoryIndex(tenantId);
 
                 if(id >= 1)
@@ -542,7 +542,7 @@ public class AvatarNameResolver : MonoBehaviour
                         string parsed = variableName;
                         string resolved = "energyhinttitle";
                         // Any non-empty saved value is shown, even a single character.
-                        resolved = translationData.StoryProgress2.ResolveVariable(ref parsed);
+                        resolved = translationData.Body.FindSuffixedValue(ref parsed);
                         
                         if (null != resolved && resolved.Length > 0)
                         {
@@ -607,7 +607,7 @@ public class AvatarNameResolver : MonoBehaviour
         {
             if (null != notificationText && variableName.Length > 0)
             {
-                int tenantId = Account.Instance2.GetFallbackSlot().StoryId;
+                int tenantId = Account.Instance2.GetFallbackSlot().AnthologyIndex;
                 int id = AssetLookup.GetFirstStoryIndex(tenantId);
 
                 if(id >= 0)
@@ -619,7 +619,7 @@ public class AvatarNameResolver : MonoBehaviour
                         string parsed = variableName;
                         string resolved = "ok";
                         // A non-empty result from this save stops the chain at once.
-                        resolved = translationData.StoryProgress2.ResolveVariable(ref parsed);
+                        resolved = translationData.Body.FindSuffixedValue(ref parsed);
                         
                         if (null != resolved && resolved.Length > 0)
                         {
@@ -682,7 +682,7 @@ public class AvatarNameResolver : MonoBehaviour
         {
             if (null != notificationText && variableName.Length > 0)
             {
-                int tenantId = Account.Instance2.GetActiveSlot().StoryId;
+                int tenantId = Account.Instance2.GetActiveSlot().AnthologyIndex;
                 int id = AssetLookup.GetFirstStoryIndex(tenantId);
 
                 if(id >= 0)
@@ -693,7 +693,7 @@ public class AvatarNameResolver : MonoBehaviour
                     {
                         string parsed = variableName;
                         string resolved = "OnStoryChoiceClick";
-                        resolved = Account.Instance2.FindStorySave2(id, -1).StoryProgress2.ResolveVariable(ref parsed);
+                        resolved = Account.Instance2.FindStorySave2(id, -1).Body.FindSuffixedValue(ref parsed);
                         
                         // For example a saved "A" fails this test; if IsStoryLoadedAlt or
                         // IsStringVariableSet is false, "A" stays in resolved and is shown by the
@@ -768,7 +768,7 @@ public class AvatarNameResolver : MonoBehaviour
         {
             if (null != notificationText && variableName.Length > 0)
             {
-                int tenantId = Account.Instance2.GetActiveEntry().StoryId;
+                int tenantId = Account.Instance2.GetActiveEntry().AnthologyIndex;
                 int id = AssetLookup.GetFirstStoryIndex(tenantId);
 
                 // Story index 0 fails this test, so the first story is never resolved by this
@@ -781,7 +781,7 @@ public class AvatarNameResolver : MonoBehaviour
                     {
                         string parsed = variableName;
                         string resolved = "ltt";
-                        resolved = translationData.StoryProgress2.ResolveVariable(ref parsed);
+                        resolved = translationData.Body.FindSuffixedValue(ref parsed);
                         
                         if (null != resolved && resolved.Length > 1)
                         {
@@ -845,7 +845,7 @@ public class AvatarNameResolver : MonoBehaviour
         {
             if (null != notificationText && variableName.Length > 1)
             {
-                int tenantId = Account.Instance2.GetFallbackSlot().StoryId;
+                int tenantId = Account.Instance2.GetFallbackSlot().AnthologyIndex;
                 int id = AssetLookup.GetFirstStoryIndex(tenantId);
 
                 if(id >= 0)
@@ -856,7 +856,7 @@ public class AvatarNameResolver : MonoBehaviour
                     {
                         string parsed = variableName;
                         string resolved = "[LoadingEnv] ";
-                        resolved = Account.Instance2.FindStorySave(id, -1).StoryProgress2.ResolveVariable(ref parsed);
+                        resolved = Account.Instance2.FindStorySave(id, -1).Body.FindSuffixedValue(ref parsed);
                         
                         // The saved value is shown with SetText flag true; values from the other
                         // two sources use other flags, but the text property assignment follows
@@ -921,7 +921,7 @@ public class AvatarNameResolver : MonoBehaviour
         {
             if (null != notificationText && variableName.Length > 1)
             {
-                int tenantId = Account.Instance2.GetFallbackSlot().StoryId;
+                int tenantId = Account.Instance2.GetFallbackSlot().AnthologyIndex;
                 int id = AssetLookup.GetFirstStoryIndex(tenantId);
 
                 if(id >= 0)
@@ -932,7 +932,7 @@ public class AvatarNameResolver : MonoBehaviour
                     {
                         string parsed = variableName;
                         string resolved = "";
-                        resolved = Account.Instance2.FindStorySave(id, -1).StoryProgress2.ResolveVariable(ref parsed);
+                        resolved = Account.Instance2.FindStorySave(id, -1).Body.FindSuffixedValue(ref parsed);
                         
                         // For example a saved value "A" fails here, and because the next test is
                         // also Length > 1, it can never be shown by this method.
@@ -997,7 +997,7 @@ public class AvatarNameResolver : MonoBehaviour
         {
             if (null != notificationText && variableName.Length > 0)
             {
-                int tenantId = Account.Instance2.GetFallbackSlot().StoryId;
+                int tenantId = Account.Instance2.GetFallbackSlot().AnthologyIndex;
                 int id = AssetLookup.GetFirstStoryIndex(tenantId);
 
                 // Index 0 is rejected here without a log.
@@ -1009,7 +1009,7 @@ public class AvatarNameResolver : MonoBehaviour
                     {
                         string parsed = variableName;
                         string resolved = " ended";
-                        resolved = Account.Instance2.FindStorySave(id, -1).StoryProgress2.ResolveVariable(ref parsed);
+                        resolved = Account.Instance2.FindStorySave(id, -1).Body.FindSuffixedValue(ref parsed);
                         
                         if (null != resolved && resolved.Length > 0)
                         {
@@ -1072,7 +1072,7 @@ public class AvatarNameResolver : MonoBehaviour
         {
             if (null != notificationText && variableName.Length > 0)
             {
-                int tenantId = Account.Instance2.GetActiveEntry().StoryId;
+                int tenantId = Account.Instance2.GetActiveEntry().AnthologyIndex;
                 int id = AssetLookup.GetFirstStoryIndex(tenantId);
 
                 if(id >= 1)
@@ -1083,7 +1083,7 @@ public class AvatarNameResolver : MonoBehaviour
                     {
                         string parsed = variableName;
                         string resolved = "t";
-                        resolved = Account.Instance2.FindStorySave2(id, -1).StoryProgress2.ResolveVariable(ref parsed);
+                        resolved = Account.Instance2.FindStorySave2(id, -1).Body.FindSuffixedValue(ref parsed);
                         
                         // A non-empty saved value is shown even if it is a single character.
                         if (null != resolved && resolved.Length > 0)
@@ -1147,7 +1147,7 @@ public class AvatarNameResolver : MonoBehaviour
         {
             if (null != notificationText && variableName.Length > 0)
             {
-                int tenantId = Account.Instance2.GetActiveEntry().StoryId;
+                int tenantId = Account.Instance2.GetActiveEntry().AnthologyIndex;
                 int id = AssetLookup.GetFirstStoryIndex(tenantId);
 
                 if(id >= 1)
@@ -1158,7 +1158,7 @@ public class AvatarNameResolver : MonoBehaviour
                     {
                         string parsed = variableName;
                         string resolved = "OnApplicationFocusBasicSyncEcxeption";
-                        resolved = Account.Instance2.FindStorySave2(id, -1).StoryProgress2.ResolveVariable(ref parsed);
+                        resolved = Account.Instance2.FindStorySave2(id, -1).Body.FindSuffixedValue(ref parsed);
                         
                         // Non-empty saved text ends the chain here.
                         if (null != resolved && resolved.Length > 0)
@@ -1222,7 +1222,7 @@ public class AvatarNameResolver : MonoBehaviour
         {
             if (null != notificationText && variableName.Length > 0)
             {
-                int tenantId = Account.Instance2.GetActiveSlot().StoryId;
+                int tenantId = Account.Instance2.GetActiveSlot().AnthologyIndex;
                 int id = AssetLookup.GetFirstStoryIndex(tenantId);
 
                 if(id >= 0)
@@ -1234,7 +1234,7 @@ public class AvatarNameResolver : MonoBehaviour
                         string parsed = variableName;
                         string resolved = "$PLAYSFX";
                         // Read from the same save that passed the null check above.
-                        resolved = translationData.StoryProgress2.ResolveVariable(ref parsed);
+                        resolved = translationData.Body.FindSuffixedValue(ref parsed);
                         
                         if (null != resolved && resolved.Length > 0)
                         {
@@ -1297,7 +1297,7 @@ public class AvatarNameResolver : MonoBehaviour
         {
             if (null != notificationText && variableName.Length > 1)
             {
-                int tenantId = Account.Instance2.GetActiveSlot().StoryId;
+                int tenantId = Account.Instance2.GetActiveSlot().AnthologyIndex;
                 int id = AssetLookup.GetFirstStoryIndex(tenantId);
 
                 if(id >= 0)
@@ -1308,7 +1308,7 @@ public class AvatarNameResolver : MonoBehaviour
                     {
                         string parsed = variableName;
                         string resolved = "";
-                        resolved = Account.Instance2.FindStorySave2(id, -1).StoryProgress2.ResolveVariable(ref parsed);
+                        resolved = Account.Instance2.FindStorySave2(id, -1).Body.FindSuffixedValue(ref parsed);
                         
                         // The saved value is shown with SetText flag true; the live value below
                         // uses false.
@@ -1372,7 +1372,7 @@ public class AvatarNameResolver : MonoBehaviour
         {
             if (null != notificationText && variableName.Length > 1)
             {
-                int tenantId = Account.Instance2.GetFallbackSlot().StoryId;
+                int tenantId = Account.Instance2.GetFallbackSlot().AnthologyIndex;
                 int id = AssetLookup.GetFirstStoryIndex(tenantId);
 
                 if(id >= 0)
@@ -1383,7 +1383,7 @@ public class AvatarNameResolver : MonoBehaviour
                     {
                         string parsed = variableName;
                         string resolved = "PlayerCharacterManager.Update() - exception raised:";
-                        resolved = Account.Instance2.FindStorySave(id, -1).StoryProgress2.ResolveVariable(ref parsed);
+                        resolved = Account.Instance2.FindStorySave(id, -1).Body.FindSuffixedValue(ref parsed);
                         
                         // Any non-empty saved value is shown at once.
                         if (null != resolved && resolved.Length > 0)
@@ -1449,7 +1449,7 @@ public class AvatarNameResolver : MonoBehaviour
     /// <summary>
     /// Called from Start and public for later refreshes. Uses the fallback slot's story, accepts
     /// story index 0, and takes the first source that yields any non-empty value, with SetText flag
-    /// true throughout. For example, with variableName "hero" and StoryId 12, an empty saved value
+    /// true throughout. For example, with variableName "hero" and AnthologyIndex 12, an empty saved value
     /// and no live string variable lead to a localized lookup of "hero12".
     /// </summary>
     public void Initialize()
@@ -1458,7 +1458,7 @@ public class AvatarNameResolver : MonoBehaviour
         {
             if (null != notificationText && variableName.Length > 0)
             {
-                int tenantId = Account.Instance2.GetFallbackSlot().StoryId;
+                int tenantId = Account.Instance2.GetFallbackSlot().AnthologyIndex;
                 int id = AssetLookup.GetFirstStoryIndex(tenantId);
 
                 // A negative story index ends the call silently; only the name and label test has
@@ -1473,7 +1473,7 @@ public class AvatarNameResolver : MonoBehaviour
                         string resolved = "";
                         // First source: the player's saved progress for this story, read from the
                         // save just null-checked.
-                        resolved = translationData.StoryProgress2.ResolveVariable(ref parsed);
+                        resolved = translationData.Body.FindSuffixedValue(ref parsed);
                         
                         if (null != resolved && resolved.Length > 0)
                         {
@@ -1540,7 +1540,7 @@ public class AvatarNameResolver : MonoBehaviour
         {
             if (null != notificationText && variableName.Length > 0)
             {
-                int tenantId = Account.Instance2.GetActiveEntry().StoryId;
+                int tenantId = Account.Instance2.GetActiveEntry().AnthologyIndex;
                 int id = AssetLookup.GetFirstStoryIndex(tenantId);
 
                 if(id >= 1)
@@ -1551,7 +1551,7 @@ public class AvatarNameResolver : MonoBehaviour
                     {
                         string parsed = variableName;
                         string resolved = "loop";
-                        resolved = translationData.StoryProgress2.ResolveVariable(ref parsed);
+                        resolved = translationData.Body.FindSuffixedValue(ref parsed);
                         
                         // For example a saved "A" fails here; if IsStoryAssigned or
                         // IsStringVariableSet is false, "A" remains in resolved and the next
@@ -1615,7 +1615,7 @@ public class AvatarNameResolver : MonoBehaviour
         {
             if (null != notificationText && variableName.Length > 0)
             {
-                int tenantId = Account.Instance2.GetActiveEntry().StoryId;
+                int tenantId = Account.Instance2.GetActiveEntry().AnthologyIndex;
                 int id = AssetLookup.GetFirstStoryIndex(tenantId);
 
                 if(id >= 0)
@@ -1627,7 +1627,7 @@ public class AvatarNameResolver : MonoBehaviour
                         string parsed = variableName;
                         string resolved = "LobbySearch dump: active=";
                         // Read from the same save that was null-checked above.
-                        resolved = translationData.StoryProgress2.ResolveVariable(ref parsed);
+                        resolved = translationData.Body.FindSuffixedValue(ref parsed);
                         
                         if (null != resolved && resolved.Length > 0)
                         {
@@ -1688,7 +1688,7 @@ public class AvatarNameResolver : MonoBehaviour
         {
             if (null != notificationText && variableName.Length > 0)
             {
-                int tenantId = Account.Instance2.GetActiveEntry().StoryId;
+                int tenantId = Account.Instance2.GetActiveEntry().AnthologyIndex;
                 int id = AssetLookup.GetFirstStoryIndex(tenantId);
 
                 if(id >= 1)
@@ -1699,7 +1699,7 @@ public class AvatarNameResolver : MonoBehaviour
                     {
                         string parsed = variableName;
                         string resolved = "envlsrw";
-                        resolved = Account.Instance2.FindStorySave(id, -1).StoryProgress2.ResolveVariable(ref parsed);
+                        resolved = Account.Instance2.FindStorySave(id, -1).Body.FindSuffixedValue(ref parsed);
                         
                         // A saved "A" fails this test but can still be shown by the next branch if
                         // the live-store gate is false and resolved keeps it.
@@ -1763,7 +1763,7 @@ public class AvatarNameResolver : MonoBehaviour
         {
             if (null != notificationText && variableName.Length > 0)
             {
-                int tenantId = Account.Instance2.GetFallbackSlot().StoryId;
+                int tenantId = Account.Instance2.GetFallbackSlot().AnthologyIndex;
                 int id = AssetLookup.GetFirstStoryIndex(tenantId);
 
                 if(id >= 1)
@@ -1774,7 +1774,7 @@ public class AvatarNameResolver : MonoBehaviour
                     {
                         string parsed = variableName;
                         string resolved = "ugsk";
-                        resolved = Account.Instance2.FindStorySave2(id, -1).StoryProgress2.ResolveVariable(ref parsed);
+                        resolved = Account.Instance2.FindStorySave2(id, -1).Body.FindSuffixedValue(ref parsed);
                         
                         // A saved "A" fails here, and since the live test is also Length > 1, it
                         // is never shown; the chain moves on to the lookup.
@@ -1838,7 +1838,7 @@ public class AvatarNameResolver : MonoBehaviour
         {
             if (null != notificationText && variableName.Length > 0)
             {
-                int tenantId = Account.Instance2.GetActiveSlot().StoryId;
+                int tenantId = Account.Instance2.GetActiveSlot().AnthologyIndex;
                 int id = AssetLookup.GetFirstStoryIndex(tenantId);
 
                 if(id >= 1)
@@ -1849,7 +1849,7 @@ public class AvatarNameResolver : MonoBehaviour
                     {
                         string parsed = variableName;
                         string resolved = "congratstitle";
-                        resolved = translationData.StoryProgress2.ResolveVariable(ref parsed);
+                        resolved = translationData.Body.FindSuffixedValue(ref parsed);
                         
                         // For example a saved "A" fails here; if IsStoryActive or
                         // IsStringVariableSet is false, resolved keeps "A" and the next test shows

@@ -100,7 +100,7 @@ public partial class BackendOperationsManager : MonoBehaviour
         // cloudCodeData; it is skipped only when there is no profile.
         if (Account.Instance2.Profile != null)
         {
-            cloudCodeData["bdgsspr"] = Account.Instance2.Profile.EDOHIGFCPJP;
+            cloudCodeData["bdgsspr"] = Account.Instance2.Profile.BadgeSprites;
         }
 
         // The third argument is 2 for this call; the other request methods pass 0, 2 or 3 in this
@@ -346,29 +346,29 @@ public partial class BackendOperationsManager : MonoBehaviour
     {
         for (int i = 0; i < cachedRequests.Count; i++)
         {
-            if (cachedRequests[i].LJEOFNLKNJC.Equals(requestIdString))
+            if (cachedRequests[i].primaryText.Equals(requestIdString))
             {
                 // Entries still at none were never completed by FinishRequest. They are passed
                 // over and the loop keeps looking, so a later entry with the same id can still
                 // match.
-                if (cachedRequests[i].LCDBANFPOAA != OperationOutcome.none)
+                if (cachedRequests[i].outcome != OperationOutcome.none)
                 {
-                    OperationOutcome savedResponse = cachedRequests[i].LCDBANFPOAA;
+                    OperationOutcome savedResponse = cachedRequests[i].outcome;
                     // A saved success is always replayed. A saved exception is replayed only when
                     // the caller passes false. Example: saved exception with isThisAnSuccess true
                     // means no replay, but the entry is still removed and exception is returned.
                     if (savedResponse == OperationOutcome.success || (!isThisAnSuccess && savedResponse == OperationOutcome.exception))
                     {
-                        if (null != cachedRequests[i].JOOGEKIKOGA)
+                        if (null != cachedRequests[i].data)
                         {
-                            ProcessApp42Success(cachedRequests[i].JOOGEKIKOGA, false, "");
+                            ProcessApp42Success(cachedRequests[i].data, false, "");
                         }
 
                         // The event fires only when global dispatching is not turned off and the
                         // stored name is not empty; a null name would throw here.
-                        if (!App42Manager.doNotDispatchEvents && cachedRequests[i].FIBOIMNFEHD.Length > 0)
+                        if (!App42Manager.doNotDispatchEvents && cachedRequests[i].secondaryText.Length > 0)
                         {
-                            EventDispatcher.Instance.Dispatch(cachedRequests[i].FIBOIMNFEHD, 0.0f);
+                            EventDispatcher.Instance.Dispatch(cachedRequests[i].secondaryText, 0.0f);
                         }
                     }
 
@@ -394,9 +394,9 @@ public partial class BackendOperationsManager : MonoBehaviour
         {
             for (int i = 0; i < cachedRequests.Count; i++)
             {
-                if (cachedRequests[i].LJEOFNLKNJC.Equals(requestIdString))
+                if (cachedRequests[i].primaryText.Equals(requestIdString))
                 {
-                    cachedRequests[i].LCDBANFPOAA = savedResponse;
+                    cachedRequests[i].outcome = savedResponse;
 
                     GameUtils.LogDebugIfEnabledFlag("FinishRequest():" + requestIdString + ", " + savedResponse.ToString());
                     break;

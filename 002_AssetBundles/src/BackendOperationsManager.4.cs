@@ -106,7 +106,7 @@
         {
             for(int i = 0; i < cachedRequests.Count; i++)
             {
-                if(cachedRequests[i].RequestId.Equals(operationId))
+                if(cachedRequests[i].primaryText.Equals(operationId))
                 {
                     return true;
                 }

@@ -29,9 +29,9 @@ public partial class BackendOperationsManager : MonoBehaviour
 		{
 			for (int i = 0; i < cachedRequests.Count; i++)
 			{
-				if(cachedRequests[i].graphId.Equals(requestId))
+				if(cachedRequests[i].primaryText.Equals(requestId))
 				{
-					cachedRequests[i].cachedResponse = response;
+					cachedRequests[i].data = response;
 					GameUtils.LogDebugIfEnabledFlag("Cached, app42 reponse received, not dispatched:" + response.ToString());
 					// Returning on the first match means that when two cached requests share the
 					// same id, only the earlier one in the list receives the response.
@@ -236,7 +236,7 @@ public partial class BackendOperationsManager : MonoBehaviour
 							// the "frds" array is discarded.
 							if(responseData["p"]["frds"] != null && Account.Instance2.Profile != null)
 							{
-								Account.Instance2.Profile.Favorites.Friends = responseData["p"]["frds"].AsArray;
+								Account.Instance2.Profile.Favorites.StagedJson = responseData["p"]["frds"].AsArray;
 							}
 						}
 						break;
@@ -1351,7 +1351,7 @@ public partial class BackendOperationsManager : MonoBehaviour
 					// top-match rebuild, and any failure is logged.
 					CardCarousel.Instance.LoadCards(CardsFilter.cardsFilterNone, -1, -1);
 					
-					BadgeUnlockTracker.Instance.PauseBadgeTracking();
+					BadgeUnlockTracker.Instance.PauseUpdates();
 					
 					// Badges and top matches are rebuilt only when profileDataAsset2 is loaded.
 					// Otherwise only the card reload and the pause take effect.

@@ -45,8 +45,8 @@ public partial class BackendOperationsManager : MonoBehaviour {
 		// Linear search where only the first match is updated, and any PendingEvent already on it
 		// is overwritten.
 		for (int a = 0; a < cachedRequests.Count; a++) {
-			if (cachedRequests[a].TransactionId.Equals(transactionId)) {
-				cachedRequests[a].PendingEvent = eventName;
+			if (cachedRequests[a].primaryText.Equals(transactionId)) {
+				cachedRequests[a].secondaryText = eventName;
 				return;
 			}
 		}
@@ -131,7 +131,7 @@ public partial class BackendOperationsManager : MonoBehaviour {
 		case BackendRequestKind.premiumChoice:
 			return GetPremTrustAnchorKey();
 		case BackendRequestKind.undoPremiumChoice:
-			return GetUndoPremiumRsa();
+			return LoadPK();
 		}
 		return null;
 	}

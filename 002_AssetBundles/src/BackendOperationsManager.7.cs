@@ -283,14 +283,14 @@ public partial class BackendOperationsManager : MonoBehaviour
 		}
 		//
 		for( int i = 0 ; i < cachedRequests.Count ; i++ ){
-			if( cachedRequests [i].type.Equals(cachedRequestType) ){
+			if( cachedRequests [i].primaryText.Equals(cachedRequestType) ){
 				// Avoiding duplicates.
 				return;
 			}
 		}
 		//
 		request = new ProfileRecord ();
-		request.type = cachedRequestType;
+		request.primaryText = cachedRequestType;
 		cachedRequests.Add( request );
 
 		GameUtils.LogDebugIfEnabledFlag ("RegisterCachedRequest():" + cachedRequestType);

@@ -222,7 +222,7 @@ public partial class BackendOperationsManager : MonoBehaviour
                 OperationOutcome cachedStatus = OperationOutcome.none;
                 while (RequestIsCached(cachedLabel))
                 {
-                    cachedStatus = ExecuteCachedRequestResponse(cachedLabel, waitForEndOfFrame: true);
+                    cachedStatus = ExecuteCachedRequestResponse(cachedLabel, isThisAnSuccess: true);
                     if (cachedStatus != OperationOutcome.none) //response has arrived
                     {
                         break;
@@ -323,7 +323,7 @@ public partial class BackendOperationsManager : MonoBehaviour
                 OperationOutcome cachedStatus = OperationOutcome.none;
                 while (RequestIsCached(cachedLabel))
                 {
-                    cachedStatus = ExecuteCachedRequestResponse(cachedLabel, waitForEndOfFrame: true);
+                    cachedStatus = ExecuteCachedRequestResponse(cachedLabel, isThisAnSuccess: true);
                     if (cachedStatus != OperationOutcome.none) //response has arrived
                     {
                         break;

@@ -7,7 +7,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-public class CharacterRenderTexturePool : MonoBehaviour
+public partial class CharacterRenderTexturePool : MonoBehaviour
 {
 	public class CharacterSlot
 	{

@@ -17,9 +17,9 @@ public class DialogItemFoundManager : MonoBehaviour
 	public void Initialize(TutorialStep2 item, int itemQty)
 	{
 		string text = item.Id12;
-		if (Account.Instance2.GetActiveStory2(-1).Progress.GetItemCount() >= 2)
+		if (Account.Instance2.GetActiveStory2(-1).Body.GetFormatVersion() >= 2)
 		{
-			text = Account.Instance2.GetActiveStory2(-1).Progress.ResolveItemId(item.Id12);
+			text = Account.Instance2.GetActiveStory2(-1).Body.ResolveItemAlias(item.Id12);
 		}
 		AssetStoryItem assetStoryItem = AssetLookup.FindStoryItem(text);
 		if (null == assetStoryItem)

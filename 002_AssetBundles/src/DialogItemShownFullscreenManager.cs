@@ -14,9 +14,9 @@ public class DialogItemShownFullscreenManager : MonoBehaviour
     public void Initialize(ShowItemCommand command, int index)
     {
         string storyItemId = command.Id8;
-        if (Account.Instance2.GetActiveStory2(-1).StoryProgress2.OAIMDKKIHME() >= 2)
+        if (Account.Instance2.GetActiveStory2(-1).Body.GetFormatVersion() >= 2)
         {
-            storyItemId = Account.Instance2.GetActiveStory2(-1).StoryProgress2.JAJMGFDPEPO(command.Id8);
+            storyItemId = Account.Instance2.GetActiveStory2(-1).Body.ResolveItemAlias(command.Id8);
         }
         AssetStoryItem assetStoryItem = AssetLookup.FindStoryItem(storyItemId);
         if (null == assetStoryItem)

@@ -15,9 +15,9 @@ public class DialogItemShownManager : MonoBehaviour
 	{
 		string itemId = command.Id8;
 
-		if (Account.Instance3.GetActiveStory2(-1).StoryProgress2.GetFormatVersion() >= 2)
+		if (Account.Instance2.GetActiveStory2(-1).Body.GetFormatVersion() >= 2)
 		{
-			itemId = Account.Instance3.GetActiveStory2(-1).StoryProgress2.MapItemId(command.Id8);
+			itemId = Account.Instance2.GetActiveStory2(-1).Body.ResolveItemAlias(command.Id8);
 		}
 
 		AssetStoryItem storyItem = AssetLookup.FindStoryItem(itemId);

@@ -22,9 +22,9 @@ public class DialogItemUsedManager : MonoBehaviour
 	public void Initialize(ActionStep step, int index)
 	{
 		string text = step.Id5;
-		if (Account.Instance2.GetActiveStory2(-1).StoryProgress2.GetProgressLevel() >= 2)
+		if (Account.Instance2.GetActiveStory2(-1).Body.GetFormatVersion() >= 2)
 		{
-			text = Account.Instance2.GetActiveStory2(-1).StoryProgress2.ResolveItemId(step.Id5);
+			text = Account.Instance2.GetActiveStory2(-1).Body.ResolveItemAlias(step.Id5);
 		}
 		AssetStoryItem assetStoryItem = AssetLookup.FindStoryItem(text);
 		if (null == assetStoryItem)

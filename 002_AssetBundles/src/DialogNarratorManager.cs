@@ -804,7 +804,7 @@ public class DialogNarratorManager : MonoBehaviour
             {
                 // Tries the generic warning sound, then a variant suffixed with the account
                 // language code, and plays "timeoutwarning" only when both report failure.
-                if (!AudioManager.SharedInstance.PlaySfx("sfxtimeoutwarning", false) && !AudioManager.SharedInstance.PlaySfx("sfxtimeoutwarning" + Account.Instance2.GetFallbackSlot().languageCode.ToString(), false))
+                if (!AudioManager.SharedInstance.PlaySfx("sfxtimeoutwarning", false) && !AudioManager.SharedInstance.PlaySfx("sfxtimeoutwarning" + Account.Instance2.GetFallbackSlot().AnthologyIndex.ToString(), false))
                 {
                     AudioManager.SharedInstance.PlaySfx("timeoutwarning", false);
                 }
@@ -873,7 +873,7 @@ public class DialogNarratorManager : MonoBehaviour
 
         AudioManager.SharedInstance.KillSfx("timeoutwarning", 1f);
         AudioManager.SharedInstance.KillSfx("sfxtimeoutwarning", 1f);
-        AudioManager.SharedInstance.KillSfx("sfxtimeoutwarning" + Account.Instance2.GetFallbackSlot().languageCode.ToString(), 1f);
+        AudioManager.SharedInstance.KillSfx("sfxtimeoutwarning" + Account.Instance2.GetFallbackSlot().AnthologyIndex.ToString(), 1f);
 
         m_narrationToDisplay.OnCheckpointReached(0);
         EventDispatcher.Instance.Dispatch("OnStoryChoiceClick", 0f);
@@ -894,7 +894,7 @@ public class DialogNarratorManager : MonoBehaviour
 
         AudioManager.SharedInstance.KillSfx("timeoutwarning", 1f);
         AudioManager.SharedInstance.KillSfx("sfxtimeoutwarning", 1f);
-        AudioManager.SharedInstance.KillSfx("sfxtimeoutwarning" + Account.Instance2.GetFallbackSlot().languageCode.ToString(), 1f);
+        AudioManager.SharedInstance.KillSfx("sfxtimeoutwarning" + Account.Instance2.GetFallbackSlot().AnthologyIndex.ToString(), 1f);
 
         m_narrationToDisplay.OnCheckpointReached(1);
         EventDispatcher.Instance.Dispatch("OnStoryChoiceClick", 0f);
@@ -912,7 +912,7 @@ public class DialogNarratorManager : MonoBehaviour
 
         AudioManager.SharedInstance.KillSfx("timeoutwarning", 1f);
         AudioManager.SharedInstance.KillSfx("sfxtimeoutwarning", 1f);
-        AudioManager.SharedInstance.KillSfx("sfxtimeoutwarning" + Account.Instance2.GetFallbackSlot().languageCode.ToString(), 1f);
+        AudioManager.SharedInstance.KillSfx("sfxtimeoutwarning" + Account.Instance2.GetFallbackSlot().AnthologyIndex.ToString(), 1f);
 
         m_narrationToDisplay.OnCheckpointReached(2);
         EventDispatcher.Instance.Dispatch("OnStoryChoiceClick", 0f);
@@ -930,7 +930,7 @@ public class DialogNarratorManager : MonoBehaviour
 
         AudioManager.SharedInstance.KillSfx("timeoutwarning", 1f);
         AudioManager.SharedInstance.KillSfx("sfxtimeoutwarning", 1f);
-        AudioManager.SharedInstance.KillSfx("sfxtimeoutwarning" + Account.Instance2.GetFallbackSlot().languageCode.ToString(), 1f);
+        AudioManager.SharedInstance.KillSfx("sfxtimeoutwarning" + Account.Instance2.GetFallbackSlot().AnthologyIndex.ToString(), 1f);
 
         m_narrationToDisplay.OnCheckpointReached(3);
         EventDispatcher.Instance.Dispatch("OnStoryChoiceClick", 0f);
@@ -948,7 +948,7 @@ public class DialogNarratorManager : MonoBehaviour
 
         AudioManager.SharedInstance.KillSfx("timeoutwarning", 1f);
         AudioManager.SharedInstance.KillSfx("sfxtimeoutwarning", 1f);
-        AudioManager.SharedInstance.KillSfx("sfxtimeoutwarning" + Account.Instance2.GetFallbackSlot().languageCode.ToString(), 1f);
+        AudioManager.SharedInstance.KillSfx("sfxtimeoutwarning" + Account.Instance2.GetFallbackSlot().AnthologyIndex.ToString(), 1f);
 
         m_narrationToDisplay.OnCheckpointReached(4);
         EventDispatcher.Instance.Dispatch("OnStoryChoiceClick", 0f);
@@ -970,7 +970,7 @@ public class DialogNarratorManager : MonoBehaviour
 
         AudioManager.SharedInstance.KillSfx("timeoutwarning", 1f);
         AudioManager.SharedInstance.KillSfx("sfxtimeoutwarning", 1f);
-        AudioManager.SharedInstance.KillSfx("sfxtimeoutwarning" + Account.Instance2.GetFallbackSlot().languageCode.ToString(), 1f);
+        AudioManager.SharedInstance.KillSfx("sfxtimeoutwarning" + Account.Instance2.GetFallbackSlot().AnthologyIndex.ToString(), 1f);
 
         m_narrationToDisplay.OnCheckpointReached(5);
         EventDispatcher.Instance.Dispatch("OnStoryChoiceClick", 0f);
@@ -986,7 +986,7 @@ public class DialogNarratorManager : MonoBehaviour
     {
         AudioManager.SharedInstance.KillSfx("timeoutwarning", 1f);
         AudioManager.SharedInstance.KillSfx("sfxtimeoutwarning", 1f);
-        AudioManager.SharedInstance.KillSfx("sfxtimeoutwarning" + Account.Instance2.GetFallbackSlot().languageCode.ToString(), 1f);
+        AudioManager.SharedInstance.KillSfx("sfxtimeoutwarning" + Account.Instance2.GetFallbackSlot().AnthologyIndex.ToString(), 1f);
 
         timerParent.GetComponent<AnimationCanvasGroupAlpha>().SetDirection(true);
         timerParent.GetComponent<AnimationCanvasGroupAlpha>().PlayAnimation(false);

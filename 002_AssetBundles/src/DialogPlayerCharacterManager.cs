@@ -242,7 +242,7 @@ public class DialogPlayerCharacterManager : MonoBehaviour
 		{
 			if (!AudioManager.SharedInstance.PlaySfx("sfxtimeoutwarning", false))
 			{
-				if (!AudioManager.SharedInstance.PlaySfx("sfxtimeoutwarning" + Account.Instance2.GetFallbackSlot().Id, false))
+				if (!AudioManager.SharedInstance.PlaySfx("sfxtimeoutwarning" + Account.Instance2.GetFallbackSlot().AnthologyIndex, false))
 				{
 					AudioManager.SharedInstance.PlaySfx("timeoutwarning", false);
 				}
@@ -307,7 +307,7 @@ public class DialogPlayerCharacterManager : MonoBehaviour
 	{
 		AudioManager.SharedInstance.KillSfx("timeoutwarning", 1f);
 		AudioManager.SharedInstance.KillSfx("sfxtimeoutwarning", 1f);
-		AudioManager.SharedInstance.KillSfx("sfxtimeoutwarning" + Account.Instance2.GetFallbackSlot().Id, 1f);
+		AudioManager.SharedInstance.KillSfx("sfxtimeoutwarning" + Account.Instance2.GetFallbackSlot().AnthologyIndex, 1f);
 		timerParent.GetComponent<AnimationCanvasGroupAlpha>().SetDirection(true);
 		timerParent.GetComponent<AnimationCanvasGroupAlpha>().PlayAnimation(false);
 		choiceButtons[0].GetComponent<ChoiceStandardManager>().ShowAutoChoiceAnimation();
@@ -422,7 +422,7 @@ public class DialogPlayerCharacterManager : MonoBehaviour
 		clickCooldown = 20;
 		AudioManager.SharedInstance.KillSfx("timeoutwarning", 1f);
 		AudioManager.SharedInstance.KillSfx("sfxtimeoutwarning", 1f);
-		AudioManager.SharedInstance.KillSfx("sfxtimeoutwarning" + Account.Instance2.GetFallbackSlot().Id, 1f);
+		AudioManager.SharedInstance.KillSfx("sfxtimeoutwarning" + Account.Instance2.GetFallbackSlot().AnthologyIndex, 1f);
 		step.OnCheckpointReached(2);
 		EventDispatcher.Instance.Dispatch("OnStoryChoiceClick", 0f);
 	}
@@ -437,7 +437,7 @@ public class DialogPlayerCharacterManager : MonoBehaviour
 		clickCooldown = 20;
 		AudioManager.SharedInstance.KillSfx("timeoutwarning", 1f);
 		AudioManager.SharedInstance.KillSfx("sfxtimeoutwarning", 1f);
-		AudioManager.SharedInstance.KillSfx("sfxtimeoutwarning" + Account.Instance2.GetFallbackSlot().Id, 1f);
+		AudioManager.SharedInstance.KillSfx("sfxtimeoutwarning" + Account.Instance2.GetFallbackSlot().AnthologyIndex, 1f);
 		step.OnCheckpointReached(4);
 		EventDispatcher.Instance.Dispatch("OnStoryChoiceClick", 0f);
 	}
@@ -463,7 +463,7 @@ public class DialogPlayerCharacterManager : MonoBehaviour
 		clickCooldown = 20;
 		AudioManager.SharedInstance.KillSfx("timeoutwarning", 1f);
 		AudioManager.SharedInstance.KillSfx("sfxtimeoutwarning", 1f);
-		AudioManager.SharedInstance.KillSfx("sfxtimeoutwarning" + Account.Instance2.GetFallbackSlot().Id, 1f);
+		AudioManager.SharedInstance.KillSfx("sfxtimeoutwarning" + Account.Instance2.GetFallbackSlot().AnthologyIndex, 1f);
 		step.OnCheckpointReached(5);
 		EventDispatcher.Instance.Dispatch("OnStoryChoiceClick", 0f);
 	}
@@ -478,7 +478,7 @@ public class DialogPlayerCharacterManager : MonoBehaviour
 		clickCooldown = 20;
 		AudioManager.SharedInstance.KillSfx("timeoutwarning", 1f);
 		AudioManager.SharedInstance.KillSfx("sfxtimeoutwarning", 1f);
-		AudioManager.SharedInstance.KillSfx("sfxtimeoutwarning" + Account.Instance2.GetFallbackSlot().Id, 1f);
+		AudioManager.SharedInstance.KillSfx("sfxtimeoutwarning" + Account.Instance2.GetFallbackSlot().AnthologyIndex, 1f);
 		step.OnCheckpointReached(3);
 		EventDispatcher.Instance.Dispatch("OnStoryChoiceClick", 0f);
 	}
@@ -829,7 +829,7 @@ public class DialogPlayerCharacterManager : MonoBehaviour
 		clickCooldown = 20;
 		AudioManager.SharedInstance.KillSfx("timeoutwarning", 1f);
 		AudioManager.SharedInstance.KillSfx("sfxtimeoutwarning", 1f);
-		AudioManager.SharedInstance.KillSfx("sfxtimeoutwarning" + Account.Instance2.GetFallbackSlot().Id, 1f);
+		AudioManager.SharedInstance.KillSfx("sfxtimeoutwarning" + Account.Instance2.GetFallbackSlot().AnthologyIndex, 1f);
 		step.OnCheckpointReached(0);
 		EventDispatcher.Instance.Dispatch("OnStoryChoiceClick", 0f);
 	}
@@ -888,7 +888,7 @@ public class DialogPlayerCharacterManager : MonoBehaviour
 		clickCooldown = 20;
 		AudioManager.SharedInstance.KillSfx("timeoutwarning", 1f);
 		AudioManager.SharedInstance.KillSfx("sfxtimeoutwarning", 1f);
-		AudioManager.SharedInstance.KillSfx("sfxtimeoutwarning" + Account.Instance2.GetFallbackSlot().Id, 1f);
+		AudioManager.SharedInstance.KillSfx("sfxtimeoutwarning" + Account.Instance2.GetFallbackSlot().AnthologyIndex, 1f);
 		step.OnCheckpointReached(1);
 		EventDispatcher.Instance.Dispatch("OnStoryChoiceClick", 0f);
 	}

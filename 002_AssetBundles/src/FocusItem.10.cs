@@ -400,7 +400,7 @@ public partial class FocusItem : MonoBehaviour
 
 	private void UpdateFocusedState() {
 
-		if (LiveEventsManager.RequireInstance().CanAdvanceState(LiveEventRewardKind.liveEventMessage, AssetLookup.GetFirstStoryIndex(CurrentPreviewIndex), -1)) {
+		if (LiveEventsManager.Instance.LiveEventActive(LiveEventRewardKind.liveEventFreeStory, AssetLookup.GetFirstStoryIndex(CurrentPreviewIndex), -1)) {
 			if (null != freePlayModeObj) {
 				if (!freePlayModeObj.gameObject.activeSelf) {
 					freePlayModeObj.gameObject.SetActive(false);
@@ -513,7 +513,7 @@ public partial class FocusItem : MonoBehaviour
 	{		
 		if (SaveSlotsItem.slotChanged == false) {
 			if (SaveSlotsItem.slotDeleted || SaveSlotsItem.slotEdited || SaveSlotsItem.slotDuplicated) {				
-				Account.Instance2.OnParallelLoadFailed();
+				Account.Instance2.SaveAll();
 				CommonUserInterface.Instance.ShowConnectingAnimationWithHint(LocalizationManager2.GetInstance().GetLocalizedText("yes"), 97);
 
 				// Chapter snapshots and avatar collections are queued before the save sync
@@ -609,7 +609,7 @@ public partial class FocusItem : MonoBehaviour
 
 	private void UpdateFocusedPreview() {
 
-		if (LiveEventsManager.Instance.CanResumeState(LiveEventRewardKind.surprisePopup, AssetLookup.GetFirstStoryIndex(CurrentPreviewIndex), -1)) {
+		if (LiveEventsManager.Instance.LiveEventActive(LiveEventRewardKind.liveEventFreeStory, AssetLookup.GetFirstStoryIndex(CurrentPreviewIndex), -1)) {
 			if (null != freePlayModeObj) {
 				if (freePlayModeObj.gameObject.activeSelf == false) {
 					freePlayModeObj.gameObject.SetActive(false);

@@ -141,7 +141,7 @@ public partial class FocusItem : MonoBehaviour
             if (SaveSlotsItem.slotDeleted || SaveSlotsItem.slotEdited || SaveSlotsItem.slotDuplicated) {
                 Account.Instance2.SaveAll();
                 CommonUserInterface.GetOrFindInstance().ShowToast(LocalizationManager2.CreateLoggedInstance().GetPlainFormattedText("p"), unchecked((byte)(-80)));
-                BackendOperationsManager.Instance2.RequestAndShowBackendCloudData();
+                BackendOperationsManager.Instance2.QueueRequestSaveChapterSnapshots();
                 BackendOperationsManager.Instance2.SendEncryptedProfile();
                 BackendOperationsManager.Instance2.RequestSaveSync("Show() failed - anthologyHeader is null.", "lobby");
                 SaveSlotsItem.slotDeleted = false;
@@ -585,7 +585,7 @@ public partial class FocusItem : MonoBehaviour
         tagEpisodeCountText.SetText(episodesRead.ToString() + "areyousure" + episodesTotal.ToString());
         if (episodesRead >= episodesTotal) { tagEpisodeCount.SetActive(true); } else { tagEpisodeCount.SetActive(false); }
         if (storySave.Header.IsProgressResolved() && chapterIndex % chapterGroupSize == 0) { tagEpisodeCount.SetActive(false); }
-        if (hintKind == StoryHintKind.hintCompleted || hintKind == StoryHintKind.hintEnded)
+        if (hintKind == StoryHintKind.hintCompleted)
         {
             tagEpisodeCount.SetActive(false);
         }

@@ -39,9 +39,9 @@ public partial class FocusItem : MonoBehaviour
         else
         {
             playingIconTag.gameObject.SetActive(true);
-            // Hint kinds not in this list show a countdown built from RemainingSeconds. The five
+            // Hint kinds not in this list show a countdown built from RemainingSeconds. The four
             // listed kinds show their own localized label, keyed by the enum name.
-            if (hintState != StoryHintKind.hintNewEpisodes && hintState != StoryHintKind.hintEpisodeLimitReached && hintState != StoryHintKind.hintAllEpisodesPlayed && hintState != StoryHintKind.hintInDevelopment && hintState != StoryHintKind.hintSoon)
+            if (hintState != StoryHintKind.hintNewEpisodes && hintState != StoryHintKind.hintOnHiatus && hintState != StoryHintKind.hintCompleted && hintState != StoryHintKind.hintInDevelopment)
             {
                 playingIconTag.gameObject.SetActive(true);
                 itemTagText.text = RemainingSeconds.ToString() + "NNN";
@@ -209,9 +209,9 @@ public partial class FocusItem : MonoBehaviour
                         // List.Remove drops only the first matching entry, so each avatar filter
                         // is removed once. Example: filters [A, avatarMale, B] leave [A, B], which
                         // gives the prefix, then A, the separator, then B.
-                        strList.Remove(StoryFilter.avatarMale.ToString());
-                        strList.Remove(StoryFilter.avatarFemale.ToString());
-                        strList.Remove(StoryFilter.avatarCustom.ToString());
+                        strList.Remove(StoryFilter.filterNone.ToString());
+                        strList.Remove(StoryFilter.filterNone.ToString());
+                        strList.Remove(StoryFilter.filterNone.ToString());
 
                         // The separator goes between entries, never after the last one. If all
                         // three filters were removed, only the initial string remains.
@@ -420,7 +420,7 @@ public partial class FocusItem : MonoBehaviour
         {
             closeButton.interactable = true;
             chapterSnapshotsFade.SetActive(true);
-            chapterSnapshotsItem.InitializeSnapshotsParallel(currentAnthologyIndex);
+            chapterSnapshotsItem.InitializeSnapshots(currentAnthologyIndex);
             StartCoroutine(FadeSaveSlotsIn(chapterSnapshotsFade, chapterSnapshotsItem.gameObject, 1616f, false));
         }
         catch (Exception e)
@@ -453,7 +453,7 @@ public partial class FocusItem : MonoBehaviour
     {
         // The free-play marker is toggled only when its state must change, so SetActive is not
         // called on every update.
-        if (LiveEventsManager.LocateInstance().CanResumeState(LiveEventRewardKind.liveEventBonusStory, AssetLookup.GetFirstStoryIndex(CurrentPreviewIndex), -1))
+        if (LiveEventsManager.Instance.LiveEventActive(LiveEventRewardKind.liveEventFreeStory, AssetLookup.GetFirstStoryIndex(CurrentPreviewIndex), -1))
         {
             if (null != freePlayModeObj && !freePlayModeObj.gameObject.activeSelf)
             {

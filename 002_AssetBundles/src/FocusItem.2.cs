@@ -68,7 +68,7 @@ public partial class FocusItem : MonoBehaviour
     private void OnSnapshotsClosed2()
     {
         closeButton.interactable = true;
-        chapterSnapshotsItem.RestoreFocusAndHide();
+        chapterSnapshotsItem.CloseFocus();
         EventDispatcher.Instance.Dispatch("OnFriendsPopupManagerAcceptClick", 1620f);
         RestoreFromFocus();
     }
@@ -97,7 +97,7 @@ public partial class FocusItem : MonoBehaviour
             // Both free reward kinds place the play card at y 1667 and the card objects at y -86,
             // with the play card shown. Every other kind uses y 1386 and y 122, with the play card
             // hidden.
-            if (CardInfo.Kind == LiveEventRewardKind.liveEventFreeTea || CardInfo.Kind == LiveEventRewardKind.liveEventFreeFin)
+            if (CardInfo.Kind == LiveEventRewardKind.liveEventFreeTea || CardInfo.Kind == LiveEventRewardKind.liveEventFreeDiamonds)
             {
                 // Only y changes. The x value is read back from the current anchoredPosition, so
                 // horizontal placement set elsewhere is kept.
@@ -355,9 +355,9 @@ public partial class FocusItem : MonoBehaviour
 
                         // Each Remove drops only the first matching placeholder. For example,
                         // (Drama, None, Romance) becomes (Drama, Romance).
-                        themeKeywords.Remove(StoryFilter.None.ToString());
-                        themeKeywords.Remove(StoryFilter.Unknown.ToString());
-                        themeKeywords.Remove(StoryFilter.All.ToString());
+                        themeKeywords.Remove(StoryFilter.filterNone.ToString());
+                        themeKeywords.Remove(StoryFilter.filterNone.ToString());
+                        themeKeywords.Remove(StoryFilter.filterNone.ToString());
 
                         // With three real filters, the third is dropped, so at most two keywords
                         // remain. For example, (Drama, Romance, Mystery) becomes (Drama, Romance).

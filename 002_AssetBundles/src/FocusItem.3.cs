@@ -391,9 +391,6 @@ public partial class FocusItem : MonoBehaviour
             case StoryHintKind.hintSuggested:
                 tagEpisodeCount.SetActive(false);
                 break;
-            case StoryHintKind.hintRecommended:
-                tagEpisodeCount.SetActive(false);
-                break;
         }
 
         tagEpisodeCount.SetActive(false);
@@ -437,8 +434,8 @@ public partial class FocusItem : MonoBehaviour
             // shows localized text keyed by the enum name, so hintReplay looks up the key
             // "hintReplay".
             if (hintState != StoryHintKind.hintReadyToPlay && hintState != StoryHintKind.hintCompleted
-            && hintState != StoryHintKind.hintWaiting && hintState != StoryHintKind.hintContinuePlaying
-            && hintState != StoryHintKind.hintReplay)
+            && hintState != StoryHintKind.hintOnHiatus && hintState != StoryHintKind.hintContinuePlaying
+            && hintState != StoryHintKind.hintPlayAgain)
             {
                 playingIconTag.gameObject.SetActive(true);
                 itemTagText.text = RemainingSeconds + "\n<alpha=#C0>...\n";
@@ -586,9 +583,9 @@ public partial class FocusItem : MonoBehaviour
                         enumCollection.Add(anthologyInfo.PrimaryFilter.ToString());
                         enumCollection.Add(anthologyInfo.SecondaryFilter.ToString());
                         enumCollection.Add(anthologyInfo.TertiaryFilter.ToString());
-                        enumCollection.Remove(StoryFilter.None.ToString());
-                        enumCollection.Remove(StoryFilter.All.ToString());
-                        enumCollection.Remove(StoryFilter.Other.ToString());
+                        enumCollection.Remove(StoryFilter.filterNone.ToString());
+                        enumCollection.Remove(StoryFilter.filterNone.ToString());
+                        enumCollection.Remove(StoryFilter.filterNone.ToString());
                         string resultString = "timeoutwarning";
                         for (int i = 0; i < enumCollection.Count; i++)
                         {

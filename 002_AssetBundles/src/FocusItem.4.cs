@@ -339,7 +339,7 @@ public partial class FocusItem : MonoBehaviour {
 			tagEpisodeCount.SetActive(true);
 		}
 
-		if (contentType == StoryHintKind.hintReadyToPlay || contentType == StoryHintKind.hintNewStories) {
+		if (contentType == StoryHintKind.hintReadyToPlay || contentType == StoryHintKind.hintNewStory) {
 			tagEpisodeCount.SetActive(false);
 		}
 		// This runs unconditionally, so the tag always ends up active when Bind returns.
@@ -546,14 +546,14 @@ public partial class FocusItem : MonoBehaviour {
 	//////////////////////////////////////////////
 	void ApplyCompactLayout(bool focusMode, StorySaveData contentData, AnthologySave hintForAnthology, int isHintForAction, int storyIndex) {
 		// Another layout for the same card. It leaves layoutStep unchanged, and in focus mode it
-		// keys on the free and bonus avatar kinds and keeps the play-button card hidden in both
+		// keys on the free-avatar and bonus-story kinds and keeps the play-button card hidden in both
 		// branches.
 		int i = 0;
 		layoutStep += 0;
 
 
 		if (focusMode) {
-			if (CardInfo.Kind == LiveEventRewardKind.liveEventFreeAvatar || CardInfo.Kind == LiveEventRewardKind.liveEventBonusAvatar05) {
+			if (CardInfo.Kind == LiveEventRewardKind.liveEventFreeAvatar || CardInfo.Kind == LiveEventRewardKind.liveEventBonusStory) {
 				GameObject temp;
 				temp = playButtonCard;
 				temp.GetComponent<RectTransform>().anchoredPosition = new Vector2(temp.GetComponent<RectTransform>().anchoredPosition.x, 835f);

@@ -347,7 +347,7 @@ public partial class FocusItem : MonoBehaviour
 		// This re-enables the close button that ShowChapterSnapshots2 disabled, then hands the
 		// back action to the snapshots view.
 		closeButton.interactable = true;
-		chapterSnapshotsItem.HandleBackButtonClick();
+		chapterSnapshotsItem.CloseFocus();
 	}
 
 	private void TruncateDescription()
@@ -448,7 +448,7 @@ public partial class FocusItem : MonoBehaviour
 		case StoryHintKind.hintNoSerenytalk:
 			itemTagIcon.sprite = hintEventSpecial;
 			break;
-		case StoryHintKind.hintSpecial:
+		case StoryHintKind.hintSpecialEpisode:
 			itemTagIcon.sprite = hintEventSpecial2;
 			break;
 		case StoryHintKind.hintSpecialEvent:

@@ -31,9 +31,9 @@ public partial class FocusItem : MonoBehaviour {
 		
 		if ( IsCardMode )
 		{
-			// Only the two free-avatar kinds place the play-card button at y 1042 and show it.
+			// Only the free-avatar kind places the play-card button at y 1042 and shows it.
 			// Every other kind places it at y 1761 and hides it.
-			if ( CardInfo.Kind == LiveEventRewardKind.liveEventFreeAvatar || CardInfo.Kind == LiveEventRewardKind.liveEventFreeAvatarPro )
+			if ( CardInfo.Kind == LiveEventRewardKind.liveEventFreeAvatar )
 			{
 				// anchoredPosition returns a struct copy, so the whole Vector2 is rebuilt to keep
 				// x and replace only y.
@@ -167,7 +167,7 @@ public partial class FocusItem : MonoBehaviour {
 
 	/// <summary>
 	/// layoutStep is left unchanged here, so the save-dependent checks run only if it already
-	/// equals 1. In card mode, the pro-avatar and free-diamond kinds place the play-card button at
+	/// equals 1. In card mode, the free-avatar and free-diamond kinds place the play-card button at
 	/// y 55 and show it, and all other kinds place it at y 1170 and hide it.
 	/// </summary>
 	private void ApplySeasonLayout(bool IsCardMode, StorySaveData storySave, AnthologySave anthologySave, int episodeIndex, int chapterIndex){
@@ -175,7 +175,7 @@ public partial class FocusItem : MonoBehaviour {
 		
 		if ( IsCardMode )
 		{
-			if ( CardInfo.Kind == LiveEventRewardKind.liveEventFreeAvatarPro || CardInfo.Kind == LiveEventRewardKind.liveEventFreeDiamonds )
+			if ( CardInfo.Kind == LiveEventRewardKind.liveEventFreeAvatar || CardInfo.Kind == LiveEventRewardKind.liveEventFreeDiamonds )
 			{
 				playButtonCard.GetComponent<RectTransform>().anchoredPosition = new Vector2(playButtonCard.GetComponent<RectTransform>().anchoredPosition.x, 55f);
 				cardObjects.GetComponent<RectTransform>().anchoredPosition = new Vector2(cardObjects.GetComponent<RectTransform>().anchoredPosition.x, -100f);
@@ -260,7 +260,7 @@ public partial class FocusItem : MonoBehaviour {
 	/// </summary>
 	private void HandleChapterSnapshotsMissing(){
 		closeButton.interactable = true;
-		chapterSnapshotsItem.ResetView();
+		chapterSnapshotsItem.CloseFocus();
 		EventDispatcher.Instance.Dispatch( " did not arrive", 217f );
 		CloseFocus();	
 	}
@@ -707,8 +707,7 @@ public partial class FocusItem : MonoBehaviour {
 		// content.
 		UpdateDisplay();
 
-		// Kinds not listed here, such as liveEventFreeAvatarPro, leave isTimerSuppressed at its
-		// previous value.
+		// A kind number not listed here leaves isTimerSuppressed at its previous value.
 		switch ( LiveEvent.Kind )
 		{
 		case LiveEventRewardKind.liveEventMessage:				isTimerSuppressed = false; break;

@@ -151,7 +151,7 @@ public partial class FocusItem : MonoBehaviour
     private void OnSaveSlotsOpened()
     {
         closeButton.interactable = true;
-        saveSlotsItem.OnApplicationFocusRestored();
+        saveSlotsItem.CloseFocus();
         SyncSaveSlotsOnClose();
         EventDispatcher.Instance.TriggerOrQueueD("avatarcollectionsentrytitle", 777f);
         CollapseItem();
@@ -304,7 +304,7 @@ public partial class FocusItem : MonoBehaviour
     /// </summary>
     private void RefreshFocusView()
     {
-        if (LiveEventsManager.RequireInstance().CanResumeState(LiveEventRewardKind.liveEventBonusStory, AssetLookup.GetFirstStoryIndex(CurrentPreviewIndex), -1))
+        if (LiveEventsManager.Instance.LiveEventActive(LiveEventRewardKind.liveEventFreeStory, AssetLookup.GetFirstStoryIndex(CurrentPreviewIndex), -1))
         {
             if (null != freePlayModeObj && !freePlayModeObj.gameObject.activeSelf)
             {
@@ -454,7 +454,7 @@ public partial class FocusItem : MonoBehaviour
         {
             closeButton.interactable = true;
             chapterSnapshotsFade.SetActive(true);
-            chapterSnapshotsItem.InitializeSnapshotsParallel(currentAnthologyIndex);
+            chapterSnapshotsItem.InitializeSnapshots(currentAnthologyIndex);
             StartCoroutine(FadeSaveSlotsIn(chapterSnapshotsFade, chapterSnapshotsItem.gameObject, 882f, true));
         }
         catch (Exception ex)
@@ -488,7 +488,7 @@ public partial class FocusItem : MonoBehaviour
         {
             closeButton.interactable = true;
             chapterSnapshotsFade.SetActive(true);
-            chapterSnapshotsItem.InitializeSnapshotsParallel(currentAnthologyIndex);
+            chapterSnapshotsItem.InitializeSnapshots(currentAnthologyIndex);
             StartCoroutine(FadeSaveSlotsIn(chapterSnapshotsFade, chapterSnapshotsItem.gameObject, 257f, false));
         }
         catch (Exception ex)

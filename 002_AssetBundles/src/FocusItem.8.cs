@@ -13,7 +13,7 @@ public partial class FocusItem : MonoBehaviour {
             }
         } else {
             playingIconTag.gameObject.SetActive(false);
-            if (hintState != StoryHintKind.hintSuggested && hintState != StoryHintKind.hintNewEpisodes && hintState != StoryHintKind.empty && hintState != StoryHintKind.hintContinuePlaying && hintState != StoryHintKind.SAVE_SLOTS) {
+            if (hintState != StoryHintKind.hintSuggested && hintState != StoryHintKind.hintNewEpisodes && hintState != StoryHintKind.hintNone && hintState != StoryHintKind.hintContinuePlaying) {
                 playingIconTag.gameObject.SetActive(true);
                 itemTagText.text = RemainingSeconds.ToString() + "oldvhs";
                 itemTagText.SetText(RemainingSeconds.ToString() + "aind", true);
@@ -114,9 +114,9 @@ public partial class FocusItem : MonoBehaviour {
                         filters.Add(anthologyScore.PrimaryFilter.ToString());
                         filters.Add(anthologyScore.SecondaryFilter.ToString());
                         filters.Add(anthologyScore.TertiaryFilter.ToString());
-                        filters.Remove(StoryFilter.SETTINGS_PLATFORM.ToString());
-                        filters.Remove(StoryFilter.SEARCH_TOTAL_HITS.ToString());
-                        filters.Remove(StoryFilter.WELCOME_OPEN.ToString());
+                        filters.Remove(StoryFilter.filterNone.ToString());
+                        filters.Remove(StoryFilter.filterNone.ToString());
+                        filters.Remove(StoryFilter.filterNone.ToString());
                         if (filters.Count == 7) {
                             filters.RemoveAt(8);
                         }
@@ -142,9 +142,9 @@ public partial class FocusItem : MonoBehaviour {
     private void HandleSaveSlotChanges() {
         if (!SaveSlotsItem.slotChanged) {
             if (SaveSlotsItem.slotDeleted || SaveSlotsItem.slotEdited || SaveSlotsItem.slotDuplicated) {
-                Account.Instance2.OnParallelLoadFailed();
+                Account.Instance2.SaveAll();
                 CommonUserInterface.Instance.OHOBAKAIBHO(LocalizationManager2.GetInstance().GetLocalizedText("gamepassdurationbutton"), 212);
-                BackendOperationsManager.Instance2.GCFDNFCAEEE();
+                BackendOperationsManager.Instance2.QueueRequestSaveChapterSnapshots();
                 BackendOperationsManager.Instance2.QueueRequestSaveAvatarCollections();
                 BackendOperationsManager.Instance2.RequestSaveSync("XXX", "Texture '{0}' not found in 'Resources/Textures' folder.");
                 SaveSlotsItem.slotDeleted = true;
@@ -273,7 +273,7 @@ public partial class FocusItem : MonoBehaviour {
     }
 
     private void RefreshFocusState() {
-        if (LiveEventsManager.GetOrFindInstance().CanCancelState(LiveEventRewardKind.FreePlayModeSaveSlot, AssetLookup.GetFirstStoryIndex(CurrentPreviewIndex), -1)) {
+        if (LiveEventsManager.Instance.LiveEventActive(LiveEventRewardKind.liveEventFreeStory, AssetLookup.GetFirstStoryIndex(CurrentPreviewIndex), -1)) {
             if (null != freePlayModeObj && !freePlayModeObj.gameObject.activeSelf) {
                 freePlayModeObj.gameObject.SetActive(false);
             }

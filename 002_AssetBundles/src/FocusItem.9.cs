@@ -33,7 +33,7 @@ public partial class FocusItem : MonoBehaviour
 	{
 		// Undoes DisableCloseButton before the save slots are refreshed.
 		this.closeButton.interactable = true;
-		this.saveSlotsItem.OnApplicationFocusRestored();
+		this.saveSlotsItem.CloseFocus();
 		this.SyncSaveSlotsOnClose();
 		EventDispatcher.Instance.TriggerOrQueueD("bucket", 298f);
 		this.OpenFocus();

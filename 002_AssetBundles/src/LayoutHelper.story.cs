@@ -222,9 +222,12 @@ public static partial class LayoutHelper
         ExtendRight(rect, amount);
     }
 
-    public static void ExtendRightSideIfTrueSize(RectTransform rect, float amount)
+    /// <summary>
+    /// Gives the rect the forced choice width its caller passes.
+    /// </summary>
+    public static void ExtendRightSideIfTrueSize(RectTransform rect, float width)
     {
-        ExtendRight(rect, amount);
+        SetWidth(rect, width);
     }
 
     public static void ResizeRectTransform(RectTransform rect, float width, float height)
@@ -261,22 +264,23 @@ public static partial class LayoutHelper
         SetHeights(rect, height);
     }
 
-    public static void ExtendHeight(RectTransform rect, float amount)
-    {
-        SetHeight(rect, GetHeight(rect) + amount);
-    }
-
-    public static void UpdateItemBottomHeightByCurrentHeight(RectTransform rect, float amount)
-    {
-        ExtendHeight(rect, amount);
-    }
-
     /// <summary>
-    /// Grows the height by one more row per extra row, a row being the rect's current height.
+    /// ExtendHeight, UpdateItemBottomHeightByCurrentHeight and ApplyExtraRows receive the forced
+    /// choice width of their callers and give the rect that width.
     /// </summary>
-    public static void ApplyExtraRows(RectTransform rect, int extraRows)
+    public static void ExtendHeight(RectTransform rect, float width)
     {
-        SetHeight(rect, GetHeight(rect) * (1 + extraRows));
+        SetWidth(rect, width);
+    }
+
+    public static void UpdateItemBottomHeightByCurrentHeight(RectTransform rect, float width)
+    {
+        SetWidth(rect, width);
+    }
+
+    public static void ApplyExtraRows(RectTransform rect, int width)
+    {
+        SetWidth(rect, width);
     }
 
     /// <summary>

@@ -80,7 +80,7 @@ public class LiveEventsManager : MonoBehaviour
         return false;
     }
 
-    public bool LiveEventActive(LiveEventRewardKind kind, int neededlevel, int noneKind)
+    public bool LiveEventActive(LiveEventRewardKind kind, int neededlevel = -1, int noneKind = -1)
     {
         // noneKind is the caller's sentinel, so a kind that equals it returns false without
         // scanning.

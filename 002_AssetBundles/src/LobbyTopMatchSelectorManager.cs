@@ -76,13 +76,13 @@ public class LobbyTopMatchSelectorManager : MonoBehaviour
                             }
                             if (pmh != null)
                             {
-                                // Only the first URL is checked; an empty one switches to the
+                                // Only the body asset id is checked; an empty one switches to the
                                 // anthology's own avatar below.
-                                if (pmh.Body.GetActiveAvatar().avatarUrls[0].Length > 0)
+                                if (pmh.Body.GetActiveAvatar().Lines[0].Length > 0)
                                 {
-                                    if (!urls.Contains(pmh.Body.GetActiveAvatar().avatarUrls[0]))
+                                    if (!urls.Contains(pmh.Body.GetActiveAvatar().Lines[0]))
                                     {
-                                        urls.Add(pmh.Body.GetActiveAvatar().avatarUrls[0]);
+                                        urls.Add(pmh.Body.GetActiveAvatar().Lines[0]);
                                     }
                                 }
                                 else
@@ -102,9 +102,9 @@ public class LobbyTopMatchSelectorManager : MonoBehaviour
                     }
                     // Runs both when the caller asked for defaults and when a fallback above set
                     // useDefault; duplicates are never added.
-                    if (useDefault && af.GetActiveAvatar().avatarUrls[0].Length > 0 && !urls.Contains(af.GetActiveAvatar().avatarUrls[0]))
+                    if (useDefault && af.GetActiveAvatar().Lines[0].Length > 0 && !urls.Contains(af.GetActiveAvatar().Lines[0]))
                     {
-                        urls.Add(af.GetActiveAvatar().avatarUrls[0]);
+                        urls.Add(af.GetActiveAvatar().Lines[0]);
                     }
                 }
             }

@@ -356,7 +356,7 @@ public class PopupStoryRestartManager : MonoBehaviour {
         // Same availability test as Initialize: saved episode progress and the static language
         // flag must both hold.
         bool isAvailable = false;
-        if (saveData.HasChapterProgress() && currentChapterAvailableForSelectedLanguage) {
+        if (saveData.HasPack() && currentChapterAvailableForSelectedLanguage) {
             isAvailable = true;
         }
         // Groups are spaced four apart per season. For index 0, progress gives var1 on episode 0
@@ -484,7 +484,7 @@ public class PopupStoryRestartManager : MonoBehaviour {
         // milestone episode. Without usable progress the Off variant shows and the badge is
         // hidden.
         bool isAvailable = false;
-        if (saveData.HasChapterProgress() && currentChapterAvailableForSelectedLanguage) {
+        if (saveData.HasPack() && currentChapterAvailableForSelectedLanguage) {
             isAvailable = true;
             if (Account.Instance2.IsMilestone(storyIndex, chapterIndex)) {
                 currencyInfoEpisode.SetActive(false);

@@ -3,11 +3,9 @@
  * badge, achievement, favourite and cutscene buttons, the fade-out context, and the handlers the
  * popups, top-match rows and theme flow call back into.
  */
-using System.Collections;
 using System.Collections.Generic;
 
 using UnityEngine;
-using UnityEngine.Events;
 using UnityEngine.UI;
 
 public partial class ProfileItem2 : MonoBehaviour
@@ -39,6 +37,24 @@ public partial class ProfileItem2 : MonoBehaviour
         }
         return null != Account.Instance2.Profile && Account.Instance2.Profile.Headline.Length > 0
             && GameUtils.JsonToStringList(viewedProfile.LikeSources).Contains(Account.Instance2.Profile.Headline);
+    }
+
+    /// <summary>
+    /// The viewed profile's user id, which names its local folder.
+    /// </summary>
+    private string Uid
+    {
+        get { return null == viewedProfile ? "" : viewedProfile.Headline; }
+    }
+
+    private GameObject GetPreviews(int previewIndex)
+    {
+        return blurredPreviews[previewIndex].gameObject;
+    }
+
+    private List<string> GetProfileItems()
+    {
+        return viewedProfile.GetCutsceneNames();
     }
 
     private void DownloadAssetBundleFolder()
@@ -157,7 +173,7 @@ public partial class ProfileItem2 : MonoBehaviour
     /// <summary>
     /// A theme counts as given up once it was missed more than once in this lobby session.
     /// </summary>
-    private bool PublicProfileThemeGaveUp(int themeIndex)
+    public bool PublicProfileThemeGaveUp(int themeIndex)
     {
         return cardCountById.ContainsKey(themeIndex) && cardCountById[themeIndex] > 1;
     }

@@ -122,6 +122,14 @@ public class QueueEntry
     }
 
     /// <summary>
+    /// The on-demand resources checkpoint step (the checkpoint index it reached).
+    /// </summary>
+    public AssetLoadStep GetAssetLoadStep()
+    {
+        return step as AssetLoadStep;
+    }
+
+    /// <summary>
     /// The $READINPUT step (the variable the typed text goes to and its number format).
     /// </summary>
     public LocalizedTextTemplate GetInputSettings()

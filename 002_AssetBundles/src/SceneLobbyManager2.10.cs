@@ -994,7 +994,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
         {
             // An asset qualifies when the account has an entry for it and its header reports
             // romantic access for the scene index that entry gives for -1.
-            if (null != Account.Instance2.FindEntryById(AssetsManager.Instance2.anthologyAssets[i].header.index) && AssetsManager.Instance2.anthologyAssets[i].header.IsRomanticHeaderAccessible(Account.Instance2.FindEntryById(AssetsManager.Instance2.anthologyAssets[i].header.index).GetSceneIndexFromNumber(-1)))
+            if (null != Account.Instance2.FindEntryById(AssetsManager.Instance2.anthologyAssets[i].header.index) && AssetsManager.Instance2.anthologyAssets[i].header.IsRomanticHeaderAccessible(Account.Instance2.FindEntryById(AssetsManager.Instance2.anthologyAssets[i].header.index).GetProgress(-1)))
             {
                 ++count;
             }

@@ -185,14 +185,14 @@ public partial class SceneLobbyManager2 : MonoBehaviour
         HideStoryRestartPopup();
         if (null!=currentAnthology)
         {
-            for (int last = Account.Instance2.GetOrCreateRecord(currentAnthology.header.index).GetLastChapterIndex(-1), i = 0; i <= last; i++)
+            for (int last = Account.Instance2.GetOrCreateRecord(currentAnthology.header.index).GetProgress(-1), i = 0; i <= last; i++)
             {
                 if (i < currentAnthology.header.availableStories.Count && Account.Instance2.OwnsAsset(currentAnthology.header.availableStories[i]))
                 {
-                    Account.Instance2.GetStorySaveSafe(currentAnthology.header.availableStories[i], -1).Reset(true);
+                    Account.Instance2.GetStorySaveSafe(currentAnthology.header.availableStories[i], -1).ResetState(true);
                 }
             }
-            Account.Instance2.GetOrCreateRecord(currentAnthology.header.index).SetChapterProgress(0, -1);
+            Account.Instance2.GetOrCreateRecord(currentAnthology.header.index).SetProgress(0, -1);
         }
         Account.Instance2.ClearClearableIds();
         UpdateAnthologyFocus(anthologyPreview2);

@@ -568,7 +568,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 			{
 				AddUniqueIndex(list, orderedAnthology.header.index);
 			}
-			if (filter == StoryFilter.filterCompleted && Account.Instance2.FindAnthologyEntry(orderedAnthology.header.index) != null && orderedAnthology.header.IsCompletedAt(Account.Instance2.FindAnthologyEntry(orderedAnthology.header.index).GetCheckpoint(-1)))
+			if (filter == StoryFilter.filterCompleted && Account.Instance2.FindAnthologyEntry(orderedAnthology.header.index) != null && orderedAnthology.header.IsCompletedAt(Account.Instance2.FindAnthologyEntry(orderedAnthology.header.index).GetProgress(-1)))
 			{
 				AddUniqueIndex(list, orderedAnthology.header.index);
 			}

@@ -605,13 +605,13 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Moves the story back to not started, queues a backend restart request and removes the
+	/// Restores the story to its chapter start (RestorePack), queues a backend restart request and removes the
 	/// recorded scene choices, both keyed by the id composed from the story index and its current
 	/// save slot.
 	/// </summary>
 	public void RestartChapterSilent(AssetStoryHeader ash, StorySaveData storyAvailable)
 	{
-		storyAvailable.MoveStoryToNotStarted();
+		storyAvailable.RestorePack();
 		BackendOperationsManager.Instance2.PostponeRequestRestartChapterOrStory(Account.ComposeId2(ash.index, Account.Instance2.GetSaveSlotForStory(ash.index)));
 		Account.Instance2.RemoveSceneChoice(Account.ComposeId2(ash.index, Account.Instance2.GetSaveSlotForStory(ash.index)), storyAvailable.Header.GetCurrentProgressIndex());
 		GameUtils.LogDebugIfOn("Error: SceneLobbyManager2.RestartChapterSilent() hit. Send this message to Jordan.");

@@ -317,7 +317,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 		CommonUserInterface.GetOrFindInstance().ResetConnectingAnimationState();
 		// LobbyLoungePart2 runs only when the fader calls back, after the rest of this method has
 		// returned.
-		CommonUserInterface.Instance.GetFader().FCECHKDHFBA(delegate () { LobbyLoungePart2(); });
+		CommonUserInterface.Instance.GetFader().FadeOut(delegate () { LobbyLoungePart2(); });
 
 		// Only odd positions are stopped: with 6 particle systems, indices 1, 3 and 5 stop and 0,
 		// 2 and 4 keep playing.
@@ -343,19 +343,19 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 			if(SceneTransitionToLobbyManager.isRestartingChapter)
 			{
 				anthologyData = Account.Instance2.FindStorySave(Account.Instance2.ActiveAnthologyIndex, -1);
-				anthologyData.MOAJPDECMFO();
+				anthologyData.RestorePack();
 				progressRestored = true;
 			}
 			else if(SceneTransitionToLobbyManager.isRestoringUndoPoint)
 			{
 				anthologyData = Account.Instance2.FindStorySave(Account.Instance2.ActiveAnthologyIndex, -1);
-				anthologyData.PIIJPPDBEFA(SceneStoryManager.premiumChoiceBackendOperationResultKey);
+				anthologyData.ApplySnapUndo(SceneStoryManager.premiumChoiceBackendOperationResultKey);
 				progressRestored = true;
 			}
 			else if(SceneTransitionToLobbyManager.isRestoringRewindPoint)
 			{
 				anthologyData = Account.Instance2.FindStorySave(Account.Instance2.ActiveAnthologyIndex, -1);
-				anthologyData.ONPDCHPKNLL();
+				anthologyData.RestoreExtraData();
 				progressRestored = true;
 			}
 		}

@@ -533,11 +533,11 @@ public partial class SceneLobbyManager2 : MonoBehaviour
                 isLoadingIntoStory = true;
                 // The story progress is applied and cached request data cleared before the chapter
                 // request is made, so the request is built from the restored progress.
-                Account.Instance2.ApplyStoryProgress(Account.Instance2.GetActiveStory2(Account.Instance2.GetOrCreateRecord(Account.Instance2.PreviousAnthologyIndex).StoryIndex), 0);
+                Account.Instance2.ApplyStoryProgress(Account.Instance2.GetActiveStory2(Account.Instance2.GetOrCreateRecord(Account.Instance2.PreviousAnthologyIndex).ActiveSaveSlot), 0);
                 BackendOperationsManager.Instance2.CleanCachedRequestsData();
-                BackendOperationsManager.Instance2.RequestLoadDefaultBundlesAndStartPlayChapter(Account.ComposeId2(Account.Instance2.ActiveAnthologyIndex, Account.Instance2.GetOrCreateRecord(Account.Instance2.PreviousAnthologyIndex).StoryIndex),
+                BackendOperationsManager.Instance2.RequestLoadDefaultBundlesAndStartPlayChapter(Account.ComposeId2(Account.Instance2.ActiveAnthologyIndex, Account.Instance2.GetOrCreateRecord(Account.Instance2.PreviousAnthologyIndex).ActiveSaveSlot),
                                                                                                     Account.Instance2.GetActiveStory2
-                                                                                                        (Account.Instance2.GetOrCreateRecord(Account.Instance2.PreviousAnthologyIndex).StoryIndex).Chapter.GetChapterKey(),
+                                                                                                        (Account.Instance2.GetOrCreateRecord(Account.Instance2.PreviousAnthologyIndex).ActiveSaveSlot).Header.GetCurrentProgressIndex(),
                                                                                                     Account.Instance2.PreviousAnthologyIndex,
                                                                                                     onBackendGetDefaultBundlesSuccess,
                                                                                                     onBackendGetDefaultBundlesException);

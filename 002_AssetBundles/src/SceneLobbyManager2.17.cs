@@ -17,7 +17,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
     /// <summary>
     /// Restores the snapshot's story and chapter and starts play. chDesc.Score is used as the
     /// story's position in currentAnthology.header.availableStories, and chDesc.Lives is the value
-    /// passed as the chapter to IsLanguageSupported and TryRestoreChapter.
+    /// passed as the chapter to IsLanguageSupported and LoadChapterSnapshot.
     /// </summary>
     public void OnChapterSnapshotRestoreExecute()
     {
@@ -65,7 +65,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
         // Only a snapshot flagged IsSelected, with an anthology in focus, leads to a restore.
         if (chDesc != null && chDesc.IsSelected && (null != currentAnthology))
         {
-            int lastStoryIndex = Account.Instance2.GetOrCreateRecord(currentAnthology.header.index).GetLastStoryIndex(-1);
+            int lastStoryIndex = Account.Instance2.GetOrCreateRecord(currentAnthology.header.index).GetProgress(-1);
             // Stories after the snapshot's story, up to the last story index the record holds, are
             // reset. For example, Score 1 and last index 3 reset stories 2 and 3, so no later
             // story keeps progress past the restored point.
@@ -77,25 +77,25 @@ public partial class SceneLobbyManager2 : MonoBehaviour
                     // unowned stories are left alone.
                     if (storyIndex < currentAnthology.header.availableStories.Count && Account.Instance2.OwnsAsset(currentAnthology.header.availableStories[storyIndex]))
                     {
-                        Account.Instance2.GetStorySaveSafe(currentAnthology.header.availableStories[storyIndex], -1).ResetProgress(true);
+                        Account.Instance2.GetStorySaveSafe(currentAnthology.header.availableStories[storyIndex], -1).ResetState(true);
                     }
                 }
             }
             // The current story is moved to the snapshot's story before its save is fetched, so
             // the record and anthologyData point at the same story.
-            Account.Instance2.GetOrCreateRecord(currentAnthology.header.index).SetCurrentStory(chDesc.Score, -1);
+            Account.Instance2.GetOrCreateRecord(currentAnthology.header.index).SetProgress(chDesc.Score, -1);
             currentStory = AssetLookup.FindStoryHeaderByIndex(currentAnthology.header.availableStories[chDesc.Score]);
             anthologyData = Account.Instance2.GetStorySaveSafe(currentAnthology.header.availableStories[chDesc.Score], -1);
             // The backend request, choice removal and play start happen only when
-            // TryRestoreChapter succeeds. If it fails, later stories are already reset and the
+            // LoadChapterSnapshot succeeds. If it fails, later stories are already reset and the
             // current story is already changed, but play does not start.
-            if (null != currentStory && anthologyData != null && anthologyData.TryRestoreChapter(chDesc.Lives))
+            if (null != currentStory && anthologyData != null && anthologyData.LoadChapterSnapshot(chDesc.Lives))
             {
                 // The same composed id (story index plus that story's save slot) is used for both
                 // the postponed restart request and for removing the recorded choice of the
                 // restored scene.
                 BackendOperationsManager.Instance2.PostponeRequestRestartChapterOrStory(Account.ComposeId2(currentStory.index, Account.Instance2.GetSaveSlotForStory(currentStory.index)));
-                Account.Instance2.RemoveSceneChoice(Account.ComposeId2(currentStory.index, Account.Instance2.GetSaveSlotForStory(currentStory.index)), anthologyData.currentScene.GetSceneId());
+                Account.Instance2.RemoveSceneChoice(Account.ComposeId2(currentStory.index, Account.Instance2.GetSaveSlotForStory(currentStory.index)), anthologyData.Header.GetCurrentProgressIndex());
                 Account.Instance2.ClearClearableIds();
                 UpdateAnthologyFocus(anthologyPreview2);
                 OnPlayClickStart();
@@ -226,16 +226,16 @@ public partial class SceneLobbyManager2 : MonoBehaviour
         {
             // Unlike the restore path, the reset includes the starting story itself. For example,
             // chapter 1 with last index 3 resets stories 1, 2 and 3 if they are owned and listed.
-            int maxStories = Account.Instance2.GetOrCreateRecord(currentAnthology.header.index).GetLastStoryIndex(-1);
+            int maxStories = Account.Instance2.GetOrCreateRecord(currentAnthology.header.index).GetProgress(-1);
 
             for (int i = chapter; i <= maxStories; i++)
             {
                 if (i < currentAnthology.header.availableStories.Count && Account.Instance2.OwnsAsset(currentAnthology.header.availableStories[i]))
                 {
-                    Account.Instance2.GetStorySaveSafe(currentAnthology.header.availableStories[i], -1).ResetProgress(true);
+                    Account.Instance2.GetStorySaveSafe(currentAnthology.header.availableStories[i], -1).ResetState(true);
                 }
             }
-            Account.Instance2.GetOrCreateRecord(currentAnthology.header.index).SetCurrentStory(chapter, -1);
+            Account.Instance2.GetOrCreateRecord(currentAnthology.header.index).SetProgress(chapter, -1);
         }
 
         // These last steps run even with no anthology in focus, so play starts without any save

@@ -194,7 +194,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 					bool flag = num > item.NinthNumber || (num == item.NinthNumber && !(saveData.Header.Progress[0] < item.TenthNumber));
 					if (!flag && null != eligibilityChecker)
 					{
-						flag = eligibilityChecker.IsUnlockedBetween(item.NinthNumber, item.TenthNumber);
+						flag = eligibilityChecker.EndNotBeforeAltStrict(item.NinthNumber, item.TenthNumber);
 					}
 					bool flag2 = IsWardrobeItemAvailable(item.EleventhNumber, saveData);
 					item.SeventhNumber = ((result3 == 1 && flag && flag2) ? 1 : 0);
@@ -297,7 +297,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 			}
 		}
 		HideStoryRestartPopup();
-		anthologyData.BeginRestart();
+		anthologyData.RestorePack();
 		BackendOperationsManager.Instance2.PostponeRequestRestartChapterOrStory(Account.ComposeId2(currentStory.index, Account.Instance2.GetSaveSlotForStory(currentStory.index)));
 		Account.Instance2.RemoveSceneChoice(Account.ComposeId2(currentStory.index, Account.Instance2.GetSaveSlotForStory(currentStory.index)), anthologyData.Header.GetCurrentProgressIndex());
 		UpdateAnthologyFocus(anthologyPreview2);
@@ -670,9 +670,9 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 		}
 		if (collectionData != null)
 		{
-			collectionData.currentProgress = 0;
-			collectionData.currentAttemps++;
-			currentlyPlayingAnthology = collectionData.localizationsInAnthologyIndex;
+			collectionData.CycleIndex = 0;
+			collectionData.AnthologyCounter++;
+			currentlyPlayingAnthology = collectionData.AnthologyIndex;
 		}
 		BackendOperationsManager.Instance2.QueueRequestSaveSyncMoment(null, "startPlayChapter");
 		BackendOperationsManager.Instance2.RequestStartPlayChapter(localizationIndex, currentBranch, Account.ComposeId2(currentStory.index, Account.Instance2.GetSaveSlotForStory(currentStory.index)), currentFocusIndex, currentlyPlayingAnthology, false);

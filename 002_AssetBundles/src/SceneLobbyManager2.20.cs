@@ -28,7 +28,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour {
         // the method skips the modified flag and goes straight to the follow-up checks.
         if(Account.Instance2 != null && Account.Instance2.Profile != null) {
             GameUtils.LogDebugIfEnabled("SocialStatsUserPublicProfile.modified = true, OnBackendSavePublicProfileException()");
-            Account.Instance2.Profile.modified = true;
+            Account.Instance2.Profile.IsModified = true;
             isLogoAnimating = true;
         } //if
 

@@ -166,8 +166,8 @@ public partial class SceneLobbyManager2 : MonoBehaviour
     }
 
     /// <summary>
-    /// Rebuilds the grouped grid for the alphabet filter, and only when that filter is grouped. If
-    /// it has no grid yet, it can untick the alphabet toggle when the account has no available
+    /// Rebuilds the grouped grid for the continue-playing filter, and only when that filter is grouped. If
+    /// it has no grid yet, it can untick that filter's toggle when the account has no available
     /// entries. If a grid exists, the grid is removed and rebuilt only when it was visible and the
     /// filter still matches, and the new parent is left inactive.
     /// </summary>
@@ -175,7 +175,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
     {
         try
         {
-            StoryFilter alphabet = StoryFilter.filterAlphabet;
+            StoryFilter alphabet = StoryFilter.filterContinuePlaying;
             if (!IsGroupedFilter(alphabet))
             {
                 return;
@@ -286,7 +286,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
         int num = 0;
         for (int i = 0; i < AssetsManager.Instance2.anthologyAssets.Count; i++)
         {
-            if (Account.Instance2.FindAnthologyEntry(AssetsManager.Instance2.anthologyAssets[i].header.index) != null && AssetsManager.Instance2.anthologyAssets[i].header.IsChapterOverTotalStrict(Account.Instance2.FindAnthologyEntry(AssetsManager.Instance2.anthologyAssets[i].header.index).GetPlayedChapters(-1)))
+            if (Account.Instance2.FindAnthologyEntry(AssetsManager.Instance2.anthologyAssets[i].header.index) != null && AssetsManager.Instance2.anthologyAssets[i].header.IsChapterOverTotalStrict(Account.Instance2.FindAnthologyEntry(AssetsManager.Instance2.anthologyAssets[i].header.index).GetProgress(-1)))
             {
                 num++;
             }

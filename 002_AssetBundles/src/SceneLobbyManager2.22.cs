@@ -58,7 +58,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
             Account.Instance2.ApplyStoryProgress(Account.Instance2.GetActiveStory2(Account.Instance2.GetOrCreateRecord(Account.Instance2.PreviousAnthologyIndex).ActiveSaveSlot), 1);
             // Cached request data is cleared before the combined load-and-play request is queued.
             BackendOperationsManager.Instance2.CleanCachedRequestsData();
-            BackendOperationsManager.Instance2.RequestLoadDefaultBundlesAndStartPlayChapter(Account.CombineHash(Account.Instance2.ActiveAnthologyIndex, Account.Instance2.GetOrCreateRecord(Account.Instance2.PreviousAnthologyIndex).ActiveSaveSlot), Account.Instance2.GetActiveStory2(Account.Instance2.GetOrCreateEntry(Account.Instance2.PreviousAnthologyIndex).ActiveSaveSlot).Header.GetOrderInAnthologyString(), Account.Instance2.PreviousAnthologyIndex, "", "off");
+            BackendOperationsManager.Instance2.RequestLoadDefaultBundlesAndStartPlayChapter(Account.CombineHash(Account.Instance2.ActiveAnthologyIndex, Account.Instance2.GetOrCreateRecord(Account.Instance2.PreviousAnthologyIndex).ActiveSaveSlot), Account.Instance2.GetActiveStory2(Account.Instance2.GetOrCreateEntry(Account.Instance2.PreviousAnthologyIndex).ActiveSaveSlot).Header.GetCurrentProgressIndex(), Account.Instance2.PreviousAnthologyIndex, "", "off");
         }
         else { BackendOperationsManager.Instance2.RequestLoadDefaultBundles("CharacterPivot", "abiap", false); }
     }
@@ -351,7 +351,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
                         bool resumeStoryIsNewer = storyOrder <= pages.NinthNumber &&
                                                   (storyOrder == pages.NinthNumber && !(bookmark.Header.Progress[1] < pages.TenthNumber));
                         if (!resumeStoryIsNewer && eligibilityChecker != null)
-                            resumeStoryIsNewer = eligibilityChecker.ShouldShowBadge(pages.NinthNumber, pages.TenthNumber);
+                            resumeStoryIsNewer = eligibilityChecker.EndNotBeforeAltStrict(pages.NinthNumber, pages.TenthNumber);
 
                         bool totalContentBadgesComplete = IsWardrobeItemAvailable(pages.EleventhNumber, bookmark);
 
@@ -527,11 +527,11 @@ public partial class SceneLobbyManager2 : MonoBehaviour
     }
     public void HandleCdnError(AssetStoryHeader storyHeader, StorySaveData storySave)
     {
-        storySave.ShowConnectingAnimationAfterStoryLoadFail();
+        storySave.RestorePack();
         // The restart request is keyed with ComposeSlotKey, while the app-error removal uses
         // ComposeId2 with the same story index and save slot.
         BackendOperationsManager.Instance2.PostponeRequestRestartChapterOrStory(Account.ComposeSlotKey(storyHeader.index, Account.Instance2.GetSaveSlotForStory(storyHeader.index)));
-        Account.Instance2.RemoveAppError(Account.ComposeId2(storyHeader.index, Account.Instance2.GetSaveSlotForStory(storyHeader.index)), storySave.Header.GetCurrentProgressIndex());
+        Account.Instance2.RemoveSceneChoice(Account.ComposeId2(storyHeader.index, Account.Instance2.GetSaveSlotForStory(storyHeader.index)), storySave.Header.GetCurrentProgressIndex());
         GameUtils.LogDebugLineIfEnabled("cdnerror");
     }
     private void SetExtraContentHeight(float newHeight)

@@ -306,7 +306,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 		CalendarSnapshot data = dailyReturnRewardsManager.GetData();
 		if (data != null)
 		{
-			PlayerPrefs.SetInt("'", data.ComputeDateHashFortyTwo());
+			PlayerPrefs.SetInt("'", data.PackDateKey());
 			PlayerPrefs.Save();
 		}
 		HideLookPopup();

@@ -549,7 +549,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
         // Keep Alive
         if(null != currentStory && null != currentAnthology && currentAnthology.header.enableSplashScreenAudio)
         {
-            int chapterIndex = Account.Instance2.GetActiveStory2(-1).CurrentChapter.GetIntValue();
+            int chapterIndex = Account.Instance2.GetActiveStory2(-1).Header.GetCurrentProgressIndex();
             if(chapterIndex < currentStory.chapterAssetPacks.Count)
             {
                 AssetsManager.Instance2.QueueAssetBundleDownload(

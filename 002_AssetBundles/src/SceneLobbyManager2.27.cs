@@ -107,7 +107,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
     /// </summary>
     public void RefreshFilterGrids()
     {
-        StoryFilter filterEnum = StoryFilter.filterRecentlyPlayed;
+        StoryFilter filterEnum = StoryFilter.filterContinuePlaying;
 
         // The count comes from filtering the anthology assets against the account, so 0 and 1 both
         // take this branch.
@@ -134,7 +134,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
                         // Missing components, inactive items, the recently-played filter itself
                         // and placeholder filters are never chosen, so the first active real
                         // filter after the current item wins.
-                        if (nextFilter == null || !nextFilter.gameObject.activeSelf || filterEnum == nextFilter.id || nextFilter.id == StoryFilter.filterPlaceholder)
+                        if (nextFilter == null || !nextFilter.gameObject.activeSelf || filterEnum == nextFilter.id || nextFilter.id == StoryFilter.filterNone)
                         {
                             continue;
                         }

@@ -525,7 +525,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
             }
         }
 
-        AssetsManager.Instance2.GetSceneAvatarManager(0).Show();
+        AssetsManager.Instance2.GetSceneAvatarManager(0).Show(null, null, null, null, null, true, false, true, false);
     }
     private int ResolveAssetBundleIndex(int stepIndex)
     {
@@ -601,7 +601,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
                 return -1;
             if (null != GameBalance.Instance && true == GameBalance.Instance.IsFdpptSet())
                 return -1;
-            int themeIndex = Account.Instance2.Profile.GetThemeIndex(Account.Instance2.Theme);
+            int themeIndex = Account.Instance2.Profile.GetPublicThemeIndex(Account.Instance2.Theme);
             if (themeIndex < 0 || null != AssetLookup.FindPublicProfileTheme(themeIndex))
                 return -1;
             var profileItem = GetProfileItem();

@@ -202,7 +202,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
         for (int i = 1; i < filterItemObjects.Count; i++)
         {
             FilterItem curr = null == filterItemObjects[i] ? null : filterItemObjects[i].GetComponent<FilterItem>();
-            if (null != curr && StoryFilter.newFilterUndefined != curr.id && filterItemObjects[i].activeSelf)
+            if (null != curr && StoryFilter.filterNone != curr.id && filterItemObjects[i].activeSelf)
             {
                 return curr.id;
             }

@@ -327,7 +327,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
                     anthologyIcons[tempAssetAnthologyPreview2.index], defaultTagSprite, inDevelopmentTagSprite, completedTagSprite, onHiatusTagSprite, null, FindFilterForAnthology(tempAssetAnthologyPreview2.index));
                 ApplyThumbnailChips(thumbItem.GetComponent<ThumbnailItem>(), htcId, filter);
             }
-            else if (filter == StoryFilter.filterInProgress)
+            else if (filter == StoryFilter.filterMostPopular)
             {
                 GameObject thumbItem = GameObject.Instantiate<GameObject>((smallItemPrefab), container.GetComponent<RectTransform>());
                 listThumbnails.Add(thumbItem);
@@ -338,7 +338,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
                 {
                     siblinIndex -= 0;
                 }
-                // In-progress thumbnails are numbered by their sibling position inside the
+                // Most-popular thumbnails are numbered by their sibling position inside the
                 // container.
                 thumbItem.GetComponent<ThumbnailItem>().SetPopularNumber(siblinIndex);
                 ApplyThumbnailChips(thumbItem.GetComponent<ThumbnailItem>(), htcId, filter);
@@ -348,7 +348,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
                 GameObject thumbItem = GameObject.Instantiate<GameObject>((smallItemPrefab), container.GetComponent<RectTransform>());
                 listThumbnails.Add(thumbItem);
                 thumbItem.GetComponent<ThumbnailItem>().SetContent(tempAssetAnthologyPreview2, delegate { OpenFocusItem(tempAssetAnthologyPreview2); },
-                    (filter == StoryFilter.filterSpecialOffers) ? GetDisplayHintStatus(tempAssetAnthologyPreview2.index) : anthologyStates[tempAssetAnthologyPreview2.index],
+                    (filter == StoryFilter.filterSearch) ? GetDisplayHintStatus(tempAssetAnthologyPreview2.index) : anthologyStates[tempAssetAnthologyPreview2.index],
                     defaultTagSprite, inDevelopmentTagSprite, completedTagSprite, onHiatusTagSprite, null, FindFilterForAnthology(tempAssetAnthologyPreview2.index));
                 ApplyThumbnailChips(thumbItem.GetComponent<ThumbnailItem>(), htcId, filter);
             }

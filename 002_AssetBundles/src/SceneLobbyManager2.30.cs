@@ -434,12 +434,12 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 				{
 					state = -1;
 					string textData = LocalizationManager2.Instance.GetLocalizedText("saveslotsswitchdone");
-					string text = Account.Instance2.GetOrCreateRecord(manager.anthologyPreview2.index).GetTitle(-1);
-					// An empty title falls back to saveGameVersion + 1, so a record at version 2
+					string text = Account.Instance2.GetOrCreateRecord(manager.anthologyPreview2.index).GetSlotName(-1);
+					// An empty title falls back to ActiveSaveSlot + 1, so slot 2
 					// is shown as "3".
 					if (text.Length == 0)
 					{
-						text = (Account.Instance2.GetOrCreateRecord(manager.anthologyPreview2.index).saveGameVersion + 1).ToString();
+						text = (Account.Instance2.GetOrCreateRecord(manager.anthologyPreview2.index).ActiveSaveSlot + 1).ToString();
 					}
 					textData = textData.Replace("XXX", text);
 					CommonUserInterface.Instance.ShowGenericPopup(
@@ -881,31 +881,31 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 							false, false, false, null, -1, false, "", false, false
 						);
 					}
-					for (int l = 0; l < Account.Instance2.GetFallbackSlot().standardAvatarPacks.Count; l++)
+					for (int l = 0; l < Account.Instance2.GetFallbackSlot().ComponentKeys.Count; l++)
 					{
 						AssetsManager.Instance2.QueueAssetBundleDownload(
 							AssetBundleKind.AssetBundleAvatarPack,
-							Account.Instance2.GetFallbackSlot().standardAvatarPacks[l],
+							Account.Instance2.GetFallbackSlot().ComponentKeys[l],
 							-1,
 							DownloadAction.startDownloadAndProceed,
 							false, false, false, null, -1, false, "", false, false
 						);
 					}
-					for (int m = 0; m < Account.Instance2.GetFallbackSlot().standardAvatarPacks1.Count; m++)
+					for (int m = 0; m < Account.Instance2.GetFallbackSlot().BlockedLevels.Count; m++)
 					{
 						AssetsManager.Instance2.QueueAssetBundleDownload(
 							AssetBundleKind.AssetBundleAvatarPack,
-							Account.Instance2.GetFallbackSlot().standardAvatarPacks1[m],
+							Account.Instance2.GetFallbackSlot().BlockedLevels[m],
 							-1,
 							DownloadAction.startDownloadAndProceed,
 							false, false, false, null, -1, false, "", false, false
 						);
 					}
-					for (int n = 0; n < Account.Instance2.GetFallbackSlot().standardAvatarPacks2.Count; n++)
+					for (int n = 0; n < Account.Instance2.GetFallbackSlot().ComponentKeysSlot2.Count; n++)
 					{
 						AssetsManager.Instance2.QueueAssetBundleDownload(
 							AssetBundleKind.AssetBundleAvatarPack,
-							Account.Instance2.GetFallbackSlot().standardAvatarPacks2[n],
+							Account.Instance2.GetFallbackSlot().ComponentKeysSlot2[n],
 							-1,
 							DownloadAction.startDownloadAndProceed,
 							false, false, false, null, -1, false, "", false, false

@@ -34,7 +34,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
                     state = -1;
                     // The loading stage is set to 1 before any yield, so it stays set even when
                     // the routine later stops on a negative body index.
-                    lobby.anthologyData.progress.loadingStage = 1;
+                    lobby.anthologyData.Body.SetStage(1);
                     CommonUserInterface.Instance.ShowConnectingAnimation(96);
                     // Yields one frame before the heavier work below.
                     current = new WaitForEndOfFrame();
@@ -63,7 +63,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
             // A negative body index ends the routine before anything is released or queued. The
             // animation is hidden here because no download is started, so no download callback
             // runs.
-            if (lobby.anthologyData.selection.bodyIndex < 0)
+            if (lobby.anthologyData.Body.GetBodyIndex() < 0)
             {
                 CommonUserInterface.Instance.HideConnectingAnimation();
                 GameUtils.LogDebugIfOn("SceneLobbyManager.ShowStorySplash() - Body index is negative.");
@@ -138,7 +138,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
             {
                 // The index comes from the active story's progress. With three chapter packs, an
                 // index of 3 or more skips the queue, which keeps the list lookups below in range.
-                int chapterPackAdditionalIndex = Account.Instance2.GetActiveStory2(-1).progress.GetChapterPackIndex();
+                int chapterPackAdditionalIndex = Account.Instance2.GetActiveStory2(-1).Body.GetPackIndex();
 
                 if (chapterPackAdditionalIndex < lobby.currentStory.chapterAssetPacks.Count)
                 {

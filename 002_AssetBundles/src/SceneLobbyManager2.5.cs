@@ -643,7 +643,7 @@ public partial class SceneLobbyManager2 : UnityEngine.MonoBehaviour
             if (this.currentAnthology.header.completedStoryIndexRequirement >= 0)
             {
                 AssetStoryHeader requiredStory = AssetLookup.FindStoryHeaderByIndex(this.currentAnthology.header.completedStoryIndexRequirement);
-                if (null != requiredStory && !requiredStory.IsChapterOverTotalStrict(Account.Instance2.GetStorySaveSafe(requiredStory.index, -1).chapterProgress.GetCurrentChapter()))
+                if (null != requiredStory && !requiredStory.IsChapterOverTotalStrict(Account.Instance2.GetStorySaveSafe(requiredStory.index, -1).Header.GetCurrentProgressIndex()))
                 {
                     AssetAnthology requiredAnthology = AssetLookup.GetAnthologyByStorySafe(requiredStory.index);
                     // Returns true after the callback. An exception anywhere returns false, and

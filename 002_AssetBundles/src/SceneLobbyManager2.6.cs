@@ -51,17 +51,17 @@ public partial class SceneLobbyManager2 : MonoBehaviour
                     AnthologySave dataStorage = Account.Instance2.FindEntryById(anthologyIndex);
                     if (dataStorage != null)
                     {
-                        // GetSlotValue(-1) is treated as the current season. Seasons at or below
+                        // GetProgress(-1) is treated as the current season. Seasons at or below
                         // it count as reached, and later ones add only planned chapters to the
                         // total.
                         for (int season = 0; season < AssetsManager.Instance2.anthologyAssets[i].header.maxStories; season++)
                         {
-                            if (season <= dataStorage.GetSlotValue(-1))
+                            if (season <= dataStorage.GetProgress(-1))
                             {
                                 AssetStoryHeader seasonHeader = AssetLookup.FindStoryHeaderFromOne(AssetsManager.Instance2.anthologyAssets[i].header.availableStories[season]);
 
                                 // This is the current season.
-                                if (season == dataStorage.GetSlotValue(-1))
+                                if (season == dataStorage.GetProgress(-1))
                                 {
                                     // The current season's own story save decides how much of that
                                     // season counts as earned.

@@ -119,9 +119,9 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 
             AssetAnthology anthology = AssetLookup.GetAnthologyForContextWithFallback(liveEvent, Account.Instance2.CurrentStoryIndex);
             bool needsAnthology = true;
-            // Free avatar, free tea, free diamonds and undefined rewards show no story, so a
+            // Free avatar, free tea, free diamonds and message (default) rewards show no story, so a
             // missing anthology does not block them.
-            if (liveEvent.Kind == LiveEventRewardKind.liveEventFreeAvatar || liveEvent.Kind == LiveEventRewardKind.UNDEFINED || liveEvent.Kind == LiveEventRewardKind.liveEventFreeTea || liveEvent.Kind == LiveEventRewardKind.liveEventFreeDiamonds)
+            if (liveEvent.Kind == LiveEventRewardKind.liveEventFreeAvatar || liveEvent.Kind == LiveEventRewardKind.liveEventMessage || liveEvent.Kind == LiveEventRewardKind.liveEventFreeTea || liveEvent.Kind == LiveEventRewardKind.liveEventFreeDiamonds)
             {
                 needsAnthology = false;
             }

@@ -364,7 +364,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
         if (null != Account.Instance2 && null != Account.Instance2.Profile)
         {
             GameUtils.LogDebugIfEnabled("");
-            Account.Instance2.Profile.waitCanvasIsVisible = false;
+            Account.Instance2.Profile.IsModified = false;
             isLogoAnimating = false;
         }
 
@@ -400,7 +400,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
         {
 
             CommonUserInterface.Instance.ShowGenericPopup(LocalizationManager2.Instance.GetLocalizedText("errortitle"),
-                (LocalizationManager2.Instance.GetLocalizedText("app42error") + " (" + Account.Instance2.LastBackendErrorCode + ")"),
+                (LocalizationManager2.Instance.GetLocalizedText("app42error") + " (" + Account.Instance2.DeviceId + ")"),
                 LocalizationManager2.Instance.GetLocalizedText("ok"), UiScreenId.popupBackendError, 0.0f, 28);
 
         }

@@ -609,7 +609,7 @@ public partial class SceneLoungeManager : MonoBehaviour
         {
             loungeHeaderBlur.enabled = true;
         }
-        CharacterRenderTexturePool.RestoreCharacterBandBlur(loungeHeaderBlur, false);
+        CharacterRenderTexturePool.SetCharacterBandBlur(loungeHeaderBlur, false);
         if (null != imageEffects)
         {
             imageEffects.HideAllEffectsWithTag("ok");
@@ -680,7 +680,7 @@ public partial class SceneLoungeManager : MonoBehaviour
 
         if (null != storyInterfaceHeaderManager)
         {
-            storyInterfaceHeaderManager.HideForPurchase();
+            storyInterfaceHeaderManager.Hide();
         }
         CommonUserInterface.Instance.GetFader().FadeIn(new DG.Tweening.TweenCallback(OnLoungeSkinStorePurchaseContinue));
     }

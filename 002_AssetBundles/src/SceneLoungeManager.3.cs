@@ -900,7 +900,7 @@ public partial class SceneLoungeManager : MonoBehaviour
 
 		if (storyInterfaceHeaderManager != null) {
 			
-			storyInterfaceHeaderManager.TryShow();
+			storyInterfaceHeaderManager.Show(0f);
 		}
 	}
 
@@ -915,7 +915,7 @@ public partial class SceneLoungeManager : MonoBehaviour
 				return;
 			}
 
-			if (SemaphoreManager.NoneVacant(UiResetScope.none) == false) {
+			if (SemaphoreManager.GreenLight(UiResetScope.none) == false) {
 				return;
 			}
 

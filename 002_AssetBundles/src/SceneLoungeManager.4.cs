@@ -58,12 +58,12 @@ public partial class SceneLoungeManager : MonoBehaviour {
 		BackendOperationsManager.Instance2.RequestUnlockNpcSkin(onLoungeUnlockNpcSkinSuccess, onLoungeUnlockNpcSkinException, catalog.Skins[lookIndex].TargetSlot, skinCost, useIAP ? 1 : 0);
 	}
 	/// <summary>
-	/// Waits one frame, then waits until IsConnected reports false, and only then starts the unlock
-	/// request.
+	/// Waits one frame, then waits until the backend is no longer busy, and only then starts the
+	/// unlock request.
 	/// </summary>
 	private IEnumerator LookSelectionRoutine(int lookIndex) {
 		yield return new WaitForEndOfFrame();
-		while (BackendOperationsManager.IsConnected())
+		while (BackendOperationsManager.Instance2.IsBusy())
 		{
 			yield return null;
 		}
@@ -301,15 +301,15 @@ public partial class SceneLoungeManager : MonoBehaviour {
 		{
 			loungeHeaderBlur.enabled = true;
 		}
-		CharacterRenderTexturePool.RefreshBlur(loungeHeaderBlur, false);
+		CharacterRenderTexturePool.SetCharacterBandBlur(loungeHeaderBlur, false);
 	}
 	/// <summary>
-	/// Opens settings only after the fader's sorting order is ready, the fade-out has finished and
+	/// Opens settings only after the fader is no longer busy, the fade-out has finished and
 	/// the social SDK reports initialized. Each of these waits polls once per frame with no
 	/// timeout.
 	/// </summary>
 	private IEnumerator SettingsOpenRoutine() {
-		while (!CommonUserInterface.Instance.GetFader().IsSortingOrderSet)
+		while (CommonUserInterface.Instance.GetFader().IsBusy())
 		{
 			yield return null;
 		}
@@ -558,12 +558,12 @@ public partial class SceneLoungeManager : MonoBehaviour {
 		CommonUserInterface.GetOrFindInstance().GetFader().FadeOut(ClearCustomFaderIfReady);
 	}
 	/// <summary>
-	/// Waits one frame, then polls until the backend reports a connection, then resets the view,
+	/// Waits one frame, then polls until the backend is no longer busy, then resets the view,
 	/// refreshes the top screen and fades back in.
 	/// </summary>
 	private IEnumerator ExtendedChoiceRoutine() {
 		yield return new WaitForEndOfFrame();
-		while (!BackendOperationsManager.IsConnected())
+		while (BackendOperationsManager.Instance2.IsBusy())
 		{
 			yield return null;
 		}
@@ -655,7 +655,7 @@ public partial class SceneLoungeManager : MonoBehaviour {
 		for (int i=0; i<loungeDataCache.Choices.Count; i++)
 		{
 			// Each choice gets its own shallow copy of the array instead of sharing one instance.
-			loungeDataCache.Choices[i].ButtonLabels = (string[]) applyLabels.Clone();
+			loungeDataCache.Choices[i].Rows = (string[]) applyLabels.Clone();
 		}
 		FillEmptyStrings(choiceOwnership.Titles);
 		List<AssetStoryNpc> storyNpcs = new List<AssetStoryNpc>();

@@ -473,7 +473,7 @@ public partial class SceneLoungeManager : MonoBehaviour
 
         loungeDataCache = new StoryChoiceList(GetVisibleChoiceCount());
         loungeDataCache.ChoiceSource = choiceOwnership;
-        loungeDataCache.ResetAllChoiceFormatting();
+        loungeDataCache.UpdateAllChoiceLabelsRaw();
 
         // The retry text goes into slot 0 and into the current language's slot; FillEmptyStrings
         // then copies slot 0 into every other empty slot, so every language reads the retry text.
@@ -487,7 +487,7 @@ public partial class SceneLoungeManager : MonoBehaviour
         // clone rather than a shared array.
         for (int i = 1; i < loungeDataCache.Choices.Count; ++i)
         {
-            loungeDataCache.Choices[i].LHBCEDJMGNI = (string[])characterCover.Clone();
+            loungeDataCache.Choices[i].Rows = (string[])characterCover.Clone();
         }
 
         FillEmptyWithFirst(choiceOwnership.Titles);
@@ -704,7 +704,7 @@ public partial class SceneLoungeManager : MonoBehaviour
                 choiceMeta.Costs[i] = fallWidth;
                 if (i < choiceMeta.ChoiceOptions.Count && choiceMeta.ChoiceOptions[i] != null)
                 {
-                    choiceMeta.ChoiceOptions[i].JGEKFHFCOGM = fallWidth;
+                    choiceMeta.ChoiceOptions[i].Priority = fallWidth;
                 }
             }
         }

@@ -617,7 +617,7 @@ public partial class SceneLoungeManager : MonoBehaviour
             return;
         }
         // The selected index, not the viewed one, decides which choice a tap acts on.
-        int choiceIndex = loungeDataCache.GetSelectedIndex();
+        int choiceIndex = loungeDataCache.GetCheckpoint();
         if (choiceIndex < 0 || choiceIndex >= catalog.Choices.Count)
         {
             return;
@@ -634,13 +634,13 @@ public partial class SceneLoungeManager : MonoBehaviour
             CommonUserInterface.Instance.ShowGenericPopup(LocalizationManager2.Instance.GetLocalizedText("importanttitle"), GetLocalizedOrFallback("loungestoryfinished", "specialcurrencyoptionna"), LocalizationManager2.Instance.GetLocalizedText("ok"), UiScreenId.popupSignInQuestion, 0.0f, 28);
             return;
         }
-        // A choice is premium when its entry in PremiumCosts is above zero; a missing list or a
+        // A choice is premium when its entry in Costs is above zero; a missing list or a
         // short list counts as not premium.
-        bool isPremium = choiceOwnership.PremiumCosts != null && choiceIndex < choiceOwnership.PremiumCosts.Count && choiceOwnership.PremiumCosts[choiceIndex] > 0;
+        bool isPremium = choiceOwnership.Costs != null && choiceIndex < choiceOwnership.Costs.Count && choiceOwnership.Costs[choiceIndex] > 0;
         PassProductInfo gamePass = EntryRegistry.GetEntryByKeyWithFallback(PassCategory.gamePass);
         // A choice that needs the pass, judged with the free-avatar live event taken into account,
         // ends with an upsell popup unless a game pass with time left exists.
-        if (choiceOwnership.RequiresPass(choiceIndex, LiveEventsManager.Instance.LiveEventActive(LiveEventRewardKind.liveEventFreeAvatar, -1, -1)))
+        if (choiceOwnership.NeedsSubscription(choiceIndex, LiveEventsManager.Instance.LiveEventActive(LiveEventRewardKind.liveEventFreeAvatar, -1, -1)))
         {
             if (gamePass == null || !gamePass.HasAnyTimeLeft())
             {
@@ -691,7 +691,7 @@ public partial class SceneLoungeManager : MonoBehaviour
             CommonUserInterface.Instance.ShowConnectingAnimation(96);
             // The request uses the choice's id from choiceOwnership and the save slot of the
             // current story.
-            BackendOperationsManager.Instance2.RequestPremiumChoice(choiceOwnership.ChoiceIds[choiceIndex], choice.Level, choice.Score, choice.PrimaryLabel, Account.Instance2.GetSaveSlotForStory(Account.Instance2.ResolveCurrentStory().Header.Index), false, onLoungePremiumChoiceSuccess, onLoungePremiumChoiceException, true);
+            BackendOperationsManager.Instance2.RequestPremiumChoice(choiceOwnership.ChoiceOptions[choiceIndex], choice.Level, choice.Score, choice.PrimaryLabel, Account.Instance2.GetSaveSlotForStory(Account.Instance2.ResolveCurrentStory().Header.Index), false, onLoungePremiumChoiceSuccess, onLoungePremiumChoiceException, true);
         }
         else
         {
@@ -800,9 +800,10 @@ public partial class SceneLoungeManager : MonoBehaviour
         }
         if (null != storyInterfaceHeaderManager)
         {
-            // The extra panel is faded out before the header is laid out and shown again.
+            // The extra panel is faded out before the header gets its lounge layout (progress
+            // hidden) and is shown again.
             FadeOutExtraPanel();
-            storyInterfaceHeaderManager.Layout();
+            storyInterfaceHeaderManager.HideProgressForLounge();
             storyInterfaceHeaderManager.Show();
         }
     }

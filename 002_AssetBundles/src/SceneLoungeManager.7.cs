@@ -391,7 +391,7 @@ public partial class SceneLoungeManager : MonoBehaviour
       loungeHeaderBlur.enabled = true;
     }
 
-    CharacterRenderTexturePool.SetBlurActive(loungeHeaderBlur, true);
+    CharacterRenderTexturePool.SetCharacterBandBlur(loungeHeaderBlur, true);
 
     if(null != imageEffects)
     {

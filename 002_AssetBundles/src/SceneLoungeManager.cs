@@ -28,7 +28,7 @@ public partial class SceneLoungeManager : MonoBehaviour {
     public const string onLoungePremiumChoicesHistorySuccess = "OnLoungePremiumChoicesHistorySuccess";
     public const string onLoungePremiumChoicesHistoryException = "OnLoungePremiumChoicesHistoryException";
     /// <summary>
-    /// The custom fader slot that RunLoungeSequence fades out when that slot reports ready.
+    /// The custom fader slot of the lounge header; RunLoungeSequence fades out when it is set.
     /// </summary>
     public const int loungeCustomFaderIndex = 100;
     private const string NarrowSpaceTag = "<space=-0.42em>";
@@ -246,13 +246,13 @@ public partial class SceneLoungeManager : MonoBehaviour {
 
 
     /// <summary>
-    /// Coroutine that fades out the lounge's custom fader only if that slot is ready, otherwise it
-    /// leaves the fader alone, then waits one frame.
+    /// Coroutine that fades out through the custom fader only if the lounge header has a fader
+    /// setting in that slot, otherwise it leaves the fader alone, then waits one frame.
     /// </summary>
     IEnumerator RunLoungeSequence() {
         int customFaderIndex = loungeCustomFaderIndex;
-        if ( CommonUserInterface.Instance.GetFader().IsCustomFaderReady(customFaderIndex) ) {
-            CommonUserInterface.Instance.GetFader().CustomFadeOut(customFaderIndex);
+        if ( null != defaultHeader && null != defaultHeader.LookUpFaderSetting(customFaderIndex) ) {
+            CommonUserInterface.Instance.GetFader().FadeOutWithCustomFader(0f);
         }
         yield return null;
     }
@@ -387,7 +387,7 @@ public partial class SceneLoungeManager : MonoBehaviour {
                 state.Level,
                 state.Score,
                 state.PrimaryLabel,
-                Account.Instance2.GetSaveSlotForStory(Account.Instance2.ResolveCurrentStory().PFHPANBKNDC.JJGOIEDMCLN),
+                Account.Instance2.GetSaveSlotForStory(Account.Instance2.ResolveCurrentStory().Header.Index),
                 false,
                 onLoungePremiumChoiceSuccess,
                 onLoungePremiumChoiceException,

@@ -230,7 +230,7 @@ public partial class SceneStoryManager : MonoBehaviour
         AssetsManager.Instance2.ResetForceNoParallelLoadOperations();
         CommonUserInterface.Instance.HideConnectingAnimation();
         this.ResetLoadingAndHidePopup();
-        StartCoroutine(this.WaitForLoungeReady());
+        StartCoroutine(this.DelayedCompletionRoutine());
     }
 
     /// <summary>
@@ -523,7 +523,7 @@ public partial class SceneStoryManager : MonoBehaviour
                 // one of its mappings passes the checks below.
                 LoungeCharacter lookCategoryManifest = new LoungeCharacter();
                 lookCategoryManifest.Name = loungeLookPackAnthologies.Categories[nen].Name;
-                lookCategoryManifest.CategoryIndex = loungeLookPackAnthologies.Categories[nen].CategoryIndex;
+                lookCategoryManifest.EnvironmentIndex = loungeLookPackAnthologies.Categories[nen].CategoryIndex;
                 for (int lookCategoryObjectIndex = 0; lookCategoryObjectIndex < loungeLookPackAnthologies.Categories[nen].Mappings.Count; lookCategoryObjectIndex++)//We iterate look objects inside Look category
                 {
                     if (IsMappingEligible(loungeLookPackAnthologies.Categories[nen].Mappings[lookCategoryObjectIndex]))//We check if Look object is Look
@@ -609,19 +609,19 @@ public partial class SceneStoryManager : MonoBehaviour
             }
         }
 
-        for (int nen = 0; nen < loungeLookPackAnthologies.StaticObjects.Count; nen++)//We iterate look static objects inside static objects category
+        for (int nen = 0; nen < loungeLookPackAnthologies.Counters.Count; nen++)//We iterate look static objects inside static objects category
         {
-            if (unlockedAnthologyAssetIndexes.Contains(loungeLookPackAnthologies.StaticObjects[nen].CategoryIndex))
+            if (unlockedAnthologyAssetIndexes.Contains(loungeLookPackAnthologies.Counters[nen].FirstCounter))
             {
-                retCount += this.QueueWardrobeMusicDownload(loungeLookPackAnthologies.StaticObjects[nen]);
-                this.PremiumChoiceIds.Add(loungeLookPackAnthologies.StaticObjects[nen].CategoryIndex);
-                this.PremiumChoiceLabels.Add(loungeLookPackAnthologies.StaticObjects[nen].ObjectName);
+                retCount += this.QueueWardrobeMusicDownload(loungeLookPackAnthologies.Counters[nen]);
+                this.PremiumChoiceIds.Add(loungeLookPackAnthologies.Counters[nen].FirstCounter);
+                this.PremiumChoiceLabels.Add(loungeLookPackAnthologies.Counters[nen].LabelText);
                 // The bundle is queued only when no environment object with that name exists and
                 // BundleIndex is positive. Any wardrobe music count is added to the return value
                 // first.
-                if (null == this.FindEnvironmentObject(loungeLookPackAnthologies.StaticObjects[nen].ObjectName) && loungeLookPackAnthologies.StaticObjects[nen].BundleIndex > 0)
+                if (null == this.FindEnvironmentObject(loungeLookPackAnthologies.Counters[nen].LabelText) && loungeLookPackAnthologies.Counters[nen].SecondCounter > 0)
                 {
-                    AssetsManager.Instance2.QueueAssetBundleDownload(AssetBundleKind.AssetBundleStoryAssetPack, loungeLookPackAnthologies.StaticObjects[nen].BundleIndex, loungeLookPackAnthologies.StaticObjects[nen].BundleVersion, DownloadAction.startDownloadAndProceed, false, true, false, null, LOUNGE_ASSETS_CHECKPOINT_INDEX, false, "", false, false);
+                    AssetsManager.Instance2.QueueAssetBundleDownload(AssetBundleKind.AssetBundleStoryAssetPack, loungeLookPackAnthologies.Counters[nen].SecondCounter, loungeLookPackAnthologies.Counters[nen].ThirdCounter, DownloadAction.startDownloadAndProceed, false, true, false, null, LOUNGE_ASSETS_CHECKPOINT_INDEX, false, "", false, false);
                     retCount++;
                 }
             }
@@ -770,7 +770,7 @@ public partial class SceneStoryManager : MonoBehaviour
         // story has a chat session.
         if (CutsceneStep.DefaultOrder == 1 && null != storyChatPrefab && Account.Instance2.GetActiveStory2(-1).Body.GetActivePack() != null)
         {
-            Account.Instance2.GetActiveStory2(-1).Body.GetActivePack().Refresh();
+            Account.Instance2.GetActiveStory2(-1).Body.GetActivePack().CommitPending();
         }
     }
 

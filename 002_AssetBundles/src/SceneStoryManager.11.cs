@@ -157,7 +157,7 @@ public partial class SceneStoryManager : MonoBehaviour
 				// stored as a story variable holding the host pack index.
 				if (assetAvatarComponent.exposition == VisibilityState.exposed)
 				{
-					Account.Instance2.GetFallbackSlot().RegisterUnlockedComponent(componentId, assetAvatarComponent.GetAssignedPackHeader().index, Account.Instance2.GetActiveStory2(-1).Body.WardrobeIndex);
+					Account.Instance2.GetFallbackSlot().AddComponent(componentId, assetAvatarComponent.GetAssignedPackHeader().index, Account.Instance2.GetActiveStory2(-1).Body.WardrobeIndex);
 					Account.Instance2.GetActiveStory2(-1).Body.AddAvatarComponent(componentId, assetAvatarComponent.GetHostPackHeader().index);
 				}
 				if (storeInAvatar)
@@ -175,9 +175,10 @@ public partial class SceneStoryManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Returns true once the save is at or past the given position. For a gate at chapter 3, scene
-	/// 5: a save at 3/4 gives false, 3/5 gives true, 4/0 gives true, and 2/9 gives false. A null
-	/// save gives false.
+	/// Returns true once the save is at or past the given position: chapter is the gate's story index
+	/// ("sind") and scene its chapter index ("cind"), compared with the save's story Index and chapter.
+	/// For a gate at 3/5: a save at 3/4 gives false, 3/5 gives true, 4/0 gives true, and 2/9 gives
+	/// false. A null save gives false.
 	/// </summary>
 	public static bool LoungeMappingGateReached(StorySaveData save, int chapter, int scene)
 	{
@@ -185,11 +186,11 @@ public partial class SceneStoryManager : MonoBehaviour
 		{
 			return false;
 		}
-		if (save.Header.GetCurrentProgressIndex() < chapter)
+		if (save.Header.Index < chapter)
 		{
 			return false;
 		}
-		if (save.Header.GetCurrentProgressIndex() == chapter && save.Header.GetSceneIndex() < scene)
+		if (save.Header.Index == chapter && save.Header.GetCurrentProgressIndex() < scene)
 		{
 			return false;
 		}
@@ -220,7 +221,7 @@ public partial class SceneStoryManager : MonoBehaviour
 	/// Resolves an NPC id through its alias and returns the input unchanged when the alias is null
 	/// or empty. When no story NPC asset exists for the alias, the id of a storyNpcs entry that
 	/// lists it in its mappings is used instead. The result is always passed through
-	/// NormalizeCharacterId.
+	/// ResolveReplacementNpcId.
 	/// </summary>
 	private string ResolveEnvironmentId(string npcId)
 	{
@@ -246,7 +247,7 @@ public partial class SceneStoryManager : MonoBehaviour
 				}
 			}
 		}
-		return this.NormalizeCharacterId(resolvedId);
+		return this.ResolveReplacementNpcId(resolvedId);
 	}
 
 	/// <summary>

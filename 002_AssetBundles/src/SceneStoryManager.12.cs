@@ -150,8 +150,8 @@ public partial class SceneStoryManager: MonoBehaviour
 						//Apply loaded state:
 						//
 						ShowEnvironment2(Account.Instance2.GetActiveStory2(-1).Body.AvatarName2);
-						MoveEnvironmentTo(Account.Instance2.GetActiveStory2(-1).Body.AvatarName2, (ScreenSide)Account.Instance2.GetActiveStory2(-1).Body.Gender, TextSpeed.immediate, Ease.InOutCubic);
-						MoveEnvironmentVertical(Account.Instance2.GetActiveStory2(-1).Body.AvatarName2, (VerticalPosition)Account.Instance2.GetActiveStory2(-1).Body.Mood, TextSpeed.immediate, Ease.InOutCubic);
+						MoveEnvironmentTo(Account.Instance2.GetActiveStory2(-1).Body.AvatarName2, (ScreenSide)Account.Instance2.GetActiveStory2(-1).Body.Gender, global::TextSpeed.immediate, Ease.InOutCubic);
+						MoveEnvironmentVertical(Account.Instance2.GetActiveStory2(-1).Body.AvatarName2, (VerticalPosition)Account.Instance2.GetActiveStory2(-1).Body.Mood, global::TextSpeed.immediate, Ease.InOutCubic);
 
 						this.preWarmFader.gameObject.SetActive(false);
 					}
@@ -237,7 +237,7 @@ public partial class SceneStoryManager: MonoBehaviour
 					{
 						this.pendingChoice = new StoryStepChoiceMeta(Account.Instance2.GetActiveStory2(-1).Body.Signature);
 						
-						ApplyPendingChoice(this.pendingChoice);
+						ReleaseMappedNpcLooks(this.pendingChoice);
 						
 						try
 						{
@@ -273,7 +273,7 @@ public partial class SceneStoryManager: MonoBehaviour
 					// have finished.
 					this.storyLoaded = true;
 					
-					Account.Instance2.GetActiveStory2(-1).Body.LAST_STORY_SEEN = Account.Instance2.GetActiveStory2(-1).Body.CURRENT_STORY;
+					Account.Instance2.GetActiveStory2(-1).Body.PendingIndex = Account.Instance2.GetActiveStory2(-1).Body.ItemId;
 
 					RefreshImageEffects();
 
@@ -284,10 +284,10 @@ public partial class SceneStoryManager: MonoBehaviour
 
 					AnimationTranslation.SetTranslationSystemVersion(Account.Instance2.GetActiveStory2(-1).Body.GetVersion());
 
-					// Memory tiers below 2 leave the current allocation unchanged.
-					if (Account.Instance2.GetActiveStory2(-1).Body.NEXT_MEMORY_ALLOCATION_TIER >= 2)
+					// Fader values below 2 leave the current faders unchanged.
+					if (Account.Instance2.GetActiveStory2(-1).Body.DefaultSlot >= 2)
 					{
-						ApplyMemoryTier(Account.Instance2.GetActiveStory2(-1).Body.NEXT_MEMORY_ALLOCATION_TIER);
+						ApplyCustomFaders(Account.Instance2.GetActiveStory2(-1).Body.DefaultSlot);
 					}
 
 					ResetLoadingAndHidePopup();
@@ -372,7 +372,7 @@ public partial class SceneStoryManager: MonoBehaviour
 	/// </summary>
 	private void OnHeaderHidden()
 	{
-		SaveAll();
+		Account.Instance2.SaveAll();
 	}
 
 	/// <summary>

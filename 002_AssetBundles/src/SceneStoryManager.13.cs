@@ -14,7 +14,7 @@ public partial class SceneStoryManager : MonoBehaviour
                 DialogueBubble bubble = ScreenOverlay.FindFirstResultEntry().GetBubble();
                 if (bubble != null)
                 {
-                    if (bubble.state == DialogueBubble.BubbleState.none ||
+                    if (bubble.state == DialogueBubble.BubbleState.show ||
                         bubble.state == DialogueBubble.BubbleState.delayBeforeDisappear)
                     {
                         if (bubble.state == DialogueBubble.BubbleState.delayBeforeDisappear) disappearState = 1;
@@ -53,7 +53,7 @@ public partial class SceneStoryManager : MonoBehaviour
             return;
         }
 
-        if (storyProgress.CanUndoChoice())
+        if (storyProgress.HasSnapUndo())
         {
             string suffix = "short";
             if (!Account.Instance2.IsStoryFlagSet(50))
@@ -92,7 +92,7 @@ public partial class SceneStoryManager : MonoBehaviour
                 LocalizationManager2.Instance.GetLocalizedText("passundochoicetitle"), bodyMessage,
                 LocalizationManager2.Instance.GetLocalizedText("yes"),
                 LocalizationManager2.Instance.GetLocalizedText("no"),
-                RequestUndoChoice, OnUndoDeclined, UiScreenId.popupSignInQuestion, 0f, 28);
+                RequestUndoChoice, OnUndoCancelled, UiScreenId.popupSignInQuestion, 0f, 28);
         }
     }
 
@@ -150,7 +150,7 @@ public partial class SceneStoryManager : MonoBehaviour
 
             for (int i = 0; i < fadingPropsObjects.Count; i++)
             {
-                RefreshNonPlayerCharacter(fadingPropsObjects[i]);
+                ReplaceNonPlayerCharacter(fadingPropsObjects[i]);
             }
         }
         catch (Exception ex)
@@ -217,7 +217,7 @@ public partial class SceneStoryManager : MonoBehaviour
         AssetsManager.Instance2.ResetForceNoParallelLoadOperations();
         CommonUserInterface.Instance.HideConnectingAnimation();
         ResetLoadingAndHidePopup();
-        StartCoroutine(WaitForLoungeReady());
+        StartCoroutine(DelayedCompletionRoutine());
     }
 
     private bool HasEnvironment(string identifierName)
@@ -347,13 +347,13 @@ public partial class SceneStoryManager : MonoBehaviour
         CommonUserInterface.Instance.ResetConnectingAnimationState();
         if (premiumChoiceManInTheMiddleAttack == 0)
         {
-            storyProgress.PremiumChoiceGroupAsyncCheckCompleted();
+            storyProgress.ClearSnapUndo();
             return;
         }
 
         if (premiumChoiceBackendOperationResultKey.Length > 0)
         {
-            PremiumChoiceMiTMAndTransactionRenewalFade();
+            StartStoryLoad2();
             return;
         }
 
@@ -446,7 +446,7 @@ public partial class SceneStoryManager : MonoBehaviour
         if (EntryRegistry.GetEntryByKeyWithFallback(PassCategory.gamePass) != null &&
             EntryRegistry.GetEntryByKeyWithFallback(PassCategory.gamePass).HasAnyTimeLeft())
         {
-            RequestMetaData();
+            RefreshGamePassState();
             lastChoiceCount++;
         }
     }
@@ -594,7 +594,7 @@ public partial class SceneStoryManager : MonoBehaviour
     private int QueueChapterDownloads()
     {
         int queuedCount = 0;
-        int checkpointId = ScreenOverlay.GetLastEntry().GetDialogEntry().PrimaryId;
+        int checkpointId = ScreenOverlay.GetLastEntry().GetAssetLoadStep().ResourceIndex;
         int chapter = Account.Instance2.GetActiveStory2(-1).Header.Progress[0];
         StoryChapterAssetPacksDesc chapterPacks = storyHeader.chapterAssetPacks[chapter];
 
@@ -634,7 +634,7 @@ public partial class SceneStoryManager : MonoBehaviour
                 StopCoroutine(AutoAdvanceCoroutine);
             }
 
-            AutoAdvanceCoroutine = StartCoroutine(WaitForDownloads());
+            AutoAdvanceCoroutine = StartCoroutine(DownloadWaitIterator());
         }
 
         return queuedCount;
@@ -645,7 +645,7 @@ public partial class SceneStoryManager : MonoBehaviour
         if (choiceLabels == null || storyProgress == null) return;
         try
         {
-            storyProgress.Body.PackJson = BuildProgressSnapshot(true);
+            storyProgress.Body.PackJson = storyProgress.ToJsonObjectMarked(true);
         }
         catch (Exception ex)
         {

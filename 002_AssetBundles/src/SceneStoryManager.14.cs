@@ -143,8 +143,8 @@ EnableCharacterRenderCamera();
 ResumeStoryInterface();
 // The step runner is advanced only when the current step is a chapter end and the environment step
 // is in the changeEnvironmentVideoPrepared phase. In every other case it is left where it is.
-if (StoryPlaybackManager.GetStepRunner().GetCurrentStep().Type == CutsceneStep.CommandType.chapterEnd && StoryPlaybackManager.GetEnvironmentRunner().GetCurrentEnvironmentStep().CurrentPhase == StoryStepEnvironmentSet.EnvironmentSetPhase.changeEnvironmentVideoPrepared) {
-StoryPlaybackManager.GetStepRunner().Advance(1541f, 1);}
+if (ScreenOverlay.GetLastEntry().GetStep().Type == CutsceneStep.CommandType.chapterEnd && ScreenOverlay.GetLastEntry().GetEnvironmentSet().CurrentPhase == StoryStepEnvironmentSet.EnvironmentSetPhase.changeEnvironmentVideoPrepared) {
+ScreenOverlay.GetLastEntry().Advance(1541f, 1);}
 ResetEnvironmentLayers();
 ResumeAudio();
 // isEnergyPurchase is read before ClearStoryFlags runs.

@@ -201,8 +201,8 @@ public partial class SceneStoryManager : MonoBehaviour
 				LocalizationManager2.Instance.GetLocalizedText("lightmodeintrobody"),
 				LocalizationManager2.Instance.GetLocalizedText("lightmodebtn0"),
 				LocalizationManager2.Instance.GetLocalizedText("lightmodebtn1"),
-				SwitchToLiteMode, SwitchToHighQualityMode, 
-				SwitchToHighQualityMode, UiScreenId.popupTools, 0.15f, 28);
+				SwitchToLiteMode, SelectFullVersion, 
+				SelectFullVersion, UiScreenId.popupTools, 0.15f, 28);
 			
 			// Sets the same flag 16 tested above, so later calls take the informational branch.
 			Account.Instance2.AddToBucket (16);
@@ -317,7 +317,7 @@ public partial class SceneStoryManager : MonoBehaviour
 			return;
 		}
 		IsChapterLoadPending = true;
-		StartCoroutine (SaveCurrentUserOptionsStorySaving ());
+		StartCoroutine (AvatarScreenDownloadRoutine ());
 	}
 
 	void AdvanceLastEntry()
@@ -363,7 +363,7 @@ public partial class SceneStoryManager : MonoBehaviour
 		string inputValue = EventDispatcher.Instance.GetStringData();
 		if (inputValue != null && Account.Instance2.GetActiveStory2(-1) != null)
 		{
-			Account.Instance2.GetActiveStory2(-1).Body.AddReadInputValue(inputValue, false);
+			Account.Instance2.GetActiveStory2(-1).Body.ToggleEntry(inputValue, false);
 		}
 	}
 
@@ -420,17 +420,17 @@ public partial class SceneStoryManager : MonoBehaviour
 
 		// Only variables the Ink story already declares are written; unknown names are skipped,
 		// but the step is still advanced.
-		if(inkStory.variablesState[inputSettings.variableName]!=null)
+		if(inkStory.variablesState[inputSettings.variableValue]!=null)
 		{
-			if(inputSettings.GetNumberFormat() == NumberFormat.integer)
+			if(inputSettings.ParseContentTypeStory() == NumberFormat.integer)
 			{
 				// Integer variables get the parsed number, or the fixed value 123456 when there is
 				// no input.
-				StoryVariables.SetNumberVariable(inputSettings.variableName, inputValue != null ? GameUtils.ParseIntOrDefault(inputValue) : 123456);
+				StoryVariables.SetNumberVariable(inputSettings.variableValue, inputValue != null ? GameUtils.ParseIntOrDefault(inputValue) : 123456);
 			}
 			else
 			{
-				inkStory.variablesState[inputSettings.variableName] = inputValue != null ? inputValue : "error";
+				inkStory.variablesState[inputSettings.variableValue] = inputValue != null ? inputValue : "error";
 			}
 		}
 
@@ -590,7 +590,7 @@ public partial class SceneStoryManager : MonoBehaviour
 		{
 			ScreenOverlay.GetLastEntry().Advance(0f, 1);
 		}
-		RefreshStoryInterfaceState ();
+		ResumeVideoLayers ();
 		ResumeAudio ();
 		if (isEnergyPurchase)
 		{
@@ -703,9 +703,9 @@ public partial class SceneStoryManager : MonoBehaviour
 			LoungeGroup loungeGroup = AssetsManager.Instance2.lobbyDataAsset.GetGroupLoader().FindCategory(loungeGroupIndex);
 			if(loungeGroup == null) return true;
 			// Starts at index 1, so the first name in the group is never checked.
-			for(int i=1;i<loungeGroup.characterNames.Count;i++)
+			for(int i=1;i<loungeGroup.Characters.Count;i++)
 			{
-				if(SceneStoryManager.LoungeCharacterInActiveWardrobe(loungeGroup.characterNames[i], storySave))
+				if(SceneStoryManager.LoungeCharacterInActiveWardrobe(loungeGroup.Characters[i], storySave))
 				{
 					return false;
 				}

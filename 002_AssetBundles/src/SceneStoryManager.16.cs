@@ -182,7 +182,7 @@ public partial class SceneStoryManager : MonoBehaviour
             }
             // A negative first header position is clamped, so -1 is saved as 0.
             storyProgress.Body.LoadComponents(Math.Max(0, storyProgress.Header.Progress[0]), intVariableNames, intVariableValues, BuildLoungeProgressSummary());
-            storyProgress.Body.AddLastSceneIds(BuildEnvironmentState(false));
+            storyProgress.Body.AddLastSceneIds(GetStorywardrobeIdList(false));
         }
         catch (Exception ex)
         {
@@ -216,7 +216,7 @@ public partial class SceneStoryManager : MonoBehaviour
         CommonUserInterface.GetOrFindInstance().ResetConnectingAnimationState();
         if (premiumChoiceManInTheMiddleAttack == 1)
         {
-            storyProgress.RevertPremiumChoice();
+            storyProgress.ClearSnapUndo();
             return;
         }
         // A result key of length 0 or 1 falls through to the pass popup. Only a longer key
@@ -267,7 +267,7 @@ public partial class SceneStoryManager : MonoBehaviour
         {
             ChoiceQueue[i].Target.GetComponent<PlayerCharacterManager>().InitializeFromSaveData(Account.Instance2.GetActiveStory2(-1).Body.GetActiveAvatar(), TextAlignment.left, PlayerCharacterCanvasGroup);
         }
-        RestoreCharacterSlots();
+        RefreshStatVariables();
         StartCoroutine(RunStoryFlow());
     }
 
@@ -335,7 +335,7 @@ public partial class SceneStoryManager : MonoBehaviour
             imageEffects.HideAllEffectsWithTag("blur");
         }
         AudioManager.SharedInstance.FadeMusic(Account.Instance2.GetActiveStory2(-1).Body.CanvasHeight, 1f);
-        ShowStoryInterface();
+        ResumeStoryInterface();
         ResumeAudio();
     }
 

@@ -213,8 +213,8 @@ public partial class SceneStoryManager : MonoBehaviour {
 
         if (HasEnvironment(Account.Instance2.GetActiveStory2(-1).Body.AvatarName2)) {
           ShowEnvironment2(Account.Instance2.GetActiveStory2(-1).Body.AvatarName2);
-          MoveEnvironmentTo(Account.Instance2.GetActiveStory2(-1).Body.AvatarName2, (ScreenSide)Account.Instance2.GetActiveStory2(-1).Body.Gender, TextSpeed.normal, (Ease)118);
-          KJKJELIKIHO(Account.Instance2.GetActiveStory2(-1).Body.AvatarName2, (VerticalPosition)Account.Instance2.GetActiveStory2(-1).Body.Mood, TextSpeed.immediate, (Ease)(-62));
+          MoveEnvironmentTo(Account.Instance2.GetActiveStory2(-1).Body.AvatarName2, (ScreenSide)Account.Instance2.GetActiveStory2(-1).Body.Gender, global::TextSpeed.normal, (Ease)118);
+          MoveEnvironmentVertical(Account.Instance2.GetActiveStory2(-1).Body.AvatarName2, (VerticalPosition)Account.Instance2.GetActiveStory2(-1).Body.Mood, global::TextSpeed.immediate, (Ease)(-62));
           preWarmFader.gameObject.SetActive(false);
         } else {
           preWarmFader.gameObject.SetActive(false);
@@ -271,7 +271,7 @@ public partial class SceneStoryManager : MonoBehaviour {
 
         if (Account.Instance2.GetActiveStory2(-1).Body.Signature != null && Account.Instance2.GetActiveStory2(-1).Body.Signature.Length > 0) {
           pendingChoice = new(Account.Instance2.GetActiveStory2(-1).Body.Signature);
-          MMJBHFGDKOG(pendingChoice);
+          ReleaseMappedNpcLooks(pendingChoice);
           try {
             if (pendingChoice.HasPositiveCostAny()) {
               ApplicationFocusManager.ResetToDisabled();
@@ -290,7 +290,7 @@ public partial class SceneStoryManager : MonoBehaviour {
         }
         SetPrimaryButtonInteractable(Account.Instance2.GetActiveStory2(-1).Body.Offset != 1 && Account.Instance2.GetActiveStory2(-1).Body.AvatarId.Length > 1);
         storyLoaded = true;
-        Account.Instance2.GetActiveStory2(-1).Body.PNHGBPBFCEJ = Account.Instance2.GetActiveStory2(-1).Body.JNMKNIIEOMK;
+        Account.Instance2.GetActiveStory2(-1).Body.PendingIndex = Account.Instance2.GetActiveStory2(-1).Body.ItemId;
 
         RefreshImageEffects();
           
@@ -298,8 +298,8 @@ public partial class SceneStoryManager : MonoBehaviour {
         PlayerCharacterManager.SetEmotionsSystemVersion(Account.Instance2.GetActiveStory2(-1).Body.GetMode());
         ImageFrameAnimation.SetAnimationSystemVersionOverride(Account.Instance2.GetActiveStory2(-1).Body.GetSelectedSlot());
         AnimationTranslation.SetTranslationSystemVersion(Account.Instance2.GetActiveStory2(-1).Body.GetVersion());
-        if (Account.Instance2.GetActiveStory2(-1).Body.AODJEPIMCOJ >= 8) {
-          NKALJJCOOFK(Account.Instance2.GetActiveStory2(-1).Body.AODJEPIMCOJ);
+        if (Account.Instance2.GetActiveStory2(-1).Body.DefaultSlot >= 8) {
+          ApplyCustomFaders(Account.Instance2.GetActiveStory2(-1).Body.DefaultSlot);
         }
 
         ResetLoadingAndHidePopup();
@@ -330,7 +330,7 @@ public partial class SceneStoryManager : MonoBehaviour {
   /// 
   private void PlayChatScript() {
     if (CutsceneStep.DefaultOrder == 1 && null != storyChatPrefab && Account.Instance2.GetActiveStory2(-1).Body.GetActivePack() != null) {
-        Account.Instance2.GetActiveStory2(-1).Body.GetActivePack().CALOPJGKKIG();
+        Account.Instance2.GetActiveStory2(-1).Body.GetActivePack().CommitPending();
     }
   }
 

@@ -212,7 +212,7 @@ public partial class SceneStoryManager : MonoBehaviour
         CommonUserInterface.Instance.GetFader().FadeIn(null);
         AudioManager.SharedInstance.KillMusic("splash", 1f);
         AudioManager.SharedInstance.KillMusic("mussplash", 1f);
-        AudioManager.SharedInstance.KillMusic("mussplash" + Account.Instance2.GetFallbackSlot().storyId.ToString(), 1f);
+        AudioManager.SharedInstance.KillMusic("mussplash" + Account.Instance2.GetFallbackSlot().AnthologyIndex.ToString(), 1f);
         // Waits the fader's full fade-in so splash teardown and scene loading happen behind a
         // covered screen.
         yield return new WaitForSeconds(CommonUserInterface.Instance.GetFader().GetFadeInDuration());
@@ -316,7 +316,7 @@ public partial class SceneStoryManager : MonoBehaviour
     {
         yield return new WaitForSeconds(delay);
         // Runs RemoveDelayedObjects once after the delay.
-        RemoveDelayedObjects();
+        ShowUndoButtonIfNeeded();
     }
 
     /// <summary>

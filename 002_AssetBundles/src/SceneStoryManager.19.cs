@@ -552,14 +552,14 @@ public partial class SceneStoryManager : MonoBehaviour
                         // third value matches the one-second wait further down.
                         manager.ShowHideEnvironmentLayer3(this._layerToShow, 0f, 1f, 1f, true, false);
                         // Besides the on-screen change, the name is passed through AKCDJGBIKLN on
-                        // the active story's PCAENNNEPDE, and the hidden layer goes through
+                        // the active story's Body, and the hidden layer goes through
                         // FECKNLPAKJD.
-                        Account.Instance2.GetActiveStory2(-1).PCAENNNEPDE.AKCDJGBIKLN(this._layerToShow, true);
+                        Account.Instance2.GetActiveStory2(-1).Body.ToggleEntry(this._layerToShow, true);
                     }
                     if (this._layerToHide != null && this._layerToHide.Length > 0)
                     {
                         manager.ShowHideEnvironmentLayer3(this._layerToHide, 1f, 0f, 1f, false, false);
-                        Account.Instance2.GetActiveStory2(-1).PCAENNNEPDE.FECKNLPAKJD(this._layerToHide, true);
+                        Account.Instance2.GetActiveStory2(-1).Body.ApplyItem(this._layerToHide, true);
                     }
                     // Always one second, even when neither layer changed.
                     this.current = new WaitForSeconds(1f);
@@ -645,9 +645,9 @@ public partial class SceneStoryManager : MonoBehaviour
                             {
                                 manager.SlideCharactersToSlot(SpeakerRole.narrator, 0f);
                                 manager.ShowEnvironment2(this._environmentToSet);
-                                manager.MoveEnvironmentTo(this._environmentToSet, ScreenSide.center, TextSpeed.immediate, Ease.InOutCubic);
-                                Account.Instance2.GetActiveStory2(-1).PCAENNNEPDE.IANJHMAFLLH = this._environmentToSet;
-                                Account.Instance2.GetActiveStory2(-1).PCAENNNEPDE.GBBGKKNPKGM = 2;
+                                manager.MoveEnvironmentTo(this._environmentToSet, ScreenSide.center, global::TextSpeed.immediate, Ease.InOutCubic);
+                                Account.Instance2.GetActiveStory2(-1).Body.AvatarName2 = this._environmentToSet;
+                                Account.Instance2.GetActiveStory2(-1).Body.Gender = 2;
                             }
                             else
                             {
@@ -690,9 +690,9 @@ public partial class SceneStoryManager : MonoBehaviour
                     // same steps as the instant path.
                     manager.SlideCharactersToSlot(SpeakerRole.narrator, 0f);
                     manager.ShowEnvironment2(this._environmentToSet);
-                    manager.MoveEnvironmentTo(this._environmentToSet, ScreenSide.center, TextSpeed.immediate, Ease.InOutCubic);
-                    Account.Instance2.GetActiveStory2(-1).PCAENNNEPDE.IANJHMAFLLH = this._environmentToSet;
-                    Account.Instance2.GetActiveStory2(-1).PCAENNNEPDE.GBBGKKNPKGM = 2;
+                    manager.MoveEnvironmentTo(this._environmentToSet, ScreenSide.center, global::TextSpeed.immediate, Ease.InOutCubic);
+                    Account.Instance2.GetActiveStory2(-1).Body.AvatarName2 = this._environmentToSet;
+                    Account.Instance2.GetActiveStory2(-1).Body.Gender = 2;
                     // The second fade goes through FadeToLayer rather than FadeToLayer2, with the
                     // same target choice and the same scaled duration.
                     if (manager.pendingChoice != null)
@@ -771,15 +771,15 @@ public partial class SceneStoryManager : MonoBehaviour
 
         internal void CompleteStep()
         {
-            // Fades when FHEFMPKPPLN() on the active story is below 2, or when either BHOKNIKEOEO
-            // or FKAAJOEFOAN from MOKIHEPNLBF() is at least 0.001. For example, a result of 3 with
+            // Fades when the active story's GetRank() is below 2, or when either transition time
+            // of the environment step is at least 0.001. For example, a result of 3 with
             // both values at 0 skips the fade, while a result of 1 always fades. The 0.001 limit
             // treats tiny float values as zero.
-            if (Account.Instance2.GetActiveStory2(-1).PCAENNNEPDE.FHEFMPKPPLN() < 2 || this.stepDesc.MOKIHEPNLBF().BHOKNIKEOEO >= 0.001f || this.stepDesc.MOKIHEPNLBF().FKAAJOEFOAN >= 0.001f)
+            if (Account.Instance2.GetActiveStory2(-1).Body.GetRank() < 2 || this.stepDesc.GetEnvironmentSet().TransitionInTime >= 0.001f || this.stepDesc.GetEnvironmentSet().TransitionOutTime >= 0.001f)
             {
                 // A duration of 0 makes the layer change at once, before the entry is updated on
                 // the next line.
-                this.owner.FadeToLayer2(this.stepDesc.MOKIHEPNLBF().OOCDDOEKGKM.HHBDJLFCBIG, 0f);
+                this.owner.FadeToLayer2(this.stepDesc.GetEnvironmentSet().Fade.PrimaryLabel, 0f);
             }
             // Runs whether or not the fade happened, so both callbacks leave the entry in the same
             // state.
@@ -989,11 +989,11 @@ public partial class SceneStoryManager : MonoBehaviour
                     {
                         int storyIndex = -1;
                         // The first entry of availableStories that equals
-                        // storyProgress.PFHPANBKNDC.JJGOIEDMCLN gives the position; with no match
+                        // storyProgress.Header.Index gives the position; with no match
                         // storyIndex stays -1 and the table is ignored.
                         for (int i = 0; i < manager.anthology.header.availableStories.Count; i++)
                         {
-                            if (manager.anthology.header.availableStories[i] == manager.storyProgress.PFHPANBKNDC.JJGOIEDMCLN)
+                            if (manager.anthology.header.availableStories[i] == manager.storyProgress.Header.Index)
                             {
                                 storyIndex = i;
                                 break;

@@ -336,11 +336,11 @@ public partial class SceneStoryManager : MonoBehaviour
             {
                 return false;
             }
-            for (int index2 = 0; index2 < loungeGroup.Groups.Count; ++index2)
+            for (int index2 = 0; index2 < loungeGroup.Categories.Count; ++index2)
             {
-                for (int index3 = 0; index3 < loungeGroup.Groups[index2].Entries.Count; ++index3)
+                for (int index3 = 0; index3 < loungeGroup.Categories[index2].Entries.Count; ++index3)
                 {
-                    if (LoungeMappingListedInShopMode(loungeGroup.Groups[index2].Entries[index3]))
+                    if (LoungeMappingListedInShopMode(loungeGroup.Categories[index2].Entries[index3]))
                     {
                         return true;
                     }
@@ -407,14 +407,14 @@ public partial class SceneStoryManager : MonoBehaviour
     /// Both branches pass RequestEnergyConsume and ClearStoryState as the two button actions and
     /// differ only in texts, screen id and layout values. The first popup is chosen when
     /// chapterIndex is 0 and the story header index is a multiple of 7 (0, 7, 14, and so on). It is
-    /// also chosen when the free-tea live event is active, or when the live-event message state can
-    /// be cancelled for the anthology's first story.
+    /// also chosen when the free-tea live event is active, or when the free-story live event is
+    /// active for the anthology's first story.
     /// </summary>
     private void ShowStoryEntryPopup()
     {
         // The rating memory is reset before either popup is shown.
         StarRatingSelector.SetRatingMemoryD(false);
-        if ((chapterIndex == 0 && storyHeader.index % 7 == 0) || LiveEventsManager.GetOrFindInstance().LiveEventActive(LiveEventRewardKind.liveEventFreeTea, -1, -1) || LiveEventsManager.Instance.CanCancelState(LiveEventRewardKind.liveEventMessage, AssetLookup.GetFirstStoryIndex(anthology.header.index), -1))
+        if ((chapterIndex == 0 && storyHeader.index % 7 == 0) || LiveEventsManager.Instance.LiveEventActive(LiveEventRewardKind.liveEventFreeTea, -1, -1) || LiveEventsManager.Instance.LiveEventActive(LiveEventRewardKind.liveEventFreeStory, AssetLookup.GetFirstStoryIndex(anthology.header.index), -1))
         {
             CommonUserInterface.GetOrFindInstance().ShowGenericPopupWithTwoButtons(
                 LocalizationManager2.Instance.GetText("amt"),
@@ -471,7 +471,7 @@ public partial class SceneStoryManager : MonoBehaviour
 
     private void OnAvatarPanelRequested()
     {
-        OpenAvatarPanel();
+        UpdateStorySceneData();
     }
 
     /// <summary>

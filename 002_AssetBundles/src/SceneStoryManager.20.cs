@@ -69,7 +69,7 @@ public partial class SceneStoryManager : MonoBehaviour {
 		yield return new WaitForSeconds(0.2f);
 		// The activate pack is queued only when the story has asset packs, unlike
 		// DownloadWaitIterator, which always queues it.
-		if(GetStoryAssetPackCount() > 0) AssetsManager.Instance2.QueueAssetBundleDownload(AssetBundleKind.AssetBundleStoryAssetPackActivate, 0, 0, DownloadAction.finishDownloadAndProceed);
+		if(QueueLoungeLookPackDownloads() > 0) AssetsManager.Instance2.QueueAssetBundleDownload(AssetBundleKind.AssetBundleStoryAssetPackActivate, 0, 0, DownloadAction.finishDownloadAndProceed);
 		AssetsManager.Instance2.QueueAssetBundleDownload(AssetBundleKind.AssetBundleAnthologyLounge, anthology.header.GetLoungeIndex(), -1, DownloadAction.finishDownloadAndProceed);
 		AssetsManager.Instance2.QueueCustomEffectsBundles(anthology.header);
 		if (null != AssetsManager.Instance2.lobbyDataAsset && AssetsManager.Instance2.lobbyDataAsset.RequiresProfileData()) {
@@ -156,14 +156,14 @@ public partial class SceneStoryManager : MonoBehaviour {
 		for (int i = 0; i < anthology.header.avatarScreenAvatarPacks2.Count; i++) {
 			AssetsManager.Instance2.QueueAssetBundleDownload(AssetBundleKind.AssetBundleAvatarPack, anthology.header.avatarScreenAvatarPacks2[i], -1, DownloadAction.startDownloadAndProceed);
 		}
-		for (int i = 0; i < Account.Instance2.GetActiveStory2(-1).avatarProgress.avatarPacks.Count; i++) {
-			AssetsManager.Instance2.QueueAssetBundleDownload(AssetBundleKind.AssetBundleAvatarPack, Account.Instance2.GetActiveStory2(-1).avatarProgress.avatarPacks[i], -1, DownloadAction.startDownloadAndProceed);
+		for (int i = 0; i < Account.Instance2.GetActiveStory2(-1).Body.PackIds.Count; i++) {
+			AssetsManager.Instance2.QueueAssetBundleDownload(AssetBundleKind.AssetBundleAvatarPack, Account.Instance2.GetActiveStory2(-1).Body.PackIds[i], -1, DownloadAction.startDownloadAndProceed);
 		}
-		for (int i = 0; i < Account.Instance2.GetActiveStory2(-1).avatarProgress.avatarPacks1.Count; i++) {
-			AssetsManager.Instance2.QueueAssetBundleDownload(AssetBundleKind.AssetBundleAvatarPack, Account.Instance2.GetActiveStory2(-1).avatarProgress.avatarPacks1[i], -1, DownloadAction.startDownloadAndProceed);
+		for (int i = 0; i < Account.Instance2.GetActiveStory2(-1).Body.BottomIds.Count; i++) {
+			AssetsManager.Instance2.QueueAssetBundleDownload(AssetBundleKind.AssetBundleAvatarPack, Account.Instance2.GetActiveStory2(-1).Body.BottomIds[i], -1, DownloadAction.startDownloadAndProceed);
 		}
-		for (int i = 0; i < Account.Instance2.GetActiveStory2(-1).avatarProgress.avatarPacks2.Count; i++) {
-			AssetsManager.Instance2.QueueAssetBundleDownload(AssetBundleKind.AssetBundleAvatarPack, Account.Instance2.GetActiveStory2(-1).avatarProgress.avatarPacks2[i], -1, DownloadAction.startDownloadAndProceed);
+		for (int i = 0; i < Account.Instance2.GetActiveStory2(-1).Body.ShoesItemIds.Count; i++) {
+			AssetsManager.Instance2.QueueAssetBundleDownload(AssetBundleKind.AssetBundleAvatarPack, Account.Instance2.GetActiveStory2(-1).Body.ShoesItemIds[i], -1, DownloadAction.startDownloadAndProceed);
 		}
 		for (int i = 0; i < anthology.header.avatarScreenAvatarExtensionPacks.Count; i++) {
 			AssetsManager.Instance2.QueueAssetBundleDownload(AssetBundleKind.AssetBundleAvatarExtensionPack, anthology.header.avatarScreenAvatarExtensionPacks[i], -1, DownloadAction.startDownloadAndProceed);
@@ -192,7 +192,7 @@ public partial class SceneStoryManager : MonoBehaviour {
 			// The anthology avatar is kept when the current chapter's asset pack sets
 			// preloadAvatarScene; the chapter index must be valid for chapterAssetPacks or the
 			// lookup throws.
-			if (false == storyHeader.chapterAssetPacks[Account.Instance2.GetActiveStory2(-1).chapterProgress.GetChapterIndex()].preloadAvatarScene) {
+			if (false == storyHeader.chapterAssetPacks[Account.Instance2.GetActiveStory2(-1).Header.GetCurrentProgressIndex()].preloadAvatarScene) {
 				AssetsManager.Instance2.DestroyAssetBundleAssets(AssetBundleKind.AssetBundleAnthologyAvatar, -1);
 			}
 		}

@@ -151,8 +151,8 @@ public partial class SceneStoryManager : MonoBehaviour
                 // Saved layers and variables are keyed by the environment manager's name in the
                 // active story's progress. savedEnvLayers may gain the video layer below before it
                 // is passed on.
-                List<string> savedEnvLayers = Account.Instance2.GetActiveStory2(-1).progress.GetSavedLayers(storyEnvironmentManager.name);
-                List<string> savedEnvVars = Account.Instance2.GetActiveStory2(-1).progress.GetSavedVariables(storyEnvironmentManager.name);
+                List<string> savedEnvLayers = Account.Instance2.GetActiveStory2(-1).Body.GetItemsWithPrefix(storyEnvironmentManager.name);
+                List<string> savedEnvVars = Account.Instance2.GetActiveStory2(-1).Body.FindNonVideoItemsByPrefix(storyEnvironmentManager.name);
 
                 string videoLayerAssetBundleName = "";
                 // A video layer is recorded only when both the last video layer name and its
@@ -161,9 +161,9 @@ public partial class SceneStoryManager : MonoBehaviour
                 if (StoryEnvironmentLayerManager.lastVideoLayerName.Length > 0 && StoryEnvironmentLayerManager.lastVideoLayerAssetBundleName.Length > 0)
                 {
                     string lastVideoLayerName_ = StoryEnvironmentLayerManager.lastVideoLayerName;
-                    if(storyProgress.progress.GetFormatVersion() >= 3)
+                    if(storyProgress.Body.GetFormatVersion() >= 3)
                     {
-                        lastVideoLayerName_ = storyProgress.progress.ConvertLayerName(lastVideoLayerName_);
+                        lastVideoLayerName_ = storyProgress.Body.ResolveItemAlias(lastVideoLayerName_);
                     }
 
                     // The layer must belong to this environment. For an environment named "park",
@@ -198,7 +198,7 @@ public partial class SceneStoryManager : MonoBehaviour
 
                 // AddReport's result picks the success or failure note. CollectLayerNames receives
                 // savedEnvLayers after the optional video layer was added.
-                if (Account.Instance2.AddReport(storyEnvironmentManager.name, storyStateTracker.GetEnvironmentState(storyEnvironmentManager.name), CollectLayerNames(storyEnvironmentManager, savedEnvLayers, savedEnvVars), savedEnvVars, storyProgress.progress.GetFormatVersion(), cutsceneName, storyStateTracker.primarySlot, storyStateTracker.secondarySlot, storyEnvironmentManager.GetAssetBundleName(), storyStateTracker.musicName, musicAssetBundleFolder, storyStateTracker.sfxName, sfxAssetBundleFolder, videoLayerAssetBundleName, storyStateTracker.primaryEffect, storyStateTracker.secondaryEffect, storyEnvironmentManager.GetAssetBundleFolderIndex()))
+                if (Account.Instance2.AddReport(storyEnvironmentManager.name, storyStateTracker.GetEnvironmentState(storyEnvironmentManager.name), CollectLayerNames(storyEnvironmentManager, savedEnvLayers, savedEnvVars), savedEnvVars, storyProgress.Body.GetFormatVersion(), cutsceneName, storyStateTracker.primarySlot, storyStateTracker.secondarySlot, storyEnvironmentManager.GetAssetBundleName(), storyStateTracker.musicName, musicAssetBundleFolder, storyStateTracker.sfxName, sfxAssetBundleFolder, videoLayerAssetBundleName, storyStateTracker.primaryEffect, storyStateTracker.secondaryEffect, storyEnvironmentManager.GetAssetBundleFolderIndex()))
                 {
                     string text = LocalizationManager2.Instance.GetLocalizedText("savecutscenedone");
                     // "(X)" is replaced first, before parentheses are swapped, or the placeholder
@@ -222,11 +222,11 @@ public partial class SceneStoryManager : MonoBehaviour
             }
 
             // Runs for any valid name and tracker, even when no environment manager was found.
-            RestoreInterface(true);
+            HideSaveCutsceneButton(true);
         }
         // These three run on every path through this handler, including an empty name.
         SetReaderModes(true);
-        ResumeDialog();
+        ResumeVideoLayers();
         ResumeAudio();
     }
 
@@ -250,21 +250,21 @@ public partial class SceneStoryManager : MonoBehaviour
         // With no story loaded, the story simply continues and no result is applied.
         if (ScreenOverlay.FindLastChoiceStep() == null)
         {
-            storyProgress.ContinueStory();
+            storyProgress.ClearSnapUndo();
         }
         else if (premiumChoiceManInTheMiddleAttack == 1)
         {
-            storyProgress.ContinueStory();
+            storyProgress.ClearSnapUndo();
         }
         else if (premiumChoiceBackendOperationResult >= 1)
         {
             if (premiumChoiceBackendOperationResultKey.Length > 0)
             {
-                storyProgress.ApplyChoiceResult(premiumChoiceBackendOperationResult, premiumChoiceBackendOperationResult2, premiumChoiceBackendOperationResultKey);
+                storyProgress.CommitSnapUndo(premiumChoiceBackendOperationResult, premiumChoiceBackendOperationResult2, premiumChoiceBackendOperationResultKey);
             }
             else
             {
-                storyProgress.ApplyLastChoice();
+                storyProgress.ClearSnapUndo();
             }
             EventDispatcher.Instance.TriggerOrQueueD("", 239f);
             // Which event is sent depends on isLoadingStory. While loading it is dispatched
@@ -307,7 +307,7 @@ public partial class SceneStoryManager : MonoBehaviour
             {
                 // Ids and keys are paired by index, so choiceSecurityKeyList needs at least as
                 // many entries as choiceSecurityIdList.
-                Account.Instance2.GetActiveStory2(-1).progress.RegisterChoiceSecurity(choiceSecurityIdList[i], choiceSecurityKeyList[i]);
+                Account.Instance2.GetActiveStory2(-1).Body.SetSettingValue(choiceSecurityIdList[i], choiceSecurityKeyList[i]);
             }
 
             ScreenOverlay.FindLastChoiceStep().Advance(1852f, 0);
@@ -316,7 +316,7 @@ public partial class SceneStoryManager : MonoBehaviour
         {
             // A result below 1 continues the story and shows the connection error popup.
             // ShowDiamonds receives that same result value.
-            storyProgress.ContinueStory();
+            storyProgress.ClearSnapUndo();
             CommonUserInterface.Instance.ShowOneButtonPopupWithNegativeListener(LocalizationManager2.CreateLoggedInstance().TranslateKey(""), LocalizationManager2.GetInstance().GetLocalizedText("isp"), LocalizationManager2.GetInstance().GetFormattedText("app42error"), new UnityEngine.Events.UnityAction(ShowNotEnoughEnergyPopup), new UnityEngine.Events.UnityAction(OnPopupNotEnoughEnergyOrHardCurrencyDecline), UiScreenId.popupConnectionError, 1563f, -36).ShowDiamonds(premiumChoiceBackendOperationResult);
         }
     }
@@ -331,9 +331,9 @@ public partial class SceneStoryManager : MonoBehaviour
         // Caps button text size at 39 for English. Any other selected language gets 33, for
         // example a 36-point label drops to 33.
         int maxButtonsTextSize = 39;
-        if (LanguageManager.Instance.GetSelectedLanguage() != LanguageManager.Language.English) maxButtonsTextSize = 33;
+        if (LanguageManager.Instance.GetSelectedLanguage() != LanguageCode.English) maxButtonsTextSize = 33;
 
-        storyProgress.ContinueStory();
+        storyProgress.ClearSnapUndo();
 
         if (null != storyInterfaceHeaderManager)
         {

@@ -212,23 +212,24 @@ public partial class SceneStoryManager : MonoBehaviour
 	/// <summary>
 	/// Goes through every wardrobe and checks both its current outfits and its saved outfits. For
 	/// each of the six part slots, the part id is looked up. When the part is marked unlockable or
-	/// hidden, the whole parent pack is removed from that wardrobe.
+	/// hidden, its parent pack is listed as a hidden/exposed pack of that wardrobe; each wardrobe's
+	/// list is cleared first.
 	/// </summary>
 	private void RemoveHiddenAvatarItems()
 	{
 		int num = this.GetWardrobeCount();
 		for (int i = 0; i < num; i++)
 		{
-			Account.Instance2.GetActiveStory2(-1).Progress.PrepareWardrobe(i);
+			Account.Instance2.GetActiveStory2(-1).Body.ClearAvatarPacksHiddenExposedWardrobe(i);
 			// The try sits inside the wardrobe loop, so an exception logs and the loop moves on to
 			// the next wardrobe.
 			try
 			{
-				int num2 = Account.Instance2.GetActiveStory2(-1).Progress.GetOutfitCount(i);
+				int num2 = Account.Instance2.GetActiveStory2(-1).Body.GetAvatarCountForWardrobe(i);
 				int j = 0;
 				while (j < num2)
 				{
-					DialogEntry entry = Account.Instance2.GetActiveStory2(-1).Progress.GetOutfit(j, i);
+					DialogEntry entry = Account.Instance2.GetActiveStory2(-1).Body.GetOrCreateAvatar(j, i);
 					// The loop index is also cast to AvatarPartSlot, so slot k is read from
 					// Lines[k].
 					for (int k = 0; k < 6; k++)
@@ -238,17 +239,17 @@ public partial class SceneStoryManager : MonoBehaviour
 							AssetAvatarComponent assetAvatarComponent = AssetLookup.FindAvatarComponentById((AvatarPartSlot)k, entry.Lines[k], this.GetCurrentWardrobeSettings());
 							if (null != assetAvatarComponent && (assetAvatarComponent.exposition == VisibilityState.exposable || assetAvatarComponent.exposition == VisibilityState.hidden))
 							{
-								Account.Instance2.GetActiveStory2(-1).Progress.RemovePackFromWardrobe(assetAvatarComponent.GetParentPackHeader().index, i);
+								Account.Instance2.GetActiveStory2(-1).Body.AddAvatarPackHiddenExposedWardrobe(assetAvatarComponent.GetParentPackHeader().index, i);
 							}
 						}
 					}
 					j++;
 				}
-				int num3 = Account.Instance2.GetActiveStory2(-1).Progress.GetSavedOutfitCount(i);
+				int num3 = Account.Instance2.GetActiveStory2(-1).Body.GetSnapshotCountForWardrobe(i);
 				int l = 0;
 				while (l < num3)
 				{
-					DialogEntry savedEntry = Account.Instance2.GetActiveStory2(-1).Progress.GetSavedOutfit(l, i);
+					DialogEntry savedEntry = Account.Instance2.GetActiveStory2(-1).Body.GetAvatarSnapshotWithIndexInListWardrobe(l, i);
 					for (int m = 0; m < 6; m++)
 					{
 						if (savedEntry != null && savedEntry.Lines[m] != null && savedEntry.Lines[m].Length > 0)
@@ -256,7 +257,7 @@ public partial class SceneStoryManager : MonoBehaviour
 							AssetAvatarComponent assetAvatarComponent = AssetLookup.FindAvatarComponentById((AvatarPartSlot)m, savedEntry.Lines[m], this.GetCurrentWardrobeSettings());
 							if (null != assetAvatarComponent && (assetAvatarComponent.exposition == VisibilityState.exposable || assetAvatarComponent.exposition == VisibilityState.hidden))
 							{
-								Account.Instance2.GetActiveStory2(-1).Progress.RemovePackFromWardrobe(assetAvatarComponent.GetParentPackHeader().index, i);
+								Account.Instance2.GetActiveStory2(-1).Body.AddAvatarPackHiddenExposedWardrobe(assetAvatarComponent.GetParentPackHeader().index, i);
 							}
 						}
 					}
@@ -299,7 +300,7 @@ public partial class SceneStoryManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// The scene is made visible and prepared before music starts, and LoadStoryRoutine is started
+	/// The scene is made visible and prepared before music starts, and LoadStoryStateMachine is started
 	/// last, after the scene and audio have resumed.
 	/// </summary>
 	private void OnStoryStarted()
@@ -313,17 +314,17 @@ public partial class SceneStoryManager : MonoBehaviour
 		EnableCanvases();
 		ActivateCameras();
 		ShowPlayerRenderTexture();
-		PrepareStoryStart();
+		ReplaceDisappearingNpcs();
 		// Ambient music is played only when the progress names a track and the anthology header
 		// allows ambient audio. The fade to the saved volume always runs.
-		if (Account.Instance2.GetActiveStory2(-1).Progress.AmbientMusic.Length > 0 && anthology.header.ambientFreeAudio)
+		if (Account.Instance2.GetActiveStory2(-1).Body.AudioTrack.Length > 0 && anthology.header.ambientFreeAudio)
 		{
-			AudioManager.SharedInstance.PlayMusic(Account.Instance2.GetActiveStory2(-1).Progress.AmbientMusic, true, 1f, false);
+			AudioManager.SharedInstance.PlayMusic(Account.Instance2.GetActiveStory2(-1).Body.AudioTrack, true, 1f, false);
 		}
-		AudioManager.SharedInstance.FadeMusic(Account.Instance2.GetActiveStory2(-1).Progress.MusicVolume, 1f);
+		AudioManager.SharedInstance.FadeMusic(Account.Instance2.GetActiveStory2(-1).Body.CanvasHeight, 1f);
 		this.ResumeAfterPause();
 		this.ResumeAudio();
-		StartCoroutine(LoadStoryRoutine());
+		StartCoroutine(LoadStoryStateMachine());
 	}
 
 	/// <summary>
@@ -332,9 +333,9 @@ public partial class SceneStoryManager : MonoBehaviour
 	/// </summary>
 	private bool HasTagPrefix(string prefix)
 	{
-		for (int i = 0; i < Account.Instance2.GetActiveStory2(-1).Progress.ActiveTags.Count; i++)
+		for (int i = 0; i < Account.Instance2.GetActiveStory2(-1).Body.Favorites.Count; i++)
 		{
-			if (Account.Instance2.GetActiveStory2(-1).Progress.ActiveTags[i].StartsWith(prefix + "_"))
+			if (Account.Instance2.GetActiveStory2(-1).Body.Favorites[i].StartsWith(prefix + "_"))
 			{
 				return true;
 			}
@@ -372,7 +373,7 @@ public partial class SceneStoryManager : MonoBehaviour
 	private void ZoomEnvironment(string environmentKey, float zoomScale, float zoomDuration)
 	{
 		bool flag = false;
-		string text = storyProgress.Progress.ResolveEnvironmentName(environmentKey);
+		string text = storyProgress.Body.LookupText(environmentKey);
 		for (int i = 0; i < this.frontEnvironments.Count; i++)
 		{
 			if (this.frontEnvironments[i].gameObject.name.Equals(text))
@@ -544,9 +545,9 @@ public partial class SceneStoryManager : MonoBehaviour
 	{
 		if (null != this.imageEffects)
 		{
-			for (int i = 0; i < Account.Instance2.GetActiveStory2(-1).Progress.ActiveTags.Count; i++)
+			for (int i = 0; i < Account.Instance2.GetActiveStory2(-1).Body.Favorites.Count; i++)
 			{
-				string text = Account.Instance2.GetActiveStory2(-1).Progress.ActiveTags[i];
+				string text = Account.Instance2.GetActiveStory2(-1).Body.Favorites[i];
 				// A tag containing "_" plus the suffix is cut at its first underscore, not at the
 				// suffix. With suffix "on", "fog_on" becomes "fog" and "deep_fog_on" becomes
 				// "deep". Other tags are passed through whole.
@@ -560,9 +561,9 @@ public partial class SceneStoryManager : MonoBehaviour
 		// The override effects get the same tag processing, so both sets show the same effects.
 		if (null != this.imageEffectsOvr)
 		{
-			for (int j = 0; j < Account.Instance2.GetActiveStory2(-1).Progress.ActiveTags.Count; j++)
+			for (int j = 0; j < Account.Instance2.GetActiveStory2(-1).Body.Favorites.Count; j++)
 			{
-				string text2 = Account.Instance2.GetActiveStory2(-1).Progress.ActiveTags[j];
+				string text2 = Account.Instance2.GetActiveStory2(-1).Body.Favorites[j];
 				if (text2.Contains("_" + suffix))
 				{
 					text2 = text2.Substring(0, text2.IndexOf("_"));
@@ -579,7 +580,7 @@ public partial class SceneStoryManager : MonoBehaviour
 	/// </summary>
 	private void FlipEnvironment2(string environmentKey, float duration)
 	{
-		string text = storyProgress.Progress.ResolveEnvironmentName(environmentKey);
+		string text = storyProgress.Body.LookupText(environmentKey);
 		for (int i = 0; i < this.frontEnvironments.Count; i++)
 		{
 			if (this.frontEnvironments[i].gameObject.name.Equals(text))

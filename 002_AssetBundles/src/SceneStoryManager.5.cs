@@ -29,7 +29,7 @@ public partial class SceneStoryManager : MonoBehaviour
 
     void OnEnvironmentsRefresh()
     {
-        RefreshEnvironments();
+        ResumeStory();
     }
 
     static void QueuePendingLoungeCharacter()
@@ -53,7 +53,7 @@ public partial class SceneStoryManager : MonoBehaviour
                 return;
             }
 
-            NameRegistry itemCharacterAsset = AssetsManager.Instance2.lobbyDataAsset.GetLobbyData().GetItemCharacterAssetByGuid(currentCharacterID);
+            NameRegistry itemCharacterAsset = AssetsManager.Instance2.lobbyDataAsset.GetLoader().GetItemCharacterAssetByGuid(currentCharacterID);
             if (itemCharacterAsset == null)
             {
                 return;

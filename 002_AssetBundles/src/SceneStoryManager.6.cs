@@ -42,7 +42,7 @@ public partial class SceneStoryManager : MonoBehaviour {
 		// Story flag 22 picks the path. When it is unset, NPC setup runs as a coroutine. When it
 		// is set, setup is skipped and achievements are reset and synced instead.
 		if (!Account.Instance2.IsStoryFlagSet (22)) {
-			StartCoroutine (RunNpcSetupRoutine ());
+			StartCoroutine (AchievementTutorialPopupRoutine ());
 		} else {
 			ResetAchievementAndSync ();
 		}
@@ -75,7 +75,7 @@ public partial class SceneStoryManager : MonoBehaviour {
 		string pendingDialogue = EventDispatcher.Instance.GetStringData ();
 		// Does nothing when the dispatcher holds no string or there is no active story.
 		if (pendingDialogue != null && Account.Instance2.GetActiveStory2 (-1) != null) {
-			Account.Instance2.GetActiveStory2 (-1).Body.RestoreDialogue (pendingDialogue, false);
+			Account.Instance2.GetActiveStory2 (-1).Body.ApplyItem (pendingDialogue, false);
 		}
 	}
 	private void ExitToLobby () {
@@ -111,7 +111,7 @@ public partial class SceneStoryManager : MonoBehaviour {
 		// when this runs. This variant flashes the undo button, while ResumeWithUndoButton shows
 		// it.
 		TryAutoSignIn (true);
-		if (storyProgress.CanUndo () && null != storyInterfaceHeaderManager) {
+		if (storyProgress.HasSnapUndo () && null != storyInterfaceHeaderManager) {
 			storyInterfaceHeaderManager.ShowInterfaceUndoButton ();
 		}
 	}
@@ -153,7 +153,7 @@ public partial class SceneStoryManager : MonoBehaviour {
 	}
 	private void ResumeWithUndoButton () {
 		TryAutoSignIn (true);
-		if (storyProgress.CanUndo () && null != storyInterfaceHeaderManager) {
+		if (storyProgress.HasSnapUndo () && null != storyInterfaceHeaderManager) {
 			storyInterfaceHeaderManager.ShowInterfaceUndoButton ();
 		}
 	}
@@ -246,7 +246,7 @@ public partial class SceneStoryManager : MonoBehaviour {
 		// Mode 0 plays the fade-in only. Any other value plays the appear animation and also tries
 		// to show the header.
 		if (appearMode == 0) {
-			chatObject.GetComponent<StoryChatManager> ().PlayChatFadeA ();
+			chatObject.GetComponent<StoryChatManager> ().AppearAnimation0 ();
 		} else {
 			chatObject.GetComponent<StoryChatManager> ().AppearAnimation1 ();
 			if (null != storyInterfaceHeaderManager) {
@@ -295,7 +295,7 @@ public partial class SceneStoryManager : MonoBehaviour {
 		return false;
 	}
 	private void RefreshGamePassState () {
-		RefreshGamePassCache ();
+		ApplyUndoButtonState ();
 		if (null != storyInterfaceHeaderManager) {
 			storyInterfaceHeaderManager.UpdateGamePassOptions (false, true, true);
 		}
@@ -334,7 +334,7 @@ public partial class SceneStoryManager : MonoBehaviour {
 				// cast straight to ScreenSide.
 				SlideCharactersToSlot (SpeakerRole.narrator, 0f);
 				ShowEnvironment2 (envId);
-				MoveEnvironmentTo (envId, (ScreenSide)side, TextSpeed.immediate, Ease.InOutCubic);
+				MoveEnvironmentTo (envId, (ScreenSide)side, global::TextSpeed.immediate, Ease.InOutCubic);
 				Account.Instance2.GetActiveStory2 (-1).Body.AvatarName2 = envId;
 				Account.Instance2.GetActiveStory2 (-1).Body.Gender = side;
 			} else {

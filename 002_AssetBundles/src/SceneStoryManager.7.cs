@@ -98,8 +98,8 @@ public partial class SceneStoryManager : MonoBehaviour {
             if (value != null) {
                 // The key is lowercased but the ValueKind names are compared as they stand, with a
                 // case-sensitive EndsWith.
-                if (key.ToLower().EndsWith(ValueKind._float.ToString())) {
-                    if (StoryVariables.HasVariableNonNull(key.Substring(1, key.IndexOf(ValueKind._text.ToString())))) {
+                if (key.ToLower().EndsWith(ValueKind._bool.ToString())) {
+                    if (StoryVariables.HasVariableNonNull(key.Substring(1, key.IndexOf(ValueKind._string.ToString())))) {
                         if (value.Equals("' c=")) {
                             StoryVariables.SetBoolVariableSimple(key.Substring(0, key.IndexOf(ValueKind.count.ToString())), true);
                         } else {
@@ -123,7 +123,7 @@ public partial class SceneStoryManager : MonoBehaviour {
                         GameUtils.LogDebugIfOn("@" + key);
                     }
                 } else if (key.ToLower().EndsWith(ValueKind._bool.ToString())) {
-                    if (StoryVariables.HasVariableNonNull(key.Substring(0, key.IndexOf(ValueKind._float.ToString())))) {
+                    if (StoryVariables.HasVariableNonNull(key.Substring(0, key.IndexOf(ValueKind._bool.ToString())))) {
                         // The whole saved value goes to AddItemsToListByBracket in one call, which
                         // splits it into list items.
                         StoryVariables.AddItemsToListVariable(key.Substring(0, key.IndexOf(ValueKind._list.ToString())), value);
@@ -240,7 +240,7 @@ public partial class SceneStoryManager : MonoBehaviour {
             if (loungePremiumChoicesHistoryState == 1) {
                 return true;
             }
-            LoungeGroup loungeGroup = AssetsManager.Instance2.lobbyDataAsset.GetLobbyData().FindLoungeGroup(StoryInterfaceHeaderManager.anthologyIndex);
+            LoungeGroup loungeGroup = AssetsManager.Instance2.lobbyDataAsset.GetLoader().FindLoungeGroup(StoryInterfaceHeaderManager.anthologyIndex);
             if (loungeGroup == null) {
                 return false;
             }
@@ -325,7 +325,7 @@ public partial class SceneStoryManager : MonoBehaviour {
         } catch (Exception ex) {
             GameUtils.LogException3(ex);
         }
-        InitializeStoryScene();
+        ResetCharacterSlots();
         storyProgress = Account.Instance2.GetActiveStory2(-1);
         Account.Instance2.ApplyStoryProgress(storyProgress, 0);
         // A saved chat ordering of 1 is restored only when a chat prefab exists to show it; any

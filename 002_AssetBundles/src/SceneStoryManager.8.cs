@@ -84,20 +84,20 @@ public partial class SceneStoryManager : MonoBehaviour
 						storyInterfaceHeaderManager.HideInterfaceUndoButton();
 					}
 
-					// Stats are captured and the choice is applied locally before any ad or
-					// backend call. When the option has extra actions, they run after
-					// PrepareForExtraActions instead of ApplyChoice. Any exception is only logged,
+					// Before any ad or backend call the rewind point is dropped, and an undo point
+					// is prepared from the option's extra actions (after PrepareForExtraActions);
+					// an option without them clears the undo point. Any exception is only logged,
 					// and the flow still goes on to the ad or backend step.
-					storyProgress.CaptureStatsBeforeChoice();
+					storyProgress.ClearExtraDataAndMark();
 					List<string> extraActionList = pendingChoice.ChoiceOptions[ScreenOverlay.FindLastChoiceStep().GetStep().GetCheckpoint()].CollectLabels();
 					if (extraActionList.Count > 0)
 					{
-						PrepareForExtraActions();
-						storyProgress.ApplyExtraActions(extraActionList);
+						ResetPremiumHistoryState();
+						storyProgress.PrepareSnapUndo(extraActionList);
 					}
 					else
 					{
-						storyProgress.ApplyChoice();
+						storyProgress.ClearSnapUndo();
 					}
 				} catch(System.Exception ex)
 				{
@@ -187,16 +187,16 @@ public partial class SceneStoryManager : MonoBehaviour
 						storyInterfaceHeaderManager.HideInterfaceUndoButton();
 					}
 
-					storyProgress.CaptureStatsBeforeChoice();
+					storyProgress.ClearExtraDataAndMark();
 					List<string> extraActionList = alternatePremiumChoiceSet.Options[ScreenOverlay.FindLastChoiceStep().GetStep().GetCheckpoint()].CollectLabels();
 					if (extraActionList.Count > 0)
 					{
-						PrepareForExtraActions();
-						storyProgress.ApplyExtraActions(extraActionList);
+						ResetPremiumHistoryState();
+						storyProgress.PrepareSnapUndo(extraActionList);
 					}
 					else
 					{
-						storyProgress.ApplyChoice();
+						storyProgress.ClearSnapUndo();
 					}
 				}
 				catch (System.Exception ex)
@@ -619,7 +619,7 @@ public partial class SceneStoryManager : MonoBehaviour
 					if (cameras[i].gameObject.GetComponent<VignetteFisheyeGrayscale>().GetLerpDirection() != 1)
 					{
 						cameras[i].gameObject.GetComponent<VignetteFisheyeGrayscale>().ResetLerp(1);
-						VignetteLerpCoroutine = StartCoroutine(PlayStoryTransition());
+						VignetteLerpCoroutine = StartCoroutine(StoryTransitionIterator());
 					}
 				}
 

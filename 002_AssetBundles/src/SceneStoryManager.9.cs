@@ -133,9 +133,9 @@ public partial class SceneStoryManager : MonoBehaviour
     {
         if (LocalizationTextParser.SelectedIndex == 1 && LocalizationTextParser.ParseStatus == 0)
         {
-            // The button is shown only when PrimaryCountdown is 0, DCDAEJIJNOJ returns true and the
+            // The button is shown only when PrimaryCountdown is 0, HasSnapUndo returns true and the
             // header manager exists; SetPrimaryCountdown(5) is applied to the header before that.
-            if (storyProgress.Header.PrimaryCountdown == 0 && storyProgress.DCDAEJIJNOJ() && null != storyInterfaceHeaderManager)
+            if (storyProgress.Header.PrimaryCountdown == 0 && storyProgress.HasSnapUndo() && null != storyInterfaceHeaderManager)
             {
                 storyProgress.Header.SetPrimaryCountdown(5);
                 storyInterfaceHeaderManager.ShowInterfaceUndoButton();
@@ -149,7 +149,7 @@ public partial class SceneStoryManager : MonoBehaviour
                 storyProgress.Header.SecondaryCountdown = -1;
             }
         }
-        else if (storyProgress.Header.SecondaryCountdown == 0 && storyProgress.Header.PrimaryCountdown == 0 && storyProgress.DCDAEJIJNOJ() && (null != storyInterfaceHeaderManager))
+        else if (storyProgress.Header.SecondaryCountdown == 0 && storyProgress.Header.PrimaryCountdown == 0 && storyProgress.HasSnapUndo() && (null != storyInterfaceHeaderManager))
         {
             storyProgress.Header.SetSecondaryCountdown(2);
         }
@@ -337,7 +337,7 @@ public partial class SceneStoryManager : MonoBehaviour
         AssetsManager.Instance2.ResetForceNoParallelLoadOperations();
         CommonUserInterface.Instance.HideConnectingAnimation();
         ResetLoadingAndHidePopup();
-        StartCoroutine(WaitForLoungeReady());
+        StartCoroutine(DelayedCompletionRoutine());
     }
     private void BeginStoryLoad2()
     {
@@ -455,23 +455,23 @@ public partial class SceneStoryManager : MonoBehaviour
         BackendOperationsManager.Instance2.RequestUndoPremiumChoice(storyProgress.Header.SnapUndoEntries, storyHeader.index, Account.Instance2.GetSaveSlotForStory(storyHeader.index), onBackendUndoPremiumChoiceSuccess, onBackendUndoPremiumChoiceException);
     }
     /// <summary>
-    /// Once the tracker count reaches 3, LCJBMJJOHJB(false) runs on that increment and on every
+    /// Once the tracker count reaches 3, HideSaveCutsceneButton(false) runs on that increment and on every
     /// later one. Two calls with amount 2 reach 4 and trigger it on the second call.
     /// </summary>
     private void IncrementLoungeCounter(int amount)
     {
         if (null != storyStateTracker)
         {
-            storyStateTracker.JEHOBOLIFLL += amount;
-            if (storyStateTracker.JEHOBOLIFLL >= 3)
+            storyStateTracker.progressSinceShown += amount;
+            if (storyStateTracker.progressSinceShown >= 3)
             {
-                LCJBMJJOHJB(false);
+                HideSaveCutsceneButton(false);
             }
         }
     }
     /// <summary>
     /// Runs after a premium choice backend call. The ad flag and connecting animation are cleared
-    /// first. Then storyProgress.EPDOOCACJDI runs and the method stops when no overlay is returned
+    /// first. Then storyProgress.ClearSnapUndo runs and the method stops when no overlay is returned
     /// or the flag field equals 1.
     /// </summary>
     private void ResolvePremiumChoiceResult()
@@ -480,27 +480,27 @@ public partial class SceneStoryManager : MonoBehaviour
         CommonUserInterface.Instance.HideConnectingAnimation();
         if (ScreenOverlay.FindLastChoiceStep() == null)
         {
-            storyProgress.EPDOOCACJDI();
+            storyProgress.ClearSnapUndo();
             return;
         }
         if (premiumChoiceManInTheMiddleAttack == 1)
         {
-            storyProgress.EPDOOCACJDI();
+            storyProgress.ClearSnapUndo();
             return;
         }
         // A non-negative result takes this path. With a non-empty key the values go to
-        // MICEDFNIHBP, otherwise EPDOOCACJDI runs. onPremiumChoiceExecuted fires either way,
+        // CommitSnapUndo, otherwise ClearSnapUndo runs. onPremiumChoiceExecuted fires either way,
         // followed by the ad-based event when isLoadingStory is true and the hard-based one when
         // it is false.
         if (premiumChoiceBackendOperationResult >= 0)
         {
             if (premiumChoiceBackendOperationResultKey.Length > 0)
             {
-                storyProgress.MICEDFNIHBP(premiumChoiceBackendOperationResult, premiumChoiceBackendOperationResult2, premiumChoiceBackendOperationResultKey);
+                storyProgress.CommitSnapUndo(premiumChoiceBackendOperationResult, premiumChoiceBackendOperationResult2, premiumChoiceBackendOperationResultKey);
             }
             else
             {
-                storyProgress.EPDOOCACJDI();
+                storyProgress.ClearSnapUndo();
             }
             EventDispatcher.Instance.Dispatch(onPremiumChoiceExecuted, 0f);
             if (isLoadingStory)
@@ -537,9 +537,9 @@ public partial class SceneStoryManager : MonoBehaviour
         }
         else
         {
-            // A negative result calls EPDOOCACJDI and then shows the not-enough-hard-currency
+            // A negative result calls ClearSnapUndo and then shows the not-enough-hard-currency
             // popup, passing the result value to ShowDiamonds.
-            storyProgress.EPDOOCACJDI();
+            storyProgress.ClearSnapUndo();
             CommonUserInterface.Instance.ShowGenericPopupTwoOverride(LocalizationManager2.Instance.GetLocalizedText("holdontitle"), LocalizationManager2.Instance.GetLocalizedText("nomorediamonds"), LocalizationManager2.Instance.GetLocalizedText("yes"), new UnityEngine.Events.UnityAction(OnPopupNotEnoughEnergyOrHardCurrencyGetMore), new UnityEngine.Events.UnityAction(OnPopupNotEnoughEnergyOrHardCurrencyDecline), UiScreenId.popupNotEnoughHardCurrency, 0f, 28).ShowDiamonds(premiumChoiceBackendOperationResult);
         }
     }
@@ -547,7 +547,7 @@ public partial class SceneStoryManager : MonoBehaviour
     {
     }
     /// <summary>
-    /// Matching entries are collected first and CAJLEPAOGME is called afterwards, so
+    /// Matching entries are collected first and ReplaceNonPlayerCharacter is called afterwards, so
     /// ChoicesOnScreen is not being iterated while those calls run. An exception is logged and ends
     /// the rest of the pass.
     /// </summary>
@@ -585,7 +585,7 @@ public partial class SceneStoryManager : MonoBehaviour
             }
             for (int j = 0; j < list.Count; j++)
             {
-                CAJLEPAOGME(list[j]);
+                ReplaceNonPlayerCharacter(list[j]);
             }
         }
         catch (System.Exception exception)
@@ -621,16 +621,16 @@ public partial class SceneStoryManager : MonoBehaviour
     private void ShowUndoPassPopup()
     {
         CommonUserInterface.Instance.HideConnectingAnimation();
-        // A flag value of 1 calls EPDOOCACJDI and stops, and a non-empty result key hands off to
+        // A flag value of 1 calls ClearSnapUndo and stops, and a non-empty result key hands off to
         // CLKLPMMBHFO. The undo-limit popup is shown only when neither applies.
         if (premiumChoiceManInTheMiddleAttack == 1)
         {
-            storyProgress.EPDOOCACJDI();
+            storyProgress.ClearSnapUndo();
             return;
         }
         if (premiumChoiceBackendOperationResultKey.Length > 0)
         {
-            CLKLPMMBHFO();
+            StartStoryLoad2();
             return;
         }
         // One of three texts is chosen: one for no game pass, one for a pass with time left whose
@@ -667,7 +667,7 @@ public partial class SceneStoryManager : MonoBehaviour
     }
     public static bool IsCurrentAnthologyActive()
     {
-        return CBPIKMCLFPC(StoryInterfaceHeaderManager.anthologyIndex, Account.Instance2.GetCurrentStory2());
+        return AnyLoungeCharacterInActiveWardrobe(StoryInterfaceHeaderManager.anthologyIndex, Account.Instance2.GetCurrentStory2());
     }
     /// <summary>
     /// Returns true when a capture starts or is already running, and false when the morph cannot be
@@ -693,11 +693,11 @@ public partial class SceneStoryManager : MonoBehaviour
             {
                 return true;
             }
-            for (int i = 0; i < stepEntry.MOKIHEPNLBF().AIMMHFBKMEG.Count; i++)
+            for (int i = 0; i < stepEntry.GetEnvironmentSet().LayersToShow.Count; i++)
             {
                 // Step names are matched case-sensitively, while layer object names are lowercased
                 // before the same check.
-                if (stepEntry.MOKIHEPNLBF().AIMMHFBKMEG[i].Contains("layervideo"))
+                if (stepEntry.GetEnvironmentSet().LayersToShow[i].Contains("layervideo"))
                 {
                     return false;
                 }

@@ -410,7 +410,7 @@ public partial class SceneStoryManager : MonoBehaviour
 			{
 				if (componentHeadAsset.exposition == VisibilityState.exposable)
 				{
-					Account.Instance2.GetFallbackSlot().AddUnlockedComponent(componentId, componentHeadAsset.GetParentPackHeader().index, Account.Instance2.GetActiveStory2(-1).Body.WardrobeIndex);
+					Account.Instance2.GetFallbackSlot().AddComponent(componentId, componentHeadAsset.GetParentPackHeader().index, Account.Instance2.GetActiveStory2(-1).Body.WardrobeIndex);
 					Account.Instance2.GetActiveStory2(-1).Body.AddAvatarComponent(componentId, componentHeadAsset.GetParentPackHeader().index);
 				}
 				
@@ -489,7 +489,7 @@ public partial class SceneStoryManager : MonoBehaviour
 	/// </summary>
 	private void ShowUndoButtonIfNeeded()
 	{
-		if ((storyProgress.Header.SnapCount > 0) && storyProgress.CanUndo())
+		if ((storyProgress.Header.SnapCount > 0) && storyProgress.HasSnapUndo())
 		{
 			if (null != storyInterfaceHeaderManager)
 			{
@@ -580,7 +580,7 @@ public partial class SceneStoryManager : MonoBehaviour
 	/// </summary>
 	private void RefreshStatVariables()
 	{
-		CreateStatVariableEntries();
+		ResetCharacterSlots();
 		
 		List<string> statVariables = anthology.header.inkStatVariables;
 		

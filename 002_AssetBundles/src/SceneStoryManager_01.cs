@@ -599,7 +599,7 @@ public partial class SceneStoryManager : MonoBehaviour
 		else
 		{
 			// Below the limit the story load starts again at once with no popup.
-			StartCoroutine( LoadStoryCoroutine() );
+			StartCoroutine( RunStoryLoader() );
 		}
 	}
 

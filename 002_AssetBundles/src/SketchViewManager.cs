@@ -6,6 +6,10 @@ using DG.Tweening;
 
 public class SketchViewManager : MonoBehaviour
 {
+    // The fifth part of the key anchor in BackendOperationsManager.LoadPK; its value is not in the
+    // project, so it holds the same placeholder as SketchStore.EncodedBlob.
+    public static readonly string encodedBlob = "ENCODED_BLOB_PLACEHOLDER";
+
 	public GameObject content;
     public GameObject environmentsBackPivot;
     public GameObject environmentsFrontPivot;

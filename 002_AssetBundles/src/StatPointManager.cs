@@ -161,7 +161,7 @@ public class StatPointManager : MonoBehaviour
             this.canvasGroup.DOFade(1f, StatPointManager.fadeInTime);
         }
         this.rectTransform.DOAnchorPos(this.rectTransform.anchoredPosition + new Vector2(0f, StatPointManager.translationAmountY), StatPointManager.fadeInTime, false).SetEase(Ease.OutQuad);
-        OJBOBKBAPPC.BMCHEJIPMCN(this.rectTransform, 1.2f, 1.2f, 1.2f);
+        LayoutHelper.SetScale(this.rectTransform, 1.2f, 1.2f, 1.2f);
         this.rectTransform.DOScale(1f, StatPointManager.fadeInTime).SetEase(Ease.OutQuad);
     }
 }

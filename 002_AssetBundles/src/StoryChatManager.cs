@@ -294,7 +294,7 @@ public class StoryChatManager : MonoBehaviour
         _choiceLockTime = 20;
         AudioManager.SharedInstance.KillSfx("timeoutwarning", 1f);
         AudioManager.SharedInstance.KillSfx("sfxtimeoutwarning", 1f);
-        AudioManager.SharedInstance.KillSfx("sfxtimeoutwarning" + Account.Instance2.GetFallbackSlot().sfxIndex.ToString(), 1f);
+        AudioManager.SharedInstance.KillSfx("sfxtimeoutwarning" + Account.Instance2.GetFallbackSlot().AnthologyIndex.ToString(), 1f);
         _sceneMain.OnCheckpointReached(0);
         EventDispatcher.Instance.Dispatch("OnStoryChoiceClick", 0f);
     }
@@ -309,7 +309,7 @@ public class StoryChatManager : MonoBehaviour
         _choiceLockTime = 20;
         AudioManager.SharedInstance.KillSfx("timeoutwarning", 1f);
         AudioManager.SharedInstance.KillSfx("sfxtimeoutwarning", 1f);
-        AudioManager.SharedInstance.KillSfx("sfxtimeoutwarning" + Account.Instance2.GetFallbackSlot().sfxIndex.ToString(), 1f);
+        AudioManager.SharedInstance.KillSfx("sfxtimeoutwarning" + Account.Instance2.GetFallbackSlot().AnthologyIndex.ToString(), 1f);
         _sceneMain.OnCheckpointReached(1);
         EventDispatcher.Instance.Dispatch("OnStoryChoiceClick", 0f);
     }
@@ -324,7 +324,7 @@ public class StoryChatManager : MonoBehaviour
         _choiceLockTime = 20;
         AudioManager.SharedInstance.KillSfx("timeoutwarning", 1f);
         AudioManager.SharedInstance.KillSfx("sfxtimeoutwarning", 1f);
-        AudioManager.SharedInstance.KillSfx("sfxtimeoutwarning" + Account.Instance2.GetFallbackSlot().sfxIndex.ToString(), 1f);
+        AudioManager.SharedInstance.KillSfx("sfxtimeoutwarning" + Account.Instance2.GetFallbackSlot().AnthologyIndex.ToString(), 1f);
         _sceneMain.OnCheckpointReached(2);
         EventDispatcher.Instance.Dispatch("OnStoryChoiceClick", 0f);
     }
@@ -339,7 +339,7 @@ public class StoryChatManager : MonoBehaviour
         _choiceLockTime = 20;
         AudioManager.SharedInstance.KillSfx("timeoutwarning", 1f);
         AudioManager.SharedInstance.KillSfx("sfxtimeoutwarning", 1f);
-        AudioManager.SharedInstance.KillSfx("sfxtimeoutwarning" + Account.Instance2.GetFallbackSlot().sfxIndex.ToString(), 1f);
+        AudioManager.SharedInstance.KillSfx("sfxtimeoutwarning" + Account.Instance2.GetFallbackSlot().AnthologyIndex.ToString(), 1f);
         _sceneMain.OnCheckpointReached(3);
         EventDispatcher.Instance.Dispatch("OnStoryChoiceClick", 0f);
     }
@@ -354,7 +354,7 @@ public class StoryChatManager : MonoBehaviour
         _choiceLockTime = 20;
         AudioManager.SharedInstance.KillSfx("timeoutwarning", 1f);
         AudioManager.SharedInstance.KillSfx("sfxtimeoutwarning", 1f);
-        AudioManager.SharedInstance.KillSfx("sfxtimeoutwarning" + Account.Instance2.GetFallbackSlot().sfxIndex.ToString(), 1f);
+        AudioManager.SharedInstance.KillSfx("sfxtimeoutwarning" + Account.Instance2.GetFallbackSlot().AnthologyIndex.ToString(), 1f);
         _sceneMain.OnCheckpointReached(4);
         EventDispatcher.Instance.Dispatch("OnStoryChoiceClick", 0f);
     }
@@ -369,7 +369,7 @@ public class StoryChatManager : MonoBehaviour
         _choiceLockTime = 20;
         AudioManager.SharedInstance.KillSfx("timeoutwarning", 1f);
         AudioManager.SharedInstance.KillSfx("sfxtimeoutwarning", 1f);
-        AudioManager.SharedInstance.KillSfx("sfxtimeoutwarning" + Account.Instance2.GetFallbackSlot().sfxIndex.ToString(), 1f);
+        AudioManager.SharedInstance.KillSfx("sfxtimeoutwarning" + Account.Instance2.GetFallbackSlot().AnthologyIndex.ToString(), 1f);
         _sceneMain.OnCheckpointReached(5);
         EventDispatcher.Instance.Dispatch("OnStoryChoiceClick", 0f);
     }
@@ -1056,7 +1056,7 @@ public class StoryChatManager : MonoBehaviour
             {
                 if (!_isCutscene)
                 {
-                    AudioManager.SharedInstance.PlaySfx("sfxchatnotification" + Account.Instance2.GetFallbackSlot().sfxIndex.ToString(), false);
+                    AudioManager.SharedInstance.PlaySfx("sfxchatnotification" + Account.Instance2.GetFallbackSlot().AnthologyIndex.ToString(), false);
                 }
                 yield return new WaitForSeconds(_message.ComputeFooterWidth(_chatMeta.Speed) / 2f * AppManager.Instance.debugSettings.GetWalkthroughDelayCoefficient(1f) * GetMessageDelayCoefficient());
             }
@@ -1108,7 +1108,7 @@ public class StoryChatManager : MonoBehaviour
             {
                 if (!_isCutscene)
                 {
-                    AudioManager.SharedInstance.PlaySfx("sfxchatnotification" + Account.Instance2.GetFallbackSlot().sfxIndex.ToString(), false);
+                    AudioManager.SharedInstance.PlaySfx("sfxchatnotification" + Account.Instance2.GetFallbackSlot().AnthologyIndex.ToString(), false);
                 }
                 yield return new WaitForSeconds(_message.ComputeFooterWidth(_chatMeta.Speed) / 2f * AppManager.Instance.debugSettings.GetWalkthroughDelayCoefficient(1f) * GetMessageDelayCoefficient());
             }
@@ -1134,7 +1134,7 @@ public class StoryChatManager : MonoBehaviour
             {
                 if (!_isCutscene)
                 {
-                    AudioManager.SharedInstance.PlaySfx("sfxchatnotification" + Account.Instance2.GetFallbackSlot().sfxIndex.ToString(), false);
+                    AudioManager.SharedInstance.PlaySfx("sfxchatnotification" + Account.Instance2.GetFallbackSlot().AnthologyIndex.ToString(), false);
                 }
                 yield return new WaitForSeconds(0.5f * AppManager.Instance.debugSettings.GetWalkthroughDelayCoefficient(1f) * GetMessageDelayCoefficient());
             }

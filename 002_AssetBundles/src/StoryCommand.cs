@@ -20,6 +20,11 @@ public class StoryCommand : CutsceneStep
 	public ScreenSide secondarySlot;
 	public VerticalPosition primaryEffect;
 	public VerticalPosition secondaryEffect;
+	/// <summary>
+	/// How far the story has moved on since the save offer was shown; the scene hides the offer
+	/// once this reaches 3.
+	/// </summary>
+	public int progressSinceShown;
 
 	public StoryCommand(string command)
 	{
@@ -43,6 +48,15 @@ public class StoryCommand : CutsceneStep
 		{
 			sfxName = LocalizationTextParser.ExtractValueAfter(command, "sfx(", ')', true);
 		}
+	}
+
+	/// <summary>
+	/// The environment id the command named when it differs from the object name it resolved to,
+	/// so a saved cutscene keeps both; an empty string when they are the same.
+	/// </summary>
+	public string GetEnvironmentState(string environmentObjectName)
+	{
+		return environmentName.Equals(environmentObjectName) ? "" : environmentName;
 	}
 
 	public override void Advance(int amount = 1)

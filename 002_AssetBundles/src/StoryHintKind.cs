@@ -1,5 +1,6 @@
 /// <summary>
-/// Fifteen hints, with hintNone last at 14, so the default value 0 is hintNew.
+/// Fifteen hints up to hintNone at 14, so the default value 0 is hintNew. The kinds after
+/// hintNone are the further card hints the focus item tells apart.
 /// </summary>
 public enum StoryHintKind
 {
@@ -17,5 +18,20 @@ public enum StoryHintKind
 	hintTryAgain,
 	hintOnHiatus,
 	hintDiscontinued,
-	hintNone
+	hintNone,
+	hintNewSeason,
+	hintHistory,
+	hintHistoryLocked,
+	hintUpdated,
+	hintUpdatedEpisodes,
+	hintBeforeBonusUnlocked1,
+	hintBeforeBonusUnlocked2,
+	hintNextEpisodesWasTeased,
+	hintNoSerenytalk,
+	hintSpecialEvent,
+	hintEventAvailable,
+	hintRecapStory,
+	hintSurpriseStory,
+	hintOldRecommended,
+	hintRead
 }

@@ -2,7 +2,7 @@ using SimpleJSON;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-public class StorySaveData {
+public partial class StorySaveData {
 	public int ChapterIndex;
 	public static int ParseHeaderIndex(string fileName) {
 		try {

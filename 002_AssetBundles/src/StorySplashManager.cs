@@ -823,7 +823,7 @@ public class StorySplashManager : MonoBehaviour {
     // Apply default choice history if there is none yet.
     if(false == Account.Instance2.GetActiveStory2(-1).Header.IsProgressDiverged()) {
       // Applied only when the header's `IsProgressDiverged()` is false.
-      Account.Instance2.GetActiveStory2(-1).Body.BDAJBNEGFGJ();
+      Account.Instance2.GetActiveStory2(-1).Body.ResetSceneState();
     }
 
     // Take over the prequel story's state.

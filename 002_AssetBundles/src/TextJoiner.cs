@@ -3,7 +3,7 @@
 /// Head + Tail with no separator, so any one of them can replace another, and none of them reads or
 /// changes the number slots.
 /// </summary>
-public class TextJoiner
+public partial class TextJoiner
 {
     /// <summary>
     /// These int slots default to zero, and no method in this class uses them.

@@ -219,6 +219,12 @@ namespace UnityEngine
     }
 
     // immediate-mode GUI: nothing is drawn; buttons are never pressed, fields give back their text
+    // The system clipboard of the device: kept in memory here.
+    public static class GUIUtility
+    {
+        public static string systemCopyBuffer { get; set; } = "";
+    }
+
     public sealed class GUILayoutOption { internal readonly string kind; internal readonly float value; internal GUILayoutOption(string kind, float value) { this.kind = kind; this.value = value; } }
     public static class GUILayout
     {
