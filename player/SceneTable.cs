@@ -42,6 +42,7 @@ public static class SceneTable
             "NotificationsManager = NotificationsManager",
             "VideoManager = VideoManager",
             "CommonUserInterface = CommonUserInterface",
+            "CommonUserInterface/fader/image = Image",
             "SceneStartManager = SceneStartManager",
         },
         ["SceneRestart"] = new[]
@@ -67,7 +68,10 @@ public static class SceneTable
 
     static void Build(string[] rows)
     {
+        // As a scene file loads: every object is made with its components and values first, and
+        // only then do the roots wake up (Awake, OnEnable) in the order they are listed.
         var made = new Dictionary<string, Component>();
+        var roots = new List<GameObject>();
         foreach (string row in rows)
         {
             string[] sides = row.Split('=', 2);
@@ -77,14 +81,38 @@ public static class SceneTable
                 SetValue(made, left, right);
                 continue;
             }
-            var go = new GameObject(left);
+            GameObject go;
+            int slash = left.LastIndexOf('/');
+            if (slash > 0)
+            {
+                // "Root/child/name = Components": a child under an object of the scene
+                Transform parent = Find(roots, left.Substring(0, slash));
+                if (parent == null) { EngineHost.Log("scene table: no object " + left.Substring(0, slash)); continue; }
+                go = new GameObject(left.Substring(slash + 1));
+                go.transform.SetParent(parent, false);
+            }
+            else
+            {
+                go = new GameObject(left);
+                go.SetActive(false);
+                roots.Add(go);
+            }
             foreach (string name in right.Split(' ', StringSplitOptions.RemoveEmptyEntries))
             {
                 Type type = FindType(name);
                 if (type == null) { EngineHost.Log("scene table: no component " + name); continue; }
-                made[name] = go.AddComponent(type);
+                made[name] = go.GetComponent(type) ?? go.AddComponent(type);
             }
         }
+        foreach (GameObject root in roots) root.SetActive(true);
+    }
+
+    static Transform Find(List<GameObject> roots, string path)
+    {
+        string[] names = path.Split('/');
+        Transform at = roots.Find(r => r.name == names[0])?.transform;
+        for (int i = 1; at != null && i < names.Length; i++) at = at.Find(names[i]);
+        return at;
     }
 
     static void SetValue(Dictionary<string, Component> made, string path, string value)
