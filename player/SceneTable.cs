@@ -51,7 +51,11 @@ public static class SceneTable
         },
         ["SceneLobby2"] = new[]
         {
+            "EventSystem = EventSystem",
             "SceneLobbyManager2 = SceneLobbyManager2",
+            "SceneLobbyManager2/scrollView0Controller = ScrollRect",
+            "SceneLobbyManager2/scrollView1Controller = ScrollRect",
+            "SceneLobbyManager2/scrollView2Controller = ScrollRect",
             "LobbyUserInterface = LobbyUserInterface",
             "LobbyTopMatchSelectorManager = LobbyTopMatchSelectorManager",
         },
@@ -69,7 +73,8 @@ public static class SceneTable
     static void Build(string[] rows)
     {
         // As a scene file loads: every object is made with its components and values first, and
-        // only then do the roots wake up (Awake, OnEnable) in the order they are listed.
+        // only then do the roots wake up (Awake, OnEnable) in the order they are listed. The game is all
+        // UI, so its objects carry RectTransforms, as under a Canvas.
         var made = new Dictionary<string, Component>();
         var roots = new List<GameObject>();
         foreach (string row in rows)
@@ -85,15 +90,21 @@ public static class SceneTable
             int slash = left.LastIndexOf('/');
             if (slash > 0)
             {
-                // "Root/child/name = Components": a child under an object of the scene
+                // "Root/child/name = Components": that object of the scene (a placeholder the engine
+                // made for a serialized field), or a new child under it
+                Transform existing = Find(roots, left);
                 Transform parent = Find(roots, left.Substring(0, slash));
                 if (parent == null) { EngineHost.Log("scene table: no object " + left.Substring(0, slash)); continue; }
-                go = new GameObject(left.Substring(slash + 1));
-                go.transform.SetParent(parent, false);
+                if (existing != null) go = existing.gameObject;
+                else
+                {
+                    go = new GameObject(left.Substring(slash + 1), typeof(RectTransform));
+                    go.transform.SetParent(parent, false);
+                }
             }
             else
             {
-                go = new GameObject(left);
+                go = new GameObject(left, typeof(RectTransform));
                 go.SetActive(false);
                 roots.Add(go);
             }
