@@ -204,9 +204,20 @@ namespace UnityEngine.Networking
             else if (downloadHandler is DownloadHandlerAssetBundle ab && ab.cached && Caching.TryRead(url, ab.hash, out var cachedBytes))
                 started = Task.FromResult((200L, cachedBytes, new Dictionary<string, string>(), (string)null, false));
             else if (u.IsFile) started = Task.Run(() => ReadFile(u.LocalPath));
+            else if (!Reachable(u)) started = Task.FromResult((0L, (byte[])null, new Dictionary<string, string>(), "Cannot connect to destination host", true));
             else started = Send(u, cts.Token);
             task = started;
             return op;
+        }
+
+        // Requests go only to this machine (loopback) and to the hosts the settings name (GAME_SERVER_URL,
+        // GAME_CONTENT_URL); any other address answers as an unreachable host, without traffic.
+        static bool Reachable(Uri u)
+        {
+            if (u.IsLoopback) return true;
+            foreach (var setting in new[] { "GAME_SERVER_URL", "GAME_CONTENT_URL" })
+                if (Uri.TryCreate(Environment.GetEnvironmentVariable(setting) ?? "", UriKind.Absolute, out var s) && s.Host == u.Host) return true;
+            return false;
         }
 
         static (long, byte[], Dictionary<string, string>, string, bool) ReadFile(string path)
