@@ -190,6 +190,11 @@ namespace com.shephertz.app42.paas.sdk.csharp
             {
                 payload["sd"] = data["sd"];
             }
+            if (kind == "registerUser" || kind == "signIn" || kind == "signInOrRegister")
+            {
+                // the player's id on the server: the user the request was made for
+                payload["uid"] = player;
+            }
             if (kind == "forgetAccount")
             {
                 data.Remove("sd");
