@@ -4,16 +4,8 @@ using System.Collections.Generic;
 /// The step built from a $NPCPROPENABLE line. Shows NPC props; the prop ids come from id(...).
 /// It goes from start to done when advanced and never blocks.
 /// </summary>
-public class AppOpenAttributionHandler : CutsceneStep
+public class AppOpenAttributionHandler : InstantStep
 {
-    public enum StepStage
-    {
-        start,
-        done
-    }
-
-    public StepStage Stage;
-
     public List<string> PropIds = new List<string>();
 
     public AppOpenAttributionHandler(string line)
@@ -23,33 +15,5 @@ public class AppOpenAttributionHandler : CutsceneStep
         {
             PropIds = LocalizationTextParser.SplitList(line, "id(", ')', true);
         }
-    }
-
-    public override void Advance(int steps = 1)
-    {
-        if (!IsDone())
-        {
-            Stage += steps;
-        }
-    }
-
-    public override bool IsDone()
-    {
-        return Stage == StepStage.done;
-    }
-
-    public override bool IsBlocking()
-    {
-        return false;
-    }
-
-    public override bool IsAtTarget()
-    {
-        return (int)Stage == target2;
-    }
-
-    public override string GetStateName()
-    {
-        return Stage.ToString();
     }
 }

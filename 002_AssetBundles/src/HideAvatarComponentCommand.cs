@@ -4,16 +4,8 @@ using System.Collections.Generic;
 /// The step built from a HIDEAVATARCOMPONENT line. Hides avatar components; the component ids come from id(...).
 /// It goes from start to done when advanced and never blocks.
 /// </summary>
-public class HideAvatarComponentCommand : CutsceneStep
+public class HideAvatarComponentCommand : InstantStep
 {
-    public enum StepStage
-    {
-        start,
-        done
-    }
-
-    public StepStage Stage;
-
     public List<string> ComponentIds = new List<string>();
 
     public HideAvatarComponentCommand(string line)
@@ -23,33 +15,5 @@ public class HideAvatarComponentCommand : CutsceneStep
         {
             ComponentIds = LocalizationTextParser.SplitList(line, "id(", ')', true);
         }
-    }
-
-    public override void Advance(int steps = 1)
-    {
-        if (!IsDone())
-        {
-            Stage += steps;
-        }
-    }
-
-    public override bool IsDone()
-    {
-        return Stage == StepStage.done;
-    }
-
-    public override bool IsBlocking()
-    {
-        return false;
-    }
-
-    public override bool IsAtTarget()
-    {
-        return (int)Stage == target2;
-    }
-
-    public override string GetStateName()
-    {
-        return Stage.ToString();
     }
 }

@@ -2,16 +2,8 @@
 /// The step built from a $INCSTAT line. Raises a player stat; the stat name comes from id(...) and the amount from val(...).
 /// It goes from start to done when advanced and never blocks.
 /// </summary>
-public class OfferwallHandler : CutsceneStep
+public class OfferwallHandler : InstantStep
 {
-    public enum StepStage
-    {
-        start,
-        done
-    }
-
-    public StepStage Stage;
-
     public string StatId = "";
     public int Amount;
 
@@ -26,33 +18,5 @@ public class OfferwallHandler : CutsceneStep
         {
             Amount = LocalizationTextParser.ParseFirstInt(line, "val(", ')', true);
         }
-    }
-
-    public override void Advance(int steps = 1)
-    {
-        if (!IsDone())
-        {
-            Stage += steps;
-        }
-    }
-
-    public override bool IsDone()
-    {
-        return Stage == StepStage.done;
-    }
-
-    public override bool IsBlocking()
-    {
-        return false;
-    }
-
-    public override bool IsAtTarget()
-    {
-        return (int)Stage == target2;
-    }
-
-    public override string GetStateName()
-    {
-        return Stage.ToString();
     }
 }
