@@ -9,7 +9,7 @@ using System.Linq;
 using System.Reflection;
 using UnityEngine;
 
-public static class SceneTable
+public static partial class SceneTable
 {
     public static readonly Dictionary<string, string[]> Rows = new Dictionary<string, string[]>
     {
@@ -61,8 +61,24 @@ public static class SceneTable
         },
     };
 
+    // Each part's scenes stand in their own file (SceneTable.<part>.cs), which adds its rows here.
+    static partial void AddContentRows();
+    static partial void AddLobbyRows();
+    static partial void AddStoryRows();
+    static partial void AddAvatarRows();
+    static partial void AddShopRows();
+    static partial void AddProfileRows();
+    static partial void AddUiRows();
+    static partial void AddSyncRows();
+
+    /// <summary>Rows of a part's file, after the scene's rows listed above (or a new scene).</summary>
+    static void Add(string scene, params string[] rows) =>
+        Rows[scene] = Rows.TryGetValue(scene, out string[] had) ? had.Concat(rows).ToArray() : rows;
+
     public static void Fill()
     {
+        AddContentRows(); AddLobbyRows(); AddStoryRows(); AddAvatarRows();
+        AddShopRows(); AddProfileRows(); AddUiRows(); AddSyncRows();
         foreach (var scene in Rows)
         {
             string[] rows = scene.Value;

@@ -64,7 +64,7 @@ namespace com.shephertz.app42.paas.sdk.csharp
     }
 
     /// <summary>The game's App42 server, run in this process.</summary>
-    public static class App42Server
+    public static partial class App42Server
     {
         static readonly HashSet<string> Requests = new HashSet<string>
         {
@@ -164,6 +164,15 @@ namespace com.shephertz.app42.paas.sdk.csharp
             return reply;
         }
 
+        // What the server does for one part's requests stands in that part's file (Server.<part>.cs):
+        // each reads the request "p" and the player's stored data, and fills the reply's payload.
+        static partial void AnswerSync(string player, JSONObject data, string kind, JSONObject p, JSONObject payload);
+        static partial void AnswerContent(string player, JSONObject data, string kind, JSONObject p, JSONObject payload);
+        static partial void AnswerStory(string player, JSONObject data, string kind, JSONObject p, JSONObject payload);
+        static partial void AnswerAvatar(string player, JSONObject data, string kind, JSONObject p, JSONObject payload);
+        static partial void AnswerShop(string player, JSONObject data, string kind, JSONObject p, JSONObject payload);
+        static partial void AnswerProfile(string player, JSONObject data, string kind, JSONObject p, JSONObject payload);
+
         static JSONObject Answer(string player, JSONObject data, string kind, JSONObject p)
         {
             var payload = new JSONObject();
@@ -213,6 +222,13 @@ namespace com.shephertz.app42.paas.sdk.csharp
                     payload["sk"] = Convert.ToBase64String(sha.ComputeHash(Encoding.UTF8.GetBytes(player + "|" + p.ToString())));
                 }
             }
+
+            AnswerSync(player, data, kind, p, payload);
+            AnswerContent(player, data, kind, p, payload);
+            AnswerStory(player, data, kind, p, payload);
+            AnswerAvatar(player, data, kind, p, payload);
+            AnswerShop(player, data, kind, p, payload);
+            AnswerProfile(player, data, kind, p, payload);
 
             var entry = new JSONObject();
             entry["rt"] = kind;
