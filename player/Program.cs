@@ -14,6 +14,9 @@ public static class Player
     public static int Main(string[] args)
     {
         TextReader input = args.Length > 0 ? new StreamReader(args[0]) : Console.In;
+        // the content packs shipped in the repo, when no other content address is set (run from the repo root)
+        if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable("GAME_CONTENT_URL")))
+            Environment.SetEnvironmentVariable("GAME_CONTENT_URL", new Uri(Path.GetFullPath("002_AssetBundles/content")).AbsoluteUri + "/");
         return Run(ReadLines(input));
     }
 

@@ -1,7 +1,8 @@
 // The scene table: scene files are not written, so for each scene that the game loads by name this
 // lists the root objects and the components they hold (no layout), and the few serialized values
 // the scene would carry. Rows: "Object = ComponentA ComponentB" makes a root object; a row
-// "Type.field.sub = value" sets a serialized value on the component just made of that type.
+// "Type.field.sub = value" sets a serialized value on the component just made of that type; a value
+// "@Root/child, @Root/other" points an object field (or an array or list of them) at objects of the scene.
 // Persistent managers that a later scene's code finds (FindObjectOfType) stand in the first scene.
 using System;
 using System.Collections.Generic;
@@ -99,7 +100,7 @@ public static partial class SceneTable
             string left = sides[0].Trim(), right = sides[1].Trim();
             if (left.Contains('.'))
             {
-                SetValue(made, left, right);
+                SetValue(made, roots, left, right);
                 continue;
             }
             GameObject go;
@@ -142,7 +143,7 @@ public static partial class SceneTable
         return at;
     }
 
-    static void SetValue(Dictionary<string, Component> made, string path, string value)
+    static void SetValue(Dictionary<string, Component> made, List<GameObject> roots, string path, string value)
     {
         string[] names = path.Split('.');
         if (!made.TryGetValue(names[0], out Component component)) return;
@@ -152,12 +153,41 @@ public static partial class SceneTable
         {
             FieldInfo field = owner.GetType().GetField(names[i], all);
             if (field == null) { EngineHost.Log("scene table: no field " + path); return; }
-            if (i == names.Length - 1)
+            if (i == names.Length - 1 && value.StartsWith("@"))
+                field.SetValue(owner, Reference(roots, field.FieldType, value));
+            else if (i == names.Length - 1)
                 field.SetValue(owner, field.FieldType.IsEnum ? Enum.Parse(field.FieldType, value)
                     : Convert.ChangeType(value, field.FieldType, System.Globalization.CultureInfo.InvariantCulture));
             else
                 owner = field.GetValue(owner) ?? throw new InvalidOperationException(path + ": " + names[i] + " is null");
         }
+    }
+
+    /// <summary>The scene's objects at the "@path" list, as the field's type holds them.</summary>
+    static object Reference(List<GameObject> roots, Type fieldType, string value)
+    {
+        Type element = fieldType.IsArray ? fieldType.GetElementType()
+            : fieldType.IsGenericType ? fieldType.GetGenericArguments()[0] : fieldType;
+        var found = new List<object>();
+        foreach (string part in value.Split(',', StringSplitOptions.RemoveEmptyEntries))
+        {
+            Transform at = Find(roots, part.Trim().TrimStart('@'));
+            if (at == null) { EngineHost.Log("scene table: no object " + part.Trim()); continue; }
+            found.Add(element == typeof(GameObject) ? at.gameObject : at.GetComponent(element));
+        }
+        if (fieldType.IsArray)
+        {
+            Array array = Array.CreateInstance(element, found.Count);
+            for (int i = 0; i < found.Count; i++) array.SetValue(found[i], i);
+            return array;
+        }
+        if (fieldType.IsGenericType)
+        {
+            var list = (System.Collections.IList)Activator.CreateInstance(fieldType);
+            foreach (object o in found) list.Add(o);
+            return list;
+        }
+        return found.FirstOrDefault();
     }
 
     static Dictionary<string, Type> types;

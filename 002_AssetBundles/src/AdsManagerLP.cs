@@ -9,6 +9,7 @@ public class AdsManagerLP : MonoBehaviour
 {
 	// Variables
 	private Unity.Services.LevelPlay.LevelPlayRewardedAd rewardedVideo;
+	private Unity.Services.LevelPlay.LevelPlayInterstitialAd interstitialAd;
 	private bool sdkInitialized = false;
     private static AdsManagerLP psample;
     private int onAdFinishStatus = 0;
@@ -54,6 +55,13 @@ public class AdsManagerLP : MonoBehaviour
         rewardedVideo.OnAdRewarded += RewardedVideoOnAdRewardedEvent;
         rewardedVideo.OnAdClosed += RewardedVideoOnAdClosedEvent;
         rewardedVideo.OnAdImpressionDataReady += RewardedVideoOnAdImpressionDataReadyEvent;
+
+        interstitialAd = new Unity.Services.LevelPlay.LevelPlayInterstitialAd(AdsConfig.InterstitialAdUnitId);
+        interstitialAd.OnAdLoadFailed += RewardedVideoOnAdLoadFailedEvent;
+        interstitialAd.OnAdDisplayed += RewardedVideoOnAdDisplayedEvent;
+        interstitialAd.OnAdDisplayFailed += RewardedVideoOnAdDisplayedFailedEvent;
+        interstitialAd.OnAdClosed += InterstitialOnAdClosedEvent;
+        interstitialAd.OnAdImpressionDataReady += RewardedVideoOnAdImpressionDataReadyEvent;
 
         RefreshAdUnits();
     }
@@ -126,6 +134,29 @@ public class AdsManagerLP : MonoBehaviour
 
     public void ShowAdNonRewarded(string evName, string evNameAdWatch, string evNameAdFail)
     {
+        if (sdkInitialized && interstitialAd != null)
+        {
+            GameUtils.LogDebugIfEnabledFlag("AdsManagerLP: ShowAdNonRewarded() called");
+            this.onAdFinishStatus = 0;
+            this.eventName = evName;
+            this.eventNameAdWatch = evNameAdWatch;
+            this.eventNameAdFail = evNameAdFail;
+            // make sure audio is not paused
+            if (!IsInAppOfferwallVisible())
+            {
+                AudioListener.pause = false;
+            }
+            ApplicationFocusManager.Deactivate();
+            interstitialAd.ShowAd();
+        }
+    }
+
+    // an interstitial has no reward: watching it to the end is its success
+    void InterstitialOnAdClosedEvent(Unity.Services.LevelPlay.LevelPlayAdInfo apm)
+    {
+        GameUtils.LogDebugIfEnabledFlag("AdsManagerLP: Received InterstitialOnAdClosedEvent");
+        onAdFinishStatus = 1;
+        StartCoroutine(DCNGCDGMMBP(apm));
     }
 
     void RewardedVideoOnAdDisplayedEvent(Unity.Services.LevelPlay.LevelPlayAdInfo apm)
@@ -214,6 +245,10 @@ public class AdsManagerLP : MonoBehaviour
                 rewardedVideo.LoadAd();
             }
         }
+        if (interstitialAd != null && !interstitialAd.IsAdReady())
+        {
+            interstitialAd.LoadAd();
+        }
     }
 
     public void TryLoadAd()
@@ -247,7 +282,7 @@ public class AdsManagerLP : MonoBehaviour
     }
     public bool IsReadyNonRewarded()
     {
-        return false;
+        return sdkInitialized && interstitialAd != null && interstitialAd.IsAdReady();
     }
 
     public bool IsAdShowing()
@@ -325,6 +360,10 @@ public class AdsManagerLP : MonoBehaviour
             if (rewardedVideo != null)
             {
                 rewardedVideo.DestroyAd();
+            }
+            if (interstitialAd != null)
+            {
+                interstitialAd.DestroyAd();
             }
             psample = null;
         }

@@ -293,6 +293,7 @@ public partial class BackendOperationsManager : MonoBehaviour
 
 
 
+					case BackendRequestKind.signInOrRegister:
 					case BackendRequestKind.registerUser:
 						// The registration reply always overwrites DeviceId with "uid". Locale
 						// changes only when "psk" is sent.

@@ -412,7 +412,7 @@ public class DialogPlayerCharacterManager : MonoBehaviour
 	/// Like the other click handlers: ignored unless the step is blocking and the cooldown has run
 	/// out. It stops the warnings and reports its fixed choice index.
 	/// </summary>
-	private void OnChoice2Click()
+	public void OnChoice2Click()
 	{
 		if (!step.IsBlocking() || clickCooldown > 0)
 		{
@@ -427,7 +427,7 @@ public class DialogPlayerCharacterManager : MonoBehaviour
 		EventDispatcher.Instance.Dispatch("OnStoryChoiceClick", 0f);
 	}
 
-	private void OnChoice4Click()
+	public void OnChoice4Click()
 	{
 		if (!step.IsBlocking() || clickCooldown > 0)
 		{
@@ -453,7 +453,7 @@ public class DialogPlayerCharacterManager : MonoBehaviour
 		return true;
 	}
 
-	private void OnChoice5Click()
+	public void OnChoice5Click()
 	{
 		if (!step.IsBlocking() || clickCooldown > 0)
 		{
@@ -468,7 +468,7 @@ public class DialogPlayerCharacterManager : MonoBehaviour
 		EventDispatcher.Instance.Dispatch("OnStoryChoiceClick", 0f);
 	}
 
-	private void OnChoice3Click()
+	public void OnChoice3Click()
 	{
 		if (!step.IsBlocking() || clickCooldown > 0)
 		{
@@ -819,7 +819,7 @@ public class DialogPlayerCharacterManager : MonoBehaviour
 		return null != currencyInfo;
 	}
 
-	private void OnChoice0Click()
+	public void OnChoice0Click()
 	{
 		if (!step.IsBlocking() || clickCooldown > 0)
 		{
@@ -878,7 +878,7 @@ public class DialogPlayerCharacterManager : MonoBehaviour
 	/// <summary>
 	/// Choice 1 handler, with the same guard and cooldown as the other choices.
 	/// </summary>
-	private void OnChoice1Click()
+	public void OnChoice1Click()
 	{
 		if (!step.IsBlocking() || clickCooldown > 0)
 		{

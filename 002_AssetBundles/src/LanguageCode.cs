@@ -38,11 +38,10 @@ public enum LanguageCode
     e1ct,
     count,
     /// <summary>
-    /// No language given. Further names of en and of this value that callers use follow.
+    /// No language given. Further names of this value that callers use follow (en has none: its
+    /// name is the text tables' field name, read with ToString).
     /// </summary>
     NONE = -1,
     Unknown = NONE,
-    dusty = NONE,
-    English = en,
-    default_lang = en
+    dusty = NONE
 }

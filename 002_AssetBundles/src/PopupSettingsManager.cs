@@ -1,7 +1,8 @@
 /*
  * The settings popup. Screens open it through CommonUserInterface with three flags: whether it is
  * opened in the lobby, whether it comes from the home screen, and whether it comes from a special
- * level menu; ApplyLobbyLayout keeps those flags for the open popup without showing it. The static
+ * level menu; ApplyLobbyLayout keeps those flags for the open popup without showing it. Its sign-in
+ * button for a user name and password starts that sign-in through AccountSignInManager. The static
  * fields are set by the lobby, story and content code for the popup to read: which options to show
  * (voice over, sound, languages the current chapter lacks), the current chapter's ink revision and
  * the CDN depot name.
@@ -31,5 +32,14 @@ public class PopupSettingsManager : MonoBehaviour
         this.isHome = isHome;
         this.fromHome = fromHome;
         this.fromSpecialLevelMenu = fromSpecialLevelMenu;
+    }
+
+    /// <summary>
+    /// The popup's sign-in button for a user name and password: the user's own sign-in, with no
+    /// other provider to fall back on.
+    /// </summary>
+    public void OnUserpassSignInClick()
+    {
+        AccountSignInManager.Instance.StartSignInLogic(LoginProvider.token, SaveSource.user, LoginProvider.none, 0);
     }
 }

@@ -126,12 +126,13 @@ public partial class ProfileItem2 : MonoBehaviour {
         EventDispatcher.Instance.Subscribe(CutsceneAssetsDownloadSuccess, ExitToMainMenu);
         EventDispatcher.Instance.Subscribe(CutsceneAssetsDownloadFailed, HandleDownloadFailure);
 
-        EventDispatcher.Instance.Subscribe("OnNicknameInput", OnNicknameInput);
+        EventDispatcher.Instance.Subscribe(PopupProfileNicknameInput.onPopupProfileNicknameInputEndEdit, OnNicknameInput);
         EventDispatcher.Instance.Subscribe("OnPopupProfileNicknameInputCancel", OnStateReset);
         EventDispatcher.Instance.Subscribe("OnPopupProfileLoveInputEndEdit", LoadLoveMessageText);
         EventDispatcher.Instance.Subscribe("OnStateReset", OnStateReset);
         EventDispatcher.Instance.Subscribe("OnPopupProfileCredoInputEndEdit", OnCredoInputEndEdit);
         EventDispatcher.Instance.Subscribe("OnPopupProfileCredoInputCancel", OnStateReset);
+        EventDispatcher.Instance.Subscribe(PopupProfileMessageInput.onPopupProfileMessageInputEndEdit, LoadMessageDraft);
 
         EventDispatcher.Instance.Subscribe(onBackendGetPublicProfileProfileItemSuccess, OnBackendGetPublicProfileProfileItemSuccess);
         EventDispatcher.Instance.Subscribe(onBackendGetPublicProfileProfileItemException, OnProfileRequestException);

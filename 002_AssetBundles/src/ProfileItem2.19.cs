@@ -16,12 +16,13 @@ public partial class ProfileItem2 : MonoBehaviour
 		EventDispatcher.Instance.UnsubscribeC(CutsceneAssetBundleFolderInitializeSuccess, new UnityAction(StartRefreshRoutine));
 		EventDispatcher.Instance.UnsubscribeC(CutsceneAssetsDownloadSuccess, new UnityAction(ExitToMainMenu));
 		EventDispatcher.Instance.UnsubscribeC(CutsceneAssetsDownloadFailed, new UnityAction(HandleDownloadFailure));
-		EventDispatcher.Instance.UnsubscribeC("OnNicknameInput", new UnityAction(OnNicknameInput));
+		EventDispatcher.Instance.UnsubscribeC(PopupProfileNicknameInput.onPopupProfileNicknameInputEndEdit, new UnityAction(OnNicknameInput));
 		EventDispatcher.Instance.UnsubscribeC("OnPopupProfileNicknameInputCancel", new UnityAction(OnStateReset));
 		EventDispatcher.Instance.UnsubscribeC("OnPopupProfileLoveInputEndEdit", new UnityAction(LoadLoveMessageText));
 		EventDispatcher.Instance.UnsubscribeC("OnStateReset", new UnityAction(OnStateReset));
 		EventDispatcher.Instance.UnsubscribeC("OnPopupProfileCredoInputEndEdit", new UnityAction(OnCredoInputEndEdit));
 		EventDispatcher.Instance.UnsubscribeC("OnPopupProfileCredoInputCancel", new UnityAction(OnStateReset));
+		EventDispatcher.Instance.UnsubscribeC(PopupProfileMessageInput.onPopupProfileMessageInputEndEdit, new UnityAction(LoadMessageDraft));
 		EventDispatcher.Instance.UnsubscribeC(onBackendGetPublicProfileProfileItemSuccess, new UnityAction(OnBackendGetPublicProfileProfileItemSuccess));
 		EventDispatcher.Instance.UnsubscribeC(onBackendGetPublicProfileProfileItemException, new UnityAction(OnProfileRequestException));
 		EventDispatcher.Instance.UnsubscribeC(onBackendGetPublicProfileHallOfFameSuccess, new UnityAction(OpenHallOfFame));

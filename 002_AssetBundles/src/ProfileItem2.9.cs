@@ -371,6 +371,8 @@ public partial class ProfileItem2 : MonoBehaviour
 
     public void CloseFocus()
     {
+        // What was edited on the own profile goes to the server as the window closes.
+        SavePublicProfile(false);
         CancelOtherPlayersThemeDownload();
         PreCloseFocus();
         SetProfileFocus(false);

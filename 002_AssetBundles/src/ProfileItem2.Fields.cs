@@ -142,7 +142,6 @@ public partial class ProfileItem2 : MonoBehaviour
     private void SetProfileFocus(bool focus)
     {
         profileWindowActive = focus;
-        gameObject.SetActive(focus);
     }
 
     private void ApplyGradientSprite(Image image)

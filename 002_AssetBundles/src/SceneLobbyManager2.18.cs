@@ -492,7 +492,11 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 		return text.ToLowerInvariant();
 	}
 
-	private void BeginLoadingScene()
+	/// <summary>
+	/// The collect button of the daily rewards window: collects today's calendar reward on the server
+	/// (HandleDailyReturnRewards shows what was paid).
+	/// </summary>
+	public void BeginLoadingScene()
 	{
 		if (!isDailyReturnLoading)
 		{

@@ -519,11 +519,11 @@ public partial class SceneLobbyManager2 : MonoBehaviour
             dictionary.Add(i, this.anthologyDisplayOrder[i]);
         }
         // orderby is stable, so anthologies with equal order values keep their index order.
-        // Entries of zero or below are dropped.
+        // Entries below zero (not displayed) are dropped.
         dictionary =
             (from x in dictionary
              orderby x.Value
-             where x.Value > 0
+             where x.Value >= 0
              select x).ToDictionary((KeyValuePair<int, int> x) => x.Key, (KeyValuePair<int, int> x) => x.Value);
         List<int> list = new List<int>();
         List<int> list2 = new List<int>();

@@ -161,10 +161,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 
 	private IEnumerator RunLobbyRoutine3()
 	{
-		// Each call returns a fresh routine object tied to this manager through owner.
-		return new LobbyRoutine2(0)
-		{
-			owner = this
-		};
+		// The public profile opens once its bundles have arrived (OpenPublicProfileRoutine).
+		return OpenPublicProfileRoutine();
 	}
 }

@@ -245,7 +245,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
         
         AssetsManager.Instance2.GetLoadingProgressSnapshot().SetProgressCutie(SpeedPreset.Normal);
 
-        AssetsManager.Instance2.DownloadQueuedAssetBundles(PrepareComponentsForLobbyScene, AssetsDownloadFailedCallback, false);
+        AssetsManager.Instance2.DownloadQueuedAssetBundles(onLobbyLoadCompleted, AssetsDownloadFailedCallback, false);
 
         FirebaseAnalyticsManager.Instance.LogEvent(false, TelemetryEventCode.cdnActiv.ToString(), ClientEventCode.dldStart.ToString(), AnalyticsEventId.cdnLbyLoadPt2.ToString(), false, false);
     }

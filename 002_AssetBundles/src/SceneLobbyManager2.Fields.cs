@@ -264,7 +264,6 @@ public partial class SceneLobbyManager2 : MonoBehaviour
     private const string OnStorySplashCdnSuccess = "OnStorySplashCdnSuccess";
     private const string onStorySplashLoadComplete = "OnStorySplashLoadComplete";
     private const string onUpdateSocialEventsCounter = "OnUpdateSocialEventsCounter";
-    private const string PrepareComponentsForLobbyScene = "PrepareComponentsForLobbyScene";
     private const float RefreshSeconds = 5f;
     private const float RetrySeconds = 3f;
     private const string Round0AssetsDownloadSuccessMessage = "Round0AssetsDownloadSuccessMessage";

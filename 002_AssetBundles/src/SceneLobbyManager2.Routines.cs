@@ -60,10 +60,10 @@ public partial class SceneLobbyManager2 : MonoBehaviour
         return WaitForLobbyReadyRoutine();
     }
 
-    // Public profile: live theme thumbnails, the window theme and the profile bundles.
+    // Wheel of fortune, once its drop chances have arrived.
     private IEnumerator IdleRoutine()
     {
-        return OpenPublicProfileRoutine();
+        return OpenWheelOfFortune();
     }
 
     private IEnumerator OpenWheelOfFortune()

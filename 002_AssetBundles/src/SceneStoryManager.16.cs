@@ -21,8 +21,7 @@ public partial class SceneStoryManager : MonoBehaviour
 {
     private void CollectAssetPacks()
     {
-        SceneStoryAssetPackManager[] AssetStoryPackManagers =
-            FindObjectsOfType(typeof(SceneStoryAssetPackManager)) as SceneStoryAssetPackManager[];
+        SceneStoryAssetPackManager[] AssetStoryPackManagers = FindObjectsOfType<SceneStoryAssetPackManager>();
         // Each pack is emptied in full and then destroyed before the next one is read, so every
         // environment, layer, item and NPC must be moved or listed first. Null entries are logged
         // and skipped rather than stopping the loop.

@@ -331,7 +331,7 @@ public partial class SceneStoryManager : MonoBehaviour
         // Caps button text size at 39 for English. Any other selected language gets 33, for
         // example a 36-point label drops to 33.
         int maxButtonsTextSize = 39;
-        if (LanguageManager.Instance.GetSelectedLanguage() != LanguageCode.English) maxButtonsTextSize = 33;
+        if (LanguageManager.Instance.GetSelectedLanguage() != LanguageCode.en) maxButtonsTextSize = 33;
 
         storyProgress.ClearSnapUndo();
 

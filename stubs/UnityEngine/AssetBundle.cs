@@ -5,8 +5,11 @@
 //                 { "name": "b", "type": "Sprite" | "Texture2D", "base64": "<png>" },
 //                 { "name": "c", "type": "<ScriptableObject class>", "json": { fields... } } ],
 //     "manifest": { "<bundle>": { "hash": "<32 hex>", "deps": ["<bundle>", ...] } } }   // optional
-// In a ScriptableObject's "json", a field of an engine object type (or a list/array of them) may hold the name(s)
-// of other assets of the same bundle. Any other type name gives a blank asset of that type.
+// A manifest hash is the MD5 of the bundle's file (a download asked for with a hash is checked against it);
+// a bundle named "<name>.<variant>" is a variant of <name>.
+// In a ScriptableObject's "json", a field of an engine object type (or a list/array of them), also inside nested
+// serializable objects and lists, may hold the name(s) of other assets of the same bundle. Any other type name
+// gives a blank asset of that type.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -129,10 +132,17 @@ namespace UnityEngine
                     if (!json.TryGetProperty(f.Name, out var v)) continue;
                     var ft = f.FieldType;
                     if (typeof(Object).IsAssignableFrom(ft) && v.ValueKind == JsonValueKind.String) f.SetValue(target, Find(v.GetString(), ft));
+                    else if (v.ValueKind == JsonValueKind.Object && !typeof(Object).IsAssignableFrom(ft) && f.GetValue(target) is object inner) LinkReferences(inner, v);
                     else if (v.ValueKind == JsonValueKind.Array)
                     {
                         var et = ft.IsArray ? ft.GetElementType() : ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>) ? ft.GetGenericArguments()[0] : null;
-                        if (et == null || !typeof(Object).IsAssignableFrom(et)) continue;
+                        if (et == null) continue;
+                        if (!typeof(Object).IsAssignableFrom(et))
+                        {
+                            if (f.GetValue(target) is System.Collections.IList nested)
+                                for (int i = 0; i < nested.Count && i < v.GetArrayLength(); i++) if (nested[i] != null) LinkReferences(nested[i], v[i]);
+                            continue;
+                        }
                         var items = v.EnumerateArray().Select(x => x.ValueKind == JsonValueKind.String ? Find(x.GetString(), et) : null).ToList();
                         if (ft.IsArray) { var arr = Array.CreateInstance(et, items.Count); for (int i = 0; i < items.Count; i++) arr.SetValue(items[i], i); f.SetValue(target, arr); }
                         else { var l = (System.Collections.IList)Activator.CreateInstance(ft); foreach (var x in items) l.Add(x); f.SetValue(target, l); }
@@ -196,7 +206,7 @@ namespace UnityEngine
         internal readonly Dictionary<string, Hash128> hashes = new Dictionary<string, Hash128>();
         internal readonly Dictionary<string, string[]> deps = new Dictionary<string, string[]>();
         public string[] GetAllAssetBundles() => hashes.Keys.ToArray();
-        public string[] GetAllAssetBundlesWithVariant() => new string[0];
+        public string[] GetAllAssetBundlesWithVariant() => hashes.Keys.Where(k => k.Contains('.')).ToArray();
         public Hash128 GetAssetBundleHash(string assetBundleName) => hashes.TryGetValue(assetBundleName, out var h) ? h : default;
         public string[] GetDirectDependencies(string assetBundleName) => deps.TryGetValue(assetBundleName, out var d) ? d : new string[0];
         public string[] GetAllDependencies(string assetBundleName)

@@ -121,7 +121,12 @@ namespace UnityEngine.Audio
         public AudioMixerSnapshot FindSnapshot(string name) => new AudioMixerSnapshot { name = name, audioMixer = this };
         public void TransitionToSnapshots(AudioMixerSnapshot[] snapshots, float[] weights, float timeToReach) { }
     }
-    public class AudioMixerGroup : Object { public AudioMixer audioMixer { get; set; } }
+    // A group is always part of a mixer: a blank group (a placeholder) gets a mixer of its own.
+    public class AudioMixerGroup : Object
+    {
+        AudioMixer mixer;
+        public AudioMixer audioMixer { get => mixer ?? (mixer = new AudioMixer { name = name }); set => mixer = value; }
+    }
     public class AudioMixerSnapshot : Object
     {
         public AudioMixer audioMixer { get; internal set; }

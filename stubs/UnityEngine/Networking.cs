@@ -1,6 +1,7 @@
 // Stands in for the Unity engine: UnityEngine.Networking. UnityWebRequest does real requests: http(s) through
 // HttpClient on a background task, file:// (and plain paths) read from disk. Results show on the main thread
-// once isDone is seen. Asset bundle downloads with a hash are kept in the Caching folder (see AssetBundle.cs).
+// once isDone is seen. Asset bundle downloads with a hash are checked against it (the MD5 of the bundle file) and
+// kept in the Caching folder (see AssetBundle.cs).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -92,6 +93,9 @@ namespace UnityEngine.Networking
         internal override void Complete(UnityWebRequest request)
         {
             if (bytes == null) return;
+            // In this stand-in's format a bundle's manifest hash is the MD5 of its file, so a download asked for
+            // with a hash is checked against it (as Unity checks a CRC) and refused, and not cached, when it differs.
+            if (cached && Hash128.Compute(bytes) != hash) { error = "Hash mismatch for " + request.url + ": expected " + hash + ", got " + Hash128.Compute(bytes); return; }
             if (cached) Caching.Store(request.url, hash, bytes);
             assetBundle = AssetBundle.FromBytes(bytes, out error);
         }

@@ -50,6 +50,31 @@ public class AdsTests
     }
 
     [Fact]
+    public void InterstitialShowsRaisesItsEventAndReloads()
+    {
+        using var run = new GameRun();
+        LevelPlay.Reset();
+        run.Play("wait 300");
+        AdsManagerLP ads = AdsManagerLP.Instance;
+        Assert.False(ads.IsReadyNonRewarded());
+        var init = typeof(AdsManagerLP).GetMethod("InitializeDelayed", BindingFlags.NonPublic | BindingFlags.Instance);
+        ads.StartCoroutine((IEnumerator)init.Invoke(ads, null));
+        EngineHost.Steps(2);
+        Assert.True(ads.IsReadyNonRewarded());
+
+        var got = new List<string>();
+        EventDispatcher.Instance.Subscribe("AdDone", () => got.Add("AdDone"));
+        EventDispatcher.Instance.Subscribe("AdFail", () => got.Add("AdFail"));
+        ads.ShowAdNonRewarded("AdDone", "AdDone", "AdFail");
+        EngineHost.Steps(5);
+        Assert.Equal(new[] { "AdDone" }, got);
+        Assert.Contains(run.Log, l => l.Contains("INTERSTITIAL interstitial shown"));
+        Assert.False(ads.IsAdShowing());
+        Assert.True(ads.IsReadyNonRewarded()); // loaded again after closing
+        Assert.True(ads.IsReadyRewarded());    // the rewarded ad was left alone
+    }
+
+    [Fact]
     public void ConsentFollowsCountryAndStoredAnswerReachesAdService()
     {
         using var run = new GameRun();

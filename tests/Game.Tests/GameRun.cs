@@ -12,23 +12,39 @@ public sealed class GameRun : IDisposable
 {
     public readonly string DataDir = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
     public readonly List<string> Log = new List<string>();
+    /// <summary>The content packs shipped in the repo (002_AssetBundles/content), the depot every run starts with.</summary>
+    public static readonly string ContentDir = Path.GetFullPath(Path.Combine(SourceDir(), "..", "..", "002_AssetBundles", "content"));
+
+    static string SourceDir([System.Runtime.CompilerServices.CallerFilePath] string file = "") => Path.GetDirectoryName(file);
 
     public GameRun()
     {
         Directory.CreateDirectory(DataDir);
         Environment.SetEnvironmentVariable("GAME_DATA_DIR", DataDir);
+        Environment.SetEnvironmentVariable("GAME_CONTENT_URL", new Uri(ContentDir).AbsoluteUri + "/");
         EngineHost.Reset();
         EngineHost.Log = line => { lock (Log) Log.Add(line); };
     }
 
-    public int Play(params string[] lines) => Player.Run(lines);
+    // Player.Run fills the scene table with the parts' rows, once per process in the player; each run here
+    // starts again from the table's own rows so the parts' rows are not added twice.
+    static readonly Dictionary<string, string[]> tableRows = new Dictionary<string, string[]>(SceneTable.Rows);
+
+    static int Run(string[] lines)
+    {
+        SceneTable.Rows.Clear();
+        foreach (var scene in tableRows) SceneTable.Rows[scene.Key] = scene.Value;
+        return Player.Run(lines);
+    }
+
+    public int Play(params string[] lines) => Run(lines);
 
     /// <summary>Starts again on the same data folder, as a user opening the game a second time.</summary>
     public int Restart(params string[] lines)
     {
         EngineHost.Reset();
         EngineHost.Log = line => { lock (Log) Log.Add(line); };
-        return Player.Run(lines);
+        return Run(lines);
     }
 
     public int IndexOf(string text, int from = 0) => Log.FindIndex(from, l => l.Contains(text));

@@ -40,6 +40,15 @@ public class LobbyRuleTests
     }
 
     [Fact]
+    public void SearchRanksOnlyTheStoriesItIsGiven()
+    {
+        StoriesSearchBalance.Initialize(new TextAsset(Source), false);
+        var results = new List<SpriteLayout>();
+        StoriesSearchBalance.Search("dragon", LanguageCode.en, new List<int> { 1, 2 }, results);
+        Assert.Equal(new[] { 1 }, results.ConvertAll(r => r.Id));
+    }
+
+    [Fact]
     public void AccentedUpperCaseQueryFindsPlainStory()
     {
         List<SpriteLayout> results = Search("NÏGHT");
@@ -89,5 +98,72 @@ public class LobbyRuleTests
         Assert.Equal(3, ranked.Count);
         Assert.All(ranked, e => Assert.Equal(new[] { 7 }, e.Tags));
         Assert.DoesNotContain(ranked, e => e.Label == "X");
+    }
+}
+
+// The catalogue data the lobby's tabs rest on: the release timeline (dated stories), the franchise
+// list and the genre filters of each story (recommendation balance), read from lobby-data texts.
+[Collection("StaticSearch")]
+public class LobbyCatalogueRuleTests
+{
+    static ReleaseTimelineHub Timeline(string rows)
+    {
+        var hub = new ReleaseTimelineHub();
+        hub.SetSourceAsset1(new TextAsset("{\"releaseTimeline\":[" + rows + "]}"));
+        return hub;
+    }
+
+    [Fact]
+    public void TimelineKeepsTheFirstRowDatedAfter1900PerStory()
+    {
+        ReleaseTimelineHub hub = Timeline(@"{""aind"":3,""rel"":""1899-05""}, {""aind"":3,""rel"":""2015-07-01""},
+            {""aind"":3,""rel"":""2020""}, {""aind"":5}, {""aind"":6,""rel"":""98""}, {""aind"":7,""rel"":""2001""}");
+        List<TrackingState> entries = hub.GetEntries1();
+        Assert.Equal(new[] { 3, 7 }, entries.ConvertAll(e => e.Index));
+        Assert.Equal(2015, hub.GetEntryById17(3).Count); // the 1899 row doesn't block the later one
+        Assert.Null(hub.GetEntryById17(5));
+    }
+
+    [Fact]
+    public void TimelineMonthIsReadOnlyFromYearDashMonth()
+    {
+        Assert.True(ReleaseTimelineHub.TryParseYearMonth(" 2015-07 ", out int year, out int month));
+        Assert.Equal((2015, 7), (year, month));
+        Assert.True(ReleaseTimelineHub.TryParseYearMonth("2015-13", out _, out month));
+        Assert.Equal(0, month);
+        Assert.True(ReleaseTimelineHub.TryParseYearMonth("2015/07", out _, out month));
+        Assert.Equal(0, month);
+        Assert.False(ReleaseTimelineHub.TryParseYearMonth("1900-01", out _, out _));
+    }
+
+    [Fact]
+    public void FranchiseKeepsSharedStoryForTheEarlierOneAndDropsEmptyOnes()
+    {
+        var franchises = new FranchiseRepository();
+        franchises.SetDataAsset(new TextAsset(@"{""franchisesBalance"":[{""fid"":1,""aind"":""3, 4""},
+            {""fid"":2,""aind"":""4,x,5""}, {""fid"":3,""aind"":""3""}, {""fid"":4}]}"));
+        franchises.AssignDataAsset(new TextAsset("{\"franchisesBalance\":[]}")); // the first asset stays
+        Assert.Equal(new[] { 1, 2 }, franchises.GetFranchiseEntries().ConvertAll(f => f.SelectedIndex));
+        Assert.Equal(new[] { 3, 4 }, franchises.FindFranchiseEntry(1).SelectedIndices);
+        Assert.Equal(new[] { 5 }, franchises.FindFranchiseEntry(2).SelectedIndices);
+        Assert.Null(franchises.FindFranchiseEntry(3));
+        Assert.Equal("", franchises.ResolveNameToken(3, LanguageCode.en)); // unknown franchise: no name
+    }
+
+    [Fact]
+    public void StoryGenreFiltersComeFromTheRecommendationBalance()
+    {
+        RecordRegistry.LoadRecommendationBalance(new TextAsset(@"{""recommendationAlgorithmBalanceEn"":[
+            {""aind"":4,""lf0"":""Fantasy"",""lf1"":""sizzling"",""lf2"":""zzz"",""lf3"":""lgbtq"",""lf4"":""horror"",""newh"":""""}]}"),
+            LanguageCode.en, true);
+        AnthologyScore story = RecordRegistry.GetRecordDescriptionOrLog(4);
+        Assert.Equal(StoryFilter.newFilterFantasy, story.PrimaryFilter); // case-insensitive part of the name
+        Assert.Equal(StoryFilter.newFilterSizzling, story.SecondaryFilter);
+        Assert.Equal(StoryFilter.newFilterAdventure, story.TertiaryFilter); // no filter name holds it
+        Assert.Equal(StoryFilter.newFilterLgbtq, story.FourthFilter);
+        Assert.Equal(StoryFilter.newFilterHorror, story.FifthFilter);
+        Assert.Null(RecordRegistry.GetRecordDescriptionOrLog(5));
+        Assert.True(SceneLobbyManager2.IsGroupedFilter(StoryFilter.filterFavorites));
+        Assert.False(SceneLobbyManager2.IsGroupedFilter(StoryFilter.newFilterFantasy));
     }
 }

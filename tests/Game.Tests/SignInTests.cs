@@ -1,6 +1,7 @@
 // Sign-in, promo-code and forget-account flows, played through the running game (issue 8).
 using System;
 using System.Collections.Generic;
+using System.IO;
 using com.shephertz.app42.paas.sdk.csharp;
 using UnityEngine.Events;
 using Xunit;
@@ -38,49 +39,74 @@ public class SignInTests
     }
 
     [Fact]
-    public void UserPasswordSignInChecksNameAndPasswordAndSendsItsEvent()
+    public void UserPasswordSignInFromTheSettingsButtonReachesTheServerAndShowsTheOutcome()
     {
         using var run = new GameRun();
-        using var events = new Events(UserpassSignInManager.onUserpassLoginSuccess, UserpassSignInManager.onUserpassLoginFailed);
-        run.Play("wait 300",
-            "tap AccountSignInManager.StartSignInLogic token user none 0",
-            "type PopupUsernameInput.textInput aa-a!", "tap PopupUsernameInput.OnEndEdit", "wait 30",
-            "tap AccountSignInManager.StartSignInLogic token user none 0",
+        SyncTests.NewProcess();
+        using var events = new Events(UserpassSignInManager.onUserpassLoginSuccess, UserpassSignInManager.onUserpassLoginFailed,
+            "OnAccountSignInRequestSuccess");
+        // the lobby's settings button opens the settings popup (SceneLobbyManager2.OnSettingsClick)
+        run.Play("wait 300", "tap CommonUserInterface.ShowSettings true false false",
+            "tap PopupSettingsManager.OnUserpassSignInClick",
+            "type PopupUsernameInput.textInput", "tap PopupUsernameInput.OnEndEdit", "wait 30",
+            "tap PopupSettingsManager.OnUserpassSignInClick",
             "type PopupUsernameInput.textInput player-one-2024", "tap PopupUsernameInput.OnEndEdit", "wait 30",
             "type PopupPasswordInput.textInput secret pw 98765", "tap PopupPasswordInput.OnEndEdit", "wait 30", "quit");
-        Assert.Equal(new[] { "OnUserpassLoginFailed", "OnUserpassLoginSuccess" }, events.Seen);
+        // the device's own registration at the start, the empty name refused, then name and password signed in
+        Assert.Equal(new[] { "OnAccountSignInRequestSuccess", "OnUserpassLoginFailed", "OnUserpassLoginSuccess", "OnAccountSignInRequestSuccess" },
+            events.Seen);
+        Assert.Contains("signinlinkuserpass", CommonUserInterface.Instance.genericPopup.textBody.text);
+        Assert.Equal((int)LoginProvider.token, Account.Instance2.ShopRefreshCount);
+        Assert.DoesNotContain(run.Log, l => l.StartsWith("error:"));
     }
 
     [Fact]
-    public void PromoCodeIsFilteredAndSentToTheServer()
+    public void PromoCodeIsFilteredSentAndItsOutcomeShown()
     {
         using var run = new GameRun();
+        SyncTests.NewProcess();
         using var events = new Events(PromoCodesManager.onPromoCodeConsumeSuccess, PromoCodesManager.onPromoCodeConsumeException);
+        // the server's code table
+        Directory.CreateDirectory(Path.Combine(run.DataDir, "server"));
+        File.WriteAllText(Path.Combine(run.DataDir, "server", "promocodes.json"), "{\"WELCOME10\":{\"h\":10}}");
+        string granted = null;
         App42Log.SetDebug(true);
-        PromoCodesManager.backendOperationResult = 0;
-        run.Play("wait 2", "tap CommonUserInterface.ShowPopupPromoCodes",
-            "type PopupPromoCodes.textInput -- !!", "tap PopupPromoCodes.OnEndEdit", "wait 1",
-            "tap CommonUserInterface.ShowPopupPromoCodes",
-            "type PopupPromoCodes.textInput ab-12 cd!", "tap PopupPromoCodes.OnEndEdit", "wait 2", "quit");
+        Player.Run(SyncTests.Lines("wait 300", "tap GenericPopupManager.Hide", "wait 30",
+            "tap CommonUserInterface.ShowPopupPromoCodes", "type PopupPromoCodes.textInput -- !!", "tap PopupPromoCodes.OnEndEdit", "wait 1",
+            "tap CommonUserInterface.ShowPopupPromoCodes", "type PopupPromoCodes.textInput welcome-10!", "tap PopupPromoCodes.OnEndEdit", "wait 30",
+            (Action)(() => granted = CommonUserInterface.Instance.genericPopup.textBody.text), "tap GenericPopupManager.Hide", "wait 30",
+            "tap CommonUserInterface.ShowPopupPromoCodes", "type PopupPromoCodes.textInput welcome 10", "tap PopupPromoCodes.OnEndEdit", "wait 30",
+            "quit"));
         App42Log.SetDebug(false);
-        // the code of symbols alone is filtered to nothing and not sent; the second one is
-        int second = run.IndexOf("> type PopupPromoCodes.textInput ab-12");
-        Assert.True(second > 0 && run.IndexOf("custom code consumePromoCode") > second, string.Join("\n", run.Log));
-        Assert.Equal(new[] { "OnPromoCodeConsumeSuccess" }, events.Seen);
-        Assert.Equal(1, PromoCodesManager.backendOperationResult);
+        // the code of symbols alone is filtered to nothing and not sent; the known code grants once
+        Assert.Equal(2, run.Log.FindAll(l => l.Contains("custom code consumePromoCode")).Count);
+        Assert.Equal(new[] { "OnPromoCodeConsumeSuccess", "OnPromoCodeConsumeSuccess" }, events.Seen);
+        Assert.Contains("youreceived", granted);
+        Assert.Equal(10, Account.Instance2.BestScore.Value());
+        Assert.Contains("promocodeinvalid2", CommonUserInterface.Instance.genericPopup.textBody.text);
     }
 
     [Fact]
-    public void ForgetAccountSuccessFillsTheProfileDeletedPopup()
+    public void ForgetAccountRestartsTheGameWithANewAccount()
     {
         using var run = new GameRun();
+        SyncTests.NewProcess();
         using var events = new Events(AccountForgetManager.onAccountForgetSuccess, AccountForgetManager.onAccountForgetException);
-        run.Play("wait 2", "tap BackendOperationsManager.RequestForgetAccount OnAccountForgetSuccess OnAccountForgetException",
-            "wait 2", "quit");
+        string forgotten = null;
+        int asked = 0;
+        Player.Run(SyncTests.Lines("wait 300", (Action)(() => forgotten = Account.Instance2.DeviceId),
+            "tap BackendOperationsManager.RequestForgetAccount OnAccountForgetSuccess OnAccountForgetException", "wait 30",
+            (Action)(() =>
+            {
+                Assert.Contains("deleteprofilesuccess", CommonUserInterface.Instance.genericPopup.textBody.text);
+                asked = run.Log.Count;
+                CommonUserInterface.Instance.genericPopup.buttonPositive.onClick.Invoke();
+            }),
+            "wait 300", "quit"));
         Assert.Equal(new[] { "OnAccountForgetSuccess" }, events.Seen);
-        Assert.True(Account.Instance2.IsSketchEnabled);
-        GenericPopupManager popup = CommonUserInterface.Instance.genericPopup;
-        Assert.Contains("importanttitle", popup.textTitle.text);
-        Assert.Contains("deleteprofilesuccess", popup.textBody.text);
+        // the profile is wiped and the game starts again, registering the device anew
+        Assert.True(run.IndexOf("scene loaded: SceneRestart", asked) > 0);
+        Assert.False(string.IsNullOrEmpty(Account.Instance2.DeviceId));
+        Assert.NotEqual(forgotten, Account.Instance2.DeviceId);
     }
 }

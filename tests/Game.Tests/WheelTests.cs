@@ -1,6 +1,10 @@
 // The wheel of fortune: a spin spends a key, and the server's spinWheel answer names the reward;
-// WheelItem then stops the wheel on that reward's slot (ten slots of 36 degrees).
+// WheelItem then stops the wheel on that reward's slot (ten slots of 36 degrees). The server stand-in
+// draws the reward by the drop-chance table it sends the game (getDropChancesBalance) and grants it.
 using System.Collections.Generic;
+using System.IO;
+using System.Text;
+using com.shephertz.app42.paas.sdk.csharp;
 using System.Reflection;
 using SimpleJSON;
 using UnityEngine;
@@ -62,6 +66,158 @@ public class WheelTests
         Assert.Equal(WheelOfFortuneReward.wofResourcesCard2, (WheelOfFortuneReward)WheelItem.spinWheelReward);
         Assert.Equal(3, WheelItem.spinWheelCardIndex);
         Assert.Equal(360f - 4 * 36f, rotor.transform.localEulerAngles.z, 1); // rare card: slot 4
+        SheetTable.Instance.SetRows(null);
+        WheelItem.spinWheelReward = 0; WheelItem.spinWheelCardIndex = -1; WheelItem.spinWheelResult = 0;
+    }
+
+    /// <summary>The player's data file of the server stand-in (App42.cs keeps it under GAME_DATA_DIR/server).</summary>
+    internal static string ServerFile(GameRun run)
+    {
+        var safe = new StringBuilder();
+        foreach (char c in App42API.GetLoggedInUser() ?? "player")
+            safe.Append(char.IsLetterOrDigit(c) || c == '-' || c == '_' ? c : '_');
+        return Path.Combine(run.DataDir, "server", safe + ".json");
+    }
+
+    internal static JSONObject ServerData(GameRun run) =>
+        File.Exists(ServerFile(run)) ? (JSONObject)JSON.Parse(File.ReadAllText(ServerFile(run))) : new JSONObject();
+
+    internal static void SetServerData(GameRun run, string key, JSONNode value)
+    {
+        JSONObject data = ServerData(run);
+        data[key] = value;
+        Directory.CreateDirectory(Path.GetDirectoryName(ServerFile(run)));
+        File.WriteAllText(ServerFile(run), data.ToString());
+    }
+
+    /// <summary>The lobby's data bundles the wheel reads (star frames, theme count), as the lobby has them loaded.</summary>
+    static void LoadWheelPacks()
+    {
+        AssetsManager.Instance2.profileDataAsset4 = ScriptableObject.CreateInstance<AssetProfileData4>();
+        AssetsManager.Instance2.profileDataAsset4.wheelStarsSprites = new List<Sprite>();
+        AssetsManager.Instance2.lobbyDataAsset = ScriptableObject.CreateInstance<AssetLobbyData>();
+    }
+
+    [Fact]
+    public void SpinDrawsARewardFromTheServersDropChancesAndGrantsIt()
+    {
+        using var run = new GameRun();
+        run.Play("wait 300");
+        SetServerData(run, "spns", 3);
+        BackendOperationsManager.Instance2.RequestBasicSync("", "", false);
+        EngineHost.Steps(5);
+        Assert.Equal(3, Account.Instance2.Keys.Value());
+        LoadWheelPacks();
+        // the wheel button first asks the server for the drop chances, then the wheel opens
+        BackendOperationsManager.Instance2.RequestGetDropChancesBalance("", "");
+        EngineHost.Steps(5);
+        var (wheel, rotor) = Wheel();
+        wheel.gameObject.SetActive(true);
+        EngineHost.Steps(2);
+
+        wheel.OnSpinWheelButtonPointerDown();
+        wheel.OnSpinWheelButtonPointerUp();
+        EngineHost.Steps(300);
+
+        // a reward the server can grant (no cards balance here: a counter), added to the player's data
+        Assert.Equal(1, WheelItem.spinWheelResult);
+        JSONObject data = ServerData(run);
+        Assert.Equal(2, data["spns"].AsInt);
+        string counter = new[] { "h", "e", "sp0", "sp1", "sp2" }[WheelItem.spinWheelReward];
+        Assert.Equal(WheelItem.spinWheelAmount, data[counter].AsInt);
+        Assert.True(SheetTable.Instance.GetItemTotal((WheelOfFortuneReward)WheelItem.spinWheelReward, false) > 0);
+        // the wheel stopped on that reward's slot, and the next sync brings the grant to the account
+        int[] slots = { 0, 5, 1, 6, 3, 8, 9, 4, 7, 2 };
+        Assert.Equal((360f - slots[WheelItem.spinWheelReward] * 36f) % 360f, rotor.transform.localEulerAngles.z % 360f, 1);
+        BackendOperationsManager.Instance2.RequestBasicSync("", "", false);
+        EngineHost.Steps(5);
+        SafeCounter granted = new[] { Account.Instance2.BestScore, Account.Instance2.CurrentScore, Account.Instance2.Gems,
+            Account.Instance2.Coins, Account.Instance2.Tokens }[WheelItem.spinWheelReward];
+        Assert.Equal(WheelItem.spinWheelAmount, granted.Value());
+        Assert.Equal(2, Account.Instance2.Keys.Value());
+        SheetTable.Instance.SetRows(null);
+        WheelItem.spinWheelReward = 0; WheelItem.spinWheelCardIndex = -1; WheelItem.spinWheelResult = 0;
+    }
+
+    static string Text(WheelItem wheel, string field) => ((TMPro.TextMeshProUGUI)typeof(WheelItem).GetField(field, Own).GetValue(wheel)).text;
+
+    /// <summary>The started game with the wheel open on the given drop-chance table (the server's) and spin keys.</summary>
+    static (WheelItem wheel, GameObject rotor) OpenWheel(GameRun run, string dropChances, int keys)
+    {
+        run.Play("wait 300");
+        SetServerData(run, "DropChancesBalance", JSON.Parse("{\"dropChancesBalance\":" + dropChances + "}"));
+        SetServerData(run, "GeneralBalance", JSON.Parse("{\"generalBalance\":[{\"id\":\"wofcoic\",\"v\":10},{\"id\":\"wofdcoi\",\"v\":1}]}"));
+        SetServerData(run, "spns", keys);
+        SetServerData(run, "h", 25);
+        BackendOperationsManager.Instance2.RequestBasicSync("", "", false);
+        LoadWheelPacks();
+        BackendOperationsManager.Instance2.RequestGetDropChancesBalance("", "");
+        EngineHost.Steps(5);
+        var made = Wheel();
+        made.wheel.gameObject.SetActive(true);
+        EngineHost.Steps(2);
+        return made;
+    }
+
+    static void Spin(WheelItem wheel)
+    {
+        wheel.OnSpinWheelButtonPointerDown();
+        wheel.OnSpinWheelButtonPointerUp();
+        EngineHost.Steps(300);
+    }
+
+    [Fact]
+    public void DoubledOddsDrawFromTheDoubledColumnForTheSpinsTheyCover()
+    {
+        using var run = new GameRun();
+        var (wheel, _) = OpenWheel(run, "[{\"it\":\"wofResourcesGems\",\"dc\":100,\"dcx\":0,\"a\":2},{\"it\":\"wofResourcesTea\",\"dc\":0,\"dcx\":100,\"a\":3}]", 2);
+        // the odds shown: plain column, then doubled once the player holds double-odds spins
+        Assert.Equal("100%", Text(wheel, "wofResourcesGems"));
+        Assert.Equal("0.00%", Text(wheel, "wofResourcesTea"));
+
+        // the player pays for doubled odds (hard currency 25 >= wofcoic 10): one spin (wofdcoi) on the dcx column
+        typeof(WheelItem).GetMethod("OnDoubleOddsAccepted", Own).Invoke(wheel, null);
+        Assert.Equal("0.00%", Text(wheel, "wofResourcesGems"));
+        Assert.Equal("100%", Text(wheel, "wofResourcesTea"));
+        Spin(wheel);
+        Assert.Equal(WheelOfFortuneReward.wofResourcesTea, (WheelOfFortuneReward)WheelItem.spinWheelReward);
+        Assert.False(WheelItem.doubleOddsRequested);
+        JSONObject data = ServerData(run);
+        Assert.Equal(15, data["h"].AsInt);
+        Assert.Equal(3, data["e"].AsInt);
+
+        // the next spin is back on the plain column
+        Spin(wheel);
+        Assert.Equal(WheelOfFortuneReward.wofResourcesGems, (WheelOfFortuneReward)WheelItem.spinWheelReward);
+        Assert.Equal(17, ServerData(run)["h"].AsInt);
+        SheetTable.Instance.SetRows(null);
+        WheelItem.spinWheelReward = 0; WheelItem.spinWheelCardIndex = -1; WheelItem.spinWheelResult = 0;
+    }
+
+    [Fact]
+    public void CardRewardsGiveACardOfTheirRarityAndARefusedSpinStopsOnGems()
+    {
+        using var run = new GameRun();
+        var (wheel, rotor) = OpenWheel(run, "[{\"it\":\"wofResourcesCard2\",\"dc\":60},{\"it\":\"wofResourcesCard3\",\"dc\":40}]", 1);
+        // the server's cards: only rarity 2 has one, so the rarity-3 chance can't be drawn
+        SetServerData(run, "CardsBalance", JSON.Parse("{\"cardsBalance\":[{\"id\":7,\"rar\":2},{\"id\":8,\"rar\":1}]}"));
+        Assert.Equal("60%", Text(wheel, "wofResourcesCard2"));
+        Spin(wheel);
+        Assert.Equal(WheelOfFortuneReward.wofResourcesCard2, (WheelOfFortuneReward)WheelItem.spinWheelReward);
+        Assert.Equal(7, WheelItem.spinWheelCardIndex);
+        Assert.Equal("[7]", ServerData(run)["colcds"].ToString());
+
+        // out of keys on the server (the game still showed one): refused, the wheel stops on gems
+        Account.Instance2.Keys.SetValue(1);
+        Spin(wheel);
+        Assert.Equal(0, WheelItem.spinWheelResult);
+        Assert.Equal(0f, rotor.transform.localEulerAngles.z % 360f, 1);
+        Assert.Equal("[7]", ServerData(run)["colcds"].ToString());
+
+        // no key left in the game: the spin button offers spin packs instead of spinning
+        Account.Instance2.Keys.SetValue(0);
+        wheel.OnSpinWheelButtonPointerDown();
+        Assert.Equal(0, (int)typeof(WheelItem).GetField("spinRequestCount", Own).GetValue(wheel) - (int)typeof(WheelItem).GetField("spinProcessedCount", Own).GetValue(wheel));
         SheetTable.Instance.SetRows(null);
         WheelItem.spinWheelReward = 0; WheelItem.spinWheelCardIndex = -1; WheelItem.spinWheelResult = 0;
     }

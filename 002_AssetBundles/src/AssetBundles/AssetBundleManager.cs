@@ -5,8 +5,8 @@
  * (AssetManifestHashConfig.ManifestHash) whose text is the current manifest version. Initialize
  * loads the hash first, keeps it in PlayerPrefs, and then loads the manifest with that hash, so an
  * unchanged manifest comes from the cache. Every other bundle is requested with the hash the
- * manifest gives it, after the bundles it depends on. A depot given as a file:// URL or a plain
- * path is read straight from disk.
+ * manifest gives it, after the bundles it depends on, and kept in the cache under that hash. A
+ * depot given as a plain path is read straight from disk, unversioned.
  * Bundles are loaded once and counted; asset, scene and preload requests wait for their bundle
  * and are advanced every frame by a hidden driver object until they are done.
  */
@@ -249,15 +249,14 @@ namespace AssetBundles
             try
             {
                 AssetBundleOperation download;
-                if (url.StartsWith("http://") || url.StartsWith("https://"))
+                if (url.StartsWith("http://") || url.StartsWith("https://") || url.StartsWith("file://"))
                 {
                     UnityWebRequest request = versioned ? UnityWebRequestAssetBundle.GetAssetBundle(url, hash, 0) : UnityWebRequestAssetBundle.GetAssetBundle(url);
                     download = new AssetBundleWebRequestOperation(key, request);
                 }
                 else
                 {
-                    string path = url.StartsWith("file://") ? new Uri(url).LocalPath : url;
-                    download = new AssetBundleLoadOperation2(key, path);
+                    download = new AssetBundleLoadOperation2(key, url);
                 }
                 downloads[key] = download;
             }
@@ -494,7 +493,8 @@ namespace AssetBundles
 
         /// <summary>
         /// Fills, in step, the names, manifest hashes and URLs of the bundle and everything it
-        /// depends on (dependencies first). False when the folder's manifest is not loaded.
+        /// depends on (dependencies first); the bundle may be given by its short code (abs3asp7).
+        /// False when the folder's manifest is not loaded.
         /// </summary>
         public static bool DescribeCachedAssetBundleChain(string assetBundleName, string folderName, int folderIndex, bool dependenciesOnly, List<string> names, List<Hash128> hashes, List<string> urls)
         {
@@ -503,7 +503,7 @@ namespace AssetBundles
             {
                 return false;
             }
-            string name = RemapVariantName(assetBundleName, folderIndex);
+            string name = RemapVariantName(TextFormatter.Format(assetBundleName), folderIndex);
             List<string> chain = new List<string>();
             string[] dependencies = manifest.GetAllDependencies(name);
             for (int i = 0; i < dependencies.Length; i++)

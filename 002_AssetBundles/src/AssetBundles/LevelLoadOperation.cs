@@ -1,6 +1,7 @@
 /*
- * Waits for the bundle holding a scene and then, when asked to, loads the scene (added to the
- * open scenes or replacing them). Done once the scene has loaded, or at once when the bundle
+ * Waits for the bundle holding a scene and then loads the scene (added to the open scenes or
+ * replacing them), at once or, when not asked to load it now, held until the pending scenes are
+ * activated. Done once the scene has loaded, or at once when the bundle
  * failed; IsReady is true only on failure.
  */
 using UnityEngine;
@@ -42,11 +43,14 @@ namespace AssetBundles
                 return true;
             }
             bundleReady = true;
-            if (!loadLevel)
+            request = SceneManager.LoadSceneAsync(levelName, isAdditive ? LoadSceneMode.Additive : LoadSceneMode.Single);
+            if (!loadLevel && request != null)
             {
+                // held until AssetBundleManager.ActivatePendingRequests lets the pending scenes in
+                request.allowSceneActivation = false;
+                PendingOperations.Add(request);
                 return false;
             }
-            request = SceneManager.LoadSceneAsync(levelName, isAdditive ? LoadSceneMode.Additive : LoadSceneMode.Single);
             if (request == null)
             {
                 error = "scene " + levelName + " could not be loaded from " + bundleName;

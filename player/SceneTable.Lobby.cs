@@ -1,0 +1,119 @@
+// The lobby part's scenes: SceneLobby2's panels (focus card, filter tabs, search bar, story cards)
+// and SceneOnboarding. A row can't point a field at another object, so the prefabs the lobby
+// instantiates and the object lists a scene's component holds are linked as the scene finishes
+// loading (before the first Start), from the scene's own objects.
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Object = UnityEngine.Object;
+
+public static partial class SceneTable
+{
+    // the prefabs SceneLobby2 instantiates: filter tabs, story grids and their story cards
+    static readonly string[] LobbyPrefabs =
+    {
+        "SceneLobbyManager2.filterItemPrefab = FilterItem Toggle HDTrigger ThemeManager",
+        "SceneLobbyManager2.smallItemParentPrefab = GridController",
+        "SceneLobbyManager2.smallItemPrefab = ThumbnailItem CanvasGroup",
+        "ThumbnailItem.innerShadow = Image",
+        "SceneLobbyManager2.largeItemPrefab = ThumbnailItem CanvasGroup",
+        "ThumbnailItem.innerShadow = Image",
+        "SceneLobbyManager2.cardItemPrefab = CardItem",
+    };
+
+    // scene objects that two components of SceneLobby2 share ("Type.field = Type.field" or "= Type" itself)
+    static readonly string[] LobbyLinks =
+    {
+        "ScrollView1Controller.largeItemsParent = SceneLobbyManager2.largeItemsParent",
+        "ScrollView1Controller.pageIndicatorsParent = SceneLobbyManager2.pageIndicatorsParent",
+        "ScrollView1Controller.scrollView1 = ScrollView1Controller",
+        "ScrollView1Controller.scrollView0 = SceneLobbyManager2.scrollView0Controller",
+        "ScrollView2Controller.scrollView2 = ScrollView2Controller",
+        "ScrollView2Controller.scrollView0 = SceneLobbyManager2.scrollView0Controller",
+        "ScrollView2Controller.scrollView0Content = SceneLobbyManager2.scrollView0Content",
+        "ScrollView2Controller.filterItemsParent = SceneLobbyManager2.filterItemsParent",
+    };
+
+    static partial void AddLobbyRows()
+    {
+        Add("SceneLobby2",
+            "SceneLobbyManager2/focusItem = FocusItem",
+            "SceneLobbyManager2/logoBackgroundMask = AnimationTranslation AnimationCanvasGroupAlpha",
+            "SceneLobbyManager2/logoBackgroundNew = AnimationTranslation",
+            "SceneLobbyManager2/scrollView0Content = VerticalLayoutGroup",
+            "SceneLobbyManager2/teaText = AnimationTextIncrement",
+            "SceneLobbyManager2/diamondsText = AnimationTextIncrement",
+            "SceneLobbyManager2/focusItem/innerShadow = Image");
+        Add("SceneOnboarding",
+            "SceneOnboardingManager = SceneOnboardingManager",
+            "SceneOnboardingManager/buttonPositiveParent = CanvasGroup AnimationCanvasGroupAlpha");
+        SceneManager.sceneLoaded += LinkLobbyObjects;
+    }
+
+    static void LinkLobbyObjects(Scene scene, LoadSceneMode mode)
+    {
+        if (scene.name == "SceneStart")
+        {
+            // a popup's diamonds icon sits in its own row of the popup, which the popup hides as a whole
+            foreach (GenericPopupManager popup in Resources.FindObjectsOfTypeAll<GenericPopupManager>())
+                if (popup.imageDiamonds != null && popup.imageDiamonds.transform.parent == popup.transform)
+                    popup.imageDiamonds.transform.SetParent(Child(popup.transform, "diamondsRow").transform, false);
+        }
+        if (scene.name == "SceneLobby2")
+        {
+            BuildPrefabs(LobbyPrefabs);
+            LinkFields(LobbyLinks);
+            var lobby = Object.FindObjectOfType<SceneLobbyManager2>();
+            // a filter tab's toggle is the tab's own; the filter icons are one sprite per StoryFilter
+            var tab = lobby.filterItemPrefab.GetComponent<FilterItem>();
+            tab.toggle = tab.GetComponent<UnityEngine.UI.Toggle>();
+            tab.sprites = FilterSprites();
+            lobby.smallItemPrefab.GetComponent<ThumbnailItem>().filterSprites = FilterSprites();
+            lobby.largeItemPrefab.GetComponent<ThumbnailItem>().filterSprites = FilterSprites();
+            lobby.focusItem.GetComponent<FocusItem>().filterSprites = FilterSprites();
+            // a page dot of the story carousel lights its child when its page is shown
+            Child(lobby.pageIndicatorPrefab.transform, "active");
+        }
+        if (scene.name == "SceneOnboarding")
+        {
+            // one object per genre button (10) in each of the onboarding's parallel lists
+            SceneOnboardingManager onboarding = Object.FindObjectOfType<SceneOnboardingManager>();
+            var lists = new Dictionary<string, List<GameObject>> { ["anim"] = onboarding.animList, ["selection"] = onboarding.selectionList,
+                ["active"] = onboarding.activeList, ["inactive"] = onboarding.inactiveList };
+            foreach (var list in lists)
+                for (int i = list.Value.Count; i < 10; i++)
+                    list.Value.Add(Child(onboarding.transform, list.Key + i));
+        }
+    }
+
+    static void LinkFields(string[] rows)
+    {
+        const System.Reflection.BindingFlags all = System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance;
+        foreach (string row in rows)
+        {
+            string[] sides = row.Split('=', 2);
+            string[] to = sides[0].Trim().Split('.'), from = sides[1].Trim().Split('.');
+            var owner = (Component)Object.FindObjectOfType(FindType(to[0]));
+            object value = Object.FindObjectOfType(FindType(from[0]));
+            if (from.Length > 1) value = value.GetType().GetField(from[1], all).GetValue(value);
+            System.Reflection.FieldInfo field = owner.GetType().GetField(to[1], all);
+            GameObject go = value as GameObject ?? ((Component)value).gameObject;
+            field.SetValue(owner, field.FieldType == typeof(GameObject) ? go : go.GetComponent(field.FieldType));
+        }
+    }
+
+    static Sprite[] FilterSprites()
+    {
+        var sprites = new Sprite[Enum.GetValues(typeof(StoryFilter)).Length];
+        for (int i = 0; i < sprites.Length; i++) sprites[i] = Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), Vector2.zero);
+        return sprites;
+    }
+
+    static GameObject Child(Transform parent, string name)
+    {
+        var go = new GameObject(name, typeof(RectTransform));
+        go.transform.SetParent(parent, false);
+        return go;
+    }
+}

@@ -1,0 +1,47 @@
+// Scene rows of the UI part. SceneStart's AudioManager refers to assets of the game's audio mixer
+// (its groups) and to the audio source player prefab, which rows can't name: they are carried
+// here as the scene holds them and filled in once SceneStart has loaded, before its first frame.
+using UnityEngine;
+using UnityEngine.Audio;
+using UnityEngine.SceneManagement;
+
+public static partial class SceneTable
+{
+    static partial void AddUiRows()
+    {
+        // the connecting overlays fade their own CanvasGroup in (to opaque) and out
+        Add("SceneStart",
+            "CommonUserInterface/connectingAnimation = CanvasGroup AnimationCanvasGroupAlpha",
+            "AnimationCanvasGroupAlpha.endAlpha = 1",
+            "CommonUserInterface/connectingAnimationTop = CanvasGroup AnimationCanvasGroupAlpha",
+            "AnimationCanvasGroupAlpha.endAlpha = 1");
+        SceneManager.sceneLoaded += (scene, mode) =>
+        {
+            if (scene.name != "SceneStart") return;
+            foreach (AudioManager audio in Object.FindObjectsOfType<AudioManager>())
+                if (audio.musicMixers.Count == 0) CarryAudioAssets(audio); // the one this scene made
+        };
+    }
+
+    /// <summary>One mixer: Master, Music, Sfx and Ambient groups, each channel list with its own
+    /// groups (a fading track keeps its group while the next one plays); the prefab is an
+    /// AudioSourcePlayer with an AudioSource child.</summary>
+    static void CarryAudioAssets(AudioManager audio)
+    {
+        var mixer = new AudioMixer { name = "AudioMixer" };
+        AudioMixerGroup Group(string name) => new AudioMixerGroup { name = name, audioMixer = mixer };
+        audio.masterMixerParent = Group("Master");
+        audio.musicMixerParent = Group("Music");
+        audio.sfxMixerParent = Group("Sfx");
+        audio.ambientMixerParent = Group("Ambient");
+        for (int i = 1; i <= 2; i++) audio.musicMixers.Add(Group("Music" + i));
+        for (int i = 1; i <= 2; i++) audio.ambientMixers.Add(Group("Ambient" + i));
+        for (int i = 1; i <= 4; i++) audio.sfxMixers.Add(Group("Sfx" + i));
+
+        GameObject prefab = audio.audioSourcePlayerPrefab;
+        prefab.AddComponent<AudioSourcePlayer>();
+        var source = new GameObject("AudioSource");
+        source.AddComponent<AudioSource>().playOnAwake = false;
+        source.transform.SetParent(prefab.transform, false);
+    }
+}

@@ -1,0 +1,221 @@
+// Stands in for the game server's shop custom code (part of the App42 server stand-in, see App42.cs):
+// the purchasing catalogue, the live offers, the player's passes and offers, and the validation of the
+// store receipts the game sends. As in the other parts, a balance the player's stored data holds under
+// the name of its get request wins (data["PurchasingBalance"]["purchasingBalance"] rows {"pid", "t"
+// product type 0 consumable / 1 non-consumable / 2 subscription, "h" hard currency, "e" energy, "o" 1 =
+// special offer, "a" 1 = sold in the shop, "d" 1 = shown also while a special offer runs, "i" rank, "s" sale percent, "u"/"uen" web shop link,
+// "dp" USD price, "dpr" RUB price}; data["LiveOffers"]["lo"]); otherwise the server's tables below.
+// A receipt is granted once: its transaction id is remembered in data["receipts"], the product's
+// hard currency and energy are added to the player's counters (h, e, the keys basicSync answers them
+// with) and a pass product starts or extends the player's pass (data["passes"][passType] = end, ms
+// since 1970).
+using System;
+using SimpleJSON;
+
+namespace com.shephertz.app42.paas.sdk.csharp
+{
+    public static partial class App42Server
+    {
+        const string DefaultPurchasingBalance = "[" +
+            "{\"pid\":\"offer_starter\",\"t\":0,\"h\":50,\"e\":10,\"o\":1,\"a\":1,\"d\":1,\"i\":0,\"s\":50,\"u\":\"https://shop.example/offer_starter\",\"dp\":\"2.99\",\"dpr\":\"249\"}," +
+            "{\"pid\":\"diamonds_small\",\"t\":0,\"h\":20,\"a\":1,\"d\":0,\"i\":1,\"u\":\"https://shop.example/diamonds_small\",\"dp\":\"0.99\",\"dpr\":\"79\"}," +
+            "{\"pid\":\"diamonds_large\",\"t\":0,\"h\":100,\"a\":1,\"d\":1,\"i\":2,\"s\":20,\"u\":\"https://shop.example/diamonds_large\",\"dp\":\"4.99\",\"dpr\":\"399\"}," +
+            "{\"pid\":\"energy_small\",\"t\":0,\"e\":10,\"a\":1,\"d\":1,\"i\":3,\"u\":\"https://shop.example/energy_small\",\"dp\":\"1.99\",\"dpr\":\"149\"}," +
+            "{\"pid\":\"sails_remove_ads\",\"t\":1,\"a\":0,\"i\":10,\"u\":\"https://shop.example/sails_remove_ads\",\"dp\":\"3.99\",\"dpr\":\"299\"}," +
+            "{\"pid\":\"gamepass_auto\",\"t\":2,\"a\":0,\"i\":11,\"u\":\"https://shop.example/gamepass\",\"dp\":\"9.99\",\"dpr\":\"799\"}," +
+            "{\"pid\":\"gamepass_manual\",\"t\":0,\"a\":0,\"i\":12,\"u\":\"https://shop.example/gamepass\",\"dp\":\"9.99\",\"dpr\":\"799\"}]";
+
+        // The passes the server sells: a purchase of either sku runs the pass for "days"; while it runs
+        // the player gets "choices", "discount" and "undos", refilled every "refillHours".
+        const string DefaultPasses = "[" +
+            "{\"passType\":0,\"skuAuto\":\"gamepass_auto\",\"skuManual\":\"gamepass_manual\",\"days\":30,\"choices\":3,\"discount\":20,\"undos\":5,\"refillHours\":24,\"minRevision\":0}]";
+
+        // Timed offers: each runs "durationSeconds" from the moment the server first hands it to the player.
+        const string DefaultLiveOffers = "[" +
+            "{\"liveOfferId\":\"lo_gamepass\",\"offerType\":0,\"iapSku\":\"gamepass_auto\",\"assetIndex\":0,\"placement\":\"lobby\",\"priority\":1," +
+            "\"requirePayer\":0,\"requireFreeloader\":0,\"minDaysFromInstall\":0,\"minCompletedChapters\":0,\"minTimeBetweenOffers\":0," +
+            "\"showIfAnySkuPurchased\":\"\",\"hideIfAnySkuPurchased\":\"gamepass_auto\",\"showIfAllEventsHit\":\"\",\"onSuccessEvent\":\"\"," +
+            "\"durationSeconds\":259200,\"discount\":30,\"discount2\":50,\"showTimer\":1}]";
+
+        static partial void AnswerShop(string player, JSONObject data, string kind, JSONObject p, JSONObject payload)
+        {
+            long now = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
+            if (kind == "getPurchasingBalance" && payload["purchasingBalance"] == null)
+            {
+                payload["purchasingBalance"] = Catalogue(data);
+            }
+            else if (kind == "getLiveOffers" && payload["lo"] == null)
+            {
+                payload["lo"] = LiveOffers(data, now);
+            }
+            else if (kind == "basicSync")
+            {
+                shopSyncData = data;
+                shopSyncPayload = payload;
+                if (payload["apb"] == null) payload["apb"] = Passes(data, now);
+                if (payload["off"] == null) payload["off"] = SpecialOffers(data);
+                if (payload["iaps"] == null) payload["iaps"] = BoughtProducts(data);
+            }
+            else if (kind == "processTransaction")
+            {
+                bool granted = ValidateReceipt(data, p, now);
+                payload["rsl"] = granted ? 1 : 0;
+                if (granted && ReferenceEquals(shopSyncData, data))
+                {
+                    // the basicSync the game sends first in the same call answers the account after the grant
+                    shopSyncPayload["h"] = data["h"].AsInt;
+                    shopSyncPayload["e"] = data["e"].AsInt;
+                    shopSyncPayload["apb"] = Passes(data, now);
+                    shopSyncPayload["off"] = SpecialOffers(data);
+                    shopSyncPayload["iaps"] = BoughtProducts(data);
+                }
+            }
+        }
+
+        // The latest basicSync answer and the stored data of its call (each call loads the data anew).
+        static JSONObject shopSyncData, shopSyncPayload;
+
+        static JSONArray Catalogue(JSONObject data)
+        {
+            JSONNode stored = data["PurchasingBalance"]?["purchasingBalance"];
+            return stored != null && stored.IsArray ? stored.AsArray : (JSONArray)JSON.Parse(DefaultPurchasingBalance);
+        }
+
+        static JSONNode CatalogueRow(JSONObject data, string productId)
+        {
+            foreach (JSONNode row in Catalogue(data).Children)
+            {
+                if ((string)row["pid"] == productId) return row;
+            }
+            return null;
+        }
+
+        /// <summary>
+        /// A store receipt as the game sends it: the store's receipt fields (Store, TransactionID,
+        /// ProductId) plus "productId", the product the game asks to be granted. Valid when it names a
+        /// store and a transaction, its product is the one asked for and in the catalogue, and the
+        /// transaction was not granted before.
+        /// </summary>
+        static bool ValidateReceipt(JSONObject data, JSONObject p, long now)
+        {
+            string store = p["Store"], transaction = p["TransactionID"], product = p["productId"];
+            if (string.IsNullOrEmpty(store) || string.IsNullOrEmpty(transaction) || string.IsNullOrEmpty(product)
+                || (string)p["ProductId"] != product)
+            {
+                return false;
+            }
+            JSONNode row = CatalogueRow(data, product);
+            if (row == null) return false;
+            if (data["receipts"] == null || !data["receipts"].IsArray) data["receipts"] = new JSONArray();
+            foreach (JSONNode seen in data["receipts"].Children)
+            {
+                if ((string)seen["tid"] == transaction) return false;
+            }
+            var receipt = new JSONObject();
+            receipt["tid"] = transaction;
+            receipt["pid"] = product;
+            receipt["store"] = store;
+            receipt["at"] = now;
+            data["receipts"].Add(receipt);
+
+            data["h"] = data["h"].AsInt + row["h"].AsInt;
+            data["e"] = data["e"].AsInt + row["e"].AsInt;
+            foreach (JSONNode pass in ((JSONArray)JSON.Parse(DefaultPasses)).Children)
+            {
+                if ((string)pass["skuAuto"] != product && (string)pass["skuManual"] != product) continue;
+                if (data["passes"] == null || !data["passes"].IsObject) data["passes"] = new JSONObject();
+                string key = pass["passType"].AsInt.ToString();
+                long from = Math.Max(now, (long)data["passes"][key].AsDouble);
+                data["passes"][key] = (double)(from + pass["days"].AsInt * 86400000L);
+            }
+            return true;
+        }
+
+        /// <summary>The pass table ("apb") with the time left on the player's passes.</summary>
+        static JSONArray Passes(JSONObject data, long now)
+        {
+            var rows = new JSONArray();
+            foreach (JSONNode pass in ((JSONArray)JSON.Parse(DefaultPasses)).Children)
+            {
+                long left = 0;
+                if (data["passes"] != null && data["passes"].IsObject)
+                {
+                    left = Math.Max(0, (long)data["passes"][pass["passType"].AsInt.ToString()].AsDouble - now);
+                }
+                var row = new JSONObject();
+                row["passType"] = pass["passType"].AsInt;
+                row["skuAuto"] = (string)pass["skuAuto"];
+                row["skuManual"] = (string)pass["skuManual"];
+                row["minRevision"] = pass["minRevision"].AsInt;
+                // a pass bought as a subscription runs on the auto timer
+                row["msUntilExpireAuto"] = left.ToString();
+                row["msUntilExpireManual"] = "0";
+                row["choices"] = pass["choices"].AsInt;
+                row["discount"] = pass["discount"].AsInt;
+                row["undos"] = pass["undos"].AsInt;
+                long refill = pass["refillHours"].AsInt * 3600000L;
+                row["msUntilRefill"] = (left > 0 ? refill - (now % refill) : 0).ToString();
+                rows.Add(row);
+            }
+            return rows;
+        }
+
+        /// <summary>The special offers ("off") the player may still buy: catalogue offers not yet bought.</summary>
+        static JSONArray SpecialOffers(JSONObject data)
+        {
+            var rows = new JSONArray();
+            foreach (JSONNode product in Catalogue(data).Children)
+            {
+                if (product["o"].AsInt != 1 || Bought(data, product["pid"])) continue;
+                var row = new JSONObject();
+                row["pid"] = (string)product["pid"];
+                rows.Add(row);
+            }
+            return rows;
+        }
+
+        /// <summary>The products the player bought ("iaps"), each once.</summary>
+        static JSONArray BoughtProducts(JSONObject data)
+        {
+            var rows = new JSONArray();
+            var seen = new System.Collections.Generic.HashSet<string>();
+            if (data["receipts"] != null && data["receipts"].IsArray)
+            {
+                foreach (JSONNode receipt in data["receipts"].Children)
+                {
+                    if (seen.Add(receipt["pid"])) rows.Add((string)receipt["pid"]);
+                }
+            }
+            return rows;
+        }
+
+        static bool Bought(JSONObject data, string productId)
+        {
+            if (data["receipts"] == null || !data["receipts"].IsArray) return false;
+            foreach (JSONNode seen in data["receipts"].Children)
+            {
+                if ((string)seen["pid"] == productId) return true;
+            }
+            return false;
+        }
+
+        /// <summary>The live offers ("lo"), each with the seconds left until its end for this player.</summary>
+        static JSONArray LiveOffers(JSONObject data, long now)
+        {
+            if (data["offerEnds"] == null || !data["offerEnds"].IsObject) data["offerEnds"] = new JSONObject();
+            var rows = new JSONArray();
+            foreach (JSONNode offer in ((JSONArray)JSON.Parse(DefaultLiveOffers)).Children)
+            {
+                string id = offer["liveOfferId"];
+                if (data["offerEnds"][id] == null) data["offerEnds"][id] = (double)(now + offer["durationSeconds"].AsInt * 1000L);
+                long left = Math.Max(0, (long)data["offerEnds"][id].AsDouble - now);
+                var row = offer.AsObject;
+                row.Remove("durationSeconds");
+                row["endsInSeconds"] = (int)(left / 1000);
+                row["startsInSeconds"] = 0;
+                rows.Add(row);
+            }
+            return rows;
+        }
+    }
+}

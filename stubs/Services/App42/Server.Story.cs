@@ -1,0 +1,69 @@
+// Stands in for the game server's chapter custom code (part of the App42 server stand-in, see App42.cs):
+// startPlayChapter hands out the key the chapter's ink was encrypted with ("sk"), looked up by the
+// story and chapter the game sealed under the server's public key ("spld": sind, cind), or an empty key
+// for a chapter it has none for; premiumChoice
+// charges the player's hard currency ("h", the counter basicSync answers) the price of the picked
+// option (the ids sealed in "spld" cid) and answers the balance left in "rsl", or minus the gems
+// missing when the player has too few (nothing is charged then). The prices are the server's own
+// table, which its general balance also hands out (getGeneralBalance rows {"id": cost name + "c",
+// "v": gems}), so the game shows the price it is charged.
+using System.Collections.Generic;
+using SimpleJSON;
+
+namespace com.shephertz.app42.paas.sdk.csharp
+{
+    public static partial class App42Server
+    {
+        // The server's chapter keys, by "story/chapter": each shipped chapter's ink is encrypted with its
+        // key (002_AssetBundles/content/Anthology1/encrypt-chapter.sh).
+        static readonly Dictionary<string, string> ChapterKeys = new Dictionary<string, string>
+        {
+            ["0/0"] = "IIapoOwBf0AgvE6u5ZxTQp6nBEo5y3Tz",
+        };
+
+        // The premium options of the shipped chapters, by option id: the cost name the chapter's
+        // choice meta names (cost(...)) and its price in gems.
+        static readonly Dictionary<string, KeyValuePair<string, int>> OptionCosts = new Dictionary<string, KeyValuePair<string, int>>
+        {
+            ["s0id2"] = new KeyValuePair<string, int>("pcgift", 15),
+        };
+
+        static partial void AnswerStory(string player, JSONObject data, string kind, JSONObject p, JSONObject payload)
+        {
+            if (kind == "startPlayChapter")
+            {
+                // "sind" carries the save slot above the story index (slot * 1000000 + story)
+                JSONObject sealedPart = OpenSealed(p);
+                ChapterKeys.TryGetValue(sealedPart["sind"].AsInt % 1000000 + "/" + sealedPart["cind"].AsInt, out string key);
+                payload["sk"] = key ?? "";
+            }
+            else if (kind == "premiumChoice")
+            {
+                int price = 0;
+                JSONNode ids = OpenSealed(p)["cid"];
+                for (int i = 0; ids != null && i < ids.Count; i++)
+                {
+                    if (OptionCosts.TryGetValue((string)ids[i], out KeyValuePair<string, int> cost)) price += cost.Value;
+                }
+                int left = data["h"].AsInt - price;
+                if (left >= 0) data["h"] = left;
+                payload["rsl"] = left;
+                payload["rsl3"] = "";
+            }
+            else if (kind == "getGeneralBalance")
+            {
+                // the rows kept for the player, then the prices (a new list: the stored one stays as it is)
+                var rows = new JSONArray();
+                for (int i = 0; payload["generalBalance"] != null && i < payload["generalBalance"].Count; i++) rows.Add(payload["generalBalance"][i]);
+                foreach (KeyValuePair<string, int> cost in OptionCosts.Values)
+                {
+                    var row = new JSONObject();
+                    row["id"] = cost.Key + "c";
+                    row["v"] = cost.Value;
+                    rows.Add(row);
+                }
+                payload["generalBalance"] = rows;
+            }
+        }
+    }
+}

@@ -1,0 +1,120 @@
+// Content download job (issue 9): from the start, the lobby's packs are fetched from the content address
+// (the server's depot), checked against their manifest hash, kept in the cache and looked up; a pack that is
+// missing or doesn't match takes the lobby's retry path; a story environment set as the loading theme is
+// stored and shown again at the next start.
+using System;
+using System.IO;
+using System.Linq;
+using AssetBundles;
+using UnityEngine;
+using Xunit;
+
+public class ContentTests
+{
+    /// <summary>A copy of the shipped depot in the run's folder, which the run then fetches from.</summary>
+    static string CopyDepot(GameRun run)
+    {
+        string depot = Path.Combine(run.DataDir, "depot");
+        foreach (string file in Directory.GetFiles(GameRun.ContentDir, "*", SearchOption.AllDirectories))
+        {
+            string target = Path.Combine(depot, Path.GetRelativePath(GameRun.ContentDir, file));
+            Directory.CreateDirectory(Path.GetDirectoryName(target));
+            File.Copy(file, target);
+        }
+        Environment.SetEnvironmentVariable("GAME_CONTENT_URL", new Uri(depot).AbsoluteUri + "/");
+        return depot;
+    }
+
+    /// <summary>A new player: start, sign-in, onboarding (one genre), then the lobby loads its packs.</summary>
+    static void StartToLobby(GameRun run)
+    {
+        // a new process starts with no Account loaded (the engine stand-in's reset does not reach game statics)
+        typeof(Account).GetField("Instance", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
+        run.Play("wait 300", "tap SceneOnboardingManager.OnGenreClick 1", "tap SceneOnboardingManager.OnStep3Continue", "wait 30");
+        GenericPopupManager popup = EngineHost.Objects.Select(o => o.GetComponent<GenericPopupManager>()).First(p => p != null && p.gameObject.activeInHierarchy);
+        popup.buttonPositive.onClick.Invoke();
+        Player.Execute("wait 200");
+    }
+
+    static string CachedFile(GameRun run, string bundle, string hash) => Path.Combine(run.DataDir, "UnityCache", bundle, hash, "__data");
+
+    static string Md5(string file) => Convert.ToHexString(System.Security.Cryptography.MD5.HashData(File.ReadAllBytes(file))).ToLowerInvariant();
+
+    [Fact]
+    public void StartFetchesTheLobbyPacksFromTheDepotAndTheirAssetsAnswerLookups()
+    {
+        using var run = new GameRun();
+        StartToLobby(run);
+        string log = string.Join("\n", run.Log);
+        Assert.True(run.IndexOf("cdnActiv_dldCompl_cdnLbyLoadPt1") > run.IndexOf("scene loaded: SceneOnboarding"), log);
+        Assert.Equal(LoadState.Success, AssetsManager.Instance2.GetState());
+        Assert.NotNull(AssetsManager.Instance2.lobbyDataAsset);
+        // the headers pack's anthology and story, and the text pack's tables
+        Assert.Equal(1, AssetLookup.FindStoryHeaderByIndex(0).chapterAssetPacks[0].inkRevisions[0].revision);
+        Assert.Equal(0, AssetLookup.GetAnthologyByStoryUnsafe(0).header.index);
+        Assert.Equal("Sample Anthology", AssetLookup.LookupLocalizedText("anthology0", "anthologiestitle", LanguageCode.en));
+        // kept in the cache under the manifest's hash of the pack (the MD5 of its file)
+        string headers = Path.Combine(GameRun.ContentDir, "Common", "assetbundleheaderspack");
+        Assert.True(File.Exists(CachedFile(run, "assetbundleheaderspack", Md5(headers))), log);
+    }
+
+    [Fact]
+    public void SecondStartTakesUnchangedPacksFromTheCache()
+    {
+        using var run = new GameRun();
+        string depot = CopyDepot(run);
+        StartToLobby(run);
+        Assert.Equal(LoadState.Success, AssetsManager.Instance2.GetState());
+        // the depot now holds only the manifest hash, which is fetched anew at each start
+        foreach (string file in Directory.GetFiles(Path.Combine(depot, "Common")).Where(f => Path.GetFileName(f) != "asset_manifest_hash"))
+            File.Delete(file);
+        int second = run.Log.Count;
+        run.Restart("wait 200");
+        string log = string.Join("\n", run.Log.Skip(second));
+        Assert.True(run.IndexOf("cdnActiv_dldCompl_cdnLbyLoadPt1", second) > 0 && run.IndexOf("cdnActiv_dldFail", second) < 0, log);
+        Assert.Equal(LoadState.Success, AssetsManager.Instance2.GetState());
+        Assert.Equal("Sample Anthology", AssetLookup.LookupLocalizedText("anthology0", "anthologiestitle", LanguageCode.en));
+    }
+
+    [Theory]
+    [InlineData("missing")]
+    [InlineData("changed")]
+    public void LobbyPackMissingOrNotMatchingItsHashEndsInTheRetryPopup(string fault)
+    {
+        using var run = new GameRun();
+        string pack = Path.Combine(CopyDepot(run), "Common", "assetbundlelobbydata");
+        string hash = Md5(pack);
+        if (fault == "missing") File.Delete(pack);
+        else File.AppendAllText(pack, " ");
+        StartToLobby(run);
+        string log = string.Join("\n", run.Log);
+        // the lobby retries the download, then offers the retry popup
+        Assert.True(run.IndexOf("cdnActiv_dldFail_cdnLbyLoad") > 0, log);
+        GenericPopupManager popup = EngineHost.Objects.Select(o => o.GetComponent<GenericPopupManager>()).First(p => p != null && p.gameObject.activeInHierarchy);
+        Assert.Equal(LocalizationManager2.Instance.GetLocalizedText("cdnerror"), popup.textBody.text);
+        Assert.Equal(LocalizationManager2.Instance.GetLocalizedText("retry"), popup.textButtonPositive.text);
+        Assert.False(Directory.Exists(Path.Combine(run.DataDir, "UnityCache", "assetbundlelobbydata")), log);
+        Assert.Null(AssetsManager.Instance2.lobbyDataAsset);
+    }
+
+    [Fact]
+    public void StoryEnvironmentSetAsLoadingThemeIsStoredAndShownAtTheNextStart()
+    {
+        using var run = new GameRun();
+        StartToLobby(run);
+        // a story card's environment: envStreet of the story's chapter pack abs0asp0 (folder Anthology1)
+        var card = new TextRecord { Title = "envStreet", Detail = "abs0asp0", BaseIndex = 0, RecordVersion = 1, SectionCount = 2 };
+        LoadingThemeController.ApplyLoadingTheme(card);
+        Player.Execute("wait 100");
+        string log = string.Join("\n", run.Log);
+        Assert.True(LoadingEnvironmentCache.HasActiveEntry(), log);
+        Assert.True(LoadingEnvironmentCache.MatchesRegistryEntry(card), log);
+
+        int second = run.Log.Count;
+        run.Restart("wait 200");
+        log = string.Join("\n", run.Log.Skip(second));
+        // the next start shows it from the cache behind its boot, before the lobby
+        int theme = run.IndexOf("scene loaded: SceneStory0AssetPack0 (Additive)", second);
+        Assert.True(theme > 0 && theme < run.IndexOf("scene loaded: SceneLobby2", second), log);
+    }
+}

@@ -1,0 +1,207 @@
+// The shop (issue 13): the store screen from the Common pack, purchases through the billing stand-in
+// and the server stand-in's receipt check, restore and pending receipts, passes and offers.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using com.shephertz.app42.paas.sdk.csharp;
+using SimpleJSON;
+using UnityEngine;
+using UnityEngine.Events;
+using UnityEngine.Purchasing;
+using Xunit;
+
+public class ShopTests
+{
+    /// <summary>A first start: onboarding, then the lobby with its packs (the store screen among them).</summary>
+    static void StartToLobby(GameRun run)
+    {
+        run.Play("wait 300");
+        if (UnityEngine.Object.FindObjectOfType<SceneOnboardingManager>() != null)
+        {
+            // a new player (the account of an earlier test in this process already went through it)
+            Do("tap SceneOnboardingManager.OnGenreClick 1", "tap SceneOnboardingManager.OnStep3Continue", "wait 30");
+            ActivePopup().buttonPositive.onClick.Invoke();
+        }
+        for (int i = 0; i < 90 && AssetsManager.Instance2.purchasingViewManager == null; i++) EngineHost.Steps(10);
+        File.WriteAllText("/tmp/shop-scratch/start-" + DateTime.Now.Ticks + ".txt", Dump(run));
+    }
+
+    static void Do(params string[] lines)
+    {
+        foreach (string line in lines) Player.Execute(line);
+    }
+
+    static GenericPopupManager ActivePopup() =>
+        EngineHost.Objects.Select(o => o.GetComponent<GenericPopupManager>()).LastOrDefault(p => p != null && p.gameObject.activeInHierarchy);
+
+    static string PopupBody() => ActivePopup()?.textBody.text ?? "";
+
+    static JSONObject ServerData(GameRun run) =>
+        (JSONObject)JSON.Parse(File.ReadAllText(Path.Combine(run.DataDir, "server", App42API.GetLoggedInUser() + ".json")));
+
+    static string Dump(GameRun run) => string.Join("\n", run.Log.Where(l => !l.Contains("signInOrRegister")));
+
+    /// <summary>Records the names of the given EventDispatcher events while the game runs.</summary>
+    sealed class Events : IDisposable
+    {
+        public readonly List<string> Seen = new List<string>();
+        readonly Dictionary<string, UnityAction> listeners = new Dictionary<string, UnityAction>();
+
+        public Events(params string[] names)
+        {
+            foreach (string name in names)
+            {
+                listeners[name] = () => Seen.Add(name);
+                EventDispatcher.Instance.Subscribe(name, listeners[name]);
+            }
+        }
+
+        public void Dispose()
+        {
+            foreach (var l in listeners) EventDispatcher.Instance.UnsubscribeC(l.Key, l.Value);
+        }
+    }
+
+    public ShopTests()
+    {
+        UnityIAPServices.Reset();
+    }
+
+    [Fact]
+    public void ShopOpensWithTheCatalogueProductsAndPrices()
+    {
+        using var run = new GameRun();
+        StartToLobby(run);
+        Do("tap SceneLobbyManager2.OnCurrencyClick", "wait 60");
+        PurchasingViewManager view = AssetsManager.Instance2.purchasingViewManager;
+        Assert.True(view.gameObject.activeInHierarchy, Dump(run));
+        Assert.Equal(UiScreenId.screenPurchasing, ScreenStack.PeekScreen());
+        // ranked by the catalogue; the special offer the server gave the player hides the packs not
+        // marked to stay beside it (diamonds_small)
+        ProductThumbnailManager offer = view.offerProductThumbnails[0], hard = view.regularProductThumbnailsHard[0],
+            energy = view.regularProductThumbnailsEnergy[0];
+        Assert.Equal(new[] { offer, hard, energy }, view.offerProductThumbnails.Concat(view.regularProductThumbnailsHard)
+            .Concat(view.regularProductThumbnailsEnergy).Where(t => t.gameObject.activeSelf));
+        Assert.Equal("USD 2.99", offer.pricingText.text);
+        Assert.Equal(("50", "10", " -50%"), (offer.hardCurrencyAmountText.text, offer.energyAmountText.text, offer.salesText.text));
+        Assert.Equal(PurchaseManagerBridge.Instance.GetPurchaseManager().GetProductData("offer_starter").GetEmptyText(), offer.productTitleText.text);
+        Assert.Equal(("USD 4.99", "100"), (hard.pricingText.text, hard.hardCurrencyAmountText.text));
+        Assert.Equal(("USD 1.99", "10"), (energy.pricingText.text, energy.energyAmountText.text));
+    }
+
+    [Fact]
+    public void PurchaseIsDeclinedUnpaidAndGrantedOnceWhenPaid()
+    {
+        using var run = new GameRun();
+        using var events = new Events(PurchaseManagerBridge.onBackendValidateTransactionSuccess, PurchaseManagerBridge.onBackendValidateTransactionFailed);
+        StartToLobby(run);
+        Do("tap SceneLobbyManager2.OnCurrencyClick", "wait 60");
+        int hard = ServerData(run)["h"].AsInt;
+
+        Do("tap PurchasingViewManager.PurchaseProduct diamonds_large", "wait 45");
+        Assert.Contains("pmtdeclined", PopupBody());
+        Assert.Equal(0, ServerData(run)["receipts"].Count);
+        Assert.Empty(events.Seen);
+
+        StoreTestHook.AnswerPaid = true;
+        Do("tap PurchasingViewManager.PurchaseProduct diamonds_large", "wait 120");
+        Assert.Contains("pmtsuccess", PopupBody());
+        JSONObject data = ServerData(run);
+        Assert.Equal(hard + 100, data["h"].AsInt);
+        Assert.Equal(hard + 100, Account.Instance2.BestScore.Value());
+        Assert.Equal(new[] { "OnBackendValidateTransactionSuccess" }, events.Seen);
+
+        // the same receipt again: refused, nothing more granted
+        string receipt = "{\"Store\":\"StandIn\",\"TransactionID\":\"" + (string)data["receipts"][0]["tid"] + "\",\"ProductId\":\"diamonds_large\",\"Payload\":\"\"}";
+        BackendOperationsManager.Instance2.RequestProcessTransaction(receipt, "diamonds_large", "OnBackendValidateTransactionSuccess",
+            "OnBackendValidateTransactionFailed", "OnBackendValidateTransactionException");
+        EngineHost.Steps(5);
+        Assert.Equal(hard + 100, ServerData(run)["h"].AsInt);
+        Assert.Equal(new[] { "OnBackendValidateTransactionSuccess", "OnBackendValidateTransactionFailed" }, events.Seen);
+    }
+
+    [Fact]
+    public void RestoreValidatesAnUnfinishedOrderAndAPendingReceiptIsCheckedWhenTheShopOpens()
+    {
+        using var run = new GameRun();
+        // a remove-ads purchase paid in an earlier session and never finished by the game
+        StoreController store = UnityIAPServices.StoreController();
+        store.Connect();
+        store.FetchProducts(new List<ProductDefinition> { new ProductDefinition("sails_remove_ads", ProductType.NonConsumable) });
+        StoreTestHook.AnswerPaid = true;
+        store.PurchaseProduct("sails_remove_ads");
+        StartToLobby(run);
+        Do("tap SceneLobbyManager2.OnCurrencyClick", "wait 60");
+        PurchasingViewManager view = AssetsManager.Instance2.purchasingViewManager;
+
+        // the store screen's restore (its button is hidden in this build)
+        typeof(PurchasingViewManager).GetMethod("RestorePurchasesIntent", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(view, null);
+        Do("wait 120");
+        Assert.Contains("pmtrestored", PopupBody());
+        Assert.Contains("sails_remove_ads", ServerData(run)["receipts"].Children.Select(r => (string)r["pid"]));
+
+        // a paid purchase the player leaves the store on before its receipt went to the server
+        int energy = ServerData(run)["e"].AsInt;
+        Do("tap PurchasingViewManager.PurchaseProduct energy_small");
+        for (int i = 0; i < 60 && run.IndexOf("purchase of energy_small pending") < 0; i++) EngineHost.Step();
+        Do("tap PurchasingViewManager.OnPurchasingViewLeave", "wait 60");
+        Assert.False(view.gameObject.activeSelf);
+        Assert.Equal(PurchaseValidationState.ValidatePending, PurchaseManagerBridge.Instance.GetPurchaseManager().GetState());
+        Assert.Equal(energy, ServerData(run)["e"].AsInt);
+
+        // the store opens again: its check of pending receipts sends it and the energy is granted
+        Do("tap SceneLobbyManager2.OnCurrencyClick", "wait 120");
+        Assert.Contains("pmtsuccess", PopupBody());
+        Assert.Equal(energy + 10, ServerData(run)["e"].AsInt);
+        Assert.Equal(PurchaseValidationState.ValidateSuccess, PurchaseManagerBridge.Instance.GetPurchaseManager().GetState());
+    }
+
+    [Fact]
+    public void PassesAndTimedOffersLoadCountDownAndTheOfferPopupsRouteTheAnswer()
+    {
+        using var run = new GameRun();
+        using var events = new Events(PopupOfferManager.onPopupOfferManagerContinueToPurchasingScreen, PopupOfferManager.onPopupOfferManagerDismissed,
+            PopupRemoveAdsManager.onPopupRemoveAdsManagerContinueToPurchasingScreen, PopupRemoveAdsManager.onPopupRemoveAdsManagerDismissed);
+        StartToLobby(run);
+
+        // the pass table and the timed offers, as the server handed them out
+        PassProductInfo pass = EntryRegistry.FindEntryById(PassProductType.premiumGamePass);
+        Assert.False(pass.HasAnyTimeLeft());
+        OfferRecord offer = EntryRegistry2.SelectAvailableEntry("lobby", false);
+        Assert.Equal("lo_gamepass", offer.LiveOfferId);
+        float left = offer.EndsIn.GetRemainingSeconds();
+        Assert.InRange(left, 259000f, 259200f);
+        Thread.Sleep(1100);
+        Assert.True(offer.EndsIn.GetRemainingSeconds() < left);
+
+        // the pass bought in the store runs for its 30 days and ends the offer for it
+        StoreTestHook.AnswerPaid = true;
+        Do("tap SceneLobbyManager2.OnCurrencyClick", "wait 60", "tap PurchasingViewManager.PurchaseProduct gamepass_auto", "wait 120");
+        pass = EntryRegistry.FindEntryById(PassProductType.premiumGamePass);
+        Assert.InRange(pass.GetActiveTimerSeconds(), 30 * 86400 - 60, 30 * 86400);
+        Assert.Null(EntryRegistry2.SelectAvailableEntry("lobby", false));
+        StoreTestHook.AnswerPaid = false;
+        Do("tap PurchasingViewManager.OnPurchasingViewLeave", "wait 60");
+
+        // the special offer the player was given, offered when the player declines a top-up
+        Do("tap SceneLobbyManager2.OnPopupNotEnoughEnergyOrHardCurrencyDecline");
+        PopupOfferManager popup = CommonUserInterface.Instance.popupOfferManager;
+        Assert.True(popup.gameObject.activeSelf);
+        Assert.EndsWith(" - USD 2.99!", popup.pricingText.text);
+        Assert.Equal(("+50", "+10"), (popup.diamondsText.text, popup.teaText.text));
+        Do("tap PopupOfferManager.OnGetOfferClick", "wait 60");
+        Assert.True(AssetsManager.Instance2.purchasingViewManager.gameObject.activeSelf);
+        Do("tap PurchasingViewManager.OnPurchasingViewLeave", "wait 60");
+
+        // the remove-ads offer: closed, then taken to the store, where the unpaid purchase is declined
+        Do("tap CommonUserInterface.ShowPopupRemoveAds");
+        Assert.EndsWith(" USD 3.99", CommonUserInterface.Instance.popupRemoveAds.titleText.text);
+        Do("tap PopupRemoveAdsManager.OnCloseClick", "wait 30", "tap CommonUserInterface.ShowPopupRemoveAds", "tap PopupRemoveAdsManager.OnRemoveAdsClick", "wait 120");
+        Assert.Contains("pmtdeclined", PopupBody());
+        Assert.Equal(new[] { "OnPopupOfferManagerContinueToPurchasingScreen", "OnPopupRemoveAdsManagerDismissed",
+            "OnPopupRemoveAdsManagerContinueToPurchasingScreen" }, events.Seen);
+    }
+}

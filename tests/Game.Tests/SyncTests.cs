@@ -1,0 +1,185 @@
+// Sync with the server (issue 8), played through the running game: the account goes to the server
+// stand-in at the start, on regaining focus and at chapter start, and the reply is applied; then the
+// rules it rests on (focus interval, replies cached per kind, failed replies).
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
+using com.shephertz.app42.paas.sdk.csharp;
+using SimpleJSON;
+using UnityEngine;
+using UnityEngine.Events;
+using Xunit;
+
+public class SyncTests
+{
+    /// <summary>Input lines, with engine calls (an Action) run at their place between them.</summary>
+    internal static IEnumerable<string> Lines(params object[] steps)
+    {
+        foreach (object step in steps)
+        {
+            if (step is string line) yield return line;
+            else ((Action)step)();
+        }
+    }
+
+    /// <summary>The user leaves the game for that many seconds of stand-in time and comes back.</summary>
+    static object[] Away(int seconds) => new object[]
+    {
+        (Action)(() => EngineHost.Focus(false)), "wait " + seconds * 30, (Action)(() => EngineHost.Focus(true)), "wait 60",
+    };
+
+    static IEnumerable<string> Join(params object[][] parts)
+    {
+        var all = new List<object>();
+        foreach (object[] part in parts) all.AddRange(part);
+        return Lines(all.ToArray());
+    }
+
+    // A new process starts with no Account loaded, no event listeners, no credentials typed and not
+    // quitting; the engine stand-in's reset does not reach these game statics (an earlier run's
+    // managers, destroyed while quitting, would stay subscribed).
+    internal static void NewProcess()
+    {
+        typeof(Account).GetField("Instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+        typeof(EventDispatcher).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+        AppManager.isQuitting = false;
+        foreach (string credential in new[] { "userpassLogin", "userpassPassword" })
+            typeof(UserpassSignInManager).GetField(credential, BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, "");
+    }
+
+    static int Count(GameRun run, string text) => run.Log.FindAll(l => l.Contains(text)).Count;
+
+    /// <summary>Records the given EventDispatcher events while the game runs.</summary>
+    sealed class Events : IDisposable
+    {
+        public readonly List<string> Seen = new List<string>();
+        readonly Dictionary<string, UnityAction> listeners = new Dictionary<string, UnityAction>();
+
+        public Events(params string[] names)
+        {
+            foreach (string name in names)
+            {
+                listeners[name] = () => Seen.Add(name);
+                EventDispatcher.Instance.Subscribe(name, listeners[name]);
+            }
+        }
+
+        public void Dispose()
+        {
+            foreach (var l in listeners) EventDispatcher.Instance.UnsubscribeC(l.Key, l.Value);
+        }
+    }
+
+    [Fact]
+    public void StartFocusAndChapterStartSyncTheAccountWithTheServer()
+    {
+        using var run = new GameRun();
+        NewProcess();
+        using var events = new Events(ApplicationFocusManager.onApplicationFocusBasicSyncSuccess, "OnChapterStarted", "OnChapterFailed");
+        SceneLobbyManager2.startPlayChapterBackendOperationResult = 0;
+        App42Log.SetDebug(true);
+        Player.Run(Join(new object[] { "wait 300",
+            // meanwhile the server credits the player (as another device or the support desk would)
+            (Action)(() =>
+            {
+                string file = Path.Combine(run.DataDir, "server", Account.Instance2.DeviceId + ".json");
+                JSONNode stored = JSON.Parse(File.ReadAllText(file));
+                stored["h"] = 7;
+                File.WriteAllText(file, stored.ToString());
+            }),
+            // the user closes the popup the start left open
+            "tap GenericPopupManager.Hide", "wait 30",
+            // the lobby turns the focus sync on once it shows (SceneLobbyManager2.TransitionToLobby)
+            "tap ApplicationFocusManager.Activate" }, Away(20), new object[] {
+            "tap BackendOperationsManager.RequestStartPlayChapter OnChapterStarted OnChapterFailed 0 0 0 false", "wait 10", "quit" }));
+        App42Log.SetDebug(false);
+
+        // start: the new device is registered once (the reply's id is kept), with a basicSync in the same call
+        Assert.Equal(1, Count(run, "custom code signInOrRegister"));
+        Assert.StartsWith("p", Account.Instance2.DeviceId);
+        Assert.True(Account.Instance2.IsTimeSynced);
+        Assert.InRange(Account.Instance2.ServerTimeOffset, -5, 5);
+        // focus regained after 20 s: basicSync, the server's value applied and shown
+        Assert.Equal(1, Count(run, "custom code basicSync"));
+        Assert.Equal(7, Account.Instance2.BestScore.Value());
+        Assert.Contains("youreceived", CommonUserInterface.Instance.genericPopup.textBody.text);
+        // chapter start: basicSync, startPlayChapter and getStartedChapters in one call
+        Assert.Equal(new[] { "OnApplicationFocusBasicSyncSuccess", "OnChapterStarted" }, events.Seen);
+        Assert.Equal(1, SceneLobbyManager2.startPlayChapterBackendOperationResult);
+    }
+
+    [Fact]
+    public void FocusSyncRunsOnlyWhenActiveAndAwayForMoreThanFifteenSeconds()
+    {
+        using var run = new GameRun();
+        NewProcess();
+        App42Log.SetDebug(true);
+        Player.Run(Join(new object[] { "wait 300", "tap ApplicationFocusManager.Activate" }, Away(10),
+            new object[] { "tap ApplicationFocusManager.Deactivate" }, Away(20),
+            new object[] { "tap ApplicationFocusManager.Activate" }, Away(20), new object[] { "quit" }));
+        App42Log.SetDebug(false);
+        Assert.Equal(1, Count(run, "custom code basicSync"));
+        Assert.True(run.IndexOf("custom code basicSync") > run.Log.FindLastIndex(l => l.Contains("> tap ApplicationFocusManager.Activate")));
+    }
+
+    [Fact]
+    public void RepliesAreCachedPerKindForTheirNumberOfUses()
+    {
+        JSONObject Reply(string json) => (JSONObject)JSON.Parse(json);
+        BackendResponseCache.ClearBackendCache();
+        // the general balance turns the cache on (its unnamed entry)
+        GameBalance.Instance.SetBalanceData(JSON.Parse("[{\"id\":\"\",\"v\":0}]").AsArray);
+        BackendResponseCache.CacheByResponseType(Reply("{\"rt\":\"getGeneralBalance\",\"p\":{\"generalBalance\":[]}}"));
+        Assert.False(BackendResponseCache.IsCachedRequestAlive(BackendRequestKind.getGeneralBalance));
+
+        GameBalance.Instance.SetBalanceData(JSON.Parse("[{\"id\":\"\",\"v\":1}]").AsArray);
+        BackendResponseCache.CacheByResponseType(Reply("{\"rt\":\"basicSync\",\"p\":{\"h\":1}}"));
+        BackendResponseCache.CacheByResponseType(Reply("{\"rt\":\"getGeneralBalance\",\"p\":{\"generalBalance\":[{\"id\":\"mnpd\",\"v\":4}]}}"));
+        Assert.False(BackendResponseCache.IsCachedRequestAlive(BackendRequestKind.basicSync));
+        // getGeneralBalance: a reply without payload is served from the cache three times
+        for (int use = 0; use < 3; use++)
+        {
+            Assert.True(BackendResponseCache.IsCachedRequestAlive(BackendRequestKind.getGeneralBalance));
+            JSONObject reply = Reply("{\"rt\":\"getGeneralBalance\"}");
+            BackendResponseCache.CacheByResponseType(reply);
+            Assert.Equal(4, reply["p"]["generalBalance"][0]["v"].AsInt);
+            Assert.Equal(1, reply["ched"].AsInt);
+        }
+        Assert.False(BackendResponseCache.IsCachedRequestAlive(BackendRequestKind.getGeneralBalance));
+        // getLiveOffers keeps its own entry for ten uses; a new payload starts the count again
+        BackendResponseCache.CacheByResponseType(Reply("{\"rt\":\"getLiveOffers\",\"p\":{}}"));
+        BackendResponseCache.CacheByResponseType(Reply("{\"rt\":\"getGeneralBalance\",\"p\":{\"generalBalance\":[]}}"));
+        for (int use = 0; use < 9; use++) BackendResponseCache.CacheByResponseType(Reply("{\"rt\":\"getLiveOffers\"}"));
+        Assert.True(BackendResponseCache.IsCachedRequestAlive(BackendRequestKind.getLiveOffers));
+        Assert.True(BackendResponseCache.IsCachedRequestAlive(BackendRequestKind.getGeneralBalance));
+        BackendResponseCache.ClearBackendCache();
+        Assert.False(BackendResponseCache.IsCachedRequestAlive(BackendRequestKind.getLiveOffers));
+        GameBalance.Instance.SetBalanceData(null);
+    }
+
+    [Fact]
+    public void ARefusedReplyTakesTheErrorPath()
+    {
+        using var run = new GameRun();
+        NewProcess();
+        using var events = new Events(AccountForgetManager.onAccountForgetSuccess, AccountForgetManager.onAccountForgetException,
+            UserpassSignInManager.onUserpassLoginSuccess, UserpassSignInManager.onUserpassLoginFailed,
+            "OnAccountSignInRequestSuccess", "OnAccountSignInRequestException");
+        // forgetting before the device was ever registered: the server has no account to forget
+        Player.Run(Lines("wait 2", "tap BackendOperationsManager.RequestForgetAccount OnAccountForgetSuccess OnAccountForgetException", "wait 2",
+            (Action)(() => Assert.Contains("unknownerror", CommonUserInterface.Instance.genericPopup.textBody.text)),
+            "wait 300",
+            // a user name signed in with one password, then with another
+            "tap CommonUserInterface.ShowSettings true false false", "tap PopupSettingsManager.OnUserpassSignInClick",
+            "type PopupUsernameInput.textInput reader-2024-uk", "tap PopupUsernameInput.OnEndEdit", "wait 30",
+            "type PopupPasswordInput.textInput first-pass-123", "tap PopupPasswordInput.OnEndEdit", "wait 30",
+            "tap UserpassSignInManager.LogOut", "tap PopupSettingsManager.OnUserpassSignInClick",
+            "type PopupUsernameInput.textInput reader-2024-uk", "tap PopupUsernameInput.OnEndEdit", "wait 30",
+            "type PopupPasswordInput.textInput other-pass-456", "tap PopupPasswordInput.OnEndEdit", "wait 30", "quit"));
+        Assert.Equal(new[] { "OnAccountForgetSuccess", "OnAccountSignInRequestSuccess", "OnUserpassLoginSuccess", "OnAccountSignInRequestSuccess",
+            "OnUserpassLoginSuccess", "OnAccountSignInRequestException" }, events.Seen);
+        Assert.Equal(OperationResultCode.AuthorizationFailed, BackendOperationsManager.Instance2.GetLastOperationCode());
+        Assert.Contains("unknownerror", CommonUserInterface.Instance.genericPopup.textBody.text);
+    }
+}

@@ -1,0 +1,268 @@
+// UI part jobs run from the start: music and sound through the AudioManager, effects by device tier,
+// animated screens; then the rules they rest on.
+using System.Collections.Generic;
+using System.Linq;
+using Kino;
+using UnityEngine;
+using UnityEngine.Audio;
+using UnityStandardAssets.ImageEffects;
+using VideoGlitches;
+using Xunit;
+
+public class UiTests
+{
+    static AudioClip Clip(string name, float seconds) => AudioClip.Create(name, (int)(seconds * 44100), 2, 44100, false);
+
+    /// <summary>A sound pack as a story or keep-alive bundle brings it: it registers with the AudioManager.</summary>
+    static void SoundPack(params AudioClip[] music)
+    {
+        var go = new GameObject("SoundPack");
+        go.SetActive(false);
+        var pack = go.AddComponent<AudioContainer>();
+        pack.musicList.AddRange(music);
+        pack.sfxList.Add(Clip("tap", 0.2f));
+        go.SetActive(true);
+    }
+
+    static float Vol(AudioMixerGroup group) { group.audioMixer.GetFloat(group.name + "Vol", out float v); return v; }
+
+    static AudioSource Playing(string clip) =>
+        Object.FindObjectsOfType<AudioSource>().FirstOrDefault(s => s.clip != null && s.clip.name == clip && s.isPlaying);
+
+    [Fact]
+    public void MusicFadesInCrossFadesAndRaisesMusicEnded()
+    {
+        using var run = new GameRun();
+        run.Play("wait 300");
+        AudioManager audio = AudioManager.SharedInstance;
+        Assert.DoesNotContain(run.Log, l => l.Contains("AudioManager.OnEnable"));
+        SoundPack(Clip("theme", 2f), Clip("lobby", 30f));
+        int ended = 0;
+        EventDispatcher.Instance.Subscribe("OnMusicEnded", () => ended++);
+
+        Assert.True(audio.PlayMusic("theme", false, 1f));
+        AudioMixerGroup first = audio.musicMixers[0];
+        Assert.Equal(-80f, Vol(first));
+        EngineHost.Steps(15);
+        Assert.InRange(Vol(first), -79f, -1f);
+        Assert.NotNull(Playing("theme"));
+        Assert.True(audio.PlaySfx("tap"));
+        Assert.True(audio.SfxPlaying("tap"));
+
+        EngineHost.Steps(70); // the 2 s track ends by itself
+        Assert.Null(Playing("theme"));
+        Assert.Equal(1, ended);
+        Assert.False(audio.IsPlaying("theme"));
+
+        Assert.True(audio.PlayMusic("theme", false, 0.1f));
+        EngineHost.Steps(5);
+        Assert.True(audio.PlayMusic("lobby", true, 0.5f)); // fades the first track out on its group
+        AudioMixerGroup second = audio.musicMixers[1];
+        EngineHost.Steps(10);
+        Assert.InRange(Vol(first), -79f, -1f);
+        Assert.InRange(Vol(second), -79f, -1f);
+        EngineHost.Steps(40);
+        Assert.Null(Playing("theme"));
+        Assert.NotNull(Playing("lobby"));
+        Assert.Equal(0f, Vol(second));
+        Assert.Equal(1, ended); // a track that is faded out by the next one raises nothing
+
+        audio.KillMusic("");
+        EngineHost.Steps(40);
+        Assert.Null(Playing("lobby"));
+        Assert.False(audio.AudioSourceTypePlaying(AudioChannel.music));
+    }
+
+    [Fact]
+    public void PopupsSlideAndOverlaysFadeOverFramesAndEndHidden()
+    {
+        using var run = new GameRun();
+        run.Play("wait 300", "tap CommonUserInterface.ShowPopupPromoCodes");
+        var popup = CommonUserInterface.Instance.popupPromoCodes;
+        var rect = popup.GetComponent<RectTransform>();
+        var group = popup.GetComponent<CanvasGroup>();
+        // slides in from 90 units right and below its rest point while it fades in (0.75 s)
+        Assert.InRange(group.alpha, 0.01f, 0.5f);
+        Assert.InRange(rect.anchoredPosition.x, 1f, 89f);
+        EngineHost.Steps(10);
+        Assert.InRange(group.alpha, 0.3f, 0.99f);
+        EngineHost.Steps(20);
+        Assert.Equal(Vector2.zero, rect.anchoredPosition);
+        Assert.Equal(1f, group.alpha);
+
+        Player.Execute("tap PopupPromoCodes.OnCloseClick"); // slides 60 units away and fades out (0.35 s)
+        Assert.True(popup.gameObject.activeSelf);
+        EngineHost.Steps(5);
+        Assert.InRange(rect.anchoredPosition.y, 1f, 59f);
+        Assert.InRange(group.alpha, 0.01f, 0.99f);
+        EngineHost.Steps(10);
+        Assert.False(popup.gameObject.activeSelf);
+        Assert.Equal(0f, group.alpha);
+
+        // the connecting overlay fades in over its second, and a hide fades it out from opaque
+        var overlay = CommonUserInterface.Instance.connectingAnimation;
+        var overlayGroup = overlay.GetComponent<CanvasGroup>();
+        Player.Execute("tap CommonUserInterface.ShowConnectingAnimation");
+        Assert.True(overlay.gameObject.activeSelf);
+        EngineHost.Steps(14);
+        Assert.InRange(overlayGroup.alpha, 0.3f, 0.7f);
+        EngineHost.Steps(20);
+        Assert.Equal(1f, overlayGroup.alpha);
+        Player.Execute("tap CommonUserInterface.HideConnectingAnimation");
+        EngineHost.Steps(14);
+        Assert.InRange(overlayGroup.alpha, 0.3f, 0.7f);
+        EngineHost.Steps(20);
+        Assert.False(overlay.gameObject.activeSelf);
+        Assert.Equal(0f, overlayGroup.alpha);
+    }
+
+    static GameObject Camera(params System.Type[] effects)
+    {
+        var go = new GameObject("Camera", typeof(Camera));
+        go.SetActive(false);
+        foreach (var type in effects) go.AddComponent(type);
+        return go;
+    }
+
+    [Fact]
+    public void EffectsSelectorSwitchesEffectsByTierPresets()
+    {
+        using var run = new GameRun();
+        run.Play("wait 2");
+        Assert.Equal(RiskLevel.High, DisplayTuning.GetHighQualityTier()); // the third preset column
+        var go = Camera(typeof(Bloom), typeof(BlurOptimized), typeof(Grayscale), typeof(TealTone));
+        var selector = go.AddComponent<ImageEffectsSelector>();
+        selector.bloom = new[] { false, false, true };
+        selector.blurOptimized = new[] { true, true, false };
+        selector.grayscale = new[] { true, true, true };
+        selector.grayscaleTag = "menu";
+        go.SetActive(true);
+
+        Assert.True(go.GetComponent<Bloom>().enabled);
+        Assert.False(go.GetComponent<BlurOptimized>().enabled);
+        Assert.True(go.GetComponent<Grayscale>().enabled);
+        Assert.False(go.GetComponent<TealTone>().enabled); // no preset column turns it on
+
+        selector.HideAllEffects();
+        Assert.False(go.GetComponent<Bloom>().enabled);
+        selector.ShowAllEffects();
+        Assert.True(go.GetComponent<Bloom>().enabled);
+        Assert.True(go.GetComponent<Grayscale>().enabled);
+    }
+
+    [Fact]
+    public void TierPresetsApplyOnlyToTheTagAskedForAndWaitWithoutShowOnAwake()
+    {
+        using var run = new GameRun();
+        var go = Camera(typeof(AnalogGlitch), typeof(DigitalGlitch), typeof(VideoGlitchOldVHS));
+        var selector = go.AddComponent<ImageEffectsSelectorOvr>();
+        selector.showOnAwake = false;
+        selector.analogGlitch = new[] { false, false, true };
+        selector.analogGlitchTag = "flash";
+        selector.digitalGlitch = new[] { true, true, false };
+        selector.videoGlitchOldVHS = new[] { false, false, true };
+        go.SetActive(true);
+        Assert.True(go.GetComponent<DigitalGlitch>().enabled); // untouched until a Show call
+
+        selector.ShowAllEffectsWithTag(); // the untagged ones
+        Assert.False(go.GetComponent<DigitalGlitch>().enabled);
+        Assert.True(go.GetComponent<VideoGlitchOldVHS>().enabled);
+        go.GetComponent<AnalogGlitch>().enabled = false;
+        selector.ShowAllEffectsWithTag("Flash"); // tags match exactly
+        Assert.False(go.GetComponent<AnalogGlitch>().enabled);
+        selector.ShowAllEffectsWithTag("flash");
+        Assert.True(go.GetComponent<AnalogGlitch>().enabled);
+
+        selector.HideAllEffectsWithTag("flash");
+        Assert.False(go.GetComponent<AnalogGlitch>().enabled);
+        Assert.True(go.GetComponent<VideoGlitchOldVHS>().enabled);
+        selector.HideAllEffects();
+        Assert.False(go.GetComponent<VideoGlitchOldVHS>().enabled);
+    }
+
+    [Fact]
+    public void PeakEasingRisesToOneAtTheMiddleAndOtherCurvesPassThrough()
+    {
+        var peak = FadeCurve.lerpFadeToZeroAtEndpoints;
+        Assert.Equal(0f, EasingCurves.PeakEase3(0f, peak));
+        Assert.Equal(0.5f, EasingCurves.PeakEase3(0.25f, peak), 5);
+        Assert.Equal(1f, EasingCurves.PeakEase3(0.5f, peak), 5);
+        Assert.Equal(0.5f, EasingCurves.PeakEase3(0.75f, peak), 5);
+        Assert.Equal(0f, EasingCurves.PeakEase3(1.5f, peak), 5); // clamped to the end
+        Assert.Equal(Mathf.Sqrt(0.5f), EasingCurves.PeakEase3(0.75f, peak, 0.5f), 5);
+        Assert.Equal(0.3f, EasingCurves.PeakEase3(0.3f, (FadeCurve)1, 0.5f), 5);
+    }
+
+    [Fact]
+    public void PooledTimersTriggerOnceWhileInThePoolAndAgainWhenReArmed()
+    {
+        using var run = new GameRun();
+        run.Play("wait 2");
+        PooledTimer due = PooledTimer.Acquire(-1f);
+        PooledTimer later = PooledTimer.Acquire(3600f);
+        PooledTimer released = PooledTimer.Acquire(-1f);
+        PooledTimer.ReleaseSlot(released);
+        EngineHost.Step(); // the app manager sweeps the pool every frame
+
+        Assert.True(due.ConsumeTrigger());
+        Assert.False(due.ConsumeTrigger());
+        Assert.True(due.IsElapsed());
+        Assert.False(later.ConsumeTrigger());
+        Assert.True(later.IsInFuture());
+        Assert.False(released.ConsumeTrigger()); // out of the pool: nobody polls it
+
+        EngineHost.Step();
+        Assert.False(due.ConsumeTrigger()); // elapsed stays latched
+        due.SetFireTime(-1f);
+        EngineHost.Step();
+        Assert.True(due.ConsumeTrigger());
+        PooledTimer.ReleaseSlot(due);
+        PooledTimer.ReleaseSlot(later);
+    }
+
+    [Fact]
+    public void ScaleYoyoReturnsToRestAndButtonFlashesAfterEachIdlePeriod()
+    {
+        using var run = new GameRun();
+        var badge = new GameObject("Badge", typeof(RectTransform));
+        badge.SetActive(false);
+        var scale = badge.AddComponent<AnimationScale>();
+        scale.scaleFactor = 1.2f; scale.animationTime = 0.5f; scale.cycleType = DG.Tweening.LoopType.Yoyo;
+        badge.SetActive(true); // grows to 1.2 and back over twice 0.5 s
+        EngineHost.Steps(15);
+        Assert.Equal(1.2f, badge.transform.localScale.x, 3);
+        EngineHost.Steps(8);
+        Assert.InRange(badge.transform.localScale.x, 1.01f, 1.19f);
+        EngineHost.Steps(10);
+        Assert.Equal(Vector3.one, badge.transform.localScale);
+
+        var go = new GameObject("Play");
+        var image = go.AddComponent<UnityEngine.UI.Image>();
+        Sprite idle = Sprite.Create(new Texture2D(4, 4), new Rect(0, 0, 4, 4), Vector2.zero);
+        Sprite lit = Sprite.Create(new Texture2D(4, 4), new Rect(0, 0, 4, 4), Vector2.zero);
+        image.sprite = idle;
+        go.SetActive(false);
+        var button = go.AddComponent<UnityEngine.UI.Button>();
+        button.image = image;
+        button.spriteState = new UnityEngine.UI.SpriteState { highlightedSprite = lit };
+        var flash = go.AddComponent<AnimationButtonFlash>();
+        flash.idleTime = 1f; flash.flashTime = 0.1f; flash.flashCount = 2;
+        go.SetActive(true);
+        int Flashes(int frames)
+        {
+            int count = 0; bool was = false;
+            for (int i = 0; i < frames; i++) { EngineHost.Step(); bool on = image.sprite == lit; if (on && !was) count++; was = on; }
+            return count;
+        }
+        Assert.Equal(0, Flashes(25));   // still idle
+        Assert.Equal(2, Flashes(20));   // two flashes after the first second
+        Assert.Equal(idle, image.sprite);
+        button.interactable = false;
+        Assert.Equal(0, Flashes(60));
+        button.interactable = true;
+        flash.StopFlashAnimation();
+        Assert.Equal(0, Flashes(60));
+        flash.RestartFlashAnimation();
+        Assert.Equal(2, Flashes(45));
+    }
+}
