@@ -25,6 +25,7 @@ public static partial class SceneTable
     // scene objects that two components of SceneLobby2 share ("Type.field = Type.field" or "= Type" itself)
     static readonly string[] LobbyLinks =
     {
+        "SceneLobbyManager2.filterItems = SceneLobbyManager2.filterItemsParent",
         "ScrollView1Controller.largeItemsParent = SceneLobbyManager2.largeItemsParent",
         "ScrollView1Controller.pageIndicatorsParent = SceneLobbyManager2.pageIndicatorsParent",
         "ScrollView1Controller.scrollView1 = ScrollView1Controller",
@@ -38,6 +39,8 @@ public static partial class SceneTable
     static partial void AddLobbyRows()
     {
         Add("SceneLobby2",
+            "Main Camera = Camera",
+            "SceneLobbyManager2/filterItemsParent = HorizontalLayoutGroup",
             "SceneLobbyManager2/focusItem = FocusItem",
             "SceneLobbyManager2/logoBackgroundMask = AnimationTranslation AnimationCanvasGroupAlpha",
             "SceneLobbyManager2/logoBackgroundNew = AnimationTranslation",
@@ -72,6 +75,9 @@ public static partial class SceneTable
             lobby.smallItemPrefab.GetComponent<ThumbnailItem>().filterSprites = FilterSprites();
             lobby.largeItemPrefab.GetComponent<ThumbnailItem>().filterSprites = FilterSprites();
             lobby.focusItem.GetComponent<FocusItem>().filterSprites = FilterSprites();
+            // the grouped tabs' row container and cover card, which the lobby loads from Resources
+            Resources.Registered["SmallCoverCardItemParent"] = Prefab(lobby.smallItemParentPrefab, "SmallCoverCardItemParent", "GridController");
+            Resources.Registered["SmallCoverCardItem"] = Prefab(lobby.smallItemParentPrefab, "SmallCoverCardItem", "CoverCardItem");
             // a page dot of the story carousel lights its child when its page is shown
             Child(lobby.pageIndicatorPrefab.transform, "active");
         }
@@ -101,6 +107,15 @@ public static partial class SceneTable
             GameObject go = value as GameObject ?? ((Component)value).gameObject;
             field.SetValue(owner, field.FieldType == typeof(GameObject) ? go : go.GetComponent(field.FieldType));
         }
+    }
+
+    /// <summary>A new prefab: an object made under another prefab becomes an asset too, and stays one on its own.</summary>
+    static GameObject Prefab(GameObject besidePrefab, string name, params string[] components)
+    {
+        GameObject prefab = Child(besidePrefab.transform, name);
+        prefab.transform.SetParent(null, false);
+        foreach (string component in components) prefab.AddComponent(FindType(component));
+        return prefab;
     }
 
     static Sprite[] FilterSprites()

@@ -24,6 +24,10 @@ public static partial class SceneTable
             "SceneLobbyManager2/profileItem2/contentProfileThemesPage/themesScrollView = ScrollRect",
             "SceneLobbyManager2/profileItem2/contentFriendsPage/friendsScrollView = ScrollRect",
             "SceneLobbyManager2/profileItem2/contentChatPage/chatScrollView = ScrollRect",
+            "SceneLobbyManager2/profileItem2/avatarHeader/nickNameText = CanvasGroup",
+            "SceneLobbyManager2/profileItem2/credoText = CanvasGroup",
+            "SceneLobbyManager2/profileItem2/loveText = CanvasGroup",
+            "SceneLobbyManager2/profileItem2/contentProfileThemesPage = CanvasGroup",
             "SceneLobbyManager2/rewardFade = CanvasGroup",
             "SceneLobbyManager2/rewardItem = RewardsItem");
         SceneManager.sceneLoaded += (scene, mode) =>

@@ -6,8 +6,8 @@
  * after which the chosen ink branch is taken); a choice meta step becomes the pendingChoice that
  * prices the next line's choices; the chapter end opens the reward scene; any other step runs
  * through its stages on its own. Once the newest step is done and the ink story can go on, the
- * next ink line is read, the ink state is saved to the active story, and the step built from it
- * is queued. A story restored from the save first shows again the line the reader was on.
+ * next ink line is read, the chapter is marked as being read and the ink state is saved to the
+ * active story, and the step built from it is queued. A story restored from the save first shows again the line the reader was on.
  * Start begins the scene load once the story scene has been loaded from its pack.
  */
 using System.Collections.Generic;
@@ -50,6 +50,9 @@ public partial class SceneStoryManager : MonoBehaviour
             return;
         }
         inkStory.Continue();
+        // the chapter being read is marked apart from the last completed one, which keeps the
+        // saved place valid for the next load (equal marks mean no chapter is being read)
+        storyProgress.Header.Progress[1] = chapterIndex;
         SaveStoryState();
         ScreenOverlay.ParseAndQueue(inkStory.currentText, inkStory.currentTags, inkStory.currentChoices, false, false, false, true);
     }

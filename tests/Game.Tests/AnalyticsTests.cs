@@ -10,10 +10,14 @@ using Xunit;
 
 public class AnalyticsTests
 {
-    /// <summary>A first start, as in a new process: no account loaded by an earlier test.</summary>
+    /// <summary>A first start, as in a new process: no account or user-name sign-in kept in memory by
+    /// an earlier test of this process.</summary>
     static GameRun NewPlayer()
     {
-        typeof(Account).GetField("Instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+        const BindingFlags statics = BindingFlags.NonPublic | BindingFlags.Static;
+        typeof(Account).GetField("Instance", statics).SetValue(null, null);
+        typeof(UserpassSignInManager).GetField("userpassLogin", statics).SetValue(null, "");
+        typeof(UserpassSignInManager).GetField("userpassPassword", statics).SetValue(null, "");
         return new GameRun();
     }
 
@@ -48,7 +52,8 @@ public class AnalyticsTests
             Player.Execute("tap SceneOnboardingManager.OnGenreClick 1");
             Player.Execute("tap SceneOnboardingManager.OnStep3Continue");
             EngineHost.Steps(30);
-            Object.FindObjectsOfType<GenericPopupManager>().Last().buttonPositive.onClick.Invoke();
+            EngineHost.Objects.Select(o => o.GetComponent<GenericPopupManager>())
+                .Last(p => p != null && p.gameObject.activeInHierarchy).buttonPositive.onClick.Invoke();
         }
         for (int i = 0; i < 90 && AssetsManager.Instance2.purchasingViewManager == null; i++) EngineHost.Steps(10);
         Player.Execute("tap SceneLobbyManager2.OnCurrencyClick");
@@ -62,10 +67,16 @@ public class AnalyticsTests
         try
         {
             Player.Execute("tap PurchasingViewManager.PurchaseProduct diamonds_large");
-            EngineHost.Steps(120);
+            // the receipt check is a server request: frames run until its answer is handled
+            for (int i = 0; i < 500 && !AppsFlyer.SentEvents.Any(e => e.Key == AFInAppEvents.PURCHASE); i++)
+            {
+                EngineHost.Step();
+                System.Threading.Thread.Sleep(5);
+            }
         }
         finally { StoreTestHook.AnswerPaid = false; }
-        var purchase = Assert.Single(AppsFlyer.SentEvents, e => e.Key == AFInAppEvents.PURCHASE).Value;
+        Assert.True(AppsFlyer.SentEvents.Count(e => e.Key == AFInAppEvents.PURCHASE) == 1, string.Join("\n", run.Log));
+        var purchase = AppsFlyer.SentEvents.Single(e => e.Key == AFInAppEvents.PURCHASE).Value;
         Assert.Equal("diamonds_large", purchase["af_content_id"]);
         Assert.Equal("1", purchase["af_quantity"]);
         Assert.Contains("af_revenue", purchase.Keys); // the store's price and currency of the product

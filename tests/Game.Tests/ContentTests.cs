@@ -104,6 +104,7 @@ public class ContentTests
         StartToLobby(run);
         // a story card's environment: envStreet of the story's chapter pack abs0asp0 (folder Anthology1)
         var card = new TextRecord { Title = "envStreet", Detail = "abs0asp0", BaseIndex = 0, RecordVersion = 1, SectionCount = 2 };
+        GameUtils.DebugLogEnabled = true;
         LoadingThemeController.ApplyLoadingTheme(card);
         Player.Execute("wait 100");
         string log = string.Join("\n", run.Log);

@@ -193,7 +193,7 @@ public class ShopTests
         Assert.EndsWith(" - USD 2.99!", popup.pricingText.text);
         Assert.Equal(("+50", "+10"), (popup.diamondsText.text, popup.teaText.text));
         Do("tap PopupOfferManager.OnGetOfferClick", "wait 60");
-        Assert.True(AssetsManager.Instance2.purchasingViewManager.gameObject.activeSelf);
+        Assert.True(AssetsManager.Instance2.purchasingViewManager.gameObject.activeSelf, Dump(run).Substring(Math.Max(0, Dump(run).Length - 3000)));
         Do("tap PurchasingViewManager.OnPurchasingViewLeave", "wait 60");
 
         // the remove-ads offer: closed, then taken to the store, where the unpaid purchase is declined

@@ -17,7 +17,6 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
-using System.Text;
 using SimpleJSON;
 
 namespace com.shephertz.app42.paas.sdk.csharp
@@ -151,11 +150,6 @@ namespace com.shephertz.app42.paas.sdk.csharp
         static JSONObject Profile(string player, JSONObject data)
         {
             JSONObject prof = data["prof"] is JSONObject stored ? (JSONObject)JSON.Parse(stored.ToString()) : new JSONObject();
-            if (prof["nick"] == null && !string.IsNullOrEmpty(player) && player != "player")
-            {
-                // a new profile is named after the account
-                prof["nick"] = Convert.ToBase64String(Encoding.UTF8.GetBytes(player));
-            }
             prof["pid"] = player ?? "player";
             prof["suid"] = (string)data["duid"];
             prof["acd"] = (string)data["acd"];
