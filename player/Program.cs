@@ -17,6 +17,9 @@ public static class Player
         // the content packs shipped in the repo, when no other content address is set (run from the repo root)
         if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable("GAME_CONTENT_URL")))
             Environment.SetEnvironmentVariable("GAME_CONTENT_URL", new Uri(Path.GetFullPath("002_AssetBundles/content")).AbsoluteUri + "/");
+        // the game's streaming assets (client texts) shipped in the repo
+        if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable("GAME_CONTENT_DIR")))
+            Environment.SetEnvironmentVariable("GAME_CONTENT_DIR", Path.GetFullPath("002_AssetBundles/StreamingAssets"));
         return Run(ReadLines(input));
     }
 

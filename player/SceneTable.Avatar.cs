@@ -1,6 +1,12 @@
 // The avatar part's scene rows: the lobby's wheel of fortune (a panel of SceneLobby2 that
 // OpenWheelOfFortuneFinal shows by fading in wheelFade, so both start hidden), and the anthology's
 // avatar scene (pack assetbundleanthology0avatar), whose manager AssetsManager registers and hides.
+// The avatar screen's slot tabs (hair, clothes, face, trinket) are one icon each with an on and an
+// off sprite, linked as the scene finishes loading.
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+
 public static partial class SceneTable
 {
     static partial void AddAvatarRows()
@@ -11,6 +17,23 @@ public static partial class SceneTable
             "SceneLobbyManager2.wheelFade.active = False",
             "SceneLobbyManager2.wheelItem.active = False");
         Add("SceneAnthology0Avatar",
-            "SceneAvatarManager = SceneAvatarManager");
+            "SceneAvatarManager = SceneAvatarManager",
+            "SceneAvatarManager/buttonDiscardPanel = Button Image",
+            "Button.targetGraphic = @SceneAvatarManager/buttonDiscardPanel");
+        SceneManager.sceneLoaded += LinkAvatarObjects;
+    }
+
+    static void LinkAvatarObjects(Scene scene, LoadSceneMode mode)
+    {
+        if (scene.name != "SceneAnthology0Avatar") return;
+        // the character the screen builds from its parts (AssetsManager's prefab, as for the story)
+        BuildPrefabs(new[] { "AssetsManager.playerCharacterPrefab = PlayerCharacterManager CanvasGroup" });
+        var avatar = Object.FindObjectOfType<SceneAvatarManager>();
+        for (int i = avatar.filters.Count; i < 4; i++)
+        {
+            avatar.filters.Add(Child(avatar.transform, "filter" + i).AddComponent<Image>());
+            avatar.filtersOnSD.Add(Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), Vector2.zero));
+            avatar.filtersOffSD.Add(Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), Vector2.zero));
+        }
     }
 }

@@ -40,14 +40,30 @@ public static partial class SceneTable
     {
         Add("SceneLobby2",
             "Main Camera = Camera",
-            "SceneLobbyManager2/filterItemsParent = HorizontalLayoutGroup",
-            "SceneLobbyManager2/focusItem = FocusItem",
+            // the filter tabs sit in the tab scroller (ScrollView2Controller finds them among its children)
+            "SceneLobbyManager2/scrollView2Controller/filterItemsParent = HorizontalLayoutGroup",
+            "SceneLobbyManager2.filterItemsParent = @SceneLobbyManager2/scrollView2Controller/filterItemsParent",
+            // the focus card sits in its backdrop, which the card shows and hides with it
+            "SceneLobbyManager2/focusFade = CanvasGroup",
+            "SceneLobbyManager2/focusFade/focusItem = FocusItem",
+            "SceneLobbyManager2.focusItem = @SceneLobbyManager2/focusFade/focusItem",
+            // the focus card's save slots: three rows
+            "SceneLobbyManager2/focusFade/focusItem/saveSlotsItem = SaveSlotsItem",
+            "SceneLobbyManager2/focusFade/focusItem/saveSlotsItem/slot0 = SaveSlotObject",
+            "SceneLobbyManager2/focusFade/focusItem/saveSlotsItem/slot0/inactivityImage = CanvasGroup",
+            "SceneLobbyManager2/focusFade/focusItem/saveSlotsItem/slot1 = SaveSlotObject",
+            "SceneLobbyManager2/focusFade/focusItem/saveSlotsItem/slot1/inactivityImage = CanvasGroup",
+            "SceneLobbyManager2/focusFade/focusItem/saveSlotsItem/slot2 = SaveSlotObject",
+            "SceneLobbyManager2/focusFade/focusItem/saveSlotsItem/slot2/inactivityImage = CanvasGroup",
+            "SaveSlotsItem.saveSlots = @SceneLobbyManager2/focusFade/focusItem/saveSlotsItem/slot0, @SceneLobbyManager2/focusFade/focusItem/saveSlotsItem/slot1, @SceneLobbyManager2/focusFade/focusItem/saveSlotsItem/slot2",
+            "SceneLobbyManager2/playButton = Button Image CanvasGroup HorizontalLayoutGroup AnimationButtonFlash",
+            "Button.targetGraphic = @SceneLobbyManager2/playButton",
             "SceneLobbyManager2/logoBackgroundMask = AnimationTranslation AnimationCanvasGroupAlpha",
             "SceneLobbyManager2/logoBackgroundNew = AnimationTranslation",
             "SceneLobbyManager2/scrollView0Content = VerticalLayoutGroup",
             "SceneLobbyManager2/teaText = AnimationTextIncrement",
             "SceneLobbyManager2/diamondsText = AnimationTextIncrement",
-            "SceneLobbyManager2/focusItem/innerShadow = Image");
+            "SceneLobbyManager2/focusFade/focusItem/innerShadow = Image");
         Add("SceneOnboarding",
             "SceneOnboardingManager = SceneOnboardingManager",
             "SceneOnboardingManager/buttonPositiveParent = CanvasGroup AnimationCanvasGroupAlpha");
@@ -68,6 +84,8 @@ public static partial class SceneTable
             BuildPrefabs(LobbyPrefabs);
             LinkFields(LobbyLinks);
             var lobby = Object.FindObjectOfType<SceneLobbyManager2>();
+            // the focus card's backdrop is shown only while a focus card is open
+            lobby.focusFade.SetActive(false);
             // a filter tab's toggle is the tab's own; the filter icons are one sprite per StoryFilter
             var tab = lobby.filterItemPrefab.GetComponent<FilterItem>();
             tab.toggle = tab.GetComponent<UnityEngine.UI.Toggle>();

@@ -24,7 +24,12 @@ public static partial class SceneTable
             "PurchaseManagerBridge/purchasingManagerSteam = PurchaseManagerSteam",
             "PurchaseManagerSteam.go.active = false",
             "PurchaseManagerBridge/purchasingManagerXiaomi = PurchaseManagerXiaomi",
-            "PurchaseManagerXiaomi.go.active = false");
+            "PurchaseManagerXiaomi.go.active = false",
+            // the offer and remove-ads popups slide and fade themselves (their own AnimatedPopupManager)
+            "CommonUserInterface/popupOfferManager = PopupOfferManager CanvasGroup AnimatedPopupManager",
+            "PopupOfferManager.animatedPopupManager = @CommonUserInterface/popupOfferManager",
+            "CommonUserInterface/popupRemoveAds = PopupRemoveAdsManager CanvasGroup AnimatedPopupManager",
+            "PopupRemoveAdsManager.animatedPopupManager = @CommonUserInterface/popupRemoveAds");
         Add("ScenePurchasingView",
             "PurchasingView = PurchasingViewManager CanvasGroup",
             "PurchasingView/teaText = AnimationTextIncrement",

@@ -1,6 +1,6 @@
 // The story's scenes (part "Story"): the splash, the story scene and its chapter asset pack that the
 // story's content packs name (folder Anthology1 of the content depot), the shared client asset scene
-// that the story scene loads into itself, and the reward scene of a chapter's end. A scene file also
+// that the story scene loads into itself, the scene that leaving the story goes through, and the reward scene of a chapter's end. A scene file also
 // holds what it references: the story scene's dialog and choice prefabs (StoryPrefabs: which
 // components each prefab holds, "Type.prefabField = Components", a prefab's own prefabs and parts
 // after it),
@@ -44,6 +44,9 @@ public static partial class SceneTable
         Rows["SceneStory0AssetPack0"] = new[] { "SceneStoryAssetPackManager = SceneStoryAssetPackManager" }
             .Concat(Rows.TryGetValue("SceneStory0AssetPack0", out string[] packRows) ? packRows : new string[0]).ToArray();
         Add("SceneStoryAssetPackSharedClient");
+        // leaving the story restarts the game into the lobby
+        Add("SceneTransitionToLobby",
+            "SceneTransitionToLobbyManager = SceneTransitionToLobbyManager");
         Add("SceneAnthology0Reward",
             // the effects wake before the reward manager, which reads their bloom as it wakes
             "ImageEffectsUI2 = ImageEffectsSelector Bloom",

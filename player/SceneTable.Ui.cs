@@ -15,8 +15,19 @@ public static partial class SceneTable
             "AnimationCanvasGroupAlpha.endAlpha = 1",
             "CommonUserInterface/connectingAnimationTop = CanvasGroup AnimationCanvasGroupAlpha",
             "AnimationCanvasGroupAlpha.endAlpha = 1");
+        // the story's header fades itself in and out; its back button (which the header gives the
+        // back key when it starts) taps the header's OnBackClick, as the scene wires it
+        Add("SceneStory0",
+            "SceneStoryManager/storyInterfaceHeaderManager = CanvasGroup AnimationCanvasGroupAlpha",
+            "AnimationCanvasGroupAlpha.endAlpha = 1",
+            "SceneStoryManager/storyInterfaceHeaderManager/ButtonBack = Image Button");
         SceneManager.sceneLoaded += (scene, mode) =>
         {
+            if (scene.name == "SceneStory0")
+            {
+                var header = Object.FindObjectOfType<SceneStoryManager>().storyInterfaceHeaderManager;
+                header.transform.Find("ButtonBack").GetComponent<UnityEngine.UI.Button>().onClick.AddListener(header.OnBackClick);
+            }
             if (scene.name != "SceneStart") return;
             foreach (AudioManager audio in Object.FindObjectsOfType<AudioManager>())
                 if (audio.musicMixers.Count == 0) CarryAudioAssets(audio); // the one this scene made

@@ -145,7 +145,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
                 filterItemInstance.layer = filterItemsParent.gameObject.layer;
                 filterItemObjects.Add(filterItemInstance);
                 filterItemInstance.GetComponent<Toggle>().group = toogleGroupOnFilterItemsParent;
-                filterItemInstance.GetComponent<FilterItem>().SetContent(StoryFilter.filterSearch, ActivateFilter, scrollView2Controller);
+                filterItemInstance.GetComponent<FilterItem>().SetContent(StoryFilter.filterSearch, OnFilterSelected, scrollView2Controller);
                 // On screens taller than 1200, the item's HDTrigger, if it has one (inactive
                 // children included), is switched to HD.
                 if (DisplayTuning.IsScreenTallerThan1200())

@@ -983,7 +983,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 					AssetsManager.Instance2.GetLoadingProgressSnapshot().SetRange(0f, 1f);
 					// Completion and failure are reported through the callbacks; the routine
 					// itself ends right after starting the download.
-					AssetsManager.Instance2.DownloadQueuedAssetBundles(OnQueuedDownloadsFinished, OnAssetDownloadFailed, false);
+					AssetsManager.Instance2.DownloadQueuedAssetBundles(onRevealLobby, onCdnRetry, false);
 					break;
 				}
 			}

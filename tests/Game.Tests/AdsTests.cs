@@ -13,61 +13,73 @@ using Xunit;
 
 public class AdsTests
 {
-    [Fact]
-    public void RewardedAdDispatchesSuccessOrFailEventAndReloads()
+    /// <summary>Ads are switched off in this build (PlatformChecks.IsNeverAllowed), so AdsManagerLP.Start leaves
+    /// the SDK alone; this runs the manager's own start-up routine that Start would run.</summary>
+    static AdsManagerLP StartAds()
     {
-        using var run = new GameRun();
-        LevelPlay.Reset();
-        run.Play("wait 300");
         AdsManagerLP ads = AdsManagerLP.Instance;
-        // Ads are switched off in this build (PlatformChecks.IsNeverAllowed), so Start leaves the SDK
-        // alone; the test runs the manager's own start-up routine that Start would run.
         Assert.False(ads.IsSdkInitialized());
         var init = typeof(AdsManagerLP).GetMethod("InitializeDelayed", BindingFlags.NonPublic | BindingFlags.Instance);
         ads.StartCoroutine((IEnumerator)init.Invoke(ads, null));
         EngineHost.Steps(2);
+        return ads;
+    }
+
+    static GenericPopupManager ActivePopup() =>
+        EngineHost.Objects.Select(o => o.GetComponent<GenericPopupManager>()).LastOrDefault(p => p != null && p.gameObject.activeInHierarchy);
+
+    [Fact]
+    public void LobbyRewardedAdRowGetsTheServersRewardOrRaisesTheFailEvent()
+    {
+        using var run = AnalyticsTests.NewPlayer();
+        LevelPlay.Reset();
+        AnalyticsTests.ToLobby(run);
+        var failed = new List<float>();
+        EventDispatcher.Instance.Subscribe("OnLobbyStoryManagerAdsProviderAdFailed", () => failed.Add(0));
+        void WatchFromRow()
+        {
+            Player.Execute("tap SceneLobbyManager2.OnFreeDiamondsClick");
+            Assert.Contains("freediamondsbody", ActivePopup().textBody.text);
+            ActivePopup().buttonPositive.onClick.Invoke();
+            EngineHost.Steps(60);
+        }
+
+        WatchFromRow(); // no ad ready: the fail event, and no ad shown
+        Assert.Single(failed);
+        Assert.DoesNotContain(run.Log, l => l.Contains("REWARDED rewarded-video shown"));
+
+        AdsManagerLP ads = StartAds();
         Assert.True(LevelPlay.IsInitialized);
         Assert.True(ads.IsReadyRewarded());
-
-        var got = new List<string>();
-        EventDispatcher.Instance.Subscribe("AdOk", () => got.Add("AdOk"));
-        EventDispatcher.Instance.Subscribe("AdFail", () => got.Add("AdFail"));
+        // the reward the server hands out for the ad (its getIncentAdReward answer)
+        string server = System.IO.Path.Combine(run.DataDir, "server", Account.Instance2.DeviceId + ".json");
+        JSONNode stored = JSON.Parse(System.IO.File.ReadAllText(server));
+        stored["IncentAdReward"] = JSON.Parse("{\"amt\":5}");
+        System.IO.File.WriteAllText(server, stored.ToString());
         AppsFlyer.SentEvents.Clear();
-        ads.ShowAdRewarded("AdOk", "AdWatch", "AdFail");
-        EngineHost.Steps(5);
-        Assert.Equal(new[] { "AdOk" }, got);
+        WatchFromRow();
+        Assert.Single(failed);
+        Assert.Contains(run.Log, l => l.Contains("REWARDED rewarded-video shown"));
         Assert.Contains(AppsFlyer.SentEvents, e => e.Key == "ad_watch_ironsource");
+        Assert.Contains("incentadthanks", ActivePopup().textBody.text);
+        Assert.Equal(5, SceneLobbyManager2.incentAdResultAmount);
         Assert.True(ads.IsReadyRewarded()); // loaded again after closing
-
-        LevelPlay.Reset(); // the SDK is gone: the ad shown next can't be reloaded
-        ads.ShowAdRewarded("AdOk", "AdWatch", "AdFail");
-        EngineHost.Steps(5);
-        Assert.False(ads.IsReadyRewarded());
-        got.Clear();
-        ads.ShowAdRewarded("AdOk", "AdWatch", "AdFail");
-        EngineHost.Steps(5);
-        Assert.Equal(new[] { "AdFail" }, got);
     }
 
     [Fact]
-    public void InterstitialShowsRaisesItsEventAndReloads()
+    public void StoryIntrusiveAdShowsAnInterstitialResumesTheStoryAndReloads()
     {
-        using var run = new GameRun();
+        using var run = AnalyticsTests.NewPlayer();
         LevelPlay.Reset();
-        run.Play("wait 300");
-        AdsManagerLP ads = AdsManagerLP.Instance;
-        Assert.False(ads.IsReadyNonRewarded());
-        var init = typeof(AdsManagerLP).GetMethod("InitializeDelayed", BindingFlags.NonPublic | BindingFlags.Instance);
-        ads.StartCoroutine((IEnumerator)init.Invoke(ads, null));
-        EngineHost.Steps(2);
+        StoryTests.OpenChapter(run, 20);
+        AdsManagerLP ads = StartAds();
         Assert.True(ads.IsReadyNonRewarded());
+        var resumed = new List<float>();
+        EventDispatcher.Instance.Subscribe(SceneStoryManager.onStoryAdsProviderAdSuccess, () => resumed.Add(0));
 
-        var got = new List<string>();
-        EventDispatcher.Instance.Subscribe("AdDone", () => got.Add("AdDone"));
-        EventDispatcher.Instance.Subscribe("AdFail", () => got.Add("AdFail"));
-        ads.ShowAdNonRewarded("AdDone", "AdDone", "AdFail");
+        Player.Execute("tap SceneStoryManager.OnReadyToWatchIntrusiveAd");
         EngineHost.Steps(5);
-        Assert.Equal(new[] { "AdDone" }, got);
+        Assert.Single(resumed);
         Assert.Contains(run.Log, l => l.Contains("INTERSTITIAL interstitial shown"));
         Assert.False(ads.IsAdShowing());
         Assert.True(ads.IsReadyNonRewarded()); // loaded again after closing
@@ -75,7 +87,40 @@ public class AdsTests
     }
 
     [Fact]
-    public void ConsentFollowsCountryAndStoredAnswerReachesAdService()
+    public void DeclinedConsentIsStoredOnceAndHandedToTheAdService()
+    {
+        using var run = AnalyticsTests.NewPlayer();
+        LevelPlay.Reset();
+        AnalyticsTests.ToLobby(run);
+        FieldInfo cached = typeof(AdsConsentManager).GetField("cachedConsent", BindingFlags.NonPublic | BindingFlags.Static);
+        try
+        {
+            // the lobby's consent popup (its own check keeps it hidden in this build: no platform needs it)
+            Assert.False(AdsConsentManager.CanShowConsentPrompt());
+            typeof(SceneLobbyManager2).GetMethod("ShowAdsConsentPopup", BindingFlags.NonPublic | BindingFlags.Instance)
+                .Invoke(UnityEngine.Object.FindObjectOfType<SceneLobbyManager2>(), new object[] { true });
+            EngineHost.Steps(5);
+            ActivePopup().buttonNegative.onClick.Invoke();
+            Assert.True(AdsConsentManager.IsConsentAnswered());
+            Assert.False(AdsConsentManager.IsConsentGiven());
+            Assert.Equal(DateTime.UtcNow.ToString("yyyy-MM-dd"), AdsConsentManager.GetConsentDate());
+            Assert.False(LevelPlayPrivacySettings.GdprConsent);
+
+            cached.SetValue(null, -1); // read again from storage, as a new process does
+            int from = run.Log.Count;
+            StartAds();
+            string[] sdk = run.Log.Skip(from).Where(l => l.StartsWith("LevelPlay: ")).ToArray();
+            Assert.Equal("LevelPlay: GDPR consent False", sdk[0]);
+            Assert.StartsWith("LevelPlay: initialized", sdk[1]);
+        }
+        finally
+        {
+            cached.SetValue(null, -1);
+        }
+    }
+
+    [Fact]
+    public void ConsentIsNeededInGdprCountriesAndUnansweredDefaultsToGiven()
     {
         using var run = new GameRun();
         run.Play("wait 300");
@@ -92,14 +137,6 @@ public class AdsTests
                 geo.SetValue(null, (JSONObject)JSON.Parse("{\"countryCode\":\"" + country + "\"}"));
                 Assert.True(eea == AdsConsentManager.IsInEeaCountry(), country);
             }
-
-            AdsConsentManager.SaveConsentChoice(false);
-            Assert.True(AdsConsentManager.IsConsentAnswered());
-            Assert.False(AdsConsentManager.IsConsentGiven());
-            Assert.Equal(DateTime.UtcNow.ToString("yyyy-MM-dd"), AdsConsentManager.GetConsentDate());
-            Assert.False(LevelPlayPrivacySettings.GdprConsent);
-            AdsConsentManager.SaveConsentChoice(true);
-            Assert.True(LevelPlayPrivacySettings.GdprConsent);
         }
         finally
         {
@@ -128,5 +165,22 @@ public class AdsTests
         Assert.Empty(reminders);
         EngineHost.Pause(true);
         Assert.Equal(6, reminders.Count);
+    }
+
+    [Fact]
+    public void NightHoursPushARemindersDelayIntoTheDay()
+    {
+        using var run = new GameRun();
+        run.Play("wait 2");
+        var manager = UnityEngine.Object.FindObjectOfType<NotificationsManager>();
+        MethodInfo avoid = typeof(NotificationsManager).GetMethod("AvoidNightHours", BindingFlags.NonPublic | BindingFlags.Instance);
+        int Until(int hour)
+        {
+            DateTime now = DateTime.Now, at = now.Date.AddHours(hour).AddMinutes(30);
+            return (int)((at > now ? at : at.AddDays(1)) - now).TotalSeconds;
+        }
+        // 22:30 moves 15 hours on (13:30), 03:30 and 08:30 nine hours (12:30, 17:30); 09:30 and 20:30 stay
+        foreach (var (hour, added) in new[] { (22, 54000), (3, 32400), (8, 32400), (9, 0), (20, 0) })
+            Assert.Equal(Until(hour) + added, (int)avoid.Invoke(manager, new object[] { Until(hour) }));
     }
 }

@@ -12,13 +12,28 @@ public class AnalyticsTests
 {
     /// <summary>A first start, as in a new process: no account or user-name sign-in kept in memory by
     /// an earlier test of this process.</summary>
-    static GameRun NewPlayer()
+    internal static GameRun NewPlayer()
     {
         const BindingFlags statics = BindingFlags.NonPublic | BindingFlags.Static;
         typeof(Account).GetField("Instance", statics).SetValue(null, null);
         typeof(UserpassSignInManager).GetField("userpassLogin", statics).SetValue(null, "");
         typeof(UserpassSignInManager).GetField("userpassPassword", statics).SetValue(null, "");
+        UnityIAPServices.Reset(); // a new process's store: no handlers of earlier runs
+        typeof(EventDispatcher).GetField("instance", statics).SetValue(null, null); // no listeners of earlier runs
         return new GameRun();
+    }
+
+    /// <summary>A new player's first start through onboarding to the lobby with its packs.</summary>
+    internal static void ToLobby(GameRun run)
+    {
+        run.Play("wait 300");
+        Assert.NotNull(Object.FindObjectOfType<SceneOnboardingManager>());
+        Player.Execute("tap SceneOnboardingManager.OnGenreClick 1");
+        Player.Execute("tap SceneOnboardingManager.OnStep3Continue");
+        EngineHost.Steps(30);
+        EngineHost.Objects.Select(o => o.GetComponent<GenericPopupManager>())
+            .Last(p => p != null && p.gameObject.activeInHierarchy).buttonPositive.onClick.Invoke();
+        for (int i = 0; i < 90 && AssetsManager.Instance2.purchasingViewManager == null; i++) EngineHost.Steps(10);
     }
 
     [Fact]
@@ -46,16 +61,7 @@ public class AnalyticsTests
     public void APaidPurchaseReachesAppsFlyerWithItsPriceAndOrder()
     {
         using var run = NewPlayer();
-        run.Play("wait 300");
-        if (Object.FindObjectOfType<SceneOnboardingManager>() != null)
-        {
-            Player.Execute("tap SceneOnboardingManager.OnGenreClick 1");
-            Player.Execute("tap SceneOnboardingManager.OnStep3Continue");
-            EngineHost.Steps(30);
-            EngineHost.Objects.Select(o => o.GetComponent<GenericPopupManager>())
-                .Last(p => p != null && p.gameObject.activeInHierarchy).buttonPositive.onClick.Invoke();
-        }
-        for (int i = 0; i < 90 && AssetsManager.Instance2.purchasingViewManager == null; i++) EngineHost.Steps(10);
+        ToLobby(run);
         Player.Execute("tap SceneLobbyManager2.OnCurrencyClick");
         EngineHost.Steps(60);
         AppsFlyer.SentEvents.Clear();
@@ -67,12 +73,7 @@ public class AnalyticsTests
         try
         {
             Player.Execute("tap PurchasingViewManager.PurchaseProduct diamonds_large");
-            // the receipt check is a server request: frames run until its answer is handled
-            for (int i = 0; i < 500 && !AppsFlyer.SentEvents.Any(e => e.Key == AFInAppEvents.PURCHASE); i++)
-            {
-                EngineHost.Step();
-                System.Threading.Thread.Sleep(5);
-            }
+            Player.Execute("wait 120"); // the receipt check is a server request
         }
         finally { StoreTestHook.AnswerPaid = false; }
         Assert.True(AppsFlyer.SentEvents.Count(e => e.Key == AFInAppEvents.PURCHASE) == 1, string.Join("\n", run.Log));
@@ -82,6 +83,27 @@ public class AnalyticsTests
         Assert.Contains("af_revenue", purchase.Keys); // the store's price and currency of the product
         Assert.Contains("af_currency", purchase.Keys);
         Assert.NotEmpty(purchase["af_order_id"]);
+    }
+
+    [Fact]
+    public void AFirstDaysChapterStartAndEndReachFirebaseAndAppsFlyer()
+    {
+        using var run = new GameRun();
+        FirebaseAnalytics.LoggedEvents.Clear();
+        AppsFlyer.SentEvents.Clear();
+        StoryTests.OpenChapter(run, 20);
+        Assert.Contains("d1Ret_d1Board_d1ChaptSt", FirebaseAnalytics.LoggedEvents);
+        Assert.DoesNotContain("d1Ret_d1Board_d1ChaptEnd", FirebaseAnalytics.LoggedEvents);
+        const string Tap = "tap SceneStoryManager.OnScreenTap"; // the sample chapter read to its end
+        foreach (string line in new[] { Tap, Tap, Tap, Tap, "tap DialogPlayerCharacterManager.OnChoice0Click", Tap, Tap,
+            "tap DialogPlayerCharacterManager.OnChoice1Click", Tap, "tap DialogPlayerCharacterManager.OnChoice1Click", Tap })
+        {
+            Player.Execute(line);
+            EngineHost.Steps(40);
+        }
+        Assert.Contains("d1Ret_d1Board_d1ChaptEnd", FirebaseAnalytics.LoggedEvents);
+        Assert.Equal(new[] { "d1Ret_d1Board_d1ChaptSt", "d1Ret_d1Board_d1ChaptEnd" },
+            AppsFlyer.SentEvents.Select(e => e.Key).Where(k => k.Contains("Chapt")));
     }
 
     static void Postpone(string title, string sprite) =>

@@ -31,8 +31,7 @@ public class ContentTests
         // a new process starts with no Account loaded (the engine stand-in's reset does not reach game statics)
         typeof(Account).GetField("Instance", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
         run.Play("wait 300", "tap SceneOnboardingManager.OnGenreClick 1", "tap SceneOnboardingManager.OnStep3Continue", "wait 30");
-        GenericPopupManager popup = EngineHost.Objects.Select(o => o.GetComponent<GenericPopupManager>()).First(p => p != null && p.gameObject.activeInHierarchy);
-        popup.buttonPositive.onClick.Invoke();
+        CommonUserInterface.Instance.genericPopup.buttonPositive.onClick.Invoke();
         Player.Execute("wait 200");
     }
 
@@ -90,11 +89,18 @@ public class ContentTests
         string log = string.Join("\n", run.Log);
         // the lobby retries the download, then offers the retry popup
         Assert.True(run.IndexOf("cdnActiv_dldFail_cdnLbyLoad") > 0, log);
-        GenericPopupManager popup = EngineHost.Objects.Select(o => o.GetComponent<GenericPopupManager>()).First(p => p != null && p.gameObject.activeInHierarchy);
+        GenericPopupManager popup = CommonUserInterface.Instance.genericPopup;
+        Assert.True(popup.gameObject.activeInHierarchy, log);
         Assert.Equal(LocalizationManager2.Instance.GetLocalizedText("cdnerror"), popup.textBody.text);
         Assert.Equal(LocalizationManager2.Instance.GetLocalizedText("retry"), popup.textButtonPositive.text);
         Assert.False(Directory.Exists(Path.Combine(run.DataDir, "UnityCache", "assetbundlelobbydata")), log);
         Assert.Null(AssetsManager.Instance2.lobbyDataAsset);
+        // with the pack back in place, the popup's retry loads the lobby and keeps the pack under its hash
+        File.Copy(Path.Combine(GameRun.ContentDir, "Common", "assetbundlelobbydata"), pack, true);
+        popup.buttonPositive.onClick.Invoke();
+        Player.Execute("wait 200");
+        Assert.NotNull(AssetsManager.Instance2.lobbyDataAsset);
+        Assert.True(File.Exists(CachedFile(run, "assetbundlelobbydata", hash)), string.Join("\n", run.Log));
     }
 
     [Fact]
@@ -104,7 +110,6 @@ public class ContentTests
         StartToLobby(run);
         // a story card's environment: envStreet of the story's chapter pack abs0asp0 (folder Anthology1)
         var card = new TextRecord { Title = "envStreet", Detail = "abs0asp0", BaseIndex = 0, RecordVersion = 1, SectionCount = 2 };
-        GameUtils.DebugLogEnabled = true;
         LoadingThemeController.ApplyLoadingTheme(card);
         Player.Execute("wait 100");
         string log = string.Join("\n", run.Log);

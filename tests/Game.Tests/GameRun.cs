@@ -15,6 +15,11 @@ public sealed class GameRun : IDisposable
     /// <summary>The content packs shipped in the repo (002_AssetBundles/content), the depot every run starts with.</summary>
     public static readonly string ContentDir = Path.GetFullPath(Path.Combine(SourceDir(), "..", "..", "002_AssetBundles", "content"));
 
+    /// <summary>The game's streaming assets shipped in the repo (client texts), set before any test reads them.</summary>
+    [System.Runtime.CompilerServices.ModuleInitializer]
+    internal static void SetStreamingAssets() => Environment.SetEnvironmentVariable("GAME_CONTENT_DIR",
+        Path.GetFullPath(Path.Combine(SourceDir(), "..", "..", "002_AssetBundles", "StreamingAssets")));
+
     static string SourceDir([System.Runtime.CompilerServices.CallerFilePath] string file = "") => Path.GetDirectoryName(file);
 
     public GameRun()

@@ -78,5 +78,7 @@ public class LevelPlayComponentTests
         Assert.Empty(events);
         Assert.False(LevelPlay.IsInitialized);
         Assert.False(ad.IsAdReady());
+        LevelPlay.Init(""); // an init started elsewhere fails: the component relays it
+        Assert.Equal(new[] { "init failed" }, events);
     }
 }

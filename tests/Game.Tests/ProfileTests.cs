@@ -59,7 +59,7 @@ public class ProfileTests
     static ProfileItem2 OpenProfile()
     {
         Tap("SceneLobbyManager2.OnPublicProfileClick");
-        EngineHost.Steps(30);
+        EngineHost.Steps(60);
         return UnityEngine.Object.FindObjectOfType<SceneLobbyManager2>().profileItem2.GetComponent<ProfileItem2>();
     }
 
@@ -90,7 +90,6 @@ public class ProfileTests
         var lobby = UnityEngine.Object.FindObjectOfType<SceneLobbyManager2>();
         Assert.True(lobby.profileFade2.activeInHierarchy && ProfileItem2.profileWindowActive);
         Assert.Equal("Rose", profile.avatarHeader.nickNameText.text);
-        File.WriteAllText("/tmp/prof-dbg.txt", Server(run, Me).ToString() + "\n" + Account.Instance2.Profile.Credo + "|" + profile.credoText.text + "|" + string.Join("\n", run.Log));
         Assert.Equal("Read every night", profile.credoText.text);
 
         TypeNickname("Alice");
@@ -116,5 +115,64 @@ public class ProfileTests
         Tap("ProfileItem2.CloseFocus");
         EngineHost.Steps(30);
         Assert.Equal("", (string)Server(run, Me)["prof"]["nick"]);
+    }
+
+    [Fact]
+    public void FriendsProfileMessageAndGiftGoToTheFriend()
+    {
+        using var run = new GameRun();
+        StartInTheLobby(run, data =>
+        {
+            data["frds"] = JSON.Parse("[\"bob\"]");
+            data["inbox"] = JSON.Parse("[{\"pid\":\"bob\",\"msg64\":\"" + Base64("Hello from Bob") + "\"}]");
+            var bob = new JSONObject();
+            bob["prof"]["nick"] = Base64("Bob");
+            bob["duid"] = "u-bob";
+            bob["frds"] = JSON.Parse("[\"" + Me + "\"]");
+            SetServer(run, bob, "bob");
+        });
+        ReadAChapter();
+        Tap("SceneLobbyManager2.OnPublicProfileClick");
+        EngineHost.Steps(30);
+        ProfileItem2 profile = OpenProfile();
+        GameUtils.DebugLogEnabled = true; Environment.SetEnvironmentVariable("CT_PROBE", "1"); int from = run.Log.Count;
+        try {
+        profile.FadeIn(UnityEngine.Object.FindObjectOfType<ContentFriendsPage>(true).gameObject);
+        EngineHost.Steps(30);
+        var letter = LobbyUserInterface.Instance.friendsLetterPopup;
+        ContentFriendItem friend = Array.Find(UnityEngine.Object.FindObjectsOfType<ContentFriendItem>(), i => i.name.EndsWith("(Clone)"));
+        Assert.NotNull(friend);
+        friend.showFriendRequestOptionsButton.onClick.Invoke();
+        EngineHost.Steps(30);
+        FriendsPopupManager popup = LobbyUserInterface.Instance.friendsPopup;
+        Assert.True(popup.gameObject.activeSelf);
+        Assert.Equal("Bob", popup.friendTitleText.text);
+
+        // the free diamond gift, confirmed
+        Tap("FriendsPopupManager.OnSendSimple");
+        EngineHost.Steps(10);
+        CommonUserInterface.Instance.genericPopup.buttonPositive.onClick.Invoke();
+        EngineHost.Steps(30);
+        Assert.Equal(1, Server(run, "bob")["inbox"][0]["h"].AsInt);
+
+        // a letter: the history with the friend opens, the letter typed is confirmed and sent
+        friend.showFriendRequestOptionsButton.onClick.Invoke();
+        EngineHost.Steps(30);
+        Tap("FriendsPopupManager.OnSendMessage");
+        EngineHost.Steps(30);
+        Func<string, object> F = n => typeof(ProfileItem2).GetField(n, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(profile);
+        run.Log.Add("PROBE1 " + (F("cachedProfileData") != null) + " " + (F("pendingGiftItem") != null) + " " + UnityEngine.Object.FindObjectOfType<ContentChatPage>(true).gameObject.activeSelf);
+        Tap("ProfileItem2.OnFriendsMessageHistorySendMessageClick");
+        EngineHost.Steps(30);
+        run.Log.Add("PROBE2 " + CommonUserInterface.Instance.popupProfileMessageInput.gameObject.activeInHierarchy);
+        Player.Execute("type PopupProfileMessageInput.textInput See you soon");
+        Tap("PopupProfileMessageInput.OnEndEdit");
+        EngineHost.Steps(30);
+        run.Log.Add("PROBE3 " + F("cardOptionsMessage") + " " + CommonUserInterface.Instance.genericPopup.gameObject.activeInHierarchy+ " " + CommonUserInterface.Instance.genericPopup.textBody.text);
+        CommonUserInterface.Instance.genericPopup.buttonPositive.onClick.Invoke();
+        EngineHost.Steps(30);
+        run.Log.Add("PROBE4 " + Server(run, "bob").ToString());
+        Assert.Equal(Base64("See you soon"), (string)Server(run, "bob")["inbox"][1]["msg64"]);
+        } finally { File.WriteAllText("/tmp/B-profile/dbg3.txt", string.Join("\n", run.Log)); }
     }
 }

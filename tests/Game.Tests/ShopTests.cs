@@ -13,7 +13,7 @@ using UnityEngine.Events;
 using UnityEngine.Purchasing;
 using Xunit;
 
-public class ShopTests
+public class ShopTests : IDisposable
 {
     /// <summary>A first start: onboarding, then the lobby with its packs (the store screen among them).</summary>
     static void StartToLobby(GameRun run)
@@ -26,7 +26,6 @@ public class ShopTests
             ActivePopup().buttonPositive.onClick.Invoke();
         }
         for (int i = 0; i < 90 && AssetsManager.Instance2.purchasingViewManager == null; i++) EngineHost.Steps(10);
-        File.WriteAllText("/tmp/shop-scratch/start-" + DateTime.Now.Ticks + ".txt", Dump(run));
     }
 
     static void Do(params string[] lines)
@@ -65,9 +64,14 @@ public class ShopTests
         }
     }
 
-    public ShopTests()
+    // each test a new process and player (no listeners left by earlier runs' objects); the store
+    // stand-in answers unpaid again for the next test
+    public ShopTests() => Dispose();
+
+    public void Dispose()
     {
         UnityIAPServices.Reset();
+        SyncTests.NewProcess();
     }
 
     [Fact]
@@ -203,5 +207,90 @@ public class ShopTests
         Assert.Contains("pmtdeclined", PopupBody());
         Assert.Equal(new[] { "OnPopupOfferManagerContinueToPurchasingScreen", "OnPopupRemoveAdsManagerDismissed",
             "OnPopupRemoveAdsManagerContinueToPurchasingScreen" }, events.Seen);
+    }
+
+    static JSONObject Json(string text) => (JSONObject)JSON.Parse(text.Replace('\'', '"'));
+
+    [Fact]
+    public void OfferSelectionTakesTheFirstByPriorityOnThePlacementWhoseConditionsHold()
+    {
+        const string common = "'minDaysFromInstall':0,'minCompletedChapters':0,'minTimeBetweenOffers':0,'requirePayer':0," +
+            "'requireFreeloader':0,'hideIfAnySkuPurchased':'','endsInSeconds':60,'startsInSeconds':0";
+        EntryRegistry2.LoadEntries((JSONArray)JSON.Parse(("[" +
+            "{'liveOfferId':'rule_late','placement':'lobby','priority':5,'showIfAnySkuPurchased':'','showIfAllEventsHit':''," + common + "}," +
+            "{'liveOfferId':'rule_owner','placement':'lobby','priority':1,'showIfAnySkuPurchased':'rule_never_sold','showIfAllEventsHit':''," + common + "}," +
+            "{'liveOfferId':'rule_story','placement':'story','priority':0,'showIfAnySkuPurchased':'','showIfAllEventsHit':''," + common + "}," +
+            "{'liveOfferId':'rule_events','placement':'lobby','priority':2,'showIfAnySkuPurchased':'','showIfAllEventsHit':'rule_ev1,rule_ev2'," + common + "}]")
+            .Replace('\'', '"')));
+        using var run = new GameRun(); // a new player's account, not started
+        List<string> events = Account.Instance2.WarningLog;
+        try
+        {
+            Assert.Equal("rule_late", EntryRegistry2.SelectAvailableEntry("lobby", false).LiveOfferId);
+            events.Add("rule_ev1");
+            Assert.Equal("rule_late", EntryRegistry2.SelectAvailableEntry("lobby", false).LiveOfferId);
+            events.Add("rule_ev2");
+            Assert.Equal("rule_events", EntryRegistry2.SelectAvailableEntry("lobby", false).LiveOfferId);
+            Assert.Null(EntryRegistry2.PeekByName("story"));
+            Assert.Equal("rule_story", EntryRegistry2.SelectAvailableEntry("story", false).LiveOfferId);
+            Assert.Null(EntryRegistry2.SelectAvailableEntry("wheel", false));
+            Assert.Null(EntryRegistry2.PeekByName("wheel"));
+        }
+        finally
+        {
+            events.Remove("rule_ev1");
+            events.Remove("rule_ev2");
+            EntryRegistry2.LoadEntries(new JSONArray());
+        }
+    }
+
+    [Fact]
+    public void RankingTakesTheLowestRankFirstTheLaterOfEqualRanksFirstAndKeepsTheTableOnAnEmptyImport()
+    {
+        EntryRanking.Instance.ImportEntriesEta((JSONArray)JSON.Parse("[{'pid':'a','i':3},{'pid':'b','i':1},{'pid':'c','i':1},{'pid':'d','i':0}]".Replace('\'', '"')));
+        EntryRanking.Instance.ImportEntriesEta(new JSONArray());
+        Assert.Equal(new[] { "d", "c", "b", "a" }, EntryRanking.Instance.GetRankedEntriesAlpha().Select(p => p.ProductId));
+        Assert.Equal(new[] { "a", "b", "c", "d" }, EntryRanking.Instance.GetEntriesAlpha().Select(p => p.ProductId));
+        Assert.Null(EntryRanking.Instance.FindEntryByNameAlpha("e"));
+    }
+
+    [Fact]
+    public void PassTimersPreferTheRunningAutoTimerAndALapsedPassHasNoResources()
+    {
+        var pass = new PassProductInfo();
+        pass.LoadFromJson(Json("{'passType':0,'skuAuto':'pass10b_web','skuManual':'','msUntilExpireAuto':'0','msUntilExpireManual':'5999'," +
+            "'choices':3,'discount':20,'undos':5,'msUntilRefill':'1000'}"));
+        try
+        {
+            Assert.True(pass.HasAnyTimeLeft());
+            Assert.InRange(pass.GetActiveTimerSeconds(), 4, 5);
+            Assert.Equal((3, 20, 5), (pass.Choices, pass.Discount, pass.Undos));
+            Assert.True(pass.MatchesAnySku("pass10_ru"));
+            Assert.False(pass.MatchesAnySku(""));
+
+            pass.LoadFromJson(Json("{'passType':0,'skuAuto':'a','skuManual':'m','msUntilExpireAuto':'90000','msUntilExpireManual':'5999'," +
+                "'choices':3,'discount':20,'undos':5,'msUntilRefill':'1000'}"));
+            Assert.InRange(pass.GetActiveTimerSeconds(), 89, 90);
+
+            pass.LoadFromJson(Json("{'passType':0,'skuAuto':'a','skuManual':'m','msUntilExpireAuto':'999','msUntilExpireManual':'-5'," +
+                "'choices':3,'discount':20,'undos':5,'msUntilRefill':'1000'}"));
+            Assert.Equal((3, 20, 5), (pass.Choices, pass.Discount, pass.Undos));
+            Assert.False(pass.HasAnyTimeLeft());
+            pass.LoadFromJson(Json("{'passType':0,'skuAuto':'a','skuManual':'m','msUntilExpireAuto':'0','msUntilExpireManual':'0'," +
+                "'choices':3,'discount':20,'undos':5,'msUntilRefill':'1000'}"));
+            Assert.Equal((0, 0, 0, 0), (pass.Choices, pass.Discount, pass.Undos, pass.GetRefillSeconds()));
+        }
+        finally { pass.ReleaseAllTimers(); }
+    }
+
+    [Fact]
+    public void AReceiptTakesItsOrderIdOrElseItsTokenAsTheTransaction()
+    {
+        var withOrder = new PurchaseReceipt(null, Json("{'productId':'diamonds_large','orderId':'GPA.1','purchaseToken':'tok','autoRenewing':true}"));
+        Assert.Equal(("GPA.1", "diamonds_large", true), (withOrder.TransactionId, withOrder.ProductKey, withOrder.AutoRenewing));
+        var tokenOnly = new PurchaseReceipt(null, Json("{'productId':'diamonds_large','orderId':'','purchaseToken':'tok'}"));
+        JSONObject message = tokenOnly.GetPurchasePayloadMessages();
+        Assert.Equal(("tok", "tok", "Xiaomi"), ((string)message["TransactionID"], (string)message["Payload"]["purchaseToken"], (string)message["Store"]));
+        Assert.Equal(("", "USD"), (new PurchaseReceipt(null, null).TransactionId, new PurchaseReceipt(null, null).Currency));
     }
 }

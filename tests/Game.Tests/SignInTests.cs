@@ -39,24 +39,35 @@ public class SignInTests
     }
 
     [Fact]
-    public void UserPasswordSignInFromTheSettingsButtonReachesTheServerAndShowsTheOutcome()
+    public void UserPasswordSignInFromTheLobbyReachesTheServerAndShowsTheOutcome()
     {
         using var run = new GameRun();
         SyncTests.NewProcess();
         using var events = new Events(UserpassSignInManager.onUserpassLoginSuccess, UserpassSignInManager.onUserpassLoginFailed,
-            "OnAccountSignInRequestSuccess");
-        // the lobby's settings button opens the settings popup (SceneLobbyManager2.OnSettingsClick)
-        run.Play("wait 300", "tap CommonUserInterface.ShowSettings true false false",
-            "tap PopupSettingsManager.OnUserpassSignInClick",
+            "OnAccountSignInRequestSuccess", "OnAccountSignInRequestException");
+        PopupUsernameInput popup = null;
+        bool shown = false;
+        string signedIn = null;
+        // the lobby's settings button, then the settings popup's sign-in button
+        Player.Run(SyncTests.Lines(SyncTests.ToLobby(), "tap SceneLobbyManager2.OnSettingsClick",
+            (Action)(() => popup = CommonUserInterface.Instance.popupUsernameInput),
+            "tap PopupSettingsManager.OnUserpassSignInClick", "wait 30", (Action)(() => shown = popup.gameObject.activeSelf),
             "type PopupUsernameInput.textInput", "tap PopupUsernameInput.OnEndEdit", "wait 30",
             "tap PopupSettingsManager.OnUserpassSignInClick",
             "type PopupUsernameInput.textInput player-one-2024", "tap PopupUsernameInput.OnEndEdit", "wait 30",
-            "type PopupPasswordInput.textInput secret pw 98765", "tap PopupPasswordInput.OnEndEdit", "wait 30", "quit");
-        // the device's own registration at the start, the empty name refused, then name and password signed in
-        Assert.Equal(new[] { "OnAccountSignInRequestSuccess", "OnUserpassLoginFailed", "OnUserpassLoginSuccess", "OnAccountSignInRequestSuccess" },
-            events.Seen);
-        Assert.Contains("signinlinkuserpass", CommonUserInterface.Instance.genericPopup.textBody.text);
-        Assert.Equal((int)LoginProvider.token, Account.Instance2.ShopRefreshCount);
+            "type PopupPasswordInput.textInput secret pw 98765", "tap PopupPasswordInput.OnEndEdit", "wait 30",
+            (Action)(() => signedIn = CommonUserInterface.Instance.genericPopup.textBody.text),
+            // signed out, the same name with another password is refused by the server
+            "tap UserpassSignInManager.LogOut", "tap PopupSettingsManager.OnUserpassSignInClick",
+            "type PopupUsernameInput.textInput player-one-2024", "tap PopupUsernameInput.OnEndEdit", "wait 30",
+            "type PopupPasswordInput.textInput other-pass-456", "tap PopupPasswordInput.OnEndEdit", "wait 30", "quit"));
+        Assert.True(shown);
+        // the device's own registration at the start, the empty name refused, the name and password signed in, the wrong password
+        Assert.Equal(new[] { "OnAccountSignInRequestSuccess", "OnUserpassLoginFailed", "OnUserpassLoginSuccess", "OnAccountSignInRequestSuccess",
+            "OnUserpassLoginSuccess", "OnAccountSignInRequestException" }, events.Seen);
+        Assert.Contains("signinlinkuserpass", signedIn);
+        Assert.Equal(OperationResultCode.AuthorizationFailed, BackendOperationsManager.Instance2.GetLastOperationCode());
+        Assert.Contains("unknownerror", CommonUserInterface.Instance.genericPopup.textBody.text);
         Assert.DoesNotContain(run.Log, l => l.StartsWith("error:"));
     }
 
@@ -87,14 +98,18 @@ public class SignInTests
     }
 
     [Fact]
-    public void ForgetAccountRestartsTheGameWithANewAccount()
+    public void ForgetAccountLogsOutAndRestartsWithANewAccount()
     {
         using var run = new GameRun();
         SyncTests.NewProcess();
         using var events = new Events(AccountForgetManager.onAccountForgetSuccess, AccountForgetManager.onAccountForgetException);
-        string forgotten = null;
+        string forgotten = null, refused = null;
         int asked = 0;
-        Player.Run(SyncTests.Lines("wait 300", (Action)(() => forgotten = Account.Instance2.DeviceId),
+        Player.Run(SyncTests.Lines("wait 2",
+            // before the device was ever registered the server has no account to forget: the error popup
+            "tap BackendOperationsManager.RequestForgetAccount OnAccountForgetSuccess OnAccountForgetException", "wait 2",
+            (Action)(() => refused = CommonUserInterface.Instance.genericPopup.textBody.text),
+            "wait 300", (Action)(() => forgotten = Account.Instance2.DeviceId),
             "tap BackendOperationsManager.RequestForgetAccount OnAccountForgetSuccess OnAccountForgetException", "wait 30",
             (Action)(() =>
             {
@@ -103,7 +118,8 @@ public class SignInTests
                 CommonUserInterface.Instance.genericPopup.buttonPositive.onClick.Invoke();
             }),
             "wait 300", "quit"));
-        Assert.Equal(new[] { "OnAccountForgetSuccess" }, events.Seen);
+        Assert.Contains("unknownerror", refused);
+        Assert.Equal(new[] { "OnAccountForgetSuccess", "OnAccountForgetSuccess" }, events.Seen);
         // the profile is wiped and the game starts again, registering the device anew
         Assert.True(run.IndexOf("scene loaded: SceneRestart", asked) > 0);
         Assert.False(string.IsNullOrEmpty(Account.Instance2.DeviceId));

@@ -4,6 +4,8 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Security.Cryptography;
+using System.Text;
 using SimpleJSON;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -12,12 +14,10 @@ using Xunit;
 public class StoryTests
 {
     /// <summary>
-    /// Starts the game, brings the lobby's packs, gives the player the gems on the server and starts
-    /// story 0 chapter 0 as the lobby's play button does (startPlayChapter, which hands out the key);
-    /// then the story's packs arrive as the splash brings them: the chapter asset pack's bundle, the
-    /// story scene and the pack's scene.
+    /// Starts the game, brings the lobby's packs, gives the player the gems on the server (and the
+    /// balance's first-clear gems of a milestone chapter) and starts story 0 chapter 0.
     /// </summary>
-    static void OpenChapter(GameRun run, int gems, Action beforeStoryLoads = null)
+    internal static void OpenChapter(GameRun run, int gems, Action beforeStoryLoads = null, string pack = null)
     {
         // a new player (the account object outlives a test run)
         Account.Instance2.ResetAll();
@@ -29,17 +29,23 @@ public class StoryTests
             "tap AssetsManager.DownloadQueuedAssetBundles OnOk OnFail", "wait 100");
         JSONNode stored = ServerData(run);
         stored["h"] = gems;
+        stored["GeneralBalance"] = JSON.Parse("{\"generalBalance\":[{\"id\":\"facr\",\"v\":3}]}");
         File.WriteAllText(ServerFile(run), stored.ToString());
-        Account.Instance2.ActiveAnthologyIndex = 0;
-        Do("tap BackendOperationsManager.RequestStartPlayChapter OnChapterStarted OnChapterFailed 0 0 0 false");
-        beforeStoryLoads?.Invoke();
-        string content = new Uri(Environment.GetEnvironmentVariable("GAME_CONTENT_URL")).LocalPath;
-        AssetBundle.LoadFromFile(Path.Combine(content, "Anthology1", "assetbundlestory0assetpack0"));
-        LoadStoryScenes();
+        StartChapter(beforeStoryLoads, pack);
     }
 
-    static void LoadStoryScenes()
+    /// <summary>
+    /// Starts story 0 chapter 0 as the lobby's play button does (startPlayChapter, which hands out
+    /// the key); then the story's packs arrive as the splash brings them: the chapter asset pack's
+    /// bundle, the story scene and the pack's scene.
+    /// </summary>
+    static void StartChapter(Action beforeStoryLoads = null, string pack = null)
     {
+        Account.Instance2.ActiveAnthologyIndex = 0;
+        Do("tap BackendOperationsManager.RequestLoadDefaultBundlesAndStartPlayChapter 0 0 0 OnChapterStarted OnChapterFailed");
+        beforeStoryLoads?.Invoke();
+        if (!AssetBundle.GetAllLoadedAssetBundles().Any(b => b.name == "assetbundlestory0assetpack0"))
+            AssetBundle.LoadFromFile(pack ?? Path.Combine(GameRun.ContentDir, "Anthology1", "assetbundlestory0assetpack0"));
         SceneManager.LoadScene("SceneStory0");
         SceneManager.LoadScene("SceneStory0AssetPack0", LoadSceneMode.Additive);
         EngineHost.Steps(200);
@@ -73,7 +79,10 @@ public class StoryTests
         // title, narrator, Anna, me; the free choice: wave
         Do(Tap, Tap, Tap, Tap, "tap DialogPlayerCharacterManager.OnChoice0Click", Tap, Tap);
         // the premium choice (the ring, 15 gems), then the stat choice that needs 1 charm (waving gave 1)
-        Do("tap DialogPlayerCharacterManager.OnChoice1Click", Tap, "tap DialogPlayerCharacterManager.OnChoice1Click", Tap);
+        Do("tap DialogPlayerCharacterManager.OnChoice1Click", Tap, "tap DialogPlayerCharacterManager.OnChoice1Click");
+        // the chapter's end grants the first-clear gems of a milestone chapter (balance "facr")
+        int gems = Account.Instance2.BestScore.Value();
+        Do(Tap);
         EngineHost.Steps(300);
 
         Assert.Equal(new[] {
@@ -82,6 +91,7 @@ public class StoryTests
             "story: Anna: You seem friendly tonight.", "story: Me: What do I give her?", "story: Anna: It is beautiful!",
             "story: Me: How do I answer?", "story: ...: The evening ends." }, StoryLines(run));
         Assert.Equal(5, ServerData(run)["h"].AsInt);
+        Assert.Equal(gems + 3, Account.Instance2.BestScore.Value());
         Assert.Equal(2, SceneRewardManager.stats[0]);
         Assert.Equal("SceneAnthology0Reward", SceneManager.GetActiveScene().name);
     }
@@ -103,10 +113,11 @@ public class StoryTests
     {
         using var run = new GameRun();
         OpenChapter(run, 0);
+        // back to the lobby (the game restarts into it), then the same chapter again
         Do(Tap, Tap, "tap SceneStoryManager.OnBackClick");
-        EngineHost.Steps(100);
+        EngineHost.Steps(300);
         int back = run.Log.Count;
-        LoadStoryScenes();
+        StartChapter();
         Do(Tap);
 
         Assert.Equal(new[] { "story: Anna: Hello there!", "story: Me: Hi, Anna." },
@@ -114,12 +125,89 @@ public class StoryTests
     }
 
     [Fact]
-    public void AWrongChapterKeyTakesTheLoadErrorPopup()
+    public void AChapterThatCannotBeReadTakesItsLoadErrorPopup()
+    {
+        using (var run = new GameRun())
+        {
+            OpenChapter(run, 0, () => SceneStoryManager.chapterSecurityKey = "not-the-chapter-key");
+            Assert.Contains("storyloaderr4", PopupBodies());
+            Assert.Empty(StoryLines(run));
+        }
+        // the chapter's script without its language marker, encrypted with the key it is opened with
+        using (var run = new GameRun())
+        {
+            string ink = File.ReadAllText(Path.Combine(GameRun.ContentDir, "Anthology1", "story0chapter0.ink.json")).Replace("DEFAULTLANG", "LANG");
+            string pack = Path.Combine(run.DataDir, "pack");
+            File.WriteAllText(pack, "{\"bundle\":\"assetbundlestory0assetpack0\",\"assets\":[{\"name\":\"chapterInk\",\"text\":\"" + Encrypt(ink, "a-key") + "\"}]}");
+            OpenChapter(run, 0, () => SceneStoryManager.chapterSecurityKey = "a-key", pack);
+            Assert.Contains("storyloaderr3", PopupBodies());
+            Assert.Empty(StoryLines(run));
+        }
+    }
+
+    [Fact]
+    public void PaidChoicesComeFirstAndAStatChoiceNeedsItsPoints()
     {
         using var run = new GameRun();
-        OpenChapter(run, 0, () => SceneStoryManager.chapterSecurityKey = "not-the-chapter-key");
+        OpenChapter(run, 20);
+        // leaving Anna gives no charm, and the mood the ink sets is the one her next line reads
+        Do(Tap, Tap, Tap, Tap, "tap DialogPlayerCharacterManager.OnChoice1Click", Tap, Tap);
+        Assert.Contains("story: Anna: You seem cold tonight.", StoryLines(run));
+        // the ring (written second, 15 gems) stands above the flower
+        ChoicePremiumManager ring = EngineHost.Objects.Where(o => o.activeInHierarchy && o.transform.parent?.name == "choicesPivot")
+            .Select(o => o.GetComponent<ChoicePremiumManager>()).Single(c => c != null);
+        ChoiceStandardManager flower = ring.transform.parent.GetComponentInChildren<ChoiceStandardManager>();
+        Assert.True(ring.GetComponent<RectTransform>().anchoredPosition.y > flower.GetComponent<RectTransform>().anchoredPosition.y);
+        Do("tap DialogPlayerCharacterManager.OnChoice0Click", Tap, Tap, "tap DialogPlayerCharacterManager.OnChoice1Click");
 
-        Assert.Contains("storyloaderr", PopupBodies());
-        Assert.Empty(StoryLines(run));
+        Assert.Contains("notenoughstats", PopupBodies());
+        Assert.Equal("story: Me: How do I answer?", StoryLines(run).Last());
+    }
+
+    [Fact]
+    public void ALineIsTheStepOfItsFirstKeywordOrElseOfItsTags()
+    {
+        // the game's language settings, which the dialogue lines read
+        using var run = new GameRun();
+        run.Play("wait 300");
+        var router = new ChoiceTextRouter();
+        var none = new System.Collections.Generic.List<string>();
+        router.ParseAndQueue("$CHOICEMETAONETOMANY id(a)", none, null, false, false, false, false);
+        router.ParseAndQueue("$ENVMOVEV bar", none, null, false, false, false, false);
+        router.ParseAndQueue("$ENVMOVE bar", none, null, false, false, false, false);
+        router.ParseAndQueue("$en Anna: Hi", new System.Collections.Generic.List<string> { "story0char0", "narrator" }, new System.Collections.Generic.List<Ink.Runtime.Choice>(), false, false, false, false);
+        router.ParseAndQueue("$en Anna: Hi", new System.Collections.Generic.List<string> { "story0char0" }, null, false, false, false, false);
+        router.ParseAndQueue("$en Me: Hi", none, new System.Collections.Generic.List<Ink.Runtime.Choice>(), false, false, false, false);
+        router.FlushPendingCommands();
+
+        Assert.Equal(new[] { typeof(StoryChoiceMeta), typeof(StoryCommand2), typeof(MoveCommand), typeof(StoryDialogue), typeof(AcompStep), typeof(DialogueStep) },
+            Enumerable.Range(0, router.EntryCount()).Select(i => router.GetEntry(i).GetStep().GetType()));
+    }
+
+    [Fact]
+    public void ASaveThatMarksNoChapterBeingReadStartsTheChapterAgain()
+    {
+        using var run = new GameRun();
+        OpenChapter(run, 0);
+        Do(Tap, Tap, "tap SceneStoryManager.OnBackClick");
+        EngineHost.Steps(300);
+        StorySaveData save = Account.Instance2.GetStorySaveSafe(0, -1);
+        save.Header.Progress[0] = save.Header.Progress[1];
+        int back = run.Log.Count;
+        StartChapter();
+
+        Assert.Contains("savecorrupterr", PopupBodies());
+        Assert.Equal("story title: A Quiet Evening", run.Log.Skip(back).First(l => l.StartsWith("story")).Trim());
+    }
+
+    /// <summary>Encrypts a chapter script as encrypt-chapter.sh does.</summary>
+    static string Encrypt(string text, string key)
+    {
+        using var aes = Aes.Create();
+        var derived = new Rfc2898DeriveBytes(key, Encoding.ASCII.GetBytes("SALT_PLACEHOLDER"), 1000, HashAlgorithmName.SHA1);
+        aes.Key = derived.GetBytes(32);
+        aes.IV = derived.GetBytes(16);
+        byte[] plain = Encoding.Unicode.GetBytes(text);
+        return Convert.ToBase64String(aes.CreateEncryptor().TransformFinalBlock(plain, 0, plain.Length));
     }
 }

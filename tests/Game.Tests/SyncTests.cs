@@ -19,6 +19,7 @@ public class SyncTests
         foreach (object step in steps)
         {
             if (step is string line) yield return line;
+            else if (step is object[] many) foreach (string inner in Lines(many)) yield return inner;
             else ((Action)step)();
         }
     }
@@ -29,12 +30,12 @@ public class SyncTests
         (Action)(() => EngineHost.Focus(false)), "wait " + seconds * 30, (Action)(() => EngineHost.Focus(true)), "wait 60",
     };
 
-    static IEnumerable<string> Join(params object[][] parts)
+    /// <summary>A first start: the onboarding's genre chosen, its popup closed, and back in the lobby.</summary>
+    internal static object[] ToLobby() => new object[]
     {
-        var all = new List<object>();
-        foreach (object[] part in parts) all.AddRange(part);
-        return Lines(all.ToArray());
-    }
+        "wait 300", "tap SceneOnboardingManager.OnGenreClick 1", "tap SceneOnboardingManager.OnStep3Continue", "wait 30",
+        (Action)(() => CommonUserInterface.Instance.genericPopup.buttonPositive.onClick.Invoke()), "wait 300",
+    };
 
     // A new process starts with no Account loaded, no event listeners, no credentials typed and not
     // quitting; the engine stand-in's reset does not reach these game statics (an earlier run's
@@ -79,7 +80,7 @@ public class SyncTests
         using var events = new Events(ApplicationFocusManager.onApplicationFocusBasicSyncSuccess, "OnChapterStarted", "OnChapterFailed");
         SceneLobbyManager2.startPlayChapterBackendOperationResult = 0;
         App42Log.SetDebug(true);
-        Player.Run(Join(new object[] { "wait 300",
+        Player.Run(Lines(ToLobby(),
             // meanwhile the server credits the player (as another device or the support desk would)
             (Action)(() =>
             {
@@ -88,11 +89,9 @@ public class SyncTests
                 stored["h"] = 7;
                 File.WriteAllText(file, stored.ToString());
             }),
-            // the user closes the popup the start left open
-            "tap GenericPopupManager.Hide", "wait 30",
-            // the lobby turns the focus sync on once it shows (SceneLobbyManager2.TransitionToLobby)
-            "tap ApplicationFocusManager.Activate" }, Away(20), new object[] {
-            "tap BackendOperationsManager.RequestStartPlayChapter OnChapterStarted OnChapterFailed 0 0 0 false", "wait 10", "quit" }));
+            // the lobby has turned the focus sync on (SceneLobbyManager2.TransitionToLobby)
+            Away(20),
+            "tap BackendOperationsManager.RequestStartPlayChapter OnChapterStarted OnChapterFailed 0 0 0 false", "wait 10", "quit"));
         App42Log.SetDebug(false);
 
         // start: the new device is registered once (the reply's id is kept), with a basicSync in the same call
@@ -115,9 +114,8 @@ public class SyncTests
         using var run = new GameRun();
         NewProcess();
         App42Log.SetDebug(true);
-        Player.Run(Join(new object[] { "wait 300", "tap ApplicationFocusManager.Activate" }, Away(10),
-            new object[] { "tap ApplicationFocusManager.Deactivate" }, Away(20),
-            new object[] { "tap ApplicationFocusManager.Activate" }, Away(20), new object[] { "quit" }));
+        Player.Run(Lines("wait 300", "tap ApplicationFocusManager.Activate", Away(10),
+            "tap ApplicationFocusManager.Deactivate", Away(20), "tap ApplicationFocusManager.Activate", Away(20), "quit"));
         App42Log.SetDebug(false);
         Assert.Equal(1, Count(run, "custom code basicSync"));
         Assert.True(run.IndexOf("custom code basicSync") > run.Log.FindLastIndex(l => l.Contains("> tap ApplicationFocusManager.Activate")));
@@ -159,27 +157,21 @@ public class SyncTests
     }
 
     [Fact]
-    public void ARefusedReplyTakesTheErrorPath()
+    public void AFailedSyncReplyTakesTheErrorPath()
     {
         using var run = new GameRun();
         NewProcess();
-        using var events = new Events(AccountForgetManager.onAccountForgetSuccess, AccountForgetManager.onAccountForgetException,
-            UserpassSignInManager.onUserpassLoginSuccess, UserpassSignInManager.onUserpassLoginFailed,
-            "OnAccountSignInRequestSuccess", "OnAccountSignInRequestException");
-        // forgetting before the device was ever registered: the server has no account to forget
-        Player.Run(Lines("wait 2", "tap BackendOperationsManager.RequestForgetAccount OnAccountForgetSuccess OnAccountForgetException", "wait 2",
-            (Action)(() => Assert.Contains("unknownerror", CommonUserInterface.Instance.genericPopup.textBody.text)),
-            "wait 300",
-            // a user name signed in with one password, then with another
-            "tap CommonUserInterface.ShowSettings true false false", "tap PopupSettingsManager.OnUserpassSignInClick",
-            "type PopupUsernameInput.textInput reader-2024-uk", "tap PopupUsernameInput.OnEndEdit", "wait 30",
-            "type PopupPasswordInput.textInput first-pass-123", "tap PopupPasswordInput.OnEndEdit", "wait 30",
-            "tap UserpassSignInManager.LogOut", "tap PopupSettingsManager.OnUserpassSignInClick",
-            "type PopupUsernameInput.textInput reader-2024-uk", "tap PopupUsernameInput.OnEndEdit", "wait 30",
-            "type PopupPasswordInput.textInput other-pass-456", "tap PopupPasswordInput.OnEndEdit", "wait 30", "quit"));
-        Assert.Equal(new[] { "OnAccountForgetSuccess", "OnAccountSignInRequestSuccess", "OnUserpassLoginSuccess", "OnAccountSignInRequestSuccess",
-            "OnUserpassLoginSuccess", "OnAccountSignInRequestException" }, events.Seen);
-        Assert.Equal(OperationResultCode.AuthorizationFailed, BackendOperationsManager.Instance2.GetLastOperationCode());
-        Assert.Contains("unknownerror", CommonUserInterface.Instance.genericPopup.textBody.text);
+        using var events = new Events(ApplicationFocusManager.onApplicationFocusBasicSyncSuccess, ApplicationFocusManager.onApplicationFocusBasicSyncEcxeption);
+        Player.Run(Lines(ToLobby(),
+            // the server can no longer store the player's data: its file is a folder now
+            (Action)(() =>
+            {
+                string file = Path.Combine(run.DataDir, "server", Account.Instance2.DeviceId + ".json");
+                File.Delete(file);
+                Directory.CreateDirectory(file);
+            }),
+            Away(20), "quit"));
+        Assert.Equal(new[] { "OnApplicationFocusBasicSyncEcxeption" }, events.Seen);
+        Assert.NotEqual(OperationResultCode.success, BackendOperationsManager.Instance2.GetLastOperationCode());
     }
 }

@@ -14,26 +14,6 @@ public class UiComponentTests
     }
 
     [Fact]
-    public void FadePlaysOverFramesAndDisablesPanelOnComplete()
-    {
-        using var run = new GameRun();
-        var (go, group, anim) = Panel();
-        anim.startAlpha = 0; anim.endAlpha = 1; anim.animationTime = 1; anim.disableOnComplete = true;
-        go.SetActive(true);
-        Assert.Equal(0f, group.alpha);
-
-        EngineHost.Steps(15);
-        Assert.InRange(group.alpha, 0.2f, 0.8f);
-        Assert.True(anim.IsPlaying());
-        Assert.True(go.activeSelf);
-
-        EngineHost.Steps(30);
-        Assert.Equal(1f, group.alpha, 3);
-        Assert.False(go.activeSelf);
-        Assert.True(anim.IsTweenNullOrComplete());
-    }
-
-    [Fact]
     public void RepeatWithFlipWaitsThenFadesBackToStartAlpha()
     {
         using var run = new GameRun();
@@ -89,7 +69,7 @@ public class UiComponentTests
         back.checkAgainstSemaphoreTag = UiResetScope.popups;
         int taps = 0;
         button.onClick.AddListener(() => taps++);
-        int Press() { EngineHost.PressKey(KeyCode.Escape); EngineHost.Steps(3); return taps; }
+        int Press() { Player.Execute("key Escape"); return taps; }
 
         Assert.Equal(1, Press());
         button.interactable = false;

@@ -74,11 +74,13 @@ public class UiTests
     }
 
     [Fact]
-    public void PopupsSlideAndOverlaysFadeOverFramesAndEndHidden()
+    public void LobbyPopupsSlideAndOverlaysFadeOverFramesAndEndHidden()
     {
         using var run = new GameRun();
-        run.Play("wait 300", "tap CommonUserInterface.ShowPopupPromoCodes");
-        var popup = CommonUserInterface.Instance.popupPromoCodes;
+        SyncTests.NewProcess();
+        // the lobby's settings, then its sign-in button opens the user name popup
+        Player.Run(SyncTests.Lines(SyncTests.ToLobby(), "tap SceneLobbyManager2.OnSettingsClick", "tap PopupSettingsManager.OnUserpassSignInClick"));
+        var popup = CommonUserInterface.Instance.popupUsernameInput;
         var rect = popup.GetComponent<RectTransform>();
         var group = popup.GetComponent<CanvasGroup>();
         // slides in from 90 units right and below its rest point while it fades in (0.75 s)
@@ -90,7 +92,7 @@ public class UiTests
         Assert.Equal(Vector2.zero, rect.anchoredPosition);
         Assert.Equal(1f, group.alpha);
 
-        Player.Execute("tap PopupPromoCodes.OnCloseClick"); // slides 60 units away and fades out (0.35 s)
+        Player.Execute("tap PopupUsernameInput.OnCloseClick"); // slides 60 units away and fades out (0.35 s)
         Assert.True(popup.gameObject.activeSelf);
         EngineHost.Steps(5);
         Assert.InRange(rect.anchoredPosition.y, 1f, 59f);
@@ -114,6 +116,42 @@ public class UiTests
         EngineHost.Steps(20);
         Assert.False(overlay.gameObject.activeSelf);
         Assert.Equal(0f, overlayGroup.alpha);
+    }
+
+    /// <summary>Notes a canvas group's alpha every frame.</summary>
+    sealed class AlphaTrace : MonoBehaviour
+    {
+        public CanvasGroup group;
+        public readonly List<float> seen = new List<float>();
+        void Update() { if (group != null) seen.Add(group.alpha); }
+    }
+
+    [Fact]
+    public void StoryHeaderFadesInAndTheBackKeyTapsItsBackButton()
+    {
+        using var run = new GameRun();
+        AlphaTrace trace = null;
+        int backs = 0;
+        EventDispatcher.Instance.Subscribe(StoryInterfaceHeaderManager.onStoryInterfaceHeaderBackClick, () => backs++);
+        UnityEngine.Events.UnityAction<UnityEngine.SceneManagement.Scene, UnityEngine.SceneManagement.LoadSceneMode> loaded = (scene, mode) =>
+        {
+            if (scene.name != "SceneStory0") return;
+            trace = new GameObject("Trace").AddComponent<AlphaTrace>();
+            trace.group = Object.FindObjectOfType<SceneStoryManager>().storyInterfaceHeaderManager.GetComponent<CanvasGroup>();
+        };
+        UnityEngine.SceneManagement.SceneManager.sceneLoaded += loaded;
+        try { StoryTests.OpenChapter(run, 20); }
+        finally { UnityEngine.SceneManagement.SceneManager.sceneLoaded -= loaded; }
+        // the header starts hidden and fades in over frames to opaque when the story shows it
+        Assert.InRange(trace.seen[0], 0f, 0.1f);
+        Assert.Contains(trace.seen, a => a > 0.1f && a < 0.9f);
+        Assert.Equal(1f, trace.seen[^1]);
+
+        Player.Execute("key Escape");
+        Assert.Equal(1, backs);
+        Player.Execute("tap StoryInterfaceHeaderManager.PauseEvents"); // the header's own gate
+        Player.Execute("key Escape");
+        Assert.Equal(1, backs);
     }
 
     static GameObject Camera(params System.Type[] effects)

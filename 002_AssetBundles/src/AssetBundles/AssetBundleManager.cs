@@ -596,11 +596,15 @@ namespace AssetBundles
             }
         }
 
+        /// <summary>
+        /// The driver lives as long as the application; the bundles and requests it keeps go with it.
+        /// </summary>
         private void OnDestroy()
         {
             if (driver == this)
             {
                 driver = null;
+                UnloadAllAssetBundles();
             }
         }
     }
