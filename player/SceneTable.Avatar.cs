@@ -19,7 +19,13 @@ public static partial class SceneTable
         Add("SceneAnthology0Avatar",
             "SceneAvatarManager = SceneAvatarManager",
             "SceneAvatarManager/buttonDiscardPanel = Button Image",
-            "Button.targetGraphic = @SceneAvatarManager/buttonDiscardPanel");
+            "Button.targetGraphic = @SceneAvatarManager/buttonDiscardPanel",
+            "SceneAvatarManager/applyParticles = AnimationScale");
+        // the collection notifications fade out and then close themselves
+        foreach (string notification in new[] { "Add", "Undo", "AlreadyAdded", "Deleted", "Selected", "Unselected" })
+            Add("SceneAnthology0Avatar",
+                "SceneAvatarManager/avatarCollectionsNotification" + notification + " = QuietNotificationManager CanvasGroup AnimationCanvasGroupAlpha",
+                "QuietNotificationManager.hideParentAtEnd = True");
         SceneManager.sceneLoaded += LinkAvatarObjects;
     }
 

@@ -3,6 +3,7 @@
 // hiding its parent), and the daily reward popups, all hidden until the lobby opens them. Rows can
 // only add components, so the panels are put into their backdrops and hidden when the scene has
 // loaded, as the scene file holds them.
+using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
@@ -59,15 +60,30 @@ public static partial class SceneTable
             "SceneLobbyManager2/profileItem2/contentAvatarPage = CanvasGroup",
             "SceneLobbyManager2/rewardFade = CanvasGroup",
             "SceneLobbyManager2/rewardItem = RewardsItem",
-            // the friends popups slide and fade themselves (their own AnimatedPopupManager)
+            // the reward popups and the friends popups slide and fade themselves (their own AnimatedPopupManager)
+            "SceneLobbyManager2/dailyRewardManager = PopupDailyRewardManager CanvasGroup AnimatedPopupManager",
+            "PopupDailyRewardManager.animatedPopupManager = @SceneLobbyManager2/dailyRewardManager",
+            "SceneLobbyManager2/returnRewardManager = PopupReturnRewardManager CanvasGroup AnimatedPopupManager",
+            "PopupReturnRewardManager.animatedPopupManager = @SceneLobbyManager2/returnRewardManager",
+            "SceneLobbyManager2/dailyReturnRewardsManager = DailyReturnRewardsManager CanvasGroup AnimatedPopupManager",
+            "DailyReturnRewardsManager.animatedPopupManager = @SceneLobbyManager2/dailyReturnRewardsManager",
             "LobbyUserInterface/friendsPopup = FriendsPopupManager CanvasGroup AnimatedPopupManager",
             "FriendsPopupManager.animatedPopupManager = @LobbyUserInterface/friendsPopup",
             "LobbyUserInterface/friendsMessagePopup = FriendsMessagePopupManager CanvasGroup AnimatedPopupManager",
             "FriendsMessagePopupManager.animatedPopupManager = @LobbyUserInterface/friendsMessagePopup",
             "LobbyUserInterface/friendsLetterPopup = FriendsLetterPopupManager CanvasGroup AnimatedPopupManager",
             "FriendsLetterPopupManager.animatedPopupManager = @LobbyUserInterface/friendsLetterPopup");
+        // each option of the rewards panel is an object of its own (the engine's placeholders would wire
+        // the first one to every field); the free pass is the one of anthology 1
+        foreach (var option in typeof(RewardsItem).GetFields().Where(f => f.FieldType == typeof(RewardOption)))
+            Add("SceneLobby2", "SceneLobbyManager2/rewardItem/" + option.Name + " = RewardOption", "RewardsItem." + option.Name + " = @SceneLobbyManager2/rewardItem/" + option.Name);
+        Add("SceneLobby2", "SceneLobbyManager2/rewardItem/rewardFreePass = RewardOption", "RewardOption.rewardType = rewardFreePass", "RewardOption.extraData = 1");
         SceneManager.sceneLoaded += (scene, mode) =>
         {
+            // the reading languages the game ships (the environment settings asset the language manager holds)
+            LanguageManager languages = scene.name == "SceneStart" ? Object.FindObjectOfType<LanguageManager>() : null;
+            if (languages != null && languages.environmentSettings.supportedLanguages.Count == 0)
+                languages.environmentSettings.supportedLanguages.AddRange(new[] { LanguageCode.en, LanguageCode.fr, LanguageCode.es });
             SceneLobbyManager2 lobby = scene.name == "SceneLobby2" ? Object.FindObjectOfType<SceneLobbyManager2>() : null;
             if (lobby == null) return;
             lobby.profileItem2.transform.SetParent(lobby.profileFade2.transform, false);

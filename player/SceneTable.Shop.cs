@@ -1,8 +1,8 @@
 // The shop's scene: ScenePurchasingView, named by the Common pack assetbundlepurchasingview. The store
 // screen holds the product slots (wide offer slots, square hard-currency and energy slots), the two
 // balance counters and the art of each product the catalogue sells (ProducThumbnailGraphics by product
-// id). The rows make the objects; the scene's lists (the slots and the product art) are filled as the
-// scene loads, since rows carry single values only.
+// id). The rows make the objects and fill the slot lists; the list of product art (plain entries, not
+// objects of the scene) is filled as the scene loads.
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -42,7 +42,12 @@ public static partial class SceneTable
             "PurchasingView/hardCurrency/hard2 = ProductThumbnailManager",
             "PurchasingView/energy = RectTransform",
             "PurchasingView/energy/energy0 = ProductThumbnailManager",
-            "PurchasingView/energy/energy1 = ProductThumbnailManager");
+            "PurchasingView/energy/energy1 = ProductThumbnailManager",
+            "PurchasingViewManager.offerProductThumbnails = @PurchasingView/offer0",
+            "PurchasingViewManager.regularProductThumbnailsHard = @PurchasingView/hardCurrency/hard0, @PurchasingView/hardCurrency/hard1, @PurchasingView/hardCurrency/hard2",
+            "PurchasingViewManager.regularProductThumbnailsEnergy = @PurchasingView/energy/energy0, @PurchasingView/energy/energy1",
+            "PurchasingViewManager.hardCurrencyFilter = @PurchasingView/hardCurrency",
+            "PurchasingViewManager.energyFilter = @PurchasingView/energy");
     }
 
     static void FillShopLists(Scene scene, LoadSceneMode mode)
@@ -52,24 +57,11 @@ public static partial class SceneTable
         {
             PurchasingViewManager view = root.GetComponent<PurchasingViewManager>();
             if (view == null) continue;
-            Transform at = view.transform;
-            view.offerProductThumbnails = Slots(at, "offer0");
-            view.regularProductThumbnailsHard = Slots(at, "hardCurrency/hard0", "hardCurrency/hard1", "hardCurrency/hard2");
-            view.regularProductThumbnailsEnergy = Slots(at, "energy/energy0", "energy/energy1");
             view.productThumbnailsGraphics = new List<ProducThumbnailGraphics>();
             foreach (string id in ShopProductArt)
             {
                 view.productThumbnailsGraphics.Add(new ProducThumbnailGraphics { id = id });
             }
-            view.hardCurrencyFilter = new List<GameObject> { at.Find("hardCurrency").gameObject };
-            view.energyFilter = new List<GameObject> { at.Find("energy").gameObject };
         }
-    }
-
-    static List<ProductThumbnailManager> Slots(Transform view, params string[] names)
-    {
-        var slots = new List<ProductThumbnailManager>();
-        foreach (string name in names) slots.Add(view.Find(name).GetComponent<ProductThumbnailManager>());
-        return slots;
     }
 }

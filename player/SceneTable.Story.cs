@@ -1,10 +1,10 @@
 // The story's scenes (part "Story"): the splash, the story scene and its chapter asset pack that the
 // story's content packs name (folder Anthology1 of the content depot), the shared client asset scene
-// that the story scene loads into itself, the scene that leaving the story goes through, and the reward scene of a chapter's end. A scene file also
-// holds what it references: the story scene's dialog and choice prefabs (StoryPrefabs: which
-// components each prefab holds, "Type.prefabField = Components", a prefab's own prefabs and parts
-// after it),
-// and the chapter asset pack's chapter ink, a TextAsset of the pack's bundle named like the field.
+// that the story scene loads into itself, the scene that leaving the story goes through, and the
+// reward scene of a chapter's end. A scene file also holds what it references: the story scene's
+// dialog and choice prefabs (StoryPrefabs: which components each prefab holds, "Type.prefabField =
+// Components", a prefab's own prefabs and parts after it), and the chapter asset pack's chapter
+// ink, a TextAsset of the pack's bundle named like the field.
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -408,13 +408,13 @@ public partial class AssetLookup
         {
             return null;
         }
-        // Only the first entry equal to currentId is used. If currentId is not in the list, or
-        // direction is none of current, next or prev, the method returns null.
+        // Only the first entry equal to currentId is used. If currentId is not in the list, the
+        // method returns null; none (how the callers ask for the named entry) gives it as current does.
         for (int assetI = 0; assetI < validAssets.Count; assetI++)
         {
             if (validAssets[assetI].id.Equals(currentId))
             {
-                if (NavigationDirection.current == direction)
+                if (NavigationDirection.current == direction || NavigationDirection.none == direction)
                 {
                     return validAssets[assetI];
                 }

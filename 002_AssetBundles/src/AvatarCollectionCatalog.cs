@@ -33,13 +33,13 @@ public class AvatarCollectionCatalog {
 	public AvatarCollectionCatalog() {
 	}
 	/// <summary>
-	/// Loads through LoadErrorTitleSection only while isLoaded is false, then scans every entry.
+	/// Loads through LoadBalanceSection only while isLoaded is false, then scans every entry.
 	/// Example: with Entries levels [2, 5, 5], id 5 returns the entry at index 1; an empty list or
 	/// no match returns null.
 	/// </summary>
 	public StatusFlags FindEntryById(int id) {
 		if (!isLoaded) {
-			LoadErrorTitleSection ();
+			LoadBalanceSection ();
 		}
 		for (int i = 0; i < Entries.Count; ++i) {
 			if (Entries [i].Level == id) {

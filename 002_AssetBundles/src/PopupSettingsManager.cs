@@ -2,7 +2,8 @@
  * The settings popup. Screens open it through CommonUserInterface with three flags: whether it is
  * opened in the lobby, whether it comes from the home screen, and whether it comes from a special
  * level menu; ApplyLobbyLayout keeps those flags for the open popup without showing it. Its sign-in
- * button for a user name and password starts that sign-in through AccountSignInManager. The static
+ * button for a user name and password starts that sign-in through AccountSignInManager; its light/dark
+ * switch steps the account's brightness and its language button the reading language. The static
  * fields are set by the lobby, story and content code for the popup to read: which options to show
  * (voice over, sound, languages the current chapter lacks), the current chapter's ink revision and
  * the CDN depot name.
@@ -41,5 +42,31 @@ public class PopupSettingsManager : MonoBehaviour
     public void OnUserpassSignInClick()
     {
         AccountSignInManager.Instance.StartSignInLogic(LoginProvider.token, SaveSource.user, LoginProvider.none, 0);
+    }
+
+    /// <summary>
+    /// The light/dark switch: the account's next brightness, saved, and every themed element redrawn.
+    /// </summary>
+    public void OnThemeClick()
+    {
+        Account.Instance2.CycleBrightness();
+        Account.Instance2.SaveAll();
+        EventDispatcher.Instance.Dispatch("onThemeChange", 0f);
+    }
+
+    /// <summary>
+    /// The reading language button: the next supported language, while reading a chapter the next one
+    /// the chapter has.
+    /// </summary>
+    public void OnLanguageClick()
+    {
+        if (excludeCurrentChapterMissingLanguages)
+        {
+            LanguageManager.Instance.NextLanguageForCurrentChapter();
+        }
+        else
+        {
+            LanguageManager.Instance.NextLanguage();
+        }
     }
 }

@@ -679,7 +679,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 			currentlyPlayingAnthology = collectionData.AnthologyIndex;
 		}
 		BackendOperationsManager.Instance2.QueueRequestSaveSyncMoment(null, "startPlayChapter");
-		BackendOperationsManager.Instance2.RequestStartPlayChapter(localizationIndex, currentBranch, Account.ComposeId2(currentStory.index, Account.Instance2.GetSaveSlotForStory(currentStory.index)), currentFocusIndex, currentlyPlayingAnthology, false);
+		BackendOperationsManager.Instance2.RequestStartPlayChapter(onStartPlayChapterResult, onStartPlayChapterResult, Account.ComposeId2(currentStory.index, Account.Instance2.GetSaveSlotForStory(currentStory.index)), currentFocusIndex, currentlyPlayingAnthology, false);
 		CommonUserInterface.Instance.ShowConnectingAnimation(96);
 		AdsManagerLP.Instance.RefreshAdUnits();
 		ApplicationFocusManager.Deactivate();

@@ -140,7 +140,14 @@ namespace UnityEngine
                         if (!typeof(Object).IsAssignableFrom(et))
                         {
                             if (f.GetValue(target) is System.Collections.IList nested)
-                                for (int i = 0; i < nested.Count && i < v.GetArrayLength(); i++) if (nested[i] != null) LinkReferences(nested[i], v[i]);
+                                for (int i = 0; i < nested.Count && i < v.GetArrayLength(); i++)
+                                {
+                                    // a struct element is linked in its boxed copy, which then goes back into the list
+                                    object item = nested[i];
+                                    if (item == null) continue;
+                                    LinkReferences(item, v[i]);
+                                    if (item.GetType().IsValueType) nested[i] = item;
+                                }
                             continue;
                         }
                         var items = v.EnumerateArray().Select(x => x.ValueKind == JsonValueKind.String ? Find(x.GetString(), et) : null).ToList();

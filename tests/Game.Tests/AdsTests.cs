@@ -87,7 +87,7 @@ public class AdsTests
     }
 
     [Fact]
-    public void DeclinedConsentIsStoredOnceAndHandedToTheAdService()
+    public void DeclinedConsentIsStoredAndHandedToTheAdService()
     {
         using var run = AnalyticsTests.NewPlayer();
         LevelPlay.Reset();
@@ -147,7 +147,7 @@ public class AdsTests
     [Fact]
     public void PauseSchedulesDaytimeRemindersAndResumeClearsThem()
     {
-        using var run = new GameRun();
+        using var run = AnalyticsTests.NewPlayer();
         run.Play("wait 300"); // quitting pauses the app first
         List<NotificationManager.ScheduledNotification> reminders = NotificationManager.Scheduled;
         // a new player: the energy reminder (no energy), the daily gem one and four heart ones
@@ -181,6 +181,9 @@ public class AdsTests
         }
         // 22:30 moves 15 hours on (13:30), 03:30 and 08:30 nine hours (12:30, 17:30); 09:30 and 20:30 stay
         foreach (var (hour, added) in new[] { (22, 54000), (3, 32400), (8, 32400), (9, 0), (20, 0) })
-            Assert.Equal(Until(hour) + added, (int)avoid.Invoke(manager, new object[] { Until(hour) }));
+        {
+            int delay = Until(hour);
+            Assert.Equal(delay + added, (int)avoid.Invoke(manager, new object[] { delay }));
+        }
     }
 }

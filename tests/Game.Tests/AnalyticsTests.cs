@@ -76,8 +76,7 @@ public class AnalyticsTests
             Player.Execute("wait 120"); // the receipt check is a server request
         }
         finally { StoreTestHook.AnswerPaid = false; }
-        Assert.True(AppsFlyer.SentEvents.Count(e => e.Key == AFInAppEvents.PURCHASE) == 1, string.Join("\n", run.Log));
-        var purchase = AppsFlyer.SentEvents.Single(e => e.Key == AFInAppEvents.PURCHASE).Value;
+        var purchase = Assert.Single(AppsFlyer.SentEvents, e => e.Key == AFInAppEvents.PURCHASE).Value;
         Assert.Equal("diamonds_large", purchase["af_content_id"]);
         Assert.Equal("1", purchase["af_quantity"]);
         Assert.Contains("af_revenue", purchase.Keys); // the store's price and currency of the product

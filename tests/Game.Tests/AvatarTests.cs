@@ -1,15 +1,18 @@
 // The avatar scene (issue 12): the sample anthology's wardrobe (pack assetbundleanthology0avatar and its
-// parts in assetbundleavatarpack0), opened from the lobby's avatar button on the anthology's card.
+// parts in assetbundleavatarpack0, which the anthology header lists), opened from the lobby's avatar
+// button on the anthology's card.
 using System;
 using System.Linq;
 using UnityEngine;
 using Xunit;
-using Xunit.Abstractions;
 
 public class AvatarTests
 {
-    readonly ITestOutputHelper output;
-    public AvatarTests(ITestOutputHelper output) { this.output = output; }
+    static void Until(Func<bool> done, int frames = 900)
+    {
+        for (int i = 0; i < frames && !done(); i += 10) EngineHost.Steps(10);
+        Assert.True(done());
+    }
 
     /// <summary>The game from the start to the lobby (onboarding first for a new player), then anthology 0's card and its avatar button.</summary>
     static SceneAvatarManager OpenAvatarScreen(GameRun run, bool restart = false)
@@ -22,11 +25,10 @@ public class AvatarTests
             EngineHost.Steps(30);
             CommonUserInterface.Instance.genericPopup.buttonPositive.onClick.Invoke();
         }
-        EngineHost.Steps(600);
+        Until(() => UnityEngine.Object.FindObjectsOfType<ThumbnailItem>().Any(t => t.index == 0));
         UnityEngine.Object.FindObjectsOfType<ThumbnailItem>().First(t => t.index == 0).OpenFocusPanelOnPointerUp();
-        EngineHost.Steps(30);
         Player.Execute("tap SceneLobbyManager2.OnAvatarClick");
-        EngineHost.Steps(300);
+        Until(() => AssetsManager.Instance2.GetSceneAvatarManager(0)?.characterPivot.GetComponentInChildren<PlayerCharacterManager>() != null);
         return AssetsManager.Instance2.GetSceneAvatarManager(0);
     }
 
@@ -42,19 +44,81 @@ public class AvatarTests
     {
         using var run = new GameRun();
         SceneAvatarManager avatar = OpenAvatarScreen(run);
-        Assert.True(avatar.gameObject.activeInHierarchy);
-        var f1 = AssetsManager.Instance2.avatarPackAssets[0].components.First(c => c.id == "face0");
-        output.WriteLine("FACE " + f1.neutralEmotionIsDifferentFromBody + " " + f1.emotions.Count + " " + (f1.emotions.Count > 0 ? f1.emotions[0].sprite?.name : "-"));
+        Assert.Equal(UiScreenId.screenAvatar, ScreenStack.PeekScreen());
         Assert.Equal("body0Sprite hair0Sprite clothes0Sprite face0Sprite trinket0Sprite", Character(avatar));
 
-        foreach (string line in new[] { "tap SceneAvatarManager.OnFilterHairClick", "tap SceneAvatarManager.NextAssetOfComponentType", "wait 30",
-            "tap SceneAvatarManager.OnFilterFaceClick", "tap SceneAvatarManager.NextAssetOfComponentType", "wait 30",
-            "tap SceneAvatarManager.ApplyChanges", "wait 100" })
+        // the hair tab, the next hair; the face tab, the next face; then apply, which goes back to the lobby
+        foreach (string line in new[] { "tap SceneAvatarManager.OnFilterHairClick", "tap SceneAvatarManager.NextAssetOfComponentType", "wait 20",
+            "tap SceneAvatarManager.OnFilterFaceClick", "tap SceneAvatarManager.NextAssetOfComponentType", "wait 20" })
             Player.Execute(line);
-        output.WriteLine(string.Join("\n", run.Log));
         Assert.Equal("body0Sprite hair1Sprite clothes0Sprite face1Sprite trinket0Sprite", Character(avatar));
+        Player.Execute("tap SceneAvatarManager.ApplyChanges");
+        Until(() => ScreenStack.PeekScreen() == UiScreenId.screenLobby);
 
         avatar = OpenAvatarScreen(run, restart: true);
         Assert.Equal("body0Sprite hair1Sprite clothes0Sprite face1Sprite trinket0Sprite", Character(avatar));
+    }
+
+    [Fact]
+    public void APartThePlayerDoesNotOwnIsLeftOutOfTheWardrobeUntilOwned()
+    {
+        using var run = new GameRun();
+        SceneAvatarManager avatar = OpenAvatarScreen(run);
+        // clothes0, clothes1 and clothes2 are in the pack; clothes2 is shown only to players who own it
+        Assert.Equal("2", avatar.filterClothesCountText.text);
+        Player.Execute("tap SceneAvatarManager.OnFilterClothesClick");
+        string Next()
+        {
+            Player.Execute("tap SceneAvatarManager.NextAssetOfComponentType");
+            EngineHost.Steps(20);
+            return Character(avatar).Split(' ')[2];
+        }
+        Assert.Equal(new[] { "clothes1Sprite", "clothes0Sprite" }, new[] { Next(), Next() });
+
+        Account.Instance2.FindAnthologyEntry(0).AddNameWithWeight("clothes2", 0);
+        Assert.Equal(new[] { "clothes1Sprite", "clothes2Sprite", "clothes0Sprite" }, new[] { Next(), Next(), Next() });
+    }
+
+    static GenericPopupManager Popup() => CommonUserInterface.Instance.genericPopup;
+
+    [Fact]
+    public void ACollectionOfTheLookIsChosenItsNotificationDismissedAndTheFilterCountsFollowIt()
+    {
+        using var run = new GameRun();
+        SceneAvatarManager avatar = OpenAvatarScreen(run);
+        Assert.Equal(new[] { "2", "2", "2", "1" }, new[] { avatar.filterFaceCountText.text, avatar.filterHairCountText.text, avatar.filterClothesCountText.text, avatar.filterTrinketsCountText.text });
+
+        // collections are a game-pass feature: without one, adding the look offers the pass
+        Player.Execute("tap SceneAvatarManager.AddAllToAvatarCollection");
+        Assert.Contains("avatarcollectionssubrequired1", Popup().textBody.text);
+        Popup().buttonNegative.onClick.Invoke();
+
+        // the player has a game pass (the server's pass table, brought by the next sync)
+        WheelTests.SetServerData(run, "passes", SimpleJSON.JSON.Parse("{\"0\":" + (DateTimeOffset.UtcNow.ToUnixTimeMilliseconds() + 86400000L) + "}"));
+        BackendOperationsManager.Instance2.RequestBasicSync("", "", false);
+        EngineHost.Steps(5);
+        // the collections panel, then the whole look added to a new collection named "Outfit" (after the tutorial's question)
+        foreach (string line in new[] { "tap SceneAvatarManager.ShowAvatarCollectionsInterface", "tap SceneAvatarManager.AddAllToAvatarCollection" })
+            Player.Execute(line);
+        Popup().buttonPositive.onClick.Invoke();
+        foreach (string line in new[] { "type PopupAvatarCollectionsInput.inputField Outfit", "tap PopupAvatarCollectionsInput.OnEndEdit", "wait 10" })
+            Player.Execute(line);
+        Assert.Equal("Outfit", avatar.GetAvatarCollectionsForCurrentWardrobe().Single().Tag);
+        Assert.True(avatar.avatarCollectionsNotificationAdd.gameObject.activeInHierarchy);
+
+        // the add notification's "select" chooses the collection (after the tutorial's question): the counts are its parts
+        Player.Execute("tap SceneAvatarManager.OnAvatarCollectionsNotificationSelectFilterClick");
+        Popup().buttonPositive.onClick.Invoke();
+        EngineHost.Steps(10);
+        Assert.Equal("Outfit", avatar.GetSelectedAvatarCollectionFilter().Tag);
+        Assert.Equal("Outfit", avatar.avatarCollectionsSelectedFilterTitle.text);
+        Assert.Equal(new[] { "1", "1", "1", "" }, new[] { avatar.filterFaceCountText.text, avatar.filterHairCountText.text, avatar.filterClothesCountText.text, avatar.filterTrinketsCountText.text });
+
+        // a tap on the notification dismisses it; the collection stays chosen
+        Assert.True(avatar.avatarCollectionsNotificationSelected.gameObject.activeInHierarchy);
+        avatar.avatarCollectionsNotificationSelected.GetComponent<AvatarCollectionsNotificationDismissOnClick>().OnPointerClick(null);
+        EngineHost.Steps(40);
+        Assert.False(avatar.avatarCollectionsNotificationSelected.gameObject.activeInHierarchy);
+        Assert.Equal("Outfit", avatar.GetSelectedAvatarCollectionFilter().Tag);
     }
 }

@@ -25,14 +25,27 @@ public class ContentTests
         return depot;
     }
 
-    /// <summary>A new player: start, sign-in, onboarding (one genre), then the lobby loads its packs.</summary>
-    static void StartToLobby(GameRun run)
+    /// <summary>A new process: the game statics a start finds empty, text tables of the text pack among them.</summary>
+    static void NewProcess()
     {
-        // a new process starts with no Account loaded (the engine stand-in's reset does not reach game statics)
-        typeof(Account).GetField("Instance", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
-        run.Play("wait 300", "tap SceneOnboardingManager.OnGenreClick 1", "tap SceneOnboardingManager.OnStep3Continue", "wait 30");
-        CommonUserInterface.Instance.genericPopup.buttonPositive.onClick.Invoke();
-        Player.Execute("wait 200");
+        SyncTests.NewProcess();
+        AssetLookup.LocalizationTables = new Inventory[10];
+    }
+
+    /// <summary>A new player: start, sign-in, onboarding (one genre), then the lobby loads its packs; then the given steps.</summary>
+    static void StartToLobby(GameRun run, params object[] then)
+    {
+        NewProcess();
+        run.Play(SyncTests.Lines(SyncTests.ToLobby(), then));
+    }
+
+    /// <summary>The same player opens the game again.</summary>
+    static int Restart(GameRun run)
+    {
+        int from = run.Log.Count;
+        NewProcess();
+        run.Restart("wait 300");
+        return from;
     }
 
     static string CachedFile(GameRun run, string bundle, string hash) => Path.Combine(run.DataDir, "UnityCache", bundle, hash, "__data");
@@ -67,8 +80,7 @@ public class ContentTests
         // the depot now holds only the manifest hash, which is fetched anew at each start
         foreach (string file in Directory.GetFiles(Path.Combine(depot, "Common")).Where(f => Path.GetFileName(f) != "asset_manifest_hash"))
             File.Delete(file);
-        int second = run.Log.Count;
-        run.Restart("wait 200");
+        int second = Restart(run);
         string log = string.Join("\n", run.Log.Skip(second));
         Assert.True(run.IndexOf("cdnActiv_dldCompl_cdnLbyLoadPt1", second) > 0 && run.IndexOf("cdnActiv_dldFail", second) < 0, log);
         Assert.Equal(LoadState.Success, AssetsManager.Instance2.GetState());
@@ -85,42 +97,87 @@ public class ContentTests
         string hash = Md5(pack);
         if (fault == "missing") File.Delete(pack);
         else File.AppendAllText(pack, " ");
-        StartToLobby(run);
-        string log = string.Join("\n", run.Log);
-        // the lobby retries the download, then offers the retry popup
-        Assert.True(run.IndexOf("cdnActiv_dldFail_cdnLbyLoad") > 0, log);
-        GenericPopupManager popup = CommonUserInterface.Instance.genericPopup;
-        Assert.True(popup.gameObject.activeInHierarchy, log);
-        Assert.Equal(LocalizationManager2.Instance.GetLocalizedText("cdnerror"), popup.textBody.text);
-        Assert.Equal(LocalizationManager2.Instance.GetLocalizedText("retry"), popup.textButtonPositive.text);
-        Assert.False(Directory.Exists(Path.Combine(run.DataDir, "UnityCache", "assetbundlelobbydata")), log);
-        Assert.Null(AssetsManager.Instance2.lobbyDataAsset);
-        // with the pack back in place, the popup's retry loads the lobby and keeps the pack under its hash
-        File.Copy(Path.Combine(GameRun.ContentDir, "Common", "assetbundlelobbydata"), pack, true);
-        popup.buttonPositive.onClick.Invoke();
-        Player.Execute("wait 200");
-        Assert.NotNull(AssetsManager.Instance2.lobbyDataAsset);
-        Assert.True(File.Exists(CachedFile(run, "assetbundlelobbydata", hash)), string.Join("\n", run.Log));
+        StartToLobby(run, (Action)(() =>
+        {
+            string log = string.Join("\n", run.Log);
+            // the lobby retries the download, then offers the retry popup; nothing is kept of the pack
+            Assert.True(run.IndexOf("cdnActiv_dldFail_cdnLbyLoad") > 0, log);
+            GenericPopupManager popup = CommonUserInterface.Instance.genericPopup;
+            Assert.True(popup.gameObject.activeInHierarchy, log);
+            Assert.Equal(LocalizationManager2.Instance.GetLocalizedText("cdnerror"), popup.textBody.text);
+            Assert.Equal(LocalizationManager2.Instance.GetLocalizedText("retry"), popup.textButtonPositive.text);
+            Assert.False(Directory.Exists(Path.Combine(run.DataDir, "UnityCache", "assetbundlelobbydata")), log);
+            Assert.Null(AssetsManager.Instance2.lobbyDataAsset);
+            // with the pack back in place, the popup's retry loads the lobby
+            File.Copy(Path.Combine(GameRun.ContentDir, "Common", "assetbundlelobbydata"), pack, true);
+            popup.buttonPositive.onClick.Invoke();
+        }), "wait 200");
+        Assert.True(AssetsManager.Instance2.lobbyDataAsset != null, string.Join("\n", run.Log));
+        Assert.True(File.Exists(CachedFile(run, "assetbundlelobbydata", hash)));
     }
 
     [Fact]
     public void StoryEnvironmentSetAsLoadingThemeIsStoredAndShownAtTheNextStart()
     {
         using var run = new GameRun();
-        StartToLobby(run);
         // a story card's environment: envStreet of the story's chapter pack abs0asp0 (folder Anthology1)
         var card = new TextRecord { Title = "envStreet", Detail = "abs0asp0", BaseIndex = 0, RecordVersion = 1, SectionCount = 2 };
-        LoadingThemeController.ApplyLoadingTheme(card);
-        Player.Execute("wait 100");
+        StartToLobby(run, (Action)(() => LoadingThemeController.ApplyLoadingTheme(card)), "wait 100");
         string log = string.Join("\n", run.Log);
         Assert.True(LoadingEnvironmentCache.HasActiveEntry(), log);
         Assert.True(LoadingEnvironmentCache.MatchesRegistryEntry(card), log);
 
-        int second = run.Log.Count;
-        run.Restart("wait 200");
+        int second = Restart(run);
         log = string.Join("\n", run.Log.Skip(second));
         // the next start shows it from the cache behind its boot, before the lobby
         int theme = run.IndexOf("scene loaded: SceneStory0AssetPack0 (Additive)", second);
         Assert.True(theme > 0 && theme < run.IndexOf("scene loaded: SceneLobby2", second), log);
+    }
+
+    [Fact]
+    public void AThemesPacksCountAsCachedOnlyWhenEachIsCachedUnderItsHashOrAlreadyLoaded()
+    {
+        using var run = new GameRun();
+        string a = new string('a', 32), b = new string('b', 32);
+        void Cache(string pack, string hash)
+        {
+            Directory.CreateDirectory(Path.GetDirectoryName(CachedFile(run, pack, hash)));
+            File.WriteAllText(CachedFile(run, pack, hash), "");
+        }
+        var entry = new LoadingEnvironmentRegistryEntry();
+        entry.chainNames.AddRange(new[] { "packa", "packb" });
+        entry.chainHashes.AddRange(new[] { a, b });
+        entry.chainUrls.AddRange(new[] { "file:///depot/Anthology1/packa", "file:///depot/Anthology1/packb" });
+        Cache("packa", a);
+        Cache("packb", new string('c', 32)); // another version of packb
+        Assert.False(LoadingEnvironmentCache.IsEntryCached(entry, null));
+        Assert.True(LoadingEnvironmentCache.IsEntryCached(entry, new System.Collections.Generic.List<string> { "packb" }));
+        Cache("packb", b);
+        Assert.True(LoadingEnvironmentCache.IsEntryCached(entry, null));
+        entry.chainHashes[0] = "";
+        Assert.False(LoadingEnvironmentCache.IsEntryCached(entry, null));
+    }
+
+    [Fact]
+    public void TextLookupFallsBackToEnglishAndFindsANamedTableOnlyInTheCategoryItsNameStartsWith()
+    {
+        Inventory[] loaded = AssetLookup.LocalizationTables;
+        AssetLookup.LocalizationTables = new Inventory[10];
+        try { LookUpTexts(); }
+        finally { AssetLookup.LocalizationTables = loaded; }
+    }
+
+    static void LookUpTexts()
+    {
+        AssetLookup.LoadLocalizationAsset(LoadingTextCategory.misc,
+            new TextAsset("{\"cardsbodies\":[{\"id\":\"k\",\"en\":\"Hello\",\"fr\":\"Bonjour\"},{\"id\":\"only\",\"en\":\"Only\"}]}") { name = "cardsbodies" });
+        Assert.Equal("Bonjour", AssetLookup.GetLocalizedString("k", "", LanguageCode.fr));
+        Assert.Equal("Only", AssetLookup.GetLocalizedString("only", "", LanguageCode.fr));
+        Assert.Equal("string_not_found", AssetLookup.GetLocalizedString("none", "", LanguageCode.fr));
+        // by name, "cardsbodies" is looked for among the cards tables only
+        Assert.Equal("string_not_found", AssetLookup.GetLocalizedString("k", "cardsbodies", LanguageCode.en));
+        AssetLookup.LoadLocalizationAsset(LoadingTextCategory.cards,
+            new TextAsset("{\"cardsbodies\":[{\"id\":\"k\",\"en\":\"Hi\"}]}") { name = "cardsbodies" });
+        Assert.Equal("Hi", AssetLookup.GetLocalizedString("k", "cardsbodies", LanguageCode.en));
     }
 }

@@ -35,7 +35,7 @@ public sealed class GameRun : IDisposable
     // starts again from the table's own rows so the parts' rows are not added twice.
     static readonly Dictionary<string, string[]> tableRows = new Dictionary<string, string[]>(SceneTable.Rows);
 
-    static int Run(string[] lines)
+    static int Run(IEnumerable<string> lines)
     {
         SceneTable.Rows.Clear();
         foreach (var scene in tableRows) SceneTable.Rows[scene.Key] = scene.Value;
@@ -43,6 +43,9 @@ public sealed class GameRun : IDisposable
     }
 
     public int Play(params string[] lines) => Run(lines);
+
+    /// <summary>Plays lines made as they are read, so engine calls can run between them.</summary>
+    public int Play(IEnumerable<string> lines) => Run(lines);
 
     /// <summary>Starts again on the same data folder, as a user opening the game a second time.</summary>
     public int Restart(params string[] lines)

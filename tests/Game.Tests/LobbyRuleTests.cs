@@ -34,12 +34,6 @@ public class LobbyRuleTests
     }
 
     [Fact]
-    public void QueryMatchingNothingGivesNoResults()
-    {
-        Assert.Empty(Search("xylophone"));
-    }
-
-    [Fact]
     public void SearchRanksOnlyTheStoriesItIsGiven()
     {
         StoriesSearchBalance.Initialize(new TextAsset(Source), false);

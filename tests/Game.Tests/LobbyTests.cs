@@ -2,12 +2,13 @@
 // searching it, opening a story's focus card and playing, and the lounge.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
 public class LobbyTests
 {
-    /// <summary>Input lines, with taps the player can't type (a popup's button) run in between.</summary>
+    /// <summary>Input lines, with taps the player can't type (a popup's button, one card) run in between.</summary>
     static IEnumerable<string> Steps(params object[] steps)
     {
         foreach (object step in steps)
@@ -19,16 +20,29 @@ public class LobbyTests
 
     static void TapPopupButton() => CommonUserInterface.Instance.genericPopup.buttonPositive.onClick.Invoke();
 
+    /// <summary>A first start of a new player (the account object outlives a run): onboarding with two
+    /// genres chosen, then the lobby, and the given steps there.</summary>
+    static void PlayOnboarded(params object[] then)
+    {
+        Account.Instance2.ResetAll();
+        Player.Run(Steps(new object[] { "wait 300",
+        "tap SceneOnboardingManager.OnStep0Continue", "wait 60",
+        "tap SceneOnboardingManager.OnStep1Continue", "wait 60",
+        "tap SceneOnboardingManager.OnStep2Continue", "wait 60",
+        "tap SceneOnboardingManager.OnGenreClick 1", "tap SceneOnboardingManager.OnGenreClick 4",
+        "tap SceneOnboardingManager.OnStep3Continue", "wait 30", (Action)TapPopupButton, "wait 300" }.Concat(then).ToArray()));
+    }
+
+    /// <summary>The story cards of the lobby's shown rows, row by row (a row: its cover title and its stories).</summary>
+    static List<string> ShownRows() => UnityEngine.Object.FindObjectsOfType<CoverCardItem>()
+        .Select(cover => cover.nameText.text + ": " + string.Join(",", cover.transform.parent.GetComponentsInChildren<ThumbnailItem>()
+            .Select(card => card.index))).ToList();
+
     [Fact]
     public void FirstStartGoesThroughOnboardingThenBackToTheLobby()
     {
         using var run = new GameRun();
-        Player.Run(Steps("wait 300",
-            "tap SceneOnboardingManager.OnStep0Continue", "wait 60",
-            "tap SceneOnboardingManager.OnStep1Continue", "wait 60",
-            "tap SceneOnboardingManager.OnStep2Continue", "wait 60",
-            "tap SceneOnboardingManager.OnGenreClick 1", "tap SceneOnboardingManager.OnGenreClick 4",
-            "tap SceneOnboardingManager.OnStep3Continue", "wait 30", (Action)TapPopupButton, "wait 300", "quit"));
+        PlayOnboarded("quit");
         int lobby = run.IndexOf("scene loaded: SceneLobby2");
         int onboarding = run.IndexOf("scene loaded: SceneOnboarding", lobby + 1);
         int back = run.IndexOf("scene loaded: SceneLobby2", onboarding + 1);
@@ -36,5 +50,63 @@ public class LobbyTests
         // the two genres chosen (fantasy, contemporary) are the account's preferences now
         Assert.Equal(new[] { (int)StoryFilter.newFilterFantasy, (int)StoryFilter.newFilterContemporary }, Account.Instance2.GetEndedStories());
         Assert.Equal(-1, run.IndexOf("scene loaded: SceneOnboarding", back + 1));
+    }
+
+    [Fact]
+    public void LobbyShowsTheCatalogueAndAFilterKeepsItsStories()
+    {
+        using var run = new GameRun();
+        List<string> tabs = null, carousel = null, shownNew = null, shownAll = null;
+        PlayOnboarded((Action)(() =>
+        {
+            tabs = UnityEngine.Object.FindObjectsOfType<FilterItem>().Select(tab => tab.id.ToString()).ToList();
+            carousel = UnityEngine.Object.FindObjectOfType<SceneLobbyManager2>().largeItemsParent.GetComponentsInChildren<ThumbnailItem>()
+                .Select(card => card.index + (card.thumbnail.sprite != null ? " cover" : "")).ToList();
+            shownNew = ShownRows();
+        }), "tap SceneLobbyManager2.ActivateFilter filterAll", "wait 30", (Action)(() => shownAll = ShownRows()), "quit");
+        Assert.Equal(new[] { "filterNew", "filterTopRated", "filterAll" }, tabs);
+        Assert.Equal(new[] { "0 cover", "1 cover" }, carousel);
+        // New keeps the story the catalogue marks new; All groups every story by release year, latest first
+        Assert.Equal(new[] { "New: 0" }, shownNew);
+        Assert.Equal(new[] { "2021: 0", "2019: 1" }, shownAll);
+    }
+
+    [Fact]
+    public void SearchBarRanksTheStoriesBestMatchFirst()
+    {
+        using var run = new GameRun();
+        List<string> found = null, none = null;
+        PlayOnboarded("tap SceneLobbyManager2.OnSearchButtonClick",
+            "type LobbySearchBar.inputField dragon city", "wait 200", (Action)(() => found = ShownRows()),
+            "type LobbySearchBar.inputField xylophone", "wait 200", (Action)(() => none = ShownRows()), "quit");
+        // story 1 holds both words, story 0 only "dragon": it follows among the other stories
+        Assert.Equal(new[] { "Results for dragon city: 1", "More stories: 0" }, found);
+        // no match: the code shows the other stories under its nothing-found cover
+        Assert.Equal(new[] { "Nothing found for xylophone: 0,1" }, none);
+    }
+
+    /// <summary>Taps a shown story card, as the player's finger lifts off it.</summary>
+    static void TapCard(int story) => UnityEngine.Object.FindObjectsOfType<ThumbnailItem>()
+        .First(card => card.index == story && card.GetComponentInParent<GridController>() != null).OpenFocusPanelOnPointerUp();
+
+    [Fact]
+    public void StoryCardOpensItsFocusCardAndPlayStartsTheChapter()
+    {
+        using var run = new GameRun();
+        FocusItem focus = null;
+        string chapters = null;
+        List<string> slots = null;
+        PlayOnboarded((Action)(() => TapCard(0)), "wait 60", "tap FocusItem.OnSaveSlotsClick", "wait 30", (Action)(() =>
+        {
+            focus = UnityEngine.Object.FindObjectOfType<FocusItem>();
+            chapters = focus.tagEpisodeCountText.text;
+            slots = focus.saveSlotsItem.saveSlots.Select(slot => slot.slotText.text + (slot.selectionButtonActive.activeSelf ? " (on)" : "")).ToList();
+        }), "tap SceneLobbyManager2.OnPlayClick", "wait 300", "quit");
+        Assert.NotNull(focus);
+        Assert.Equal(0, focus.currentAnthologyIndex);
+        Assert.Equal("1/1", chapters);
+        Assert.Equal(new[] { "Empty slot (on)", "Empty slot", "Empty slot" }, slots);
+        // the server started the chapter: the lobby brings the story's splash, where the chapter goes on
+        Assert.True(run.IndexOf("scene loaded: SceneStory0Splash", run.IndexOf("> tap SceneLobbyManager2.OnPlayClick")) > 0);
     }
 }

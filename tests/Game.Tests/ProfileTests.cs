@@ -31,10 +31,12 @@ public class ProfileTests
 
     /// <summary>
     /// Starts the game as a player who went through the onboarding, in the lobby; what the server keeps
-    /// for the player (known after the first start) can be set before the second.
+    /// for the player (known after the first start) can be set before the second. The account is the
+    /// one a new process loads from the run's folder.
     /// </summary>
     static void StartInTheLobby(GameRun run, Action<JSONObject> onServer = null)
     {
+        typeof(Account).GetField("Instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
         run.Play("wait 200");
         Account.Instance2.AddSeenId(0);
         Account.Instance2.SaveAll();
@@ -56,10 +58,14 @@ public class ProfileTests
         lists[0].Add(save);
     }
 
+    /// <summary>The profile button; the first time, the profile is explained first and its continue button taps again.</summary>
     static ProfileItem2 OpenProfile()
     {
-        Tap("SceneLobbyManager2.OnPublicProfileClick");
-        EngineHost.Steps(60);
+        for (int i = 0; i < 2 && !ProfileItem2.profileWindowActive; i++)
+        {
+            Tap("SceneLobbyManager2.OnPublicProfileClick");
+            EngineHost.Steps(60);
+        }
         return UnityEngine.Object.FindObjectOfType<SceneLobbyManager2>().profileItem2.GetComponent<ProfileItem2>();
     }
 
@@ -83,9 +89,6 @@ public class ProfileTests
         });
         ReadAChapter();
 
-        // the first tap explains the profile, the second opens it
-        Tap("SceneLobbyManager2.OnPublicProfileClick");
-        EngineHost.Steps(30);
         ProfileItem2 profile = OpenProfile();
         var lobby = UnityEngine.Object.FindObjectOfType<SceneLobbyManager2>();
         Assert.True(lobby.profileFade2.activeInHierarchy && ProfileItem2.profileWindowActive);
@@ -124,7 +127,6 @@ public class ProfileTests
         StartInTheLobby(run, data =>
         {
             data["frds"] = JSON.Parse("[\"bob\"]");
-            data["inbox"] = JSON.Parse("[{\"pid\":\"bob\",\"msg64\":\"" + Base64("Hello from Bob") + "\"}]");
             var bob = new JSONObject();
             bob["prof"]["nick"] = Base64("Bob");
             bob["duid"] = "u-bob";
@@ -132,14 +134,10 @@ public class ProfileTests
             SetServer(run, bob, "bob");
         });
         ReadAChapter();
-        Tap("SceneLobbyManager2.OnPublicProfileClick");
-        EngineHost.Steps(30);
         ProfileItem2 profile = OpenProfile();
-        GameUtils.DebugLogEnabled = true; Environment.SetEnvironmentVariable("CT_PROBE", "1"); int from = run.Log.Count;
-        try {
+        // the friends tab: its button fades the friends page in
         profile.FadeIn(UnityEngine.Object.FindObjectOfType<ContentFriendsPage>(true).gameObject);
         EngineHost.Steps(30);
-        var letter = LobbyUserInterface.Instance.friendsLetterPopup;
         ContentFriendItem friend = Array.Find(UnityEngine.Object.FindObjectsOfType<ContentFriendItem>(), i => i.name.EndsWith("(Clone)"));
         Assert.NotNull(friend);
         friend.showFriendRequestOptionsButton.onClick.Invoke();
@@ -154,25 +152,134 @@ public class ProfileTests
         CommonUserInterface.Instance.genericPopup.buttonPositive.onClick.Invoke();
         EngineHost.Steps(30);
         Assert.Equal(1, Server(run, "bob")["inbox"][0]["h"].AsInt);
+        Tap("GenericPopupManager.Hide");
+        EngineHost.Steps(30);
 
         // a letter: the history with the friend opens, the letter typed is confirmed and sent
         friend.showFriendRequestOptionsButton.onClick.Invoke();
         EngineHost.Steps(30);
         Tap("FriendsPopupManager.OnSendMessage");
         EngineHost.Steps(30);
-        Func<string, object> F = n => typeof(ProfileItem2).GetField(n, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(profile);
-        run.Log.Add("PROBE1 " + (F("cachedProfileData") != null) + " " + (F("pendingGiftItem") != null) + " " + UnityEngine.Object.FindObjectOfType<ContentChatPage>(true).gameObject.activeSelf);
         Tap("ProfileItem2.OnFriendsMessageHistorySendMessageClick");
         EngineHost.Steps(30);
-        run.Log.Add("PROBE2 " + CommonUserInterface.Instance.popupProfileMessageInput.gameObject.activeInHierarchy);
         Player.Execute("type PopupProfileMessageInput.textInput See you soon");
         Tap("PopupProfileMessageInput.OnEndEdit");
         EngineHost.Steps(30);
-        run.Log.Add("PROBE3 " + F("cardOptionsMessage") + " " + CommonUserInterface.Instance.genericPopup.gameObject.activeInHierarchy+ " " + CommonUserInterface.Instance.genericPopup.textBody.text);
         CommonUserInterface.Instance.genericPopup.buttonPositive.onClick.Invoke();
         EngineHost.Steps(30);
-        run.Log.Add("PROBE4 " + Server(run, "bob").ToString());
         Assert.Equal(Base64("See you soon"), (string)Server(run, "bob")["inbox"][1]["msg64"]);
-        } finally { File.WriteAllText("/tmp/B-profile/dbg3.txt", string.Join("\n", run.Log)); }
+
+        // the friend's own profile
+        friend.openCustomProfileButton.onClick.Invoke();
+        EngineHost.Steps(60);
+        Assert.Equal("Bob", profile.avatarHeader.nickNameText.text);
+    }
+
+    static int Today => (int)(DateTime.UtcNow.Date - new DateTime(1970, 1, 1)).TotalDays;
+
+    [Fact]
+    public void TodaysCalendarRewardIsClaimedOnceAndAReturningPlayerGetsTheirs()
+    {
+        using var run = new GameRun();
+        StartInTheLobby(run, data =>
+        {
+            data["first"] = Today - 1;
+            data["last"] = Today - 1;
+        });
+        var lobby = UnityEngine.Object.FindObjectOfType<SceneLobbyManager2>();
+        EngineHost.Steps(100);
+        // today's calendar reward (the first of the week: 5 tea) waits, with the time to the next one
+        Assert.True(lobby.dailyReturnRewardsManager.gameObject.activeSelf);
+        CalendarSnapshot calendar = lobby.dailyReturnRewardsManager.GetData();
+        Assert.Equal(0, calendar.PagePosition);
+        Assert.Equal(5, calendar.GetEntryAmountByKind(0, CalendarSnapshot.KindZero));
+        Assert.Matches(@"^\d\d:\d\d:\d\d$", lobby.dailyReturnRewardsManager.timerText.text);
+        int energy = Account.Instance2.CurrentScore.Value();
+        Tap("SceneLobbyManager2.BeginLoadingScene");
+        EngineHost.Steps(60);
+        Assert.Equal(energy + 5, Account.Instance2.CurrentScore.Value());
+        // once only
+        Tap("SceneLobbyManager2.BeginLoadingScene");
+        EngineHost.Steps(60);
+        Assert.Equal(energy + 5, Account.Instance2.CurrentScore.Value());
+
+        // a week away: the returning player's reward (20 tea, 5 diamonds) is shown and granted
+        var server = Server(run, Me);
+        server["last"] = Today - 8;
+        SetServer(run, server, Me);
+        run.Restart("wait 200");
+        lobby = UnityEngine.Object.FindObjectOfType<SceneLobbyManager2>();
+        Assert.True(lobby.returnRewardManager.gameObject.activeSelf);
+        Assert.Equal("+20", lobby.returnRewardManager.teaText.text);
+        Assert.Equal("+5", lobby.returnRewardManager.diamondsText.text);
+        Assert.Equal(energy + 25, Account.Instance2.CurrentScore.Value());
+        Tap("PopupReturnRewardManager.OnCloseClick");
+        EngineHost.Steps(60);
+        Assert.False(lobby.returnRewardManager.gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void LiveEventsLoadAndTheRewardsPanelAndPopoverOpenAndClose()
+    {
+        using var run = new GameRun();
+        long now = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+        StartInTheLobby(run, data => data["LiveEvents"]["le"] = JSON.Parse("[{\"eventType\":1,\"liveEventId\":\"free-pass-week\",\"freePassIndex\":\"1\","
+            + "\"startsAt\":" + (now - 60) + ",\"endsAt\":" + (now + 86400) + "},{\"eventType\":2,\"liveEventId\":\"gone\",\"endsAt\":" + (now - 60) + "}]"));
+        LiveEventsManager events = LiveEventsManager.Instance;
+        Assert.Equal("free-pass-week", Assert.Single(events.GetLiveEvents()).Label);
+        Assert.True(events.LiveEventActive("1"));
+
+        // the free pass started on the event's story: its option shows the timer of the event
+        Account.Instance2.PendingDeletes.Add("1");
+        var lobby = UnityEngine.Object.FindObjectOfType<SceneLobbyManager2>();
+        Tap("SceneLobbyManager2.OnRewardsButtonClick");
+        EngineHost.Steps(30);
+        RewardsItem rewards = lobby.rewardItem.GetComponent<RewardsItem>();
+        Assert.True(lobby.rewardFade.activeSelf);
+        Assert.True(rewards.rewardFreePass.gameObject.activeSelf && rewards.rewardFreePass.timerBlock.activeSelf);
+        Assert.Matches(@"^\d+:\d\d:\d\d$", rewards.rewardFreePass.textTimer.text);
+        Assert.True(rewards.specialOffers.activeSelf);
+        Tap("RewardsItem.CloseFocus");
+        EngineHost.Steps(30);
+        Assert.False(lobby.rewardFade.activeSelf);
+
+        Tap("LobbyRewardsPopover.Show");
+        EngineHost.Steps(10);
+        Assert.True(lobby.rewardsPopover.IsOpen());
+        Tap("LobbyRewardsPopover.Hide");
+        EngineHost.Steps(30);
+        Assert.False(lobby.rewardsPopover.IsOpen());
+    }
+
+    [Fact]
+    public void SettingsAreStoredInTheAccountAndShownAgain()
+    {
+        using var run = new GameRun();
+        StartInTheLobby(run);
+        Assert.Equal(ThemeVariant.dark, Account.Instance2.Theme);
+        Assert.Equal(LanguageCode.en, LanguageManager.Instance.GetSelectedLanguage());
+        Tap("CommonUserInterface.ShowGamePassSettings");
+        Tap("PopupGamePassSettingsManager.OnUndoOffClick");
+        EngineHost.Steps(30);
+        PopupGamePassSettingsManager gamePass = CommonUserInterface.Instance.gamePassSettingsPopup;
+        Assert.True(gamePass.undoOn.activeSelf && !gamePass.undoOff.activeSelf);
+        Tap("PopupGamePassSettingsManager.Hide");
+        Tap("CommonUserInterface.ShowProfileThemeSettings");
+        Tap("PopupProfileThemeSettingsManager.OnOtherThemesOffClick");
+        Tap("CommonUserInterface.ShowSettings true true false");
+        Tap("PopupSettingsManager.OnThemeClick");
+        Tap("PopupSettingsManager.OnLanguageClick");
+        Assert.Equal(ThemeVariant.bright, Account.Instance2.Theme);
+        Assert.Equal(LanguageCode.fr, LanguageManager.Instance.GetSelectedLanguage());
+
+        // all kept for the next start
+        run.Restart("wait 200", "tap CommonUserInterface.ShowGamePassSettings", "tap CommonUserInterface.ShowProfileThemeSettings", "wait 10");
+        Assert.Equal(1, Account.Instance2.WinCount);
+        gamePass = CommonUserInterface.Instance.gamePassSettingsPopup;
+        Assert.True(gamePass.undoOn.activeSelf && !gamePass.undoOff.activeSelf);
+        PopupProfileThemeSettingsManager themes = CommonUserInterface.Instance.profileThemeSettingsPopup;
+        Assert.True(themes.otherThemesOn.activeSelf && !themes.otherThemesOff.activeSelf);
+        Assert.Equal(ThemeVariant.bright, Account.Instance2.Theme);
+        Assert.Equal(LanguageCode.fr, LanguageManager.Instance.GetSelectedLanguage());
     }
 }

@@ -18,13 +18,8 @@ public class ShopTests : IDisposable
     /// <summary>A first start: onboarding, then the lobby with its packs (the store screen among them).</summary>
     static void StartToLobby(GameRun run)
     {
-        run.Play("wait 300");
-        if (UnityEngine.Object.FindObjectOfType<SceneOnboardingManager>() != null)
-        {
-            // a new player (the account of an earlier test in this process already went through it)
-            Do("tap SceneOnboardingManager.OnGenreClick 1", "tap SceneOnboardingManager.OnStep3Continue", "wait 30");
-            ActivePopup().buttonPositive.onClick.Invoke();
-        }
+        run.Play("wait 300", "tap SceneOnboardingManager.OnGenreClick 1", "tap SceneOnboardingManager.OnStep3Continue", "wait 30");
+        ActivePopup().buttonPositive.onClick.Invoke();
         for (int i = 0; i < 90 && AssetsManager.Instance2.purchasingViewManager == null; i++) EngineHost.Steps(10);
     }
 
@@ -197,7 +192,7 @@ public class ShopTests : IDisposable
         Assert.EndsWith(" - USD 2.99!", popup.pricingText.text);
         Assert.Equal(("+50", "+10"), (popup.diamondsText.text, popup.teaText.text));
         Do("tap PopupOfferManager.OnGetOfferClick", "wait 60");
-        Assert.True(AssetsManager.Instance2.purchasingViewManager.gameObject.activeSelf, Dump(run).Substring(Math.Max(0, Dump(run).Length - 3000)));
+        Assert.True(AssetsManager.Instance2.purchasingViewManager.gameObject.activeSelf);
         Do("tap PurchasingViewManager.OnPurchasingViewLeave", "wait 60");
 
         // the remove-ads offer: closed, then taken to the store, where the unpaid purchase is declined

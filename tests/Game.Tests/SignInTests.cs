@@ -1,34 +1,11 @@
 // Sign-in, promo-code and forget-account flows, played through the running game (issue 8).
 using System;
-using System.Collections.Generic;
 using System.IO;
 using com.shephertz.app42.paas.sdk.csharp;
-using UnityEngine.Events;
 using Xunit;
 
 public class SignInTests
 {
-    /// <summary>Records the names of the given EventDispatcher events while the game runs.</summary>
-    sealed class Events : IDisposable
-    {
-        public readonly List<string> Seen = new List<string>();
-        readonly Dictionary<string, UnityAction> listeners = new Dictionary<string, UnityAction>();
-
-        public Events(params string[] names)
-        {
-            foreach (string name in names)
-            {
-                listeners[name] = () => Seen.Add(name);
-                EventDispatcher.Instance.Subscribe(name, listeners[name]);
-            }
-        }
-
-        public void Dispose()
-        {
-            foreach (var l in listeners) EventDispatcher.Instance.UnsubscribeC(l.Key, l.Value);
-        }
-    }
-
     [Fact]
     public void SixDistinctCharactersRuleNeedsTwelveCharactersAndSixDifferent()
     {
@@ -43,7 +20,7 @@ public class SignInTests
     {
         using var run = new GameRun();
         SyncTests.NewProcess();
-        using var events = new Events(UserpassSignInManager.onUserpassLoginSuccess, UserpassSignInManager.onUserpassLoginFailed,
+        using var events = new SyncTests.Events(UserpassSignInManager.onUserpassLoginSuccess, UserpassSignInManager.onUserpassLoginFailed,
             "OnAccountSignInRequestSuccess", "OnAccountSignInRequestException");
         PopupUsernameInput popup = null;
         bool shown = false;
@@ -76,7 +53,7 @@ public class SignInTests
     {
         using var run = new GameRun();
         SyncTests.NewProcess();
-        using var events = new Events(PromoCodesManager.onPromoCodeConsumeSuccess, PromoCodesManager.onPromoCodeConsumeException);
+        using var events = new SyncTests.Events(PromoCodesManager.onPromoCodeConsumeSuccess, PromoCodesManager.onPromoCodeConsumeException);
         // the server's code table
         Directory.CreateDirectory(Path.Combine(run.DataDir, "server"));
         File.WriteAllText(Path.Combine(run.DataDir, "server", "promocodes.json"), "{\"WELCOME10\":{\"h\":10}}");
@@ -102,7 +79,7 @@ public class SignInTests
     {
         using var run = new GameRun();
         SyncTests.NewProcess();
-        using var events = new Events(AccountForgetManager.onAccountForgetSuccess, AccountForgetManager.onAccountForgetException);
+        using var events = new SyncTests.Events(AccountForgetManager.onAccountForgetSuccess, AccountForgetManager.onAccountForgetException);
         string forgotten = null, refused = null;
         int asked = 0;
         Player.Run(SyncTests.Lines("wait 2",

@@ -2,6 +2,7 @@
 // with the game's own chapter-start request to the server stand-in, whose key decrypts the chapter's
 // ink; its lines run through ChoiceTextRouter into cutscene steps and the story scene's dialogs.
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Security.Cryptography;
@@ -80,8 +81,8 @@ public class StoryTests
         Do(Tap, Tap, Tap, Tap, "tap DialogPlayerCharacterManager.OnChoice0Click", Tap, Tap);
         // the premium choice (the ring, 15 gems), then the stat choice that needs 1 charm (waving gave 1)
         Do("tap DialogPlayerCharacterManager.OnChoice1Click", Tap, "tap DialogPlayerCharacterManager.OnChoice1Click");
+        Assert.Equal(5, Account.Instance2.BestScore.Value());
         // the chapter's end grants the first-clear gems of a milestone chapter (balance "facr")
-        int gems = Account.Instance2.BestScore.Value();
         Do(Tap);
         EngineHost.Steps(300);
 
@@ -91,7 +92,7 @@ public class StoryTests
             "story: Anna: You seem friendly tonight.", "story: Me: What do I give her?", "story: Anna: It is beautiful!",
             "story: Me: How do I answer?", "story: ...: The evening ends." }, StoryLines(run));
         Assert.Equal(5, ServerData(run)["h"].AsInt);
-        Assert.Equal(gems + 3, Account.Instance2.BestScore.Value());
+        Assert.Equal(5 + 3, Account.Instance2.BestScore.Value());
         Assert.Equal(2, SceneRewardManager.stats[0]);
         Assert.Equal("SceneAnthology0Reward", SceneManager.GetActiveScene().name);
     }
@@ -153,7 +154,7 @@ public class StoryTests
         // leaving Anna gives no charm, and the mood the ink sets is the one her next line reads
         Do(Tap, Tap, Tap, Tap, "tap DialogPlayerCharacterManager.OnChoice1Click", Tap, Tap);
         Assert.Contains("story: Anna: You seem cold tonight.", StoryLines(run));
-        // the ring (written second, 15 gems) stands above the flower
+        // the paid ring (written second) stands above the free flower
         ChoicePremiumManager ring = EngineHost.Objects.Where(o => o.activeInHierarchy && o.transform.parent?.name == "choicesPivot")
             .Select(o => o.GetComponent<ChoicePremiumManager>()).Single(c => c != null);
         ChoiceStandardManager flower = ring.transform.parent.GetComponentInChildren<ChoiceStandardManager>();
@@ -171,17 +172,43 @@ public class StoryTests
         using var run = new GameRun();
         run.Play("wait 300");
         var router = new ChoiceTextRouter();
-        var none = new System.Collections.Generic.List<string>();
+        var none = new List<string>();
         router.ParseAndQueue("$CHOICEMETAONETOMANY id(a)", none, null, false, false, false, false);
         router.ParseAndQueue("$ENVMOVEV bar", none, null, false, false, false, false);
         router.ParseAndQueue("$ENVMOVE bar", none, null, false, false, false, false);
-        router.ParseAndQueue("$en Anna: Hi", new System.Collections.Generic.List<string> { "story0char0", "narrator" }, new System.Collections.Generic.List<Ink.Runtime.Choice>(), false, false, false, false);
-        router.ParseAndQueue("$en Anna: Hi", new System.Collections.Generic.List<string> { "story0char0" }, null, false, false, false, false);
-        router.ParseAndQueue("$en Me: Hi", none, new System.Collections.Generic.List<Ink.Runtime.Choice>(), false, false, false, false);
+        router.ParseAndQueue("$en Anna: Hi", new List<string> { "story0char0", "narrator" }, new List<Ink.Runtime.Choice>(), false, false, false, false);
+        router.ParseAndQueue("$en Anna: Hi", new List<string> { "story0char0" }, null, false, false, false, false);
+        router.ParseAndQueue("$en Me: Hi", none, new List<Ink.Runtime.Choice>(), false, false, false, false);
         router.FlushPendingCommands();
 
         Assert.Equal(new[] { typeof(StoryChoiceMeta), typeof(StoryCommand2), typeof(MoveCommand), typeof(StoryDialogue), typeof(AcompStep), typeof(DialogueStep) },
             Enumerable.Range(0, router.EntryCount()).Select(i => router.GetEntry(i).GetStep().GetType()));
+    }
+
+    [Fact]
+    public void ABundleChoiceCostsTheOtherPaidChoicesLessTheBulkDiscount()
+    {
+        using var run = new GameRun();
+        run.Play("wait 300");
+        GameBalance.Instance.SetBalanceData(JSON.Parse("[{\"id\":\"pcgiftc\",\"v\":10},{\"id\":\"pcringc\",\"v\":20},{\"id\":\"bulkd\",\"v\":5}]").AsArray);
+        int quality = LocalizationTextParser.GetQualityValue("pcgift");
+
+        var meta = new StoryStepChoiceMeta("$CHOICEMETA id(s0id1,s0id2,s0id3,s0id4) cost(free,pcgift,pcring,$$$)");
+        GameBalance.Instance.SetBalanceData(null);
+
+        Assert.Equal(new[] { 0, 10 + quality, 20 + quality, 10 - 2 + 20 - 4 + 2 * quality }, meta.Costs);
+    }
+
+    [Fact]
+    public void APlaceholderShowsTheInkVariableOfItsName()
+    {
+        StoryVariables.AssignStoryAlt2(new Ink.Runtime.Story("{\"inkVersion\":21,\"root\":[[\"done\"],\"done\",{\"global decl\":"
+            + "[\"ev\",\"str\",\"^Ann\",\"/str\",{\"VAR=\":\"name\"},5,{\"VAR=\":\"gold\"},\"/ev\",\"end\",null]}],\"listDefs\":{}}"));
+
+        // a number reads as its digits, a name the story lacks as nothing
+        Assert.Equal("Hi Ann, Ann has 5 gold", StoryVariables.ResolvePercentVariables("Hi %name%, %name% has %gold% gold%lost%"));
+        // a % without its pair leaves the line as written
+        Assert.Equal("%name% is 100% sure", StoryVariables.ResolvePercentVariables("%name% is 100% sure"));
     }
 
     [Fact]
@@ -204,9 +231,9 @@ public class StoryTests
     static string Encrypt(string text, string key)
     {
         using var aes = Aes.Create();
-        var derived = new Rfc2898DeriveBytes(key, Encoding.ASCII.GetBytes("SALT_PLACEHOLDER"), 1000, HashAlgorithmName.SHA1);
-        aes.Key = derived.GetBytes(32);
-        aes.IV = derived.GetBytes(16);
+        byte[] derived = Rfc2898DeriveBytes.Pbkdf2(key, Encoding.ASCII.GetBytes("SALT_PLACEHOLDER"), 1000, HashAlgorithmName.SHA1, 48);
+        aes.Key = derived[..32];
+        aes.IV = derived[32..];
         byte[] plain = Encoding.Unicode.GetBytes(text);
         return Convert.ToBase64String(aes.CreateEncryptor().TransformFinalBlock(plain, 0, plain.Length));
     }

@@ -52,7 +52,7 @@ public class SyncTests
     static int Count(GameRun run, string text) => run.Log.FindAll(l => l.Contains(text)).Count;
 
     /// <summary>Records the given EventDispatcher events while the game runs.</summary>
-    sealed class Events : IDisposable
+    internal sealed class Events : IDisposable
     {
         public readonly List<string> Seen = new List<string>();
         readonly Dictionary<string, UnityAction> listeners = new Dictionary<string, UnityAction>();

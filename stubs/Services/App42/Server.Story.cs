@@ -4,7 +4,8 @@
 // for a chapter it has none for; premiumChoice
 // charges the player's hard currency ("h", the counter basicSync answers) the price of the picked
 // option (the ids sealed in "spld" cid) and answers the balance left in "rsl", or minus the gems
-// missing when the player has too few (nothing is charged then). The prices are the server's own
+// missing when the player has too few (nothing is charged then); the basicSync sent with it answers
+// the balance after the charge. The prices are the server's own
 // table, which its general balance also hands out (getGeneralBalance rows {"id": cost name + "c",
 // "v": gems}), so the game shows the price it is charged.
 using System.Collections.Generic;
@@ -47,6 +48,8 @@ namespace com.shephertz.app42.paas.sdk.csharp
                 }
                 int left = data["h"].AsInt - price;
                 if (left >= 0) data["h"] = left;
+                // the basicSync the game sends first in the same call answers the balance after the charge
+                if (left >= 0 && ReferenceEquals(shopSyncData, data)) shopSyncPayload["h"] = left;
                 payload["rsl"] = left;
                 payload["rsl3"] = "";
             }
