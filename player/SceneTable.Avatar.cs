@@ -1,8 +1,8 @@
 // The avatar part's scene rows: the lobby's wheel of fortune (a panel of SceneLobby2 that
 // OpenWheelOfFortuneFinal shows by fading in wheelFade, so both start hidden), and the anthology's
 // avatar scene (pack assetbundleanthology0avatar), whose manager AssetsManager registers and hides.
-// The avatar screen's slot tabs (hair, clothes, face, trinket) are one icon each with an on and an
-// off sprite, linked as the scene finishes loading.
+// As the avatar scene finishes loading, the character prefab it builds from the parts gets its
+// manager, and the slot tabs (hair, clothes, face, trinket) one icon each with an on and an off sprite.
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;

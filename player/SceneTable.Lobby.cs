@@ -1,7 +1,7 @@
 // The lobby part's scenes: SceneLobby2's panels (focus card, filter tabs, search bar, story cards)
-// and SceneOnboarding. A row can't point a field at another object, so the prefabs the lobby
-// instantiates and the object lists a scene's component holds are linked as the scene finishes
-// loading (before the first Start), from the scene's own objects.
+// and SceneOnboarding. The prefabs the lobby instantiates, the objects two components share and
+// the object lists a scene's component holds are linked as the scene finishes loading (before the
+// first Start), from the scene's own objects.
 using System;
 using System.Collections.Generic;
 using UnityEngine;

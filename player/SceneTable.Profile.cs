@@ -2,7 +2,9 @@
 // each inside its backdrop (the lobby shows the backdrop and scales the panel in; the panel closes by
 // hiding its parent), and the daily reward popups, all hidden until the lobby opens them. Rows can
 // only add components, so the panels are put into their backdrops and hidden when the scene has
-// loaded, as the scene file holds them.
+// loaded, as the scene file holds them. The popups that slide in carry their own CanvasGroup and
+// AnimatedPopupManager, the scroll views their viewport, and the start scene's language manager the
+// reading languages the game ships.
 using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -49,6 +51,10 @@ public static partial class SceneTable
             "SceneLobbyManager2/profileItem2/topMatchItemsParent = GridLayoutGroup",
             "SceneLobbyManager2/profileItem2/topMatchOngoingItemsParent = GridLayoutGroup",
             "SceneLobbyManager2/profileItem2/contentFriendsPage/incommingGiftsThumbAnimation = ImageFrameAnimation",
+            // the friends events counter sits on its own badge, which the profile shows and hides
+            "SceneLobbyManager2/profileItem2/friendsEventsBadge = CanvasGroup",
+            "SceneLobbyManager2/profileItem2/friendsEventsBadge/friendsEventsCountText = TextMeshProUGUI",
+            "ProfileItem2.friendsEventsCountText = @SceneLobbyManager2/profileItem2/friendsEventsBadge/friendsEventsCountText",
             "SceneLobbyManager2/profileItem2/credoText = CanvasGroup",
             "SceneLobbyManager2/profileItem2/loveText = CanvasGroup",
             "SceneLobbyManager2/profileItem2/contentProfileThemesPage = CanvasGroup",

@@ -1,8 +1,8 @@
 /// <summary>
-/// UI colour themes. dark (0) uses the base art; bright loads sprites with its name as prefix.
+/// UI colour themes. bright (0) uses the base art; dark loads sprites with its name as prefix.
 /// </summary>
 public enum ThemeVariant
 {
-    dark,
-    bright
+    bright,
+    dark
 }

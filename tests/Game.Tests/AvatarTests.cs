@@ -17,7 +17,8 @@ public class AvatarTests
     /// <summary>The game from the start to the lobby (onboarding first for a new player), then anthology 0's card and its avatar button.</summary>
     static SceneAvatarManager OpenAvatarScreen(GameRun run, bool restart = false)
     {
-        if (restart) run.Restart("wait 300"); else run.Play("wait 300");
+        // a new player (the account object outlives a test run), or the same one again
+        if (restart) run.Restart("wait 300"); else { Account.Instance2.ResetAll(); run.Play("wait 300"); }
         if (UnityEngine.Object.FindObjectOfType<SceneOnboardingManager>() != null)
         {
             Player.Execute("tap SceneOnboardingManager.OnGenreClick 1");

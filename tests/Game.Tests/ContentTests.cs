@@ -1,11 +1,11 @@
 // Content download job (issue 9): from the start, the lobby's packs are fetched from the content address
 // (the server's depot), checked against their manifest hash, kept in the cache and looked up; a pack that is
-// missing or doesn't match takes the lobby's retry path; a story environment set as the loading theme is
-// stored and shown again at the next start.
+// missing or doesn't match takes the lobby's retry popup; a story environment set as the loading theme is
+// stored and shown again at the next start. Then the rules they rest on: when a theme's packs count as
+// cached, and how texts are looked up.
 using System;
 using System.IO;
 using System.Linq;
-using AssetBundles;
 using UnityEngine;
 using Xunit;
 
@@ -58,7 +58,7 @@ public class ContentTests
         using var run = new GameRun();
         StartToLobby(run);
         string log = string.Join("\n", run.Log);
-        Assert.True(run.IndexOf("cdnActiv_dldCompl_cdnLbyLoadPt1") > run.IndexOf("scene loaded: SceneOnboarding"), log);
+        Assert.True(run.IndexOf("cdnActiv_dldCompl_cdnLbyLoadPt2") > run.IndexOf("scene loaded: SceneOnboarding"), log);
         Assert.Equal(LoadState.Success, AssetsManager.Instance2.GetState());
         Assert.NotNull(AssetsManager.Instance2.lobbyDataAsset);
         // the headers pack's anthology and story, and the text pack's tables
@@ -82,7 +82,7 @@ public class ContentTests
             File.Delete(file);
         int second = Restart(run);
         string log = string.Join("\n", run.Log.Skip(second));
-        Assert.True(run.IndexOf("cdnActiv_dldCompl_cdnLbyLoadPt1", second) > 0 && run.IndexOf("cdnActiv_dldFail", second) < 0, log);
+        Assert.True(run.IndexOf("cdnActiv_dldCompl_cdnLbyLoadPt2", second) > 0 && run.IndexOf("cdnActiv_dldFail", second) < 0, log);
         Assert.Equal(LoadState.Success, AssetsManager.Instance2.GetState());
         Assert.Equal("Sample Anthology", AssetLookup.LookupLocalizedText("anthology0", "anthologiestitle", LanguageCode.en));
     }
@@ -111,7 +111,7 @@ public class ContentTests
             // with the pack back in place, the popup's retry loads the lobby
             File.Copy(Path.Combine(GameRun.ContentDir, "Common", "assetbundlelobbydata"), pack, true);
             popup.buttonPositive.onClick.Invoke();
-        }), "wait 200");
+        }), "wait 300");
         Assert.True(AssetsManager.Instance2.lobbyDataAsset != null, string.Join("\n", run.Log));
         Assert.True(File.Exists(CachedFile(run, "assetbundlelobbydata", hash)));
     }

@@ -5,8 +5,11 @@ using UnityEngine;
 using Xunit;
 
 [Collection("StaticSearch")]
-public class LobbyRuleTests
+public class LobbyRuleTests : System.IDisposable
 {
+    /// <summary>The search index is static: a later game run starts, as a new process would, without it.</summary>
+    public void Dispose() => StoriesSearchBalance.Reset();
+
     const string Source = @"{
   ""storiesSearchBalance"": [
     { ""id"": ""castle"", ""aind"": 0, ""cat"": ""title"", ""en"": ""Dragon Castle"" },
@@ -98,8 +101,11 @@ public class LobbyRuleTests
 // The catalogue data the lobby's tabs rest on: the release timeline (dated stories), the franchise
 // list and the genre filters of each story (recommendation balance), read from lobby-data texts.
 [Collection("StaticSearch")]
-public class LobbyCatalogueRuleTests
+public class LobbyCatalogueRuleTests : System.IDisposable
 {
+    /// <summary>The story records are static: a later game run loads its own, as a new process would.</summary>
+    public void Dispose() => RecordRegistry.ClearRecords();
+
     static ReleaseTimelineHub Timeline(string rows)
     {
         var hub = new ReleaseTimelineHub();

@@ -20,11 +20,12 @@ public class LobbyTests
 
     static void TapPopupButton() => CommonUserInterface.Instance.genericPopup.buttonPositive.onClick.Invoke();
 
-    /// <summary>A first start of a new player (the account object outlives a run): onboarding with two
-    /// genres chosen, then the lobby, and the given steps there.</summary>
+    /// <summary>A first start of a new player in a new process (the game statics outlive a run):
+    /// onboarding with two genres chosen, then the lobby, and the given steps there.</summary>
     static void PlayOnboarded(params object[] then)
     {
-        Account.Instance2.ResetAll();
+        SyncTests.NewProcess();
+        AssetLookup.LocalizationTables = new Inventory[10];
         Player.Run(Steps(new object[] { "wait 300",
         "tap SceneOnboardingManager.OnStep0Continue", "wait 60",
         "tap SceneOnboardingManager.OnStep1Continue", "wait 60",
