@@ -72,6 +72,7 @@ public static partial class SceneTable
             "SceneOnboardingManager = SceneOnboardingManager",
             "SceneOnboardingManager/buttonPositiveParent = CanvasGroup AnimationCanvasGroupAlpha");
         SceneManager.sceneLoaded += LinkLobbyObjects;
+        AddLoungeRows();
     }
 
     static void LinkLobbyObjects(Scene scene, LoadSceneMode mode)

@@ -58,6 +58,7 @@ public static partial class SceneTable
             "SceneLobbyManager2/profileItem2/credoText = CanvasGroup",
             "SceneLobbyManager2/profileItem2/loveText = CanvasGroup",
             "SceneLobbyManager2/profileItem2/contentProfileThemesPage = CanvasGroup",
+            "SceneLobbyManager2/profileItem2/contentProfileThemesPage/ribbonItem = ContentProfileThemeItem",
             "SceneLobbyManager2/profileItem2/contentFriendsPage = CanvasGroup",
             "SceneLobbyManager2/profileItem2/contentFriendsPage/friendItem = ContentFriendItem",
             "SceneLobbyManager2/profileItem2/contentFriendsPage/friendItem/nameText = ContentFlexibleText",

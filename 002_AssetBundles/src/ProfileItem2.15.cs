@@ -169,7 +169,7 @@ public partial class ProfileItem2 : MonoBehaviour {
         EventDispatcher.Instance.Subscribe(AllCollectableCardsDownloadSuccess, OnAllCollectableCardsDownloaded);
         EventDispatcher.Instance.Subscribe(AllCollectableCardsDownloadFailed, OnCardDownloadFailed);
         EventDispatcher.Instance.Subscribe(PublicProfileThemeDownloadSuccess, HandleThemeDownloadSuccess);
-        EventDispatcher.Instance.Subscribe(ProfileThemePreviewDownloadSuccess, ContentProfileThemesPageLoadThemeBackgroundsOnLiveProfileCompleteOnDemand);
+        EventDispatcher.Instance.Subscribe(ProfileThemePreviewDownloadSuccess, OnProfileThemePreviewDownloadSuccess);
         EventDispatcher.Instance.Subscribe(ProfileThemePreviewDownloadFailed, HandleThemePreviewDownloadFailed);
         EventDispatcher.Instance.Subscribe(PublicProfileThemeDownloadFailed, OnPublicProfileThemeDownloadFailed);
         EventDispatcher.Instance.Subscribe(OtherPlayerPublicProfileThemeDownloadSuccess, OnProfileThemeDownloaded);

@@ -350,6 +350,25 @@ public partial class ProfileItem2 : MonoBehaviour
         }
     }
 
+    // The picker opens on the first preview part it asked for; a later part is added to the open list.
+    private void OnProfileThemePreviewDownloadSuccess()
+    {
+        int partId = downloadingPreviewPart;
+        bool openPicker = isFavoritesLoaded;
+        downloadingPreviewPart = -1;
+        isFavoritesLoaded = false;
+        CommonUserInterface.Instance.HideConnectingAnimation();
+        EventDispatcher.Instance.Dispatch(onLiveProfileThemesLoaderStart, 0f);
+        if (openPicker)
+        {
+            OpenProfileThemesPage();
+        }
+        else
+        {
+            AddProfileThemePreviewRow(partId);
+        }
+    }
+
     private void HandleThemePreviewDownloadFailed()
     {
         int partId = downloadingPreviewPart;

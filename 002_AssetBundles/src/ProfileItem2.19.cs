@@ -57,7 +57,7 @@ public partial class ProfileItem2 : MonoBehaviour
 		EventDispatcher.Instance.UnsubscribeC(AllCollectableCardsDownloadSuccess, new UnityAction(OnAllCollectableCardsDownloaded));
 		EventDispatcher.Instance.UnsubscribeC(AllCollectableCardsDownloadFailed, new UnityAction(OnCardDownloadFailed));
 		EventDispatcher.Instance.UnsubscribeC(PublicProfileThemeDownloadSuccess, new UnityAction(HandleThemeDownloadSuccess));
-		EventDispatcher.Instance.UnsubscribeC(ProfileThemePreviewDownloadSuccess, new UnityAction(ContentProfileThemesPageLoadThemeBackgroundsOnLiveProfileCompleteOnDemand));
+		EventDispatcher.Instance.UnsubscribeC(ProfileThemePreviewDownloadSuccess, new UnityAction(OnProfileThemePreviewDownloadSuccess));
 		EventDispatcher.Instance.UnsubscribeC(ProfileThemePreviewDownloadFailed, new UnityAction(HandleThemePreviewDownloadFailed));
 		EventDispatcher.Instance.UnsubscribeC(PublicProfileThemeDownloadFailed, new UnityAction(OnPublicProfileThemeDownloadFailed));
 		EventDispatcher.Instance.UnsubscribeC(OtherPlayerPublicProfileThemeDownloadSuccess, new UnityAction(OnProfileThemeDownloaded));

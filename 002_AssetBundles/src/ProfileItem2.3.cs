@@ -392,7 +392,7 @@ public partial class ProfileItem2 : MonoBehaviour
 			}
 			int previewPart = AssetPublicProfileThemePreview.GetDarkPartOffset(Account.Instance2.Theme);
 			if(null != AssetLookup.FindPublicProfileThemePreview(previewPart)) {
-				OpenProfileThemePicker();
+				OpenProfileThemesPage();
 				return;
 			}
 			if(downloadingPreviewPart >= 0) {

@@ -136,15 +136,16 @@ public partial class SceneLobbyManager2 : MonoBehaviour
         return CreateGridInitRoutine(gridControllerObject);
     }
 
-    // Stops the asset work, waits for idle and starts LobbyUpdateRoutine.
+    // Queues the lounge's bundles once its folder is initialized and downloads them.
     private IEnumerator LoungeRoutine()
     {
-        return new WaitForAssetsIdle(0) { owner = this };
+        return new LobbyRoutine2(0) { owner = this };
     }
 
+    // Initializes the lounge's asset bundle folder once the premium choices are known (or a download is retried).
     private IEnumerator LoadLoungeRoutine()
     {
-        return new LobbyCleanupRoutine(0) { Owner = this };
+        return InitializeLoungeAssetBundleFoldersBeforeLoadingScene();
     }
 
     // Waits for the lobby popups, then checks the daily return reward.

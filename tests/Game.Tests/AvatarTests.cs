@@ -8,10 +8,10 @@ using Xunit;
 
 public class AvatarTests
 {
-    static void Until(Func<bool> done, int frames = 900)
+    static void Until(GameRun run, Func<bool> done, int frames = 900)
     {
         for (int i = 0; i < frames && !done(); i += 10) EngineHost.Steps(10);
-        Assert.True(done());
+        Assert.True(done(), string.Join("\n", run.Log.TakeLast(30)));
     }
 
     /// <summary>The game from the start to the lobby (onboarding first for a new player), then anthology 0's card and its avatar button.</summary>
@@ -26,10 +26,10 @@ public class AvatarTests
             EngineHost.Steps(30);
             CommonUserInterface.Instance.genericPopup.buttonPositive.onClick.Invoke();
         }
-        Until(() => UnityEngine.Object.FindObjectsOfType<ThumbnailItem>().Any(t => t.index == 0));
+        Until(run, () => UnityEngine.Object.FindObjectsOfType<ThumbnailItem>().Any(t => t.index == 0));
         UnityEngine.Object.FindObjectsOfType<ThumbnailItem>().First(t => t.index == 0).OpenFocusPanelOnPointerUp();
         Player.Execute("tap SceneLobbyManager2.OnAvatarClick");
-        Until(() => AssetsManager.Instance2.GetSceneAvatarManager(0)?.characterPivot.GetComponentInChildren<PlayerCharacterManager>() != null);
+        Until(run, () => AssetsManager.Instance2.GetSceneAvatarManager(0)?.characterPivot.GetComponentInChildren<PlayerCharacterManager>() != null);
         return AssetsManager.Instance2.GetSceneAvatarManager(0);
     }
 
@@ -54,7 +54,7 @@ public class AvatarTests
             Player.Execute(line);
         Assert.Equal("body0Sprite hair1Sprite clothes0Sprite face1Sprite trinket0Sprite", Character(avatar));
         Player.Execute("tap SceneAvatarManager.ApplyChanges");
-        Until(() => ScreenStack.PeekScreen() == UiScreenId.screenLobby);
+        Until(run, () => ScreenStack.PeekScreen() == UiScreenId.screenLobby);
 
         avatar = OpenAvatarScreen(run, restart: true);
         Assert.Equal("body0Sprite hair1Sprite clothes0Sprite face1Sprite trinket0Sprite", Character(avatar));

@@ -29,6 +29,9 @@ public sealed class GameRun : IDisposable
         Environment.SetEnvironmentVariable("GAME_CONTENT_URL", new Uri(ContentDir).AbsoluteUri + "/");
         EngineHost.Reset();
         EngineHost.Log = line => { lock (Log) Log.Add(line); };
+        // a new process of the game: no account, event listeners, store handlers or quit flag of an earlier run
+        SyncTests.NewProcess();
+        UnityEngine.Purchasing.UnityIAPServices.Reset();
     }
 
     // Player.Run fills the scene table with the parts' rows, once per process in the player; each run here

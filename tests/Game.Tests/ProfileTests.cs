@@ -120,6 +120,47 @@ public class ProfileTests
         Assert.Equal("", (string)Server(run, Me)["prof"]["nick"]);
     }
 
+    /// <summary>Opens the theme picker (its first preview part downloads) and taps the row of a theme, then goes back.</summary>
+    static void ChooseTheme(int theme)
+    {
+        Tap("ProfileItem2.OnProfileThemesButtonClick");
+        EngineHost.Steps(120);
+        Array.FindLast(UnityEngine.Object.FindObjectsOfType<ContentProfileThemeItem>(), i => i.themeIndex == theme && i.name.EndsWith("(Clone)")).OnApplyClick();
+        EngineHost.Steps(120);
+        Tap("ProfileItem2.OnProfileThemesPageBack");
+        EngineHost.Steps(10);
+    }
+
+    [Fact]
+    public void ChosenThemeIsAppliedAndCountsAgainstTheMonthlyQuota()
+    {
+        using var run = new GameRun();
+        StartInTheLobby(run);
+        ReadAChapter();
+        ProfileItem2 profile = OpenProfile();
+        // the month's free change, confirmed: the theme downloaded is on the window and kept
+        ChooseTheme(0);
+        CommonUserInterface.Instance.genericPopup.buttonPositive.onClick.Invoke();
+        EngineHost.Steps(30);
+        Assert.Equal(0, profile.GetAppliedPublicProfileTheme().index);
+        Assert.Equal(0, Account.Instance2.Profile.GetPublicThemeIndex(ThemeVariant.dark));
+        Assert.Equal(0, PublicProfileThemeQuota.RemainingFreeChanges());
+        Tap("ProfileItem2.CloseFocus");
+        EngineHost.Steps(30);
+        Assert.Equal(0, Server(run, Me)["prof"]["pptd"].AsInt);
+        Assert.Equal(0, Account.Instance2.DailyRewardCount);
+
+        // none left: the classic theme is refused with the time to the reset, and yes goes to the pass offer
+        OpenProfile();
+        ChooseTheme(-1);
+        Assert.Contains(LocalizationManager2.Instance.GetLocalizedText("profilethemenochangesbody"), CommonUserInterface.Instance.genericPopup.textBody.text);
+        CommonUserInterface.Instance.genericPopup.buttonPositive.onClick.Invoke();
+        EngineHost.Steps(60);
+        Assert.False(ProfileItem2.profileWindowActive);
+        Assert.Equal(0, profile.GetAppliedPublicProfileTheme().index);
+        Assert.Equal(0, Account.Instance2.Profile.GetPublicThemeIndex(ThemeVariant.dark));
+    }
+
     [Fact]
     public void FriendsProfileMessageAndGiftGoToTheFriend()
     {
