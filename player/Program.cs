@@ -120,6 +120,12 @@ public static class Player
     static void Tap(string target, string[] args)
     {
         var (type, name) = Split(target);
+        // a button field of the component: pressed as the user would press that button
+        if (type.GetField(name, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance)?.GetValue(Live(type)) is UnityEngine.UI.Button button)
+        {
+            button.onClick.Invoke();
+            return;
+        }
         MethodInfo method = type.GetMethods(BindingFlags.Public | BindingFlags.Instance | BindingFlags.Static)
             .Where(m => m.Name == name && m.GetParameters().Length >= args.Length
                 && m.GetParameters().Skip(args.Length).All(p => p.IsOptional))

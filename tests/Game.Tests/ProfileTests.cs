@@ -152,6 +152,8 @@ public class ProfileTests
 
         // none left: the classic theme is refused with the time to the reset, and yes goes to the pass offer
         OpenProfile();
+        Tap("GenericPopupManager.Hide"); // the profile's one-time intro
+        EngineHost.Steps(30);
         ChooseTheme(-1);
         Assert.Contains(LocalizationManager2.Instance.GetLocalizedText("profilethemenochangesbody"), CommonUserInterface.Instance.genericPopup.textBody.text);
         CommonUserInterface.Instance.genericPopup.buttonPositive.onClick.Invoke();

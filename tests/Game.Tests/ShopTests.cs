@@ -13,7 +13,7 @@ using UnityEngine.Events;
 using UnityEngine.Purchasing;
 using Xunit;
 
-public class ShopTests : IDisposable
+public class ShopTests
 {
     /// <summary>A first start: onboarding, then the lobby with its packs (the store screen among them).</summary>
     static void StartToLobby(GameRun run)
@@ -37,37 +37,6 @@ public class ShopTests : IDisposable
         (JSONObject)JSON.Parse(File.ReadAllText(Path.Combine(run.DataDir, "server", App42API.GetLoggedInUser() + ".json")));
 
     static string Dump(GameRun run) => string.Join("\n", run.Log.Where(l => !l.Contains("signInOrRegister")));
-
-    /// <summary>Records the names of the given EventDispatcher events while the game runs.</summary>
-    sealed class Events : IDisposable
-    {
-        public readonly List<string> Seen = new List<string>();
-        readonly Dictionary<string, UnityAction> listeners = new Dictionary<string, UnityAction>();
-
-        public Events(params string[] names)
-        {
-            foreach (string name in names)
-            {
-                listeners[name] = () => Seen.Add(name);
-                EventDispatcher.Instance.Subscribe(name, listeners[name]);
-            }
-        }
-
-        public void Dispose()
-        {
-            foreach (var l in listeners) EventDispatcher.Instance.UnsubscribeC(l.Key, l.Value);
-        }
-    }
-
-    // each test a new process and player (no listeners left by earlier runs' objects); the store
-    // stand-in answers unpaid again for the next test
-    public ShopTests() => Dispose();
-
-    public void Dispose()
-    {
-        UnityIAPServices.Reset();
-        SyncTests.NewProcess();
-    }
 
     [Fact]
     public void ShopOpensWithTheCatalogueProductsAndPrices()
@@ -95,7 +64,7 @@ public class ShopTests : IDisposable
     public void PurchaseIsDeclinedUnpaidAndGrantedOnceWhenPaid()
     {
         using var run = new GameRun();
-        using var events = new Events(PurchaseManagerBridge.onBackendValidateTransactionSuccess, PurchaseManagerBridge.onBackendValidateTransactionFailed);
+        using var events = new SyncTests.Events(PurchaseManagerBridge.onBackendValidateTransactionSuccess, PurchaseManagerBridge.onBackendValidateTransactionFailed);
         StartToLobby(run);
         Do("tap SceneLobbyManager2.OnCurrencyClick", "wait 60");
         int hard = ServerData(run)["h"].AsInt;
@@ -162,7 +131,7 @@ public class ShopTests : IDisposable
     public void PassesAndTimedOffersLoadCountDownAndTheOfferPopupsRouteTheAnswer()
     {
         using var run = new GameRun();
-        using var events = new Events(PopupOfferManager.onPopupOfferManagerContinueToPurchasingScreen, PopupOfferManager.onPopupOfferManagerDismissed,
+        using var events = new SyncTests.Events(PopupOfferManager.onPopupOfferManagerContinueToPurchasingScreen, PopupOfferManager.onPopupOfferManagerDismissed,
             PopupRemoveAdsManager.onPopupRemoveAdsManagerContinueToPurchasingScreen, PopupRemoveAdsManager.onPopupRemoveAdsManagerDismissed);
         StartToLobby(run);
 
