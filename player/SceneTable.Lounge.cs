@@ -1,10 +1,26 @@
-// The lounge's scene (pack assetbundleanthology0lounge), whose manager AssetsManager registers and
-// hides until the lobby shows it.
+// The lounge's scenes (packs assetbundleanthology<N>lounge), whose manager AssetsManager registers and
+// hides until the lobby shows it, and the story asset pack that brings anthology 1's lounge characters
+// (folder Anthology2, scene SceneStory1AssetPack0): its manager lists the pack's npcs.
+using System.Linq;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
 public static partial class SceneTable
 {
     static void AddLoungeRows()
     {
         Add("SceneAnthology0Lounge",
             "SceneLoungeManager = SceneLoungeManager");
+        Add("SceneAnthology1Lounge",
+            "SceneLoungeManager = SceneLoungeManager",
+            "SceneLoungeManager.loungeAnthologyIndex = 1");
+        Add("SceneStory1AssetPack0",
+            "SceneStoryAssetPackManager = SceneStoryAssetPackManager");
+        SceneManager.sceneLoaded += (scene, mode) =>
+        {
+            if (scene.name == "SceneStory1AssetPack0")
+                Object.FindObjectOfType<SceneStoryAssetPackManager>().storyNpcAssets.AddRange(AssetBundle.GetAllLoadedAssetBundles()
+                    .First(b => b.name == "assetbundlestory1assetpack0").LoadAllAssets<AssetStoryNpc>());
+        };
     }
 }

@@ -100,7 +100,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 		{
 			return 0;
 		}
-		LoungeGroup group = AssetsManager.Instance2.lobbyDataAsset.GetLoungeCatalog().FindGroup(currentAnthology.header.index);
+		LoungeGroup group = AssetsManager.Instance2.lobbyDataAsset.GetLoungeCatalog().GetCategoryById(currentAnthology.header.index);
 		if (group == null)
 		{
 			return 0;

@@ -22,7 +22,7 @@ public class LobbyTests
 
     /// <summary>A first start of a new player in a new process (the game statics outlive a run):
     /// onboarding with two genres chosen, then the lobby, and the given steps there.</summary>
-    static void PlayOnboarded(params object[] then)
+    internal static void PlayOnboarded(params object[] then)
     {
         SyncTests.NewProcess();
         AssetLookup.LocalizationTables = new Inventory[10];
@@ -87,7 +87,7 @@ public class LobbyTests
     }
 
     /// <summary>Taps a shown story card, as the player's finger lifts off it.</summary>
-    static void TapCard(int story) => UnityEngine.Object.FindObjectsOfType<ThumbnailItem>()
+    internal static void TapCard(int story) => UnityEngine.Object.FindObjectsOfType<ThumbnailItem>()
         .First(card => card.index == story && card.GetComponentInParent<GridController>() != null).OpenFocusPanelOnPointerUp();
 
     [Fact]
