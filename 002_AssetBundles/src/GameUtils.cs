@@ -499,7 +499,7 @@ public class GameUtils
 	}
 
 	public static void WriteDebugLog(string text)
-	{ if (System.Environment.GetEnvironmentVariable("CT_PROBE") == "1") UnityEngine.Debug.Log("DBG " + text);
+	{
 	}
 	public static string StripSpacesKeepDoubleQuotes(string text)
 	{

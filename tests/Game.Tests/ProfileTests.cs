@@ -140,27 +140,30 @@ public class ProfileTests
         ProfileItem2 profile = OpenProfile();
         // the month's free change, confirmed: the theme downloaded is on the window and kept
         ChooseTheme(0);
-        CommonUserInterface.Instance.genericPopup.buttonPositive.onClick.Invoke();
+        CommonUserInterface.Instance.genericPopupTwoButtons.buttonPositive.onClick.Invoke();
         EngineHost.Steps(30);
         Assert.Equal(0, profile.GetAppliedPublicProfileTheme().index);
         Assert.Equal(0, Account.Instance2.Profile.GetPublicThemeIndex(ThemeVariant.dark));
         Assert.Equal(0, PublicProfileThemeQuota.RemainingFreeChanges());
         Tap("ProfileItem2.CloseFocus");
         EngineHost.Steps(30);
-        Assert.Equal(0, Server(run, Me)["prof"]["pptd"].AsInt);
+        Assert.Equal("0", Server(run, Me)["prof"]["pptd"].Value);
         Assert.Equal(0, Account.Instance2.DailyRewardCount);
 
-        // none left: the classic theme is refused with the time to the reset, and yes goes to the pass offer
+        // back to the classic theme is free; with none left, the theme again is refused with the time to
+        // the reset, and yes goes to the pass offer
         OpenProfile();
-        Tap("GenericPopupManager.Hide"); // the profile's one-time intro
-        EngineHost.Steps(30);
+        Tap("GenericPopupManager.Hide"); // the profile's tip shown on the second visit
         ChooseTheme(-1);
-        Assert.Contains(LocalizationManager2.Instance.GetLocalizedText("profilethemenochangesbody"), CommonUserInterface.Instance.genericPopup.textBody.text);
-        CommonUserInterface.Instance.genericPopup.buttonPositive.onClick.Invoke();
+        Assert.Equal(-1, Account.Instance2.Profile.GetPublicThemeIndex(ThemeVariant.dark));
+        ChooseTheme(0);
+        Assert.Contains(LocalizationManager2.Instance.GetLocalizedText("profilethemenochangesbody"), CommonUserInterface.Instance.genericPopupTwoButtons.textBody.text);
+        CommonUserInterface.Instance.genericPopupTwoButtons.buttonPositive.onClick.Invoke();
         EngineHost.Steps(60);
         Assert.False(ProfileItem2.profileWindowActive);
-        Assert.Equal(0, profile.GetAppliedPublicProfileTheme().index);
-        Assert.Equal(0, Account.Instance2.Profile.GetPublicThemeIndex(ThemeVariant.dark));
+        Assert.Null(profile.GetAppliedPublicProfileTheme());
+        Assert.Equal(-1, Account.Instance2.Profile.GetPublicThemeIndex(ThemeVariant.dark));
+        Assert.Equal(1, Account.Instance2.StoryProgress);
     }
 
     [Fact]
