@@ -99,16 +99,7 @@ public class AdsManagerLP : MonoBehaviour
         if (sdkInitialized && rewardedVideo != null)
         {
             GameUtils.LogDebugIfEnabledFlag("AdsManagerLP: ShowAdRewarded() called");
-            this.onAdFinishStatus = 0;
-            this.eventName = evName;
-            this.eventNameAdWatch = evNameAdWatch;
-            this.eventNameAdFail = evNameAdFail;
-            // make sure audio is not paused
-            if (!IsInAppOfferwallVisible())
-            {
-                AudioListener.pause = false;
-            }
-            ApplicationFocusManager.Deactivate();
+            PrepareAdShow(evName, evNameAdWatch, evNameAdFail);
             rewardedVideo.ShowAd();
         }
     }
@@ -137,18 +128,24 @@ public class AdsManagerLP : MonoBehaviour
         if (sdkInitialized && interstitialAd != null)
         {
             GameUtils.LogDebugIfEnabledFlag("AdsManagerLP: ShowAdNonRewarded() called");
-            this.onAdFinishStatus = 0;
-            this.eventName = evName;
-            this.eventNameAdWatch = evNameAdWatch;
-            this.eventNameAdFail = evNameAdFail;
-            // make sure audio is not paused
-            if (!IsInAppOfferwallVisible())
-            {
-                AudioListener.pause = false;
-            }
-            ApplicationFocusManager.Deactivate();
+            PrepareAdShow(evName, evNameAdWatch, evNameAdFail);
             interstitialAd.ShowAd();
         }
+    }
+
+    // the events the ad's end raises, audio on and the focus sync off while a full-screen ad shows
+    void PrepareAdShow(string evName, string evNameAdWatch, string evNameAdFail)
+    {
+        this.onAdFinishStatus = 0;
+        this.eventName = evName;
+        this.eventNameAdWatch = evNameAdWatch;
+        this.eventNameAdFail = evNameAdFail;
+        // make sure audio is not paused
+        if (!IsInAppOfferwallVisible())
+        {
+            AudioListener.pause = false;
+        }
+        ApplicationFocusManager.Deactivate();
     }
 
     // an interstitial has no reward: watching it to the end is its success
