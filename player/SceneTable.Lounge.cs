@@ -7,6 +7,18 @@ using UnityEngine.SceneManagement;
 
 public static partial class SceneTable
 {
+    // the look picker the lounge instantiates (a carousel of its looks, each with a choice button)
+    static readonly string[] LoungePrefabs =
+    {
+        "SceneLoungeManager.extendedChoicePrefab = ChoiceExtendedManager CanvasGroup",
+        "ChoiceExtendedManager.choiceStandardPrefab = ChoiceStandardManager Button CanvasGroup",
+        "ChoiceExtendedManager.choicePremiumPrefab = ChoicePremiumManager Button CanvasGroup",
+        "ChoiceExtendedManager.premiumInfoPrefab = StoryCurrencyInfoManager",
+        "ChoiceStandardManager.button = Image",
+        // the character each look is shown on (AssetsManager's prefab, as for the story)
+        "AssetsManager.nonPlayerCharacterPrefab = NonPlayerCharacterManager CanvasGroup",
+    };
+
     static void AddLoungeRows()
     {
         Add("SceneAnthology0Lounge",
@@ -18,6 +30,8 @@ public static partial class SceneTable
             "SceneStoryAssetPackManager = SceneStoryAssetPackManager");
         SceneManager.sceneLoaded += (scene, mode) =>
         {
+            if (scene.name.StartsWith("SceneAnthology") && scene.name.EndsWith("Lounge"))
+                BuildPrefabs(LoungePrefabs, scene.GetRootGameObjects().Select(root => root.GetComponent<SceneLoungeManager>()).First(lounge => lounge != null));
             if (scene.name == "SceneStory1AssetPack0")
                 Object.FindObjectOfType<SceneStoryAssetPackManager>().storyNpcAssets.AddRange(AssetBundle.GetAllLoadedAssetBundles()
                     .First(b => b.name == "assetbundlestory1assetpack0").LoadAllAssets<AssetStoryNpc>());

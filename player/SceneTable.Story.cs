@@ -63,10 +63,11 @@ public static partial class SceneTable
         };
     }
 
-    /// <summary>Gives each prefab its components; the owner of a row is the live scene object or a prefab built before.</summary>
-    static void BuildPrefabs(string[] rows)
+    /// <summary>Gives each prefab its components; the owner of a row is the live scene object (or the given one) or a prefab built before.</summary>
+    static void BuildPrefabs(string[] rows, Component sceneOwner = null)
     {
         var made = new Dictionary<string, Component>();
+        if (sceneOwner != null) made[sceneOwner.GetType().Name] = sceneOwner;
         foreach (string row in rows)
         {
             string[] sides = row.Split('=', 2);

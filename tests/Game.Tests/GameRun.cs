@@ -51,7 +51,10 @@ public sealed class GameRun : IDisposable
     public int Play(IEnumerable<string> lines) => Run(lines);
 
     /// <summary>Starts again on the same data folder, as a user opening the game a second time.</summary>
-    public int Restart(params string[] lines)
+    public int Restart(params string[] lines) => Restart((IEnumerable<string>)lines);
+
+    /// <summary>A second start whose lines are made as they are read.</summary>
+    public int Restart(IEnumerable<string> lines)
     {
         EngineHost.Reset();
         EngineHost.Log = line => { lock (Log) Log.Add(line); };

@@ -1,5 +1,6 @@
 // The lobby's story search: ranking through StoriesSearchBalance/StorySearchRanker over an index built
-// from a small JSON source, the text normalization the search runs on queries and rows, and ItemRanker's value cap.
+// from a small JSON source, the text normalization the search runs on queries and rows, and ItemRanker's value cap;
+// the lobby's release timeline, franchises and genre filters; and the price of a lounge look.
 using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
@@ -165,5 +166,30 @@ public class LobbyCatalogueRuleTests : System.IDisposable
         Assert.Null(RecordRegistry.GetRecordDescriptionOrLog(5));
         Assert.True(SceneLobbyManager2.IsGroupedFilter(StoryFilter.filterFavorites));
         Assert.False(SceneLobbyManager2.IsGroupedFilter(StoryFilter.newFilterFantasy));
+    }
+
+    [Fact]
+    public void LookPriceIsTheTiersGemsLessARunningDiscount()
+    {
+        GameBalance.Instance.SetBalanceData(SimpleJSON.JSON.Parse("[{\"id\":\"sscsp\",\"v\":\"10,20,500,40,50\"}]").AsArray);
+        try
+        {
+            var look = new ShopOfferRules { Tier = (CardRarity)2, OwnedCount = 10, Currency = CurrencyType.specialCurrency0, DiscountRate = 20 };
+            Assert.Equal(400, look.GetDiscountedCountRuleFifteen(1000)); // 500 less 20%
+            look.DiscountStartTime = 1000;
+            Assert.Equal(500, look.GetDiscountedCountRuleFifteen(1000)); // the discount ends when its time comes
+            look.Currency = CurrencyType.iapOnly;
+            Assert.Equal(-1, look.GetDiscountedCountRuleFifteen(0)); // a store look has no gem price
+            look.Currency = CurrencyType.specialCurrency0;
+            look.OwnedCount = -1;
+            Assert.Equal(-1, look.GetDiscountedCountRuleFifteen(0)); // no shop index: not sold
+            look.OwnedCount = 10;
+            GameBalance.Instance.SetBalanceData(SimpleJSON.JSON.Parse("[{\"id\":\"sscsp\",\"v\":\"10,20,500,40\"}]").AsArray);
+            Assert.Equal(-1, look.GetDiscountedCountRuleFifteen(0)); // a balance without five tiers prices nothing
+        }
+        finally
+        {
+            GameBalance.Instance.SetBalanceData(null);
+        }
     }
 }

@@ -9,7 +9,7 @@ using Xunit;
 public class LobbyTests
 {
     /// <summary>Input lines, with taps the player can't type (a popup's button, one card) run in between.</summary>
-    static IEnumerable<string> Steps(params object[] steps)
+    internal static IEnumerable<string> Steps(params object[] steps)
     {
         foreach (object step in steps)
         {
@@ -18,7 +18,7 @@ public class LobbyTests
         }
     }
 
-    static void TapPopupButton() => CommonUserInterface.Instance.genericPopup.buttonPositive.onClick.Invoke();
+    internal static void TapPopupButton() => CommonUserInterface.Instance.genericPopup.buttonPositive.onClick.Invoke();
 
     /// <summary>A first start of a new player in a new process (the game statics outlive a run):
     /// onboarding with two genres chosen, then the lobby, and the given steps there.</summary>

@@ -8,7 +8,10 @@
 // A receipt is granted once: its transaction id is remembered in data["receipts"], the product's
 // hard currency and energy are added to the player's counters (h, e, the keys basicSync answers them
 // with) and a pass product starts or extends the player's pass (data["passes"][passType] = end, ms
-// since 1970).
+// since 1970). A look of the lounge (unlockNpcSkin) costs the price the game sealed with it ("amt"), taken
+// from the player's gems (sp0) when they cover it, or is refused ("rsl" 0, nothing taken); a look bought
+// in the store ("pm" 1) costs no gems. The game prices a look from its tier by the server's table of gems
+// per look tier, which the general balance hands out (row "sscsp", tiers 0 to 4).
 using System;
 using SimpleJSON;
 
@@ -70,7 +73,18 @@ namespace com.shephertz.app42.paas.sdk.csharp
                     shopSyncPayload["iaps"] = BoughtProducts(data);
                 }
             }
+            else if (kind == "unlockNpcSkin")
+            {
+                JSONObject look = OpenSealed(p);
+                int price = look["pm"].AsInt == 1 ? 0 : look["amt"].AsInt;
+                bool paid = data["sp0"].AsInt >= price;
+                if (paid) data["sp0"] = data["sp0"].AsInt - price;
+                payload["rsl"] = paid ? 1 : 0;
+                if (paid && ReferenceEquals(shopSyncData, data)) shopSyncPayload["sp0"] = data["sp0"].AsInt;
+            }
         }
+
+        const string LookTierGems = "10,20,500,40,50";
 
         // The latest basicSync answer and the stored data of its call (each call loads the data anew).
         static JSONObject shopSyncData, shopSyncPayload;

@@ -7,7 +7,7 @@
 // missing when the player has too few (nothing is charged then); the basicSync sent with it answers
 // the balance after the charge. The prices are the server's own
 // table, which its general balance also hands out (getGeneralBalance rows {"id": cost name + "c",
-// "v": gems}), so the game shows the price it is charged.
+// "v": gems}), so the game shows the price it is charged; the lounge's look prices (Server.Shop.cs) follow them.
 using System.Collections.Generic;
 using SimpleJSON;
 
@@ -65,6 +65,10 @@ namespace com.shephertz.app42.paas.sdk.csharp
                     row["v"] = cost.Value;
                     rows.Add(row);
                 }
+                var looks = new JSONObject();
+                looks["id"] = "sscsp";
+                looks["v"] = LookTierGems;
+                rows.Add(looks);
                 payload["generalBalance"] = rows;
             }
         }
