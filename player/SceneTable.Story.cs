@@ -38,12 +38,19 @@ public static partial class SceneTable
             "SceneManagerUtils = SceneManagerUtils");
         Add("SceneStory0Splash",
             "StorySplashManager = StorySplashManager");
+        // leaving the lobby for a story shows the story's splash
+        Add("SceneTransitionFromLobby",
+            "SceneTransitionFromLobbyManager = SceneTransitionFromLobbyManager");
         Add("SceneStory0",
-            "SceneStoryManager = SceneStoryManager");
+            "SceneStoryManager = SceneStoryManager",
+            // the story's own fader, drawn by its image as the shared fader is
+            "SceneStoryManager/preWarmFader/image = Image");
         // the pack's root comes before the objects other parts place under it
         Rows["SceneStory0AssetPack0"] = new[] { "SceneStoryAssetPackManager = SceneStoryAssetPackManager" }
             .Concat(Rows.TryGetValue("SceneStory0AssetPack0", out string[] packRows) ? packRows : new string[0]).ToArray();
         Add("SceneStoryAssetPackSharedClient");
+        // the overlay pack of ink revision 1 brings nothing to the sample chapter
+        Add("SceneStory0AssetPack1");
         // leaving the story restarts the game into the lobby
         Add("SceneTransitionToLobby",
             "SceneTransitionToLobbyManager = SceneTransitionToLobbyManager");

@@ -265,8 +265,9 @@ namespace UnityEngine
                     if (owner == null || building.Contains(ft)) return null;
                     if (typeof(MonoBehaviour).IsAssignableFrom(ft) && !IsEngineType(ft))
                     {
-                        // a game behaviour that already lives once in the scenes (a manager) is wired instead of copied
-                        var live = behaviours.Where(b => !b.destroyed && !b.go.asset && ft.IsInstanceOfType(b)).Take(2).ToList();
+                        // a game behaviour that already lives once on a root of the scenes (a manager, which scenes share)
+                        // is wired instead of copied; a placeholder made for another field is not shared
+                        var live = behaviours.Where(b => !b.destroyed && !b.go.asset && b.go.tr.parentTr == null && ft.IsInstanceOfType(b)).Take(2).ToList();
                         if (live.Count == 1) return live[0];
                     }
                     if (ft == typeof(Component) || ft == typeof(Behaviour) || ft == typeof(MonoBehaviour)) return null;

@@ -31,8 +31,7 @@ public class AnalyticsTests
         Player.Execute("tap SceneOnboardingManager.OnGenreClick 1");
         Player.Execute("tap SceneOnboardingManager.OnStep3Continue");
         EngineHost.Steps(30);
-        EngineHost.Objects.Select(o => o.GetComponent<GenericPopupManager>())
-            .Last(p => p != null && p.gameObject.activeInHierarchy).buttonPositive.onClick.Invoke();
+        LobbyTests.TapPopupButton();
         for (int i = 0; i < 90 && AssetsManager.Instance2.purchasingViewManager == null; i++) EngineHost.Steps(10);
     }
 

@@ -80,7 +80,7 @@ public class AvatarTests
         Assert.Equal(new[] { "clothes1Sprite", "clothes2Sprite", "clothes0Sprite" }, new[] { Next(), Next(), Next() });
     }
 
-    static GenericPopupManager Popup() => CommonUserInterface.Instance.genericPopup;
+    static GenericPopupManager Popup() => LobbyTests.ShownPopup();
 
     [Fact]
     public void ACollectionOfTheLookIsChosenItsNotificationDismissedAndTheFilterCountsFollowIt()

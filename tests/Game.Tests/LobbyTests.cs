@@ -20,6 +20,10 @@ public class LobbyTests
 
     internal static void TapPopupButton() => CommonUserInterface.Instance.genericPopup.buttonPositive.onClick.Invoke();
 
+    /// <summary>The generic popup shown last (each popup kind of CommonUserInterface is its own object).</summary>
+    internal static GenericPopupManager ShownPopup() =>
+        EngineHost.Objects.Select(o => o.GetComponent<GenericPopupManager>()).Last(p => p != null && p.gameObject.activeInHierarchy);
+
     /// <summary>A first start of a new player in a new process (the game statics outlive a run):
     /// onboarding with two genres chosen, then the lobby, and the given steps there.</summary>
     internal static void PlayOnboarded(params object[] then)

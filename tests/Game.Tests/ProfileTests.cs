@@ -195,7 +195,7 @@ public class ProfileTests
         // the free diamond gift, confirmed
         Tap("FriendsPopupManager.OnSendSimple");
         EngineHost.Steps(10);
-        CommonUserInterface.Instance.genericPopup.buttonPositive.onClick.Invoke();
+        LobbyTests.ShownPopup().buttonPositive.onClick.Invoke();
         EngineHost.Steps(30);
         Assert.Equal(1, Server(run, "bob")["inbox"][0]["h"].AsInt);
         Tap("GenericPopupManager.Hide");
@@ -211,7 +211,7 @@ public class ProfileTests
         Player.Execute("type PopupProfileMessageInput.textInput See you soon");
         Tap("PopupProfileMessageInput.OnEndEdit");
         EngineHost.Steps(30);
-        CommonUserInterface.Instance.genericPopup.buttonPositive.onClick.Invoke();
+        LobbyTests.ShownPopup().buttonPositive.onClick.Invoke();
         EngineHost.Steps(30);
         Assert.Equal(Base64("See you soon"), (string)Server(run, "bob")["inbox"][1]["msg64"]);
 

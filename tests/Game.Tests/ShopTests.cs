@@ -19,7 +19,7 @@ public class ShopTests
     static void StartToLobby(GameRun run)
     {
         run.Play("wait 300", "tap SceneOnboardingManager.OnGenreClick 1", "tap SceneOnboardingManager.OnStep3Continue", "wait 30");
-        ActivePopup().buttonPositive.onClick.Invoke();
+        LobbyTests.TapPopupButton();
         for (int i = 0; i < 90 && AssetsManager.Instance2.purchasingViewManager == null; i++) EngineHost.Steps(10);
     }
 

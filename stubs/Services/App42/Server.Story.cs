@@ -5,7 +5,9 @@
 // charges the player's hard currency ("h", the counter basicSync answers) the price of the picked
 // option (the ids sealed in "spld" cid) and answers the balance left in "rsl", or minus the gems
 // missing when the player has too few (nothing is charged then); the basicSync sent with it answers
-// the balance after the charge. The prices are the server's own
+// the balance after the charge; storyChapterComplete credits a chapter's first clear with the gems of
+// its general balance row (facr for a milestone chapter, hcfc for another), as the reward scene grants
+// them. The prices and the first-clear gems are the server's own
 // table, which its general balance also hands out (getGeneralBalance rows {"id": cost name + "c",
 // "v": gems}), so the game shows the price it is charged; the lounge's look prices (Server.Shop.cs) follow them.
 using System.Collections.Generic;
@@ -28,6 +30,9 @@ namespace com.shephertz.app42.paas.sdk.csharp
         {
             ["s0id2"] = new KeyValuePair<string, int>("pcgift", 15),
         };
+
+        // The gems of a chapter's first clear, by general balance row, where the player's stored balance has none.
+        static readonly Dictionary<string, int> ChapterGems = new Dictionary<string, int> { ["facr"] = 3 };
 
         static partial void AnswerStory(string player, JSONObject data, string kind, JSONObject p, JSONObject payload)
         {
@@ -53,6 +58,20 @@ namespace com.shephertz.app42.paas.sdk.csharp
                 payload["rsl"] = left;
                 payload["rsl3"] = "";
             }
+            else if (kind == "storyChapterComplete")
+            {
+                // a chapter's first clear credits the gems of its balance row, as the reward scene grants them:
+                // "facr" for a milestone chapter (chapter 0 of every fifth story), "hcfc" for another
+                JSONObject sealedPart = OpenSealed(p);
+                int story = sealedPart["sind"].AsInt % 1000000, chapter = sealedPart["cind"].AsInt;
+                if (data["cleared"] == null) data["cleared"] = new JSONObject();
+                if (data["cleared"][story + "/" + chapter] != null) return;
+                data["cleared"][story + "/" + chapter] = 1;
+                string row = chapter == 0 && story % 5 == 0 ? "facr" : "hcfc";
+                int stored = GeneralBalance(data, row);
+                data["h"] = data["h"].AsInt + (stored != 0 || !ChapterGems.TryGetValue(row, out int gems) ? stored : gems);
+                if (ReferenceEquals(shopSyncData, data)) shopSyncPayload["h"] = data["h"].AsInt;
+            }
             else if (kind == "getGeneralBalance")
             {
                 // the rows kept for the player, then the prices (a new list: the stored one stays as it is)
@@ -63,6 +82,13 @@ namespace com.shephertz.app42.paas.sdk.csharp
                     var row = new JSONObject();
                     row["id"] = cost.Key + "c";
                     row["v"] = cost.Value;
+                    rows.Add(row);
+                }
+                foreach (KeyValuePair<string, int> gems in ChapterGems)
+                {
+                    var row = new JSONObject();
+                    row["id"] = gems.Key;
+                    row["v"] = gems.Value;
                     rows.Add(row);
                 }
                 var looks = new JSONObject();
