@@ -7,6 +7,7 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 
 public static class Player
@@ -34,6 +35,8 @@ public static class Player
     {
         SceneTable.Fill();
         SceneManager.sceneLoaded += (scene, mode) => Print("scene loaded: " + scene.name + " (" + mode + ")");
+        shownPopups.Clear();
+        EngineHost.FrameEnded = PrintShownPopups;
         Print("start: SceneStart");
         EngineHost.Boot("SceneStart");
         EngineHost.Step();
@@ -80,7 +83,20 @@ public static class Player
                     EngineHost.Steps(2);
                     break;
                 case "scene":
-                    PrintScene();
+                    PrintScene(words.Length > 1 ? Find(words[1]) : null);
+                    break;
+                case "show":
+                    Show(words[1]);
+                    break;
+                case "pause":
+                    EngineHost.Focus(false);
+                    EngineHost.Pause(true);
+                    break;
+                case "resume":
+                    EngineHost.Away(words.Length > 1 ? float.Parse(words[1], System.Globalization.CultureInfo.InvariantCulture) : 0);
+                    EngineHost.Pause(false);
+                    EngineHost.Focus(true);
+                    EngineHost.Step();
                     break;
                 case "quit":
                     Quit();
@@ -97,31 +113,71 @@ public static class Player
         return true;
     }
 
-    static (Type type, string member) Split(string target)
+    // "Type.member" or "Type#N.member": the member of the Nth live component of that type (1-based)
+    static (Type type, int nth, string member) Split(string target)
     {
         int dot = target.LastIndexOf('.');
         if (dot <= 0) throw new ArgumentException("expected Type.member: " + target);
-        Type type = SceneTable.FindType(target.Substring(0, dot)) ?? throw new ArgumentException("no type " + target.Substring(0, dot));
-        return (type, target.Substring(dot + 1));
+        var (type, nth) = TypeOf(target.Substring(0, dot));
+        return (type, nth, target.Substring(dot + 1));
     }
 
-    /// <summary>The live, active component of that type, as a button in the scene would be wired to it.</summary>
-    static object Live(Type type)
+    static (Type type, int nth) TypeOf(string name)
     {
-        foreach (GameObject go in EngineHost.Objects)
+        int hash = name.IndexOf('#');
+        int nth = hash < 0 ? 1 : int.Parse(name.Substring(hash + 1));
+        if (hash >= 0) name = name.Substring(0, hash);
+        return (SceneTable.FindType(name) ?? throw new ArgumentException("no type " + name), nth);
+    }
+
+    /// <summary>The Nth live, active component of that type in the scenes' order, as a button in the scene would be wired to it.</summary>
+    static object Live(Type type, int nth = 1)
+    {
+        Component c = EngineHost.Objects.Where(go => go.activeInHierarchy).Select(go => go.GetComponent(type)).Where(x => x != null).Skip(nth - 1).FirstOrDefault();
+        return c ?? throw new InvalidOperationException("no active " + type.Name + (nth > 1 ? " #" + nth : ""));
+    }
+
+    /// <summary>The active object at "/Root/child/...", where a "Name#N" step takes the Nth active object of that name;
+    /// with hidden, hidden objects count too.</summary>
+    static GameObject Find(string path, bool hidden = false)
+    {
+        IEnumerable<GameObject> level = EngineHost.Objects.Where(o => o.transform.parent == null);
+        GameObject found = null;
+        foreach (string step in path.Trim('/').Split('/'))
         {
-            if (!go.activeInHierarchy) continue;
-            Component c = go.GetComponent(type);
-            if (c != null) return c;
+            int hash = step.LastIndexOf('#');
+            string name = hash < 0 ? step : step.Substring(0, hash);
+            int nth = hash < 0 ? 1 : int.Parse(step.Substring(hash + 1));
+            found = level.Where(o => (hidden || o.activeInHierarchy) && o.name == name).Skip(nth - 1).FirstOrDefault()
+                ?? throw new InvalidOperationException("no " + (hidden ? "" : "active ") + "object " + path + " (at " + step + ")");
+            level = Enumerable.Range(0, found.transform.childCount).Select(i => found.transform.GetChild(i).gameObject);
         }
-        throw new InvalidOperationException("no active " + type.Name);
+        return found;
+    }
+
+    /// <summary>A click on that object, as the event system sends it: to its click handlers, else to its nearest parent's.</summary>
+    static void Press(GameObject go)
+    {
+        for (Transform t = go.transform; t != null; t = t.parent)
+        {
+            var handlers = t.GetComponents<Component>().OfType<IPointerClickHandler>().ToList();
+            if (handlers.Count == 0) continue;
+            foreach (var h in handlers) h.OnPointerClick(new PointerEventData(EventSystem.current));
+            return;
+        }
+        throw new InvalidOperationException("nothing to press on " + go.name);
     }
 
     static void Tap(string target, string[] args)
     {
-        var (type, name) = Split(target);
+        if (target.StartsWith("/"))
+        {
+            Press(Find(target));
+            return;
+        }
+        var (type, nth, name) = Split(target);
         // a button field of the component: pressed as the user would press that button
-        if (type.GetField(name, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance)?.GetValue(Live(type)) is UnityEngine.UI.Button button)
+        if (type.GetField(name, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance)?.GetValue(Live(type, nth)) is UnityEngine.UI.Button button)
         {
             button.onClick.Invoke();
             return;
@@ -132,7 +188,7 @@ public static class Player
             .OrderBy(m => m.GetParameters().Length).FirstOrDefault()
             ?? throw new ArgumentException("no public handler " + target + " taking " + args.Length + " argument(s)");
         object[] values = method.GetParameters().Select((p, i) => i < args.Length ? Convert(args[i], p.ParameterType) : p.DefaultValue).ToArray();
-        method.Invoke(method.IsStatic ? null : Live(type), values);
+        method.Invoke(method.IsStatic ? null : Live(type, nth), values);
     }
 
     static object Convert(string text, Type type)
@@ -142,12 +198,13 @@ public static class Player
         return System.Convert.ChangeType(text, type, System.Globalization.CultureInfo.InvariantCulture);
     }
 
+    const BindingFlags all = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static;
+
     static void TypeText(string target, string text)
     {
-        var (type, name) = Split(target);
-        const BindingFlags all = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static;
+        var (type, nth, name) = Split(target);
         FieldInfo field = type.GetField(name, all) ?? throw new ArgumentException("no field " + target);
-        object owner = field.IsStatic ? null : Live(type);
+        object owner = field.IsStatic ? null : Live(type, nth);
         object input = field.GetValue(owner) ?? throw new InvalidOperationException(target + " is not set");
         Type inputType = input.GetType();
         inputType.GetProperty("text").SetValue(input, text);
@@ -158,10 +215,64 @@ public static class Player
         }
     }
 
-    static void PrintScene()
+    // the loaded scenes and their active root objects, or the active children of one object
+    static void PrintScene(GameObject parent)
     {
-        for (int i = 0; i < SceneManager.sceneCount; i++) Print("scene: " + SceneManager.GetSceneAt(i).name);
-        foreach (GameObject go in EngineHost.Objects.Where(o => o.activeInHierarchy && o.transform.parent == null))
+        if (parent == null)
+            for (int i = 0; i < SceneManager.sceneCount; i++) Print("scene: " + SceneManager.GetSceneAt(i).name);
+        foreach (GameObject go in EngineHost.Objects.Where(o => o.activeInHierarchy && o.transform.parent == parent?.transform))
             Print("  object: " + go.name + " [" + string.Join(", ", go.GetComponents<Component>().Select(c => c.GetType().Name)) + "]");
+    }
+
+    /// <summary>Prints what a user sees of an object path, a component ("Type", "Type#N") or its field or property.</summary>
+    static void Show(string target)
+    {
+        object value;
+        if (target.StartsWith("/")) value = Find(target, true);
+        else if (!target.Contains('.')) { var (t, n) = TypeOf(target); value = Live(t, n); }
+        else
+        {
+            var (type, nth, name) = Split(target);
+            MemberInfo member = (MemberInfo)type.GetField(name, all) ?? type.GetProperty(name, all) ?? throw new ArgumentException("no field " + target);
+            bool isStatic = member is FieldInfo f ? f.IsStatic : ((PropertyInfo)member).GetMethod.IsStatic;
+            object owner = isStatic ? null : Live(type, nth);
+            value = member is FieldInfo fi ? fi.GetValue(owner) : ((PropertyInfo)member).GetValue(owner);
+        }
+        if (value is System.Collections.IEnumerable items && !(value is string))
+        {
+            int i = 0;
+            foreach (object item in items) Print("show " + target + "[" + i++ + "]: " + Seen(item));
+            if (i == 0) Print("show " + target + ": (empty)");
+        }
+        else Print("show " + target + ": " + Seen(value));
+    }
+
+    static string Seen(object value)
+    {
+        if (value is Component c && c != null && TextOf(c) is string text) return (c.gameObject.activeInHierarchy ? "" : "(hidden) ") + "\"" + text + "\"";
+        GameObject go = value is Component comp && comp != null ? comp.gameObject : value as GameObject;
+        if (value is UnityEngine.Object o && o == null) return "none";
+        if (go == null) return value?.ToString() ?? "none";
+        if (!go.activeInHierarchy) return "hidden";
+        var texts = go.GetComponentsInChildren<Component>().Where(x => x.gameObject.activeInHierarchy).Select(TextOf).Where(x => !string.IsNullOrEmpty(x));
+        return "shown" + string.Concat(texts.Select(x => " | " + x));
+    }
+
+    /// <summary>The text a text or input component shows; null for other components.</summary>
+    static string TextOf(Component c) =>
+        c is TMPro.TMP_Text || c is TMPro.TMP_InputField || c is UnityEngine.UI.Text
+            ? (string)c.GetType().GetProperty("text").GetValue(c) : null;
+
+    // a generic popup's title and body, printed when it is shown and when a shown popup's text changes
+    static readonly Dictionary<GenericPopupManager, string> shownPopups = new Dictionary<GenericPopupManager, string>();
+
+    static void PrintShownPopups()
+    {
+        foreach (var popup in EngineHost.Objects.SelectMany(o => o.GetComponents<GenericPopupManager>()))
+        {
+            string seen = popup.textTitle?.text + " | " + popup.textBody?.text;
+            if (!popup.gameObject.activeInHierarchy) shownPopups.Remove(popup);
+            else if (!shownPopups.TryGetValue(popup, out string before) || before != seen) Print("popup: " + (shownPopups[popup] = seen));
+        }
     }
 }

@@ -15,11 +15,15 @@ namespace UnityEngine
         public static Action<string> Log = Console.WriteLine;
         public static bool QuitRequested;
         public static readonly List<string> OpenedUrls = new List<string>();
+        // called after every frame (the player prints what a user sees change)
+        public static Action FrameEnded;
         public static IEnumerable<GameObject> Objects => Engine.objects.Where(g => !g.destroyed).ToList();
 
         public static void Boot(string firstScene)
         {
             Engine.LoadSceneNow(firstScene, LoadSceneMode.Single);
+            // as Unity does when the application starts, after Awake
+            Pause(false);
         }
 
         public static void Step()
@@ -42,6 +46,7 @@ namespace UnityEngine
             Engine.RunCoroutines(true);
             Engine.ProcessDestroys();
             Time.Advance(DeltaTime);
+            FrameEnded?.Invoke();
         }
 
         // a prefab-like object outside every scene: no lifecycle calls, not found by Find; Instantiate makes live copies.
@@ -57,6 +62,9 @@ namespace UnityEngine
             foreach (var b in Engine.behaviours.ToList())
                 if (b.awoken && !b.destroyed && b.go != null && b.go.activeInHierarchy) Engine.CallByName(b, method, arg, true);
         }
+
+        // the application is away for that long: the real-time clock moves, no frame runs
+        public static void Away(float seconds) => Time.unscaled += seconds;
 
         public static void Pause(bool paused) => Broadcast("OnApplicationPause", paused);
         public static void Focus(bool focused)
@@ -87,7 +95,7 @@ namespace UnityEngine
             PlayerPrefs.Unload();
             Resources.loaded.Clear();
             AssetBundle.UnloadAllAssetBundles(true);
-            QuitRequested = false; OpenedUrls.Clear();
+            QuitRequested = false; OpenedUrls.Clear(); FrameEnded = null;
         }
     }
 }
