@@ -36,6 +36,9 @@ public static partial class SceneTable
         // the persistent manager the story scene asks whether its shared asset scene has loaded
         Add("SceneStart",
             "SceneManagerUtils = SceneManagerUtils");
+        // the tea that falls from the lobby's energy counter when a chapter's start spends energy
+        Add("SceneLobby2",
+            "SceneLobbyManager2/currencyTeaFallingImage = CanvasGroup AnimationTranslation AnimationCanvasGroupAlpha");
         Add("SceneStory0Splash",
             "StorySplashManager = StorySplashManager");
         // leaving the lobby for a story shows the story's splash

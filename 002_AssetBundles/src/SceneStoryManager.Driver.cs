@@ -7,7 +7,8 @@
  * prices the next line's choices; the chapter end opens the reward scene; any other step runs
  * through its stages on its own. Once the newest step is done and the ink story can go on, the
  * next ink line is read, the chapter is marked as being read and the ink state is saved to the
- * active story, and the step built from it is queued. A story restored from the save first shows again the line the reader was on.
+ * active story (except a line priced by the choice meta before it: the meta stays the saved place), and
+ * the step built from it is queued. A story restored from the save first shows again the line the reader was on.
  * Start begins the scene load once the story scene has been loaded from its pack.
  */
 using System.Collections.Generic;
@@ -53,7 +54,11 @@ public partial class SceneStoryManager : MonoBehaviour
         // the chapter being read is marked apart from the last completed one, which keeps the
         // saved place valid for the next load (equal marks mean no chapter is being read)
         storyProgress.Header.Progress[1] = chapterIndex;
-        SaveStoryState();
+        // the line a choice meta prices is not saved over the meta, so a restored story prices its choices again
+        if (null == pendingChoice)
+        {
+            SaveStoryState();
+        }
         ScreenOverlay.ParseAndQueue(inkStory.currentText, inkStory.currentTags, inkStory.currentChoices, false, false, false, true);
     }
 
