@@ -386,13 +386,15 @@ public class App42Manager : MonoBehaviour
 			if (failure == null)
 			{
 				lastOperationCode = OperationResultCode.success;
-				BackendOperationsManager.Instance2.ProcessApp42Success(reply, false, "");
+				// a cached run's reply and event are kept for the call that replays them
+				BackendOperationsManager.Instance2.ProcessApp42Success(reply, run.cacheRequest, run.cachedLabel);
 				if (run.onResponse != null)
 				{
 					run.onResponse(reply);
 				}
 				BackendOperationsManager.Instance2.FinishRequest(run.cacheRequest, run.cachedLabel, OperationOutcome.success);
-				DispatchIfAllowed(run.successEvent);
+				if (run.cacheRequest) BackendOperationsManager.Instance2.BroadcastEvent(run.successEvent, true, run.cachedLabel);
+				else DispatchIfAllowed(run.successEvent);
 			}
 			else
 			{

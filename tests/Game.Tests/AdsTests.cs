@@ -71,7 +71,7 @@ public class AdsTests
     {
         using var run = AnalyticsTests.NewPlayer();
         LevelPlay.Reset();
-        StoryTests.OpenChapter(run, 20);
+        StoryTests.OpenChapter(run);
         AdsManagerLP ads = StartAds();
         Assert.True(ads.IsReadyNonRewarded());
         var resumed = new List<float>();

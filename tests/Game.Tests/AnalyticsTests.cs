@@ -89,12 +89,12 @@ public class AnalyticsTests
         using var run = new GameRun();
         FirebaseAnalytics.LoggedEvents.Clear();
         AppsFlyer.SentEvents.Clear();
-        StoryTests.OpenChapter(run, 20);
+        StoryTests.OpenChapter(run);
         Assert.Contains("d1Ret_d1Board_d1ChaptSt", FirebaseAnalytics.LoggedEvents);
         Assert.DoesNotContain("d1Ret_d1Board_d1ChaptEnd", FirebaseAnalytics.LoggedEvents);
         const string Tap = "tap SceneStoryManager.OnScreenTap"; // the sample chapter read to its end
         foreach (string line in new[] { Tap, Tap, Tap, Tap, "tap DialogPlayerCharacterManager.OnChoice0Click", Tap, Tap,
-            "tap DialogPlayerCharacterManager.OnChoice1Click", Tap, "tap DialogPlayerCharacterManager.OnChoice1Click", Tap })
+            "tap DialogPlayerCharacterManager.OnChoice0Click", Tap, "tap DialogPlayerCharacterManager.OnChoice1Click", Tap })
         {
             Player.Execute(line);
             EngineHost.Steps(40);

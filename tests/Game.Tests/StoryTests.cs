@@ -1,148 +1,98 @@
-// Reading a chapter (issue 11): the sample story's first chapter (content folder Anthology1), started
-// with the game's own chapter-start request to the server stand-in, whose key decrypts the chapter's
-// ink; its lines run through ChoiceTextRouter into cutscene steps and the story scene's dialogs.
+// Reading a chapter (issues 11, 22): from the start, the lobby's Play brings the sample story's splash
+// and chapter (content folder Anthology1); the server stand-in hands out the key at chapter start, the
+// chapter's lines show in the ink's order, its choices take their branches and its end the reward scene.
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Security.Cryptography;
 using System.Text;
 using SimpleJSON;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using Xunit;
 
 public class StoryTests
 {
-    /// <summary>
-    /// Starts the game, brings the lobby's packs, gives the player the gems on the server (and the
-    /// balance's first-clear gems of a milestone chapter) and starts story 0 chapter 0.
-    /// </summary>
-    internal static void OpenChapter(GameRun run, int gems, Action beforeStoryLoads = null, string pack = null)
-    {
-        // a new player (the account object outlives a test run)
-        Account.Instance2.ResetAll();
-        run.Play("wait 300",
-            "tap AssetsManager.QueueAssetBundleDownload AssetBundleHeadersPack -1 -1 startDownloadAndProceed",
-            "tap AssetsManager.QueueAssetBundleDownload AssetBundleTextPack -1 -1 startDownloadAndProceed",
-            "tap AssetsManager.QueueAssetBundleDownload AssetBundleLobbyData 0 -1 startDownloadAndProceed",
-            "tap AssetsManager.QueueAssetBundleDownload AssetBundlePurchasingView -1 -1 startDownloadAndProceed",
-            "tap AssetsManager.DownloadQueuedAssetBundles OnOk OnFail", "wait 100");
-        JSONNode stored = ServerData(run);
-        stored["h"] = gems;
-        stored["GeneralBalance"] = JSON.Parse("{\"generalBalance\":[{\"id\":\"facr\",\"v\":3}]}");
-        File.WriteAllText(ServerFile(run), stored.ToString());
-        StartChapter(beforeStoryLoads, pack);
-    }
-
-    /// <summary>
-    /// Starts story 0 chapter 0 as the lobby's play button does (startPlayChapter, which hands out
-    /// the key); then the story's packs arrive as the splash brings them: the chapter asset pack's
-    /// bundle, the story scene and the pack's scene.
-    /// </summary>
-    static void StartChapter(Action beforeStoryLoads = null, string pack = null)
-    {
-        Account.Instance2.ActiveAnthologyIndex = 0;
-        Do("tap BackendOperationsManager.RequestLoadDefaultBundlesAndStartPlayChapter 0 0 0 OnChapterStarted OnChapterFailed");
-        beforeStoryLoads?.Invoke();
-        if (!AssetBundle.GetAllLoadedAssetBundles().Any(b => b.name == "assetbundlestory0assetpack0"))
-            AssetBundle.LoadFromFile(pack ?? Path.Combine(GameRun.ContentDir, "Anthology1", "assetbundlestory0assetpack0"));
-        SceneManager.LoadScene("SceneStory0");
-        SceneManager.LoadScene("SceneStory0AssetPack0", LoadSceneMode.Additive);
-        EngineHost.Steps(200);
-    }
-
-    static void Do(params string[] lines)
-    {
-        foreach (string line in lines)
-        {
-            Player.Execute(line);
-            EngineHost.Steps(40);
-        }
-    }
-
     const string Tap = "tap SceneStoryManager.OnScreenTap";
+    const string Rows = "tap /SceneStoryManager/playerCharacterPivot/dialogPlayerCharacterPrefab(Clone)/choicesPivot/";
+    const string Line = "show DialogPlayerCharacterManager.textBody";
+
+    /// <summary>The card and Play of the sample story in the lobby (its card in the lobby's catalogue rows).</summary>
+    static readonly string[] Play = { "tap ThumbnailItem#3.OpenFocusPanelOnPointerUp", "wait 60", "tap SceneLobbyManager2.OnPlayClick", "wait 300" };
+
+    /// <summary>A new player's first start: onboarding, then the sample story's card and Play, and the given lines.</summary>
+    internal static IEnumerable<string> ToChapter(params string[] then) => new[] { "wait 300",
+        "tap SceneOnboardingManager.OnStep0Continue", "tap SceneOnboardingManager.OnStep1Continue", "tap SceneOnboardingManager.OnStep2Continue",
+        "tap SceneOnboardingManager.OnGenreClick 1", "tap SceneOnboardingManager.OnStep3Continue", "wait 30",
+        "tap GenericPopupManager.buttonPositive", "wait 300" }.Concat(Play).Concat(then.SelectMany(l => new[] { l, "wait 40" }));
+
+    /// <summary>Plays a new player's first start into the sample chapter, then the given lines and checks.</summary>
+    internal static void OpenChapter(GameRun run, params object[] then) => run.Play(LobbyTests.Steps(ToChapter().Concat(then).ToArray()));
 
     static string ServerFile(GameRun run) => Path.Combine(run.DataDir, "server", Account.Instance2.DeviceId + ".json");
 
-    static JSONNode ServerData(GameRun run) => JSON.Parse(File.ReadAllText(ServerFile(run)));
-
-    static string[] StoryLines(GameRun run) => run.Log.Where(l => l.StartsWith("story")).Select(l => l.Trim()).ToArray();
-
-    static string PopupBodies() => string.Join(" | ", EngineHost.Objects.Where(o => o.activeInHierarchy)
-        .Select(o => o.GetComponent<GenericPopupManager>()).Where(p => p != null).Select(p => p.textBody.text));
+    static string[] Seen(GameRun run, string start) => run.Log.Where(l => l.StartsWith(start)).Select(l => l.Trim()).ToArray();
 
     [Fact]
-    public void TheSampleChapterReadsThroughItsChoicesToTheRewardScene()
+    public void TheChapterFromTheLobbysPlayReadsItsChoicesKeepsItsPlaceAndEndsInTheReward()
     {
         using var run = new GameRun();
-        OpenChapter(run, 20);
-        // title, narrator, Anna, me; the free choice: wave
-        Do(Tap, Tap, Tap, Tap, "tap DialogPlayerCharacterManager.OnChoice0Click", Tap, Tap);
-        // the premium choice (the ring, 15 gems), then the stat choice that needs 1 charm (waving gave 1)
-        Do("tap DialogPlayerCharacterManager.OnChoice1Click", Tap, "tap DialogPlayerCharacterManager.OnChoice1Click");
-        Assert.Equal(5, Account.Instance2.BestScore.Value());
-        // the chapter's end grants the first-clear gems of a milestone chapter (balance "facr")
-        Do(Tap);
-        EngineHost.Steps(300);
+        // the server's promo codes: the player's gems come from a code typed in the lobby
+        Directory.CreateDirectory(Path.Combine(run.DataDir, "server"));
+        File.WriteAllText(Path.Combine(run.DataDir, "server", "promocodes.json"), "{\"GEMS20\":{\"h\":20}}");
+        // title, narrator, Anna, me; the free choice (wave, one charm); the ring (15 gems) refused with none, then leaving
+        run.Play(ToChapter(Tap, Tap, Tap, Tap, Rows + "choiceStandardPrefab(Clone)#1", Tap, Tap, Rows + "choicePremiumPrefab(Clone)", Line));
+        Assert.Contains("d1Ret_d1Board_d1ChaptSt", Seen(run, "FirebaseAnalytics:").Last(l => l.Contains("Chapt")));
+        Assert.Contains("nomorediamonds", Seen(run, "popup:").Last());
+        Assert.StartsWith("show DialogPlayerCharacterManager.textBody: \"What do I give her?", Seen(run, "show").Last());
+
+        // the next start: 20 gems from the code, the same line again, the ring bought, the stat choice a charm needs, the end
+        SyncTests.NewProcess();
+        int second = run.Log.Count;
+        run.Restart(new[] { "wait 300", "tap GenericPopupManager.buttonPositive", "wait 30", "tap CommonUserInterface.ShowPopupPromoCodes",
+            "type PopupPromoCodes.textInput GEMS20", "tap PopupPromoCodes.OnEndEdit", "wait 30", "tap GenericPopupManager.buttonPositive" }
+            .Concat(Play).Concat(new[] { Rows + "choicePremiumPrefab(Clone)", "wait 40", Tap, "wait 40", Rows + "choiceStat0Prefab(Clone)", "wait 40",
+            Tap, "wait 300", "show SceneRewardManager.textHardCurrencyAmount", "show SceneRewardManager.textStat0Amount",
+            // Continue: the server's next sync (the first-clear gems of a milestone chapter, 3, are credited there too)
+            "tap SceneRewardManager.OnContinueClick", "wait 600" }));
 
         Assert.Equal(new[] {
             "story title: A Quiet Evening", "story: ...: The lounge is quiet tonight.", "story: Anna: Hello there!",
             "story: Me: Hi, Anna.", "story: Me: What do I do?", "story: Anna: Nice to see you too.",
-            "story: Anna: You seem friendly tonight.", "story: Me: What do I give her?", "story: Anna: It is beautiful!",
-            "story: Me: How do I answer?", "story: ...: The evening ends." }, StoryLines(run));
-        Assert.Equal(5, ServerData(run)["h"].AsInt);
-        Assert.Equal(5 + 3, Account.Instance2.BestScore.Value());
-        Assert.Equal(2, SceneRewardManager.stats[0]);
-        Assert.Equal("SceneAnthology0Reward", SceneManager.GetActiveScene().name);
+            "story: Anna: You seem friendly tonight.", "story: Me: What do I give her?", "story: Me: What do I give her?",
+            "story: Anna: It is beautiful!", "story: Me: How do I answer?", "story: ...: The evening ends." }, Seen(run, "story"));
+        Assert.Equal(new[] { "show SceneRewardManager.textHardCurrencyAmount: \"8\"", "show SceneRewardManager.textStat0Amount: \"2\"" },
+            Seen(run, "show").Skip(1));
+        Assert.True(run.IndexOf("scene loaded: SceneLobby2", run.IndexOf("> tap SceneRewardManager.OnContinueClick", second)) > 0);
+        Assert.Equal(8, JSON.Parse(File.ReadAllText(ServerFile(run)))["h"].AsInt);
+        Assert.Equal(8, Account.Instance2.BestScore.Value());
     }
 
     [Fact]
-    public void APremiumChoiceTheAccountCannotPayIsRefusedWithThePopup()
+    public void AChapterThatCannotBeReadShowsItsLoadErrorPopup()
     {
-        using var run = new GameRun();
-        OpenChapter(run, 5);
-        Do(Tap, Tap, Tap, Tap, "tap DialogPlayerCharacterManager.OnChoice1Click", Tap, Tap, "tap DialogPlayerCharacterManager.OnChoice1Click");
-
-        Assert.Contains("nomorediamonds", PopupBodies());
-        Assert.Equal("story: Me: What do I give her?", StoryLines(run).Last());
-        Assert.Equal(5, ServerData(run)["h"].AsInt);
-    }
-
-    [Fact]
-    public void LeavingAndComingBackShowsTheLineTheReaderWasOn()
-    {
-        using var run = new GameRun();
-        OpenChapter(run, 0);
-        // back to the lobby (the game restarts into it), then the same chapter again
-        Do(Tap, Tap, "tap SceneStoryManager.OnBackClick");
-        EngineHost.Steps(300);
-        int back = run.Log.Count;
-        StartChapter();
-        Do(Tap);
-
-        Assert.Equal(new[] { "story: Anna: Hello there!", "story: Me: Hi, Anna." },
-            run.Log.Skip(back).Where(l => l.StartsWith("story")).Select(l => l.Trim()));
-    }
-
-    [Fact]
-    public void AChapterThatCannotBeReadTakesItsLoadErrorPopup()
-    {
-        using (var run = new GameRun())
+        string ink = File.ReadAllText(Path.Combine(GameRun.ContentDir, "Anthology1", "story0chapter0.ink.json"));
+        // encrypted with another key than the server's; the server's key (encrypt-chapter.sh) on a script without its language marker
+        foreach ((string key, string script, string error) in new[] { ("a-key", ink, "storyloaderr4"),
+            ("IIapoOwBf0AgvE6u5ZxTQp6nBEo5y3Tz", ink.Replace("DEFAULTLANG", "LANG"), "storyloaderr3") })
         {
-            OpenChapter(run, 0, () => SceneStoryManager.chapterSecurityKey = "not-the-chapter-key");
-            Assert.Contains("storyloaderr4", PopupBodies());
-            Assert.Empty(StoryLines(run));
-        }
-        // the chapter's script without its language marker, encrypted with the key it is opened with
-        using (var run = new GameRun())
-        {
-            string ink = File.ReadAllText(Path.Combine(GameRun.ContentDir, "Anthology1", "story0chapter0.ink.json")).Replace("DEFAULTLANG", "LANG");
-            string pack = Path.Combine(run.DataDir, "pack");
-            File.WriteAllText(pack, "{\"bundle\":\"assetbundlestory0assetpack0\",\"assets\":[{\"name\":\"chapterInk\",\"text\":\"" + Encrypt(ink, "a-key") + "\"}]}");
-            OpenChapter(run, 0, () => SceneStoryManager.chapterSecurityKey = "a-key", pack);
-            Assert.Contains("storyloaderr3", PopupBodies());
-            Assert.Empty(StoryLines(run));
+            using var run = new GameRun();
+            string depot = Path.Combine(run.DataDir, "depot");
+            foreach (string file in Directory.GetFiles(GameRun.ContentDir, "*", SearchOption.AllDirectories))
+            {
+                string copy = Path.Combine(depot, Path.GetRelativePath(GameRun.ContentDir, file));
+                Directory.CreateDirectory(Path.GetDirectoryName(copy));
+                File.Copy(file, copy);
+            }
+            File.WriteAllText(Path.Combine(depot, "Anthology1", "assetbundlestory0assetpack0"),
+                "{\"bundle\":\"assetbundlestory0assetpack0\",\"assets\":[{\"name\":\"chapterInk\",\"type\":\"TextAsset\",\"text\":\"" + Encrypt(script, key) + "\"}]}");
+            Process.Start("sh", Path.Combine(depot, "rebuild-manifests.sh")).WaitForExit();
+            Environment.SetEnvironmentVariable("GAME_CONTENT_URL", new Uri(depot).AbsoluteUri + "/");
+
+            run.Play(ToChapter("show GenericPopupManager.textBody"));
+            Assert.Contains(error, Seen(run, "show").Last());
+            Assert.Empty(Seen(run, "story"));
         }
     }
 
@@ -150,19 +100,20 @@ public class StoryTests
     public void PaidChoicesComeFirstAndAStatChoiceNeedsItsPoints()
     {
         using var run = new GameRun();
-        OpenChapter(run, 20);
+        float ring = 0, flower = 0;
         // leaving Anna gives no charm, and the mood the ink sets is the one her next line reads
-        Do(Tap, Tap, Tap, Tap, "tap DialogPlayerCharacterManager.OnChoice1Click", Tap, Tap);
-        Assert.Contains("story: Anna: You seem cold tonight.", StoryLines(run));
-        // the paid ring (written second) stands above the free flower
-        ChoicePremiumManager ring = EngineHost.Objects.Where(o => o.activeInHierarchy && o.transform.parent?.name == "choicesPivot")
-            .Select(o => o.GetComponent<ChoicePremiumManager>()).Single(c => c != null);
-        ChoiceStandardManager flower = ring.transform.parent.GetComponentInChildren<ChoiceStandardManager>();
-        Assert.True(ring.GetComponent<RectTransform>().anchoredPosition.y > flower.GetComponent<RectTransform>().anchoredPosition.y);
-        Do("tap DialogPlayerCharacterManager.OnChoice0Click", Tap, Tap, "tap DialogPlayerCharacterManager.OnChoice1Click");
+        run.Play(LobbyTests.Steps(ToChapter(Tap, Tap, Tap, Tap, Rows + "choiceStandardPrefab(Clone)#2", Tap, Tap).Cast<object>().Append((Action)(() =>
+        {
+            Transform rows = UnityEngine.Object.FindObjectsOfType<ChoicePremiumManager>().Single(c => c.transform.parent.name == "choicesPivot").transform.parent;
+            ring = rows.GetComponentInChildren<ChoicePremiumManager>().GetComponent<RectTransform>().anchoredPosition.y;
+            flower = rows.GetComponentInChildren<ChoiceStandardManager>().GetComponent<RectTransform>().anchoredPosition.y;
+        })).Concat(new[] { Rows + "choiceStandardPrefab(Clone)", "wait 40", Tap, "wait 40", Rows + "choiceStat0Prefab(Clone)", "wait 40" }).ToArray()));
 
-        Assert.Contains("notenoughstats", PopupBodies());
-        Assert.Equal("story: Me: How do I answer?", StoryLines(run).Last());
+        Assert.Contains("story: Anna: You seem cold tonight.", Seen(run, "story"));
+        // the paid ring (written second) stands above the free flower
+        Assert.True(ring > flower);
+        Assert.Contains("notenoughstats", Seen(run, "popup:").Last());
+        Assert.Equal("story: Me: How do I answer?", Seen(run, "story").Last());
     }
 
     [Fact]
@@ -215,15 +166,16 @@ public class StoryTests
     public void ASaveThatMarksNoChapterBeingReadStartsTheChapterAgain()
     {
         using var run = new GameRun();
-        OpenChapter(run, 0);
-        Do(Tap, Tap, "tap SceneStoryManager.OnBackClick");
-        EngineHost.Steps(300);
-        StorySaveData save = Account.Instance2.GetStorySaveSafe(0, -1);
-        save.Header.Progress[0] = save.Header.Progress[1];
-        int back = run.Log.Count;
-        StartChapter();
+        int back = 0;
+        // two lines read, back to the lobby; the save then marks no chapter being read, and Play again
+        run.Play(LobbyTests.Steps(ToChapter(Tap, Tap, "tap SceneStoryManager.OnBackClick", "wait 900").Cast<object>().Append((Action)(() =>
+        {
+            StorySaveData save = Account.Instance2.GetStorySaveSafe(0, -1);
+            save.Header.Progress[1] = save.Header.Progress[0];
+            back = run.Log.Count;
+        })).Concat(Play).ToArray()));
 
-        Assert.Contains("savecorrupterr", PopupBodies());
+        Assert.Contains("savecorrupterr", Seen(run, "popup:").Last());
         Assert.Equal("story title: A Quiet Evening", run.Log.Skip(back).First(l => l.StartsWith("story")).Trim());
     }
 

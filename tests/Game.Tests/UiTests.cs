@@ -140,18 +140,15 @@ public class UiTests
             trace.group = Object.FindObjectOfType<SceneStoryManager>().storyInterfaceHeaderManager.GetComponent<CanvasGroup>();
         };
         UnityEngine.SceneManagement.SceneManager.sceneLoaded += loaded;
-        try { StoryTests.OpenChapter(run, 20); }
+        var escapes = new List<int>();
+        try { StoryTests.OpenChapter(run, "key Escape", (System.Action)(() => escapes.Add(backs)),
+            "tap StoryInterfaceHeaderManager.PauseEvents", "key Escape", (System.Action)(() => escapes.Add(backs))); } // the header's own gate
         finally { UnityEngine.SceneManagement.SceneManager.sceneLoaded -= loaded; }
-        // the header starts hidden and fades in over frames to opaque when the story shows it
+        // the header starts hidden and fades in over frames to opaque when the story shows it (and out after its time)
         Assert.InRange(trace.seen[0], 0f, 0.1f);
         Assert.Contains(trace.seen, a => a > 0.1f && a < 0.9f);
-        Assert.Equal(1f, trace.seen[^1]);
-
-        Player.Execute("key Escape");
-        Assert.Equal(1, backs);
-        Player.Execute("tap StoryInterfaceHeaderManager.PauseEvents"); // the header's own gate
-        Player.Execute("key Escape");
-        Assert.Equal(1, backs);
+        Assert.Contains(trace.seen, a => a > 0.95f);
+        Assert.Equal(new[] { 1, 1 }, escapes);
     }
 
     static GameObject Camera(params System.Type[] effects)
