@@ -213,11 +213,20 @@ public partial class SceneStoryManager : MonoBehaviour
 
     private void OnStoreReady()
     {
+        OnSplashAssetsDownloaded();
+        StartCoroutine(DelayedCompletionRoutine());
+    }
+
+    /// <summary>
+    /// The story's packs are in (the splash's downloads succeeded): purchasing starts and the loading
+    /// overlay goes, as when the lounge's packs are in, without opening the lounge.
+    /// </summary>
+    private void OnSplashAssetsDownloaded()
+    {
         PurchaseManagerBridge.GetInstanceOrFind().GetPurchaseManager().Initialize();
         AssetsManager.Instance2.ResetForceNoParallelLoadOperations();
         CommonUserInterface.Instance.HideConnectingAnimation();
         ResetLoadingAndHidePopup();
-        StartCoroutine(DelayedCompletionRoutine());
     }
 
     private bool HasEnvironment(string identifierName)

@@ -76,7 +76,7 @@ EventDispatcher.Instance.Subscribe(onCollectableDialogUsed, HideLoungeInterface)
 EventDispatcher.Instance.Subscribe(onCollectableDialogShown, HideStoryInterface);
 EventDispatcher.Instance.Subscribe("OnDialogReadInputEndEdit", ApplyReadInputChoice);
 EventDispatcher.Instance.Subscribe("OnAccountSave", OnAvatarPanelRequested);
-EventDispatcher.Instance.Subscribe("OnStorySplashManagerAssetsDownloadSuccess", OnStoreReady);
+EventDispatcher.Instance.Subscribe("OnStorySplashManagerAssetsDownloadSuccess", OnSplashAssetsDownloaded);
 EventDispatcher.Instance.Subscribe(onAvatarScreenClosed, FinishStoryLoad);
 EventDispatcher.Instance.Subscribe(onStoryAdsProviderAdSuccess, OnStoryAdsProviderAdSuccess);
 EventDispatcher.Instance.Subscribe("OnPopupRemoveAdsManagerDismissed", ResumeRemoveAdsOffer);

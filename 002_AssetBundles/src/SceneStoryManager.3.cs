@@ -73,7 +73,7 @@ public partial class SceneStoryManager : MonoBehaviour
         EventDispatcher.Instance.UnsubscribeC(onCollectableDialogShown, new UnityEngine.Events.UnityAction(HideStoryInterface));
         EventDispatcher.Instance.UnsubscribeC("OnDialogReadInputEndEdit", new UnityEngine.Events.UnityAction(ApplyReadInputChoice));
         EventDispatcher.Instance.UnsubscribeC("OnAccountSave", new UnityEngine.Events.UnityAction(OnAvatarPanelRequested));
-        EventDispatcher.Instance.UnsubscribeC("OnStorySplashManagerAssetsDownloadSuccess", new UnityEngine.Events.UnityAction(OnStoreReady));
+        EventDispatcher.Instance.UnsubscribeC("OnStorySplashManagerAssetsDownloadSuccess", new UnityEngine.Events.UnityAction(OnSplashAssetsDownloaded));
         EventDispatcher.Instance.UnsubscribeC(onAvatarScreenClosed, new UnityEngine.Events.UnityAction(FinishStoryLoad));
         EventDispatcher.Instance.UnsubscribeC(onStoryAdsProviderAdSuccess, new UnityEngine.Events.UnityAction(OnStoryAdsProviderAdSuccess));
         EventDispatcher.Instance.UnsubscribeC("OnPopupRemoveAdsManagerDismissed", new UnityEngine.Events.UnityAction(ResumeRemoveAdsOffer));
