@@ -1,7 +1,7 @@
 /// <summary>
-/// The LevelPlay app key and the rewarded and interstitial ad units that AdsManagerLP starts the
-/// SDK and its ads with. They are settings (environment variables LEVELPLAY_APP_KEY,
-/// LEVELPLAY_REWARDED_AD_UNIT_ID and LEVELPLAY_INTERSTITIAL_AD_UNIT_ID), since the keys belong to
+/// The LevelPlay app key and the rewarded ad unit that AdsManagerLP starts the
+/// SDK and its ad with. They are settings (environment variables LEVELPLAY_APP_KEY and
+/// LEVELPLAY_REWARDED_AD_UNIT_ID), since the keys belong to
 /// the dashboard account a build is made for; unset, they fall back to plain names.
 /// </summary>
 public static class AdsConfig
@@ -14,11 +14,6 @@ public static class AdsConfig
 	public static string RewardedAdUnitId
 	{
 		get { return Setting("LEVELPLAY_REWARDED_AD_UNIT_ID", "rewarded-video"); }
-	}
-
-	public static string InterstitialAdUnitId
-	{
-		get { return Setting("LEVELPLAY_INTERSTITIAL_AD_UNIT_ID", "interstitial"); }
 	}
 
 	static string Setting(string name, string fallback)

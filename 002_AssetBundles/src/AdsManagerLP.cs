@@ -9,7 +9,6 @@ public class AdsManagerLP : MonoBehaviour
 {
 	// Variables
 	private Unity.Services.LevelPlay.LevelPlayRewardedAd rewardedVideo;
-	private Unity.Services.LevelPlay.LevelPlayInterstitialAd interstitialAd;
 	private bool sdkInitialized = false;
     private static AdsManagerLP psample;
     private int onAdFinishStatus = 0;
@@ -56,13 +55,6 @@ public class AdsManagerLP : MonoBehaviour
         rewardedVideo.OnAdClosed += RewardedVideoOnAdClosedEvent;
         rewardedVideo.OnAdImpressionDataReady += RewardedVideoOnAdImpressionDataReadyEvent;
 
-        interstitialAd = new Unity.Services.LevelPlay.LevelPlayInterstitialAd(AdsConfig.InterstitialAdUnitId);
-        interstitialAd.OnAdLoadFailed += RewardedVideoOnAdLoadFailedEvent;
-        interstitialAd.OnAdDisplayed += RewardedVideoOnAdDisplayedEvent;
-        interstitialAd.OnAdDisplayFailed += RewardedVideoOnAdDisplayedFailedEvent;
-        interstitialAd.OnAdClosed += InterstitialOnAdClosedEvent;
-        interstitialAd.OnAdImpressionDataReady += RewardedVideoOnAdImpressionDataReadyEvent;
-
         RefreshAdUnits();
     }
 
@@ -99,7 +91,16 @@ public class AdsManagerLP : MonoBehaviour
         if (sdkInitialized && rewardedVideo != null)
         {
             GameUtils.LogDebugIfEnabledFlag("AdsManagerLP: ShowAdRewarded() called");
-            PrepareAdShow(evName, evNameAdWatch, evNameAdFail);
+            this.onAdFinishStatus = 0;
+            this.eventName = evName;
+            this.eventNameAdWatch = evNameAdWatch;
+            this.eventNameAdFail = evNameAdFail;
+            // make sure audio is not paused
+            if (!IsInAppOfferwallVisible())
+            {
+                AudioListener.pause = false;
+            }
+            ApplicationFocusManager.Deactivate();
             rewardedVideo.ShowAd();
         }
     }
@@ -125,35 +126,6 @@ public class AdsManagerLP : MonoBehaviour
 
     public void ShowAdNonRewarded(string evName, string evNameAdWatch, string evNameAdFail)
     {
-        if (sdkInitialized && interstitialAd != null)
-        {
-            GameUtils.LogDebugIfEnabledFlag("AdsManagerLP: ShowAdNonRewarded() called");
-            PrepareAdShow(evName, evNameAdWatch, evNameAdFail);
-            interstitialAd.ShowAd();
-        }
-    }
-
-    // the events the ad's end raises, audio on and the focus sync off while a full-screen ad shows
-    void PrepareAdShow(string evName, string evNameAdWatch, string evNameAdFail)
-    {
-        this.onAdFinishStatus = 0;
-        this.eventName = evName;
-        this.eventNameAdWatch = evNameAdWatch;
-        this.eventNameAdFail = evNameAdFail;
-        // make sure audio is not paused
-        if (!IsInAppOfferwallVisible())
-        {
-            AudioListener.pause = false;
-        }
-        ApplicationFocusManager.Deactivate();
-    }
-
-    // an interstitial has no reward: watching it to the end is its success
-    void InterstitialOnAdClosedEvent(Unity.Services.LevelPlay.LevelPlayAdInfo apm)
-    {
-        GameUtils.LogDebugIfEnabledFlag("AdsManagerLP: Received InterstitialOnAdClosedEvent");
-        onAdFinishStatus = 1;
-        StartCoroutine(DCNGCDGMMBP(apm));
     }
 
     void RewardedVideoOnAdDisplayedEvent(Unity.Services.LevelPlay.LevelPlayAdInfo apm)
@@ -242,10 +214,6 @@ public class AdsManagerLP : MonoBehaviour
                 rewardedVideo.LoadAd();
             }
         }
-        if (interstitialAd != null && !interstitialAd.IsAdReady())
-        {
-            interstitialAd.LoadAd();
-        }
     }
 
     public void TryLoadAd()
@@ -279,7 +247,7 @@ public class AdsManagerLP : MonoBehaviour
     }
     public bool IsReadyNonRewarded()
     {
-        return sdkInitialized && interstitialAd != null && interstitialAd.IsAdReady();
+        return false;
     }
 
     public bool IsAdShowing()
@@ -357,10 +325,6 @@ public class AdsManagerLP : MonoBehaviour
             if (rewardedVideo != null)
             {
                 rewardedVideo.DestroyAd();
-            }
-            if (interstitialAd != null)
-            {
-                interstitialAd.DestroyAd();
             }
             psample = null;
         }

@@ -67,26 +67,6 @@ public class AdsTests
     }
 
     [Fact]
-    public void StoryIntrusiveAdShowsAnInterstitialResumesTheStoryAndReloads()
-    {
-        using var run = AnalyticsTests.NewPlayer();
-        LevelPlay.Reset();
-        StoryTests.OpenChapter(run, 20);
-        AdsManagerLP ads = StartAds();
-        Assert.True(ads.IsReadyNonRewarded());
-        var resumed = new List<float>();
-        EventDispatcher.Instance.Subscribe(SceneStoryManager.onStoryAdsProviderAdSuccess, () => resumed.Add(0));
-
-        Player.Execute("tap SceneStoryManager.OnReadyToWatchIntrusiveAd");
-        EngineHost.Steps(5);
-        Assert.Single(resumed);
-        Assert.Contains(run.Log, l => l.Contains("INTERSTITIAL interstitial shown"));
-        Assert.False(ads.IsAdShowing());
-        Assert.True(ads.IsReadyNonRewarded()); // loaded again after closing
-        Assert.True(ads.IsReadyRewarded());    // the rewarded ad was left alone
-    }
-
-    [Fact]
     public void DeclinedConsentIsStoredAndHandedToTheAdService()
     {
         using var run = AnalyticsTests.NewPlayer();
