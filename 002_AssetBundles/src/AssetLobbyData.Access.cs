@@ -53,7 +53,6 @@ public partial class AssetLobbyData : ScriptableObject
 
     // The franchises table.
     public FranchiseRepository GetFranchises() { return LoadFranchisesHub(); }
-    public FranchiseRepository GetLobbyData() { return LoadFranchisesHub(); }
     public FranchiseRepository GetLayout() { return LoadFranchisesHub(); }
 
     // The explore table.

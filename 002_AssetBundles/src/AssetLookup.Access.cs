@@ -21,6 +21,4 @@ public partial class AssetLookup
     public static List<Sprite> GetAchievementSpritesFromOne(List<string> achievementIds, bool sortedByNewestFirst = true) { return GetAchievementSprites(achievementIds, sortedByNewestFirst); }
 
     public static string LookupLocalizedHint(string key, string tableName, LanguageCode language) { return LookupLocalizedText(key, tableName, language); }
-
-    public static string LookupLocalizedHint(int rowIndex, string tableName, LanguageCode language) { return LookupLocalizedText(rowIndex, tableName, language); }
 }

@@ -121,9 +121,6 @@ public partial class AssetProfileData : ScriptableObject
     public List<AssetLiveProfileTheme> ReturnAllLiveProfileThemes() { return GetLiveThemeAssetsA(); }
     public List<AssetLiveProfileTheme> GetLiveProfileAvatarThemes() { return GetLiveThemeAssetsA(); }
 
-    // The offensive words list of a language.
-    public TextAsset MHNELNPLCFH(LanguageCode contentLanguage) { return FindOffensiveWordAssetF(contentLanguage); }
-
     // A string from the top match balance.
     public string IAOPFFMOHFB(string searchStr) { return LookupBalanceStringE(searchStr); }
 }

@@ -12,10 +12,6 @@ public class CrownSilverHandler : CutsceneStep {
 	/// Language of untagged story text; SceneStoryManager restores it from the story save.
 	/// </summary>
 	public static LanguageCode POONBAFPIJH = LanguageCode.en;
-	/// <summary>
-	/// Language the running story was last shown in, restored from the story save.
-	/// </summary>
-	public static LanguageCode CurrentLanguage = LanguageCode.en;
 
 	public enum StepState { start, done };
 	public StepState CurrentState;

@@ -1,14 +1,11 @@
 /*
  * The lobby reads an offer's kind as its Status: Pending is the pass offer (LiveOfferKind
- * liveOfferPass, value 0), the one whose pass the lobby opens on entry; the other values follow
- * LiveOfferKind's order.
+ * liveOfferPass, value 0), the one whose pass the lobby opens on entry.
  */
 
 public enum EntryStatus
 {
-    Pending = LiveOfferKind.liveOfferPass,
-    CardsVolSale = LiveOfferKind.liveOfferCardsVolSale,
-    CardsVolChances = LiveOfferKind.liveOfferCardsVolChances
+    Pending = LiveOfferKind.liveOfferPass
 }
 
 public partial class OfferRecord

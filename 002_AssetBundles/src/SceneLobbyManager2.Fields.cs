@@ -146,7 +146,6 @@ public partial class SceneLobbyManager2 : MonoBehaviour
     private const string CoverSearchNoneName = "CoverSearchNone";
     private const string CoverUndatedName = "CoverUndated";
     private const string CoverYearName = "CoverYear";
-    private const string currentBranch = "CurrentBranch";
     private const string DailyReturnPortraitCdnFailedEvent = "DailyReturnPortraitCdnFailedEvent";
     private const string DailyReturnPortraitCdnSuccessEvent = "DailyReturnPortraitCdnSuccessEvent";
     private const string ExplorePatternName = "PatternExplore";
@@ -162,7 +161,6 @@ public partial class SceneLobbyManager2 : MonoBehaviour
     private const string IncentRewardAdSuccessCallback = "IncentRewardAdSuccessCallback";
     private const string LobbySearchButtonName = "lobby_search_button";
     private const string LobbySearchButtonOnName = "lobby_search_button_on";
-    private const string localizationIndex = "LocalizationIndex";
     private const float LogoMargin = 20f;
     private const float LogoWidthLarge = 60f;
     private const float LogoWidthMax = 160f;
@@ -245,7 +243,6 @@ public partial class SceneLobbyManager2 : MonoBehaviour
     private const string onPopupUpdateWelcomeWhatsMoreClick = "OnPopupUpdateWelcomeWhatsMoreClick";
     private const string onPrepareOfferwallFailed = "OnPrepareOfferwallFailed";
     private const string onPrepareOfferwallSuccess = "OnPrepareOfferwallSuccess";
-    private const string OnQueuedDownloadsFinished = "OnQueuedDownloadsFinished";
     private const string onQueueLobbyDownloads = "OnQueueLobbyDownloads";
     private const string onQuitApplication = "OnQuitApplication";
     private const string onQuitRequested = "OnQuitRequested";

@@ -84,11 +84,6 @@ namespace AssetBundles
             return url + folderName + "/";
         }
 
-        private static string FolderName(int folderIndex)
-        {
-            return ((AnthologyKind)folderIndex).ToString();
-        }
-
         public static bool ManifestInitialized(int folderIndex)
         {
             return manifests.ContainsKey(folderIndex);
