@@ -129,10 +129,17 @@ public class AdsTests
     {
         using var run = AnalyticsTests.NewPlayer();
         run.Play("wait 300"); // quitting pauses the app first
-        List<NotificationManager.ScheduledNotification> reminders = NotificationManager.Scheduled;
+        // the reminders the notification manager logged since it last cancelled them all: icon and time
+        List<(string Icon, DateTime FireTime)> Reminders()
+        {
+            int from = run.Log.FindLastIndex(l => l.Contains("NotificationManager: all scheduled notifications cancelled")) + 1;
+            return run.Log.Skip(from).Select(l => System.Text.RegularExpressions.Regex.Match(l, "NotificationManager: scheduled \".*\" icon (\\S+) at (\\S+ \\S+)"))
+                .Where(m => m.Success).Select(m => (m.Groups[1].Value, DateTime.ParseExact(m.Groups[2].Value, "u", null))).ToList();
+        }
+        var reminders = Reminders();
         // a new player: the energy reminder (no energy), the daily gem one and four heart ones
         Assert.Equal(new[] { "notiftea", "notifgem", "notifheart", "notifheart", "notifheart", "notifheart" },
-            reminders.Select(n => n.SmallIcon.Replace("small", "")));
+            reminders.Select(n => n.Icon.Replace("small", "")));
         Assert.All(reminders, n => Assert.InRange(n.FireTime.Hour, 9, 20));
         int[] heartDays = { 5, 7, 14, 28 };
         for (int i = 0; i < 4; i++)
@@ -142,9 +149,9 @@ public class AdsTests
         }
 
         EngineHost.Pause(false);
-        Assert.Empty(reminders);
+        Assert.Empty(Reminders());
         EngineHost.Pause(true);
-        Assert.Equal(6, reminders.Count);
+        Assert.Equal(6, Reminders().Count);
     }
 
     [Fact]

@@ -20,35 +20,16 @@ namespace GleyPushNotifications
         }
 
         /// <summary>
-        /// Local notifications scheduled and not cancelled, in scheduling order. Nothing is shown on
-        /// this platform; each one is logged when scheduled.
-        /// </summary>
-        public static readonly System.Collections.Generic.List<ScheduledNotification> Scheduled = new System.Collections.Generic.List<ScheduledNotification>();
-
-        public class ScheduledNotification
-        {
-            public string Title;
-            public string Text;
-            public System.DateTime FireTime;
-            public System.TimeSpan? RepeatInterval;
-            public string SmallIcon;
-            public string LargeIcon;
-            public string CustomData;
-        }
-
-        /// <summary>
-        /// Schedules one notification after timeDelay; a repeatInterval makes it repeat.
+        /// Schedules one notification after timeDelay; a repeatInterval makes it repeat. Nothing is
+        /// shown on this platform: each one is logged.
         /// </summary>
         public void ScheduleNotificationSixteen(string title, string text, System.TimeSpan timeDelay, string smallIcon, string largeIcon, string customData, System.TimeSpan? repeatInterval)
         {
-            ScheduledNotification n = new ScheduledNotification { Title = title, Text = text, FireTime = System.DateTime.Now + timeDelay, RepeatInterval = repeatInterval, SmallIcon = smallIcon, LargeIcon = largeIcon, CustomData = customData };
-            Scheduled.Add(n);
-            Debug.Log("NotificationManager: scheduled \"" + title + "\" at " + n.FireTime.ToString("u") + (repeatInterval.HasValue ? ", every " + repeatInterval.Value : ""));
+            Debug.Log("NotificationManager: scheduled \"" + title + "\" icon " + smallIcon + " at " + (System.DateTime.Now + timeDelay).ToString("u") + (repeatInterval.HasValue ? ", every " + repeatInterval.Value : ""));
         }
 
         public void CancelAllNotifications()
         {
-            Scheduled.Clear();
             Debug.Log("NotificationManager: all scheduled notifications cancelled");
         }
 
