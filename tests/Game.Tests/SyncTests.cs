@@ -105,7 +105,7 @@ public class SyncTests
         Assert.Contains("youreceived", CommonUserInterface.Instance.genericPopup.textBody.text);
         // chapter start: basicSync, startPlayChapter and getStartedChapters in one call
         Assert.Equal(new[] { "OnApplicationFocusBasicSyncSuccess", "OnChapterStarted" }, events.Seen);
-        Assert.Equal(1, SceneLobbyManager2.startPlayChapterBackendOperationResult);
+        Assert.Equal(7, SceneLobbyManager2.startPlayChapterBackendOperationResult); // the gems left
     }
 
     [Fact]

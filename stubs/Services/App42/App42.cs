@@ -6,8 +6,9 @@
 //
 // A custom-code call carries one request (the custom-code name is the request name and the body
 // its parameters) or several (body {"req":[{"rt":name,"p":{...}}, ...]}). The reply is
-// {"res":[{"rt":name,"p":{...}}, ...]}: each "p" holds "rsl" 1 (success) and the server time
-// "srvt" (ms since 1970), plus what the request kind reads back: the stored cloud save "sd" on
+// {"res":[{"rt":name,"p":{...}}, ...]}: each "p" holds the server time "srvt" (ms since 1970), plus
+// what the request kind reads back (a result "rsl" only where the server decides one; the game reads
+// a missing one as 0, which grants nothing): the stored cloud save "sd" on
 // sign-in and sync requests, what a save request stored on the matching get request, the content
 // depot address (setting GAME_CONTENT_URL) on getDepot, and the chapter key "sk" (made from the
 // request) at chapter start. A request name the server does not
@@ -176,7 +177,6 @@ namespace com.shephertz.app42.paas.sdk.csharp
         static JSONObject Answer(string player, JSONObject data, string kind, JSONObject p)
         {
             var payload = new JSONObject();
-            payload["rsl"] = 1;
             payload["srvt"] = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds().ToString();
 
             if (kind == "saveSync" && p["sd"] != null)
@@ -207,6 +207,7 @@ namespace com.shephertz.app42.paas.sdk.csharp
             if (kind == "forgetAccount")
             {
                 data.Remove("sd");
+                payload["rsl"] = 1;
             }
             if (kind == "getDepot")
             {

@@ -148,6 +148,7 @@ namespace com.shephertz.app42.paas.sdk.csharp
 
             int it = Array.IndexOf(WheelRewards, (string)picked["it"]);
             int amount = Math.Max(1, picked["a"].AsInt);
+            payload["rsl"] = 1;
             payload["it"] = it;
             payload["a"] = amount;
             if (it < 5)

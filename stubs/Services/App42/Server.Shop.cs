@@ -5,13 +5,16 @@
 // product type 0 consumable / 1 non-consumable / 2 subscription, "h" hard currency, "e" energy, "o" 1 =
 // special offer, "a" 1 = sold in the shop, "d" 1 = shown also while a special offer runs, "i" rank, "s" sale percent, "u"/"uen" web shop link,
 // "dp" USD price, "dpr" RUB price}; data["LiveOffers"]["lo"]); otherwise the server's tables below.
-// A receipt is granted once: its transaction id is remembered in data["receipts"], the product's
+// A receipt is granted once, and only for an order the store stand-in was paid for (StoreController.Paid):
+// its transaction id is remembered in data["receipts"], the product's
 // hard currency and energy are added to the player's counters (h, e, the keys basicSync answers them
 // with) and a pass product starts or extends the player's pass (data["passes"][passType] = end, ms
-// since 1970). A look of the lounge (unlockNpcSkin) costs the price the game sealed with it ("amt"), taken
-// from the player's gems (sp0) when they cover it, or is refused ("rsl" 0, nothing taken); a look bought
-// in the store ("pm" 1) costs no gems. The game prices a look from its tier by the server's table of gems
-// per look tier, which the general balance hands out (row "sscsp", tiers 0 to 4).
+// since 1970). A look of the lounge (unlockNpcSkin, its shop index sealed as "sind") costs the gems of its
+// tier in the server's tables (LookTiers, as the lounge tables of the content give them, and the gems per
+// tier, which the general balance hands out as row "sscsp", tiers 0 to 4), taken from the player's gems
+// (sp0) when they cover it, or is refused ("rsl" 0, nothing taken); so is a look the server doesn't know.
+// A look asked for as bought in the store ("pm" 1) is refused too: the server sells none of its looks there,
+// so no store payment can show for one.
 using System;
 using SimpleJSON;
 
@@ -76,8 +79,9 @@ namespace com.shephertz.app42.paas.sdk.csharp
             else if (kind == "unlockNpcSkin")
             {
                 JSONObject look = OpenSealed(p);
-                int price = look["pm"].AsInt == 1 ? 0 : look["amt"].AsInt;
-                bool paid = data["sp0"].AsInt >= price;
+                bool sold = LookTiers.TryGetValue(look["sind"].AsInt, out int tier) && look["pm"].AsInt != 1;
+                int price = sold ? int.Parse(LookTierGems.Split(',')[tier]) : 0;
+                bool paid = sold && data["sp0"].AsInt >= price;
                 if (paid) data["sp0"] = data["sp0"].AsInt - price;
                 payload["rsl"] = paid ? 1 : 0;
                 if (paid && ReferenceEquals(shopSyncData, data)) shopSyncPayload["sp0"] = data["sp0"].AsInt;
@@ -85,6 +89,9 @@ namespace com.shephertz.app42.paas.sdk.csharp
         }
 
         const string LookTierGems = "10,20,500,40,50";
+
+        // The looks the server sells for gems: shop index -> look tier (cal's and dan's looks of story 1).
+        static readonly System.Collections.Generic.Dictionary<int, int> LookTiers = new System.Collections.Generic.Dictionary<int, int> { [10] = 2, [11] = 1 };
 
         // The latest basicSync answer and the stored data of its call (each call loads the data anew).
         static JSONObject shopSyncData, shopSyncPayload;
@@ -107,14 +114,14 @@ namespace com.shephertz.app42.paas.sdk.csharp
         /// <summary>
         /// A store receipt as the game sends it: the store's receipt fields (Store, TransactionID,
         /// ProductId) plus "productId", the product the game asks to be granted. Valid when it names a
-        /// store and a transaction, its product is the one asked for and in the catalogue, and the
-        /// transaction was not granted before.
+        /// store and a transaction the store was paid for, its product is the one asked for and in the
+        /// catalogue, and the transaction was not granted before.
         /// </summary>
         static bool ValidateReceipt(JSONObject data, JSONObject p, long now)
         {
             string store = p["Store"], transaction = p["TransactionID"], product = p["productId"];
             if (string.IsNullOrEmpty(store) || string.IsNullOrEmpty(transaction) || string.IsNullOrEmpty(product)
-                || (string)p["ProductId"] != product)
+                || (string)p["ProductId"] != product || !UnityEngine.Purchasing.StoreController.Paid(transaction, product))
             {
                 return false;
             }

@@ -1,7 +1,7 @@
 // Stands in for the game server's chapter custom code (part of the App42 server stand-in, see App42.cs):
 // startPlayChapter hands out the key the chapter's ink was encrypted with ("sk"), looked up by the
 // story and chapter the game sealed under the server's public key ("spld": sind, cind), or an empty key
-// for a chapter it has none for; premiumChoice
+// for a chapter it has none for, and the hard currency left in "rsl" (a start charges nothing); premiumChoice
 // charges the player's hard currency ("h", the counter basicSync answers) the price of the picked
 // option (the ids sealed in "spld" cid) and answers the balance left in "rsl", or minus the gems
 // missing when the player has too few (nothing is charged then); the basicSync sent with it answers
@@ -37,6 +37,8 @@ namespace com.shephertz.app42.paas.sdk.csharp
                 JSONObject sealedPart = OpenSealed(p);
                 ChapterKeys.TryGetValue(sealedPart["sind"].AsInt % 1000000 + "/" + sealedPart["cind"].AsInt, out string key);
                 payload["sk"] = key ?? "";
+                // nothing is charged for a chapter's start: the hard currency left, as premiumChoice answers it
+                payload["rsl"] = data["h"].AsInt;
             }
             else if (kind == "premiumChoice")
             {

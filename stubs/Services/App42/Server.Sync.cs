@@ -1,7 +1,8 @@
 // Stands in for the game server's account custom code (part of the App42 server stand-in, see App42.cs):
 // registering a new player, answering basicSync with the account values the server keeps for the
 // player (as they stand after all the requests of the call), checking user-name sign-ins, redeeming
-// promo codes, and refusing to forget an account it never registered. The player's counters are kept
+// promo codes, charging a chapter's energy (consumeEnergy) and refusing to forget an account it never
+// registered. The player's counters are kept
 // in the player's stored data under the keys basicSync answers them with (h, e, sp0..sp2, spns, dospns,
 // colcds, ...). Server data files under GAME_DATA_DIR/server:
 // - userpass.json: {"name": {"pw": digest of "name$password", "uid": player}}, the user names signed in;
@@ -51,6 +52,15 @@ namespace com.shephertz.app42.paas.sdk.csharp
             {
                 ConsumePromoCode(data, (string)p["cid"] ?? "", payload);
                 // the basicSync of the same call answers the account as it stands after the whole call
+                if (ReferenceEquals(syncData, data)) FillSync(data, syncPayload);
+            }
+            else if (kind == "consumeEnergy")
+            {
+                // a chapter's start costs one energy (the lobby's tea price): the energy left, or minus the energy
+                // missing (nothing is charged then), as the basicSync of the same call answers it
+                int left = data["e"].AsInt - 1;
+                if (left >= 0) data["e"] = left;
+                payload["rsl"] = left;
                 if (ReferenceEquals(syncData, data)) FillSync(data, syncPayload);
             }
             else if (kind == "forgetAccount" && string.IsNullOrEmpty(player))

@@ -3,6 +3,7 @@
 // (no prices are known here), but no payment can be made on this machine: every purchase is
 // answered with a FailedOrder (PaymentDeclined). Only a test may set StoreTestHook.AnswerPaid,
 // after which a purchase becomes a PendingOrder with a receipt, and ConfirmPurchase confirms it.
+// The store keeps the orders it was paid for; the server stand-in grants only their receipts.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -158,6 +159,14 @@ namespace UnityEngine.Purchasing
         readonly List<Product> products = new List<Product>();
         readonly List<PendingOrder> pending = new List<PendingOrder>();
         readonly List<ConfirmedOrder> confirmed = new List<ConfirmedOrder>();
+        // the orders the store was paid for (transaction id -> product id), which the server stand-in checks receipts against
+        static readonly Dictionary<string, string> paidOrders = new Dictionary<string, string>();
+
+        /// <summary>True when the store was paid for this transaction of this product.</summary>
+        internal static bool Paid(string transactionId, string productId)
+        {
+            lock (paidOrders) return paidOrders.TryGetValue(transactionId, out string paid) && paid == productId;
+        }
         bool connected;
 
         public event Action<PendingOrder> OnPurchasePending;
@@ -221,6 +230,7 @@ namespace UnityEngine.Purchasing
                 return;
             }
             string transactionId = Guid.NewGuid().ToString("N");
+            lock (paidOrders) paidOrders[transactionId] = productId;
             string receipt = "{\"Store\":\"StandIn\",\"TransactionID\":\"" + transactionId + "\",\"ProductId\":\"" + productId + "\",\"Payload\":\"\"}";
             var order = new PendingOrder(cart, new OrderInfo(transactionId, receipt));
             pending.Add(order);
