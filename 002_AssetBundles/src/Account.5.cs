@@ -47,8 +47,8 @@ FavoriteIds2 = GameUtils . JsonToIntList ( jsonArray ) ;
 
 
 /// <summary>
-/// Lists anthologies that are not fully available but whose first available story has an
-/// uncompleted save in some slot. If an exception is thrown, for example from an empty
+/// Lists anthologies that are not fully available but whose first available story has a save
+/// with progress in some slot. If an exception is thrown, for example from an empty
 /// availableStories list, it is logged and the indices gathered so far are returned.
 /// </summary>
 public List < int > GetAvailableAnthologyIndices ( ) {
@@ -64,8 +64,9 @@ if ( null != AssetsManager . Instance2 . anthologyAssets [ assetIdx ] ){
 if ( !fullyAvailable . Contains ( AssetsManager . Instance2 . anthologyAssets [ assetIdx ] . header.index ) ){
 
 bool found = false;
-// A completed save only ends the search in its own slot. Later slots are still scanned, so an
-// uncompleted save of the same story in another slot still counts.
+// A save with no progress yet (IsProgressUnset: no chapter played, as the save the lobby makes for a
+// story only looked at) only ends the search in its own slot. Later slots are still scanned, so a save
+// of the same story with progress in another slot still counts (the profile's ongoing count).
 for ( int slot = 0 ; slot < ChapterLists . Length ; slot ++ ){
 
 

@@ -1048,7 +1048,7 @@ public partial class AssetsManager : MonoBehaviour
                     UnityEngine.Object.DontDestroyOnLoad(manager.gameObject);
                     manager.pingManager = manager.GetComponent<UrlPingManager>();
                     // Yielding the returned Coroutine makes Unity resume this enumerator only
-                    // after MonitorLoadingRoutine completes.
+                    // after CleanCacheRoutine completes.
                     current = manager.StartCoroutine(manager.CleanCacheRoutine());
                     state = 1;
                     return true;

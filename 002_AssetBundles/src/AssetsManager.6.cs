@@ -102,7 +102,7 @@ public partial class AssetsManager : MonoBehaviour
             // queue waits exactly once and then checks again below.
             if (!assetsManager.IsCleanStateCheck())
             {
-                // With no pending update, the wait is the owner's MonitorLoadingRoutine run as a
+                // With no pending update, the wait is the owner's CleanCacheRoutine run as a
                 // nested coroutine. Yielding the Coroutine object suspends this queue until that
                 // routine ends.
                 if (!assetsManager.hasPendingUpdate)

@@ -10,13 +10,12 @@
 // what the request kind reads back (a result "rsl" only where the server decides one; the game reads
 // a missing one as 0, which grants nothing): the stored cloud save "sd" on
 // sign-in and sync requests, what a save request stored on the matching get request, the content
-// depot address (setting GAME_CONTENT_URL) on getDepot, and the chapter key "sk" (made from the
-// request) at chapter start. A request name the server does not
+// depot address (setting GAME_CONTENT_URL) on getDepot, and the chapter key "sk" at chapter start
+// (Server.Story.cs). A request name the server does not
 // know is answered with an App42Exception (HTTP 404, app error code 1401).
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Security.Cryptography;
 using System.Text;
 using SimpleJSON;
 
@@ -215,13 +214,6 @@ namespace com.shephertz.app42.paas.sdk.csharp
                 string depot = Environment.GetEnvironmentVariable("GAME_CONTENT_URL") ?? "";
                 payload["cdndu"] = depot.Length == 0 || depot.EndsWith("/", StringComparison.Ordinal) ? depot : depot + "/";
                 payload["cdnsd"] = new JSONArray();
-            }
-            if (kind == "startPlayChapter")
-            {
-                using (SHA256 sha = SHA256.Create())
-                {
-                    payload["sk"] = Convert.ToBase64String(sha.ComputeHash(Encoding.UTF8.GetBytes(player + "|" + p.ToString())));
-                }
             }
 
             AnswerSync(player, data, kind, p, payload);
