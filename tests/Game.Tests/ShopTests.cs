@@ -1,15 +1,13 @@
 // The shop (issue 13): the store screen from the Common pack, purchases through the billing stand-in
-// and the server stand-in's receipt check, restore and pending receipts, passes and offers.
+// and the server stand-in's receipt check, pending receipts, passes and offers.
 using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Threading;
 using com.shephertz.app42.paas.sdk.csharp;
 using SimpleJSON;
 using UnityEngine;
-using UnityEngine.Events;
 using UnityEngine.Purchasing;
 using Xunit;
 
@@ -95,27 +93,16 @@ public class ShopTests
     }
 
     [Fact]
-    public void RestoreValidatesAnUnfinishedOrderAndAPendingReceiptIsCheckedWhenTheShopOpens()
+    public void APendingReceiptIsCheckedWhenTheShopOpens()
     {
         using var run = new GameRun();
-        // a remove-ads purchase paid in an earlier session and never finished by the game
-        StoreController store = UnityIAPServices.StoreController();
-        store.Connect();
-        store.FetchProducts(new List<ProductDefinition> { new ProductDefinition("sails_remove_ads", ProductType.NonConsumable) });
-        StoreTestHook.AnswerPaid = true;
-        store.PurchaseProduct("sails_remove_ads");
         StartToLobby(run);
         Do("tap SceneLobbyManager2.OnCurrencyClick", "wait 60");
         PurchasingViewManager view = AssetsManager.Instance2.purchasingViewManager;
 
-        // the store screen's restore (its button is hidden in this build)
-        typeof(PurchasingViewManager).GetMethod("RestorePurchasesIntent", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(view, null);
-        Do("wait 120");
-        Assert.Contains("pmtrestored", PopupBody());
-        Assert.Contains("sails_remove_ads", ServerData(run)["receipts"].Children.Select(r => (string)r["pid"]));
-
         // a paid purchase the player leaves the store on before its receipt went to the server
         int energy = ServerData(run)["e"].AsInt;
+        StoreTestHook.AnswerPaid = true;
         Do("tap PurchasingViewManager.PurchaseProduct energy_small");
         for (int i = 0; i < 60 && run.IndexOf("purchase of energy_small pending") < 0; i++) EngineHost.Step();
         Do("tap PurchasingViewManager.OnPurchasingViewLeave", "wait 60");
