@@ -148,9 +148,9 @@ public class AdsTests
             Assert.InRange(seconds, heartDays[i] * 86400 - 60, heartDays[i] * 86400 + 15 * 3600 + 60);
         }
 
-        EngineHost.Pause(false);
+        Player.Execute("resume 1");
         Assert.Empty(Reminders());
-        EngineHost.Pause(true);
+        Player.Execute("pause");
         Assert.Equal(6, Reminders().Count);
     }
 
