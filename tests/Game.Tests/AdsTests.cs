@@ -25,43 +25,38 @@ public class AdsTests
         return ads;
     }
 
-    static GenericPopupManager ActivePopup() =>
-        EngineHost.Objects.Select(o => o.GetComponent<GenericPopupManager>()).LastOrDefault(p => p != null && p.gameObject.activeInHierarchy);
+    /// <summary>The lobby's free-diamonds row, then its popup's watch button.</summary>
+    static readonly object[] WatchFromRow = { "tap SceneLobbyManager2.OnFreeDiamondsClick", "tap GenericPopupManager.buttonPositive", "wait 60" };
 
     [Fact]
     public void LobbyRewardedAdRowGetsTheServersRewardOrRaisesTheFailEvent()
     {
-        using var run = AnalyticsTests.NewPlayer();
+        using var run = new GameRun();
         LevelPlay.Reset();
-        AnalyticsTests.ToLobby(run);
-        var failed = new List<float>();
-        EventDispatcher.Instance.Subscribe("OnLobbyStoryManagerAdsProviderAdFailed", () => failed.Add(0));
-        void WatchFromRow()
+        using var failed = new SyncTests.Events("OnLobbyStoryManagerAdsProviderAdFailed");
+        AdsManagerLP ads = null;
+        // no ad ready: the fail event and its popup, which the player closes
+        run.Play(SyncTests.Lines(SyncTests.ToLobby(), WatchFromRow, "tap GenericPopupManager.buttonPositive", (Action)(() =>
         {
-            Player.Execute("tap SceneLobbyManager2.OnFreeDiamondsClick");
-            Assert.Contains("freediamondsbody", ActivePopup().textBody.text);
-            ActivePopup().buttonPositive.onClick.Invoke();
-            EngineHost.Steps(60);
-        }
+            Assert.Single(failed.Seen);
+            ads = StartAds();
+            Assert.True(LevelPlay.IsInitialized);
+            Assert.True(ads.IsReadyRewarded());
+            // the reward the server hands out for the ad (its getIncentAdReward answer)
+            string server = System.IO.Path.Combine(run.DataDir, "server", Account.Instance2.DeviceId + ".json");
+            JSONNode stored = JSON.Parse(System.IO.File.ReadAllText(server));
+            stored["IncentAdReward"] = JSON.Parse("{\"amt\":5}");
+            System.IO.File.WriteAllText(server, stored.ToString());
+            AppsFlyer.SentEvents.Clear();
+        }), WatchFromRow, "quit"));
 
-        WatchFromRow(); // no ad ready: the fail event, and no ad shown
-        Assert.Single(failed);
-        Assert.DoesNotContain(run.Log, l => l.Contains("REWARDED rewarded-video shown"));
-
-        AdsManagerLP ads = StartAds();
-        Assert.True(LevelPlay.IsInitialized);
-        Assert.True(ads.IsReadyRewarded());
-        // the reward the server hands out for the ad (its getIncentAdReward answer)
-        string server = System.IO.Path.Combine(run.DataDir, "server", Account.Instance2.DeviceId + ".json");
-        JSONNode stored = JSON.Parse(System.IO.File.ReadAllText(server));
-        stored["IncentAdReward"] = JSON.Parse("{\"amt\":5}");
-        System.IO.File.WriteAllText(server, stored.ToString());
-        AppsFlyer.SentEvents.Clear();
-        WatchFromRow();
-        Assert.Single(failed);
-        Assert.Contains(run.Log, l => l.Contains("REWARDED rewarded-video shown"));
+        int second = run.Log.FindLastIndex(l => l == "> tap SceneLobbyManager2.OnFreeDiamondsClick");
+        Assert.Equal(2, run.Log.Count(l => l.StartsWith("popup: ") && l.Contains("freediamondsbody")));
+        Assert.Single(failed.Seen);
+        Assert.DoesNotContain(run.Log.Take(second), l => l.Contains("REWARDED rewarded-video shown"));
+        Assert.Contains(run.Log.Skip(second), l => l.Contains("REWARDED rewarded-video shown"));
         Assert.Contains(AppsFlyer.SentEvents, e => e.Key == "ad_watch_ironsource");
-        Assert.Contains("incentadthanks", ActivePopup().textBody.text);
+        Assert.Contains(run.Log.Skip(second), l => l.StartsWith("popup: ") && l.Contains("incentadthanks"));
         Assert.Equal(5, SceneLobbyManager2.incentAdResultAmount);
         Assert.True(ads.IsReadyRewarded()); // loaded again after closing
     }
@@ -69,26 +64,25 @@ public class AdsTests
     [Fact]
     public void DeclinedConsentIsStoredAndHandedToTheAdService()
     {
-        using var run = AnalyticsTests.NewPlayer();
+        using var run = new GameRun();
         LevelPlay.Reset();
-        AnalyticsTests.ToLobby(run);
         FieldInfo cached = typeof(AdsConsentManager).GetField("cachedConsent", BindingFlags.NonPublic | BindingFlags.Static);
+        int from = 0;
         try
         {
-            // the lobby's consent popup (its own check keeps it hidden in this build: no platform needs it)
-            Assert.False(AdsConsentManager.CanShowConsentPrompt());
-            typeof(SceneLobbyManager2).GetMethod("ShowAdsConsentPopup", BindingFlags.NonPublic | BindingFlags.Instance)
-                .Invoke(UnityEngine.Object.FindObjectOfType<SceneLobbyManager2>(), new object[] { true });
-            EngineHost.Steps(5);
-            ActivePopup().buttonNegative.onClick.Invoke();
-            Assert.True(AdsConsentManager.IsConsentAnswered());
-            Assert.False(AdsConsentManager.IsConsentGiven());
-            Assert.Equal(DateTime.UtcNow.ToString("yyyy-MM-dd"), AdsConsentManager.GetConsentDate());
-            Assert.False(LevelPlayPrivacySettings.GdprConsent);
-
-            cached.SetValue(null, -1); // read again from storage, as a new process does
-            int from = run.Log.Count;
-            StartAds();
+            // the lobby's own prompt and the rewards popover's consent strip stay hidden in this build (no platform
+            // needs consent: PlatformChecks); the lobby's handler of that strip opens the popup, the player declines
+            run.Play(SyncTests.Lines(SyncTests.ToLobby(), (Action)(() => Assert.False(AdsConsentManager.CanShowConsentPrompt())),
+                "tap SceneLobbyManager2.OnAdsConsentStripClick", "wait 5", "tap GenericPopupManager.buttonNegative", (Action)(() =>
+                {
+                    Assert.True(AdsConsentManager.IsConsentAnswered());
+                    Assert.False(AdsConsentManager.IsConsentGiven());
+                    Assert.Equal(DateTime.UtcNow.ToString("yyyy-MM-dd"), AdsConsentManager.GetConsentDate());
+                    Assert.False(LevelPlayPrivacySettings.GdprConsent);
+                    cached.SetValue(null, -1); // read again from storage, as a new process does
+                    from = run.Log.Count;
+                    StartAds();
+                }), "quit"));
             string[] sdk = run.Log.Skip(from).Where(l => l.StartsWith("LevelPlay: ")).ToArray();
             Assert.Equal("LevelPlay: GDPR consent False", sdk[0]);
             Assert.StartsWith("LevelPlay: initialized", sdk[1]);

@@ -8,7 +8,7 @@ using Xunit;
 
 public class LobbyTests
 {
-    /// <summary>Input lines, with taps the player can't type (a popup's button, one card) run in between.</summary>
+    /// <summary>Input lines, with reads of the game (an Action) run in between.</summary>
     internal static IEnumerable<string> Steps(params object[] steps)
     {
         foreach (object step in steps)
@@ -31,7 +31,7 @@ public class LobbyTests
         "tap SceneOnboardingManager.OnStep1Continue", "wait 60",
         "tap SceneOnboardingManager.OnStep2Continue", "wait 60",
         "tap SceneOnboardingManager.OnGenreClick 1", "tap SceneOnboardingManager.OnGenreClick 4",
-        "tap SceneOnboardingManager.OnStep3Continue", "wait 30", (Action)TapPopupButton, "wait 300" }.Concat(then).ToArray()));
+        "tap SceneOnboardingManager.OnStep3Continue", "wait 30", "tap GenericPopupManager.buttonPositive", "wait 300" }.Concat(then).ToArray()));
     }
 
     /// <summary>The story cards of the lobby's shown rows, row by row (a row: its cover title and its stories).</summary>
@@ -94,19 +94,17 @@ public class LobbyTests
     public void StoryCardOpensItsFocusCardAndPlayStartsTheChapter()
     {
         using var run = new GameRun();
-        FocusItem focus = null;
-        string chapters = null;
-        List<string> slots = null;
-        PlayOnboarded((Action)(() => TapCard(0)), "wait 60", "tap FocusItem.OnSaveSlotsClick", "wait 30", (Action)(() =>
-        {
-            focus = UnityEngine.Object.FindObjectOfType<FocusItem>();
-            chapters = focus.tagEpisodeCountText.text;
-            slots = focus.saveSlotsItem.saveSlots.Select(slot => slot.slotText.text + (slot.selectionButtonActive.activeSelf ? " (on)" : "")).ToList();
-        }), "tap SceneLobbyManager2.OnPlayClick", "wait 300", "quit");
-        Assert.NotNull(focus);
-        Assert.Equal(0, focus.currentAnthologyIndex);
-        Assert.Equal("1/1", chapters);
-        Assert.Equal(new[] { "Empty slot (on)", "Empty slot", "Empty slot" }, slots);
+        // story 0's card in the New row's grid (after the carousel's two cards)
+        PlayOnboarded("tap ThumbnailItem#3.OpenFocusPanelOnPointerUp", "wait 60", "tap FocusItem.OnSaveSlotsClick", "wait 30",
+            "show FocusItem.currentAnthologyIndex", "show FocusItem.tagEpisodeCountText",
+            "show SaveSlotObject#1.slotText", "show SaveSlotObject#1.selectionButtonActive", "show SaveSlotObject#2.slotText",
+            "show SaveSlotObject#2.selectionButtonActive", "show SaveSlotObject#3.slotText", "show SaveSlotObject#3.selectionButtonActive",
+            "tap SceneLobbyManager2.OnPlayClick", "wait 300", "quit");
+        Assert.Equal(new[] { "show FocusItem.currentAnthologyIndex: 0", "show FocusItem.tagEpisodeCountText: \"1/1\"",
+            "show SaveSlotObject#1.slotText: \"Empty slot\"", "show SaveSlotObject#1.selectionButtonActive: shown",
+            "show SaveSlotObject#2.slotText: \"Empty slot\"", "show SaveSlotObject#2.selectionButtonActive: hidden",
+            "show SaveSlotObject#3.slotText: \"Empty slot\"", "show SaveSlotObject#3.selectionButtonActive: hidden" },
+            run.Log.FindAll(l => l.StartsWith("show ")));
         // the server started the chapter: the lobby brings the story's splash, where the chapter goes on
         Assert.True(run.IndexOf("scene loaded: SceneStory0Splash", run.IndexOf("> tap SceneLobbyManager2.OnPlayClick")) > 0);
     }

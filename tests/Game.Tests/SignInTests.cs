@@ -1,6 +1,7 @@
 // Sign-in, promo-code and forget-account flows, played through the running game (issue 8).
 using System;
 using System.IO;
+using System.Linq;
 using com.shephertz.app42.paas.sdk.csharp;
 using Xunit;
 
@@ -22,31 +23,29 @@ public class SignInTests
         SyncTests.NewProcess();
         using var events = new SyncTests.Events(UserpassSignInManager.onUserpassLoginSuccess, UserpassSignInManager.onUserpassLoginFailed,
             "OnAccountSignInRequestSuccess", "OnAccountSignInRequestException");
-        PopupUsernameInput popup = null;
-        bool shown = false;
-        string signedIn = null;
         // the lobby's settings button, then the settings popup's sign-in button
         Player.Run(SyncTests.Lines(SyncTests.ToLobby(), "tap SceneLobbyManager2.OnSettingsClick",
-            (Action)(() => popup = CommonUserInterface.Instance.popupUsernameInput),
-            "tap PopupSettingsManager.OnUserpassSignInClick", "wait 30", (Action)(() => shown = popup.gameObject.activeSelf),
+            "tap PopupSettingsManager.OnUserpassSignInClick", "wait 30", "show /CommonUserInterface/popupUsernameInput",
             "type PopupUsernameInput.textInput", "tap PopupUsernameInput.OnEndEdit", "wait 30",
             "tap PopupSettingsManager.OnUserpassSignInClick",
             "type PopupUsernameInput.textInput player-one-2024", "tap PopupUsernameInput.OnEndEdit", "wait 30",
             "type PopupPasswordInput.textInput secret pw 98765", "tap PopupPasswordInput.OnEndEdit", "wait 30",
-            (Action)(() => signedIn = CommonUserInterface.Instance.genericPopup.textBody.text),
             // signed out, the same name with another password is refused by the server
             "tap UserpassSignInManager.LogOut", "tap PopupSettingsManager.OnUserpassSignInClick",
             "type PopupUsernameInput.textInput player-one-2024", "tap PopupUsernameInput.OnEndEdit", "wait 30",
             "type PopupPasswordInput.textInput other-pass-456", "tap PopupPasswordInput.OnEndEdit", "wait 30", "quit"));
-        Assert.True(shown);
+        Assert.StartsWith("show /CommonUserInterface/popupUsernameInput: shown", run.Log.Find(l => l.StartsWith("show ")));
         // the device's own registration at the start, the empty name refused, the name and password signed in, the wrong password
         Assert.Equal(new[] { "OnAccountSignInRequestSuccess", "OnUserpassLoginFailed", "OnUserpassLoginSuccess", "OnAccountSignInRequestSuccess",
             "OnUserpassLoginSuccess", "OnAccountSignInRequestException" }, events.Seen);
-        Assert.Contains("signinlinkuserpass", signedIn);
+        Assert.Contains("signinlinkuserpass", LastPopup(run, run.IndexOf("> tap UserpassSignInManager.LogOut")));
         Assert.Equal(OperationResultCode.AuthorizationFailed, BackendOperationsManager.Instance2.GetLastOperationCode());
-        Assert.Contains("unknownerror", CommonUserInterface.Instance.genericPopup.textBody.text);
+        Assert.Contains("unknownerror", LastPopup(run, run.Log.Count));
         Assert.DoesNotContain(run.Log, l => l.StartsWith("error:"));
     }
+
+    /// <summary>The generic popup shown last before that line of the log ("popup: title | body").</summary>
+    static string LastPopup(GameRun run, int before) => run.Log.Take(before).Last(l => l.StartsWith("popup: "));
 
     [Fact]
     public void PromoCodeIsFilteredSentAndItsOutcomeShown()
@@ -57,21 +56,20 @@ public class SignInTests
         // the server's code table
         Directory.CreateDirectory(Path.Combine(run.DataDir, "server"));
         File.WriteAllText(Path.Combine(run.DataDir, "server", "promocodes.json"), "{\"WELCOME10\":{\"h\":10}}");
-        string granted = null;
         App42Log.SetDebug(true);
         Player.Run(SyncTests.Lines("wait 300", "tap GenericPopupManager.Hide", "wait 30",
             "tap CommonUserInterface.ShowPopupPromoCodes", "type PopupPromoCodes.textInput -- !!", "tap PopupPromoCodes.OnEndEdit", "wait 1",
             "tap CommonUserInterface.ShowPopupPromoCodes", "type PopupPromoCodes.textInput welcome-10!", "tap PopupPromoCodes.OnEndEdit", "wait 30",
-            (Action)(() => granted = CommonUserInterface.Instance.genericPopup.textBody.text), "tap GenericPopupManager.Hide", "wait 30",
+            "tap GenericPopupManager.Hide", "wait 30",
             "tap CommonUserInterface.ShowPopupPromoCodes", "type PopupPromoCodes.textInput welcome 10", "tap PopupPromoCodes.OnEndEdit", "wait 30",
             "quit"));
         App42Log.SetDebug(false);
         // the code of symbols alone is filtered to nothing and not sent; the known code grants once
         Assert.Equal(2, run.Log.FindAll(l => l.Contains("custom code consumePromoCode")).Count);
         Assert.Equal(new[] { "OnPromoCodeConsumeSuccess", "OnPromoCodeConsumeSuccess" }, events.Seen);
-        Assert.Contains("youreceived", granted);
+        Assert.Contains("youreceived", LastPopup(run, run.IndexOf("> tap GenericPopupManager.Hide", run.IndexOf("welcome-10!"))));
         Assert.Equal(10, Account.Instance2.BestScore.Value());
-        Assert.Contains("promocodeinvalid2", CommonUserInterface.Instance.genericPopup.textBody.text);
+        Assert.Contains("promocodeinvalid2", LastPopup(run, run.Log.Count));
     }
 
     [Fact]
@@ -80,22 +78,16 @@ public class SignInTests
         using var run = new GameRun();
         SyncTests.NewProcess();
         using var events = new SyncTests.Events(AccountForgetManager.onAccountForgetSuccess, AccountForgetManager.onAccountForgetException);
-        string forgotten = null, refused = null;
-        int asked = 0;
+        string forgotten = null;
         Player.Run(SyncTests.Lines("wait 2",
             // before the device was ever registered the server has no account to forget: the error popup
             "tap BackendOperationsManager.RequestForgetAccount OnAccountForgetSuccess OnAccountForgetException", "wait 2",
-            (Action)(() => refused = CommonUserInterface.Instance.genericPopup.textBody.text),
             "wait 300", (Action)(() => forgotten = Account.Instance2.DeviceId),
             "tap BackendOperationsManager.RequestForgetAccount OnAccountForgetSuccess OnAccountForgetException", "wait 30",
-            (Action)(() =>
-            {
-                Assert.Contains("deleteprofilesuccess", CommonUserInterface.Instance.genericPopup.textBody.text);
-                asked = run.Log.Count;
-                CommonUserInterface.Instance.genericPopup.buttonPositive.onClick.Invoke();
-            }),
-            "wait 300", "quit"));
-        Assert.Contains("unknownerror", refused);
+            "tap GenericPopupManager.buttonPositive", "wait 300", "quit"));
+        int asked = run.IndexOf("> tap GenericPopupManager.buttonPositive");
+        Assert.Contains("unknownerror", LastPopup(run, run.IndexOf("> wait 300")));
+        Assert.Contains("deleteprofilesuccess", LastPopup(run, asked));
         Assert.Equal(new[] { "OnAccountForgetSuccess", "OnAccountForgetSuccess" }, events.Seen);
         // the profile is wiped and the game starts again, registering the device anew
         Assert.True(run.IndexOf("scene loaded: SceneRestart", asked) > 0);

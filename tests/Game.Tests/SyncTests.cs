@@ -4,6 +4,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using com.shephertz.app42.paas.sdk.csharp;
 using SimpleJSON;
@@ -24,17 +25,14 @@ public class SyncTests
         }
     }
 
-    /// <summary>The user leaves the game for that many seconds of stand-in time and comes back.</summary>
-    static object[] Away(int seconds) => new object[]
-    {
-        (Action)(() => EngineHost.Focus(false)), "wait " + seconds * 30, (Action)(() => EngineHost.Focus(true)), "wait 60",
-    };
+    /// <summary>The user leaves the game for that many seconds and comes back.</summary>
+    static object[] Away(int seconds) => new object[] { "pause", "resume " + seconds, "wait 60" };
 
     /// <summary>A first start: the onboarding's genre chosen, its popup closed, and back in the lobby.</summary>
     internal static object[] ToLobby() => new object[]
     {
         "wait 300", "tap SceneOnboardingManager.OnGenreClick 1", "tap SceneOnboardingManager.OnStep3Continue", "wait 30",
-        (Action)(() => CommonUserInterface.Instance.genericPopup.buttonPositive.onClick.Invoke()), "wait 300",
+        "tap GenericPopupManager.buttonPositive", "wait 300",
     };
 
     // A new process starts with no Account loaded, no event listeners, no credentials typed and not
@@ -102,7 +100,7 @@ public class SyncTests
         // focus regained after 20 s: basicSync, the server's value applied and shown
         Assert.Equal(1, Count(run, "custom code basicSync"));
         Assert.Equal(7, Account.Instance2.BestScore.Value());
-        Assert.Contains("youreceived", CommonUserInterface.Instance.genericPopup.textBody.text);
+        Assert.Contains(run.Log.Skip(run.IndexOf("> resume 20")), l => l.StartsWith("popup: ") && l.Contains("youreceived"));
         // chapter start: basicSync, startPlayChapter and getStartedChapters in one call
         Assert.Equal(new[] { "OnApplicationFocusBasicSyncSuccess", "OnChapterStarted" }, events.Seen);
         Assert.Equal(7, SceneLobbyManager2.startPlayChapterBackendOperationResult); // the gems left
