@@ -8,7 +8,7 @@ using Xunit;
 
 public class LobbyTests
 {
-    /// <summary>Input lines, with reads of the game (an Action) run in between.</summary>
+    /// <summary>Input lines, with engine calls (an Action) run in between.</summary>
     internal static IEnumerable<string> Steps(params object[] steps)
     {
         foreach (object step in steps)
