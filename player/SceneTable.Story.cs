@@ -39,8 +39,9 @@ public static partial class SceneTable
         // the tea that falls from the lobby's energy counter when a chapter's start spends energy
         Add("SceneLobby2",
             "SceneLobbyManager2/currencyTeaFallingImage = CanvasGroup AnimationTranslation AnimationCanvasGroupAlpha");
-        Add("SceneStory0Splash",
-            "StorySplashManager = StorySplashManager");
+        foreach (int story in new[] { 0, 1 })
+            Add("SceneStory" + story + "Splash",
+                "StorySplashManager = StorySplashManager");
         // leaving the lobby for a story shows the story's splash
         Add("SceneTransitionFromLobby",
             "SceneTransitionFromLobbyManager = SceneTransitionFromLobbyManager");
@@ -52,12 +53,14 @@ public static partial class SceneTable
         Rows["SceneStory0AssetPack0"] = new[] { "SceneStoryAssetPackManager = SceneStoryAssetPackManager" }
             .Concat(Rows.TryGetValue("SceneStory0AssetPack0", out string[] packRows) ? packRows : new string[0]).ToArray();
         Add("SceneStoryAssetPackSharedClient");
-        // the overlay pack of ink revision 1 brings nothing to the sample chapter
+        // the overlay pack of ink revision 1 brings nothing to the sample chapters
         Add("SceneStory0AssetPack1");
+        Add("SceneStory1AssetPack1");
         // leaving the story restarts the game into the lobby
         Add("SceneTransitionToLobby",
             "SceneTransitionToLobbyManager = SceneTransitionToLobbyManager");
-        Add("SceneAnthology0Reward",
+        foreach (int anthology in new[] { 0, 1 })
+            Add("SceneAnthology" + anthology + "Reward",
             // the effects wake before the reward manager, which reads their bloom as it wakes
             "ImageEffectsUI2 = ImageEffectsSelector Bloom",
             "SceneRewardManager = SceneRewardManager",
@@ -68,10 +71,14 @@ public static partial class SceneTable
             "SceneRewardManager/textStat0Increment = AnimationTextIncrement");
         SceneManager.sceneLoaded += (scene, mode) =>
         {
-            if (scene.name == "SceneStory0") BuildPrefabs(StoryPrefabs);
-            if (scene.name == "SceneStory0AssetPack0") LinkPackAssets(UnityEngine.Object.FindObjectOfType<SceneStoryAssetPackManager>(), "assetbundlestory0assetpack0");
+            if (IsStoryScene(scene.name)) BuildPrefabs(StoryPrefabs);
+            if (scene.name.StartsWith("SceneStory") && scene.name.EndsWith("AssetPack0"))
+                LinkPackAssets(UnityEngine.Object.FindObjectOfType<SceneStoryAssetPackManager>(), "assetbundle" + scene.name.Substring("Scene".Length).ToLowerInvariant());
         };
     }
+
+    /// <summary>A story's own scene (SceneStory0, SceneStory1, ...), which holds what story 0's does.</summary>
+    static bool IsStoryScene(string name) => System.Text.RegularExpressions.Regex.IsMatch(name, @"^SceneStory\d+$");
 
     /// <summary>Gives each prefab its components; the owner of a row is the live scene object (or the given one) or a prefab built before.</summary>
     static void BuildPrefabs(string[] rows, Component sceneOwner = null)

@@ -23,7 +23,7 @@ public static partial class SceneTable
             "SceneStoryManager/storyInterfaceHeaderManager/ButtonBack = Image Button");
         SceneManager.sceneLoaded += (scene, mode) =>
         {
-            if (scene.name == "SceneStory0")
+            if (IsStoryScene(scene.name))
             {
                 var header = Object.FindObjectOfType<SceneStoryManager>().storyInterfaceHeaderManager;
                 header.transform.Find("ButtonBack").GetComponent<UnityEngine.UI.Button>().onClick.AddListener(header.OnBackClick);

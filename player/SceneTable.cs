@@ -80,6 +80,8 @@ public static partial class SceneTable
     {
         AddContentRows(); AddLobbyRows(); AddStoryRows(); AddAvatarRows();
         AddShopRows(); AddProfileRows(); AddUiRows(); AddSyncRows();
+        // story 1's scene holds what story 0's does
+        Rows["SceneStory1"] = Rows["SceneStory0"];
         foreach (var scene in Rows)
         {
             string[] rows = scene.Value;

@@ -18,10 +18,11 @@ namespace com.shephertz.app42.paas.sdk.csharp
     public static partial class App42Server
     {
         // The server's chapter keys, by "story/chapter": each shipped chapter's ink is encrypted with its
-        // key (002_AssetBundles/content/Anthology1/encrypt-chapter.sh).
+        // key (002_AssetBundles/content/encrypt-chapter.sh).
         static readonly Dictionary<string, string> ChapterKeys = new Dictionary<string, string>
         {
             ["0/0"] = "IIapoOwBf0AgvE6u5ZxTQp6nBEo5y3Tz",
+            ["1/0"] = "cQ2vN8wLx4TbE7uRk1ZpH6sYd3GmJ9aF",
         };
 
         // The premium options of the shipped chapters, by option id: the cost name the chapter's
