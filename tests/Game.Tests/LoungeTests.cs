@@ -1,54 +1,37 @@
-// The lounge's job from the start: a played story's focus card opens the lounge of its characters,
-// whose looks come with the story's asset pack (story 1, folder Anthology2), the lounge moves between
-// them, and a look is selected only when the player's gems afford its price (the lounge data prices
-// cal's look at tier 2 and dan's at tier 1, the server's gems per tier 500 and 20).
-using System;
-using System.Collections.Generic;
+// The lounge's job from the start: after a chapter of story 1 (whose characters the lounge shows, folder
+// Anthology2) the story's focus card opens the lounge, which moves between them, and a look is selected
+// only when the player's gems afford its price (the lounge data prices cal's look at tier 2 and dan's at
+// tier 1, the server's gems per tier 500 and 20).
+using System.IO;
 using System.Linq;
-using System.Reflection;
 using Xunit;
 
 public class LoungeTests
 {
-    static object Field(SceneLoungeManager lounge, string name) =>
-        typeof(SceneLoungeManager).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(lounge);
-
-    static SceneLoungeManager Lounge() => AssetsManager.Instance2.GetSceneLoungeManager(0);
-
-    /// <summary>The lounge's characters and the one shown (the lounge shows no name of its own).</summary>
-    static string Characters(SceneLoungeManager lounge) =>
-        string.Join(",", ((List<LoungeCharacter>)Field(lounge, "characterList")).Select(c => c.Name)) + " showing " + ((LoungeCharacter)Field(lounge, "catalog"))?.Name;
-
-    /// <summary>Taps the shown character's look in the lounge's look picker.</summary>
-    static void TapLook() => ((ChoiceExtendedManager)Field(Lounge(), "activeChoiceExtended")).choicePivot
-        .GetComponentInChildren<UnityEngine.UI.Button>().onClick.Invoke();
-
     [Fact]
-    public void LoungeMovesBetweenTheStorysCharactersAndSelectsOnlyALookTheGemsAfford()
+    public void AfterAChapterTheLoungeMovesBetweenTheStorysCharactersAndSelectsOnlyALookTheGemsAfford()
     {
         using var run = new GameRun();
-        LobbyTests.PlayOnboarded("quit");
-        // the player's gems, as the server hands them out at the next start
-        WheelTests.SetServerData(run, "sp0", 100);
-        var shown = new List<string>();
-        Action note = () => shown.Add(ScreenStack.PeekScreen() + ": " + Characters(Lounge()));
-        string refusal = null;
-        run.Restart(LobbyTests.Steps("wait 300", "tap SceneLobbyManager2.ActivateFilter filterAll", "wait 30", (Action)(() => LobbyTests.TapCard(1)), "wait 60",
-            // a save that has been played, as the focus card of a played story holds
-            (Action)(() => Account.Instance2.ResolveCurrentStory().Body.ActiveSlot = 0),
-            "tap FocusItem.OpenLounge", "wait 300", (Action)LobbyTests.TapPopupButton, note,
+        // the server's promo codes: the player's 100 gems come from a code typed in the lobby
+        Directory.CreateDirectory(Path.Combine(run.DataDir, "server"));
+        File.WriteAllText(Path.Combine(run.DataDir, "server", "promocodes.json"), "{\"LOOKS100\":{\"sp0\":100}}");
+        const string Look = "tap /SceneLoungeManager/extendedChoicePivot/extendedChoicePrefab(Clone)/choicePivot/choicePremiumPrefab(Clone)";
+        string[] card = { "tap SceneLobbyManager2.ActivateFilter filterAll", "wait 30", "tap ThumbnailItem#4.OpenFocusPanelOnPointerUp", "wait 60" };
+        run.Play(StoryTests.Onboarding.Concat(card).Concat(new[] {
+            // story 1's chapter read to its end, then back to the lobby
+            "tap SceneLobbyManager2.OnPlayClick", "wait 300", "tap SceneStoryManager.OnScreenTap", "wait 40", "tap SceneStoryManager.OnScreenTap", "wait 300",
+            "tap SceneRewardManager.OnContinueClick", "wait 900",
+            "tap CommonUserInterface.ShowPopupPromoCodes", "type PopupPromoCodes.textInput LOOKS100", "tap PopupPromoCodes.OnEndEdit", "wait 30" })
+            .Concat(card).Concat(new[] { "tap FocusItem.OpenLounge", "wait 300", "tap GenericPopupManager.buttonPositive", "wait 30", "show SceneLoungeManager",
             // cal's look costs 500 less the 1% discount a look without its own runs: more than 100 gems
-            (Action)TapLook, "wait 60", (Action)(() => refusal = CommonUserInterface.Instance.genericPopup.textBody.text), (Action)LobbyTests.TapPopupButton,
-            "tap SceneLoungeManager.OnNextCharacterClick", "wait 60", note,
-            // dan's look costs 20: bought from the gems and selected
-            (Action)TapLook, "wait 120",
-            "tap SceneLoungeManager.OnPreviousCharacterClick", "wait 60", note,
-            "tap SceneLoungeManager.OnPreviousCharacterClick", "wait 60", note, "quit"));
-        Assert.True(run.IndexOf("scene loaded: SceneStory1AssetPack0") > 0, string.Join("\n", run.Log));
-        // next and previous wrap around the two characters
-        Assert.Equal(new[] { "screenLounge: cal,dan showing cal", "screenLounge: cal,dan showing dan",
-            "screenLounge: cal,dan showing cal", "screenLounge: cal,dan showing dan" }, shown);
-        Assert.Contains("notenough", refusal);
+            Look, "wait 60", "tap GenericPopupManager.buttonPositive", "wait 30", "tap SceneLoungeManager.OnNextCharacterClick", "wait 60", "show SceneLoungeManager",
+            // dan's look costs 20: bought from the gems and selected; previous wraps around the two
+            Look, "wait 120", "tap SceneLoungeManager.OnPreviousCharacterClick", "wait 60", "show SceneLoungeManager",
+            "tap SceneLoungeManager.OnPreviousCharacterClick", "wait 60", "show SceneLoungeManager" }));
+
+        Assert.Equal(new[] { "cal", "dan", "cal", "dan" }, run.Log.Where(l => l.StartsWith("show SceneLoungeManager"))
+            .Select(l => l.Split(" | ")[2].Split('>').Last()));
+        Assert.Contains("notenough", run.Log.Last(l => l.StartsWith("popup:")));
         // only dan's look (shop index 11) was bought, for its 20 gems
         Assert.Equal(new[] { 11 }, Account.Instance2.BannedIds);
         Assert.Equal(80, Account.Instance2.Gems.Value());

@@ -21,11 +21,14 @@ public class StoryTests
     /// <summary>The card and Play of the sample story in the lobby (its card in the lobby's catalogue rows).</summary>
     static readonly string[] Play = { "tap ThumbnailItem#3.OpenFocusPanelOnPointerUp", "wait 60", "tap SceneLobbyManager2.OnPlayClick", "wait 300" };
 
-    /// <summary>A new player's first start: onboarding, then the sample story's card and Play, and the given lines.</summary>
-    internal static IEnumerable<string> ToChapter(params string[] then) => new[] { "wait 300",
+    /// <summary>A new player's first start to the lobby (README's onboarding lines).</summary>
+    internal static readonly string[] Onboarding = { "wait 300",
         "tap SceneOnboardingManager.OnStep0Continue", "tap SceneOnboardingManager.OnStep1Continue", "tap SceneOnboardingManager.OnStep2Continue",
         "tap SceneOnboardingManager.OnGenreClick 1", "tap SceneOnboardingManager.OnStep3Continue", "wait 30",
-        "tap GenericPopupManager.buttonPositive", "wait 300" }.Concat(Play).Concat(then.SelectMany(l => new[] { l, "wait 40" }));
+        "tap GenericPopupManager.buttonPositive", "wait 300" };
+
+    /// <summary>A new player's first start: onboarding, then the sample story's card and Play, and the given lines.</summary>
+    internal static IEnumerable<string> ToChapter(params string[] then) => Onboarding.Concat(Play).Concat(then.SelectMany(l => new[] { l, "wait 40" }));
 
     /// <summary>Plays a new player's first start into the sample chapter, then the given lines and checks.</summary>
     internal static void OpenChapter(GameRun run, params object[] then) => run.Play(LobbyTests.Steps(ToChapter().Concat(then).ToArray()));
