@@ -1,5 +1,5 @@
-// The avatar part's scene rows: the lobby's wheel of fortune (a panel of SceneLobby2 that
-// OpenWheelOfFortuneFinal shows by fading in wheelFade, so both start hidden), and the anthology's
+// The avatar part's scene rows: the lobby's wheel of fortune (a panel of SceneLobby2 inside its
+// backdrop wheelFade, which OpenWheelOfFortuneFinal fades in, so it starts hidden), and the anthology's
 // avatar scene (pack assetbundleanthology0avatar), whose manager AssetsManager registers and hides.
 // As the avatar scene finishes loading, the character prefab it builds from the parts gets its
 // manager, and the slot tabs (hair, clothes, face, trinket) one icon each with an on and an off sprite.
@@ -14,6 +14,7 @@ public static partial class SceneTable
         Add("SceneLobby2",
             "SceneLobbyManager2/wheelFade = CanvasGroup",
             "SceneLobbyManager2/wheelItem = WheelItem",
+            "SceneLobbyManager2/wheelItem/starsAnimation = Image",
             "SceneLobbyManager2.wheelFade.active = False",
             "SceneLobbyManager2.wheelItem.active = False");
         Add("SceneAnthology0Avatar",
@@ -31,6 +32,13 @@ public static partial class SceneTable
 
     static void LinkAvatarObjects(Scene scene, LoadSceneMode mode)
     {
+        var lobby = scene.name == "SceneLobby2" ? Object.FindObjectOfType<SceneLobbyManager2>() : null;
+        if (lobby != null)
+        {
+            // the wheel sits in its backdrop, which the lobby fades in (it wakes when first shown)
+            lobby.wheelItem.transform.SetParent(lobby.wheelFade.transform, false);
+            lobby.wheelItem.SetActive(true);
+        }
         if (scene.name != "SceneAnthology0Avatar") return;
         // the character the screen builds from its parts (AssetsManager's prefab, as for the story)
         BuildPrefabs(new[] { "AssetsManager.playerCharacterPrefab = PlayerCharacterManager CanvasGroup" });

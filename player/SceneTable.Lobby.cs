@@ -67,7 +67,15 @@ public static partial class SceneTable
             "SceneLobbyManager2/scrollView0Content = VerticalLayoutGroup",
             "SceneLobbyManager2/teaText = AnimationTextIncrement",
             "SceneLobbyManager2/diamondsText = AnimationTextIncrement",
-            "SceneLobbyManager2/focusFade/focusItem/innerShadow = Image");
+            "SceneLobbyManager2/focusFade/focusItem/innerShadow = Image",
+            // the side panel the catalogue's scroll fades (its CanvasGroup), and the quit button, which the back key presses
+            "SceneLobbyManager2/recommendedSetupButton = CanvasGroup",
+            "SceneLobbyManager2/quitButtonAvailable = Button SystemBackButtonManager");
+        // the save slot's name popup slides and fades itself (its own AnimatedPopupManager), hidden until a slot is renamed
+        Add("SceneStart",
+            "CommonUserInterface/popupSaveSlotInput = PopupSaveSlotInput CanvasGroup AnimatedPopupManager",
+            "PopupSaveSlotInput.animatedPopupManager = @CommonUserInterface/popupSaveSlotInput",
+            "PopupSaveSlotInput.go.active = False");
         Add("SceneOnboarding",
             "SceneOnboardingManager = SceneOnboardingManager",
             "SceneOnboardingManager/buttonPositiveParent = CanvasGroup AnimationCanvasGroupAlpha");
@@ -91,6 +99,12 @@ public static partial class SceneTable
             var lobby = Object.FindObjectOfType<SceneLobbyManager2>();
             // the focus card's backdrop is shown only while a focus card is open
             lobby.focusFade.SetActive(false);
+            // the quit button asks to quit, as the scene wires it
+            lobby.quitButtonAvailable.GetComponent<UnityEngine.UI.Button>().onClick.AddListener(lobby.OnQuitClick);
+            // the save slots panel sits in its backdrop, which the focus card shows as the slots open
+            FocusItem focus = lobby.focusItem.GetComponent<FocusItem>();
+            focus.saveSlotsItem.transform.SetParent(focus.saveSlotsFade.transform, false);
+            focus.saveSlotsFade.SetActive(false);
             // a filter tab's toggle is the tab's own; the filter icons are one sprite per StoryFilter
             var tab = lobby.filterItemPrefab.GetComponent<FilterItem>();
             tab.toggle = tab.GetComponent<UnityEngine.UI.Toggle>();

@@ -45,6 +45,8 @@ namespace com.shephertz.app42.paas.sdk.csharp
             else if (kind == "spinWheel")
             {
                 SpinWheel(player, data, p, payload);
+                // the basicSync of the same call answers the keys left after the spin
+                if (ReferenceEquals(syncData, data)) FillSync(data, syncPayload);
             }
         }
 

@@ -8,6 +8,7 @@
 // the balance after the charge. The prices are the server's own
 // table, which its general balance also hands out (getGeneralBalance rows {"id": cost name + "c",
 // "v": gems}), so the game shows the price it is charged; the lounge's look prices (Server.Shop.cs) follow them.
+// The general balance also gives every player three free save slots ("ssfree").
 using System.Collections.Generic;
 using SimpleJSON;
 
@@ -69,6 +70,10 @@ namespace com.shephertz.app42.paas.sdk.csharp
                 looks["id"] = "sscsp";
                 looks["v"] = LookTierGems;
                 rows.Add(looks);
+                var freeSlots = new JSONObject();
+                freeSlots["id"] = "ssfree";
+                freeSlots["v"] = 3;
+                rows.Add(freeSlots);
                 payload["generalBalance"] = rows;
             }
         }
