@@ -1,6 +1,10 @@
-// Account and story saves (issue 7): account.json kept across starts of the running game, and the
-// save rules it rests on (default omission, server and local copies, per-slot story keys, sync marks).
+// Account and story saves (issue 7): account.json kept across starts of the running game, a story's
+// save slots renamed, deleted and switched on its focus card, and the save rules they rest on
+// (default omission, server and local copies, per-slot story keys, sync marks).
+using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using SimpleJSON;
 using Xunit;
@@ -103,5 +107,34 @@ public class AccountSaveTests
         JSONNode saved = Saved(run);
         Assert.Equal(1, saved["sto"][0]["hdr"]["syn"].AsInt);
         Assert.Equal(1, saved["sto1"][0]["hdr"]["syn"].AsInt);
+    }
+
+    /// <summary>The save slot rows of the focus card as shown: name, and the active one marked.</summary>
+    static List<string> Slots() => UnityEngine.Object.FindObjectOfType<SaveSlotsItem>().saveSlots
+        .Select(slot => slot.slotText.text + (slot.selectionButtonActive.activeSelf ? " (on)" : "")).ToList();
+
+    [Fact]
+    public void SaveSlotsAreRenamedDeletedAndSwitchedAndKeptAfterARestart()
+    {
+        using var run = new GameRun();
+        List<string> named = null, kept = null;
+        LobbyTests.PlayOnboarded("tap ThumbnailItem.OpenFocusPanelOnPointerUp", "wait 60", "tap FocusItem.OnSaveSlotsClick", "wait 60",
+            "tap GenericPopupManager.buttonPositive", // the slots' info, shown once
+            "tap SaveSlotObject#2.OnEditButtonClick", "wait 60", "type PopupSaveSlotInput.textInput Castle run", "tap PopupSaveSlotInput.OnEndEdit", "wait 60",
+            "tap SaveSlotObject#3.OnEditButtonClick", "wait 60", "type PopupSaveSlotInput.textInput Keep me", "tap PopupSaveSlotInput.OnEndEdit", "wait 60",
+            // an empty name leaves the slot's name as it was
+            "tap SaveSlotObject#3.OnEditButtonClick", "wait 60", "type PopupSaveSlotInput.textInput", "tap PopupSaveSlotInput.OnEndEdit", "wait 60",
+            (Action)(() => named = Slots()),
+            // the second slot's options: delete, are you sure: yes, deleted: ok
+            "tap SaveSlotObject#2.OnMoreButtonClick", "wait 30", "tap GenericPopupManager.buttonPositive", "wait 30",
+            "tap GenericPopupManager.buttonPositive", "wait 30", "tap GenericPopupManager.buttonPositive", "wait 30",
+            // the third slot taken as the active one: the panel closes
+            "tap SaveSlotObject#3.OnSelectionButtonClick", "wait 30", "tap GenericPopupManager.buttonPositive", "wait 60", "quit");
+        Assert.Equal(new[] { "Empty slot (on)", "Castle run", "Keep me" }, named);
+
+        SyncTests.NewProcess();
+        run.Restart(LobbyTests.Steps("wait 300", "tap ThumbnailItem.OpenFocusPanelOnPointerUp", "wait 60", "tap FocusItem.OnSaveSlotsClick", "wait 60",
+            (Action)(() => kept = Slots()), "quit"));
+        Assert.Equal(new[] { "Empty slot", "Empty slot", "Keep me (on)" }, kept);
     }
 }

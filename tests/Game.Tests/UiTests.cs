@@ -154,6 +154,15 @@ public class UiTests
         Assert.Equal(1, backs);
     }
 
+    [Fact]
+    public void BackKeyInTheLobbyAsksToQuit()
+    {
+        using var run = new GameRun();
+        string asked = null;
+        LobbyTests.PlayOnboarded("key Escape", (System.Action)(() => asked = CommonUserInterface.Instance.genericPopup.textBody.text), "quit");
+        Assert.Contains("confirmexit", asked);
+    }
+
     static GameObject Camera(params System.Type[] effects)
     {
         var go = new GameObject("Camera", typeof(Camera));

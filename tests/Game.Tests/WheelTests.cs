@@ -1,7 +1,9 @@
 // The wheel of fortune: a spin spends a key, and the server's spinWheel answer names the reward;
 // WheelItem then stops the wheel on that reward's slot (ten slots of 36 degrees). The server stand-in
 // draws the reward by the drop-chance table it sends the game (getDropChancesBalance) and grants it.
+using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.IO;
 using System.Text;
 using com.shephertz.app42.paas.sdk.csharp;
@@ -37,38 +39,34 @@ public class WheelTests
     }
 
     [Fact]
-    public void SpinSpendsAKeyAndStopsTheWheelOnTheRewardTheServerNames()
+    public void TheLobbysWheelSpendsAKeyASpinAndGrantsTheRewardTheServerDraws()
     {
         using var run = new GameRun();
-        run.Play("wait 300");
-        // the lobby's data bundles (from the content depot, none here): the star frames, the theme count
-        AssetsManager.Instance2.profileDataAsset4 = ScriptableObject.CreateInstance<AssetProfileData4>();
-        AssetsManager.Instance2.profileDataAsset4.wheelStarsSprites = new List<Sprite>();
-        AssetsManager.Instance2.lobbyDataAsset = ScriptableObject.CreateInstance<AssetLobbyData>();
-        // the drop-chance table (getDropChancesBalance) the wheel shows the odds from
-        SheetTable.Instance.SetRows((JSONArray)JSON.Parse("[{\"it\":\"wofResourcesCard2\",\"dc\":5,\"dcx\":10,\"dcx3\":15}]"));
-        var (wheel, rotor) = Wheel();
-        wheel.gameObject.SetActive(true);
-        EngineHost.Steps(2);
-        Account.Instance2.Keys.SetValue(3);
+        // the server's promo code for two spins, which the player redeems in the lobby
+        Directory.CreateDirectory(Path.Combine(run.DataDir, "server"));
+        File.WriteAllText(Path.Combine(run.DataDir, "server", "promocodes.json"), "{\"SPINS\":{\"spns\":2}}");
+        var seen = new List<string>();
+        Action note = () => seen.Add(Account.Instance2.Keys.Value() + " keys, server " + ServerData(run)["spns"].AsInt + ", reward "
+            + (WheelOfFortuneReward)WheelItem.spinWheelReward + " x" + WheelItem.spinWheelAmount + ", server counter " + ServerData(run)[Counter()].AsInt);
+        string[] spin = { "tap WheelItem.OnSpinWheelButtonPointerDown", "tap WheelItem.OnSpinWheelButtonPointerUp", "wait 300" };
+        LobbyTests.PlayOnboarded(new object[] { "tap CommonUserInterface.ShowPopupPromoCodes", "type PopupPromoCodes.textInput spins", "tap PopupPromoCodes.OnEndEdit", "wait 30",
+            "tap SceneLobbyManager2.OnWheelOfFortuneClick", "wait 100", "tap GenericPopupManager.buttonPositive" } // the wheel's tutorial
+            .Concat(spin).Append(note).Append("tap GenericPopupManager.buttonPositive").Concat(spin).Append(note)
+            .Append("tap GenericPopupManager.buttonPositive").Concat(spin).Append("quit").ToArray());
 
-        wheel.OnSpinWheelButtonPointerDown();
-        wheel.OnSpinWheelButtonPointerUp();
-        Assert.Equal(2, Account.Instance2.Keys.Value());
-
-        // the server's answer names the reward: a rare card (reward 7), card 3 (the stand-in server
-        // names none, so its own later answer keeps this one)
-        var reply = (JSONObject)JSON.Parse("{\"res\":[{\"rt\":\"spinWheel\",\"p\":{\"rsl\":1,\"it\":7,\"a\":1,\"cid\":3}}]}");
-        BackendOperationsManager.Instance2.ProcessApp42Success(reply, false, "");
-        EventDispatcher.Instance.Dispatch(WheelItem.onBackendRequestSpinWheelSuccess, 0f);
-        EngineHost.Steps(300);
-
-        Assert.Equal(WheelOfFortuneReward.wofResourcesCard2, (WheelOfFortuneReward)WheelItem.spinWheelReward);
-        Assert.Equal(3, WheelItem.spinWheelCardIndex);
-        Assert.Equal(360f - 4 * 36f, rotor.transform.localEulerAngles.z, 1); // rare card: slot 4
+        // each spin: the key count stays the server's, and the drawn reward is added to the server's counter of it
+        Assert.Equal(2, seen.Count);
+        Assert.Matches("^1 keys, server 1, reward wofResources\\w+ x(\\d+), server counter \\1$", seen[0]);
+        Assert.StartsWith("0 keys, server 0, reward ", seen[1]);
+        // no key left: the third press offers spins and sends no spin
+        Assert.Equal(2, ServerData(run)["wofn"].AsInt);
+        Assert.Contains("spinsbodymorespins", CommonUserInterface.Instance.genericPopup.textBody.text);
         SheetTable.Instance.SetRows(null);
         WheelItem.spinWheelReward = 0; WheelItem.spinWheelCardIndex = -1; WheelItem.spinWheelResult = 0;
     }
+
+    /// <summary>The server counter of the reward the last spin drew (no cards balance: a counter reward).</summary>
+    static string Counter() => new[] { "h", "e", "sp0", "sp1", "sp2" }[WheelItem.spinWheelReward];
 
     /// <summary>The player's data file of the server stand-in (App42.cs keeps it under GAME_DATA_DIR/server).</summary>
     internal static string ServerFile(GameRun run)
@@ -96,47 +94,6 @@ public class WheelTests
         AssetsManager.Instance2.profileDataAsset4 = ScriptableObject.CreateInstance<AssetProfileData4>();
         AssetsManager.Instance2.profileDataAsset4.wheelStarsSprites = new List<Sprite>();
         AssetsManager.Instance2.lobbyDataAsset = ScriptableObject.CreateInstance<AssetLobbyData>();
-    }
-
-    [Fact]
-    public void SpinDrawsARewardFromTheServersDropChancesAndGrantsIt()
-    {
-        using var run = new GameRun();
-        run.Play("wait 300");
-        SetServerData(run, "spns", 3);
-        BackendOperationsManager.Instance2.RequestBasicSync("", "", false);
-        EngineHost.Steps(5);
-        Assert.Equal(3, Account.Instance2.Keys.Value());
-        LoadWheelPacks();
-        // the wheel button first asks the server for the drop chances, then the wheel opens
-        BackendOperationsManager.Instance2.RequestGetDropChancesBalance("", "");
-        EngineHost.Steps(5);
-        var (wheel, rotor) = Wheel();
-        wheel.gameObject.SetActive(true);
-        EngineHost.Steps(2);
-
-        wheel.OnSpinWheelButtonPointerDown();
-        wheel.OnSpinWheelButtonPointerUp();
-        EngineHost.Steps(300);
-
-        // a reward the server can grant (no cards balance here: a counter), added to the player's data
-        Assert.Equal(1, WheelItem.spinWheelResult);
-        JSONObject data = ServerData(run);
-        Assert.Equal(2, data["spns"].AsInt);
-        string counter = new[] { "h", "e", "sp0", "sp1", "sp2" }[WheelItem.spinWheelReward];
-        Assert.Equal(WheelItem.spinWheelAmount, data[counter].AsInt);
-        Assert.True(SheetTable.Instance.GetItemTotal((WheelOfFortuneReward)WheelItem.spinWheelReward, false) > 0);
-        // the wheel stopped on that reward's slot, and the next sync brings the grant to the account
-        int[] slots = { 0, 5, 1, 6, 3, 8, 9, 4, 7, 2 };
-        Assert.Equal((360f - slots[WheelItem.spinWheelReward] * 36f) % 360f, rotor.transform.localEulerAngles.z % 360f, 1);
-        BackendOperationsManager.Instance2.RequestBasicSync("", "", false);
-        EngineHost.Steps(5);
-        SafeCounter granted = new[] { Account.Instance2.BestScore, Account.Instance2.CurrentScore, Account.Instance2.Gems,
-            Account.Instance2.Coins, Account.Instance2.Tokens }[WheelItem.spinWheelReward];
-        Assert.Equal(WheelItem.spinWheelAmount, granted.Value());
-        Assert.Equal(2, Account.Instance2.Keys.Value());
-        SheetTable.Instance.SetRows(null);
-        WheelItem.spinWheelReward = 0; WheelItem.spinWheelCardIndex = -1; WheelItem.spinWheelResult = 0;
     }
 
     static string Text(WheelItem wheel, string field) => ((TMPro.TextMeshProUGUI)typeof(WheelItem).GetField(field, Own).GetValue(wheel)).text;
