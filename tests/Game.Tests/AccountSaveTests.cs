@@ -118,7 +118,9 @@ public class AccountSaveTests
     {
         using var run = new GameRun();
         List<string> named = null, kept = null;
-        LobbyTests.PlayOnboarded("tap ThumbnailItem.OpenFocusPanelOnPointerUp", "wait 60", "tap FocusItem.OnSaveSlotsClick", "wait 60",
+        bool open = true;
+        // story 0's card in the lobby's grid (after the two carousel cards)
+        LobbyTests.PlayOnboarded("tap ThumbnailItem#3.OpenFocusPanelOnPointerUp", "wait 60", "tap FocusItem.OnSaveSlotsClick", "wait 60",
             "tap GenericPopupManager.buttonPositive", // the slots' info, shown once
             "tap SaveSlotObject#2.OnEditButtonClick", "wait 60", "type PopupSaveSlotInput.textInput Castle run", "tap PopupSaveSlotInput.OnEndEdit", "wait 60",
             "tap SaveSlotObject#3.OnEditButtonClick", "wait 60", "type PopupSaveSlotInput.textInput Keep me", "tap PopupSaveSlotInput.OnEndEdit", "wait 60",
@@ -129,11 +131,13 @@ public class AccountSaveTests
             "tap SaveSlotObject#2.OnMoreButtonClick", "wait 30", "tap GenericPopupManager.buttonPositive", "wait 30",
             "tap GenericPopupManager.buttonPositive", "wait 30", "tap GenericPopupManager.buttonPositive", "wait 30",
             // the third slot taken as the active one: the panel closes
-            "tap SaveSlotObject#3.OnSelectionButtonClick", "wait 30", "tap GenericPopupManager.buttonPositive", "wait 60", "quit");
+            "tap SaveSlotObject#3.OnSelectionButtonClick", "wait 30", "tap GenericPopupManager.buttonPositive", "wait 60",
+            (Action)(() => open = UnityEngine.Object.FindObjectOfType<SaveSlotsItem>() != null), "quit");
         Assert.Equal(new[] { "Empty slot (on)", "Castle run", "Keep me" }, named);
+        Assert.False(open, "the save slots stay open after the switch");
 
         SyncTests.NewProcess();
-        run.Restart(LobbyTests.Steps("wait 300", "tap ThumbnailItem.OpenFocusPanelOnPointerUp", "wait 60", "tap FocusItem.OnSaveSlotsClick", "wait 60",
+        run.Restart(LobbyTests.Steps("wait 300", "tap ThumbnailItem#3.OpenFocusPanelOnPointerUp", "wait 60", "tap FocusItem.OnSaveSlotsClick", "wait 60",
             (Action)(() => kept = Slots()), "quit"));
         Assert.Equal(new[] { "Empty slot", "Empty slot", "Keep me (on)" }, kept);
     }
