@@ -118,7 +118,6 @@ public class AccountSaveTests
     {
         using var run = new GameRun();
         List<string> named = null, kept = null;
-        bool open = true;
         // story 0's card in the lobby's grid (after the two carousel cards)
         LobbyTests.PlayOnboarded("tap ThumbnailItem#3.OpenFocusPanelOnPointerUp", "wait 60", "tap FocusItem.OnSaveSlotsClick", "wait 60",
             "tap GenericPopupManager.buttonPositive", // the slots' info, shown once
@@ -132,9 +131,9 @@ public class AccountSaveTests
             "tap GenericPopupManager.buttonPositive", "wait 30", "tap GenericPopupManager.buttonPositive", "wait 30",
             // the third slot taken as the active one: the panel closes
             "tap SaveSlotObject#3.OnSelectionButtonClick", "wait 30", "tap GenericPopupManager.buttonPositive", "wait 60",
-            (Action)(() => open = UnityEngine.Object.FindObjectOfType<SaveSlotsItem>() != null), "quit");
+            "show /SceneLobbyManager2/focusFade/focusItem/saveSlotsFade", "quit");
         Assert.Equal(new[] { "Empty slot (on)", "Castle run", "Keep me" }, named);
-        Assert.False(open, "the save slots stay open after the switch");
+        Assert.Contains("show /SceneLobbyManager2/focusFade/focusItem/saveSlotsFade: hidden", run.Log);
 
         SyncTests.NewProcess();
         run.Restart(LobbyTests.Steps("wait 300", "tap ThumbnailItem#3.OpenFocusPanelOnPointerUp", "wait 60", "tap FocusItem.OnSaveSlotsClick", "wait 60",

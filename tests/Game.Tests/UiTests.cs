@@ -158,9 +158,8 @@ public class UiTests
     public void BackKeyInTheLobbyAsksToQuit()
     {
         using var run = new GameRun();
-        string asked = null;
-        LobbyTests.PlayOnboarded("key Escape", (System.Action)(() => asked = CommonUserInterface.Instance.genericPopup.textBody.text), "quit");
-        Assert.Contains("confirmexit", asked);
+        LobbyTests.PlayOnboarded("key Escape", "quit");
+        Assert.Contains(run.Log.Skip(run.IndexOf("> key Escape")), l => l.StartsWith("popup: areyousure") && l.Contains("confirmexit"));
     }
 
     static GameObject Camera(params System.Type[] effects)

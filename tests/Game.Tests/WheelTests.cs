@@ -60,7 +60,7 @@ public class WheelTests
         Assert.StartsWith("0 keys, server 0, reward ", seen[1]);
         // no key left: the third press offers spins and sends no spin
         Assert.Equal(2, ServerData(run)["wofn"].AsInt);
-        Assert.Contains("spinsbodymorespins", CommonUserInterface.Instance.genericPopup.textBody.text);
+        Assert.Contains(run.Log.Skip(run.Log.FindLastIndex(l => l.Contains("OnSpinWheelButtonPointerDown"))), l => l.StartsWith("popup: ") && l.Contains("spinsbodymorespins"));
         SheetTable.Instance.SetRows(null);
         WheelItem.spinWheelReward = 0; WheelItem.spinWheelCardIndex = -1; WheelItem.spinWheelResult = 0;
     }
