@@ -36,14 +36,24 @@ public static partial class SceneTable
         // the persistent manager the story scene asks whether its shared asset scene has loaded
         Add("SceneStart",
             "SceneManagerUtils = SceneManagerUtils");
+        // the tea that falls from the lobby's energy counter when a chapter's start spends energy
+        Add("SceneLobby2",
+            "SceneLobbyManager2/currencyTeaFallingImage = CanvasGroup AnimationTranslation AnimationCanvasGroupAlpha");
         Add("SceneStory0Splash",
             "StorySplashManager = StorySplashManager");
+        // leaving the lobby for a story shows the story's splash
+        Add("SceneTransitionFromLobby",
+            "SceneTransitionFromLobbyManager = SceneTransitionFromLobbyManager");
         Add("SceneStory0",
-            "SceneStoryManager = SceneStoryManager");
+            "SceneStoryManager = SceneStoryManager",
+            // the story's own fader, drawn by its image as the shared fader is
+            "SceneStoryManager/preWarmFader/image = Image");
         // the pack's root comes before the objects other parts place under it
         Rows["SceneStory0AssetPack0"] = new[] { "SceneStoryAssetPackManager = SceneStoryAssetPackManager" }
             .Concat(Rows.TryGetValue("SceneStory0AssetPack0", out string[] packRows) ? packRows : new string[0]).ToArray();
         Add("SceneStoryAssetPackSharedClient");
+        // the overlay pack of ink revision 1 brings nothing to the sample chapter
+        Add("SceneStory0AssetPack1");
         // leaving the story restarts the game into the lobby
         Add("SceneTransitionToLobby",
             "SceneTransitionToLobbyManager = SceneTransitionToLobbyManager");
