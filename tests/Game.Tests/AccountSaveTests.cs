@@ -1,5 +1,5 @@
 // Account and story saves (issue 7): account.json kept across starts of the running game, a story's
-// save slots renamed, deleted and switched on its focus card, and the save rules they rest on
+// save slots renamed, deleted, switched and duplicated on its focus card, and the save rules they rest on
 // (default omission, server and local copies, per-slot story keys, sync marks).
 using System;
 using System.Collections.Generic;
@@ -139,5 +139,20 @@ public class AccountSaveTests
         run.Restart(LobbyTests.Steps("wait 300", "tap ThumbnailItem#3.OpenFocusPanelOnPointerUp", "wait 60", "tap FocusItem.OnSaveSlotsClick", "wait 60",
             (Action)(() => kept = Slots()), "quit"));
         Assert.Equal(new[] { "Empty slot", "Empty slot", "Keep me (on)" }, kept);
+    }
+
+    [Fact]
+    public void APlayedSlotIsDuplicatedIntoAnEmptySlot()
+    {
+        using var run = new GameRun();
+        // two lines of the sample chapter read in slot 1, then back to the lobby
+        run.Play(StoryTests.ToChapter("tap SceneStoryManager.OnScreenTap", "tap SceneStoryManager.OnScreenTap", "tap SceneStoryManager.OnBackClick", "quit"));
+        SyncTests.NewProcess();
+        run.Restart("wait 300", "tap ThumbnailItem#3.OpenFocusPanelOnPointerUp", "wait 60", "tap FocusItem.OnSaveSlotsClick", "wait 60", "tap GenericPopupManager.buttonPositive",
+            // slot 1's options: copy (marked: ok), then slot 2's: duplicate slot 1 here (done: ok)
+            "tap SaveSlotObject#1.OnMoreButtonClick", "wait 30", "tap GenericPopupManager.buttonPositive", "wait 30", "tap GenericPopupManager.buttonPositive", "wait 30",
+            "tap SaveSlotObject#2.OnMoreButtonClick", "wait 30", "tap GenericPopupManager.buttonPositive", "wait 30", "tap GenericPopupManager.buttonPositive", "wait 30",
+            "show SaveSlotObject#2.slotText", "quit");
+        Assert.Contains("show SaveSlotObject#2.slotText: \"Copy of Slot 1\"", run.Log);
     }
 }
