@@ -3,6 +3,7 @@
 //   { "bundle": "name",
 //     "assets": [ { "name": "a", "type": "TextAsset", "text": "..." },              // or "base64": "..." for bytes
 //                 { "name": "b", "type": "Sprite" | "Texture2D", "base64": "<png>" },
+//                 { "name": "m", "type": "AudioClip", "length": 30.5 },                 // a blank clip of that many seconds
 //                 { "name": "c", "type": "<ScriptableObject class>", "json": { fields... } } ],
 //     "manifest": { "<bundle>": { "hash": "<32 hex>", "deps": ["<bundle>", ...] } } }   // optional
 // A manifest hash is the MD5 of the bundle's file (a download asked for with a hash is checked against it);
@@ -81,6 +82,7 @@ namespace UnityEngine
                             else if (data.Length > 0) JsonUtility.FromJsonOverwrite(Encoding.UTF8.GetString(data), so);
                             obj = so;
                         }
+                        else if (type == typeof(AudioClip) && a.TryGetProperty("length", out var len)) obj = AudioClip.Create(an, (int)(len.GetSingle() * 44100), 2, 44100, false);
                         else obj = AssetFiles.FromBytes(data, an, type);
                         if (obj == null) continue;
                         obj.name = an;

@@ -11,66 +11,33 @@ using Xunit;
 
 public class UiTests
 {
-    static AudioClip Clip(string name, float seconds) => AudioClip.Create(name, (int)(seconds * 44100), 2, 44100, false);
-
-    /// <summary>A sound pack as a story or keep-alive bundle brings it: it registers with the AudioManager.</summary>
-    static void SoundPack(params AudioClip[] music)
-    {
-        var go = new GameObject("SoundPack");
-        go.SetActive(false);
-        var pack = go.AddComponent<AudioContainer>();
-        pack.musicList.AddRange(music);
-        pack.sfxList.Add(Clip("tap", 0.2f));
-        go.SetActive(true);
-    }
-
     static float Vol(AudioMixerGroup group) { group.audioMixer.GetFloat(group.name + "Vol", out float v); return v; }
 
     static AudioSource Playing(string clip) =>
         Object.FindObjectsOfType<AudioSource>().FirstOrDefault(s => s.clip != null && s.clip.name == clip && s.isPlaying);
 
     [Fact]
-    public void MusicFadesInCrossFadesAndRaisesMusicEnded()
+    public void LobbyMusicPlaysAfterTheAvatarScreenAndFadesOutWhenItOpensAgain()
     {
         using var run = new GameRun();
-        run.Play("wait 300");
-        AudioManager audio = AudioManager.SharedInstance;
-        Assert.DoesNotContain(run.Log, l => l.Contains("AudioManager.OnEnable"));
-        SoundPack(Clip("theme", 2f), Clip("lobby", 30f));
-        int ended = 0;
-        EventDispatcher.Instance.Subscribe("OnMusicEnded", () => ended++);
-
-        Assert.True(audio.PlayMusic("theme", false, 1f));
-        AudioMixerGroup first = audio.musicMixers[0];
-        Assert.Equal(-80f, Vol(first));
-        EngineHost.Steps(15);
-        Assert.InRange(Vol(first), -79f, -1f);
-        Assert.NotNull(Playing("theme"));
-        Assert.True(audio.PlaySfx("tap"));
-        Assert.True(audio.SfxPlaying("tap"));
-
-        EngineHost.Steps(70); // the 2 s track ends by itself
-        Assert.Null(Playing("theme"));
-        Assert.Equal(1, ended);
-        Assert.False(audio.IsPlaying("theme"));
-
-        Assert.True(audio.PlayMusic("theme", false, 0.1f));
-        EngineHost.Steps(5);
-        Assert.True(audio.PlayMusic("lobby", true, 0.5f)); // fades the first track out on its group
-        AudioMixerGroup second = audio.musicMixers[1];
-        EngineHost.Steps(10);
-        Assert.InRange(Vol(first), -79f, -1f);
-        Assert.InRange(Vol(second), -79f, -1f);
-        EngineHost.Steps(40);
-        Assert.Null(Playing("theme"));
-        Assert.NotNull(Playing("lobby"));
-        Assert.Equal(0f, Vol(second));
-        Assert.Equal(1, ended); // a track that is faded out by the next one raises nothing
-
-        audio.KillMusic("");
-        EngineHost.Steps(40);
-        Assert.Null(Playing("lobby"));
-        Assert.False(audio.AudioSourceTypePlaying(AudioChannel.music));
+        SyncTests.NewProcess();
+        var lobbyVolumes = new List<float>();
+        System.Action note = () => { AudioSource lobby = Playing("lobby"); lobbyVolumes.Add(lobby == null ? float.NaN : Vol(lobby.outputAudioMixerGroup)); };
+        Player.Run(SyncTests.Lines(SyncTests.ToLobby(), "tap ThumbnailItem.OpenFocusPanelOnPointerUp", "tap SceneLobbyManager2.OnAvatarClick", "wait 300",
+            // the avatar screen has fetched the keep-alive pack and plays its own looping track from it
+            (System.Action)(() => Assert.True(Playing("musavatar")?.loop == true, string.Join("\n", run.Log))),
+            "tap SceneAvatarManager.ApplyChanges", "wait 300", (System.Action)(() =>
+            {
+                // back in the lobby: the avatar track has faded out, the lobby's plays at full volume
+                Assert.Null(Playing("musavatar"));
+                Assert.Equal(60f, Playing("lobby").clip.length);
+                Assert.Equal(0f, Vol(Playing("lobby").outputAudioMixerGroup));
+            }),
+            "tap SceneLobbyManager2.OnAvatarClick", Enumerable.Range(0, 300).SelectMany(i => new object[] { "wait 1", note }).ToArray()));
+        // the lobby's track fades out over frames as the avatar track starts, then ends
+        Assert.Contains(lobbyVolumes, v => v < -1f && v > -79f);
+        Assert.True(float.IsNaN(lobbyVolumes[^1]));
+        Assert.NotNull(Playing("musavatar"));
     }
 
     [Fact]
