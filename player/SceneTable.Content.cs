@@ -1,6 +1,12 @@
 // The content part's rows: the back environment of the sample story's chapter asset pack (folder
 // Anthology1, scene SceneStory0AssetPack0), which a story card names as its environment and which
-// can become the loading theme; the pack manager lists it among its back environments.
+// can become the loading theme; the pack manager lists it among its back environments. The story's
+// asset pack 1 (scene SceneStory0AssetPack1) holds the street environment the sample card shows. The
+// lobby's card options popup (PopupCardOptions, which LobbyUserInterface opens) slides and fades itself;
+// its "use as loading theme" button taps OnUseAsLoadingThemeClick, as the scene wires it.
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
 public static partial class SceneTable
 {
     static partial void AddContentRows()
@@ -8,5 +14,18 @@ public static partial class SceneTable
         Add("SceneStory0AssetPack0",
             "SceneStoryAssetPackManager/envStreet = StoryEnvironmentManager",
             "SceneStoryAssetPackManager.environmentsBackList = @SceneStoryAssetPackManager/envStreet");
+        Add("SceneStory0AssetPack1",
+            "SceneStoryAssetPackManager = SceneStoryAssetPackManager",
+            "SceneStoryAssetPackManager/envStreet = StoryEnvironmentManager",
+            "SceneStoryAssetPackManager.environmentsBackList = @SceneStoryAssetPackManager/envStreet");
+        Add("SceneLobby2",
+            "LobbyUserInterface/popupCardOptions = PopupCardOptions CanvasGroup AnimatedPopupManager",
+            "PopupCardOptions.animatedPopupManager = @LobbyUserInterface/popupCardOptions");
+        SceneManager.sceneLoaded += (scene, mode) =>
+        {
+            if (scene.name != "SceneLobby2") return;
+            PopupCardOptions popup = Object.FindObjectOfType<LobbyUserInterface>().popupCardOptions;
+            popup.useAsLoadingTheme.onClick.AddListener(popup.OnUseAsLoadingThemeClick);
+        };
     }
 }
