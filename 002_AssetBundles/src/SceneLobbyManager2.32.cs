@@ -253,14 +253,14 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 		}
 		AssetsManager.Instance2.GetLoadingProgressSnapshot().SetType(SpeedPreset.Fast);
 		AssetsManager.Instance2.GetLoadingProgressSnapshot().SetAllocatedAssetBundleRange(0f, 1f);
-		AssetsManager.Instance2.DownloadQueuedAssetBundles(onCardsPoolSuccess, onCardsPoolFailed, false);
+		AssetsManager.Instance2.DownloadQueuedAssetBundles(onCardPoolDownloadCompleted, onCardsDownloadFailed, false);
 	}
 
 	
 	
 	/// <summary>
 	/// Fetches only the currently visible cards. It neither waits for an idle manager nor frees any
-	/// cards, queues with finishDownloadAndProceed, and shares the onCardsPool callbacks with the
+	/// cards, queues with finishDownloadAndProceed, and shares the card pool callbacks with the
 	/// pool routine.
 	/// </summary>
 	private IEnumerator DownloadVisibleCardsRoutine()
@@ -282,7 +282,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 		}
 		AssetsManager.Instance2.GetLoadingProgressSnapshot().SetType(SpeedPreset.Fast);
 		AssetsManager.Instance2.GetLoadingProgressSnapshot().SetAllocatedAssetBundleRange(0f, 1f);
-		AssetsManager.Instance2.DownloadQueuedAssetBundles(onCardsPoolSuccess, onCardsPoolFailed, false);
+		AssetsManager.Instance2.DownloadQueuedAssetBundles(onCardPoolDownloadCompleted, onCardsDownloadFailed, false);
 	}
 
 	

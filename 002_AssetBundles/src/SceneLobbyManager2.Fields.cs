@@ -192,8 +192,6 @@ public partial class SceneLobbyManager2 : MonoBehaviour
     private const string onBackendSavePublicProfileSuccess = "OnBackendSavePublicProfileSuccess";
     private const string onCardPoolDownloadCompleted = "OnCardPoolDownloadCompleted";
     private const string onCardsDownloadFailed = "OnCardsDownloadFailed";
-    private const string onCardsPoolFailed = "OnCardsPoolFailed";
-    private const string onCardsPoolSuccess = "OnCardsPoolSuccess";
     private const string onCdnDownloadRetry = "OnCdnDownloadRetry";
     private const string onCdnDownloadRetry2 = "OnCdnDownloadRetry2";
     private const string onCdnRetry = "OnCdnRetry";
