@@ -1,6 +1,6 @@
 // Content download job (issue 9): from the start, the lobby's packs are fetched from the content address
 // (the server's depot), checked against their manifest hash, kept in the cache and looked up; a pack that is
-// missing or doesn't match takes the lobby's retry popup; a story environment set as the loading theme is
+// missing or doesn't match takes the lobby's retry popup; a card's environment used as the loading theme is
 // stored and shown again at the next start. Then the rules they rest on: when a theme's packs count as
 // cached, and how texts are looked up.
 using System;
@@ -117,20 +117,23 @@ public class ContentTests
     }
 
     [Fact]
-    public void StoryEnvironmentSetAsLoadingThemeIsStoredAndShownAtTheNextStart()
+    public void CardEnvironmentUsedAsLoadingThemeIsStoredAndShownAtTheNextStart()
     {
         using var run = new GameRun();
-        // a story card's environment: envStreet of the story's chapter pack abs0asp0 (folder Anthology1)
-        var card = new TextRecord { Title = "envStreet", Detail = "abs0asp0", BaseIndex = 0, RecordVersion = 1, SectionCount = 2 };
-        StartToLobby(run, (Action)(() => LoadingThemeController.ApplyLoadingTheme(card)), "wait 100");
+        // the wheel button fetches the card tables: the server's sample card, which a new player owns;
+        // the lobby's card options bring the card's pack and open on it, and its theme is confirmed
+        StartToLobby(run, "tap SceneLobbyManager2.OnWheelOfFortuneClick", "wait 100", "tap SceneLobbyManager2.ShowCardOptionsOrDownload", "wait 100",
+            "tap PopupCardOptions.OnUseAsLoadingThemeClick", "wait 30", "tap GenericPopupManager.buttonPositive", "wait 300");
         string log = string.Join("\n", run.Log);
+        // the card's environment (envStreet of the story's asset pack 1) is downloaded and kept as the theme
+        Assert.True(run.IndexOf("scene loaded: SceneStory0AssetPack1 (Additive)") > run.IndexOf("> tap GenericPopupManager.buttonPositive"), log);
+        Assert.Equal(LocalizationManager2.Instance.GetLocalizedText("cardoptionsloadingthemedone"), CommonUserInterface.Instance.genericPopup.textBody.text);
         Assert.True(LoadingEnvironmentCache.HasActiveEntry(), log);
-        Assert.True(LoadingEnvironmentCache.MatchesRegistryEntry(card), log);
 
         int second = Restart(run);
         log = string.Join("\n", run.Log.Skip(second));
         // the next start shows it from the cache behind its boot, before the lobby
-        int theme = run.IndexOf("scene loaded: SceneStory0AssetPack0 (Additive)", second);
+        int theme = run.IndexOf("scene loaded: SceneStory0AssetPack1 (Additive)", second);
         Assert.True(theme > 0 && theme < run.IndexOf("scene loaded: SceneLobby2", second), log);
     }
 
