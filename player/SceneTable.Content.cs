@@ -3,7 +3,8 @@
 // can become the loading theme; the pack manager lists it among its back environments. The story's
 // asset pack 1 (scene SceneStory0AssetPack1) holds the street environment the sample card shows. The
 // lobby's card options popup (PopupCardOptions, which LobbyUserInterface opens) slides and fades itself;
-// its "use as loading theme" button taps OnUseAsLoadingThemeClick, as the scene wires it.
+// its "use as loading theme" button taps OnUseAsLoadingThemeClick, as the scene wires it. The cards a
+// player owns are listed in the profile and on its friends page with their card item prefab (ContentCardItem).
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
@@ -26,6 +27,8 @@ public static partial class SceneTable
             if (scene.name != "SceneLobby2") return;
             PopupCardOptions popup = Object.FindObjectOfType<LobbyUserInterface>().popupCardOptions;
             popup.useAsLoadingTheme.onClick.AddListener(popup.OnUseAsLoadingThemeClick);
+            foreach (Transform item in Object.FindObjectOfType<SceneLobbyManager2>().profileItem2.GetComponentsInChildren<Transform>(true))
+                if (item.name == "cardItem") item.gameObject.AddComponent<ContentCardItem>();
         };
     }
 }

@@ -205,14 +205,14 @@ public class WheelTests
         Spin(wheel);
         Assert.Equal(WheelOfFortuneReward.wofResourcesCard2, (WheelOfFortuneReward)WheelItem.spinWheelReward);
         Assert.Equal(7, WheelItem.spinWheelCardIndex);
-        Assert.Equal("[7]", ServerData(run)["colcds"].ToString());
+        Assert.Equal("[0,7]", ServerData(run)["colcds"].ToString()); // after the card a new player owns
 
         // out of keys on the server (the game still showed one): refused, the wheel stops on gems
         Account.Instance2.Keys.SetValue(1);
         Spin(wheel);
         Assert.Equal(0, WheelItem.spinWheelResult);
         Assert.Equal(0f, rotor.transform.localEulerAngles.z % 360f, 1);
-        Assert.Equal("[7]", ServerData(run)["colcds"].ToString());
+        Assert.Equal("[0,7]", ServerData(run)["colcds"].ToString());
 
         // no key left in the game: the spin button offers spin packs instead of spinning
         Account.Instance2.Keys.SetValue(0);
