@@ -11,6 +11,9 @@ public static partial class SceneTable
 {
     static partial void AddAvatarRows()
     {
+        Add("SceneStart",
+            "CommonUserInterface/avatarCollectionsInput = PopupAvatarCollectionsInput CanvasGroup AnimatedPopupManager",
+            "PopupAvatarCollectionsInput.animatedPopupManager = @CommonUserInterface/avatarCollectionsInput");
         Add("SceneLobby2",
             "SceneLobbyManager2/wheelFade = CanvasGroup",
             "SceneLobbyManager2/wheelItem = WheelItem",

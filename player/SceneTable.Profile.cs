@@ -2,9 +2,9 @@
 // each inside its backdrop (the lobby shows the backdrop and scales the panel in; the panel closes by
 // hiding its parent), and the daily reward popups, all hidden until the lobby opens them. Rows can
 // only add components, so the panels are put into their backdrops and hidden when the scene has
-// loaded, as the scene file holds them. The popups that slide in carry their own CanvasGroup and
-// AnimatedPopupManager, the scroll views their viewport, and the start scene's language manager the
-// reading languages the game ships.
+// loaded, as the scene file holds them; the friends tab's button gets its press then too. The popups
+// that slide in carry their own CanvasGroup and AnimatedPopupManager, the scroll views their viewport,
+// and the start scene's language manager the reading languages the game ships.
 using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -15,7 +15,20 @@ public static partial class SceneTable
     {
         Add("SceneStart",
             "CommonUserInterface/popupProfileMessageInput = PopupProfileMessageInput CanvasGroup AnimatedPopupManager",
-            "PopupProfileMessageInput.animatedPopupManager = @CommonUserInterface/popupProfileMessageInput");
+            "PopupProfileMessageInput.animatedPopupManager = @CommonUserInterface/popupProfileMessageInput",
+            "CommonUserInterface/popupProfileNicknameInput = PopupProfileNicknameInput CanvasGroup AnimatedPopupManager",
+            "PopupProfileNicknameInput.animatedPopupManager = @CommonUserInterface/popupProfileNicknameInput",
+            "CommonUserInterface/popupProfileCredoInput = PopupProfileCredoInput CanvasGroup AnimatedPopupManager",
+            "PopupProfileCredoInput.animatedPopupManager = @CommonUserInterface/popupProfileCredoInput",
+            "CommonUserInterface/popupOnlineResources = PopupOnlineResources CanvasGroup AnimatedPopupManager",
+            "PopupOnlineResources.animatedPopupManager = @CommonUserInterface/popupOnlineResources",
+            // the passes screen (the profile's pass offer) with its two pass thumbnails
+            "CommonUserInterface/popupGamePasses = PassesItem CanvasGroup AnimatedPopupManager",
+            "PassesItem.animatedPopupManager = @CommonUserInterface/popupGamePasses",
+            "CommonUserInterface/popupGamePasses/premiumGamePass = PassThumbnail",
+            "PassThumbnail.passType = premiumGamePass",
+            "CommonUserInterface/popupGamePasses/goldGamePass = PassThumbnail",
+            "PassThumbnail.passType = goldGamePass");
         Add("SceneLobby2",
             "SceneLobbyManager2/profileFade2 = CanvasGroup",
             "SceneLobbyManager2/profileItem2 = ProfileItem2",
@@ -59,6 +72,8 @@ public static partial class SceneTable
             "SceneLobbyManager2/profileItem2/loveText = CanvasGroup",
             "SceneLobbyManager2/profileItem2/contentProfileThemesPage = CanvasGroup",
             "SceneLobbyManager2/profileItem2/contentProfileThemesPage/ribbonItem = ContentProfileThemeItem",
+            // the friends tab: a button that fades the friends page in (wired as the scene loads)
+            "SceneLobbyManager2/profileItem2/friends = Button",
             "SceneLobbyManager2/profileItem2/contentFriendsPage = CanvasGroup",
             "SceneLobbyManager2/profileItem2/contentFriendsPage/friendItem = ContentFriendItem",
             "SceneLobbyManager2/profileItem2/contentFriendsPage/friendItem/nameText = ContentFlexibleText",
@@ -93,7 +108,10 @@ public static partial class SceneTable
                 languages.environmentSettings.supportedLanguages.AddRange(new[] { LanguageCode.en, LanguageCode.fr, LanguageCode.es });
             SceneLobbyManager2 lobby = scene.name == "SceneLobby2" ? Object.FindObjectOfType<SceneLobbyManager2>() : null;
             if (lobby == null) return;
-            lobby.profileItem2.transform.SetParent(lobby.profileFade2.transform, false);
+            Transform profile = lobby.profileItem2.transform;
+            profile.Find("friends").GetComponent<UnityEngine.UI.Button>().onClick.AddListener(() =>
+                profile.GetComponent<ProfileItem2>().FadeIn(profile.Find("contentFriendsPage").gameObject));
+            profile.SetParent(lobby.profileFade2.transform, false);
             lobby.rewardItem.transform.SetParent(lobby.rewardFade.transform, false);
             foreach (GameObject hidden in new[] { lobby.profileFade2, lobby.rewardFade, lobby.dailyRewardManager.gameObject,
                 lobby.returnRewardManager.gameObject, lobby.dailyReturnRewardsManager.gameObject })

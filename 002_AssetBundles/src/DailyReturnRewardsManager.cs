@@ -1,7 +1,9 @@
 /*
  * The lobby's daily return rewards window. It shows a CalendarSnapshot: the title and message,
  * one row per calendar day (day label and reward amount, the current day marked) and the time
- * left until the next day, plus a portrait whose sprite arrives later from the profile pack.
+ * left until the next day (counting down while shown), plus a portrait whose sprite arrives later
+ * from the profile pack. Its collect button dispatches OnDailyReturnRewardsCollectClick, which the
+ * lobby hears.
  * Hide animates the panel away through animatedPopupManager; the window counts as busy until that
  * animation has ended.
  */
@@ -17,6 +19,7 @@ public class DailyReturnRewardsManager : MonoBehaviour
     public TextMeshProUGUI titleText;
     public TextMeshProUGUI messageText;
     public TextMeshProUGUI timerText;
+    public Button collectButton;
 
     /// <summary>
     /// Parallel lists, one entry per calendar row.
@@ -35,6 +38,24 @@ public class DailyReturnRewardsManager : MonoBehaviour
     private CalendarSnapshot data;
 
     private float busyUntil;
+
+    private void Awake()
+    {
+        if (null != collectButton)
+        {
+            collectButton.onClick.AddListener(OnCollectClick);
+        }
+    }
+
+    private void Update()
+    {
+        RefreshTimer();
+    }
+
+    public void OnCollectClick()
+    {
+        EventDispatcher.Instance.Dispatch("OnDailyReturnRewardsCollectClick");
+    }
 
     public void Show(CalendarSnapshot snapshot)
     {
@@ -74,9 +95,14 @@ public class DailyReturnRewardsManager : MonoBehaviour
                 currentDayMarks[i].SetActive(i == snapshot.PagePosition);
             }
         }
-        if (null != timerText)
+        RefreshTimer();
+    }
+
+    private void RefreshTimer()
+    {
+        if (null != data && null != timerText)
         {
-            timerText.SetText(GameUtils.FormatDurationHms(snapshot.GetRemainingSecondsFlooredAtZero()));
+            timerText.SetText(GameUtils.FormatDurationHms(data.GetRemainingSecondsFlooredAtZero()));
         }
     }
 

@@ -239,13 +239,15 @@ public class ProfileTests
         CalendarSnapshot calendar = lobby.dailyReturnRewardsManager.GetData();
         Assert.Equal(0, calendar.PagePosition);
         Assert.Equal(5, calendar.GetEntryAmountByKind(0, CalendarSnapshot.KindZero));
-        Assert.Matches(@"^\d\d:\d\d:\d\d$", lobby.dailyReturnRewardsManager.timerText.text);
+        TimeSpan left = TimeSpan.Parse(lobby.dailyReturnRewardsManager.timerText.text);
+        EngineHost.Steps(90);
+        Assert.True(TimeSpan.Parse(lobby.dailyReturnRewardsManager.timerText.text) < left);
         int energy = Account.Instance2.CurrentScore.Value();
-        Tap("SceneLobbyManager2.BeginLoadingScene");
+        Tap("DailyReturnRewardsManager.collectButton");
         EngineHost.Steps(60);
         Assert.Equal(energy + 5, Account.Instance2.CurrentScore.Value());
         // once only
-        Tap("SceneLobbyManager2.BeginLoadingScene");
+        Tap("DailyReturnRewardsManager.collectButton");
         EngineHost.Steps(60);
         Assert.Equal(energy + 5, Account.Instance2.CurrentScore.Value());
 
@@ -311,7 +313,7 @@ public class ProfileTests
         Assert.True(gamePass.undoOn.activeSelf && !gamePass.undoOff.activeSelf);
         Tap("PopupGamePassSettingsManager.Hide");
         Tap("CommonUserInterface.ShowProfileThemeSettings");
-        Tap("PopupProfileThemeSettingsManager.OnOtherThemesOffClick");
+        Tap("PopupProfileThemeSettingsManager.OnOtherThemesOnClick");
         Tap("CommonUserInterface.ShowSettings true true false");
         Tap("PopupSettingsManager.OnThemeClick");
         Tap("PopupSettingsManager.OnLanguageClick");
@@ -324,7 +326,7 @@ public class ProfileTests
         gamePass = CommonUserInterface.Instance.gamePassSettingsPopup;
         Assert.True(gamePass.undoOn.activeSelf && !gamePass.undoOff.activeSelf);
         PopupProfileThemeSettingsManager themes = CommonUserInterface.Instance.profileThemeSettingsPopup;
-        Assert.True(themes.otherThemesOn.activeSelf && !themes.otherThemesOff.activeSelf);
+        Assert.True(themes.otherThemesOff.activeSelf && !themes.otherThemesOn.activeSelf);
         Assert.Equal(ThemeVariant.bright, Account.Instance2.Theme);
         Assert.Equal(LanguageCode.fr, LanguageManager.Instance.GetSelectedLanguage());
     }

@@ -12,7 +12,8 @@
 //   rows {"k": reward kind, "a": amount} per calendar day (the default table below when none is stored);
 //   reward kinds 0..5 add to the counters h, e, sp0, sp1, sp2, spns that basicSync answers.
 // - the live events: data["LiveEvents"]["le"] rows as the game reads them, with "startsAt"/"endsAt"
-//   (seconds since 1970) that the server turns into "startsInSeconds"/"endsInSeconds" for now.
+//   (seconds since 1970) that the server turns into "startsInSeconds"/"endsInSeconds" for now; the free
+//   passes started (startFreePass "fpi") are kept in data["cfp"].
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -62,6 +63,11 @@ namespace com.shephertz.app42.paas.sdk.csharp
                     break;
                 case "getLiveEvents":
                     payload["le"] = LiveEvents(data);
+                    break;
+                case "startFreePass":
+                    // the free passes the player started, which basicSync answers ("cfp")
+                    if (!(data["cfp"] is JSONArray started)) data["cfp"] = started = new JSONArray();
+                    if (!Contains(started, (string)p["fpi"])) started.Add((string)p["fpi"]);
                     break;
             }
         }
