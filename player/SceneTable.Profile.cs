@@ -113,6 +113,12 @@ public static partial class SceneTable
                 profile.GetComponent<ProfileItem2>().FadeIn(profile.Find("contentFriendsPage").gameObject));
             profile.SetParent(lobby.profileFade2.transform, false);
             lobby.rewardItem.transform.SetParent(lobby.rewardFade.transform, false);
+            // each option of the rewards panel: its button and its second button (a started free pass)
+            foreach (RewardOption option in lobby.rewardItem.GetComponentsInChildren<RewardOption>(true))
+            {
+                option.button.onClick.AddListener(option.OnActionClick);
+                option.buttonSecondary.onClick.AddListener(option.OnActionSecondaryClick);
+            }
             foreach (GameObject hidden in new[] { lobby.profileFade2, lobby.rewardFade, lobby.dailyRewardManager.gameObject,
                 lobby.returnRewardManager.gameObject, lobby.dailyReturnRewardsManager.gameObject })
             {

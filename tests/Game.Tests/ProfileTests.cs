@@ -277,12 +277,22 @@ public class ProfileTests
         Assert.Equal("free-pass-week", Assert.Single(events.GetLiveEvents()).Label);
         Assert.True(events.LiveEventActive("1"));
 
-        // the free pass started on the event's story: its option shows the timer of the event
-        Account.Instance2.PendingDeletes.Add("1");
+        // the free pass of the event's story, started: the app restarts, and its option shows the timer of the event
         var lobby = UnityEngine.Object.FindObjectOfType<SceneLobbyManager2>();
         Tap("SceneLobbyManager2.OnRewardsButtonClick");
         EngineHost.Steps(30);
         RewardsItem rewards = lobby.rewardItem.GetComponent<RewardsItem>();
+        Assert.False(rewards.rewardFreePass.timerBlock.activeSelf);
+        rewards.rewardFreePass.button.onClick.Invoke();
+        EngineHost.Steps(30);
+        Tap("GenericPopupManager.buttonPositive");
+        EngineHost.Steps(400);
+        Player.Execute("scene");
+        Assert.Contains("1", Account.Instance2.PendingDeletes);
+        lobby = UnityEngine.Object.FindObjectOfType<SceneLobbyManager2>();
+        Tap("SceneLobbyManager2.OnRewardsButtonClick");
+        EngineHost.Steps(30);
+        rewards = lobby.rewardItem.GetComponent<RewardsItem>();
         Assert.True(lobby.rewardFade.activeSelf);
         Assert.True(rewards.rewardFreePass.gameObject.activeSelf && rewards.rewardFreePass.timerBlock.activeSelf);
         Assert.Matches(@"^\d+:\d\d:\d\d$", rewards.rewardFreePass.textTimer.text);
