@@ -27,8 +27,10 @@ public static partial class SceneTable
             "PassesItem.animatedPopupManager = @CommonUserInterface/popupGamePasses",
             "CommonUserInterface/popupGamePasses/premiumGamePass = PassThumbnail",
             "PassThumbnail.passType = premiumGamePass",
+            "PassesItem.premiumGamePass = @CommonUserInterface/popupGamePasses/premiumGamePass",
             "CommonUserInterface/popupGamePasses/goldGamePass = PassThumbnail",
-            "PassThumbnail.passType = goldGamePass");
+            "PassThumbnail.passType = goldGamePass",
+            "PassesItem.goldGamePass = @CommonUserInterface/popupGamePasses/goldGamePass");
         Add("SceneLobby2",
             "SceneLobbyManager2/profileFade2 = CanvasGroup",
             "SceneLobbyManager2/profileItem2 = ProfileItem2",

@@ -30,16 +30,13 @@ public class ProfileTests
     static string Me => com.shephertz.app42.paas.sdk.csharp.App42API.GetLoggedInUser();
 
     /// <summary>
-    /// Starts the game as a player who went through the onboarding, in the lobby; what the server keeps
-    /// for the player (known after the first start) can be set before the second. The account is the
-    /// one a new process loads from the run's folder.
+    /// Starts the game as a new player, through the onboarding to the lobby, and starts it again; what
+    /// the server keeps for the player (known after the first start) can be set before the second.
     /// </summary>
     static void StartInTheLobby(GameRun run, Action<JSONObject> onServer = null)
     {
-        typeof(Account).GetField("Instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-        run.Play("wait 200");
-        Account.Instance2.AddSeenId(0);
-        Account.Instance2.SaveAll();
+        run.Play("wait 300", "tap SceneOnboardingManager.OnGenreClick 1", "tap SceneOnboardingManager.OnStep3Continue", "wait 30",
+            "tap GenericPopupManager.buttonPositive", "wait 300");
         if (onServer != null)
         {
             JSONObject data = Server(run, Me);
@@ -182,10 +179,11 @@ public class ProfileTests
         ReadAChapter();
         ProfileItem2 profile = OpenProfile();
         // the friends tab: its button fades the friends page in
-        profile.FadeIn(UnityEngine.Object.FindObjectOfType<ContentFriendsPage>(true).gameObject);
+        profile.transform.Find("friends").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
         EngineHost.Steps(30);
         ContentFriendItem friend = Array.Find(UnityEngine.Object.FindObjectsOfType<ContentFriendItem>(), i => i.name.EndsWith("(Clone)"));
         Assert.NotNull(friend);
+        for (Transform t = friend.showFriendRequestOptionsButton.transform; t != null; t = t.parent) Console.Error.WriteLine("PATH " + t.name + " " + t.gameObject.activeSelf);
         friend.showFriendRequestOptionsButton.onClick.Invoke();
         EngineHost.Steps(30);
         FriendsPopupManager popup = LobbyUserInterface.Instance.friendsPopup;
@@ -287,7 +285,6 @@ public class ProfileTests
         EngineHost.Steps(30);
         Tap("GenericPopupManager.buttonPositive");
         EngineHost.Steps(400);
-        Player.Execute("scene");
         Assert.Contains("1", Account.Instance2.PendingDeletes);
         lobby = UnityEngine.Object.FindObjectOfType<SceneLobbyManager2>();
         Tap("SceneLobbyManager2.OnRewardsButtonClick");
