@@ -13,7 +13,8 @@ public static partial class SceneTable
     {
         Add("SceneStart",
             "CommonUserInterface/avatarCollectionsInput = PopupAvatarCollectionsInput CanvasGroup AnimatedPopupManager",
-            "PopupAvatarCollectionsInput.animatedPopupManager = @CommonUserInterface/avatarCollectionsInput");
+            "PopupAvatarCollectionsInput.animatedPopupManager = @CommonUserInterface/avatarCollectionsInput",
+            "PopupAvatarCollectionsInput.go.active = False");
         Add("SceneLobby2",
             "SceneLobbyManager2/wheelFade = CanvasGroup",
             "SceneLobbyManager2/wheelItem = WheelItem",

@@ -3,8 +3,9 @@
 // hiding its parent), and the daily reward popups, all hidden until the lobby opens them. Rows can
 // only add components, so the panels are put into their backdrops and hidden when the scene has
 // loaded, as the scene file holds them; the friends tab's button gets its press then too. The popups
-// that slide in carry their own CanvasGroup and AnimatedPopupManager, the scroll views their viewport,
-// and the start scene's language manager the reading languages the game ships.
+// that slide in carry their own CanvasGroup and AnimatedPopupManager (the input popups start hidden),
+// the scroll views their viewport, and the start scene's language manager the reading languages the
+// game ships.
 using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -16,10 +17,13 @@ public static partial class SceneTable
         Add("SceneStart",
             "CommonUserInterface/popupProfileMessageInput = PopupProfileMessageInput CanvasGroup AnimatedPopupManager",
             "PopupProfileMessageInput.animatedPopupManager = @CommonUserInterface/popupProfileMessageInput",
+            "PopupProfileMessageInput.go.active = False",
             "CommonUserInterface/popupProfileNicknameInput = PopupProfileNicknameInput CanvasGroup AnimatedPopupManager",
             "PopupProfileNicknameInput.animatedPopupManager = @CommonUserInterface/popupProfileNicknameInput",
+            "PopupProfileNicknameInput.go.active = False",
             "CommonUserInterface/popupProfileCredoInput = PopupProfileCredoInput CanvasGroup AnimatedPopupManager",
             "PopupProfileCredoInput.animatedPopupManager = @CommonUserInterface/popupProfileCredoInput",
+            "PopupProfileCredoInput.go.active = False",
             "CommonUserInterface/popupOnlineResources = PopupOnlineResources CanvasGroup AnimatedPopupManager",
             "PopupOnlineResources.animatedPopupManager = @CommonUserInterface/popupOnlineResources",
             // the passes screen (the profile's pass offer) with its two pass thumbnails
