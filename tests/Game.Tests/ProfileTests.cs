@@ -72,6 +72,7 @@ public class ProfileTests
         EngineHost.Steps(20);
         Player.Execute("type PopupProfileNicknameInput.textInput " + text);
         Tap("PopupProfileNicknameInput.OnEndEdit");
+        EngineHost.Steps(20);
     }
 
     [Fact]
@@ -94,12 +95,29 @@ public class ProfileTests
 
         TypeNickname("Alice");
         Assert.Equal("Alice", profile.avatarHeader.nickNameText.text);
+        Assert.False(CommonUserInterface.Instance.popupProfileNicknameInput.gameObject.activeSelf);
+        Tap("ProfileItem2.OnPublicProfileCredoEdit");
+        EngineHost.Steps(20);
+        Player.Execute("type PopupProfileCredoInput.textInput Read every day");
+        Tap("PopupProfileCredoInput.OnEndEdit");
+        EngineHost.Steps(20);
+        Assert.False(CommonUserInterface.Instance.popupProfileCredoInput.gameObject.activeSelf);
         Tap("ProfileItem2.CloseFocus");
         EngineHost.Steps(30);
         Assert.False(ProfileItem2.profileWindowActive);
         JSONNode sent = Server(run, Me)["prof"];
         Assert.Equal(Base64("Alice"), (string)sent["nick"]);
         Assert.Equal(0, sent["off"].AsInt);
+
+        // both kept for the next start
+        SyncTests.NewProcess();
+        run.Restart("wait 200");
+        ReadAChapter();
+        profile = OpenProfile();
+        Assert.Equal("Alice", profile.avatarHeader.nickNameText.text);
+        Assert.Equal("Read every day", profile.credoText.text);
+        Tap("ProfileItem2.CloseFocus");
+        EngineHost.Steps(30);
 
         // an offensive name is kept, but the profile goes up marked off, so others are not shown it
         OpenProfile();
