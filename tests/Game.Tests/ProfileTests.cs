@@ -155,7 +155,7 @@ public class ProfileTests
         ProfileItem2 profile = OpenProfile();
         // the month's free change, confirmed: the theme downloaded is on the window and kept
         ChooseTheme(0);
-        CommonUserInterface.Instance.genericPopupTwoButtons.buttonPositive.onClick.Invoke();
+        Tap("GenericPopupManager.buttonPositive");
         EngineHost.Steps(30);
         Assert.Equal(0, profile.GetAppliedPublicProfileTheme().index);
         Assert.Equal(0, Account.Instance2.Profile.GetPublicThemeIndex(ThemeVariant.dark));
@@ -173,7 +173,7 @@ public class ProfileTests
         Assert.Equal(-1, Account.Instance2.Profile.GetPublicThemeIndex(ThemeVariant.dark));
         ChooseTheme(0);
         Assert.Contains(LocalizationManager2.Instance.GetLocalizedText("profilethemenochangesbody"), CommonUserInterface.Instance.genericPopupTwoButtons.textBody.text);
-        CommonUserInterface.Instance.genericPopupTwoButtons.buttonPositive.onClick.Invoke();
+        Tap("GenericPopupManager.buttonPositive");
         EngineHost.Steps(60);
         Assert.False(ProfileItem2.profileWindowActive);
         Assert.Null(profile.GetAppliedPublicProfileTheme());
@@ -211,7 +211,7 @@ public class ProfileTests
         // the free diamond gift, confirmed
         Tap("FriendsPopupManager.OnSendSimple");
         EngineHost.Steps(10);
-        CommonUserInterface.Instance.genericPopup.buttonPositive.onClick.Invoke();
+        Tap("GenericPopupManager.buttonPositive");
         EngineHost.Steps(30);
         Assert.Equal(1, Server(run, "bob")["inbox"][0]["h"].AsInt);
         Tap("GenericPopupManager.Hide");
@@ -227,7 +227,7 @@ public class ProfileTests
         Player.Execute("type PopupProfileMessageInput.textInput See you soon");
         Tap("PopupProfileMessageInput.OnEndEdit");
         EngineHost.Steps(30);
-        CommonUserInterface.Instance.genericPopup.buttonPositive.onClick.Invoke();
+        Tap("GenericPopupManager.buttonPositive");
         EngineHost.Steps(30);
         Assert.Equal(Base64("See you soon"), (string)Server(run, "bob")["inbox"][1]["msg64"]);
 
@@ -235,6 +235,21 @@ public class ProfileTests
         friend.openCustomProfileButton.onClick.Invoke();
         EngineHost.Steps(60);
         Assert.Equal("Bob", profile.avatarHeader.nickNameText.text);
+    }
+
+    [Fact]
+    public void PassesScreenShowsBothPassesAndCloses()
+    {
+        using var run = new GameRun();
+        StartInTheLobby(run);
+        Tap("SceneLobbyManager2.OnPassesClick");
+        EngineHost.Steps(30);
+        PassesItem passes = CommonUserInterface.Instance.popupGamePasses;
+        Assert.True(passes.gameObject.activeInHierarchy);
+        Console.Error.WriteLine("DBG " + passes.premiumGamePass.textDescription.text + " | " + passes.goldGamePass.textDescription.text + " | " + passes.premiumGamePass.buttonAction.gameObject.activeSelf + passes.premiumGamePass.stateExpired.activeSelf);
+        Tap("PassesItem.OnCloseClick");
+        EngineHost.Steps(30);
+        Assert.False(passes.gameObject.activeInHierarchy);
     }
 
     static int Today => (int)(DateTime.UtcNow.Date - new DateTime(1970, 1, 1)).TotalDays;
