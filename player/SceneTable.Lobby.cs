@@ -19,7 +19,9 @@ public static partial class SceneTable
         "ThumbnailItem.innerShadow = Image",
         "SceneLobbyManager2.largeItemPrefab = ThumbnailItem CanvasGroup",
         "ThumbnailItem.innerShadow = Image",
-        "SceneLobbyManager2.cardItemPrefab = CardItem",
+        "SceneLobbyManager2.cardItemPrefab = CardItem CanvasGroup",
+        "CardItem.innerShadow = Image",
+        "CardItem.tagTimerCurrentValue = CanvasGroup",
     };
 
     // scene objects that two components of SceneLobby2 share ("Type.field = Type.field" or "= Type" itself)
