@@ -4,6 +4,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Text;
 using SimpleJSON;
@@ -13,6 +14,22 @@ using Xunit;
 public class ProfileTests
 {
     static void Tap(string target) => Player.Execute("tap " + target);
+
+    static void Do(params string[] lines)
+    {
+        foreach (string line in lines) Player.Execute(line);
+    }
+
+    /// <summary>What the player's show line prints of the target (one value per line, a list's items each).</summary>
+    static List<string> Show(GameRun run, string target)
+    {
+        int from = run.Log.Count;
+        Player.Execute("show " + target);
+        return run.Log.Skip(from).Where(l => l.StartsWith("show ")).Select(l => l.Substring(l.IndexOf(": ") + 2)).ToList();
+    }
+
+    const string Profile = "/SceneLobbyManager2/profileFade2/profileItem2";
+    const string FriendRow = Profile + "/contentFriendsPage/contentFriendsTransform/friendItem(Clone)";
 
     static string ServerFile(GameRun run, string player) => Path.Combine(run.DataDir, "server", player + ".json");
 
@@ -195,61 +212,40 @@ public class ProfileTests
             SetServer(run, bob, "bob");
         });
         ReadAChapter();
-        ProfileItem2 profile = OpenProfile();
-        // the friends tab: its button fades the friends page in
-        profile.transform.Find("friends").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
-        EngineHost.Steps(30);
-        ContentFriendItem friend = Array.Find(UnityEngine.Object.FindObjectsOfType<ContentFriendItem>(), i => i.name.EndsWith("(Clone)"));
-        Assert.NotNull(friend);
-        for (Transform t = friend.showFriendRequestOptionsButton.transform; t != null; t = t.parent) Console.Error.WriteLine("PATH " + t.name + " " + t.gameObject.activeSelf);
-        friend.showFriendRequestOptionsButton.onClick.Invoke();
-        EngineHost.Steps(30);
-        FriendsPopupManager popup = LobbyUserInterface.Instance.friendsPopup;
-        Assert.True(popup.gameObject.activeSelf);
-        Assert.Equal("Bob", popup.friendTitleText.text);
+        OpenProfile();
+        // the friends tab opens the friends page, where the friend's row opens the friend's options
+        Do("tap " + Profile + "/friends", "wait 30", "tap " + FriendRow + "/showFriendRequestOptionsButton", "wait 30");
+        Assert.Equal("\"Bob\"", Show(run, "FriendsPopupManager.friendTitleText").Single());
 
         // the free diamond gift, confirmed
-        Tap("FriendsPopupManager.OnSendSimple");
-        EngineHost.Steps(10);
-        Tap("GenericPopupManager.buttonPositive");
-        EngineHost.Steps(30);
+        Do("tap FriendsPopupManager.OnSendSimple", "wait 10", "tap GenericPopupManager.buttonPositive", "wait 30");
         Assert.Equal(1, Server(run, "bob")["inbox"][0]["h"].AsInt);
-        Tap("GenericPopupManager.Hide");
-        EngineHost.Steps(30);
+        Do("tap GenericPopupManager.Hide", "wait 30");
 
         // a letter: the history with the friend opens, the letter typed is confirmed and sent
-        friend.showFriendRequestOptionsButton.onClick.Invoke();
-        EngineHost.Steps(30);
-        Tap("FriendsPopupManager.OnSendMessage");
-        EngineHost.Steps(30);
-        Tap("ProfileItem2.OnFriendsMessageHistorySendMessageClick");
-        EngineHost.Steps(30);
-        Player.Execute("type PopupProfileMessageInput.textInput See you soon");
-        Tap("PopupProfileMessageInput.OnEndEdit");
-        EngineHost.Steps(30);
-        Tap("GenericPopupManager.buttonPositive");
-        EngineHost.Steps(30);
+        Do("tap " + FriendRow + "/showFriendRequestOptionsButton", "wait 30", "tap FriendsPopupManager.OnSendMessage", "wait 30",
+            "tap ProfileItem2.OnFriendsMessageHistorySendMessageClick", "wait 30",
+            "type PopupProfileMessageInput.textInput See you soon", "tap PopupProfileMessageInput.OnEndEdit", "wait 30",
+            "tap GenericPopupManager.buttonPositive", "wait 30");
         Assert.Equal(Base64("See you soon"), (string)Server(run, "bob")["inbox"][1]["msg64"]);
 
         // the friend's own profile
-        friend.openCustomProfileButton.onClick.Invoke();
-        EngineHost.Steps(60);
-        Assert.Equal("Bob", profile.avatarHeader.nickNameText.text);
+        Do("tap " + FriendRow + "/openCustomProfileButton", "wait 60");
+        Assert.Equal("shown | Bob", Show(run, Profile + "/avatarHeader/nickNameText").Single());
     }
 
     [Fact]
-    public void PassesScreenShowsBothPassesAndCloses()
+    public void PassesScreenShowsEachPassAndCloses()
     {
         using var run = new GameRun();
         StartInTheLobby(run);
-        Tap("SceneLobbyManager2.OnPassesClick");
-        EngineHost.Steps(30);
-        PassesItem passes = CommonUserInterface.Instance.popupGamePasses;
-        Assert.True(passes.gameObject.activeInHierarchy);
-        Console.Error.WriteLine("DBG " + passes.premiumGamePass.textDescription.text + " | " + passes.goldGamePass.textDescription.text + " | " + passes.premiumGamePass.buttonAction.gameObject.activeSelf + passes.premiumGamePass.stateExpired.activeSelf);
-        Tap("PassesItem.OnCloseClick");
-        EngineHost.Steps(30);
-        Assert.False(passes.gameObject.activeInHierarchy);
+        Do("tap SceneLobbyManager2.OnPassesClick", "wait 30");
+        // each pass not bought: its own description and its buy button
+        Assert.Equal("\"" + LocalizationManager2.Instance.GetLocalizedText("passpremiumlockeddescX1") + "\"", Show(run, "PassThumbnail#1.textDescription").Single());
+        Assert.Equal("\"" + LocalizationManager2.Instance.GetLocalizedText("passgoldlockeddescX1") + "\"", Show(run, "PassThumbnail#2.textDescription").Single());
+        Assert.StartsWith("shown", Show(run, "/CommonUserInterface/popupGamePasses/premiumGamePass/buttonAction").Single());
+        Do("tap PassesItem.OnCloseClick", "wait 30");
+        Assert.Equal("hidden", Show(run, "/CommonUserInterface/popupGamePasses").Single());
     }
 
     static int Today => (int)(DateTime.UtcNow.Date - new DateTime(1970, 1, 1)).TotalDays;
