@@ -29,6 +29,7 @@ public class ProfileTests
     }
 
     const string Profile = "/SceneLobbyManager2/profileFade2/profileItem2";
+    const string Rewards = "/SceneLobbyManager2/rewardFade/rewardItem";
     const string FriendRow = Profile + "/contentFriendsPage/contentFriendsTransform/friendItem(Clone)";
 
     static string ServerFile(GameRun run, string player) => Path.Combine(run.DataDir, "server", player + ".json");
@@ -259,23 +260,22 @@ public class ProfileTests
             data["first"] = Today - 1;
             data["last"] = Today - 1;
         });
-        var lobby = UnityEngine.Object.FindObjectOfType<SceneLobbyManager2>();
-        EngineHost.Steps(100);
+        Do("wait 100");
         // today's calendar reward (the first of the week: 5 tea) waits, with the time to the next one
-        Assert.True(lobby.dailyReturnRewardsManager.gameObject.activeSelf);
-        CalendarSnapshot calendar = lobby.dailyReturnRewardsManager.GetData();
+        Assert.StartsWith("shown", Show(run, "/SceneLobbyManager2/dailyReturnRewardsManager").Single());
+        CalendarSnapshot calendar = UnityEngine.Object.FindObjectOfType<DailyReturnRewardsManager>().GetData();
         Assert.Equal(0, calendar.PagePosition);
         Assert.Equal(5, calendar.GetEntryAmountByKind(0, CalendarSnapshot.KindZero));
-        TimeSpan left = TimeSpan.Parse(lobby.dailyReturnRewardsManager.timerText.text);
-        EngineHost.Steps(90);
-        Assert.True(TimeSpan.Parse(lobby.dailyReturnRewardsManager.timerText.text) < left);
+        TimeSpan left = TimeSpan.Parse(Show(run, "DailyReturnRewardsManager.timerText").Single().Trim('"'));
+        Do("wait 90");
+        Assert.True(TimeSpan.Parse(Show(run, "DailyReturnRewardsManager.timerText").Single().Trim('"')) < left);
         int energy = Account.Instance2.CurrentScore.Value();
-        Tap("DailyReturnRewardsManager.collectButton");
-        EngineHost.Steps(60);
+        Do("tap DailyReturnRewardsManager.collectButton", "wait 60");
         Assert.Equal(energy + 5, Account.Instance2.CurrentScore.Value());
-        // once only
-        Tap("DailyReturnRewardsManager.collectButton");
-        EngineHost.Steps(60);
+        Assert.Equal("hidden", Show(run, "/SceneLobbyManager2/dailyReturnRewardsManager").Single());
+        // once only: not offered again at the next start of the day
+        run.Restart("wait 300");
+        Assert.Equal("hidden", Show(run, "/SceneLobbyManager2/dailyReturnRewardsManager").Single());
         Assert.Equal(energy + 5, Account.Instance2.CurrentScore.Value());
 
         // a week away: the returning player's reward (20 tea, 5 diamonds) is shown and granted
@@ -283,56 +283,41 @@ public class ProfileTests
         server["last"] = Today - 8;
         SetServer(run, server, Me);
         run.Restart("wait 200");
-        lobby = UnityEngine.Object.FindObjectOfType<SceneLobbyManager2>();
-        Assert.True(lobby.returnRewardManager.gameObject.activeSelf);
-        Assert.Equal("+20", lobby.returnRewardManager.teaText.text);
-        Assert.Equal("+5", lobby.returnRewardManager.diamondsText.text);
+        Assert.Equal("\"+20\"", Show(run, "PopupReturnRewardManager.teaText").Single());
+        Assert.Equal("\"+5\"", Show(run, "PopupReturnRewardManager.diamondsText").Single());
         Assert.Equal(energy + 25, Account.Instance2.CurrentScore.Value());
-        Tap("PopupReturnRewardManager.OnCloseClick");
-        EngineHost.Steps(60);
-        Assert.False(lobby.returnRewardManager.gameObject.activeSelf);
+        Do("tap PopupReturnRewardManager.OnCloseClick", "wait 60");
+        Assert.Equal("hidden", Show(run, "/SceneLobbyManager2/returnRewardManager").Single());
     }
 
     [Fact]
-    public void LiveEventsLoadAndTheRewardsPanelAndPopoverOpenAndClose()
+    public void LiveEventsLoadAndTheFreePassStartedFromTheRewardsPanelShowsTheEventsTimer()
     {
         using var run = new GameRun();
         long now = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
         StartInTheLobby(run, data => data["LiveEvents"]["le"] = JSON.Parse("[{\"eventType\":1,\"liveEventId\":\"free-pass-week\",\"freePassIndex\":\"1\","
             + "\"startsAt\":" + (now - 60) + ",\"endsAt\":" + (now + 86400) + "},{\"eventType\":2,\"liveEventId\":\"gone\",\"endsAt\":" + (now - 60) + "}]"));
-        LiveEventsManager events = LiveEventsManager.Instance;
-        Assert.Equal("free-pass-week", Assert.Single(events.GetLiveEvents()).Label);
-        Assert.True(events.LiveEventActive("1"));
+        // the event that has not ended is loaded, and its card in the lobby counts down to its end
+        Assert.Single(Show(run, "LiveEventsManager.liveEvents"));
+        Assert.Matches(@"^""2[34]:\d\d:\d\d""$", Show(run, "CardItem.tagTimerText").Single());
 
-        // the free pass of the event's story, started: the app restarts, and its option shows the timer of the event
-        var lobby = UnityEngine.Object.FindObjectOfType<SceneLobbyManager2>();
-        Tap("SceneLobbyManager2.OnRewardsButtonClick");
-        EngineHost.Steps(30);
-        RewardsItem rewards = lobby.rewardItem.GetComponent<RewardsItem>();
-        Assert.False(rewards.rewardFreePass.timerBlock.activeSelf);
-        rewards.rewardFreePass.button.onClick.Invoke();
-        EngineHost.Steps(30);
-        Tap("GenericPopupManager.buttonPositive");
-        EngineHost.Steps(400);
-        Assert.Contains("1", Account.Instance2.PendingDeletes);
-        lobby = UnityEngine.Object.FindObjectOfType<SceneLobbyManager2>();
-        Tap("SceneLobbyManager2.OnRewardsButtonClick");
-        EngineHost.Steps(30);
-        rewards = lobby.rewardItem.GetComponent<RewardsItem>();
-        Assert.True(lobby.rewardFade.activeSelf);
-        Assert.True(rewards.rewardFreePass.gameObject.activeSelf && rewards.rewardFreePass.timerBlock.activeSelf);
-        Assert.Matches(@"^\d+:\d\d:\d\d$", rewards.rewardFreePass.textTimer.text);
-        Assert.True(rewards.specialOffers.activeSelf);
-        Tap("RewardsItem.CloseFocus");
-        EngineHost.Steps(30);
-        Assert.False(lobby.rewardFade.activeSelf);
+        // the rewards panel offers the event's free pass; starting it restarts the game
+        Do("tap SceneLobbyManager2.OnRewardsButtonClick", "wait 30");
+        Assert.Equal("hidden", Show(run, Rewards + "/rewardFreePass/timerBlock").Single());
+        Do("tap " + Rewards + "/rewardFreePass/button", "wait 30", "tap GenericPopupManager.buttonPositive", "wait 400");
+        Assert.Equal("1", (string)Server(run, Me)["cfp"][0]);
 
-        Tap("LobbyRewardsPopover.Show");
-        EngineHost.Steps(10);
-        Assert.True(lobby.rewardsPopover.IsOpen());
-        Tap("LobbyRewardsPopover.Hide");
-        EngineHost.Steps(30);
-        Assert.False(lobby.rewardsPopover.IsOpen());
+        // the pass started (the server's answer): its option shows the time left of the event
+        Do("tap SceneLobbyManager2.OnRewardsButtonClick", "wait 30");
+        Assert.Matches(@"^shown \| 2[34]:\d\d:\d\d$", Show(run, "RewardsItem.rewardFreePass").Single());
+        Assert.StartsWith("shown", Show(run, Rewards + "/specialOffers").Single());
+        Do("tap RewardsItem.CloseFocus", "wait 30");
+        Assert.Equal("hidden", Show(run, "/SceneLobbyManager2/rewardFade").Single());
+
+        Do("tap LobbyRewardsPopover.Show", "wait 10");
+        Assert.Equal("True", Show(run, "LobbyRewardsPopover.isOpen").Single());
+        Do("tap LobbyRewardsPopover.Hide", "wait 30");
+        Assert.Equal("False", Show(run, "LobbyRewardsPopover.isOpen").Single());
     }
 
     [Fact]
