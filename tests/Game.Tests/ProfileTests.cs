@@ -105,63 +105,54 @@ public class ProfileTests
         });
         ReadAChapter();
 
-        ProfileItem2 profile = OpenProfile();
-        var lobby = UnityEngine.Object.FindObjectOfType<SceneLobbyManager2>();
-        Assert.True(lobby.profileFade2.activeInHierarchy && ProfileItem2.profileWindowActive);
-        Assert.Equal("Rose", profile.avatarHeader.nickNameText.text);
-        Assert.Equal("Read every night", profile.credoText.text);
+        OpenProfile();
+        Assert.StartsWith("shown", Show(run, "/SceneLobbyManager2/profileFade2").Single());
+        Assert.Equal("shown | Rose", Show(run, Profile + "/avatarHeader/nickNameText").Single());
+        Assert.Equal("\"Read every night\"", Show(run, "ProfileItem2.credoText").Single());
 
+        // a new name and credo: their popups close, and both go to the server and stay for the next start
         TypeNickname("Alice");
-        Assert.Equal("Alice", profile.avatarHeader.nickNameText.text);
-        Assert.False(CommonUserInterface.Instance.popupProfileNicknameInput.gameObject.activeSelf);
-        Tap("ProfileItem2.OnPublicProfileCredoEdit");
-        EngineHost.Steps(20);
-        Player.Execute("type PopupProfileCredoInput.textInput Read every day");
-        Tap("PopupProfileCredoInput.OnEndEdit");
-        EngineHost.Steps(20);
-        Assert.False(CommonUserInterface.Instance.popupProfileCredoInput.gameObject.activeSelf);
-        Tap("ProfileItem2.CloseFocus");
-        EngineHost.Steps(30);
-        Assert.False(ProfileItem2.profileWindowActive);
+        Assert.Equal("shown | Alice", Show(run, Profile + "/avatarHeader/nickNameText").Single());
+        Assert.Equal("hidden", Show(run, "/CommonUserInterface/popupProfileNicknameInput").Single());
+        Do("tap ProfileItem2.OnPublicProfileCredoEdit", "wait 20", "type PopupProfileCredoInput.textInput Read every day",
+            "tap PopupProfileCredoInput.OnEndEdit", "wait 20");
+        Assert.Equal("hidden", Show(run, "/CommonUserInterface/popupProfileCredoInput").Single());
+        Do("tap ProfileItem2.CloseFocus", "wait 30");
+        Assert.Equal("hidden", Show(run, "/SceneLobbyManager2/profileFade2").Single());
         JSONNode sent = Server(run, Me)["prof"];
         Assert.Equal(Base64("Alice"), (string)sent["nick"]);
         Assert.Equal(0, sent["off"].AsInt);
-
-        // both kept for the next start
         SyncTests.NewProcess();
         run.Restart("wait 200");
         ReadAChapter();
-        profile = OpenProfile();
-        Assert.Equal("Alice", profile.avatarHeader.nickNameText.text);
-        Assert.Equal("Read every day", profile.credoText.text);
-        Tap("ProfileItem2.CloseFocus");
-        EngineHost.Steps(30);
+        OpenProfile();
+        Assert.Equal("shown | Alice", Show(run, Profile + "/avatarHeader/nickNameText").Single());
+        Assert.Equal("\"Read every day\"", Show(run, "ProfileItem2.credoText").Single());
+        Do("tap ProfileItem2.CloseFocus", "wait 30");
 
         // an offensive name is kept, but the profile goes up marked off, so others are not shown it
         OpenProfile();
         TypeNickname("you idiot");
-        Tap("ProfileItem2.CloseFocus");
-        EngineHost.Steps(30);
+        Do("tap ProfileItem2.CloseFocus", "wait 30");
         Assert.Equal(1, Server(run, Me)["prof"]["off"].AsInt);
 
         // an empty one clears the name: the header asks for one
-        profile = OpenProfile();
+        OpenProfile();
         TypeNickname("");
-        Assert.Equal("<" + LocalizationManager2.Instance.GetLocalizedText("profilenametitleshort") + ">", profile.avatarHeader.nickNameText.text);
-        Tap("ProfileItem2.CloseFocus");
-        EngineHost.Steps(30);
+        Assert.Equal("shown | <" + LocalizationManager2.Instance.GetLocalizedText("profilenametitleshort") + ">", Show(run, Profile + "/avatarHeader/nickNameText").Single());
+        Do("tap ProfileItem2.CloseFocus", "wait 30");
         Assert.Equal("", (string)Server(run, Me)["prof"]["nick"]);
     }
 
-    /// <summary>Opens the theme picker (its first preview part downloads) and taps the row of a theme, then goes back.</summary>
-    static void ChooseTheme(int theme)
+    /// <summary>Opens the theme picker (its first preview part downloads) and taps the row of a theme (the last
+    /// listed: the page lists its rows anew each time it opens), then goes back.</summary>
+    static void ChooseTheme(GameRun run, int theme)
     {
-        Tap("ProfileItem2.OnProfileThemesButtonClick");
-        EngineHost.Steps(120);
-        Array.FindLast(UnityEngine.Object.FindObjectsOfType<ContentProfileThemeItem>(), i => i.themeIndex == theme && i.name.EndsWith("(Clone)")).OnApplyClick();
-        EngineHost.Steps(120);
-        Tap("ProfileItem2.OnProfileThemesPageBack");
-        EngineHost.Steps(10);
+        Do("tap ProfileItem2.OnProfileThemesButtonClick", "wait 120");
+        int row = 0;
+        for (int n = 1; Show(run, "ContentProfileThemeItem#" + n + ".themeIndex") is var seen && seen.Count == 1; n++)
+            if (seen[0] == theme.ToString()) row = n;
+        Do("tap ContentProfileThemeItem#" + row + ".OnApplyClick", "wait 120", "tap ProfileItem2.OnProfileThemesPageBack", "wait 10");
     }
 
     [Fact]
@@ -172,7 +163,7 @@ public class ProfileTests
         ReadAChapter();
         ProfileItem2 profile = OpenProfile();
         // the month's free change, confirmed: the theme downloaded is on the window and kept
-        ChooseTheme(0);
+        ChooseTheme(run, 0);
         Tap("GenericPopupManager.buttonPositive");
         EngineHost.Steps(30);
         Assert.Equal(0, profile.GetAppliedPublicProfileTheme().index);
@@ -187,9 +178,9 @@ public class ProfileTests
         // the reset, and yes goes to the pass offer
         OpenProfile();
         Tap("GenericPopupManager.Hide"); // the profile's tip shown on the second visit
-        ChooseTheme(-1);
+        ChooseTheme(run, -1);
         Assert.Equal(-1, Account.Instance2.Profile.GetPublicThemeIndex(ThemeVariant.dark));
-        ChooseTheme(0);
+        ChooseTheme(run, 0);
         Assert.Contains(LocalizationManager2.Instance.GetLocalizedText("profilethemenochangesbody"), CommonUserInterface.Instance.genericPopupTwoButtons.textBody.text);
         Tap("GenericPopupManager.buttonPositive");
         EngineHost.Steps(60);
