@@ -73,14 +73,11 @@ public class ProfileTests
         lists[0].Add(save);
     }
 
-    /// <summary>The profile button; the first time, the profile is explained first and its continue button taps again.</summary>
+    /// <summary>The profile button; the first time, the profile is explained first and the explainer's continue button opens it.</summary>
     static ProfileItem2 OpenProfile()
     {
-        for (int i = 0; i < 2 && !ProfileItem2.profileWindowActive; i++)
-        {
-            Tap("SceneLobbyManager2.OnPublicProfileClick");
-            EngineHost.Steps(60);
-        }
+        Do("tap SceneLobbyManager2.OnPublicProfileClick", "wait 60");
+        if (!ProfileItem2.profileWindowActive) Do("tap GenericPopupManager.buttonPositive", "wait 60");
         return UnityEngine.Object.FindObjectOfType<SceneLobbyManager2>().profileItem2.GetComponent<ProfileItem2>();
     }
 
