@@ -102,9 +102,10 @@ public class AvatarTests
         foreach (string line in new[] { "tap SceneAvatarManager.ShowAvatarCollectionsInterface", "tap SceneAvatarManager.AddAllToAvatarCollection" })
             Player.Execute(line);
         Popup().buttonPositive.onClick.Invoke();
-        foreach (string line in new[] { "type PopupAvatarCollectionsInput.inputField Outfit", "tap PopupAvatarCollectionsInput.OnEndEdit", "wait 10" })
+        foreach (string line in new[] { "type PopupAvatarCollectionsInput.inputField Outfit", "tap PopupAvatarCollectionsInput.OnEndEdit", "wait 20" })
             Player.Execute(line);
         Assert.Equal("Outfit", avatar.GetAvatarCollectionsForCurrentWardrobe().Single().Tag);
+        Assert.False(CommonUserInterface.Instance.avatarCollectionsInput.gameObject.activeInHierarchy);
         Assert.True(avatar.avatarCollectionsNotificationAdd.gameObject.activeInHierarchy);
 
         // the add notification's "select" chooses the collection (after the tutorial's question): the counts are its parts
