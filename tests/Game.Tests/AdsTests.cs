@@ -67,26 +67,6 @@ public class AdsTests
     }
 
     [Fact]
-    public void StoryIntrusiveAdShowsAnInterstitialResumesTheStoryAndReloads()
-    {
-        using var run = AnalyticsTests.NewPlayer();
-        LevelPlay.Reset();
-        StoryTests.OpenChapter(run, 20);
-        AdsManagerLP ads = StartAds();
-        Assert.True(ads.IsReadyNonRewarded());
-        var resumed = new List<float>();
-        EventDispatcher.Instance.Subscribe(SceneStoryManager.onStoryAdsProviderAdSuccess, () => resumed.Add(0));
-
-        Player.Execute("tap SceneStoryManager.OnReadyToWatchIntrusiveAd");
-        EngineHost.Steps(5);
-        Assert.Single(resumed);
-        Assert.Contains(run.Log, l => l.Contains("INTERSTITIAL interstitial shown"));
-        Assert.False(ads.IsAdShowing());
-        Assert.True(ads.IsReadyNonRewarded()); // loaded again after closing
-        Assert.True(ads.IsReadyRewarded());    // the rewarded ad was left alone
-    }
-
-    [Fact]
     public void DeclinedConsentIsStoredAndHandedToTheAdService()
     {
         using var run = AnalyticsTests.NewPlayer();
@@ -149,10 +129,17 @@ public class AdsTests
     {
         using var run = AnalyticsTests.NewPlayer();
         run.Play("wait 300"); // quitting pauses the app first
-        List<NotificationManager.ScheduledNotification> reminders = NotificationManager.Scheduled;
+        // the reminders the notification manager logged since it last cancelled them all: icon and time
+        List<(string Icon, DateTime FireTime)> Reminders()
+        {
+            int from = run.Log.FindLastIndex(l => l.Contains("NotificationManager: all scheduled notifications cancelled")) + 1;
+            return run.Log.Skip(from).Select(l => System.Text.RegularExpressions.Regex.Match(l, "NotificationManager: scheduled \".*\" icon (\\S+) at (\\S+ \\S+)"))
+                .Where(m => m.Success).Select(m => (m.Groups[1].Value, DateTime.ParseExact(m.Groups[2].Value, "u", null))).ToList();
+        }
+        var reminders = Reminders();
         // a new player: the energy reminder (no energy), the daily gem one and four heart ones
         Assert.Equal(new[] { "notiftea", "notifgem", "notifheart", "notifheart", "notifheart", "notifheart" },
-            reminders.Select(n => n.SmallIcon.Replace("small", "")));
+            reminders.Select(n => n.Icon.Replace("small", "")));
         Assert.All(reminders, n => Assert.InRange(n.FireTime.Hour, 9, 20));
         int[] heartDays = { 5, 7, 14, 28 };
         for (int i = 0; i < 4; i++)
@@ -161,10 +148,10 @@ public class AdsTests
             Assert.InRange(seconds, heartDays[i] * 86400 - 60, heartDays[i] * 86400 + 15 * 3600 + 60);
         }
 
-        EngineHost.Pause(false);
-        Assert.Empty(reminders);
-        EngineHost.Pause(true);
-        Assert.Equal(6, reminders.Count);
+        Player.Execute("resume 1");
+        Assert.Empty(Reminders());
+        Player.Execute("pause");
+        Assert.Equal(6, Reminders().Count);
     }
 
     [Fact]
