@@ -1,4 +1,5 @@
-// The avatar part's scene rows: the lobby's wheel of fortune (a panel of SceneLobby2 that
+// The avatar part's scene rows: the popup naming an avatar collection (CommonUserInterface's, sliding
+// itself, hidden until shown), the lobby's wheel of fortune (a panel of SceneLobby2 that
 // OpenWheelOfFortuneFinal shows by fading in wheelFade, so both start hidden), and the anthology's
 // avatar scene (pack assetbundleanthology0avatar), whose manager AssetsManager registers and hides.
 // As the avatar scene finishes loading, the character prefab it builds from the parts gets its
