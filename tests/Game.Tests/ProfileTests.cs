@@ -5,7 +5,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Text;
 using SimpleJSON;
 using UnityEngine;
@@ -48,13 +47,15 @@ public class ProfileTests
     static string Me => com.shephertz.app42.paas.sdk.csharp.App42API.GetLoggedInUser();
 
     /// <summary>
-    /// Starts the game as a new player, through the onboarding to the lobby, and starts it again; what
-    /// the server keeps for the player (known after the first start) can be set before the second.
+    /// Starts the game as a new player, through the onboarding to the lobby (with read, on through the
+    /// sample story's first chapter from the lobby's Play and back to the lobby: the public profile needs
+    /// a finished chapter), and starts it again; what the server keeps for the player (known after the
+    /// first start) can be set before the second.
     /// </summary>
-    static void StartInTheLobby(GameRun run, Action<JSONObject> onServer = null)
+    static void StartInTheLobby(GameRun run, Action<JSONObject> onServer = null, bool read = false)
     {
-        run.Play("wait 300", "tap SceneOnboardingManager.OnGenreClick 1", "tap SceneOnboardingManager.OnStep3Continue", "wait 30",
-            "tap GenericPopupManager.buttonPositive", "wait 300");
+        run.Play(read ? StoryTests.ToChapter(Chapter) : new[] { "wait 300", "tap SceneOnboardingManager.OnGenreClick 1",
+            "tap SceneOnboardingManager.OnStep3Continue", "wait 30", "tap GenericPopupManager.buttonPositive", "wait 300" });
         if (onServer != null)
         {
             JSONObject data = Server(run, Me);
@@ -64,14 +65,12 @@ public class ProfileTests
         run.Restart("wait 200");
     }
 
-    /// <summary>The player has read a chapter: a card of story 0 is unlocked (the public profile needs one).</summary>
-    static void ReadAChapter()
-    {
-        var lists = (List<StorySaveData>[])typeof(Account).GetField("ChapterLists", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(Account.Instance2);
-        var save = new StorySaveData(0);
-        save.Header.CachedChoice = 1;
-        lists[0].Add(save);
-    }
+    const string Next = "tap SceneStoryManager.OnScreenTap";
+    const string Choice = "tap /SceneStoryManager/playerCharacterPivot/dialogPlayerCharacterPrefab(Clone)/choicesPivot/";
+
+    /// <summary>The sample chapter read to its end with free choices (wave, the flower, the charm), then the reward scene's continue.</summary>
+    static readonly string[] Chapter = { Next, Next, Next, Next, Choice + "choiceStandardPrefab(Clone)#1", Next, Next,
+        Choice + "choiceStandardPrefab(Clone)", Next, Choice + "choiceStat0Prefab(Clone)", Next, "wait 300", "tap SceneRewardManager.OnContinueClick", "wait 600" };
 
     /// <summary>The profile button; the first time, the profile is explained first and the explainer's continue button opens it.</summary>
     static ProfileItem2 OpenProfile()
@@ -99,8 +98,7 @@ public class ProfileTests
         {
             data["prof"]["nick"] = Base64("Rose");
             data["prof"]["credo"] = Base64("Read every night");
-        });
-        ReadAChapter();
+        }, read: true);
 
         OpenProfile();
         Assert.StartsWith("shown", Show(run, "/SceneLobbyManager2/profileFade2").Single());
@@ -121,7 +119,6 @@ public class ProfileTests
         Assert.Equal(0, sent["off"].AsInt);
         SyncTests.NewProcess();
         run.Restart("wait 200");
-        ReadAChapter();
         OpenProfile();
         Assert.Equal("shown | Alice", Show(run, Profile + "/avatarHeader/nickNameText").Single());
         Assert.Equal("\"Read every day\"", Show(run, "ProfileItem2.credoText").Single());
@@ -156,8 +153,7 @@ public class ProfileTests
     public void ChosenThemeIsAppliedAndCountsAgainstTheMonthlyQuota()
     {
         using var run = new GameRun();
-        StartInTheLobby(run);
-        ReadAChapter();
+        StartInTheLobby(run, read: true);
         ProfileItem2 profile = OpenProfile();
         // the month's free change, confirmed: the theme downloaded is on the window and kept
         ChooseTheme(run, 0);
@@ -199,8 +195,7 @@ public class ProfileTests
             bob["duid"] = "u-bob";
             bob["frds"] = JSON.Parse("[\"" + Me + "\"]");
             SetServer(run, bob, "bob");
-        });
-        ReadAChapter();
+        }, read: true);
         OpenProfile();
         // the friends tab opens the friends page, where the friend's row opens the friend's options
         Do("tap " + Profile + "/friends", "wait 30", "tap " + FriendRow + "/showFriendRequestOptionsButton", "wait 30");
