@@ -1,4 +1,5 @@
-// The avatar part's scene rows: the lobby's wheel of fortune (a panel of SceneLobby2 inside its
+// The avatar part's scene rows: the popup naming an avatar collection (CommonUserInterface's, sliding
+// itself, hidden until shown), the lobby's wheel of fortune (a panel of SceneLobby2 inside its
 // backdrop wheelFade, which OpenWheelOfFortuneFinal fades in, so it starts hidden), and the anthology's
 // avatar scene (pack assetbundleanthology0avatar), whose manager AssetsManager registers and hides.
 // As the avatar scene finishes loading, the character prefab it builds from the parts gets its
@@ -11,6 +12,10 @@ public static partial class SceneTable
 {
     static partial void AddAvatarRows()
     {
+        Add("SceneStart",
+            "CommonUserInterface/avatarCollectionsInput = PopupAvatarCollectionsInput CanvasGroup AnimatedPopupManager",
+            "PopupAvatarCollectionsInput.animatedPopupManager = @CommonUserInterface/avatarCollectionsInput",
+            "PopupAvatarCollectionsInput.go.active = False");
         Add("SceneLobby2",
             "SceneLobbyManager2/wheelFade = CanvasGroup",
             "SceneLobbyManager2/wheelItem = WheelItem",
