@@ -24,6 +24,10 @@ public static partial class SceneTable
             "PopupCardOptions.animatedPopupManager = @LobbyUserInterface/popupCardOptions");
         SceneManager.sceneLoaded += (scene, mode) =>
         {
+            // asset pack 1 carries no chapter ink (its bundle holds none), so the story keeps pack 0's
+            if (scene.name == "SceneStory0AssetPack1")
+                foreach (GameObject root in scene.GetRootGameObjects())
+                    if (root.GetComponent<SceneStoryAssetPackManager>() is SceneStoryAssetPackManager pack) pack.chapterInk = null;
             if (scene.name != "SceneLobby2") return;
             PopupCardOptions popup = Object.FindObjectOfType<LobbyUserInterface>().popupCardOptions;
             popup.useAsLoadingTheme.onClick.AddListener(popup.OnUseAsLoadingThemeClick);
