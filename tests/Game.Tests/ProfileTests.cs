@@ -4,7 +4,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Reflection;
+using System.Linq;
 using System.Text;
 using SimpleJSON;
 using UnityEngine;
@@ -13,6 +13,23 @@ using Xunit;
 public class ProfileTests
 {
     static void Tap(string target) => Player.Execute("tap " + target);
+
+    static void Do(params string[] lines)
+    {
+        foreach (string line in lines) Player.Execute(line);
+    }
+
+    /// <summary>What the player's show line prints of the target (one value per line, a list's items each).</summary>
+    static List<string> Show(GameRun run, string target)
+    {
+        int from = run.Log.Count;
+        Player.Execute("show " + target);
+        return run.Log.Skip(from).Where(l => l.StartsWith("show ")).Select(l => l.Substring(l.IndexOf(": ") + 2)).ToList();
+    }
+
+    const string Profile = "/SceneLobbyManager2/profileFade2/profileItem2";
+    const string Rewards = "/SceneLobbyManager2/rewardFade/rewardItem";
+    const string FriendRow = Profile + "/contentFriendsPage/contentFriendsTransform/friendItem(Clone)";
 
     static string ServerFile(GameRun run, string player) => Path.Combine(run.DataDir, "server", player + ".json");
 
@@ -30,16 +47,15 @@ public class ProfileTests
     static string Me => com.shephertz.app42.paas.sdk.csharp.App42API.GetLoggedInUser();
 
     /// <summary>
-    /// Starts the game as a player who went through the onboarding, in the lobby; what the server keeps
-    /// for the player (known after the first start) can be set before the second. The account is the
-    /// one a new process loads from the run's folder.
+    /// Starts the game as a new player, through the onboarding to the lobby (with read, on through the
+    /// sample story's first chapter from the lobby's Play and back to the lobby: the public profile needs
+    /// a finished chapter), and starts it again; what the server keeps for the player (known after the
+    /// first start) can be set before the second.
     /// </summary>
-    static void StartInTheLobby(GameRun run, Action<JSONObject> onServer = null)
+    static void StartInTheLobby(GameRun run, Action<JSONObject> onServer = null, bool read = false)
     {
-        typeof(Account).GetField("Instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-        run.Play("wait 200");
-        Account.Instance2.AddSeenId(0);
-        Account.Instance2.SaveAll();
+        run.Play(read ? StoryTests.ToChapter(Chapter) : new[] { "wait 300", "tap SceneOnboardingManager.OnGenreClick 1",
+            "tap SceneOnboardingManager.OnStep3Continue", "wait 30", "tap GenericPopupManager.buttonPositive", "wait 300" });
         if (onServer != null)
         {
             JSONObject data = Server(run, Me);
@@ -49,23 +65,18 @@ public class ProfileTests
         run.Restart("wait 200");
     }
 
-    /// <summary>The player has read a chapter: a card of story 0 is unlocked (the public profile needs one).</summary>
-    static void ReadAChapter()
-    {
-        var lists = (List<StorySaveData>[])typeof(Account).GetField("ChapterLists", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(Account.Instance2);
-        var save = new StorySaveData(0);
-        save.Header.CachedChoice = 1;
-        lists[0].Add(save);
-    }
+    const string Next = "tap SceneStoryManager.OnScreenTap";
+    const string Choice = "tap /SceneStoryManager/playerCharacterPivot/dialogPlayerCharacterPrefab(Clone)/choicesPivot/";
 
-    /// <summary>The profile button; the first time, the profile is explained first and its continue button taps again.</summary>
+    /// <summary>The sample chapter read to its end with free choices (wave, the flower, the charm), then the reward scene's continue.</summary>
+    static readonly string[] Chapter = { Next, Next, Next, Next, Choice + "choiceStandardPrefab(Clone)#1", Next, Next,
+        Choice + "choiceStandardPrefab(Clone)", Next, Choice + "choiceStat0Prefab(Clone)", Next, "wait 300", "tap SceneRewardManager.OnContinueClick", "wait 600" };
+
+    /// <summary>The profile button; the first time, the profile is explained first and the explainer's continue button opens it.</summary>
     static ProfileItem2 OpenProfile()
     {
-        for (int i = 0; i < 2 && !ProfileItem2.profileWindowActive; i++)
-        {
-            Tap("SceneLobbyManager2.OnPublicProfileClick");
-            EngineHost.Steps(60);
-        }
+        Do("tap SceneLobbyManager2.OnPublicProfileClick", "wait 60");
+        if (!ProfileItem2.profileWindowActive) Do("tap GenericPopupManager.buttonPositive", "wait 60");
         return UnityEngine.Object.FindObjectOfType<SceneLobbyManager2>().profileItem2.GetComponent<ProfileItem2>();
     }
 
@@ -75,6 +86,7 @@ public class ProfileTests
         EngineHost.Steps(20);
         Player.Execute("type PopupProfileNicknameInput.textInput " + text);
         Tap("PopupProfileNicknameInput.OnEndEdit");
+        EngineHost.Steps(20);
     }
 
     [Fact]
@@ -86,61 +98,66 @@ public class ProfileTests
         {
             data["prof"]["nick"] = Base64("Rose");
             data["prof"]["credo"] = Base64("Read every night");
-        });
-        ReadAChapter();
+        }, read: true);
 
-        ProfileItem2 profile = OpenProfile();
-        var lobby = UnityEngine.Object.FindObjectOfType<SceneLobbyManager2>();
-        Assert.True(lobby.profileFade2.activeInHierarchy && ProfileItem2.profileWindowActive);
-        Assert.Equal("Rose", profile.avatarHeader.nickNameText.text);
-        Assert.Equal("Read every night", profile.credoText.text);
+        OpenProfile();
+        Assert.StartsWith("shown", Show(run, "/SceneLobbyManager2/profileFade2").Single());
+        Assert.Equal("shown | Rose", Show(run, Profile + "/avatarHeader/nickNameText").Single());
+        Assert.Equal("\"Read every night\"", Show(run, "ProfileItem2.credoText").Single());
 
+        // a new name and credo: their popups close, and both go to the server and stay for the next start
         TypeNickname("Alice");
-        Assert.Equal("Alice", profile.avatarHeader.nickNameText.text);
-        Tap("ProfileItem2.CloseFocus");
-        EngineHost.Steps(30);
-        Assert.False(ProfileItem2.profileWindowActive);
+        Assert.Equal("shown | Alice", Show(run, Profile + "/avatarHeader/nickNameText").Single());
+        Assert.Equal("hidden", Show(run, "/CommonUserInterface/popupProfileNicknameInput").Single());
+        Do("tap ProfileItem2.OnPublicProfileCredoEdit", "wait 20", "type PopupProfileCredoInput.textInput Read every day",
+            "tap PopupProfileCredoInput.OnEndEdit", "wait 20");
+        Assert.Equal("hidden", Show(run, "/CommonUserInterface/popupProfileCredoInput").Single());
+        Do("tap ProfileItem2.CloseFocus", "wait 30");
+        Assert.Equal("hidden", Show(run, "/SceneLobbyManager2/profileFade2").Single());
         JSONNode sent = Server(run, Me)["prof"];
         Assert.Equal(Base64("Alice"), (string)sent["nick"]);
         Assert.Equal(0, sent["off"].AsInt);
+        SyncTests.NewProcess();
+        run.Restart("wait 200");
+        OpenProfile();
+        Assert.Equal("shown | Alice", Show(run, Profile + "/avatarHeader/nickNameText").Single());
+        Assert.Equal("\"Read every day\"", Show(run, "ProfileItem2.credoText").Single());
+        Do("tap ProfileItem2.CloseFocus", "wait 30");
 
         // an offensive name is kept, but the profile goes up marked off, so others are not shown it
         OpenProfile();
         TypeNickname("you idiot");
-        Tap("ProfileItem2.CloseFocus");
-        EngineHost.Steps(30);
+        Do("tap ProfileItem2.CloseFocus", "wait 30");
         Assert.Equal(1, Server(run, Me)["prof"]["off"].AsInt);
 
         // an empty one clears the name: the header asks for one
-        profile = OpenProfile();
+        OpenProfile();
         TypeNickname("");
-        Assert.Equal("<" + LocalizationManager2.Instance.GetLocalizedText("profilenametitleshort") + ">", profile.avatarHeader.nickNameText.text);
-        Tap("ProfileItem2.CloseFocus");
-        EngineHost.Steps(30);
+        Assert.Equal("shown | <" + LocalizationManager2.Instance.GetLocalizedText("profilenametitleshort") + ">", Show(run, Profile + "/avatarHeader/nickNameText").Single());
+        Do("tap ProfileItem2.CloseFocus", "wait 30");
         Assert.Equal("", (string)Server(run, Me)["prof"]["nick"]);
     }
 
-    /// <summary>Opens the theme picker (its first preview part downloads) and taps the row of a theme, then goes back.</summary>
-    static void ChooseTheme(int theme)
+    /// <summary>Opens the theme picker (its first preview part downloads) and taps the row of a theme (the last
+    /// listed: the page lists its rows anew each time it opens), then goes back.</summary>
+    static void ChooseTheme(GameRun run, int theme)
     {
-        Tap("ProfileItem2.OnProfileThemesButtonClick");
-        EngineHost.Steps(120);
-        Array.FindLast(UnityEngine.Object.FindObjectsOfType<ContentProfileThemeItem>(), i => i.themeIndex == theme && i.name.EndsWith("(Clone)")).OnApplyClick();
-        EngineHost.Steps(120);
-        Tap("ProfileItem2.OnProfileThemesPageBack");
-        EngineHost.Steps(10);
+        Do("tap ProfileItem2.OnProfileThemesButtonClick", "wait 120");
+        int row = 0;
+        for (int n = 1; Show(run, "ContentProfileThemeItem#" + n + ".themeIndex") is var seen && seen.Count == 1; n++)
+            if (seen[0] == theme.ToString()) row = n;
+        Do("tap ContentProfileThemeItem#" + row + ".OnApplyClick", "wait 120", "tap ProfileItem2.OnProfileThemesPageBack", "wait 10");
     }
 
     [Fact]
     public void ChosenThemeIsAppliedAndCountsAgainstTheMonthlyQuota()
     {
         using var run = new GameRun();
-        StartInTheLobby(run);
-        ReadAChapter();
+        StartInTheLobby(run, read: true);
         ProfileItem2 profile = OpenProfile();
         // the month's free change, confirmed: the theme downloaded is on the window and kept
-        ChooseTheme(0);
-        CommonUserInterface.Instance.genericPopupTwoButtons.buttonPositive.onClick.Invoke();
+        ChooseTheme(run, 0);
+        Tap("GenericPopupManager.buttonPositive");
         EngineHost.Steps(30);
         Assert.Equal(0, profile.GetAppliedPublicProfileTheme().index);
         Assert.Equal(0, Account.Instance2.Profile.GetPublicThemeIndex(ThemeVariant.dark));
@@ -154,11 +171,11 @@ public class ProfileTests
         // the reset, and yes goes to the pass offer
         OpenProfile();
         Tap("GenericPopupManager.Hide"); // the profile's tip shown on the second visit
-        ChooseTheme(-1);
+        ChooseTheme(run, -1);
         Assert.Equal(-1, Account.Instance2.Profile.GetPublicThemeIndex(ThemeVariant.dark));
-        ChooseTheme(0);
+        ChooseTheme(run, 0);
         Assert.Contains(LocalizationManager2.Instance.GetLocalizedText("profilethemenochangesbody"), CommonUserInterface.Instance.genericPopupTwoButtons.textBody.text);
-        CommonUserInterface.Instance.genericPopupTwoButtons.buttonPositive.onClick.Invoke();
+        Tap("GenericPopupManager.buttonPositive");
         EngineHost.Steps(60);
         Assert.False(ProfileItem2.profileWindowActive);
         Assert.Null(profile.GetAppliedPublicProfileTheme());
@@ -178,47 +195,41 @@ public class ProfileTests
             bob["duid"] = "u-bob";
             bob["frds"] = JSON.Parse("[\"" + Me + "\"]");
             SetServer(run, bob, "bob");
-        });
-        ReadAChapter();
-        ProfileItem2 profile = OpenProfile();
-        // the friends tab: its button fades the friends page in
-        profile.FadeIn(UnityEngine.Object.FindObjectOfType<ContentFriendsPage>(true).gameObject);
-        EngineHost.Steps(30);
-        ContentFriendItem friend = Array.Find(UnityEngine.Object.FindObjectsOfType<ContentFriendItem>(), i => i.name.EndsWith("(Clone)"));
-        Assert.NotNull(friend);
-        friend.showFriendRequestOptionsButton.onClick.Invoke();
-        EngineHost.Steps(30);
-        FriendsPopupManager popup = LobbyUserInterface.Instance.friendsPopup;
-        Assert.True(popup.gameObject.activeSelf);
-        Assert.Equal("Bob", popup.friendTitleText.text);
+        }, read: true);
+        OpenProfile();
+        // the friends tab opens the friends page, where the friend's row opens the friend's options
+        Do("tap " + Profile + "/friends", "wait 30", "tap " + FriendRow + "/showFriendRequestOptionsButton", "wait 30");
+        Assert.Equal("\"Bob\"", Show(run, "FriendsPopupManager.friendTitleText").Single());
 
         // the free diamond gift, confirmed
-        Tap("FriendsPopupManager.OnSendSimple");
-        EngineHost.Steps(10);
-        LobbyTests.ShownPopup().buttonPositive.onClick.Invoke();
-        EngineHost.Steps(30);
+        Do("tap FriendsPopupManager.OnSendSimple", "wait 10", "tap GenericPopupManager.buttonPositive", "wait 30");
         Assert.Equal(1, Server(run, "bob")["inbox"][0]["h"].AsInt);
-        Tap("GenericPopupManager.Hide");
-        EngineHost.Steps(30);
+        Do("tap GenericPopupManager.Hide", "wait 30");
 
         // a letter: the history with the friend opens, the letter typed is confirmed and sent
-        friend.showFriendRequestOptionsButton.onClick.Invoke();
-        EngineHost.Steps(30);
-        Tap("FriendsPopupManager.OnSendMessage");
-        EngineHost.Steps(30);
-        Tap("ProfileItem2.OnFriendsMessageHistorySendMessageClick");
-        EngineHost.Steps(30);
-        Player.Execute("type PopupProfileMessageInput.textInput See you soon");
-        Tap("PopupProfileMessageInput.OnEndEdit");
-        EngineHost.Steps(30);
-        LobbyTests.ShownPopup().buttonPositive.onClick.Invoke();
-        EngineHost.Steps(30);
+        Do("tap " + FriendRow + "/showFriendRequestOptionsButton", "wait 30", "tap FriendsPopupManager.OnSendMessage", "wait 30",
+            "tap ProfileItem2.OnFriendsMessageHistorySendMessageClick", "wait 30",
+            "type PopupProfileMessageInput.textInput See you soon", "tap PopupProfileMessageInput.OnEndEdit", "wait 30",
+            "tap GenericPopupManager.buttonPositive", "wait 30");
         Assert.Equal(Base64("See you soon"), (string)Server(run, "bob")["inbox"][1]["msg64"]);
 
         // the friend's own profile
-        friend.openCustomProfileButton.onClick.Invoke();
-        EngineHost.Steps(60);
-        Assert.Equal("Bob", profile.avatarHeader.nickNameText.text);
+        Do("tap " + FriendRow + "/openCustomProfileButton", "wait 60");
+        Assert.Equal("shown | Bob", Show(run, Profile + "/avatarHeader/nickNameText").Single());
+    }
+
+    [Fact]
+    public void PassesScreenShowsEachPassAndCloses()
+    {
+        using var run = new GameRun();
+        StartInTheLobby(run);
+        Do("tap SceneLobbyManager2.OnPassesClick", "wait 30");
+        // each pass not bought: its own description and its buy button
+        Assert.Equal("\"" + LocalizationManager2.Instance.GetLocalizedText("passpremiumlockeddescX1") + "\"", Show(run, "PassThumbnail#1.textDescription").Single());
+        Assert.Equal("\"" + LocalizationManager2.Instance.GetLocalizedText("passgoldlockeddescX1") + "\"", Show(run, "PassThumbnail#2.textDescription").Single());
+        Assert.StartsWith("shown", Show(run, "/CommonUserInterface/popupGamePasses/premiumGamePass/buttonAction").Single());
+        Do("tap PassesItem.OnCloseClick", "wait 30");
+        Assert.Equal("hidden", Show(run, "/CommonUserInterface/popupGamePasses").Single());
     }
 
     static int Today => (int)(DateTime.UtcNow.Date - new DateTime(1970, 1, 1)).TotalDays;
@@ -232,21 +243,22 @@ public class ProfileTests
             data["first"] = Today - 1;
             data["last"] = Today - 1;
         });
-        var lobby = UnityEngine.Object.FindObjectOfType<SceneLobbyManager2>();
-        EngineHost.Steps(100);
+        Do("wait 100");
         // today's calendar reward (the first of the week: 5 tea) waits, with the time to the next one
-        Assert.True(lobby.dailyReturnRewardsManager.gameObject.activeSelf);
-        CalendarSnapshot calendar = lobby.dailyReturnRewardsManager.GetData();
+        Assert.StartsWith("shown", Show(run, "/SceneLobbyManager2/dailyReturnRewardsManager").Single());
+        CalendarSnapshot calendar = UnityEngine.Object.FindObjectOfType<DailyReturnRewardsManager>().GetData();
         Assert.Equal(0, calendar.PagePosition);
         Assert.Equal(5, calendar.GetEntryAmountByKind(0, CalendarSnapshot.KindZero));
-        Assert.Matches(@"^\d\d:\d\d:\d\d$", lobby.dailyReturnRewardsManager.timerText.text);
+        TimeSpan left = TimeSpan.Parse(Show(run, "DailyReturnRewardsManager.timerText").Single().Trim('"'));
+        Do("wait 90");
+        Assert.True(TimeSpan.Parse(Show(run, "DailyReturnRewardsManager.timerText").Single().Trim('"')) < left);
         int energy = Account.Instance2.CurrentScore.Value();
-        Tap("SceneLobbyManager2.BeginLoadingScene");
-        EngineHost.Steps(60);
+        Do("tap DailyReturnRewardsManager.collectButton", "wait 60");
         Assert.Equal(energy + 5, Account.Instance2.CurrentScore.Value());
-        // once only
-        Tap("SceneLobbyManager2.BeginLoadingScene");
-        EngineHost.Steps(60);
+        Assert.Equal("hidden", Show(run, "/SceneLobbyManager2/dailyReturnRewardsManager").Single());
+        // once only: not offered again at the next start of the day
+        run.Restart("wait 300");
+        Assert.Equal("hidden", Show(run, "/SceneLobbyManager2/dailyReturnRewardsManager").Single());
         Assert.Equal(energy + 5, Account.Instance2.CurrentScore.Value());
 
         // a week away: the returning player's reward (20 tea, 5 diamonds) is shown and granted
@@ -254,47 +266,41 @@ public class ProfileTests
         server["last"] = Today - 8;
         SetServer(run, server, Me);
         run.Restart("wait 200");
-        lobby = UnityEngine.Object.FindObjectOfType<SceneLobbyManager2>();
-        Assert.True(lobby.returnRewardManager.gameObject.activeSelf);
-        Assert.Equal("+20", lobby.returnRewardManager.teaText.text);
-        Assert.Equal("+5", lobby.returnRewardManager.diamondsText.text);
+        Assert.Equal("\"+20\"", Show(run, "PopupReturnRewardManager.teaText").Single());
+        Assert.Equal("\"+5\"", Show(run, "PopupReturnRewardManager.diamondsText").Single());
         Assert.Equal(energy + 25, Account.Instance2.CurrentScore.Value());
-        Tap("PopupReturnRewardManager.OnCloseClick");
-        EngineHost.Steps(60);
-        Assert.False(lobby.returnRewardManager.gameObject.activeSelf);
+        Do("tap PopupReturnRewardManager.OnCloseClick", "wait 60");
+        Assert.Equal("hidden", Show(run, "/SceneLobbyManager2/returnRewardManager").Single());
     }
 
     [Fact]
-    public void LiveEventsLoadAndTheRewardsPanelAndPopoverOpenAndClose()
+    public void LiveEventsLoadAndTheFreePassStartedFromTheRewardsPanelShowsTheEventsTimer()
     {
         using var run = new GameRun();
         long now = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
         StartInTheLobby(run, data => data["LiveEvents"]["le"] = JSON.Parse("[{\"eventType\":1,\"liveEventId\":\"free-pass-week\",\"freePassIndex\":\"1\","
             + "\"startsAt\":" + (now - 60) + ",\"endsAt\":" + (now + 86400) + "},{\"eventType\":2,\"liveEventId\":\"gone\",\"endsAt\":" + (now - 60) + "}]"));
-        LiveEventsManager events = LiveEventsManager.Instance;
-        Assert.Equal("free-pass-week", Assert.Single(events.GetLiveEvents()).Label);
-        Assert.True(events.LiveEventActive("1"));
+        // the event that has not ended is loaded, and its card in the lobby counts down to its end
+        Assert.Single(Show(run, "LiveEventsManager.liveEvents"));
+        Assert.Matches(@"^""2[34]:\d\d:\d\d""$", Show(run, "CardItem.tagTimerText").Single());
 
-        // the free pass started on the event's story: its option shows the timer of the event
-        Account.Instance2.PendingDeletes.Add("1");
-        var lobby = UnityEngine.Object.FindObjectOfType<SceneLobbyManager2>();
-        Tap("SceneLobbyManager2.OnRewardsButtonClick");
-        EngineHost.Steps(30);
-        RewardsItem rewards = lobby.rewardItem.GetComponent<RewardsItem>();
-        Assert.True(lobby.rewardFade.activeSelf);
-        Assert.True(rewards.rewardFreePass.gameObject.activeSelf && rewards.rewardFreePass.timerBlock.activeSelf);
-        Assert.Matches(@"^\d+:\d\d:\d\d$", rewards.rewardFreePass.textTimer.text);
-        Assert.True(rewards.specialOffers.activeSelf);
-        Tap("RewardsItem.CloseFocus");
-        EngineHost.Steps(30);
-        Assert.False(lobby.rewardFade.activeSelf);
+        // the rewards panel offers the event's free pass; starting it restarts the game
+        Do("tap SceneLobbyManager2.OnRewardsButtonClick", "wait 30");
+        Assert.Equal("hidden", Show(run, Rewards + "/rewardFreePass/timerBlock").Single());
+        Do("tap " + Rewards + "/rewardFreePass/button", "wait 30", "tap GenericPopupManager.buttonPositive", "wait 400");
+        Assert.Equal("1", (string)Server(run, Me)["cfp"][0]);
 
-        Tap("LobbyRewardsPopover.Show");
-        EngineHost.Steps(10);
-        Assert.True(lobby.rewardsPopover.IsOpen());
-        Tap("LobbyRewardsPopover.Hide");
-        EngineHost.Steps(30);
-        Assert.False(lobby.rewardsPopover.IsOpen());
+        // the pass started (the server's answer): its option shows the time left of the event
+        Do("tap SceneLobbyManager2.OnRewardsButtonClick", "wait 30");
+        Assert.Matches(@"^shown \| 2[34]:\d\d:\d\d$", Show(run, "RewardsItem.rewardFreePass").Single());
+        Assert.StartsWith("shown", Show(run, Rewards + "/specialOffers").Single());
+        Do("tap RewardsItem.CloseFocus", "wait 30");
+        Assert.Equal("hidden", Show(run, "/SceneLobbyManager2/rewardFade").Single());
+
+        Do("tap LobbyRewardsPopover.Show", "wait 10");
+        Assert.Equal("True", Show(run, "LobbyRewardsPopover.isOpen").Single());
+        Do("tap LobbyRewardsPopover.Hide", "wait 30");
+        Assert.Equal("False", Show(run, "LobbyRewardsPopover.isOpen").Single());
     }
 
     [Fact]
@@ -311,7 +317,7 @@ public class ProfileTests
         Assert.True(gamePass.undoOn.activeSelf && !gamePass.undoOff.activeSelf);
         Tap("PopupGamePassSettingsManager.Hide");
         Tap("CommonUserInterface.ShowProfileThemeSettings");
-        Tap("PopupProfileThemeSettingsManager.OnOtherThemesOffClick");
+        Tap("PopupProfileThemeSettingsManager.OnOtherThemesOnClick");
         Tap("CommonUserInterface.ShowSettings true true false");
         Tap("PopupSettingsManager.OnThemeClick");
         Tap("PopupSettingsManager.OnLanguageClick");
@@ -324,7 +330,7 @@ public class ProfileTests
         gamePass = CommonUserInterface.Instance.gamePassSettingsPopup;
         Assert.True(gamePass.undoOn.activeSelf && !gamePass.undoOff.activeSelf);
         PopupProfileThemeSettingsManager themes = CommonUserInterface.Instance.profileThemeSettingsPopup;
-        Assert.True(themes.otherThemesOn.activeSelf && !themes.otherThemesOff.activeSelf);
+        Assert.True(themes.otherThemesOff.activeSelf && !themes.otherThemesOn.activeSelf);
         Assert.Equal(ThemeVariant.bright, Account.Instance2.Theme);
         Assert.Equal(LanguageCode.fr, LanguageManager.Instance.GetSelectedLanguage());
     }
