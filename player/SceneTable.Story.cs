@@ -53,7 +53,7 @@ public static partial class SceneTable
         Rows["SceneStory0AssetPack0"] = new[] { "SceneStoryAssetPackManager = SceneStoryAssetPackManager" }
             .Concat(Rows.TryGetValue("SceneStory0AssetPack0", out string[] packRows) ? packRows : new string[0]).ToArray();
         Add("SceneStoryAssetPackSharedClient");
-        // the overlay pack of ink revision 1 brings nothing to the sample chapters
+        // the scenes of the overlay packs of ink revision 1 (story 1's brings nothing)
         Add("SceneStory0AssetPack1");
         Add("SceneStory1AssetPack1");
         // leaving the story restarts the game into the lobby
