@@ -24,6 +24,9 @@ public static partial class SceneTable
             "PopupCardOptions.animatedPopupManager = @LobbyUserInterface/popupCardOptions");
         SceneManager.sceneLoaded += (scene, mode) =>
         {
+            // the overlay pack holds no chapter ink (the story keeps the last pack's ink it finds)
+            if (scene.name == "SceneStory0AssetPack1")
+                foreach (GameObject root in scene.GetRootGameObjects()) root.GetComponent<SceneStoryAssetPackManager>().chapterInk = null;
             if (scene.name != "SceneLobby2") return;
             PopupCardOptions popup = Object.FindObjectOfType<LobbyUserInterface>().popupCardOptions;
             popup.useAsLoadingTheme.onClick.AddListener(popup.OnUseAsLoadingThemeClick);
