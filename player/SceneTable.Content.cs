@@ -26,7 +26,8 @@ public static partial class SceneTable
         {
             // the overlay pack holds no chapter ink (the story keeps the last pack's ink it finds)
             if (scene.name == "SceneStory0AssetPack1")
-                foreach (GameObject root in scene.GetRootGameObjects()) root.GetComponent<SceneStoryAssetPackManager>().chapterInk = null;
+                foreach (GameObject root in scene.GetRootGameObjects())
+                    if (root.GetComponent<SceneStoryAssetPackManager>() is SceneStoryAssetPackManager pack) pack.chapterInk = null;
             if (scene.name != "SceneLobby2") return;
             PopupCardOptions popup = Object.FindObjectOfType<LobbyUserInterface>().popupCardOptions;
             popup.useAsLoadingTheme.onClick.AddListener(popup.OnUseAsLoadingThemeClick);
