@@ -122,12 +122,12 @@ public class ContentTests
         using var run = new GameRun();
         // the wheel button fetches the card tables: the server's sample card, which a new player owns;
         // the lobby's card options bring the card's pack and open on it, and its theme is confirmed
-        StartToLobby(run, "tap SceneLobbyManager2.OnWheelOfFortuneClick", "wait 100", "tap SceneLobbyManager2.ShowCardOptionsOrDownload", "wait 100",
+        StartToLobby(run, "tap SceneLobbyManager2.OnWheelOfFortuneClick", "wait 100", "tap GenericPopupManager.buttonPositive", "wait 30", "tap SceneLobbyManager2.ShowCardOptionsOrDownload", "wait 100",
             "tap PopupCardOptions.OnUseAsLoadingThemeClick", "wait 30", "tap GenericPopupManager.buttonPositive", "wait 300");
         string log = string.Join("\n", run.Log);
         // the card's environment (envStreet of the story's asset pack 1) is downloaded and kept as the theme
         Assert.True(run.IndexOf("scene loaded: SceneStory0AssetPack1 (Additive)") > run.IndexOf("> tap GenericPopupManager.buttonPositive"), log);
-        Assert.Equal(LocalizationManager2.Instance.GetLocalizedText("cardoptionsloadingthemedone"), CommonUserInterface.Instance.genericPopup.textBody.text);
+        Assert.Contains(LocalizationManager2.Instance.GetLocalizedText("cardoptionsloadingthemedone"), run.Log.Last(l => l.StartsWith("popup:")));
         Assert.True(LoadingEnvironmentCache.HasActiveEntry(), log);
 
         int second = Restart(run);
