@@ -69,7 +69,9 @@ namespace UnityEngine.EventSystems
                 if (g == null || !g.isActiveAndEnabled || !g.raycastTarget || !BlocksRaycasts(g.transform)) continue;
                 if (g.HitTest(eventData.position)) hits.Add(g);
             }
-            hits.Sort((a, b) => string.CompareOrdinal(Order(b), Order(a)));
+            var order = new Dictionary<UnityEngine.UI.Graphic, string>();
+            foreach (var g in hits) order[g] = Order(g);
+            hits.Sort((a, b) => string.CompareOrdinal(order[b], order[a]));
             foreach (var g in hits) raycastResults.Add(new RaycastResult { gameObject = g.gameObject });
         }
         static bool BlocksRaycasts(Transform t)
