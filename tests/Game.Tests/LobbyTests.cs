@@ -90,10 +90,6 @@ public class LobbyTests
         Assert.Equal(new[] { "Nothing found for xylophone: 0,1" }, none);
     }
 
-    /// <summary>Taps a shown story card, as the player's finger lifts off it.</summary>
-    internal static void TapCard(int story) => UnityEngine.Object.FindObjectsOfType<ThumbnailItem>()
-        .First(card => card.index == story && card.GetComponentInParent<GridController>() != null).OpenFocusPanelOnPointerUp();
-
     [Fact]
     public void StoryCardOpensItsFocusCardAndPlayStartsTheChapter()
     {
