@@ -76,8 +76,15 @@ public static partial class SceneTable
     static void Add(string scene, params string[] rows) =>
         Rows[scene] = Rows.TryGetValue(scene, out string[] had) ? had.Concat(rows).ToArray() : rows;
 
+    static Dictionary<string, string[]> ownRows;
+
     public static void Fill()
     {
+        // each start begins from the table's own rows, so a second start in one process (the tests)
+        // does not hold the parts' rows twice
+        ownRows ??= new Dictionary<string, string[]>(Rows);
+        Rows.Clear();
+        foreach (var scene in ownRows) Rows[scene.Key] = scene.Value;
         AddContentRows(); AddLobbyRows(); AddStoryRows(); AddAvatarRows();
         AddShopRows(); AddProfileRows(); AddUiRows(); AddSyncRows();
         // story 1's scene holds what story 0's does

@@ -34,16 +34,7 @@ public sealed class GameRun : IDisposable
         UnityEngine.Purchasing.UnityIAPServices.Reset();
     }
 
-    // Player.Run fills the scene table with the parts' rows, once per process in the player; each run here
-    // starts again from the table's own rows so the parts' rows are not added twice.
-    static readonly Dictionary<string, string[]> tableRows = new Dictionary<string, string[]>(SceneTable.Rows);
-
-    static int Run(IEnumerable<string> lines)
-    {
-        SceneTable.Rows.Clear();
-        foreach (var scene in tableRows) SceneTable.Rows[scene.Key] = scene.Value;
-        return Player.Run(lines);
-    }
+    static int Run(IEnumerable<string> lines) => Player.Run(lines);
 
     public int Play(params string[] lines) => Run(lines);
 

@@ -16,7 +16,7 @@ public class UiTests
     static AudioSource Playing(string clip) =>
         Object.FindObjectsOfType<AudioSource>().FirstOrDefault(s => s.clip != null && s.clip.name == clip && s.isPlaying);
 
-    [Fact(Skip = "runs for hours after another game run in the same test process: the second avatar screen builds placeholder copies until every frame crawls; passes alone")]
+    [Fact]
     public void LobbyMusicPlaysAfterTheAvatarScreenAndFadesOutWhenItOpensAgain()
     {
         using var run = new GameRun();
