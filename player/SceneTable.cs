@@ -163,7 +163,14 @@ public static partial class SceneTable
             FieldInfo field = owner.GetType().GetField(names[i], all);
             if (field == null) { EngineHost.Log("scene table: no field " + path); return; }
             if (i == names.Length - 1 && value.StartsWith("@"))
-                field.SetValue(owner, Reference(roots, field.FieldType, value));
+            {
+                object blank = field.GetValue(owner), found = Reference(roots, field.FieldType, value);
+                field.SetValue(owner, found);
+                // the placeholder the engine made for the empty field goes, as the scene file holds none
+                GameObject placeholder = blank as GameObject ?? (blank as Component)?.gameObject;
+                if (placeholder != null && !ReferenceEquals(blank, found) && placeholder.name == names[i] && placeholder.transform.parent == component.transform)
+                    UnityEngine.Object.DestroyImmediate(placeholder);
+            }
             else if (i == names.Length - 1)
                 field.SetValue(owner, field.FieldType.IsEnum ? Enum.Parse(field.FieldType, value)
                     : Convert.ChangeType(value, field.FieldType, System.Globalization.CultureInfo.InvariantCulture));
