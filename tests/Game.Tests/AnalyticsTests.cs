@@ -31,7 +31,7 @@ public class AnalyticsTests
         Player.Execute("tap SceneOnboardingManager.OnGenreClick 1");
         Player.Execute("tap SceneOnboardingManager.OnStep3Continue");
         EngineHost.Steps(30);
-        LobbyTests.TapPopupButton();
+        Player.Execute("tap GenericPopupManager.buttonPositive");
         for (int i = 0; i < 90 && AssetsManager.Instance2.purchasingViewManager == null; i++) EngineHost.Steps(10);
     }
 

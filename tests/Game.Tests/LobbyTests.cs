@@ -18,8 +18,6 @@ public class LobbyTests
         }
     }
 
-    internal static void TapPopupButton() => CommonUserInterface.Instance.genericPopup.buttonPositive.onClick.Invoke();
-
     /// <summary>The generic popup shown last (each popup kind of CommonUserInterface is its own object).</summary>
     internal static GenericPopupManager ShownPopup() =>
         EngineHost.Objects.Select(o => o.GetComponent<GenericPopupManager>()).Last(p => p != null && p.gameObject.activeInHierarchy);

@@ -16,8 +16,8 @@ public class ShopTests
     /// <summary>A first start: onboarding, then the lobby with its packs (the store screen among them).</summary>
     static void StartToLobby(GameRun run)
     {
-        run.Play("wait 300", "tap SceneOnboardingManager.OnGenreClick 1", "tap SceneOnboardingManager.OnStep3Continue", "wait 30");
-        LobbyTests.TapPopupButton();
+        run.Play("wait 300", "tap SceneOnboardingManager.OnGenreClick 1", "tap SceneOnboardingManager.OnStep3Continue", "wait 30",
+            "tap GenericPopupManager.buttonPositive");
         for (int i = 0; i < 90 && AssetsManager.Instance2.purchasingViewManager == null; i++) EngineHost.Steps(10);
     }
 
