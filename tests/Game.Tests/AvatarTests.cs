@@ -24,7 +24,7 @@ public class AvatarTests
             Player.Execute("tap SceneOnboardingManager.OnGenreClick 1");
             Player.Execute("tap SceneOnboardingManager.OnStep3Continue");
             EngineHost.Steps(30);
-            CommonUserInterface.Instance.genericPopup.buttonPositive.onClick.Invoke();
+            Player.Execute("tap GenericPopupManager.buttonPositive");
         }
         Until(run, () => UnityEngine.Object.FindObjectsOfType<ThumbnailItem>().Any(t => t.index == 0));
         UnityEngine.Object.FindObjectsOfType<ThumbnailItem>().First(t => t.index == 0).OpenFocusPanelOnPointerUp();
@@ -92,7 +92,7 @@ public class AvatarTests
         // collections are a game-pass feature: without one, adding the look offers the pass
         Player.Execute("tap SceneAvatarManager.AddAllToAvatarCollection");
         Assert.Contains("avatarcollectionssubrequired1", Popup().textBody.text);
-        Popup().buttonNegative.onClick.Invoke();
+        Player.Execute("tap GenericPopupManager.buttonNegative");
 
         // the player has a game pass (the server's pass table, brought by the next sync)
         WheelTests.SetServerData(run, "passes", SimpleJSON.JSON.Parse("{\"0\":" + (DateTimeOffset.UtcNow.ToUnixTimeMilliseconds() + 86400000L) + "}"));
@@ -101,7 +101,7 @@ public class AvatarTests
         // the collections panel, then the whole look added to a new collection named "Outfit" (after the tutorial's question)
         foreach (string line in new[] { "tap SceneAvatarManager.ShowAvatarCollectionsInterface", "tap SceneAvatarManager.AddAllToAvatarCollection" })
             Player.Execute(line);
-        Popup().buttonPositive.onClick.Invoke();
+        Player.Execute("tap GenericPopupManager.buttonPositive");
         foreach (string line in new[] { "type PopupAvatarCollectionsInput.inputField Outfit", "tap PopupAvatarCollectionsInput.OnEndEdit", "wait 20" })
             Player.Execute(line);
         Assert.Equal("Outfit", avatar.GetAvatarCollectionsForCurrentWardrobe().Single().Tag);

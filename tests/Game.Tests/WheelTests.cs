@@ -133,7 +133,8 @@ public class WheelTests
         Assert.Equal("0.00%", Text(wheel, "wofResourcesTea"));
 
         // the player pays for doubled odds (hard currency 25 >= wofcoic 10): one spin (wofdcoi) on the dcx column
-        typeof(WheelItem).GetMethod("OnDoubleOddsAccepted", Own).Invoke(wheel, null);
+        Player.Execute("tap WheelItem.OnDoubleCardsOddsClick");
+        Player.Execute("tap GenericPopupManager.buttonPositive");
         Assert.Equal("0.00%", Text(wheel, "wofResourcesGems"));
         Assert.Equal("100%", Text(wheel, "wofResourcesTea"));
         Spin(wheel);
