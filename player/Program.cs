@@ -122,12 +122,17 @@ public static class Player
         return (type, nth, target.Substring(dot + 1));
     }
 
-    static (Type type, int nth) TypeOf(string name)
+    static (Type type, int nth) TypeOf(string text)
     {
-        int hash = name.IndexOf('#');
-        int nth = hash < 0 ? 1 : int.Parse(name.Substring(hash + 1));
-        if (hash >= 0) name = name.Substring(0, hash);
+        var (name, nth) = Numbered(text);
         return (SceneTable.FindType(name) ?? throw new ArgumentException("no type " + name), nth);
+    }
+
+    // "Name#N": the name and N (1 without a number)
+    static (string name, int nth) Numbered(string text)
+    {
+        int hash = text.LastIndexOf('#');
+        return hash < 0 ? (text, 1) : (text.Substring(0, hash), int.Parse(text.Substring(hash + 1)));
     }
 
     /// <summary>The Nth live, active component of that type in the scenes' order, as a button in the scene would be wired to it.</summary>
@@ -145,9 +150,7 @@ public static class Player
         GameObject found = null;
         foreach (string step in path.Trim('/').Split('/'))
         {
-            int hash = step.LastIndexOf('#');
-            string name = hash < 0 ? step : step.Substring(0, hash);
-            int nth = hash < 0 ? 1 : int.Parse(step.Substring(hash + 1));
+            var (name, nth) = Numbered(step);
             found = level.Where(o => (hidden || o.activeInHierarchy) && o.name == name).Skip(nth - 1).FirstOrDefault()
                 ?? throw new InvalidOperationException("no " + (hidden ? "" : "active ") + "object " + path + " (at " + step + ")");
             level = Enumerable.Range(0, found.transform.childCount).Select(i => found.transform.GetChild(i).gameObject);
