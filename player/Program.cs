@@ -46,6 +46,8 @@ public static class Player
             if (line.Length == 0 || line.StartsWith("#")) continue;
             Print("> " + line);
             if (!Execute(line)) return 0;
+            // the game ended itself (Application.Quit): the host closes it
+            if (EngineHost.QuitRequested) { Quit(); return 0; }
         }
         Quit();
         return 0;

@@ -1,7 +1,7 @@
 // The avatar part's scene rows: the popup naming an avatar collection (CommonUserInterface's, sliding
 // itself, hidden until shown), the lobby's wheel of fortune (a panel of SceneLobby2 inside its
 // backdrop wheelFade, which OpenWheelOfFortuneFinal fades in, so it starts hidden), and the anthology's
-// avatar scene (pack assetbundleanthology0avatar), whose manager AssetsManager registers and hides.
+// avatar scene (pack assetbundleanthology<N>avatar), whose manager AssetsManager registers and hides.
 // As the avatar scene finishes loading, the character prefab it builds from the parts gets its
 // manager, and the slot tabs (hair, clothes, face, trinket) one icon each with an on and an off sprite.
 using UnityEngine;
@@ -44,7 +44,7 @@ public static partial class SceneTable
             lobby.wheelItem.transform.SetParent(lobby.wheelFade.transform, false);
             lobby.wheelItem.SetActive(true);
         }
-        if (scene.name != "SceneAnthology0Avatar") return;
+        if (!scene.name.StartsWith("SceneAnthology") || !scene.name.EndsWith("Avatar")) return;
         // the character the screen builds from its parts (AssetsManager's prefab, as for the story)
         BuildPrefabs(new[] { "AssetsManager.playerCharacterPrefab = PlayerCharacterManager CanvasGroup" });
         var avatar = Object.FindObjectOfType<SceneAvatarManager>();

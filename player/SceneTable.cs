@@ -87,8 +87,9 @@ public static partial class SceneTable
         foreach (var scene in ownRows) Rows[scene.Key] = scene.Value;
         AddContentRows(); AddLobbyRows(); AddStoryRows(); AddAvatarRows();
         AddShopRows(); AddProfileRows(); AddUiRows(); AddSyncRows();
-        // story 1's scene holds what story 0's does
+        // story 1's scenes hold what story 0's do
         Rows["SceneStory1"] = Rows["SceneStory0"];
+        Rows["SceneAnthology1Avatar"] = Rows["SceneAnthology0Avatar"];
         foreach (var scene in Rows)
         {
             string[] rows = scene.Value;

@@ -242,8 +242,8 @@ public partial class SceneLobbyManager2 : MonoBehaviour
     private const string onPrepareOfferwallFailed = "OnPrepareOfferwallFailed";
     private const string onPrepareOfferwallSuccess = "OnPrepareOfferwallSuccess";
     private const string onQueueLobbyDownloads = "OnQueueLobbyDownloads";
-    private const string onQuitApplication = "OnQuitApplication";
-    private const string onQuitRequested = "OnQuitRequested";
+    private const string onQuitApplication = gameDataSaveHttpCallback;
+    private const string onQuitRequested = gameDataSaveHttpCallback;
     private const string onRetryCdnDownload2 = "OnRetryCdnDownload2";
     private const string onReturnToLobbyFromError = "OnReturnToLobbyFromError";
     private const string onRevealLobby = "OnRevealLobby";

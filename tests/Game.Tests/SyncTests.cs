@@ -35,7 +35,7 @@ public class SyncTests
         "tap GenericPopupManager.buttonPositive", "wait 300",
     };
 
-    // A new process starts with no Account loaded, no event listeners, no credentials typed and not
+    // A new process starts with no Account loaded, no passes, no event listeners, no credentials typed and not
     // quitting; the engine stand-in's reset does not reach these game statics (an earlier run's
     // managers, destroyed while quitting, would stay subscribed).
     internal static void NewProcess()
@@ -43,6 +43,7 @@ public class SyncTests
         typeof(Account).GetField("Instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
         typeof(EventDispatcher).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
         AppManager.isQuitting = false;
+        EntryRegistry.Entries = new List<PassProductInfo>(); // no pass bought in an earlier run
         foreach (string credential in new[] { "userpassLogin", "userpassPassword" })
             typeof(UserpassSignInManager).GetField(credential, BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, "");
     }

@@ -119,11 +119,14 @@ public class UiTests
     }
 
     [Fact]
-    public void BackKeyInTheLobbyAsksToQuit()
+    public void BackKeyInTheLobbyAsksToQuitAndYesEndsTheGame()
     {
         using var run = new GameRun();
-        LobbyTests.PlayOnboarded("key Escape", "quit");
+        LobbyTests.PlayOnboarded("key Escape", "wait 30", "tap GenericPopupManager.buttonPositive", "wait 60", "show SceneLobbyManager2");
         Assert.Contains(run.Log.Skip(run.IndexOf("> key Escape")), l => l.StartsWith("popup: areyousure") && l.Contains("confirmexit"));
+        // yes saves and, on the save's reply, ends the game: the lines after it are not played
+        Assert.True(run.IndexOf("Application.Quit(0)") > run.IndexOf("> tap GenericPopupManager.buttonPositive", run.IndexOf("> key Escape")));
+        Assert.DoesNotContain("> show SceneLobbyManager2", run.Log);
     }
 
     static GameObject Camera(params System.Type[] effects)
