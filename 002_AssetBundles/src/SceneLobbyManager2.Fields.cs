@@ -255,8 +255,8 @@ public partial class SceneLobbyManager2 : MonoBehaviour
     private const string onStartLobbyCoroutine = "OnStartLobbyCoroutine";
     private const string onStartLobbyLoop = "OnStartLobbyLoop";
     private const string onStartPlayChapterResult = "OnStartPlayChapterResult";
-    private const string OnStorySplashCdnFailed = "OnRetryCdnDownload2";
-    private const string OnStorySplashCdnSuccess = "OnStorySplashLoadComplete";
+    private const string OnStorySplashCdnFailed = onRetryCdnDownload2;
+    private const string OnStorySplashCdnSuccess = onStorySplashLoadComplete;
     private const string onStorySplashLoadComplete = "OnStorySplashLoadComplete";
     private const string onUpdateSocialEventsCounter = "OnUpdateSocialEventsCounter";
     private const float RefreshSeconds = 5f;

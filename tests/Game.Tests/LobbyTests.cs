@@ -18,9 +18,15 @@ public class LobbyTests
         }
     }
 
-    /// <summary>The generic popup shown last (each popup kind of CommonUserInterface is its own object).</summary>
+    /// <summary>Plays these lines in the running game.</summary>
+    internal static void Do(params string[] lines)
+    {
+        foreach (string line in lines) Player.Execute(line);
+    }
+
+    /// <summary>The generic popup shown last, or none (each popup kind of CommonUserInterface is its own object).</summary>
     internal static GenericPopupManager ShownPopup() =>
-        EngineHost.Objects.Select(o => o.GetComponent<GenericPopupManager>()).Last(p => p != null && p.gameObject.activeInHierarchy);
+        EngineHost.Objects.Select(o => o.GetComponent<GenericPopupManager>()).LastOrDefault(p => p != null && p.gameObject.activeInHierarchy);
 
     /// <summary>A first start of a new player in a new process (the game statics outlive a run):
     /// onboarding with two genres chosen, then the lobby, and the given steps there.</summary>

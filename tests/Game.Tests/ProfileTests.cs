@@ -14,11 +14,6 @@ public class ProfileTests
 {
     static void Tap(string target) => Player.Execute("tap " + target);
 
-    static void Do(params string[] lines)
-    {
-        foreach (string line in lines) Player.Execute(line);
-    }
-
     /// <summary>What the player's show line prints of the target (one value per line, a list's items each).</summary>
     static List<string> Show(GameRun run, string target)
     {
@@ -75,8 +70,8 @@ public class ProfileTests
     /// <summary>The profile button; the first time, the profile is explained first and the explainer's continue button opens it.</summary>
     static ProfileItem2 OpenProfile()
     {
-        Do("tap SceneLobbyManager2.OnPublicProfileClick", "wait 60");
-        if (!ProfileItem2.profileWindowActive) Do("tap GenericPopupManager.buttonPositive", "wait 60");
+        LobbyTests.Do("tap SceneLobbyManager2.OnPublicProfileClick", "wait 60");
+        if (!ProfileItem2.profileWindowActive) LobbyTests.Do("tap GenericPopupManager.buttonPositive", "wait 60");
         return UnityEngine.Object.FindObjectOfType<SceneLobbyManager2>().profileItem2.GetComponent<ProfileItem2>();
     }
 
@@ -109,10 +104,10 @@ public class ProfileTests
         TypeNickname("Alice");
         Assert.Equal("shown | Alice", Show(run, Profile + "/avatarHeader/nickNameText").Single());
         Assert.Equal("hidden", Show(run, "/CommonUserInterface/popupProfileNicknameInput").Single());
-        Do("tap ProfileItem2.OnPublicProfileCredoEdit", "wait 20", "type PopupProfileCredoInput.textInput Read every day",
+        LobbyTests.Do("tap ProfileItem2.OnPublicProfileCredoEdit", "wait 20", "type PopupProfileCredoInput.textInput Read every day",
             "tap PopupProfileCredoInput.OnEndEdit", "wait 20");
         Assert.Equal("hidden", Show(run, "/CommonUserInterface/popupProfileCredoInput").Single());
-        Do("tap ProfileItem2.CloseFocus", "wait 30");
+        LobbyTests.Do("tap ProfileItem2.CloseFocus", "wait 30");
         Assert.Equal("hidden", Show(run, "/SceneLobbyManager2/profileFade2").Single());
         JSONNode sent = Server(run, Me)["prof"];
         Assert.Equal(Base64("Alice"), (string)sent["nick"]);
@@ -122,19 +117,19 @@ public class ProfileTests
         OpenProfile();
         Assert.Equal("shown | Alice", Show(run, Profile + "/avatarHeader/nickNameText").Single());
         Assert.Equal("\"Read every day\"", Show(run, "ProfileItem2.credoText").Single());
-        Do("tap ProfileItem2.CloseFocus", "wait 30");
+        LobbyTests.Do("tap ProfileItem2.CloseFocus", "wait 30");
 
         // an offensive name is kept, but the profile goes up marked off, so others are not shown it
         OpenProfile();
         TypeNickname("you idiot");
-        Do("tap ProfileItem2.CloseFocus", "wait 30");
+        LobbyTests.Do("tap ProfileItem2.CloseFocus", "wait 30");
         Assert.Equal(1, Server(run, Me)["prof"]["off"].AsInt);
 
         // an empty one clears the name: the header asks for one
         OpenProfile();
         TypeNickname("");
         Assert.Equal("shown | <" + LocalizationManager2.Instance.GetLocalizedText("profilenametitleshort") + ">", Show(run, Profile + "/avatarHeader/nickNameText").Single());
-        Do("tap ProfileItem2.CloseFocus", "wait 30");
+        LobbyTests.Do("tap ProfileItem2.CloseFocus", "wait 30");
         Assert.Equal("", (string)Server(run, Me)["prof"]["nick"]);
     }
 
@@ -142,11 +137,11 @@ public class ProfileTests
     /// listed: the page lists its rows anew each time it opens), then goes back.</summary>
     static void ChooseTheme(GameRun run, int theme)
     {
-        Do("tap ProfileItem2.OnProfileThemesButtonClick", "wait 120");
+        LobbyTests.Do("tap ProfileItem2.OnProfileThemesButtonClick", "wait 120");
         int row = 0;
         for (int n = 1; Show(run, "ContentProfileThemeItem#" + n + ".themeIndex") is var seen && seen.Count == 1; n++)
             if (seen[0] == theme.ToString()) row = n;
-        Do("tap ContentProfileThemeItem#" + row + ".OnApplyClick", "wait 120", "tap ProfileItem2.OnProfileThemesPageBack", "wait 10");
+        LobbyTests.Do("tap ContentProfileThemeItem#" + row + ".OnApplyClick", "wait 120", "tap ProfileItem2.OnProfileThemesPageBack", "wait 10");
     }
 
     [Fact]
@@ -198,23 +193,23 @@ public class ProfileTests
         }, read: true);
         OpenProfile();
         // the friends tab opens the friends page, where the friend's row opens the friend's options
-        Do("tap " + Profile + "/friends", "wait 30", "tap " + FriendRow + "/showFriendRequestOptionsButton", "wait 30");
+        LobbyTests.Do("tap " + Profile + "/friends", "wait 30", "tap " + FriendRow + "/showFriendRequestOptionsButton", "wait 30");
         Assert.Equal("\"Bob\"", Show(run, "FriendsPopupManager.friendTitleText").Single());
 
         // the free diamond gift, confirmed
-        Do("tap FriendsPopupManager.OnSendSimple", "wait 10", "tap GenericPopupManager.buttonPositive", "wait 30");
+        LobbyTests.Do("tap FriendsPopupManager.OnSendSimple", "wait 10", "tap GenericPopupManager.buttonPositive", "wait 30");
         Assert.Equal(1, Server(run, "bob")["inbox"][0]["h"].AsInt);
-        Do("tap GenericPopupManager.Hide", "wait 30");
+        LobbyTests.Do("tap GenericPopupManager.Hide", "wait 30");
 
         // a letter: the history with the friend opens, the letter typed is confirmed and sent
-        Do("tap " + FriendRow + "/showFriendRequestOptionsButton", "wait 30", "tap FriendsPopupManager.OnSendMessage", "wait 30",
+        LobbyTests.Do("tap " + FriendRow + "/showFriendRequestOptionsButton", "wait 30", "tap FriendsPopupManager.OnSendMessage", "wait 30",
             "tap ProfileItem2.OnFriendsMessageHistorySendMessageClick", "wait 30",
             "type PopupProfileMessageInput.textInput See you soon", "tap PopupProfileMessageInput.OnEndEdit", "wait 30",
             "tap GenericPopupManager.buttonPositive", "wait 30");
         Assert.Equal(Base64("See you soon"), (string)Server(run, "bob")["inbox"][1]["msg64"]);
 
         // the friend's own profile
-        Do("tap " + FriendRow + "/openCustomProfileButton", "wait 60");
+        LobbyTests.Do("tap " + FriendRow + "/openCustomProfileButton", "wait 60");
         Assert.Equal("shown | Bob", Show(run, Profile + "/avatarHeader/nickNameText").Single());
     }
 
@@ -223,12 +218,12 @@ public class ProfileTests
     {
         using var run = new GameRun();
         StartInTheLobby(run);
-        Do("tap SceneLobbyManager2.OnPassesClick", "wait 30");
+        LobbyTests.Do("tap SceneLobbyManager2.OnPassesClick", "wait 30");
         // each pass not bought: its own description and its buy button
         Assert.Equal("\"" + LocalizationManager2.Instance.GetLocalizedText("passpremiumlockeddescX1") + "\"", Show(run, "PassThumbnail#1.textDescription").Single());
         Assert.Equal("\"" + LocalizationManager2.Instance.GetLocalizedText("passgoldlockeddescX1") + "\"", Show(run, "PassThumbnail#2.textDescription").Single());
         Assert.StartsWith("shown", Show(run, "/CommonUserInterface/popupGamePasses/premiumGamePass/buttonAction").Single());
-        Do("tap PassesItem.OnCloseClick", "wait 30");
+        LobbyTests.Do("tap PassesItem.OnCloseClick", "wait 30");
         Assert.Equal("hidden", Show(run, "/CommonUserInterface/popupGamePasses").Single());
     }
 
@@ -243,17 +238,17 @@ public class ProfileTests
             data["first"] = Today - 1;
             data["last"] = Today - 1;
         });
-        Do("wait 100");
+        LobbyTests.Do("wait 100");
         // today's calendar reward (the first of the week: 5 tea) waits, with the time to the next one
         Assert.StartsWith("shown", Show(run, "/SceneLobbyManager2/dailyReturnRewardsManager").Single());
         CalendarSnapshot calendar = UnityEngine.Object.FindObjectOfType<DailyReturnRewardsManager>().GetData();
         Assert.Equal(0, calendar.PagePosition);
         Assert.Equal(5, calendar.GetEntryAmountByKind(0, CalendarSnapshot.KindZero));
         TimeSpan left = TimeSpan.Parse(Show(run, "DailyReturnRewardsManager.timerText").Single().Trim('"'));
-        Do("wait 90");
+        LobbyTests.Do("wait 90");
         Assert.True(TimeSpan.Parse(Show(run, "DailyReturnRewardsManager.timerText").Single().Trim('"')) < left);
         int energy = Account.Instance2.CurrentScore.Value();
-        Do("tap DailyReturnRewardsManager.collectButton", "wait 60");
+        LobbyTests.Do("tap DailyReturnRewardsManager.collectButton", "wait 60");
         Assert.Equal(energy + 5, Account.Instance2.CurrentScore.Value());
         Assert.Equal("hidden", Show(run, "/SceneLobbyManager2/dailyReturnRewardsManager").Single());
         // once only: not offered again at the next start of the day
@@ -269,7 +264,7 @@ public class ProfileTests
         Assert.Equal("\"+20\"", Show(run, "PopupReturnRewardManager.teaText").Single());
         Assert.Equal("\"+5\"", Show(run, "PopupReturnRewardManager.diamondsText").Single());
         Assert.Equal(energy + 25, Account.Instance2.CurrentScore.Value());
-        Do("tap PopupReturnRewardManager.OnCloseClick", "wait 60");
+        LobbyTests.Do("tap PopupReturnRewardManager.OnCloseClick", "wait 60");
         Assert.Equal("hidden", Show(run, "/SceneLobbyManager2/returnRewardManager").Single());
     }
 
@@ -285,21 +280,21 @@ public class ProfileTests
         Assert.Matches(@"^""2[34]:\d\d:\d\d""$", Show(run, "CardItem.tagTimerText").Single());
 
         // the rewards panel offers the event's free pass; starting it restarts the game
-        Do("tap SceneLobbyManager2.OnRewardsButtonClick", "wait 30");
+        LobbyTests.Do("tap SceneLobbyManager2.OnRewardsButtonClick", "wait 30");
         Assert.Equal("hidden", Show(run, Rewards + "/rewardFreePass/timerBlock").Single());
-        Do("tap " + Rewards + "/rewardFreePass/button", "wait 30", "tap GenericPopupManager.buttonPositive", "wait 400");
+        LobbyTests.Do("tap " + Rewards + "/rewardFreePass/button", "wait 30", "tap GenericPopupManager.buttonPositive", "wait 400");
         Assert.Equal("1", (string)Server(run, Me)["cfp"][0]);
 
         // the pass started (the server's answer): its option shows the time left of the event
-        Do("tap SceneLobbyManager2.OnRewardsButtonClick", "wait 30");
+        LobbyTests.Do("tap SceneLobbyManager2.OnRewardsButtonClick", "wait 30");
         Assert.Matches(@"^shown \| 2[34]:\d\d:\d\d$", Show(run, "RewardsItem.rewardFreePass").Single());
         Assert.StartsWith("shown", Show(run, Rewards + "/specialOffers").Single());
-        Do("tap RewardsItem.CloseFocus", "wait 30");
+        LobbyTests.Do("tap RewardsItem.CloseFocus", "wait 30");
         Assert.Equal("hidden", Show(run, "/SceneLobbyManager2/rewardFade").Single());
 
-        Do("tap LobbyRewardsPopover.Show", "wait 10");
+        LobbyTests.Do("tap LobbyRewardsPopover.Show", "wait 10");
         Assert.Equal("True", Show(run, "LobbyRewardsPopover.isOpen").Single());
-        Do("tap LobbyRewardsPopover.Hide", "wait 30");
+        LobbyTests.Do("tap LobbyRewardsPopover.Hide", "wait 30");
         Assert.Equal("False", Show(run, "LobbyRewardsPopover.isOpen").Single());
     }
 

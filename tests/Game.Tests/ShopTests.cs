@@ -21,15 +21,7 @@ public class ShopTests
         for (int i = 0; i < 90 && AssetsManager.Instance2.purchasingViewManager == null; i++) EngineHost.Steps(10);
     }
 
-    static void Do(params string[] lines)
-    {
-        foreach (string line in lines) Player.Execute(line);
-    }
-
-    static GenericPopupManager ActivePopup() =>
-        EngineHost.Objects.Select(o => o.GetComponent<GenericPopupManager>()).LastOrDefault(p => p != null && p.gameObject.activeInHierarchy);
-
-    static string PopupBody() => ActivePopup()?.textBody.text ?? "";
+    static string PopupBody() => LobbyTests.ShownPopup()?.textBody.text ?? "";
 
     static JSONObject ServerData(GameRun run) =>
         (JSONObject)JSON.Parse(File.ReadAllText(Path.Combine(run.DataDir, "server", App42API.GetLoggedInUser() + ".json")));
@@ -41,7 +33,7 @@ public class ShopTests
     {
         using var run = new GameRun();
         StartToLobby(run);
-        Do("tap SceneLobbyManager2.OnCurrencyClick", "wait 60");
+        LobbyTests.Do("tap SceneLobbyManager2.OnCurrencyClick", "wait 60");
         PurchasingViewManager view = AssetsManager.Instance2.purchasingViewManager;
         Assert.True(view.gameObject.activeInHierarchy, Dump(run));
         Assert.Equal(UiScreenId.screenPurchasing, ScreenStack.PeekScreen());
@@ -64,16 +56,16 @@ public class ShopTests
         using var run = new GameRun();
         using var events = new SyncTests.Events(PurchaseManagerBridge.onBackendValidateTransactionSuccess, PurchaseManagerBridge.onBackendValidateTransactionFailed);
         StartToLobby(run);
-        Do("tap SceneLobbyManager2.OnCurrencyClick", "wait 60");
+        LobbyTests.Do("tap SceneLobbyManager2.OnCurrencyClick", "wait 60");
         int hard = ServerData(run)["h"].AsInt;
 
-        Do("tap PurchasingViewManager.PurchaseProduct diamonds_large", "wait 45");
+        LobbyTests.Do("tap PurchasingViewManager.PurchaseProduct diamonds_large", "wait 45");
         Assert.Contains("pmtdeclined", PopupBody());
         Assert.Equal(0, ServerData(run)["receipts"].Count);
         Assert.Empty(events.Seen);
 
         StoreTestHook.AnswerPaid = true;
-        Do("tap PurchasingViewManager.PurchaseProduct diamonds_large", "wait 120");
+        LobbyTests.Do("tap PurchasingViewManager.PurchaseProduct diamonds_large", "wait 120");
         Assert.Contains("pmtsuccess", PopupBody());
         JSONObject data = ServerData(run);
         Assert.Equal(hard + 100, data["h"].AsInt);
@@ -94,21 +86,21 @@ public class ShopTests
     {
         using var run = new GameRun();
         StartToLobby(run);
-        Do("tap SceneLobbyManager2.OnCurrencyClick", "wait 60");
+        LobbyTests.Do("tap SceneLobbyManager2.OnCurrencyClick", "wait 60");
         PurchasingViewManager view = AssetsManager.Instance2.purchasingViewManager;
 
         // a paid purchase the player leaves the store on before its receipt went to the server
         int energy = ServerData(run)["e"].AsInt;
         StoreTestHook.AnswerPaid = true;
-        Do("tap PurchasingViewManager.PurchaseProduct energy_small");
+        LobbyTests.Do("tap PurchasingViewManager.PurchaseProduct energy_small");
         for (int i = 0; i < 60 && run.IndexOf("purchase of energy_small pending") < 0; i++) EngineHost.Step();
-        Do("tap PurchasingViewManager.OnPurchasingViewLeave", "wait 60");
+        LobbyTests.Do("tap PurchasingViewManager.OnPurchasingViewLeave", "wait 60");
         Assert.False(view.gameObject.activeSelf);
         Assert.Equal(PurchaseValidationState.ValidatePending, PurchaseManagerBridge.Instance.GetPurchaseManager().GetState());
         Assert.Equal(energy, ServerData(run)["e"].AsInt);
 
         // the store opens again: its check of pending receipts sends it and the energy is granted
-        Do("tap SceneLobbyManager2.OnCurrencyClick", "wait 120");
+        LobbyTests.Do("tap SceneLobbyManager2.OnCurrencyClick", "wait 120");
         Assert.Contains("pmtsuccess", PopupBody());
         Assert.Equal(energy + 10, ServerData(run)["e"].AsInt);
         Assert.Equal(PurchaseValidationState.ValidateSuccess, PurchaseManagerBridge.Instance.GetPurchaseManager().GetState());
@@ -134,27 +126,27 @@ public class ShopTests
 
         // the pass bought in the store runs for its 30 days and ends the offer for it
         StoreTestHook.AnswerPaid = true;
-        Do("tap SceneLobbyManager2.OnCurrencyClick", "wait 60", "tap PurchasingViewManager.PurchaseProduct gamepass_auto", "wait 120");
+        LobbyTests.Do("tap SceneLobbyManager2.OnCurrencyClick", "wait 60", "tap PurchasingViewManager.PurchaseProduct gamepass_auto", "wait 120");
         pass = EntryRegistry.FindEntryById(PassProductType.premiumGamePass);
         Assert.InRange(pass.GetActiveTimerSeconds(), 30 * 86400 - 60, 30 * 86400);
         Assert.Null(EntryRegistry2.SelectAvailableEntry("lobby", false));
         StoreTestHook.AnswerPaid = false;
-        Do("tap PurchasingViewManager.OnPurchasingViewLeave", "wait 60");
+        LobbyTests.Do("tap PurchasingViewManager.OnPurchasingViewLeave", "wait 60");
 
         // the special offer the player was given, offered when the player declines a top-up
-        Do("tap SceneLobbyManager2.OnPopupNotEnoughEnergyOrHardCurrencyDecline");
+        LobbyTests.Do("tap SceneLobbyManager2.OnPopupNotEnoughEnergyOrHardCurrencyDecline");
         PopupOfferManager popup = CommonUserInterface.Instance.popupOfferManager;
         Assert.True(popup.gameObject.activeSelf);
         Assert.EndsWith(" - USD 2.99!", popup.pricingText.text);
         Assert.Equal(("+50", "+10"), (popup.diamondsText.text, popup.teaText.text));
-        Do("tap PopupOfferManager.OnGetOfferClick", "wait 60");
+        LobbyTests.Do("tap PopupOfferManager.OnGetOfferClick", "wait 60");
         Assert.True(AssetsManager.Instance2.purchasingViewManager.gameObject.activeSelf);
-        Do("tap PurchasingViewManager.OnPurchasingViewLeave", "wait 60");
+        LobbyTests.Do("tap PurchasingViewManager.OnPurchasingViewLeave", "wait 60");
 
         // the remove-ads offer: closed, then taken to the store, where the unpaid purchase is declined
-        Do("tap CommonUserInterface.ShowPopupRemoveAds");
+        LobbyTests.Do("tap CommonUserInterface.ShowPopupRemoveAds");
         Assert.EndsWith(" USD 3.99", CommonUserInterface.Instance.popupRemoveAds.titleText.text);
-        Do("tap PopupRemoveAdsManager.OnCloseClick", "wait 30", "tap CommonUserInterface.ShowPopupRemoveAds", "tap PopupRemoveAdsManager.OnRemoveAdsClick", "wait 120");
+        LobbyTests.Do("tap PopupRemoveAdsManager.OnCloseClick", "wait 30", "tap CommonUserInterface.ShowPopupRemoveAds", "tap PopupRemoveAdsManager.OnRemoveAdsClick", "wait 120");
         Assert.Contains("pmtdeclined", PopupBody());
         Assert.Equal(new[] { "OnPopupOfferManagerContinueToPurchasingScreen", "OnPopupRemoveAdsManagerDismissed",
             "OnPopupRemoveAdsManagerContinueToPurchasingScreen" }, events.Seen);

@@ -33,8 +33,6 @@ public class StoryTests
     /// <summary>Plays a new player's first start into the sample chapter, then the given lines and checks.</summary>
     internal static void OpenChapter(GameRun run, params object[] then) => run.Play(LobbyTests.Steps(ToChapter().Concat(then).ToArray()));
 
-    static string ServerFile(GameRun run) => Path.Combine(run.DataDir, "server", Account.Instance2.DeviceId + ".json");
-
     static string[] Seen(GameRun run, string start) => run.Log.Where(l => l.StartsWith(start)).Select(l => l.Trim()).ToArray();
 
     [Fact]
@@ -68,7 +66,7 @@ public class StoryTests
         Assert.Equal(new[] { "show SceneRewardManager.textHardCurrencyAmount: \"8\"", "show SceneRewardManager.textStat0Amount: \"2\"" },
             Seen(run, "show").Skip(1));
         Assert.True(run.IndexOf("scene loaded: SceneLobby2", run.IndexOf("> tap SceneRewardManager.OnContinueClick", second)) > 0);
-        Assert.Equal(8, JSON.Parse(File.ReadAllText(ServerFile(run)))["h"].AsInt);
+        Assert.Equal(8, WheelTests.ServerData(run)["h"].AsInt);
         Assert.Equal(8, Account.Instance2.BestScore.Value());
     }
 
