@@ -67,12 +67,20 @@ public static partial class SceneTable
             "SceneLobbyManager2/logoBackgroundMask = AnimationTranslation AnimationCanvasGroupAlpha",
             "SceneLobbyManager2/logoBackgroundNew = AnimationTranslation",
             "SceneLobbyManager2/scrollView0Content = VerticalLayoutGroup",
-            "SceneLobbyManager2/teaText = AnimationTextIncrement",
-            "SceneLobbyManager2/diamondsText = AnimationTextIncrement",
+            // the tea and gem counters: the number is the text on the counter's own object
+            "SceneLobbyManager2/teaText = AnimationTextIncrement TextMeshProUGUI",
+            "SceneLobbyManager2/diamondsText = AnimationTextIncrement TextMeshProUGUI",
             "SceneLobbyManager2/focusFade/focusItem/innerShadow = Image",
             // the side panel the catalogue's scroll fades (its CanvasGroup), and the quit button, which the back key presses
             "SceneLobbyManager2/recommendedSetupButton = CanvasGroup",
-            "SceneLobbyManager2/quitButtonAvailable = Button SystemBackButtonManager");
+            "SceneLobbyManager2/quitButtonAvailable = Button SystemBackButtonManager",
+            // the rewards popover: its rows go back to the lobby, and it turns the quit button's back key off while it is open
+            "SceneLobbyManager2/rewardsPopover = LobbyRewardsPopover",
+            "LobbyRewardsPopover.lobby = @SceneLobbyManager2",
+            "LobbyRewardsPopover.quitBackListener = @SceneLobbyManager2/quitButtonAvailable",
+            // its dark catcher closes it when tapped, and takes the back key while it is open
+            "SceneLobbyManager2/rewardsPopover/catcher = Button SystemBackButtonManager",
+            "LobbyRewardsPopover.catcherBackListener = @SceneLobbyManager2/rewardsPopover/catcher");
         // the save slot's name popup slides and fades itself (its own AnimatedPopupManager), hidden until a slot is renamed
         Add("SceneStart",
             "CommonUserInterface/popupSaveSlotInput = PopupSaveSlotInput CanvasGroup AnimatedPopupManager",
@@ -103,6 +111,12 @@ public static partial class SceneTable
             lobby.focusFade.SetActive(false);
             // the quit button asks to quit, as the scene wires it
             lobby.quitButtonAvailable.GetComponent<UnityEngine.UI.Button>().onClick.AddListener(lobby.OnQuitClick);
+            // the rewards popover's rows and its catcher, as the scene wires them
+            LobbyRewardsPopover popover = lobby.rewardsPopover;
+            popover.rewardsRowButton.onClick.AddListener(popover.OnRewardsRowClick);
+            popover.saleRowButton.onClick.AddListener(popover.OnSaleRowClick);
+            popover.offerwallEarnRowButton.onClick.AddListener(popover.OnOfferwallEarnRowClick);
+            popover.catcher.GetComponent<UnityEngine.UI.Button>().onClick.AddListener(popover.OnCatcherClick);
             // the save slots panel sits in its backdrop, which the focus card shows as the slots open
             FocusItem focus = lobby.focusItem.GetComponent<FocusItem>();
             focus.saveSlotsItem.transform.SetParent(focus.saveSlotsFade.transform, false);

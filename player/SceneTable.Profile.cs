@@ -96,6 +96,8 @@ public static partial class SceneTable
             "SceneLobbyManager2/profileItem2/contentFriendsPage/friendItem = ContentFriendItem",
             "SceneLobbyManager2/profileItem2/contentFriendsPage/friendItem/nameText = ContentFlexibleText",
             "SceneLobbyManager2/profileItem2/contentChatPage = CanvasGroup",
+            // the chat page is hidden until a friend's chat opens it
+            "CanvasGroup.go.active = False",
             "SceneLobbyManager2/profileItem2/contentHallOfFamePage = CanvasGroup",
             "SceneLobbyManager2/profileItem2/contentAvatarPage = CanvasGroup",
             "SceneLobbyManager2/rewardFade = CanvasGroup",
@@ -114,10 +116,12 @@ public static partial class SceneTable
             "LobbyUserInterface/friendsLetterPopup = FriendsLetterPopupManager CanvasGroup AnimatedPopupManager",
             "FriendsLetterPopupManager.animatedPopupManager = @LobbyUserInterface/friendsLetterPopup");
         // each option of the rewards panel is an object of its own (the engine's placeholders would wire
-        // the first one to every field); the free pass is the one of anthology 1
+        // the first one to every field) of its own type, named as the option (the free spins: the wheel's);
+        // the free pass is the one of anthology 1
         foreach (var option in typeof(RewardsItem).GetFields().Where(f => f.FieldType == typeof(RewardOption)))
-            Add("SceneLobby2", "SceneLobbyManager2/rewardItem/" + option.Name + " = RewardOption", "RewardsItem." + option.Name + " = @SceneLobbyManager2/rewardItem/" + option.Name);
-        Add("SceneLobby2", "SceneLobbyManager2/rewardItem/rewardFreePass = RewardOption", "RewardOption.rewardType = rewardFreePass", "RewardOption.extraData = 1");
+            Add("SceneLobby2", "SceneLobbyManager2/rewardItem/" + option.Name + " = RewardOption", "RewardsItem." + option.Name + " = @SceneLobbyManager2/rewardItem/" + option.Name,
+                "RewardOption.rewardType = " + (option.Name == "rewardFreeSpins" ? nameof(RewardSource.rewardSpinWheel) : option.Name));
+        Add("SceneLobby2", "SceneLobbyManager2/rewardItem/rewardFreePass = RewardOption", "RewardOption.extraData = 1");
         SceneManager.sceneLoaded += (scene, mode) =>
         {
             // the reading languages the game ships (the environment settings asset the language manager holds)

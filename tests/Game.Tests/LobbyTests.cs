@@ -56,6 +56,8 @@ public class LobbyTests
         int onboarding = run.IndexOf("scene loaded: SceneOnboarding", lobby + 1);
         int back = run.IndexOf("scene loaded: SceneLobby2", onboarding + 1);
         Assert.True(lobby >= 0 && onboarding > lobby && back > onboarding, string.Join("\n", run.Log));
+        // nothing of the first lobby stands over the onboarding (the profile's chat page asked its question)
+        Assert.DoesNotContain(run.Log.Take(onboarding), l => l.StartsWith("popup: "));
         // the two genres chosen (fantasy, contemporary) are the account's preferences now
         Assert.Equal(new[] { (int)StoryFilter.newFilterFantasy, (int)StoryFilter.newFilterContemporary }, Account.Instance2.GetEndedStories());
         Assert.Equal(-1, run.IndexOf("scene loaded: SceneOnboarding", back + 1));

@@ -292,10 +292,30 @@ public class ProfileTests
         LobbyTests.Do("tap RewardsItem.CloseFocus", "wait 30");
         Assert.Equal("hidden", Show(run, "/SceneLobbyManager2/rewardFade").Single());
 
-        LobbyTests.Do("tap LobbyRewardsPopover.Show", "wait 10");
+        // the footer's rewards popover: the back key closes it and does not ask to quit; its Rewards row opens the panel
+        LobbyTests.Do("tap SceneLobbyManager2.OnFooterRewardsClick", "wait 10");
         Assert.Equal("True", Show(run, "LobbyRewardsPopover.isOpen").Single());
-        LobbyTests.Do("tap LobbyRewardsPopover.Hide", "wait 30");
+        int back = run.Log.Count;
+        LobbyTests.Do("key Escape", "wait 30");
         Assert.Equal("False", Show(run, "LobbyRewardsPopover.isOpen").Single());
+        Assert.DoesNotContain(run.Log.Skip(back), l => l.StartsWith("popup: "));
+        LobbyTests.Do("tap SceneLobbyManager2.OnFooterRewardsClick", "wait 10", "tap LobbyRewardsPopover.rewardsRowButton", "wait 30");
+        Assert.StartsWith("shown", Show(run, "/SceneLobbyManager2/rewardFade").Single());
+    }
+
+    [Fact]
+    public void PromoOptionOfTheRewardsPanelTakesACodeAndTheLobbyShowsTheGemsItGave()
+    {
+        using var run = new GameRun();
+        Directory.CreateDirectory(Path.Combine(run.DataDir, "server"));
+        File.WriteAllText(Path.Combine(run.DataDir, "server", "promocodes.json"), "{\"GEMS25\":{\"h\":25}}");
+        // the server's general balance offers promo codes in the rewards panel (epcb)
+        StartInTheLobby(run, data => data["GeneralBalance"] = JSON.Parse("{\"generalBalance\":[{\"id\":\"epcb\",\"v\":1}]}"));
+        Assert.Equal("shown | 0", Show(run, "SceneLobbyManager2.diamondsText").Single());
+        LobbyTests.Do("tap SceneLobbyManager2.OnRewardsButtonClick", "wait 30", "tap " + Rewards + "/rewardPromoCodes/button", "wait 30");
+        Assert.StartsWith("shown", Show(run, "CommonUserInterface.popupPromoCodes").Single());
+        LobbyTests.Do("type PopupPromoCodes.textInput gems25", "tap PopupPromoCodes.OnEndEdit", "wait 30", "tap GenericPopupManager.buttonPositive", "wait 120");
+        Assert.Equal("shown | 25", Show(run, "SceneLobbyManager2.diamondsText").Single());
     }
 
     [Fact]
