@@ -214,7 +214,7 @@ public class ProfileTests
     }
 
     [Fact]
-    public void PassesScreenShowsEachPassAndCloses()
+    public void PassesScreenShowsEachPassAndABuyClosesItAndOpensThePassLink()
     {
         using var run = new GameRun();
         StartInTheLobby(run);
@@ -223,8 +223,12 @@ public class ProfileTests
         Assert.Equal("\"" + LocalizationManager2.Instance.GetLocalizedText("passpremiumlockeddescX1") + "\"", Show(run, "PassThumbnail#1.textDescription").Single());
         Assert.Equal("\"" + LocalizationManager2.Instance.GetLocalizedText("passgoldlockeddescX1") + "\"", Show(run, "PassThumbnail#2.textDescription").Single());
         Assert.StartsWith("shown", Show(run, "/CommonUserInterface/popupGamePasses/premiumGamePass/buttonAction").Single());
-        LobbyTests.Do("tap PassesItem.OnCloseClick", "wait 30");
+        // the buy takes the web path: the screen closes and the pass's web product (the "gpsku" row + its
+        // pass type) gives the link, which the online resources popup opens for this player
+        LobbyTests.Do("tap PassThumbnail#1.OnActionClick", "wait 30");
         Assert.Equal("hidden", Show(run, "/CommonUserInterface/popupGamePasses").Single());
+        LobbyTests.Do("tap PopupOnlineResources.OnProceedClick", "wait 30");
+        Assert.Equal(new[] { "https://shop.example/gamepass?uid=" + Account.Instance2.DeviceId }, EngineHost.OpenedUrls);
     }
 
     static int Today => (int)(DateTime.UtcNow.Date - new DateTime(1970, 1, 1)).TotalDays;

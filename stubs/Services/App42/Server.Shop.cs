@@ -4,7 +4,8 @@
 // the name of its get request wins (data["PurchasingBalance"]["purchasingBalance"] rows {"pid", "t"
 // product type 0 consumable / 1 non-consumable / 2 subscription, "h" hard currency, "e" energy, "o" 1 =
 // special offer, "a" 1 = sold in the shop, "d" 1 = shown also while a special offer runs, "i" rank, "s" sale percent, "u"/"uen" web shop link,
-// "dp" USD price, "dpr" RUB price}; data["LiveOffers"]["lo"]); otherwise the server's tables below.
+// "dp" USD price, "dpr" RUB price}; data["LiveOffers"]["lo"]); otherwise the server's tables below. The
+// general balance's row "gpsku" names the passes' web products (sku + pass type, e.g. gamepass0).
 // A receipt is granted once, and only for an order the store stand-in was paid for (StoreController.Paid):
 // its transaction id is remembered in data["receipts"], the product's
 // hard currency and energy are added to the player's counters (h, e, the keys basicSync answers them
@@ -29,7 +30,10 @@ namespace com.shephertz.app42.paas.sdk.csharp
             "{\"pid\":\"energy_small\",\"t\":0,\"e\":10,\"a\":1,\"d\":1,\"i\":3,\"u\":\"https://shop.example/energy_small\",\"dp\":\"1.99\",\"dpr\":\"149\"}," +
             "{\"pid\":\"sails_remove_ads\",\"t\":1,\"a\":0,\"i\":10,\"u\":\"https://shop.example/sails_remove_ads\",\"dp\":\"3.99\",\"dpr\":\"299\"}," +
             "{\"pid\":\"gamepass_auto\",\"t\":2,\"a\":0,\"i\":11,\"u\":\"https://shop.example/gamepass\",\"dp\":\"9.99\",\"dpr\":\"799\"}," +
-            "{\"pid\":\"gamepass_manual\",\"t\":0,\"a\":0,\"i\":12,\"u\":\"https://shop.example/gamepass\",\"dp\":\"9.99\",\"dpr\":\"799\"}]";
+            "{\"pid\":\"gamepass_manual\",\"t\":0,\"a\":0,\"i\":12,\"u\":\"https://shop.example/gamepass\",\"dp\":\"9.99\",\"dpr\":\"799\"}," +
+            // the passes' web products, named as the passes screen looks them up: the "gpsku" row + pass type
+            "{\"pid\":\"gamepass0\",\"t\":2,\"a\":0,\"i\":13,\"u\":\"https://shop.example/gamepass\",\"dp\":\"9.99\",\"dpr\":\"799\"}," +
+            "{\"pid\":\"gamepass1\",\"t\":2,\"a\":0,\"i\":14,\"u\":\"https://shop.example/goldpass\",\"dp\":\"19.99\",\"dpr\":\"1599\"}]";
 
         // The passes the server sells: a purchase of either sku runs the pass for "days"; while it runs
         // the player gets "choices", "discount" and "undos", refilled every "refillHours".
@@ -49,6 +53,14 @@ namespace com.shephertz.app42.paas.sdk.csharp
             if (kind == "getPurchasingBalance" && payload["purchasingBalance"] == null)
             {
                 payload["purchasingBalance"] = Catalogue(data);
+            }
+            else if (kind == "getGeneralBalance")
+            {
+                // the passes' sku, after the rows kept for the player
+                var passSku = new JSONObject();
+                passSku["id"] = "gpsku";
+                passSku["v"] = "gamepass";
+                payload["generalBalance"].Add(passSku);
             }
             else if (kind == "getLiveOffers" && payload["lo"] == null)
             {
