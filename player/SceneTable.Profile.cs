@@ -118,6 +118,13 @@ public static partial class SceneTable
         foreach (var option in typeof(RewardsItem).GetFields().Where(f => f.FieldType == typeof(RewardOption)))
             Add("SceneLobby2", "SceneLobbyManager2/rewardItem/" + option.Name + " = RewardOption", "RewardsItem." + option.Name + " = @SceneLobbyManager2/rewardItem/" + option.Name);
         Add("SceneLobby2", "SceneLobbyManager2/rewardItem/rewardFreePass = RewardOption", "RewardOption.rewardType = rewardFreePass", "RewardOption.extraData = 1");
+        // the calendar window's week: a row per day (its day text, its amount and its current-day mark)
+        const string calendar = "SceneLobbyManager2/dailyReturnRewardsManager/";
+        string Week(string name) => string.Join(", ", Enumerable.Range(1, 7).Select(day => "@" + calendar + name + day));
+        foreach (int day in Enumerable.Range(1, 7))
+            Add("SceneLobby2", calendar + "day" + day + " = TextMeshProUGUI", calendar + "amount" + day + " = TextMeshProUGUI", calendar + "currentDayMark" + day + " =");
+        Add("SceneLobby2", "DailyReturnRewardsManager.dayTexts = " + Week("day"), "DailyReturnRewardsManager.amountTexts = " + Week("amount"),
+            "DailyReturnRewardsManager.currentDayMarks = " + Week("currentDayMark"));
         SceneManager.sceneLoaded += (scene, mode) =>
         {
             // the reading languages the game ships (the environment settings asset the language manager holds)

@@ -243,11 +243,12 @@ public class ProfileTests
             data["last"] = Today - 1;
         });
         LobbyTests.Do("wait 100");
-        // today's calendar reward (the first of the week: 5 tea) waits, with the time to the next one
+        // today's calendar reward (the first of the week: 5 tea) waits, with the time to the next one, in its
+        // week (the server's table: each day and its amount, today's marked)
         Assert.StartsWith("shown", Show(run, "/SceneLobbyManager2/dailyReturnRewardsManager").Single());
-        CalendarSnapshot calendar = UnityEngine.Object.FindObjectOfType<DailyReturnRewardsManager>().GetData();
-        Assert.Equal(0, calendar.PagePosition);
-        Assert.Equal(5, calendar.GetEntryAmountByKind(0, CalendarSnapshot.KindZero));
+        Assert.Equal(new[] { "\"1\"", "\"2\"", "\"3\"", "\"4\"", "\"5\"", "\"6\"", "\"7\"" }, Show(run, "DailyReturnRewardsManager.dayTexts"));
+        Assert.Equal(new[] { "\"+5\"", "\"+10\"", "\"+2\"", "\"+15\"", "\"+1\"", "\"+20\"", "\"+10\"" }, Show(run, "DailyReturnRewardsManager.amountTexts"));
+        Assert.Equal(new[] { "shown" }.Concat(Enumerable.Repeat("hidden", 6)), Show(run, "DailyReturnRewardsManager.currentDayMarks"));
         TimeSpan left = TimeSpan.Parse(Show(run, "DailyReturnRewardsManager.timerText").Single().Trim('"'));
         LobbyTests.Do("wait 90");
         Assert.True(TimeSpan.Parse(Show(run, "DailyReturnRewardsManager.timerText").Single().Trim('"')) < left);
