@@ -181,9 +181,10 @@ public static class Player
             return;
         }
         var (type, nth, name) = Split(target);
-        // a button field of the component: pressed as the user would press that button
+        // a button field of the component: pressed as the user would press that button, when it is shown
         if (type.GetField(name, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance)?.GetValue(Live(type, nth)) is UnityEngine.UI.Button button)
         {
+            if (!button.gameObject.activeInHierarchy) throw new InvalidOperationException("no active object " + target);
             button.onClick.Invoke();
             return;
         }

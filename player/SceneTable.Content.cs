@@ -3,8 +3,9 @@
 // can become the loading theme; the pack manager lists it among its back environments. The story's
 // asset pack 1 (scene SceneStory0AssetPack1) holds the street environment the sample card shows. The
 // lobby's card options popup (PopupCardOptions, which LobbyUserInterface opens) slides and fades itself;
-// its "use as loading theme" button taps OnUseAsLoadingThemeClick, as the scene wires it. The cards a
-// player owns are listed in the profile and on its friends page with their card item prefab (ContentCardItem).
+// its "use as loading theme" button (hidden but for a card view no caller opens) taps OnUseAsLoadingThemeClick,
+// as the scene wires it. The cards a player owns are listed in the profile and on its friends page with their
+// card item prefab (ContentCardItem).
 using UnityEngine;
 using UnityEngine.SceneManagement;
 

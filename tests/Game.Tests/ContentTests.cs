@@ -1,8 +1,7 @@
 // Content download job (issue 9): from the start, the lobby's packs are fetched from the content address
 // (the server's depot), checked against their manifest hash, kept in the cache and looked up; a pack that is
-// missing or doesn't match takes the lobby's retry popup; a card's environment used as the loading theme is
-// stored and shown again at the next start. Then the rules they rest on: when a theme's packs count as
-// cached, and how texts are looked up.
+// missing or doesn't match takes the lobby's retry popup. Then the rules they rest on: when a theme's packs
+// count as cached, and how texts are looked up.
 using System;
 using System.IO;
 using System.Linq;
@@ -114,27 +113,6 @@ public class ContentTests
         }), "wait 300");
         Assert.True(AssetsManager.Instance2.lobbyDataAsset != null, string.Join("\n", run.Log));
         Assert.True(File.Exists(CachedFile(run, "assetbundlelobbydata", hash)));
-    }
-
-    [Fact]
-    public void CardEnvironmentUsedAsLoadingThemeIsStoredAndShownAtTheNextStart()
-    {
-        using var run = new GameRun();
-        // the wheel button fetches the card tables: the server's sample card, which a new player owns;
-        // the lobby's card options bring the card's pack and open on it, and its theme is confirmed
-        StartToLobby(run, "tap SceneLobbyManager2.OnWheelOfFortuneClick", "wait 100", "tap GenericPopupManager.buttonPositive", "wait 30", "tap SceneLobbyManager2.ShowCardOptionsOrDownload", "wait 100",
-            "tap PopupCardOptions.OnUseAsLoadingThemeClick", "wait 30", "tap GenericPopupManager.buttonPositive", "wait 300");
-        string log = string.Join("\n", run.Log);
-        // the card's environment (envStreet of the story's asset pack 1) is downloaded and kept as the theme
-        Assert.True(run.IndexOf("scene loaded: SceneStory0AssetPack1 (Additive)") > run.IndexOf("> tap GenericPopupManager.buttonPositive"), log);
-        Assert.Contains(LocalizationManager2.Instance.GetLocalizedText("cardoptionsloadingthemedone"), run.Log.Last(l => l.StartsWith("popup:")));
-        Assert.True(LoadingEnvironmentCache.HasActiveEntry(), log);
-
-        int second = Restart(run);
-        log = string.Join("\n", run.Log.Skip(second));
-        // the next start shows it from the cache behind its boot, before the lobby
-        int theme = run.IndexOf("scene loaded: SceneStory0AssetPack1 (Additive)", second);
-        Assert.True(theme > 0 && theme < run.IndexOf("scene loaded: SceneLobby2", second), log);
     }
 
     [Fact]
