@@ -214,7 +214,7 @@ public class ProfileTests
     }
 
     [Fact]
-    public void PassesScreenShowsEachPassAndCloses()
+    public void PassesScreenShowsEachPassAndABuyClosesItAndOpensThePassLink()
     {
         using var run = new GameRun();
         StartInTheLobby(run);
@@ -223,8 +223,12 @@ public class ProfileTests
         Assert.Equal("\"" + LocalizationManager2.Instance.GetLocalizedText("passpremiumlockeddescX1") + "\"", Show(run, "PassThumbnail#1.textDescription").Single());
         Assert.Equal("\"" + LocalizationManager2.Instance.GetLocalizedText("passgoldlockeddescX1") + "\"", Show(run, "PassThumbnail#2.textDescription").Single());
         Assert.StartsWith("shown", Show(run, "/CommonUserInterface/popupGamePasses/premiumGamePass/buttonAction").Single());
-        LobbyTests.Do("tap PassesItem.OnCloseClick", "wait 30");
+        // the buy takes the web path: the screen closes and the pass's web product (the "gpsku" row + its
+        // pass type) gives the link, which the online resources popup opens for this player
+        LobbyTests.Do("tap PassThumbnail#1.OnActionClick", "wait 30");
         Assert.Equal("hidden", Show(run, "/CommonUserInterface/popupGamePasses").Single());
+        LobbyTests.Do("tap PopupOnlineResources.OnProceedClick", "wait 30");
+        Assert.Equal(new[] { "https://shop.example/gamepass?uid=" + Account.Instance2.DeviceId }, EngineHost.OpenedUrls);
     }
 
     static int Today => (int)(DateTime.UtcNow.Date - new DateTime(1970, 1, 1)).TotalDays;
@@ -239,11 +243,12 @@ public class ProfileTests
             data["last"] = Today - 1;
         });
         LobbyTests.Do("wait 100");
-        // today's calendar reward (the first of the week: 5 tea) waits, with the time to the next one
+        // today's calendar reward (the first of the week: 5 tea) waits, with the time to the next one, in its
+        // week (the server's table: each day and its amount, today's marked)
         Assert.StartsWith("shown", Show(run, "/SceneLobbyManager2/dailyReturnRewardsManager").Single());
-        CalendarSnapshot calendar = UnityEngine.Object.FindObjectOfType<DailyReturnRewardsManager>().GetData();
-        Assert.Equal(0, calendar.PagePosition);
-        Assert.Equal(5, calendar.GetEntryAmountByKind(0, CalendarSnapshot.KindZero));
+        Assert.Equal(new[] { "\"1\"", "\"2\"", "\"3\"", "\"4\"", "\"5\"", "\"6\"", "\"7\"" }, Show(run, "DailyReturnRewardsManager.dayTexts"));
+        Assert.Equal(new[] { "\"+5\"", "\"+10\"", "\"+2\"", "\"+15\"", "\"+1\"", "\"+20\"", "\"+10\"" }, Show(run, "DailyReturnRewardsManager.amountTexts"));
+        Assert.Equal(new[] { "shown" }.Concat(Enumerable.Repeat("hidden", 6)), Show(run, "DailyReturnRewardsManager.currentDayMarks"));
         TimeSpan left = TimeSpan.Parse(Show(run, "DailyReturnRewardsManager.timerText").Single().Trim('"'));
         LobbyTests.Do("wait 90");
         Assert.True(TimeSpan.Parse(Show(run, "DailyReturnRewardsManager.timerText").Single().Trim('"')) < left);
