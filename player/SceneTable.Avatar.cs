@@ -15,7 +15,11 @@ public static partial class SceneTable
         Add("SceneStart",
             "CommonUserInterface/avatarCollectionsInput = PopupAvatarCollectionsInput CanvasGroup AnimatedPopupManager",
             "PopupAvatarCollectionsInput.animatedPopupManager = @CommonUserInterface/avatarCollectionsInput",
-            "PopupAvatarCollectionsInput.go.active = False");
+            "PopupAvatarCollectionsInput.go.active = False",
+            // the list of the avatar's collections slides and fades itself, a row per collection (hidden until opened)
+            "CommonUserInterface/avatarCollectionsItem = AvatarCollectionsItem CanvasGroup AnimatedPopupManager",
+            "AvatarCollectionsItem.animatedPopupManager = @CommonUserInterface/avatarCollectionsItem",
+            "AvatarCollectionsItem.go.active = False");
         Add("SceneLobby2",
             "SceneLobbyManager2/wheelFade = CanvasGroup",
             "SceneLobbyManager2/wheelItem = WheelItem",
@@ -37,6 +41,10 @@ public static partial class SceneTable
 
     static void LinkAvatarObjects(Scene scene, LoadSceneMode mode)
     {
+        // a collection's row: its number badge fades with the row
+        if (scene.name == "SceneStart")
+            BuildPrefabs(new[] { "AvatarCollectionsItem.collectionObjectPrefab = AvatarCollectionObject", "AvatarCollectionObject.indexBadge = CanvasGroup" },
+                CommonUserInterface.Instance.avatarCollectionsItem);
         var lobby = scene.name == "SceneLobby2" ? Object.FindObjectOfType<SceneLobbyManager2>() : null;
         if (lobby != null)
         {

@@ -29,7 +29,10 @@ public static partial class SceneTable
             "CommonUserInterface/popupOfferManager = PopupOfferManager CanvasGroup AnimatedPopupManager",
             "PopupOfferManager.animatedPopupManager = @CommonUserInterface/popupOfferManager",
             "CommonUserInterface/popupRemoveAds = PopupRemoveAdsManager CanvasGroup AnimatedPopupManager",
-            "PopupRemoveAdsManager.animatedPopupManager = @CommonUserInterface/popupRemoveAds");
+            "PopupRemoveAdsManager.animatedPopupManager = @CommonUserInterface/popupRemoveAds",
+            // the lobby's timed offer, full screen, which plays the frames of its content pack (hidden until shown)
+            "CommonUserInterface/fullScreenLiveOffer = FullscreenLiveOfferManager",
+            "CommonUserInterface.fullScreenLiveOffer = @CommonUserInterface/fullScreenLiveOffer");
         Add("ScenePurchasingView",
             "PurchasingView = PurchasingViewManager CanvasGroup",
             "PurchasingView/teaText = AnimationTextIncrement",

@@ -21,12 +21,27 @@ public static partial class SceneTable
             "SceneStoryManager/storyInterfaceHeaderManager = CanvasGroup AnimationCanvasGroupAlpha",
             "AnimationCanvasGroupAlpha.endAlpha = 1",
             "SceneStoryManager/storyInterfaceHeaderManager/ButtonBack = Image Button");
+        // the header is the version its options (game-pass settings, love interests, stats) are written for
+        Add("SceneStory0",
+            "SceneStoryManager/storyInterfaceHeaderManager = StoryInterfaceHeaderManager",
+            "StoryInterfaceHeaderManager.prefabVersion = 2");
+        // the lobby's music: its AudioContainer holds the track `lobby`, a clip the scene refers to (carried in
+        // as the scene loads, as the mixer's groups are), so it starts hidden and wakes with its track
+        Add("SceneLobby2",
+            "SceneLobbyManager2/audioContainer = AudioContainer",
+            "AudioContainer.go.active = False");
         SceneManager.sceneLoaded += (scene, mode) =>
         {
             if (IsStoryScene(scene.name))
             {
                 var header = Object.FindObjectOfType<SceneStoryManager>().storyInterfaceHeaderManager;
                 header.transform.Find("ButtonBack").GetComponent<UnityEngine.UI.Button>().onClick.AddListener(header.OnBackClick);
+            }
+            if (scene.name == "SceneLobby2")
+            {
+                AudioContainer music = Object.FindObjectOfType<SceneLobbyManager2>().transform.Find("audioContainer").GetComponent<AudioContainer>();
+                music.musicList.Add(new AudioClip { name = "lobby", length = 60 });
+                music.gameObject.SetActive(true);
             }
             if (scene.name != "SceneStart") return;
             foreach (AudioManager audio in Object.FindObjectsOfType<AudioManager>())

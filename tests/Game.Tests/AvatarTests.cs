@@ -80,6 +80,22 @@ public class AvatarTests
         Assert.Equal(new[] { "clothes1Sprite", "clothes2Sprite", "clothes0Sprite" }, new[] { Next(), Next(), Next() });
     }
 
+    [Fact]
+    public void TheCollectionsListOpensFromTheAvatarScreenWithItsEntryRowAndCloses()
+    {
+        using var run = new GameRun();
+        const string Shown = "show CommonUserInterface.avatarCollectionsItem";
+        run.Play(SyncTests.Lines(SyncTests.ToLobby(), "tap ThumbnailItem.OpenFocusPanelOnPointerUp", "tap SceneLobbyManager2.OnAvatarClick", "wait 300",
+            "tap SceneAvatarManager.OpenAvatarCollectionsManagementPopup", "wait 30", Shown, "tap GenericPopupManager.buttonPositive",
+            "tap AvatarCollectionsItem.OnCloseClick", "wait 30", Shown));
+        var seen = run.Log.Skip(run.IndexOf("> tap SceneAvatarManager.OpenAvatarCollectionsManagementPopup")).ToList();
+        // the list's first row is the look the player wears (no collection), on a page of its own
+        Assert.Equal(new[] { Shown + ": shown | avatarcollectionsentrytitle_not_found", Shown + ": hidden" },
+            seen.Where(l => l.StartsWith("show")).Select(l => string.Join(" | ", l.Split(" | ").Take(2))));
+        Assert.Contains(" | 1/1", seen.First(l => l.StartsWith("show")));
+        Assert.DoesNotContain(seen, l => l.StartsWith("Exception"));
+    }
+
     static GenericPopupManager Popup() => LobbyTests.ShownPopup();
 
     [Fact]

@@ -152,6 +152,27 @@ public class ShopTests
             "OnPopupRemoveAdsManagerContinueToPurchasingScreen" }, events.Seen);
     }
 
+    [Fact]
+    public void TheLobbysTimedOfferShowsItsFramesAtItsTurnAndCloses()
+    {
+        using var run = new GameRun();
+        // a new player's lobby shows one notice a start first: the daily reward (collected), then the tutorial, then the sign-in advice
+        LobbyTests.PlayOnboarded("tap DailyReturnRewardsManager.OnCollectClick", "wait 100", "quit");
+        for (int start = 0; start < 2; start++)
+        {
+            SyncTests.NewProcess();
+            run.Restart("wait 600");
+        }
+        SyncTests.NewProcess();
+        int fourth = run.Log.Count;
+        run.Restart("wait 600", "show CommonUserInterface.fullScreenLiveOffer", "show ImageFrameAnimation.framesSD",
+            "tap FullscreenLiveOfferManager.OnCloseClick", "wait 5", "show CommonUserInterface.fullScreenLiveOffer");
+        List<string> seen = run.Log.Skip(fourth).ToList();
+        Assert.Equal(new[] { "show CommonUserInterface.fullScreenLiveOffer: shown", "show ImageFrameAnimation.framesSD[0]: offer0 (UnityEngine.Sprite)",
+            "show CommonUserInterface.fullScreenLiveOffer: hidden" }, seen.Where(l => l.StartsWith("show")).Select(l => l.Split(" | ")[0]));
+        Assert.DoesNotContain(seen, l => l.StartsWith("Exception"));
+    }
+
     static JSONObject Json(string text) => (JSONObject)JSON.Parse(text.Replace('\'', '"'));
 
     [Fact]

@@ -19,7 +19,7 @@ public class StoryTests
     const string Line = "show DialogPlayerCharacterManager.textBody";
 
     /// <summary>The card and Play of the sample story in the lobby (its card in the lobby's catalogue rows).</summary>
-    static readonly string[] Play = { "tap ThumbnailItem#3.OpenFocusPanelOnPointerUp", "wait 60", "tap SceneLobbyManager2.OnPlayClick", "wait 300" };
+    internal static readonly string[] Play = { "tap ThumbnailItem#3.OpenFocusPanelOnPointerUp", "wait 60", "tap SceneLobbyManager2.OnPlayClick", "wait 300" };
 
     /// <summary>A new player's first start to the lobby (README's onboarding lines).</summary>
     internal static readonly string[] Onboarding = { "wait 300",

@@ -41,6 +41,27 @@ public class UiTests
     }
 
     [Fact]
+    public void TheLobbysTrackPlaysAtANewPlayersFirstLobbyAndAfterAStory()
+    {
+        using var run = new GameRun();
+        var heard = new List<bool>();
+        System.Action note = () => heard.Add(Playing("lobby") != null);
+        run.Play(SyncTests.Lines(SyncTests.ToLobby(), note, StoryTests.Play, "tap SceneStoryManager.OnScreenTap", "wait 40",
+            "tap SceneStoryManager.OnBackClick", "wait 900", note));
+        Assert.True(run.IndexOf("scene loaded: SceneLobby2", run.IndexOf("scene loaded: SceneStory0 ")) > 0, string.Join("\n", run.Log));
+        Assert.Equal(new[] { true, true }, heard);
+    }
+
+    [Fact]
+    public void Story1sAvatarScreenPlaysItsTrackFromItsKeepAlivePack()
+    {
+        using var run = new GameRun();
+        run.Play(SyncTests.Lines(SyncTests.ToLobby(), "tap ThumbnailItem#2.OpenFocusPanelOnPointerUp", "wait 60", "tap SceneLobbyManager2.OnAvatarClick", "wait 300",
+            (System.Action)(() => Assert.True(Playing("musavatar")?.loop == true, string.Join("\n", run.Log)))));
+        Assert.Contains("scene loaded: SceneAnthology1Avatar (Additive)", run.Log);
+    }
+
+    [Fact]
     public void LobbyPopupsSlideAndOverlaysFadeOverFramesAndEndHidden()
     {
         using var run = new GameRun();
@@ -116,6 +137,19 @@ public class UiTests
         Assert.Contains(trace.seen, a => a > 0.1f && a < 0.9f);
         Assert.Contains(trace.seen, a => a > 0.95f);
         Assert.Equal(new[] { 1, 1 }, escapes);
+    }
+
+    [Fact]
+    public void GamePassSettingsOpenFromAChaptersHeaderAndKeepTheirChoice()
+    {
+        using var run = new GameRun();
+        const string Settings = "tap StoryInterfaceHeaderManager.OnGamePassOptionsSettingsClick", LoveInterests = "show PopupGamePassSettingsManager.loveInterestsOn";
+        // the header shows at the first tap; the love interests' marker turned on, the settings closed and opened again
+        StoryTests.OpenChapter(run, "tap SceneStoryManager.OnScreenTap", "wait 40", Settings, "wait 10", "show CommonUserInterface.gamePassSettingsPopup",
+            LoveInterests, "tap PopupGamePassSettingsManager.OnLoveInterestsOffClick", "wait 10", "tap PopupGamePassSettingsManager.Hide", "wait 10", Settings, "wait 10", LoveInterests);
+        Assert.Equal(new[] { "show CommonUserInterface.gamePassSettingsPopup: shown", LoveInterests + ": hidden", LoveInterests + ": shown" },
+            run.Log.Where(l => l.StartsWith("show")));
+        Assert.DoesNotContain(run.Log.Skip(run.IndexOf("> " + Settings)), l => l.StartsWith("Exception"));
     }
 
     [Fact]
