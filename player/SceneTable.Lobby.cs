@@ -67,8 +67,8 @@ public static partial class SceneTable
             "SceneLobbyManager2/logoBackgroundMask = AnimationTranslation AnimationCanvasGroupAlpha",
             "SceneLobbyManager2/logoBackgroundNew = AnimationTranslation",
             "SceneLobbyManager2/scrollView0Content = VerticalLayoutGroup",
-            "SceneLobbyManager2/teaText = AnimationTextIncrement",
-            "SceneLobbyManager2/diamondsText = AnimationTextIncrement",
+            "SceneLobbyManager2/teaText = AnimationTextIncrement TextMeshProUGUI",
+            "SceneLobbyManager2/diamondsText = AnimationTextIncrement TextMeshProUGUI",
             "SceneLobbyManager2/focusFade/focusItem/innerShadow = Image",
             // the side panel the catalogue's scroll fades (its CanvasGroup), and the quit button, which the back key presses
             "SceneLobbyManager2/recommendedSetupButton = CanvasGroup",

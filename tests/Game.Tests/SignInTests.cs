@@ -44,6 +44,40 @@ public class SignInTests
         Assert.DoesNotContain(run.Log, l => l.StartsWith("error:"));
     }
 
+    /// <summary>The lobby's settings, then a user name and password typed in their popups.</summary>
+    static string[] SignIn(string name, string password) => new[] { "tap SceneLobbyManager2.OnSettingsClick",
+        "tap PopupSettingsManager.OnUserpassSignInClick", "wait 30", "type PopupUsernameInput.textInput " + name, "tap PopupUsernameInput.OnEndEdit", "wait 30",
+        "type PopupPasswordInput.textInput " + password, "tap PopupPasswordInput.OnEndEdit", "wait 30" };
+
+    [Fact]
+    public void ASecondDeviceSignedInWithTheNameAndPasswordComesBackOnTheFirstDevicesAccountAndSave()
+    {
+        // the first device: story 1's chapter read (its save goes to the server), then a name linked to the account
+        using var first = new GameRun();
+        string[] shown = { "show /SceneLobbyManager2/diamondsText" }, card = LoungeTests.Card.Append("show FocusItem").ToArray();
+        first.Play(LoungeTests.Story1Chapter.Concat(shown).Concat(card).Concat(SignIn("reader-abc-7788", "tea-garden-5190")).Append("quit"));
+        string account = Account.Instance2.DeviceId;
+        Assert.Contains("signinlinkuserpass", LastPopup(first, first.Log.Count));
+        string[] seen = first.Log.Where(l => l.StartsWith("show ")).ToArray();
+
+        // the second device: its own data folder, the same server (its server folder is the first device's)
+        using var second = new GameRun();
+        Directory.CreateSymbolicLink(Path.Combine(second.DataDir, "server"), Path.Combine(first.DataDir, "server"));
+        second.Play(StoryTests.Onboarding.Concat(SignIn("reader-abc-7788", "wrong-pass-4321")).Append("quit"));
+        Assert.Contains("unknownerror", LastPopup(second, second.Log.Count));
+        Assert.NotEqual(account, Account.Instance2.DeviceId);
+
+        // started again, the right password: the game restarts on the first device's account and save
+        SyncTests.NewProcess();
+        int from = second.Log.Count;
+        second.Restart(new[] { "wait 300" }.Concat(SignIn("reader-abc-7788", "tea-garden-5190"))
+            .Concat(new[] { "tap GenericPopupManager.buttonPositive", "wait 600" }).Concat(shown).Concat(card).Append("quit"));
+        Assert.Contains("signinsuccessrestart", LastPopup(second, second.IndexOf("> tap GenericPopupManager.buttonPositive", from)));
+        Assert.Equal(account, Account.Instance2.DeviceId);
+        // the same gems and the same story card (its chapter played) as on the first device
+        Assert.Equal(seen, second.Log.Skip(from).Where(l => l.StartsWith("show ")));
+    }
+
     /// <summary>The generic popup shown last before that line of the log ("popup: title | body").</summary>
     static string LastPopup(GameRun run, int before) => run.Log.Take(before).Last(l => l.StartsWith("popup: "));
 

@@ -108,6 +108,36 @@ public class SyncTests
     }
 
     [Fact]
+    public void TeaRefilledInTheLobbyByItsTimerIsStillThereAfterTheNextSync()
+    {
+        using var run = new GameRun();
+        NewProcess();
+        App42Log.SetDebug(true);
+        string[] tea = { "show /SceneLobbyManager2/teaText", "show SceneLobbyManager2.energyTimerBlock" };
+        Player.Run(Lines(ToLobby(), "show SceneLobbyManager2.textEnergyTimer",
+            // meanwhile the server's balance refills a tea in 2 s (the player's stored general balance row "ert"),
+            // counted from the next sync
+            (Action)(() =>
+            {
+                JSONObject stored = WheelTests.ServerData(run);
+                stored["GeneralBalance"]["generalBalance"] = JSON.Parse("[{\"id\":\"ert\",\"v\":2}]");
+                stored.Remove("erf");
+                File.WriteAllText(WheelTests.ServerFile(run), stored.ToString());
+            }),
+            Away(20), tea, (Action)(() => System.Threading.Thread.Sleep(3000)), "wait 5", tea, Away(20), tea, "quit"));
+        App42Log.SetDebug(false);
+
+        // a new player has no tea: the lobby counts down the server's refill time (an hour by its balance)
+        Assert.Contains(run.Log, l => l.StartsWith("show SceneLobbyManager2.textEnergyTimer: \"00:59:"));
+        Assert.Equal(new[] { "shown | 0", "shown", "shown | 1", "hidden", "shown | 1", "hidden" },
+            run.Log.Where(l => l.StartsWith("show /SceneLobbyManager2/teaText") || l.StartsWith("show SceneLobbyManager2.energyTimerBlock"))
+            .Select(l => l.Substring(l.IndexOf(": ") + 2)));
+        Assert.Equal(2, Count(run, "custom code basicSync"));
+        Assert.Equal(1, Account.Instance2.CurrentScore.Value());
+        Assert.Equal(1, WheelTests.ServerData(run)["e"].AsInt);
+    }
+
+    [Fact]
     public void FocusSyncRunsOnlyWhenActiveAndAwayForMoreThanFifteenSeconds()
     {
         using var run = new GameRun();

@@ -8,8 +8,8 @@
 // its parameters) or several (body {"req":[{"rt":name,"p":{...}}, ...]}). The reply is
 // {"res":[{"rt":name,"p":{...}}, ...]}: each "p" holds the server time "srvt" (ms since 1970), plus
 // what the request kind reads back (a result "rsl" only where the server decides one; the game reads
-// a missing one as 0, which grants nothing): the stored cloud save "sd" on
-// sign-in and sync requests, what a save request stored on the matching get request, the content
+// a missing one as 0, which grants nothing): the stored cloud save "sd" (one account object, as saveSync
+// stores it below) on sign-in and sync requests, what a save request stored on the matching get request, the content
 // depot address (setting GAME_CONTENT_URL) on getDepot, and the chapter key "sk" at chapter start
 // (Server.Story.cs). A request name the server does not
 // know is answered with an App42Exception (HTTP 404, app error code 1401).
@@ -152,6 +152,12 @@ namespace com.shephertz.app42.paas.sdk.csharp
                 }
             }
 
+            // a device with no id yet registers in this call: every request of it is answered for the new player
+            foreach (var r in requests)
+            {
+                if (string.IsNullOrEmpty(player) && r.Key == "signInOrRegister") player = NewPlayer(r.Value);
+            }
+
             JSONObject data = LoadPlayer(player);
             var res = new JSONArray();
             foreach (var r in requests)
@@ -180,7 +186,19 @@ namespace com.shephertz.app42.paas.sdk.csharp
 
             if (kind == "saveSync" && p["sd"] != null)
             {
-                data["sd"] = p["sd"];
+                // The game sends its account (element 0, stories left out) and, for each anthology and save slot
+                // it changed, that group's stories ({"ind", "sto"}). The server keeps each group until it is
+                // sent again and stores the account with all its stories under "sto" (each story names its
+                // slot, "sslind"), the one object a cloud save is loaded from.
+                if (data["sdg"] == null) data["sdg"] = new JSONObject();
+                for (int i = 1; i < p["sd"].Count; i++) data["sdg"][(string)p["sd"][i]["ind"]] = p["sd"][i]["sto"];
+                var stories = new JSONArray();
+                foreach (JSONNode group in data["sdg"].Children)
+                {
+                    foreach (JSONNode story in group.Children) stories.Add(story);
+                }
+                data["sd"] = p["sd"][0];
+                data["sd"]["sto"] = stories;
             }
             else if (kind.StartsWith("save", StringComparison.Ordinal))
             {
@@ -200,7 +218,7 @@ namespace com.shephertz.app42.paas.sdk.csharp
             }
             if (kind == "registerUser" || kind == "signIn" || kind == "signInOrRegister")
             {
-                // the player's id on the server: the user the request was made for
+                // the player's id on the server: the user the request was made for, or the one registered
                 payload["uid"] = player;
             }
             if (kind == "forgetAccount")

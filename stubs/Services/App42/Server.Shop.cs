@@ -12,10 +12,12 @@
 // since 1970). A look of the lounge (unlockNpcSkin, its shop index sealed as "sind") costs the gems of its
 // tier in the server's tables (LookTiers, as the lounge tables of the content give them, and the gems per
 // tier, which the general balance hands out as row "sscsp", tiers 0 to 4), taken from the player's gems
-// (sp0) when they cover it, or is refused ("rsl" 0, nothing taken); so is a look the server doesn't know.
+// (sp0) when they cover it, or is refused ("rsl" 0, nothing taken); so is a look the server doesn't know. A look
+// bought is the player's (its shop index kept in "ulsk", which basicSync answers) and is not charged again.
 // A look asked for as bought in the store ("pm" 1) is refused too: the server sells none of its looks there,
 // so no store payment can show for one.
 using System;
+using System.Linq;
 using SimpleJSON;
 
 namespace com.shephertz.app42.paas.sdk.csharp
@@ -79,12 +81,24 @@ namespace com.shephertz.app42.paas.sdk.csharp
             else if (kind == "unlockNpcSkin")
             {
                 JSONObject look = OpenSealed(p);
-                bool sold = LookTiers.TryGetValue(look["sind"].AsInt, out int tier) && look["pm"].AsInt != 1;
-                int price = sold ? int.Parse(LookTierGems.Split(',')[tier]) : 0;
+                int index = look["sind"].AsInt;
+                bool sold = LookTiers.TryGetValue(index, out int tier) && look["pm"].AsInt != 1;
+                // the looks bought are kept where basicSync answers them ("ulsk"); one owned already is not charged again
+                bool owned = data["ulsk"].Children.Any(id => id.AsInt == index);
+                int price = sold && !owned ? int.Parse(LookTierGems.Split(',')[tier]) : 0;
                 bool paid = sold && data["sp0"].AsInt >= price;
-                if (paid) data["sp0"] = data["sp0"].AsInt - price;
+                if (paid && !owned)
+                {
+                    data["sp0"] = data["sp0"].AsInt - price;
+                    if (data["ulsk"] == null) data["ulsk"] = new JSONArray();
+                    data["ulsk"].Add(index);
+                }
                 payload["rsl"] = paid ? 1 : 0;
-                if (paid && ReferenceEquals(shopSyncData, data)) shopSyncPayload["sp0"] = data["sp0"].AsInt;
+                if (paid && ReferenceEquals(shopSyncData, data))
+                {
+                    shopSyncPayload["sp0"] = data["sp0"].AsInt;
+                    shopSyncPayload["ulsk"] = data["ulsk"];
+                }
             }
         }
 

@@ -10,7 +10,8 @@
 // them. The prices and the first-clear gems are the server's own
 // table, which its general balance also hands out (getGeneralBalance rows {"id": cost name + "c",
 // "v": gems}), so the game shows the price it is charged; the lounge's look prices (Server.Shop.cs) follow them.
-// The general balance also gives every player three free save slots ("ssfree").
+// The general balance also gives every player three free save slots ("ssfree") and the tea's refill time
+// ("ert", Server.Sync.cs).
 using System.Collections.Generic;
 using SimpleJSON;
 
@@ -34,7 +35,7 @@ namespace com.shephertz.app42.paas.sdk.csharp
         };
 
         // The gems of a chapter's first clear, by general balance row, where the player's stored balance has none.
-        static readonly Dictionary<string, int> ChapterGems = new Dictionary<string, int> { ["facr"] = 3 };
+        static readonly Dictionary<string, int> ChapterGems = new Dictionary<string, int> { ["facr"] = 3, ["hcfc"] = 2 };
 
         static partial void AnswerStory(string player, JSONObject data, string kind, JSONObject p, JSONObject payload)
         {
@@ -95,6 +96,10 @@ namespace com.shephertz.app42.paas.sdk.csharp
                     row["v"] = gems.Value;
                     rows.Add(row);
                 }
+                var refill = new JSONObject();
+                refill["id"] = "ert";
+                refill["v"] = EnergyRefillSeconds;
+                rows.Add(refill);
                 var looks = new JSONObject();
                 looks["id"] = "sscsp";
                 looks["v"] = LookTierGems;

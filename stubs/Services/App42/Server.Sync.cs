@@ -1,10 +1,11 @@
 // Stands in for the game server's account custom code (part of the App42 server stand-in, see App42.cs):
 // registering a new player, answering basicSync with the account values the server keeps for the
 // player (as they stand after all the requests of the call), checking user-name sign-ins, redeeming
-// promo codes, charging a chapter's energy (consumeEnergy) and refusing to forget an account it never
-// registered. The player's counters are kept
+// promo codes, charging a chapter's energy (consumeEnergy), refilling it as the lobby does and refusing to
+// forget an account it never registered. The player's counters are kept
 // in the player's stored data under the keys basicSync answers them with (h, e, sp0..sp2, spns, dospns,
-// colcds, ...). Server data files under GAME_DATA_DIR/server:
+// colcds, ...). A user-name sign-in answers the id and stored save of the player the name was first
+// signed in on, so another device comes back on that account. Server data files under GAME_DATA_DIR/server:
 // - userpass.json: {"name": {"pw": digest of "name$password", "uid": player}}, the user names signed in;
 // - promocodes.json: {"CODE": {"h": 10, "e": 2}, ...}, the promo codes the server knows (in capitals, as
 //   the game sends them; each key a counter the code adds to). A player redeems a code once; the codes
@@ -29,23 +30,21 @@ namespace com.shephertz.app42.paas.sdk.csharp
         {
             // the game reads the server time in seconds since 1970 (Account.SetServerTimeOffset)
             payload["srvt"] = DateTimeOffset.UtcNow.ToUnixTimeSeconds().ToString();
-            if (kind == "signInOrRegister" && string.IsNullOrEmpty(player))
+            if (kind == "signIn" && (string)OpenSealed(p)["sgm"] == "token")
             {
-                // a device with no id yet: the server registers a new player, whose id it makes from the request
-                using (SHA256 sha = SHA256.Create())
-                {
-                    byte[] hash = sha.ComputeHash(Encoding.UTF8.GetBytes(p.ToString()));
-                    payload["uid"] = "p" + BitConverter.ToString(hash, 0, 8).Replace("-", "").ToLowerInvariant();
-                }
-            }
-            else if (kind == "signIn" && (string)OpenSealed(p)["sgm"] == "token")
-            {
-                SignInWithPassword(player, (string)OpenSealed(p)["sgk"]);
+                // the player the name is linked to: its id, and its stored save when it is another player's
+                // (a name just linked to this device's player leaves the device's own save as it is)
+                string linked = SignInWithPassword(player, (string)OpenSealed(p)["sgk"]);
+                JSONNode save = linked != player ? LoadPlayer(linked)["sd"] : null;
+                payload["uid"] = linked;
+                payload.Remove("sd");
+                if (save != null) payload["sd"] = save;
             }
             else if (kind == "basicSync")
             {
                 syncData = data;
                 syncPayload = payload;
+                RefillEnergy(data);
                 FillSync(data, payload);
             }
             else if (kind == "consumePromoCode")
@@ -60,6 +59,7 @@ namespace com.shephertz.app42.paas.sdk.csharp
                 // missing (nothing is charged then), as the basicSync of the same call answers it
                 int left = data["e"].AsInt - 1;
                 if (left >= 0) data["e"] = left;
+                RefillEnergy(data);
                 payload["rsl"] = left;
                 if (ReferenceEquals(syncData, data)) FillSync(data, syncPayload);
             }
@@ -73,6 +73,41 @@ namespace com.shephertz.app42.paas.sdk.csharp
         // The latest basicSync answer and the stored data of its call (each call loads the data anew).
         static JSONObject syncData, syncPayload;
 
+        /// <summary>A device with no id yet registers (signInOrRegister): the id the server makes for it from the request.</summary>
+        static string NewPlayer(JSONObject p)
+        {
+            using (SHA256 sha = SHA256.Create())
+            {
+                byte[] hash = sha.ComputeHash(Encoding.UTF8.GetBytes(p.ToString()));
+                return "p" + BitConverter.ToString(hash, 0, 8).Replace("-", "").ToLowerInvariant();
+            }
+        }
+
+        // The seconds a tea takes to refill, where the player's stored general balance has no "ert" row.
+        const int EnergyRefillSeconds = 3600;
+
+        /// <summary>
+        /// The tea refill, by the lobby's rule (SceneLobbyManager2.UpdateEnergyTimer): a player with no energy gets
+        /// one once the general balance's refill time ("ert", seconds) has passed since it ran out ("erf", when the
+        /// tea is due, seconds since 1970); basicSync answers the seconds left in "eft", which the lobby counts down.
+        /// </summary>
+        static void RefillEnergy(JSONObject data)
+        {
+            long now = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+            int refill = GeneralBalance(data, "ert");
+            if (data["e"].AsInt <= 0 && data["erf"] == null) data["erf"] = now + (refill != 0 ? refill : EnergyRefillSeconds);
+            if (data["e"].AsInt <= 0 && now >= (long)data["erf"].AsDouble) data["e"] = 1;
+            if (data["e"].AsInt > 0)
+            {
+                data.Remove("erf");
+                data.Remove("eft");
+            }
+            else
+            {
+                data["eft"] = (int)((long)data["erf"].AsDouble - now);
+            }
+        }
+
         static void FillSync(JSONObject data, JSONObject payload)
         {
             foreach (string key in SyncKeys)
@@ -83,9 +118,10 @@ namespace com.shephertz.app42.paas.sdk.csharp
 
         /// <summary>
         /// A user name and password ("name$password"): the first sign-in links the name to the player;
-        /// a later one with another password is refused (HTTP 401, as the App42 SDK reports it).
+        /// a later one with another password is refused (HTTP 401, as the App42 SDK reports it). Answers
+        /// the player the name is linked to.
         /// </summary>
-        static void SignInWithPassword(string player, string key)
+        static string SignInWithPassword(string player, string key)
         {
             int cut = key.IndexOf('$');
             string name = cut < 0 ? key : key.Substring(0, cut);
@@ -107,6 +143,7 @@ namespace com.shephertz.app42.paas.sdk.csharp
                 Directory.CreateDirectory(DataDir);
                 File.WriteAllText(path, users.ToString());
             }
+            return (string)users[name]["uid"];
         }
 
         /// <summary>A known code not used by this player yet adds its amounts to the player's counters (rsl 1); any other fails (rsl 0).</summary>
