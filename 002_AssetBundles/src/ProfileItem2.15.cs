@@ -129,10 +129,9 @@ public partial class ProfileItem2 : MonoBehaviour {
         EventDispatcher.Instance.Subscribe(PopupProfileNicknameInput.onPopupProfileNicknameInputEndEdit, OnNicknameInput);
         EventDispatcher.Instance.Subscribe("OnPopupProfileNicknameInputCancel", OnStateReset);
         EventDispatcher.Instance.Subscribe("OnPopupProfileLoveInputEndEdit", LoadLoveMessageText);
-        EventDispatcher.Instance.Subscribe("OnStateReset", OnStateReset);
+        EventDispatcher.Instance.Subscribe("OnPopupProfileLoveInputCancel", OnStateReset);
         EventDispatcher.Instance.Subscribe("OnPopupProfileCredoInputEndEdit", OnCredoInputEndEdit);
         EventDispatcher.Instance.Subscribe("OnPopupProfileCredoInputCancel", OnStateReset);
-        EventDispatcher.Instance.Subscribe(PopupProfileMessageInput.onPopupProfileMessageInputEndEdit, LoadMessageDraft);
 
         EventDispatcher.Instance.Subscribe(onBackendGetPublicProfileProfileItemSuccess, OnBackendGetPublicProfileProfileItemSuccess);
         EventDispatcher.Instance.Subscribe(onBackendGetPublicProfileProfileItemException, OnProfileRequestException);
@@ -147,8 +146,8 @@ public partial class ProfileItem2 : MonoBehaviour {
         EventDispatcher.Instance.Subscribe(onBackendAddFriendByUIDException, HandleBackendError);
         EventDispatcher.Instance.Subscribe(onBackendRequestCustomProfileSuccess, OnOtherProfileLoaded);
         EventDispatcher.Instance.Subscribe(onBackendRequestCustomProfileException, ShowBackendErrorPopup);
-        EventDispatcher.Instance.Subscribe("FriendsPopupAcceptClick", FriendsPopupAcceptClick);
-        EventDispatcher.Instance.Subscribe("FriendsPopupSocialButtonClick", FriendsPopupSocialButtonClick);
+        EventDispatcher.Instance.Subscribe("OnFriendsPopupManagerAcceptClick", FriendsPopupAcceptClick);
+        EventDispatcher.Instance.Subscribe("OnFriendsPopupManagerRejectClick", FriendsPopupSocialButtonClick);
         EventDispatcher.Instance.Subscribe("OnFriendsPopupSendPremClick", TrySendGiftCard);
         EventDispatcher.Instance.Subscribe("OnFriendsPopupSendSimpleClick", ShowShareRequestConfirm);
         EventDispatcher.Instance.Subscribe("OnFriendsPopupAddToFavClick", CommitPendingFriendMove);
@@ -182,7 +181,7 @@ public partial class ProfileItem2 : MonoBehaviour {
         EventDispatcher.Instance.Subscribe("OnFriendsPopupSendMessageClick", OpenProfileMessageInput2);
         EventDispatcher.Instance.Subscribe("onFriendsPopupOpenMessageHistory", OnFriendsPopupOpenMessageHistory);
         
-        EventDispatcher.Instance.Subscribe("OnMessageInputEntered", OnMessageInputEntered);
+        EventDispatcher.Instance.Subscribe("OnPopupProfileMessageInputEndEdit", OnMessageInputEntered);
         EventDispatcher.Instance.Subscribe("OnPopupProfileMessageInputCancel", ClearCardOptionsMessage);
         
         EventDispatcher.Instance.Subscribe(onBackendRequestSendMessageException, OnBackendRequestSendMessageException);
@@ -195,7 +194,7 @@ public partial class ProfileItem2 : MonoBehaviour {
 
         EventDispatcher.Instance.Subscribe("OnPopupCardOptionsBackClick", OnPopupCardOptionsBackClick);
         EventDispatcher.Instance.Subscribe("OnPopupCardOptionsNextClick", OnPopupCardOptionsNextClick);
-        EventDispatcher.Instance.Subscribe("RefreshSpCounters", RefreshSpCounters);
+        EventDispatcher.Instance.Subscribe("OnPurchasingViewLeave", RefreshSpCounters);
         EventDispatcher.Instance.Subscribe("OnApplicationFocusBasicSyncSuccess", OnApplicationFocusBasicSyncSuccess);
         EventDispatcher.Instance.Subscribe("OnFullscreenCardOptionClick", ViewCardCutscene);
         EventDispatcher.Instance.Subscribe("OnPopupCardOptionsSendGiftClick", PromptSendPremiumGift);

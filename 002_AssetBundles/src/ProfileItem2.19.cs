@@ -19,10 +19,9 @@ public partial class ProfileItem2 : MonoBehaviour
 		EventDispatcher.Instance.UnsubscribeC(PopupProfileNicknameInput.onPopupProfileNicknameInputEndEdit, new UnityAction(OnNicknameInput));
 		EventDispatcher.Instance.UnsubscribeC("OnPopupProfileNicknameInputCancel", new UnityAction(OnStateReset));
 		EventDispatcher.Instance.UnsubscribeC("OnPopupProfileLoveInputEndEdit", new UnityAction(LoadLoveMessageText));
-		EventDispatcher.Instance.UnsubscribeC("OnStateReset", new UnityAction(OnStateReset));
+		EventDispatcher.Instance.UnsubscribeC("OnPopupProfileLoveInputCancel", new UnityAction(OnStateReset));
 		EventDispatcher.Instance.UnsubscribeC("OnPopupProfileCredoInputEndEdit", new UnityAction(OnCredoInputEndEdit));
 		EventDispatcher.Instance.UnsubscribeC("OnPopupProfileCredoInputCancel", new UnityAction(OnStateReset));
-		EventDispatcher.Instance.UnsubscribeC(PopupProfileMessageInput.onPopupProfileMessageInputEndEdit, new UnityAction(LoadMessageDraft));
 		EventDispatcher.Instance.UnsubscribeC(onBackendGetPublicProfileProfileItemSuccess, new UnityAction(OnBackendGetPublicProfileProfileItemSuccess));
 		EventDispatcher.Instance.UnsubscribeC(onBackendGetPublicProfileProfileItemException, new UnityAction(OnProfileRequestException));
 		EventDispatcher.Instance.UnsubscribeC(onBackendGetPublicProfileHallOfFameSuccess, new UnityAction(OpenHallOfFame));
@@ -35,8 +34,8 @@ public partial class ProfileItem2 : MonoBehaviour
 		EventDispatcher.Instance.UnsubscribeC(onBackendAddFriendByUIDException, new UnityAction(HandleBackendError));
 		EventDispatcher.Instance.UnsubscribeC(onBackendRequestCustomProfileSuccess, new UnityAction(OnOtherProfileLoaded));
 		EventDispatcher.Instance.UnsubscribeC(onBackendRequestCustomProfileException, new UnityAction(ShowBackendErrorPopup));
-		EventDispatcher.Instance.UnsubscribeC("FriendsPopupAcceptClick", new UnityAction(FriendsPopupAcceptClick));
-		EventDispatcher.Instance.UnsubscribeC("FriendsPopupSocialButtonClick", new UnityAction(FriendsPopupSocialButtonClick));
+		EventDispatcher.Instance.UnsubscribeC("OnFriendsPopupManagerAcceptClick", new UnityAction(FriendsPopupAcceptClick));
+		EventDispatcher.Instance.UnsubscribeC("OnFriendsPopupManagerRejectClick", new UnityAction(FriendsPopupSocialButtonClick));
 		EventDispatcher.Instance.UnsubscribeC("OnFriendsPopupSendPremClick", new UnityAction(TrySendGiftCard));
 		EventDispatcher.Instance.UnsubscribeC("OnFriendsPopupSendSimpleClick", new UnityAction(ShowShareRequestConfirm));
 		EventDispatcher.Instance.UnsubscribeC("OnFriendsPopupAddToFavClick", new UnityAction(CommitPendingFriendMove));
@@ -68,7 +67,7 @@ public partial class ProfileItem2 : MonoBehaviour
 		EventDispatcher.Instance.UnsubscribeC(onProfileMessageClosed, new UnityAction(OnProfileMessageClosed));
 		EventDispatcher.Instance.UnsubscribeC("OnFriendsPopupSendMessageClick", new UnityAction(OpenProfileMessageInput2));
 		EventDispatcher.Instance.UnsubscribeC("onFriendsPopupOpenMessageHistory", new UnityAction(OnFriendsPopupOpenMessageHistory));
-		EventDispatcher.Instance.UnsubscribeC("OnMessageInputEntered", new UnityAction(OnMessageInputEntered));
+		EventDispatcher.Instance.UnsubscribeC("OnPopupProfileMessageInputEndEdit", new UnityAction(OnMessageInputEntered));
 		EventDispatcher.Instance.UnsubscribeC("OnPopupProfileMessageInputCancel", new UnityAction(ClearCardOptionsMessage));
 		EventDispatcher.Instance.UnsubscribeC(onBackendRequestSendMessageException, new UnityAction(OnBackendRequestSendMessageException));
 		EventDispatcher.Instance.UnsubscribeC(onBackendRequestSendMessageSuccess, new UnityAction(OnBackendRequestSendMessageSuccess));
@@ -78,7 +77,7 @@ public partial class ProfileItem2 : MonoBehaviour
 		EventDispatcher.Instance.UnsubscribeC(onBackendRequestConsumeMessageException, new UnityAction(HandleBackendError));
 		EventDispatcher.Instance.UnsubscribeC("OnPopupCardOptionsBackClick", new UnityAction(OnPopupCardOptionsBackClick));
 		EventDispatcher.Instance.UnsubscribeC("OnPopupCardOptionsNextClick", new UnityAction(OnPopupCardOptionsNextClick));
-		EventDispatcher.Instance.UnsubscribeC("RefreshSpCounters", new UnityAction(RefreshSpCounters));
+		EventDispatcher.Instance.UnsubscribeC("OnPurchasingViewLeave", new UnityAction(RefreshSpCounters));
 		EventDispatcher.Instance.UnsubscribeC("OnApplicationFocusBasicSyncSuccess", new UnityAction(OnApplicationFocusBasicSyncSuccess));
 		EventDispatcher.Instance.UnsubscribeC("OnFullscreenCardOptionClick", new UnityAction(ViewCardCutscene));
 		EventDispatcher.Instance.UnsubscribeC("OnPopupCardOptionsSendGiftClick", new UnityAction(PromptSendPremiumGift));

@@ -460,7 +460,7 @@ public partial class ProfileItem2 : MonoBehaviour
 
     public const string onFriendsCurrencyPopupCollect = "OnFriendsCurrencyPopupCollect";
 
-    public const string onFriendsGiftPopulCollectPart1 = "StartGiftAnimation";
+    public const string onFriendsGiftPopulCollectPart1 = "OnFriendsGiftPopulCollectPart1";
     public const string onProfileMessageClosed = "OnProfileMessageClosed";
 
     public const string onContinueToSendSimpleMessage = "OnContinueToSendSimpleMessage";

@@ -214,6 +214,43 @@ public class ProfileTests
     }
 
     [Fact]
+    public void FriendRequestAcceptedMakesAFriendAndOneRejectedIsDropped()
+    {
+        using var run = new GameRun();
+        // two requests received, carol's and dave's
+        StartInTheLobby(run, data =>
+        {
+            data["freq"] = JSON.Parse("[\"carol\", \"dave\"]");
+            foreach (string name in new[] { "carol", "dave" })
+            {
+                var other = new JSONObject();
+                other["prof"]["nick"] = Base64(name);
+                other["duid"] = "u-" + name;
+                SetServer(run, other, name);
+            }
+        }, read: true);
+        OpenProfile();
+        const string Requests = Profile + "/contentFriendsPage/contentIncomingFriendsTransform";
+        string request = "tap " + Requests + "/friendItem(Clone)#1/showFriendRequestOptionsButton";
+        LobbyTests.Do("tap " + Profile + "/friends", "wait 30", request, "wait 30");
+        Assert.Equal("\"carol\"", Show(run, "FriendsPopupManager.friendTitleText").Single());
+
+        // accepted: a friend of both on the server, and in the friends list
+        LobbyTests.Do("tap FriendsPopupManager.OnAcceptFriend", "wait 60");
+        Assert.Equal("[\"dave\"]", Server(run, Me)["freq"].ToString());
+        Assert.Equal("[\"carol\"]", Server(run, Me)["frds"].ToString());
+        Assert.Equal("[\"" + Me + "\"]", Server(run, "carol")["frds"].ToString());
+        Assert.StartsWith("shown | carol |", Show(run, Profile + "/contentFriendsPage/contentFriendsTransform").Single());
+
+        // rejected: gone from the server's requests and the page, no friend added
+        LobbyTests.Do(request, "wait 30", "tap FriendsPopupManager.OnRejectFriend", "wait 60");
+        Assert.Equal("[]", Server(run, Me)["freq"].ToString());
+        Assert.Equal("[\"carol\"]", Server(run, Me)["frds"].ToString());
+        Assert.Equal(0, Server(run, "dave")["frds"].Count);
+        Assert.Equal("hidden", Show(run, Profile + "/contentFriendsPage/contentIncomingFriendsTitle").Single());
+    }
+
+    [Fact]
     public void PassesScreenShowsEachPassAndCloses()
     {
         using var run = new GameRun();
