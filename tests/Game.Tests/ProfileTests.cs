@@ -217,9 +217,11 @@ public class ProfileTests
     public void FriendRequestAcceptedMakesAFriendAndOneRejectedIsDropped()
     {
         using var run = new GameRun();
-        // two requests received, carol's and dave's
+        // two requests received, carol's and dave's; the server's general balance holds the friends limit
+        // under the blank key the game reads it by
         StartInTheLobby(run, data =>
         {
+            data["GeneralBalance"] = JSON.Parse("{\"generalBalance\":[{\"id\":\"\",\"v\":10}]}");
             data["freq"] = JSON.Parse("[\"carol\", \"dave\"]");
             foreach (string name in new[] { "carol", "dave" })
             {

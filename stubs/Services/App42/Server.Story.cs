@@ -10,8 +10,7 @@
 // them. The prices and the first-clear gems are the server's own
 // table, which its general balance also hands out (getGeneralBalance rows {"id": cost name + "c",
 // "v": gems}), so the game shows the price it is charged; the lounge's look prices (Server.Shop.cs) follow them.
-// The general balance also gives every player three free save slots ("ssfree") and a limit of ten
-// friends (the row "", the blank key the game reads the friends limit by).
+// The general balance also gives every player three free save slots ("ssfree").
 using System.Collections.Generic;
 using SimpleJSON;
 
@@ -104,10 +103,6 @@ namespace com.shephertz.app42.paas.sdk.csharp
                 freeSlots["id"] = "ssfree";
                 freeSlots["v"] = 3;
                 rows.Add(freeSlots);
-                var friendsLimit = new JSONObject();
-                friendsLimit["id"] = ""; // the friends limit, under the blank key the game reads it by
-                friendsLimit["v"] = 10;
-                rows.Add(friendsLimit);
                 payload["generalBalance"] = rows;
             }
         }
