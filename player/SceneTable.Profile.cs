@@ -94,7 +94,7 @@ public static partial class SceneTable
             "SceneLobbyManager2/profileItem2/friends = Button",
             "SceneLobbyManager2/profileItem2/contentFriendsPage = CanvasGroup",
             "SceneLobbyManager2/profileItem2/contentFriendsPage/friendItem = ContentFriendItem",
-            "SceneLobbyManager2/profileItem2/contentFriendsPage/friendItem/nameText = ContentFlexibleText",
+            "SceneLobbyManager2/profileItem2/contentFriendsPage/friendItem/nameText = ContentFlexibleText HorizontalLayoutGroup ContentSizeFitter",
             "SceneLobbyManager2/profileItem2/contentChatPage = CanvasGroup",
             // the chat page is hidden until a friend's chat opens it
             "CanvasGroup.go.active = False",
