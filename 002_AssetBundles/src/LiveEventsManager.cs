@@ -97,9 +97,9 @@ public class LiveEventsManager : MonoBehaviour
             {
                 if (liveEvents[i].Kind == kind)
                 {
-                    // Passes when PrimaryBucket is not in the future or its Minutes() is above 1;
-                    // the next test then needs SecondaryBucket in the future or its Minutes() at
-                    // most 1.
+                    // Passes while PrimaryBucket (the end) has not run out or its Minutes() is above
+                    // 1; the next test then needs SecondaryBucket (the start) run out or its
+                    // Minutes() at most 1.
                     if (!liveEvents[i].PrimaryBucket.IsInFuture() || liveEvents[i].PrimaryBucket.Minutes() > 1f)
                     {
                         if (liveEvents[i].SecondaryBucket.IsInFuture() || liveEvents[i].SecondaryBucket.Minutes() <= 1f)

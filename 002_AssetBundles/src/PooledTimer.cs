@@ -339,11 +339,12 @@ public class PooledTimer
 	}
 
 	/// <summary>
-	/// True while the expiry is still ahead.
+	/// True once the countdown has run out, as the live events read their start and end timers
+	/// (OfferRecord.IsOfferWindowOpenO reads its timers the same way through IsElapsed).
 	/// </summary>
 	public bool IsInFuture()
 	{
-		return !IsElapsed();
+		return IsElapsed();
 	}
 
 	public bool IsStopped() { return IsElapsed(); }

@@ -61,6 +61,17 @@ public class AvatarTests
     }
 
     [Fact]
+    public void Story1sAvatarScreenDressesItsCharacterFromItsAnthologysPack()
+    {
+        using var run = new GameRun();
+        string dressed = null;
+        run.Play(LobbyTests.Steps(StoryTests.Onboarding.Concat(LoungeTests.Card).Concat(new object[] { "tap SceneLobbyManager2.OnAvatarClick", "wait 300",
+            "show SceneAvatarManager.filterClothesCountText", (Action)(() => dressed = Character(UnityEngine.Object.FindObjectOfType<SceneAvatarManager>())), "quit" }).ToArray()));
+        Assert.Contains("show SceneAvatarManager.filterClothesCountText: \"2\"", run.Log);
+        Assert.Equal("body0Sprite hair0Sprite clothes0Sprite face0Sprite trinket0Sprite", dressed);
+    }
+
+    [Fact]
     public void APartThePlayerDoesNotOwnIsLeftOutOfTheWardrobeUntilOwned()
     {
         using var run = new GameRun();

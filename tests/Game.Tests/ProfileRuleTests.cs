@@ -77,9 +77,10 @@ public class ProfileRuleTests
         var events = new GameObject("LiveEventsManager").AddComponent<LiveEventsManager>();
         events.Initialize((JSONArray)JSON.Parse("["
             + "{\"eventType\":1,\"liveEventId\":\"tea\",\"freePassIndex\":\"fp7\",\"extraData\":\"3,14,5\",\"startsInSeconds\":0,\"endsInSeconds\":3600},"
-            + "{\"eventType\":2,\"liveEventId\":\"gems\",\"freePassIndex\":\"fp8\",\"startsInSeconds\":0,\"endsInSeconds\":30}]"));
+            + "{\"eventType\":2,\"liveEventId\":\"gems\",\"freePassIndex\":\"fp8\",\"startsInSeconds\":-600,\"endsInSeconds\":-30},"
+            + "{\"eventType\":3,\"liveEventId\":\"soon\",\"startsInSeconds\":600,\"endsInSeconds\":1200}]"));
 
-        Assert.Equal(2, events.GetLiveEvents().Count);
+        Assert.Equal(3, events.GetLiveEvents().Count);
         Assert.Equal("tea", events.GetLiveEvent("fp7").Label);
         Assert.Null(events.GetLiveEvent("fp9"));
         Assert.True(events.LiveEventActive("fp8"));
@@ -87,7 +88,7 @@ public class ProfileRuleTests
         // the level list names the levels the event is for
         Assert.True(events.LiveEventActive(LiveEventRewardKind.liveEventFreeTea, 14));
         Assert.False(events.LiveEventActive(LiveEventRewardKind.liveEventFreeTea, 4));
-        // an event in its last minute no longer counts, a kind without an event neither
+        // an event that has ended no longer counts, one that has not started yet neither
         Assert.False(events.LiveEventActive(LiveEventRewardKind.liveEventFreeDiamonds));
         Assert.False(events.LiveEventActive(LiveEventRewardKind.liveEventFreeStory));
         Assert.False(events.LiveEventActive(LiveEventRewardKind.liveEventFreeTea, -1, (int)LiveEventRewardKind.liveEventFreeTea));

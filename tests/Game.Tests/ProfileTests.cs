@@ -270,6 +270,17 @@ public class ProfileTests
         Assert.Equal(new[] { "https://shop.example/gamepass?uid=" + Account.Instance2.DeviceId }, EngineHost.OpenedUrls);
     }
 
+    [Fact]
+    public void APassRunningOnTheServerShowsAsOwnedWithItsTimerAndNoBuy()
+    {
+        using var run = new GameRun();
+        StartInTheLobby(run, data => data["passes"] = JSON.Parse("{\"0\":" + (DateTimeOffset.UtcNow.ToUnixTimeMilliseconds() + 10 * 86400000L) + "}"));
+        LobbyTests.Do("tap SceneLobbyManager2.OnPassesClick", "wait 30");
+        Assert.Equal("\"" + LocalizationManager2.Instance.GetLocalizedText("passpremiumunlockeddescX1") + "\"", Show(run, "PassThumbnail#1.textDescription").Single());
+        Assert.Matches(@"\d\d:\d\d:\d\d""$", Show(run, "PassThumbnail#1.textTimer").Single());
+        Assert.Equal("hidden", Show(run, "/CommonUserInterface/popupGamePasses/premiumGamePass/buttonAction").Single());
+    }
+
     static int Today => (int)(DateTime.UtcNow.Date - new DateTime(1970, 1, 1)).TotalDays;
 
     [Fact]
@@ -345,6 +356,44 @@ public class ProfileTests
         Assert.DoesNotContain(run.Log.Skip(back), l => l.StartsWith("popup: "));
         LobbyTests.Do("tap SceneLobbyManager2.OnFooterRewardsClick", "wait 10", "tap LobbyRewardsPopover.rewardsRowButton", "wait 30");
         Assert.StartsWith("shown", Show(run, "/SceneLobbyManager2/rewardFade").Single());
+    }
+
+    static JSONNode FreeTea(long startsAt, long endsAt) => JSON.Parse("[{\"eventType\":1,\"liveEventId\":\"tea\",\"freePassIndex\":\"1\",\"startsAt\":"
+        + startsAt + ",\"endsAt\":" + endsAt + "}]");
+
+    [Fact]
+    public void AFreeTeaEventWaivesTheChaptersTeaOnlyWhileItRuns()
+    {
+        using var run = new GameRun();
+        long now = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+        // an event starting in 3 h: its card counts down to its start and says it is soon; story 1's chapter costs its tea
+        StartInTheLobby(run, data => data["LiveEvents"]["le"] = FreeTea(now + 10800, now + 21600));
+        Assert.Matches(@"^""02:59:\d\d""$", Show(run, "CardItem.openPopUpTimerText").Single());
+        LobbyTests.Do("tap CardItem.openPopUpButton", "wait 10");
+        Assert.Contains("eventsoon", LobbyTests.ShownPopup().textBody.text);
+        LobbyTests.Do("tap GenericPopupManager.buttonPositive");
+        // its free pass is not given before it starts: refused, nothing kept, no success and no restart
+        LobbyTests.Do("tap SceneLobbyManager2.OnRewardsButtonClick", "wait 30", "tap " + Rewards + "/rewardFreePass/button", "wait 30");
+        Assert.Null(LobbyTests.ShownPopup());
+        Assert.Equal(0, Server(run, Me)["cfp"].Count);
+        LobbyTests.Do("tap RewardsItem.CloseFocus", "wait 30");
+        LobbyTests.Do(LoungeTests.Card);
+        Assert.Equal("\"1\"", Show(run, "SceneLobbyManager2.teaTextCost").Single());
+
+        // the event running (for 30 s more): the chapter is free
+        long end = DateTimeOffset.UtcNow.ToUnixTimeSeconds() + 30;
+        JSONObject server = Server(run, Me);
+        server["LiveEvents"]["le"] = FreeTea(now - 60, end);
+        SetServer(run, server, Me);
+        run.Restart(new[] { "wait 200" }.Concat(LoungeTests.Card).ToArray());
+        Assert.Equal("(hidden) \"\"", Show(run, "SceneLobbyManager2.teaTextCost").Single());
+
+        // after its end: the card says so, and the chapter costs its tea again
+        while (DateTimeOffset.UtcNow.ToUnixTimeSeconds() <= end) System.Threading.Thread.Sleep(250);
+        LobbyTests.Do("wait 10");
+        Assert.Contains("eventended", Show(run, "CardItem.tagTimerEndText").Single());
+        LobbyTests.Do(LoungeTests.Card);
+        Assert.Equal("\"1\"", Show(run, "SceneLobbyManager2.teaTextCost").Single());
     }
 
     [Fact]

@@ -114,9 +114,8 @@ public class ShopTests
             PopupRemoveAdsManager.onPopupRemoveAdsManagerContinueToPurchasingScreen, PopupRemoveAdsManager.onPopupRemoveAdsManagerDismissed);
         StartToLobby(run);
 
-        // the pass table and the timed offers, as the server handed them out
-        PassProductInfo pass = EntryRegistry.FindEntryById(PassProductType.premiumGamePass);
-        Assert.False(pass.HasAnyTimeLeft());
+        // the pass table (no pass yet) and the timed offers, as the server handed them out
+        Assert.Null(EntryRegistry.FindEntryById(PassProductType.premiumGamePass));
         OfferRecord offer = EntryRegistry2.SelectAvailableEntry("lobby", false);
         Assert.Equal("lo_gamepass", offer.LiveOfferId);
         float left = offer.EndsIn.GetRemainingSeconds();
@@ -126,8 +125,8 @@ public class ShopTests
 
         // the pass bought in the store runs for its 30 days and ends the offer for it
         StoreTestHook.AnswerPaid = true;
-        LobbyTests.Do("tap SceneLobbyManager2.OnCurrencyClick", "wait 60", "tap PurchasingViewManager.PurchaseProduct gamepass_auto", "wait 120");
-        pass = EntryRegistry.FindEntryById(PassProductType.premiumGamePass);
+        LobbyTests.Do("tap SceneLobbyManager2.OnCurrencyClick", "wait 60", "tap PurchasingViewManager.PurchaseProduct gamepass0", "wait 120");
+        PassProductInfo pass = EntryRegistry.FindEntryById(PassProductType.premiumGamePass);
         Assert.InRange(pass.GetActiveTimerSeconds(), 30 * 86400 - 60, 30 * 86400);
         Assert.Null(EntryRegistry2.SelectAvailableEntry("lobby", false));
         StoreTestHook.AnswerPaid = false;
@@ -171,6 +170,8 @@ public class ShopTests
         Assert.Equal(new[] { "show CommonUserInterface.fullScreenLiveOffer: shown", "show ImageFrameAnimation.framesSD[0]: offer0 (UnityEngine.Sprite)",
             "show CommonUserInterface.fullScreenLiveOffer: hidden" }, seen.Where(l => l.StartsWith("show")).Select(l => l.Split(" | ")[0]));
         Assert.DoesNotContain(seen, l => l.StartsWith("Exception"));
+        // the offer is for the premium pass: its product is the pass's sku ("gpsku" + pass type)
+        Assert.Equal(PassProductType.premiumGamePass, CommonUserInterface.Instance.fullScreenLiveOffer.GetPassType());
     }
 
     static JSONObject Json(string text) => (JSONObject)JSON.Parse(text.Replace('\'', '"'));

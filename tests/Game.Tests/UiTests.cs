@@ -255,7 +255,7 @@ public class UiTests
         Assert.False(due.ConsumeTrigger());
         Assert.True(due.IsElapsed());
         Assert.False(later.ConsumeTrigger());
-        Assert.True(later.IsInFuture());
+        Assert.False(later.IsInFuture()); // not run out yet
         Assert.False(released.ConsumeTrigger()); // out of the pool: nobody polls it
 
         EngineHost.Step();

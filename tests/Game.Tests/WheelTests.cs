@@ -153,6 +153,28 @@ public class WheelTests
     }
 
     [Fact]
+    public void DoubledOddsOnAServerWithNoBalanceOfItsOwnChargeTheirGemsAndDrawFromTheDoubledColumn()
+    {
+        using var run = new GameRun();
+        // the server's promo code for two spins and 25 gems, and its drop chances; no general balance stored
+        Directory.CreateDirectory(Path.Combine(run.DataDir, "server"));
+        File.WriteAllText(Path.Combine(run.DataDir, "server", "promocodes.json"), "{\"SPINS\":{\"spns\":2,\"h\":25}}");
+        Action chances = () => SetServerData(run, "DropChancesBalance", JSON.Parse("{\"dropChancesBalance\":["
+            + "{\"it\":\"wofResourcesGems\",\"dc\":100,\"dcx\":0,\"a\":2},{\"it\":\"wofResourcesTea\",\"dc\":0,\"dcx\":100,\"a\":3}]}"));
+        LobbyTests.PlayOnboarded(chances, "tap CommonUserInterface.ShowPopupPromoCodes", "type PopupPromoCodes.textInput spins", "tap PopupPromoCodes.OnEndEdit", "wait 30",
+            "tap SceneLobbyManager2.OnWheelOfFortuneClick", "wait 100", "tap GenericPopupManager.buttonPositive",
+            "tap WheelItem.OnDoubleCardsOddsClick", "tap GenericPopupManager.buttonPositive", "wait 10", "show WheelItem.wofResourcesTea",
+            "tap WheelItem.OnSpinWheelButtonPointerDown", "tap WheelItem.OnSpinWheelButtonPointerUp", "wait 300", "quit");
+
+        // the doubled odds shown and drawn (the tea), and their gems (the server's wofcoic, 10) taken
+        Assert.Contains("show WheelItem.wofResourcesTea: \"100%\"", run.Log);
+        Assert.Equal(WheelOfFortuneReward.wofResourcesTea, (WheelOfFortuneReward)WheelItem.spinWheelReward);
+        Assert.Equal(15, ServerData(run)["h"].AsInt);
+        SheetTable.Instance.SetRows(null);
+        WheelItem.spinWheelReward = 0; WheelItem.spinWheelCardIndex = -1; WheelItem.spinWheelResult = 0;
+    }
+
+    [Fact]
     public void CardRewardsGiveACardOfTheirRarityAndARefusedSpinStopsOnGems()
     {
         using var run = new GameRun();

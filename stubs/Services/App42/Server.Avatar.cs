@@ -4,7 +4,8 @@
 // data["DropChancesBalance"]["dropChancesBalance"] rows {"it": reward name, "dc", "dcx", "dcx3": chance
 // in percent plain / doubled odds / doubled odds when coddsm >= 3, "a": amount}, the server's default
 // table below when none is stored; data["CardsBalance"]["cardsBalance"] rows {"id", "rar"};
-// data["GeneralBalance"]["generalBalance"] rows {"id", "v"}. The player's counters are kept under the
+// data["GeneralBalance"]["generalBalance"] rows {"id", "v"} (the doubled odds' rows wofcoic, wofdcoi, coddsm
+// are the server's own where the player's has none, and getGeneralBalance hands them out). The player's counters are kept under the
 // keys basicSync answers them with (h, e, sp0..sp2, spns, dospns, colcds).
 using System;
 using System.Collections.Generic;
@@ -36,11 +37,26 @@ namespace com.shephertz.app42.paas.sdk.csharp
             "wofResourcesCard0", "wofResourcesCard1", "wofResourcesCard2", "wofResourcesCard3", "wofResourcesCard4" };
         static readonly string[] WheelCounters = { "h", "e", "sp0", "sp1", "sp2" };
 
+        // The doubled odds, where the player's stored general balance has no row: their gems ("wofcoic"), the
+        // spins they cover ("wofdcoi") and the odds multiplier ("coddsm", 3 or more draws from "dcx3").
+        static readonly Dictionary<string, int> WheelBalance = new Dictionary<string, int> { ["wofcoic"] = 10, ["wofdcoi"] = 1, ["coddsm"] = 2 };
+
         static partial void AnswerAvatar(string player, JSONObject data, string kind, JSONObject p, JSONObject payload)
         {
             if (kind == "getDropChancesBalance")
             {
                 payload["dropChancesBalance"] = DropChances(data);
+            }
+            else if (kind == "getGeneralBalance")
+            {
+                // after the rows kept for the player, which the game reads first
+                foreach (KeyValuePair<string, int> wheel in WheelBalance)
+                {
+                    var row = new JSONObject();
+                    row["id"] = wheel.Key;
+                    row["v"] = wheel.Value;
+                    payload["generalBalance"].Add(row);
+                }
             }
             else if (kind == "spinWheel")
             {
@@ -69,6 +85,13 @@ namespace com.shephertz.app42.paas.sdk.csharp
             return 0;
         }
 
+        /// <summary>The player's general balance row, or the server's own value where the player has none.</summary>
+        static int WheelBalanceValue(JSONObject data, string id)
+        {
+            int stored = GeneralBalance(data, id);
+            return stored != 0 ? stored : WheelBalance[id];
+        }
+
         /// <summary>The fields the game sealed under the server's public key ("spld"), or an empty object.</summary>
         static JSONObject OpenSealed(JSONObject p)
         {
@@ -95,14 +118,14 @@ namespace com.shephertz.app42.paas.sdk.csharp
             }
             data["spns"] = data["spns"].AsInt - 1;
 
-            if (OpenSealed(p)["dor"].AsInt == 1 && data["h"].AsInt >= GeneralBalance(data, "wofcoic"))
+            if (OpenSealed(p)["dor"].AsInt == 1 && data["h"].AsInt >= WheelBalanceValue(data, "wofcoic"))
             {
-                data["h"] = data["h"].AsInt - GeneralBalance(data, "wofcoic");
-                data["dospns"] = GeneralBalance(data, "wofdcoi");
+                data["h"] = data["h"].AsInt - WheelBalanceValue(data, "wofcoic");
+                data["dospns"] = WheelBalanceValue(data, "wofdcoi");
             }
             bool multiplied = data["dospns"].AsInt > 0;
             if (multiplied) data["dospns"] = data["dospns"].AsInt - 1;
-            string column = !multiplied ? "dc" : GeneralBalance(data, "coddsm") >= 3 ? "dcx3" : "dcx";
+            string column = !multiplied ? "dc" : WheelBalanceValue(data, "coddsm") >= 3 ? "dcx3" : "dcx";
 
             // the cards of each rarity the server can hand out
             var cards = new List<int>[5];

@@ -13,11 +13,13 @@
 //   reward kinds 0..5 add to the counters h, e, sp0, sp1, sp2, spns that basicSync answers.
 // - the live events: data["LiveEvents"]["le"] rows as the game reads them, with "startsAt"/"endsAt"
 //   (seconds since 1970) that the server turns into "startsInSeconds"/"endsInSeconds" for now; the free
-//   passes started (startFreePass "fpi") are kept in data["cfp"].
+//   passes started (startFreePass "fpi") are kept in data["cfp"], and one no running event gives ("freePassIndex")
+//   is refused with an App42Exception.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
+using System.Linq;
 using SimpleJSON;
 
 namespace com.shephertz.app42.paas.sdk.csharp
@@ -65,6 +67,11 @@ namespace com.shephertz.app42.paas.sdk.csharp
                     payload["le"] = LiveEvents(data);
                     break;
                 case "startFreePass":
+                    // only a running live event gives its free pass ("freePassIndex"); another is refused
+                    if (!LiveEvents(data).Children.Any(e => (string)e["freePassIndex"] == (string)p["fpi"] && e["startsInSeconds"].AsInt == 0))
+                    {
+                        throw new App42Exception("{\"app42Fault\":{\"httpErrorCode\":400,\"appErrorCode\":1400,\"message\":\"Bad Request\",\"details\":\"No running live event gives the free pass '" + p["fpi"] + "'.\"}}", 400, 1400);
+                    }
                     // the free passes the player started, which basicSync answers ("cfp")
                     if (!(data["cfp"] is JSONArray started)) data["cfp"] = started = new JSONArray();
                     if (!Contains(started, (string)p["fpi"])) started.Add((string)p["fpi"]);

@@ -5,7 +5,7 @@
 // product type 0 consumable / 1 non-consumable / 2 subscription, "h" hard currency, "e" energy, "o" 1 =
 // special offer, "a" 1 = sold in the shop, "d" 1 = shown also while a special offer runs, "i" rank, "s" sale percent, "u"/"uen" web shop link,
 // "dp" USD price, "dpr" RUB price}; data["LiveOffers"]["lo"]); otherwise the server's tables below. The
-// general balance's row "gpsku" names the passes' web products (sku + pass type, e.g. gamepass0).
+// general balance's row "gpsku" names the passes' products (sku + pass type, e.g. gamepass0).
 // A receipt is granted once, and only for an order the store stand-in was paid for (StoreController.Paid):
 // its transaction id is remembered in data["receipts"], the product's
 // hard currency and energy are added to the player's counters (h, e, the keys basicSync answers them
@@ -31,22 +31,22 @@ namespace com.shephertz.app42.paas.sdk.csharp
             "{\"pid\":\"diamonds_large\",\"t\":0,\"h\":100,\"a\":1,\"d\":1,\"i\":2,\"s\":20,\"u\":\"https://shop.example/diamonds_large\",\"dp\":\"4.99\",\"dpr\":\"399\"}," +
             "{\"pid\":\"energy_small\",\"t\":0,\"e\":10,\"a\":1,\"d\":1,\"i\":3,\"u\":\"https://shop.example/energy_small\",\"dp\":\"1.99\",\"dpr\":\"149\"}," +
             "{\"pid\":\"sails_remove_ads\",\"t\":1,\"a\":0,\"i\":10,\"u\":\"https://shop.example/sails_remove_ads\",\"dp\":\"3.99\",\"dpr\":\"299\"}," +
-            "{\"pid\":\"gamepass_auto\",\"t\":2,\"a\":0,\"i\":11,\"u\":\"https://shop.example/gamepass\",\"dp\":\"9.99\",\"dpr\":\"799\"}," +
-            "{\"pid\":\"gamepass_manual\",\"t\":0,\"a\":0,\"i\":12,\"u\":\"https://shop.example/gamepass\",\"dp\":\"9.99\",\"dpr\":\"799\"}," +
-            // the passes' web products, named as the passes screen looks them up: the "gpsku" row + pass type
-            "{\"pid\":\"gamepass0\",\"t\":2,\"a\":0,\"i\":13,\"u\":\"https://shop.example/gamepass\",\"dp\":\"9.99\",\"dpr\":\"799\"}," +
+            // the passes' products, named as the game looks a pass up: the "gpsku" row + pass type (the premium
+            // pass's one-off purchase with a letter after it, which the game strips, PassProductInfo.StripSkuSuffix)
+            "{\"pid\":\"gamepass0\",\"t\":2,\"a\":0,\"i\":11,\"u\":\"https://shop.example/gamepass\",\"dp\":\"9.99\",\"dpr\":\"799\"}," +
+            "{\"pid\":\"gamepass0a\",\"t\":0,\"a\":0,\"i\":12,\"u\":\"https://shop.example/gamepass\",\"dp\":\"9.99\",\"dpr\":\"799\"}," +
             "{\"pid\":\"gamepass1\",\"t\":2,\"a\":0,\"i\":14,\"u\":\"https://shop.example/goldpass\",\"dp\":\"19.99\",\"dpr\":\"1599\"}]";
 
         // The passes the server sells: a purchase of either sku runs the pass for "days"; while it runs
         // the player gets "choices", "discount" and "undos", refilled every "refillHours".
         const string DefaultPasses = "[" +
-            "{\"passType\":0,\"skuAuto\":\"gamepass_auto\",\"skuManual\":\"gamepass_manual\",\"days\":30,\"choices\":3,\"discount\":20,\"undos\":5,\"refillHours\":24,\"minRevision\":0}]";
+            "{\"passType\":0,\"skuAuto\":\"gamepass0\",\"skuManual\":\"gamepass0a\",\"days\":30,\"choices\":3,\"discount\":20,\"undos\":5,\"refillHours\":24,\"minRevision\":0}]";
 
         // Timed offers: each runs "durationSeconds" from the moment the server first hands it to the player.
         const string DefaultLiveOffers = "[" +
-            "{\"liveOfferId\":\"lo_gamepass\",\"offerType\":0,\"iapSku\":\"gamepass_auto\",\"assetIndex\":0,\"placement\":\"lobby\",\"priority\":1," +
+            "{\"liveOfferId\":\"lo_gamepass\",\"offerType\":0,\"iapSku\":\"gamepass0\",\"assetIndex\":0,\"placement\":\"lobby\",\"priority\":1," +
             "\"requirePayer\":0,\"requireFreeloader\":0,\"minDaysFromInstall\":0,\"minCompletedChapters\":0,\"minTimeBetweenOffers\":0," +
-            "\"showIfAnySkuPurchased\":\"\",\"hideIfAnySkuPurchased\":\"gamepass_auto\",\"showIfAllEventsHit\":\"\",\"onSuccessEvent\":\"\"," +
+            "\"showIfAnySkuPurchased\":\"\",\"hideIfAnySkuPurchased\":\"gamepass0\",\"showIfAllEventsHit\":\"\",\"onSuccessEvent\":\"\"," +
             "\"durationSeconds\":259200,\"discount\":30,\"discount2\":50,\"showTimer\":1}]";
 
         static partial void AnswerShop(string player, JSONObject data, string kind, JSONObject p, JSONObject payload)
@@ -178,17 +178,17 @@ namespace com.shephertz.app42.paas.sdk.csharp
             return true;
         }
 
-        /// <summary>The pass table ("apb") with the time left on the player's passes.</summary>
+        /// <summary>
+        /// The pass table ("apb"): the passes the player has had (the game reads a pass it finds there as
+        /// bought, PassThumbnail.UpdateComponents), with the time left on each.
+        /// </summary>
         static JSONArray Passes(JSONObject data, long now)
         {
             var rows = new JSONArray();
             foreach (JSONNode pass in ((JSONArray)JSON.Parse(DefaultPasses)).Children)
             {
-                long left = 0;
-                if (data["passes"] != null && data["passes"].IsObject)
-                {
-                    left = Math.Max(0, (long)data["passes"][pass["passType"].AsInt.ToString()].AsDouble - now);
-                }
+                if (data["passes"] == null || !data["passes"].IsObject || data["passes"][pass["passType"].AsInt.ToString()] == null) continue;
+                long left = Math.Max(0, (long)data["passes"][pass["passType"].AsInt.ToString()].AsDouble - now);
                 var row = new JSONObject();
                 row["passType"] = pass["passType"].AsInt;
                 row["skuAuto"] = (string)pass["skuAuto"];
