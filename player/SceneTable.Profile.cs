@@ -5,7 +5,7 @@
 // loaded, as the scene file holds them; the friends tab's button gets its press then too. The popups
 // that slide in carry their own CanvasGroup and AnimatedPopupManager (the input popups start hidden),
 // the scroll views their viewport, and the start scene's language manager the reading languages the
-// game ships.
+// game ships. The friend row and the theme row that the pages clone are prefabs, not rows of the pages.
 using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -138,6 +138,13 @@ public static partial class SceneTable
             SceneLobbyManager2 lobby = scene.name == "SceneLobby2" ? Object.FindObjectOfType<SceneLobbyManager2>() : null;
             if (lobby == null) return;
             Transform profile = lobby.profileItem2.transform;
+            // the friend row and the theme row are the prefabs their pages clone, not rows of the pages
+            foreach (string row in new[] { "contentFriendsPage/friendItem", "contentProfileThemesPage/ribbonItem" })
+            {
+                Transform prefab = profile.Find(row);
+                prefab.SetParent(EngineHost.NewPrefab(prefab.name, true).transform, false);
+                prefab.SetParent(null, false);
+            }
             profile.Find("friends").GetComponent<UnityEngine.UI.Button>().onClick.AddListener(() =>
                 profile.GetComponent<ProfileItem2>().FadeIn(profile.Find("contentFriendsPage").gameObject));
             profile.SetParent(lobby.profileFade2.transform, false);

@@ -598,9 +598,8 @@ public partial class ProfileItem2 : MonoBehaviour
 
     private IEnumerator ThemeRoutine()
 	{
-		// Returns a HideLetterRoutine in state 0 with owner set; it runs only through
-		// StartCoroutine.
-		return HideLetterRoutine();
+		// Shows the waiting friend letters one at a time; it runs only through StartCoroutine.
+		return FriendsLetterRoutine();
     }
 	
 	string FormatCardNameItalic(int cardId)

@@ -80,6 +80,12 @@ public partial class ProfileItem2 : MonoBehaviour
 
     private void PostMessageInput()
     {
+        // Flag 1 is the card options' message: it goes with the card gift, not as a letter.
+        if (CommonUserInterface.Instance.GetPopupProfileMessageInput().GetFlag() == 1)
+        {
+            LobbyUserInterface.Instance.GetPopupCardOptions().UpdateMessage(cardOptionsMessage);
+            return;
+        }
         OnContinueToSendSimpleMessage();
     }
 

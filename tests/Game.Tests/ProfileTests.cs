@@ -198,7 +198,7 @@ public class ProfileTests
 
         // the free diamond gift, confirmed
         LobbyTests.Do("tap FriendsPopupManager.OnSendSimple", "wait 10", "tap GenericPopupManager.buttonPositive", "wait 30");
-        Assert.Equal(1, Server(run, "bob")["inbox"][0]["h"].AsInt);
+        Assert.Equal(1, Server(run, "bob")["inbox"][0]["gft"]["h"].AsInt);
         LobbyTests.Do("tap GenericPopupManager.Hide", "wait 30");
 
         // a letter: the history with the friend opens, the letter typed is confirmed and sent
@@ -211,6 +211,53 @@ public class ProfileTests
         // the friend's own profile
         LobbyTests.Do("tap " + FriendRow + "/openCustomProfileButton", "wait 60");
         Assert.Equal("shown | Bob", Show(run, Profile + "/avatarHeader/nickNameText").Single());
+    }
+
+    [Fact]
+    public void AFriendsLetterAndCardGiftWithALetterReachThePlayerWhoReadsTheLetterAndCollectsTheCard()
+    {
+        // device A: a new player who has read a chapter
+        using var a = new GameRun();
+        a.Play(StoryTests.ToChapter(Chapter));
+        string alice = Me;
+        // device B, on the same server (its server folder is A's), friends with A on the server
+        using var b = new GameRun();
+        Directory.CreateSymbolicLink(Path.Combine(b.DataDir, "server"), Path.Combine(a.DataDir, "server"));
+        StartInTheLobby(b, data =>
+        {
+            data["frds"] = JSON.Parse("[\"" + alice + "\"]");
+            JSONObject other = Server(b, alice);
+            other["frds"] = JSON.Parse("[\"" + Me + "\"]");
+            SetServer(b, other, alice);
+        }, read: true);
+        OpenProfile();
+        // B's letter, then B's card with a letter (the card options' message, typed in the same input popup)
+        LobbyTests.Do("tap " + Profile + "/friends", "wait 30", "tap " + FriendRow + "/showFriendRequestOptionsButton", "wait 30",
+            "tap FriendsPopupManager.OnSendMessage", "wait 30", "tap ProfileItem2.OnFriendsMessageHistorySendMessageClick", "wait 30",
+            "type PopupProfileMessageInput.textInput See you soon", "tap PopupProfileMessageInput.OnEndEdit", "wait 30",
+            "tap GenericPopupManager.buttonPositive", "wait 60", "tap ProfileItem2.OnFriendsPageBackButtonClick", "wait 30",
+            "tap " + Profile + "/friends", "wait 30", "tap " + FriendRow + "/showFriendRequestOptionsButton", "wait 30",
+            "tap FriendsPopupManager.OnSendPrem", "wait 60", "tap PopupCardOptions.OnButtonEditClick", "wait 30",
+            "type PopupProfileMessageInput.textInput A card for you", "tap PopupProfileMessageInput.OnEndEdit", "wait 30",
+            "tap PopupCardOptions.OnSendGiftClick", "wait 30", "tap GenericPopupManager.buttonPositive", "wait 60", "tap ProfileItem2.CloseFocus", "wait 30");
+
+        // A again: the friends tab shows B's letter, which A reads
+        Environment.SetEnvironmentVariable("GAME_DATA_DIR", a.DataDir);
+        SyncTests.NewProcess();
+        a.Restart("wait 200");
+        OpenProfile();
+        LobbyTests.Do("tap " + Profile + "/friends", "wait 120");
+        Assert.EndsWith("| See you soon", Show(a, "FriendsLetterPopupManager").Single());
+        LobbyTests.Do("tap FriendsLetterPopupManager.OnProceedClick", "wait 120");
+        Assert.Single(Server(a, alice)["inbox"].Children);
+        // B's gift: its popup, then the card with B's letter, collected: the card is A's on the server
+        LobbyTests.Do("tap ProfileItem2.CollectIncomingGifts", "wait 60");
+        Assert.StartsWith("shown", Show(a, "FriendsMessagePopupManager").Single());
+        LobbyTests.Do("tap FriendsMessagePopupManager.OnProceedClick", "wait 120");
+        Assert.Equal("\"\"A card for you\"\"", Show(a, "PopupCardOptions.messageToFriend").Single());
+        LobbyTests.Do("tap PopupCardOptions.OnCollectGiftClick", "wait 120");
+        Assert.Equal(0, Server(a, alice)["inbox"].Count);
+        Assert.Equal("[0,0]", Server(a, alice)["colcds"].ToString());
     }
 
     [Fact]

@@ -6,7 +6,8 @@
 //   "suid" = the game's user id sent sealed as "uid"), the account date "acd" and the friends data
 //   "fdata". A profile the game marked "off" (a text WordFilter flags) is not shown to others.
 // - data["frds"] friends, data["freq"] friend requests received (player names), data["inbox"] gifts
-//   and letters received ({"pid", "h", "c", "msg64"}), data["chat"][pid] the letters between two players.
+//   ({"pid", "csuid": the gift's id, "gft": {"type": 0 currency, 1 card, "h", "e", "c", "msg64"}}) and letters
+//   ({"pid", "msg64"}) received, data["chat"][pid] the letters between two players.
 // - the daily login reward (basicSync "dr") and the returning player's reward ("rr"), the daily reward
 //   calendar (getDailyRewards / collectDailyRewardCalendar "drc"): rewards from data["DailyRewards"]["drt"]
 //   rows {"k": reward kind, "a": amount} per calendar day (the default table below when none is stored);
@@ -186,8 +187,8 @@ namespace com.shephertz.app42.paas.sdk.csharp
                 foreach (JSONNode item in inbox.Children)
                 {
                     JSONObject entry = Compact((string)item["pid"], LoadPlayer((string)item["pid"]));
-                    foreach (string key in new[] { "h", "e", "c", "msg64" }) if (item[key] != null) entry[key] = item[key];
-                    (item["msg64"] != null ? letters : gifts).Add(entry);
+                    foreach (string key in new[] { "csuid", "gft", "msg64" }) if (item[key] != null) entry[key] = item[key];
+                    (item["gft"] != null ? gifts : letters).Add(entry);
                 }
             }
             var friends = new JSONArray();
@@ -229,20 +230,23 @@ namespace com.shephertz.app42.paas.sdk.csharp
         }
 
         /// <summary>
-        /// The friend operations sent with a profile request ("ops"): a request by user id (fruid), accepting
-        /// (fraccpid), rejecting (frrjctpid) and deleting (frdelpid) a friend, a diamond sent to a friend
-        /// (frsendh), a letter (frsmpid, frsmmsg64) and a card gift with a letter (frsgcpid, frsgccid, frsgcmsg64).
+        /// The friend operations sent with a profile request ("ops"): a request by user id (fruid) or by nickname
+        /// (frnick: the lowercased nickname in base64), accepting (fraccpid), rejecting (frrjctpid) and deleting
+        /// (frdelpid) a friend, a diamond sent to a friend (frsendh), a letter (frsmpid, frsmmsg64), a card gift
+        /// with a letter (frsgcpid, frsgccid, frsgcmsg64), a gift collected (frcgft, frcgftsuid: its card or
+        /// currency is the player's, which the basicSync of the same call answers) and a letter read (frcmpid).
         /// Results go back in "ops".
         /// </summary>
         static void FriendOperations(string player, JSONObject data, JSONObject ops, JSONObject results)
         {
             string me = player ?? "player";
-            if (ops["fruid"] != null)
+            if (ops["fruid"] != null || ops["frnick"] != null)
             {
                 string found = null;
                 foreach (var other in OtherPlayers(player))
                 {
-                    if ((string)other.Value["duid"] == (string)ops["fruid"]) found = other.Key;
+                    if (ops["fruid"] != null ? (string)other.Value["duid"] == (string)ops["fruid"]
+                        : (string)ops["frnick"] == Nickname64(other.Value)) found = other.Key;
                 }
                 if (found == null)
                 {
@@ -296,10 +300,9 @@ namespace com.shephertz.app42.paas.sdk.csharp
                     AddOnce(data, key, pid);
                     JSONObject other = LoadPlayer(pid);
                     var gift = new JSONObject();
-                    gift["pid"] = me;
+                    gift["type"] = 0;
                     gift["h"] = 1;
-                    if (!(other["inbox"] is JSONArray inbox)) other["inbox"] = inbox = new JSONArray();
-                    inbox.Add(gift);
+                    Receive(other, me, gift);
                     SavePlayer(pid, other);
                     results["frsendhres"] = 1;
                 }
@@ -322,15 +325,71 @@ namespace com.shephertz.app42.paas.sdk.csharp
             {
                 string pid = ops["frsgcpid"];
                 JSONObject other = LoadPlayer(pid);
-                var letter = new JSONObject();
-                letter["pid"] = me;
-                letter["c"] = ops["frsgccid"].AsInt;
-                letter["msg64"] = (string)ops["frsgcmsg64"];
-                if (!(other["inbox"] is JSONArray inbox)) other["inbox"] = inbox = new JSONArray();
-                inbox.Add(letter);
-                KeepLetter(me, data, pid, other, (string)ops["frsgcmsg64"]);
+                var gift = new JSONObject();
+                gift["type"] = 1;
+                gift["c"] = ops["frsgccid"].AsInt;
+                if (ops["frsgcmsg64"] != null)
+                {
+                    gift["msg64"] = (string)ops["frsgcmsg64"];
+                    KeepLetter(me, data, pid, other, (string)ops["frsgcmsg64"]);
+                }
+                Receive(other, me, gift);
                 SavePlayer(pid, other);
                 results["frsendhres"] = 1;
+            }
+            if (ops["frcgft"] != null && TakeFromInbox(data, ops["frcgft"], ops["frcgftsuid"], true) is JSONNode collected)
+            {
+                JSONNode gift = collected["gft"];
+                if (gift["type"].AsInt != 0)
+                {
+                    if (!(data["colcds"] is JSONArray cards)) data["colcds"] = cards = new JSONArray();
+                    cards.Add(gift["c"].AsInt);
+                }
+                foreach (string counter in new[] { "h", "e" }) if (gift[counter].AsInt > 0) data[counter] = data[counter].AsInt + gift[counter].AsInt;
+                if (ReferenceEquals(syncData, data)) FillSync(data, syncPayload);
+            }
+            if (ops["frcmpid"] != null)
+            {
+                TakeFromInbox(data, ops["frcmpid"], null, false);
+            }
+        }
+
+        /// <summary>A gift into a player's inbox, under an id of its own ("csuid").</summary>
+        static void Receive(JSONObject other, string from, JSONObject gift)
+        {
+            var entry = new JSONObject();
+            entry["pid"] = from;
+            entry["csuid"] = Guid.NewGuid().ToString("N");
+            entry["gft"] = gift;
+            if (!(other["inbox"] is JSONArray inbox)) other["inbox"] = inbox = new JSONArray();
+            inbox.Add(entry);
+        }
+
+        /// <summary>Takes out of the inbox the first gift (or letter) from that player (with that id, when one is given).</summary>
+        static JSONNode TakeFromInbox(JSONObject data, string from, string id, bool gift)
+        {
+            if (!(data["inbox"] is JSONArray inbox)) return null;
+            for (int i = 0; i < inbox.Count; i++)
+            {
+                JSONNode item = inbox[i];
+                if ((string)item["pid"] != from || (item["gft"] != null) != gift || !string.IsNullOrEmpty(id) && (string)item["csuid"] != id) continue;
+                return inbox.Remove(i);
+            }
+            return null;
+        }
+
+        /// <summary>A player's nickname as a request by nickname names it: lowercased, in base64.</summary>
+        static string Nickname64(JSONObject data)
+        {
+            string nick = data["prof"]?["nick"];
+            if (string.IsNullOrEmpty(nick)) return null;
+            try
+            {
+                return Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes(System.Text.Encoding.UTF8.GetString(Convert.FromBase64String(nick)).ToLowerInvariant()));
+            }
+            catch (FormatException)
+            {
+                return null;
             }
         }
 

@@ -79,7 +79,8 @@ namespace com.shephertz.app42.paas.sdk.csharp
             using (SHA256 sha = SHA256.Create())
             {
                 byte[] hash = sha.ComputeHash(Encoding.UTF8.GetBytes(p.ToString()));
-                return "p" + BitConverter.ToString(hash, 0, 8).Replace("-", "").ToLowerInvariant();
+                // 24 characters, the length of a user id the game takes (a friend request by user id)
+                return "p" + BitConverter.ToString(hash, 0, 12).Replace("-", "").Substring(0, 23).ToLowerInvariant();
             }
         }
 
