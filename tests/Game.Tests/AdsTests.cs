@@ -121,31 +121,45 @@ public class AdsTests
     [Fact]
     public void PauseSchedulesDaytimeRemindersAndResumeClearsThem()
     {
-        using var run = AnalyticsTests.NewPlayer();
-        run.Play("wait 300"); // quitting pauses the app first
-        // the reminders the notification manager logged since it last cancelled them all: icon and time
-        List<(string Icon, DateTime FireTime)> Reminders()
+        // a device whose clock runs nine hours ahead of UTC (the zone the process reads; set back at the end)
+        string zone = Environment.GetEnvironmentVariable("TZ");
+        Environment.SetEnvironmentVariable("TZ", "Asia/Tokyo");
+        TimeZoneInfo.ClearCachedData();
+        try
         {
-            int from = run.Log.FindLastIndex(l => l.Contains("NotificationManager: all scheduled notifications cancelled")) + 1;
-            return run.Log.Skip(from).Select(l => System.Text.RegularExpressions.Regex.Match(l, "NotificationManager: scheduled \".*\" icon (\\S+) at (\\S+ \\S+)"))
-                .Where(m => m.Success).Select(m => (m.Groups[1].Value, DateTime.ParseExact(m.Groups[2].Value, "u", null))).ToList();
-        }
-        var reminders = Reminders();
-        // a new player: the energy reminder (no energy), the daily gem one and four heart ones
-        Assert.Equal(new[] { "notiftea", "notifgem", "notifheart", "notifheart", "notifheart", "notifheart" },
-            reminders.Select(n => n.Icon.Replace("small", "")));
-        Assert.All(reminders, n => Assert.InRange(n.FireTime.Hour, 9, 20));
-        int[] heartDays = { 5, 7, 14, 28 };
-        for (int i = 0; i < 4; i++)
-        {
-            double seconds = (reminders[i + 2].FireTime - DateTime.Now).TotalSeconds;
-            Assert.InRange(seconds, heartDays[i] * 86400 - 60, heartDays[i] * 86400 + 15 * 3600 + 60);
-        }
+            using var run = AnalyticsTests.NewPlayer();
+            run.Play("wait 300"); // quitting pauses the app first
+            // the reminders the notification manager logged since it last cancelled them all: icon and the UTC moment each fires
+            List<(string Icon, DateTime FireTime)> Reminders()
+            {
+                int from = run.Log.FindLastIndex(l => l.Contains("NotificationManager: all scheduled notifications cancelled")) + 1;
+                return run.Log.Skip(from).Select(l => System.Text.RegularExpressions.Regex.Match(l, "NotificationManager: scheduled \".*\" icon (\\S+) at (\\S+ \\S+)"))
+                    .Where(m => m.Success).Select(m => (m.Groups[1].Value, DateTime.ParseExact(m.Groups[2].Value, "u", null,
+                        System.Globalization.DateTimeStyles.AssumeUniversal | System.Globalization.DateTimeStyles.AdjustToUniversal))).ToList();
+            }
+            var reminders = Reminders();
+            // a new player: the energy reminder (no energy), the daily gem one and four heart ones
+            Assert.Equal(new[] { "notiftea", "notifgem", "notifheart", "notifheart", "notifheart", "notifheart" },
+                reminders.Select(n => n.Icon.Replace("small", "")));
+            // in the daytime of the player's own clock
+            Assert.All(reminders, n => Assert.InRange(n.FireTime.ToLocalTime().Hour, 9, 20));
+            int[] heartDays = { 5, 7, 14, 28 };
+            for (int i = 0; i < 4; i++)
+            {
+                double seconds = (reminders[i + 2].FireTime - DateTime.UtcNow).TotalSeconds;
+                Assert.InRange(seconds, heartDays[i] * 86400 - 60, heartDays[i] * 86400 + 15 * 3600 + 60);
+            }
 
-        Player.Execute("resume 1");
-        Assert.Empty(Reminders());
-        Player.Execute("pause");
-        Assert.Equal(6, Reminders().Count);
+            Player.Execute("resume 1");
+            Assert.Empty(Reminders());
+            Player.Execute("pause");
+            Assert.Equal(6, Reminders().Count);
+        }
+        finally
+        {
+            Environment.SetEnvironmentVariable("TZ", zone);
+            TimeZoneInfo.ClearCachedData();
+        }
     }
 
     [Fact]

@@ -25,7 +25,7 @@ namespace GleyPushNotifications
         /// </summary>
         public void ScheduleNotificationSixteen(string title, string text, System.TimeSpan timeDelay, string smallIcon, string largeIcon, string customData, System.TimeSpan? repeatInterval)
         {
-            Debug.Log("NotificationManager: scheduled \"" + title + "\" icon " + smallIcon + " at " + (System.DateTime.Now + timeDelay).ToString("u") + (repeatInterval.HasValue ? ", every " + repeatInterval.Value : ""));
+            Debug.Log("NotificationManager: scheduled \"" + title + "\" icon " + smallIcon + " at " + (System.DateTime.UtcNow + timeDelay).ToString("u") + (repeatInterval.HasValue ? ", every " + repeatInterval.Value : ""));
         }
 
         public void CancelAllNotifications()
