@@ -22,6 +22,12 @@ public static partial class SceneTable
         "SceneLobbyManager2.cardItemPrefab = CardItem CanvasGroup",
         "CardItem.innerShadow = Image",
         "CardItem.tagTimerCurrentValue = CanvasGroup",
+        // a chapter's row of the replay list, with its status marks' fades and its buttons
+        "ChapterSnapshotsItem.chapterSnapshotObjectPrefab = ChapterSnapshotObject",
+        "ChapterSnapshotObject.otherChapterCompleted = CanvasGroup",
+        "ChapterSnapshotObject.otherChapterIncompleted = CanvasGroup",
+        "ChapterSnapshotObject.infoButton = Button",
+        "ChapterSnapshotObject.restartButton = Button",
     };
 
     // scene objects that two components of SceneLobby2 share ("Type.field = Type.field" or "= Type" itself)
@@ -62,6 +68,9 @@ public static partial class SceneTable
             "SceneLobbyManager2/focusFade/focusItem/saveSlotsItem/slot2/inactivityImage = CanvasGroup",
             "SceneLobbyManager2/focusFade/focusItem/saveSlotsItem/slot2/moreButton = Button",
             "SaveSlotsItem.saveSlots = @SceneLobbyManager2/focusFade/focusItem/saveSlotsItem/slot0, @SceneLobbyManager2/focusFade/focusItem/saveSlotsItem/slot1, @SceneLobbyManager2/focusFade/focusItem/saveSlotsItem/slot2",
+            // the focus card's replay list over its backdrop
+            "SceneLobbyManager2/focusFade/focusItem/chapterSnapshotsFade = CanvasGroup",
+            "SceneLobbyManager2/focusFade/focusItem/chapterSnapshotsItem = ChapterSnapshotsItem",
             "SceneLobbyManager2/playButton = Button Image CanvasGroup HorizontalLayoutGroup AnimationButtonFlash",
             "Button.targetGraphic = @SceneLobbyManager2/playButton",
             "SceneLobbyManager2/logoBackgroundMask = AnimationTranslation AnimationCanvasGroupAlpha",
@@ -97,10 +106,14 @@ public static partial class SceneTable
     {
         if (scene.name == "SceneStart")
         {
-            // a popup's diamonds icon sits in its own row of the popup, which the popup hides as a whole
+            // a popup's diamonds and tea icons sit each in its own row of the popup, which the popup hides as a whole
             foreach (GenericPopupManager popup in Resources.FindObjectsOfTypeAll<GenericPopupManager>())
+            {
                 if (popup.imageDiamonds != null && popup.imageDiamonds.transform.parent == popup.transform)
                     popup.imageDiamonds.transform.SetParent(Child(popup.transform, "diamondsRow").transform, false);
+                if (popup.imageEnergy != null && popup.imageEnergy.transform.parent == popup.transform)
+                    popup.imageEnergy.transform.SetParent(Child(popup.transform, "energyRow").transform, false);
+            }
         }
         if (scene.name == "SceneLobby2")
         {
@@ -117,10 +130,12 @@ public static partial class SceneTable
             popover.saleRowButton.onClick.AddListener(popover.OnSaleRowClick);
             popover.offerwallEarnRowButton.onClick.AddListener(popover.OnOfferwallEarnRowClick);
             popover.catcher.GetComponent<UnityEngine.UI.Button>().onClick.AddListener(popover.OnCatcherClick);
-            // the save slots panel sits in its backdrop, which the focus card shows as the slots open
+            // the save slots panel and the replay list sit in their backdrops, which the focus card shows as they open
             FocusItem focus = lobby.focusItem.GetComponent<FocusItem>();
             focus.saveSlotsItem.transform.SetParent(focus.saveSlotsFade.transform, false);
             focus.saveSlotsFade.SetActive(false);
+            focus.chapterSnapshotsItem.transform.SetParent(focus.chapterSnapshotsFade.transform, false);
+            focus.chapterSnapshotsFade.SetActive(false);
             // a filter tab's toggle is the tab's own; the filter icons are one sprite per StoryFilter
             var tab = lobby.filterItemPrefab.GetComponent<FilterItem>();
             tab.toggle = tab.GetComponent<UnityEngine.UI.Toggle>();

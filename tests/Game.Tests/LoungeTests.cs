@@ -11,8 +11,19 @@ public class LoungeTests
     /// <summary>Story 1's card in the lobby's rows.</summary>
     internal static readonly string[] Card = { "tap SceneLobbyManager2.ActivateFilter filterAll", "wait 30", "tap ThumbnailItem#4.OpenFocusPanelOnPointerUp", "wait 60" };
 
-    /// <summary>A new player's first start: story 1's chapter read to its end, then back to the lobby.</summary>
-    internal static readonly string[] Story1Chapter = StoryTests.Onboarding.Concat(Card).Concat(new[] {
+    /// <summary>The server's promo codes: the given ones and TEA1, a tea (story 1's chapter costs one, and a new player has none).</summary>
+    internal static void PromoCodes(GameRun run, string codes = "")
+    {
+        Directory.CreateDirectory(Path.Combine(run.DataDir, "server"));
+        File.WriteAllText(Path.Combine(run.DataDir, "server", "promocodes.json"), "{" + codes + "\"TEA1\":{\"e\":1}}");
+    }
+
+    /// <summary>The lobby's promo code popup, the code typed, and the popup of what it gave closed.</summary>
+    internal static string[] Code(string code) => new[] { "tap CommonUserInterface.ShowPopupPromoCodes", "type PopupPromoCodes.textInput " + code,
+        "tap PopupPromoCodes.OnEndEdit", "wait 30", "tap GenericPopupManager.buttonPositive", "wait 30" };
+
+    /// <summary>A new player's first start: a tea from the code TEA1 (PromoCodes), story 1's chapter read to its end, then back to the lobby.</summary>
+    internal static readonly string[] Story1Chapter = StoryTests.Onboarding.Concat(Code("TEA1")).Concat(Card).Concat(new[] {
         "tap SceneLobbyManager2.OnPlayClick", "wait 300", "tap SceneStoryManager.OnScreenTap", "wait 40", "tap SceneStoryManager.OnScreenTap", "wait 300",
         "tap SceneRewardManager.OnContinueClick", "wait 900" }).ToArray();
 
@@ -21,8 +32,7 @@ public class LoungeTests
     {
         using var run = new GameRun();
         // the server's promo codes: the player's 100 gems come from a code typed in the lobby
-        Directory.CreateDirectory(Path.Combine(run.DataDir, "server"));
-        File.WriteAllText(Path.Combine(run.DataDir, "server", "promocodes.json"), "{\"LOOKS100\":{\"sp0\":100}}");
+        PromoCodes(run, "\"LOOKS100\":{\"sp0\":100},");
         const string Look = "tap /SceneLoungeManager/extendedChoicePivot/extendedChoicePrefab(Clone)/choicePivot/choicePremiumPrefab(Clone)";
         run.Play(Story1Chapter.Concat(new[] {
             "tap CommonUserInterface.ShowPopupPromoCodes", "type PopupPromoCodes.textInput LOOKS100", "tap PopupPromoCodes.OnEndEdit", "wait 30" })

@@ -54,6 +54,7 @@ public class SignInTests
     {
         // the first device: story 1's chapter read (its save goes to the server), then a name linked to the account
         using var first = new GameRun();
+        LoungeTests.PromoCodes(first);
         string[] shown = { "show /SceneLobbyManager2/diamondsText" }, card = LoungeTests.Card.Append("show FocusItem").ToArray();
         first.Play(LoungeTests.Story1Chapter.Concat(shown).Concat(card).Concat(SignIn("reader-abc-7788", "tea-garden-5190")).Append("quit"));
         string account = Account.Instance2.DeviceId;

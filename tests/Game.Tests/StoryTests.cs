@@ -180,6 +180,80 @@ public class StoryTests
         Assert.Equal("story title: A Quiet Evening", run.Log.Skip(back).First(l => l.StartsWith("story")).Trim());
     }
 
+    [Theory]
+    [InlineData(false, 20)] // one of the pass's free choices
+    [InlineData(true, 8)] // the player spends gems with the pass: the ring's 15 gems less the pass's 20%
+    public void WithAGamePassAPaidChoiceIsChargedAsTheChoiceShowsIt(bool spendGems, int gems)
+    {
+        using var run = new GameRun();
+        run.Play(Onboarding);
+        // the player's 20 gems and a game pass running for a day, on the server
+        WheelTests.SetServerData(run, "h", 20);
+        WheelTests.SetServerData(run, "passes", JSON.Parse("{\"0\":" + (DateTimeOffset.UtcNow.ToUnixTimeMilliseconds() + 86400000L) + "}"));
+        SyncTests.NewProcess();
+        string[] settings = { "tap CommonUserInterface.ShowGamePassSettings", "tap PopupGamePassSettingsManager.OnHardSpendOffClick", "wait 10",
+            "tap PopupGamePassSettingsManager.Hide", "wait 10" };
+        run.Restart(new[] { "wait 300" }.Concat(spendGems ? settings : new string[0]).Concat(Play).Concat(new[] {
+            Tap, Tap, Tap, Tap, Rows + "choiceStandardPrefab(Clone)#1", Tap, Tap, Rows + "choicePremiumPrefab(Clone)" }.SelectMany(l => new[] { l, "wait 40" })));
+
+        Assert.Equal("story: Anna: It is beautiful!", Seen(run, "story").Last());
+        Assert.Equal(gems, WheelTests.ServerData(run)["h"].AsInt);
+        Assert.Equal(gems, Account.Instance2.BestScore.Value());
+    }
+
+    [Fact]
+    public void TheReplayListOfAFinishedStoryListsItsChapter()
+    {
+        using var run = new GameRun();
+        // the chapter read to its end with free choices, then the story's card and its replay button
+        run.Play(ToChapter(Tap, Tap, Tap, Tap, Rows + "choiceStandardPrefab(Clone)#1", Tap, Tap, Rows + "choiceStandardPrefab(Clone)", Tap,
+            Rows + "choiceStat0Prefab(Clone)", Tap, "wait 300", "tap SceneRewardManager.OnContinueClick", "wait 600", Play[0], Play[1],
+            "tap SceneLobbyManager2.OnRestartClick", "show ChapterSnapshotObject.snapshotTextActive"));
+
+        Assert.Equal("show ChapterSnapshotObject.snapshotTextActive: \"episode_not_found 1.1\"", Seen(run, "show").Single());
+    }
+
+    [Fact]
+    public void Story1sChapterFromTheLobbyCostsATeaAndWithNoneTheNoMoreTeaPopupLeadsToTheStore()
+    {
+        using var run = new GameRun();
+        LoungeTests.PromoCodes(run);
+        const string Tea = "show /SceneLobbyManager2/teaText", Start = "tap SceneLobbyManager2.OnPlayClick";
+        // a new player has no tea: refused, the popup's yes opens the store; then a tea from a code, and Play again;
+        // back in the lobby, the chapter started goes on with no tea
+        run.Play(Onboarding.Concat(LoungeTests.Card).Concat(new[] { Start, "wait 300", "tap GenericPopupManager.buttonPositive", "wait 120",
+            "show AssetsManager.purchasingViewManager", "tap PurchasingViewManager.OnPurchasingViewLeave", "wait 60" })
+            .Concat(LoungeTests.Code("TEA1")).Concat(new[] { Tea, Start, "wait 10", Tea, "wait 300", "tap SceneStoryManager.OnBackClick", "wait 900" })
+            .Concat(LoungeTests.Card).Concat(new[] { Start, "wait 300" }));
+
+        Assert.Contains("nomoreenergy", run.Log.First(l => l.StartsWith("popup: holdon")));
+        Assert.StartsWith("show AssetsManager.purchasingViewManager: shown", Seen(run, "show")[0]);
+        Assert.Equal(new[] { Tea + ": shown | 1", Tea + ": shown | 0" }, Seen(run, "show").Skip(1));
+        Assert.Equal(new[] { "story title: Open Doors", "story title: Open Doors" }, Seen(run, "story title"));
+        Assert.Single(run.Log, l => l.StartsWith("popup: holdon"));
+        Assert.Equal(0, WheelTests.ServerData(run)["e"].AsInt);
+    }
+
+    [Fact]
+    public void AFreeTeaEventWaivesTheChaptersTeaOnlyWhileItRuns()
+    {
+        using var run = new GameRun();
+        run.Play(Onboarding);
+        long now = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+        foreach (long starts in new[] { now + 3 * 3600, now - 3600 })
+        {
+            // the server's free-tea event (eventType 1): in three hours, then begun an hour ago; the player has no tea
+            WheelTests.SetServerData(run, "LiveEvents", JSON.Parse("{\"le\":[{\"eventType\":1,\"liveEventId\":\"tea-day\",\"startsAt\":" + starts
+                + ",\"endsAt\":" + (starts + 86400) + "}]}"));
+            SyncTests.NewProcess();
+            run.Restart(new[] { "wait 300" }.Concat(LoungeTests.Card).Concat(new[] { "tap SceneLobbyManager2.OnPlayClick", "wait 300" }));
+        }
+
+        Assert.Single(run.Log, l => l.StartsWith("popup: holdon") && l.Contains("nomoreenergy"));
+        Assert.True(run.IndexOf("story title: Open Doors") > run.IndexOf("popup: holdon"));
+        Assert.Equal(0, WheelTests.ServerData(run)["e"].AsInt);
+    }
+
     /// <summary>Encrypts a chapter script as encrypt-chapter.sh does.</summary>
     static string Encrypt(string text, string key)
     {

@@ -86,11 +86,12 @@ public class SyncTests
                 string file = Path.Combine(run.DataDir, "server", Account.Instance2.DeviceId + ".json");
                 JSONNode stored = JSON.Parse(File.ReadAllText(file));
                 stored["h"] = 7;
+                stored["e"] = 2;
                 File.WriteAllText(file, stored.ToString());
             }),
             // the lobby has turned the focus sync on (SceneLobbyManager2.TransitionToLobby)
             Away(20),
-            "tap BackendOperationsManager.RequestStartPlayChapter OnChapterStarted OnChapterFailed 0 0 0 false", "wait 10", "quit"));
+            "tap BackendOperationsManager.RequestStartPlayChapter OnChapterStarted OnChapterFailed 1 0 1 false", "wait 10", "quit"));
         App42Log.SetDebug(false);
 
         // start: the new device is registered once (the reply's id is kept), with a basicSync in the same call
@@ -102,9 +103,10 @@ public class SyncTests
         Assert.Equal(1, Count(run, "custom code basicSync"));
         Assert.Equal(7, Account.Instance2.BestScore.Value());
         Assert.Contains(run.Log.Skip(run.IndexOf("> resume 20")), l => l.StartsWith("popup: ") && l.Contains("youreceived"));
-        // chapter start: basicSync, startPlayChapter and getStartedChapters in one call
+        // chapter start (story 1's): basicSync, startPlayChapter and getStartedChapters in one call
         Assert.Equal(new[] { "OnApplicationFocusBasicSyncSuccess", "OnChapterStarted" }, events.Seen);
-        Assert.Equal(7, SceneLobbyManager2.startPlayChapterBackendOperationResult); // the gems left
+        Assert.Equal(1, SceneLobbyManager2.startPlayChapterBackendOperationResult); // the tea left after the chapter's tea
+        Assert.Equal(1, Account.Instance2.CurrentScore.Value());
     }
 
     [Fact]

@@ -197,7 +197,7 @@ namespace com.shephertz.app42.paas.sdk.csharp
                 // a pass bought as a subscription runs on the auto timer
                 row["msUntilExpireAuto"] = left.ToString();
                 row["msUntilExpireManual"] = "0";
-                row["choices"] = pass["choices"].AsInt;
+                row["choices"] = Math.Max(0, pass["choices"].AsInt - FreeChoicesUsed(data, now));
                 row["discount"] = pass["discount"].AsInt;
                 row["undos"] = pass["undos"].AsInt;
                 long refill = pass["refillHours"].AsInt * 3600000L;
@@ -205,6 +205,24 @@ namespace com.shephertz.app42.paas.sdk.csharp
                 rows.Add(row);
             }
             return rows;
+        }
+
+        /// <summary>
+        /// The game pass's free choices the player used since its last refill: data["gpfc"] {"r": the refill (periods
+        /// of the pass's refill hours since 1970, as msUntilRefill counts them), "n": choices used}.
+        /// </summary>
+        static int FreeChoicesUsed(JSONObject data, long now)
+        {
+            long refill = JSON.Parse(DefaultPasses)[0]["refillHours"].AsInt * 3600000L;
+            return data["gpfc"]["r"] != null && (long)data["gpfc"]["r"].AsDouble == now / refill ? data["gpfc"]["n"].AsInt : 0;
+        }
+
+        /// <summary>A free choice of the game pass used (premiumChoice).</summary>
+        static void UseFreeChoice(JSONObject data, long now)
+        {
+            int used = FreeChoicesUsed(data, now) + 1;
+            data["gpfc"]["r"] = now / (JSON.Parse(DefaultPasses)[0]["refillHours"].AsInt * 3600000L);
+            data["gpfc"]["n"] = used;
         }
 
         /// <summary>The special offers ("off") the player may still buy: catalogue offers not yet bought.</summary>

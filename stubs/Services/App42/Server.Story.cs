@@ -1,10 +1,15 @@
 // Stands in for the game server's chapter custom code (part of the App42 server stand-in, see App42.cs):
 // startPlayChapter hands out the key the chapter's ink was encrypted with ("sk"), looked up by the
 // story and chapter the game sealed under the server's public key ("spld": sind, cind), or an empty key
-// for a chapter it has none for, and the hard currency left in "rsl" (a start charges nothing); premiumChoice
+// for a chapter it has none for, and charges a tea ("e") for it but for the chapters free by the lobby's
+// rules (chapter 0 of every fifth story, a chapter started before, which getStartedChapters answers, or any
+// while a free-tea event, or a free-story event of the story, runs), answering the tea left in "rsl", or
+// minus the tea missing (nothing is charged then); premiumChoice
 // charges the player's hard currency ("h", the counter basicSync answers) the price of the picked
-// option (the ids sealed in "spld" cid) and answers the balance left in "rsl", or minus the gems
-// missing when the player has too few (nothing is charged then); the basicSync sent with it answers
+// option (the ids sealed in "spld" cid), with a game pass running nothing while the pass has free choices
+// left (one is used) unless the player spends gems with the pass ("gpsfhs" 1), else the pass's discounted
+// price, and answers the balance left in "rsl", or minus the gems
+// missing when the player has too few (nothing is charged then); the basicSync sent with each answers
 // the balance after the charge; storyChapterComplete credits a chapter's first clear with the gems of
 // its general balance row (facr for a milestone chapter, hcfc for another), as the reward scene grants
 // them. The prices and the first-clear gems are the server's own
@@ -13,6 +18,7 @@
 // The general balance also gives every player three free save slots ("ssfree") and the tea's refill time
 // ("ert", Server.Sync.cs).
 using System.Collections.Generic;
+using System.Linq;
 using SimpleJSON;
 
 namespace com.shephertz.app42.paas.sdk.csharp
@@ -37,29 +43,67 @@ namespace com.shephertz.app42.paas.sdk.csharp
         // The gems of a chapter's first clear, by general balance row, where the player's stored balance has none.
         static readonly Dictionary<string, int> ChapterGems = new Dictionary<string, int> { ["facr"] = 3, ["hcfc"] = 2 };
 
+        /// <summary>
+        /// Whether a live event of that kind (eventType 1 free tea, 3 free story: the stories its extraData lists)
+        /// runs now, as the game reads its timing: begun or beginning within a minute, and not ended.
+        /// </summary>
+        static bool LiveEventRuns(JSONObject data, int kind, int story)
+        {
+            foreach (JSONNode row in LiveEvents(data).Children)
+            {
+                if (row["eventType"].AsInt == kind && row["startsInSeconds"].AsInt <= 60 && row["endsInSeconds"].AsInt > 0
+                    && (story < 0 || ("," + (string)row["extraData"] + ",").Contains("," + story + ","))) return true;
+            }
+            return false;
+        }
+
         static partial void AnswerStory(string player, JSONObject data, string kind, JSONObject p, JSONObject payload)
         {
             if (kind == "startPlayChapter")
             {
                 // "sind" carries the save slot above the story index (slot * 1000000 + story)
                 JSONObject sealedPart = OpenSealed(p);
-                ChapterKeys.TryGetValue(sealedPart["sind"].AsInt % 1000000 + "/" + sealedPart["cind"].AsInt, out string key);
+                int story = sealedPart["sind"].AsInt % 1000000, chapter = sealedPart["cind"].AsInt;
+                ChapterKeys.TryGetValue(story + "/" + chapter, out string key);
                 payload["sk"] = key ?? "";
-                // nothing is charged for a chapter's start: the hard currency left, as premiumChoice answers it
-                payload["rsl"] = data["h"].AsInt;
+                // a chapter's start costs a tea unless it is free by the lobby's rule (Account.IsSpecialKeyStored:
+                // chapter 0 of every fifth story, or a chapter started before, which getStartedChapters answers)
+                // or a free-tea event, or a free-story event of the story, runs; the tea left, or minus the tea
+                // missing (nothing is charged then), as the basicSync of the same call answers it
+                string started = "s" + sealedPart["sind"].AsInt + "c" + chapter;
+                if (data["StartedChapters"]["sc"] == null) data["StartedChapters"]["sc"] = new JSONArray();
+                bool free = chapter == 0 && story % 5 == 0 || data["StartedChapters"]["sc"].Children.Any(c => (string)c == started)
+                    || LiveEventRuns(data, 1, -1) || LiveEventRuns(data, 3, story);
+                int left = data["e"].AsInt - (free ? 0 : 1);
+                if (left >= 0) data["e"] = left;
+                if (left >= 0 && !free) data["StartedChapters"]["sc"].Add(started);
+                RefillEnergy(data);
+                payload["rsl"] = left;
+                if (ReferenceEquals(syncData, data)) FillSync(data, syncPayload);
             }
             else if (kind == "premiumChoice")
             {
-                int price = 0;
+                int price = 0, discounted = 0;
+                long now = System.DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
+                JSONNode pass = Passes(data, now).Children.FirstOrDefault(row => row["passType"].AsInt == 0 && long.Parse(row["msUntilExpireAuto"]) > 0);
                 JSONNode ids = OpenSealed(p)["cid"];
                 for (int i = 0; ids != null && i < ids.Count; i++)
                 {
-                    if (OptionCosts.TryGetValue((string)ids[i], out KeyValuePair<string, int> cost)) price += cost.Value;
+                    if (!OptionCosts.TryGetValue((string)ids[i], out KeyValuePair<string, int> cost)) continue;
+                    price += cost.Value;
+                    // each option discounted and cut to whole gems, as the choice shows its price (ChoicePremiumManager.UpdateParams)
+                    if (pass != null) discounted += (int)(cost.Value * (1f - pass["discount"].AsInt / 100f));
                 }
+                // with a game pass running, a paid choice is one of the pass's free choices while some are left,
+                // unless the player spends gems with the pass ("gpsfhs" 1); otherwise it costs the pass's discounted price
+                bool freeChoice = pass != null && price > 0 && pass["choices"].AsInt > 0 && p["gpsfhs"].AsInt != 1;
+                if (pass != null) price = freeChoice ? 0 : discounted;
                 int left = data["h"].AsInt - price;
                 if (left >= 0) data["h"] = left;
-                // the basicSync the game sends first in the same call answers the balance after the charge
+                if (left >= 0 && freeChoice) UseFreeChoice(data, now);
+                // the basicSync the game sends first in the same call answers the balance (and the free choices left) after the charge
                 if (left >= 0 && ReferenceEquals(shopSyncData, data)) shopSyncPayload["h"] = left;
+                if (left >= 0 && freeChoice && ReferenceEquals(shopSyncData, data)) shopSyncPayload["apb"] = Passes(data, now);
                 payload["rsl"] = left;
                 payload["rsl3"] = "";
             }
