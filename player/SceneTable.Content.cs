@@ -4,7 +4,8 @@
 // asset pack 1 (scene SceneStory0AssetPack1) holds the street environment the sample card shows. The
 // lobby's card options popup (PopupCardOptions, which LobbyUserInterface opens) slides and fades itself;
 // its "use as loading theme" button (hidden but for a card view no caller opens) taps OnUseAsLoadingThemeClick,
-// as the scene wires it. The cards a player owns are listed in the profile and on its friends page with their
+// as the scene wires it, and its view button taps OnViewCardClick, which opens the card's view (SceneCutsceneView,
+// named by the Common pack assetbundlecutsceneview). The cards a player owns are listed in the profile and on its friends page with their
 // card item prefab (ContentCardItem).
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -20,6 +21,9 @@ public static partial class SceneTable
             "SceneStoryAssetPackManager = SceneStoryAssetPackManager",
             "SceneStoryAssetPackManager/envStreet = StoryEnvironmentManager",
             "SceneStoryAssetPackManager.environmentsBackList = @SceneStoryAssetPackManager/envStreet");
+        // a card's view: the scene of the Common pack assetbundlecutsceneview
+        Add("SceneCutsceneView",
+            "CutsceneView = CutsceneViewManager");
         Add("SceneLobby2",
             "LobbyUserInterface/popupCardOptions = PopupCardOptions CanvasGroup AnimatedPopupManager",
             "PopupCardOptions.animatedPopupManager = @LobbyUserInterface/popupCardOptions");
@@ -32,6 +36,7 @@ public static partial class SceneTable
             if (scene.name != "SceneLobby2") return;
             PopupCardOptions popup = Object.FindObjectOfType<LobbyUserInterface>().popupCardOptions;
             popup.useAsLoadingTheme.onClick.AddListener(popup.OnUseAsLoadingThemeClick);
+            popup.viewCard.onClick.AddListener(popup.OnViewCardClick);
             foreach (Transform item in Object.FindObjectOfType<SceneLobbyManager2>().profileItem2.GetComponentsInChildren<Transform>(true))
                 if (item.name == "cardItem") item.gameObject.AddComponent<ContentCardItem>();
         };

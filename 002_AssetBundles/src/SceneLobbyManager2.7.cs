@@ -831,7 +831,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 
     private IEnumerator RunDailyCheckRoutine()
     {
-        return CheckBusyLobbyRewards();
+        return PreloadCutsceneRoutine();
     }
 
     /// <summary>

@@ -190,7 +190,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
     private const string onBackendSavePublicProfileSuccess = "OnBackendSavePublicProfileSuccess";
     private const string onCardPoolDownloadCompleted = "OnCardPoolDownloadCompleted";
     private const string onCardsDownloadFailed = "OnCardsDownloadFailed";
-    private const string onCdnDownloadRetry = "OnCdnDownloadRetry";
+    private const string onCdnDownloadRetry = onCutscenePreloadFailed;
     private const string onCdnDownloadRetry2 = "OnCdnDownloadRetry2";
     private const string onCdnRetry = "OnCdnRetry";
     private const string onConvertOfferwallPointsFailed = "OnConvertOfferwallPointsFailed";
@@ -208,7 +208,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
     private const string onLiveProfileThumbnailsCdnFailed = "OnLiveProfileThumbnailsCdnFailed";
     private const string onLiveProfileThumbnailsCdnSuccess = "OnLiveProfileThumbnailsCdnSuccess";
     private const string onLobbyLoadCompleted = "OnLobbyLoadCompleted";
-    private const string onLobbyLoopStart = "OnLobbyLoopStart";
+    private const string onLobbyLoopStart = onAssetFolderInitialized;
     private const string onLobbyLoungeAssetBundleFolderInitializeSuccess = "OnLobbyLoungeAssetBundleFolderInitializeSuccess";
     private const string onLobbyLoungeAssetsDownloadFailed = "OnLobbyLoungeAssetsDownloadFailed";
     private const string onLobbyLoungeAssetsDownloadSuccess = "OnLobbyLoungeAssetsDownloadSuccess";
@@ -245,7 +245,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
     private const string onQuitApplication = gameDataSaveHttpCallback;
     private const string onQuitRequested = gameDataSaveHttpCallback;
     private const string onRetryCdnDownload2 = "OnRetryCdnDownload2";
-    private const string onReturnToLobbyFromError = "OnReturnToLobbyFromError";
+    private const string onReturnToLobbyFromError = onCutscenePreloadSuccess;
     private const string onRevealLobby = "OnRevealLobby";
     private const string onSaveSyncAnyResult = "OnSaveSyncAnyResult";
     private const string onSaveSyncAnyResultDuplicate = "OnSaveSyncAnyResultDuplicate";
@@ -253,7 +253,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
     private const string onSketchThumbnailsCdnFailed = "OnSketchThumbnailsCdnFailed";
     private const string onSketchThumbnailsCdnSuccess = "OnSketchThumbnailsCdnSuccess";
     private const string onStartLobbyCoroutine = "OnStartLobbyCoroutine";
-    private const string onStartLobbyLoop = "OnStartLobbyLoop";
+    private const string onStartLobbyLoop = onAssetFolderInitialized;
     private const string onStartPlayChapterResult = "OnStartPlayChapterResult";
     private const string OnStorySplashCdnFailed = onRetryCdnDownload2;
     private const string OnStorySplashCdnSuccess = onStorySplashLoadComplete;

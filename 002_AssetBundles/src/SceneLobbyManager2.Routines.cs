@@ -154,8 +154,9 @@ public partial class SceneLobbyManager2 : MonoBehaviour
         return RunLobbyTimer();
     }
 
+    // A card's view: initializes the card's folder (then OnAssetFolderInitialized starts RunDailyCheckRoutine).
     private IEnumerator DownloadAssetBundleFolderRoutine()
     {
-        return new InitializeAssetFolder(0) { owner = this };
+        return InitializeAssetFolderRoutine();
     }
 }

@@ -1,6 +1,6 @@
 // Content download job (issue 9): from the start, the lobby's packs are fetched from the content address
 // (the server's depot), checked against their manifest hash, kept in the cache and looked up; a pack that is
-// missing or doesn't match takes the lobby's retry popup. Then the rules they rest on: when a theme's packs
+// missing or doesn't match takes the lobby's retry popup; a card's view fetches its packs. Then the rules they rest on: when a theme's packs
 // count as cached, and how texts are looked up.
 using System;
 using System.IO;
@@ -113,6 +113,23 @@ public class ContentTests
         }), "wait 300");
         Assert.True(AssetsManager.Instance2.lobbyDataAsset != null, string.Join("\n", run.Log));
         Assert.True(File.Exists(CachedFile(run, "assetbundlelobbydata", hash)));
+    }
+
+    [Fact]
+    public void ACardsViewOpensFromTheLobbysCardOptionsWithItsEnvironment()
+    {
+        using var run = new GameRun();
+        // the wheel button fetches the card tables (the server's sample card, which a new player owns); the card options open on it
+        StartToLobby(run, "tap SceneLobbyManager2.OnWheelOfFortuneClick", "wait 100", "tap GenericPopupManager.buttonPositive", "wait 30",
+            "tap SceneLobbyManager2.ShowCardOptionsOrDownload", "wait 100", "tap PopupCardOptions.viewCard", "wait 200");
+        string log = string.Join("\n", run.Log);
+        // the view's pack and the card's asset pack are fetched, and the view shows the card's environment
+        int view = run.IndexOf("scene loaded: SceneCutsceneView (Additive)", run.IndexOf("> tap PopupCardOptions.viewCard"));
+        Assert.True(view > 0 && run.IndexOf("scene loaded: SceneStory0AssetPack1 (Additive)", view) > 0, log);
+        CutsceneViewManager cardView = AssetsManager.Instance2.cutsceneViewManager;
+        Assert.True(cardView.gameObject.activeInHierarchy && cardView.content.activeSelf, log);
+        Assert.Equal(cardView.environmentsBackPivot.transform, UnityEngine.Object.FindObjectOfType<StoryEnvironmentManager>().transform.parent);
+        Assert.DoesNotContain(run.Log, l => l.Contains("Exception"));
     }
 
     [Fact]
