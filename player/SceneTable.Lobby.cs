@@ -131,6 +131,14 @@ public static partial class SceneTable
             // the grouped tabs' row container and cover card, which the lobby loads from Resources
             Resources.Registered["SmallCoverCardItemParent"] = Prefab(lobby.smallItemParentPrefab, "SmallCoverCardItemParent", "GridController");
             Resources.Registered["SmallCoverCardItem"] = Prefab(lobby.smallItemParentPrefab, "SmallCoverCardItem", "CoverCardItem");
+            // a story grid lays out its cover and cards on its own object, which is its grid panel (no child of its own)
+            foreach (GameObject grid in new[] { lobby.smallItemParentPrefab, (GameObject)Resources.Registered["SmallCoverCardItemParent"] })
+            {
+                GridController controller = grid.GetComponent<GridController>();
+                Object.DestroyImmediate(controller.filteredItemsPanel.gameObject);
+                controller.filteredItemsPanel = (RectTransform)grid.transform;
+                grid.AddComponent<UnityEngine.UI.GridLayoutGroup>();
+            }
             // a page dot of the story carousel lights its child when its page is shown
             Child(lobby.pageIndicatorPrefab.transform, "active");
         }

@@ -42,9 +42,10 @@ public class LobbyTests
         "tap SceneOnboardingManager.OnStep3Continue", "wait 30", "tap GenericPopupManager.buttonPositive", "wait 300" }.Concat(then).ToArray()));
     }
 
-    /// <summary>The story cards of the lobby's shown rows, row by row (a row: its cover title and its stories).</summary>
+    /// <summary>The story cards of the lobby's shown rows, row by row (a row: its cover title and caption, and its stories).</summary>
     static List<string> ShownRows() => UnityEngine.Object.FindObjectsOfType<CoverCardItem>()
-        .Select(cover => cover.nameText.text + ": " + string.Join(",", cover.transform.parent.GetComponentsInChildren<ThumbnailItem>()
+        .Select(cover => string.Join(" | ", new[] { cover.nameText.text, cover.tagText.text }.Where(text => text.Length > 0)) + ": "
+            + string.Join(",", cover.transform.parent.GetComponentsInChildren<ThumbnailItem>()
             .Select(card => card.index))).ToList();
 
     [Fact]
@@ -77,9 +78,9 @@ public class LobbyTests
         }), "tap SceneLobbyManager2.ActivateFilter filterAll", "wait 30", (Action)(() => shownAll = ShownRows()), "quit");
         Assert.Equal(new[] { "filterNew", "filterTopRated", "filterAll" }, tabs);
         Assert.Equal(new[] { "0 cover", "1 cover" }, carousel);
-        // New keeps the story the catalogue marks new; All groups every story by release year, latest first
+        // New keeps the story the catalogue marks new; All groups every story by release year, latest first, each counting its stories
         Assert.Equal(new[] { "New: 0" }, shownNew);
-        Assert.Equal(new[] { "2021: 0", "2019: 1" }, shownAll);
+        Assert.Equal(new[] { "2021 | 1 story: 0", "2019 | 1 story: 1" }, shownAll);
     }
 
     [Fact]
@@ -91,9 +92,9 @@ public class LobbyTests
             "type LobbySearchBar.inputField dragon city", "wait 200", (Action)(() => found = ShownRows()),
             "type LobbySearchBar.inputField xylophone", "wait 200", (Action)(() => none = ShownRows()), "quit");
         // story 1 holds both words, story 0 only "dragon": it follows among the other stories
-        Assert.Equal(new[] { "Results for dragon city: 1", "More stories: 0" }, found);
+        Assert.Equal(new[] { "Results for dragon city | 1 story: 1", "More stories | 1 story: 0" }, found);
         // no match: the code shows the other stories under its nothing-found cover
-        Assert.Equal(new[] { "Nothing found for xylophone: 0,1" }, none);
+        Assert.Equal(new[] { "Nothing found for xylophone | 2 other stories: 0,1" }, none);
     }
 
     [Fact]
