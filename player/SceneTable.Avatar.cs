@@ -27,7 +27,7 @@ public static partial class SceneTable
             "SceneLobbyManager2.wheelFade.active = False",
             "SceneLobbyManager2.wheelItem.active = False");
         Add("SceneAnthology0Avatar",
-            "SceneAvatarManager = SceneAvatarManager",
+            "SceneAvatarManager = SceneAvatarManager SemaphoreManager",
             "SceneAvatarManager/buttonDiscardPanel = Button Image",
             "Button.targetGraphic = @SceneAvatarManager/buttonDiscardPanel",
             "SceneAvatarManager/applyParticles = AnimationScale");
@@ -36,6 +36,12 @@ public static partial class SceneTable
             Add("SceneAnthology0Avatar",
                 "SceneAvatarManager/avatarCollectionsNotification" + notification + " = QuietNotificationManager CanvasGroup AnimationCanvasGroupAlpha",
                 "QuietNotificationManager.hideParentAtEnd = True");
+        // the back key: the avatar screen (over the lobby) holds the views' semaphore, and its discard button, which
+        // leaves it, answers the back key unless a popup is open over it
+        Add("SceneAnthology0Avatar",
+            "SemaphoreManager.semaphoreTag = views",
+            "SceneAvatarManager/buttonDiscardPanel = SystemBackButtonManager",
+            "SystemBackButtonManager.checkAgainstSemaphoreTag = popups");
         SceneManager.sceneLoaded += LinkAvatarObjects;
     }
 
@@ -56,6 +62,7 @@ public static partial class SceneTable
         // the character the screen builds from its parts (AssetsManager's prefab, as for the story)
         BuildPrefabs(new[] { "AssetsManager.playerCharacterPrefab = PlayerCharacterManager CanvasGroup" });
         var avatar = Object.FindObjectOfType<SceneAvatarManager>();
+        avatar.buttonDiscardPanel.onClick.AddListener(avatar.DiscardChanges);
         for (int i = avatar.filters.Count; i < 4; i++)
         {
             avatar.filters.Add(Child(avatar.transform, "filter" + i).AddComponent<Image>());

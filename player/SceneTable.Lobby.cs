@@ -81,6 +81,21 @@ public static partial class SceneTable
             // its dark catcher closes it when tapped, and takes the back key while it is open
             "SceneLobbyManager2/rewardsPopover/catcher = Button SystemBackButtonManager",
             "LobbyRewardsPopover.catcherBackListener = @SceneLobbyManager2/rewardsPopover/catcher");
+        // the back key: the quit button answers it only over the plain lobby (no view and no popup holds its
+        // semaphore); the focus card's backdrop and the search bar hold the views' semaphore while they are
+        // shown, and their close buttons answer the back key unless a popup is open over them
+        Add("SceneLobby2",
+            "SceneLobbyManager2/quitButtonAvailable = SystemBackButtonManager",
+            "SystemBackButtonManager.checkAgainstSemaphoreTag = views",
+            "SystemBackButtonManager.checkAgainstSemaphoreTag2 = popups",
+            "SceneLobbyManager2/focusFade = SemaphoreManager",
+            "SemaphoreManager.semaphoreTag = views",
+            "SceneLobbyManager2/focusFade/focusItem/closeButton = SystemBackButtonManager",
+            "SystemBackButtonManager.checkAgainstSemaphoreTag = popups",
+            "SceneLobbyManager2/lobbySearchBar = SemaphoreManager",
+            "SemaphoreManager.semaphoreTag = views",
+            "SceneLobbyManager2/lobbySearchBar/closeButton = Button SystemBackButtonManager",
+            "SystemBackButtonManager.checkAgainstSemaphoreTag = popups");
         // the save slot's name popup slides and fades itself (its own AnimatedPopupManager), hidden until a slot is renamed
         Add("SceneStart",
             "CommonUserInterface/popupSaveSlotInput = PopupSaveSlotInput CanvasGroup AnimatedPopupManager",
@@ -117,6 +132,10 @@ public static partial class SceneTable
             popover.saleRowButton.onClick.AddListener(popover.OnSaleRowClick);
             popover.offerwallEarnRowButton.onClick.AddListener(popover.OnOfferwallEarnRowClick);
             popover.catcher.GetComponent<UnityEngine.UI.Button>().onClick.AddListener(popover.OnCatcherClick);
+            // the focus card's close button closes it, the search bar's closes the search (the search button's second press)
+            FocusItem focusCard = lobby.focusItem.GetComponent<FocusItem>();
+            focusCard.closeButton.onClick.AddListener(focusCard.CloseFocus);
+            lobby.lobbySearchBar.transform.Find("closeButton").GetComponent<UnityEngine.UI.Button>().onClick.AddListener(lobby.OnSearchButtonClick);
             // the save slots panel sits in its backdrop, which the focus card shows as the slots open
             FocusItem focus = lobby.focusItem.GetComponent<FocusItem>();
             focus.saveSlotsItem.transform.SetParent(focus.saveSlotsFade.transform, false);

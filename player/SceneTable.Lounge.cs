@@ -21,10 +21,13 @@ public static partial class SceneTable
 
     static void AddLoungeRows()
     {
+        // a lounge, shown over the lobby, holds the views' semaphore (the lobby's quit button leaves the back key to it)
         Add("SceneAnthology0Lounge",
-            "SceneLoungeManager = SceneLoungeManager");
+            "SceneLoungeManager = SceneLoungeManager SemaphoreManager",
+            "SemaphoreManager.semaphoreTag = views");
         Add("SceneAnthology1Lounge",
-            "SceneLoungeManager = SceneLoungeManager",
+            "SceneLoungeManager = SceneLoungeManager SemaphoreManager",
+            "SemaphoreManager.semaphoreTag = views",
             "SceneLoungeManager.loungeAnthologyIndex = 1");
         Add("SceneStory1AssetPack0",
             "SceneStoryAssetPackManager = SceneStoryAssetPackManager");

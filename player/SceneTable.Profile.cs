@@ -129,6 +129,13 @@ public static partial class SceneTable
             Add("SceneLobby2", calendar + "day" + day + " = TextMeshProUGUI", calendar + "amount" + day + " = TextMeshProUGUI", calendar + "currentDayMark" + day + " =");
         Add("SceneLobby2", "DailyReturnRewardsManager.dayTexts = " + Week("day"), "DailyReturnRewardsManager.amountTexts = " + Week("amount"),
             "DailyReturnRewardsManager.currentDayMarks = " + Week("currentDayMark"));
+        // the back key: the profile's backdrop holds the views' semaphore while it is shown, and its close button
+        // answers the back key unless a popup is open over it
+        Add("SceneLobby2",
+            "SceneLobbyManager2/profileFade2 = SemaphoreManager",
+            "SemaphoreManager.semaphoreTag = views",
+            "SceneLobbyManager2/profileItem2/closeButton = Button SystemBackButtonManager",
+            "SystemBackButtonManager.checkAgainstSemaphoreTag = popups");
         SceneManager.sceneLoaded += (scene, mode) =>
         {
             // the reading languages the game ships (the environment settings asset the language manager holds)
@@ -141,6 +148,7 @@ public static partial class SceneTable
             profile.Find("friends").GetComponent<UnityEngine.UI.Button>().onClick.AddListener(() =>
                 profile.GetComponent<ProfileItem2>().FadeIn(profile.Find("contentFriendsPage").gameObject));
             profile.SetParent(lobby.profileFade2.transform, false);
+            profile.Find("closeButton").GetComponent<UnityEngine.UI.Button>().onClick.AddListener(profile.GetComponent<ProfileItem2>().CloseFocus);
             lobby.rewardItem.transform.SetParent(lobby.rewardFade.transform, false);
             // each option of the rewards panel: its button and its second button (a started free pass)
             foreach (RewardOption option in lobby.rewardItem.GetComponentsInChildren<RewardOption>(true))

@@ -30,8 +30,27 @@ public static partial class SceneTable
         Add("SceneLobby2",
             "SceneLobbyManager2/audioContainer = AudioContainer",
             "AudioContainer.go.active = False");
+        // the settings and game-pass settings popups slide and fade out (their own AnimatedPopupManager), hold the
+        // popups' semaphore while they are shown, and their close buttons answer the back key
+        Add("SceneStart",
+            "CommonUserInterface/settingsPopup = PopupSettingsManager CanvasGroup AnimatedPopupManager SemaphoreManager",
+            "PopupSettingsManager.animatedPopupManager = @CommonUserInterface/settingsPopup",
+            "SemaphoreManager.semaphoreTag = popups",
+            "CommonUserInterface/settingsPopup/closeButton = Button SystemBackButtonManager",
+            "CommonUserInterface/gamePassSettingsPopup = PopupGamePassSettingsManager CanvasGroup AnimatedPopupManager SemaphoreManager",
+            "SemaphoreManager.semaphoreTag = popups",
+            "CommonUserInterface/gamePassSettingsPopup/closeButton = Button SystemBackButtonManager");
         SceneManager.sceneLoaded += (scene, mode) =>
         {
+            if (scene.name == "SceneStart")
+            {
+                // the close buttons, as the scene wires them: the game-pass settings tell their close once faded out
+                PopupSettingsManager settings = CommonUserInterface.Instance.settingsPopup;
+                settings.transform.Find("closeButton").GetComponent<UnityEngine.UI.Button>().onClick.AddListener(settings.Hide);
+                PopupGamePassSettingsManager gamePass = CommonUserInterface.Instance.gamePassSettingsPopup;
+                gamePass.transform.Find("closeButton").GetComponent<UnityEngine.UI.Button>().onClick.AddListener(() =>
+                    gamePass.GetComponent<AnimatedPopupManager>().HideAndDispatchEvent(PopupGamePassSettingsManager.onPopupGamePassSettingsManagerClose));
+            }
             if (IsStoryScene(scene.name))
             {
                 var header = Object.FindObjectOfType<SceneStoryManager>().storyInterfaceHeaderManager;

@@ -6,7 +6,8 @@
  * switch steps the account's brightness and its language button the reading language. The static
  * fields are set by the lobby, story and content code for the popup to read: which options to show
  * (voice over, sound, languages the current chapter lacks), the current chapter's ink revision and
- * the CDN depot name.
+ * the CDN depot name. It slides and fades itself out on close, then tells the screen under it that it
+ * closed, or, when the reading language changed while it was open, that the game needs a restart.
  */
 using UnityEngine;
 
@@ -18,12 +19,19 @@ public class PopupSettingsManager : MonoBehaviour
     public static int inkRevision;
     public static string cdnDepot = "";
 
+    public AnimatedPopupManager animatedPopupManager;
+
+    private LanguageCode languageOnShow;
     private bool isHome;
     private bool fromHome;
     private bool fromSpecialLevelMenu;
 
     public void Show(bool isHome, bool fromHome, bool fromSpecialLevelMenu)
     {
+        if (!base.gameObject.activeSelf)
+        {
+            languageOnShow = LanguageManager.Instance.GetSelectedLanguage();
+        }
         base.gameObject.SetActive(true);
         ApplyLobbyLayout(isHome, fromHome, fromSpecialLevelMenu);
     }
@@ -33,6 +41,16 @@ public class PopupSettingsManager : MonoBehaviour
         this.isHome = isHome;
         this.fromHome = fromHome;
         this.fromSpecialLevelMenu = fromSpecialLevelMenu;
+    }
+
+    /// <summary>
+    /// The close button: another reading language asks for a restart, as the stories and texts shown
+    /// are of the one before.
+    /// </summary>
+    public void Hide()
+    {
+        bool languageChanged = LanguageManager.Instance.GetSelectedLanguage() != languageOnShow;
+        animatedPopupManager.HideAndDispatchEvent(languageChanged ? "OnSettingsPopupCloseAndNeedToRestartGame" : "OnSettingsPopupClose");
     }
 
     /// <summary>

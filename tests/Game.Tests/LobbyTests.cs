@@ -84,6 +84,25 @@ public class LobbyTests
     }
 
     [Fact]
+    public void SettingsCloseAndAfterAnotherLanguageTheRestartedLobbyListsItsStoriesInIt()
+    {
+        using var run = new GameRun();
+        List<string> shownFr = null;
+        const string Close = "tap /CommonUserInterface/settingsPopup/closeButton";
+        PlayOnboarded("tap SceneLobbyManager2.OnSettingsClick", "wait 30", Close, "wait 60", "show CommonUserInterface.settingsPopup",
+            "tap SceneLobbyManager2.OnSettingsClick", "wait 30", "tap PopupSettingsManager.OnLanguageClick", Close, "wait 60",
+            "tap GenericPopupManager.buttonPositive", "wait 400", (Action)(() => shownFr = ShownRows()), "quit");
+        // the first close (nothing changed) asks nothing; the second, after the language changed, asks to restart, and the game restarts
+        Assert.Contains("show CommonUserInterface.settingsPopup: hidden", run.Log);
+        int restart = run.IndexOf("popup: importanttitle");
+        Assert.True(restart > run.IndexOf("> tap PopupSettingsManager.OnLanguageClick") && run.Log[restart].Contains("needtorestartgeneric"), string.Join("\n", run.Log));
+        Assert.True(run.IndexOf("scene loaded: SceneRestart", restart) > 0 && run.IndexOf("scene loaded: SceneLobby2", restart) > 0);
+        Assert.Equal(LanguageCode.fr, LanguageManager.Instance.GetSelectedLanguage());
+        Assert.Equal(new[] { "Nouveautés: 0" }, shownFr);
+        Assert.DoesNotContain(run.Log, l => l.StartsWith("Exception"));
+    }
+
+    [Fact]
     public void SearchBarRanksTheStoriesBestMatchFirst()
     {
         using var run = new GameRun();

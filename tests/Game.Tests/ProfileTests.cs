@@ -107,8 +107,11 @@ public class ProfileTests
         LobbyTests.Do("tap ProfileItem2.OnPublicProfileCredoEdit", "wait 20", "type PopupProfileCredoInput.textInput Read every day",
             "tap PopupProfileCredoInput.OnEndEdit", "wait 20");
         Assert.Equal("hidden", Show(run, "/CommonUserInterface/popupProfileCredoInput").Single());
-        LobbyTests.Do("tap ProfileItem2.CloseFocus", "wait 30");
+        // the back key closes the profile (and does not ask to quit)
+        int back = run.Log.Count;
+        LobbyTests.Do("key Escape", "wait 30");
         Assert.Equal("hidden", Show(run, "/SceneLobbyManager2/profileFade2").Single());
+        Assert.DoesNotContain(run.Log.Skip(back), l => l.StartsWith("popup: "));
         JSONNode sent = Server(run, Me)["prof"];
         Assert.Equal(Base64("Alice"), (string)sent["nick"]);
         Assert.Equal(0, sent["off"].AsInt);

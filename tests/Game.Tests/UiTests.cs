@@ -163,6 +163,27 @@ public class UiTests
         Assert.DoesNotContain("> show SceneLobbyManager2", run.Log);
     }
 
+    [Fact]
+    public void BackKeyClosesTheScreenOnTopAndAsksToQuitOnlyFromThePlainLobby()
+    {
+        using var run = new GameRun();
+        // each screen opened from the lobby, then the back key, then whether the screen is still shown
+        LobbyTests.PlayOnboarded("tap ThumbnailItem#3.OpenFocusPanelOnPointerUp", "wait 60", "key Escape", "wait 30", "show SceneLobbyManager2.focusFade",
+            "tap SceneLobbyManager2.OnSearchButtonClick", "wait 60", "key Escape", "wait 60", "show SceneLobbyManager2.lobbySearchBar",
+            "tap SceneLobbyManager2.OnSettingsClick", "wait 30", "key Escape", "wait 60", "show CommonUserInterface.settingsPopup",
+            "tap CommonUserInterface.ShowGamePassSettings", "wait 30", "key Escape", "wait 60", "show CommonUserInterface.gamePassSettingsPopup",
+            "tap SceneLobbyManager2.OnAvatarClick", "wait 300", "key Escape", "wait 200", "scene",
+            "key Escape", "wait 30", "quit");
+        Assert.Equal(new[] { "show SceneLobbyManager2.focusFade: hidden", "show SceneLobbyManager2.lobbySearchBar: hidden",
+            "show CommonUserInterface.settingsPopup: hidden", "show CommonUserInterface.gamePassSettingsPopup: hidden" }, run.Log.Where(l => l.StartsWith("show ")));
+        // the avatar screen was left (its scene loaded, its manager gone again)
+        int avatar = run.IndexOf("scene loaded: SceneAnthology0Avatar");
+        Assert.True(avatar > 0 && UnityEngine.Object.FindObjectOfType<SceneAvatarManager>() == null, string.Join("\n", run.Log));
+        // no screen's back key asked to quit: only the last one, over the plain lobby
+        int quit = run.IndexOf("popup: areyousure");
+        Assert.True(quit > run.IndexOf("> scene", avatar) && run.IndexOf("confirmexit", quit) == quit, string.Join("\n", run.Log));
+    }
+
     static GameObject Camera(params System.Type[] effects)
     {
         var go = new GameObject("Camera", typeof(Camera));
