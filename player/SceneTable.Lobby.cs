@@ -90,6 +90,21 @@ public static partial class SceneTable
             // its dark catcher closes it when tapped, and takes the back key while it is open
             "SceneLobbyManager2/rewardsPopover/catcher = Button SystemBackButtonManager",
             "LobbyRewardsPopover.catcherBackListener = @SceneLobbyManager2/rewardsPopover/catcher");
+        // the back key: the quit button answers it only over the plain lobby (no view and no popup holds its
+        // semaphore); the focus card's backdrop and the search bar hold the views' semaphore while they are
+        // shown, and their close buttons answer the back key unless a popup is open over them
+        Add("SceneLobby2",
+            "SceneLobbyManager2/quitButtonAvailable = SystemBackButtonManager",
+            "SystemBackButtonManager.checkAgainstSemaphoreTag = views",
+            "SystemBackButtonManager.checkAgainstSemaphoreTag2 = popups",
+            "SceneLobbyManager2/focusFade = SemaphoreManager",
+            "SemaphoreManager.semaphoreTag = views",
+            "SceneLobbyManager2/focusFade/focusItem/closeButton = SystemBackButtonManager",
+            "SystemBackButtonManager.checkAgainstSemaphoreTag = popups",
+            "SceneLobbyManager2/lobbySearchBar = SemaphoreManager",
+            "SemaphoreManager.semaphoreTag = views",
+            "SceneLobbyManager2/lobbySearchBar/closeButton = Button SystemBackButtonManager",
+            "SystemBackButtonManager.checkAgainstSemaphoreTag = popups");
         // the save slot's name popup slides and fades itself (its own AnimatedPopupManager), hidden until a slot is renamed
         Add("SceneStart",
             "CommonUserInterface/popupSaveSlotInput = PopupSaveSlotInput CanvasGroup AnimatedPopupManager",
@@ -130,8 +145,11 @@ public static partial class SceneTable
             popover.saleRowButton.onClick.AddListener(popover.OnSaleRowClick);
             popover.offerwallEarnRowButton.onClick.AddListener(popover.OnOfferwallEarnRowClick);
             popover.catcher.GetComponent<UnityEngine.UI.Button>().onClick.AddListener(popover.OnCatcherClick);
-            // the save slots panel and the replay list sit in their backdrops, which the focus card shows as they open
+            // the focus card's close button closes it, the search bar's closes the search (the search button's second press)
             FocusItem focus = lobby.focusItem.GetComponent<FocusItem>();
+            focus.closeButton.onClick.AddListener(focus.CloseFocus);
+            lobby.lobbySearchBar.transform.Find("closeButton").GetComponent<UnityEngine.UI.Button>().onClick.AddListener(lobby.OnSearchButtonClick);
+            // the save slots panel and the replay list sit in their backdrops, which the focus card shows as they open
             focus.saveSlotsItem.transform.SetParent(focus.saveSlotsFade.transform, false);
             focus.saveSlotsFade.SetActive(false);
             focus.chapterSnapshotsItem.transform.SetParent(focus.chapterSnapshotsFade.transform, false);
@@ -146,6 +164,14 @@ public static partial class SceneTable
             // the grouped tabs' row container and cover card, which the lobby loads from Resources
             Resources.Registered["SmallCoverCardItemParent"] = Prefab(lobby.smallItemParentPrefab, "SmallCoverCardItemParent", "GridController");
             Resources.Registered["SmallCoverCardItem"] = Prefab(lobby.smallItemParentPrefab, "SmallCoverCardItem", "CoverCardItem");
+            // a story grid lays out its cover and cards on its own object, which is its grid panel (no child of its own)
+            foreach (GameObject grid in new[] { lobby.smallItemParentPrefab, (GameObject)Resources.Registered["SmallCoverCardItemParent"] })
+            {
+                GridController controller = grid.GetComponent<GridController>();
+                Object.DestroyImmediate(controller.filteredItemsPanel.gameObject);
+                controller.filteredItemsPanel = (RectTransform)grid.transform;
+                grid.AddComponent<UnityEngine.UI.GridLayoutGroup>();
+            }
             // a page dot of the story carousel lights its child when its page is shown
             Child(lobby.pageIndicatorPrefab.transform, "active");
         }
