@@ -19,19 +19,35 @@ public static partial class SceneTable
         "AssetsManager.nonPlayerCharacterPrefab = NonPlayerCharacterManager CanvasGroup",
     };
 
+    // the lounge's header fades itself in and out as the story's does; its back button taps the header's OnBackClick
+    static readonly string[] LoungeHeader =
+    {
+        "SceneLoungeManager/storyInterfaceHeaderManager = CanvasGroup AnimationCanvasGroupAlpha",
+        "AnimationCanvasGroupAlpha.endAlpha = 1",
+        "SceneLoungeManager/storyInterfaceHeaderManager/ButtonBack = Image Button",
+    };
+
     static void AddLoungeRows()
     {
         Add("SceneAnthology0Lounge",
-            "SceneLoungeManager = SceneLoungeManager");
+            "SceneLoungeManager = SceneLoungeManager",
+            "SceneLoungeManager.loungeAnthologyIndex = 0");
+        Add("SceneAnthology0Lounge", LoungeHeader);
         Add("SceneAnthology1Lounge",
             "SceneLoungeManager = SceneLoungeManager",
             "SceneLoungeManager.loungeAnthologyIndex = 1");
+        Add("SceneAnthology1Lounge", LoungeHeader);
         Add("SceneStory1AssetPack0",
             "SceneStoryAssetPackManager = SceneStoryAssetPackManager");
         SceneManager.sceneLoaded += (scene, mode) =>
         {
             if (scene.name.StartsWith("SceneAnthology") && scene.name.EndsWith("Lounge"))
-                BuildPrefabs(LoungePrefabs, scene.GetRootGameObjects().Select(root => root.GetComponent<SceneLoungeManager>()).First(lounge => lounge != null));
+            {
+                SceneLoungeManager lounge = scene.GetRootGameObjects().Select(root => root.GetComponent<SceneLoungeManager>()).First(manager => manager != null);
+                BuildPrefabs(LoungePrefabs, lounge);
+                StoryInterfaceHeaderManager header = lounge.storyInterfaceHeaderManager;
+                header.transform.Find("ButtonBack").GetComponent<UnityEngine.UI.Button>().onClick.AddListener(header.OnBackClick);
+            }
             if (scene.name == "SceneStory1AssetPack0")
                 Object.FindObjectOfType<SceneStoryAssetPackManager>().storyNpcAssets.AddRange(AssetBundle.GetAllLoadedAssetBundles()
                     .First(b => b.name == "assetbundlestory1assetpack0").LoadAllAssets<AssetStoryNpc>());

@@ -658,7 +658,7 @@ public partial class ChoiceExtendedManager
 		{
 			if( null == premiumManagerVariable ) { return; }
 		
-			// Kind 3 uses the store price of the SKU; kinds 0 to 2 read the SKU as an integer
+			// Kind 3 uses the store price of the SKU; kinds 0 to 2 read the shop ref as an integer
 			// currency amount. Any other kind sets no display, and any exception is logged with
 			// the display left unchanged.
 			int shopKind = choiceSession.ChoiceSource.GetShopCurrencyChecked( choiceIndex );
@@ -702,7 +702,8 @@ public partial class ChoiceExtendedManager
 				{
 					currencyMarker = AppConfig.Asset5EmojiIndex8;
 				}
-				string secondarySku = choiceSession.ChoiceSource.GetShopRefOrEmpty( choiceIndex );
+				string secondarySku = choiceSession.ChoiceSource.GetShopSkuOrEmpty( choiceIndex );
+				string shopRef = choiceSession.ChoiceSource.GetShopRefOrEmpty( choiceIndex );
 				bool priceIncludedInCurrency = choiceSession.ChoiceSource.IsShopRefEmpty( choiceIndex );
 				// With a secondary SKU, the marker is replaced by GetLabelForIndex whenever the
 				// price is included or that SKU's store price resolves. Otherwise only the debug
@@ -717,7 +718,7 @@ public partial class ChoiceExtendedManager
 					GameUtils.LogDebugIfEnabled( "ChoiceExtendedManager - dual-payment look without a resolvable store price (sku:" + secondarySku + "), currency price only" );
 				}
 				// Included shows only the marker; an available secondary option shows the free
-				// text. Otherwise the SKU is parsed as an amount: "150" shows "150" plus the
+				// text. Otherwise the shop ref is parsed as an amount: "150" shows "150" plus the
 				// marker, and text that is not a number or is negative hides the cost.
 				if( priceIncludedInCurrency )
 				{
@@ -730,9 +731,9 @@ public partial class ChoiceExtendedManager
 				else
 				{
 					int shopPriceValue = -1;
-					if( ! int.TryParse( sku, out shopPriceValue )  ||  shopPriceValue < 0 )
+					if( ! int.TryParse( shopRef, out shopPriceValue )  ||  shopPriceValue < 0 )
 					{
-						GameUtils.LogDebugIfEnabled( "ChoiceExtendedManager - special-currency shop look without a price (ref:" + sku + "), cost hidden" );
+						GameUtils.LogDebugIfEnabled( "ChoiceExtendedManager - special-currency shop look without a price (ref:" + shopRef + "), cost hidden" );
 						premiumManagerVariable.SetCustomCostDisplay( "", costDisplayPosition, false );
 					}
 					else
@@ -754,7 +755,7 @@ public partial class ChoiceExtendedManager
 	//
 	private bool IsChoiceFree( int choiceIndex )
 	{
-		// Worked cases: kind 1, not included, SKU "0" returns false; SKU "25" or a non-numeric SKU
+		// Worked cases: kind 1, not included, ref "0" returns false; ref "25" or a non-numeric ref
 		// returns true; an included price returns true; kind 5 or -1 returns false.
 		int shopKind = choiceSession.ChoiceSource.GetShopCurrencyChecked( choiceIndex );
 		if( shopKind == 3 )
@@ -768,7 +769,7 @@ public partial class ChoiceExtendedManager
 				return true;
 			}
 			int shopPriceValue = -1;
-			if( int.TryParse( choiceSession.ChoiceSource.GetShopSkuOrEmpty( choiceIndex ), out shopPriceValue )  &&  shopPriceValue == 0 )
+			if( int.TryParse( choiceSession.ChoiceSource.GetShopRefOrEmpty( choiceIndex ), out shopPriceValue )  &&  shopPriceValue == 0 )
 			{
 				return false;
 			}

@@ -504,7 +504,7 @@ public partial class LoungeDataLoader
     public ShopOfferRules FindEntryByKey(string key, int groupId = -1)
     {
         if (false == isLoaded)
-            LoadLoungeData2();
+            LoadLoungeData3();
 
         for (int i = 0; i < Groups.Count; i++)
         {
@@ -596,7 +596,7 @@ public partial class LoungeDataLoader
     public NameRegistry FindMemberInGroup(string name, int groupId = -1)
     {
         if (false == isLoaded)
-            LoadLoungeData4();
+            LoadLoungeData3();
 
         for (int i = 0; i < Groups.Count; i++)
         {
@@ -656,7 +656,7 @@ public partial class LoungeDataLoader
     public NameRegistry FindMemberByEntryKey(string key, int groupId = -1)
     {
         if (false == isLoaded)
-            LoadLoungeData2();
+            LoadLoungeData3();
 
         if (null == key)
             return null;

@@ -473,7 +473,7 @@ public partial class LoungeDataLoader
 	public NameRegistry FindCharacterById (string loveInterestId, int anthologyIndex = -1)
 	{
 		if (!isLoaded) {
-			LoadLoungeData ();
+			LoadLoungeData3();
 		}
 
 		for (int i = 0; i < Groups.Count; i++) {
@@ -509,7 +509,7 @@ public partial class LoungeDataLoader
 	public List<StringPair> GetStoryPropBindings (string propId)
 	{
 		if (!isLoaded) {
-			LoadLounges ();
+			LoadLoungeData3();
 		}
 
 		if (null == propId) {
@@ -528,7 +528,7 @@ public partial class LoungeDataLoader
 	public List<StringPair> GetLoungePropBindings (string propId)
 	{
 		if (!isLoaded) {
-			Load ();
+			LoadLoungeData3();
 		}
 
 		if (null == propId) {
@@ -564,7 +564,7 @@ public partial class LoungeDataLoader
 		// owns the first matching entry, not the entry itself. A null id returns null before any
 		// search.
 		if (!isLoaded) {
-			LoadData ();
+			LoadLoungeData3();
 		}
 
 		if (id == null) {

@@ -376,7 +376,7 @@ public partial class LoungeDataLoader {
 	/// </summary>
 	public bool IsLineAvailable(string label, int loungeId = -1) {
 		if (!isLoaded) {
-			LoadLounges();
+			LoadLoungeData3();
 		}
 		for (int i = 0; i < Groups.Count; i++) {
 			if (loungeId < 1 || Groups[i].Id == loungeId) {
@@ -482,7 +482,7 @@ public partial class LoungeDataLoader {
 	/// </summary>
 	public LoungeGroup FindLoungeById(int id) {
 		if (!isLoaded) {
-			LoadLoungeData();
+			LoadLoungeData3();
 		}
 		for (int i = 1; i < Groups.Count; i++) {
 			if (Groups[i].Id == id) {
@@ -497,7 +497,7 @@ public partial class LoungeDataLoader {
 	/// </summary>
 	public LoungeGroup GetLoungeById(int id) {
 		if (!isLoaded) {
-			LoadLounges2();
+			LoadLoungeData3();
 		}
 		for (int i = 0; i < Groups.Count; i++) {
 			if (Groups[i].Id == id) {
@@ -577,7 +577,7 @@ public partial class LoungeDataLoader {
 	/// </summary>
 	public System.Collections.Generic.List<LoungeGroup> GetLounges() {
 		if (!isLoaded) {
-			LoadLounges();
+			LoadLoungeData3();
 		}
 		return Groups;
 	}

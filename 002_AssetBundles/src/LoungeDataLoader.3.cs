@@ -509,7 +509,7 @@ public partial class LoungeDataLoader
     {
         if (!isLoaded)
         {
-            Load();
+            LoadLoungeData3();
         }
         if (itemKey == null)
         {

@@ -472,7 +472,7 @@ public partial class LoungeDataLoader
    {
       if (false==isLoaded)
       {
-         LoadData();
+         LoadLoungeData3();
       }
       for (int groupIndex = 1; groupIndex < Groups.Count; ++groupIndex)
       {

@@ -575,7 +575,7 @@ public partial class LoungeDataLoader
     {
         if (false == isLoaded)
         {
-            LoadLounges();
+            LoadLoungeData3();
         }
 
         if (entryLabel == null)
@@ -611,7 +611,7 @@ public partial class LoungeDataLoader
     {
         if (false == isLoaded)
         {
-            LoadData2();
+            LoadLoungeData3();
         }
 
         for (int groupIndex = 0; groupIndex < Groups.Count; groupIndex++)
@@ -633,7 +633,7 @@ public partial class LoungeDataLoader
     {
         if (false == isLoaded)
         {
-            LoadData2();
+            LoadLoungeData3();
         }
 
         for (int groupIndex = 0; groupIndex < Groups.Count; groupIndex++)
@@ -762,7 +762,7 @@ public partial class LoungeDataLoader
         // pay the full parse cost.
         if (false == isLoaded)
         {
-            LoadLoungeData();
+            LoadLoungeData3();
         }
 
         for (int groupIndex = 0; groupIndex < Groups.Count; groupIndex++)

@@ -89,7 +89,7 @@ public partial class LoungeDataLoader
 	{		
 		if (!isLoaded)
 		{
-			LoadLoungeData2();
+			LoadLoungeData3();
 		}
 		
 		return Groups;

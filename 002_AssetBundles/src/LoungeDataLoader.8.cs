@@ -535,7 +535,7 @@ public partial class LoungeDataLoader {
 	public ShopOfferRules FindChoice( string choiceId , int groupFilter = -1 ) {
 		// Init requested
 		if( !isLoaded ) {
-			LoadLoungeData4();
+			LoadLoungeData3();
 		}
 		for( int a = 0 ; a < Groups.Count ; a++ ) {
 			// Search all matching types or search within matching type
@@ -567,7 +567,7 @@ public partial class LoungeDataLoader {
 	public NameRegistry FindEntryByChoice( string choiceId, int groupFilter = -1 ) {
 		// Init requested
 		if( !isLoaded ) {
-			LoadLoungeData();
+			LoadLoungeData3();
 		}
 		if( choiceId == null ) {
 			return null;

@@ -15,7 +15,7 @@ public partial class LoungeDataLoader {
     /// </summary>
     public ShopOfferRules GetOfferByLabel(string label, int previewIndex = -1) {
         if (!isLoaded) {
-            LoadData2();
+            LoadLoungeData3();
         } for (int i = 0; i < Groups.Count; i++) {
             if (previewIndex >= 1 && Groups[i].PreviewIndex != previewIndex) {
                 continue;
@@ -85,7 +85,7 @@ public partial class LoungeDataLoader {
 
     public List<LoungeGroup> GetAllGroups() {
         if (!isLoaded) {
-            LoadData();
+            LoadLoungeData3();
         }
 
         return Groups;

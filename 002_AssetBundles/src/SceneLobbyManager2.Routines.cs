@@ -71,12 +71,13 @@ public partial class SceneLobbyManager2 : MonoBehaviour
         return new OpenWheelOfFortuneRoutine(0);
     }
 
-    // Back in the lobby from a story: frees the story's cached bundles and memory.
+    // Back in the lobby from the lounge (or a lounge with no characters): unloads the lounge and frees its bundles.
     private IEnumerator BuildSceneRoutine()
     {
-        return new AssetCleanupRoutine(0);
+        return new LobbyCleanupRoutine(0) { Owner = this };
     }
 
+    // Back in the lobby from the avatar screen: frees the cached bundles and memory.
     private IEnumerator BuildStartupRoutine()
     {
         return new AssetCleanupRoutine(0);

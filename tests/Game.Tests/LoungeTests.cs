@@ -27,7 +27,7 @@ public class LoungeTests
         run.Play(Story1Chapter.Concat(new[] {
             "tap CommonUserInterface.ShowPopupPromoCodes", "type PopupPromoCodes.textInput LOOKS100", "tap PopupPromoCodes.OnEndEdit", "wait 30" })
             .Concat(Card).Concat(new[] { "tap FocusItem.OpenLounge", "wait 300", "tap GenericPopupManager.buttonPositive", "wait 30", "show SceneLoungeManager",
-            // cal's look costs 500 less the 1% discount a look without its own runs: more than 100 gems
+            // cal's look costs 500 (its tier 2), more than the 100 gems
             Look, "wait 60", "tap GenericPopupManager.buttonPositive", "wait 30", "tap SceneLoungeManager.OnNextCharacterClick", "wait 60", "show SceneLoungeManager",
             // dan's look costs 20: bought from the gems and selected; previous wraps around the two
             Look, "wait 120", "tap SceneLoungeManager.OnPreviousCharacterClick", "wait 60", "show SceneLoungeManager",

@@ -4,7 +4,8 @@
 // the name of its get request wins (data["PurchasingBalance"]["purchasingBalance"] rows {"pid", "t"
 // product type 0 consumable / 1 non-consumable / 2 subscription, "h" hard currency, "e" energy, "o" 1 =
 // special offer, "a" 1 = sold in the shop, "d" 1 = shown also while a special offer runs, "i" rank, "s" sale percent, "u"/"uen" web shop link,
-// "dp" USD price, "dpr" RUB price}; data["LiveOffers"]["lo"]); otherwise the server's tables below. The
+// "dp" USD price, "dpr" RUB price}; data["LiveOffers"]["lo"]; data["NpcSkinShopBalance"]["npcSkinShopBalance"], the lounge
+// shop's rows over the content's look tables, none by default); otherwise the server's tables below. The
 // general balance's row "gpsku" names the passes' web products (sku + pass type, e.g. gamepass0).
 // A receipt is granted once, and only for an order the store stand-in was paid for (StoreController.Paid):
 // its transaction id is remembered in data["receipts"], the product's
@@ -63,6 +64,11 @@ namespace com.shephertz.app42.paas.sdk.csharp
                 passSku["id"] = "gpsku";
                 passSku["v"] = "gamepass";
                 payload["generalBalance"].Add(passSku);
+            }
+            else if (kind == "getNpcSkinShopBalance" && payload["npcSkinShopBalance"] == null)
+            {
+                // the lounge shop's own rows over the content's look tables: none unless stored
+                payload["npcSkinShopBalance"] = new JSONArray();
             }
             else if (kind == "getLiveOffers" && payload["lo"] == null)
             {
