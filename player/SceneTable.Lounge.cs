@@ -29,6 +29,10 @@ public static partial class SceneTable
 
     static void AddLoungeRows()
     {
+        // the skin shop the lounge's shop button opens, hidden until then (its look card is the prefab it lists)
+        Add("SceneStart",
+            "CommonUserInterface/popupSkinShop = SkinShopItem",
+            "SkinShopItem.go.active = False");
         Add("SceneAnthology0Lounge",
             "SceneLoungeManager = SceneLoungeManager",
             "SceneLoungeManager.loungeAnthologyIndex = 0");
