@@ -1,6 +1,6 @@
 // The lounge's scenes (packs assetbundleanthology<N>lounge), whose manager AssetsManager registers and
-// hides until the lobby shows it, and the story asset pack that brings anthology 1's lounge characters
-// (folder Anthology2, scene SceneStory1AssetPack0): its manager lists the pack's npcs.
+// hides until the lobby shows it, and the story asset packs that bring the lounges' characters
+// (scenes SceneStory0AssetPack0 and SceneStory1AssetPack0, folders Anthology1 and Anthology2): their managers list the packs' npcs.
 using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -52,9 +52,9 @@ public static partial class SceneTable
                 StoryInterfaceHeaderManager header = lounge.storyInterfaceHeaderManager;
                 header.transform.Find("ButtonBack").GetComponent<UnityEngine.UI.Button>().onClick.AddListener(header.OnBackClick);
             }
-            if (scene.name == "SceneStory1AssetPack0")
-                Object.FindObjectOfType<SceneStoryAssetPackManager>().storyNpcAssets.AddRange(AssetBundle.GetAllLoadedAssetBundles()
-                    .First(b => b.name == "assetbundlestory1assetpack0").LoadAllAssets<AssetStoryNpc>());
+            if (scene.name == "SceneStory0AssetPack0" || scene.name == "SceneStory1AssetPack0")
+                scene.GetRootGameObjects().Select(root => root.GetComponent<SceneStoryAssetPackManager>()).First(manager => manager != null).storyNpcAssets.AddRange(
+                    AssetBundle.GetAllLoadedAssetBundles().First(b => b.name == "assetbundle" + scene.name.Substring("Scene".Length).ToLowerInvariant()).LoadAllAssets<AssetStoryNpc>());
         };
     }
 }
