@@ -2,6 +2,7 @@
 // Anthology2) the story's focus card opens the lounge, which moves between them, and a look is selected
 // only when the player's gems afford its price (the lounge data prices cal's look at tier 2 and dan's at
 // tier 1, the server's gems per tier 500 and 20); a look bought stays owned after a restart, and isn't sold again.
+// The lounge's back returns to the lobby and it opens again; its shop lists the looks; a chapter's header opens its story's lounge.
 using System.IO;
 using System.Linq;
 using Xunit;
@@ -51,6 +52,64 @@ public class LoungeTests
         Assert.Equal(new[] { 11 }, Account.Instance2.BannedIds);
         Assert.Equal(80, Account.Instance2.Gems.Value());
         Assert.Equal(80, WheelTests.ServerData(run)["sp0"].AsInt);
+    }
+
+    [Fact]
+    public void TheLoungesBackReturnsToTheLobbyAndALookIsBoughtAtItsShownGemsWhenTheLoungeOpensAgain()
+    {
+        using var run = new GameRun();
+        Directory.CreateDirectory(Path.Combine(run.DataDir, "server"));
+        File.WriteAllText(Path.Combine(run.DataDir, "server", "promocodes.json"), "{\"GEMS499\":{\"sp0\":499},\"GEMS1\":{\"sp0\":1}}");
+        string[] Promo(string code) => new[] { "tap CommonUserInterface.ShowPopupPromoCodes", "type PopupPromoCodes.textInput " + code, "tap PopupPromoCodes.OnEndEdit", "wait 30" };
+        const string Cal = "tap /SceneLoungeManager/extendedChoicePivot/extendedChoicePrefab(Clone)/choicePivot/choicePremiumPrefab(Clone)";
+        // one gem short of cal's shown price: the game refuses it; the lounge's back; a gem more, the lounge again, and cal's look is bought
+        run.Play(Story1Chapter.Concat(Promo("GEMS499")).Concat(Card).Concat(new[] { "tap FocusItem.OpenLounge", "wait 300", "tap GenericPopupManager.buttonPositive", "wait 30",
+            "show SceneLoungeManager", Cal, "wait 60", "tap GenericPopupManager.buttonPositive", "wait 30",
+            "tap /SceneLoungeManager/storyInterfaceHeaderManager/ButtonBack", "wait 300", "show SceneLobbyManager2" })
+            .Concat(Promo("GEMS1")).Concat(Card).Concat(new[] { "tap FocusItem.OpenLounge", "wait 300", "show SceneLoungeManager", Cal, "wait 120", "quit" }));
+
+        Assert.Contains("500<sprite", Shown(run)[0]);
+        Assert.Contains("notenough", run.Log.Last(l => l.StartsWith("popup:")));
+        Assert.StartsWith("show SceneLobbyManager2: shown", run.Log.Single(l => l.StartsWith("show SceneLobbyManager2")));
+        Assert.Equal(Shown(run)[0], Shown(run)[1]);
+        // cal's look (shop index 10) charged its 500 shown gems, at the game and at the server
+        Assert.Equal(new[] { 10 }, Account.Instance2.BannedIds);
+        Assert.Equal(0, Account.Instance2.Gems.Value());
+        Assert.Equal(0, WheelTests.ServerData(run)["sp0"].AsInt);
+    }
+
+    [Fact]
+    public void TheLoungesShopListsTheLooksOfItsCharactersWithTheirGems()
+    {
+        using var run = new GameRun();
+        run.Play(Story1Chapter.Concat(Card).Concat(new[] { "tap FocusItem.OpenLounge", "wait 300", "tap GenericPopupManager.buttonPositive", "wait 30",
+            "tap SceneLoungeManager.OnLoungeShopButtonClick", "wait 30", "show SkinShopItem" }));
+
+        string shop = run.Log.Single(l => l.StartsWith("show SkinShopItem"));
+        Assert.StartsWith("show SkinShopItem: shown | 1 | dan", shop);
+        Assert.Matches("dan .*>20<.* cal .*>500<", shop);
+    }
+
+    [Fact]
+    public void TheChaptersHeaderOpensEachStorysLoungeWithItsCharactersAndItClosesBackToTheChapter()
+    {
+        string[] Lounge = { "tap SceneStoryManager.OnScreenTap", "wait 40", "tap StoryInterfaceHeaderManager.OnGamePassOptionsWardrobeClick", "wait 300",
+            "tap GenericPopupManager.buttonPositive", "wait 30", "show SceneLoungeManager", "tap SceneLoungeManager.OnNextCharacterClick", "wait 60", "show SceneLoungeManager",
+            "tap /SceneLoungeManager/storyInterfaceHeaderManager/ButtonBack", "wait 300", "tap SceneStoryManager.OnScreenTap", "wait 300" };
+        using (var run = new GameRun())
+        {
+            run.Play(StoryTests.Onboarding.Concat(StoryTests.Play).Concat(Lounge));
+            Assert.Equal(new[] { "ava", "ben" }, Shown(run).Select(l => l.Split(" | ")[2].Split('>').Last()));
+            // the chapter goes on at its next line
+            Assert.Contains(run.Log.Skip(run.IndexOf("> tap /SceneLoungeManager/storyInterfaceHeaderManager/ButtonBack")), l => l.StartsWith("story: Anna: Hello there!"));
+        }
+        using (var run = new GameRun())
+        {
+            run.Play(StoryTests.Onboarding.Concat(Card).Concat(new[] { "tap SceneLobbyManager2.OnPlayClick", "wait 300" }).Concat(Lounge));
+            Assert.Equal(new[] { "cal", "dan" }, Shown(run).Select(l => l.Split(" | ")[2].Split('>').Last()));
+            // the chapter goes on to its end
+            Assert.Contains(run.Log.Skip(run.IndexOf("> tap /SceneLoungeManager/storyInterfaceHeaderManager/ButtonBack")), l => l.StartsWith("scene loaded: SceneAnthology1Reward"));
+        }
     }
 
     /// <summary>The lounge as the show lines printed it.</summary>
