@@ -590,7 +590,7 @@ public partial class LoungeDataLoader
     }//end of FindMemberSkippingFirstEntry
 
     /// <summary>
-    /// Calls LoadLoungeData4 when isLoaded is false, then applies the same groupId filter as
+    /// Calls LoadLoungeData3 when isLoaded is false, then applies the same groupId filter as
     /// FindEntryByKey to match member labels.
     /// </summary>
     public NameRegistry FindMemberInGroup(string name, int groupId = -1)

@@ -477,7 +477,7 @@ public partial class LoungeDataLoader {
 	}
 
 	/// <summary>
-	/// Returns the first group with the given id, or null. This lookup loads through LoadLoungeData
+	/// Returns the first group with the given id, or null. This lookup loads through LoadLoungeData3
 	/// when not yet loaded.
 	/// </summary>
 	public LoungeGroup FindLoungeById(int id) {
@@ -493,7 +493,7 @@ public partial class LoungeDataLoader {
 	}
 
 	/// <summary>
-	/// Same lookup, but it loads through LoadLounges2 when not yet loaded.
+	/// Same lookup, but it loads through LoadLoungeData3 when not yet loaded.
 	/// </summary>
 	public LoungeGroup GetLoungeById(int id) {
 		if (!isLoaded) {

@@ -406,7 +406,7 @@ void LoadData2() {
 		return JsonArrayHolder.GetDefaultInstance().IsArrayAvailable() && null != JsonArrayHolder.GetPrimaryInstance().GetSavedArray() ? ("" + JsonArrayHolder.GetDefaultInstance().GetSavedArray()) : ("cleancachedesc");
 	}
 	/// <summary>
-	/// Loads through LoadLoungeData2 when needed. The scan begins at the second group, so a
+	/// Loads through LoadLoungeData3 when needed. The scan begins at the second group, so a
 	/// registry in the first group is never returned. A negative groupId again matches every group.
 	/// </summary>
 	public NameRegistry FindCharacterFromSecondGroup(string characterName, int groupId = -1) {
@@ -463,7 +463,7 @@ void LoadData2() {
 	/// </summary>
 	Dictionary<string, List<StringPair>> propsByKey = new Dictionary<string, List<StringPair>>();
 	/// <summary>
-	/// Uses LoadData for lazy loading and otherwise follows the same group and label matching as
+	/// Uses LoadLoungeData3 for lazy loading and otherwise follows the same group and label matching as
 	/// FindCharacter, including the negative-groupId wildcard.
 	/// </summary>
 	public NameRegistry FindCharacterInGroups(string characterName, int groupId = -1) {

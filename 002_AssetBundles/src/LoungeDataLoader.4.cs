@@ -465,7 +465,7 @@ public partial class LoungeDataLoader
       }
    }
    /// <summary>
-   /// Triggers LoadData when isLoaded is false, then returns the first group with a matching Id or
+   /// Triggers LoadLoungeData3 when isLoaded is false, then returns the first group with a matching Id or
    /// null. The scan begins at the second element of Groups.
    /// </summary>
    public LoungeGroup FindGroup(int groupId)

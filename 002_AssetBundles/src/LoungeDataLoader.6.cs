@@ -605,7 +605,7 @@ public partial class LoungeDataLoader
 
     /// <summary>
     /// Returns the first group whose PreviewIndex equals the argument, or null. It loads through
-    /// LoadData2 when isLoaded is false.
+    /// LoadLoungeData3 when isLoaded is false.
     /// </summary>
     public LoungeGroup FindGroupById(int previewIndex)
     {

@@ -528,7 +528,7 @@ public partial class LoungeDataLoader {
 	}
 
 	/// <summary>
-	/// Loads through LoadLoungeData4 when isLoaded is false. A negative groupFilter searches every
+	/// Loads through LoadLoungeData3 when isLoaded is false. A negative groupFilter searches every
 	/// group, and otherwise only groups with that id. Returns the first offer whose Label equals
 	/// choiceId, or null.
 	/// </summary>
@@ -562,7 +562,7 @@ public partial class LoungeDataLoader {
 
 	/// <summary>
 	/// Searches the same way as FindChoice but returns the entry that owns the matching offer. It
-	/// loads through LoadLoungeData, and a null choiceId returns null only after that load.
+	/// loads through LoadLoungeData3, and a null choiceId returns null only after that load.
 	/// </summary>
 	public NameRegistry FindEntryByChoice( string choiceId, int groupFilter = -1 ) {
 		// Init requested
