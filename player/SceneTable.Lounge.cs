@@ -1,6 +1,6 @@
 // The lounge's scenes (packs assetbundleanthology<N>lounge), whose manager AssetsManager registers and
-// hides until the lobby shows it, and the story asset pack that brings anthology 1's lounge characters
-// (folder Anthology2, scene SceneStory1AssetPack0): its manager lists the pack's npcs.
+// hides until the lobby shows it, and the story asset packs that bring the lounges' characters
+// (scenes SceneStory0AssetPack0 and SceneStory1AssetPack0, folders Anthology1 and Anthology2): their managers list the packs' npcs.
 using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -19,25 +19,45 @@ public static partial class SceneTable
         "AssetsManager.nonPlayerCharacterPrefab = NonPlayerCharacterManager CanvasGroup",
     };
 
+    // the lounge's header fades itself in and out as the story's does; its back button taps the header's OnBackClick
+    static readonly string[] LoungeHeader =
+    {
+        "SceneLoungeManager/storyInterfaceHeaderManager = CanvasGroup AnimationCanvasGroupAlpha",
+        "AnimationCanvasGroupAlpha.endAlpha = 1",
+        "SceneLoungeManager/storyInterfaceHeaderManager/ButtonBack = Image Button",
+    };
+
     static void AddLoungeRows()
     {
+        // the skin shop the lounge's shop button opens, hidden until then (its look card is the prefab it lists)
+        Add("SceneStart",
+            "CommonUserInterface/popupSkinShop = SkinShopItem",
+            "SkinShopItem.go.active = False");
         // a lounge, shown over the lobby, holds the views' semaphore (the lobby's quit button leaves the back key to it)
         Add("SceneAnthology0Lounge",
             "SceneLoungeManager = SceneLoungeManager SemaphoreManager",
-            "SemaphoreManager.semaphoreTag = views");
+            "SemaphoreManager.semaphoreTag = views",
+            "SceneLoungeManager.loungeAnthologyIndex = 0");
+        Add("SceneAnthology0Lounge", LoungeHeader);
         Add("SceneAnthology1Lounge",
             "SceneLoungeManager = SceneLoungeManager SemaphoreManager",
             "SemaphoreManager.semaphoreTag = views",
             "SceneLoungeManager.loungeAnthologyIndex = 1");
+        Add("SceneAnthology1Lounge", LoungeHeader);
         Add("SceneStory1AssetPack0",
             "SceneStoryAssetPackManager = SceneStoryAssetPackManager");
         SceneManager.sceneLoaded += (scene, mode) =>
         {
             if (scene.name.StartsWith("SceneAnthology") && scene.name.EndsWith("Lounge"))
-                BuildPrefabs(LoungePrefabs, scene.GetRootGameObjects().Select(root => root.GetComponent<SceneLoungeManager>()).First(lounge => lounge != null));
-            if (scene.name == "SceneStory1AssetPack0")
-                Object.FindObjectOfType<SceneStoryAssetPackManager>().storyNpcAssets.AddRange(AssetBundle.GetAllLoadedAssetBundles()
-                    .First(b => b.name == "assetbundlestory1assetpack0").LoadAllAssets<AssetStoryNpc>());
+            {
+                SceneLoungeManager lounge = scene.GetRootGameObjects().Select(root => root.GetComponent<SceneLoungeManager>()).First(manager => manager != null);
+                BuildPrefabs(LoungePrefabs, lounge);
+                StoryInterfaceHeaderManager header = lounge.storyInterfaceHeaderManager;
+                header.transform.Find("ButtonBack").GetComponent<UnityEngine.UI.Button>().onClick.AddListener(header.OnBackClick);
+            }
+            if (scene.name == "SceneStory0AssetPack0" || scene.name == "SceneStory1AssetPack0")
+                scene.GetRootGameObjects().Select(root => root.GetComponent<SceneStoryAssetPackManager>()).First(manager => manager != null).storyNpcAssets.AddRange(
+                    AssetBundle.GetAllLoadedAssetBundles().First(b => b.name == "assetbundle" + scene.name.Substring("Scene".Length).ToLowerInvariant()).LoadAllAssets<AssetStoryNpc>());
         };
     }
 }

@@ -504,7 +504,7 @@ public partial class LoungeDataLoader
     public ShopOfferRules FindEntryByKey(string key, int groupId = -1)
     {
         if (false == isLoaded)
-            LoadLoungeData2();
+            LoadLoungeData3();
 
         for (int i = 0; i < Groups.Count; i++)
         {
@@ -590,13 +590,13 @@ public partial class LoungeDataLoader
     }//end of FindMemberSkippingFirstEntry
 
     /// <summary>
-    /// Calls LoadLoungeData4 when isLoaded is false, then applies the same groupId filter as
+    /// Calls LoadLoungeData3 when isLoaded is false, then applies the same groupId filter as
     /// FindEntryByKey to match member labels.
     /// </summary>
     public NameRegistry FindMemberInGroup(string name, int groupId = -1)
     {
         if (false == isLoaded)
-            LoadLoungeData4();
+            LoadLoungeData3();
 
         for (int i = 0; i < Groups.Count; i++)
         {
@@ -656,7 +656,7 @@ public partial class LoungeDataLoader
     public NameRegistry FindMemberByEntryKey(string key, int groupId = -1)
     {
         if (false == isLoaded)
-            LoadLoungeData2();
+            LoadLoungeData3();
 
         if (null == key)
             return null;

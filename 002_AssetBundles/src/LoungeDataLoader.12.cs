@@ -376,7 +376,7 @@ public partial class LoungeDataLoader {
 	/// </summary>
 	public bool IsLineAvailable(string label, int loungeId = -1) {
 		if (!isLoaded) {
-			LoadLounges();
+			LoadLoungeData3();
 		}
 		for (int i = 0; i < Groups.Count; i++) {
 			if (loungeId < 1 || Groups[i].Id == loungeId) {
@@ -477,12 +477,12 @@ public partial class LoungeDataLoader {
 	}
 
 	/// <summary>
-	/// Returns the first group with the given id, or null. This lookup loads through LoadLoungeData
+	/// Returns the first group with the given id, or null. This lookup loads through LoadLoungeData3
 	/// when not yet loaded.
 	/// </summary>
 	public LoungeGroup FindLoungeById(int id) {
 		if (!isLoaded) {
-			LoadLoungeData();
+			LoadLoungeData3();
 		}
 		for (int i = 1; i < Groups.Count; i++) {
 			if (Groups[i].Id == id) {
@@ -493,11 +493,11 @@ public partial class LoungeDataLoader {
 	}
 
 	/// <summary>
-	/// Same lookup, but it loads through LoadLounges2 when not yet loaded.
+	/// Same lookup, but it loads through LoadLoungeData3 when not yet loaded.
 	/// </summary>
 	public LoungeGroup GetLoungeById(int id) {
 		if (!isLoaded) {
-			LoadLounges2();
+			LoadLoungeData3();
 		}
 		for (int i = 0; i < Groups.Count; i++) {
 			if (Groups[i].Id == id) {
@@ -577,7 +577,7 @@ public partial class LoungeDataLoader {
 	/// </summary>
 	public System.Collections.Generic.List<LoungeGroup> GetLounges() {
 		if (!isLoaded) {
-			LoadLounges();
+			LoadLoungeData3();
 		}
 		return Groups;
 	}
