@@ -15,16 +15,21 @@ public static partial class SceneTable
             "AnimationCanvasGroupAlpha.endAlpha = 1",
             "CommonUserInterface/connectingAnimationTop = CanvasGroup AnimationCanvasGroupAlpha",
             "AnimationCanvasGroupAlpha.endAlpha = 1");
-        // the story's header fades itself in and out; its back button (which the header gives the
-        // back key when it starts) taps the header's OnBackClick, as the scene wires it
+        // the story's header fades itself in and out when the story shows and hides it (hidden at
+        // first); its back button (which the header gives the back key when it starts) taps the
+        // header's OnBackClick, as the scene wires it. It stands in the story's interface, whose
+        // parent the panels the story spawns beside it go to.
         Add("SceneStory0",
-            "SceneStoryManager/storyInterfaceHeaderManager = CanvasGroup AnimationCanvasGroupAlpha",
+            "SceneStoryManager/storyInterface = RectTransform",
+            "SceneStoryManager/storyInterface/storyInterfaceHeaderManager = CanvasGroup AnimationCanvasGroupAlpha",
             "AnimationCanvasGroupAlpha.endAlpha = 1",
-            "SceneStoryManager/storyInterfaceHeaderManager/ButtonBack = Image Button");
+            "AnimationCanvasGroupAlpha.playOnEnable = False",
+            "SceneStoryManager/storyInterface/storyInterfaceHeaderManager/ButtonBack = Image Button");
         // the header is the version its options (game-pass settings, love interests, stats) are written for
         Add("SceneStory0",
-            "SceneStoryManager/storyInterfaceHeaderManager = StoryInterfaceHeaderManager",
-            "StoryInterfaceHeaderManager.prefabVersion = 2");
+            "SceneStoryManager/storyInterface/storyInterfaceHeaderManager = StoryInterfaceHeaderManager",
+            "StoryInterfaceHeaderManager.prefabVersion = 2",
+            "SceneStoryManager.storyInterfaceHeaderManager = @SceneStoryManager/storyInterface/storyInterfaceHeaderManager");
         // the lobby's music: its AudioContainer holds the track `lobby`, a clip the scene refers to (carried in
         // as the scene loads, as the mixer's groups are), so it starts hidden and wakes with its track
         Add("SceneLobby2",
@@ -34,9 +39,13 @@ public static partial class SceneTable
         {
             if (IsStoryScene(scene.name))
             {
-                var header = Object.FindObjectOfType<SceneStoryManager>().storyInterfaceHeaderManager;
+                var story = Object.FindObjectOfType<SceneStoryManager>();
+                var header = story.storyInterfaceHeaderManager;
                 header.transform.Find("ButtonBack").GetComponent<UnityEngine.UI.Button>().onClick.AddListener(header.OnBackClick);
+                // one blank icon for each stat of the anthology header (charm)
+                if (story.statsIcons.Count == 0) story.statsIcons.Add(Sprite.Create(new Texture2D(2, 2), new Rect(0, 0, 2, 2), new Vector2(0.5f, 0.5f)));
             }
+            if (scene.name == "SceneTransitionFromLobby") CarryStoryInterfacePrefabs(AssetsManager.Instance2.lobbyDataAsset);
             if (scene.name == "SceneLobby2")
             {
                 AudioContainer music = Object.FindObjectOfType<SceneLobbyManager2>().transform.Find("audioContainer").GetComponent<AudioContainer>();
@@ -47,6 +56,67 @@ public static partial class SceneTable
             foreach (AudioManager audio in Object.FindObjectsOfType<AudioManager>())
                 if (audio.musicMixers.Count == 0) CarryAudioAssets(audio); // the one this scene made
         };
+    }
+
+    /// <summary>The lobby data's story interface, which a story puts over its scene's header
+    /// (SceneStoryManager.SpawnStoryInterface): the header as the scene's (version 2, its back button,
+    /// fade and panel rows) with its pass counters (texts counting up, dimmed by their groups) and its
+    /// undo button, and the fast-forward and auto-read panels. The bundle format holds no prefabs, so
+    /// they are carried in as the lobby data holds them when the lobby leaves for a story.</summary>
+    static void CarryStoryInterfacePrefabs(AssetLobbyData lobbyData)
+    {
+        if (lobbyData == null || lobbyData.storyInterfaceHeaderManagerPrefabV2 != null) return;
+        GameObject undo = EngineHost.NewPrefab("gamePassInterfaceUndoButtonPrefab", true);
+        undo.AddComponent<CanvasGroup>();
+        undo.AddComponent<StoryInterfaceChoiceUndo>();
+        GameObject prefab = EngineHost.NewPrefab("storyInterfaceHeaderManager", true);
+        prefab.AddComponent<CanvasGroup>();
+        var fade = prefab.AddComponent<AnimationCanvasGroupAlpha>();
+        fade.endAlpha = 1;
+        fade.playOnEnable = false;
+        var back = EngineHost.NewPrefab("ButtonBack", true);
+        back.transform.SetParent(prefab.transform, false);
+        back.AddComponent<UnityEngine.UI.Image>();
+        back.AddComponent<UnityEngine.UI.Button>();
+        var header = prefab.AddComponent<StoryInterfaceHeaderManager>();
+        header.prefabVersion = 2;
+        Object.DestroyImmediate(header.gamePassInterfaceUndoButtonPrefab);
+        header.gamePassInterfaceUndoButtonPrefab = undo;
+        foreach (TMPro.TextMeshProUGUI counter in new[] { header.gamePassChoicesText, header.gamePassDiscountText, header.gamePassUndoText })
+            counter.gameObject.AddComponent<AnimationTextIncrement>();
+        foreach (GameObject item in new[] { header.gamePassParent, header.gamePassChoices, header.gamePassDiscount, header.gamePassUndo, header.gamePassEvent })
+            item.AddComponent<CanvasGroup>();
+        AddHeaderPanelRows(header);
+        lobbyData.storyInterfaceHeaderManagerPrefabV2 = prefab;
+        lobbyData.storyInterfaceFastForwardManagerPrefab = EngineHost.NewPrefab("storyInterfaceFastForwardManager", true);
+        lobbyData.storyInterfaceFastForwardManagerPrefab.AddComponent<CanvasGroup>();
+        lobbyData.storyInterfaceFastForwardManagerPrefab.AddComponent<StoryInterfaceFastForwardManager>();
+        lobbyData.storyInterfaceAutoReaderManagerPrefab = EngineHost.NewPrefab("storyInterfaceAutoReaderManager", true);
+        lobbyData.storyInterfaceAutoReaderManagerPrefab.AddComponent<CanvasGroup>();
+        lobbyData.storyInterfaceAutoReaderManagerPrefab.AddComponent<StoryInterfaceAutoReaderManager>();
+    }
+
+    /// <summary>The rows of the header's panels, which it fills from the story's values: a love
+    /// interest in each love-interest panel, a stat (icon and value) in the first stats row, and the
+    /// second row's two slots, which the header checks a first-row stat against.</summary>
+    static void AddHeaderPanelRows(StoryInterfaceHeaderManager header)
+    {
+        T Row<T>(GameObject panel, string name) where T : Component
+        {
+            var row = new GameObject(name, typeof(RectTransform));
+            row.transform.SetParent(panel.transform, false);
+            return row.AddComponent<T>();
+        }
+        if (header.loveInterests.Count > 0) return;
+        header.loveInterests.Add(Row<StoryInterfaceLoveInterestManager>(header.loveInterestsParent, "loveInterest"));
+        header.loveInterests2.Add(Row<StoryInterfaceLoveInterestManager>(header.loveInterestsParent2, "loveInterest"));
+        header.statsIcons.Add(Row<UnityEngine.UI.Image>(header.statsParent, "statIcon"));
+        header.statsTexts.Add(Row<TMPro.TextMeshProUGUI>(header.statsParent, "statText"));
+        for (int i = 0; i < 2; i++)
+        {
+            header.statsIcons2.Add(Row<UnityEngine.UI.Image>(header.statsParent2, "statIcon"));
+            header.statsTexts2.Add(Row<TMPro.TextMeshProUGUI>(header.statsParent2, "statText"));
+        }
     }
 
     /// <summary>One mixer: Master, Music, Sfx and Ambient groups, each channel list with its own

@@ -368,7 +368,8 @@ public partial class SceneStoryManager: MonoBehaviour
 	}
 
 	/// <summary>
-	/// Saving is tied to the header being hidden.
+	/// Saves the account as the header shows: the save event hands the chapter's values to the
+	/// header (UpdateStorySceneData) before it draws its panels.
 	/// </summary>
 	private void OnHeaderHidden()
 	{

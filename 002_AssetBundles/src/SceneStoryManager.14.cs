@@ -110,6 +110,7 @@ EventDispatcher.Instance.Subscribe("OnStoryInterfaceFastForwardActivate", ApplyV
 EventDispatcher.Instance.Subscribe("OnStoryInterfaceFastForwardStop", ResetFastForwardState);
 EventDispatcher.Instance.Subscribe("OnStoryInterfaceHeaderShown", EnableVfxBlur);
 EventDispatcher.Instance.Subscribe("OnStoryInterfaceHeaderHideComplete", ProcessDeferredLoungeState);
+EventDispatcher.Instance.Subscribe("OnStoryInterfaceHeaderShown", OnHeaderHidden);
 EventDispatcher.Instance.Subscribe("OnStoryInterfaceHeaderFastForwardEnable", EnableFastForwardHeader);
 EventDispatcher.Instance.Subscribe("OnStoryInterfaceHeaderFastForwardDisable", HideFastForwardIfStory);
 EventDispatcher.Instance.Subscribe("OnStoryInterfaceAutoReaderActivate", OnNextLineRequested);

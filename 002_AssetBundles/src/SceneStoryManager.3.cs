@@ -109,6 +109,7 @@ public partial class SceneStoryManager : MonoBehaviour
         EventDispatcher.Instance.UnsubscribeC("OnStoryInterfaceFastForwardStop", new UnityEngine.Events.UnityAction(ResetFastForwardState));
         EventDispatcher.Instance.UnsubscribeC("OnStoryInterfaceHeaderShown", new UnityEngine.Events.UnityAction(EnableVfxBlur));
         EventDispatcher.Instance.UnsubscribeC("OnStoryInterfaceHeaderHideComplete", new UnityEngine.Events.UnityAction(ProcessDeferredLoungeState));
+        EventDispatcher.Instance.UnsubscribeC("OnStoryInterfaceHeaderShown", new UnityEngine.Events.UnityAction(OnHeaderHidden));
         EventDispatcher.Instance.UnsubscribeC("OnStoryInterfaceHeaderFastForwardEnable", new UnityEngine.Events.UnityAction(EnableFastForwardHeader));
         EventDispatcher.Instance.UnsubscribeC("OnStoryInterfaceHeaderFastForwardDisable", new UnityEngine.Events.UnityAction(HideFastForwardIfStory));
         EventDispatcher.Instance.UnsubscribeC("OnStoryInterfaceAutoReaderActivate", new UnityEngine.Events.UnityAction(OnNextLineRequested));

@@ -621,8 +621,8 @@ public partial class SceneStoryManager : MonoBehaviour
     private void ShowUndoPassPopup()
     {
         CommonUserInterface.Instance.HideConnectingAnimation();
-        // A flag value of 1 calls ClearSnapUndo and stops, and a non-empty result key hands off to
-        // CLKLPMMBHFO. The undo-limit popup is shown only when neither applies.
+        // A flag value of 1 calls ClearSnapUndo and stops, and a non-empty result key leaves the
+        // story to come back at the undo point. The undo-limit popup is shown only when neither applies.
         if (premiumChoiceManInTheMiddleAttack == 1)
         {
             storyProgress.ClearSnapUndo();
@@ -630,7 +630,7 @@ public partial class SceneStoryManager : MonoBehaviour
         }
         if (premiumChoiceBackendOperationResultKey.Length > 0)
         {
-            StartStoryLoad2();
+            StartUndoRewind();
             return;
         }
         // One of three texts is chosen: one for no game pass, one for a pass with time left whose

@@ -9,6 +9,7 @@
  * next ink line is read, the chapter is marked as being read and the ink state is saved to the
  * active story (except a line priced by the choice meta before it: the meta stays the saved place), and
  * the step built from it is queued. A story restored from the save first shows again the line the reader was on.
+ * While the pass's auto-reader or fast-forward runs, a line waiting for the reader moves on by itself.
  * Start begins the scene load once the story scene has been loaded from its pack.
  */
 using System.Collections.Generic;
@@ -34,6 +35,7 @@ public partial class SceneStoryManager : MonoBehaviour
             ShowStep(ScreenOverlay.GetLastEntry().GetStep());
             if (!ScreenOverlay.GetLastEntry().IsDone())
             {
+                ReadOnByItself();
                 return;
             }
         }
@@ -192,6 +194,33 @@ public partial class SceneStoryManager : MonoBehaviour
         {
             inkStory.ChooseChoiceIndex(choices[picked].SourceChoice.index);
             pendingChoice = null;
+        }
+    }
+
+    /// <summary>
+    /// The pass's reading aids move on from the line the reader is on as a tap does: the auto-reader
+    /// once the line's reading time has passed, fast-forward at each of its ticks (both only while
+    /// they run); a line with choices still waits for one of them.
+    /// </summary>
+    private void ReadOnByItself()
+    {
+        if (!ScreenOverlay.GetLastEntry().IsBlocking())
+        {
+            return;
+        }
+        bool readOn = false;
+        if (null != autoReaderManager && autoReaderManager.gameObject.activeInHierarchy)
+        {
+            autoReaderManager.TickAdvanceProgress(true, System.Runtime.CompilerServices.RuntimeHelpers.GetHashCode(ScreenOverlay.GetLastEntry().GetStep()).ToString(), localizedLine);
+            readOn = autoReaderManager.PopIntervalHit();
+        }
+        if (null != fastForwardManager && fastForwardManager.gameObject.activeInHierarchy && fastForwardManager.PopIntervalHit())
+        {
+            readOn = true;
+        }
+        if (readOn)
+        {
+            OnScreenTap();
         }
     }
 

@@ -11,9 +11,10 @@ public class LoungeTests
     /// <summary>Story 1's card in the lobby's rows.</summary>
     internal static readonly string[] Card = { "tap SceneLobbyManager2.ActivateFilter filterAll", "wait 30", "tap ThumbnailItem#4.OpenFocusPanelOnPointerUp", "wait 60" };
 
-    /// <summary>A new player's first start: story 1's chapter read to its end, then back to the lobby.</summary>
+    /// <summary>A new player's first start: story 1's chapter read to its end (its first choice taken), then back to the lobby.</summary>
     internal static readonly string[] Story1Chapter = StoryTests.Onboarding.Concat(Card).Concat(new[] {
-        "tap SceneLobbyManager2.OnPlayClick", "wait 300", "tap SceneStoryManager.OnScreenTap", "wait 40", "tap SceneStoryManager.OnScreenTap", "wait 300",
+        "tap SceneLobbyManager2.OnPlayClick", "wait 300", "tap SceneStoryManager.OnScreenTap", "wait 40", "tap SceneStoryManager.OnScreenTap", "wait 40",
+        StoryTests.Rows + "choiceStandardPrefab(Clone)#1", "wait 40", "tap SceneStoryManager.OnScreenTap", "wait 300",
         "tap SceneRewardManager.OnContinueClick", "wait 900" }).ToArray();
 
     [Fact]

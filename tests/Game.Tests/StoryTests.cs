@@ -15,7 +15,7 @@ using Xunit;
 public class StoryTests
 {
     const string Tap = "tap SceneStoryManager.OnScreenTap";
-    const string Rows = "tap /SceneStoryManager/playerCharacterPivot/dialogPlayerCharacterPrefab(Clone)/choicesPivot/";
+    internal const string Rows = "tap /SceneStoryManager/playerCharacterPivot/dialogPlayerCharacterPrefab(Clone)/choicesPivot/";
     const string Line = "show DialogPlayerCharacterManager.textBody";
 
     /// <summary>The card and Play of the sample story in the lobby (its card in the lobby's catalogue rows).</summary>
@@ -178,6 +178,25 @@ public class StoryTests
 
         Assert.Contains("savecorrupterr", Seen(run, "popup:").Last());
         Assert.Equal("story title: A Quiet Evening", run.Log.Skip(back).First(l => l.StartsWith("story")).Trim());
+    }
+
+    [Fact]
+    public void TheFirstBackKeyOpensTheHeaderWhichShowsTheLoveInterestAndStatsTheChaptersChoicesGave()
+    {
+        using var run = new GameRun();
+        const string Header = "show StoryInterfaceHeaderManager";
+        // story 1's chapter: the back key opens the header, love interests and stats switched on in its
+        // game-pass settings, a second back key leaves
+        run.Play(Onboarding.Concat(LoungeTests.Card).Concat(new[] { "tap SceneLobbyManager2.OnPlayClick", "wait 300", "key Escape", "wait 40", Header,
+            "tap StoryInterfaceHeaderManager.OnGamePassOptionsSettingsClick", "wait 10", "tap PopupGamePassSettingsManager.OnLoveInterestsOffClick",
+            "tap PopupGamePassSettingsManager.OnStatsOffClick", "wait 10", "tap PopupGamePassSettingsManager.Hide", "wait 10", "key Escape", "wait 300" })
+            // entered again: the header after the first line, then after the choice that gives a charm (cal's love interest is charm of 2)
+            .Concat(LoungeTests.Card).Concat(new[] { "tap SceneLobbyManager2.OnPlayClick", "wait 300", Tap, "wait 40", "key Escape", "wait 40", Header,
+            "wait 400", Tap, "wait 40", Tap, "wait 40", Rows + "choiceStandardPrefab(Clone)#1", "wait 40", "key Escape", "wait 40", Header }));
+
+        Assert.Equal(new[] { Header + ": shown | 0 | 0 | 0", Header + ": shown | 0 | 0 | 0 | 1 | 0% | 0", Header + ": shown | 0 | 0 | 0 | 1 | 50% | 1" }, Seen(run, "show"));
+        Assert.True(run.IndexOf("scene loaded: SceneTransitionToLobby") > run.IndexOf("> tap PopupGamePassSettingsManager.Hide"));
+        Assert.DoesNotContain(run.Log, l => l.StartsWith("Exception"));
     }
 
     /// <summary>Encrypts a chapter script as encrypt-chapter.sh does.</summary>

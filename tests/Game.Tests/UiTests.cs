@@ -129,10 +129,10 @@ public class UiTests
         };
         UnityEngine.SceneManagement.SceneManager.sceneLoaded += loaded;
         var escapes = new List<int>();
-        try { StoryTests.OpenChapter(run, "key Escape", (System.Action)(() => escapes.Add(backs)),
+        try { StoryTests.OpenChapter(run, "key Escape", "wait 40", (System.Action)(() => escapes.Add(backs)),
             "tap StoryInterfaceHeaderManager.PauseEvents", "key Escape", (System.Action)(() => escapes.Add(backs))); } // the header's own gate
         finally { UnityEngine.SceneManagement.SceneManager.sceneLoaded -= loaded; }
-        // the header starts hidden and fades in over frames to opaque when the story shows it (and out after its time)
+        // the header starts hidden and fades in over frames to opaque when the story shows it (the back key; and out after its time)
         Assert.InRange(trace.seen[0], 0f, 0.1f);
         Assert.Contains(trace.seen, a => a > 0.1f && a < 0.9f);
         Assert.Contains(trace.seen, a => a > 0.95f);

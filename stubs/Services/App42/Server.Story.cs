@@ -4,8 +4,9 @@
 // for a chapter it has none for, and the hard currency left in "rsl" (a start charges nothing); premiumChoice
 // charges the player's hard currency ("h", the counter basicSync answers) the price of the picked
 // option (the ids sealed in "spld" cid) and answers the balance left in "rsl", or minus the gems
-// missing when the player has too few (nothing is charged then); the basicSync sent with it answers
-// the balance after the charge; storyChapterComplete credits a chapter's first clear with the gems of
+// missing when the player has too few (nothing is charged then), and the choice's undo key in "rsl3";
+// the basicSync sent with it answers the balance after the charge; undoPremiumChoice, for a player with a
+// pass (data["passes"]["0"], Server.Shop.cs), gives the last choice's gems back and answers its key; storyChapterComplete credits a chapter's first clear with the gems of
 // its general balance row (facr for a milestone chapter, hcfc for another), as the reward scene grants
 // them. The prices and the first-clear gems are the server's own
 // table, which its general balance also hands out (getGeneralBalance rows {"id": cost name + "c",
@@ -37,6 +38,17 @@ namespace com.shephertz.app42.paas.sdk.csharp
         // The gems of a chapter's first clear, by general balance row, where the player's stored balance has none.
         static readonly Dictionary<string, int> ChapterGems = new Dictionary<string, int> { ["facr"] = 3, ["hcfc"] = 2 };
 
+        /// <summary>Keeps the undo of the premium choice just taken (its ids and the gems charged) under a new key.</summary>
+        static string KeepUndo(JSONObject data, JSONNode ids, int price)
+        {
+            var undo = new JSONObject();
+            undo["key"] = System.Guid.NewGuid().ToString("N");
+            undo["cid"] = ids;
+            undo["h"] = price;
+            data["undo"] = undo;
+            return undo["key"];
+        }
+
         static partial void AnswerStory(string player, JSONObject data, string kind, JSONObject p, JSONObject payload)
         {
             if (kind == "startPlayChapter")
@@ -61,7 +73,21 @@ namespace com.shephertz.app42.paas.sdk.csharp
                 // the basicSync the game sends first in the same call answers the balance after the charge
                 if (left >= 0 && ReferenceEquals(shopSyncData, data)) shopSyncPayload["h"] = left;
                 payload["rsl"] = left;
+                // the undo key of a choice taken: its undo (undoPremiumChoice) answers the same key and gives the gems back
+                payload["rsl3"] = left >= 0 ? KeepUndo(data, ids, price) : "";
+            }
+            else if (kind == "undoPremiumChoice")
+            {
+                // the last premium choice taken is undone for a player with a pass: its gems back (in the basicSync
+                // of the same call too) and its key, under which the game keeps the place before the choice
+                JSONNode undo = data["undo"];
+                bool pass = data["passes"] != null && data["passes"]["0"].AsDouble > System.DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
                 payload["rsl3"] = "";
+                if (undo == null || !pass || undo["cid"].ToString() != OpenSealed(p)["cid"].ToString()) return;
+                data["h"] = data["h"].AsInt + undo["h"].AsInt;
+                if (ReferenceEquals(shopSyncData, data)) shopSyncPayload["h"] = data["h"].AsInt;
+                payload["rsl3"] = (string)undo["key"];
+                data.Remove("undo");
             }
             else if (kind == "storyChapterComplete")
             {
