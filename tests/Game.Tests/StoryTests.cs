@@ -199,6 +199,60 @@ public class StoryTests
         Assert.DoesNotContain(run.Log, l => l.StartsWith("Exception"));
     }
 
+    const string Undo = "tap StoryInterfaceChoiceUndo.OnButtonActionClick", UndoYes = "tap /CommonUserInterface/genericPopupTwoButtons/buttonPositive";
+
+    /// <summary>A new player's first start into the sample chapter, the server's data for the player stored (20 gems, and a pass of
+    /// a day when asked) and synced as the game comes back to the front, then the given lines.</summary>
+    static void OpenChapterHolding(GameRun run, bool pass, params string[] then) => run.Play(LobbyTests.Steps(Onboarding.Cast<object>().Append((Action)(() =>
+    {
+        WheelTests.SetServerData(run, "h", 20);
+        if (pass) WheelTests.SetServerData(run, "passes", JSON.Parse("{\"0\":" + (DateTimeOffset.UtcNow.ToUnixTimeMilliseconds() + 86400000L) + "}"));
+    })).Concat(new[] { "pause", "resume 5", "wait 60" }).Concat(Play).Concat(then).ToArray()));
+
+    [Fact]
+    public void WithAPassTheHeaderCountsItsFreeChoicesAutoReadAndFastForwardReadOnAndAPremiumChoiceIsUndoneWithItsGems()
+    {
+        using var run = new GameRun();
+        OpenChapterHolding(run, true, "key Escape", "wait 40", "show StoryInterfaceHeaderManager.gamePassChoicesText",
+            // auto-read reads the first line by itself
+            "tap StoryInterfaceHeaderManager.OnGamePassOptionsAutoReadClick", "wait 100", "tap StoryInterfaceAutoReaderManager.OnAutoReaderActivate", "wait 300",
+            // fast-forward (which stops auto-read) goes on to the first choice, and after it to the next
+            "tap StoryInterfaceHeaderManager.OnGamePassOptionsFastForwardClick", "wait 100", "tap StoryInterfaceFastForwardManager.OnFastFowardActivate", "wait 600",
+            Rows + "choiceStandardPrefab(Clone)#1", "wait 300",
+            // the ring (15 gems) bought, then undone: back at its choice with the gems
+            Rows + "choicePremiumPrefab(Clone)", "wait 100", Undo, "wait 30", UndoYes, "wait 300", Line);
+
+        Assert.Equal("show StoryInterfaceHeaderManager.gamePassChoicesText: \"3\"", Seen(run, "show").First());
+        // no tap on the screen: the first line read by auto-read, the lines up to each choice by fast-forward
+        string[] Read(string from, string to) => run.Log.Skip(run.IndexOf(from)).Take(run.IndexOf(to) - run.IndexOf(from))
+            .Where(l => l.StartsWith("story")).Select(l => l.Trim()).ToArray();
+        Assert.Equal("story: ...: The lounge is quiet tonight.", Read("> tap StoryInterfaceAutoReaderManager", "> tap StoryInterfaceFastForwardManager").First());
+        Assert.Equal("story: Me: What do I do?", Read("> tap StoryInterfaceFastForwardManager", "choiceStandardPrefab").Last());
+        Assert.Equal(new[] { "story: Anna: Nice to see you too.", "story: Anna: You seem friendly tonight.", "story: Me: What do I give her?" },
+            Read("choiceStandardPrefab", "choicePremiumPrefab"));
+        Assert.Contains("story: Anna: It is beautiful!", Seen(run, "story"));
+        Assert.StartsWith("show DialogPlayerCharacterManager.textBody: \"What do I give her?", Seen(run, "show").Last());
+        Assert.Equal(20, WheelTests.ServerData(run)["h"].AsInt);
+        Assert.Equal(20, Account.Instance2.BestScore.Value());
+        Assert.DoesNotContain(run.Log, l => l.StartsWith("Exception"));
+    }
+
+    [Fact]
+    public void WithoutAPassAutoReadFastForwardAndUndoOfferTheSubscription()
+    {
+        using var run = new GameRun();
+        OpenChapterHolding(run, false, "tap StoryInterfaceHeaderManager.OnGamePassOptionsAutoReadClick", "wait 30", "tap /CommonUserInterface/genericPopupTwoButtons/buttonNegative",
+            "tap StoryInterfaceHeaderManager.OnGamePassOptionsFastForwardClick", "wait 30", "tap /CommonUserInterface/genericPopupTwoButtons/buttonNegative",
+            Tap, "wait 40", Tap, "wait 40", Tap, "wait 40", Tap, "wait 40", Rows + "choiceStandardPrefab(Clone)#1", "wait 40", Tap, "wait 40", Tap, "wait 40",
+            Rows + "choicePremiumPrefab(Clone)", "wait 100", Undo, "wait 30", "tap /CommonUserInterface/genericPopupTwoButtons/buttonNegative", "wait 100");
+
+        Assert.Equal(new[] { "gpautoreadsubrequired", "gpforwardsubrequired", "passundosubrequired" },
+            Seen(run, "popup:").Select(l => l.Split(" | ")[1].Replace("_not_found", "")).Where(b => b.Contains("subrequired")));
+        // the ring stays bought
+        Assert.Equal("story: Anna: It is beautiful!", Seen(run, "story").Last());
+        Assert.Equal(5, WheelTests.ServerData(run)["h"].AsInt);
+    }
+
     /// <summary>Encrypts a chapter script as encrypt-chapter.sh does.</summary>
     static string Encrypt(string text, string key)
     {
