@@ -6,7 +6,7 @@
 // option (the ids sealed in "spld" cid) and answers the balance left in "rsl", or minus the gems
 // missing when the player has too few (nothing is charged then), and the choice's undo key in "rsl3";
 // the basicSync sent with it answers the balance after the charge; undoPremiumChoice, for a player with a
-// pass (data["passes"]["0"], Server.Shop.cs), gives the last choice's gems back and answers its key; storyChapterComplete credits a chapter's first clear with the gems of
+// pass running (data["passes"], Server.Shop.cs), gives the last choice's gems back and answers its key; storyChapterComplete credits a chapter's first clear with the gems of
 // its general balance row (facr for a milestone chapter, hcfc for another), as the reward scene grants
 // them. The prices and the first-clear gems are the server's own
 // table, which its general balance also hands out (getGeneralBalance rows {"id": cost name + "c",
@@ -81,7 +81,11 @@ namespace com.shephertz.app42.paas.sdk.csharp
                 // the last premium choice taken is undone for a player with a pass: its gems back (in the basicSync
                 // of the same call too) and its key, under which the game keeps the place before the choice
                 JSONNode undo = data["undo"];
-                bool pass = data["passes"] != null && data["passes"]["0"].AsDouble > System.DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
+                bool pass = false;
+                foreach (JSONNode end in data["passes"] != null ? data["passes"].Children : new JSONNode[0])
+                {
+                    pass |= end.AsDouble > System.DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
+                }
                 payload["rsl3"] = "";
                 if (undo == null || !pass || undo["cid"].ToString() != OpenSealed(p)["cid"].ToString()) return;
                 data["h"] = data["h"].AsInt + undo["h"].AsInt;
