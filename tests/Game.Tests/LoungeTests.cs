@@ -23,9 +23,10 @@ public class LoungeTests
     internal static string[] Code(string code) => new[] { "tap CommonUserInterface.ShowPopupPromoCodes", "type PopupPromoCodes.textInput " + code,
         "tap PopupPromoCodes.OnEndEdit", "wait 30", "tap GenericPopupManager.buttonPositive", "wait 30" };
 
-    /// <summary>A new player's first start: a tea from the code TEA1 (PromoCodes), story 1's chapter read to its end, then back to the lobby.</summary>
+    /// <summary>A new player's first start: a tea from the code TEA1 (PromoCodes), story 1's chapter read to its end (its first choice taken), then back to the lobby.</summary>
     internal static readonly string[] Story1Chapter = StoryTests.Onboarding.Concat(Code("TEA1")).Concat(Card).Concat(new[] {
-        "tap SceneLobbyManager2.OnPlayClick", "wait 300", "tap SceneStoryManager.OnScreenTap", "wait 40", "tap SceneStoryManager.OnScreenTap", "wait 300",
+        "tap SceneLobbyManager2.OnPlayClick", "wait 300", "tap SceneStoryManager.OnScreenTap", "wait 40", "tap SceneStoryManager.OnScreenTap", "wait 40",
+        StoryTests.Rows + "choiceStandardPrefab(Clone)#1", "wait 40", "tap SceneStoryManager.OnScreenTap", "wait 300",
         "tap SceneRewardManager.OnContinueClick", "wait 900" }).ToArray();
 
     [Fact]

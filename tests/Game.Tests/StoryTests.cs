@@ -15,7 +15,7 @@ using Xunit;
 public class StoryTests
 {
     const string Tap = "tap SceneStoryManager.OnScreenTap";
-    const string Rows = "tap /SceneStoryManager/playerCharacterPivot/dialogPlayerCharacterPrefab(Clone)/choicesPivot/";
+    internal const string Rows = "tap /SceneStoryManager/playerCharacterPivot/dialogPlayerCharacterPrefab(Clone)/choicesPivot/";
     const string Line = "show DialogPlayerCharacterManager.textBody";
 
     /// <summary>The card and Play of the sample story in the lobby (its card in the lobby's catalogue rows).</summary>
@@ -252,6 +252,80 @@ public class StoryTests
         Assert.Single(run.Log, l => l.StartsWith("popup: holdon") && l.Contains("nomoreenergy"));
         Assert.True(run.IndexOf("story title: Open Doors") > run.IndexOf("popup: holdon"));
         Assert.Equal(0, WheelTests.ServerData(run)["e"].AsInt);
+    }
+
+    [Fact]
+    public void TheFirstBackKeyOpensTheHeaderWhichShowsTheLoveInterestAndStatsTheChaptersChoicesGave()
+    {
+        using var run = new GameRun();
+        const string Header = "show StoryInterfaceHeaderManager";
+        LoungeTests.PromoCodes(run);
+        // story 1's chapter (a tea from a code): the back key opens the header, love interests and stats switched on in its
+        // game-pass settings, a second back key leaves
+        run.Play(Onboarding.Concat(LoungeTests.Code("TEA1")).Concat(LoungeTests.Card).Concat(new[] { "tap SceneLobbyManager2.OnPlayClick", "wait 300", "key Escape", "wait 40", Header,
+            "tap StoryInterfaceHeaderManager.OnGamePassOptionsSettingsClick", "wait 10", "tap PopupGamePassSettingsManager.OnLoveInterestsOffClick",
+            "tap PopupGamePassSettingsManager.OnStatsOffClick", "wait 10", "tap PopupGamePassSettingsManager.Hide", "wait 10", "key Escape", "wait 300" })
+            // entered again: the header after the first line, then after the choice that gives a charm (cal's love interest is charm of 2)
+            .Concat(LoungeTests.Card).Concat(new[] { "tap SceneLobbyManager2.OnPlayClick", "wait 300", Tap, "wait 40", "key Escape", "wait 40", Header,
+            "wait 400", Tap, "wait 40", Tap, "wait 40", Rows + "choiceStandardPrefab(Clone)#1", "wait 40", "key Escape", "wait 40", Header }));
+
+        Assert.Equal(new[] { Header + ": shown | 0 | 0 | 0", Header + ": shown | 0 | 0 | 0 | 1 | 0% | 0", Header + ": shown | 0 | 0 | 0 | 1 | 50% | 1" }, Seen(run, "show"));
+        Assert.True(run.IndexOf("scene loaded: SceneTransitionToLobby") > run.IndexOf("> tap PopupGamePassSettingsManager.Hide"));
+        Assert.DoesNotContain(run.Log, l => l.StartsWith("Exception"));
+    }
+
+    const string Undo = "tap StoryInterfaceChoiceUndo.OnButtonActionClick", UndoYes = "tap /CommonUserInterface/genericPopupTwoButtons/buttonPositive";
+
+    /// <summary>A new player's first start into the sample chapter, the server's data for the player stored (20 gems, and a pass of
+    /// a day when asked) and synced as the game comes back to the front, then the given lines.</summary>
+    static void OpenChapterHolding(GameRun run, bool pass, params string[] then) => run.Play(LobbyTests.Steps(Onboarding.Cast<object>().Append((Action)(() =>
+    {
+        WheelTests.SetServerData(run, "h", 20);
+        if (pass) WheelTests.SetServerData(run, "passes", JSON.Parse("{\"0\":" + (DateTimeOffset.UtcNow.ToUnixTimeMilliseconds() + 86400000L) + "}"));
+    })).Concat(new[] { "pause", "resume 5", "wait 60" }).Concat(Play).Concat(then).ToArray()));
+
+    [Fact]
+    public void WithAPassTheHeaderCountsItsFreeChoicesAutoReadAndFastForwardReadOnAndAPremiumChoiceIsUndoneWithItsGems()
+    {
+        using var run = new GameRun();
+        OpenChapterHolding(run, true, "key Escape", "wait 40", "show StoryInterfaceHeaderManager.gamePassChoicesText",
+            // auto-read reads the first line by itself
+            "tap StoryInterfaceHeaderManager.OnGamePassOptionsAutoReadClick", "wait 100", "tap StoryInterfaceAutoReaderManager.OnAutoReaderActivate", "wait 300",
+            // fast-forward (which stops auto-read) goes on to the first choice, and after it to the next
+            "tap StoryInterfaceHeaderManager.OnGamePassOptionsFastForwardClick", "wait 100", "tap StoryInterfaceFastForwardManager.OnFastFowardActivate", "wait 600",
+            Rows + "choiceStandardPrefab(Clone)#1", "wait 300",
+            // the ring (15 gems) bought, then undone: back at its choice with the gems
+            Rows + "choicePremiumPrefab(Clone)", "wait 100", Undo, "wait 30", UndoYes, "wait 300", Line);
+
+        Assert.Equal("show StoryInterfaceHeaderManager.gamePassChoicesText: \"3\"", Seen(run, "show").First());
+        // no tap on the screen: the first line read by auto-read, the lines up to each choice by fast-forward
+        string[] Read(string from, string to) => run.Log.Skip(run.IndexOf(from)).Take(run.IndexOf(to) - run.IndexOf(from))
+            .Where(l => l.StartsWith("story")).Select(l => l.Trim()).ToArray();
+        Assert.Equal("story: ...: The lounge is quiet tonight.", Read("> tap StoryInterfaceAutoReaderManager", "> tap StoryInterfaceFastForwardManager").First());
+        Assert.Equal("story: Me: What do I do?", Read("> tap StoryInterfaceFastForwardManager", "choiceStandardPrefab").Last());
+        Assert.Equal(new[] { "story: Anna: Nice to see you too.", "story: Anna: You seem friendly tonight.", "story: Me: What do I give her?" },
+            Read("choiceStandardPrefab", "choicePremiumPrefab"));
+        Assert.Contains("story: Anna: It is beautiful!", Seen(run, "story"));
+        Assert.StartsWith("show DialogPlayerCharacterManager.textBody: \"What do I give her?", Seen(run, "show").Last());
+        Assert.Equal(20, WheelTests.ServerData(run)["h"].AsInt);
+        Assert.Equal(20, Account.Instance2.BestScore.Value());
+        Assert.DoesNotContain(run.Log, l => l.StartsWith("Exception"));
+    }
+
+    [Fact]
+    public void WithoutAPassAutoReadFastForwardAndUndoOfferTheSubscription()
+    {
+        using var run = new GameRun();
+        OpenChapterHolding(run, false, "tap StoryInterfaceHeaderManager.OnGamePassOptionsAutoReadClick", "wait 30", "tap /CommonUserInterface/genericPopupTwoButtons/buttonNegative",
+            "tap StoryInterfaceHeaderManager.OnGamePassOptionsFastForwardClick", "wait 30", "tap /CommonUserInterface/genericPopupTwoButtons/buttonNegative",
+            Tap, "wait 40", Tap, "wait 40", Tap, "wait 40", Tap, "wait 40", Rows + "choiceStandardPrefab(Clone)#1", "wait 40", Tap, "wait 40", Tap, "wait 40",
+            Rows + "choicePremiumPrefab(Clone)", "wait 100", Undo, "wait 30", "tap /CommonUserInterface/genericPopupTwoButtons/buttonNegative", "wait 100");
+
+        Assert.Equal(new[] { "gpautoreadsubrequired", "gpforwardsubrequired", "passundosubrequired" },
+            Seen(run, "popup:").Select(l => l.Split(" | ")[1].Replace("_not_found", "")).Where(b => b.Contains("subrequired")));
+        // the ring stays bought
+        Assert.Equal("story: Anna: It is beautiful!", Seen(run, "story").Last());
+        Assert.Equal(5, WheelTests.ServerData(run)["h"].AsInt);
     }
 
     /// <summary>Encrypts a chapter script as encrypt-chapter.sh does.</summary>

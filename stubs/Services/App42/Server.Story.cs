@@ -9,8 +9,9 @@
 // option (the ids sealed in "spld" cid), with a game pass running nothing while the pass has free choices
 // left (one is used) unless the player spends gems with the pass ("gpsfhs" 1), else the pass's discounted
 // price, and answers the balance left in "rsl", or minus the gems
-// missing when the player has too few (nothing is charged then); the basicSync sent with each answers
-// the balance after the charge; storyChapterComplete credits a chapter's first clear with the gems of
+// missing when the player has too few (nothing is charged then), and the choice's undo key in "rsl3";
+// the basicSync sent with each answers the balance after the charge; undoPremiumChoice, for a player with a
+// pass running (data["passes"], Server.Shop.cs), gives the last choice's gems back and answers its key; storyChapterComplete credits a chapter's first clear with the gems of
 // its general balance row (facr for a milestone chapter, hcfc for another), as the reward scene grants
 // them. The prices and the first-clear gems are the server's own
 // table, which its general balance also hands out (getGeneralBalance rows {"id": cost name + "c",
@@ -55,6 +56,17 @@ namespace com.shephertz.app42.paas.sdk.csharp
                     && (story < 0 || ("," + (string)row["extraData"] + ",").Contains("," + story + ","))) return true;
             }
             return false;
+        }
+
+        /// <summary>Keeps the undo of the premium choice just taken (its ids and the gems charged) under a new key.</summary>
+        static string KeepUndo(JSONObject data, JSONNode ids, int price)
+        {
+            var undo = new JSONObject();
+            undo["key"] = System.Guid.NewGuid().ToString("N");
+            undo["cid"] = ids;
+            undo["h"] = price;
+            data["undo"] = undo;
+            return undo["key"];
         }
 
         static partial void AnswerStory(string player, JSONObject data, string kind, JSONObject p, JSONObject payload)
@@ -105,7 +117,25 @@ namespace com.shephertz.app42.paas.sdk.csharp
                 if (left >= 0 && ReferenceEquals(shopSyncData, data)) shopSyncPayload["h"] = left;
                 if (left >= 0 && freeChoice && ReferenceEquals(shopSyncData, data)) shopSyncPayload["apb"] = Passes(data, now);
                 payload["rsl"] = left;
+                // the undo key of a choice taken: its undo (undoPremiumChoice) answers the same key and gives the gems back
+                payload["rsl3"] = left >= 0 ? KeepUndo(data, ids, price) : "";
+            }
+            else if (kind == "undoPremiumChoice")
+            {
+                // the last premium choice taken is undone for a player with a pass: its gems back (in the basicSync
+                // of the same call too) and its key, under which the game keeps the place before the choice
+                JSONNode undo = data["undo"];
+                bool pass = false;
+                foreach (JSONNode end in data["passes"] != null ? data["passes"].Children : new JSONNode[0])
+                {
+                    pass |= end.AsDouble > System.DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
+                }
                 payload["rsl3"] = "";
+                if (undo == null || !pass || undo["cid"].ToString() != OpenSealed(p)["cid"].ToString()) return;
+                data["h"] = data["h"].AsInt + undo["h"].AsInt;
+                if (ReferenceEquals(shopSyncData, data)) shopSyncPayload["h"] = data["h"].AsInt;
+                payload["rsl3"] = (string)undo["key"];
+                data.Remove("undo");
             }
             else if (kind == "storyChapterComplete")
             {
