@@ -69,15 +69,13 @@ public class LoungeTests
     public void TheLoungesBackReturnsToTheLobbyAndALookIsBoughtAtItsShownGemsWhenTheLoungeOpensAgain()
     {
         using var run = new GameRun();
-        Directory.CreateDirectory(Path.Combine(run.DataDir, "server"));
-        File.WriteAllText(Path.Combine(run.DataDir, "server", "promocodes.json"), "{\"GEMS499\":{\"sp0\":499},\"GEMS1\":{\"sp0\":1}}");
-        string[] Promo(string code) => new[] { "tap CommonUserInterface.ShowPopupPromoCodes", "type PopupPromoCodes.textInput " + code, "tap PopupPromoCodes.OnEndEdit", "wait 30" };
+        PromoCodes(run, "\"GEMS499\":{\"sp0\":499},\"GEMS1\":{\"sp0\":1},");
         const string Cal = "tap /SceneLoungeManager/extendedChoicePivot/extendedChoicePrefab(Clone)/choicePivot/choicePremiumPrefab(Clone)";
         // one gem short of cal's shown price: the game refuses it; the lounge's back; a gem more, the lounge again, and cal's look is bought
-        run.Play(Story1Chapter.Concat(Promo("GEMS499")).Concat(Card).Concat(new[] { "tap FocusItem.OpenLounge", "wait 300", "tap GenericPopupManager.buttonPositive", "wait 30",
+        run.Play(Story1Chapter.Concat(Code("GEMS499")).Concat(Card).Concat(new[] { "tap FocusItem.OpenLounge", "wait 300", "tap GenericPopupManager.buttonPositive", "wait 30",
             "show SceneLoungeManager", Cal, "wait 60", "tap GenericPopupManager.buttonPositive", "wait 30",
             "tap /SceneLoungeManager/storyInterfaceHeaderManager/ButtonBack", "wait 300", "show SceneLobbyManager2" })
-            .Concat(Promo("GEMS1")).Concat(Card).Concat(new[] { "tap FocusItem.OpenLounge", "wait 300", "show SceneLoungeManager", Cal, "wait 120", "quit" }));
+            .Concat(Code("GEMS1")).Concat(Card).Concat(new[] { "tap FocusItem.OpenLounge", "wait 300", "show SceneLoungeManager", Cal, "wait 120", "quit" }));
 
         Assert.Contains("500<sprite", Shown(run)[0]);
         Assert.Contains("notenough", run.Log.Last(l => l.StartsWith("popup:")));
@@ -93,6 +91,7 @@ public class LoungeTests
     public void TheLoungesShopListsTheLooksOfItsCharactersWithTheirGems()
     {
         using var run = new GameRun();
+        PromoCodes(run);
         run.Play(Story1Chapter.Concat(Card).Concat(new[] { "tap FocusItem.OpenLounge", "wait 300", "tap GenericPopupManager.buttonPositive", "wait 30",
             "tap SceneLoungeManager.OnLoungeShopButtonClick", "wait 30", "show SkinShopItem" }));
 
@@ -116,7 +115,9 @@ public class LoungeTests
         }
         using (var run = new GameRun())
         {
-            run.Play(StoryTests.Onboarding.Concat(Card).Concat(new[] { "tap SceneLobbyManager2.OnPlayClick", "wait 300" }).Concat(Lounge));
+            PromoCodes(run);
+            run.Play(StoryTests.Onboarding.Concat(Code("TEA1")).Concat(Card).Concat(new[] { "tap SceneLobbyManager2.OnPlayClick", "wait 300" }).Concat(Lounge)
+                .Concat(new[] { StoryTests.Rows + "choiceStandardPrefab(Clone)#1", "wait 40", "tap SceneStoryManager.OnScreenTap", "wait 300" }));
             Assert.Equal(new[] { "cal", "dan" }, Shown(run).Select(l => l.Split(" | ")[2].Split('>').Last()));
             // the chapter goes on to its end
             Assert.Contains(run.Log.Skip(run.IndexOf("> tap /SceneLoungeManager/storyInterfaceHeaderManager/ButtonBack")), l => l.StartsWith("scene loaded: SceneAnthology1Reward"));

@@ -269,7 +269,7 @@ public class StoryTests
             .Concat(LoungeTests.Card).Concat(new[] { "tap SceneLobbyManager2.OnPlayClick", "wait 300", Tap, "wait 40", "key Escape", "wait 40", Header,
             "wait 400", Tap, "wait 40", Tap, "wait 40", Rows + "choiceStandardPrefab(Clone)#1", "wait 40", "key Escape", "wait 40", Header }));
 
-        Assert.Equal(new[] { Header + ": shown | 0 | 0 | 0", Header + ": shown | 0 | 0 | 0 | 1 | 0% | 0", Header + ": shown | 0 | 0 | 0 | 1 | 50% | 1" }, Seen(run, "show"));
+        Assert.Equal(new[] { Header + ": shown", Header + ": shown | 1 | 0% | 0", Header + ": shown | 1 | 50% | 1" }, Seen(run, "show"));
         Assert.True(run.IndexOf("scene loaded: SceneTransitionToLobby") > run.IndexOf("> tap PopupGamePassSettingsManager.Hide"));
         Assert.DoesNotContain(run.Log, l => l.StartsWith("Exception"));
     }
