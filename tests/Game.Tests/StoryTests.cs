@@ -235,7 +235,7 @@ public class StoryTests
     }
 
     [Fact]
-    public void AFreeTeaEventWaivesTheChaptersTeaOnlyWhileItRuns()
+    public void TheServerWaivesAChaptersTeaOnlyWhileAFreeTeaEventRuns()
     {
         using var run = new GameRun();
         run.Play(Onboarding);
