@@ -58,6 +58,10 @@ namespace com.shephertz.app42.paas.sdk.csharp
             return false;
         }
 
+        /// <summary>The row of the pass table (Passes, Server.Shop.cs) of a pass the player has running, or null.</summary>
+        static JSONNode RunningPass(JSONObject data, long now) =>
+            Passes(data, now).Children.FirstOrDefault(row => long.Parse(row["msUntilExpireAuto"]) > 0);
+
         /// <summary>Keeps the undo of the premium choice just taken (its ids and the gems charged) under a new key.</summary>
         static string KeepUndo(JSONObject data, JSONNode ids, int price)
         {
@@ -97,7 +101,7 @@ namespace com.shephertz.app42.paas.sdk.csharp
             {
                 int price = 0, discounted = 0;
                 long now = System.DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
-                JSONNode pass = Passes(data, now).Children.FirstOrDefault(row => row["passType"].AsInt == 0 && long.Parse(row["msUntilExpireAuto"]) > 0);
+                JSONNode pass = RunningPass(data, now);
                 JSONNode ids = OpenSealed(p)["cid"];
                 for (int i = 0; ids != null && i < ids.Count; i++)
                 {
@@ -125,13 +129,8 @@ namespace com.shephertz.app42.paas.sdk.csharp
                 // the last premium choice taken is undone for a player with a pass: its gems back (in the basicSync
                 // of the same call too) and its key, under which the game keeps the place before the choice
                 JSONNode undo = data["undo"];
-                bool pass = false;
-                foreach (JSONNode end in data["passes"] != null ? data["passes"].Children : new JSONNode[0])
-                {
-                    pass |= end.AsDouble > System.DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
-                }
                 payload["rsl3"] = "";
-                if (undo == null || !pass || undo["cid"].ToString() != OpenSealed(p)["cid"].ToString()) return;
+                if (undo == null || RunningPass(data, System.DateTimeOffset.UtcNow.ToUnixTimeMilliseconds()) == null || undo["cid"].ToString() != OpenSealed(p)["cid"].ToString()) return;
                 data["h"] = data["h"].AsInt + undo["h"].AsInt;
                 if (ReferenceEquals(shopSyncData, data)) shopSyncPayload["h"] = data["h"].AsInt;
                 payload["rsl3"] = (string)undo["key"];
