@@ -285,17 +285,24 @@ public class StoryTests
     })).Concat(new[] { "pause", "resume 5", "wait 60" }).Concat(Play).Concat(then).ToArray()));
 
     [Fact]
-    public void WithAPassTheHeaderCountsItsFreeChoicesAutoReadAndFastForwardReadOnAndAPremiumChoiceIsUndoneWithItsGems()
+    public void WithAPassTheHeaderCountsItsFreeChoicesAutoReadAndFastForwardReadOnAndAPremiumChoicesUndoGivesBackItsCostWhileUndosAreLeft()
     {
         using var run = new GameRun();
-        OpenChapterHolding(run, true, "key Escape", "wait 40", "show StoryInterfaceHeaderManager.gamePassChoicesText",
+        const string Count = "show StoryInterfaceChoiceUndo.textCount";
+        // a ring bought with gems and undone, the undo button's count after it
+        string[] Undone = { Rows + "choicePremiumPrefab(Clone)", "wait 100", Undo, "wait 30", UndoYes, "wait 300", Count };
+        OpenChapterHolding(run, true, new[] { "key Escape", "wait 40", "show StoryInterfaceHeaderManager.gamePassChoicesText",
             // auto-read reads the first line by itself
             "tap StoryInterfaceHeaderManager.OnGamePassOptionsAutoReadClick", "wait 100", "tap StoryInterfaceAutoReaderManager.OnAutoReaderActivate", "wait 300",
             // fast-forward (which stops auto-read) goes on to the first choice, and after it to the next
             "tap StoryInterfaceHeaderManager.OnGamePassOptionsFastForwardClick", "wait 100", "tap StoryInterfaceFastForwardManager.OnFastFowardActivate", "wait 600",
             Rows + "choiceStandardPrefab(Clone)#1", "wait 300",
-            // the ring (15 gems) bought, then undone: back at its choice with the gems
-            Rows + "choicePremiumPrefab(Clone)", "wait 100", Undo, "wait 30", UndoYes, "wait 300", Line);
+            // the ring taken with one of the pass's free choices, then undone: back at its choice with the free choice
+            Rows + "choicePremiumPrefab(Clone)", "wait 100", Undo, "wait 30", UndoYes, "wait 300", Line, "key Escape", "wait 40",
+            "show StoryInterfaceHeaderManager.gamePassChoicesText", "show StoryInterfaceHeaderManager.gamePassUndoText",
+            // gems spent with the pass: the ring (12 gems with the pass) bought and undone for each undo left, then once more
+            "tap StoryInterfaceHeaderManager.OnGamePassOptionsSettingsClick", "wait 10", "tap PopupGamePassSettingsManager.OnHardSpendOffClick", "wait 10",
+            "tap PopupGamePassSettingsManager.Hide", "wait 400" }.Concat(Enumerable.Repeat(Undone, 5).SelectMany(l => l)).ToArray());
 
         Assert.Equal("show StoryInterfaceHeaderManager.gamePassChoicesText: \"3\"", Seen(run, "show").First());
         // no tap on the screen: the first line read by auto-read, the lines up to each choice by fast-forward
@@ -306,9 +313,17 @@ public class StoryTests
         Assert.Equal(new[] { "story: Anna: Nice to see you too.", "story: Anna: You seem friendly tonight.", "story: Me: What do I give her?" },
             Read("choiceStandardPrefab", "choicePremiumPrefab"));
         Assert.Contains("story: Anna: It is beautiful!", Seen(run, "story"));
-        Assert.StartsWith("show DialogPlayerCharacterManager.textBody: \"What do I give her?", Seen(run, "show").Last());
-        Assert.Equal(20, WheelTests.ServerData(run)["h"].AsInt);
-        Assert.Equal(20, Account.Instance2.BestScore.Value());
+        Assert.StartsWith("show DialogPlayerCharacterManager.textBody: \"What do I give her?", Seen(run, "show")[1]);
+        // the free choice's undo gives it back; each ring's names its gems (the popup's shorter text after the third); the
+        // header's and the undo button's counts drop by one an undo, and with none left the undo is refused: the last ring stays bought
+        string gems = "12" + AppConfig.Asset2EmojiIndex108;
+        Assert.Equal(new[] { "Take this choice back? Your pass's free choice comes back to you.", "Take this choice back? Your " + gems + " come back to you.",
+            "Take this choice back? Your " + gems + " come back to you.", "Take back? " + gems + " back.", "Take back? " + gems + " back.",
+            "Take back? " + gems + " back.", "passnotmoreundos2_not_found" }, run.Log.Skip(run.IndexOf("> " + Undo)).Where(l => l.StartsWith("popup:")).Select(l => l.Trim().Split(" | ")[1]));
+        Assert.Equal(new[] { "\"3\"", "\"4\"", "\"3\"", "\"2\"", "\"1\"", "\"0\"", "\"0\"" }, Seen(run, "show").Skip(2).Select(l => l.Split(": ")[1]));
+        Assert.Equal("story: Anna: It is beautiful!", Seen(run, "story").Last());
+        Assert.Equal(8, WheelTests.ServerData(run)["h"].AsInt);
+        Assert.Equal(8, Account.Instance2.BestScore.Value());
         Assert.DoesNotContain(run.Log, l => l.StartsWith("Exception"));
     }
 

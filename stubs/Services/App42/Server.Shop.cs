@@ -39,7 +39,7 @@ namespace com.shephertz.app42.paas.sdk.csharp
             "{\"pid\":\"gamepass1\",\"t\":2,\"a\":0,\"i\":14,\"u\":\"https://shop.example/goldpass\",\"dp\":\"19.99\",\"dpr\":\"1599\"}]";
 
         // The passes the server sells: a purchase of either sku runs the pass for "days"; while it runs
-        // the player gets "choices", "discount" and "undos", refilled every "refillHours".
+        // the player gets "choices", "discount" and "undos" (the choices and undos left as they are used), refilled every "refillHours".
         const string DefaultPasses = "[" +
             "{\"passType\":0,\"skuAuto\":\"gamepass0\",\"skuManual\":\"gamepass0a\",\"days\":30,\"choices\":3,\"discount\":20,\"undos\":5,\"refillHours\":24,\"minRevision\":0}]";
 
@@ -203,9 +203,9 @@ namespace com.shephertz.app42.paas.sdk.csharp
                 // a pass bought as a subscription runs on the auto timer
                 row["msUntilExpireAuto"] = left.ToString();
                 row["msUntilExpireManual"] = "0";
-                row["choices"] = Math.Max(0, pass["choices"].AsInt - FreeChoicesUsed(data, now));
+                row["choices"] = Math.Max(0, pass["choices"].AsInt - PassUsed(data, "gpfc", now));
                 row["discount"] = pass["discount"].AsInt;
-                row["undos"] = pass["undos"].AsInt;
+                row["undos"] = Math.Max(0, pass["undos"].AsInt - PassUsed(data, "gpud", now));
                 long refill = pass["refillHours"].AsInt * 3600000L;
                 row["msUntilRefill"] = (left > 0 ? refill - (now % refill) : 0).ToString();
                 rows.Add(row);
@@ -213,22 +213,24 @@ namespace com.shephertz.app42.paas.sdk.csharp
             return rows;
         }
 
+        /// <summary>The refill of the game pass now: periods of the pass's refill hours since 1970, as msUntilRefill counts them.</summary>
+        static long PassRefill(long now) => now / (JSON.Parse(DefaultPasses)[0]["refillHours"].AsInt * 3600000L);
+
         /// <summary>
-        /// The game pass's free choices the player used since its last refill: data["gpfc"] {"r": the refill (periods
-        /// of the pass's refill hours since 1970, as msUntilRefill counts them), "n": choices used}.
+        /// What the player used of a game pass's allowance since its last refill: data[allowance] {"r": the refill
+        /// (PassRefill), "n": used}; "gpfc" the free choices, "gpud" the undos.
         /// </summary>
-        static int FreeChoicesUsed(JSONObject data, long now)
+        static int PassUsed(JSONObject data, string allowance, long now)
         {
-            long refill = JSON.Parse(DefaultPasses)[0]["refillHours"].AsInt * 3600000L;
-            return data["gpfc"]["r"] != null && (long)data["gpfc"]["r"].AsDouble == now / refill ? data["gpfc"]["n"].AsInt : 0;
+            return data[allowance]["r"] != null && (long)data[allowance]["r"].AsDouble == PassRefill(now) ? data[allowance]["n"].AsInt : 0;
         }
 
-        /// <summary>A free choice of the game pass used (premiumChoice).</summary>
-        static void UseFreeChoice(JSONObject data, long now)
+        /// <summary>One of a game pass's allowance used (premiumChoice, undoPremiumChoice), or given back (count -1).</summary>
+        static void UsePass(JSONObject data, string allowance, long now, int count)
         {
-            int used = FreeChoicesUsed(data, now) + 1;
-            data["gpfc"]["r"] = now / (JSON.Parse(DefaultPasses)[0]["refillHours"].AsInt * 3600000L);
-            data["gpfc"]["n"] = used;
+            int used = Math.Max(0, PassUsed(data, allowance, now) + count);
+            data[allowance]["r"] = PassRefill(now);
+            data[allowance]["n"] = used;
         }
 
         /// <summary>The special offers ("off") the player may still buy: catalogue offers not yet bought.</summary>

@@ -8,10 +8,11 @@
 // charges the player's hard currency ("h", the counter basicSync answers) the price of the picked
 // option (the ids sealed in "spld" cid), with a game pass running nothing while the pass has free choices
 // left (one is used) unless the player spends gems with the pass ("gpsfhs" 1), else the pass's discounted
-// price, and answers the balance left in "rsl", or minus the gems
+// price, and answers the gems charged in "rsl" and the pass's free choice used (1) in "rsl2", or minus the gems
 // missing when the player has too few (nothing is charged then), and the choice's undo key in "rsl3";
 // the basicSync sent with each answers the balance after the charge; undoPremiumChoice, for a player with a
-// pass running (data["passes"], Server.Shop.cs), gives the last choice's gems back and answers its key; storyChapterComplete credits a chapter's first clear with the gems of
+// pass running (data["passes"], Server.Shop.cs) and an undo of it left, uses one and gives the last choice's gems
+// and free choice back and answers its key; storyChapterComplete credits a chapter's first clear with the gems of
 // its general balance row (facr for a milestone chapter, hcfc for another), as the reward scene grants
 // them. The prices and the first-clear gems are the server's own
 // table, which its general balance also hands out (getGeneralBalance rows {"id": cost name + "c",
@@ -62,13 +63,17 @@ namespace com.shephertz.app42.paas.sdk.csharp
         static JSONNode RunningPass(JSONObject data, long now) =>
             Passes(data, now).Children.FirstOrDefault(row => long.Parse(row["msUntilExpireAuto"]) > 0);
 
-        /// <summary>Keeps the undo of the premium choice just taken (its ids and the gems charged) under a new key.</summary>
-        static string KeepUndo(JSONObject data, JSONNode ids, int price)
+        /// <summary>
+        /// Keeps the undo of the premium choice just taken (its ids, the gems charged and, for one of the pass's free
+        /// choices, the pass's refill it was used in) under a new key.
+        /// </summary>
+        static string KeepUndo(JSONObject data, JSONNode ids, int price, bool freeChoice, long now)
         {
             var undo = new JSONObject();
             undo["key"] = System.Guid.NewGuid().ToString("N");
             undo["cid"] = ids;
             undo["h"] = price;
+            if (freeChoice) undo["gpfc"] = PassRefill(now);
             data["undo"] = undo;
             return undo["key"];
         }
@@ -116,23 +121,32 @@ namespace com.shephertz.app42.paas.sdk.csharp
                 if (pass != null) price = freeChoice ? 0 : discounted;
                 int left = data["h"].AsInt - price;
                 if (left >= 0) data["h"] = left;
-                if (left >= 0 && freeChoice) UseFreeChoice(data, now);
+                if (left >= 0 && freeChoice) UsePass(data, "gpfc", now, 1);
                 // the basicSync the game sends first in the same call answers the balance (and the free choices left) after the charge
                 if (left >= 0 && ReferenceEquals(shopSyncData, data)) shopSyncPayload["h"] = left;
                 if (left >= 0 && freeChoice && ReferenceEquals(shopSyncData, data)) shopSyncPayload["apb"] = Passes(data, now);
-                payload["rsl"] = left;
-                // the undo key of a choice taken: its undo (undoPremiumChoice) answers the same key and gives the gems back
-                payload["rsl3"] = left >= 0 ? KeepUndo(data, ids, price) : "";
+                // a choice taken answers its costs as the game keeps them for its undo (StorySaveData.CommitSnapUndo): the gems
+                // charged, and the pass's free choice it used; a refused one the gems missing, as a negative
+                payload["rsl"] = left >= 0 ? price : left;
+                payload["rsl2"] = left >= 0 && freeChoice ? 1 : 0;
+                // the undo key of a choice taken: its undo (undoPremiumChoice) answers the same key and gives the costs back
+                payload["rsl3"] = left >= 0 ? KeepUndo(data, ids, price, freeChoice, now) : "";
             }
             else if (kind == "undoPremiumChoice")
             {
-                // the last premium choice taken is undone for a player with a pass: its gems back (in the basicSync
-                // of the same call too) and its key, under which the game keeps the place before the choice
+                // the last premium choice taken is undone for a player with a pass and an undo of it left (one is used):
+                // its gems and the pass's free choice it used (within the same refill) back, in the basicSync of the
+                // same call too, and its key, under which the game keeps the place before the choice; none left, no key
                 JSONNode undo = data["undo"];
+                long now = System.DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
+                JSONNode pass = RunningPass(data, now);
                 payload["rsl3"] = "";
-                if (undo == null || RunningPass(data, System.DateTimeOffset.UtcNow.ToUnixTimeMilliseconds()) == null || undo["cid"].ToString() != OpenSealed(p)["cid"].ToString()) return;
+                if (undo == null || pass == null || pass["undos"].AsInt <= 0 || undo["cid"].ToString() != OpenSealed(p)["cid"].ToString()) return;
                 data["h"] = data["h"].AsInt + undo["h"].AsInt;
+                if (undo["gpfc"] != null && (long)undo["gpfc"].AsDouble == PassRefill(now)) UsePass(data, "gpfc", now, -1);
+                UsePass(data, "gpud", now, 1);
                 if (ReferenceEquals(shopSyncData, data)) shopSyncPayload["h"] = data["h"].AsInt;
+                if (ReferenceEquals(shopSyncData, data)) shopSyncPayload["apb"] = Passes(data, now);
                 payload["rsl3"] = (string)undo["key"];
                 data.Remove("undo");
             }
