@@ -161,6 +161,9 @@ public static partial class SceneTable
             lobby.smallItemPrefab.GetComponent<ThumbnailItem>().filterSprites = FilterSprites();
             lobby.largeItemPrefab.GetComponent<ThumbnailItem>().filterSprites = FilterSprites();
             lobby.focusItem.GetComponent<FocusItem>().filterSprites = FilterSprites();
+            // a live event's card shows its buttons as its event stands (the lock before it starts, the focus once it runs)
+            CardItem card = lobby.cardItemPrefab.GetComponent<CardItem>();
+            foreach (UnityEngine.UI.Button button in new[] { card.openPopUpButton, card.openFocusButton, card.liveEventLocked }) button.gameObject.SetActive(false);
             // the grouped tabs' row container and cover card, which the lobby loads from Resources
             Resources.Registered["SmallCoverCardItemParent"] = Prefab(lobby.smallItemParentPrefab, "SmallCoverCardItemParent", "GridController");
             Resources.Registered["SmallCoverCardItem"] = Prefab(lobby.smallItemParentPrefab, "SmallCoverCardItem", "CoverCardItem");

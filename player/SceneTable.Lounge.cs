@@ -29,9 +29,12 @@ public static partial class SceneTable
 
     static void AddLoungeRows()
     {
-        // the skin shop the lounge's shop button opens, hidden until then (its look card is the prefab it lists)
+        // the skin shop the lounge's shop button opens, hidden until then (its look card is the prefab it lists); it slides
+        // and fades (its own AnimatedPopupManager), holds the popups' semaphore while it is shown, and its close button answers the back key
         Add("SceneStart",
-            "CommonUserInterface/popupSkinShop = SkinShopItem",
+            "CommonUserInterface/popupSkinShop = SkinShopItem CanvasGroup AnimatedPopupManager SemaphoreManager",
+            "SemaphoreManager.semaphoreTag = popups",
+            "CommonUserInterface/popupSkinShop/closeButton = Button SystemBackButtonManager",
             "SkinShopItem.go.active = False");
         // a lounge, shown over the lobby, holds the views' semaphore (the lobby's quit button leaves the back key to it)
         Add("SceneAnthology0Lounge",
@@ -48,6 +51,9 @@ public static partial class SceneTable
             "SceneStoryAssetPackManager = SceneStoryAssetPackManager");
         SceneManager.sceneLoaded += (scene, mode) =>
         {
+            // the skin shop's close button closes it (faded out; a look chosen closes it at once), as the scene wires it
+            if (scene.name == "SceneStart")
+                CommonUserInterface.Instance.GetSkinShop().transform.Find("closeButton").GetComponent<UnityEngine.UI.Button>().onClick.AddListener(CommonUserInterface.Instance.GetSkinShop().GetComponent<AnimatedPopupManager>().Close);
             if (scene.name.StartsWith("SceneAnthology") && scene.name.EndsWith("Lounge"))
             {
                 SceneLoungeManager lounge = scene.GetRootGameObjects().Select(root => root.GetComponent<SceneLoungeManager>()).First(manager => manager != null);

@@ -72,6 +72,17 @@ public class AvatarTests
     }
 
     [Fact]
+    public void AfterStory0sChapterTheLobbysAvatarScreenHasThePartsOfItsPack()
+    {
+        using var run = new GameRun();
+        // story 0's splash fetched the avatar pack from the story's own folder (Anthology1), which the lobby's avatar screen then takes
+        run.Play(StoryTests.ToChapter(ProfileTests.Chapter).Concat(new[] { StoryTests.Play[0], StoryTests.Play[1],
+            "tap SceneLobbyManager2.OnAvatarClick", "wait 300", "show SceneAvatarManager", "quit" }));
+        Assert.StartsWith("show SceneAvatarManager: shown | 2 | 2 | 2 |", run.Log.Single(l => l.StartsWith("show SceneAvatarManager")));
+        Assert.DoesNotContain(run.Log, l => l.StartsWith("Exception"));
+    }
+
+    [Fact]
     public void APartThePlayerDoesNotOwnIsLeftOutOfTheWardrobeUntilOwned()
     {
         using var run = new GameRun();

@@ -87,11 +87,12 @@ public class LobbyTests
     public void SettingsCloseAndAfterAnotherLanguageTheRestartedLobbyListsItsStoriesInIt()
     {
         using var run = new GameRun();
-        List<string> shownFr = null;
+        List<string> shownFr = null, titlesFr = null;
         const string Close = "tap /CommonUserInterface/settingsPopup/closeButton";
         PlayOnboarded("tap SceneLobbyManager2.OnSettingsClick", "wait 30", Close, "wait 60", "show CommonUserInterface.settingsPopup",
             "tap SceneLobbyManager2.OnSettingsClick", "wait 30", "tap PopupSettingsManager.OnLanguageClick", Close, "wait 60",
-            "tap GenericPopupManager.buttonPositive", "wait 400", (Action)(() => shownFr = ShownRows()), "quit");
+            "tap GenericPopupManager.buttonPositive", "wait 400", (Action)(() => shownFr = ShownRows()),
+            (Action)(() => titlesFr = UnityEngine.Object.FindObjectsOfType<ThumbnailItem>().Select(card => card.title.text).Distinct().ToList()), "quit");
         // the first close (nothing changed) asks nothing; the second, after the language changed, asks to restart, and the game restarts
         Assert.Contains("show CommonUserInterface.settingsPopup: hidden", run.Log);
         int restart = run.IndexOf("popup: importanttitle");
@@ -99,6 +100,7 @@ public class LobbyTests
         Assert.True(run.IndexOf("scene loaded: SceneRestart", restart) > 0 && run.IndexOf("scene loaded: SceneLobby2", restart) > 0);
         Assert.Equal(LanguageCode.fr, LanguageManager.Instance.GetSelectedLanguage());
         Assert.Equal(new[] { "Nouveautés: 0" }, shownFr);
+        Assert.Equal(new[] { "Anthologie exemple", "Ville de nuit" }, titlesFr);
         Assert.DoesNotContain(run.Log, l => l.StartsWith("Exception"));
     }
 

@@ -2,7 +2,8 @@
 // Anthology2) the story's focus card opens the lounge, which moves between them, and a look is selected
 // only when the player's gems afford its price (the lounge data prices cal's look at tier 2 and dan's at
 // tier 1, the server's gems per tier 500 and 20); a look bought stays owned after a restart, and isn't sold again.
-// The lounge's back returns to the lobby and it opens again; its shop lists the looks; a chapter's header opens its story's lounge.
+// The lounge's back returns to the lobby and it opens again; its shop lists the looks and closes before it by the back key;
+// a chapter's header opens its story's lounge.
 using System.IO;
 using System.Linq;
 using Xunit;
@@ -88,16 +89,22 @@ public class LoungeTests
     }
 
     [Fact]
-    public void TheLoungesShopListsTheLooksOfItsCharactersWithTheirGems()
+    public void TheLoungesShopListsTheLooksOfItsCharactersWithTheirGemsAndTheBackKeyClosesItThenTheLounge()
     {
         using var run = new GameRun();
         PromoCodes(run);
         run.Play(Story1Chapter.Concat(Card).Concat(new[] { "tap FocusItem.OpenLounge", "wait 300", "tap GenericPopupManager.buttonPositive", "wait 30",
-            "tap SceneLoungeManager.OnLoungeShopButtonClick", "wait 30", "show SkinShopItem" }));
+            "tap SceneLoungeManager.OnLoungeShopButtonClick", "wait 30", "show SkinShopItem",
+            "key Escape", "wait 30", "show CommonUserInterface.popupSkinShop", "show SceneLoungeManager", "key Escape", "wait 300", "show SceneLobbyManager2" }));
 
         string shop = run.Log.Single(l => l.StartsWith("show SkinShopItem"));
         Assert.StartsWith("show SkinShopItem: shown | 1 | dan", shop);
         Assert.Matches("dan .*>20<.* cal .*>500<", shop);
+        // the first back key closes the shop over the lounge, the second the lounge
+        Assert.Equal("show CommonUserInterface.popupSkinShop: hidden", run.Log.Single(l => l.StartsWith("show CommonUserInterface.popupSkinShop")));
+        Assert.StartsWith("show SceneLoungeManager: shown", Shown(run).Single());
+        Assert.Equal(UiScreenId.screenLobby, ScreenStack.PeekScreen());
+        Assert.DoesNotContain(run.Log, l => l.StartsWith("Exception"));
     }
 
     [Fact]

@@ -64,7 +64,7 @@ public class ProfileTests
     const string Choice = "tap /SceneStoryManager/playerCharacterPivot/dialogPlayerCharacterPrefab(Clone)/choicesPivot/";
 
     /// <summary>The sample chapter read to its end with free choices (wave, the flower, the charm), then the reward scene's continue.</summary>
-    static readonly string[] Chapter = { Next, Next, Next, Next, Choice + "choiceStandardPrefab(Clone)#1", Next, Next,
+    internal static readonly string[] Chapter = { Next, Next, Next, Next, Choice + "choiceStandardPrefab(Clone)#1", Next, Next,
         Choice + "choiceStandardPrefab(Clone)", Next, Choice + "choiceStat0Prefab(Clone)", Next, "wait 300", "tap SceneRewardManager.OnContinueClick", "wait 600" };
 
     /// <summary>The profile button; the first time, the profile is explained first and the explainer's continue button opens it.</summary>
@@ -408,6 +408,9 @@ public class ProfileTests
         Assert.StartsWith("shown", Show(run, "/SceneLobbyManager2/rewardFade").Single());
     }
 
+    /// <summary>The live event card's locked, popup and focus buttons, shown or hidden.</summary>
+    static string[] CardButtons(GameRun run) => new[] { "liveEventLocked", "openPopUpButton", "openFocusButton" }.Select(b => Show(run, "CardItem." + b).Single()).ToArray();
+
     static JSONNode FreeTea(long startsAt, long endsAt) => JSON.Parse("[{\"eventType\":1,\"liveEventId\":\"tea\",\"freePassIndex\":\"1\",\"startsAt\":"
         + startsAt + ",\"endsAt\":" + endsAt + "}]");
 
@@ -416,10 +419,12 @@ public class ProfileTests
     {
         using var run = new GameRun();
         long now = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
-        // an event starting in 3 h: its card counts down to its start and says it is soon; story 1's chapter costs its tea
+        // an event starting in 3 h: its card counts down to its start and offers only its locked button, which says it is soon;
+        // story 1's chapter costs its tea
         StartInTheLobby(run, data => data["LiveEvents"]["le"] = FreeTea(now + 10800, now + 21600));
         Assert.Matches(@"^""02:59:\d\d""$", Show(run, "CardItem.openPopUpTimerText").Single());
-        LobbyTests.Do("tap CardItem.openPopUpButton", "wait 10");
+        Assert.Equal(new[] { "shown", "hidden", "hidden" }, CardButtons(run));
+        LobbyTests.Do("tap CardItem.liveEventLocked", "wait 10");
         Assert.Contains("eventsoon", LobbyTests.ShownPopup().textBody.text);
         LobbyTests.Do("tap GenericPopupManager.buttonPositive");
         // its free pass is not given before it starts: refused, nothing kept, no success and no restart
@@ -437,6 +442,7 @@ public class ProfileTests
         SetServer(run, server, Me);
         run.Restart(new[] { "wait 200" }.Concat(LoungeTests.Card).ToArray());
         Assert.Equal("(hidden) \"\"", Show(run, "SceneLobbyManager2.teaTextCost").Single());
+        Assert.Equal(new[] { "hidden", "hidden", "shown" }, CardButtons(run));
 
         // after its end: the card says so, and the chapter costs its tea again
         while (DateTimeOffset.UtcNow.ToUnixTimeSeconds() <= end) System.Threading.Thread.Sleep(250);
