@@ -21,9 +21,19 @@ public static partial class SceneTable
             "SceneStoryAssetPackManager = SceneStoryAssetPackManager",
             "SceneStoryAssetPackManager/envStreet = StoryEnvironmentManager",
             "SceneStoryAssetPackManager.environmentsBackList = @SceneStoryAssetPackManager/envStreet");
-        // a card's view: the scene of the Common pack assetbundlecutsceneview
+        // a card's view: the scene of the Common pack assetbundlecutsceneview. Shown over the lobby, it holds the views'
+        // semaphore; its back button, which the view shows as the card is revealed, closes it and answers the back key;
+        // its description and card info fade in, and out as the card is revealed
         Add("SceneCutsceneView",
-            "CutsceneView = CutsceneViewManager");
+            "CutsceneView = CutsceneViewManager SemaphoreManager",
+            "SemaphoreManager.semaphoreTag = views",
+            "CutsceneView/backButton = Button SystemBackButtonManager",
+            "SystemBackButtonManager.checkAgainstSemaphoreTag = popups",
+            "Button.go.active = False",
+            "CutsceneView/descriptionText = CanvasGroup AnimationCanvasGroupAlpha",
+            "AnimationCanvasGroupAlpha.endAlpha = 1",
+            "CutsceneView/cardInfo = CanvasGroup AnimationCanvasGroupAlpha",
+            "AnimationCanvasGroupAlpha.endAlpha = 1");
         Add("SceneLobby2",
             "LobbyUserInterface/popupCardOptions = PopupCardOptions CanvasGroup AnimatedPopupManager",
             "PopupCardOptions.animatedPopupManager = @LobbyUserInterface/popupCardOptions");
@@ -33,6 +43,10 @@ public static partial class SceneTable
             if (scene.name == "SceneStory0AssetPack1")
                 foreach (GameObject root in scene.GetRootGameObjects())
                     if (root.GetComponent<SceneStoryAssetPackManager>() is SceneStoryAssetPackManager pack) pack.chapterInk = null;
+            if (scene.name == "SceneCutsceneView")
+                foreach (GameObject root in scene.GetRootGameObjects())
+                    if (root.GetComponent<CutsceneViewManager>() is CutsceneViewManager view)
+                        view.backButton.GetComponent<UnityEngine.UI.Button>().onClick.AddListener(() => view.Hide());
             if (scene.name != "SceneLobby2") return;
             PopupCardOptions popup = Object.FindObjectOfType<LobbyUserInterface>().popupCardOptions;
             popup.useAsLoadingTheme.onClick.AddListener(popup.OnUseAsLoadingThemeClick);

@@ -28,6 +28,9 @@ public static partial class SceneTable
         "ChapterSnapshotObject.otherChapterIncompleted = CanvasGroup",
         "ChapterSnapshotObject.infoButton = Button",
         "ChapterSnapshotObject.restartButton = Button",
+        "ChapterSnapshotObject.snapshotButton = Button",
+        // the row's buttons tap its handlers, as the prefab wires them
+        "ChapterSnapshotsItem.chapterSnapshotObjectPrefab = ChapterSnapshotRowButtons",
     };
 
     // scene objects that two components of SceneLobby2 share ("Type.field = Type.field" or "= Type" itself)
@@ -101,6 +104,7 @@ public static partial class SceneTable
             "SemaphoreManager.semaphoreTag = views",
             "SceneLobbyManager2/focusFade/focusItem/closeButton = SystemBackButtonManager",
             "SystemBackButtonManager.checkAgainstSemaphoreTag = popups",
+            "SceneLobbyManager2/focusFade/focusItem/restartButton = Button",
             "SceneLobbyManager2/lobbySearchBar = SemaphoreManager",
             "SemaphoreManager.semaphoreTag = views",
             "SceneLobbyManager2/lobbySearchBar/closeButton = Button SystemBackButtonManager",
@@ -148,6 +152,8 @@ public static partial class SceneTable
             // the focus card's close button closes it, the search bar's closes the search (the search button's second press)
             FocusItem focus = lobby.focusItem.GetComponent<FocusItem>();
             focus.closeButton.onClick.AddListener(focus.CloseFocus);
+            // its replay button opens the replay list
+            focus.restartButton.GetComponent<UnityEngine.UI.Button>().onClick.AddListener(lobby.OnRestartClick);
             lobby.lobbySearchBar.transform.Find("closeButton").GetComponent<UnityEngine.UI.Button>().onClick.AddListener(lobby.OnSearchButtonClick);
             // the save slots panel and the replay list sit in their backdrops, which the focus card shows as they open
             focus.saveSlotsItem.transform.SetParent(focus.saveSlotsFade.transform, false);
@@ -224,5 +230,17 @@ public static partial class SceneTable
         var go = new GameObject(name, typeof(RectTransform));
         go.transform.SetParent(parent, false);
         return go;
+    }
+}
+
+/// <summary>A replay row's buttons tap the row's own handlers, as the prefab wires them; a row cloned from it carries this too.</summary>
+public class ChapterSnapshotRowButtons : MonoBehaviour
+{
+    void Awake()
+    {
+        var row = GetComponent<ChapterSnapshotObject>();
+        row.restartButton.GetComponent<UnityEngine.UI.Button>().onClick.AddListener(row.OnRestartButtonClick);
+        row.infoButton.GetComponent<UnityEngine.UI.Button>().onClick.AddListener(row.OnInfoButtonClick);
+        row.snapshotButton.GetComponent<UnityEngine.UI.Button>().onClick.AddListener(row.OnSelectionButtonClick);
     }
 }

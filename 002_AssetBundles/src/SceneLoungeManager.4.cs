@@ -746,6 +746,7 @@ public partial class SceneLoungeManager : MonoBehaviour {
 	private void LeaveLoungeScreen() {
 		EventDispatcher.Instance.Dispatch(onLoungeScreenLeft, 0f);
 		StartCoroutine(RunLoungeSequence());
+		StartCoroutine(HideLoungeRoutine());
 	}
 	/// <summary>
 	/// Hides the extra panel. A panel that is inactive or already transparent skips the tween.

@@ -116,19 +116,28 @@ public class ContentTests
     }
 
     [Fact]
-    public void ACardsViewOpensFromTheLobbysCardOptionsWithItsEnvironment()
+    public void ACardsViewOpensFromTheLobbysCardOptionsWithItsEnvironmentAndClosesByItsBackButtonAndTheBackKey()
     {
         using var run = new GameRun();
-        // the wheel button fetches the card tables (the server's sample card, which a new player owns); the card options open on it
+        bool shown = false;
+        // the wheel button fetches the card tables (the server's sample card, which a new player owns); the card options open on it;
+        // once its back button shows, the back key closes the view; opened again, it closes by its back button
         StartToLobby(run, "tap SceneLobbyManager2.OnWheelOfFortuneClick", "wait 100", "tap GenericPopupManager.buttonPositive", "wait 30",
-            "tap SceneLobbyManager2.ShowCardOptionsOrDownload", "wait 100", "tap PopupCardOptions.viewCard", "wait 200");
+            "tap SceneLobbyManager2.ShowCardOptionsOrDownload", "wait 100", "tap PopupCardOptions.viewCard", "wait 200", (Action)(() =>
+            {
+                CutsceneViewManager view = AssetsManager.Instance2.cutsceneViewManager;
+                shown = view.gameObject.activeInHierarchy && view.content.activeSelf
+                    && view.environmentsBackPivot.transform == UnityEngine.Object.FindObjectOfType<StoryEnvironmentManager>().transform.parent;
+            }), "wait 200", "key Escape", "wait 100", "show PopupCardOptions",
+            "tap PopupCardOptions.viewCard", "wait 400", "tap /CutsceneView/backButton", "wait 100", "show PopupCardOptions");
         string log = string.Join("\n", run.Log);
         // the view's pack and the card's asset pack are fetched, and the view shows the card's environment
         int view = run.IndexOf("scene loaded: SceneCutsceneView (Additive)", run.IndexOf("> tap PopupCardOptions.viewCard"));
         Assert.True(view > 0 && run.IndexOf("scene loaded: SceneStory0AssetPack1 (Additive)", view) > 0, log);
-        CutsceneViewManager cardView = AssetsManager.Instance2.cutsceneViewManager;
-        Assert.True(cardView.gameObject.activeInHierarchy && cardView.content.activeSelf, log);
-        Assert.Equal(cardView.environmentsBackPivot.transform, UnityEngine.Object.FindObjectOfType<StoryEnvironmentManager>().transform.parent);
+        Assert.True(shown, log);
+        // each close leaves the view, and the card options come back; the lobby asks nothing
+        Assert.Equal(2, run.Log.Count(l => l.StartsWith("show PopupCardOptions: shown")));
+        Assert.DoesNotContain(run.Log, l => l.StartsWith("popup: areyousure"));
         Assert.DoesNotContain(run.Log, l => l.Contains("Exception"));
     }
 

@@ -2,7 +2,7 @@
 // Anthology2) the story's focus card opens the lounge, which moves between them, and a look is selected
 // only when the player's gems afford its price (the lounge data prices cal's look at tier 2 and dan's at
 // tier 1, the server's gems per tier 500 and 20); a look bought stays owned after a restart, and isn't sold again.
-// The lounge's back returns to the lobby and it opens again; its shop lists the looks; a chapter's header opens its story's lounge.
+// The lounge's back returns to the lobby and it opens again, the focus card it opened from closing again; its shop lists the looks; a chapter's header opens its story's lounge.
 using System.IO;
 using System.Linq;
 using Xunit;
@@ -85,6 +85,21 @@ public class LoungeTests
         Assert.Equal(new[] { 10 }, Account.Instance2.BannedIds);
         Assert.Equal(0, Account.Instance2.Gems.Value());
         Assert.Equal(0, WheelTests.ServerData(run)["sp0"].AsInt);
+    }
+
+    [Fact]
+    public void AfterTheFocusCardsLoungeIsLeftTheBackKeyAndTheCardsCloseButtonCloseTheFocusCard()
+    {
+        using var run = new GameRun();
+        PromoCodes(run);
+        const string Back = "tap /SceneLoungeManager/storyInterfaceHeaderManager/ButtonBack";
+        // the lounge from story 1's focus card (its tutorial popup the first time) and its back: the back key closes the card, then its close button
+        run.Play(Story1Chapter.Concat(Card).Concat(new[] { "tap FocusItem.OpenLounge", "wait 300", "tap GenericPopupManager.buttonPositive", "wait 30", Back, "wait 300",
+            "key Escape", "wait 60", "show SceneLobbyManager2.focusFade" }).Concat(Card).Concat(new[] { "tap FocusItem.OpenLounge", "wait 300", Back, "wait 300",
+            "tap /SceneLobbyManager2/focusFade/focusItem/closeButton", "wait 60", "show SceneLobbyManager2.focusFade" }));
+
+        Assert.Equal(new[] { "hidden", "hidden" }, run.Log.Where(l => l.StartsWith("show SceneLobbyManager2.focusFade")).Select(l => l.Split(": ")[1]));
+        Assert.DoesNotContain(run.Log, l => l.StartsWith("Exception"));
     }
 
     [Fact]
