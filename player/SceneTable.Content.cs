@@ -5,8 +5,9 @@
 // lobby's card options popup (PopupCardOptions, which LobbyUserInterface opens) slides and fades itself;
 // its "use as loading theme" button (hidden but for a card view no caller opens) taps OnUseAsLoadingThemeClick,
 // as the scene wires it, and its view button taps OnViewCardClick, which opens the card's view (SceneCutsceneView,
-// named by the Common pack assetbundlecutsceneview). The cards a player owns are listed in the profile and on its friends page with their
-// card item prefab (ContentCardItem).
+// named by the Common pack assetbundlecutsceneview); its send-gift button (shown while the card has a gift copy, its
+// locked one else) taps OnSendGiftClick (the locked one OnSendGiftLockedClick), its collect button OnCollectGiftClick.
+// The cards a player owns are listed in the profile and on its friends page with their card item prefab (ContentCardItem).
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
@@ -37,6 +38,9 @@ public static partial class SceneTable
             PopupCardOptions popup = Object.FindObjectOfType<LobbyUserInterface>().popupCardOptions;
             popup.useAsLoadingTheme.onClick.AddListener(popup.OnUseAsLoadingThemeClick);
             popup.viewCard.onClick.AddListener(popup.OnViewCardClick);
+            popup.sendGift.onClick.AddListener(popup.OnSendGiftClick);
+            popup.sendGiftLocked.onClick.AddListener(popup.OnSendGiftLockedClick);
+            popup.collectCard.onClick.AddListener(popup.OnCollectGiftClick);
             foreach (Transform item in Object.FindObjectOfType<SceneLobbyManager2>().profileItem2.GetComponentsInChildren<Transform>(true))
                 if (item.name == "cardItem") item.gameObject.AddComponent<ContentCardItem>();
         };

@@ -2,10 +2,10 @@
 // each inside its backdrop (the lobby shows the backdrop and scales the panel in; the panel closes by
 // hiding its parent), and the daily reward popups, all hidden until the lobby opens them. Rows can
 // only add components, so the panels are put into their backdrops and hidden when the scene has
-// loaded, as the scene file holds them; the friends tab's button gets its press then too. The popups
-// that slide in carry their own CanvasGroup and AnimatedPopupManager (the input popups start hidden),
-// the scroll views their viewport, and the start scene's language manager the reading languages the
-// game ships. The friend row and the theme row that the pages clone are prefabs, not rows of the pages.
+// loaded, as the scene file holds them; the friends tab's button and the friends page's gift icon get
+// their press then too. The popups that slide in carry their own CanvasGroup and AnimatedPopupManager
+// (the input popups start hidden), the scroll views their viewport, and the start scene's language
+// manager the reading languages the game ships. The friend row and the theme row that the pages clone are prefabs, not rows of the pages.
 using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -38,6 +38,9 @@ public static partial class SceneTable
             "CommonUserInterface/popupProfileSaveCutsceneInput = PopupProfileSaveCutsceneInput CanvasGroup AnimatedPopupManager",
             "PopupProfileSaveCutsceneInput.animatedPopupManager = @CommonUserInterface/popupProfileSaveCutsceneInput",
             "PopupProfileSaveCutsceneInput.go.active = False",
+            // the notice popup the profile's message queue shows
+            "CommonUserInterface/popupGenericNotification = PopupGenericNotification CanvasGroup AnimatedPopupManager",
+            "PopupGenericNotification.animatedPopupManager = @CommonUserInterface/popupGenericNotification",
             // the passes screen (the profile's pass offer) with its two pass thumbnails
             "CommonUserInterface/popupGamePasses = PassesItem CanvasGroup AnimatedPopupManager",
             "PassesItem.animatedPopupManager = @CommonUserInterface/popupGamePasses",
@@ -82,6 +85,8 @@ public static partial class SceneTable
             "SceneLobbyManager2/profileItem2/topMatchItemsParent = GridLayoutGroup",
             "SceneLobbyManager2/profileItem2/topMatchOngoingItemsParent = GridLayoutGroup",
             "SceneLobbyManager2/profileItem2/contentFriendsPage/incommingGiftsThumbAnimation = ImageFrameAnimation",
+            // the gifts received: the icon with their count, a button that opens them (wired as the scene loads)
+            "SceneLobbyManager2/profileItem2/contentFriendsPage/incommingGifts = Button",
             // the friends events counter sits on its own badge, which the profile shows and hides
             "SceneLobbyManager2/profileItem2/friendsEventsBadge = CanvasGroup",
             "SceneLobbyManager2/profileItem2/friendsEventsBadge/friendsEventsCountText = TextMeshProUGUI",
@@ -154,6 +159,7 @@ public static partial class SceneTable
             }
             profile.Find("friends").GetComponent<UnityEngine.UI.Button>().onClick.AddListener(() =>
                 profile.GetComponent<ProfileItem2>().FadeIn(profile.Find("contentFriendsPage").gameObject));
+            profile.Find("contentFriendsPage/incommingGifts").GetComponent<UnityEngine.UI.Button>().onClick.AddListener(profile.GetComponent<ProfileItem2>().CollectIncomingGifts);
             profile.SetParent(lobby.profileFade2.transform, false);
             profile.Find("closeButton").GetComponent<UnityEngine.UI.Button>().onClick.AddListener(profile.GetComponent<ProfileItem2>().CloseFocus);
             lobby.rewardItem.transform.SetParent(lobby.rewardFade.transform, false);

@@ -163,7 +163,7 @@ public partial class ProfileItem2 : MonoBehaviour {
         EventDispatcher.Instance.Subscribe(onBackendRequestShareHardSuccess, ShowFriendRequestShareResult);
         EventDispatcher.Instance.Subscribe(onBackendRequestShareHardException, ShowBackendErrorPopup3);
         EventDispatcher.Instance.Subscribe(onFriendsCurrencyPopupCollect, RequestGiftCollection);
-        EventDispatcher.Instance.Subscribe(onBackendRequestCollectGiftSuccess, AddFriendFromCollectedGift);
+        EventDispatcher.Instance.Subscribe(onBackendRequestCollectGiftSuccess, OnGiftCollected);
         EventDispatcher.Instance.Subscribe(onBackendRequestCollectGiftException, ResetAfterBackendError);
         EventDispatcher.Instance.Subscribe(AllCollectableCardsDownloadSuccess, OnAllCollectableCardsDownloaded);
         EventDispatcher.Instance.Subscribe(AllCollectableCardsDownloadFailed, OnCardDownloadFailed);

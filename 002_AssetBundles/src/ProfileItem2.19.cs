@@ -51,7 +51,7 @@ public partial class ProfileItem2 : MonoBehaviour
 		EventDispatcher.Instance.UnsubscribeC(onBackendRequestShareHardSuccess, new UnityAction(ShowFriendRequestShareResult));
 		EventDispatcher.Instance.UnsubscribeC(onBackendRequestShareHardException, new UnityAction(ShowBackendErrorPopup3));
 		EventDispatcher.Instance.UnsubscribeC(onFriendsCurrencyPopupCollect, new UnityAction(RequestGiftCollection));
-		EventDispatcher.Instance.UnsubscribeC(onBackendRequestCollectGiftSuccess, new UnityAction(AddFriendFromCollectedGift));
+		EventDispatcher.Instance.UnsubscribeC(onBackendRequestCollectGiftSuccess, new UnityAction(OnGiftCollected));
 		EventDispatcher.Instance.UnsubscribeC(onBackendRequestCollectGiftException, new UnityAction(ResetAfterBackendError));
 		EventDispatcher.Instance.UnsubscribeC(AllCollectableCardsDownloadSuccess, new UnityAction(OnAllCollectableCardsDownloaded));
 		EventDispatcher.Instance.UnsubscribeC(AllCollectableCardsDownloadFailed, new UnityAction(OnCardDownloadFailed));

@@ -248,6 +248,17 @@ public partial class ProfileItem2 : MonoBehaviour
 		ViewCutscene(record);
 	}
 
+	private void OnGiftCollected()
+	{
+		// As after a gift sent, the connecting overlay goes first. The friends page then counts the gifts
+		// the collection's answer left in the account's profile, which the gift loop takes the next from,
+		// and the loop moves on.
+		CommonUserInterface.Instance.HideConnectingAnimation();
+		viewedProfile = Account.Instance2.Profile;
+		OnNeedToUpdateIncomingGiftsSection();
+		AddFriendFromCollectedGift();
+	}
+
 	private void AddFriendFromCollectedGift()
 	{
 		// achievementsData and isCollectingGift are cleared even when no friend request is sent,

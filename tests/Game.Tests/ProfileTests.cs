@@ -217,32 +217,45 @@ public class ProfileTests
     }
 
     [Fact]
-    public void AFriendsLetterAndCardGiftWithALetterReachThePlayerWhoReadsTheLetterAndCollectsTheCard()
+    public void AFriendsLetterAndCardGiftsReachThePlayerWhoReadsTheLetterAndCollectsTheGiftsOneAfterAnother()
     {
         // device A: a new player who has read a chapter
         using var a = new GameRun();
         a.Play(StoryTests.ToChapter(Chapter));
         string alice = Me;
-        // device B, on the same server (its server folder is A's), friends with A on the server
+        // device B, on the same server (its server folder is A's), friends with A (named Alice) on the server;
+        // B holds one gift copy of the card, as an operator sets it
         using var b = new GameRun();
         Directory.CreateSymbolicLink(Path.Combine(b.DataDir, "server"), Path.Combine(a.DataDir, "server"));
         StartInTheLobby(b, data =>
         {
             data["frds"] = JSON.Parse("[\"" + alice + "\"]");
+            data["gftcds"] = JSON.Parse("[0]");
             JSONObject other = Server(b, alice);
             other["frds"] = JSON.Parse("[\"" + Me + "\"]");
+            other["prof"]["nick"] = Base64("Alice");
             SetServer(b, other, alice);
         }, read: true);
+        string bob = Me;
         OpenProfile();
         // B's letter, then B's card with a letter (the card options' message, typed in the same input popup)
-        LobbyTests.Do("tap " + Profile + "/friends", "wait 30", "tap " + FriendRow + "/showFriendRequestOptionsButton", "wait 30",
+        // from the card options' send button: the copy is taken, and the options show the lock
+        string options = "tap " + FriendRow + "/showFriendRequestOptionsButton";
+        LobbyTests.Do("tap " + Profile + "/friends", "wait 30", options, "wait 30",
             "tap FriendsPopupManager.OnSendMessage", "wait 30", "tap ProfileItem2.OnFriendsMessageHistorySendMessageClick", "wait 30",
             "type PopupProfileMessageInput.textInput See you soon", "tap PopupProfileMessageInput.OnEndEdit", "wait 30",
             "tap GenericPopupManager.buttonPositive", "wait 60", "tap ProfileItem2.OnFriendsPageBackButtonClick", "wait 30",
-            "tap " + Profile + "/friends", "wait 30", "tap " + FriendRow + "/showFriendRequestOptionsButton", "wait 30",
+            "tap " + Profile + "/friends", "wait 30", options, "wait 30",
             "tap FriendsPopupManager.OnSendPrem", "wait 60", "tap PopupCardOptions.OnButtonEditClick", "wait 30",
             "type PopupProfileMessageInput.textInput A card for you", "tap PopupProfileMessageInput.OnEndEdit", "wait 30",
-            "tap PopupCardOptions.OnSendGiftClick", "wait 30", "tap GenericPopupManager.buttonPositive", "wait 60", "tap ProfileItem2.CloseFocus", "wait 30");
+            "tap PopupCardOptions.sendGift", "wait 30", "tap GenericPopupManager.buttonPositive", "wait 60", "tap GenericPopupManager.Hide", "wait 30",
+            options, "wait 30", "tap FriendsPopupManager.OnSendPrem", "wait 60");
+        Assert.Equal("shown", Show(b, "PopupCardOptions.lockZone").Single());
+        Assert.Equal("[]", Server(b, bob)["gftcds"].ToString());
+        // the profile again (its tip on the second visit)
+        LobbyTests.Do("tap PopupCardOptions.OnCloseClick", "wait 30", "tap ProfileItem2.CloseFocus", "wait 30");
+        OpenProfile();
+        LobbyTests.Do("tap GenericPopupManager.Hide", "wait 30", "tap ProfileItem2.CloseFocus", "wait 30");
 
         // A again: the friends tab shows B's letter, which A reads
         Environment.SetEnvironmentVariable("GAME_DATA_DIR", a.DataDir);
@@ -253,14 +266,59 @@ public class ProfileTests
         Assert.EndsWith("| See you soon", Show(a, "FriendsLetterPopupManager").Single());
         LobbyTests.Do("tap FriendsLetterPopupManager.OnProceedClick", "wait 120");
         Assert.Single(Server(a, alice)["inbox"].Children);
-        // B's gift: its popup, then the card with B's letter, collected: the card is A's on the server
-        LobbyTests.Do("tap ProfileItem2.CollectIncomingGifts", "wait 60");
+        // B's gift on the page's gift icon: its popup, then the card with B's letter, collected: the card is A's
+        // on the server, the overlay goes and the icon with it
+        const string Gifts = Profile + "/contentFriendsPage/incommingGifts";
+        Assert.Equal("\"1\"", Show(a, "ContentFriendsPage.incommingGiftsCountText").Single());
+        LobbyTests.Do("tap " + Gifts, "wait 60");
         Assert.StartsWith("shown", Show(a, "FriendsMessagePopupManager").Single());
         LobbyTests.Do("tap FriendsMessagePopupManager.OnProceedClick", "wait 120");
         Assert.Equal("\"\"A card for you\"\"", Show(a, "PopupCardOptions.messageToFriend").Single());
-        LobbyTests.Do("tap PopupCardOptions.OnCollectGiftClick", "wait 120");
+        LobbyTests.Do("tap PopupCardOptions.collectCard", "wait 120");
         Assert.Equal(0, Server(a, alice)["inbox"].Count);
         Assert.Equal("[0,0]", Server(a, alice)["colcds"].ToString());
+        Assert.Equal("hidden", Show(a, "/CommonUserInterface/connectingAnimation").Single());
+        Assert.Equal("hidden", Show(a, Gifts).Single());
+
+        // B again, given two more copies: the daily gift, then a card to A's user id; one to a nickname no player
+        // has is refused (the copy kept), one to A's nickname goes
+        Environment.SetEnvironmentVariable("GAME_DATA_DIR", b.DataDir);
+        SyncTests.NewProcess();
+        JSONObject copies = Server(b, bob);
+        copies["gftcds"] = JSON.Parse("[0,0]");
+        SetServer(b, copies, bob);
+        b.Restart("wait 200");
+        OpenProfile();
+        string[] ByIdOrNickname(string button, string name) => new[] { "tap ProfileItem2.OnSendGiftByUID", "wait 60", "tap PopupCardOptions.sendGift", "wait 60",
+            "tap GenericPopupManager." + button, "wait 60", "type PopupProfileUIDInput.textInput " + name, "tap PopupProfileUIDInput.OnEndEdit", "wait 30",
+            "tap GenericPopupManager.buttonPositive", "wait 60" };
+        LobbyTests.Do("tap " + Profile + "/friends", "wait 30", options, "wait 30", "tap FriendsPopupManager.OnSendSimple", "wait 10",
+            "tap GenericPopupManager.buttonPositive", "wait 30", "tap GenericPopupManager.Hide", "wait 30",
+            // the gifts' tip, the first time
+            "tap ProfileItem2.OnSendGiftByUID", "wait 30", "tap GenericPopupManager.buttonPositive", "wait 30", "tap PopupCardOptions.OnCloseClick", "wait 30");
+        LobbyTests.Do(ByIdOrNickname("buttonPositive", alice));
+        LobbyTests.Do("tap GenericPopupManager.Hide", "wait 30");
+        LobbyTests.Do(ByIdOrNickname("buttonNegative", "nobody"));
+        Assert.Equal(LocalizationManager2.Instance.GetLocalizedText("socialrequestsharegr10"), LobbyTests.ShownPopup().textBody.text);
+        LobbyTests.Do("tap GenericPopupManager.buttonPositive", "wait 30");
+        LobbyTests.Do(ByIdOrNickname("buttonNegative", "Alice"));
+        Assert.Equal("[]", Server(b, bob)["gftcds"].ToString());
+        Assert.Equal(new[] { "0", "1", "1" }, Server(b, alice)["inbox"].Children.Select(g => (string)g["gft"]["type"]));
+
+        // A again: the three gifts one after another in the same session, the diamond and both cards
+        Environment.SetEnvironmentVariable("GAME_DATA_DIR", a.DataDir);
+        SyncTests.NewProcess();
+        a.Restart("wait 200");
+        OpenProfile();
+        LobbyTests.Do("tap GenericPopupManager.Hide", "wait 30", "tap " + Profile + "/friends", "wait 120");
+        Assert.Equal("\"3\"", Show(a, "ContentFriendsPage.incommingGiftsCountText").Single());
+        LobbyTests.Do("tap " + Gifts, "wait 60", "tap FriendsMessagePopupManager.OnProceedClick", "wait 120");
+        for (int card = 0; card < 2; card++)
+            LobbyTests.Do("tap FriendsMessagePopupManager.OnProceedClick", "wait 120", "tap PopupCardOptions.collectCard", "wait 120");
+        Assert.Equal(0, Server(a, alice)["inbox"].Count);
+        Assert.Equal("[0,0,0,0]", Server(a, alice)["colcds"].ToString());
+        Assert.Equal("hidden", Show(a, Gifts).Single());
+        Assert.DoesNotContain(a.Log.Concat(b.Log), l => l.StartsWith("Exception"));
     }
 
     [Fact]

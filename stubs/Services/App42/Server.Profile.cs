@@ -7,7 +7,8 @@
 //   "fdata". A profile the game marked "off" (a text WordFilter flags) is not shown to others.
 // - data["frds"] friends, data["freq"] friend requests received (player names), data["inbox"] gifts
 //   ({"pid", "csuid": the gift's id, "gft": {"type": 0 currency, 1 card, "h", "e", "c", "msg64"}}) and letters
-//   ({"pid", "msg64"}) received, data["chat"][pid] the letters between two players.
+//   ({"pid", "msg64"}) received, data["chat"][pid] the letters between two players, data["gftcds"] the card ids of
+//   the player's gift copies (one entry a copy, as an operator stores them; a card gift takes one).
 // - the daily login reward (basicSync "dr") and the returning player's reward ("rr"), the daily reward
 //   calendar (getDailyRewards / collectDailyRewardCalendar "drc"): rewards from data["DailyRewards"]["drt"]
 //   rows {"k": reward kind, "a": amount} per calendar day (the default table below when none is stored);
@@ -240,8 +241,10 @@ namespace com.shephertz.app42.paas.sdk.csharp
         /// The friend operations sent with a profile request ("ops"): a request by user id (fruid) or by nickname
         /// (frnick: the lowercased nickname in base64), accepting (fraccpid), rejecting (frrjctpid) and deleting
         /// (frdelpid) a friend, a diamond sent to a friend (frsendh), a letter (frsmpid, frsmmsg64), a card gift
-        /// with a letter (frsgcpid, frsgccid, frsgcmsg64), a gift collected (frcgft, frcgftsuid: its card or
-        /// currency is the player's, which the basicSync of the same call answers) and a letter read (frcmpid).
+        /// with a letter to a friend, or to a player by user id or nickname (frsgcpid, frsgcuid, frsgcnick, frsgccid,
+        /// frsgcmsg64; refused with frsendhres 10 for no such player, 12 for no gift copy of the card), a gift
+        /// collected (frcgft, frcgftsuid: its card or currency is the player's, which the basicSync of the same call
+        /// answers) and a letter read (frcmpid).
         /// Results go back in "ops".
         /// </summary>
         static void FriendOperations(string player, JSONObject data, JSONObject ops, JSONObject results)
@@ -249,12 +252,7 @@ namespace com.shephertz.app42.paas.sdk.csharp
             string me = player ?? "player";
             if (ops["fruid"] != null || ops["frnick"] != null)
             {
-                string found = null;
-                foreach (var other in OtherPlayers(player))
-                {
-                    if (ops["fruid"] != null ? (string)other.Value["duid"] == (string)ops["fruid"]
-                        : (string)ops["frnick"] == Nickname64(other.Value)) found = other.Key;
-                }
+                string found = FindPlayer(player, ops["fruid"], ops["frnick"]);
                 if (found == null)
                 {
                     results["fruidres"] = 0;
@@ -328,21 +326,35 @@ namespace com.shephertz.app42.paas.sdk.csharp
                 SavePlayer(pid, other);
                 results["frsendhres"] = 1;
             }
-            if (ops["frsgcpid"] != null)
+            if (ops["frsgcpid"] != null || ops["frsgcuid"] != null || ops["frsgcnick"] != null)
             {
-                string pid = ops["frsgcpid"];
-                JSONObject other = LoadPlayer(pid);
-                var gift = new JSONObject();
-                gift["type"] = 1;
-                gift["c"] = ops["frsgccid"].AsInt;
-                if (ops["frsgcmsg64"] != null)
+                // a card gift to a friend, or to the player with that user id or nickname: one of the sender's gift
+                // copies of the card ("gftcds", which the basicSync of the same call answers); a player not found or
+                // a copy the sender doesn't hold is refused
+                string pid = ops["frsgcpid"] != null ? ops["frsgcpid"] : FindPlayer(player, ops["frsgcuid"], ops["frsgcnick"]);
+                if (!(data["gftcds"] is JSONArray copies)) data["gftcds"] = copies = new JSONArray();
+                int copy = copies.Children.ToList().FindIndex(c => c.AsInt == ops["frsgccid"].AsInt);
+                if (pid == null || copy < 0)
                 {
-                    gift["msg64"] = (string)ops["frsgcmsg64"];
-                    KeepLetter(me, data, pid, other, (string)ops["frsgcmsg64"]);
+                    results["frsendhres"] = pid == null ? 10 : 12;
                 }
-                Receive(other, me, gift);
-                SavePlayer(pid, other);
-                results["frsendhres"] = 1;
+                else
+                {
+                    copies.Remove(copy);
+                    if (ReferenceEquals(syncData, data)) FillSync(data, syncPayload);
+                    JSONObject other = LoadPlayer(pid);
+                    var gift = new JSONObject();
+                    gift["type"] = 1;
+                    gift["c"] = ops["frsgccid"].AsInt;
+                    if (ops["frsgcmsg64"] != null)
+                    {
+                        gift["msg64"] = (string)ops["frsgcmsg64"];
+                        KeepLetter(me, data, pid, other, (string)ops["frsgcmsg64"]);
+                    }
+                    Receive(other, me, gift);
+                    SavePlayer(pid, other);
+                    results["frsendhres"] = 1;
+                }
             }
             if (ops["frcgft"] != null && TakeFromInbox(data, ops["frcgft"], ops["frcgftsuid"], true) is JSONNode collected)
             {
@@ -359,6 +371,17 @@ namespace com.shephertz.app42.paas.sdk.csharp
             {
                 TakeFromInbox(data, ops["frcmpid"], null, false);
             }
+        }
+
+        /// <summary>The other player with that user id ("duid"), or else with that nickname (lowercased, in base64); null if none.</summary>
+        static string FindPlayer(string player, string uid, string nick64)
+        {
+            string found = null;
+            foreach (var other in OtherPlayers(player))
+            {
+                if (uid != null ? (string)other.Value["duid"] == uid : nick64 != null && nick64 == Nickname64(other.Value)) found = other.Key;
+            }
+            return found;
         }
 
         /// <summary>A gift into a player's inbox, under an id of its own ("csuid").</summary>
