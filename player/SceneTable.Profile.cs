@@ -5,7 +5,8 @@
 // loaded, as the scene file holds them; the friends tab's button and the friends page's gift icon get
 // their press then too. The popups that slide in carry their own CanvasGroup and AnimatedPopupManager
 // (the input popups start hidden), the scroll views their viewport, and the start scene's language
-// manager the reading languages the game ships. The friend row and the theme row that the pages clone are prefabs, not rows of the pages.
+// manager the reading languages the game ships. The friend row and the theme row that the pages clone
+// are prefabs, not rows of the pages.
 using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
