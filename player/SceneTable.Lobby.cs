@@ -74,6 +74,9 @@ public static partial class SceneTable
             // the focus card's replay list over its backdrop
             "SceneLobbyManager2/focusFade/focusItem/chapterSnapshotsFade = CanvasGroup",
             "SceneLobbyManager2/focusFade/focusItem/chapterSnapshotsItem = ChapterSnapshotsItem",
+            // its close button, which answers the back key unless a popup is open over it (the focus card's is off while the list is open)
+            "SceneLobbyManager2/focusFade/focusItem/chapterSnapshotsItem/closeButton = Button SystemBackButtonManager",
+            "SystemBackButtonManager.checkAgainstSemaphoreTag = popups",
             "SceneLobbyManager2/playButton = Button Image CanvasGroup HorizontalLayoutGroup AnimationButtonFlash",
             "Button.targetGraphic = @SceneLobbyManager2/playButton",
             "SceneLobbyManager2/logoBackgroundMask = AnimationTranslation AnimationCanvasGroupAlpha",
@@ -154,6 +157,7 @@ public static partial class SceneTable
             focus.closeButton.onClick.AddListener(focus.CloseFocus);
             // its replay button opens the replay list
             focus.restartButton.GetComponent<UnityEngine.UI.Button>().onClick.AddListener(lobby.OnRestartClick);
+            focus.chapterSnapshotsItem.transform.Find("closeButton").GetComponent<UnityEngine.UI.Button>().onClick.AddListener(focus.chapterSnapshotsItem.OnChapterSnapshotsItemClose);
             lobby.lobbySearchBar.transform.Find("closeButton").GetComponent<UnityEngine.UI.Button>().onClick.AddListener(lobby.OnSearchButtonClick);
             // the save slots panel and the replay list sit in their backdrops, which the focus card shows as they open
             focus.saveSlotsItem.transform.SetParent(focus.saveSlotsFade.transform, false);

@@ -206,13 +206,17 @@ public class StoryTests
     {
         using var run = new GameRun();
         const string List = "/SceneLobbyManager2/focusFade/focusItem/chapterSnapshotsFade/chapterSnapshotsItem/chapterSnapshotObjectsParent/";
-        // the chapter read to its end with free choices, then the story's card and its replay button; the chapter's row restarts it once confirmed
+        const string Replay = "tap /SceneLobbyManager2/focusFade/focusItem/restartButton";
+        // the chapter read to its end with free choices, then the story's card and its replay button; the back key closes the list, not
+        // the card; opened again, the chapter's row restarts it once confirmed
         run.Play(ToChapter(Tap, Tap, Tap, Tap, Rows + "choiceStandardPrefab(Clone)#1", Tap, Tap, Rows + "choiceStandardPrefab(Clone)", Tap,
             Rows + "choiceStat0Prefab(Clone)", Tap, "wait 300", "tap SceneRewardManager.OnContinueClick", "wait 600", Play[0], Play[1],
-            "tap /SceneLobbyManager2/focusFade/focusItem/restartButton", "show ChapterSnapshotObject.snapshotTextActive",
-            "tap " + List + "chapterSnapshotObjectPrefab(Clone)/restartButton", "tap /CommonUserInterface/genericPopupTwoButtons/buttonPositive", "wait 300"));
+            Replay, "show ChapterSnapshotObject.snapshotTextActive", "key Escape", "wait 60", "show /SceneLobbyManager2/focusFade/focusItem/chapterSnapshotsFade",
+            "show /SceneLobbyManager2/focusFade", Replay, "tap " + List + "chapterSnapshotObjectPrefab(Clone)/restartButton", "tap /CommonUserInterface/genericPopupTwoButtons/buttonPositive", "wait 300"));
 
-        Assert.Equal("show ChapterSnapshotObject.snapshotTextActive: \"episode_not_found 1.1\"", Seen(run, "show").Single());
+        Assert.Equal(new[] { "show ChapterSnapshotObject.snapshotTextActive: \"episode_not_found 1.1\"", "show /SceneLobbyManager2/focusFade/focusItem/chapterSnapshotsFade: hidden" },
+            Seen(run, "show").Take(2));
+        Assert.StartsWith("show /SceneLobbyManager2/focusFade: shown", Seen(run, "show")[2]);
         int confirm = run.IndexOf("popup: areyousurerestartchapter");
         Assert.True(confirm > 0 && run.IndexOf("story title: A Quiet Evening", confirm) > 0, string.Join("\n", run.Log));
         Assert.DoesNotContain(run.Log, l => l.StartsWith("Exception"));
