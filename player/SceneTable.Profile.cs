@@ -142,6 +142,10 @@ public static partial class SceneTable
             "SemaphoreManager.semaphoreTag = views",
             "SceneLobbyManager2/profileItem2/closeButton = Button SystemBackButtonManager",
             "SystemBackButtonManager.checkAgainstSemaphoreTag = popups");
+        // the badges grid's slots, as many as it shows folded (a button with the badge's image each), which
+        // the profile fills with the lobby data's badges
+        foreach (int slot in Enumerable.Range(1, 12))
+            Add("SceneLobby2", "SceneLobbyManager2/profileItem2/badges/badge" + slot + " = Button ContentBadgeItem");
         SceneManager.sceneLoaded += (scene, mode) =>
         {
             // the reading languages the game ships (the environment settings asset the language manager holds)

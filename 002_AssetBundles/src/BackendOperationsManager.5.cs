@@ -1348,14 +1348,14 @@ public partial class BackendOperationsManager : MonoBehaviour
 			{
 				try
 				{
-					// Cards reload with no filter. Badge tracking is paused before the badge and
+					// Cards reload with no filter. Badge tracking resumes for the badge and
 					// top-match rebuild, and any failure is logged.
 					CardCarousel.Instance.LoadCards(CardsFilter.cardsFilterNone, -1, -1);
 					
-					BadgeUnlockTracker.Instance.PauseUpdates();
+					BadgeUnlockTracker.Instance.ResumeUpdates();
 					
 					// Badges and top matches are rebuilt only when profileDataAsset2 is loaded.
-					// Otherwise only the card reload and the pause take effect.
+					// Otherwise only the card reload and the resume take effect.
 					if(AssetsManager.Instance2.profileDataAsset2 != null)
 					{
 						BadgeUnlockTracker.Instance.ReloadBadgesSplitByComma();
