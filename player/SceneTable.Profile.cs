@@ -146,12 +146,20 @@ public static partial class SceneTable
         // the profile fills with the lobby data's badges
         foreach (int slot in Enumerable.Range(1, 12))
             Add("SceneLobby2", "SceneLobbyManager2/profileItem2/badges/badge" + slot + " = Button ContentBadgeItem");
+        // the passes screen holds the popups' semaphore while it is shown, and its close button answers the back key
+        Add("SceneStart",
+            "CommonUserInterface/popupGamePasses = SemaphoreManager",
+            "SemaphoreManager.semaphoreTag = popups",
+            "CommonUserInterface/popupGamePasses/closeButton = Button SystemBackButtonManager");
         SceneManager.sceneLoaded += (scene, mode) =>
         {
             // the reading languages the game ships (the environment settings asset the language manager holds)
             LanguageManager languages = scene.name == "SceneStart" ? Object.FindObjectOfType<LanguageManager>() : null;
             if (languages != null && languages.environmentSettings.supportedLanguages.Count == 0)
                 languages.environmentSettings.supportedLanguages.AddRange(new[] { LanguageCode.en, LanguageCode.fr, LanguageCode.es });
+            // the passes screen's close button closes it, as the scene wires it
+            if (scene.name == "SceneStart")
+                CommonUserInterface.Instance.popupGamePasses.transform.Find("closeButton").GetComponent<UnityEngine.UI.Button>().onClick.AddListener(CommonUserInterface.Instance.popupGamePasses.OnCloseClick);
             SceneLobbyManager2 lobby = scene.name == "SceneLobby2" ? Object.FindObjectOfType<SceneLobbyManager2>() : null;
             if (lobby == null) return;
             Transform profile = lobby.profileItem2.transform;
