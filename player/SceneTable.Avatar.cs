@@ -42,6 +42,12 @@ public static partial class SceneTable
             "SemaphoreManager.semaphoreTag = views",
             "SceneAvatarManager/buttonDiscardPanel = SystemBackButtonManager",
             "SystemBackButtonManager.checkAgainstSemaphoreTag = popups");
+        // the avatar screen's own header fades itself in and out as the story's does (hidden at first), so its
+        // buttons answer while it is shown
+        Add("SceneAnthology0Avatar",
+            "SceneAvatarManager/storyInterfaceHeaderManager = CanvasGroup AnimationCanvasGroupAlpha",
+            "AnimationCanvasGroupAlpha.endAlpha = 1",
+            "AnimationCanvasGroupAlpha.playOnEnable = False");
         SceneManager.sceneLoaded += LinkAvatarObjects;
     }
 
