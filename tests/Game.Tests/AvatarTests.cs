@@ -161,4 +161,19 @@ public class AvatarTests
         Assert.False(avatar.avatarCollectionsNotificationSelected.gameObject.activeInHierarchy);
         Assert.Equal("Outfit", avatar.GetSelectedAvatarCollectionFilter().Tag);
     }
+
+    [Fact]
+    public void TheAvatarScreensHeaderOpensTheSettingsWhileItIsShown()
+    {
+        using var run = new GameRun();
+        OpenAvatarScreen(run);
+        // the header shows as the screen opens: its settings button opens the settings
+        foreach (string line in new[] { "wait 70", "tap StoryInterfaceHeaderManager.OnSettingsClick", "wait 30" })
+            Player.Execute(line);
+        Assert.True(CommonUserInterface.Instance.settingsPopup.gameObject.activeInHierarchy);
+        // once the header has faded out, the button does nothing until it shows again
+        foreach (string line in new[] { "tap PopupSettingsManager.Hide", "wait 500", "tap StoryInterfaceHeaderManager.OnSettingsClick", "wait 30" })
+            Player.Execute(line);
+        Assert.False(CommonUserInterface.Instance.settingsPopup.gameObject.activeInHierarchy);
+    }
 }

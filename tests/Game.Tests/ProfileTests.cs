@@ -389,6 +389,20 @@ public class ProfileTests
         Assert.Equal("hidden", Show(run, "/CommonUserInterface/popupGamePasses/premiumGamePass/buttonAction").Single());
     }
 
+    [Fact]
+    public void PassesScreenClosesByItsCloseAndByTheBackKey()
+    {
+        using var run = new GameRun();
+        StartInTheLobby(run);
+        LobbyTests.Do("tap SceneLobbyManager2.OnPassesClick", "wait 30", "tap /CommonUserInterface/popupGamePasses/closeButton", "wait 30");
+        Assert.Equal("hidden", Show(run, "/CommonUserInterface/popupGamePasses").Single());
+        // the back key closes it too, and does not ask to quit from under it
+        int back = run.Log.Count;
+        LobbyTests.Do("tap SceneLobbyManager2.OnPassesClick", "wait 30", "key Escape", "wait 30");
+        Assert.Equal("hidden", Show(run, "/CommonUserInterface/popupGamePasses").Single());
+        Assert.DoesNotContain(run.Log.Skip(back), l => l.StartsWith("popup: "));
+    }
+
     static int Today => (int)(DateTime.UtcNow.Date - new DateTime(1970, 1, 1)).TotalDays;
 
     [Fact]
@@ -555,5 +569,34 @@ public class ProfileTests
         Assert.True(themes.otherThemesOff.activeSelf && !themes.otherThemesOn.activeSelf);
         Assert.Equal(ThemeVariant.bright, Account.Instance2.Theme);
         Assert.Equal(LanguageCode.fr, LanguageManager.Instance.GetSelectedLanguage());
+    }
+
+    [Fact]
+    public void BadgesGridMarksTheLockedBadgesAndANewBadgesNoticeShowsOnce()
+    {
+        using var run = new GameRun();
+        StartInTheLobby(run, read: true);
+        OpenProfile();
+        LobbyTests.Do("wait 60");
+        // the lobby data's badges in the grid: the account year's badge and badge 3 held, the others locked
+        Assert.Equal(Enumerable.Range(0, 11).Select(i => "socialbadge" + (i == 1 ? "1" + DateTime.UtcNow.Year : i == 3 ? "3" : i + "locked")),
+            UnityEngine.Object.FindObjectsOfType<ContentBadgeItem>().Select(slot => slot.imageThumb.sprite.name));
+        // a notice for each badge newly held, one after the other
+        foreach (int badge in new[] { 1, 3 })
+        {
+            Assert.Contains("socialbadgetitle" + badge, Show(run, "CommonUserInterface.popupGenericNotification").Single());
+            LobbyTests.Do("tap PopupGenericNotification.OnProceedClick", "wait 60");
+        }
+        Assert.Equal("hidden", Show(run, "CommonUserInterface.popupGenericNotification").Single());
+        // not again: the profile opened anew, and after the next start
+        LobbyTests.Do("tap ProfileItem2.CloseFocus", "wait 30");
+        OpenProfile();
+        LobbyTests.Do("wait 60", "tap ProfileItem2.CloseFocus", "wait 30");
+        SyncTests.NewProcess();
+        run.Restart("wait 200");
+        OpenProfile();
+        LobbyTests.Do("wait 60");
+        Assert.Equal("hidden", Show(run, "CommonUserInterface.popupGenericNotification").Single());
+        Assert.Equal("socialbadge3", UnityEngine.Object.FindObjectsOfType<ContentBadgeItem>()[3].imageThumb.sprite.name);
     }
 }

@@ -44,6 +44,8 @@ public class SyncTests
         typeof(EventDispatcher).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
         AppManager.isQuitting = false;
         EntryRegistry.Entries = new List<PassProductInfo>(); // no pass bought in an earlier run
+        foreach (Type single in new[] { typeof(BadgeUnlockTracker), typeof(NotificationQueue2) }) // no badges or notices of an earlier run
+            single.GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
         foreach (string credential in new[] { "userpassLogin", "userpassPassword" })
             typeof(UserpassSignInManager).GetField(credential, BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, "");
     }
