@@ -54,7 +54,7 @@ public partial class ProfileItem2 : MonoBehaviour {
         StartCoroutine(AnimateHeaderStatus(contentAnthologyAchievementsHeaderStatus.transform));
     }
     public void OnCardClickFromFriends(int cardIndex) {
-        OnTradingCardClickFromMyProfile(cardIndex);
+        OnCardClickFromMyProfile(cardIndex);
     }
     public string GetCollectedBadgesNoteText(List<Sprite> list) {
         if (viewedProfile != null) {
@@ -206,7 +206,7 @@ public partial class ProfileItem2 : MonoBehaviour {
         EventDispatcher.Instance.Subscribe("onPopupCardOptionsCloseClick", ClearPendingMessage);
         EventDispatcher.Instance.Subscribe("OnApplicationFocusBasicSyncStart", OnApplicationFocusBasicSyncStart);
         EventDispatcher.Instance.Subscribe("OnPopupCardOptionsUnlockWithSpSuccessContinue", RefreshAllSections);
-        EventDispatcher.Instance.Subscribe(onBackendRequestBreakCardSuccess, ShowBreakCardRewardsPopup);
+        EventDispatcher.Instance.Subscribe(onBackendRequestBreakCardSuccess, ShowCardBreakResult);
         EventDispatcher.Instance.Subscribe(onBackendRequestBreakCardException, ShowProfileErrorPopup);
         EventDispatcher.Instance.Subscribe(onBackendUpgradeToGiftCardSuccess, onBackendRequestUpgradeToGiftCardResponse);
         EventDispatcher.Instance.Subscribe(onBackendUpgradeToGiftCardException, ShowBackendErrorPopup2);

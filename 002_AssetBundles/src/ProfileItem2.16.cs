@@ -187,7 +187,7 @@ public partial class ProfileItem2 : MonoBehaviour
 	{
 		CardCarousel.Instance.LoadCards(CardsFilter.cardsFilterNone, -1, -1);
 		CardCarousel.Instance.SelectCardByIdBis(this.lastCardId);
-		this.OnTradingCardClickFromMyProfile(this.lastCardId);
+		this.OnCardClickFromMyProfile(this.lastCardId);
 	}
 
 	private void OnBackPressed()

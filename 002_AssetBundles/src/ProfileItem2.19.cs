@@ -89,7 +89,7 @@ public partial class ProfileItem2 : MonoBehaviour
 		EventDispatcher.Instance.UnsubscribeC("onPopupCardOptionsCloseClick", new UnityAction(ClearPendingMessage));
 		EventDispatcher.Instance.UnsubscribeC("OnApplicationFocusBasicSyncStart", new UnityAction(OnApplicationFocusBasicSyncStart));
 		EventDispatcher.Instance.UnsubscribeC("OnPopupCardOptionsUnlockWithSpSuccessContinue", new UnityAction(RefreshAllSections));
-		EventDispatcher.Instance.UnsubscribeC(onBackendRequestBreakCardSuccess, new UnityAction(ShowBreakCardRewardsPopup));
+		EventDispatcher.Instance.UnsubscribeC(onBackendRequestBreakCardSuccess, new UnityAction(ShowCardBreakResult));
 		EventDispatcher.Instance.UnsubscribeC(onBackendRequestBreakCardException, new UnityAction(ShowProfileErrorPopup));
 		EventDispatcher.Instance.UnsubscribeC(onBackendUpgradeToGiftCardSuccess, new UnityAction(onBackendRequestUpgradeToGiftCardResponse));
 		EventDispatcher.Instance.UnsubscribeC(onBackendUpgradeToGiftCardException, new UnityAction(ShowBackendErrorPopup2));
@@ -150,6 +150,41 @@ public partial class ProfileItem2 : MonoBehaviour
 			RefreshTradingCards();
 			RefreshWishedCards();
 			Account.Instance2.IsPendingCommit = true;
+		}
+		breakCardsResult = 0;
+	}
+
+	/// <summary>
+	/// The break's answer: the overlay goes; a card broken refreshes the counters and the card
+	/// lists from the sync of the same call, and the special currencies it gave are shown.
+	/// </summary>
+	private void ShowCardBreakResult()
+	{
+		CommonUserInterface.Instance.HideConnectingAnimation();
+		if (breakCardsResult > 0)
+		{
+			string[] emojis = { AppConfig.Asset2EmojiIndex109, AppConfig.Asset2EmojiIndex77, AppConfig.Asset2EmojiIndex69 };
+			string rewards = "";
+			for (int i = 0; i < breakCardSpecialCurrenciesReward.Count && i < emojis.Length; i++)
+			{
+				if (breakCardSpecialCurrenciesReward[i] > 0)
+				{
+					rewards = rewards + (rewards.Length > 0 ? " " : "") + breakCardSpecialCurrenciesReward[i].ToString() + emojis[i];
+				}
+			}
+			breakCardSpecialCurrenciesReward.Clear();
+			CardCarousel.Instance.ResetCardStats();
+			RefreshSpCounters();
+			CompleteProfileRequest();
+			if (Account.Instance2.Profile.GetUniqueIds().Count == 0)
+			{
+				Account.Instance2.FlushPendingProfileUpdates();
+				Account.Instance2.ClearWishedCards();
+			}
+			RefreshTradingCards();
+			RefreshWishedCards();
+			Account.Instance2.IsPendingCommit = true;
+			CommonUserInterface.Instance.ShowGenericPopupTwoOverride(LocalizationManager2.Instance.GetLocalizedText("congratstitle"), LocalizationManager2.Instance.GetLocalizedText("cardbreaksuccessbody") + "\n\n" + rewards, LocalizationManager2.Instance.GetLocalizedText("continue"), RequestEmptyFriendsCheck, RequestEmptyFriendsCheck, UiScreenId.popupTools, 0f, 28);
 		}
 		breakCardsResult = 0;
 	}

@@ -73,7 +73,7 @@ public partial class ProfileItem2 : MonoBehaviour {
             GameObject gameObject = UnityEngine.Object.Instantiate<GameObject>(this.cardItem, transform);
             gameObject.GetComponent<ContentCardItem>().SetContent(cardId, otherProfile.IsOwnProfile, vector, false, false);
             gameObject.GetComponent<ContentCardItem>().onCardPressButton.onClick.AddListener(delegate () {
-                this.OnTradingCardClickFromMyProfile(cardId);
+                this.OnCardClickFromMyProfile(cardId);
             });
         }
         // After every card is shown, the expand button loses its listeners and is disabled so it
@@ -111,6 +111,28 @@ public partial class ProfileItem2 : MonoBehaviour {
     }
 
     /// <summary>
+    /// A card of the player's own collection tapped: it becomes the selected card, whose info popup
+    /// offers the actions on it.
+    /// </summary>
+    public void OnCardClickFromMyProfile(int cardId) {
+        this.selectedCardId = cardId;
+        this.ShowCardInfoPopup();
+    }
+
+    /// <summary>
+    /// The info popup's open: the card options show the card as a collected card, from which its
+    /// view opens.
+    /// </summary>
+    public void OnCardViewAsCollectedClick() {
+        this.cardViewMode = GiftCardAction.viewGiftCardAsCollected;
+        this.cachedProfileData = null;
+        this.cardOptionsNote = "";
+        CardCarousel.Instance.LoadCards(CardsFilter.cardsFilterCollected, this.lastCardId, -1);
+        CardCarousel.Instance.SelectCardByIdBis(this.lastCardId);
+        this.ShowCardOptionsOrDownload();
+    }
+
+    /// <summary>
     /// Builds the info popup for selectedCardId. The template's XXX, YYY and ZZZ are replaced in
     /// turn by the card's sequence label, its localized character name in italics, and the italic
     /// title of the anthology found through the card's PreviewIndex. The card description follows
@@ -144,33 +166,33 @@ public partial class ProfileItem2 : MonoBehaviour {
                 if (CardCarousel.Instance.FindStatByIdBis(num).starDustCount > 0 || CardCarousel.Instance.IsCardCollected(num)) {
                     if (CardCarousel.Instance.FindStatByIdBis(num).starDustCount > 0) {
                         if (Account.Instance2.HasPremiumChoice(num)) {
-                            CommonUserInterface.Instance.ShowGenericPopupWithFourButtonsInside(cardImage2, message, LocalizationManager2.Instance.GetLocalizedText("socialcollectedcardopenv2"), LocalizationManager2.Instance.GetLocalizedText("cardoptionssendasgift"), localizedValue, LocalizationManager2.Instance.GetLocalizedText("socialremovetradeable"), new UnityAction(this.OnCardViewClickFromMyProfile), new UnityAction(this.OnCardViewClickFromMyProfile), new UnityAction(this.OnBreakCardClick), new UnityAction(this.ShowUntradeConfirmPopup), new UnityAction(this.OnGenericDoNothing), UiScreenId.popupEnergyHint, 0f, 28);
+                            CommonUserInterface.Instance.ShowGenericPopupWithFourButtonsInside(cardImage2, message, LocalizationManager2.Instance.GetLocalizedText("socialcollectedcardopenv2"), LocalizationManager2.Instance.GetLocalizedText("cardoptionssendasgift"), localizedValue, LocalizationManager2.Instance.GetLocalizedText("socialremovetradeable"), new UnityAction(this.OnCardViewAsCollectedClick), new UnityAction(this.OnCardViewClickFromMyProfile), new UnityAction(this.OnBreakCardClick), new UnityAction(this.ShowUntradeConfirmPopup), new UnityAction(this.OnGenericDoNothing), UiScreenId.popupEnergyHint, 0f, 28);
                         } else {
-                            CommonUserInterface.Instance.ShowGenericPopupWithFourButtonsInside(cardImage2, message, LocalizationManager2.Instance.GetLocalizedText("socialcollectedcardopenv2"), LocalizationManager2.Instance.GetLocalizedText("cardoptionssendasgift"), localizedValue, LocalizationManager2.Instance.GetLocalizedText("socialmaketradeable"), new UnityAction(this.OnCardViewClickFromMyProfile), new UnityAction(this.OnCardViewClickFromMyProfile), new UnityAction(this.OnBreakCardClick), new UnityAction(this.ShowFriendsTutorial), new UnityAction(this.OnGenericDoNothing), UiScreenId.popupEnergyHint, 0f, 28);
+                            CommonUserInterface.Instance.ShowGenericPopupWithFourButtonsInside(cardImage2, message, LocalizationManager2.Instance.GetLocalizedText("socialcollectedcardopenv2"), LocalizationManager2.Instance.GetLocalizedText("cardoptionssendasgift"), localizedValue, LocalizationManager2.Instance.GetLocalizedText("socialmaketradeable"), new UnityAction(this.OnCardViewAsCollectedClick), new UnityAction(this.OnCardViewClickFromMyProfile), new UnityAction(this.OnBreakCardClick), new UnityAction(this.ShowFriendsTutorial), new UnityAction(this.OnGenericDoNothing), UiScreenId.popupEnergyHint, 0f, 28);
                         }
                     } else {
                         // Collected with no star dust: the make-tradeable label opens
                         // ShowMissingGiftCardPopup, not a trade action.
-                        CommonUserInterface.Instance.ShowGenericPopupWithFourButtonsInside(cardImage2, message, LocalizationManager2.Instance.GetLocalizedText("socialcollectedcardopenv2"), LocalizationManager2.Instance.GetLocalizedText("cardoptionssendasgift"), localizedValue, LocalizationManager2.Instance.GetLocalizedText("socialmaketradeable"), new UnityAction(this.OnCardViewClickFromMyProfile), new UnityAction(this.OnCardViewClickFromMyProfile), new UnityAction(this.OnBreakCardClick), new UnityAction(this.ShowMissingGiftCardPopup), new UnityAction(this.OnGenericDoNothing), UiScreenId.popupEnergyHint, 0f, 28);
+                        CommonUserInterface.Instance.ShowGenericPopupWithFourButtonsInside(cardImage2, message, LocalizationManager2.Instance.GetLocalizedText("socialcollectedcardopenv2"), LocalizationManager2.Instance.GetLocalizedText("cardoptionssendasgift"), localizedValue, LocalizationManager2.Instance.GetLocalizedText("socialmaketradeable"), new UnityAction(this.OnCardViewAsCollectedClick), new UnityAction(this.OnCardViewClickFromMyProfile), new UnityAction(this.OnBreakCardClick), new UnityAction(this.ShowMissingGiftCardPopup), new UnityAction(this.OnGenericDoNothing), UiScreenId.popupEnergyHint, 0f, 28);
                     }
                 } else {
-                    CommonUserInterface.Instance.ShowGenericPopupWithFourButtonsInside(cardImage2, message, LocalizationManager2.Instance.GetLocalizedText("socialcollectedcardopenv2"), localizedValue, LocalizationManager2.Instance.GetLocalizedText("socialmakegiftcard"), LocalizationManager2.Instance.GetLocalizedText("socialmaketradeable"), new UnityAction(this.OnCardViewClickFromMyProfile), new UnityAction(this.OnBreakCardClick), new UnityAction(this.OnCreateGiftCardClick), new UnityAction(this.ShowMissingGiftCardPopup), new UnityAction(this.OnGenericDoNothing), UiScreenId.popupEnergyHint, 0f, 28);
+                    CommonUserInterface.Instance.ShowGenericPopupWithFourButtonsInside(cardImage2, message, LocalizationManager2.Instance.GetLocalizedText("socialcollectedcardopenv2"), localizedValue, LocalizationManager2.Instance.GetLocalizedText("socialmakegiftcard"), LocalizationManager2.Instance.GetLocalizedText("socialmaketradeable"), new UnityAction(this.OnCardViewAsCollectedClick), new UnityAction(this.OnBreakCardClick), new UnityAction(this.OnCreateGiftCardClick), new UnityAction(this.ShowMissingGiftCardPopup), new UnityAction(this.OnGenericDoNothing), UiScreenId.popupEnergyHint, 0f, 28);
                 }
             } else if (CardCarousel.Instance.FindStatByIdBis(num).starDustCount > 0 || CardCarousel.Instance.IsCardCollected(num)) {
                 if (CardCarousel.Instance.FindStatByIdBis(num).starDustCount > 0) {
                     if (Account.Instance2.HasPremiumChoice(num)) {
-                        CommonUserInterface.Instance.ShowGenericPopupWithThreeButtonsInside(cardImage2, message, LocalizationManager2.Instance.GetLocalizedText("socialcollectedcardopenv2"), LocalizationManager2.Instance.GetLocalizedText("cardoptionssendasgift"), LocalizationManager2.Instance.GetLocalizedText("socialremovetradeable"), new UnityAction(this.OnCardViewClickFromMyProfile), new UnityAction(this.OnCardViewClickFromMyProfile), new UnityAction(this.ShowUntradeConfirmPopup), new UnityAction(this.OnGenericDoNothing), UiScreenId.popupEnergyHint, 0f, 28);
+                        CommonUserInterface.Instance.ShowGenericPopupWithThreeButtonsInside(cardImage2, message, LocalizationManager2.Instance.GetLocalizedText("socialcollectedcardopenv2"), LocalizationManager2.Instance.GetLocalizedText("cardoptionssendasgift"), LocalizationManager2.Instance.GetLocalizedText("socialremovetradeable"), new UnityAction(this.OnCardViewAsCollectedClick), new UnityAction(this.OnCardViewClickFromMyProfile), new UnityAction(this.ShowUntradeConfirmPopup), new UnityAction(this.OnGenericDoNothing), UiScreenId.popupEnergyHint, 0f, 28);
                     } else {
-                        CommonUserInterface.Instance.ShowGenericPopupWithThreeButtonsInside(cardImage2, message, LocalizationManager2.Instance.GetLocalizedText("socialcollectedcardopenv2"), LocalizationManager2.Instance.GetLocalizedText("cardoptionssendasgift"), LocalizationManager2.Instance.GetLocalizedText("socialmaketradeable"), new UnityAction(this.OnCardViewClickFromMyProfile), new UnityAction(this.OnCardViewClickFromMyProfile), new UnityAction(this.ShowFriendsTutorial), new UnityAction(this.OnGenericDoNothing), UiScreenId.popupEnergyHint, 0f, 28);
+                        CommonUserInterface.Instance.ShowGenericPopupWithThreeButtonsInside(cardImage2, message, LocalizationManager2.Instance.GetLocalizedText("socialcollectedcardopenv2"), LocalizationManager2.Instance.GetLocalizedText("cardoptionssendasgift"), LocalizationManager2.Instance.GetLocalizedText("socialmaketradeable"), new UnityAction(this.OnCardViewAsCollectedClick), new UnityAction(this.OnCardViewClickFromMyProfile), new UnityAction(this.ShowFriendsTutorial), new UnityAction(this.OnGenericDoNothing), UiScreenId.popupEnergyHint, 0f, 28);
                     }
                 } else {
                     // Collected with no star dust and no collected count: only open and send as
                     // gift are offered.
-                    CommonUserInterface.Instance.ShowGenericPopupWithTwoButtonsAndCloseOverride(cardImage2, message, LocalizationManager2.Instance.GetLocalizedText("socialcollectedcardopenv2"), LocalizationManager2.Instance.GetLocalizedText("cardoptionssendasgift"), new UnityAction(this.OnCardViewClickFromMyProfile), new UnityAction(this.OnCardViewClickFromMyProfile), new UnityAction(this.OnGenericDoNothing), UiScreenId.popupEnergyHint, 0f, 28);
+                    CommonUserInterface.Instance.ShowGenericPopupWithTwoButtonsAndCloseOverride(cardImage2, message, LocalizationManager2.Instance.GetLocalizedText("socialcollectedcardopenv2"), LocalizationManager2.Instance.GetLocalizedText("cardoptionssendasgift"), new UnityAction(this.OnCardViewAsCollectedClick), new UnityAction(this.OnCardViewClickFromMyProfile), new UnityAction(this.OnGenericDoNothing), UiScreenId.popupEnergyHint, 0f, 28);
                 }
             } else {
                 // No collected count, no star dust and not collected: open is the only action.
-                CommonUserInterface.Instance.ShowGenericPopupTwoOverride(cardImage2, message, LocalizationManager2.Instance.GetLocalizedText("socialcollectedcardopenv2"), new UnityAction(this.OnCardViewClickFromMyProfile), new UnityAction(this.OnGenericDoNothing), UiScreenId.popupEnergyHint, 0f, 28);
+                CommonUserInterface.Instance.ShowGenericPopupTwoOverride(cardImage2, message, LocalizationManager2.Instance.GetLocalizedText("socialcollectedcardopenv2"), new UnityAction(this.OnCardViewAsCollectedClick), new UnityAction(this.OnGenericDoNothing), UiScreenId.popupEnergyHint, 0f, 28);
             }
         }
         // lastCardId is set only for other profiles, because the own-profile branch returns before

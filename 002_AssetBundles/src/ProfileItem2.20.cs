@@ -312,7 +312,7 @@ public partial class ProfileItem2 : MonoBehaviour {
 				GameObject cardItemGameObject = Instantiate(cardItem, cardsTransform);
 				cardItemGameObject.GetComponent<ContentCardItem>().SetContent(cardId, _profile.IsOwnProfile, viewportUpDownMargins, false, false);
 				cardItemGameObject.GetComponent<ContentCardItem>().onCardPressButton.onClick.AddListener(delegate {
-					OnTradingCardClickFromMyProfile(cardId);
+					OnCardClickFromMyProfile(cardId);
 				});
 			}
 
