@@ -389,6 +389,74 @@ public class ProfileTests
         Assert.Equal("hidden", Show(run, "/CommonUserInterface/popupGamePasses/premiumGamePass/buttonAction").Single());
     }
 
+    /// <summary>
+    /// The player's own collected cards: a tap shows the card's info popup; its open shows the card options as a collected
+    /// card, whose view opens; its break takes a copy for the break's special currency, and is refused for a card with no
+    /// copy left; a card whose volume is not sold is made a gift card from an upgrade credit, or with none opens the
+    /// upgrade's web link.
+    /// </summary>
+    [Fact]
+    public void OwnCollectedCardOpensBreaksACopyAndIsMadeAGiftCard()
+    {
+        using var run = new GameRun();
+        // two copies of card 0, as an operator sets them
+        StartInTheLobby(run, data => data["colcds"] = JSON.Parse("[0,0]"), read: true);
+        string player = Me;
+        const string Card = "tap " + Profile + "/cards/cardItem(Clone)/onCardPressButton";
+        string[] Buttons() => new[] { "Positive", "Optional1", "Optional2", "Optional3" }.Select(b => Show(run, "GenericPopupManager.textButton" + b).Single()).ToArray();
+        string[] Texts(params string[] keys) => keys.Select(k => "\"" + LocalizationManager2.Instance.GetLocalizedText(k) + "\"").ToArray();
+        OpenProfile();
+        LobbyTests.Do(Card, "wait 30");
+        Assert.Equal(Texts("socialcollectedcardopenv2", "cardoptionssendasgift", "socialcollectedcardbreakv2", "socialmaketradeable"), Buttons());
+        // open: the card options show the card as collected (no gift to send), and its view opens and closes back to them
+        LobbyTests.Do("tap GenericPopupManager.buttonPositive", "wait 120");
+        Assert.Equal(new[] { "shown", "hidden" }, new[] { "viewCard", "sendGift" }.Select(b => Show(run, "PopupCardOptions." + b).Single()));
+        int view = run.Log.Count;
+        LobbyTests.Do("tap PopupCardOptions.viewCard", "wait 400", "tap /CutsceneView/backButton", "wait 100", "tap PopupCardOptions.OnCloseClick", "wait 30");
+        Assert.Contains("scene loaded: SceneCutsceneView (Additive)", run.Log.Skip(view));
+
+        // break, confirmed: a copy is taken, the rarity's special currency credited and shown with the result
+        LobbyTests.Do(Card, "wait 30", "tap GenericPopupManager.buttonOptional2", "wait 30", "tap GenericPopupManager.buttonPositive", "wait 60");
+        Assert.Equal("[0]", Server(run, player)["colcds"].ToString());
+        Assert.Equal(5, Server(run, player)["sp0"].AsInt);
+        Assert.Equal("\"5\"", Show(run, "ProfileItem2.sp0Text").Single());
+        Assert.EndsWith("5" + AppConfig.Asset2EmojiIndex109, LobbyTests.ShownPopup().textBody.text);
+        LobbyTests.Do("tap GenericPopupManager.buttonPositive", "wait 30");
+        // the last copy gone on the server meanwhile: the break is refused, nothing credited, no result
+        JSONObject data = Server(run, player);
+        data["colcds"] = new JSONArray();
+        SetServer(run, data, player);
+        LobbyTests.Do(Card, "wait 30", "tap GenericPopupManager.buttonOptional2", "wait 30", "tap GenericPopupManager.buttonPositive", "wait 60");
+        Assert.Equal(5, Server(run, player)["sp0"].AsInt);
+        Assert.Null(LobbyTests.ShownPopup());
+
+        // a card whose volume is not sold, with no upgrade credit: make gift card opens the upgrade's web link
+        data = Server(run, player);
+        data["colcds"] = JSON.Parse("[0]");
+        data["CardVolumesBalance"]["cardVolumesBalance"] = JSON.Parse("[{\"rev\":0,\"cbp\":0}]");
+        SetServer(run, data, player);
+        SyncTests.NewProcess();
+        run.Restart("wait 200");
+        OpenProfile();
+        LobbyTests.Do("tap GenericPopupManager.Hide", "wait 30", Card, "wait 30");
+        Assert.Equal(Texts("socialcollectedcardopenv2", "socialcollectedcardbreakv2", "socialmakegiftcard", "socialmaketradeable"), Buttons());
+        LobbyTests.Do("tap GenericPopupManager.buttonOptional2", "wait 60", "tap PopupOnlineResources.OnProceedClick", "wait 30");
+        Assert.Equal(new[] { "https://shop.example/cardupgrade0?uid=" + Account.Instance2.DeviceId }, EngineHost.OpenedUrls);
+        // with a credit of its rarity, set by an operator: a gift copy is made, which the card options offer to send
+        data = Server(run, player);
+        data["upgcds"] = JSON.Parse("[0]");
+        SetServer(run, data, player);
+        SyncTests.NewProcess();
+        run.Restart("wait 200");
+        OpenProfile();
+        LobbyTests.Do("tap GenericPopupManager.Hide", "wait 30", Card, "wait 30", "tap GenericPopupManager.buttonOptional2", "wait 60");
+        Assert.Equal("[0]", Server(run, player)["gftcds"].ToString());
+        Assert.Equal("[]", Server(run, player)["upgcds"].ToString());
+        LobbyTests.Do("tap GenericPopupManager.buttonPositive", "wait 60", "tap GenericPopupManager.buttonOptional1", "wait 120");
+        Assert.Equal(new[] { "shown", "hidden" }, new[] { "sendGift", "sendGiftLocked" }.Select(b => Show(run, "PopupCardOptions." + b).Single()));
+        Assert.DoesNotContain(run.Log, l => l.StartsWith("Exception"));
+    }
+
     static int Today => (int)(DateTime.UtcNow.Date - new DateTime(1970, 1, 1)).TotalDays;
 
     [Fact]

@@ -44,6 +44,9 @@ public class SyncTests
         typeof(EventDispatcher).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
         AppManager.isQuitting = false;
         EntryRegistry.Entries = new List<PassProductInfo>(); // no pass bought in an earlier run
+        // no card tables of an earlier run: the game fetches them again
+        typeof(RecordStore).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+        typeof(JsonRecordTable).GetField("sharedInstance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
         foreach (string credential in new[] { "userpassLogin", "userpassPassword" })
             typeof(UserpassSignInManager).GetField(credential, BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, "");
     }
