@@ -46,6 +46,9 @@ public class SyncTests
         EntryRegistry.Entries = new List<PassProductInfo>(); // no pass bought in an earlier run
         foreach (Type single in new[] { typeof(BadgeUnlockTracker), typeof(NotificationQueue2) }) // no badges or notices of an earlier run
             single.GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+        // no card tables of an earlier run: the game fetches them again
+        typeof(RecordStore).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+        typeof(JsonRecordTable).GetField("sharedInstance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
         foreach (string credential in new[] { "userpassLogin", "userpassPassword" })
             typeof(UserpassSignInManager).GetField(credential, BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, "");
     }
