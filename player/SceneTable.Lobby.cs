@@ -4,6 +4,7 @@
 // first Start), from the scene's own objects.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Object = UnityEngine.Object;
@@ -112,6 +113,15 @@ public static partial class SceneTable
             "SemaphoreManager.semaphoreTag = views",
             "SceneLobbyManager2/lobbySearchBar/closeButton = Button SystemBackButtonManager",
             "SystemBackButtonManager.checkAgainstSemaphoreTag = popups");
+        // the rewards popover's exchange tiles in their row: each a button over its own fade, its tokens, gems and crown
+        const string tiles = "SceneLobbyManager2/rewardsPopover/exchangeTilesRow/tile";
+        string Tiles(string part) => string.Join(", ", Enumerable.Range(0, 4).Select(tile => "@" + tiles + tile + part));
+        foreach (int tile in Enumerable.Range(0, 4))
+            Add("SceneLobby2", tiles + tile + " = CanvasGroup Button", tiles + tile + "/amount = TextMeshProUGUI", tiles + tile + "/cost = TextMeshProUGUI",
+                tiles + tile + "/crown = TextMeshProUGUI");
+        Add("SceneLobby2", "LobbyRewardsPopover.exchangeTiles = " + Tiles(""), "LobbyRewardsPopover.exchangeTileGroups = " + Tiles(""),
+            "LobbyRewardsPopover.exchangeButtons = " + Tiles(""), "LobbyRewardsPopover.exchangeAmounts = " + Tiles("/amount"),
+            "LobbyRewardsPopover.exchangeCosts = " + Tiles("/cost"), "LobbyRewardsPopover.exchangeCrowns = " + Tiles("/crown"));
         // the save slot's name popup slides and fades itself (its own AnimatedPopupManager), hidden until a slot is renamed
         Add("SceneStart",
             "CommonUserInterface/popupSaveSlotInput = PopupSaveSlotInput CanvasGroup AnimatedPopupManager",
@@ -152,6 +162,8 @@ public static partial class SceneTable
             popover.saleRowButton.onClick.AddListener(popover.OnSaleRowClick);
             popover.offerwallEarnRowButton.onClick.AddListener(popover.OnOfferwallEarnRowClick);
             popover.catcher.GetComponent<UnityEngine.UI.Button>().onClick.AddListener(popover.OnCatcherClick);
+            var tileClicks = new UnityEngine.Events.UnityAction[] { popover.OnExchangeTile0Click, popover.OnExchangeTile1Click, popover.OnExchangeTile2Click, popover.OnExchangeTile3Click };
+            for (int tile = 0; tile < tileClicks.Length; tile++) popover.exchangeButtons[tile].onClick.AddListener(tileClicks[tile]);
             // the focus card's close button closes it, the search bar's closes the search (the search button's second press)
             FocusItem focus = lobby.focusItem.GetComponent<FocusItem>();
             focus.closeButton.onClick.AddListener(focus.CloseFocus);

@@ -137,7 +137,7 @@ public partial class ProfileItem2 : MonoBehaviour
                     string text5 = text + "\n\n" + LocalizationManager2.Instance.GetLocalizedText("onwishcardclickbodyplayer") + "\n\n" + BuildCardTooltip(cardId);
                     if (HasAvailableCards(cardId))
                     {
-                        CommonUserInterface.Instance.ShowGenericPopupWithTwoButtonsAndCloseOverride(text4, text5, LocalizationManager2.Instance.GetLocalizedTextById(1389), LocalizationManager2.Instance.GetLocalizedText("socialremovewishedcard"), ShowSelectedCraftConfirmPopup, ConfirmCardBreak, OnGenericDoNothing, UiScreenId.popupCraftCardInfo, 0f, 28);
+                        CommonUserInterface.Instance.ShowGenericPopupWithTwoButtonsAndCloseOverride(text4, text5, LocalizationManager2.Instance.GetLocalizedTextById(1389), LocalizationManager2.Instance.GetLocalizedText("socialremovewishedcard"), OnCraftCardClick, ConfirmCardBreak, OnGenericDoNothing, UiScreenId.popupCraftCardInfo, 0f, 28);
                         return;
                     }
                     CommonUserInterface.Instance.ShowGenericPopupTwoOverride(text4, text5, LocalizationManager2.Instance.GetLocalizedText("socialremovewishedcard"), ConfirmCardBreak, OnGenericDoNothing, UiScreenId.popupCraftCardInfo, 0f, 28);

@@ -105,11 +105,6 @@ public partial class ProfileItem2 : MonoBehaviour
         RefreshTradingCards();
     }
 
-    private void ShowSelectedCraftConfirmPopup()
-    {
-        ShowCraftConfirmPopup(selectedCardId);
-    }
-
     private void OnSpriteClicked(Sprite sprite)
     {
         if (null != sprite)

@@ -199,8 +199,8 @@ public partial class SceneLobbyManager2 : MonoBehaviour
     private const string onConvertOfferwallPointsSuccess = "OnConvertOfferwallPointsSuccess";
     private const string onCutscenePreloadFailed = "OnCutscenePreloadFailed";
     private const string onCutscenePreloadSuccess = "OnCutscenePreloadSuccess";
-    private const string onExchangeGemsFailed = "OnExchangeGemsFailed";
-    private const string onExchangeGemsSuccess = "OnExchangeGemsSuccess";
+    private const string onExchangeGemsFailed = onBackendOperationError;
+    private const string onExchangeGemsSuccess = onExchangeResult;
     private const string onExchangeResult = "OnExchangeResult";
     private const string onLiveOfferSuccessShowPassesWindow = "OnLiveOfferSuccessShowPassesWindow";
     private const string onLiveProfileThemeBackgroundCdnFailed = "OnLiveProfileThemeBackgroundCdnFailed";

@@ -6,7 +6,8 @@
 // special offer, "a" 1 = sold in the shop, "d" 1 = shown also while a special offer runs, "i" rank, "s" sale percent, "u"/"uen" web shop link,
 // "dp" USD price, "dpr" RUB price}; data["LiveOffers"]["lo"]; data["NpcSkinShopBalance"]["npcSkinShopBalance"], the lounge
 // shop's rows over the content's look tables, none by default); otherwise the server's tables below. The
-// general balance's row "gpsku" names the passes' products (sku + pass type, e.g. gamepass0).
+// general balance's row "gpsku" names the passes' products (sku + pass type, e.g. gamepass0), its row "cvsku" the
+// card volumes' (sku + volume, e.g. cardvolume0).
 // A receipt is granted once, and only for an order the store stand-in was paid for (StoreController.Paid):
 // its transaction id is remembered in data["receipts"], the product's
 // hard currency and energy are added to the player's counters (h, e, the keys basicSync answers them
@@ -36,7 +37,9 @@ namespace com.shephertz.app42.paas.sdk.csharp
             // pass's one-off purchase with a letter after it, which the game strips, PassProductInfo.StripSkuSuffix)
             "{\"pid\":\"gamepass0\",\"t\":2,\"a\":0,\"i\":11,\"u\":\"https://shop.example/gamepass\",\"dp\":\"9.99\",\"dpr\":\"799\"}," +
             "{\"pid\":\"gamepass0a\",\"t\":0,\"a\":0,\"i\":12,\"u\":\"https://shop.example/gamepass\",\"dp\":\"9.99\",\"dpr\":\"799\"}," +
-            "{\"pid\":\"gamepass1\",\"t\":2,\"a\":0,\"i\":14,\"u\":\"https://shop.example/goldpass\",\"dp\":\"19.99\",\"dpr\":\"1599\"}]";
+            "{\"pid\":\"gamepass1\",\"t\":2,\"a\":0,\"i\":14,\"u\":\"https://shop.example/goldpass\",\"dp\":\"19.99\",\"dpr\":\"1599\"}," +
+            // the card volumes' products, named as the game looks a volume up: the "cvsku" row + volume
+            "{\"pid\":\"cardvolume0\",\"t\":0,\"a\":0,\"i\":20,\"u\":\"https://shop.example/cardvolume0\",\"dp\":\"1.99\",\"dpr\":\"149\"}]";
 
         // The passes the server sells: a purchase of either sku runs the pass for "days"; while it runs
         // the player gets "choices", "discount" and "undos" (the choices and undos left as they are used), refilled every "refillHours".
@@ -64,6 +67,11 @@ namespace com.shephertz.app42.paas.sdk.csharp
                 passSku["id"] = "gpsku";
                 passSku["v"] = "gamepass";
                 payload["generalBalance"].Add(passSku);
+                // the card volumes' sku
+                var volumeSku = new JSONObject();
+                volumeSku["id"] = "cvsku";
+                volumeSku["v"] = "cardvolume";
+                payload["generalBalance"].Add(volumeSku);
             }
             else if (kind == "getNpcSkinShopBalance" && payload["npcSkinShopBalance"] == null)
             {
