@@ -10,7 +10,7 @@ using SimpleJSON;
 using UnityEngine;
 using Xunit;
 
-public class ProfileTests
+public partial class ProfileTests
 {
     static void Tap(string target) => Player.Execute("tap " + target);
 
