@@ -67,7 +67,9 @@ public partial class ProfileTests
         LobbyTests.Do(craft);
         Assert.Equal("[]", Server(run, Me)["colcds"].ToString());
         Assert.Equal("hidden", Show(run, "/CommonUserInterface/connectingAnimation").Single());
-        Assert.False(LobbyTests.ShownPopup().buttonNegative.gameObject.activeInHierarchy);
+        GenericPopupManager card = LobbyTests.ShownPopup();
+        Assert.Equal(LocalizationManager2.Instance.GetLocalizedText("socialremovewishedcard"), card?.textButtonPositive.text);
+        Assert.False(card.buttonNegative.gameObject.activeInHierarchy);
 
         // the token again: crafted, the card is the player's and its view offers to collect it
         SetServerValue(run, "cdtk", JSON.Parse("[0]"));
