@@ -36,7 +36,7 @@ namespace com.shephertz.app42.paas.sdk.csharp
             {
                 int tile = p["x"].AsInt;
                 int err = ChargeTile(data, tile);
-                int tokens = GeneralBalance(data, "exctk" + tile) != 0 ? GeneralBalance(data, "exctk" + tile) : 1;
+                int tokens = BalanceOr(data, "exctk" + tile, 1);
                 if (err == 0) for (int i = 0; i < tokens; i++) Tokens(data).Add(tile);
                 payload["err"] = err;
                 payload["x"] = tile;
@@ -90,12 +90,12 @@ namespace com.shephertz.app42.paas.sdk.csharp
         /// <summary>Charges a tile's gems and starts its cooldown: the "err" of a tile cooling (5) or gems short (3), else 0.</summary>
         static int ChargeTile(JSONObject data, int tile)
         {
-            int gems = GeneralBalance(data, "excgp" + tile) != 0 ? GeneralBalance(data, "excgp" + tile) : tile >= 0 && tile < ExchangeGems.Length ? ExchangeGems[tile] : 0;
+            int gems = BalanceOr(data, "excgp" + tile, tile >= 0 && tile < ExchangeGems.Length ? ExchangeGems[tile] : 0);
             if (gems <= 0) return 1;
             if ((long)data["exce"][tile.ToString()].AsDouble > Now) return 5;
             if (data["h"].AsInt < gems) return 3;
             data["h"] = data["h"].AsInt - gems;
-            int days = GeneralBalance(data, "excd" + tile) != 0 ? GeneralBalance(data, "excd" + tile) : 14;
+            int days = BalanceOr(data, "excd" + tile, 14);
             data["exce"][tile.ToString()] = Now + days * 86400L;
             return 0;
         }
@@ -106,6 +106,9 @@ namespace com.shephertz.app42.paas.sdk.csharp
             if (!(data["cdtk"] is JSONArray tokens)) data["cdtk"] = tokens = new JSONArray();
             return tokens;
         }
+
+        /// <summary>The player's general balance row, or the server's own value where the player has none.</summary>
+        static int BalanceOr(JSONObject data, string id, int fallback) => GeneralBalance(data, id) != 0 ? GeneralBalance(data, id) : fallback;
 
         static JSONArray Table(JSONObject data, string table, string rows, string fallback) =>
             data[table]?[rows] is JSONArray stored ? stored : (JSONArray)JSON.Parse(fallback);
