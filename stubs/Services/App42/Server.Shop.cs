@@ -7,7 +7,8 @@
 // "dp" USD price, "dpr" RUB price}; data["LiveOffers"]["lo"]; data["NpcSkinShopBalance"]["npcSkinShopBalance"], the lounge
 // shop's rows over the content's look tables, none by default); otherwise the server's tables below. The
 // general balance's row "gpsku" names the passes' products (sku + pass type, e.g. gamepass0), its row
-// "cusku" the card upgrades' (sku + card rarity, e.g. cardupgrade0).
+// "cusku" the card upgrades' (sku + card rarity, e.g. cardupgrade0), its row "cvsku" the card volumes' (sku + volume,
+// e.g. cardvolume0).
 // A receipt is granted once, and only for an order the store stand-in was paid for (StoreController.Paid):
 // its transaction id is remembered in data["receipts"], the product's
 // hard currency and energy are added to the player's counters (h, e, the keys basicSync answers them
@@ -43,7 +44,9 @@ namespace com.shephertz.app42.paas.sdk.csharp
             "{\"pid\":\"cardupgrade1\",\"t\":0,\"a\":0,\"i\":16,\"u\":\"https://shop.example/cardupgrade1\",\"dp\":\"1.99\",\"dpr\":\"149\"}," +
             "{\"pid\":\"cardupgrade2\",\"t\":0,\"a\":0,\"i\":17,\"u\":\"https://shop.example/cardupgrade2\",\"dp\":\"2.99\",\"dpr\":\"249\"}," +
             "{\"pid\":\"cardupgrade3\",\"t\":0,\"a\":0,\"i\":18,\"u\":\"https://shop.example/cardupgrade3\",\"dp\":\"4.99\",\"dpr\":\"399\"}," +
-            "{\"pid\":\"cardupgrade4\",\"t\":0,\"a\":0,\"i\":19,\"u\":\"https://shop.example/cardupgrade4\",\"dp\":\"9.99\",\"dpr\":\"799\"}]";
+            "{\"pid\":\"cardupgrade4\",\"t\":0,\"a\":0,\"i\":19,\"u\":\"https://shop.example/cardupgrade4\",\"dp\":\"9.99\",\"dpr\":\"799\"}," +
+            // the card volumes' products, named as the game looks a volume up: the "cvsku" row + volume
+            "{\"pid\":\"cardvolume0\",\"t\":0,\"a\":0,\"i\":20,\"u\":\"https://shop.example/cardvolume0\",\"dp\":\"1.99\",\"dpr\":\"149\"}]";
 
         // The passes the server sells: a purchase of either sku runs the pass for "days"; while it runs
         // the player gets "choices", "discount" and "undos" (the choices and undos left as they are used), refilled every "refillHours".
@@ -76,6 +79,11 @@ namespace com.shephertz.app42.paas.sdk.csharp
                 cardUpgradeSku["id"] = "cusku";
                 cardUpgradeSku["v"] = "cardupgrade";
                 payload["generalBalance"].Add(cardUpgradeSku);
+                // the card volumes' sku
+                var volumeSku = new JSONObject();
+                volumeSku["id"] = "cvsku";
+                volumeSku["v"] = "cardvolume";
+                payload["generalBalance"].Add(volumeSku);
             }
             else if (kind == "getNpcSkinShopBalance" && payload["npcSkinShopBalance"] == null)
             {
