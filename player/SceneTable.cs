@@ -71,6 +71,7 @@ public static partial class SceneTable
     static partial void AddProfileRows();
     static partial void AddUiRows();
     static partial void AddSyncRows();
+    static partial void AddSketchesRows();
 
     /// <summary>Rows of a part's file, after the scene's rows listed above (or a new scene).</summary>
     static void Add(string scene, params string[] rows) =>
@@ -87,6 +88,7 @@ public static partial class SceneTable
         foreach (var scene in ownRows) Rows[scene.Key] = scene.Value;
         AddContentRows(); AddLobbyRows(); AddStoryRows(); AddAvatarRows();
         AddShopRows(); AddProfileRows(); AddUiRows(); AddSyncRows();
+        AddSketchesRows();
         // story 1's scenes hold what story 0's do
         Rows["SceneStory1"] = Rows["SceneStory0"];
         Rows["SceneAnthology1Avatar"] = Rows["SceneAnthology0Avatar"];
