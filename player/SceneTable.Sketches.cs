@@ -60,7 +60,7 @@ public static partial class SceneTable
             "SketchView = SketchViewManager",
             "SketchView/backButton = Button");
         Add("SceneStory0AssetPack1",
-            "AudioBundles = AudioContainer",
+            "SceneStoryAssetPackManager/AudioBundles = AudioContainer",
             "AudioContainer.go.active = False");
         SceneManager.sceneLoaded += LinkSketchObjects;
     }
@@ -75,7 +75,7 @@ public static partial class SceneTable
         }
         if (scene.name == "SceneStory0AssetPack1")
         {
-            AudioContainer music = scene.GetRootGameObjects().Select(root => root.GetComponent<AudioContainer>()).First(c => c != null);
+            AudioContainer music = scene.GetRootGameObjects().Select(root => root.GetComponentInChildren<AudioContainer>(true)).First(c => c != null);
             AssetBundle pack = AssetBundle.GetAllLoadedAssetBundles().FirstOrDefault(b => b.name == "assetbundlestory0assetpack1");
             if (pack != null) music.musicList.AddRange(pack.LoadAllAssets<AudioClip>());
             music.gameObject.SetActive(true);
