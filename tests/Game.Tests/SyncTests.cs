@@ -35,7 +35,7 @@ public class SyncTests
         "tap GenericPopupManager.buttonPositive", "wait 300",
     };
 
-    // A new process starts with no Account loaded, no passes, no event listeners, no credentials typed and not
+    // A new process starts with no Account loaded, no passes, no event listeners, no credentials typed, no sketch data and not
     // quitting; the engine stand-in's reset does not reach these game statics (an earlier run's
     // managers, destroyed while quitting, would stay subscribed).
     internal static void NewProcess()
@@ -46,6 +46,13 @@ public class SyncTests
         EntryRegistry.Entries = new List<PassProductInfo>(); // no pass bought in an earlier run
         foreach (string credential in new[] { "userpassLogin", "userpassPassword" })
             typeof(UserpassSignInManager).GetField(credential, BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, "");
+        // no sketch table, sketches or sketch data of an earlier run
+        foreach (Type store in new[] { typeof(SketchStore), typeof(JsonRowStore) })
+            store.GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+        SketchRegistry.ClearCache();
+        StepLoader.ClearSketchSteps();
+        TextTableLoader.ClearSections12();
+        CardImporter.ClearSketchDialogCards();
     }
 
     static int Count(GameRun run, string text) => run.Log.FindAll(l => l.Contains(text)).Count;
