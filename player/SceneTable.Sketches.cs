@@ -51,7 +51,7 @@ public static partial class SceneTable
             Add("SceneLobby2", SketchesItemPath + view.Name + "/" + root + " =", "SketchesItem." + root + " = @" + SketchesItemPath + view.Name + "/" + root);
         }
         // the editor's and the explore pages' tab buttons and titles sit in their filter bars
-        foreach (FieldInfo tab in fields.Where(f => (f.FieldType == typeof(Button) || f.FieldType == typeof(TMPro.TextMeshProUGUI))))
+        foreach (FieldInfo tab in fields.Where(f => f.FieldType == typeof(Button) || f.FieldType == typeof(TMPro.TextMeshProUGUI)))
         {
             string bar = SketchesItemPath + (tab.Name.StartsWith("editor") ? "editorFilter/" : "exploreFilter/") + tab.Name;
             Add("SceneLobby2", bar + " = " + tab.FieldType.Name, "SketchesItem." + tab.Name + " = @" + bar);
