@@ -142,6 +142,21 @@ public static partial class SceneTable
             "SemaphoreManager.semaphoreTag = views",
             "SceneLobbyManager2/profileItem2/closeButton = Button SystemBackButtonManager",
             "SystemBackButtonManager.checkAgainstSemaphoreTag = popups");
+        // the hall of fame page (hidden until the profile fades it in): its language filters' row, and its player row, the
+        // prefab the page clones (its name a flexible text, as the friend row's)
+        const string hallOfFame = "SceneLobbyManager2/profileItem2/contentHallOfFamePage";
+        Add("SceneLobby2",
+            hallOfFame + " = CanvasGroup",
+            "CanvasGroup.go.active = False",
+            hallOfFame + "/languageFilters = HorizontalLayoutGroup",
+            hallOfFame + "/hallOfFameItem = ContentHallOfFameItem",
+            hallOfFame + "/hallOfFameItem/nameText = ContentFlexibleText HorizontalLayoutGroup ContentSizeFitter");
+        SceneManager.sceneLoaded += (scene, mode) =>
+        {
+            Transform row = scene.name == "SceneLobby2" ? Object.FindObjectOfType<SceneLobbyManager2>()?.profileItem2.transform.Find("contentHallOfFamePage/hallOfFameItem") : null;
+            row?.SetParent(EngineHost.NewPrefab(row.name, true).transform, false);
+            row?.SetParent(null, false);
+        };
         SceneManager.sceneLoaded += (scene, mode) =>
         {
             // the reading languages the game ships (the environment settings asset the language manager holds)

@@ -178,6 +178,7 @@ namespace com.shephertz.app42.paas.sdk.csharp
         static partial void AnswerAvatar(string player, JSONObject data, string kind, JSONObject p, JSONObject payload);
         static partial void AnswerShop(string player, JSONObject data, string kind, JSONObject p, JSONObject payload);
         static partial void AnswerProfile(string player, JSONObject data, string kind, JSONObject p, JSONObject payload);
+        static partial void AnswerSocial(string player, JSONObject data, string kind, JSONObject p, JSONObject payload);
 
         static JSONObject Answer(string player, JSONObject data, string kind, JSONObject p)
         {
@@ -240,6 +241,7 @@ namespace com.shephertz.app42.paas.sdk.csharp
             AnswerAvatar(player, data, kind, p, payload);
             AnswerShop(player, data, kind, p, payload);
             AnswerProfile(player, data, kind, p, payload);
+            AnswerSocial(player, data, kind, p, payload);
 
             var entry = new JSONObject();
             entry["rt"] = kind;

@@ -90,14 +90,15 @@ namespace com.shephertz.app42.paas.sdk.csharp
                 // a chapter's start costs a tea unless it is free by the lobby's rule (Account.IsSpecialKeyStored:
                 // chapter 0 of every fifth story, or a chapter started before, which getStartedChapters answers)
                 // or a free-tea event, or a free-story event of the story, runs; the tea left, or minus the tea
-                // missing (nothing is charged then), as the basicSync of the same call answers it
+                // missing (nothing is charged then), as the basicSync of the same call answers it; a chapter started,
+                // free or paid, is kept once
                 string started = "s" + sealedPart["sind"].AsInt + "c" + chapter;
                 if (data["StartedChapters"]["sc"] == null) data["StartedChapters"]["sc"] = new JSONArray();
-                bool free = chapter == 0 && story % 5 == 0 || data["StartedChapters"]["sc"].Children.Any(c => (string)c == started)
-                    || LiveEventRuns(data, 1, -1) || LiveEventRuns(data, 3, story);
+                bool before = data["StartedChapters"]["sc"].Children.Any(c => (string)c == started);
+                bool free = chapter == 0 && story % 5 == 0 || before || LiveEventRuns(data, 1, -1) || LiveEventRuns(data, 3, story);
                 int left = data["e"].AsInt - (free ? 0 : 1);
                 if (left >= 0) data["e"] = left;
-                if (left >= 0 && !free) data["StartedChapters"]["sc"].Add(started);
+                if (left >= 0 && !before) data["StartedChapters"]["sc"].Add(started);
                 RefillEnergy(data);
                 payload["rsl"] = left;
                 if (ReferenceEquals(syncData, data)) FillSync(data, syncPayload);
