@@ -42,6 +42,8 @@ public static partial class SceneTable
             "SemaphoreManager.semaphoreTag = views",
             "SceneAvatarManager/buttonDiscardPanel = SystemBackButtonManager",
             "SystemBackButtonManager.checkAgainstSemaphoreTag = popups");
+        // the avatar's "top" panel, which fades itself in and out (hidden until the avatar's share comes)
+        Add("SceneAnthology0Avatar", "SceneAvatarManager/socialStatsAvatar = SocialStatsAvatarManager CanvasGroup AnimationCanvasGroupAlpha");
         SceneManager.sceneLoaded += LinkAvatarObjects;
     }
 
