@@ -48,6 +48,8 @@ public static partial class SceneTable
             "SceneAvatarManager/storyInterfaceHeaderManager = CanvasGroup AnimationCanvasGroupAlpha",
             "AnimationCanvasGroupAlpha.endAlpha = 1",
             "AnimationCanvasGroupAlpha.playOnEnable = False");
+        // the avatar's "top" panel, which fades itself in and out (hidden until the avatar's share comes)
+        Add("SceneAnthology0Avatar", "SceneAvatarManager/socialStatsAvatar = SocialStatsAvatarManager CanvasGroup AnimationCanvasGroupAlpha");
         SceneManager.sceneLoaded += LinkAvatarObjects;
     }
 

@@ -180,6 +180,7 @@ namespace com.shephertz.app42.paas.sdk.csharp
         static partial void AnswerProfile(string player, JSONObject data, string kind, JSONObject p, JSONObject payload);
         static partial void AnswerExchange(string player, JSONObject data, string kind, JSONObject p, JSONObject payload);
         static partial void AnswerSketches(string player, JSONObject data, string kind, JSONObject p, JSONObject payload);
+        static partial void AnswerSocial(string player, JSONObject data, string kind, JSONObject p, JSONObject payload);
 
         static JSONObject Answer(string player, JSONObject data, string kind, JSONObject p)
         {
@@ -244,6 +245,7 @@ namespace com.shephertz.app42.paas.sdk.csharp
             AnswerProfile(player, data, kind, p, payload);
             AnswerExchange(player, data, kind, p, payload);
             AnswerSketches(player, data, kind, p, payload);
+            AnswerSocial(player, data, kind, p, payload);
 
             var entry = new JSONObject();
             entry["rt"] = kind;
