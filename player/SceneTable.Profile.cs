@@ -161,6 +161,8 @@ public static partial class SceneTable
             profile.Find("friends").GetComponent<UnityEngine.UI.Button>().onClick.AddListener(() =>
                 profile.GetComponent<ProfileItem2>().FadeIn(profile.Find("contentFriendsPage").gameObject));
             profile.Find("contentFriendsPage/incommingGifts").GetComponent<UnityEngine.UI.Button>().onClick.AddListener(profile.GetComponent<ProfileItem2>().CollectIncomingGifts);
+            // the header's add-friend button, shown on another player's profile, asks for that player's friendship
+            profile.GetComponent<ProfileItem2>().avatarHeader.addFriendButton.onClick.AddListener(profile.GetComponent<ProfileItem2>().OnFriendRequestClick);
             profile.SetParent(lobby.profileFade2.transform, false);
             profile.Find("closeButton").GetComponent<UnityEngine.UI.Button>().onClick.AddListener(profile.GetComponent<ProfileItem2>().CloseFocus);
             lobby.rewardItem.transform.SetParent(lobby.rewardFade.transform, false);

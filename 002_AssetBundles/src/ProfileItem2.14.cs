@@ -472,7 +472,17 @@ public partial class ProfileItem2 : MonoBehaviour
 
     public void OnContinueToSendPremGiftNegative()
     {
-        OnContinueToSendPremGiftNegative();
+        CancelPremiumGiftSend();
+    }
+
+    private void CancelPremiumGiftSend()
+    {
+        // The confirm's no: the card gift is not sent, its target and its note are dropped as the send's result drops them.
+        cachedProfileData = null;
+        pendingGiftItem = null;
+        LobbyUserInterface.Instance.GetPopupCardOptions().ResetCustomMessageToFriend();
+        cardOptionsMessage = "";
+        cardOptionsNote = "";
     }
 
 

@@ -238,8 +238,8 @@ namespace com.shephertz.app42.paas.sdk.csharp
         }
 
         /// <summary>
-        /// The friend operations sent with a profile request ("ops"): a request by user id (fruid) or by nickname
-        /// (frnick: the lowercased nickname in base64), accepting (fraccpid), rejecting (frrjctpid) and deleting
+        /// The friend operations sent with a profile request ("ops"): a request by user id (fruid), by nickname
+        /// (frnick: the lowercased nickname in base64) or by profile id (frpid), accepting (fraccpid), rejecting (frrjctpid) and deleting
         /// (frdelpid) a friend, a diamond sent to a friend (frsendh), a letter (frsmpid, frsmmsg64), a card gift
         /// with a letter to a friend, or to a player by user id or nickname (frsgcpid, frsgcuid, frsgcnick, frsgccid,
         /// frsgcmsg64; refused with frsendhres 10 for no such player, 12 for no gift copy of the card), a gift
@@ -250,9 +250,11 @@ namespace com.shephertz.app42.paas.sdk.csharp
         static void FriendOperations(string player, JSONObject data, JSONObject ops, JSONObject results)
         {
             string me = player ?? "player";
-            if (ops["fruid"] != null || ops["frnick"] != null)
+            if (ops["fruid"] != null || ops["frnick"] != null || ops["frpid"] != null)
             {
-                string found = FindPlayer(player, ops["fruid"], ops["frnick"]);
+                // a request from another player's profile names that player's profile id (frpid)
+                string found = ops["frpid"] == null ? FindPlayer(player, ops["fruid"], ops["frnick"])
+                    : OtherPlayers(player).Select(o => o.Key).FirstOrDefault(k => k == (string)ops["frpid"]);
                 if (found == null)
                 {
                     results["fruidres"] = 0;

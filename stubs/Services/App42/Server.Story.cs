@@ -17,8 +17,8 @@
 // them. The prices and the first-clear gems are the server's own
 // table, which its general balance also hands out (getGeneralBalance rows {"id": cost name + "c",
 // "v": gems}), so the game shows the price it is charged; the lounge's look prices (Server.Shop.cs) follow them.
-// The general balance also gives every player three free save slots ("ssfree") and the tea's refill time
-// ("ert", Server.Sync.cs).
+// The general balance also gives every player three free save slots ("ssfree"), the tea's refill time
+// ("ert", Server.Sync.cs) and a limit of two friends (the row "", the blank key the game reads it by).
 using System.Collections.Generic;
 using System.Linq;
 using SimpleJSON;
@@ -195,6 +195,13 @@ namespace com.shephertz.app42.paas.sdk.csharp
                 freeSlots["id"] = "ssfree";
                 freeSlots["v"] = 3;
                 rows.Add(freeSlots);
+                // the friends limit, under the blank key the game reads it by; the game's other blank-key readers read
+                // it too (a replay's gems, the response cache's switch, the wheel's guaranteed-card hint), so it is
+                // the least that allows friends and is not 1 (two readers test the blank key for 1)
+                var friendsLimit = new JSONObject();
+                friendsLimit["id"] = "";
+                friendsLimit["v"] = 2;
+                rows.Add(friendsLimit);
                 payload["generalBalance"] = rows;
             }
         }
