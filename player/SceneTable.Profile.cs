@@ -142,6 +142,42 @@ public static partial class SceneTable
             "SemaphoreManager.semaphoreTag = views",
             "SceneLobbyManager2/profileItem2/closeButton = Button SystemBackButtonManager",
             "SystemBackButtonManager.checkAgainstSemaphoreTag = popups");
+        // the profile's pages (avatar, characters, stories, cutscenes, achievements, wished cards): each fades in and out
+        // (its CanvasGroup) and starts hidden; the tab of each is a button (wired as the scene loads): the header's
+        // avatar, the title of its section on the main page; the rows the pages and sections clone are prefabs
+        string[] pages = { "contentCharactersPage", "contentStoriesPage", "contentCutscenesPage", "contentAnthologyAchievementsPage", "contentWishedCardsPage" };
+        string[] tabs = { "titleFavoriteChars", "titleFavoriteStories", "titleFavoriteCutscenes", "anthologyAchievementsTitle", "titleWishedCards" };
+        foreach (string page in pages) Add("SceneLobby2", "SceneLobbyManager2/profileItem2/" + page + " = CanvasGroup");
+        foreach (string tab in tabs) Add("SceneLobby2", "SceneLobbyManager2/profileItem2/" + tab + " = Button");
+        Add("SceneLobby2",
+            "SceneLobbyManager2/profileItem2/cutsceneItem = ContentCutsceneItem",
+            "SceneLobbyManager2/profileItem2/anthologyAchievementItem = ContentAnthologyAchievementsItem Button",
+            "SceneLobbyManager2/profileItem2/anthologyAchievementGridItem = ContentAnthologyAchievementGridItem",
+            "SceneLobbyManager2/profileItem2/gridItem = ContentGridItem",
+            "SceneLobbyManager2/profileItem2/contentAvatarPage/gridItem = ContentGridItem");
+        // each page's header status lays its counts out in a row
+        foreach (string status in new[] { "Avatar", "Characters", "Stories", "Cutscenes", "AnthologyAchievements", "WishedCards" })
+            Add("SceneLobby2", "SceneLobbyManager2/profileItem2/content" + status + "HeaderStatus = HorizontalLayoutGroup");
+        SceneManager.sceneLoaded += (scene, mode) =>
+        {
+            ProfileItem2 item = scene.name == "SceneLobby2" ? Object.FindObjectOfType<SceneLobbyManager2>().profileItem2.GetComponent<ProfileItem2>() : null;
+            if (item == null) return;
+            foreach (string row in new[] { "cutsceneItem", "anthologyAchievementItem", "anthologyAchievementGridItem", "gridItem", "contentAvatarPage/gridItem" })
+            {
+                Transform prefab = item.transform.Find(row);
+                prefab.SetParent(EngineHost.NewPrefab(prefab.name, true).transform, false);
+                prefab.SetParent(null, false);
+            }
+            GameObject avatarPage = item.transform.Find("contentAvatarPage").gameObject;
+            item.avatarHeader.avatarButton.GetComponent<UnityEngine.UI.Button>().onClick.AddListener(() => item.FadeIn(avatarPage));
+            avatarPage.SetActive(false);
+            for (int i = 0; i < pages.Length; i++)
+            {
+                GameObject page = item.transform.Find(pages[i]).gameObject;
+                item.transform.Find(tabs[i]).GetComponent<UnityEngine.UI.Button>().onClick.AddListener(() => item.FadeIn(page));
+                page.SetActive(false);
+            }
+        };
         SceneManager.sceneLoaded += (scene, mode) =>
         {
             // the reading languages the game ships (the environment settings asset the language manager holds)

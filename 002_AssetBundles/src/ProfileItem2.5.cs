@@ -148,7 +148,7 @@ public partial class ProfileItem2 : MonoBehaviour
         }
         if (obj.name == this.contentAnthologyAchievementsPage.name)
         {
-            this.PopulateAnthologyAchievements3(this.viewedProfile);
+            this.PopulateAnthologyAchievements4(this.viewedProfile);
         }
         if (obj.name == this.contentHallOfFamePage.gameObject.name)
         {
