@@ -168,6 +168,13 @@ public static partial class SceneTable
                 prefab.SetParent(EngineHost.NewPrefab(prefab.name, true).transform, false);
                 prefab.SetParent(null, false);
             }
+            // the wished-cards page's card row (the cards' cardItem): its selection border sits in a frame of its own,
+            // which the row shows and hides, and its press, turned off for an owned card, has its AnimationPress
+            ContentCardItem card = item.transform.Find("cardItem").GetComponent<ContentCardItem>();
+            var frame = new GameObject("selectedFrame", typeof(RectTransform));
+            frame.transform.SetParent(card.transform, false);
+            card.transform.Find("selectedBorder").SetParent(frame.transform, false);
+            card.onCardPressButton.gameObject.AddComponent<AnimationPress>();
             GameObject avatarPage = item.transform.Find("contentAvatarPage").gameObject;
             item.avatarHeader.avatarButton.GetComponent<UnityEngine.UI.Button>().onClick.AddListener(() => item.FadeIn(avatarPage));
             avatarPage.SetActive(false);
