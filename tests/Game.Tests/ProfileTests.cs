@@ -217,6 +217,91 @@ public class ProfileTests
     }
 
     [Fact]
+    public void ACardGiftsConfirmAnsweredNoSendsNothingAndLeavesTheFriendsPage()
+    {
+        using var run = new GameRun();
+        // friends with bob on the server; the player holds one gift copy of the card, as an operator sets it
+        StartInTheLobby(run, data =>
+        {
+            data["frds"] = JSON.Parse("[\"bob\"]");
+            data["gftcds"] = JSON.Parse("[0]");
+            var bob = new JSONObject();
+            bob["prof"]["nick"] = Base64("Bob");
+            bob["frds"] = JSON.Parse("[\"" + Me + "\"]");
+            SetServer(run, bob, "bob");
+        }, read: true);
+        OpenProfile();
+        string options = "tap " + FriendRow + "/showFriendRequestOptionsButton";
+        LobbyTests.Do("tap " + Profile + "/friends", "wait 30", options, "wait 30", "tap FriendsPopupManager.OnSendPrem", "wait 60",
+            "tap PopupCardOptions.sendGift", "wait 30", "tap GenericPopupManager.buttonNegative", "wait 30");
+        // no: nothing sent, the copy kept, back on the friends page, whose friend's options open again
+        Assert.Equal("[0]", Server(run, Me)["gftcds"].ToString());
+        Assert.Equal(0, Server(run, "bob")["inbox"].Count);
+        Assert.StartsWith("shown | Bob", Show(run, Profile + "/contentFriendsPage").Single());
+        LobbyTests.Do(options, "wait 30");
+        Assert.Equal("\"Bob\"", Show(run, "FriendsPopupManager.friendTitleText").Single());
+    }
+
+    [Fact]
+    public void AFriendRequestFromAnotherPlayersProfileReachesThemAndIsAcceptedOnANewServer()
+    {
+        // device A: a new player who has read a chapter, named Alice on the server
+        using var a = new GameRun();
+        a.Play(StoryTests.ToChapter(Chapter));
+        string alice = Me;
+        JSONObject named = Server(a, alice);
+        named["prof"]["nick"] = Base64("Alice");
+        SetServer(a, named, alice);
+        // device B, on the same server (no friends limit stored): the profile's shuffle shows Alice, whose header asks her friendship
+        using var b = new GameRun();
+        Directory.CreateSymbolicLink(Path.Combine(b.DataDir, "server"), Path.Combine(a.DataDir, "server"));
+        StartInTheLobby(b, read: true);
+        string bob = Me;
+        OpenProfile();
+        LobbyTests.Do("tap ProfileItem2.OnShuffleClick", "wait 30", "tap GenericPopupManager.buttonPositive", "wait 60");
+        Assert.Equal("shown | Alice", Show(b, Profile + "/avatarHeader/nickNameText").Single());
+        LobbyTests.Do("tap " + Profile + "/avatarHeader/addFriendButton", "wait 30", "tap GenericPopupManager.buttonPositive", "wait 60");
+        Assert.Equal("[\"" + bob + "\"]", Server(b, alice)["freq"].ToString());
+        Assert.Equal(LocalizationManager2.Instance.GetLocalizedText("socialrequestfriendconfirm"), LobbyTests.ShownPopup().textBody.text);
+        Assert.Equal("hidden", Show(b, Profile + "/avatarHeader/addFriendButton").Single());
+
+        // A again: the request is on the friends page and accepted, a friend of both
+        Environment.SetEnvironmentVariable("GAME_DATA_DIR", a.DataDir);
+        SyncTests.NewProcess();
+        a.Restart("wait 200");
+        OpenProfile();
+        LobbyTests.Do("tap " + Profile + "/friends", "wait 30",
+            "tap " + Profile + "/contentFriendsPage/contentIncomingFriendsTransform/friendItem(Clone)/showFriendRequestOptionsButton", "wait 30",
+            "tap FriendsPopupManager.OnAcceptFriend", "wait 60");
+        Assert.Equal("[\"" + bob + "\"]", Server(a, alice)["frds"].ToString());
+        Assert.Equal("[\"" + alice + "\"]", Server(a, bob)["frds"].ToString());
+        Assert.StartsWith("shown | <profilenametitleshort> |", Show(a, Profile + "/contentFriendsPage/contentFriendsTransform").Single());
+    }
+
+    [Fact]
+    public void EachProfilePageOpensFromItsTabWithItsRows()
+    {
+        using var run = new GameRun();
+        StartInTheLobby(run, read: true);
+        OpenProfile();
+        string Row(string list, string row, int n) => Show(run, Profile + "/" + list + "/" + row + "(Clone)#" + n).Single();
+        // the header's avatar: the avatar page with the default avatar
+        LobbyTests.Do("tap " + Profile + "/avatarHeader/avatarButton", "wait 30");
+        Assert.StartsWith("shown", Show(run, Profile + "/contentAvatarPage").Single());
+        Assert.Equal("shown", Row("contentAvatarPage/contentGridAvatarTransform", "gridItem", 1));
+        // the stories' title: a row for each of the two stories; the wished cards' title: the sample card
+        LobbyTests.Do("tap ProfileItem2.CloseFocus", "wait 30", "tap SceneLobbyManager2.OnPublicProfileClick", "wait 60",
+            "tap " + Profile + "/titleFavoriteStories", "wait 30");
+        Assert.StartsWith("shown", Show(run, Profile + "/contentStoriesPage").Single());
+        Assert.Equal("shown", Row("contentStoriesTransform", "gridItem", 2));
+        LobbyTests.Do("tap ProfileItem2.CloseFocus", "wait 30", "tap SceneLobbyManager2.OnPublicProfileClick", "wait 60",
+            "tap " + Profile + "/titleWishedCards", "wait 30");
+        Assert.StartsWith("shown", Show(run, Profile + "/contentWishedCardsPage").Single());
+        Assert.Equal("shown", Row("contentWishedCardsPageTransform", "cardItem", 1));
+        Assert.DoesNotContain(run.Log, l => l.StartsWith("Exception") || l.StartsWith("error:"));
+    }
+
+    [Fact]
     public void AFriendsLetterAndCardGiftsReachThePlayerWhoReadsTheLetterAndCollectsTheGiftsOneAfterAnother()
     {
         // device A: a new player who has read a chapter
