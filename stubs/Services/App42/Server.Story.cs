@@ -13,12 +13,12 @@
 // the basicSync sent with each answers the balance after the charge; undoPremiumChoice, for a player with a
 // pass running (data["passes"], Server.Shop.cs) and an undo of it left, uses one and gives the last choice's gems
 // and free choice back and answers its key; storyChapterComplete credits a chapter's first clear with the gems of
-// its general balance row (facr for a milestone chapter, hcfc for another), as the reward scene grants
-// them. The prices and the first-clear gems are the server's own
+// its general balance row (facr for a milestone chapter, hcfc for another), a replay with the row "" (none for a
+// milestone chapter), as the reward scene grants them. The prices and the chapters' gems are the server's own
 // table, which its general balance also hands out (getGeneralBalance rows {"id": cost name + "c",
 // "v": gems}), so the game shows the price it is charged; the lounge's look prices (Server.Shop.cs) follow them.
 // The general balance also gives every player three free save slots ("ssfree"), the tea's refill time
-// ("ert", Server.Sync.cs) and a limit of two friends (the row "", the blank key the game reads it by).
+// ("ert", Server.Sync.cs); the row "" (a replay's gems) is also the limit of two friends the game reads by that blank key.
 using System.Collections.Generic;
 using System.Linq;
 using SimpleJSON;
@@ -42,8 +42,11 @@ namespace com.shephertz.app42.paas.sdk.csharp
             ["s0id2"] = new KeyValuePair<string, int>("pcgift", 15),
         };
 
-        // The gems of a chapter's first clear, by general balance row, where the player's stored balance has none.
-        static readonly Dictionary<string, int> ChapterGems = new Dictionary<string, int> { ["facr"] = 3, ["hcfc"] = 2 };
+        // The gems of a chapter's clear, by general balance row, where the player's stored balance has none: a first
+        // clear's, and a replay's under the blank key "", which the game also reads as the friends limit (and as the
+        // response cache's switch and the wheel's guaranteed-card hint), so it is the least that allows friends and is
+        // not 1 (two readers test the blank key for 1).
+        static readonly Dictionary<string, int> ChapterGems = new Dictionary<string, int> { ["facr"] = 3, ["hcfc"] = 2, [""] = 2 };
 
         /// <summary>
         /// Whether a live event of that kind (eventType 1 free tea, 3 free story: the stories its extraData lists)
@@ -153,14 +156,16 @@ namespace com.shephertz.app42.paas.sdk.csharp
             }
             else if (kind == "storyChapterComplete")
             {
-                // a chapter's first clear credits the gems of its balance row, as the reward scene grants them:
-                // "facr" for a milestone chapter (chapter 0 of every fifth story), "hcfc" for another
+                // a chapter's clear credits the gems of its balance row, as the reward scene grants them: a first clear
+                // "facr" for a milestone chapter (chapter 0 of every fifth story), "hcfc" for another; a replay the blank
+                // key's, none for a milestone chapter
                 JSONObject sealedPart = OpenSealed(p);
                 int story = sealedPart["sind"].AsInt % 1000000, chapter = sealedPart["cind"].AsInt;
                 if (data["cleared"] == null) data["cleared"] = new JSONObject();
-                if (data["cleared"][story + "/" + chapter] != null) return;
+                bool milestone = chapter == 0 && story % 5 == 0, replay = data["cleared"][story + "/" + chapter] != null;
+                if (replay && milestone) return;
                 data["cleared"][story + "/" + chapter] = 1;
-                string row = chapter == 0 && story % 5 == 0 ? "facr" : "hcfc";
+                string row = replay ? "" : milestone ? "facr" : "hcfc";
                 int stored = GeneralBalance(data, row);
                 data["h"] = data["h"].AsInt + (stored != 0 || !ChapterGems.TryGetValue(row, out int gems) ? stored : gems);
                 if (ReferenceEquals(shopSyncData, data)) shopSyncPayload["h"] = data["h"].AsInt;
@@ -196,13 +201,6 @@ namespace com.shephertz.app42.paas.sdk.csharp
                 freeSlots["id"] = "ssfree";
                 freeSlots["v"] = 3;
                 rows.Add(freeSlots);
-                // the friends limit, under the blank key the game reads it by; the game's other blank-key readers read
-                // it too (a replay's gems, the response cache's switch, the wheel's guaranteed-card hint), so it is
-                // the least that allows friends and is not 1 (two readers test the blank key for 1)
-                var friendsLimit = new JSONObject();
-                friendsLimit["id"] = "";
-                friendsLimit["v"] = 2;
-                rows.Add(friendsLimit);
                 payload["generalBalance"] = rows;
             }
         }
