@@ -186,6 +186,9 @@ public static partial class SceneTable
         {
             ProfileItem2 item = scene.name == "SceneLobby2" ? Object.FindObjectOfType<SceneLobbyManager2>().profileItem2.GetComponent<ProfileItem2>() : null;
             if (item == null) return;
+            // the cutscene row's fold arrow: its sprites (unfolded, folded), blank art
+            typeof(ContentCutsceneItem).GetField("dropSprites", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                .SetValue(item.transform.Find("cutsceneItem").GetComponent<ContentCutsceneItem>(), FilterSprites().Take(2).ToArray());
             foreach (string row in new[] { "cutsceneItem", "anthologyAchievementItem", "anthologyAchievementGridItem", "gridItem", "contentAvatarPage/gridItem" })
             {
                 Transform prefab = item.transform.Find(row);

@@ -48,7 +48,11 @@ public static partial class SceneTable
         Add("SceneStory0",
             "SceneStoryManager = SceneStoryManager",
             // the story's own fader, drawn by its image as the shared fader is
-            "SceneStoryManager/preWarmFader/image = Image");
+            "SceneStoryManager/preWarmFader/image = Image",
+            // the save-cutscene button, hidden until a chapter offers the save (wired as the scene loads)
+            "SceneStoryManager/saveCutsceneButton = SaveCutsceneButtonManager CanvasGroup Button",
+            "SceneStoryManager.saveCutsceneButton = @SceneStoryManager/saveCutsceneButton",
+            "SaveCutsceneButtonManager.go.active = False");
         // the pack's root comes before the objects other parts place under it
         Rows["SceneStory0AssetPack0"] = new[] { "SceneStoryAssetPackManager = SceneStoryAssetPackManager" }
             .Concat(Rows.TryGetValue("SceneStory0AssetPack0", out string[] packRows) ? packRows : new string[0]).ToArray();
@@ -72,6 +76,11 @@ public static partial class SceneTable
         SceneManager.sceneLoaded += (scene, mode) =>
         {
             if (IsStoryScene(scene.name)) BuildPrefabs(StoryPrefabs);
+            if (IsStoryScene(scene.name))
+            {
+                SceneStoryManager story = UnityEngine.Object.FindObjectOfType<SceneStoryManager>();
+                story.saveCutsceneButton.GetComponent<UnityEngine.UI.Button>().onClick.AddListener(story.OnSaveCutsceneClick);
+            }
             if (scene.name.StartsWith("SceneStory") && scene.name.EndsWith("AssetPack0"))
                 LinkPackAssets(UnityEngine.Object.FindObjectOfType<SceneStoryAssetPackManager>(), "assetbundle" + scene.name.Substring("Scene".Length).ToLowerInvariant());
         };

@@ -3,9 +3,11 @@
  * environment layers, story items, NPCs and the chapter ink) so the story, lobby, cutscene and
  * sketch managers can take them over and then destroy the pack's object. After the pack scene
  * loads, AssetsManager hands it the queue entry's on-demand checkpoint index, which is passed on
- * to every environment and layer, and the bundle name and folder it came from.
+ * to every environment and layer, and the bundle name and folder it came from, passed on to every
+ * environment.
  */
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 
 public class SceneStoryAssetPackManager : MonoBehaviour
@@ -49,5 +51,13 @@ public class SceneStoryAssetPackManager : MonoBehaviour
     {
         assetBundleName = bundleName;
         assetBundleFolderIndex = folderIndex;
+        // the environments keep where they came from, which a cutscene saved on one of them records
+        foreach (StoryEnvironmentManager environment in environmentsBackList.Concat(environmentsFrontList))
+        {
+            if (null != environment)
+            {
+                environment.SaveSceneAndAssetBundleName(bundleName, folderIndex);
+            }
+        }
     }
 }

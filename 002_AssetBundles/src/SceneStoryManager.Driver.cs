@@ -4,7 +4,8 @@
  * newest one to its manager: dialogue lines (narrator, title, character and player lines) get
  * their dialog box, which stays until the reader taps on (or picks one of the line's choices,
  * after which the chosen ink branch is taken); a choice meta step becomes the pendingChoice that
- * prices the next line's choices; the chapter end opens the reward scene; any other step runs
+ * prices the next line's choices; the chapter end opens the reward scene; a save-cutscene step
+ * shows the save-cutscene button and is what a save records (storyStateTracker); any other step runs
  * through its stages on its own. Once the newest step is done and the ink story can go on, the
  * next ink line is read, the chapter is marked as being read and the ink state is saved to the
  * active story (except a line priced by the choice meta before it: the meta stays the saved place), and
@@ -30,6 +31,14 @@ public partial class SceneStoryManager : MonoBehaviour
     private void UpdateStoryDriver()
     {
         ScreenOverlay.FlushPendingCommands();
+        // a step queued beside the line the reader is on (a saved cutscene's note) runs on its own
+        for (int i = 0; i < ScreenOverlay.GetCommandCount() - 1; i++)
+        {
+            if (!ScreenOverlay.GetEntry(i).IsBlocking())
+            {
+                ShowStep(ScreenOverlay.GetEntry(i).GetStep());
+            }
+        }
         if (ScreenOverlay.GetCommandCount() > 0)
         {
             ShowStep(ScreenOverlay.GetLastEntry().GetStep());
@@ -170,6 +179,14 @@ public partial class SceneStoryManager : MonoBehaviour
                 {
                     step.Advance();
                     LoadRewardScene();
+                }
+                break;
+            case CutsceneStep.CommandType.saveCutscene:
+                if (!step.IsDone())
+                {
+                    storyStateTracker = (StoryCommand)step;
+                    saveCutsceneButton.gameObject.SetActive(true);
+                    step.Advance();
                 }
                 break;
             default:
