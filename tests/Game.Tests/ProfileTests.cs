@@ -302,6 +302,21 @@ public partial class ProfileTests
     }
 
     [Fact]
+    public void ACutsceneSavedInAChapterWithTheStorysButtonIsARowOfTheCutscenesPage()
+    {
+        using var run = new GameRun();
+        // the chapter offers the save at Anna's greeting: its button, the save explained the first time, the name typed; the chapter read on
+        run.Play(StoryTests.ToChapter(Chapter.Take(2).Concat(new[] { "tap /SceneStoryManager/saveCutsceneButton", "tap GenericPopupManager.buttonPositive",
+            "type PopupProfileSaveCutsceneInput.textInput The quiet lounge", "tap PopupProfileSaveCutsceneInput.OnEndEdit",
+            "show /SceneStoryManager/saveCutsceneButton" }).Concat(Chapter.Skip(2)).ToArray()));
+        Assert.Contains("show /SceneStoryManager/saveCutsceneButton: hidden", run.Log);
+        OpenProfile();
+        LobbyTests.Do("tap " + Profile + "/titleFavoriteCutscenes", "wait 30");
+        // the story's anthology with its one cutscene, named as typed
+        Assert.Equal("shown | 1 | Sample Anthology | 0 | : | \"The quiet lounge\"", Show(run, Profile + "/contentCutscenesTransform/cutsceneItem(Clone)").Single());
+    }
+
+    [Fact]
     public void AFriendsLetterAndCardGiftsReachThePlayerWhoReadsTheLetterAndCollectsTheGiftsOneAfterAnother()
     {
         // device A: a new player who has read a chapter
