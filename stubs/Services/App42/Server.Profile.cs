@@ -5,6 +5,8 @@
 //   LobbyStoryData.ToJson writes it); the server adds the player's ids ("pid" = the App42 user,
 //   "suid" = the game's user id sent sealed as "uid"), the account date "acd" and the friends data
 //   "fdata". A profile the game marked "off" (a text WordFilter flags) is not shown to others.
+// - data["ach"]: the achievements the server holds for the player (as an operator stores them: keys of a
+//   three-digit anthology and a bit mask, "0003" for a0id0 and a0id1), handed out in its profile ("ach").
 // - data["frds"] friends, data["freq"] friend requests received (player names), data["inbox"] gifts
 //   ({"pid", "csuid": the gift's id, "gft": {"type": 0 currency, 1 card, "h", "e", "c", "msg64"}}) and letters
 //   ({"pid", "msg64"}) received, data["chat"][pid] the letters between two players, data["gftcds"] the card ids of
@@ -169,6 +171,7 @@ namespace com.shephertz.app42.paas.sdk.csharp
             prof["suid"] = (string)data["duid"];
             prof["acd"] = (string)data["acd"];
             prof["frcnt"] = Friends(data).Count;
+            if (data["ach"] != null) prof["ach"] = data["ach"];
             return prof;
         }
 
