@@ -282,9 +282,20 @@ public partial class ProfileTests
     public void EachProfilePageOpensFromItsTabWithItsRows()
     {
         using var run = new GameRun();
-        StartInTheLobby(run, read: true);
+        // the server holds an achievement of the sample anthology for the player (a0id0 of a0id0 and a0id1), as an operator stores it
+        StartInTheLobby(run, data => data["ach"] = JSON.Parse("[\"0001\"]"), read: true);
         OpenProfile();
         string Row(string list, string row, int n) => Show(run, Profile + "/" + list + "/" + row + "(Clone)#" + n).Single();
+        // the main page: the achievement's row, and the refresh goes on to the credo
+        Assert.Equal("shown", Row("anthologyAchievements", "anthologyAchievementItem", 1));
+        Assert.Equal("a0id0", Show(run, "ContentAnthologyAchievementsItem.id").Single());
+        Assert.StartsWith("shown | <", Show(run, Profile + "/credoText").Single());
+        // the achievements' title: a cell for each, the one held with its picture, the other locked
+        LobbyTests.Do("tap " + Profile + "/anthologyAchievementsTitle", "wait 30");
+        Assert.StartsWith("shown", Show(run, Profile + "/contentAnthologyAchievementsPage").Single());
+        Assert.Equal(new[] { "achieva0id0", "achievementlockeddark" },
+            UnityEngine.Object.FindObjectsOfType<ContentAnthologyAchievementGridItem>().Select(cell => cell.imageThumb.sprite.name));
+        LobbyTests.Do("tap ProfileItem2.CloseFocus", "wait 30", "tap SceneLobbyManager2.OnPublicProfileClick", "wait 60");
         // the header's avatar: the avatar page with the default avatar
         LobbyTests.Do("tap " + Profile + "/avatarHeader/avatarButton", "wait 30");
         Assert.StartsWith("shown", Show(run, Profile + "/contentAvatarPage").Single());
