@@ -138,20 +138,29 @@ public partial class ProfileItem2 : MonoBehaviour
 				text2 = text2 + "OnDailyReturnRewardsMemoClick" + LocalizationManager2.Instance.GetText("ulsk").Replace("OnSketchViewLeft", CardCarousel.GetInstance().FindCardById(selectedCardId).IKIDCIJKEPG.ToString() ?? "$en");
 			}
 			CommonUserInterface.Instance.ShowGenericPopupTwoOverride(LocalizationManager2.GetInstance().GetLocalizedTextFromCatalog("accountsuspended5"), text2, LocalizationManager2.Instance.GetText("layervideo"), RequestEmptyFriendsCheck, RequestEmptyFriendsCheck, UiScreenId.gemstonesslot, 737f, 61);
-			breakCardSpecialCurrenciesReward.Clear();
-			CardCarousel.Instance.ResetCardStats();
-			RefreshSpCounters();
-			CompleteProfileRequest();
-			if (Account.Instance2.Profile.GetUniqueIds().Count == 0)
-			{
-				Account.Instance2.FlushPendingProfileUpdates();
-				Account.Instance2.ClearWishedCards();
-			}
-			RefreshTradingCards();
-			RefreshWishedCards();
-			Account.Instance2.IsPendingCommit = true;
+			RefreshAfterCardBreak();
 		}
 		breakCardsResult = 0;
+	}
+
+	/// <summary>
+	/// After a card break: the rewards shown are dropped, and the counters and the card lists are
+	/// refreshed from the sync of the same call.
+	/// </summary>
+	private void RefreshAfterCardBreak()
+	{
+		breakCardSpecialCurrenciesReward.Clear();
+		CardCarousel.Instance.ResetCardStats();
+		RefreshSpCounters();
+		CompleteProfileRequest();
+		if (Account.Instance2.Profile.GetUniqueIds().Count == 0)
+		{
+			Account.Instance2.FlushPendingProfileUpdates();
+			Account.Instance2.ClearWishedCards();
+		}
+		RefreshTradingCards();
+		RefreshWishedCards();
+		Account.Instance2.IsPendingCommit = true;
 	}
 
 	/// <summary>
@@ -172,18 +181,7 @@ public partial class ProfileItem2 : MonoBehaviour
 					rewards = rewards + (rewards.Length > 0 ? " " : "") + breakCardSpecialCurrenciesReward[i].ToString() + emojis[i];
 				}
 			}
-			breakCardSpecialCurrenciesReward.Clear();
-			CardCarousel.Instance.ResetCardStats();
-			RefreshSpCounters();
-			CompleteProfileRequest();
-			if (Account.Instance2.Profile.GetUniqueIds().Count == 0)
-			{
-				Account.Instance2.FlushPendingProfileUpdates();
-				Account.Instance2.ClearWishedCards();
-			}
-			RefreshTradingCards();
-			RefreshWishedCards();
-			Account.Instance2.IsPendingCommit = true;
+			RefreshAfterCardBreak();
 			CommonUserInterface.Instance.ShowGenericPopupTwoOverride(LocalizationManager2.Instance.GetLocalizedText("congratstitle"), LocalizationManager2.Instance.GetLocalizedText("cardbreaksuccessbody") + "\n\n" + rewards, LocalizationManager2.Instance.GetLocalizedText("continue"), RequestEmptyFriendsCheck, RequestEmptyFriendsCheck, UiScreenId.popupTools, 0f, 28);
 		}
 		breakCardsResult = 0;
