@@ -72,17 +72,17 @@ namespace com.shephertz.app42.paas.sdk.csharp
             return stored != null && stored.IsArray ? stored.AsArray : (JSONArray)JSON.Parse(DefaultDropChances);
         }
 
-        static int GeneralBalance(JSONObject data, string id)
+        static int GeneralBalance(JSONObject data, string id) => StoredGeneralBalance(data, id)?.AsInt ?? 0;
+
+        /// <summary>The value of the player's stored general balance row, or null.</summary>
+        static JSONNode StoredGeneralBalance(JSONObject data, string id)
         {
             JSONNode rows = data["GeneralBalance"]?["generalBalance"];
-            if (rows != null && rows.IsArray)
+            foreach (JSONNode row in rows != null && rows.IsArray ? rows.Children : new JSONNode[0])
             {
-                foreach (JSONNode row in rows.AsArray.Children)
-                {
-                    if ((string)row["id"] == id) return row["v"].AsInt;
-                }
+                if ((string)row["id"] == id) return row["v"];
             }
-            return 0;
+            return null;
         }
 
         /// <summary>The player's general balance row, or the server's own value where the player has none.</summary>

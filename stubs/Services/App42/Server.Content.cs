@@ -41,10 +41,7 @@ namespace com.shephertz.app42.paas.sdk.csharp
                 // the break's values, after the rows kept for the player (a new list: the stored one stays as it is)
                 var rows = new JSONArray();
                 for (int i = 0; payload["generalBalance"] != null && i < payload["generalBalance"].Count; i++) rows.Add(payload["generalBalance"][i]);
-                var breakValues = new JSONObject();
-                breakValues["id"] = "cbtosp";
-                breakValues["v"] = CardBreakValues;
-                rows.Add(breakValues);
+                rows.Add(BalanceRow("cbtosp", CardBreakValues));
                 payload["generalBalance"] = rows;
             }
             else if (kind == "breakCard")
@@ -55,7 +52,7 @@ namespace com.shephertz.app42.paas.sdk.csharp
                 payload["rsl"] = copy >= 0 ? 1 : 0;
                 if (copy >= 0)
                 {
-                    string[] values = (StoredGeneralBalance(data, "cbtosp") ?? CardBreakValues).Split(',');
+                    string[] values = ((string)StoredGeneralBalance(data, "cbtosp") ?? CardBreakValues).Split(',');
                     int rarity = CardRarity(data, card);
                     int sp = rarity >= 0 && rarity < values.Length ? int.Parse(values[rarity]) : 1;
                     cards.Remove(copy);
@@ -101,17 +98,6 @@ namespace com.shephertz.app42.paas.sdk.csharp
                 if (list[i].AsInt == value) return i;
             }
             return -1;
-        }
-
-        /// <summary>The value of the player's stored general balance row, or null.</summary>
-        static string StoredGeneralBalance(JSONObject data, string id)
-        {
-            JSONNode rows = data["GeneralBalance"]?["generalBalance"];
-            foreach (JSONNode row in rows != null && rows.IsArray ? rows.Children : new JSONNode[0])
-            {
-                if ((string)row["id"] == id) return row["v"];
-            }
-            return null;
         }
     }
 }

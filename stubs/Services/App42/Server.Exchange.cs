@@ -113,7 +113,8 @@ namespace com.shephertz.app42.paas.sdk.csharp
         static JSONArray Table(JSONObject data, string table, string rows, string fallback) =>
             data[table]?[rows] is JSONArray stored ? stored : (JSONArray)JSON.Parse(fallback);
 
-        static JSONObject BalanceRow(string id, int value)
+        /// <summary>A general balance row the server hands out: {"id", "v"}.</summary>
+        static JSONObject BalanceRow(string id, JSONNode value)
         {
             var row = new JSONObject();
             row["id"] = id;

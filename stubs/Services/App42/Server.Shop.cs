@@ -69,21 +69,10 @@ namespace com.shephertz.app42.paas.sdk.csharp
             }
             else if (kind == "getGeneralBalance")
             {
-                // the passes' sku, after the rows kept for the player
-                var passSku = new JSONObject();
-                passSku["id"] = "gpsku";
-                passSku["v"] = "gamepass";
-                payload["generalBalance"].Add(passSku);
-                // the card upgrades' sku
-                var cardUpgradeSku = new JSONObject();
-                cardUpgradeSku["id"] = "cusku";
-                cardUpgradeSku["v"] = "cardupgrade";
-                payload["generalBalance"].Add(cardUpgradeSku);
-                // the card volumes' sku
-                var volumeSku = new JSONObject();
-                volumeSku["id"] = "cvsku";
-                volumeSku["v"] = "cardvolume";
-                payload["generalBalance"].Add(volumeSku);
+                // the passes', the card upgrades' and the card volumes' skus, after the rows kept for the player
+                payload["generalBalance"].Add(BalanceRow("gpsku", "gamepass"));
+                payload["generalBalance"].Add(BalanceRow("cusku", "cardupgrade"));
+                payload["generalBalance"].Add(BalanceRow("cvsku", "cardvolume"));
             }
             else if (kind == "getNpcSkinShopBalance" && payload["npcSkinShopBalance"] == null)
             {

@@ -31,14 +31,11 @@ namespace com.shephertz.app42.paas.sdk.csharp
             }
             else if (kind == "getGeneralBalance")
             {
-                var row = new JSONObject();
-                row["id"] = "skpc";
-                row["v"] = SketchPublishGems;
-                payload["generalBalance"].Add(row);
+                payload["generalBalance"].Add(BalanceRow("skpc", SketchPublishGems));
             }
             else if (kind == "publishUserSketch")
             {
-                int price = GeneralBalance(data, "skpc") != 0 ? GeneralBalance(data, "skpc") : SketchPublishGems;
+                int price = BalanceOr(data, "skpc", SketchPublishGems);
                 if (data["sp0"].AsInt < price || !(p["ugsk"] is JSONObject sketch))
                 {
                     payload["rsl"] = 0;
