@@ -778,4 +778,58 @@ public partial class ProfileTests
         Assert.Equal("hidden", Show(run, "CommonUserInterface.popupGenericNotification").Single());
         Assert.Equal("socialbadge3", UnityEngine.Object.FindObjectsOfType<ContentBadgeItem>()[3].imageThumb.sprite.name);
     }
+
+    [Fact]
+    public void ARepeatedFriendRequestIsRefusedAndTheLevelBadgesAndStreakTheServerKeepsStayInTheProfile()
+    {
+        using var run = new GameRun();
+        // on the server Alice, a friend, and Eve; as an operator stores them, the player's level 4 and a streak going on today to 7 days
+        StartInTheLobby(run, data =>
+        {
+            foreach (string name in new[] { "Alice", "Eve" })
+            {
+                SetServer(run, (JSONObject)JSON.Parse("{\"prof\":{\"nick\":\"" + Base64(name) + "\"},\"frds\":[\"" + (name == "Alice" ? Me : "") + "\"]}"), name);
+            }
+            data["frds"] = JSON.Parse("[\"Alice\"]");
+            data["lvl"] = 4;
+            data["last"] = data["last"].AsInt - 1;
+            data["streak"] = 5;
+        }, read: true);
+        OpenProfile();
+        string Popup(params string[] lines)
+        {
+            LobbyTests.Do(lines);
+            return run.Log.Last(l => l.StartsWith("popup: "));
+        }
+        string Badge(int slot) => Popup("tap " + Profile + "/badges/badge" + slot, "wait 30");
+        // locked badges 0 and 10 at their real percent, badge 9 held by the streak
+        LobbyTests.Do("wait 60", "tap " + Profile + "/badges/badge1", "wait 30", "tap GenericPopupManager.buttonPositive", "wait 30");
+        Assert.Contains("socialbadgetitle0_not_found (0%)", run.Log.Last(l => l.StartsWith("popup: ")));
+        Assert.Contains("socialbadgetitle10_not_found (0%)", Badge(11));
+        Assert.StartsWith("popup: socialbadgetitle9_not_found | ", Badge(10));
+        // the profile sent (a new name); Eve asked once, then refused as asked, Alice refused as a friend: nothing changes
+        TypeNickname("Bob");
+        string[] ask(string nick) => new[] { "tap CommonUserInterface.ShowPopupProfileUIDInput 2", "wait 30", "type PopupProfileUIDInput.textInput " + nick,
+            "tap PopupProfileUIDInput.OnEndEdit", "wait 60" };
+        LobbyTests.Do("tap ProfileItem2.CloseFocus", "wait 30");
+        OpenProfile();
+        LobbyTests.Do("tap " + Profile + "/friends", "wait 30");
+        Assert.Contains("socialrequestfriendconfirm", Popup(ask("Eve")));
+        Assert.Contains("socialfriendrequestfailed2", Popup(new[] { "tap GenericPopupManager.buttonPositive", "wait 30" }.Concat(ask("Eve")).ToArray()));
+        Assert.Contains("socialfriendrequestfailed1", Popup(new[] { "tap GenericPopupManager.buttonPositive", "wait 30" }.Concat(ask("alice")).ToArray()));
+        Assert.Equal("[\"" + Me + "\"]", Server(run, "Eve")["freq"].ToString());
+        Assert.Equal(0, Server(run, "Alice")["freq"].Count);
+        // a diamond sent to Alice unlocks badge 2
+        LobbyTests.Do("tap GenericPopupManager.buttonPositive", "wait 30", "tap " + FriendRow + "/showFriendRequestOptionsButton", "wait 30",
+            "tap FriendsPopupManager.OnSendSimple", "wait 10", "tap GenericPopupManager.buttonPositive", "wait 30", "tap GenericPopupManager.Hide", "wait 30");
+
+        // the next start: badge 2 still held, the level in the header and first in the hall of fame
+        SyncTests.NewProcess();
+        run.Restart("wait 200");
+        OpenProfile();
+        Assert.StartsWith("popup: socialbadgetitle2_not_found | ", Badge(3));
+        Assert.Contains("profilenamelevel_not_found 5 |", Show(run, Profile + "/avatarHeader").Single());
+        LobbyTests.Do("tap GenericPopupManager.buttonPositive", "wait 30", "tap ProfileItem2.OnHallOfFameClick", "wait 30", "tap GenericPopupManager.buttonPositive", "wait 60");
+        Assert.StartsWith("shown | 1 | Bob | profilenamelevellong_not_found 5", Show(run, "ContentHallOfFameItem#1").Single());
+    }
 }

@@ -6,8 +6,13 @@
 //   "suid" = the game's user id sent sealed as "uid"), the account date "acd" and the friends data
 //   "fdata". A profile the game marked "off" (a text WordFilter flags) is not shown to others.
 // - data["ach"]: the achievements the server holds for the player (as an operator stores them: keys of a
-//   three-digit anthology and a bit mask, "0003" for a0id0 and a0id1), handed out in its profile ("ach").
-// - data["frds"] friends, data["freq"] friend requests received (player names), data["inbox"] gifts
+//   three-digit anthology and a bit mask, "0003" for a0id0 and a0id1), handed out in its profile ("ach"); so are
+//   data["lvl"], the player's level (as an operator stores it; the game shows it + 1), data["bdgs"], the badges the
+//   server holds (0 and 10 as an operator stores them; badge 2 once a gift is sent, frsendhres 1), and the daily
+//   streak data["streak"] as "drs" (badge 9 counts its days, drs + 1). The general balance hands out the
+//   thresholds of badges 0, 9 and 10 ("sbdg<N>": ads watched, days in a row, ads watched).
+// - data["frds"] friends, data["freq"] friend requests received (player names; a request to a friend or to a
+//   player already asked is refused: fruidres2 1 and 2, as 0 for no such player), data["inbox"] gifts
 //   ({"pid", "csuid": the gift's id, "gft": {"type": 0 currency, 1 card, "h", "e", "c", "msg64"}}) and letters
 //   ({"pid", "msg64"}) received, data["chat"][pid] the letters between two players, data["gftcds"] the card ids of
 //   the player's gift copies (one entry a copy, as an operator stores them; a card gift takes one).
@@ -34,6 +39,9 @@ namespace com.shephertz.app42.paas.sdk.csharp
         const string DefaultDailyRewards = "[{\"k\":1,\"a\":5},{\"k\":1,\"a\":10},{\"k\":0,\"a\":2},{\"k\":1,\"a\":15},{\"k\":5,\"a\":1},{\"k\":1,\"a\":20},{\"k\":0,\"a\":10}]";
         static readonly string[] RewardCounters = { "h", "e", "sp0", "sp1", "sp2", "spns" };
 
+        // the thresholds of badges 0 and 10 (ads watched, "adsvc") and 9 (days in a row)
+        static readonly Dictionary<int, int> BadgeThresholds = new Dictionary<int, int> { [0] = 10, [9] = 7, [10] = 100 };
+
         // the daily login reward (tea, diamonds) by day of the streak, and the returning player's reward
         static readonly int[] DailyLoginTea = { 5, 5, 10, 10, 15, 15, 20 };
         static readonly int[] DailyLoginHard = { 0, 0, 0, 1, 0, 0, 3 };
@@ -45,6 +53,9 @@ namespace com.shephertz.app42.paas.sdk.csharp
             {
                 case "getUserPublicProfile":
                     PublicProfile(player, data, p, payload);
+                    break;
+                case "getGeneralBalance":
+                    foreach (var badge in BadgeThresholds) payload["generalBalance"].Add(BalanceRow("sbdg" + badge.Key, badge.Value));
                     break;
                 case "updateUserPublicProfileFriends":
                     JSONArray asked = OpenSealedQuietly(p)["frds"].AsArray;
@@ -112,7 +123,7 @@ namespace com.shephertz.app42.paas.sdk.csharp
             data[key] = kept;
         }
 
-        static void AddOnce(JSONObject data, string key, string value)
+        static void AddOnce(JSONObject data, string key, JSONNode value)
         {
             if (!(data[key] is JSONArray list)) data[key] = list = new JSONArray();
             if (!Contains(list, value)) list.Add(value);
@@ -172,6 +183,9 @@ namespace com.shephertz.app42.paas.sdk.csharp
             prof["acd"] = (string)data["acd"];
             prof["frcnt"] = Friends(data).Count;
             if (data["ach"] != null) prof["ach"] = data["ach"];
+            if (data["lvl"] != null) prof["lvl"] = data["lvl"];
+            if (data["bdgs"] != null) prof["bdgs"] = data["bdgs"];
+            prof["drs"] = data["streak"].AsInt;
             return prof;
         }
 
@@ -180,7 +194,7 @@ namespace com.shephertz.app42.paas.sdk.csharp
         {
             JSONObject prof = Profile(name, data);
             var compact = new JSONObject();
-            foreach (string key in new[] { "pid", "suid", "nick", "credo", "love", "thmstr", "pptb", "pptd" })
+            foreach (string key in new[] { "pid", "suid", "nick", "credo", "love", "thmstr", "pptb", "pptd", "lvl" })
             {
                 if (prof[key] != null) compact[key] = prof[key];
             }
@@ -265,10 +279,13 @@ namespace com.shephertz.app42.paas.sdk.csharp
                 }
                 else
                 {
+                    // a friend already (1), or a player already asked (2), is refused
                     JSONObject other = LoadPlayer(found);
-                    if (!Contains(Friends(other), me)) AddOnce(other, "freq", me);
+                    int refused = Contains(Friends(other), me) ? 1 : other["freq"] is JSONArray asked && Contains(asked, me) ? 2 : -1;
+                    if (refused < 0) AddOnce(other, "freq", me);
                     SavePlayer(found, other);
-                    results["fruidres"] = 1;
+                    results["fruidres"] = refused < 0 ? 1 : 0;
+                    if (refused >= 0) results["fruidres2"] = refused;
                 }
             }
             if (ops["fraccpid"] != null && data["freq"] is JSONArray freq && Contains(freq, (string)ops["fraccpid"]))
@@ -315,6 +332,7 @@ namespace com.shephertz.app42.paas.sdk.csharp
                     Receive(other, me, gift);
                     SavePlayer(pid, other);
                     results["frsendhres"] = 1;
+                    AddOnce(data, "bdgs", 2);
                 }
             }
             if (ops["frsmpid"] != null)
@@ -359,6 +377,7 @@ namespace com.shephertz.app42.paas.sdk.csharp
                     Receive(other, me, gift);
                     SavePlayer(pid, other);
                     results["frsendhres"] = 1;
+                    AddOnce(data, "bdgs", 2);
                 }
             }
             if (ops["frcgft"] != null && TakeFromInbox(data, ops["frcgft"], ops["frcgftsuid"], true) is JSONNode collected)
