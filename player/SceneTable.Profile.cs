@@ -141,6 +141,12 @@ public static partial class SceneTable
             "SceneLobbyManager2/profileFade2 = SemaphoreManager",
             "SemaphoreManager.semaphoreTag = views",
             "SceneLobbyManager2/profileItem2/closeButton = Button SystemBackButtonManager",
+            "SystemBackButtonManager.checkAgainstSemaphoreTag = popups",
+            // another player's profile shows the footer of the way it was opened (the close is hidden): the friend's and
+            // the hall of fame's hold a back button (wired as the scene loads), which answers the back key the same way
+            "SceneLobbyManager2/profileItem2/friendFooter/backButton = Button SystemBackButtonManager",
+            "SystemBackButtonManager.checkAgainstSemaphoreTag = popups",
+            "SceneLobbyManager2/profileItem2/hallOfFameFooter/backButton = Button SystemBackButtonManager",
             "SystemBackButtonManager.checkAgainstSemaphoreTag = popups");
         // the badges grid's slots, as many as it shows folded (a button with the badge's image each), which
         // the profile fills with the lobby data's badges
@@ -238,6 +244,12 @@ public static partial class SceneTable
             profile.GetComponent<ProfileItem2>().avatarHeader.addFriendButton.onClick.AddListener(profile.GetComponent<ProfileItem2>().OnFriendRequestClick);
             profile.SetParent(lobby.profileFade2.transform, false);
             profile.Find("closeButton").GetComponent<UnityEngine.UI.Button>().onClick.AddListener(profile.GetComponent<ProfileItem2>().CloseFocus);
+            // the footers' back: to the page the profile was opened from (FadeIn keeps the hall of fame's rows for a profile
+            // opened from them)
+            profile.Find("friendFooter/backButton").GetComponent<UnityEngine.UI.Button>().onClick.AddListener(() =>
+                profile.GetComponent<ProfileItem2>().FadeIn(profile.Find("contentFriendsPage").gameObject));
+            profile.Find("hallOfFameFooter/backButton").GetComponent<UnityEngine.UI.Button>().onClick.AddListener(() =>
+                profile.GetComponent<ProfileItem2>().FadeIn(profile.Find("contentHallOfFamePage").gameObject));
             lobby.rewardItem.transform.SetParent(lobby.rewardFade.transform, false);
             // each option of the rewards panel: its button and its second button (a started free pass)
             foreach (RewardOption option in lobby.rewardItem.GetComponentsInChildren<RewardOption>(true))

@@ -217,6 +217,39 @@ public partial class ProfileTests
     }
 
     [Fact]
+    public void AFriendsProfileAndAHallOfFamePlayersGoBackToTheirPageByTheFooterAndTheBackKey()
+    {
+        using var run = new GameRun();
+        // friends with bob, whose profile is up on the server (in the hall of fame)
+        StartInTheLobby(run, data =>
+        {
+            data["frds"] = JSON.Parse("[\"bob\"]");
+            var bob = new JSONObject();
+            bob["prof"]["nick"] = Base64("Bob");
+            bob["frds"] = JSON.Parse("[\"" + Me + "\"]");
+            bob["acd"] = "2020-01-01T00:00:00Z";
+            SetServer(run, bob, "bob");
+        }, read: true);
+        OpenProfile();
+        // bob's profile from the friends page, then from the hall of fame (after its tip); each back by its footer, then by the back key
+        var ways = new[] { (new[] { "tap " + Profile + "/friends" }, FriendRow + "/openCustomProfileButton", "contentFriendsPage", "friendFooter"),
+            (new[] { "tap ProfileItem2.OnFriendsPageBackButtonClick", "tap ProfileItem2.OnHallOfFameClick", "tap GenericPopupManager.buttonPositive" },
+                "ContentHallOfFameItem#1.profileButton", "contentHallOfFamePage", "hallOfFameFooter") };
+        foreach (var (open, row, page, footer) in ways)
+        {
+            LobbyTests.Do(open.SelectMany(l => new[] { l, "wait 30" }).ToArray());
+            foreach (string back in new[] { "tap " + Profile + "/" + footer + "/backButton", "key Escape" })
+            {
+                LobbyTests.Do("tap " + row, "wait 120");
+                Assert.Equal("shown | Bob", Show(run, Profile + "/avatarHeader/nickNameText").Single());
+                Assert.Equal("hidden", Show(run, Profile + "/" + page).Single());
+                LobbyTests.Do(back, "wait 30");
+                Assert.Matches("^shown .*Bob", Show(run, Profile + "/" + page).Single());
+            }
+        }
+    }
+
+    [Fact]
     public void ACardGiftsConfirmAnsweredNoSendsNothingAndLeavesTheFriendsPage()
     {
         using var run = new GameRun();
