@@ -179,6 +179,17 @@ public static partial class SceneTable
             "SceneLobbyManager2/profileItem2/anthologyAchievementGridItem = ContentAnthologyAchievementGridItem",
             "SceneLobbyManager2/profileItem2/gridItem = ContentGridItem",
             "SceneLobbyManager2/profileItem2/contentAvatarPage/gridItem = ContentGridItem");
+        // each page's back button answers the back key while its page is shown, unless a popup is open over it: the
+        // avatar page's is its backAvartarButton, the cutscenes page's the profile's closeButtonCutscenes (which the
+        // profile turns on as a page opens); the avatar page's close methods press it and then the profile's close
+        foreach (string back in pages.Where(p => p != "contentCutscenesPage").Select(p => p + "/backButton").Concat(new[] { "contentCutscenesPage/closeButtonCutscenes",
+            "contentAvatarPage/backAvartarButton", "contentFriendsPage/backButton", "contentHallOfFamePage/backButton", "contentProfileThemesPage/backButton", "contentChatPage/backButton" }))
+            Add("SceneLobby2", "SceneLobbyManager2/profileItem2/" + back + " = Button SystemBackButtonManager", "SystemBackButtonManager.checkAgainstSemaphoreTag = popups");
+        Add("SceneLobby2",
+            "SceneLobbyManager2/profileItem2 = ProfileItem2",
+            "ProfileItem2.closeButtonCutscenes = @SceneLobbyManager2/profileItem2/contentCutscenesPage/closeButtonCutscenes",
+            "SceneLobbyManager2/profileItem2/contentAvatarPage = ContentAvatarPage",
+            "ContentAvatarPage.closeProfileButton = @SceneLobbyManager2/profileItem2/closeButton");
         // each page's header status lays its counts out in a row
         foreach (string status in new[] { "Avatar", "Characters", "Stories", "Cutscenes", "AnthologyAchievements", "WishedCards" })
             Add("SceneLobby2", "SceneLobbyManager2/profileItem2/content" + status + "HeaderStatus = HorizontalLayoutGroup");
@@ -204,11 +215,19 @@ public static partial class SceneTable
             card.onCardPressButton.gameObject.AddComponent<AnimationPress>();
             GameObject avatarPage = item.transform.Find("contentAvatarPage").gameObject;
             item.avatarHeader.avatarButton.GetComponent<UnityEngine.UI.Button>().onClick.AddListener(() => item.FadeIn(avatarPage));
+            avatarPage.transform.Find("backAvartarButton").GetComponent<UnityEngine.UI.Button>().onClick.AddListener(() => item.FadeOut(avatarPage));
             avatarPage.SetActive(false);
+            // the pages' back buttons, as the scene wires them: the friends, hall of fame, themes and chat pages' to their own handlers
+            UnityEngine.UI.Button Back(string page) => item.transform.Find(page + "/backButton").GetComponent<UnityEngine.UI.Button>();
+            Back("contentFriendsPage").onClick.AddListener(item.OnFriendsPageBackButtonClick);
+            Back("contentHallOfFamePage").onClick.AddListener(item.OnHallOfFamePageBackButtonClick);
+            Back("contentProfileThemesPage").onClick.AddListener(item.OnProfileThemesPageBack);
+            Back("contentChatPage").onClick.AddListener(item.OnFriendsMessageHistoryBackButtonClick);
             for (int i = 0; i < pages.Length; i++)
             {
                 GameObject page = item.transform.Find(pages[i]).gameObject;
                 item.transform.Find(tabs[i]).GetComponent<UnityEngine.UI.Button>().onClick.AddListener(() => item.FadeIn(page));
+                (page.transform.Find("backButton")?.GetComponent<UnityEngine.UI.Button>() ?? item.closeButtonCutscenes.GetComponent<UnityEngine.UI.Button>()).onClick.AddListener(() => item.FadeOut(page));
                 page.SetActive(false);
             }
         };
