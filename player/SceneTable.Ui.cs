@@ -1,6 +1,7 @@
 // Scene rows of the UI part. SceneStart's AudioManager refers to assets of the game's audio mixer
 // (its groups) and to the audio source player prefab, which rows can't name: they are carried
 // here as the scene holds them and filled in once SceneStart has loaded, before its first frame.
+using System.Linq;
 using UnityEngine;
 using UnityEngine.Audio;
 using UnityEngine.SceneManagement;
@@ -45,6 +46,9 @@ public static partial class SceneTable
             "CommonUserInterface/gamePassSettingsPopup = PopupGamePassSettingsManager CanvasGroup AnimatedPopupManager SemaphoreManager",
             "SemaphoreManager.semaphoreTag = popups",
             "CommonUserInterface/gamePassSettingsPopup/closeButton = Button SystemBackButtonManager");
+        // the generic popups hold the popups' semaphore while they are shown, as the other popups do
+        foreach (var popup in typeof(CommonUserInterface).GetFields().Where(f => f.FieldType == typeof(GenericPopupManager)))
+            Add("SceneStart", "CommonUserInterface/" + popup.Name + " = SemaphoreManager", "SemaphoreManager.semaphoreTag = popups");
         SceneManager.sceneLoaded += (scene, mode) =>
         {
             if (scene.name == "SceneStart")
