@@ -778,4 +778,37 @@ public partial class ProfileTests
         Assert.Equal("hidden", Show(run, "CommonUserInterface.popupGenericNotification").Single());
         Assert.Equal("socialbadge3", UnityEngine.Object.FindObjectsOfType<ContentBadgeItem>()[3].imageThumb.sprite.name);
     }
+    [Fact]
+    public void EachPageGoesBackToTheProfileByItsBackButtonOrTheBackKeyButNotUnderAPopup()
+    {
+        using var run = new GameRun();
+        StartInTheLobby(run, read: true);
+        OpenProfile();
+        // a page's tab, its back (the back key or its back button), then the page and the profile's close as shown;
+        // the friends page's first visit explains it in a popup, which holds the back key until it is closed
+        var seen = new List<string>();
+        foreach (var (tab, page, back) in new[] { ("friends", "contentFriendsPage", "key Escape"), ("titleFavoriteStories", "contentStoriesPage", "tap " + Profile + "/contentStoriesPage/backButton"),
+            ("avatarHeader/avatarButton", "contentAvatarPage", "key Escape"), ("titleWishedCards", "contentWishedCardsPage", "key Escape") })
+        {
+            LobbyTests.Do("tap " + Profile + "/" + tab, "wait 30");
+            if (run.Log.Last().StartsWith("popup: "))
+            {
+                LobbyTests.Do("key Escape", "wait 30");
+                seen.Add(Show(run, Profile + "/" + page).Single());
+                LobbyTests.Do("tap GenericPopupManager.buttonPositive", "wait 30");
+            }
+            LobbyTests.Do(back, "wait 30");
+            seen.AddRange(new[] { page, "closeButton" }.Select(o => Show(run, Profile + "/" + o).Single()));
+        }
+        Assert.Equal(new[] { "shown | 1 | 1", "hidden", "shown", "hidden", "shown", "hidden", "shown", "shown", "hidden", "shown" }, seen);
+        // the hall of fame and the themes through their handlers: the back key, the back button
+        LobbyTests.Do("tap ProfileItem2.ShowHallOfFame", "wait 60", "key Escape", "wait 30", "tap ProfileItem2.OnProfileThemesButtonClick", "wait 120",
+            "tap " + Profile + "/contentProfileThemesPage/backButton", "wait 30");
+        Assert.Equal(new[] { "hidden", "hidden", "shown" }, new[] { "contentHallOfFamePage", "contentProfileThemesPage", "closeButton" }.Select(o => Show(run, Profile + "/" + o).Single()));
+        // a popup over the profile (no cutscene saved) holds the back key; once it is closed the back key closes the profile
+        LobbyTests.Do("tap " + Profile + "/titleFavoriteCutscenes", "wait 30", "key Escape", "wait 30");
+        Assert.StartsWith("shown", Show(run, "/SceneLobbyManager2/profileFade2").Single());
+        LobbyTests.Do("tap GenericPopupManager.buttonPositive", "wait 30", "key Escape", "wait 30");
+        Assert.Equal("hidden", Show(run, "/SceneLobbyManager2/profileFade2").Single());
+    }
 }
