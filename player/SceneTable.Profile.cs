@@ -121,6 +121,9 @@ public static partial class SceneTable
             "FriendsMessagePopupManager.animatedPopupManager = @LobbyUserInterface/friendsMessagePopup",
             "LobbyUserInterface/friendsLetterPopup = FriendsLetterPopupManager CanvasGroup AnimatedPopupManager",
             "FriendsLetterPopupManager.animatedPopupManager = @LobbyUserInterface/friendsLetterPopup");
+        // the friends popups hold the popups' semaphore while they are shown, as the other popups do
+        foreach (string popup in new[] { "friendsPopup", "friendsMessagePopup", "friendsLetterPopup" })
+            Add("SceneLobby2", "LobbyUserInterface/" + popup + " = SemaphoreManager", "SemaphoreManager.semaphoreTag = popups");
         // each option of the rewards panel is an object of its own (the engine's placeholders would wire
         // the first one to every field) of its own type, named as the option (the free spins: the wheel's);
         // the free pass is the one of anthology 1
@@ -141,12 +144,6 @@ public static partial class SceneTable
             "SceneLobbyManager2/profileFade2 = SemaphoreManager",
             "SemaphoreManager.semaphoreTag = views",
             "SceneLobbyManager2/profileItem2/closeButton = Button SystemBackButtonManager",
-            "SystemBackButtonManager.checkAgainstSemaphoreTag = popups",
-            // another player's profile shows the footer of the way it was opened (the close is hidden): the friend's and
-            // the hall of fame's hold a back button (wired as the scene loads), which answers the back key the same way
-            "SceneLobbyManager2/profileItem2/friendFooter/backButton = Button SystemBackButtonManager",
-            "SystemBackButtonManager.checkAgainstSemaphoreTag = popups",
-            "SceneLobbyManager2/profileItem2/hallOfFameFooter/backButton = Button SystemBackButtonManager",
             "SystemBackButtonManager.checkAgainstSemaphoreTag = popups");
         // the badges grid's slots, as many as it shows folded (a button with the badge's image each), which
         // the profile fills with the lobby data's badges
@@ -187,9 +184,14 @@ public static partial class SceneTable
             "SceneLobbyManager2/profileItem2/contentAvatarPage/gridItem = ContentGridItem");
         // each page's back button answers the back key while its page is shown, unless a popup is open over it: the
         // avatar page's is its backAvartarButton, the cutscenes page's the profile's closeButtonCutscenes (which the
-        // profile turns on as a page opens); the avatar page's close methods press it and then the profile's close
+        // profile turns on as a page opens); the avatar page's close methods press it and then the profile's close.
+        // Another player's profile shows the footer of the way it was opened (the close is hidden): the friend's and the
+        // hall of fame's hold a back button (wired as the scene loads), which answers the back key the same way. The
+        // listeners answer in this order, so that a page shown by one (the chat page's back shows the friend's options,
+        // a footer's its page) doesn't answer the same key
         foreach (string back in pages.Where(p => p != "contentCutscenesPage").Select(p => p + "/backButton").Concat(new[] { "contentCutscenesPage/closeButtonCutscenes",
-            "contentAvatarPage/backAvartarButton", "contentFriendsPage/backButton", "contentHallOfFamePage/backButton", "contentProfileThemesPage/backButton", "contentChatPage/backButton" }))
+            "contentAvatarPage/backAvartarButton", "contentChatPage/backButton", "contentFriendsPage/backButton", "contentHallOfFamePage/backButton", "contentProfileThemesPage/backButton",
+            "friendFooter/backButton", "hallOfFameFooter/backButton" }))
             Add("SceneLobby2", "SceneLobbyManager2/profileItem2/" + back + " = Button SystemBackButtonManager", "SystemBackButtonManager.checkAgainstSemaphoreTag = popups");
         Add("SceneLobby2",
             "SceneLobbyManager2/profileItem2 = ProfileItem2",
