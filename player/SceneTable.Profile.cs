@@ -225,12 +225,16 @@ public static partial class SceneTable
             item.avatarHeader.avatarButton.GetComponent<UnityEngine.UI.Button>().onClick.AddListener(() => item.FadeIn(avatarPage));
             avatarPage.transform.Find("backAvartarButton").GetComponent<UnityEngine.UI.Button>().onClick.AddListener(() => item.FadeOut(avatarPage));
             avatarPage.SetActive(false);
-            // the pages' back buttons, as the scene wires them: the friends, hall of fame, themes and chat pages' to their own handlers
+            // the pages' and footers' back buttons, as the scene wires them: the friends, hall of fame, themes and chat pages' to their own handlers
             UnityEngine.UI.Button Back(string page) => item.transform.Find(page + "/backButton").GetComponent<UnityEngine.UI.Button>();
             Back("contentFriendsPage").onClick.AddListener(item.OnFriendsPageBackButtonClick);
             Back("contentHallOfFamePage").onClick.AddListener(item.OnHallOfFamePageBackButtonClick);
             Back("contentProfileThemesPage").onClick.AddListener(item.OnProfileThemesPageBack);
             Back("contentChatPage").onClick.AddListener(item.OnFriendsMessageHistoryBackButtonClick);
+            // the footers' back: to the page the profile was opened from (FadeIn keeps the hall of fame's rows for a profile
+            // opened from them)
+            Back("friendFooter").onClick.AddListener(() => item.FadeIn(item.transform.Find("contentFriendsPage").gameObject));
+            Back("hallOfFameFooter").onClick.AddListener(() => item.FadeIn(item.transform.Find("contentHallOfFamePage").gameObject));
             for (int i = 0; i < pages.Length; i++)
             {
                 GameObject page = item.transform.Find(pages[i]).gameObject;
@@ -265,12 +269,6 @@ public static partial class SceneTable
             profile.GetComponent<ProfileItem2>().avatarHeader.addFriendButton.onClick.AddListener(profile.GetComponent<ProfileItem2>().OnFriendRequestClick);
             profile.SetParent(lobby.profileFade2.transform, false);
             profile.Find("closeButton").GetComponent<UnityEngine.UI.Button>().onClick.AddListener(profile.GetComponent<ProfileItem2>().CloseFocus);
-            // the footers' back: to the page the profile was opened from (FadeIn keeps the hall of fame's rows for a profile
-            // opened from them)
-            profile.Find("friendFooter/backButton").GetComponent<UnityEngine.UI.Button>().onClick.AddListener(() =>
-                profile.GetComponent<ProfileItem2>().FadeIn(profile.Find("contentFriendsPage").gameObject));
-            profile.Find("hallOfFameFooter/backButton").GetComponent<UnityEngine.UI.Button>().onClick.AddListener(() =>
-                profile.GetComponent<ProfileItem2>().FadeIn(profile.Find("contentHallOfFamePage").gameObject));
             lobby.rewardItem.transform.SetParent(lobby.rewardFade.transform, false);
             // each option of the rewards panel: its button and its second button (a started free pass)
             foreach (RewardOption option in lobby.rewardItem.GetComponentsInChildren<RewardOption>(true))

@@ -182,9 +182,10 @@ namespace com.shephertz.app42.paas.sdk.csharp
             prof["suid"] = (string)data["duid"];
             prof["acd"] = (string)data["acd"];
             prof["frcnt"] = Friends(data).Count;
-            if (data["ach"] != null) prof["ach"] = data["ach"];
-            if (data["lvl"] != null) prof["lvl"] = data["lvl"];
-            if (data["bdgs"] != null) prof["bdgs"] = data["bdgs"];
+            foreach (string key in new[] { "ach", "lvl", "bdgs" })
+            {
+                if (data[key] != null) prof[key] = data[key];
+            }
             prof["drs"] = data["streak"].AsInt;
             return prof;
         }
@@ -282,8 +283,11 @@ namespace com.shephertz.app42.paas.sdk.csharp
                     // a friend already (1), or a player already asked (2), is refused
                     JSONObject other = LoadPlayer(found);
                     int refused = Contains(Friends(other), me) ? 1 : other["freq"] is JSONArray asked && Contains(asked, me) ? 2 : -1;
-                    if (refused < 0) AddOnce(other, "freq", me);
-                    SavePlayer(found, other);
+                    if (refused < 0)
+                    {
+                        AddOnce(other, "freq", me);
+                        SavePlayer(found, other);
+                    }
                     results["fruidres"] = refused < 0 ? 1 : 0;
                     if (refused >= 0) results["fruidres2"] = refused;
                 }
