@@ -96,9 +96,10 @@ public static partial class SceneTable
             "SceneLobbyManager2/profileItem2/loveText = CanvasGroup",
             "SceneLobbyManager2/profileItem2/contentProfileThemesPage = CanvasGroup",
             "SceneLobbyManager2/profileItem2/contentProfileThemesPage/ribbonItem = ContentProfileThemeItem",
-            // the friends tab: a button that fades the friends page in (wired as the scene loads)
+            // the friends tab: a button that fades the friends page in (wired as the scene loads); the page starts hidden
             "SceneLobbyManager2/profileItem2/friends = Button",
             "SceneLobbyManager2/profileItem2/contentFriendsPage = CanvasGroup",
+            "CanvasGroup.go.active = False",
             "SceneLobbyManager2/profileItem2/contentFriendsPage/friendItem = ContentFriendItem",
             "SceneLobbyManager2/profileItem2/contentFriendsPage/friendItem/nameText = ContentFlexibleText HorizontalLayoutGroup ContentSizeFitter",
             "SceneLobbyManager2/profileItem2/contentChatPage = CanvasGroup",
@@ -232,9 +233,9 @@ public static partial class SceneTable
             Back("contentProfileThemesPage").onClick.AddListener(item.OnProfileThemesPageBack);
             Back("contentChatPage").onClick.AddListener(item.OnFriendsMessageHistoryBackButtonClick);
             // the footers' back: to the page the profile was opened from (FadeIn keeps the hall of fame's rows for a profile
-            // opened from them)
-            Back("friendFooter").onClick.AddListener(() => item.FadeIn(item.transform.Find("contentFriendsPage").gameObject));
-            Back("hallOfFameFooter").onClick.AddListener(() => item.FadeIn(item.transform.Find("contentHallOfFamePage").gameObject));
+            // opened from them), the footer hidden under it, so its back doesn't answer the page's key
+            foreach (var (footer, page) in new[] { ("friendFooter", "contentFriendsPage"), ("hallOfFameFooter", "contentHallOfFamePage") })
+                Back(footer).onClick.AddListener(() => { item.FadeIn(item.transform.Find(page).gameObject); item.transform.Find(footer).gameObject.SetActive(false); });
             for (int i = 0; i < pages.Length; i++)
             {
                 GameObject page = item.transform.Find(pages[i]).gameObject;

@@ -231,14 +231,15 @@ public partial class ProfileTests
             SetServer(run, bob, "bob");
         }, read: true);
         OpenProfile();
-        // bob's profile from the friends page, then from the hall of fame (after its tip); each back by its footer, then by the back key
-        var ways = new[] { (new[] { "tap " + Profile + "/friends" }, FriendRow + "/openCustomProfileButton", "contentFriendsPage", "friendFooter"),
-            (new[] { "tap ProfileItem2.OnFriendsPageBackButtonClick", "tap ProfileItem2.OnHallOfFameClick", "tap GenericPopupManager.buttonPositive" },
-                "ContentHallOfFameItem#1.profileButton", "contentHallOfFamePage", "hallOfFameFooter") };
+        // bob's profile from the hall of fame opened by its tab (after its tip), then from the friends page; each back by the
+        // back key, then by its footer, to its page; the next back key to the own profile, and the one after closes it
+        var ways = new[] { (new[] { "tap ProfileItem2.OnHallOfFameClick", "tap GenericPopupManager.buttonPositive" },
+                "ContentHallOfFameItem#1.profileButton", "contentHallOfFamePage", "hallOfFameFooter"),
+            (new[] { "tap " + Profile + "/friends" }, FriendRow + "/openCustomProfileButton", "contentFriendsPage", "friendFooter") };
         foreach (var (open, row, page, footer) in ways)
         {
             LobbyTests.Do(open.SelectMany(l => new[] { l, "wait 30" }).ToArray());
-            foreach (string back in new[] { "tap " + Profile + "/" + footer + "/backButton", "key Escape" })
+            foreach (string back in new[] { "key Escape", "tap " + Profile + "/" + footer + "/backButton" })
             {
                 LobbyTests.Do("tap " + row, "wait 120");
                 Assert.Equal("shown | Bob", Show(run, Profile + "/avatarHeader/nickNameText").Single());
@@ -246,7 +247,12 @@ public partial class ProfileTests
                 LobbyTests.Do(back, "wait 30");
                 Assert.Matches("^shown .*Bob", Show(run, Profile + "/" + page).Single());
             }
+            LobbyTests.Do("key Escape", "wait 30");
+            Assert.Equal(new[] { "hidden", "shown" }, new[] { page, "closeButton" }.Select(o => Show(run, Profile + "/" + o).Single()));
         }
+        LobbyTests.Do("key Escape", "wait 30");
+        Assert.Equal("hidden", Show(run, "/SceneLobbyManager2/profileFade2").Single());
+        Assert.DoesNotContain(run.Log, l => l.StartsWith("Exception"));
     }
 
     [Fact]
