@@ -609,6 +609,9 @@ public partial class Account
     {
         List<int> drawnIds = new List<int>();
 
+        // Refills first when the queue is already empty, e.g. right after the lists were reset.
+        RebuildDrawQueue();
+
         if (RecentDraws.Count == 0)
         {
             AssetAnthology anthologyAsset = null;
@@ -679,7 +682,10 @@ public partial class Account
             RecentDraws.RemoveAt(0);
         }
 
-        RecentDraws.Add(drawnIds[0]);
+        if (drawnIds.Count > 0)
+        {
+            RecentDraws.Add(drawnIds[0]);
+        }
 
         // Refills only if this draw emptied the queue.
         RebuildDrawQueue();
