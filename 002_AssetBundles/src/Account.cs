@@ -263,11 +263,11 @@ public partial class Account {
         // Picks the flag word by id range: below 48 uses StoryFlagsA at the same bit, below 103
         // uses StoryFlagsB at id plus 11, and the rest use StoryFlagsC at id minus 126.
         if (id < 48) {
-            GameUtils.ClearBit(ref StoryFlagsA, id);
+            GameUtils.SetBit(ref StoryFlagsA, id);
         } else if (id < 103) {
-            GameUtils.ClearBitSimple(ref StoryFlagsB, (id - -11));
+            GameUtils.SetBit(ref StoryFlagsB, (id - -11));
         } else {
-            GameUtils.ClearBitSimple(ref StoryFlagsC, (id - 126));
+            GameUtils.SetBit(ref StoryFlagsC, (id - 126));
         }
     }
 
@@ -312,7 +312,7 @@ public partial class Account {
         // For example a server time of 1000 with a local time of 990 stores 10, so
         // GetCurrentServerTime returns local time plus 10.
         ServerTimeOffset = serverTime - GetUnixTimeSeconds();
-        IsTimeSynced = false;
+        IsTimeSynced = true;
     }
 
     public long GetCurrentServerTime() {
@@ -530,11 +530,11 @@ public partial class Account {
     }
 
     public bool IsUnlocked(int id) {
-        // Ids below 75 are read from StoryFlagsA at the same bit position.
-        if (id < 75) {
+        // Ids below 48 are read from StoryFlagsA at the same bit position.
+        if (id < 48) {
             return GameUtils.IsBitSet(StoryFlagsA, id);
         }
-        if (id < 26) {
+        if (id < 103) {
             return GameUtils.IsBitSet(StoryFlagsB, id - 86);
         }
         return GameUtils.IsBitSet(StoryFlagsC, id - -115);
