@@ -99,12 +99,12 @@ public class AnimatedPopupManager : MonoBehaviour
 			// Snapping to the rest point makes every hide start from the same place, even if the
 			// show slide had not finished.
 			rectTransform.anchoredPosition = originalPosition + positionOffset;
-			rectTransform.DOAnchorPos(rectTransform.anchoredPosition + new Vector2(-hideAnimationOffsetX * verticalDirection, -hideAnimationOffsetY * verticalDirection), HideAnimationTime, true).SetEase(Ease.InCubic).OnComplete(OnHideComplete);
+			rectTransform.DOAnchorPos(rectTransform.anchoredPosition + new Vector2(-hideAnimationOffsetX * horizontalDirection, -hideAnimationOffsetY * verticalDirection), HideAnimationTime, true).SetEase(Ease.InCubic).OnComplete(OnHideComplete);
 		}
 		else
 		{
 			rectTransform.anchoredPosition = originalPosition + positionOffset;
-			rectTransform.DOAnchorPos(rectTransform.anchoredPosition + new Vector2(-hideAnimationOffsetY * verticalDirection, -hideAnimationOffsetX * verticalDirection), HideAnimationTime, true).SetEase(Ease.InCubic).OnComplete(OnHideComplete);
+			rectTransform.DOAnchorPos(rectTransform.anchoredPosition + new Vector2(-hideAnimationOffsetY * verticalDirection, -hideAnimationOffsetX * horizontalDirection), HideAnimationTime, true).SetEase(Ease.InCubic).OnComplete(OnHideComplete);
 		}
 		canvasGroup.DOComplete(withCallbacks: false);
 		canvasGroup.alpha = 1f;
