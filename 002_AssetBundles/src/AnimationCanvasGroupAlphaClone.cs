@@ -36,7 +36,7 @@ public class AnimationCanvasGroupAlphaClone : MonoBehaviour
 			target.alpha = value / sourceListAverage.Count;
 		}
 
-		if(invertValues)
+		if(invertValues && null != target && (null != source || (null != sourceListAverage && sourceListAverage.Count > 0)))
 		{
 			// Inversion applies after either copy, e.g. 0.3 becomes 0.7.
 			target.alpha = Mathf.Clamp01(1.0f - target.alpha);
