@@ -68,7 +68,7 @@ public class AnimationCanvasGroupAlphaPreset : MonoBehaviour
 			{
 				// A linear ramp while the wave is between -0.1 and 0.1: num -0.1 gives 0, 0 gives
 				// 0.5, and 0.1 gives 1.
-				this.offset += 1f - (0.1f - num) / 0.2f;
+				this.offset = 1f - (0.1f - num) / 0.2f - this.baselineIntensity;
 			}
 			else
 			{
