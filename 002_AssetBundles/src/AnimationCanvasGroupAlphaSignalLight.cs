@@ -88,9 +88,10 @@ public class AnimationCanvasGroupAlphaSignalLight : MonoBehaviour
 		if(true == gameObject.activeSelf)
 		{
 			timeOffsetAtStart = 0.0f;
-			// Each cycle starts the next one as a nested coroutine and waits on it, so blinking
-			// continues until the object is disabled.
-			yield return StartCoroutine(Cor_AnimateOverTime());
+			// Each cycle starts the next one as a new coroutine, keeps its handle and ends, so
+			// blinking continues until the object is disabled.
+			updateAnimationCoroutine = StartCoroutine(Cor_AnimateOverTime());
+			yield break;
 		}
 	}
 	
