@@ -129,7 +129,10 @@ public class AnimationShake : MonoBehaviour
         rectTransform.anchoredPosition = new Vector2((float)((double)rectTransform.anchoredPosition.x - offsetX), (float)((double)rectTransform.anchoredPosition.y - offsetY));
         offsetX = 0.0;
         offsetY = 0.0;
-        baseScale = rectTransform.localScale;
+        if (!isPlaying)
+        {
+            baseScale = rectTransform.localScale;
+        }
         // When ScreenIsTooWide(1440) reports true, a WideScreenScaler on the element supplies the
         // base scale instead.
         if (WideScreenScaler.ScreenIsTooWide(1440f))
