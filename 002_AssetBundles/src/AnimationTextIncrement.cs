@@ -57,8 +57,8 @@ public class AnimationTextIncrement : MonoBehaviour
     }
 
     /// <summary>
-    /// Cancels a tween coroutine still waiting on its delay; once a coroutine has set the range it
-    /// has already ended, and the animation itself runs from Update.
+    /// Cancels a tween coroutine still waiting on its delay, and stops any animation already
+    /// running from Update.
     /// </summary>
     void StopRoutine()
     {
@@ -67,6 +67,7 @@ public class AnimationTextIncrement : MonoBehaviour
             StopCoroutine(routine);
             routine = null;
         }
+        isOn = false;
     }
 
     void Start()
