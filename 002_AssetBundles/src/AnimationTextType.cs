@@ -64,7 +64,7 @@ public class AnimationTextType : MonoBehaviour {
     {
         if (startOnEnable)
         {
-            Initialize("");
+            Initialize(currentText != null && HasRemainingText() ? currentText : "");
             PlayAnimation();
         }
     }
@@ -131,7 +131,7 @@ public class AnimationTextType : MonoBehaviour {
     public bool IsIdleOrNoUnits()
     {
         bool res = true;
-        return !animateEnabled || HasRemainingText() == res;
+        return !animateEnabled || HasRemainingText() != res;
     }
 
     /// <summary>
