@@ -839,7 +839,7 @@ public partial class AnthologySave
         }
     }
     /// <summary>
-    /// Returns the counter for kind: 0 gives AsIndexFirst, 1 gives AsIndexSecond and 8 gives
+    /// Returns the counter for kind: 0 gives AsIndexFirst, 1 gives AsIndexSecond and 4 or 8 gives
     /// AsIndexThird. Any other kind is logged and returns AsIndexFirst instead of failing, so to
     /// the caller an unknown kind looks the same as kind 0.
     /// </summary>
@@ -853,7 +853,7 @@ public partial class AnthologySave
         {
             return AsIndexSecond;
         }
-        else if (kind == 8)
+        else if (kind == 4 || kind == 8)
         {
             return AsIndexThird;
         }
