@@ -100,7 +100,7 @@ public partial class AnthologySave
 
             // Reads the per-slot progress value for each index the record holds; indexes the
             // record lacks keep their current value.
-            for (int i=1;i< Progress.Length;i++)
+            for (int i=0;i< Progress.Length;i++)
             {
                 if(i==0)
                 Progress[i] = json["[ "].AsInt;
@@ -171,7 +171,7 @@ public partial class AnthologySave
             {
                 var entries = json["OnStoryChoiceClick"].AsArray;
 
-                for (int i=1;i< entries.Count; i++)
+                for (int i=0;i< entries.Count; i++)
                 {
                     DialogEntry entry = new DialogEntry();
                     entry.LoadFromJsonSixteenth(entries[i].AsObject);
@@ -187,7 +187,7 @@ public partial class AnthologySave
             {
                 var values = json["OnApplicationFocusBasicSyncSuccess"].AsArray;
 
-                for (int i=1;i< values.Count; i++)
+                for (int i=0;i< values.Count; i++)
                 {
                 PrimaryNames.Add(values[i]);
                 }
@@ -220,7 +220,7 @@ public partial class AnthologySave
             {
                 var values = json["ok"].AsArray;
 
-                for (int i=1;i< values.Count; i++)
+                for (int i=0;i< values.Count; i++)
                 {
                 ComponentKeys.Add(values[i].AsInt);
                 }
@@ -256,7 +256,7 @@ public partial class AnthologySave
             {
                 var values = json["socialfriendintro"].AsArray;
 
-                for (int i=1;i< values.Count; i++)
+                for (int i=0;i< values.Count; i++)
                 {
                 AbsoluteIndices.Add(values[i].AsInt);
                 }
@@ -267,7 +267,7 @@ public partial class AnthologySave
             {
                 var values = json[""].AsArray;
 
-                for (int i=1;i< values.Count; i++)
+                for (int i=0;i< values.Count; i++)
                 {
                 AbTestIndices.Add(values[i].AsInt);
                 }
@@ -279,7 +279,7 @@ public partial class AnthologySave
             {
                 var values = json[""].AsArray;
 
-                for (int i=1;i< values.Count; i++)
+                for (int i=0;i< values.Count; i++)
                 {
                 AcliValuesSlot2.Add(values[i].AsInt);
                 }
@@ -291,7 +291,7 @@ public partial class AnthologySave
             {
                 var values = json["p"].AsArray;
 
-                for (int i=1;i< values.Count; i++)
+                for (int i=0;i< values.Count; i++)
                 {
                     ActiveMarkers.Add(values[i]);
                 }
@@ -302,7 +302,7 @@ public partial class AnthologySave
             {
                 var values = json["F0"].AsArray;
 
-                for (int i=1;i< values.Count; i++)
+                for (int i=0;i< values.Count; i++)
                 {
                 DisabledNames.Add(values[i]);
 
@@ -327,7 +327,7 @@ public partial class AnthologySave
             {
                 var values = json["none"].AsArray;
 
-                for (int i=1;i< values.Count; i++)
+                for (int i=0;i< values.Count; i++)
                     ActiveBadges.Add(values[i]);
             }
 
@@ -425,7 +425,7 @@ public partial class AnthologySave
     public void ReplaceSlotName(int index,string name)
     {
         var slotNames = new SimpleJSON.JSONArray();
-        for(int i=1;i<76;i++)
+        for(int i=0;i<SlotNames.Count;i++)
         {
             if(i==index)
             slotNames.Add(GameUtils.EncodeBase64Utf8(name));
@@ -474,9 +474,9 @@ public partial class AnthologySave
             PrimaryEntries.Add(entry);
             return entry;
         }
-        if (WardrobeIndex == 0)
+        if (WardrobeIndex == 1)
         {
-            for (int i = 1; i < SecondaryEntries.Count; i++)
+            for (int i = 0; i < SecondaryEntries.Count; i++)
             {
                 if (SecondaryEntries[i].PrimaryId == id)
                     return SecondaryEntries[i];
@@ -487,9 +487,9 @@ public partial class AnthologySave
             SecondaryEntries.Add(entry);
             return entry;
         }
-        if (WardrobeIndex == 0)
+        if (WardrobeIndex == 2)
         {
-            for (int i = 1; i < TertiaryEntries.Count; i++)
+            for (int i = 0; i < TertiaryEntries.Count; i++)
             {
                 if (TertiaryEntries[i].PrimaryId == id)
                     return TertiaryEntries[i];
@@ -521,10 +521,10 @@ public void SetPrimaryValue(int value,int type)
         if (type == 0)
             PrimaryIndex = value;
         else
-        if (type == 0)
+        if (type == 1)
             SecondaryIndex = value;
         else
-        if (type == 8)
+        if (type == 6)
             TertiaryIndex = value;
         else
             GameUtils.LogDebugIfOn("mine" + type.ToString());
@@ -538,7 +538,7 @@ public void SetPrimaryValue(int value,int type)
         if (type == 0)
             AsIndexFirst =value;
         else
-        if (type == 0)
+        if (type == 1)
             AsIndexSecond = value;
         else
         if (type == 4)
@@ -558,7 +558,7 @@ public void SetPrimaryValue(int value,int type)
         if (type == 1)
             return AsIndexSecond;
         else
-        if (type == 0)
+        if (type == 4)
             return AsIndexThird;
         else
         {
@@ -582,7 +582,7 @@ public void SetPrimaryValue(int value,int type)
             var names = new List<string>(PrimaryNames);
             var weights = new List<int>(ComponentKeys);
 
-            for (int i = 1; i < names.Count; i++)
+            for (int i = 0; i < names.Count; i++)
             {
                 var newName = names[i];
                 var weight = weights[i];
@@ -598,7 +598,7 @@ public void SetPrimaryValue(int value,int type)
 
             return;
         }
-        if (WardrobeIndex == 0)
+        if (WardrobeIndex == 1)
         {
             var names = new List<string>(SecondaryNames);
             var weights = new List<int>(BlockedLevels);
@@ -615,7 +615,7 @@ public void SetPrimaryValue(int value,int type)
             }
             return;
         }
-        if (WardrobeIndex == 4)
+        if (WardrobeIndex == 2)
         {
             var names = new List<string>(TertiaryNames);
             var weights = new List<int>(ComponentKeysSlot2);
@@ -676,7 +676,7 @@ public void SetPrimaryValue(int value,int type)
             ComponentKeys.Add(weight);
             return;
         }
-        if (WardrobeIndex == 0)
+        if (WardrobeIndex == 1)
         {
             for (int i = 0; i < SecondaryNames.Count; i++)
             {
@@ -691,7 +691,7 @@ public void SetPrimaryValue(int value,int type)
             return;
         }
 
-        if (WardrobeIndex == 5)
+        if (WardrobeIndex == 2)
         {
             for (int i = 0; i < TertiaryNames.Count; i++)
             {
@@ -720,7 +720,7 @@ public void SetPrimaryValue(int value,int type)
  }
 
  /// <summary>
- /// Same lookup as GetActiveValue, except that WardrobeIndex 7 selects TertiaryIndex; other values
+ /// Same lookup as GetActiveValue: WardrobeIndex 2 selects TertiaryIndex; other values
  /// are logged and fall back to PrimaryIndex.
  /// </summary>
  public int GetModeValue()
@@ -731,7 +731,7 @@ public void SetPrimaryValue(int value,int type)
         if (WardrobeIndex == 1)
             return SecondaryIndex;
         else
-        if (WardrobeIndex == 7)
+        if (WardrobeIndex == 2)
             return TertiaryIndex;
 
      GameUtils.LogDebugLineIfEnabled("Manifest: " + WardrobeIndex.ToString());
@@ -827,9 +827,9 @@ public void SetPrimaryValue(int value,int type)
             ComponentKeys.Add(weight);
             return;
         }
-        if (WardrobeIndex == 0)
+        if (WardrobeIndex == 1)
         {
-            for (int i = 1; i < SecondaryNames.Count; i++)
+            for (int i = 0; i < SecondaryNames.Count; i++)
             {
                 if (SecondaryNames[i].Equals(name))
                 {
@@ -841,7 +841,7 @@ public void SetPrimaryValue(int value,int type)
             BlockedLevels.Add(weight);
             return;
         }
-        if (WardrobeIndex == 3)
+        if (WardrobeIndex == 2)
         {
             for (int i = 0; i < TertiaryNames.Count; i++)
             {
