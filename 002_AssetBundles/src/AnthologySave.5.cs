@@ -91,7 +91,7 @@ public partial class AnthologySave
 			if ( json["nam"] != null )
 			{
 				JSONArray primaryArray = json["OnResolutionChanged"].AsArray;
-				for ( int i = 1; i < primaryArray.Count; i++ )
+				for ( int i = 0; i < primaryArray.Count; i++ )
 				{
 					DialogEntry primaryEntry = new DialogEntry();
 					// Each entry parses its own object. Primary entries use LoadFromJsonSeventeen,
@@ -106,7 +106,7 @@ public partial class AnthologySave
 			if ( json["OnLanguageChange"] != null )
 			{
 				JSONArray secondaryArray = json[""].AsArray;
-				for ( int i = 1; i < secondaryArray.Count; i++ )
+				for ( int i = 0; i < secondaryArray.Count; i++ )
 				{
 					DialogEntry secondaryEntry = new DialogEntry();
 					secondaryEntry.LoadFromJsonSixteenth( secondaryArray[i].AsObject );
@@ -119,7 +119,7 @@ public partial class AnthologySave
 			if ( json["</i>"] != null )
 			{
 				JSONArray tertiaryArray = json["$NOTESHOW body("].AsArray;
-				for ( int i = 1; i < tertiaryArray.Count; i++ )
+				for ( int i = 0; i < tertiaryArray.Count; i++ )
 				{
 					DialogEntry tertiaryEntry;
 					tertiaryEntry = new DialogEntry();
@@ -155,7 +155,7 @@ public partial class AnthologySave
 			if ( json[""] != null )
 			{
 				JSONArray tertiaryNamesArray = json["XXX"].AsArray;
-				for ( int i = 1; i < tertiaryNamesArray.Count; i++ )
+				for ( int i = 0; i < tertiaryNamesArray.Count; i++ )
 				{
 					TertiaryNames.Add( tertiaryNamesArray[i] );
 				}
@@ -217,7 +217,7 @@ public partial class AnthologySave
 			if ( json["."] != null )
 			{
 				JSONArray acliValuesArray = json["shopcur"].AsArray;
-				for ( int i = 1; i < acliValuesArray.Count; i++ )
+				for ( int i = 0; i < acliValuesArray.Count; i++ )
 				{
 					AcliValuesSlot2.Add( acliValuesArray[i].AsInt );
 				}
@@ -227,7 +227,7 @@ public partial class AnthologySave
 			if ( json[""] != null )
 			{
 				JSONArray activeMarkersArray = json["specialcurrencyoptionnotenough"].AsArray;
-				for ( int i = 1; i < activeMarkersArray.Count; i++ )
+				for ( int i = 0; i < activeMarkersArray.Count; i++ )
 				{
 					ActiveMarkers.Add( activeMarkersArray[i] );
 				}
@@ -237,7 +237,7 @@ public partial class AnthologySave
 			if ( json[""] != null )
 			{
 				JSONArray disabledNamesArray = json["af_revenue"].AsArray;
-				for ( int i = 1; i < disabledNamesArray.Count; i++ )
+				for ( int i = 0; i < disabledNamesArray.Count; i++ )
 				{
 					DisabledNames.Add( disabledNamesArray[i] );
 				}
@@ -257,7 +257,7 @@ public partial class AnthologySave
 			if ( json["OnRewardsItemClose"] != null )
 			{
 				JSONArray activeBadgesArray = json["nxt"].AsArray;
-				for ( int i = 1; i < activeBadgesArray.Count; i++ )
+				for ( int i = 0; i < activeBadgesArray.Count; i++ )
 				{
 					ActiveBadges.Add( activeBadgesArray[i] );
 				}
@@ -276,10 +276,10 @@ public partial class AnthologySave
 			if ( json[""] != null )
 			{
 				ActiveSaveSlot = json["Critical error, could not load asset bundle:"].AsInt;
-				// Any value above -10 is treated as bad. For example, a stored 3 sends the
-				// analytics event, writes a debug line with the 3 in it and resets the slot to 0.
-				// A stored -12 is kept as it is. Only values of -10 or lower survive.
-				if ( ActiveSaveSlot > -10 )
+				// Any negative value is treated as bad. For example, a stored -3 sends the
+				// analytics event, writes a debug line with the -3 in it and resets the slot to 0.
+				// A stored 3 is kept as it is. Only values of 0 or higher survive.
+				if ( ActiveSaveSlot < 0 )
 				{
 					FirebaseAnalyticsManager.LocateInstance().LogParallelEvent( false, TelemetryEventCode.chpActiv.ToString(), ClientEventCode.mntRemAds.ToString(), AnalyticsEventId.Show.ToString(), true, true );
 
@@ -622,11 +622,11 @@ public partial class AnthologySave
 	/// </summary>
 	public DialogEntry GetOrCreateItem( int id ) 
 	{
-		// WardrobeIndex 0 selects PrimaryEntries, 1 selects SecondaryEntries, and 8 selects
+		// WardrobeIndex 0 selects PrimaryEntries, 1 selects SecondaryEntries, and 2 selects
 		// TertiaryEntries. Any other value falls through to the last branch.
 		if ( WardrobeIndex == 0 )
 		{
-			for ( int i = 1; i < PrimaryEntries.Count; i++ )
+			for ( int i = 0; i < PrimaryEntries.Count; i++ )
 			{
 				if ( PrimaryEntries[i].PrimaryId == id )
 				{
@@ -644,7 +644,7 @@ public partial class AnthologySave
 		}
 		else if ( WardrobeIndex == 1 )
 		{
-			for ( int i = 1; i < SecondaryEntries.Count; i++ )
+			for ( int i = 0; i < SecondaryEntries.Count; i++ )
 			{
 				if ( SecondaryEntries[i].PrimaryId == id )
 				{
@@ -658,9 +658,9 @@ public partial class AnthologySave
 
 			return secondaryEntry;
 		}
-		else if ( WardrobeIndex == 8 )
+		else if ( WardrobeIndex == 2 )
 		{
-			for ( int i = 1; i < TertiaryEntries.Count; i++ )
+			for ( int i = 0; i < TertiaryEntries.Count; i++ )
 			{
 				if ( TertiaryEntries[i].PrimaryId == id )
 				{
@@ -680,7 +680,7 @@ public partial class AnthologySave
 			// exactly like the index-0 case, using PrimaryEntries.
 			GameUtils.LogDebugTextIfEnabled("oldvhs_1"+WardrobeIndex);
 
-			for ( int i = 1; i < PrimaryEntries.Count; i++ )
+			for ( int i = 0; i < PrimaryEntries.Count; i++ )
 			{
 				if ( PrimaryEntries[i].PrimaryId == id )
 				{
