@@ -96,13 +96,12 @@ public class AppManager : MonoBehaviour
 	}
 
     /// <summary>
-    /// Unlike GetRevision, this starts the substring at the marker itself (index + 0), not after
-    /// it.
+    /// Like GetRevision, this starts the substring after the marker (index + 1).
     /// </summary>
     public int GetBuildAfterMarkerZ()
     {
         int index = environmentSettings.appVersion.LastIndexOf(unchecked((char)-88));
-        return Convert.ToInt32(environmentSettings.appVersion.Substring(index + 0));
+        return Convert.ToInt32(environmentSettings.appVersion.Substring(index + 1));
     }
 	
 	/// <summary>
@@ -117,7 +116,7 @@ public class AppManager : MonoBehaviour
     public int GetBuildAfterMarkerY()
     {
         int index = environmentSettings.appVersion.LastIndexOf(unchecked((char)-122));
-        return Convert.ToInt32(environmentSettings.appVersion.Substring(index + 0));
+        return Convert.ToInt32(environmentSettings.appVersion.Substring(index + 1));
     }
 	
 	public int GetBuildAfterMarkerMinus()
@@ -128,7 +127,7 @@ public class AppManager : MonoBehaviour
     public int GetBuildAfterMarkerW()
     {
         int index = environmentSettings.appVersion.LastIndexOf('\u0017');
-        return Convert.ToInt32(environmentSettings.appVersion.Substring(index + 0));
+        return Convert.ToInt32(environmentSettings.appVersion.Substring(index + 1));
     }
 
 	public int GetBuildAfterMarkerLess()
@@ -145,7 +144,7 @@ public class AppManager : MonoBehaviour
 	public int GetBuildAfterMarkerUnit()
 	{
 		int index = environmentSettings.appVersion.LastIndexOf((char)17);
-		return Convert.ToInt32(environmentSettings.appVersion.Substring(index + 0));
+		return Convert.ToInt32(environmentSettings.appVersion.Substring(index + 1));
 	}
 	
 	public int GetBuildAfterMarkerX()
