@@ -193,7 +193,7 @@ public class ApplicationFocusManager : MonoBehaviour
 	public void RequestBasicSyncAndSave()
 	{
 		if (!AssetsManager.Instance2.IsBusy() && !App42Manager.Instance.IsBusy() && !CommonUserInterface.GetOrFindInstance().ConnectionAnimationEnabled()) {
-			StartCoroutine (BasicSyncRoutine());
+			StartCoroutine (BasicSyncAndSaveRoutine());
 		}
 	}
 	
