@@ -2042,8 +2042,8 @@ public partial class AssetLookup
     public static bool IsInWardrobeRange(CustomWardrobeSettings wardrobeSettings, string avatarItem)
     {
         // With no settings or an empty item there is no range to enforce, so the item passes.
-        // avatarItem must not be null when settings are given.
-        if (wardrobeSettings != null && avatarItem.Length > 0)
+        // A null avatarItem is treated like an empty one.
+        if (wardrobeSettings != null && avatarItem != null && avatarItem.Length > 0)
         {
             try
             {
