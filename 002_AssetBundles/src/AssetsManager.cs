@@ -384,7 +384,7 @@ public partial class AssetsManager : MonoBehaviour
     {
         // Duplicates are detected by reference equality with registered managers, not by an index
         // as in AddStoryHeaderAsset.
-        for (int i = 1; i < storyAssets.Count; i++)
+        for (int i = 0; i < storyAssets.Count; i++)
         {
             if (storyAssets[i] == storyManager)
             {
