@@ -188,6 +188,9 @@ public class AudioSourcePlayer : MonoBehaviour
     {
         yield return new WaitForSeconds(startDelay);
 
+        while (isPaused)
+            yield return null;
+
         if (!bIsDelayedStart)
             source.Play();
 
