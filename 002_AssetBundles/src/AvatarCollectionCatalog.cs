@@ -1,8 +1,9 @@
 /*
  * Keeps a lazily filled list of StatusFlags entries parsed from the
  * avatarCollectionsSettingsBalance text asset on AssetsManager.Instance2.lobbyDataAsset, and
- * answers lookups by each entry's Level. Every public lookup checks isLoaded and, when it is
- * false, calls one private loader. Each loader clears the shared Entries list, parses the whole
+ * answers lookups by each entry's Level. Every public lookup except FindEntryByIdChecked checks
+ * isLoaded and, when it is false, calls one private loader; FindEntryByIdChecked always calls its
+ * loader. Each loader clears the shared Entries list, parses the whole
  * asset text with SimpleJSON and turns one named array into entries. The lookup then scans Entries
  * in order, from index 0 or index 1, and returns the first entry whose Level equals the requested
  * id, or null. All loaders share Entries and isLoaded, so the loader that ran last decides what
@@ -21,8 +22,9 @@ public class AvatarCollectionCatalog {
 	/// </summary>
 	public List<StatusFlags> Entries = new List<StatusFlags>();
 	/// <summary>
-	/// Guards loading in every lookup. A loader that sets it true stops all later lookups from
-	/// loading, whichever loader they would have used. A loader that leaves it false is run again
+	/// Guards loading in every lookup but FindEntryByIdChecked. A loader that sets it true stops
+	/// those later lookups from loading, whichever loader they would have used. A loader that
+	/// leaves it false is run again
 	/// on each call through a lookup that reaches it.
 	/// </summary>
 	bool isLoaded = false;
@@ -49,13 +51,11 @@ public class AvatarCollectionCatalog {
 		return null;
 	}
 	/// <summary>
-	/// Same scan as FindEntryById, but the loader it may trigger is LoadSmsrcSection. If another
-	/// loader already set isLoaded, that loader's entries are scanned instead.
+	/// Same scan as FindEntryById, but it loads through LoadSmsrcSection on every call, so the
+	/// scanned entries always come from that section.
 	/// </summary>
 	public StatusFlags FindEntryByIdChecked(int id) {
-		if (!isLoaded) {
-			LoadSmsrcSection ();
-		}
+		LoadSmsrcSection ();
 		for (int i = 0; i < Entries.Count; ++i) {
 			if (Entries [i].Level == id) {
 				return Entries [i];
