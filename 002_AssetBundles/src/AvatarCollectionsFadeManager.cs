@@ -43,7 +43,7 @@ public class AvatarCollectionsFadeManager : MonoBehaviour
 
         yield return new WaitForSeconds(delay);
         
-        // Show stops a fade-out without clearing its field, so the field is cleared here.
+        // The fade-out field is cleared here as well.
         fadeCoroutine = null;
         
         if (null != cachedCanvasGroup)
@@ -65,7 +65,7 @@ public class AvatarCollectionsFadeManager : MonoBehaviour
     {
         yield return new WaitForSeconds(0.1f);
         
-        // Hide stops a fade-in without clearing its field; clearing it here lets a later Show
+        // The fade-in field is cleared here as well, so a later Show can
         // start a new fade-in.
         fadeInCoroutine = null;
         
@@ -146,6 +146,7 @@ public class AvatarCollectionsFadeManager : MonoBehaviour
         if (null != fadeCoroutine)
         {
             StopCoroutine(fadeCoroutine);
+            fadeCoroutine = null;
         }
         
         fadeInCoroutine = StartCoroutine(FadeInCoroutine());
@@ -194,6 +195,7 @@ public class AvatarCollectionsFadeManager : MonoBehaviour
         if (null != fadeInCoroutine)
         {
             StopCoroutine(fadeInCoroutine);
+            fadeInCoroutine = null;
         }
         
         if (null != cachedCanvasGroup)
