@@ -52,6 +52,9 @@ public class AvatarOutfitStep : CutsceneStep{
 			// Adds the step count to the enum's underlying int, so Advance(1) turns start (0) into
 			// done (1). Once the step is done, further calls are ignored.
 			CurrentState += steps;
+			if (CurrentState > State.done) {
+				CurrentState = State.done;
+			}
 		}
 	}
 	public override bool IsBlocking(){
