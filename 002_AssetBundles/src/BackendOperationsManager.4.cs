@@ -147,8 +147,8 @@
 
 		/// <summary>
 		/// The sketch payload from BuildJsonPart10 goes as plain ugsk, while the device id and the
-		/// sketch Title are encrypted into spld, here with OfferwallPublicKey. An encryption
-		/// failure empties the body, dropping ugsk as well.
+		/// sketch Title are encrypted into spld, here with OfferwallPublicKey. A key load or
+		/// encryption failure is logged, no request is sent and onExceptionEvent is dispatched.
 		/// </summary>
 		public void RequestPublishUserSketch(AnthologySave2 _request, string onSuccessEvent, string onExceptionEvent)
 		{		
@@ -171,6 +171,9 @@
             catch(Exception _ex)
             {
                 GameUtils.LogDebugIfOn("BackendOperationsManager.RequestGetUserSketches, exception while initializing RSACryptoServiceProvider:" + _ex.ToString());
+                rsa.Dispose();
+                EventDispatcher.Instance.Dispatch(onExceptionEvent, 0f);
+                return;
             }
             if (rsa != null)
             {
@@ -181,8 +184,10 @@
                     requestBody["spld"] = Convert.ToBase64String(ep);
                 }
                 catch(Exception _ex){
-                    requestBody = new JSONObject();
                     GameUtils.LogException3(_ex);
+                    rsa.Dispose();
+                    EventDispatcher.Instance.Dispatch(onExceptionEvent, 0f);
+                    return;
                 }
             }
             
