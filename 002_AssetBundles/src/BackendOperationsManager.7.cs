@@ -45,7 +45,6 @@ public partial class BackendOperationsManager : MonoBehaviour
 				// minus 11. For a 1024-bit key that is 117 bytes; a longer securedParams string
 				// throws and lands in the catch.
 				byte[] encrypted = RSA.Encrypt(System.Text.Encoding.ASCII.GetBytes(securedParams.ToString()), false);
-				RSA.Dispose();
 				cloudCodeData["spld"] = Convert.ToBase64String(encrypted);
 			}
 			catch (System.Exception e)
@@ -54,6 +53,10 @@ public partial class BackendOperationsManager : MonoBehaviour
 				// request below is still sent.
 				cloudCodeData = new JSONObject(); // no additional params
 				GameUtils.LogException3(e);
+			}
+			finally
+			{
+				RSA.Dispose();
 			}
 		}
 		// Runs immediately; the outcome is reported through the two event names given by the
@@ -193,13 +196,16 @@ public partial class BackendOperationsManager : MonoBehaviour
 			try
 			{
 				byte[] encrypted = RSA.Encrypt(System.Text.Encoding.ASCII.GetBytes(securedParams.ToString()), false);
-				RSA.Dispose();
 				cloudCodeData["spld"] = Convert.ToBase64String(encrypted);
 			}
 			catch (System.Exception e)
 			{
 				cloudCodeData = new JSONObject(); // no additional params
 				GameUtils.LogException3(e);
+			}
+			finally
+			{
+				RSA.Dispose();
 			}
 		}
 
@@ -341,7 +347,6 @@ public partial class BackendOperationsManager : MonoBehaviour
 			try
 			{
 				byte[] encrypted = RSA.Encrypt(System.Text.Encoding.ASCII.GetBytes(securedParams.ToString()), false);
-				RSA.Dispose();
 				cloudCodeData["spld"] = Convert.ToBase64String(encrypted);
 			}
 			catch (System.Exception e)
@@ -350,6 +355,10 @@ public partial class BackendOperationsManager : MonoBehaviour
 				// saveChapterSnapshots request with the empty payload and returns true.
 				cloudCodeData = new JSONObject(); // no additional params
 				GameUtils.LogException3(e);
+			}
+			finally
+			{
+				RSA.Dispose();
 			}
 		}
 
@@ -410,13 +419,16 @@ public partial class BackendOperationsManager : MonoBehaviour
 			try
 			{
 				byte[] encrypted = RSA.Encrypt(System.Text.Encoding.ASCII.GetBytes(securedParams.ToString()), false);
-				RSA.Dispose();
 				cloudCodeData["spld"] = Convert.ToBase64String(encrypted);
 			}
 			catch (System.Exception e)
 			{
 				cloudCodeData = new JSONObject (); // no additional params
 				GameUtils.LogException3(e);
+			}
+			finally
+			{
+				RSA.Dispose();
 			}
 		}
 
@@ -457,7 +469,6 @@ public partial class BackendOperationsManager : MonoBehaviour
             try
             {
                 byte[] encrypted = RSA.Encrypt(System.Text.Encoding.ASCII.GetBytes(securedParams.ToString()), false);
-                RSA.Dispose();
                 cloudCodeData["spld"] = Convert.ToBase64String(encrypted);
             }
             catch (System.Exception e)
@@ -465,6 +476,10 @@ public partial class BackendOperationsManager : MonoBehaviour
                 cloudCodeData = new JSONObject(); // no additional params
                 GameUtils.LogException3(e);
 			}
+            finally
+            {
+                RSA.Dispose();
+            }
 		}
 
 		App42Manager.Instance.RunCustomCode (BackendRequestKind.getChapterSnapshots.ToString (), cloudCodeData , 2, AppConfig.ReviewPromptCount, null, onSuccessEvent, onExceptionEvent, false);
