@@ -489,8 +489,9 @@ public class BadgeUnlockTracker
 					if (CardCarousel.Instance.AllCardsOwned(list))
 					{
 						UnlockSocialBadge(100 + i);
-						// For an unlocked record, the continue skips the progress write, so that
-						// slot keeps the zero from the reload.
+						// For an unlocked record, the slot is set to 100 and the continue skips the
+						// percentage calculation.
+						badgeProgress[100 + i] = 100;
 						continue;
 					}
 					float num2 = CardCarousel.Instance.ComputePercentOwned(list);
