@@ -125,8 +125,8 @@ public partial class CardCarousel
 				card.StepCount = JsonRecordTable.Instance.ReadAntCount(card.MinValue);
 				card.Label = (card.Order + 1).ToString();
 				card.Index = JsonRecordTable.Instance.ReadRarityInt(card.MinValue);
-				card.DisplayName = JsonRecordTable.Instance.LocalizedCardsDesc(card.MinValue);
-				card.Description = JsonRecordTable.Instance.LocalizedCardsTitle(card.MinValue);
+				card.DisplayName = JsonRecordTable.Instance.LocalizedCardsTitle(card.MinValue);
+				card.Description = JsonRecordTable.Instance.LocalizedCardsDesc(card.MinValue);
 				
 				// MaxValue counts occurrences of this id in SnapshotIds and Duration counts them
 				// in AvailableIds. For example, an id listed twice in AvailableIds gets Duration
@@ -831,6 +831,9 @@ public partial class CardCarousel
 				owned++;
 			}
 		}
+		
+		if (cardIds.Count == 0)
+			return 0f;
 		
 		return ((owned / cardIds.Count) * 100f);
 	}
