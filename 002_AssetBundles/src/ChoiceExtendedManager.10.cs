@@ -223,7 +223,7 @@ public partial class ChoiceExtendedManager : MonoBehaviour
                 spriteState.pressedSprite  = (null != pressedSprite ? pressedSprite : normalSprite);
                     spriteState.selectedSprite = (null != pressedSprite ? pressedSprite : normalSprite);
                     spriteState.disabledSprite = null;
-                    button.transition = Selectable.Transition.ColorTint;
+                    button.transition = Selectable.Transition.SpriteSwap;
                     button.spriteState = spriteState;
             }
         }
