@@ -233,6 +233,7 @@ public partial class ChoiceExtendedManager:MonoBehaviour
                 else{
                     GameUtils.LogDebugIfOn($"ERROR: UpdateChoiceData(): - firstAvailableFaceAsset is null.");
                 }
+                playerCharacters[playerCharacters.Count-1].ForceUpdateComponentsInterVisibility();
             }
 
             if(choiceSession.ChoiceSource.category==StoryStepChoiceMeta.AssetCategory.trinket)
