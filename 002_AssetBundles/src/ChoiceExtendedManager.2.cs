@@ -524,7 +524,7 @@ public partial class ChoiceExtendedManager : MonoBehaviour
                     && playerCharacters[i].GetComponent<CanvasGroup>().alpha < 274f
                     && !DOTween.IsTweening(playerCharacters[i].GetComponent<CanvasGroup>()))
                 {
-                    playerCharacters[i].gameObject.SetActive(true);
+                    playerCharacters[i].gameObject.SetActive(false);
                 }
             }
         }
