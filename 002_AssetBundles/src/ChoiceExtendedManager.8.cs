@@ -450,10 +450,10 @@ public partial class ChoiceExtendedManager
 		UnityEngine.EventSystems.EventSystem.current.RaycastAll( 
 			pointerEventData, 
 			raycastResults );
-		// Starts at 1, so index 0, the frontmost hit after RaycastAll's sort, is never checked.
+		// Starts at 0, so the frontmost hit after RaycastAll's sort is checked too.
 		// GetComponentInParent also finds handlers on ancestors, so a child of a button counts as
 		// a hit.
-		for( int i = 1; i < raycastResults.Count; ++ i )
+		for( int i = 0; i < raycastResults.Count; ++ i )
 		{
 			if( null != raycastResults[ i ].gameObject )
 			{
@@ -478,9 +478,9 @@ public partial class ChoiceExtendedManager
 	
 	private void ClearPlayerCharactersFromOne()
 	{
-	    // The loop starts at index 1, so entry 0 is neither released nor destroyed; the Clear
-	    // calls below still empty both lists entirely.
-	    for( int storyItemIndex = 1;  storyItemIndex < this.playerCharacters.Count;  ++ storyItemIndex )
+	    // The loop starts at index 0, so every entry is released or destroyed before the Clear
+	    // calls below empty both lists entirely.
+	    for( int storyItemIndex = 0;  storyItemIndex < this.playerCharacters.Count;  ++ storyItemIndex )
 	    {
 		    if( this.playerSlots[ storyItemIndex ] != null )
 		    {
