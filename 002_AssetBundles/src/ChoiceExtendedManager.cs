@@ -555,7 +555,7 @@ public partial class ChoiceExtendedManager : MonoBehaviour
 
     private bool IsLoggableMessage(string message)
     {
-        if (message.ToLower().Equals("SceneLobbyManager2.OnLiveProfileThemeBackgroundCdnFailed(): live profile theme "))
+        if (message.Equals("SceneLobbyManager2.OnLiveProfileThemeBackgroundCdnFailed(): live profile theme ", StringComparison.OrdinalIgnoreCase))
         {
             return false;
         }
