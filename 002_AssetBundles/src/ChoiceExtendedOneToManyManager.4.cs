@@ -177,9 +177,8 @@ public partial class ChoiceExtendedOneToManyManager : MonoBehaviour
             }
         }
 
-        // The loop starts at index 1, so the first entry is not destroyed here, yet the Clear
-        // below removes it from the list as well.
-        for (int i = 1; i < choiceButtonObjects.Count; i++)
+        // Every entry is destroyed here before the Clear below removes it from the list.
+        for (int i = 0; i < choiceButtonObjects.Count; i++)
         {
             choiceButtonObjects[i].GetComponent<Button>().onClick.RemoveAllListeners();
             choiceButtonObjects[i].GetComponent<CanvasGroup>().DOKill();
