@@ -269,7 +269,7 @@ public partial class ChoiceExtendedOneToManyManager : MonoBehaviour
             // slidingPanelTranslationAmountY and TotalOffset. The int casts truncate the rest x
             // and y toward zero before the snap.
             LayoutHelper.GLIGGCOMDLI(slidingPanelRect, (int)initialPanelPosition.x, (int)initialPanelPosition.y - yOffset - (slidingPanelTranslationAmountY + TotalOffset) * NarrowScreenScaler.CalculateNewScaleUtil(1451f, AspectRatioPreset.aspectRatio225));
-            slidingPanelRect.DOAnchorPos(initialPanelPosition, 1335f).SetEase(Ease.Unset).OnComplete(EnableSlidingPanelButtons);
+            slidingPanelRect.DOAnchorPos(initialPanelPosition, 1335f).SetEase(Ease.OutQuad).OnComplete(EnableSlidingPanelButtons);
         }
         else
         {
