@@ -34,9 +34,9 @@ public partial class ChoicePremiumManager : MonoBehaviour
                 // run only while the premium cost label is visible.
                 if (!((Component)premiumCostText).gameObject.activeSelf)
                 {
-                    // Any nonzero state passes the positive max extension and leaves
-                    // choiceTextExtensionState at 1.
-                    if (choiceTextExtensionState != 0)
+                    // A state of 0 passes the positive max extension and sets
+                    // choiceTextExtensionState to 1.
+                    if (choiceTextExtensionState == 0)
                     {
                         LayoutHelper.EIEEDPDJBFJ(component, choiceTextRightMaxExtension);
                         choiceTextExtensionState = 1;
@@ -60,16 +60,17 @@ public partial class ChoicePremiumManager : MonoBehaviour
                     // Returning here keeps the visible-label adjustments below from also running.
                     return;
                 }
-                // With the label visible and the state at 0, the negative max extension is passed
-                // and the state stays 0.
-                if (choiceTextExtensionState == 0)
+                // With the label visible and the state at 1, the negative max extension is passed
+                // and the state returns to 0.
+                if (choiceTextExtensionState == 1)
                 {
                     LayoutHelper.EIEEDPDJBFJ(component, -choiceTextRightMaxExtension);
                     choiceTextExtensionState = 0;
                 }
                 // Runs whenever choiceTextExtraShifted is not 1. Any negative currentCost passes
                 // six positive per-character steps, and a zero or positive cost passes nothing.
-                // The flag is written as 0 either way, so this block runs again on the next call.
+                // The flag is written as 1 either way, so this block does not run again until the
+                // flag is cleared.
                 if (choiceTextExtraShifted != 1)
                 {
                     if (currentCost < 0)
@@ -80,7 +81,7 @@ public partial class ChoicePremiumManager : MonoBehaviour
                     {
                         LayoutHelper.EIEEDPDJBFJ(component, choiceTextRightExtraExtensionPerChar);
                     }
-                    choiceTextExtraShifted = 0;
+                    choiceTextExtraShifted = 1;
                 }
             }
             else
@@ -361,7 +362,7 @@ public partial class ChoicePremiumManager : MonoBehaviour
                 RectTransform component = ((Component)choiceText).GetComponent<RectTransform>();
                 if (!((Component)premiumCostText).gameObject.activeSelf)
                 {
-                    if (choiceTextExtensionState != 0)
+                    if (choiceTextExtensionState == 0)
                     {
                         LayoutHelper.EIEEDPDJBFJ(component, choiceTextRightMaxExtension);
                         choiceTextExtensionState = 1;
@@ -379,16 +380,16 @@ public partial class ChoicePremiumManager : MonoBehaviour
                         {
                             LayoutHelper.EIEEDPDJBFJ(component, -choiceTextRightExtraExtensionPerChar);
                         }
-                        choiceTextExtraShifted = 0;
+                        choiceTextExtraShifted = 1;
                     }
                     return;
                 }
-                // The state becomes 1 here, so on a later call with the label hidden, the block
-                // above passes the positive max extension.
-                if (choiceTextExtensionState == 0)
+                // The state returns to 0 here, so on a later call with the label hidden, the block
+                // above passes the positive max extension again.
+                if (choiceTextExtensionState == 1)
                 {
                     LayoutHelper.EIEEDPDJBFJ(component, -choiceTextRightMaxExtension);
-                    choiceTextExtensionState = 1;
+                    choiceTextExtensionState = 0;
                 }
                 // For a nonzero flag, a cost of -60 passes five positive steps, -20 passes one
                 // step and 20 passes none. The flag then returns to 0.
@@ -412,12 +413,12 @@ public partial class ChoicePremiumManager : MonoBehaviour
                     return;
                 }
                 RectTransform component2 = ((Component)choiceText).GetComponent<RectTransform>();
-                // The state is still 1 after this step, so the negative max extension is passed on
-                // every call while the state is 1.
+                // The state becomes 0 after this step, so repeated calls pass the negative max
+                // extension once.
                 if (choiceTextExtensionState == 1)
                 {
                     LayoutHelper.EIEEDPDJBFJ(component2, -choiceTextRightMaxExtension);
-                    choiceTextExtensionState = 1;
+                    choiceTextExtensionState = 0;
                 }
                 // Runs only when the flag is 0. A cost of -80 passes five negative steps, 0 passes
                 // one, and 200 passes none. The flag then becomes 1, so this block does not run
@@ -612,7 +613,7 @@ public partial class ChoicePremiumManager : MonoBehaviour
         }
         for (int i = 0; i < trackedObjects.Count; i++)
         {
-            if (!((Object)trackedObjects[i]).name.ToLowerInvariant().Contains("NNN") || !trackedObjects[i].activeSelf)
+            if (!((Object)trackedObjects[i]).name.ToLowerInvariant().Contains("NNN".ToLowerInvariant()) || !trackedObjects[i].activeSelf)
             {
                 continue;
             }
