@@ -208,7 +208,7 @@ public partial class ChoicePremiumManager : MonoBehaviour
                         rectTransform.anchoredPosition = Vector2.zero;
                         LayoutHelper.UpdateItemOffset(rectTransform, discPercentIconOffsetX, discPercentIconOffsetY);
 
-                        if (inst.transform.childCount > 0)
+                        if (inst.transform.childCount > 1)
                         {
                             inst.transform.GetChild(1).gameObject.SetActive(true);
                         }
