@@ -282,10 +282,10 @@ public partial class ChoicePremiumManager : MonoBehaviour
             GameUtils.LogExceptionWithPrefix(ex);
         }
 
-        // The number is hidden when the cost is above 1 and no blur is set, and shown in every
+        // The number is hidden when the cost is not positive or blur is set, and shown in every
         // other case. Its text is updated either way, so a later call that shows it finds the
         // current value.
-        if (currentCost > 1 && !hasActiveBlur)
+        if (currentCost <= 0 || hasActiveBlur)
         {
             premiumCostText.gameObject.SetActive(false);
             premiumCostText.SetText(currentCost.ToString(), false);
@@ -312,6 +312,7 @@ public partial class ChoicePremiumManager : MonoBehaviour
                 if (costHard != hardCostTemplate)
                 {
                     costHard.SetActive(false);
+                    Destroy(costHard);
                 }
                 // trackedObjects is cleared before the new clone's tree is registered, so the list
                 // holds only the newest clone's objects, not the objects of clones that have been
@@ -327,15 +328,14 @@ public partial class ChoicePremiumManager : MonoBehaviour
 
                 if (!calledFromEventInfo)
                 {
-                    // When the replaced badge was active the new clone is left off, and when it
-                    // was inactive the clone is turned on.
+                    // The new clone takes the active state of the badge it replaces.
                     if (costHardWasActive)
                     {
-                        costHard.SetActive(false);
+                        costHard.SetActive(true);
                     }
                     else
                     {
-                        costHard.SetActive(true);
+                        costHard.SetActive(false);
                     }
                 }
             }
@@ -351,6 +351,7 @@ public partial class ChoicePremiumManager : MonoBehaviour
                 if (costAd != adCostTemplate)
                 {
                     costAd.SetActive(false);
+                    Destroy(costAd);
                 }
                 // This clear also drops what was just registered for the hard badge, so after this
                 // point trackedObjects lists only the ad clone's objects.
@@ -364,11 +365,11 @@ public partial class ChoicePremiumManager : MonoBehaviour
                 {
                     if (costAdWasActive)
                     {
-                        costAd.SetActive(false);
+                        costAd.SetActive(true);
                     }
                     else
                     {
-                        costAd.SetActive(true);
+                        costAd.SetActive(false);
                     }
                 }
             }
@@ -577,7 +578,7 @@ public partial class ChoicePremiumManager : MonoBehaviour
                     }
                     if (currentCost > 0)
                     {
-                        hasActiveBlur = false;
+                        hasActiveBlur = true;
                     }
                 }
             }
@@ -587,8 +588,7 @@ public partial class ChoicePremiumManager : MonoBehaviour
             GameUtils.LogExceptionWithPrefix(ex);
         }
 
-        // hasActiveBlur is false on every path of this method, so the number is shown exactly when
-        // currentCost is positive.
+        // The number is shown exactly when currentCost is positive and no blur is set.
         if (currentCost > 0 && !hasActiveBlur)
         {
             premiumCostText.gameObject.SetActive(true);
@@ -611,7 +611,8 @@ public partial class ChoicePremiumManager : MonoBehaviour
                 bool costHardWasActive = costHard.activeSelf;
                 if (costHard != hardCostTemplate)
                 {
-                    costHard.SetActive(true);
+                    costHard.SetActive(false);
+                    Destroy(costHard);
                 }
                 trackedObjects.Clear();
                 hardCostTemplate.gameObject.SetActive(false);
@@ -645,6 +646,7 @@ public partial class ChoicePremiumManager : MonoBehaviour
                 if (costAd != adCostTemplate)
                 {
                     costAd.SetActive(false);
+                    Destroy(costAd);
                 }
                 trackedObjects.Clear();
                 adCostTemplate.gameObject.SetActive(false);
@@ -709,7 +711,7 @@ public partial class ChoicePremiumManager : MonoBehaviour
                     if (choiceTextExtensionState != 1)
                     {
                         LayoutHelper.RectTransformSetRelatedWidth(textRect, choiceTextRightMaxExtension);
-                        choiceTextExtensionState = 0;
+                        choiceTextExtensionState = 1;
                     }
                     if (choiceTextExtraShifted == 0)
                     {
@@ -726,10 +728,10 @@ public partial class ChoicePremiumManager : MonoBehaviour
                 }
                 else
                 {
-                    if (choiceTextExtensionState == 0)
+                    if (choiceTextExtensionState == 1)
                     {
                         LayoutHelper.RectTransformSetRelatedWidth(textRect, -choiceTextRightMaxExtension);
-                        choiceTextExtensionState = 1;
+                        choiceTextExtensionState = 0;
                     }
                     if (choiceTextExtraShifted != 0)
                     {
@@ -748,7 +750,7 @@ public partial class ChoicePremiumManager : MonoBehaviour
             else if (choiceTextRightMaxExtension > 0 && costAd.activeSelf)
             {
                 RectTransform textRect = choiceText.GetComponent<RectTransform>();
-                if (choiceTextExtensionState == 0)
+                if (choiceTextExtensionState == 1)
                 {
                     LayoutHelper.RectTransformSetRelatedWidth(textRect, -choiceTextRightMaxExtension);
                     choiceTextExtensionState = 0;
@@ -763,7 +765,7 @@ public partial class ChoicePremiumManager : MonoBehaviour
                     {
                         LayoutHelper.RectTransformSetRelatedWidth(textRect, -choiceTextRightExtraExtensionPerChar);
                     }
-                    choiceTextExtraShifted = 1;
+                    choiceTextExtraShifted = 0;
                 }
             }
         }
@@ -775,8 +777,7 @@ public partial class ChoicePremiumManager : MonoBehaviour
 
     /// <summary>
     /// Stores the label's sizing, wrapping, style and preferred width in the captured fields that
-    /// the layout methods read. The textStateCaptured guard returns early only if something else
-    /// has set it, since this method sets it to false.
+    /// the layout methods read, and sets textStateCaptured, so later calls keep the first capture.
     /// </summary>
     private void CaptureTextState3(TextMeshProUGUI theTextMeshPro)
     {
@@ -784,7 +785,7 @@ public partial class ChoicePremiumManager : MonoBehaviour
         {
             return;
         }
-        textStateCaptured = false;
+        textStateCaptured = true;
 
         capturedAutoSizing = theTextMeshPro.enableAutoSizing;
         capturedFontSize = theTextMeshPro.fontSize;
@@ -897,7 +898,7 @@ public partial class ChoicePremiumManager : MonoBehaviour
 
     /// <summary>
     /// Same capture as CaptureTextState3, except that a missing LayoutElement stores 394 as the
-    /// preferred width.
+    /// preferred width and textStateCaptured is set, so later calls keep the first capture.
     /// </summary>
     private void CaptureTextStateDefault(TextMeshProUGUI theTextMeshPro)
     {
@@ -905,7 +906,7 @@ public partial class ChoicePremiumManager : MonoBehaviour
         {
             return;
         }
-        textStateCaptured = false;
+        textStateCaptured = true;
 
         capturedAutoSizing = theTextMeshPro.enableAutoSizing;
         capturedFontSize = theTextMeshPro.fontSize;
