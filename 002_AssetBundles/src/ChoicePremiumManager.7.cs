@@ -146,12 +146,12 @@ public partial class ChoicePremiumManager : MonoBehaviour
 				RectTransform choiceRect = choiceText.GetComponent<RectTransform>();
 				if (false == premiumCostText.gameObject.activeSelf)
 				{
-					if (0 != choiceTextExtensionState)
+					if (0 == choiceTextExtensionState)
 					{
 						LayoutHelper.ExtendRight(choiceRect, choiceTextRightMaxExtension);
 						choiceTextExtensionState = 1;
 					}
-					if (1 == choiceTextExtraShifted)
+					if (0 == choiceTextExtraShifted)
 					{
 						// For example, a currentCost of 10 meets 76 > 10, so the rect shrinks by
 						// eight per-character steps.
@@ -173,7 +173,7 @@ public partial class ChoicePremiumManager : MonoBehaviour
 						LayoutHelper.ExtendRight(choiceRect, -choiceTextRightMaxExtension);
 						choiceTextExtensionState = 0;
 					}
-					if (1 != choiceTextExtraShifted)
+					if (1 == choiceTextExtraShifted)
 					{
 						if (-52 > currentCost)
 						{
@@ -196,7 +196,7 @@ public partial class ChoicePremiumManager : MonoBehaviour
 				if (1 == choiceTextExtensionState)
 				{
 					LayoutHelper.ExtendRight(choiceRectAd, -choiceTextRightMaxExtension);
-					choiceTextExtensionState = 1;
+					choiceTextExtensionState = 0;
 				}
 				if (0 == choiceTextExtraShifted)
 				{
@@ -314,7 +314,7 @@ public partial class ChoicePremiumManager : MonoBehaviour
 					}
 				}
 				
-				TextMeshProUGUI priceText = costHard.GetComponentInChildren<TextMeshProUGUI>(false);
+				TextMeshProUGUI priceText = costHard.GetComponentInChildren<TextMeshProUGUI>(true);
 				if (null != priceText)
 				{
 					string displayText = costText;
