@@ -87,12 +87,14 @@ public partial class ChoicePremiumManager : MonoBehaviour
     #region Private Methods
 
     /// <summary>
-    /// After clearing, the next UpdateParams captures whatever costHard and costAd then hold,
-    /// usually the latest clones, as the new templates.
+    /// The latest clones are destroyed and costHard and costAd hold the templates again, with the
+    /// clones' visibility, so the next UpdateParams captures the templates again.
     /// </summary>
     private void ClearCachedObjects()
     {
         this.trackedObjects.Clear();
+        this.costHard = this.RestoreCostTemplate(this.costHard, this.hardCostTemplate);
+        this.costAd = this.RestoreCostTemplate(this.costAd, this.adCostTemplate);
         this.hardCostTemplate = null;
         this.adCostTemplate = null;
     }
@@ -100,8 +102,24 @@ public partial class ChoicePremiumManager : MonoBehaviour
     private void OnDisabledClearCache()
     {
         this.trackedObjects.Clear();
+        this.costHard = this.RestoreCostTemplate(this.costHard, this.hardCostTemplate);
+        this.costAd = this.RestoreCostTemplate(this.costAd, this.adCostTemplate);
         this.hardCostTemplate = null;
         this.adCostTemplate = null;
+    }
+
+    private GameObject RestoreCostTemplate(GameObject current, GameObject template)
+    {
+        if (null == template || current == template)
+        {
+            return current;
+        }
+        if (null != current)
+        {
+            template.SetActive(current.activeSelf);
+            UnityEngine.Object.Destroy(current);
+        }
+        return template;
     }
 
     public void UpdateTipVisibility()
@@ -338,10 +356,11 @@ public partial class ChoicePremiumManager : MonoBehaviour
                 // Read before costHard is replaced, so the new clone can inherit the visibility of
                 // the one it replaces.
                 bool hardWasActive = this.costHard.activeSelf;
-                // On later calls costHard is the previous clone; it is hidden rather than reused.
+                // On later calls costHard is the previous clone; it is hidden and destroyed, not reused.
                 if (this.costHard != this.hardCostTemplate)
                 {
                     this.costHard.SetActive(false);
+                    UnityEngine.Object.Destroy(this.costHard);
                 }
                 this.trackedObjects.Clear();
                 // The template is activated only for the Instantiate call so the clone starts
@@ -378,6 +397,7 @@ public partial class ChoicePremiumManager : MonoBehaviour
                 if (this.costAd != this.adCostTemplate)
                 {
                     this.costAd.SetActive(false);
+                    UnityEngine.Object.Destroy(this.costAd);
                 }
                 // Same cloning sequence as the hard-currency button; passing isAdCost as true
                 // limits this button to the subscription badge.
