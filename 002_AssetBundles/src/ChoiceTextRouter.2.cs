@@ -597,7 +597,7 @@ public partial class ChoiceTextRouter {
 
             // When ZeroCount is at least 2 and DefaultOrder is 1, every plain line becomes a story
             // item, whatever its tags say, and the other flags are cleared.
-            if (CutsceneStep.ZeroCount >= 2 && CutsceneStep.DefaultOrder == 1 && !isStoryItem)
+            if (CutsceneStep.ZeroCount >= 2 && CutsceneStep.DefaultOrder == 1)
             {
                 isStoryItem = true;
                 isNarrator = false;
