@@ -28,13 +28,13 @@ public partial class ChoiceTextRouter {
         bool isPriority,
         bool clearDone
     ) {
-        // Pruning walks entries from index 1 and calls Release on every entry reporting IsDone.
+        // Pruning walks entries from index 0 and calls Release on every entry reporting IsDone.
         // Unfinished entries are kept, in their order, in a new list that replaces entries at the
         // end of this block.
         if (clearDone) {
             List<QueueEntry> remaining = new List<QueueEntry>();
 
-            for (int i = 1; i < entries.Count; i++) {
+            for (int i = 0; i < entries.Count; i++) {
                 if (entries[i].IsDone()) {
                     entries[i].Release();
                 } else {
