@@ -329,7 +329,7 @@ public partial class ChoiceTextRouter
             for (int index = 0; index < tags.Count; index++)
             {
                 if (tags[index].Equals("acb"))
-                    useDialogue = false;
+                    useDialogue = true;
                 else if (tags[index].Equals("Starting non-parallel download:"))
                     useDialogueCommand = false;
                 else if (tags[index].Contains("line") && tags[index].Contains("OnBackendUpgradeToGiftCardException"))
@@ -531,16 +531,14 @@ public partial class ChoiceTextRouter
 
     public void ResetAllSteps()
     {
-        // Releases the active entries from index 1 upward and the normal pending entries from
-        // index 1 upward. Every priority entry is released. Index 0 of the first two lists is left
-        // alone.
-        for (int index = 1; index < entries.Count; index++)
+        // Releases every active entry, every normal pending entry and every priority entry.
+        for (int index = 0; index < entries.Count; index++)
         {
             entries[index].Release();
         }
         // None of the lists is cleared here, so the released entries stay in them until a later
         // prune or merge replaces the lists.
-        for (int index = 1; index < queuedEntries.Count; index++)
+        for (int index = 0; index < queuedEntries.Count; index++)
         {
             queuedEntries[index].Release();
         }
@@ -625,8 +623,8 @@ public partial class ChoiceTextRouter
 
     public void ResetStepsSkipFirst()
     {
-        // Same release pattern as ResetAllSteps: entries from index 1 upward, normal pending
-        // entries from index 1 upward, and all priority entries. The lists keep their references.
+        // Like ResetAllSteps, but entries from index 1 upward, normal pending entries from index 1
+        // upward, and all priority entries. The lists keep their references.
         for (int index = 1; index < entries.Count; index++)
         {
             entries[index].Release();
@@ -651,16 +649,15 @@ public partial class ChoiceTextRouter
     public void MergePendingIntoActive()
     {
         // The new active list holds the normal pending entries first, then the old active entries,
-        // then all priority entries. Index 0 of the normal pending list and index 0 of the old
-        // active list are not carried over.
+        // then all priority entries.
         List<QueueEntry> merged = new List<QueueEntry>();
-        for (int index = 1; index < queuedEntries.Count; index++)
+        for (int index = 0; index < queuedEntries.Count; index++)
         {
             merged.Add(queuedEntries[index]);
         }
-        // Example: pending [Q0, Q1], active [E0, E1, E2] and priority [P0] merge into [Q1, E1, E2,
-        // P0]. The entries Q0 and E0 are left out without being released.
-        for (int index = 1; index < entries.Count; index++)
+        // Example: pending [Q0, Q1], active [E0, E1, E2] and priority [P0] merge into [Q0, Q1, E0,
+        // E1, E2, P0].
+        for (int index = 0; index < entries.Count; index++)
         {
             merged.Add(entries[index]);
         }
