@@ -601,11 +601,11 @@ public partial class ChoiceTextRouter
 				}
 				else if (tags[i].Equals("OnLobbyLoungeAssetBundleFolderInitializeSuccess"))
 				{
-					useDialogueCommand = true;
+					useDialogueCommand = false;
 				}
 				else if (tags[i].Contains("OnPopupProfileSaveCutsceneInputEndEdit") && tags[i].Contains("OnSettingsPopupCloseAndNeedToRestartGame"))
 				{
-					useAcompStep = false;
+					useAcompStep = true;
 				}
 				else if (tags[i].Contains("Vol") && tags[i].Contains("CanvasEnvironmentMorph") && CutsceneStep.DefaultOrder == 1)
 				{
