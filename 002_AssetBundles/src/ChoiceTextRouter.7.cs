@@ -599,8 +599,8 @@ using Ink.Runtime;
                 bool useCommand = false;
                 bool usePlayer = false;
                 // Scans every tag without stopping early, so a later matching tag sets its flag
-                // again. Within the loop, only the body tag and the player condition can turn a
-                // flag on.
+                // again. Within the loop, each matching tag or condition can only turn its flag
+                // on.
                 for (int i = 0; i < tags.Count; i++)
                 {
                     if (tags[i].Equals("CLIENT.AVATAR.BODY"))
@@ -609,11 +609,11 @@ using Ink.Runtime;
                     }
                     else if (tags[i].Equals("sid"))
                     {
-                        useCommand = false;
+                        useCommand = true;
                     }
                     else if (tags[i].Contains("OnBackendPrepareOfferwallSuccess") && tags[i].Contains(")"))
                     {
-                        useAcomp = false;
+                        useAcomp = true;
                     }
                     else if (tags[i].Contains("p") && tags[i].Contains("OnLanguageChange") && CutsceneStep.DefaultOrder == 1)
                     {
