@@ -767,7 +767,7 @@ public class CommonUserInterface : MonoBehaviour
         connectingAnimationTopFade.color = new Color32(1, 0, 1, a);
 
         bool wasActive = connectingAnimationTop.gameObject.activeSelf;
-        connectingAnimationTop.gameObject.SetActive(false);
+        connectingAnimationTop.gameObject.SetActive(true);
         if (!wasActive || _connectionAnimationTopWasEnabled) {   
             connectingAnimationTop.SetDirection(false);
             connectingAnimationTop.PlayAnimation(true); 
@@ -782,7 +782,7 @@ public class CommonUserInterface : MonoBehaviour
         connectingAnimationTopFade.color = new Color32(1, 1, 1, a);
 
         bool wasActive = connectingAnimationTop.gameObject.activeSelf;
-        connectingAnimationTop.gameObject.SetActive(false);
+        connectingAnimationTop.gameObject.SetActive(true);
         if (!wasActive || _connectionAnimationTopWasEnabled) {   
             connectingAnimationTop.SetDirection(false);
             connectingAnimationTop.PlayAnimation(false); 
@@ -1536,7 +1536,7 @@ public class CommonUserInterface : MonoBehaviour
         if (null != negativeButtonListener) {
             genericPopupThreeButtonsInside.SetOnClickListenerButtonNegativeAndClose(negativeButtonListener);
         }
-        genericPopupTwoButtonsGreen.SetFontSize(fontSizeOverride);
+        genericPopupThreeButtonsInside.SetFontSize(fontSizeOverride);
         genericPopupThreeButtonsInside.ShowThreeButtons(textTitle, textBody, button1Text, button2Text, button3Text);
         delayedFullScreenBlock.SetActive(false);
     }
@@ -1561,7 +1561,7 @@ public class CommonUserInterface : MonoBehaviour
         if (null != negativeButtonListener) {
             genericPopupThreeButtonsInsideBlack.SetOnClickListenerButtonNegativeAndClose(negativeButtonListener);
         }
-        genericPopupTwoButtonsGreen.SetFontSize(fontSizeOverride);
+        genericPopupThreeButtonsInsideBlack.SetFontSize(fontSizeOverride);
         genericPopupThreeButtonsInsideBlack.ShowThreeButtons(textTitle, textBody, button1Text, button2Text, button3Text);
         delayedFullScreenBlock.SetActive(false);
     }
@@ -1590,7 +1590,7 @@ public class CommonUserInterface : MonoBehaviour
         if (null != negativeButtonListener) {
             genericPopupFourButtonsInside.SetOnClickListenerButtonNegativeAndClose(negativeButtonListener);
         }
-        genericPopupTwoButtonsGreen.SetFontSize(fontSizeOverride);
+        genericPopupFourButtonsInside.SetFontSize(fontSizeOverride);
         genericPopupFourButtonsInside.ShowFourButtons(textTitle, textBody, button1Text, button2Text, button3Text, button4Text);
         delayedFullScreenBlock.SetActive(false);
     }
@@ -1618,7 +1618,7 @@ public class CommonUserInterface : MonoBehaviour
         if (null != negativeButtonListener) {
             genericPopupFourButtonsInsideBlack.SetOnClickListenerButtonNegativeAndClose(negativeButtonListener);
         }
-        genericPopupTwoButtonsGreen.SetFontSize(fontSizeOverride);
+        genericPopupFourButtonsInsideBlack.SetFontSize(fontSizeOverride);
         genericPopupFourButtonsInsideBlack.ShowFourButtons(textTitle, textBody, button1Text, button2Text, button3Text, button4Text);
         delayedFullScreenBlock.SetActive(false);
     }
@@ -1644,7 +1644,7 @@ public class CommonUserInterface : MonoBehaviour
         if (null != negativeButtonListener) {
             genericPopupFourButtonsInside.SetOnClickListenerButtonNegativeAndClose(negativeButtonListener);
         }
-        genericPopupTwoButtonsGreen.SetFontSize(fontSizeOverride);
+        genericPopupFourButtonsInside.SetFontSize(fontSizeOverride);
         genericPopupFourButtonsInside.ShowFourButtons(textTitle, textBody, button1Text, button2Text, button3Text, button4Text);
         delayedFullScreenBlock.SetActive(false);
     }
@@ -1664,7 +1664,7 @@ public class CommonUserInterface : MonoBehaviour
         if (null != negativeButtonListener) {
             genericPopup.SetOnClickListenerButtonNegativeAndClose(negativeButtonListener);
         }
-        genericPopupTwoButtons.SetFontSize(fontSizeOverride);
+        genericPopup.SetFontSize(fontSizeOverride);
         genericPopup.ShowOneButton(textTitle, textBody, positiveTextButton);
         delayedFullScreenBlock.SetActive(false);
     }
@@ -1735,7 +1735,7 @@ public class CommonUserInterface : MonoBehaviour
         if (null != negativeButtonListener) {
             genericPopup.SetOnClickListenerButtonNegativeAndClose(negativeButtonListener);
         }
-        genericPopupTwoButtons.SetFontSize(fontSizeOverride);
+        genericPopup.SetFontSize(fontSizeOverride);
         genericPopup.ShowOneButton(textTitle, textBody, positiveTextButton);
         delayedFullScreenBlock.SetActive(false);
     }
