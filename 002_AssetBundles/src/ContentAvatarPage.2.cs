@@ -68,10 +68,10 @@ public partial class ContentAvatarPage : MonoBehaviour
         // completed ids [7] and candidates [3,7,9] build one tile for 7.
         if (availableAvatars.Count > 0)
         {
-            // In this method the notification and the frames grid object are both switched off
-            // before tiles are created under that grid.
+            // In this method the notification is switched off and the frames grid object is
+            // switched on before tiles are created under that grid.
             liveAvatarsNotification.SetActive(false);
-            contentGridAvatarFramesTransform.gameObject.SetActive(false);
+            contentGridAvatarFramesTransform.gameObject.SetActive(true);
             for (int i = 0; i < allAvatars.Count; i++)
             {
                 int avatarId = allAvatars[i];
