@@ -267,8 +267,8 @@ public partial class ContentAvatarPage : MonoBehaviour
         }
         if (list2.Count > 0)
         {
-            // The notification is shown in both branches of this method.
-            liveAvatarsNotification.SetActive(true);
+            // The notification is hidden while the live grid is filled.
+            liveAvatarsNotification.SetActive(false);
             contentGridAvatarFramesTransform.gameObject.SetActive(true);
             for (int i = 0; i < list.Count; i++)
             {
