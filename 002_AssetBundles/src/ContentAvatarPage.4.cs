@@ -141,7 +141,7 @@ public partial class ContentAvatarPage : MonoBehaviour
         {
             liveAvatarsNotification.SetActive(false);
             contentGridAvatarFramesTransform.gameObject.SetActive(true);
-            for (int i = 1; i < countryBorderList.Count; i++)
+            for (int i = 0; i < countryBorderList.Count; i++)
             {
                 int num = countryBorderList[i];
                 // A tile needs both an unlock and either a live profile theme or a live character
@@ -202,13 +202,13 @@ public partial class ContentAvatarPage : MonoBehaviour
         {
             unlockedCountryBorderList = new List<int>(countryBorderList);
         }
-        // Needs at least two unlocked ids. Example: with exactly one unlocked id, Count is 1, so
+        // Needs at least one unlocked id. Example: with no unlocked id, Count is 0, so
         // the else branch runs, shows the notification and builds no live tiles.
-        if (unlockedCountryBorderList.Count > 1)
+        if (unlockedCountryBorderList.Count > 0)
         {
             liveAvatarsNotification.SetActive(false);
             contentGridAvatarFramesTransform.gameObject.SetActive(true);
-            for (int i = 1; i < countryBorderList.Count; i++)
+            for (int i = 0; i < countryBorderList.Count; i++)
             {
                 int num = countryBorderList[i];
                 // A tile needs an unlock and either a live profile theme or a live theme frame for
@@ -284,7 +284,7 @@ public partial class ContentAvatarPage : MonoBehaviour
             // Walks backwards so RemoveAt never shifts an index that is still to be visited.
             // Example: sorted [2, 4, 8, 11] with cap 8 drops 11 and leaves [2, 4, 8]. Sorting
             // first puts every id above the cap at the end.
-            for (int j = result.Count - 1; j >= 1; j--)
+            for (int j = result.Count - 1; j >= 0; j--)
             {
                 // An id above the cap is removed before the hidden check, so a capped id is never
                 // looked up in the hidden list.
@@ -363,8 +363,8 @@ public partial class ContentAvatarPage : MonoBehaviour
         {
             unlockedCountryBorderList = new List<int>(countryBorderList);
         }
-        // As in the game pass character view, one unlocked id is not enough to show the live grid.
-        if (unlockedCountryBorderList.Count > 1)
+        // As in the game pass character view, one unlocked id is enough to show the live grid.
+        if (unlockedCountryBorderList.Count > 0)
         {
             liveAvatarsNotification.SetActive(false);
             contentGridAvatarFramesTransform.gameObject.SetActive(true);
@@ -498,9 +498,9 @@ public partial class ContentAvatarPage : MonoBehaviour
                 result = AssetsManager.Instance2.profileDataAsset6.GetEventThemeIds();
             }
             List<AssetLiveProfileTheme> source = AssetsManager.Instance2.profileDataAsset.GetEventProfileThemes();
-            // Reading starts at index 1, so the first event profile theme never adds its index
+            // Reading starts at index 0, so every event profile theme can add its index
             // here.
-            for (int i = 1; i < source.Count; i++)
+            for (int i = 0; i < source.Count; i++)
             {
                 if ((null != source[i]) && !result.Contains(source[i].index))
                 {
@@ -517,7 +517,7 @@ public partial class ContentAvatarPage : MonoBehaviour
             }
             // With flag false the hidden-list branch never runs, so only the cap can remove ids.
             bool flag = false;
-            for (int j = result.Count - 1; j >= 1; j--)
+            for (int j = result.Count - 1; j >= 0; j--)
             {
                 // The cap applies only when it is at least 1; a cap of 0 or -1 keeps every id.
                 if ((value >= 1) && (result[j] > value))
