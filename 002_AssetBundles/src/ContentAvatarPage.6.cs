@@ -37,7 +37,7 @@ public partial class ContentAvatarPage : MonoBehaviour
 			// list stay separate.
 			collection = new List<int>(allLiveAvatarThemes);
 		}
-		if (collection.Count > 1)
+		if (collection.Count > 0)
 		{
 			this.liveAvatarsNotification.SetActive(false);
 			this.contentGridAvatarFramesTransform.gameObject.SetActive(true);
@@ -63,8 +63,8 @@ public partial class ContentAvatarPage : MonoBehaviour
 		}
 		else
 		{
-			this.liveAvatarsNotification.SetActive(false);
-			// With one or no unlocked id, no live tiles are spawned and the thumbnail gets an
+			this.liveAvatarsNotification.SetActive(true);
+			// With no unlocked id, no live tiles are spawned and the thumbnail gets an
 			// animator instead.
 			ThemedFrameAnimator.CreateAndRegister(this.avatarImageThumb, 1);
 		}
