@@ -496,7 +496,7 @@ public partial class ContentAvatarPage : MonoBehaviour
     }
 
     /// <summary>
-    /// Shows only the live title and hides the upper grid container, but still builds tiles into
+    /// Shows only the live title and the upper grid container, and builds tiles into
     /// it. The lower grid gets character avatar sprites.
     /// </summary>
     public void PopulateLiveAvatarsOnly(LobbyStoryData storyData, ProfileItem2 profileItem2)
@@ -535,9 +535,9 @@ public partial class ContentAvatarPage : MonoBehaviour
         if (unlockedThemes.Count > 1)
         {
             liveAvatarsNotification.SetActive(true);
-            // The container is set inactive before its children are created, so these tiles are
-            // not visible until something activates it.
-            contentGridAvatarFramesTransform.gameObject.SetActive(false);
+            // The container is set active before its children are created, so these tiles are
+            // visible once built.
+            contentGridAvatarFramesTransform.gameObject.SetActive(true);
 
             for (int i = 0; i < allThemes.Count; i++)
             {
