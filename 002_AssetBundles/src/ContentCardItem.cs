@@ -511,6 +511,7 @@ public class ContentCardItem : MonoBehaviour
             isSelected = showSelected;
             selectedBorder.SetActive(showSelected);
             selectedBorder.transform.parent.gameObject.SetActive(showSelected);
+            onCardPressButton.onClick.RemoveAllListeners();
             onCardPressButton.onClick.AddListener(() => OnItemSelectPress(cardConfigId));
         }
         itemHider.upDownMargin = margin;
