@@ -51,7 +51,7 @@ public class ContentFlexibleText : MonoBehaviour
                 int num = text2.Length + 1;
                 // Looks at the last kept character, here text[8], and strips trailing punctuation
                 // or spaces so the dots follow a visible letter.
-                while (char.IsPunctuation(text[characterCount - num]) || char.IsWhiteSpace(text[characterCount - num]))
+                while (characterCount - num >= 0 && (char.IsPunctuation(text[characterCount - num]) || char.IsWhiteSpace(text[characterCount - num])))
                 {
                     text = text.Remove(characterCount - num);
                     num++;
