@@ -63,7 +63,8 @@ public class ContentHallOfFamePage : MonoBehaviour
 	{
 		notificationPanel.SetActive(Account.Instance2.TryClaimNextBonus());
 		onDragPositionHallOfFameTop = false;
-		// The listener is added on every call; nothing in this class removes it.
+		// Any earlier registration is removed first, so the listener is registered once.
+		hallOfFameScrollView.GetComponent<ScrollRect>().onValueChanged.RemoveListener(ContinueToPopulateHallOfFameItems);
 		hallOfFameScrollView.GetComponent<ScrollRect>().onValueChanged.AddListener(ContinueToPopulateHallOfFameItems);
 		profileItem2 = _profileItem2;
 
