@@ -35,10 +35,11 @@ public class ContentNode
         // already assigned keep their new values.
         try
         {
-            // Both fields are set before any check. An entry without 's' and 'id' therefore keeps
+            // All three fields are set before any check. An entry without 's' and 'id' therefore keeps
             // its whole text as label, an empty query and its previous numbers.
             rawText = entryText;
             label = entryText;
+            query = "";
             // The test is ordinal and case-sensitive, and the two substrings may sit anywhere.
             // Text such as 'said' passes and then fails at int.Parse, which the catch logs.
             // AssignTier repeats this test to pick premium.
