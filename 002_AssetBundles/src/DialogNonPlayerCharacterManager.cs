@@ -4,7 +4,7 @@
  * publishes the combined line and primes the typewriter. PreInitialize has to run first, because
  * Initialize only reads the strings it stored. AppearAnimation and DisappearAnimation tween alpha,
  * scale and anchored position, with every duration multiplied by GameBalance's Asf0 scale. A
- * language change reruns Initialize with the stored step and the strings already resolved.
+ * language change reruns PreInitialize and Initialize with the stored step.
  */
 using DG.Tweening;
 using System.Collections;
@@ -182,6 +182,7 @@ public class DialogNonPlayerCharacterManager : MonoBehaviour
 
     private void OnLocaleChanged()
     {
+        PreInitialize(_step);
         Initialize(_step);
     }
 
