@@ -119,7 +119,7 @@ public class DialogPlayerCharacterManager : MonoBehaviour
 	public Sprite bubbleSprite;
 
 	/// <summary>
-	/// Position m (not the mapped choice index) of the first standard button; stays -1 when no
+	/// Mapped choice index of the first standard button; stays -1 when no
 	/// standard button was built.
 	/// </summary>
 	private int firstStandardChoiceIndex = -1;
@@ -610,9 +610,8 @@ public class DialogPlayerCharacterManager : MonoBehaviour
 			}
 			for (int m = 0; m < step.Choices.Count; m++)
 			{
-				// The hidden check reads position m, while all data below goes through
-				// GetChoiceIndex(m).
-				if (step.Choices[m].IsHidden)
+				// The hidden check and all data below go through GetChoiceIndex(m).
+				if (step.Choices[GetChoiceIndex(m)].IsHidden)
 				{
 					continue;
 				}
@@ -745,7 +744,7 @@ public class DialogPlayerCharacterManager : MonoBehaviour
 				{
 					if (firstStandardChoiceIndex < 0)
 					{
-						firstStandardChoiceIndex = m;
+						firstStandardChoiceIndex = GetChoiceIndex(m);
 					}
 					gameObject = UnityEngine.Object.Instantiate(choiceStandardPrefab);
 					gameObject.transform.SetParent(choicesPivot.transform, worldPositionStays: false);
