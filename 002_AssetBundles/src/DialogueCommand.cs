@@ -163,14 +163,14 @@ public class DialogueCommand : CutsceneStep
     /// <summary>
     /// Moves the state forward by steps enum positions unless it is already done. From show with
     /// steps 1 the result is showDialog (0+1), and from waitForInput with steps 2 it is done (2+2).
-    /// The sum is not clamped, so hide (3) plus 2 gives 5, which matches no member and keeps IsDone
-    /// false. A negative steps value moves the state backward.
+    /// The sum stops at done, so hide (3) plus 2 gives done (4) rather than a value that matches no
+    /// member. A negative steps value moves the state backward.
     /// </summary>
     public override void Advance(int steps = 1)
     {
         if (!IsDone())
         {
-            CurrentState = (DialogueState)((int)CurrentState + steps);
+            CurrentState = (DialogueState)Math.Min((int)CurrentState + steps, (int)DialogueState.done);
         }
     }
 
