@@ -206,7 +206,7 @@ public class DialogueStep : CutsceneStep {
     /// </summary>
     public override void Advance(int speed = 1) {
         if (!IsDone()) {
-            State = (DialogueStep.DialogueState)((int)State + speed);
+            State = (DialogueStep.DialogueState)System.Math.Min((int)State + speed, (int)DialogueState.done);
         }
     }
     public override int GetCheckpoint() {
