@@ -1,6 +1,6 @@
 /*
- * Deactivates its GameObject in Awake whenever disableForStandalone is true, whatever the
- * platform.
+ * Deactivates its GameObject in Awake when the flag for the current platform is true
+ * (disableForStandalone covers every platform other than Android and iOS).
  */
 using UnityEngine;
 
@@ -12,6 +12,12 @@ public class DisableObjectAwake : MonoBehaviour
 
     void Awake()
     {
+#if UNITY_ANDROID
+        if (disableForAndroid) gameObject.SetActive(false);
+#elif UNITY_IOS
+        if (disableForiOS) gameObject.SetActive(false);
+#else
         if (disableForStandalone) gameObject.SetActive(false);
+#endif
     }
 }
