@@ -407,7 +407,10 @@ public class EnvironmentMorphManager : MonoBehaviour
             return;
         }
 
-        morphMaterial = new Material(morphShader);
+        if (null == morphMaterial)
+        {
+            morphMaterial = new Material(morphShader);
+        }
 
         var cameraGO = new GameObject("CameraEnvironmentMorph");
         // Parented to the captured camera with an identity local transform so the overlay follows
