@@ -361,7 +361,7 @@ public class EventDispatcher
 				if (pendingEvents[i].IsExpired())
 				{
 					flag = false;
-					Dispatch(pendingEvents[i].EventName, 5f);
+					Dispatch(pendingEvents[i].EventName, 0f);
 					pendingEvents[i].FinishB();
 					pendingEvents.RemoveAt(i);
 					break;
