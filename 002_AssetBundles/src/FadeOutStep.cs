@@ -31,7 +31,10 @@ public class FadeOutStep : CutsceneStep
     {
         Type = CommandType.npcFadeOut;
 
-        duration = LocalizationTextParser.ParseFirstFloat(param, "time(", ')', true);
+        if (param.Contains("time("))
+        {
+            duration = LocalizationTextParser.ParseFirstFloat(param, "time(", ')', true);
+        }
         duration *= AppManager.Instance.debugSettings.GetTimeMultiplier(1f);
 
         // Contains matches "delay" anywhere in the string; when it is absent, delayDuration stays
