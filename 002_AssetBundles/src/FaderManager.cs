@@ -144,9 +144,9 @@ public class FaderManager : MonoBehaviour
 								frameAnimation.pauseFrame=0;	//fading out - pause only at first frame
 								// The extra time beyond forcedAnimationTime goes into the opening
 								// pause. Example: duration 1.2, forced 1, 10 frames, 2 idle gives
-								// a pause of 0.2+0.2=0.4 and an interval of (1-0.4)/10=0.06.
+								// a pause of 0.2+0.2=0.4 and an interval of (1.2-0.4)/10=0.08.
 								frameAnimation.pauseTime=duration-customFaderSettings.forcedAnimationTime+(customFaderSettings.forcedAnimationTime/framescount)*customFaderSettings.idleFramesToWaitForSafeCollision;
-								frameAnimation.frameChangeInterval=(customFaderSettings.forcedAnimationTime-frameAnimation.pauseTime)/framescount;
+								frameAnimation.frameChangeInterval=(duration-frameAnimation.pauseTime)/framescount;
 							}
 
 							// A non-positive interval falls back to 24 frames per second.
