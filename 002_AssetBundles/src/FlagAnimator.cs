@@ -784,7 +784,7 @@ public class FlagAnimator : MonoBehaviour
             flicker += 0.2f * (FastSin(startPhase + time * 5f * speedCoeff) + 1f) * 0.5f;
             flicker += 0.3f * (FastSin(startPhase + time * 1.5f * speedCoeff) + 1f) * 0.5f;
             flicker += 0.05f * (FastCos(startPhase + time * 1f * speedCoeff) + 1f) * 0.5f;
-            flicker += 0.05f * (FastCos(startPhase + time * 1f * speedCoeff) + 0.15f) * 0.5f;
+            flicker += 0.05f * (FastCos(startPhase + time * 1f * speedCoeff) + 1f) * 0.5f;
         }
         else
         {
