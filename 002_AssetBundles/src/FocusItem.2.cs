@@ -368,7 +368,7 @@ public partial class FocusItem : MonoBehaviour
 
                         string allThemeKeywords = "$jp";
 
-                        for (int i = 1; i < themeKeywords.Count; i++)
+                        for (int i = 0; i < themeKeywords.Count; i++)
                         {
                             allThemeKeywords = allThemeKeywords + LocalizationManager2.GetInstance().GetLocalizedText(themeKeywords[i]);
                             if (i != themeKeywords.Count - 1)
