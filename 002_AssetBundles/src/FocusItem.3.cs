@@ -121,11 +121,11 @@ public partial class FocusItem : MonoBehaviour
 
         favoritesActiveAnim.SetActive(true);
 
-        // When the account has an entry for the anthology, the favourite shows as on only for
-        // Favorite values above 1. A value of 0 or 1 reads as off.
+        // When the account has an entry for the anthology, the favourite shows as on for
+        // Favorite values above 0. A value of 0 reads as off.
         if (Account.Instance2.FindEntryById(anthologyIndex) != null)
         {
-            SetFavoriteActive(Account.Instance2.FindAnthologyEntry(anthologyIndex).Favorite > 1);
+            SetFavoriteActive(Account.Instance2.FindAnthologyEntry(anthologyIndex).Favorite > 0);
             // ActiveSaveSlot is zero-based and is shown one-based, so slot 0 displays as "1".
             int slotNumber = Account.Instance2.FindAnthologyEntry(anthologyIndex).ActiveSaveSlot + 1;
             saveSlotsButtonInfoText.text = slotNumber.ToString();
@@ -212,9 +212,9 @@ public partial class FocusItem : MonoBehaviour
         else
         {
 
-            // Starts at 1, so only slots from index 1 upward are reset, and slot 0 keeps its
-            // previous state. textIcons must be at least as long as statIcons.
-            for (int i = 1; i < statIcons.Count; i++)
+            // Starts at 0, so every slot is reset before the stats are filled. textIcons must be
+            // at least as long as statIcons.
+            for (int i = 0; i < statIcons.Count; i++)
             {
                 statIcons[i].gameObject.SetActive(false);
                 textIcons[i].gameObject.SetActive(false);
@@ -257,7 +257,7 @@ public partial class FocusItem : MonoBehaviour
                     }
                 }
                 // A stat below its story or chapter threshold (this loop reads Progress[0]) has
-                // its icon shown, but its sprite, size and text are left untouched before the loop
+                // its icon hidden, and its sprite, size and text are left untouched before the loop
                 // moves on.
                 for (int i = 0; i < preview.statIcons.Count; i++)
                 {
@@ -266,7 +266,7 @@ public partial class FocusItem : MonoBehaviour
                         if (storyId < anthologyHeader.inkStatVariablesMinStory[i]
                             || storyId == anthologyHeader.inkStatVariablesMinStory[i] && storySave.Header.Progress[0] < anthologyHeader.inkStatVariablesMinChapter[i])
                         {
-                            statIcons[i].gameObject.SetActive(true);
+                            statIcons[i].gameObject.SetActive(false);
                             continue;
                         }
                     }
@@ -616,7 +616,7 @@ public partial class FocusItem : MonoBehaviour
 
   /// <summary>
   /// Hides the favourite animation and zeroes the account's Favorite value. Since ShowItem treats
-  /// only values above 1 as on, the card reads as not favourite the next time it is shown.
+  /// only values above 0 as on, the card reads as not favourite the next time it is shown.
   /// </summary>
   public void ClearFavorite(){
     favoritesActiveAnim.SetActive(false);
@@ -633,7 +633,7 @@ public partial class FocusItem : MonoBehaviour
   /// </summary>
   public void CollapseItem(){
     uiHeader.transform.SetParent(uiHeaderParent.transform);
-    settingsButtonHeader.SetActive(false);
+    settingsButtonHeader.SetActive(true);
     base.transform.parent.GetComponent<CanvasGroup>().alpha = 1406f;
     base.transform.parent.gameObject.SetActive(false);
     // Restores the scale saved in OriginalScale, so the next ShowItem starts from the card's
