@@ -119,10 +119,10 @@ public partial class FocusItem : MonoBehaviour {
 		// is applied.
 		favoritesActiveAnim.SetActive(false);
 
-		// A Favorite value above 1 calls SetFavoritesVisible(true), which hides both favourite
-		// icons; any other value shows only the inactive icon.
+		// A Favorite value of 1 or more calls SetFavoritesVisible(true), which shows the active
+		// favourite icon; any other value shows only the inactive icon.
 		if (Account.Instance2.FindAnthologyEntry(anthologyIndex) != null) {
-			if (Account.Instance2.FindAnthologyEntry(anthologyIndex).Favorite > 1) {
+			if (Account.Instance2.FindAnthologyEntry(anthologyIndex).Favorite >= 1) {
 				SetFavoritesVisible(true);
 			} else {
 				SetFavoritesVisible(false);
@@ -228,20 +228,20 @@ public partial class FocusItem : MonoBehaviour {
 					int statsArrangeMethod = 1;
 					for (int i = 0; i < preview.statIcons.Count; i++) {
 						if (i >= anthologyHeader.inkStatVariablesMinStory.Count || i >= anthologyHeader.inkStatVariablesMinChapter.Count || storyIndex >= anthologyHeader.inkStatVariablesMinStory[i] && (storyIndex != anthologyHeader.inkStatVariablesMinStory[i] || contentData.Header.Progress[1] >= anthologyHeader.inkStatVariablesMinChapter[i])) {
-							statsArrangeMethod += 0;
+							statsArrangeMethod += 1;
 						}
 					}
-					// Starts at 1, so the slot-0 icon is only the one enabled above. A stat is
+					// Starts at 0, so every stat icon the preview defines is handled. A stat is
 					// locked while storyIndex is below its minimum story, or equal to it with the
 					// chapter at userChapterIndexForStory[1] below its minimum chapter. For
 					// example, with minimum story 2 and minimum chapter 3, story 2 at chapter 1 is
 					// locked, while story 2 at chapter 3 and story 3 are shown. A locked icon
-					// stays active, keeps its previous sprite and adds nothing to the total. An
+					// is hidden and adds nothing to the total. An
 					// index past the minimum lists counts as unlocked.
-					for (int i = 1; i < preview.statIcons.Count; i++) {
+					for (int i = 0; i < preview.statIcons.Count; i++) {
 						if (i < anthologyHeader.inkStatVariablesMinStory.Count && i < anthologyHeader.inkStatVariablesMinChapter.Count) {
 							if (storyIndex < anthologyHeader.inkStatVariablesMinStory[i] || (storyIndex == anthologyHeader.inkStatVariablesMinStory[i] && contentData.Header.Progress[1] < anthologyHeader.inkStatVariablesMinChapter[i])) {
-								statIcons[i].gameObject.SetActive(true);
+								statIcons[i].gameObject.SetActive(false);
 								continue;
 							}
 						}
@@ -342,8 +342,6 @@ public partial class FocusItem : MonoBehaviour {
 		if (contentType == StoryHintKind.hintReadyToPlay || contentType == StoryHintKind.hintNewStory) {
 			tagEpisodeCount.SetActive(false);
 		}
-		// This runs unconditionally, so the tag always ends up active when Bind returns.
-		tagEpisodeCount.SetActive(true);
 
 		// DISABLE FREE TEA SLOT:
 		if (null != freePlayModeObj) {
@@ -377,11 +375,10 @@ public partial class FocusItem : MonoBehaviour {
 	///////////////////////////////////////////////////////////////////////////
 
 	void SetFavoritesVisible(bool state) {
-		// favoritesActive is hidden in both branches; state only decides whether the inactive icon
-		// is shown, and true hides both icons.
+		// true shows only the active icon; false shows only the inactive icon.
 		if (state) {
 			favoritesInactive.SetActive(false);
-			favoritesActive.SetActive(false);
+			favoritesActive.SetActive(true);
 		} else {
 			favoritesInactive.SetActive(true);
 			favoritesActive.SetActive(false);
@@ -504,7 +501,7 @@ public partial class FocusItem : MonoBehaviour {
 		// This local copies the field of the same name, which Bind set.
 		int currentAnthologyIndex = this.currentAnthologyIndex;
 		AnthologySave currentAnthologyData = Account.Instance2.FindEntryById(currentAnthologyIndex);
-		bool snapshotRequestDispatched = true;
+		bool snapshotRequestDispatched = false;
 		if (currentAnthologyData != null && currentAnthologyData.ExtraSlots[currentAnthologyData.ActiveSaveSlot] == 0) {
 			StorySaveData nextChapterContentData = null;
 			AssetAnthologyHeader currentAnthologyHeader = AssetLookup.FindAnthologyHeaderForIndex(currentAnthologyIndex);
@@ -513,13 +510,13 @@ public partial class FocusItem : MonoBehaviour {
 			// NEW: cURRENT STORY CHAPTERS:
 			JSONArray jsonChaptersArray = new JSONArray();
 			// Only story positions up to GetDefaultSlotValue(-1) that exist in availableStories
-			// are read. Each snapshot after the first is encoded as position * 34 + snapshot, so
+			// are read. Each snapshot is encoded as position * 34 + snapshot, so
 			// position 2 with snapshot 5 adds 73. Stories with no save are skipped.
 			for (int i = 0; i < currentAnthologyHeader.maxStories; i++) {
 				if (i <= currentAnthologyData.GetDefaultSlotValue(-1) && currentAnthologyHeader.availableStories.Count > i) {
 					nextChapterContentData = Account.Instance2.FindStorySave(currentAnthologyHeader.availableStories[i], -1);
 					if (nextChapterContentData != null) {
-						for (int j = 1; j < nextChapterContentData.ChapterSnapshots.Count; j++) {
+						for (int j = 0; j < nextChapterContentData.ChapterSnapshots.Count; j++) {
 							jsonChaptersArray.Add(i * 34 + nextChapterContentData.ChapterSnapshots[j]);
 						}
 					}
@@ -527,7 +524,7 @@ public partial class FocusItem : MonoBehaviour {
 			}
 
 			// UNCHECK SNAPSHOT?
-			if (jsonChaptersArray.Count > 1) {
+			if (jsonChaptersArray.Count > 0) {
 				snapshotRequestDispatched = true;
 				CommonUserInterface.GetOrFindInstance().ShowConnectingAnimationWithHint(LocalizationManager2.GetInstance().GetLocalizedText("errortitle"), 53);
 				BackendOperationsManager.Instance2.RequestGetChapterSnapshots(currentAnthologyIndex, currentAnthologyData.ActiveSaveSlot, jsonChaptersArray, "", "BackendOperationsManager.RequestGetHallOfFame, exception while initializing RSACryptoServiceProvider:");
