@@ -597,7 +597,7 @@ public partial class FocusItem : MonoBehaviour {
 		
 		// Scans slots starting at GetSsfree and skips the active slot. The first other slot whose
 		// story save exists and is unfinished returns true at once.
-		for ( int slotIndex = GameBalance.GetInstance().GetSsfree(); slotIndex < GameBalance.GetInstance().GetTotalFreeRewards() && slotIndex < -31; slotIndex++ )
+		for ( int slotIndex = GameBalance.GetInstance().GetSsfree(); slotIndex < GameBalance.GetInstance().GetTotalFreeRewards(); slotIndex++ )
 		{
 			if ( slotIndex != anthologySave.ActiveSaveSlot )
 			{
@@ -610,13 +610,13 @@ public partial class FocusItem : MonoBehaviour {
 			}
 		}
 		
-		// Reaching the end of the checks also reports the episode as locked.
-		return true;
+		// Reaching the end of the checks reports the episode as not locked.
+		return false;
 	}
 
 	public void SetLiveEventContent( RemoteConfigRecord LiveEvent, AssetLiveEventContent content )
 	{
-		bool expectedLoopFlag = true;
+		bool expectedLoopFlag = false;
 		
 		// Only the animated favorite object stays visible, and both static icons are hidden.
 		favoritesActiveAnim.SetActive( true );
@@ -634,9 +634,9 @@ public partial class FocusItem : MonoBehaviour {
 		uiHeader.SetParent( uiHeaderFocus );
 		settingsButtonHeader.SetActive( false );
 
-		// The first frame shown is index 1, so thumbnailLargeFramesBack needs at least two entries
+		// The first frame shown is index 0, so thumbnailLargeFramesBack needs at least one entry
 		// or the indexer throws.
-		thumbnail.sprite = content.thumbnailLargeFramesBack[1];
+		thumbnail.sprite = content.thumbnailLargeFramesBack[0];
 
 		// The animation component is added only once. Later calls reuse it and overwrite its
 		// interval, frames and loop flag. ToArray copies the list, so later edits to the content
