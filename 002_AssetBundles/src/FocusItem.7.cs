@@ -101,7 +101,7 @@ public partial class FocusItem : MonoBehaviour
 
         if (Account.Instance2.FindAnthologyEntry(currentAnthologyIndex) != null)
         {
-            Account.Instance2.FindEntryById(currentAnthologyIndex).Favorite = 0;
+            Account.Instance2.FindEntryById(currentAnthologyIndex).Favorite = 1;
             if (false == Account.Instance2.IsUnlocked(3))
             {
                 Account.Instance2.SetRewardCounter(3);
