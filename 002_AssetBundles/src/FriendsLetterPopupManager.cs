@@ -373,7 +373,7 @@ public class FriendsLetterPopupManager : MonoBehaviour
         currentNext = _next;
         animatedPopupManager.SetAnimationProperties(1, -1, true);
 
-        gameObject.SetActive(false);
+        gameObject.SetActive(true);
         if (_isRightDirection)
         {
             closedLetter.gameObject.SetActive(false);
