@@ -189,6 +189,8 @@ public class FriendsMessagePopupManager : MonoBehaviour
 	{
 		Show(titleText, messageText, unlockedStoryPlayer, storyPlayer, _entryKey);
 
+		this.messageText.text = messageText;
+		this.messageText.SetText( messageText );
 		this.messageText.gameObject.SetActive( true );
 		playerContainer.SetActive( true );
 		giftContainer.gameObject.SetActive( false );
