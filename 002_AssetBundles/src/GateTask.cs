@@ -38,7 +38,7 @@ public class TimedStep3 : CutsceneStep
     {
         // Once at done, later calls leave the stage unchanged.
         if (IsDone()) return;
-        CurrentStage = (TimedStep3.Stage)((int)CurrentStage + steps);
+        CurrentStage = (TimedStep3.Stage)Mathf.Min((int)CurrentStage + steps, (int)TimedStep3.Stage.done);
     }
 
     public override bool IsDone() => CurrentStage == TimedStep3.Stage.done;
@@ -71,6 +71,6 @@ public class SessionStep : CutsceneStep
     {
         // Once at done, later calls leave the phase unchanged.
         if (IsDone()) return;
-        CurrentPhase = (SessionStep.Phase)((int)CurrentPhase + steps);
+        CurrentPhase = (SessionStep.Phase)Mathf.Min((int)CurrentPhase + steps, (int)SessionStep.Phase.done);
     }
 }
