@@ -126,7 +126,7 @@ public class GenericPopupManager : MonoBehaviour
 
         if (null != buttonOptional3)
         {
-            buttonOptional3.onClick.AddListener(ActionButtonOptional3Handler);
+            AddListenerBeforeHide(buttonOptional3, ActionButtonOptional3Handler);
         }
 
         return this;
@@ -138,7 +138,7 @@ public class GenericPopupManager : MonoBehaviour
 
         if (null != buttonOptional2)
         {
-            buttonOptional2.onClick.AddListener(ActionButtonOptional2Handler);
+            AddListenerBeforeHide(buttonOptional2, ActionButtonOptional2Handler);
         }
 
         return this;
@@ -150,7 +150,7 @@ public class GenericPopupManager : MonoBehaviour
 
         if (null != buttonOptional1)
         {
-            buttonOptional1.onClick.AddListener(ActionButtonOptional1Handler);
+            AddListenerBeforeHide(buttonOptional1, ActionButtonOptional1Handler);
         }
 
         return this;
@@ -188,8 +188,8 @@ public class GenericPopupManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Click order follows registration order. If this is called after the popup is shown, the Hide
-    /// listener added in OnEnable is already ahead of this handler.
+    /// Click order follows registration order, except that the Hide listener added in OnEnable is
+    /// kept after this handler.
     /// </summary>
     public GenericPopupManager SetOnClickListenerButtonPositive(UnityEngine.Events.UnityAction buttonAction)
     {
@@ -197,7 +197,7 @@ public class GenericPopupManager : MonoBehaviour
 
         if (null != buttonPositive)
         {
-            buttonPositive.onClick.AddListener(ActionButtonPositiveHandler);
+            AddListenerBeforeHide(buttonPositive, ActionButtonPositiveHandler);
         }
 
         return this;
@@ -278,7 +278,7 @@ public class GenericPopupManager : MonoBehaviour
 
         if (null != buttonClose)
         { 
-            buttonClose.onClick.AddListener(ActionButtonCloseHandler);
+            AddListenerBeforeHide(buttonClose, ActionButtonCloseHandler);
         }
 
         return this;
@@ -290,7 +290,7 @@ public class GenericPopupManager : MonoBehaviour
 
         if (null != buttonNegative)
         {
-            buttonNegative.onClick.AddListener(ActionButtonNegativeHandler);
+            AddListenerBeforeHide(buttonNegative, ActionButtonNegativeHandler);
         }
 
         return this;
@@ -306,12 +306,12 @@ public class GenericPopupManager : MonoBehaviour
 
         if (null != buttonNegative)
         {
-            buttonNegative.onClick.AddListener(ActionButtonNegativeHandler);
+            AddListenerBeforeHide(buttonNegative, ActionButtonNegativeHandler);
         }
 
         if (null != buttonClose)
         {
-            buttonClose.onClick.AddListener(ActionButtonNegativeHandler);
+            AddListenerBeforeHide(buttonClose, ActionButtonNegativeHandler);
         }
 
         return this;
@@ -897,6 +897,17 @@ public class GenericPopupManager : MonoBehaviour
         if (null != actionButtonOptional3)
         {
             actionButtonOptional3();
+        }
+    }
+
+    private void AddListenerBeforeHide(Button button, UnityEngine.Events.UnityAction handler)
+    {
+        button.onClick.AddListener(handler);
+        if (isActiveAndEnabled)
+        {
+            // Keeps Hide last, so the action runs before OnDisable clears it.
+            button.onClick.RemoveListener(Hide);
+            button.onClick.AddListener(Hide);
         }
     }
 
