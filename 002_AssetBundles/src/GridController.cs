@@ -93,7 +93,7 @@ public class GridController : MonoBehaviour
             }
         }
         // The row count rounds up, so a partly filled last row still counts as a full row.
-        int rows = Mathf.CeilToInt(transform.childCount / (float)columnCount);
+        int rows = Mathf.CeilToInt(filteredItemsPanel.childCount / (float)columnCount);
         gridHeight = rows * cellHeight + grid.padding.bottom + grid.spacing.y * (rows - 1);
     }
 }
