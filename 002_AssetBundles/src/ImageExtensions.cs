@@ -51,6 +51,9 @@ public static class ImageExtensions {
 
             yield return new WaitForEndOfFrame();
         }
+        var finalColor = image.color;
+        finalColor.a = 1f;
+        image.color = finalColor;
         if (onComplete != null) onComplete(image);
     }
 
