@@ -238,11 +238,8 @@ public class ImageFrameAnimation : MonoBehaviour
             
         m_lAccumulator.ResetTo(frameChangeInterval);
             
-        // An active version of 2 or more drops any pause left over from before disabling.
-        if (2 <= forcedVersion || 2 <= animationSystemVersionOverride)
-        {
-            pausedFramesLeft = -1;
-        }
+        // The active version is always 2 or more, so any pause left over from before disabling is dropped.
+        pausedFramesLeft = -1;
             
         //to force it to update its state now
         Update();
@@ -341,6 +338,10 @@ public class ImageFrameAnimation : MonoBehaviour
                 // then moves to 1 with frameCnt 1, so the mirrored sprite 10-1-1 = 8 follows
                 // sprite 9.
                 localFrameCount = (localFrameCount + 1 + framesToSkipFirst) % framesSD.Length;
+                if (justStopped && !isLooped && !yoyo)
+                {
+                    localFrameCount = framesSD.Length - 1;
+                }
             
                 if (shifted > framesSD.Length - 1 && yoyo)
                 {
