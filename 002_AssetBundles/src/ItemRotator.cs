@@ -11,10 +11,10 @@ using System.Collections.Generic;
 public class ItemRotator
 {
     /// <summary>
-    /// Static, so every instance shares this position, and two rotators in incremental mode step
-    /// through one common counter.
+    /// Per instance, so each rotator in incremental mode steps through its own list with its own
+    /// counter.
     /// </summary>
-    private static int currentIndex;
+    private int currentIndex;
     private List<string> items;
     private DecayingPoolItem timer;
     private string currentItem;
