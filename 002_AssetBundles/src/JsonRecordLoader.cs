@@ -21,12 +21,12 @@ public class JsonRecordLoader {
 		TextValue = json["condition"];
 		string text = json["show"];
 		// Empty text leaves the list as it already was.
-		if (text.Length > 0) {
+		if (!string.IsNullOrEmpty(text)) {
 			TagList = GameUtils.SplitLinesTrimmed(text, '\n');
 		}
 
 		string text2 = json["hide"];
-		if (text2.Length > 0) {
+		if (!string.IsNullOrEmpty(text2)) {
 			OptionList = GameUtils.SplitLinesTrimmed(text2, '\n');
 		}
 
