@@ -1273,7 +1273,7 @@ public class JsonRecordTable
 
     /// <summary>
     /// Same shape as ParseRecordsFromPrimary, but reads 'pt' and accepts parts that split into
-    /// exactly two pieces. Both Title and Description take piece 1, so piece 0 is not stored.
+    /// exactly two pieces. Piece 1 becomes Title and piece 0 becomes Description.
     /// </summary>
     public List<LookupRecord> ParseRecordsFromEng(int index)
     {
@@ -1316,7 +1316,7 @@ public class JsonRecordTable
                             {
                                 LookupRecord record = new LookupRecord();
                                 record.Title = array[1];
-                                record.Description = array[1];
+                                record.Description = array[0];
                                 if (i < positions.Count)
                                 {
                                     record.Position = positions[i];
