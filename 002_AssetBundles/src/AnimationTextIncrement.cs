@@ -128,7 +128,7 @@ public class AnimationTextIncrement : MonoBehaviour
         if (isShortNumberFormat)
         {
             // The second argument is true only when the selected language is Russian.
-            currentString = GameUtils.FormatCompactNumber(step, LanguageManager.Instance.GetSelectedLanguage() == LanguageCode.Russian);
+            currentString = GameUtils.FormatCompactNumber(step, LanguageManager.Instance.GetSelectedLanguage() == LanguageCode.ru);
         }
         else
         {
@@ -203,7 +203,7 @@ public class AnimationTextIncrement : MonoBehaviour
             tmpString = endAmount.ToString();
             if (isShortNumberFormat)
             {
-                currentString = GameUtils.FormatCompactNumber(endAmount, LanguageManager.Instance.GetSelectedLanguage() == LanguageCode.Russian);
+                currentString = GameUtils.FormatCompactNumber(endAmount, LanguageManager.Instance.GetSelectedLanguage() == LanguageCode.ru);
             }
             else
                 currentString = tmpString;
@@ -235,7 +235,7 @@ public class AnimationTextIncrement : MonoBehaviour
             tmpString = newValue.ToString();
             if (isShortNumberFormat)
             {
-                currentString = GameUtils.FormatCompactNumber(newValue, LanguageManager.Instance.GetSelectedLanguage() == LanguageCode.Russian);
+                currentString = GameUtils.FormatCompactNumber(newValue, LanguageManager.Instance.GetSelectedLanguage() == LanguageCode.ru);
             }
             else
                 currentString = tmpString;
@@ -266,7 +266,7 @@ public class AnimationTextIncrement : MonoBehaviour
             tmpString = newValue.ToString();
             if (isShortNumberFormat)
             {
-                currentString = GameUtils.FormatCompactNumber(newValue, LanguageManager.Instance.GetCurrentLanguageFive() == LanguageCode.Russian);
+                currentString = GameUtils.FormatCompactNumber(newValue, LanguageManager.Instance.GetCurrentLanguageFive() == LanguageCode.ru);
             }
             else
                 currentString = tmpString;
@@ -323,7 +323,7 @@ public class AnimationTextIncrement : MonoBehaviour
             tmpString = newValue.ToString();
             if (isShortNumberFormat)
             {
-                currentString = GameUtils.FormatCompactNumber(newValue, LanguageManager.GetInstanceEleven().GetCurrentLanguageOne() == LanguageCode.Russian);
+                currentString = GameUtils.FormatCompactNumber(newValue, LanguageManager.GetInstanceEleven().GetCurrentLanguageOne() == LanguageCode.ru);
             }
             else
                 currentString = tmpString;
@@ -378,7 +378,7 @@ public class AnimationTextIncrement : MonoBehaviour
             tmpString = endAmount.ToString();
             if (isShortNumberFormat)
             {
-                currentString = GameUtils.FormatCompactNumber(endAmount, LanguageManager.Instance.GetCurrentLanguageOne() == LanguageCode.Russian);
+                currentString = GameUtils.FormatCompactNumber(endAmount, LanguageManager.Instance.GetCurrentLanguageOne() == LanguageCode.ru);
             }
             else
                 currentString = tmpString;

@@ -66,7 +66,7 @@ public class BadgeUnlockTracker
 			try
 			{
 				// Any language not matched below uses the English list.
-				if (LanguageManager.Instance.GetSelectedLanguage() == LanguageCode.Russian)
+				if (LanguageManager.Instance.GetSelectedLanguage() == LanguageCode.ru)
 				{
 					badgeAnthologyIds = GameUtils.ParseIntArrayAlt(AssetsManager.Instance2.lobbyDataAsset.completedAnthologiesForBadgesRu, ',');
 				}

@@ -197,13 +197,13 @@ public class GeoLocationManager : MonoBehaviour {
 			if(country.Equals("ru")) {
 				blocked = true;
 			} else if(GeoResolved() && !country.Equals("xx")) {
-				if(zone == LanguageCode.Russian || Application.systemLanguage == SystemLanguage.Russian) {
+				if(zone == LanguageCode.ru || Application.systemLanguage == SystemLanguage.Russian) {
 					blocked = ReadCachedCountryCodeOnce().Equals("ru");
 				} else {
 					blocked = false;
 				}
 			} else {
-				blocked = NetworkLooksBlocked() || zone == LanguageCode.Russian || Application.systemLanguage == SystemLanguage.Russian;
+				blocked = NetworkLooksBlocked() || zone == LanguageCode.ru || Application.systemLanguage == SystemLanguage.Russian;
 			}
 			return blocked;
 		} catch (System.Exception e) {

@@ -1,11 +1,11 @@
 /// <summary>
-/// Each of the sixteen codes 0 to 15 has an e1 twin sixteen higher, for example Russian (1) with
+/// Each of the sixteen codes 0 to 15 has an e1 twin sixteen higher, for example ru (1) with
 /// e1ru (17); count is 32.
 /// </summary>
 public enum LanguageCode
 {
     en,
-    Russian,
+    ru,
     fr,
     es,
     pt,

@@ -40,7 +40,7 @@ public class LanguageManager : MonoBehaviour
 	private static readonly Dictionary<SystemLanguage, LanguageCode> systemLanguages = new Dictionary<SystemLanguage, LanguageCode>
 	{
 		{ SystemLanguage.English, LanguageCode.en },
-		{ SystemLanguage.Russian, LanguageCode.Russian },
+		{ SystemLanguage.Russian, LanguageCode.ru },
 		{ SystemLanguage.French, LanguageCode.fr },
 		{ SystemLanguage.Spanish, LanguageCode.es },
 		{ SystemLanguage.Portuguese, LanguageCode.pt },
@@ -64,7 +64,7 @@ public class LanguageManager : MonoBehaviour
 	private static readonly Dictionary<LanguageCode, LanguageCode> extendedLanguages = new Dictionary<LanguageCode, LanguageCode>
 	{
 		{ LanguageCode.en, LanguageCode.e1en },
-		{ LanguageCode.Russian, LanguageCode.e1ru },
+		{ LanguageCode.ru, LanguageCode.e1ru },
 		{ LanguageCode.fr, LanguageCode.e1fr },
 		{ LanguageCode.es, LanguageCode.e1es },
 		{ LanguageCode.pt, LanguageCode.e1pt },
@@ -92,7 +92,7 @@ public class LanguageManager : MonoBehaviour
 		}
 		if (value.ToLower().Equals("ru"))
 		{
-			return LanguageCode.Russian;
+			return LanguageCode.ru;
 		}
 		if (value.ToLower().Equals("fr"))
 		{

@@ -532,7 +532,7 @@ public partial class LobbyStoryData
                                             // list the selected language. This is checked only
                                             // when the chapter asset packs go beyond the total
                                             // chapter count.
-                                            if (!notCompletedStory && (LanguageManager.Instance.GetSelectedLanguage() != LanguageCode.en) && (LanguageManager.Instance.GetSelectedLanguage() != LanguageCode.Russian)
+                                            if (!notCompletedStory && (LanguageManager.Instance.GetSelectedLanguage() != LanguageCode.en) && (LanguageManager.Instance.GetSelectedLanguage() != LanguageCode.ru)
                                                 && lastStoryHeader.totalChaptersCount < lastStoryHeader.chapterAssetPacks.Count)
                                             {
                                                 if (lastStoryHeader.chapterAssetPacks[lastStoryHeader.totalChaptersCount - 1].inkRevisions.Count > 0

@@ -96,7 +96,7 @@ public static class LocalizationHelper
 
         switch (Language)
         {
-            case LanguageCode.Russian:
+            case LanguageCode.ru:
                 // For 21, val10=1 and val100=21, which gives _1. For 11 the result is the base
                 // key, for 22 it is _2, and for 12 or 5 it is the base key.
                 if (val10 == 1 && val100 != 11) return OneSuffix;

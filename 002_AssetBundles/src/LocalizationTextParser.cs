@@ -481,7 +481,7 @@ public class LocalizationTextParser
                     }
                     else if (tag.ToLower().Equals("$ru"))
                     {
-                        language = LanguageCode.Russian;
+                        language = LanguageCode.ru;
                         readingTag = false;
                     }
                     else if (tag.ToLower().Equals("$fr"))

@@ -495,7 +495,7 @@ public class NonPlayerCharacterManager : MonoBehaviour
             {
                 return;
             }
-            List<string> names = LanguageCode.Russian == LanguageManager.Instance.GetSelectedLanguage()
+            List<string> names = LanguageCode.ru == LanguageManager.Instance.GetSelectedLanguage()
                                          ? rules.TagNames
                                          : rules.ItemNames;
             if (names == null || names.Count == 0)

@@ -204,7 +204,7 @@ public class PopupCardOptions : MonoBehaviour
             if(JsonRecordTable.Instance.IsMvsOne(giftCard.MinValue))
             {
                 multiverseImage.gameObject.SetActive(true);
-                if(LanguageManager.Instance.GetSelectedLanguage() == LanguageCode.Russian)
+                if(LanguageManager.Instance.GetSelectedLanguage() == LanguageCode.ru)
                 {
                     multiverseImage.sprite = AssetsManager.Instance2.lobbyDataAsset.multiverseLogoRu;
                 }

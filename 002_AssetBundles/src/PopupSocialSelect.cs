@@ -100,8 +100,8 @@ public class PopupSocialSelect : UnityEngine.MonoBehaviour {
 
 	public void SetLanguageRussian () {
 		// Uses OpenTelegramLinkAlt with a Russian check, so the flag is true only for
-		// LanguageCode.Russian.
-		GameUtils.OpenTelegramLinkAlt(LanguageManager.GetInstanceThree().GetCurrentLanguageOne() == LanguageCode.Russian);
+		// LanguageCode.ru.
+		GameUtils.OpenTelegramLinkAlt(LanguageManager.GetInstanceThree().GetCurrentLanguageOne() == LanguageCode.ru);
 	}
 
 	public void OpenFacebookAlt2() {
@@ -160,7 +160,7 @@ public class PopupSocialSelect : UnityEngine.MonoBehaviour {
 	public void OnCommunityTelegramClick () {
 		// Makes the same Russian check as SetLanguageRussian, but reads the language through
 		// LanguageManager.Instance.
-		GameUtils.OpenTelegramLinkAlt(LanguageManager.Instance.GetSelectedLanguage() == LanguageCode.Russian);
+		GameUtils.OpenTelegramLinkAlt(LanguageManager.Instance.GetSelectedLanguage() == LanguageCode.ru);
 	}
 
 	public void OpenTiktokAlt1() {
@@ -172,8 +172,8 @@ public class PopupSocialSelect : UnityEngine.MonoBehaviour {
 
 	public void SetLanguageRussianAlt1 () {
 		// Makes the Russian check through GetInstanceFive, and the flag is true only for
-		// LanguageCode.Russian.
-		GameUtils.OpenTelegramLinkAlt(LanguageManager.GetInstanceFive().GetCurrentLanguageFive() == LanguageCode.Russian);
+		// LanguageCode.ru.
+		GameUtils.OpenTelegramLinkAlt(LanguageManager.GetInstanceFive().GetCurrentLanguageFive() == LanguageCode.ru);
 	}
 
 	public void OnCommunityTiktkoClick() {

@@ -52,7 +52,7 @@ public partial class ProductInfo
 
 	public string ChooseLocalizedText01()
 	{
-		if (LanguageManager.Instance.GetSelectedLanguage() == LanguageCode.Russian)
+		if (LanguageManager.Instance.GetSelectedLanguage() == LanguageCode.ru)
 		{
 			return nameRu;
 		}
@@ -134,7 +134,7 @@ public partial class ProductInfo
 
 	public static bool IsRussianLanguageSelectedB()
 	{
-		return LanguageManager.Instance.GetSelectedLanguage() == LanguageCode.Russian;
+		return LanguageManager.Instance.GetSelectedLanguage() == LanguageCode.ru;
 	}
 
 	public bool CanShowCoverCard()

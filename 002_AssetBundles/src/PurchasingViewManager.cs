@@ -160,7 +160,7 @@ public partial class PurchasingViewManager : MonoBehaviour
 	/// </summary>
 	private void SendStatsNoValidPayment()
 	{
-		if (LanguageManager.Instance.GetSelectedLanguage() == LanguageCode.Russian && GameBalance.Instance.IsAlwaysEnabled())
+		if (LanguageManager.Instance.GetSelectedLanguage() == LanguageCode.ru && GameBalance.Instance.IsAlwaysEnabled())
 		{
 			CommonUserInterface.Instance.ShowPopupOnlineResources(ProductThumbnailManager.lastAccessedProductWebLink, -1);
 			return;
@@ -627,7 +627,7 @@ public partial class PurchasingViewManager : MonoBehaviour
 	/// </summary>
 	public void OnOnlineResourcesClick()
 	{
-		if (LanguageManager.Instance.GetSelectedLanguage() == LanguageCode.Russian)
+		if (LanguageManager.Instance.GetSelectedLanguage() == LanguageCode.ru)
 		{
 			CommonUserInterface.Instance.ShowPopupOnlineResources(AssetsManager.Instance2.lobbyDataAsset.onlineResourcesLink, -1);
 			return;

@@ -50,7 +50,7 @@ private float timeCount;
 
 
 private void Awake() {
-    if (LanguageManager.Instance.GetSelectedLanguage() == LanguageCode.Russian || LanguageManager.Instance.GetSelectedLanguage() == LanguageCode.en) {
+    if (LanguageManager.Instance.GetSelectedLanguage() == LanguageCode.ru || LanguageManager.Instance.GetSelectedLanguage() == LanguageCode.en) {
         (textTitle).fontSizeMax = 32f;
     } else {
         (textTitle).fontSizeMax = 30f;
@@ -160,7 +160,7 @@ private string ResolveStringVars(string format) {
 }
 public void OnActionClick() {
     if (rewardType == RewardSource.rewardNewsletterSubscribe) {
-        if (LanguageManager.Instance.GetSelectedLanguage() == LanguageCode.Russian) {
+        if (LanguageManager.Instance.GetSelectedLanguage() == LanguageCode.ru) {
             Application.OpenURL(AssetsManager.Instance2.lobbyDataAsset.newsletterSignUpRu);
         } else {
             Application.OpenURL(AssetsManager.Instance2.lobbyDataAsset.newsletterSignUpEn);

@@ -264,7 +264,7 @@ public class RewardsItem : MonoBehaviour {
 	private void UpdatePromoCodesOption() {
 		// The non-short-circuit | always evaluates IsEpcbAndEnabled; either it or a Russian
 		// language selection shows the option.
-		bool num = LanguageManager.Instance.GetSelectedLanguage() == LanguageCode.Russian;
+		bool num = LanguageManager.Instance.GetSelectedLanguage() == LanguageCode.ru;
 		if (GameBalance.Instance.IsEpcbAndEnabled() | num) {
 			((UnityEngine.Component)rewardPromoCodes).gameObject.SetActive(true);
 			return;
@@ -276,7 +276,7 @@ public class RewardsItem : MonoBehaviour {
 	}
 	
 	private void UpdateNewsletterOptions() {
-		bool num = LanguageManager.Instance.GetSelectedLanguage() == LanguageCode.Russian;
+		bool num = LanguageManager.Instance.GetSelectedLanguage() == LanguageCode.ru;
 		// Same condition as UpdatePromoCodesOption. When it holds, only subscribe shows; otherwise
 		// both are hidden, so this method never activates the unsubscribe option.
 		if (GameBalance.Instance.IsEpcbAndEnabled() | num) {

@@ -670,7 +670,7 @@ public class SaveSlotsItem : MonoBehaviour
 
 		// Russian gets 24 instead of 22 as the last popup argument; every other language uses
 		// 22.
-		if (LanguageManager.Instance.GetSelectedLanguage() == LanguageCode.Russian)
+		if (LanguageManager.Instance.GetSelectedLanguage() == LanguageCode.ru)
 		{
 			CommonUserInterface.Instance.ShowGenericPopup(LocalizationManager2.Instance.GetLocalizedText("importanttitle"), message, LocalizationManager2.Instance.GetLocalizedText("ok"), UiScreenId.popupEnergyHint, 0, 24);
 		}

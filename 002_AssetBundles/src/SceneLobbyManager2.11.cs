@@ -278,11 +278,11 @@ public partial class SceneLobbyManager2: MonoBehaviour
                             // Needs story flag 6 unset, Russian as the selected language, 3 or
                             // more days since install, and the balance check to pass. Flag 6 is
                             // set before showing, so this notice appears once.
-                            if(!Account.Instance2.IsStoryFlagSet(6) && LanguageManager.Instance.GetSelectedLanguage() == LanguageCode.Russian && Account.Instance2.GetDaysSinceInstall() >= 3 && GameBalance.Instance.IsAlwaysEnabled())
+                            if(!Account.Instance2.IsStoryFlagSet(6) && LanguageManager.Instance.GetSelectedLanguage() == LanguageCode.ru && Account.Instance2.GetDaysSinceInstall() >= 3 && GameBalance.Instance.IsAlwaysEnabled())
                             {
                                 flag9 = true;
                                 Account.Instance2.AddToBucket(6);
-                                if(LanguageManager.Instance.GetSelectedLanguage() == LanguageCode.Russian)
+                                if(LanguageManager.Instance.GetSelectedLanguage() == LanguageCode.ru)
                                 {
                                     CommonUserInterface.Instance.ShowPopupOnlineResources(AssetsManager.Instance2.lobbyDataAsset.onlineResourcesLink, -1);
                                 }

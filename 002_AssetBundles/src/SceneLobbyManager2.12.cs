@@ -79,7 +79,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
                 bool languageSupported = IsLanguageSupported(storyHeader, chapter, save.Header.IncrementValue, LanguageManager.Instance.GetSelectedLanguage());
                 try
                 {
-                    if (!languageSupported && LanguageManager.Instance.GetSelectedLanguage() != LanguageCode.en && LanguageManager.Instance.GetSelectedLanguage() != LanguageCode.Russian && chapter < storyHeader.chapterAssetPacks.Count)
+                    if (!languageSupported && LanguageManager.Instance.GetSelectedLanguage() != LanguageCode.en && LanguageManager.Instance.GetSelectedLanguage() != LanguageCode.ru && chapter < storyHeader.chapterAssetPacks.Count)
                     {
                         int latestRevision = storyHeader.GetLatestInkRevision(chapter);
                         if (IsLanguageSupported(storyHeader, chapter, latestRevision, LanguageManager.Instance.GetSelectedLanguage()))
@@ -162,7 +162,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
             restoreDesc = null;
             GameUtils.LogException3(ex);
         }
-        if (restoreDesc != null && LanguageManager.Instance.GetSelectedLanguage() != LanguageCode.en && LanguageManager.Instance.GetSelectedLanguage() != LanguageCode.Russian)
+        if (restoreDesc != null && LanguageManager.Instance.GetSelectedLanguage() != LanguageCode.en && LanguageManager.Instance.GetSelectedLanguage() != LanguageCode.ru)
         {
             try
             {

@@ -106,7 +106,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 
 	private void ReportRussianLanguage()
 	{
-		GameUtils.OpenTelegramLinkAlt(LanguageManager.Instance.GetSelectedLanguage() == LanguageCode.Russian);
+		GameUtils.OpenTelegramLinkAlt(LanguageManager.Instance.GetSelectedLanguage() == LanguageCode.ru);
 	}
 
 	/// <summary>

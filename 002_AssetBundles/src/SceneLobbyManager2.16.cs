@@ -95,7 +95,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
             }
             bool isRegionalPromo = false;
             bool isForced = false;
-            state.IsActive = isForced || (isRegionalPromo && LanguageCode.Russian == LanguageManager.Instance.GetSelectedLanguage());
+            state.IsActive = isForced || (isRegionalPromo && LanguageCode.ru == LanguageManager.Instance.GetSelectedLanguage());
             // The hash seed falls back from the device id to the client version to the start-time
             // ticks, so Id is always derived from a non-empty string.
             string seed = Account.Instance2.DeviceId;

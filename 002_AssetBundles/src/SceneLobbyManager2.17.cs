@@ -37,7 +37,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
         // English and Russian skip the language check. For any other selected language, a story
         // that does not support the snapshot's chapter shows the play-soon screen and ends the
         // method before any save is touched.
-        if (chDesc != null && LanguageManager.Instance.GetSelectedLanguage() != LanguageCode.en && LanguageManager.Instance.GetSelectedLanguage() != LanguageCode.Russian)
+        if (chDesc != null && LanguageManager.Instance.GetSelectedLanguage() != LanguageCode.en && LanguageManager.Instance.GetSelectedLanguage() != LanguageCode.ru)
         {
             try
             {
@@ -194,7 +194,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
             chDesc = null;
             GameUtils.LogException3(ex);
         }
-        if (chDesc != null && LanguageManager.Instance.GetSelectedLanguage() != LanguageCode.en && LanguageManager.Instance.GetSelectedLanguage() != LanguageCode.Russian)
+        if (chDesc != null && LanguageManager.Instance.GetSelectedLanguage() != LanguageCode.en && LanguageManager.Instance.GetSelectedLanguage() != LanguageCode.ru)
         {
             try
             {

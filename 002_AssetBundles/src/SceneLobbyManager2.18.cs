@@ -86,7 +86,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 		string message = LocalizationManager2.Instance.GetLocalizedText("comingsoondesc");
 		if (null != AssetsManager.Instance2.lobbyDataAsset)
 		{
-			if (LanguageManager.Instance.GetSelectedLanguage() == LanguageCode.Russian)
+			if (LanguageManager.Instance.GetSelectedLanguage() == LanguageCode.ru)
 			{
 				message = message + " <i>" + AssetsManager.Instance2.lobbyDataAsset.nextUpdateIntervalRu + "</i>.";
 			}
@@ -276,7 +276,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 			playerProgress = null;
 			GameUtils.LogException3(ex);
 		}
-		if (playerProgress != null && LanguageManager.Instance.GetSelectedLanguage() != LanguageCode.en && LanguageManager.Instance.GetSelectedLanguage() != LanguageCode.Russian)
+		if (playerProgress != null && LanguageManager.Instance.GetSelectedLanguage() != LanguageCode.en && LanguageManager.Instance.GetSelectedLanguage() != LanguageCode.ru)
 		{
 			try
 			{

@@ -303,7 +303,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
         // Russian players get the Vkontakte screen id and ReportRussianLanguage on accept.
         // Everyone else gets the Facebook screen and FlushLog. Both cases run ResetLobbyState2 on
         // decline.
-        if (LanguageManager.Instance.GetSelectedLanguage() == LanguageCode.Russian)
+        if (LanguageManager.Instance.GetSelectedLanguage() == LanguageCode.ru)
         {
             CommonUserInterface.Instance.ShowGenericPopupWithTwoButtons(LocalizationManager2.Instance.GetLocalizedText("socialjointitle"), LocalizationManager2.Instance.GetLocalizedText("socialjoinbody"), LocalizationManager2.Instance.GetLocalizedText("socialjoinyes"), LocalizationManager2.Instance.GetLocalizedText("socialjoinno"), new UnityEngine.Events.UnityAction(this.ReportRussianLanguage), new UnityEngine.Events.UnityAction(this.ResetLobbyState2), UiScreenId.popupSocialJoinRequestVkontakte, 0f, 28);
             return;

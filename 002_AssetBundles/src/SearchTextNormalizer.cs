@@ -799,7 +799,7 @@ public static class SearchTextNormalizer
         {
             case LanguageCode.en:
                 return 0;
-            case LanguageCode.Russian:
+            case LanguageCode.ru:
                 return 1;
             case LanguageCode.tr:
                 return 2;
@@ -852,7 +852,7 @@ public static class SearchTextNormalizer
     private static readonly LanguageCode[] Languages = new LanguageCode[]
     {
         LanguageCode.en,
-        LanguageCode.Russian,
+        LanguageCode.ru,
         LanguageCode.tr,
         LanguageCode.es,
         LanguageCode.pl,

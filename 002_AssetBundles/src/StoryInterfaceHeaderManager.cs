@@ -2080,8 +2080,8 @@ public class StoryInterfaceHeaderManager : MonoBehaviour
 									this.statsTexts[i].gameObject.SetActive(true);
 									// Values are formatted compactly, with a different style when
 									// the selected language is Russian.
-									this.statsTexts[i].text = GameUtils.FormatCompactNumber(this.statsValues[i].Value(), LanguageManager.Instance.GetSelectedLanguage() == LanguageCode.Russian);
-									this.statsTexts[i].SetText(GameUtils.FormatCompactNumber(this.statsValues[i].Value(), LanguageManager.Instance.GetSelectedLanguage() == LanguageCode.Russian), true);
+									this.statsTexts[i].text = GameUtils.FormatCompactNumber(this.statsValues[i].Value(), LanguageManager.Instance.GetSelectedLanguage() == LanguageCode.ru);
+									this.statsTexts[i].SetText(GameUtils.FormatCompactNumber(this.statsValues[i].Value(), LanguageManager.Instance.GetSelectedLanguage() == LanguageCode.ru), true);
 								}
 								else
 								{
@@ -2090,8 +2090,8 @@ public class StoryInterfaceHeaderManager : MonoBehaviour
 									this.statsIcons2[i - num].SetNativeSize();
 									this.statsIcons2[i - num].preserveAspect = true;
 									this.statsTexts2[i - num].gameObject.SetActive(true);
-									this.statsTexts2[i - num].text = GameUtils.FormatCompactNumber(this.statsValues[i].Value(), LanguageManager.Instance.GetSelectedLanguage() == LanguageCode.Russian);
-									this.statsTexts2[i - num].SetText(GameUtils.FormatCompactNumber(this.statsValues[i].Value(), LanguageManager.Instance.GetSelectedLanguage() == LanguageCode.Russian), true);
+									this.statsTexts2[i - num].text = GameUtils.FormatCompactNumber(this.statsValues[i].Value(), LanguageManager.Instance.GetSelectedLanguage() == LanguageCode.ru);
+									this.statsTexts2[i - num].SetText(GameUtils.FormatCompactNumber(this.statsValues[i].Value(), LanguageManager.Instance.GetSelectedLanguage() == LanguageCode.ru), true);
 								}
 							}
 						}

@@ -541,7 +541,7 @@ public static class StorySearchRanker {
             languageIndex = 0;
         }
         // When set, postings marked IsLocked are skipped.
-        bool hideLocked = StoriesSearchBalance.IsDerivedIncluded() && LanguageCode.Russian == uiLanguage;
+        bool hideLocked = StoriesSearchBalance.IsDerivedIncluded() && LanguageCode.ru == uiLanguage;
         int languageFlag = SearchTextNormalizer.GetLanguageFlag(languageIndex);
         // Only language index 7 allows long suffix matches.
         bool allowLongSuffix = 7 == languageIndex;
