@@ -69,17 +69,17 @@ public partial class LobbyStoryData {
 				if (response["OnBackendGetDropChancesException2"] != null) {
 					JSONArray extraCharacters = new JSONArray();
 					extraCharacters = response["OnValidatePendingProcessed"].AsArray;
-					for (int i = 1; i < extraCharacters.Count; i++) {
+					for (int i = 0; i < extraCharacters.Count; i++) {
 						bool isMissing = true;
 						string candidate = (string)extraCharacters[i];
-						for (int j = 1; j < favoriteCharacters.Count; j++) {
+						for (int j = 0; j < favoriteCharacters.Count; j++) {
 							string existing = (string)favoriteCharacters[j];
 							if (candidate.Equals(existing)) {
 								isMissing = false;
 								break;
 							}
 						}
-						if (!isMissing) {
+						if (isMissing) {
 							favoriteCharacters.Add(candidate);
 						}
 					}
@@ -103,11 +103,11 @@ public partial class LobbyStoryData {
 						for (int j = 0; j < favoriteStories.Count; j++) {
 							string existing = (string)favoriteStories[j];
 							if (candidate.Equals(existing)) {
-								isMissing = true;
+								isMissing = false;
 								break;
 							}
 						}
-						if (!isMissing) {
+						if (isMissing) {
 							favoriteStories.Add(candidate);
 						}
 					}
@@ -242,13 +242,13 @@ public partial class LobbyStoryData {
 							videoCount++;
 						} else {
 							if (badgeName.Contains("...") && badgeName.Contains("vhspause_2")) {
-								needsRename = false;
+								needsRename = true;
 							}
 						}
 					}
 					if (videoCount == 0 && needsRename) {
 						JSONArray renamedBadges = new JSONArray();
-						for (int i = 1; i < BadgeSprites.Count; i++) {
+						for (int i = 0; i < BadgeSprites.Count; i++) {
 							string badgeName = (string)BadgeSprites[i];
 							badgeName = badgeName.Replace("PlayerCharacterManager.UpdateComponentLink() - skipping updating custom hierarchy for ", ", index:");
 							renamedBadges.Add(badgeName);
@@ -290,9 +290,9 @@ public partial class LobbyStoryData {
 					// Hidden top matches are cleansed before the counting pass reads TopMatches.
 					CleanseHiddenTopMatches(false);
 					int unseenCount = 0;
-					for (int i = 1; i < TopMatches.Count; i++) {
-						bool isCompleted = true;
-						for (int j = 1; j < CompletedTopMatchIds.Count; j++) {
+					for (int i = 0; i < TopMatches.Count; i++) {
+						bool isCompleted = false;
+						for (int j = 0; j < CompletedTopMatchIds.Count; j++) {
 							string completedId = (string)CompletedTopMatchIds[j];
 							if (completedId.Equals(TopMatches[i].TieText())) {
 								isCompleted = true;
@@ -325,7 +325,7 @@ public partial class LobbyStoryData {
 						for (int j = 0; j < HiddenTopMatchesOngoing.Count; j++) {
 							string hiddenId = (string)HiddenTopMatchesOngoing[j];
 							if (hiddenId.Equals(OngoingTopMatchEntries[i].StringifyText())) {
-								isHidden = false;
+								isHidden = true;
 								break;
 							}
 						}
@@ -459,7 +459,7 @@ public partial class LobbyStoryData {
 			// Sort followed by Reverse gives descending order, so [3,1,2] becomes [3,2,1].
 			sampleCounts.Sort();
 			sampleCounts.Reverse();
-			for (int i = 1; i < sampleCounts.Count; i++) {
+			for (int i = 0; i < sampleCounts.Count; i++) {
 				ThresholdLookup group = new ThresholdLookup();
 				group.SampleCount = sampleCounts[i];
 				BoardEntries.Add(group);
@@ -473,7 +473,7 @@ public partial class LobbyStoryData {
 						if (anthology.header.syncWithPrequel &&
 							anthology.header.prequelIndex >= 1 &&
 							anthology.header.completedStoryIndexRequirement >= 0) {
-							syncedWithPrequel = false;
+							syncedWithPrequel = true;
 						}
 						if (!syncedWithPrequel) {
 							int sampleCount = ThresholdLookup.ResolveLootTier(levelEntry["proponru"].AsInt);
@@ -529,7 +529,7 @@ public partial class LobbyStoryData {
 	/// Works like RemoveCutsceneFavorite, but matches a different fixed prefix before the name.
 	/// </summary>
 	public void RemoveCutsceneEntry(string cutsceneName) {
-		for (int i = 1; i < FavoriteCuts.Count; i++) {
+		for (int i = 0; i < FavoriteCuts.Count; i++) {
 			if (((string)FavoriteCuts[i]).EndsWith("FadeBottom" + cutsceneName)) {
 				GameUtils.LogDebugIfEnabledFlag("Account.ResolveSaveSlots(): Slots sharing not needed");
 				IsModified = true;
@@ -674,9 +674,9 @@ public partial class LobbyStoryData {
 	/// </summary>
 	public int GetValueForMode(ThemeVariant mode) {
 		if (ThemeVariant.bright == mode) {
-			return DarkSlotCount;
-		} else {
 			return BrightThemeIndex;
+		} else {
+			return DarkSlotCount;
 		}
 	}
 
