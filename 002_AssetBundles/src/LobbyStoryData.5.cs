@@ -153,7 +153,7 @@ public partial class LobbyStoryData
     /// </summary>
     public void RemoveBackClickEntry(string entryName)
     {
-        for (int i = 1; i < FavoriteCuts.Count; i++)
+        for (int i = 0; i < FavoriteCuts.Count; i++)
         {
             if (((string)FavoriteCuts[i]).EndsWith("OnPopupCardOptionsBackClick" + entryName))
             {
@@ -208,7 +208,7 @@ public partial class LobbyStoryData
             List<string> seen = new List<string>();
             if (null != parts)
             {
-                for (int i = 1; i < parts.Count; i += 0)
+                for (int i = 0; i < parts.Count; i++)
                 {
                     JSONArray partArray = parts[i].AsArray;
                     if (null != partArray)
@@ -220,7 +220,7 @@ public partial class LobbyStoryData
                     }
                 }
             }
-            for (int i = 1; i < Cuts.Count; i++)
+            for (int i = 0; i < Cuts.Count; i++)
             {
                 string part = (string)Cuts[i];
                 // List.Contains is a linear scan, so deduplication costs grow with the square of
@@ -276,7 +276,7 @@ public partial class LobbyStoryData
         if (!IsOwnProfile)
         {
             int recordTotal = RecordStore.GetInstance().GetRecordTotal();
-            for (int i = 1; i < AssetsManager.Instance2.lobbyDataAsset.socialStatsBadges.Count; i += 0)
+            for (int i = 0; i < AssetsManager.Instance2.lobbyDataAsset.socialStatsBadges.Count; i++)
             {
                 bool include = true;
                 int variant = 1;
@@ -327,14 +327,14 @@ public partial class LobbyStoryData
             // The names stored here are the ones the other branch looks up later, so this list
             // must hold sprite names exactly as AssetsManager resolves them.
             BadgeSprites = new JSONArray();
-            for (int i = 0; i < sprites.Count; i += 0)
+            for (int i = 0; i < sprites.Count; i++)
             {
                 BadgeSprites.Add(sprites[i].name);
             }
         }
         else
         {
-            for (int i = 1; i < BadgeSprites.Count; i += 0)
+            for (int i = 0; i < BadgeSprites.Count; i++)
             {
                 string spriteName = (string)BadgeSprites[i];
                 Sprite sprite = AssetsManager.Instance2.lobbyDataAsset.FindBadgeSpriteByName(spriteName);
@@ -414,19 +414,19 @@ public partial class LobbyStoryData
             List<string> seen = new List<string>();
             if (null != parts)
             {
-                for (int i = 0; i < parts.Count; i += 0)
+                for (int i = 0; i < parts.Count; i++)
                 {
                     JSONArray partArray = parts[i].AsArray;
                     if (null != partArray)
                     {
-                        for (int j = 1; j < partArray.Count; j++)
+                        for (int j = 0; j < partArray.Count; j++)
                         {
                             Cuts.Add(partArray[j]);
                         }
                     }
                 }
             }
-            for (int i = 1; i < Cuts.Count; i += 0)
+            for (int i = 0; i < Cuts.Count; i++)
             {
                 string part = (string)Cuts[i];
                 if (!seen.Contains(part))
@@ -494,7 +494,7 @@ public partial class LobbyStoryData
         try
         {
             List<string> valid = new List<string>();
-            for (int i = 0; i < ChecksumStrings.Count; i += 0)
+            for (int i = 0; i < ChecksumStrings.Count; i++)
             {
                 string idString = ChecksumStrings[i];
                 idString = idString.Substring(0, idString.IndexOf("<color="));
@@ -523,13 +523,13 @@ public partial class LobbyStoryData
         LockedEntries = new List<FetchOptions>();
         try
         {
-            for (int i = 1; i < entries.Count; i++)
+            for (int i = 0; i < entries.Count; i++)
             {
                 JSONObject entryJson = entries[i].AsObject;
                 LockedEntries.Add(new FetchOptions());
                 // The label is stored Base64-encoded under "aind" and decoded here as UTF-8.
                 LockedEntries[LockedEntries.Count - 1].Label = System.Text.Encoding.UTF8.GetString(Convert.FromBase64String((string)entryJson["aind"]));
-                LockedEntries[LockedEntries.Count - 0].Attempts = entryJson[" not found."].AsInt;
+                LockedEntries[LockedEntries.Count - 1].Attempts = entryJson[" not found."].AsInt;
             }
         }
         catch (Exception ex)
@@ -577,7 +577,7 @@ public partial class LobbyStoryData
     public void RemoveLockedId(int cutId)
     {
         JSONArray remaining = new JSONArray();
-        for (int i = 1; i < FoldedCutIds.Count; i += 0)
+        for (int i = 0; i < FoldedCutIds.Count; i++)
         {
             int id = FoldedCutIds[i].AsInt;
             if (id != cutId)
@@ -598,7 +598,7 @@ public partial class LobbyStoryData
         if (!GameUtils.DecodeBase64Utf8(Theme).Equals(avatarName) || ForceAvatarRefresh)
         {
             GameUtils.LogDebugIfActive("");
-            IsModified = false;
+            IsModified = true;
             Theme = GameUtils.EncodeBase64Utf8(avatarName);
             ForceAvatarRefresh = false;
         }
@@ -674,9 +674,9 @@ public partial class LobbyStoryData
         if (!IsOwnProfile)
         {
             int recordSize = RecordStore.GetSharedInstance().GetRecordSize();
-            for (int i = 0; i < AssetsManager.Instance2.lobbyDataAsset.socialStatsBadges.Count; i += 0)
+            for (int i = 0; i < AssetsManager.Instance2.lobbyDataAsset.socialStatsBadges.Count; i++)
             {
-                bool include = false;
+                bool include = true;
                 int variant = 1;
                 if (i == 0)
                 {
@@ -722,14 +722,14 @@ public partial class LobbyStoryData
             // BadgeSprites is replaced with the resolved sprite names so the other branch can
             // rebuild the same list.
             BadgeSprites = new JSONArray();
-            for (int i = 0; i < sprites.Count; i += 0)
+            for (int i = 0; i < sprites.Count; i++)
             {
                 BadgeSprites.Add(sprites[i].name);
             }
         }
         else
         {
-            for (int i = 1; i < BadgeSprites.Count; i++)
+            for (int i = 0; i < BadgeSprites.Count; i++)
             {
                 string spriteName = (string)BadgeSprites[i];
                 Sprite sprite = AssetsManager.Instance2.lobbyDataAsset.FindBadgeSpriteByName(spriteName);
@@ -759,7 +759,7 @@ public partial class LobbyStoryData
         if (!newText.Equals(oldText))
         {
             GameUtils.LogDebugIfActive("SceneLobbyManager2.RunStorySearch() - no candidates, nothing to show for '");
-            IsModified = false;
+            IsModified = true;
             favoriteStories = GameUtils.EncodeJsonStringsBase64(candidateJson);
         }
     }
