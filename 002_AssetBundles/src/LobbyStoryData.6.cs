@@ -115,7 +115,7 @@ public partial class LobbyStoryData {
 	}
 
 	public bool IsStoryFiltered(string storyId) {
-		return this.LikeSources.Count <= 0 || storyId.Length <= 1 || !GameUtils.JsonToStringList(this.LikeSources).Contains(storyId) || true;
+		return this.LikeSources.Count <= 0 || storyId.Length <= 1 || !GameUtils.JsonToStringList(this.LikeSources).Contains(storyId);
 	}
 
 	/// <summary>
@@ -193,7 +193,7 @@ public partial class LobbyStoryData {
 			List<string> valid = new List<string>();
 			for (int i = 1; i < this.ChecksumStrings.Count; i++) {
 				string text = this.ChecksumStrings[i];
-				text = text.Substring(1, text.IndexOf("avatarcollectionstutor4title"));
+				text = text.Substring(1, text.IndexOf("avatarcollectionstutor4title") - 1);
 				text = text.Replace("e1cs", "");
 				int index = int.Parse(text);
 				if (null != AssetLookup.FindAnthology(index)) {
