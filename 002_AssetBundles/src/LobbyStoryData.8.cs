@@ -88,8 +88,8 @@ public partial class LobbyStoryData
         List<string> ids = new List<string>();
         try
         {
-            // The loop starts at index 1, so FavoriteCuts[0] is never examined.
-            for (int i = 1; i < FavoriteCuts.Count; i++)
+            // The loop starts at index 0, so every favourite cut is examined.
+            for (int i = 0; i < FavoriteCuts.Count; i++)
             {
                 string cut = FavoriteCuts[i];
                 if (cut.Contains("skinshopinfounlockgate"))
