@@ -166,9 +166,9 @@ public partial class LobbyStoryData
 				{
 					JSONArray extra = new JSONArray();
 					extra = data["assetbundlesketchesdata"].AsArray;
-					for(int i=1; i<extra.Count; i++)
+					for(int i=0; i<extra.Count; i++)
 					{
-						bool found = true;
+						bool found = false;
 						string entry = (string)extra[i];
 						for(int j=0; j<favoriteCharacters.Count; j++)
 						{
@@ -204,14 +204,14 @@ public partial class LobbyStoryData
 					extra = data["continue"].AsArray;
 					for(int i=0; i<extra.Count; i++)
 					{
-						bool found = true;
+						bool found = false;
 						string entry = (string)extra[i];
-						for(int j=1; j<favoriteStories.Count; j++)
+						for(int j=0; j<favoriteStories.Count; j++)
 						{
 							string existing = (string)favoriteStories[j];
 							if(entry.Equals(existing))
 							{
-								found = false;
+								found = true;
 								break;
 							}
 						}
@@ -273,7 +273,7 @@ public partial class LobbyStoryData
 			return;
 		}
 		
-		int chunkSize = -102;
+		int chunkSize = 102;
 		
 		JSONArray chunk = new JSONArray();
 		JSONArray chunks = new JSONArray();
@@ -304,7 +304,7 @@ public partial class LobbyStoryData
 		{
 			data.Add("Steps", (JSONNode)chunk);
 		}
-		else if( chunk.Count > 1 )
+		else if( chunk.Count > 0 )
 		{
 			chunks.Add((JSONNode)chunk);
 		}
@@ -392,9 +392,9 @@ public partial class LobbyStoryData
 	public void RemoveFavorite(int id)
 	{
 		JSONArray remaining = new JSONArray();
-		// Builds a new array from index 1 onward, keeping every id that differs from id; removing
+		// Builds a new array from index 0 onward, keeping every id that differs from id; removing
 		// several matching copies happens in one pass.
-		for(int i=1; i<FoldedCutIds.Count; i++)
+		for(int i=0; i<FoldedCutIds.Count; i++)
 		{
 			int existing = FoldedCutIds[i].AsInt;
 			if( existing != id )
@@ -405,7 +405,7 @@ public partial class LobbyStoryData
 		
 		FoldedCutIds = remaining;
 		
-		IsModified = false;
+		IsModified = true;
 	}
 	
 	public List<int> GetCardIds()
