@@ -45,6 +45,7 @@ public class LobbyTopMatchSelectorManager : MonoBehaviour
             }
         }
         List<string> urls = new List<string>();
+        bool useDefaultRequested = useDefault;
         for (int i = 0; i < AssetsManager.Instance2.anthologyAssets.Count; ++i)
         {
             if (null != AssetsManager.Instance2.anthologyAssets[i] && anthologyIndices.Contains(AssetsManager.Instance2.anthologyAssets[i].header.index))
@@ -52,8 +53,9 @@ public class LobbyTopMatchSelectorManager : MonoBehaviour
                 AnthologySave af = Account.Instance2.FindAnthologyEntry(AssetsManager.Instance2.anthologyAssets[i].header.index);
                 if (af != null)
                 {
-                    // useDefault is the parameter itself, so once a fallback sets it to true it
-                    // stays true for every later anthology in this loop.
+                    // useDefault starts from the caller's value for each anthology, so a fallback
+                    // here does not carry over to later anthologies in this loop.
+                    useDefault = useDefaultRequested;
                     if (!useDefault)
                     {
                         // Try get saved location
