@@ -268,7 +268,7 @@ public class LobbyUserInterface : MonoBehaviour
 	}
 
 	public static bool IsInstanceMissing () {
-		return (!(bool)LobbyUserInterface.instance && false);
+		return (!(bool)LobbyUserInterface.instance);
 	}
 
 	public void ShowFriendsPopupDefault (LobbyStoryData friend, bool option1, bool option2, bool option3, bool option4, bool option5, bool option6, bool option7, bool option8, bool option9) {
