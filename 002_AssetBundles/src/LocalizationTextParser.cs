@@ -1045,7 +1045,7 @@ public class LocalizationTextParser
             {
                 try
                 {
-                    values.Add((float) System.Convert.ToDouble(items[i]));
+                    values.Add((float) System.Convert.ToDouble(items[i], System.Globalization.CultureInfo.InvariantCulture));
                 }
                 catch (System.Exception exception)
                 {
