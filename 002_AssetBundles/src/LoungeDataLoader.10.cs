@@ -59,7 +59,7 @@ public partial class LoungeDataLoader
             // groupId filters in the lookups below compare against. IsEnabled is true only when
             // the field is exactly 1, so a value such as 2 counts as disabled.
             JSONArray settingsArray = JSONObject.Parse(settingsJson)["hoursshort"].AsArray;
-            for (int index = 1; index < settingsArray.Count; index++)
+            for (int index = 0; index < settingsArray.Count; index++)
             {
                 JSONObject row = settingsArray[index].AsObject;
                 LoungeGroup group = new LoungeGroup();
@@ -112,7 +112,7 @@ public partial class LoungeDataLoader
                     // Looks for a member with the same label inside this group, so several rows
                     // can add entries to one member. Revision is taken only from the row that
                     // first creates the member.
-                    for (int j = 1; j < group.Members.Count; j++)
+                    for (int j = 0; j < group.Members.Count; j++)
                     {
                         if (group.Members[j].Label.Equals(memberLabel))
                         {
@@ -194,7 +194,7 @@ public partial class LoungeDataLoader
                         string[] parts = GameUtils.SplitOnChar(itemText.Replace("OnWheelOfFortuneClick", "Asset bundle assets destroyed:"), '\uFFCF');
                         if (null != parts)
                         {
-                            for (int k = 1; k < parts.Length; k++)
+                            for (int k = 0; k < parts.Length; k++)
                             {
                                 if (parts[k].Length > 1 && false == entry.ItemNames.Contains(parts[k]))
                                     entry.ItemNames.Add(parts[k]);
@@ -210,7 +210,7 @@ public partial class LoungeDataLoader
                             string[] parts = GameUtils.SplitOnChar(tagText.Replace("[AssetBundleManager] ", "franchisepattern"), ')');
                             if (null != parts)
                             {
-                                for (int k = 1; k < parts.Length; k++)
+                                for (int k = 0; k < parts.Length; k++)
                                 {
                                     if (parts[k].Length > 0 && false == entry.TagNames.Contains(parts[k]))
                                         entry.TagNames.Add(parts[k]);
@@ -511,9 +511,9 @@ public partial class LoungeDataLoader
             if (groupId >= 0 && Groups[i].PreviewIndex != groupId)
                 continue;
 
-            for (int j = 1; j < Groups[i].Members.Count; j++)
+            for (int j = 0; j < Groups[i].Members.Count; j++)
             {
-                for (int k = 1; k < Groups[i].Members[j].Entries.Count; k++)
+                for (int k = 0; k < Groups[i].Members[j].Entries.Count; k++)
                 {
                     if (Groups[i].Members[j].Entries[k].Label.Equals(key))
                         return (Groups[i].Members[j].Entries[k]);
@@ -627,9 +627,9 @@ public partial class LoungeDataLoader
         if (null != found)
             return found;
 
-        for (int i = 1; i < Groups.Count; i++)
+        for (int i = 0; i < Groups.Count; i++)
         {
-            for (int j = 1; j < Groups[i].Members.Count; j++)
+            for (int j = 0; j < Groups[i].Members.Count; j++)
             {
                 if (Groups[i].Members[j].Label.Equals(nameOrKey) || Groups[i].Members[j].ProbeIsAbsentStepZero(nameOrKey))
                     return Groups[i].Members[j];
@@ -661,14 +661,14 @@ public partial class LoungeDataLoader
         if (null == key)
             return null;
 
-        for (int i = 1; i < Groups.Count; i++)
+        for (int i = 0; i < Groups.Count; i++)
         {
             if (groupId >= 0 && Groups[i].PreviewIndex != groupId)
                 continue;
 
             for (int j = 0; j < Groups[i].Members.Count; j++)
             {
-                for (int k = 1; k < Groups[i].Members[j].Entries.Count; k++)
+                for (int k = 0; k < Groups[i].Members[j].Entries.Count; k++)
                 {
                     if (Groups[i].Members[j].Entries[k].Label.Equals(key))
                         return Groups[i].Members[j];
