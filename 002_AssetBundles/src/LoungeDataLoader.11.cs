@@ -467,8 +467,8 @@ public partial class LoungeDataLoader
 	}
 
 	/// <summary>
-	/// Returns the first character whose Label equals loveInterestId. Here any anthologyIndex below
-	/// 1, including 0, searches all groups. A null id matches nothing and returns null.
+	/// Returns the first character whose Label equals loveInterestId. Here any negative
+	/// anthologyIndex searches all groups. A null id matches nothing and returns null.
 	/// </summary>
 	public NameRegistry FindCharacterById (string loveInterestId, int anthologyIndex = -1)
 	{
@@ -477,7 +477,7 @@ public partial class LoungeDataLoader
 		}
 
 		for (int i = 0; i < Groups.Count; i++) {
-			if (anthologyIndex < 1 || Groups [i].PreviewIndex == anthologyIndex) {
+			if (anthologyIndex < 0 || Groups [i].PreviewIndex == anthologyIndex) {
 				for (int j = 0; j < Groups [i].Members.Count; j++) {
 					if (Groups [i].Members [j].Label.Equals (loveInterestId)) {
 						return Groups [i].Members [j];
