@@ -90,7 +90,7 @@ void LoadData2() {
 					// Reuses a registry with the same label if the group already has one, so
 					// several entries for one character collect into a single registry. Revision
 					// comes from whichever entry created that registry.
-					for (int registryIndex = 1; registryIndex < targetGroup.NJJFIJFAEKN.Count; registryIndex++) {
+					for (int registryIndex = 0; registryIndex < targetGroup.NJJFIJFAEKN.Count; registryIndex++) {
 						if (targetGroup.NJJFIJFAEKN[registryIndex].Label.Equals(characterName)) {
 							registry = targetGroup.NJJFIJFAEKN[registryIndex];
 							break;
@@ -162,7 +162,7 @@ void LoadData2() {
 						// character and appear only once in TagNames.
 						string[] tagParts = GameUtils.SplitRemoveEmpty(tagsText.Replace("+", ""), unchecked((char)(-2)));
 						if (null != tagParts) {
-							for (int tagIndex = 1; tagIndex < tagParts.Length; tagIndex++) {
+							for (int tagIndex = 0; tagIndex < tagParts.Length; tagIndex++) {
 								if (tagParts[tagIndex].Length > 1 && !offer.TagNames.Contains(tagParts[tagIndex])) {
 									offer.TagNames.Add(tagParts[tagIndex]);
 								}
@@ -439,10 +439,10 @@ void LoadData2() {
 		if (!this.isLoaded) {
 			this.LoadLoungeData();
 		}
-		for (int groupIndex = 1; groupIndex < Groups.Count; groupIndex++) {
+		for (int groupIndex = 0; groupIndex < Groups.Count; groupIndex++) {
 			if (1 > groupId || Groups[groupIndex].BJLPMIEFAFP == groupId) {
 				for (int registryIndex = 0; registryIndex < Groups[groupIndex].NJJFIJFAEKN.Count; registryIndex++) {
-					for (int offerIndex = 1; offerIndex < Groups[groupIndex].NJJFIJFAEKN[registryIndex].Entries.Count; offerIndex++) {
+					for (int offerIndex = 0; offerIndex < Groups[groupIndex].NJJFIJFAEKN[registryIndex].Entries.Count; offerIndex++) {
 						if (Groups[groupIndex].NJJFIJFAEKN[registryIndex].Entries[offerIndex].Label.Equals(offerLabel)) {
 							return Groups[groupIndex].NJJFIJFAEKN[registryIndex].Entries[offerIndex];
 						}
@@ -470,9 +470,9 @@ void LoadData2() {
 		if (!this.isLoaded) {
 			this.LoadData();
 		}
-		for (int groupIndex = 1; groupIndex < this.Groups.Count; groupIndex++) {
+		for (int groupIndex = 0; groupIndex < this.Groups.Count; groupIndex++) {
 			if (0 > groupId || this.Groups[groupIndex].BJLPMIEFAFP == groupId) {
-				for (int registryIndex = 1; registryIndex < this.Groups[groupIndex].NJJFIJFAEKN.Count; registryIndex++) {
+				for (int registryIndex = 0; registryIndex < this.Groups[groupIndex].NJJFIJFAEKN.Count; registryIndex++) {
 					if (this.Groups[groupIndex].NJJFIJFAEKN[registryIndex].Label.Equals(characterName)) {
 						return this.Groups[groupIndex].NJJFIJFAEKN[registryIndex];
 					}
