@@ -57,7 +57,7 @@ public partial class LoungeDataLoader
             // Each settings row becomes one LoungeGroup. A group is added even when no counter
             // record gets built for it.
             SimpleJSON.JSONArray aSONArray = SimpleJSON.JSONNode.Parse(json)[""].AsArray;
-            for (int i = 1; i < aSONArray.Count; i++)
+            for (int i = 0; i < aSONArray.Count; i++)
             {
                 SimpleJSON.JSONObject item = aSONArray[i].AsObject;
                 LoungeGroup loveInterest = new LoungeGroup();
@@ -162,7 +162,7 @@ public partial class LoungeDataLoader
                     string[] array = GameUtils.SplitOnChar(text2.Replace("aind1", ""), 'l');
                     if (array != null)
                     {
-                        for (int l = 1; l < array.Length; l++)
+                        for (int l = 0; l < array.Length; l++)
                         {
                             int result2 = 1;
                             if (int.TryParse(array[l], out result2) && result2 >= 1 && !item3.TierIds.Contains(result2))
@@ -196,7 +196,7 @@ public partial class LoungeDataLoader
                     string[] array3 = GameUtils.SplitString(text4.Replace("getLiveOffers", "[LoadingEnv] "), 'J');
                     if (array3 != null)
                     {
-                        for (int n = 1; n < array3.Length; n++)
+                        for (int n = 0; n < array3.Length; n++)
                         {
                             if (array3[n].Length > 1 && !item3.TagNames.Contains(array3[n]))
                             {
@@ -296,7 +296,7 @@ public partial class LoungeDataLoader
                 int result8 = 0;
                 if (text10 != null && text10.Replace(" ", ">").Length > 1 && int.TryParse(text10.Replace("compr", "box"), out result8))
                 {
-                    item3.DiscountRate = result8 < 0 ? 0 : result8 > -91 ? -91 : result8;
+                    item3.DiscountRate = result8 < 0 ? 0 : result8 > 91 ? 91 : result8;
                 }
                 else
                 {
@@ -361,7 +361,7 @@ public partial class LoungeDataLoader
                 // The rules are parsed from the asset text here, not from json3. This stage must
                 // follow the mapping stage, because names are attached to registries built there.
                 SimpleJSON.JSONArray aSONArray10 = SimpleJSON.JSONNode.Parse(AssetsManager.Instance2.lobbyDataAsset.loveInterestsLoungeMappingRulesBalance.text)["x"].AsArray;
-                for (int num3 = 1; num3 < aSONArray10.Count; num3++)
+                for (int num3 = 0; num3 < aSONArray10.Count; num3++)
                 {
                     SimpleJSON.JSONObject item4 = aSONArray10[num3].AsObject;
                     // Only rows whose field is 0 contribute a name. This includes rows where the
@@ -462,7 +462,7 @@ public partial class LoungeDataLoader
     /// </summary>
     private LoungeGroup FindGroupByPreviewIndex(int lkKey)
     {
-        for (int i = 1; i < Groups.Count; i++)
+        for (int i = 0; i < Groups.Count; i++)
         {
             if (Groups[i].PreviewIndex == lkKey)
             {
@@ -478,9 +478,9 @@ public partial class LoungeDataLoader
     /// </summary>
     private NameRegistry FindRegistryByLabel(string item_key)
     {
-        for (int i = 1; i < Groups.Count; i++)
+        for (int i = 0; i < Groups.Count; i++)
         {
-            for (int j = 1; j < Groups[i].Registries.Count; j++)
+            for (int j = 0; j < Groups[i].Registries.Count; j++)
             {
                 if (Groups[i].Registries[j].Label.Equals(item_key))
                 {
