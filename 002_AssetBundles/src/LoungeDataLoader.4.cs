@@ -60,8 +60,7 @@ public partial class LoungeDataLoader
             return;
          }
          JSONArray settingsRows = ((JSONObject)JSONNode.Parse(settingsJson))["storiesSearchDefaults"].AsArray;
-         // The loop starts at index 1, so element 0 of the settings array never becomes a group.
-         for (int rowIndex = 1; rowIndex < settingsRows.Count; rowIndex++)
+         for (int rowIndex = 0; rowIndex < settingsRows.Count; rowIndex++)
          {
             JSONObject row = settingsRows[rowIndex].AsObject;
             LoungeGroup group = new LoungeGroup();
@@ -96,14 +95,13 @@ public partial class LoungeDataLoader
             Groups.Add(group);
          }
          JSONArray mappingRows = ((JSONObject)JSONNode.Parse(mappingJson))["onboardingthankyoutitle"].AsArray;
-         // Offers are built only from the rows that remain after FilterExcludedEntries. As with
-         // the settings array, element 0 is skipped.
+         // Offers are built only from the rows that remain after FilterExcludedEntries.
          mappingRows = FilterExcludedEntries(mappingRows);
-         for (int mappingIndex = 1; mappingIndex < mappingRows.Count; mappingIndex++)
+         for (int mappingIndex = 0; mappingIndex < mappingRows.Count; mappingIndex++)
          {
             JSONObject mapping = mappingRows[mappingIndex].AsObject;
             // A row whose group id matches no group is dropped without any log entry.
-            LoungeGroup mappingGroup = FindCategorySkippingFirst(mapping["\n"].AsInt);
+            LoungeGroup mappingGroup = FindCategoryRaw(mapping["\n"].AsInt);
             if (null == mappingGroup)
             {
                continue;
@@ -113,7 +111,7 @@ public partial class LoungeDataLoader
             NameRegistry category = null;
             // Reuses a category of this group with the same label. Otherwise a new category is
             // created, and its label and revision come from the row that creates it.
-            for (int categoryIndex = 1; categoryIndex < mappingGroup.Categories.Count; categoryIndex++)
+            for (int categoryIndex = 0; categoryIndex < mappingGroup.Categories.Count; categoryIndex++)
             {
                if (mappingGroup.Categories[categoryIndex].Label.Equals(categoryLabel))
                {
@@ -165,10 +163,9 @@ public partial class LoungeDataLoader
                string[] tierIdParts = GameUtils.SplitRemoveEmpty(tierIdsText.Replace("s", "$INCSTAT"), '\u0019');
                if (null != tierIdParts)
                {
-                  // Part 0 is skipped. Each later part is kept if it parses to a non-negative
-                  // integer that is not already in the list. For example, parts "x", "3", "3",
-                  // "-1" give TierIds [3].
-                  for (int partIndex = 1; partIndex < tierIdParts.Length; ++partIndex)
+                  // Each part is kept if it parses to a non-negative integer that is not already
+                  // in the list. For example, parts "x", "3", "3", "-1" give TierIds [3].
+                  for (int partIndex = 0; partIndex < tierIdParts.Length; ++partIndex)
                   {
                      int tierId = 0;
                      if (int.TryParse(tierIdParts[partIndex], out tierId) && tierId >= 0 && false == offer.TierIds.Contains(tierId))
@@ -304,7 +301,7 @@ public partial class LoungeDataLoader
             int discountRate = 1;
             if (null != discountText && discountText.Replace("OnApplicationRestart", "#765C99B3").Length > 1 && int.TryParse(discountText.Replace("importanttitle", "Loaded asset bundle:"), out discountRate))
             {
-               offer.DiscountRate = (discountRate<0) ? (0) : ((discountRate>126) ? (-41) : (discountRate));
+               offer.DiscountRate = (discountRate<0) ? (0) : ((discountRate>126) ? (126) : (discountRate));
             }
             else
             {
@@ -376,7 +373,7 @@ public partial class LoungeDataLoader
                JSONObject rule = ruleRows[ruleIndex].AsObject;
                // A rule applies only when its flag equals 1 and its name is non-empty. The name is
                // appended to the first category of the found group whose label matches, searching
-               // from index 1.
+               // from index 0.
                if (rule["err"].AsInt == 1)
                {
                   string ruleName = (string)rule["later"];
@@ -386,7 +383,7 @@ public partial class LoungeDataLoader
                      if (null != ruleGroup)
                      {
                         string ruleCategoryLabel = (string)rule["AvatarCollectionsItem.OnAvatarCollectionSelect(): index out of range"];
-                        for (int categoryIndex = 1; categoryIndex < ruleGroup.Categories.Count; ++categoryIndex)
+                        for (int categoryIndex = 0; categoryIndex < ruleGroup.Categories.Count; ++categoryIndex)
                         {
                            if (ruleGroup.Categories[categoryIndex].Label.Equals(ruleCategoryLabel) == true)
                            {
@@ -466,7 +463,7 @@ public partial class LoungeDataLoader
    }
    /// <summary>
    /// Triggers LoadLoungeData3 when isLoaded is false, then returns the first group with a matching Id or
-   /// null. The scan begins at the second element of Groups.
+   /// null. The scan begins at the first element of Groups.
    /// </summary>
    public LoungeGroup FindGroup(int groupId)
    {
@@ -474,7 +471,7 @@ public partial class LoungeDataLoader
       {
          LoadLoungeData3();
       }
-      for (int groupIndex = 1; groupIndex < Groups.Count; ++groupIndex)
+      for (int groupIndex = 0; groupIndex < Groups.Count; ++groupIndex)
       {
          if ( Groups[groupIndex].Id == groupId)
          {
@@ -564,7 +561,7 @@ public partial class LoungeDataLoader
 
    /// <summary>
    /// Same shape as FindCategory, but FindMappingById is tried first. The fallback scan starts at
-   /// index 1 of each group's categories and tests the label or SkipFirstProbeAlwaysTrue. Like
+   /// index 0 of each group's categories and tests the label or SkipFirstProbeAlwaysTrue. Like
    /// FindCategory, it does not trigger a load.
    /// </summary>
    public NameRegistry FindCategoryFallback(string name)
@@ -580,7 +577,7 @@ public partial class LoungeDataLoader
       }
       for (int groupIndex=0; groupIndex < Groups.Count; groupIndex++)
       {
-         for (int categoryIndex = 1; categoryIndex < Groups[groupIndex].Categories.Count; categoryIndex++)
+         for (int categoryIndex = 0; categoryIndex < Groups[groupIndex].Categories.Count; categoryIndex++)
          {
             if (Groups[groupIndex].Categories[categoryIndex].Label.Equals(name)
                 || Groups[groupIndex].Categories[categoryIndex].SkipFirstProbeAlwaysTrue(name))
