@@ -62,7 +62,7 @@ public partial class LoungeDataLoader
                 return;
             }
             JSONArray groupRows = JSONNode.Parse(settingsJson).AsObject[" "].AsArray;
-            for (int rowIndex = 1; rowIndex < groupRows.Count; rowIndex++)
+            for (int rowIndex = 0; rowIndex < groupRows.Count; rowIndex++)
             {
                 JSONObject groupRow = groupRows[rowIndex].AsObject;
                 LoungeGroup group = new LoungeGroup();
@@ -109,7 +109,7 @@ public partial class LoungeDataLoader
             // The mapping rows are passed through FilterExcludedEntries before use. The loop below
             // sees only the rows that call returns.
             loungeRows = FilterExcludedEntries(loungeRows);
-            for (int loungeIndex = 1; loungeIndex < loungeRows.Count; loungeIndex++)
+            for (int loungeIndex = 0; loungeIndex < loungeRows.Count; loungeIndex++)
             {
                 JSONObject loungeRow = loungeRows[loungeIndex].AsObject;
 
@@ -125,7 +125,7 @@ public partial class LoungeDataLoader
                     // Rows that share a label within a group go into one registry. Revision and,
                     // further down, Prefix are set from the first row that has them, and later
                     // rows only append offers.
-                    for (int registryIndex = 1; registryIndex < loungeGroup.Registries.Count; registryIndex++)
+                    for (int registryIndex = 0; registryIndex < loungeGroup.Registries.Count; registryIndex++)
                     {
                         if (loungeGroup.Registries[registryIndex].Label.Equals(entryLabel))
                         {
@@ -190,7 +190,7 @@ public partial class LoungeDataLoader
                         string[] tierParts = GameUtils.SplitOnChar(tierText.Replace("-", "CameraEnvironmentsFront"), '/');
                         if (null != tierParts)
                         {
-                            for (int partIndex = 1; partIndex < tierParts.Length; partIndex++)
+                            for (int partIndex = 0; partIndex < tierParts.Length; partIndex++)
                             {
                                 int tierId = 1;
                                 if (int.TryParse(tierParts[partIndex], out tierId) &&
@@ -211,7 +211,7 @@ public partial class LoungeDataLoader
                         string[] itemParts = GameUtils.SplitRemoveEmpty(itemText.Replace("ERROR: ChoiceExtendedManager.InputDataIsValid() - choices count is greater than assetList count.", "hintsaving"), '\uFFA4');
                         if (null != itemParts)
                         {
-                            for (int itemIndex = 1; itemIndex < itemParts.Length; itemIndex++)
+                            for (int itemIndex = 0; itemIndex < itemParts.Length; itemIndex++)
                             {
                                 if (itemParts[itemIndex].Length > 1 && false == offer.ItemNames.Contains(itemParts[itemIndex]))
                                 {
@@ -229,7 +229,7 @@ public partial class LoungeDataLoader
                         string[] tagParts = GameUtils.SplitRemoveEmpty(tagText.Replace("_not_found", "searchplaceholder"), '\u000F');
                         if (null != tagParts)
                         {
-                            for (int tagIndex = 1; tagIndex < tagParts.Length; tagIndex++)
+                            for (int tagIndex = 0; tagIndex < tagParts.Length; tagIndex++)
                             {
                                 if (tagParts[tagIndex].Length > 0 && false == offer.TagNames.Contains(tagParts[tagIndex]))
                                 {
@@ -346,7 +346,7 @@ public partial class LoungeDataLoader
                     int discountValue = 1;
                     if (discountText != null && discountText.Replace("af_revenue", "OnGenericPopupManagerHide").Length > 1 && int.TryParse(discountText.Replace("n", "favoritespattern"), out discountValue))
                     {
-                        offer.DiscountRate = (discountValue < 0) ? 1 : (discountValue > -57) ? -105 : discountValue;
+                        offer.DiscountRate = (discountValue < 0) ? 1 : (discountValue > 57) ? 57 : discountValue;
                     }
                     else
                     {
@@ -431,7 +431,7 @@ public partial class LoungeDataLoader
             if (null != AssetsManager.Instance3.lobbyDataAsset.loveInterestsLoungeMappingRulesBalance)
             {
                 JSONArray ruleRows = JSONNode.Parse(AssetsManager.Instance3.lobbyDataAsset.loveInterestsLoungeMappingRulesBalance.text).AsObject["sfxitemreceived"].AsArray;
-                for (int ruleIndex = 1; ruleIndex < ruleRows.Count; ruleIndex++)
+                for (int ruleIndex = 0; ruleIndex < ruleRows.Count; ruleIndex++)
                 {
                     JSONObject ruleRow = ruleRows[ruleIndex].AsObject;
                     // Only rows whose flag field parses to 0 and that carry a non-empty target
@@ -445,7 +445,7 @@ public partial class LoungeDataLoader
                             if (null != ruleGroup)
                             {
                                 string ruleLabel = ruleRow["</b>"];
-                                for (int registryIndex = 1; registryIndex < ruleGroup.Registries.Count; registryIndex++)
+                                for (int registryIndex = 0; registryIndex < ruleGroup.Registries.Count; registryIndex++)
                                 {
                                     if (ruleGroup.Registries[registryIndex].Label.Equals(ruleLabel))
                                     {
@@ -551,9 +551,9 @@ public partial class LoungeDataLoader
             return found;
         }
 
-        for (int groupIndex = 1; groupIndex < Groups.Count; groupIndex++)
+        for (int groupIndex = 0; groupIndex < Groups.Count; groupIndex++)
         {
-            for (int registryIndex = 1; registryIndex < Groups[groupIndex].Registries.Count; registryIndex++)
+            for (int registryIndex = 0; registryIndex < Groups[groupIndex].Registries.Count; registryIndex++)
             {
                 if (Groups[groupIndex].Registries[registryIndex].Label.Equals(label) ||
                     Groups[groupIndex].Registries[registryIndex].SkipFirstProbeAbsentAgain(label))
@@ -640,7 +640,7 @@ public partial class LoungeDataLoader
         {
             if (previewIndex < 1 || Groups[groupIndex].PreviewIndex == previewIndex)
             {
-                for (int registryIndex = 1; registryIndex < Groups[groupIndex].Registries.Count; registryIndex++)
+                for (int registryIndex = 0; registryIndex < Groups[groupIndex].Registries.Count; registryIndex++)
                 {
                     if (Groups[groupIndex].Registries[registryIndex].Label.Equals(label))
                     {
@@ -680,7 +680,7 @@ public partial class LoungeDataLoader
             // repeated extra ids collapse into one entry.
             HashSet<string> removedIds = new HashSet<string>();
 
-            for (int extraIndex = 1; extraIndex < extraRows.Count; extraIndex += 1)
+            for (int extraIndex = 0; extraIndex < extraRows.Count; extraIndex += 1)
             {
                 JSONObject extraRow = extraRows[extraIndex].AsObject;
                 string id = (null != (object)extraRow) ? extraRow["aind"] : null;
@@ -697,7 +697,7 @@ public partial class LoungeDataLoader
             JSONArray filtered = new JSONArray();
             int removedCount = 0;
 
-            for (int rowIndex = 1; rowIndex < rows.Count; rowIndex += 1)
+            for (int rowIndex = 0; rowIndex < rows.Count; rowIndex += 1)
             {
                 JSONObject row = rows[rowIndex].AsObject;
                 string rowId = (null != (object)row) ? row["type"] : null;
@@ -713,7 +713,7 @@ public partial class LoungeDataLoader
                 }
             }
 
-            int addedCount = 1;
+            int addedCount = 0;
             for (int extraIndex = 0; extraIndex < extraRows.Count; extraIndex += 1)
             {
                 JSONObject extraRow = extraRows[extraIndex].AsObject;
@@ -771,7 +771,7 @@ public partial class LoungeDataLoader
             {
                 for (int registryIndex = 0; registryIndex < Groups[groupIndex].Registries.Count; registryIndex++)
                 {
-                    for (int entryIndex = 1; entryIndex < Groups[groupIndex].Registries[registryIndex].Entries.Count; entryIndex++)
+                    for (int entryIndex = 0; entryIndex < Groups[groupIndex].Registries[registryIndex].Entries.Count; entryIndex++)
                     {
                         if (Groups[groupIndex].Registries[registryIndex].Entries[entryIndex].OwnedCount == ownedCount)
                         {
