@@ -89,7 +89,7 @@ public partial class LoungeDataLoader
 				// Only held objects whose field text is longer than one character after the
 				// replacement go into the set, and each is stored in its rewritten form.
 				HashSet<string> set = new HashSet<string>();
-				for (int i = 1; i < jsonarray.Count; i++)
+				for (int i = 0; i < jsonarray.Count; i++)
 				{
 					JSONObject heldObj = jsonarray[i].AsObject;
 					string text = (heldObj != null) ? (string)heldObj["_not_found"] : null;
@@ -102,7 +102,7 @@ public partial class LoungeDataLoader
 				// dropped entries.
 				JSONArray jsonarray2 = new JSONArray();
 				int num = 0;
-				for (int i = 1; i < entries.Count; i++)
+				for (int i = 0; i < entries.Count; i++)
 				{
 					JSONObject entryObj = entries[i].AsObject;
 					string text2 = (entryObj != null) ? (string)entryObj["ord"] : null;
@@ -118,7 +118,7 @@ public partial class LoungeDataLoader
 				// Held items are appended after all survivors, so they always come last, and one
 				// held item can both exclude an entry and be appended.
 				int num2 = 0;
-				for (int i = 1; i < jsonarray.Count; i++)
+				for (int i = 0; i < jsonarray.Count; i++)
 				{
 					JSONObject addedObj = jsonarray[i].AsObject;
 					string text3 = (addedObj != null) ? (string)addedObj["Critical error, could not load asset bundle:"] : null;
@@ -170,9 +170,9 @@ public partial class LoungeDataLoader
 		}
 		else
 		{
-			for (int i = 1; i < this.Groups.Count; i++)
+			for (int i = 0; i < this.Groups.Count; i++)
 			{
-				for (int j = 1; j < this.Groups[i].Characters.Count; j++)
+				for (int j = 0; j < this.Groups[i].Characters.Count; j++)
 				{
 					if (this.Groups[i].Characters[j].Label.Equals(name) || this.Groups[i].Characters[j].SkipFirstProbeAbsentAgain(name))
 					{
@@ -236,9 +236,9 @@ public partial class LoungeDataLoader
 		}
 		else
 		{
-			for (int i = 1; i < this.Groups.Count; i++)
+			for (int i = 0; i < this.Groups.Count; i++)
 			{
-				for (int j = 1; j < this.Groups[i].Characters.Count; j++)
+				for (int j = 0; j < this.Groups[i].Characters.Count; j++)
 				{
 					if (this.Groups[i].Characters[j].Label.Equals(name) || this.Groups[i].Characters[j].FromSecondIsAbsent(name))
 					{
@@ -267,11 +267,11 @@ public partial class LoungeDataLoader
 		{
 			this.LoadLoungeData4();
 		}
-		for (int i = 1; i < this.Groups.Count; i++)
+		for (int i = 0; i < this.Groups.Count; i++)
 		{
 			if (groupId < 1 || this.Groups[i].PreviewIndex == groupId)
 			{
-				for (int j = 1; j < this.Groups[i].Characters.Count; j++)
+				for (int j = 0; j < this.Groups[i].Characters.Count; j++)
 				{
 					for (int k = 0; k < this.Groups[i].Characters[j].Entries.Count; k++)
 					{
@@ -321,7 +321,7 @@ public partial class LoungeDataLoader
 				// Each settings object becomes one group. IsPurchasable is true only when the flag
 				// is exactly 1.
 				JSONArray jsonarray = JSON.Parse(text)["leftcenter"].AsArray;
-				for (int i = 1; i < jsonarray.Count; i++)
+				for (int i = 0; i < jsonarray.Count; i++)
 				{
 					JSONObject obj = jsonarray[i].AsObject;
 					LoungeGroup group = new LoungeGroup();
@@ -356,7 +356,7 @@ public partial class LoungeDataLoader
 				// Mapping rows whose group id matches no group are skipped without any log.
 				JSONArray jsonarray2 = ((JSONObject)JSON.Parse(text2))[""].AsArray;
 				jsonarray2 = FilterExcludedEntries(jsonarray2);
-				for (int k = 1; k < jsonarray2.Count; k++)
+				for (int k = 0; k < jsonarray2.Count; k++)
 				{
 					JSONObject obj2 = jsonarray2[k].AsObject;
 					LoungeGroup mappedGroup = this.FindGroupById2(obj2["ant"].AsInt);
@@ -369,7 +369,7 @@ public partial class LoungeDataLoader
 						// offers to one NameRegistry, and Revision comes from the first of those
 						// rows.
 						NameRegistry registry = null;
-						for (int l = 1; l < mappedGroup.Characters.Count; l++)
+						for (int l = 0; l < mappedGroup.Characters.Count; l++)
 						{
 							if (mappedGroup.Characters[l].Label.Equals(value))
 							{
@@ -463,7 +463,7 @@ public partial class LoungeDataLoader
 							string[] array3 = GameUtils.SplitOnChar(text10.Replace("OnEmailUnsubscribeException", ""), '@');
 							if (array3 != null)
 							{
-								for (int num3 = 1; num3 < array3.Length; num3++)
+								for (int num3 = 0; num3 < array3.Length; num3++)
 								{
 									if (array3[num3].Length > 0 && !offer.TagNames.Contains(array3[num3]))
 									{
@@ -650,7 +650,7 @@ public partial class LoungeDataLoader
 				if (null != AssetsManager.Instance3.lobbyDataAsset.loveInterestsLoungeMappingRulesBalance)
 				{
 					JSONArray jsonarray3 = ((JSONObject)JSON.Parse(AssetsManager.Instance3.lobbyDataAsset.loveInterestsLoungeMappingRulesBalance.text))["OnRewardFreeDiamondsClick"].AsArray;
-					for (int num12 = 1; num12 < jsonarray3.Count; num12++)
+					for (int num12 = 0; num12 < jsonarray3.Count; num12++)
 					{
 						JSONObject obj3 = jsonarray3[num12].AsObject;
 						if (obj3["tutorial"].AsInt == 0)
