@@ -97,6 +97,11 @@ public struct ObfuscatedFloat
         offset = Random.Range(-1000, 1000);
         // Example: value 5 with offset 300 stores 305, and Value() later returns 305 - 300 = 5.
         this.encodedValue = value + offset;
+        while (offset != 0f && encodedValue - offset != value)
+        {
+            offset = (int)(offset / 2);
+            this.encodedValue = value + offset;
+        }
     }
 
     public static bool EqualTotalValue(ObfuscatedFloat left, ObfuscatedFloat right) =>
