@@ -180,8 +180,11 @@ public class PointerEventsController : MonoBehaviour, IPointerDownHandler, IPoin
         if (canPressItem)
         {
             thumbnailItem.FlashOnPointerUp(flashTimeOnPress);
-            thumbnailItem.OpenFocusPanelOnPointerUp();
-            FocusItem.isFocusOpened = true;
+            if (null == childSelectable || childSelectable.interactable)
+            {
+                thumbnailItem.OpenFocusPanelOnPointerUp();
+                FocusItem.isFocusOpened = true;
+            }
             canPressItem = false;
 
             if (isScaled)
