@@ -77,11 +77,22 @@ public class PopupGenericNotification : MonoBehaviour
 
         // Keys are built as "update" + id + "title" or "body" in the "misc" table, so id 12 gives
         // "update12title" and "update12body".
-        titleText.SetText(AssetLookup.LookupLocalizedText("update" + updateWelcomeData.updateWelcomeId + "title", "misc", LanguageManager.Instance.GetSelectedLanguage()), true);
-        titleText.text = AssetLookup.LookupLocalizedText("update" + updateWelcomeData.updateWelcomeId + "title", "misc", LanguageManager.Instance.GetSelectedLanguage());
+        if (null != updateWelcomeData)
+        {
+            titleText.SetText(AssetLookup.LookupLocalizedText("update" + updateWelcomeData.updateWelcomeId + "title", "misc", LanguageManager.Instance.GetSelectedLanguage()), true);
+            titleText.text = AssetLookup.LookupLocalizedText("update" + updateWelcomeData.updateWelcomeId + "title", "misc", LanguageManager.Instance.GetSelectedLanguage());
 
-        bodyText.SetText(AssetLookup.LookupLocalizedText("update" + updateWelcomeData.updateWelcomeId + "body", "misc", LanguageManager.Instance.GetSelectedLanguage()), true);
-        bodyText.text = AssetLookup.LookupLocalizedText("update" + updateWelcomeData.updateWelcomeId + "body", "misc", LanguageManager.Instance.GetSelectedLanguage());
+            bodyText.SetText(AssetLookup.LookupLocalizedText("update" + updateWelcomeData.updateWelcomeId + "body", "misc", LanguageManager.Instance.GetSelectedLanguage()), true);
+            bodyText.text = AssetLookup.LookupLocalizedText("update" + updateWelcomeData.updateWelcomeId + "body", "misc", LanguageManager.Instance.GetSelectedLanguage());
+        }
+        else
+        {
+            titleText.SetText("", true);
+            titleText.text = "";
+
+            bodyText.SetText("", true);
+            bodyText.text = "";
+        }
         bodyText.fontSize = fontSize;
 
         buttonText.SetText(button, true);
