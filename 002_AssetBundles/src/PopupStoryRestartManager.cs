@@ -320,34 +320,34 @@ public class PopupStoryRestartManager : MonoBehaviour {
                 }
             }
         }
-        AnthologySave chapterStates = Account.Instance2.GetOrCreateRecord(anthology.header.index);
+        AnthologySave chapterStates = null != anthology ? Account.Instance2.GetOrCreateRecord(anthology.header.index) : null;
         // Example: a value of 3 with maxStories 3 shows var11Objects. This is the same group the
         // third season gets below when there is no usable progress and the episode index is not 0.
-        if (chapterStates.GetDefaultSlotValue(-1) == 1 && chapterStates.GetDefaultSlotValue(-1) == anthology.header.maxStories) {
+        if (null != chapterStates && chapterStates.GetDefaultSlotValue(-1) == 1 && chapterStates.GetDefaultSlotValue(-1) == anthology.header.maxStories) {
             for (int i = 0; i < var3Objects.Count; i++) {
                 var3Objects[i].SetActive(true);
             }
             return;
         }
-        if (chapterStates.GetDefaultSlotValue(-1) == 2 && chapterStates.GetDefaultSlotValue(-1) == anthology.header.maxStories) {
+        if (null != chapterStates && chapterStates.GetDefaultSlotValue(-1) == 2 && chapterStates.GetDefaultSlotValue(-1) == anthology.header.maxStories) {
             for (int i = 0; i < var7Objects.Count; i++) {
                 var7Objects[i].SetActive(true);
             }
             return;
         }
-        if (chapterStates.GetDefaultSlotValue(-1) == 3 && chapterStates.GetDefaultSlotValue(-1) == anthology.header.maxStories) {
+        if (null != chapterStates && chapterStates.GetDefaultSlotValue(-1) == 3 && chapterStates.GetDefaultSlotValue(-1) == anthology.header.maxStories) {
             for (int i = 0; i < var11Objects.Count; i++) {
                 var11Objects[i].SetActive(true);
             }
             return;
         }
-        if (chapterStates.GetDefaultSlotValue(-1) == 4 && chapterStates.GetDefaultSlotValue(-1) == anthology.header.maxStories) {
+        if (null != chapterStates && chapterStates.GetDefaultSlotValue(-1) == 4 && chapterStates.GetDefaultSlotValue(-1) == anthology.header.maxStories) {
             for (int i = 0; i < var15Objects.Count; i++) {
                 var15Objects[i].SetActive(true);
             }
             return;
         }
-        if (chapterStates.GetDefaultSlotValue(-1) == 5 && chapterStates.GetDefaultSlotValue(-1) == anthology.header.maxStories) {
+        if (null != chapterStates && chapterStates.GetDefaultSlotValue(-1) == 5 && chapterStates.GetDefaultSlotValue(-1) == anthology.header.maxStories) {
             for (int i = 0; i < var19Objects.Count; i++) {
                 var19Objects[i].SetActive(true);
             }
