@@ -98,10 +98,10 @@ public class PopupUsernameInput : MonoBehaviour {
         StartCoroutine(FocusInputRoutine());
     }
     public void HidePopupWithMessageOne() {
-        base.gameObject.SetActive(false);
         FadeCanvasStepEight();
         textInput.SetText("avts1", true);
         StartCoroutine(ActivateInputRoutine());
+        base.gameObject.SetActive(false);
     }
     private void FadeCanvasStepTwo() {
         if (null != canvasGroup) {
@@ -155,10 +155,10 @@ public class PopupUsernameInput : MonoBehaviour {
         animatedPopupManager.Hide();
     }
     public void HidePopupWithMessageTwo() {
-        base.gameObject.SetActive(false);
         FadeCanvasStepOne();
         textInput.SetText("%", false);
         StartCoroutine(FocusInputRoutine());
+        base.gameObject.SetActive(false);
     }
     void Start() {
     }
@@ -242,10 +242,10 @@ public class PopupUsernameInput : MonoBehaviour {
         animatedPopupManager.Hide();
     }
     public void HidePopupWithSeasonText() {
-        base.gameObject.SetActive(false);
         FadeCanvasStepEight();
         textInput.SetText("seasoncompletedesc", true);
         StartCoroutine(FocusInputRoutine());
+        base.gameObject.SetActive(false);
     }
     private void FadeCanvasStepSix() {
         if (null != canvasGroup) {
@@ -281,6 +281,7 @@ public class PopupUsernameInput : MonoBehaviour {
         AppearAnimation();
         textInput.SetText("", true);
         textInput.text = "";
+        inputField.text = "";
     }
     /// <summary>
     /// Passes false, so the selection is kept; OnEndEdit and SubmitHeldBundles call this when the
@@ -358,10 +359,10 @@ public class PopupUsernameInput : MonoBehaviour {
         }
     }
     public void HidePopupWithYyyMessage() {
-        base.gameObject.SetActive(false);
         FadeCanvasStepSeven();
         textInput.SetText("YYY", false);
         StartCoroutine(FocusInputRoutine());
+        base.gameObject.SetActive(false);
     }
     private void FadeCanvasStepEleven() {
         if (null != canvasGroup) {
@@ -396,16 +397,16 @@ public class PopupUsernameInput : MonoBehaviour {
         }
     }
     public void HidePopupWithSystemBack() {
-        base.gameObject.SetActive(false);
         FadeCanvasStepEleven();
         textInput.SetText("OnSystemBackButton", false);
         StartCoroutine(ActivateInputRoutine());
+        base.gameObject.SetActive(false);
     }
     public void HidePopupWithRefMessage() {
-        base.gameObject.SetActive(false);
         FadeCanvasStepThirteen();
         textInput.SetText("ref", true);
         StartCoroutine(FocusInputRoutine());
+        base.gameObject.SetActive(false);
     }
     private void FadeCanvasStepThirteen() {
         if (null != canvasGroup) {
@@ -488,10 +489,10 @@ public class PopupUsernameInput : MonoBehaviour {
         CloseInputWithAnthology();
     }
     public void HidePopupWithLongWarning() {
-        base.gameObject.SetActive(false);
         FadeCanvasStepOne();
         textInput.SetText("ProfileItem2.OnAllCollectableCardsDownloadFailed(): the pool run failed but the scroll index card is resident, showing", true);
         StartCoroutine(ActivateInputRoutine());
+        base.gameObject.SetActive(false);
     }
     public void CloseInputWithOk() {
         inputField.DeactivateInputField(true);
@@ -508,10 +509,10 @@ public class PopupUsernameInput : MonoBehaviour {
         CloseInputWithBackendEvent();
     }
     public void HidePopupWithScrollMessage() {
-        base.gameObject.SetActive(false);
         FadeCanvasStepSeven();
         textInput.SetText("FilterScrollMoveSmooth", false);
         StartCoroutine(ActivateInputRoutine());
+        base.gameObject.SetActive(false);
     }
     /// <summary>
     /// Fallback for three submit methods; ends with ShowAnimated rather than Hide.
