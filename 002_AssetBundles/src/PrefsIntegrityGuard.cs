@@ -43,7 +43,10 @@ public class PrefsIntegrityGuard
     {
       this.keys.Add(key);
     }
-    StoreChecksumState();
+    if (!PlayerPrefs.HasKey("CHECKSUM" + salt))
+    {
+      StoreChecksumState();
+    }
   }
   private string ComputeChecksum()
   {
