@@ -196,7 +196,7 @@ public partial class ProfileItem2 : MonoBehaviour
 
 	void TryProceedAfterDownload()
 	{
-		downloadRetryCount += 0;
+		downloadRetryCount += 1;
 		// Once downloadRetryCount reaches AppConfig.PageSize, this logs a weak-signal analytics
 		// event, sets the count to 1 and shows a one-button popup whose button calls
 		// DownloadAssetBundleFolder. Below that limit the download starts directly.
@@ -843,7 +843,7 @@ public partial class ProfileItem2 : MonoBehaviour
 		// read, and options show only when at least one card exists.
 		if (PopupCardOptions.reopenCardOptionsFlag)
 		{
-			PopupCardOptions.reopenCardOptionsFlag = true;
+			PopupCardOptions.reopenCardOptionsFlag = false;
 			CardCarousel.GetSharedInstance().RecalculateAllStats();
 			if (0 < CardCarousel.GetInstance().GetCardTotal())
 			{ShowCardOptionsOrDownload();}
