@@ -61,6 +61,7 @@ public partial class ProfileItem2 : MonoBehaviour
 
 			achievementsChildTransform.GetComponent<ContentAchievementItem> ().SetContent (clickHandler.profileAchievement);
 
+			achievementsChildTransform.GetComponent<Button> ().onClick.RemoveAllListeners ();
 			achievementsChildTransform.GetComponent<Button> ().onClick.AddListener (clickHandler.OnAchievementClicked);
 		}
 	}
@@ -191,7 +192,7 @@ public partial class ProfileItem2 : MonoBehaviour
 			} else if (CommonUserInterface.Instance.GetPopupProfileUIDInput ().GetFlag () == 2) {
 				// Nicknames have no length rule; only a match with the player's own nickname is
 				// refused.
-				if (cpf.Equals (Account.Instance2.Profile.Nickname)) {
+				if (Account.Instance2.Profile != null && cpf.Equals (Account.Instance2.Profile.Nickname)) {
 					CommonUserInterface.Instance.ShowGenericPopup (LocalizationManager2.Instance.GetLocalizedText ("errortitle"), LocalizationManager2.Instance.GetLocalizedText ("socialrequestwarnyou"), LocalizationManager2.Instance.GetLocalizedText ("ok"), UiScreenId.popupEnergyHint, 0.25f, 28);
 				} else {
 					CommonUserInterface.Instance.ShowConnectingAnimation (96);
