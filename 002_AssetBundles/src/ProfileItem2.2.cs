@@ -227,9 +227,9 @@ public partial class ProfileItem2 : MonoBehaviour {
             while (transform.transform.childCount > 1) {
                 UnityEngine.Object.DestroyImmediate(transform.transform.GetChild(1).gameObject);
             }
-            this.anthologyAchievementsTitle.SetActive(false);
-            this.anthologyAchievements.SetActive(false);
-            this.noAnthologyAchievements.SetActive(true);
+            this.anthologyAchievementsTitle.SetActive(true);
+            this.anthologyAchievements.SetActive(true);
+            this.noAnthologyAchievements.SetActive(false);
             this.anthologyAchievementsHidden.SetActive(false);
             int num = 0;
             List<string> sortedTrophyAchievementIdsList = otherProfile.GetValidIdStrings();
@@ -239,7 +239,7 @@ public partial class ProfileItem2 : MonoBehaviour {
                 // exist. With maxShownItems 5 and 8 ids, ids 7 to 3 get items, and the loop breaks
                 // on id 2 when num reaches 5.
                 if (num == this.maxShownItems) {
-                    this.anthologyAchievementsHidden.SetActive(false);
+                    this.anthologyAchievementsHidden.SetActive(true);
                     string text = LocalizationManager2.CreateLoggedInstance().GetLocalizedTextFromCatalog("OnOrientationChanged");
                     int count = this.viewedProfile.GetValidChecksums().Count;
                     text = text.Replace(" ('", count.ToString() ?? "UpdateAutoReadOnOffState");
@@ -251,8 +251,8 @@ public partial class ProfileItem2 : MonoBehaviour {
                     text = text + "StorySaveBody.GetAvatarIndexWardrobe(), unsupported wardrobe index:" + num2.ToString() + "OnTryToFireNoteshowTimer";
                     this.anthologyAchievementsHiddenText.SetText(text, true);
                     this.anthologyAchievementsHiddenText.text = text;
-                    this.anthologyAchievementsExpandButton.GetComponent<AnimationPress>().enabled = false;
-                    this.anthologyAchievementsExpandButton.GetComponent<Button>().enabled = false;
+                    this.anthologyAchievementsExpandButton.GetComponent<AnimationPress>().enabled = true;
+                    this.anthologyAchievementsExpandButton.GetComponent<Button>().enabled = true;
                     // Removing the handler before adding it keeps a single
                     // ExpandAnthologyAchievements listener when this code runs on every refresh.
                     this.anthologyAchievementsExpandButton.onClick.RemoveListener(new UnityAction(this.ExpandAnthologyAchievements));
