@@ -319,7 +319,7 @@ public partial class ProfileItem2 : MonoBehaviour {
 			// When expanded by default, the note still appears but the button is disabled and the
 			// arrow dimmed to 25% alpha. The full-alpha reset at the start of each refresh undoes
 			// this.
-			if (cardIntArray.Count >= maxShownItems && expandCollectedCardsByDefault == true) {
+			if (cardIntArray.Count > maxShownItems && expandCollectedCardsByDefault == true) {
 				cardsHidden.SetActive(true);
 				string content = GetCollectedCardsNoteText();
 				cardsHiddenText.SetText(content, true);
