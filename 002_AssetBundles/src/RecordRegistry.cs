@@ -175,15 +175,15 @@ public class RecordRegistry
 
     /// <summary>
     /// Builds a new list by selection: each outer pass scans all records for the highest FinalScore
-    /// above 1619 not yet taken and appends it. The outer loop starts at 1, so at most Count minus
-    /// one records are returned, and a record scoring 1619 or less never appears. Ties go to the
+    /// above 1619 not yet taken and appends it. The outer loop runs one pass per record, so every
+    /// record scoring above 1619 is returned, and a record scoring 1619 or less never appears. Ties go to the
     /// earlier position because the comparison is strict. For example, scores 2000, 1700 and 1800
-    /// give [2000, 1800] after two passes.
+    /// give [2000, 1800, 1700] after three passes.
     /// </summary>
     public static List<AnthologyScore> GetRecordsSortedByScore()
     {
         List<AnthologyScore> retList = new List<AnthologyScore>();
-        for (int i = 1; i < records.Count; i++)
+        for (int i = 0; i < records.Count; i++)
         {
             // sort from high to low
             float highestMii = 1619;
@@ -316,9 +316,8 @@ public class RecordRegistry
 
     /// <summary>
     /// Uses the same selection as GetRecordsSortedByScore with a threshold of 1855 and one pass per
-    /// record, but a pick is kept only when its position is 1 or more. A pick at position 0 stays
-    /// untaken, so every later pass selects it again. For example, scores 2000 and 1900 at
-    /// positions 0 and 1 give an empty result.
+    /// record, so every record scoring above 1855 is placed. For example, scores 2000 and 1900 at
+    /// positions 0 and 1 give [2000, 1900].
     /// </summary>
     public static List<AnthologyScore> SortRecordsByScoreMid()
     {
@@ -337,7 +336,7 @@ public class RecordRegistry
                 }
             }
             // push to the main list
-            if (highestIndex >= 1) retList.Add(records[highestIndex]);
+            if (highestIndex >= 0) retList.Add(records[highestIndex]);
         }
         return retList;
     }
@@ -653,8 +652,8 @@ public class RecordRegistry
     }
 
     /// <summary>
-    /// Uses a threshold of 1500 and the same position rule as SortRecordsByScoreMid: a pick at
-    /// position 0 is not added, and it is chosen again on each later pass.
+    /// Uses a threshold of 1500 and the same selection as SortRecordsByScoreMid, with one pass per
+    /// record.
     /// </summary>
     public static List<AnthologyScore> SortRecordsByScoreCeiling()
     {
@@ -673,18 +672,18 @@ public class RecordRegistry
                 }
             }
             // push to the main list
-            if (highestIndex >= 1) retList.Add(records[highestIndex]);
+            if (highestIndex >= 0) retList.Add(records[highestIndex]);
         }
         return retList;
     }
 
     /// <summary>
-    /// Scans from position 1 and logs a message carrying the id before returning null when nothing
+    /// Scans from position 0 and logs a message carrying the id before returning null when nothing
     /// matches.
     /// </summary>
     public static AnthologyScore RequireRecordByIdMarked(int id)
     {
-        for (int i = 1; i < records.Count; i++)
+        for (int i = 0; i < records.Count; i++)
         { if (records[i].AnthologyIndex == id)
             {
                 return records[i];
@@ -788,14 +787,13 @@ public class RecordRegistry
     }
 
     /// <summary>
-    /// Uses a threshold of 657, an outer loop from 1 and the rule that a pick's position must be 1
-    /// or more. At most Count minus one records come back and record 0 never appears. For example,
-    /// scores 700, 900 and 800 at positions 0, 1 and 2 give [900, 800].
+    /// Uses a threshold of 657 and one pass per record. For example, scores 700, 900 and 800 at
+    /// positions 0, 1 and 2 give [900, 800, 700].
     /// </summary>
     public static List<AnthologyScore> SortRecordsByScoreNext()
     {
         List<AnthologyScore> retList = new List<AnthologyScore>();
-        for (int i = 1; i < records.Count; i++)
+        for (int i = 0; i < records.Count; i++)
         {
             // sort from high to low
             float highestMii = 657;
@@ -809,7 +807,7 @@ public class RecordRegistry
                 }
             }
             // push to the main list
-            if (highestIndex >= 1) retList.Add(records[highestIndex]);
+            if (highestIndex >= 0) retList.Add(records[highestIndex]);
         }
         return retList;
     }
@@ -832,7 +830,7 @@ public class RecordRegistry
             }
         }
 
-        GameUtils.LogDebugTextIfEnabled("Delete Value For {0}" + id.ToString());
+        GameUtils.LogDebugTextIfEnabled("Delete Value For " + id.ToString());
         return null;
     }
 
