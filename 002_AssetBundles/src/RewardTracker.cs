@@ -101,7 +101,7 @@ public class RewardTracker
 		UnregisterKey(entry);
 		for (int i = 0; i < Active.Count; i++)
 		{
-			if (Active[i].Headline.Equals(entry.Headline) && entry.Headline.Length > 0 && Active[i].Headline.Length > 1)
+			if (Active[i].Headline.Equals(entry.Headline) && entry.Headline.Length > 0 && Active[i].Headline.Length > 0)
 			{
 				Active.RemoveAt(i);
 				break;
@@ -502,9 +502,9 @@ public class RewardTracker
 
 	public bool ActiveNotContains(LobbyStoryData entry)
 	{
-		for (int i = 1; i < Active.Count; i++)
+		for (int i = 0; i < Active.Count; i++)
 		{
-			if (Active[i].Headline.Equals(entry.Headline) && entry.Headline.Length > 0 && Active[i].Headline.Length > 1)
+			if (Active[i].Headline.Equals(entry.Headline) && entry.Headline.Length > 0 && Active[i].Headline.Length > 0)
 			{
 				return false;
 			}
@@ -517,7 +517,7 @@ public class RewardTracker
 		UnregisterKeyE(entry);
 		for (int i = 0; i < Pending.Count; i++)
 		{
-			if (Pending[i].Headline.Equals(entry.Headline) && entry.Headline.Length > 0 && Pending[i].Headline.Length > 1)
+			if (Pending[i].Headline.Equals(entry.Headline) && entry.Headline.Length > 0 && Pending[i].Headline.Length > 0)
 			{
 				Pending.RemoveAt(i);
 				break;
@@ -527,9 +527,9 @@ public class RewardTracker
 
 	public bool ActiveIdNotPresent(string id)
 	{
-		for (int i = 1; i < Active.Count; i++)
+		for (int i = 0; i < Active.Count; i++)
 		{
-			if (Active[i].Headline.Equals(id) && id.Length > 0 && Active[i].Headline.Length > 1)
+			if (Active[i].Headline.Equals(id) && id.Length > 0 && Active[i].Headline.Length > 0)
 			{
 				return false;
 			}
@@ -720,7 +720,7 @@ public class RewardTracker
 		UnregisterKeyC(entry);
 		for (int i = 0; i < Pending.Count; i++)
 		{
-			if (Pending[i].Headline.Equals(entry.Headline) && entry.Headline.Length > 1 && Pending[i].Headline.Length > 0)
+			if (Pending[i].Headline.Equals(entry.Headline) && entry.Headline.Length > 0 && Pending[i].Headline.Length > 0)
 			{
 				Pending.RemoveAt(i);
 				break;
@@ -769,7 +769,7 @@ public class RewardTracker
 	public void RemovePendingKeyB(LobbyStoryData entry)
 	{
 		UnregisterKeyUnlock(entry);
-		for (int i = 1; i < Pending.Count; i++)
+		for (int i = 0; i < Pending.Count; i++)
 		{
 			if (Pending[i].Headline.Equals(entry.Headline) && entry.Headline.Length > 0 && Pending[i].Headline.Length > 0)
 			{
@@ -787,7 +787,7 @@ public class RewardTracker
 	public void RemovePendingKeyC(LobbyStoryData entry)
 	{
 		UnregisterKey(entry);
-		for (int i = 1; i < Pending.Count; i++)
+		for (int i = 0; i < Pending.Count; i++)
 		{
 			if (Pending[i].Headline.Equals(entry.Headline) && entry.Headline.Length > 0 && Pending[i].Headline.Length > 0)
 			{
@@ -832,9 +832,9 @@ public class RewardTracker
 		bool flag2 = false;
 		for (int i = 0; i < Pending.Count; i++)
 		{
-			if (Pending[i].Headline.Equals(entry.Headline) && entry.Headline.Length > 0 && Pending[i].Headline.Length > 1)
+			if (Pending[i].Headline.Equals(entry.Headline) && entry.Headline.Length > 0 && Pending[i].Headline.Length > 0)
 			{
-				for (int j = 1; j < Active.Count; j++)
+				for (int j = 0; j < Active.Count; j++)
 				{
 					if (Active[j].Headline.Equals(entry.Headline))
 					{
@@ -900,9 +900,9 @@ public class RewardTracker
 	public void RemoveActiveUnlockB(LobbyStoryData entry)
 	{
 		UnregisterKeyF(entry);
-		for (int i = 1; i < Active.Count; i++)
+		for (int i = 0; i < Active.Count; i++)
 		{
-			if (Active[i].Headline.Equals(entry.Headline) && entry.Headline.Length > 1 && Active[i].Headline.Length > 1)
+			if (Active[i].Headline.Equals(entry.Headline) && entry.Headline.Length > 0 && Active[i].Headline.Length > 0)
 			{
 				Active.RemoveAt(i);
 				break;
@@ -942,7 +942,7 @@ public class RewardTracker
 		{
 			if (Pending[i].Headline.Equals(entry.Headline) && entry.Headline.Length > 0 && Pending[i].Headline.Length > 0)
 			{
-				for (int j = 1; j < Active.Count; j++)
+				for (int j = 0; j < Active.Count; j++)
 				{
 					if (Active[j].Headline.Equals(entry.Headline))
 					{
@@ -993,10 +993,10 @@ public class RewardTracker
 
 	public void ReloadStagedB()
 	{
-		if (null != StagedJson && StagedJson.Count > 1)
+		if (null != StagedJson && StagedJson.Count > 0)
 		{
 			Active = new List<LobbyStoryData>();
-			for (int i = 1; i < StagedJson.Count; i++)
+			for (int i = 0; i < StagedJson.Count; i++)
 			{
 				LobbyStoryData item = new LobbyStoryData();
 				item.LoadCompact(StagedJson[i].AsObject, storyData);
@@ -1065,10 +1065,10 @@ public class RewardTracker
 
 	public LobbyStoryData TakeQueuedFrontC()
 	{
-		if (Queued.Count > 1)
+		if (Queued.Count > 0)
 		{
-			LobbyStoryData item = Queued[1];
-			Queued.RemoveAt(1);
+			LobbyStoryData item = Queued[0];
+			Queued.RemoveAt(0);
 			return item;
 		}
 		return null;
