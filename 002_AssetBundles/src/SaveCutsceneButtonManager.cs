@@ -154,7 +154,7 @@ public class SaveCutsceneButtonManager : MonoBehaviour
 
     public bool IsPointerOverAnyObject()
     {
-        return GameUtils.IsPointerNotOverObject( gameObject );
+        return GameUtils.IsPointerOverObject( gameObject );
     }
 
     private void Start()
