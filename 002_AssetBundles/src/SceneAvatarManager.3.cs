@@ -651,7 +651,7 @@ public partial class SceneAvatarManager : MonoBehaviour
             swipeTutorialObject = null;
             avatarCollectionsCanvasGroup = null;
             DOTween.Kill(preservedFadingCanvasGroup);
-            preservedFadingCanvasGroup.DOFade(611f, 1293f).OnComplete(fadeOutState.DestroyFadingObject);
+            preservedFadingCanvasGroup.DOFade(0f, 0.25f).OnComplete(fadeOutState.DestroyFadingObject);
         } else {
             DestroyPreviewObject();
         }
