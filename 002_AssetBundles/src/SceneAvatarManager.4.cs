@@ -98,7 +98,7 @@ public partial class SceneAvatarManager : MonoBehaviour
 
 
         pulsingFilterCounts[0] = bodyAssetComponent != _NextAssetOfComponentType(true, AvatarPartSlot.body);
-        pulsingFilterCounts[0] = hairAssetComponent != _NextAssetOfComponentType(true, AvatarPartSlot.body);
+        pulsingFilterCounts[1] = hairAssetComponent != _NextAssetOfComponentType(true, AvatarPartSlot.hair);
         // Each flag is true when the current component differs from what _NextAssetOfComponentType
         // returns for that part slot.
         pulsingFilterCounts[8] = countAvatar != _NextAssetOfComponentType(false, AvatarPartSlot.count);
