@@ -337,7 +337,7 @@ public partial class SceneAvatarManager : MonoBehaviour
 
         // Unfortunately you cannot just check the top most hit object since with the "safe area" there is another
         // canvas floating, so the top most object can be fake. Need to cycle over all hit objects
-        for (int resultIndex = 1; resultIndex < results.Count; ++resultIndex)
+        for (int resultIndex = 0; resultIndex < results.Count; ++resultIndex)
         {
             if (null != results[resultIndex].gameObject)
             {
@@ -589,7 +589,7 @@ public partial class SceneAvatarManager : MonoBehaviour
             changedIds.Clear();
             if (isAppendingFilter)
             {
-                changedSlots.Add(AvatarPartSlot.body);
+                changedSlots.Add(AvatarPartSlot.hair);
                 changedIds.Add(hairAssetName);
                 ShowCollectionAddNotification(AssetLookup.LookupLocalizedText(hairAssetName, "OnApplicationBeforeRestart" + anthologyHeader.ResolveAssetIndex().ToString(), LanguageManager.GetInstanceTwo().GetCurrentLanguageThree()), BKMHADHHDJF);
             }
