@@ -31,7 +31,8 @@ public partial class SceneAvatarManager : MonoBehaviour
 		// The screen uncovered by this pop picks the branch. Returning to the story keeps the
 		// packs the player can still use; returning to the lobby destroys every pack listed in the
 		// header.
-		if(ScreenStack.PopScreenReturnPrevious() == UiScreenId.screenStory)
+		var previousScreen = ScreenStack.PopScreenReturnPrevious();
+		if(previousScreen == UiScreenId.screenStory)
 		{
 			ApplicationFocusManager.Deactivate();
 
@@ -135,7 +136,7 @@ public partial class SceneAvatarManager : MonoBehaviour
 					AssetsManager.Instance2.DestroyAssetBundleAssets(AssetBundleKind.AssetBundleAvatarExtensionPack, anthologyHeader.avatarScreenAvatarExtensionPacks[i]);
 			}
 		}
-		else if(ScreenStack.PopScreenReturnPrevious() == UiScreenId.screenLobby)
+		else if(previousScreen == UiScreenId.screenLobby)
 		{
 			// On the way back to the lobby, all header-listed packs and extension packs are
 			// destroyed with no checks. The story body id lists are not visited in this branch.
