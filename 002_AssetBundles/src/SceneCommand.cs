@@ -32,7 +32,7 @@ public class SceneCommand : CutsceneStep
 	{
 		if (!IsDone())
 		{
-			currentState = (StepState)(currentState + steps);
+			currentState = (StepState)System.Math.Min((int)currentState + steps, (int)StepState.done);
 		}
 	}
 
