@@ -20,9 +20,9 @@ using UnityEngine.UI;
 public partial class SceneLobbyManager2 : MonoBehaviour
 {
     /// <summary>
-    /// Reports whether a language is blocked for a chapter. After the range check, both the matched
-    /// and the unmatched paths return false, so true comes only from an out-of-range chapter or an
-    /// exception.
+    /// Reports whether a language is blocked for a chapter. After the range check, a matching
+    /// revision that lists the language returns false and one that does not returns true; true also
+    /// comes from an out-of-range chapter or an exception.
     /// </summary>
     bool IsLanguageBlockedInChapter(AssetStoryHeader assetStoryHeader, int chapterIndex, int tempSceneIndex, LanguageCode sceneType)
     {
@@ -44,9 +44,9 @@ public partial class SceneLobbyManager2 : MonoBehaviour
                 if (assetStoryHeader.chapterAssetPacks[chapterIndex].inkRevisions[j].revision == tempSceneIndex ||
                     1 >= tempSceneIndex)
                 {
-                    // The scan starts at k = 1, so element 0 of supportedLanguages is never
+                    // The scan starts at k = 0, so every element of supportedLanguages is
                     // compared with sceneType.
-                    for (int k = 1; k < assetStoryHeader.chapterAssetPacks[chapterIndex].inkRevisions[j].supportedLanguages.Count; ++k)
+                    for (int k = 0; k < assetStoryHeader.chapterAssetPacks[chapterIndex].inkRevisions[j].supportedLanguages.Count; ++k)
                     {
                         if (sceneType == assetStoryHeader.chapterAssetPacks[chapterIndex].inkRevisions[j].supportedLanguages[k])
                         {
@@ -55,7 +55,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
                     }
                     // Only the first matching revision is examined; older revisions with the same
                     // number are not reached.
-                    break;
+                    return true;
                 }
             }
             return false;
@@ -107,6 +107,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
                 centerFilterItem.GetComponent<FilterItem>().SetActiveFilter(true);
                 OnFilterLayoutComplete();
                 distance = 0;
+                break;
             }
             else
             {
@@ -275,8 +276,8 @@ public partial class SceneLobbyManager2 : MonoBehaviour
     }
 
     /// <summary>
-    /// Returns true only when play-forward is configured but unavailable in the current language,
-    /// or when an exception occurs. Every other path returns false.
+    /// Returns true when play-forward is configured but unavailable in the current language, when no
+    /// plan entry has a usable title, or when an exception occurs. Every other path returns false.
     /// </summary>
     private bool HasUnresolvedLobbyText()
     {
@@ -306,9 +307,9 @@ public partial class SceneLobbyManager2 : MonoBehaviour
             }
             ExploreConceptCatalog playForwardAsset = AssetsManager.Instance2.lobbyDataAsset.GetPlayForwardProperties();
             LanguageCode languageCode = LanguageManager.GetInstanceTwo().GetCurrentLanguageTwo();
-            // Starts at index 1, so entry 0 of the plan is never read. A title counts only when it
+            // Starts at index 0, so every entry of the plan is read. A title counts only when it
             // has more than one character.
-            for (int i = 1; i < playForwardPreview2_assets.Count; ++i)
+            for (int i = 0; i < playForwardPreview2_assets.Count; ++i)
             {
                 string workTitle = playForwardAsset.ReadExplorePartZero(playForwardPreview2_assets[i].Label, languageCode);
                 if (null != workTitle && 1 < workTitle.Length)
@@ -316,9 +317,9 @@ public partial class SceneLobbyManager2 : MonoBehaviour
                     return false;
                 }
             }
-            // Reached when no entry had a usable title; the result is still false.
+            // Reached when no entry had a usable title; the result is true.
             GameUtils.LogDebugIfEnabled("mfs");
-            return false;
+            return true;
         }
         catch (Exception e)
         {
