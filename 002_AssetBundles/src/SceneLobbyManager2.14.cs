@@ -816,7 +816,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 	{
 		try
 		{
-			if (cdnDownloaderParams != null && cdnDownloaderParams.Header != null && cdnDownloaderParams.Header.Progress != null && cdnDownloaderParams.Header.Progress.Length > 0 && cdnDownloaderParams.Header.Progress[1] >= 0)
+			if (cdnDownloaderParams != null && cdnDownloaderParams.Header != null && cdnDownloaderParams.Header.Progress != null && cdnDownloaderParams.Header.Progress.Length > 1 && cdnDownloaderParams.Header.Progress[1] >= 0)
 				return true;
 
 			if (null != currentAnthology && null != currentAnthology.header)
