@@ -456,9 +456,9 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 						// returns to lobby mode.
 						if(storyHeader.chapterAssetPacks[chapterIndex].assetPacks.Count == 0)
 						{
+							GameUtils.LogDebugIfEnabled("Blocking automatic story load attempt for a chapter with 0 asset packs - story:" + Account.Instance2.ActiveAnthologyIndex + ", chapter:" + chapterIndex);
 							Account.Instance2.ActiveAnthologyIndex = -1;
 							downloadMode = StoryEntryMode.stayInLobby;
-							GameUtils.LogDebugIfEnabled("Blocking automatic story load attempt for a chapter with 0 asset packs - story:" + Account.Instance2.ActiveAnthologyIndex + ", chapter:" + chapterIndex);
 						}
 					}
 				}
@@ -661,7 +661,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 			return;
 		}
 		
-		if(passLevel < 0 || passLevel >= 0)
+		if(passLevel < 0)
 		{
 			return;
 		}
