@@ -155,7 +155,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour {
 		 // Three button states: when IsFdsmSet is true only the hidden button is shown. Otherwise
 		 // the available button is shown if the account has parts, and the offline button if it
 		 // has none.
-		 if (!GameBalance.Instance.IsFdsmSet()) { profileButtonHidden.gameObject.SetActive(false); if (!Account.Instance2.HasNoParts()) { profileButtonAvailable.gameObject.SetActive(true); profileButtonOffline.gameObject.SetActive(false); return; }; profileButtonAvailable.gameObject.SetActive(false); profileButtonOffline.gameObject.SetActive(true); return; }; profileButtonAvailable.gameObject.SetActive(false); profileButtonHidden.gameObject.SetActive(true); 
+		 if (!GameBalance.Instance.IsFdsmSet()) { profileButtonHidden.gameObject.SetActive(false); if (!Account.Instance2.HasNoParts()) { profileButtonAvailable.gameObject.SetActive(true); profileButtonOffline.gameObject.SetActive(false); return; }; profileButtonAvailable.gameObject.SetActive(false); profileButtonOffline.gameObject.SetActive(true); return; }; profileButtonAvailable.gameObject.SetActive(false); profileButtonOffline.gameObject.SetActive(false); profileButtonHidden.gameObject.SetActive(true); 
 
 
 	}
