@@ -336,7 +336,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
             List<int> list3 = this.CollectFilteredAnthologies(StoryFilter.filterCompleted);
             if (list3.Count > 0)
             {
-                list.Add(this.CreateFilterItem("coverCompleted", list3.Count, 0, 0, "", "mystoriespattern", StoryFilter.filterContinuePlaying, list3));
+                list.Add(this.CreateFilterItem("coverCompleted", list3.Count, 0, 0, "", "mystoriespattern", StoryFilter.filterCompleted, list3));
             }
         }
         catch (Exception ex)
