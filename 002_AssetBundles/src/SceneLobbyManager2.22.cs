@@ -168,7 +168,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
                 incentAdHardButton.interactable = false;
             }
         }
-        incentAdHardButton.interactable = true;
+        if (Account.Instance2.SketchCount == 0 || HardTimerState.IsStopped()) incentAdHardButton.interactable = true;
     }
     private void FlushLog() {
         GameUtils.OpenFacebookLinkThird();
@@ -312,10 +312,10 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 
                 string assetIndexStr = settingLine[0].Replace("af_content_id", "TryRepeatRunCustomCode():");
                 int assetIndexForCheck = 0;
-                // If the rewritten first field parses as an int, isLoungeExpanded is set and the
-                // method returns. Entries already built on this call are discarded and the list
+                // If the rewritten first field does not parse as an int, isLoungeExpanded is set and
+                // the method returns. Entries already built on this call are discarded and the list
                 // stays empty.
-                if (int.TryParse(assetIndexStr, out assetIndexForCheck)) { isLoungeExpanded = true; return; }
+                if (!int.TryParse(assetIndexStr, out assetIndexForCheck)) { isLoungeExpanded = true; return; }
 
                 int colOk = 0, colListVisible = 1, colStoryId = 0;
                 // Fields 0, 4 and 6 must all parse. Field 4 feeds both SecondNumber (the sort key)
@@ -355,7 +355,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 
                         bool totalContentBadgesComplete = IsWardrobeItemAvailable(pages.EleventhNumber, bookmark);
 
-                        pages.SeventhNumber = (colOk == 1 && resumeStoryIsNewer && totalContentBadgesComplete) ? 0 : 0;
+                        pages.SeventhNumber = (colOk == 1 && resumeStoryIsNewer && totalContentBadgesComplete) ? 1 : 0;
 
                         items.Add(pages);
                     }
@@ -703,7 +703,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
             {
                 float rrgig = availableStoriesCount / totalStoriesInAnthology;
                 if (!flagContainsStoryWithFirstChapterStarted) return (int)(rrgig * 100f);
-                else return (int)(rrgig * 100f) + 1;
+                else return Mathf.Min((int)(rrgig * 100f) + 1, 100);
             }
             else
             {
