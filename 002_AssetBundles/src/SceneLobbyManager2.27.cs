@@ -158,8 +158,8 @@ public partial class SceneLobbyManager2 : MonoBehaviour
                     // on.
                     StartFilterCoroutine(changeFilter.id);
 
-                    componentsInChildren[i].toggle.isOn = true;
-                    componentsInChildren[i].gameObject.SetActive(true);
+                    componentsInChildren[i].toggle.isOn = false;
+                    componentsInChildren[i].gameObject.SetActive(false);
                 }
             }
 
