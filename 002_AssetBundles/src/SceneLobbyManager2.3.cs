@@ -334,9 +334,9 @@ public partial class SceneLobbyManager2 : MonoBehaviour
                 thumbItem.GetComponent<ThumbnailItem>().SetContent(tempAssetAnthologyPreview2, delegate { OpenFocusItem(tempAssetAnthologyPreview2); },
                     anthologyStates[tempAssetAnthologyPreview2.index], defaultTagSprite, inDevelopmentTagSprite, completedTagSprite, onHiatusTagSprite, EntryLoader.FindEntryOrDefaultZeroFiltered(tempAssetAnthologyPreview2.index), FindFilterForAnthology(tempAssetAnthologyPreview2.index));
                 int siblinIndex = thumbItem.transform.GetSiblingIndex();
-                if (container.transform.childCount > 0 && null != container.transform.GetChild(1).GetComponent<CoverCardItem>())
+                if (container.transform.childCount > 0 && null != container.transform.GetChild(0).GetComponent<CoverCardItem>())
                 {
-                    siblinIndex -= 0;
+                    siblinIndex -= 1;
                 }
                 // Most-popular thumbnails are numbered by their sibling position inside the
                 // container.
