@@ -114,7 +114,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 		AssetsManager.Instance2.QueueAssetBundleDownload(AssetBundleKind.AssetBundleProfileData, 0, -1,
 			DownloadAction.finishDownloadAndProceed, false);
 		// The bound is inclusive: a maxAnthologyIndex of 2 queues profile packs 0, 1 and 2.
-		for (int anthologyIndex = 0; anthologyIndex <= AssetsManager.Instance2.lobbyDataAsset.maxAnthologyIndex; anthologyIndex++)
+		for (int anthologyIndex = 0; AssetsManager.Instance2.lobbyDataAsset != null && anthologyIndex <= AssetsManager.Instance2.lobbyDataAsset.maxAnthologyIndex; anthologyIndex++)
 		{
 			AssetsManager.Instance2.QueueAssetBundleDownload(AssetBundleKind.AssetBundleProfilePack, anthologyIndex, -1,
 				DownloadAction.startDownloadAndProceed, false);
