@@ -300,7 +300,10 @@ public partial class SceneLobbyManager2 : MonoBehaviour
         while (elapsed < 0.25f)
         {
             if (_content == null || _scroll == null)
+            {
+                scrollCoroutine = null;
                 yield break;
+            }
             if (Mathf.Abs(_content.anchoredPosition.y - lastY) > 0.5f)
             {
                 scrollCoroutine = null;
