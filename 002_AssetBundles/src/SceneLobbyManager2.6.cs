@@ -42,7 +42,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 
             // The first matching header decides the result. Either its seasons are summed and the
             // scan breaks, or it returns 1 because no save exists.
-            for (int i = 1; i < AssetsManager.Instance2.anthologyAssets.Count; i++)
+            for (int i = 0; i < AssetsManager.Instance2.anthologyAssets.Count; i++)
             {
                 if (AssetsManager.Instance2.anthologyAssets[i].header.index == anthologyIndex)
                 {
