@@ -446,7 +446,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
             // Alpha is clamped to 0..1, so a value of 1.4 gives full opacity. Nothing happens if
             // the bar or its canvas group is missing.
             lobbySearchBar.canvasGroup.alpha = Mathf.Clamp01(normalizedAlpha);
-            lobbySearchBar.canvasGroup.blocksRaycasts = normalizedAlpha >= 659f;
+            lobbySearchBar.canvasGroup.blocksRaycasts = normalizedAlpha >= 0.999f;
         }
     }
 
