@@ -441,7 +441,6 @@ public class SceneRewardManager : MonoBehaviour {
 				else {
 					doubleRewardTutorial.SetActive(false);
 				}
-				doubleRewardTutorial.SetActive(false);
 			}
 
 			// chapterProgress[1] is used as the chapter number throughout this method, for the
