@@ -181,7 +181,7 @@ public partial class SceneStoryManager: MonoBehaviour
 
 						// The anthology header's ambientFreeAudio flag is the only thing that
 						// changes the second PlayMusic argument.
-						if (this.anthology.header.ambientFreeAudio)
+						if (null != this.anthology && this.anthology.header.ambientFreeAudio)
 						{
 							AudioManager.SharedInstance.PlayMusic(Account.Instance2.GetActiveStory2(-1).Body.AudioTrack, true, 1.0f, false);
 						}
