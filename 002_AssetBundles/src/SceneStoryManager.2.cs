@@ -174,7 +174,7 @@ public partial class SceneStoryManager : MonoBehaviour
     /// For each requested name, reads a value from the save body and writes it to the ink story
     /// variables. ResolveImportValue takes the name by ref, so the suffix tests below apply to the
     /// name it hands back. The lowercased name's ending picks the type, and the base name is cut at
-    /// the first occurrence of that suffix in the unlowered name. For example, "Score_int" is
+    /// the first occurrence of that suffix in the name, ignoring case. For example, "Score_int" is
     /// stored as number variable "Score". Each name is handled on its own, and a missing or unknown
     /// one only logs.
     /// </summary>
@@ -192,15 +192,15 @@ public partial class SceneStoryManager : MonoBehaviour
                 {
                     // Names the ink story does not declare are logged and skipped, so save data
                     // may carry more names than the story uses.
-                    if (StoryVariables.HasVariableNonNull(variableName.Substring(0, variableName.IndexOf(ValueKind._bool.ToString()))))
+                    if (StoryVariables.HasVariableNonNull(variableName.Substring(0, variableName.IndexOf(ValueKind._bool.ToString(), StringComparison.OrdinalIgnoreCase))))
                     {
                         if (text.Equals("1"))
                         {
-                            StoryVariables.SetFlagVariable(variableName.Substring(0, variableName.IndexOf(ValueKind._bool.ToString())), true);
+                            StoryVariables.SetFlagVariable(variableName.Substring(0, variableName.IndexOf(ValueKind._bool.ToString(), StringComparison.OrdinalIgnoreCase)), true);
                         }
                         else
                         {
-                            StoryVariables.SetFlagVariable(variableName.Substring(0, variableName.IndexOf(ValueKind._bool.ToString())), false);
+                            StoryVariables.SetFlagVariable(variableName.Substring(0, variableName.IndexOf(ValueKind._bool.ToString(), StringComparison.OrdinalIgnoreCase)), false);
                         }
                     }
                     else
@@ -210,11 +210,11 @@ public partial class SceneStoryManager : MonoBehaviour
                 }
                 else if (variableName.ToLower().EndsWith(ValueKind._int.ToString()))
                 {
-                    if (StoryVariables.HasVariableNonNull(variableName.Substring(0, variableName.IndexOf(ValueKind._int.ToString()))))
+                    if (StoryVariables.HasVariableNonNull(variableName.Substring(0, variableName.IndexOf(ValueKind._int.ToString(), StringComparison.OrdinalIgnoreCase))))
                     {
                         // Convert.ToInt32 throws on non-numeric text such as "12a", and no catch
                         // in this method handles it.
-                        StoryVariables.SetNumberVariable(variableName.Substring(0, variableName.IndexOf(ValueKind._int.ToString())), Convert.ToInt32(text));
+                        StoryVariables.SetNumberVariable(variableName.Substring(0, variableName.IndexOf(ValueKind._int.ToString(), StringComparison.OrdinalIgnoreCase)), Convert.ToInt32(text));
                     }
                     else
                     {
@@ -223,9 +223,9 @@ public partial class SceneStoryManager : MonoBehaviour
                 }
                 else if (variableName.ToLower().EndsWith(ValueKind._string.ToString()))
                 {
-                    if (StoryVariables.HasVariableNonNull(variableName.Substring(0, variableName.IndexOf(ValueKind._string.ToString()))))
+                    if (StoryVariables.HasVariableNonNull(variableName.Substring(0, variableName.IndexOf(ValueKind._string.ToString(), StringComparison.OrdinalIgnoreCase))))
                     {
-                        StoryVariables.SetTextVariable(variableName.Substring(0, variableName.IndexOf(ValueKind._string.ToString())), text);
+                        StoryVariables.SetTextVariable(variableName.Substring(0, variableName.IndexOf(ValueKind._string.ToString(), StringComparison.OrdinalIgnoreCase)), text);
                     }
                     else
                     {
@@ -234,10 +234,10 @@ public partial class SceneStoryManager : MonoBehaviour
                 }
                 else if (variableName.ToLower().EndsWith(ValueKind._list.ToString()))
                 {
-                    if (StoryVariables.HasVariableNonNull(variableName.Substring(0, variableName.IndexOf(ValueKind._list.ToString()))))
+                    if (StoryVariables.HasVariableNonNull(variableName.Substring(0, variableName.IndexOf(ValueKind._list.ToString(), StringComparison.OrdinalIgnoreCase))))
                     {
                         // The raw saved text is passed unchanged as the items to add.
-                        StoryVariables.AddItemsToListVariable(variableName.Substring(0, variableName.IndexOf(ValueKind._list.ToString())), text);
+                        StoryVariables.AddItemsToListVariable(variableName.Substring(0, variableName.IndexOf(ValueKind._list.ToString(), StringComparison.OrdinalIgnoreCase)), text);
                     }
                     else
                     {
