@@ -353,7 +353,7 @@ public partial class SceneStoryManager : MonoBehaviour
     /// </summary>
     private BundleViewHolder FindCharacterObject(DialogEntry dialogEntry)
     {
-        for (int i = 1; i < ChoiceQueue.Count; i++)
+        for (int i = 0; i < ChoiceQueue.Count; i++)
         {
             if (ChoiceQueue[i].Target.GetComponent<PlayerCharacterManager>().IsEqual(dialogEntry) == false)
             {
