@@ -899,7 +899,7 @@ public partial class SceneStoryManager : MonoBehaviour
 			{
 				CustomFaderSettings otherSettings = anthology.header.customFaderSettings[i];
 				
-				if ((otherSettings != null) && (otherSettings.index >= 2) && (otherSettings.index < 100) && (otherSettings.assetIndex == faderSettings.assetIndex))
+				if ((otherSettings != null) && (otherSettings.index != faderSettings.index) && (otherSettings.index >= 2) && (otherSettings.index < 100) && (otherSettings.assetIndex == faderSettings.assetIndex))
 				{
 					return;
 				}
