@@ -391,10 +391,10 @@ public partial class SceneStoryManager : MonoBehaviour
 						{
 							storyProgress.Body.Effects[i].improvement = 0;
 						}
-						string varCon = (string)row["varCondition"];
+						string varCon = (row["varCondition"] != null) ? (string)row["varCondition"] : "";
 						varCon = varCon.Replace(" ", "");
 						int varConWanted = row["varConditionValue"].AsInt;
-						string varConLocked = (string)row["varConditionLocked"];
+						string varConLocked = (row["varConditionLocked"] != null) ? (string)row["varConditionLocked"] : "";
 						varConLocked = varConLocked.Replace(" ", "");
 						int varConmLockedWanted = row["varConditionLockedValue"].AsInt;
 						// An empty condition leaves the match relevant; otherwise the condition
