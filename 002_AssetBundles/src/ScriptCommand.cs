@@ -6,6 +6,7 @@
  */
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 
 public class ScriptCommand : CutsceneStep
@@ -74,11 +75,11 @@ public class ScriptCommand : CutsceneStep
             var alphaValues = LocalizationTextParser.SplitList(line, "alpha(", ')', true);
             if (alphaValues.Count > 0)
             {
-                AlphaStart = float.Parse(alphaValues[0]);
+                AlphaStart = float.Parse(alphaValues[0], CultureInfo.InvariantCulture);
             }
             if (alphaValues.Count > 1)
             {
-                AlphaTarget = float.Parse(alphaValues[1]);
+                AlphaTarget = float.Parse(alphaValues[1], CultureInfo.InvariantCulture);
             }
         }
         if (line.Contains("time"))
