@@ -73,6 +73,8 @@ public class ScrollView1Controller : MonoBehaviour, IBeginDragHandler, IDragHand
     private GameObject currentIndicator;
     private int currentIndicatorIndex;
     private Coroutine shuffleCoroutine;
+    private Coroutine scaleCoroutine;
+    private Coroutine slideCoroutine;
 
     [HideInInspector]
     public bool isOnShuffleClick; // help for on shuffle click first relocate rectTransform to its initial position on the center and then start shuffle animation. it has been fixed animation issue on shuffle button
@@ -418,9 +420,11 @@ public class ScrollView1Controller : MonoBehaviour, IBeginDragHandler, IDragHand
             float intialSelectedItemAlpha = selectedItem.GetComponent<CanvasGroup>().alpha;
             float endItemAlpha = 1;
 
-            StartCoroutine(TransitionTweeningScale(initialSelectedItemScale, EndItemScale, intialSelectedItemAlpha, endItemAlpha));
+            if (scaleCoroutine != null) StopCoroutine(scaleCoroutine);
+            scaleCoroutine = StartCoroutine(TransitionTweeningScale(initialSelectedItemScale, EndItemScale, intialSelectedItemAlpha, endItemAlpha));
 
-            StartCoroutine(StartAnimationSmooth(originalLargeItemsParentPosition, targetPosition));
+            if (slideCoroutine != null) StopCoroutine(slideCoroutine);
+            slideCoroutine = StartCoroutine(StartAnimationSmooth(originalLargeItemsParentPosition, targetPosition));
 
             CallHighLightEffectOnChildSnapTo(selectedItem);
         }
