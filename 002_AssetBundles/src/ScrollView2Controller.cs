@@ -47,6 +47,7 @@ public class ScrollView2Controller : MonoBehaviour, IBeginDragHandler, IDragHand
 
     private bool shakeFiltersIfFirst = false;
     private bool isStopShakeFilters = false;
+    private Coroutine filterMoveCoroutine;
 
     private IEnumerator FilterAnimationScrollMove(Vector3 startPosition, Vector3 endPosition, float transitionTime)
     {
@@ -218,7 +219,7 @@ public class ScrollView2Controller : MonoBehaviour, IBeginDragHandler, IDragHand
 
     public void SetItemOnCenter(Transform target, bool needResetToZero)
     {
-        StopCoroutine("FilterAnimationScrollMove");
+        if (filterMoveCoroutine != null) StopCoroutine(filterMoveCoroutine);
         StopCoroutine("FilterAnimationScrollMoveSmoothOnEndOfFrame");
         StopCoroutine("FilterAnimationScrollMoveSmooth");
 
@@ -239,12 +240,12 @@ public class ScrollView2Controller : MonoBehaviour, IBeginDragHandler, IDragHand
         // Ends any running shake before the centring lerp takes over filterItemsParent.
         isStopShakeFilters = true;
 
-        StartCoroutine(FilterAnimationScrollMove(start, end, timeOfFiltersTransition));
+        filterMoveCoroutine = StartCoroutine(FilterAnimationScrollMove(start, end, timeOfFiltersTransition));
     }
 
     public void SetItemOnCenterImmediate(Transform target)
     {
-        StopCoroutine("FilterAnimationScrollMove");
+        if (filterMoveCoroutine != null) StopCoroutine(filterMoveCoroutine);
         StopCoroutine("FilterAnimationScrollMoveSmoothOnEndOfFrame");
         StopCoroutine("FilterAnimationScrollMoveSmooth");
 
