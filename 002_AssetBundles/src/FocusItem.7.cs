@@ -259,7 +259,7 @@ public partial class FocusItem : MonoBehaviour
                     // Cut 3 more chars (I added three dots)
                     s = s.Remove(numCharactersFit - toAdd.Length);
                     // Remove the punctuation and spaces I think is annoying (dots at the end of a sentence)
-                    for (int c = toAdd.Length + 1; (Char.IsPunctuation(s[numCharactersFit - c]) || Char.IsWhiteSpace(s[numCharactersFit - c]));
+                    for (int c = toAdd.Length + 1; numCharactersFit - c >= 0 && (Char.IsPunctuation(s[numCharactersFit - c]) || Char.IsWhiteSpace(s[numCharactersFit - c]));
                           s = s.Remove(numCharactersFit - c), c++)
                     {
                         // actual work done in the for loop syntax
