@@ -345,7 +345,7 @@ public class ThumbnailItem : MonoBehaviour {
                 string ellipsis = "...";
                 if (textLength > truncationLimit) {
                     truncatedText = truncatedText.Remove(truncationLimit - ellipsis.Length);
-                    for (int nextCharacterToCheck = ellipsis.Length + 1; char.IsPunctuation(truncatedText[truncationLimit - nextCharacterToCheck]) || char.IsWhiteSpace(truncatedText[truncationLimit - nextCharacterToCheck]); truncatedText = truncatedText.Remove(truncationLimit - nextCharacterToCheck), ++nextCharacterToCheck) {
+                    for (int nextCharacterToCheck = ellipsis.Length + 1; truncationLimit - nextCharacterToCheck >= 0 && (char.IsPunctuation(truncatedText[truncationLimit - nextCharacterToCheck]) || char.IsWhiteSpace(truncatedText[truncationLimit - nextCharacterToCheck])); truncatedText = truncatedText.Remove(truncationLimit - nextCharacterToCheck), ++nextCharacterToCheck) {
                         ;
                     }
                     truncatedText += ellipsis;
