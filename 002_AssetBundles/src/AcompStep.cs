@@ -90,7 +90,7 @@ public class AcompStep : CutsceneStep
 	{
 		if (!IsDone())
 		{
-			State = (DialogueState)((int)State + amount);
+			State = (DialogueState)System.Math.Min((int)State + amount, (int)DialogueState.done);
 		}
 	}
 
