@@ -967,8 +967,8 @@ public class StoryDialogue: CutsceneStep
     }
     
     /// <summary>
-    /// Returns the member name, such as waitForInput; a value past done, which a large Advance step
-    /// can produce, prints as its number instead.
+    /// Returns the member name, such as waitForInput; a value that matches no member prints as its
+    /// number instead.
     /// </summary>
     public override string GetStateName()
     {
@@ -1001,15 +1001,15 @@ public class StoryDialogue: CutsceneStep
     }
 
     /// <summary>
-    /// Adds steps to the stage number without clamping. From show, Advance() gives showDialog and
-    /// Advance(3) gives executeChoice. From hide, Advance(2) gives 6, past done, where IsDone
-    /// reports false. A negative steps value moves backwards.
+    /// Adds steps to the stage number, stopping at done. From show, Advance() gives showDialog and
+    /// Advance(3) gives executeChoice. From hide, Advance(2) gives done. A negative steps value
+    /// moves backwards.
     /// </summary>
     public override void Advance(int steps = 1)
     {
         if (!IsDone())
         {
-            CurrentStep = (PresentationStep)((int)CurrentStep + steps);
+            CurrentStep = (PresentationStep)System.Math.Min((int)CurrentStep + steps, (int)PresentationStep.done);
         }
     }
 
