@@ -630,7 +630,7 @@ public class ContentFriendsPage : MonoBehaviour
 			cardItemGO.GetComponent<ContentCardItem>().onCardPressButton.onClick.AddListener(() => { profileItem2.OnCardClickFromFriends(id); });
 		}
 
-		if (wonCardIds.Count >= profileItem2.maxShownItems && ProfileItem2.expandCollectedCardsByDefault == true)
+		if (wonCardIds.Count > profileItem2.maxShownItems && ProfileItem2.expandCollectedCardsByDefault == true)
 		{
 			cardsHidden.SetActive(true);
 			string text = profileItem2.GetCollectedCardsNoteText();
