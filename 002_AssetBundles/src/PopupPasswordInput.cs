@@ -64,6 +64,7 @@ public class PopupPasswordInput : MonoBehaviour
         FadeIn();
         textInput.SetText("", true);
         textInput.text = "";
+        inputField.text = "";
     }
 
     private void Awake()
