@@ -41,6 +41,7 @@ public class PopupProfileCredoInput : MonoBehaviour
 		AppearInputFieldAnimation();
 		textInput.SetText("", true);
 		textInput.text = "";
+		inputField.text = "";
 	}
 
 	void OnDestroy()
