@@ -40,6 +40,7 @@ public class PopupProfileLoveInput : MonoBehaviour
 		AppearAnimation();
 		textInput.SetText("");
 		textInput.text = "";
+		inputField.text = "";
 	}
 	
 	void OnDestroy()
