@@ -419,6 +419,7 @@ public class PopupProfileMessageInput : MonoBehaviour
 		FadeIn();
 		textInput.SetText("");
 		textInput.text = "";
+		inputField.text = "";
 	}
 
 	public void RejectSd()
