@@ -33,6 +33,7 @@ public class PopupProfileNicknameInput : MonoBehaviour
 		FadeIn ();
 		textInput.SetText ("", true);
 		textInput.text = "";
+		inputField.text = "";
 	}
 	private void OnDestroy ()
 	{
