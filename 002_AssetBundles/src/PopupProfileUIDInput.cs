@@ -137,6 +137,7 @@ public class PopupProfileUIDInput : MonoBehaviour
         DOTweenUI();
         textInput.SetText("", true);
         textInput.text = "";
+        inputField.text = "";
     }
 
     public void DisappearAnimation()
