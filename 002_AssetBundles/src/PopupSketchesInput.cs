@@ -40,6 +40,7 @@ public class PopupSketchesInput : MonoBehaviour
         AppearAnimation();
         textInput.SetText("");
         textInput.text = "";
+        inputField.text = "";
     }
     public void Show()
     {
