@@ -93,6 +93,7 @@ public partial class BackendOperationsManager : MonoBehaviour
                 // object, so the server receives no "spld" field at all rather than a partial one.
                 cloudCodeData = new JSONObject();
                 GameUtils.LogException3(e);
+                rsa.Dispose();
             }
         }
 
@@ -142,6 +143,7 @@ public partial class BackendOperationsManager : MonoBehaviour
             {
                 cloudCodeData = new JSONObject();
                 GameUtils.LogException3(e);
+                rsa.Dispose();
             }
         }
 
@@ -192,6 +194,7 @@ public partial class BackendOperationsManager : MonoBehaviour
             {
                 cloudCodeData = new JSONObject();
                 GameUtils.LogException3(e);
+                rsa.Dispose();
             }
         }
 
@@ -254,6 +257,7 @@ public partial class BackendOperationsManager : MonoBehaviour
             {
                 cloudCodeData = new JSONObject();
                 GameUtils.LogException3(e);
+                rsa.Dispose();
             }
         }
 
@@ -327,6 +331,7 @@ public partial class BackendOperationsManager : MonoBehaviour
             {
                 cloudCodeData = new JSONObject();
                 GameUtils.LogExceptionWithPrefix(e);
+                rsa.Dispose();
             }
         }
 
@@ -517,6 +522,7 @@ public partial class BackendOperationsManager : MonoBehaviour
                 // request is sent with an empty object.
                 cloudCodeData = new JSONObject();
                 GameUtils.LogException3(e);
+                rsa.Dispose();
             }
         }
 
