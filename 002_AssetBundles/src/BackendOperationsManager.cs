@@ -137,6 +137,7 @@ public partial class BackendOperationsManager : MonoBehaviour
                 // carries no spld field.
                 obj = new JSONObject();
                 GameUtils.LogException3(ex);
+                cryptoServiceProvider.Dispose();
             }
         }
 
@@ -230,6 +231,7 @@ public partial class BackendOperationsManager : MonoBehaviour
                 // data.
                 obj = new JSONObject();
                 GameUtils.LogException3(ex);
+                cryptoServiceProvider.Dispose();
             }
         }
 
@@ -312,6 +314,7 @@ public partial class BackendOperationsManager : MonoBehaviour
             {
                 obj = new JSONObject();
                 GameUtils.LogException3(ex);
+                cryptoServiceProvider.Dispose();
             }
         }
 
@@ -387,6 +390,7 @@ public partial class BackendOperationsManager : MonoBehaviour
                 // failure.
                 obj = new JSONObject();
                 GameUtils.LogException3(ex);
+                cryptoServiceProvider.Dispose();
             }
         }
 
@@ -429,6 +433,7 @@ public partial class BackendOperationsManager : MonoBehaviour
             {
                 obj = new JSONObject();
                 GameUtils.LogException3(ex);
+                cryptoServiceProvider.Dispose();
             }
         }
 
@@ -484,6 +489,7 @@ public partial class BackendOperationsManager : MonoBehaviour
             {
                 obj = new JSONObject();
                 GameUtils.LogException3(ex);
+                cryptoServiceProvider.Dispose();
             }
         }
 
@@ -529,6 +535,7 @@ public partial class BackendOperationsManager : MonoBehaviour
             {
                 obj = new JSONObject();
                 GameUtils.LogException3(ex);
+                cryptoServiceProvider.Dispose();
             }
         }
 
@@ -597,6 +604,7 @@ public partial class BackendOperationsManager : MonoBehaviour
             {
                 obj = new JSONObject();
                 GameUtils.LogException3(ex);
+                cryptoServiceProvider.Dispose();
             }
         }
         App42Manager.Instance.PostponeCustomCode(BackendRequestKind.storyChapterComplete.ToString(), obj);
