@@ -114,6 +114,7 @@ public partial class BackendOperationsManager : MonoBehaviour {
 				// request below is still queued, just without the collection or encrypted field.
 				requestBody = new JSONObject();
 				GameUtils.LogException3(e);
+				lpEncryptionProvider.Dispose();
 			}
 		}
 		App42Manager.Instance.QueueCustomCodeSkippingFirst(BackendRequestKind.enableTapVideo.ToString(), requestBody);
@@ -233,6 +234,7 @@ catch(Exception e) {
 			catch(Exception e) {
 				requestBody = new JSONObject();
 				GameUtils.LogException3(e);
+				lpEncryptionProvider.Dispose();
 			}
 		}
 		App42Manager.Instance.RunCustomCode(BackendRequestKind.checkForCards.ToString(), requestBody, 2, AppConfig.ReviewPromptCount, null, successEvent, failureEvent, false, "gamepassdurationtitle");
@@ -264,6 +266,7 @@ catch(Exception e) {
 			catch(Exception e) {
 				requestBody = new JSONObject();
 				GameUtils.LogException3(e);
+				lpEncryptionProvider.Dispose();
 			}
 		}
 		App42Manager.Instance.QueueCustomCode(BackendRequestKind.basicSync.ToString(), GetBasicSyncCallParamsFlags(false, true))
@@ -294,6 +297,7 @@ catch(Exception e) {
 			catch(Exception e) {
 				requestBody = new JSONObject();
 				GameUtils.LogException3(e);
+				lpEncryptionProvider.Dispose();
 			}
 		}
 		App42Manager.Instance.QueueCustomCode(BackendRequestKind.basicSync.ToString(), GetBasicSyncCallParamsFlags(false, true))
@@ -534,6 +538,7 @@ catch(Exception e) {
 			catch(Exception e) {
 				requestBody = new JSONObject();
 				GameUtils.LogException3(e);
+				lpEncryptionProvider.Dispose();
 			}
 		}
 		App42Manager.Instance.RunCustomCode(BackendRequestKind.getMessagingHistory.ToString(), requestBody, 2, AppConfig.ReviewPromptCount, null, successEvent, failureEvent, false, "");
@@ -564,6 +569,7 @@ catch(Exception e) {
 				// from being queued at all.
 				requestBody = new JSONObject();
 				GameUtils.LogException3(e);
+				lpEncryptionProvider.Dispose();
 			}
 		}
 		// In SimpleJSON a missing key compares equal to null, so this catches both a failed
@@ -617,6 +623,7 @@ catch(Exception e) {
 			catch(Exception e) {
 				requestBody = new JSONObject();
 				GameUtils.LogException3(e);
+				lpEncryptionProvider.Dispose();
 			}
 		}
 		// A partialSync built with BuildSyncPayload(false, false) is queued first. keepTutorialPad
