@@ -109,6 +109,7 @@ public partial class BackendOperationsManager : MonoBehaviour
                 // the request below is still sent but carries none of the fields built above.
                 parameters = new JSONObject();
                 GameUtils.LogException3(ex2);
+                rsacryptoServiceProvider.Dispose();
             }
         }
 
@@ -281,6 +282,7 @@ public partial class BackendOperationsManager : MonoBehaviour
                 // startPlayChapter is still queued with an empty object.
                 paramsPlay = new JSONObject();
                 GameUtils.LogException3(ex2);
+                rsacryptoServiceProvider.Dispose();
             }
         }
 
