@@ -23,7 +23,7 @@ public class ProgressCommand : CutsceneStep
 		// done.
 		if (!IsDone())
 		{
-			currentState = (StepState)(currentState + steps);
+			currentState = (StepState)System.Math.Min((int)currentState + steps, (int)StepState.done);
 		}
 	}
 
