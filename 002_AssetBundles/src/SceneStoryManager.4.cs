@@ -317,7 +317,7 @@ public partial class SceneStoryManager : MonoBehaviour
 		ReplaceDisappearingNpcs();
 		// Ambient music is played only when the progress names a track and the anthology header
 		// allows ambient audio. The fade to the saved volume always runs.
-		if (Account.Instance2.GetActiveStory2(-1).Body.AudioTrack.Length > 0 && anthology.header.ambientFreeAudio)
+		if (Account.Instance2.GetActiveStory2(-1).Body.AudioTrack.Length > 0 && null != anthology && anthology.header.ambientFreeAudio)
 		{
 			AudioManager.SharedInstance.PlayMusic(Account.Instance2.GetActiveStory2(-1).Body.AudioTrack, true, 1f, false);
 		}
