@@ -322,7 +322,7 @@ public partial class SceneStoryManager : MonoBehaviour
         }
 
         // play ambient sounds
-        if (ScreenOverlay.GetLastEntry().GetStep().Type != CutsceneStep.CommandType.avatarSetup && Account.Instance2.GetActiveStory2(-1).Body.AudioTrack.Length > 0 && anthology.header.ambientFreeAudio)
+        if (ScreenOverlay.GetLastEntry().GetStep().Type != CutsceneStep.CommandType.avatarSetup && Account.Instance2.GetActiveStory2(-1).Body.AudioTrack.Length > 0 && null != anthology && anthology.header.ambientFreeAudio)
         {
             AudioManager.SharedInstance.PlayMusic(Account.Instance2.GetActiveStory2(-1).Body.AudioTrack, true, 1f, false);
         }
