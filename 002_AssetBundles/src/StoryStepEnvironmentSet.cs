@@ -298,7 +298,7 @@ public class StoryStepEnvironmentSet : CutsceneStep
                 {
                     // A value that fails to convert is logged, MorphSpeed keeps its previous value
                     // and construction continues.
-                    MorphSpeed = (float)System.Convert.ToDouble(morphParams[1]);
+                    MorphSpeed = (float)System.Convert.ToDouble(morphParams[1], System.Globalization.CultureInfo.InvariantCulture);
                 }
                 catch (System.Exception e)
                 {
@@ -312,7 +312,7 @@ public class StoryStepEnvironmentSet : CutsceneStep
                 try
                 {
                     // Same handling as speed: on failure MorphStrength keeps its previous value.
-                    MorphStrength = (float)System.Convert.ToDouble(morphParams[2]);
+                    MorphStrength = (float)System.Convert.ToDouble(morphParams[2], System.Globalization.CultureInfo.InvariantCulture);
                 }
                 catch (System.Exception e)
                 {
