@@ -34,7 +34,10 @@ public class TimedStep : CutsceneStep {
 	public TimedStep(string command)
 	{
 		Type = CutsceneStep.CommandType.npcFadeIn;
-		Duration = LocalizationTextParser.ParseFirstFloat(command, "time(", ')', true);
+		if (command.Contains("time("))
+		{
+			Duration = LocalizationTextParser.ParseFirstFloat(command, "time(", ')', true);
+		}
 		Duration *= AppManager.Instance.debugSettings.FDICLAMKKPP(1f);
 	}
 
