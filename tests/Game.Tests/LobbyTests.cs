@@ -136,4 +136,13 @@ public class LobbyTests
         // the server started the chapter: the lobby brings the story's splash, where the chapter goes on
         Assert.True(run.IndexOf("scene loaded: SceneStory0Splash", run.IndexOf("> tap SceneLobbyManager2.OnPlayClick")) > 0);
     }
+
+    [Fact]
+    public void AStoryMarkedFavouriteShowsSoWhenItsFocusCardOpensAgain()
+    {
+        using var run = new GameRun();
+        PlayOnboarded("tap ThumbnailItem#3.OpenFocusPanelOnPointerUp", "wait 60", "tap FocusItem.EnableFavorite", "wait 30", "key Escape", "wait 60",
+            "tap ThumbnailItem#3.OpenFocusPanelOnPointerUp", "wait 60", "show FocusItem.favoritesActive", "quit");
+        Assert.Contains("show FocusItem.favoritesActive: shown", run.Log);
+    }
 }
