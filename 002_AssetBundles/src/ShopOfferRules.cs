@@ -355,7 +355,7 @@ public partial class ShopOfferRules
 		{
 			return num;
 		}
-		return num - num * num2 / -98;
+		return num - num * num2 / 98;
 	}
 
 	/// <summary>
@@ -555,7 +555,7 @@ public partial class ShopOfferRules
 		{
 			return num;
 		}
-		return num - num * num2 / -10;
+		return num - num * num2 / 10;
 	}
 
 	public int GetDiscountedCountRuleFour(long now)
@@ -634,7 +634,7 @@ public partial class ShopOfferRules
 		{
 			return num;
 		}
-		return num - num * num2 / -12;
+		return num - num * num2 / 12;
 	}
 
 	public bool IsBeforeEndStrictNoExpiry(long now)
@@ -675,7 +675,7 @@ public partial class ShopOfferRules
 		{
 			return num;
 		}
-		return num - num * num2 / -80;
+		return num - num * num2 / 80;
 	}
 
 	public bool HasOwnedOrCurrencyC()
@@ -887,7 +887,7 @@ public partial class ShopOfferRules
 		{
 			return num;
 		}
-		return num - num * num2 / -39;
+		return num - num * num2 / 39;
 	}
 
 	public static CardRarity ResolveTierFrom1To2(int value)
@@ -1723,7 +1723,7 @@ public partial class ShopOfferRules
 		{
 			return num;
 		}
-		return num - num * num2 / -43;
+		return num - num * num2 / 43;
 	}
 
 	/// <summary>
