@@ -22,6 +22,9 @@ public static class SpriteFadeExtensions
             renderer.color = color;
             yield return new WaitForEndOfFrame();
         }
+        Color finalColor = renderer.color;
+        finalColor.a = 1f;
+        renderer.color = finalColor;
         callback?.Invoke(renderer);
     }
 }
