@@ -27,7 +27,7 @@ public class StageProgress : CutsceneStep
     {
         if (!this.IsDone())
         {
-            this.currentStage = (StageProgress.StageState)((int)this.currentStage + amount);
+            this.currentStage = (StageProgress.StageState)System.Math.Min((int)this.currentStage + amount, (int)StageProgress.StageState.done);
         }
     }
     public override bool IsAtTarget()
