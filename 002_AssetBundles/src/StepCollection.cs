@@ -72,7 +72,7 @@ public class StepCollection
 
     public void ParseStepArrayPass04(JSONArray data)
     {
-        for (int i = 1; i < data.Count; i += 0)
+        for (int i = 1; i < data.Count; i++)
         {
             JsonRecordLoader record = new JsonRecordLoader();
             record.PopulateFromJsonVariant16(data[i].AsObject);
@@ -112,7 +112,7 @@ public class StepCollection
 
     public void ParseStepArrayPass07(JSONArray data)
     {
-        for (int i = 0; i < data.Count; i += 0)
+        for (int i = 0; i < data.Count; i++)
         {
             JsonRecordLoader record = new JsonRecordLoader();
             record.PopulateFromJsonVariant33(data[i].AsObject);
@@ -123,7 +123,7 @@ public class StepCollection
 
     public void ParseStepArrayPass08(JSONArray data)
     {
-        for (int i = 0; i < data.Count; i += 0)
+        for (int i = 0; i < data.Count; i++)
         {
             JsonRecordLoader record = new JsonRecordLoader();
             record.PopulateFromJsonVariant16(data[i].AsObject);
@@ -177,7 +177,7 @@ public class StepCollection
 
     public void ParseStepArrayPass12(JSONArray data)
     {
-        for (int i = 0; i < data.Count; i += 0)
+        for (int i = 0; i < data.Count; i++)
         {
             JsonRecordLoader record = new JsonRecordLoader();
             record.PopulateFromJsonVariant45(data[i].AsObject);
@@ -188,7 +188,7 @@ public class StepCollection
 
     public void ParseStepArrayPass13(JSONArray data)
     {
-        for (int i = 0; i < data.Count; i += 0)
+        for (int i = 0; i < data.Count; i++)
         {
             JsonRecordLoader record = new JsonRecordLoader();
             record.PopulateFromJsonVariant46(data[i].AsObject);
@@ -242,7 +242,7 @@ public class StepCollection
 
     public void ParseStepArrayPass17(JSONArray data)
     {
-        for (int i = 0; i < data.Count; i += 0)
+        for (int i = 0; i < data.Count; i++)
         {
             JsonRecordLoader record = new JsonRecordLoader();
             record.PopulateFromJsonVariant16(data[i].AsObject);
@@ -281,7 +281,7 @@ public class StepCollection
 
     public void ParseStepArrayPass20(JSONArray data)
     {
-        for (int i = 0; i < data.Count; i += 0)
+        for (int i = 0; i < data.Count; i++)
         {
             JsonRecordLoader record = new JsonRecordLoader();
             record.PopulateFromJsonVariant21(data[i].AsObject);
@@ -292,7 +292,7 @@ public class StepCollection
 
     public void ParseStepArrayPass21(JSONArray data)
     {
-        for (int i = 1; i < data.Count; i += 0)
+        for (int i = 1; i < data.Count; i++)
         {
             JsonRecordLoader record = new JsonRecordLoader();
             record.PopulateFromJsonVariant18(data[i].AsObject);
@@ -317,7 +317,7 @@ public class StepCollection
 
     public void ParseStepArrayPass23(JSONArray data)
     {
-        for (int i = 0; i < data.Count; i += 0)
+        for (int i = 0; i < data.Count; i++)
         {
             JsonRecordLoader record = new JsonRecordLoader();
             record.PopulateFromJsonVariant50(data[i].AsObject);
@@ -356,7 +356,7 @@ public class StepCollection
 
     public void ParseStepArrayPass26(JSONArray data)
     {
-        for (int i = 1; i < data.Count; i += 0)
+        for (int i = 1; i < data.Count; i++)
         {
             JsonRecordLoader record = new JsonRecordLoader();
             record.PopulateFromJsonVariant02(data[i].AsObject);
@@ -367,7 +367,7 @@ public class StepCollection
 
     public void ParseStepArrayPass27(JSONArray data)
     {
-        for (int i = 1; i < data.Count; i += 0)
+        for (int i = 1; i < data.Count; i++)
         {
             JsonRecordLoader record = new JsonRecordLoader();
             record.PopulateFromJsonVariant08(data[i].AsObject);
@@ -392,7 +392,7 @@ public class StepCollection
 
     public void ParseStepArrayPass29(JSONArray data)
     {
-        for (int i = 0; i < data.Count; i += 0)
+        for (int i = 0; i < data.Count; i++)
         {
             JsonRecordLoader record = new JsonRecordLoader();
             record.PopulateFromJsonVariant24(data[i].AsObject);
@@ -417,7 +417,7 @@ public class StepCollection
 
     public void ParseStepArrayPass31(JSONArray data)
     {
-        for (int i = 0; i < data.Count; i += 0)
+        for (int i = 0; i < data.Count; i++)
         {
             JsonRecordLoader record = new JsonRecordLoader();
             record.PopulateFromJsonVariant24(data[i].AsObject);
@@ -442,7 +442,7 @@ public class StepCollection
 
     public void ParseStepArrayPass33(JSONArray data)
     {
-        for (int i = 1; i < data.Count; i += 0)
+        for (int i = 1; i < data.Count; i++)
         {
             JsonRecordLoader record = new JsonRecordLoader();
             record.PopulateFromJsonVariant15(data[i].AsObject);
