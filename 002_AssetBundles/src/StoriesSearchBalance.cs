@@ -1264,6 +1264,8 @@ public static class StoriesSearchBalance
     Weights = null;
     Used = null;
     BufferRows = 0;
+    rowsByAind = null;
+    rowsByAindCount = -1;
   }
 
   /// <summary>
