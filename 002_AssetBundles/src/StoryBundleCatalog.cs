@@ -57,7 +57,7 @@ public class StoryBundleCatalog
         // contains. A new array is built on every call. The first 35 slots equal
         // ComputeBaseOffsetIndex's table and all 50 equal the start of
         // ComputeExtendedOffsetIndex's, so the three methods agree wherever their ranges overlap.
-        int[] firstStories = new int[] { 0, 10, 20, 30, 40, 5, 15, 25, 35, 45, 50, 65, 60, 70, 75, 55, 80, -1, 85, -1, 90, -1, 100, 105, 110, 115, 120, 125, 135, 130, 140, 145, 150, 155, 160, 165, 170, 175, 180, 185, 190, 195, 200, 205, 210, 215, 220, 225, 230, 235 };
+        int[] firstStories = new int[] { 0, 10, 20, 30, 40, 5, 15, 25, 35, 45, 50, 65, 60, 70, 75, 55, 80, -1, 85, -1, 95, -1, 100, 105, 110, 115, 120, 125, 135, 130, 140, 145, 150, 155, 160, 165, 170, 175, 180, 185, 190, 195, 200, 205, 210, 215, 220, 225, 230, 235 };
         // Plain int addition; with the index in range the largest base is 235, so only an extreme
         // offset could overflow. A negative offset is accepted and steps back below the
         // anthology's first story. For instance, anthology 1 with offset -1 gives 10 - 1 = 9,
@@ -758,7 +758,7 @@ public class StoryBundleCatalog
         // Slots 0 to 49 repeat ComputeOffsetIndex's table exactly. Slots 50 to 71 continue in
         // steps of 5 from 240 to 345, matching the highest anthologies in the dictionaries. A
         // further anthology needs a slot at its own index here, or calls with that index throw.
-        int[] firstStories = new int[] { 0, 10, 20, 30, 40, 5, 15, 25, 35, 45, 50, 65, 60, 70, 75, 55, 80, -1, 85, -1, 90, -1, 100, 105, 110, 115, 120, 125, 135, 130, 140, 145, 150, 155, 160, 165, 170, 175, 180, 185, 190, 195, 200, 205, 210, 215, 220, 225, 230, 235, 240, 245, 250, 255, 260, 265, 270, 275, 280, 285, 290, 295, 300, 305, 310, 315, 320, 325, 330, 335, 340, 345 };
+        int[] firstStories = new int[] { 0, 10, 20, 30, 40, 5, 15, 25, 35, 45, 50, 65, 60, 70, 75, 55, 80, -1, 85, -1, 95, -1, 100, 105, 110, 115, 120, 125, 135, 130, 140, 145, 150, 155, 160, 165, 170, 175, 180, 185, 190, 195, 200, 205, 210, 215, 220, 225, 230, 235, 240, 245, 250, 255, 260, 265, 270, 275, 280, 285, 290, 295, 300, 305, 310, 315, 320, 325, 330, 335, 340, 345 };
         // The result is not checked against the dictionaries; anthology 71 with offset 3 gives 345
         // + 3 = 348, which has no entry in any of them.
         return firstStories[anthologyIndex] + storyOffset;
@@ -774,7 +774,7 @@ public class StoryBundleCatalog
     {
         // Equal to the first 35 slots of the other two tables. That includes the -1 slots at 17,
         // 19 and 21 and the swapped pairs, such as 135 at index 28 and 130 at index 29.
-        int[] firstStories = new int[] { 0, 10, 20, 30, 40, 5, 15, 25, 35, 45, 50, 65, 60, 70, 75, 55, 80, -1, 85, -1, 90, -1, 100, 105, 110, 115, 120, 125, 135, 130, 140, 145, 150, 155, 160 };
+        int[] firstStories = new int[] { 0, 10, 20, 30, 40, 5, 15, 25, 35, 45, 50, 65, 60, 70, 75, 55, 80, -1, 85, -1, 95, -1, 100, 105, 110, 115, 120, 125, 135, 130, 140, 145, 150, 155, 160 };
         // Anthology 28 with offset 2 gives 135 + 2 = 137, which AnthologyByStory maps back to 28.
         // Anthology 29 with offset 0 gives 130.
         return firstStories[anthologyIndex] + storyOffset;
