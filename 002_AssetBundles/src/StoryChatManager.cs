@@ -939,7 +939,7 @@ public class StoryChatManager : MonoBehaviour
         }
         // Saved records are replayed without timings or typing indicators. When the chat is at
         // rest, each bubble is added at once, in list order, inside its coroutine's first step.
-        // Records flagged IsModified still wait 0.5 s, scaled as usual.
+        // Records flagged IsModified are added at once as well.
         for (int i = 0; i < _messages.Count; i++)
         {
             SaveRecord _message = new SaveRecord();
@@ -960,14 +960,17 @@ public class StoryChatManager : MonoBehaviour
         if (_message.Progress == 0)
         {
             // Modified player records skip both the tap prompt and the typing indicator and get
-            // only a fixed 0.5 s pause.
+            // only a fixed 0.5 s pause when shown with timings.
             if (_message.IsModified)
             {
                 while (IsInScrollState() || SceneStoryManager.inkInterpretingIsPaused)
                 {
                     yield return new WaitForSeconds(0.1f);
                 }
-                yield return new WaitForSeconds(0.5f * AppManager.Instance.debugSettings.GetWalkthroughDelayCoefficient(1f) * GetMessageDelayCoefficient());
+                if (_enableTimings)
+                {
+                    yield return new WaitForSeconds(0.5f * AppManager.Instance.debugSettings.GetWalkthroughDelayCoefficient(1f) * GetMessageDelayCoefficient());
+                }
             }
             else if (!_chatMeta.IsAutomatic && _enableTimings)
             {
