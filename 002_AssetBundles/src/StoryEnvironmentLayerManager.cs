@@ -146,6 +146,7 @@ public class StoryEnvironmentLayerManager : MonoBehaviour
                 particles.Emit(1);
             }
         } else if (null != canvasGroup) {
+            canvasGroup.DOKill();
             if (!isSilent) {
                 if (duration > 0.001) {
                     if (layersSystemVersion >= 3) {
