@@ -23,11 +23,13 @@ public class StoryInterfaceChoiceUndo : MonoBehaviour
    private int          number = -1;
    private RectTransform rectTransform;
    private bool         isButtonShown;
+   private float        alphaRequested = 1f;
 
    public void SetTransparency(float transparency)
    {
       // Inverts the input, so a transparency of 0.25 gives an alpha of 0.75.
-      group.alpha = 1f - transparency;
+      alphaRequested = 1f - transparency;
+      group.alpha = alphaRequested;
       if (Account.Instance2.WinCount == 1)
       {
          group.alpha = 0f;
@@ -99,14 +101,14 @@ public class StoryInterfaceChoiceUndo : MonoBehaviour
 
    private void Update()
    {
-      // Sets alpha every frame from WinCount alone.
+      // Sets alpha every frame from WinCount and the last requested transparency.
       if (Account.Instance2.WinCount == 1)
       {
          group.alpha = 0;
       }
       else
       {
-         group.alpha = 1;
+         group.alpha = alphaRequested;
       }
    }
 
