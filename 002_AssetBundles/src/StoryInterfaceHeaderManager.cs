@@ -223,6 +223,8 @@ public class StoryInterfaceHeaderManager : MonoBehaviour
 
 	private Coroutine hideCoroutine;
 
+	private bool timedOutFadeOut;
+
 	/// <summary>
 	/// The running counter-change animation. It is stopped before a new one starts, so two
 	/// animations never fight over the same texts.
@@ -1262,7 +1264,7 @@ public class StoryInterfaceHeaderManager : MonoBehaviour
 			return;
 		}
 		// The header is already visible and not fading out, so there is nothing to start.
-		if (this.canvasGroup != null && this.canvasGroup.alpha > 0.01f && this.hideCoroutine == null)
+		if (this.canvasGroup != null && this.canvasGroup.alpha > 0.01f && this.hideCoroutine == null && !this.timedOutFadeOut)
 		{
 			return;
 		}
@@ -1314,6 +1316,7 @@ public class StoryInterfaceHeaderManager : MonoBehaviour
 			this.UpdateGamePassOptions(false, true, true);
 		}
 		this.hideCoroutine = null;
+		this.timedOutFadeOut = false;
 		if (this.alphaAnimation != null)
 		{
 			this.alphaAnimation.SetDirection(false);
@@ -1337,6 +1340,7 @@ public class StoryInterfaceHeaderManager : MonoBehaviour
 		// The timed-out path sends HideComplete itself and fades out directly, without
 		// HideRoutine.
 		EventDispatcher.Instance.Dispatch(onStoryInterfaceHeaderHideComplete, 0f);
+		this.timedOutFadeOut = true;
 		if (this.alphaAnimation != null)
 		{
 			this.alphaAnimation.SetDirection(true);

@@ -283,6 +283,16 @@ public class StoryTests
         Assert.DoesNotContain(run.Log, l => l.StartsWith("Exception"));
     }
 
+    [Fact]
+    public void ABackKeyWhileTheHeaderFadesOutAfterItsTimeShowsItAgainSoTheNextOneLeaves()
+    {
+        using var run = new GameRun();
+        // the back key opens the header; once its time is up it fades out, and a back key during the fade brings it back
+        run.Play(ToChapter().Concat(new[] { "key Escape", "wait 105", "key Escape", "wait 60", "key Escape", "wait 300" }));
+
+        Assert.True(run.IndexOf("scene loaded: SceneTransitionToLobby", run.IndexOf("> key Escape")) > 0);
+    }
+
     const string Undo = "tap StoryInterfaceChoiceUndo.OnButtonActionClick", UndoYes = "tap /CommonUserInterface/genericPopupTwoButtons/buttonPositive";
 
     /// <summary>A new player's first start into the sample chapter, the server's data for the player stored (20 gems, and a pass of
