@@ -72,7 +72,7 @@ public class StoryPlayer : CutsceneStep {
   public override void Advance(int steps = 1) {
     // Moves by ordinal, so Advance(2) from show lands on executeChoice. Calls are ignored once the
     // phase is done.
-    if (!IsDone())CurrentPhase = (StoryPlayer.PlaybackPhase)((int)CurrentPhase + steps);
+    if (!IsDone())CurrentPhase = (StoryPlayer.PlaybackPhase)Math.Min((int)CurrentPhase + steps, (int)PlaybackPhase.done);
   }
   public override void OnCheckpointReached(int checkpoint) {
     checkpointIndex = checkpoint;
@@ -96,7 +96,7 @@ public class StoryPlayer : CutsceneStep {
   public SaveRecord BuildChoiceMessage(ChatMessage message, int choiceIndex) {
     // An in-range index records that choice's selected-language row with IsModified true.
     // Otherwise the record falls back to the step's own text with IsModified false.
-    SaveRecord record = new SaveRecord();if (Choices.Count > choiceIndex) {
+    SaveRecord record = new SaveRecord();if (choiceIndex >= 0 && Choices.Count > choiceIndex) {
       record.Primary = Choices[choiceIndex].ReadSelectedLanguageRow();record.IsModified = true;
     } else {
       record.Primary = GetCurrentLanguageText();record.IsModified = false;
