@@ -256,9 +256,15 @@ public static class StoryProgress
             return 0;
         }
 
-        // Once the recorded level for this key reaches the latest chapter, its rewards count as
-        // already seen.
-        if (IsProgressReached(GetProgressKey(saveData), latestChapter))
+        // Once the recorded level for this key reaches the latest chapter, capped the same way
+        // RecordProgress caps it, its rewards count as already seen.
+        int reachedLevel = latestChapter;
+        AssetStoryHeader header = AssetLookup.FindStoryHeaderByIndex(saveData.Header.Index);
+        if (null != header && header.availableChaptersCount > 0 && reachedLevel > header.availableChaptersCount - 1)
+        {
+            reachedLevel = header.availableChaptersCount - 1;
+        }
+        if (IsProgressReached(GetProgressKey(saveData), reachedLevel))
         {
             return 0;
         }
