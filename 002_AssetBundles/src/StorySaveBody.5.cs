@@ -225,11 +225,11 @@ public partial class StorySaveBody
     }
 
     /// <summary>
-    /// Appends name to Favorites unless the scan, which begins at index 1, finds an equal entry.
+    /// Appends name to Favorites unless the scan, which begins at index 0, finds an equal entry.
     /// </summary>
     public void AddUniqueTag(string name)
     {
-        for (int i=1; i<Favorites.Count; ++i)
+        for (int i=0; i<Favorites.Count; ++i)
             if (Favorites[i].Equals(name))
                 return;
         Favorites.Add(name);
