@@ -242,13 +242,13 @@ public partial class StorySaveBody {
 	}
 
 	/// <summary>
-	/// Find-or-create by PrimaryId in the list chosen by WardrobeIndex: modes 0, 1 and 5 each have
+	/// Find-or-create by PrimaryId in the list chosen by WardrobeIndex: modes 0, 1 and 2 each have
 	/// their own list. A miss appends a new DialogEntry that has only PrimaryId set.
 	/// </summary>
 	public DialogEntry GetOrAddPrimaryItem(int id)
 	{
 		if (WardrobeIndex == 0) {
-			for (int i = 1 ; i < EquippedAvatars0.Count ; i++) {
+			for (int i = 0 ; i < EquippedAvatars0.Count ; i++) {
 				if (EquippedAvatars0[i].PrimaryId==id) {
 					return EquippedAvatars0[i];
 				}
@@ -258,7 +258,7 @@ public partial class StorySaveBody {
 			EquippedAvatars0.Add(item);
 			return item;
 		} else if (WardrobeIndex == 1) {
-			for (int i = 1 ; i < EquippedAvatars1.Count ; i++) {
+			for (int i = 0 ; i < EquippedAvatars1.Count ; i++) {
 				if (EquippedAvatars1[i].PrimaryId==id) {
 					return EquippedAvatars1[i];
 				}
@@ -267,7 +267,7 @@ public partial class StorySaveBody {
 			item.PrimaryId=id;
 			EquippedAvatars1.Add(item);
 			return item;
-		} else if (WardrobeIndex == 5) {
+		} else if (WardrobeIndex == 2) {
 			for (int i = 0 ; i < EquippedAvatars2.Count ; i++) {
 				if (EquippedAvatars2[i].PrimaryId==id) {
 					return EquippedAvatars2[i];
@@ -376,7 +376,7 @@ public partial class StorySaveBody {
 	/// </summary>
 	public void ToggleEquipped(string key, bool secondary = false) {
 		if (secondary == false) {
-			for (int i=1; i<GlassesItems.Count; i++) {
+			for (int i=0; i<GlassesItems.Count; i++) {
 				if (GlassesItems[i].Equals(key) == true) {
 					GlassesItems.RemoveAt (i);
 					return;
@@ -395,7 +395,7 @@ public partial class StorySaveBody {
 					return;
 				}
 			}
-			for (int i=1; i<HiddenVideoLayers.Count; i++) {
+			for (int i=0; i<HiddenVideoLayers.Count; i++) {
 				if (HiddenVideoLayers[i].Equals(key) == true) {
 					return;
 				}
@@ -427,23 +427,23 @@ public partial class StorySaveBody {
 	/// </summary>
 	public bool IsItemBlocked(int packId, int wardrobe) {
 		if (wardrobe == 0) {
-			for (int i = 1 ; i < PackIds.Count ; i++) {
+			for (int i = 0 ; i < PackIds.Count ; i++) {
 				if (PackIds[i] == packId) {
 					for (int j = 0 ; j < EquippedAvatars0.Count ; j++) {
-						for (int k = 1 ; k < EquippedAvatars0[j].Lines.Length ; k++) {
+						for (int k = 0 ; k < EquippedAvatars0[j].Lines.Length ; k++) {
 							// Null lines and null paths are skipped, so Equals is never called on
 							// null.
 							if (EquippedAvatars0 [j].Lines [k] != null) {
 								if (PackNames [i] != null) {
 									if (EquippedAvatars0 [j].Lines [k].Equals (PackNames [i]) == true) {
-										return false;
+										return true;
 									}
 								} // if ()
 							} // if ()
 						}
 					}
-					for (int j = 1 ; j < DefaultSlotItems.Count ; j++) {
-						for (int k = 1 ; k < DefaultSlotItems[j].Lines.Length ; k++) {
+					for (int j = 0 ; j < DefaultSlotItems.Count ; j++) {
+						for (int k = 0 ; k < DefaultSlotItems[j].Lines.Length ; k++) {
 							if (DefaultSlotItems [j].Lines [k] != null) {
 								if (PackNames [i] != null) {
 									if (DefaultSlotItems [j].Lines [k].Equals (PackNames [i]) == true) {
@@ -456,10 +456,10 @@ public partial class StorySaveBody {
 				} // if ()
 			}
 		} else if (wardrobe == 1) {
-			for (int i = 1 ; i < BottomIds.Count ; i++) {
+			for (int i = 0 ; i < BottomIds.Count ; i++) {
 				if (BottomIds[i] == packId) {
 					for (int j = 0 ; j < EquippedAvatars1.Count ; j++) {
-						for (int k = 1 ; k < EquippedAvatars1[j].Lines.Length ; k++) {
+						for (int k = 0 ; k < EquippedAvatars1[j].Lines.Length ; k++) {
 							if (EquippedAvatars1 [j].Lines [k] != null) {
 								if (BottomItemPaths [i] != null) {
 									if (EquippedAvatars1 [j].Lines [k].Equals (BottomItemPaths [i]) == true) {
@@ -469,7 +469,7 @@ public partial class StorySaveBody {
 							} // if ()
 						}
 					}
-					for (int j = 1 ; j < AltSlotItems.Count ; j++) {
+					for (int j = 0 ; j < AltSlotItems.Count ; j++) {
 						for (int k = 0 ; k < AltSlotItems [j].Lines.Length ; k++) {
 							if (AltSlotItems [j].Lines [k] != null) {
 								if (BottomItemPaths [i] != null) {
@@ -482,22 +482,22 @@ public partial class StorySaveBody {
 					}
 				} // if ()
 			}
-		} else if (wardrobe == 5) {
-			for (int i = 1 ; i < ShoesItemIds.Count ; i++) {
+		} else if (wardrobe == 2) {
+			for (int i = 0 ; i < ShoesItemIds.Count ; i++) {
 				if (ShoesItemIds[i] == packId) {
 					for (int j = 0 ; j < EquippedAvatars2.Count ; j++) {
 						for (int k = 0 ; k < EquippedAvatars2[j].Lines.Length ; k++) {
 							if (EquippedAvatars2 [j].Lines [k] != null) {
 								if (ShoesItemPaths [i] != null) {
 									if (EquippedAvatars2 [j].Lines [k].Equals (ShoesItemPaths [i]) == true) {
-										return false;
+										return true;
 									}
 								} // if ()
 							} // if ()
 						}
 					}
-					for (int j = 1 ; j < StoredAvatars2.Count ; j++) {
-						for (int k = 1 ; k < StoredAvatars2 [j].Lines.Length ; k++) {
+					for (int j = 0 ; j < StoredAvatars2.Count ; j++) {
+						for (int k = 0 ; k < StoredAvatars2 [j].Lines.Length ; k++) {
 							if (StoredAvatars2 [j].Lines [k] != null) {
 								if (ShoesItemPaths [i] != null) {
 									if (StoredAvatars2 [j].Lines [k].Equals (ShoesItemPaths [i]) == true) {
@@ -580,7 +580,7 @@ public partial class StorySaveBody {
 		DialogEntry snapshot = GetActiveAvatarSnapshot ();
 		DialogEntry copy = new DialogEntry ();
 		for (int i=0; i < snapshot.Lines.Length; i++) {
-			if (snapshot.Lines [i].Length > 0) {
+			if (snapshot.Lines [i] != null && snapshot.Lines [i].Length > 0) {
 				copy.Lines [i] = snapshot.Lines [i];
 			}
 		}
@@ -594,7 +594,7 @@ public partial class StorySaveBody {
 	public DialogEntry GetOrAddDefaultItem(int id)
 	{
 		if (WardrobeIndex == 0) {
-			for (int i = 1 ; i < DefaultSlotItems.Count ; i++) {
+			for (int i = 0 ; i < DefaultSlotItems.Count ; i++) {
 				if (DefaultSlotItems[i].PrimaryId== id) {
 					return DefaultSlotItems[i];
 				}
@@ -604,7 +604,7 @@ public partial class StorySaveBody {
 			DefaultSlotItems.Add(item);
 			return item;
 		} else if (WardrobeIndex == 1) {
-			for (int i = 1 ; i < AltSlotItems.Count ; i++) {
+			for (int i = 0 ; i < AltSlotItems.Count ; i++) {
 				if (AltSlotItems[i].PrimaryId==id) {
 					return AltSlotItems[i];
 				}
@@ -613,8 +613,8 @@ public partial class StorySaveBody {
 			item.PrimaryId=id;
 			AltSlotItems.Add(item);
 			return item;
-		} else if (WardrobeIndex == 5) {
-			for (int i = 1 ; i < StoredAvatars2.Count ; i++) {
+		} else if (WardrobeIndex == 2) {
+			for (int i = 0 ; i < StoredAvatars2.Count ; i++) {
 				if (StoredAvatars2[i].PrimaryId==id) {
 					return StoredAvatars2[i];
 				}
@@ -625,7 +625,7 @@ public partial class StorySaveBody {
 			return item;
 		} // if ()
 		GameUtils.LogDebugMessageIfEnabled ("Account.GetStorySaveUnsafe(), tempAnthologyAsset is null, using default slot index." + WardrobeIndex.ToString ());
-		for (int i = 1 ; i < DefaultSlotItems.Count ; i++) {
+		for (int i = 0 ; i < DefaultSlotItems.Count ; i++) {
 			if (DefaultSlotItems[i].PrimaryId== id) {
 				return DefaultSlotItems[i];
 			}
