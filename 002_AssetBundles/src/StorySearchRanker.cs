@@ -579,6 +579,9 @@ public static class StorySearchRanker {
                 parsed.Length = folded.Length;
                 queryTokens.Add(parsed);
             }
+            else if (j == rawTokens.Count - 1) {
+                lastTokenIncomplete = false;
+            }
         }
 
         bool stopwordFallback = false;
@@ -602,6 +605,7 @@ public static class StorySearchRanker {
         }
         // Extra tokens are trimmed from the end.
         if (queryTokens.Count > MaxQueryTokens) {
+            lastTokenIncomplete = false;
             queryTokens.RemoveRange(MaxQueryTokens, queryTokens.Count - MaxQueryTokens);
         }
 
