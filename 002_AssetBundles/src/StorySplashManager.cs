@@ -657,6 +657,7 @@ public class StorySplashManager : MonoBehaviour {
           // longer than 32 characters. Rejections at i = 0..2 are tolerated, and the first
           // rejection after that ends the scan. For example, hint0 missing, hints 1 to 5 valid and
           // hint6 missing yields 5 tips.
+          this.tipsList.Clear();
           for(int i = 0; i < 20; i++) {
             string storyHint = AssetLookup.LookupLocalizedText("story" + storyHeader.index + "hint" + i, "loadinghints" + currentAnthology.header.index, LanguageManager.Instance.GetSelectedLanguage());
             if(    storyHint                         != null 
@@ -872,7 +873,9 @@ public class StorySplashManager : MonoBehaviour {
     int chapterAssetPackIndex = Account.Instance2.GetActiveStory2(-1).Header.GetCurrentProgressIndex();
     // Hint parsing happens only for chapter packs flagged by `IsChapterPackUnavailable`; the same
     // flag later enables checkpoint-based loading.
-    if (DisplayTuning.IsChapterPackUnavailable(storyHeader.chapterAssetPacks[chapterAssetPackIndex])) {
+    onDemandResourcesDictionariesForSpecialEffects.Clear();
+    excludedResourcesList.Clear();
+    if (chapterAssetPackIndex < storyHeader.chapterAssetPacks.Count && DisplayTuning.IsChapterPackUnavailable(storyHeader.chapterAssetPacks[chapterAssetPackIndex])) {
       storyHeader.chapterAssetPacks[chapterAssetPackIndex].DEMJPGMAKNF();
 
       if (null != this.storyHeader.chapterAssetPacks[chapterAssetPackIndex].onDemandResourcesHints) {
@@ -1032,7 +1035,7 @@ public class StorySplashManager : MonoBehaviour {
     // When the chapter preloads the avatar scene, all three avatar-screen pack lists are queued,
     // followed by the anthology avatar bundle, which uses `finishDownloadAndProceed` and a final
     // true flag.
-    if(this.storyHeader.chapterAssetPacks[chapterAssetPackIndex].preloadAvatarScene) {
+    if(chapterAssetPackIndex < this.storyHeader.chapterAssetPacks.Count && this.storyHeader.chapterAssetPacks[chapterAssetPackIndex].preloadAvatarScene) {
       for(int i = 0; i < currentAnthology.header.avatarScreenAvatarPacks.Count ; ++i) {
         AssetsManager.Instance2.QueueAssetBundleDownload(
               AssetBundleKind.AssetBundleAvatarPack
@@ -1380,8 +1383,9 @@ public class StorySplashManager : MonoBehaviour {
                                                           false,
                                                           null,
                                                           -1,
-                                                          (this.storyHeader.chapterAssetPacks[chapterAssetPackIndex].skipLoadKeepAliveBundlesForDefaultCompression && DisplayTuning.IsDefaultTag())
-                                                           || (this.storyHeader.chapterAssetPacks[chapterAssetPackIndex].skipLoadKeepAliveBundlesForLowEndDevices     && PlatformChecks.GetCurrentTier() == DeviceTier.lowEnd));
+                                                          chapterAssetPackIndex < this.storyHeader.chapterAssetPacks.Count
+                                                          && ((this.storyHeader.chapterAssetPacks[chapterAssetPackIndex].skipLoadKeepAliveBundlesForDefaultCompression && DisplayTuning.IsDefaultTag())
+                                                           || (this.storyHeader.chapterAssetPacks[chapterAssetPackIndex].skipLoadKeepAliveBundlesForLowEndDevices     && PlatformChecks.GetCurrentTier() == DeviceTier.lowEnd)));
       }
     }
 
