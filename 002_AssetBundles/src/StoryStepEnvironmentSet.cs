@@ -93,8 +93,8 @@ public class StoryStepEnvironmentSet : CutsceneStep
 
         Fade = new ActivatorLabels();
         // fade takes precedence over color because both fill the same Fade labels; with neither
-        // keyword the pair defaults to black/black. The test is a plain substring match on fade.
-        if (command.Contains("fade"))
+        // keyword the pair defaults to black/black. The tests are substring matches on fade( and color(.
+        if (command.Contains("fade("))
         {
             System.Collections.Generic.List<string> fadeParams = LocalizationTextParser.SplitList(command, "fade(", ')', true);
             if (fadeParams.Count != 0)
@@ -118,7 +118,7 @@ public class StoryStepEnvironmentSet : CutsceneStep
                 GameUtils.LogDebugIfOn("StoryStepEnvironmentSet - invalid number of fade params.");
             }
         }
-        else if (command.Contains("color"))
+        else if (command.Contains("color("))
         {
             System.Collections.Generic.List<string> colorParams = LocalizationTextParser.SplitList(command, "color(", ')', true);
             if (colorParams.Count != 0)
