@@ -392,10 +392,10 @@ public class StoryVariables {
                         break;
                     }
                 }
-                // A lone % with no closing partner returns the original input and drops any
-                // replacements already made.
+                // A lone % with no closing partner returns the text with the replacements made
+                // so far.
                 if (end < 0) {
-                    return input;
+                    return result;
                 }
                 variableName = result.Substring(start, end - start);
                 // A variable that is missing or null becomes empty text, so "%unknown%" disappears
@@ -410,8 +410,10 @@ public class StoryVariables {
                         } else {
                             result = result.Replace("%" + variableName + "%", "");
                         }
+                    } else if (currentStory.variablesState[variableName] is float) {
+                        result = result.Replace("%" + variableName + "%", ((float)currentStory.variablesState[variableName]).ToString());
                     } else {
-                        // Any non-string value goes through the int getter, so a bool or list
+                        // Any other non-string value goes through the int getter, so a bool or list
                         // value fails the cast, is logged and is shown as "0".
                         int number = GetIntOrZero(variableName);
                         result = result.Replace("%" + variableName + "%", number.ToString());

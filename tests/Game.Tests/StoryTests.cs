@@ -159,8 +159,8 @@ public class StoryTests
 
         // a number reads as its digits, a name the story lacks as nothing
         Assert.Equal("Hi Ann, Ann has 5 gold", StoryVariables.ResolvePercentVariables("Hi %name%, %name% has %gold% gold%lost%"));
-        // a % without its pair leaves the line as written
-        Assert.Equal("%name% is 100% sure", StoryVariables.ResolvePercentVariables("%name% is 100% sure"));
+        // a % without its pair stays as written after the placeholders before it
+        Assert.Equal("Ann is 100% sure", StoryVariables.ResolvePercentVariables("%name% is 100% sure"));
     }
 
     [Fact]
