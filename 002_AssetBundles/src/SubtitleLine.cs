@@ -104,7 +104,7 @@ public class SubtitleLine : CutsceneStep
     {
         if (!IsDone())
         {
-            CurrentState = (SubtitleState) (CurrentState + steps);
+            CurrentState = (SubtitleState) Math.Min((int) CurrentState + steps, (int) SubtitleState.done);
         }
     }
 
