@@ -15,9 +15,9 @@ public class TextEntryRecord {
         FirstLabel = json["env"];
         SecondLabel = json["mus"];
         String segmentsText = json["str"];
-        // An empty "str" leaves Segments as it was (empty by default). Otherwise the text is split
-        // on newlines into trimmed lines.
-        if (segmentsText.Length > 0) { Segments = GameUtils.SplitLinesTrimmed(segmentsText, '\n'); }
+        // An empty or missing "str" leaves Segments as it was (empty by default). Otherwise the text
+        // is split on newlines into trimmed lines.
+        if (!String.IsNullOrEmpty(segmentsText)) { Segments = GameUtils.SplitLinesTrimmed(segmentsText, '\n'); }
         Scale = json["time"].AsFloat;
         // Each index changes only when its key reads non-null; otherwise it keeps -1.
         if (json["envsind"] != null) { FirstIndex = json["envsind"].AsInt; }
