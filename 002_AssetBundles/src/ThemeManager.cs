@@ -61,9 +61,9 @@ public class ThemeManager : MonoBehaviour
             {
                 string spriteName = GetComponent<Image>().sprite.name;
 
-                // The loop runs only for ThemeVariant.bright, removing "bright" from the name
-                // before the new prefix is added.
-                for (ThemeVariant variant = ThemeVariant.bright; variant <= ThemeVariant.bright; ++variant)
+                // The loop removes every variant name from the name before the new prefix is
+                // added.
+                foreach (ThemeVariant variant in Enum.GetValues(typeof(ThemeVariant)))
                 {
                     spriteName = spriteName.Replace(variant.ToString(), "");
                 }
@@ -100,9 +100,9 @@ public class ThemeManager : MonoBehaviour
 
             if (spriteState.highlightedSprite != null)
             {
-                string highlightedName = prefix + spriteState.highlightedSprite.name;
+                string highlightedName = spriteState.highlightedSprite.name;
 
-                for (ThemeVariant variant = ThemeVariant.bright; variant <= ThemeVariant.bright; ++variant)
+                foreach (ThemeVariant variant in Enum.GetValues(typeof(ThemeVariant)))
                 {
                     highlightedName = highlightedName.Replace(variant.ToString(), "");
                 }
@@ -119,9 +119,9 @@ public class ThemeManager : MonoBehaviour
 
             if (spriteState.pressedSprite != null)
             {
-                string pressedName = prefix + spriteState.pressedSprite.name;
+                string pressedName = spriteState.pressedSprite.name;
 
-                for (ThemeVariant variant = ThemeVariant.bright; variant <= ThemeVariant.bright; ++variant)
+                foreach (ThemeVariant variant in Enum.GetValues(typeof(ThemeVariant)))
                 {
                     pressedName = pressedName.Replace(variant.ToString(), "");
                 }
@@ -138,9 +138,9 @@ public class ThemeManager : MonoBehaviour
 
             if (spriteState.selectedSprite != null)
             {
-                string selectedName = prefix + spriteState.selectedSprite.name;
+                string selectedName = spriteState.selectedSprite.name;
 
-                for (ThemeVariant variant = ThemeVariant.bright; variant <= ThemeVariant.bright; ++variant)
+                foreach (ThemeVariant variant in Enum.GetValues(typeof(ThemeVariant)))
                 {
                     selectedName = selectedName.Replace(variant.ToString(), "");
                 }
