@@ -11,7 +11,7 @@ public class TutorialStep : CutsceneStep {
     }
     public override void Advance(int steps = 1) {
         if (!IsDone()) {
-            state += steps;
+            state = (TutorialStep.StepState)System.Math.Min((int)state + steps, (int)TutorialStep.StepState.done);
         }
     }
     public override bool IsDone() {
