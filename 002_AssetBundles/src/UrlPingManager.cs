@@ -41,6 +41,7 @@ public class UrlPingManager : MonoBehaviour {
     /// Empty means no URL is chosen; GetPingableUrl returns the same value until Next clears it.
     /// </summary>
     private string currentUrl = "";
+    private List<UnityWebRequest> sentRequests = new List<UnityWebRequest>();
 
     public bool IsOutdated(float time) {
         return elapsedTime > time;
@@ -110,6 +111,10 @@ public class UrlPingManager : MonoBehaviour {
         // Stops coroutines from an earlier run so they cannot add results to the new lists created
         // below.
         StopAllCoroutines();
+        foreach (var sentRequest in sentRequests) {
+            sentRequest.Dispose();
+        }
+        sentRequests.Clear();
         expectedContentSize = expectedSize;
         // Example: base 5000, step 1000, third call with pingStep 2 gives 7000 ms.
         maxRequestTimeMs = baseTimeoutMs + timeoutStepMs * pingStep;
@@ -165,7 +170,9 @@ public class UrlPingManager : MonoBehaviour {
         using (UnityWebRequest request = UnityWebRequest.Get(fullUrl)) {
             // Integer division to whole seconds: 7500 ms becomes 7 s.
             request.timeout = maxRequestTimeMs / 1000;    // specify with seconds
+            sentRequests.Add(request);
             yield return request.SendWebRequest();
+            sentRequests.Remove(request);
 
             if (request.result == UnityWebRequest.Result.Success) {
                 int contentSize = 0;
