@@ -45,7 +45,7 @@ using UnityEngine.Video;
 
             get
             {
-                // The instance is found lazily on first access; Awake never sets it.
+                // The instance is found lazily here if Awake has not cached it yet.
                 if (!instance_)
                 {
                     instance_ = FindObjectOfType(typeof(VideoManager)) as VideoManager;
@@ -64,6 +64,14 @@ using UnityEngine.Video;
 
         private void Awake()
         {
+            if (instance_ != null && instance_ != this)
+            {
+                Destroy(gameObject);
+                return;
+            }
+
+            instance_ = this;
+
             // Keeps the manager and its registered container list alive when a new scene loads.
             DontDestroyOnLoad(gameObject);
         }
