@@ -258,13 +258,7 @@ public static class StoryProgress
 
         // Once the recorded level for this key reaches the latest chapter, capped the same way
         // RecordProgress caps it, its rewards count as already seen.
-        int reachedLevel = latestChapter;
-        AssetStoryHeader header = AssetLookup.FindStoryHeaderByIndex(saveData.Header.Index);
-        if (null != header && header.availableChaptersCount > 0 && reachedLevel > header.availableChaptersCount - 1)
-        {
-            reachedLevel = header.availableChaptersCount - 1;
-        }
-        if (IsProgressReached(GetProgressKey(saveData), reachedLevel))
+        if (IsProgressReached(GetProgressKey(saveData), GetRecordedLevel(saveData)))
         {
             return 0;
         }
@@ -280,6 +274,12 @@ public static class StoryProgress
             return;
         }
 
+        RecordProgress(GetProgressKey(saveData), GetRecordedLevel(saveData));
+    }
+
+    /// The story's latest chapter index, capped to the last available chapter.
+    private static int GetRecordedLevel(StorySaveData saveData)
+    {
         int latestChapter = saveData.Header.GetCurrentProgressIndex();
         AssetStoryHeader header = AssetLookup.FindStoryHeaderByIndex(saveData.Header.Index);
         // Clamps to the last chapter index the asset header offers; e.g. 10 available chapters
@@ -289,6 +289,6 @@ public static class StoryProgress
         {
             latestChapter = header.availableChaptersCount - 1;
         }
-        RecordProgress(GetProgressKey(saveData), latestChapter);
+        return latestChapter;
     }
 }
