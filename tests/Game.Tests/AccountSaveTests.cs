@@ -1,4 +1,4 @@
-// Account and story saves (issue 7): account.json kept across starts of the running game, a story's
+// Account and story saves: account.json kept across starts of the running game, a story's
 // save slots renamed, deleted, switched and duplicated on its focus card, and the save rules they rest on
 // (default omission, server and local copies, per-slot story keys, sync marks).
 using System;

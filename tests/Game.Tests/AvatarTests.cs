@@ -1,4 +1,4 @@
-// The avatar scene (issue 12): the sample anthology's wardrobe (pack assetbundleanthology0avatar and its
+// The avatar scene: the sample anthology's wardrobe (pack assetbundleanthology0avatar and its
 // parts in assetbundleavatarpack0, which the anthology header lists), opened from the lobby's avatar
 // button on the anthology's card.
 using System;

@@ -1,4 +1,4 @@
-// Content download job (issue 9): from the start, the lobby's packs are fetched from the content address
+// Content download job: from the start, the lobby's packs are fetched from the content address
 // (the server's depot), checked against their manifest hash, kept in the cache and looked up; a pack that is
 // missing or doesn't match takes the lobby's retry popup; a card's view fetches its packs. Then the rules they rest on: when a theme's packs
 // count as cached, and how texts are looked up.

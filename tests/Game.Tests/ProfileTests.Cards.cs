@@ -1,4 +1,4 @@
-// The card jobs of the profile and the lobby's rewards popover (issue 48), from the start: a locked card
+// The card jobs of the profile and the lobby's rewards popover, from the start: a locked card
 // volume unlocked with special currency, a wished card crafted with a craft token, and the gem exchange's
 // tiles. What the server keeps is set by writing its data, as an operator would, between the player's lines.
 using System.Linq;

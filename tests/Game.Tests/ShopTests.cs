@@ -1,4 +1,4 @@
-// The shop (issue 13): the store screen from the Common pack, purchases through the billing stand-in
+// The shop: the store screen from the Common pack, purchases through the billing stand-in
 // and the server stand-in's receipt check, pending receipts, passes and offers.
 using System;
 using System.Collections.Generic;

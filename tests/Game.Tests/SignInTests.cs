@@ -1,4 +1,4 @@
-// Sign-in, promo-code and forget-account flows, played through the running game (issue 8).
+// Sign-in, promo-code and forget-account flows, played through the running game.
 using System;
 using System.IO;
 using System.Linq;

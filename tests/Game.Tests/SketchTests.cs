@@ -1,4 +1,4 @@
-// The lobby's sketches screen from the start (issue 50): its button opens it on the server's two sample sketches,
+// The lobby's sketches screen from the start: its button opens it on the server's two sample sketches,
 // the locked one shows its hint and the free one plays in the sketch view and comes back; a copy of it is made in
 // the editor, retitled and deleted; publishing is refused without the gems and charged with them; the back key
 // closes the screen; a second device on the same server lists the published sketch and its creator.

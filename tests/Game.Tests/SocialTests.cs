@@ -1,4 +1,4 @@
-// Rankings among the server's players (issue 49): the profile's hall of fame, avatar collections on a second device,
+// Rankings among the server's players: the profile's hall of fame, avatar collections on a second device,
 // the avatar screen's "top" panel and the lobby's most-popular tab, played from the start; other players of the server
 // are other devices on the same server folder, or players an operator writes into it.
 using System;

@@ -1,4 +1,4 @@
-// Reading a chapter (issues 11, 22): from the start, the lobby's Play brings the sample story's splash
+// Reading a chapter: from the start, the lobby's Play brings the sample story's splash
 // and chapter (content folder Anthology1); the server stand-in hands out the key at chapter start, the
 // chapter's lines show in the ink's order, its choices take their branches and its end the reward scene.
 using System;

@@ -1,4 +1,4 @@
-// Sync with the server (issue 8), played through the running game: the account goes to the server
+// Sync with the server, played through the running game: the account goes to the server
 // stand-in at the start, on regaining focus and at chapter start, and the reply is applied; then the
 // rules it rests on (focus interval, replies cached per kind, failed replies).
 using System;
