@@ -51,57 +51,47 @@ public class ChatMessage : CutsceneStep
 		this.Source = command;
 		// Each option is found by substring presence, so its value is parsed whenever the key's
 		// name appears anywhere in the command.
-		bool flag = command.Contains("title");
-		if (flag)
+		if (command.Contains("title"))
 		{
 			this.localizedTitles = LocalizationTextParser.SplitLanguageText(LocalizationTextParser.ExtractValueAfter(command, "title(", ')', false), false);
 		}
-		bool flag2 = command.Contains("speed");
-		if (flag2)
+		if (command.Contains("speed"))
 		{
 			this.Speed = StoryChatManager.StringToChatMessageInputSpeed(LocalizationTextParser.ExtractValueAfter(command, "speed(", ')', true));
 			// Any parsed speed other than the enum's default value becomes fast, so Speed ends up
 			// either that default or fast.
-			bool flag3 = this.Speed != default(TransitionSpeed);
-			if (flag3)
+			if (this.Speed != default(TransitionSpeed))
 			{
 				this.Speed = TransitionSpeed.fast;
 			}
 		}
-		bool flag4 = command.Contains("showtimestamps");
-		if (flag4)
+		if (command.Contains("showtimestamps"))
 		{
 			// A flag is true only when the first integer in its parentheses is exactly 1, so 0 or
 			// 2 gives false.
 			this.ShowTimestamps = (LocalizationTextParser.ParseFirstInt(command, "showtimestamps(", ')', true) == 1);
 		}
-		bool flag5 = command.Contains("playericon");
-		if (flag5)
+		if (command.Contains("playericon"))
 		{
 			this.PlayerIcon = LocalizationTextParser.ExtractValueAfter(command, "playericon(", ')', true);
 		}
-		bool flag6 = command.Contains("systemicon");
-		if (flag6)
+		if (command.Contains("systemicon"))
 		{
 			this.SystemIcon = LocalizationTextParser.ExtractValueAfter(command, "systemicon(", ')', true);
 		}
-		bool flag7 = command.Contains("shownames");
-		if (flag7)
+		if (command.Contains("shownames"))
 		{
 			this.ShowNames = (LocalizationTextParser.ParseFirstInt(command, "shownames(", ')', true) == 1);
 		}
-		bool flag8 = command.Contains("isautomatic");
-		if (flag8)
+		if (command.Contains("isautomatic"))
 		{
 			this.IsAutomatic = (LocalizationTextParser.ParseFirstInt(command, "isautomatic(", ')', true) == 1);
 		}
-		bool flag9 = command.Contains("sessionassets");
-		if (flag9)
+		if (command.Contains("sessionassets"))
 		{
 			this.SessionAssets = LocalizationTextParser.SplitList(command, "sessionassets(", ')', true);
 		}
-		bool flag10 = command.Contains("isoffscreen");
-		if (flag10)
+		if (command.Contains("isoffscreen"))
 		{
 			this.IsOffscreen = (LocalizationTextParser.ParseFirstInt(command, "isoffscreen(", ')', true) == 1);
 		}
