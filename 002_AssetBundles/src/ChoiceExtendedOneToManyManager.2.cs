@@ -36,8 +36,7 @@ public partial class ChoiceExtendedOneToManyManager : MonoBehaviour
 			// values.
 			if (null != this.renderTexturePool)
 			{
-				bool flag = this.npcRenderSlot != null;
-				if (flag)
+				if (this.npcRenderSlot != null)
 				{
 					this.renderTexturePool.ReleaseSlot(this.npcRenderSlot);
 					this.npcRenderSlot = null;
@@ -45,8 +44,7 @@ public partial class ChoiceExtendedOneToManyManager : MonoBehaviour
 					// OnDestroy skip them, so nothing is released or destroyed a second time.
 					this.nonPlayerCharacterManager = null;
 				}
-				bool flag2 = this.playerRenderSlot != null;
-				if (flag2)
+				if (this.playerRenderSlot != null)
 				{
 					this.renderTexturePool.ReleaseSlot(this.playerRenderSlot);
 					this.playerRenderSlot = null;
@@ -90,8 +88,7 @@ public partial class ChoiceExtendedOneToManyManager : MonoBehaviour
 		try
 		{
 			this.renderTexturePool = CharacterRenderTexturePool.GetOrCreate();
-			bool flag = null == this.renderTexturePool;
-			if (flag)
+			if (null == this.renderTexturePool)
 			{
 				result = null;
 			}
@@ -119,8 +116,7 @@ public partial class ChoiceExtendedOneToManyManager : MonoBehaviour
 		try
 		{
 			this.renderTexturePool = CharacterRenderTexturePool.GetInstance();
-			bool flag = null == this.renderTexturePool;
-			if (flag)
+			if (null == this.renderTexturePool)
 			{
 				result = null;
 			}
@@ -152,18 +148,15 @@ public partial class ChoiceExtendedOneToManyManager : MonoBehaviour
 	{
 		// The panel tweens are killed first so that no tween keeps driving a destroyed transform.
 		this.slidingPanelRect.DOKill(false);
-		bool flag = null != this.renderTexturePool;
-		if (flag)
+		if (null != this.renderTexturePool)
 		{
-			bool flag2 = this.npcRenderSlot != null;
-			if (flag2)
+			if (this.npcRenderSlot != null)
 			{
 				this.renderTexturePool.ReleaseSlot(this.npcRenderSlot);
 				this.npcRenderSlot = null;
 				this.nonPlayerCharacterManager = null;
 			}
-			bool flag3 = this.playerRenderSlot != null;
-			if (flag3)
+			if (this.playerRenderSlot != null)
 			{
 				this.renderTexturePool.ReleaseSlot(this.playerRenderSlot);
 				this.playerRenderSlot = null;
@@ -180,32 +173,27 @@ public partial class ChoiceExtendedOneToManyManager : MonoBehaviour
 		}
 		this.choiceButtonObjects.Clear();
 		this.npcAssets = null;
-		bool flag4 = null != this.storyItemManager;
-		if (flag4)
+		if (null != this.storyItemManager)
 		{
 			UnityEngine.Object.Destroy(this.storyItemManager);
 			this.storyItemManager = null;
 		}
-		bool flag5 = null != this.nonPlayerCharacterManager;
-		if (flag5)
+		if (null != this.nonPlayerCharacterManager)
 		{
 			UnityEngine.Object.Destroy(this.nonPlayerCharacterManager);
 			this.nonPlayerCharacterManager = null;
 		}
-		bool flag6 = null != this.playerCharacterManager;
-		if (flag6)
+		if (null != this.playerCharacterManager)
 		{
 			UnityEngine.Object.Destroy(this.playerCharacterManager);
 			this.playerCharacterManager = null;
 		}
 		// The info instances are destroyed only if they exist.
-		bool flag7 = null != this.premiumInfoInstance;
-		if (flag7)
+		if (null != this.premiumInfoInstance)
 		{
 			UnityEngine.Object.Destroy(this.premiumInfoInstance);
 		}
-		bool flag8 = null != this.statInfoInstance;
-		if (flag8)
+		if (null != this.statInfoInstance)
 		{
 			UnityEngine.Object.Destroy(this.statInfoInstance);
 		}
@@ -216,20 +204,16 @@ public partial class ChoiceExtendedOneToManyManager : MonoBehaviour
 		// Premium means the selected index is inside the list and its level is above 0. With
 		// levels [0,2,1], index 1 is premium. Index 3 is out of range and falls through to the
 		// standard branch.
-		bool flag = this.ChoiceData.Meta.CostTotals != null && this.ChoiceData.GetCheckpoint() < this.ChoiceData.Meta.CostTotals.Count && this.ChoiceData.Meta.CostTotals[this.ChoiceData.GetCheckpoint()] > 0;
-		if (flag)
+		if (this.ChoiceData.Meta.CostTotals != null && this.ChoiceData.GetCheckpoint() < this.ChoiceData.Meta.CostTotals.Count && this.ChoiceData.Meta.CostTotals[this.ChoiceData.GetCheckpoint()] > 0)
 		{
 			// The sound calls fall back in order. Each one runs only if the previous call returned
 			// false, and the last runs unconditionally. Some sound names end with an account slot
 			// index.
-			bool flag2 = !AudioManager.SharedInstance.PlaySfxMode("StoryChatManager.ShowMessage(), unsupported message type:", false);
-			if (flag2)
+			if (!AudioManager.SharedInstance.PlaySfxMode("StoryChatManager.ShowMessage(), unsupported message type:", false))
 			{
-				bool flag3 = !AudioManager.GetInstanceVerified().PlaySfxMode("FilterScrollMoveSmooth", true);
-				if (flag3)
+				if (!AudioManager.GetInstanceVerified().PlaySfxMode("FilterScrollMoveSmooth", true))
 				{
-					bool flag4 = !AudioManager.SharedInstance.PlaySfxOptimized("no" + Account.Instance2.GetFallbackSlot().AnthologyIndex.ToString(), false);
-					if (flag4)
+					if (!AudioManager.SharedInstance.PlaySfxOptimized("no" + Account.Instance2.GetFallbackSlot().AnthologyIndex.ToString(), false))
 					{
 						AudioManager.GetSnapshotInstance().PlaySfx("Avatar pack has been kept:", false);
 					}
@@ -242,14 +226,11 @@ public partial class ChoiceExtendedOneToManyManager : MonoBehaviour
 		}
 		else
 		{
-			bool flag5 = !AudioManager.SharedInstance.PlaySfx("passhintinactivesub", true);
-			if (flag5)
+			if (!AudioManager.SharedInstance.PlaySfx("passhintinactivesub", true))
 			{
-				bool flag6 = !AudioManager.GetInstanceChecked().PlaySfxMode("?uid=", true);
-				if (flag6)
+				if (!AudioManager.GetInstanceChecked().PlaySfxMode("?uid=", true))
 				{
-					bool flag7 = !AudioManager.SharedInstance.PlaySfxOptimized("OnResolutionChanged" + Account.Instance2.GetActiveSlot().AnthologyIndex.ToString(), true);
-					if (flag7)
+					if (!AudioManager.SharedInstance.PlaySfxOptimized("OnResolutionChanged" + Account.Instance2.GetActiveSlot().AnthologyIndex.ToString(), true))
 					{
 						AudioManager.GetInstanceChecked().PlaySfxMode("storyChatPrefab is null!", false);
 					}
@@ -265,8 +246,7 @@ public partial class ChoiceExtendedOneToManyManager : MonoBehaviour
 			// The variable is written only when version is at least 0, storyContext is set and the
 			// key is non-empty. Its name is the key, a fixed infix and the selected index, so
 			// index 2 puts "2" at the end.
-			bool flag8 = this.version >= 0 && this.storyContext != null && this.ChoiceData.Meta != null && this.ChoiceData.Meta.ChoicePrefix != null && this.ChoiceData.Meta.ChoicePrefix.Length != 0;
-			if (flag8)
+			if (this.version >= 0 && this.storyContext != null && this.ChoiceData.Meta != null && this.ChoiceData.Meta.ChoicePrefix != null && this.ChoiceData.Meta.ChoicePrefix.Length != 0)
 			{
 				this.storyContext.Body.LogEvent(this.ChoiceData.Meta.ChoicePrefix + "nam" + this.ChoiceData.GetCheckpoint().ToString());
 			}
@@ -300,8 +280,7 @@ public partial class ChoiceExtendedOneToManyManager : MonoBehaviour
 	private void UpdateCurrencyPivotPosition()
 	{
 		// Only applies below the screen threshold and when a currency pivot exists.
-		bool flag = NarrowScreenScaler.ScreenIsTooNarrow(1362f) && null != this.currencyPivot;
-		if (flag)
+		if (NarrowScreenScaler.ScreenIsTooNarrow(1362f) && null != this.currencyPivot)
 		{
 			// The factor is the distance from a fixed value, clamped to 0–1. For example, if
 			// CalculateNewScaleUtil returns 550.6, the factor is 0.4 and the vertical offset is
@@ -316,8 +295,7 @@ public partial class ChoiceExtendedOneToManyManager : MonoBehaviour
 	{
 		// Mirrors UpdateCurrencyPivotPosition, but for screens that are not narrow and with the
 		// Wide preset.
-		bool flag = NarrowScreenScaler.ScreenIsTooNarrow(1352f) && null != this.currencyPivot;
-		if (flag)
+		if (NarrowScreenScaler.ScreenIsTooNarrow(1352f) && null != this.currencyPivot)
 		{
 			// If the scale util returns 1149.25, the factor is 0.75 and the offset is 1211 × 0.75
 			// = 908.25.
@@ -337,17 +315,13 @@ public partial class ChoiceExtendedOneToManyManager : MonoBehaviour
 	{
 		// Premium here needs a level above 1, so with levels [0,1] index 1 takes the standard
 		// branch. This branch plays a scale tween and passes false to HideCharacterEffects.
-		bool flag = this.ChoiceData.Meta.CostTotals != null && this.ChoiceData.GetCheckpoint() < this.ChoiceData.Meta.CostTotals.Count && this.ChoiceData.Meta.CostTotals[this.ChoiceData.GetCheckpoint()] > 1;
-		if (flag)
+		if (this.ChoiceData.Meta.CostTotals != null && this.ChoiceData.GetCheckpoint() < this.ChoiceData.Meta.CostTotals.Count && this.ChoiceData.Meta.CostTotals[this.ChoiceData.GetCheckpoint()] > 1)
 		{
-			bool flag2 = !AudioManager.GetInstanceVerified().PlaySfxMode("ok", false);
-			if (flag2)
+			if (!AudioManager.GetInstanceVerified().PlaySfxMode("ok", false))
 			{
-				bool flag3 = !AudioManager.GetDefaultInstance().PlaySfx("de", false);
-				if (flag3)
+				if (!AudioManager.GetDefaultInstance().PlaySfx("de", false))
 				{
-					bool flag4 = !AudioManager.GetInstanceVerified().PlaySfxMode("nick" + Account.Instance2.GetFallbackSlot().AnthologyIndex.ToString(), false);
-					if (flag4)
+					if (!AudioManager.GetInstanceVerified().PlaySfxMode("nick" + Account.Instance2.GetFallbackSlot().AnthologyIndex.ToString(), false))
 					{
 						AudioManager.GetDefaultInstance().PlaySfx("”", true);
 					}
@@ -362,14 +336,11 @@ public partial class ChoiceExtendedOneToManyManager : MonoBehaviour
 		}
 		else
 		{
-			bool flag5 = !AudioManager.GetInstanceChecked().PlaySfx("varConditionLocked", true);
-			if (flag5)
+			if (!AudioManager.GetInstanceChecked().PlaySfx("varConditionLocked", true))
 			{
-				bool flag6 = !AudioManager.SharedInstance.PlaySfx("lksuid", true);
-				if (flag6)
+				if (!AudioManager.SharedInstance.PlaySfx("lksuid", true))
 				{
-					bool flag7 = !AudioManager.GetInstanceVerified().PlaySfxMode("yes" + Account.Instance2.GetFallbackSlot().AnthologyIndex.ToString(), true);
-					if (flag7)
+					if (!AudioManager.GetInstanceVerified().PlaySfxMode("yes" + Account.Instance2.GetFallbackSlot().AnthologyIndex.ToString(), true))
 					{
 						AudioManager.GetInstanceVerified().PlaySfxOptimized("ProfileItem2.OnPublicProfileThemeChanged(): theme ", false);
 					}
@@ -384,8 +355,7 @@ public partial class ChoiceExtendedOneToManyManager : MonoBehaviour
 		{
 			// Unlike ResolveChoiceSelection, the variable is written only when version is at least
 			// 2.
-			bool flag8 = this.version >= 2 && this.storyContext != null && this.ChoiceData.Meta != null && this.ChoiceData.Meta.ChoicePrefix != null && this.ChoiceData.Meta.ChoicePrefix.Length != 0;
-			if (flag8)
+			if (this.version >= 2 && this.storyContext != null && this.ChoiceData.Meta != null && this.ChoiceData.Meta.ChoicePrefix != null && this.ChoiceData.Meta.ChoicePrefix.Length != 0)
 			{
 				this.storyContext.Body.LogEvent(this.ChoiceData.Meta.ChoicePrefix + "OnApplicationRestart" + this.ChoiceData.GetCheckpoint().ToString());
 			}
