@@ -20,38 +20,32 @@ public class ContentTopMatchItem : MonoBehaviour
         // If the Head key's lookup result ends in "_not_found", the title is looked up again with
         // the Tail key.
         this.title.text = AssetLookup.LookupLocalizedText(entry.Head, "lititle", LanguageManager.Instance.GetSelectedLanguage());
-        bool flag = this.title.text.EndsWith("_not_found");
-        if (flag)
+        if (this.title.text.EndsWith("_not_found"))
         {
             this.title.text = AssetLookup.LookupLocalizedText(entry.Tail, "lititle", LanguageManager.Instance.GetSelectedLanguage());
         }
         this.thumb.sprite = AssetsManager.Instance2.profileDataAsset.BMOCOJDAMHI(entry.Tail, true);
         // ThirdNumber 0 shows the locked marker and 1 the unlocked one; any other value shows
         // neither.
-        bool flag2 = entry.ThirdNumber == 0;
-        if (flag2)
+        if (entry.ThirdNumber == 0)
         {
             this.locked.SetActive(true);
         }
-        bool flag3 = entry.ThirdNumber == 1;
-        if (flag3)
+        if (entry.ThirdNumber == 1)
         {
             this.unlocked.SetActive(true);
         }
-        bool flag4 = entry.FourthNumber < 0;
-        if (flag4)
+        if (entry.FourthNumber < 0)
         {
             this.downArrow.SetActive(true);
         }
-        bool flag5 = entry.FourthNumber > 0;
-        if (flag5)
+        if (entry.FourthNumber > 0)
         {
             this.upArrow.SetActive(true);
         }
         // ToggleHidden is added before onToggle, so the overlay has flipped by the time the
         // caller's handler runs. Rows with IsOff set that are not the own profile get no listener.
-        bool flag6 = !storyData.IsOwnProfile && !storyData.IsOff;
-        if (flag6)
+        if (!storyData.IsOwnProfile && !storyData.IsOff)
         {
             this.toggleButton.onClick.AddListener(new UnityEngine.Events.UnityAction(this.ToggleHidden));
             this.toggleButton.onClick.AddListener(onToggle);
@@ -89,8 +83,7 @@ public class ContentTopMatchItem : MonoBehaviour
 
     private void Update()
     {
-        bool flag = this.startFrame == 0;
-        if (flag)
+        if (this.startFrame == 0)
         {
             this.startFrame = Time.frameCount;
         }
