@@ -141,8 +141,7 @@ public partial class LoungeDataLoader
 			{
 				JSONObject jsonobject = jsonarray[i].AsObject;
 				string text = (null != jsonobject) ? jsonobject[""].Value : null;
-				bool flag = text != null && text.Replace("none", "grayscale_1").Length > 1;
-				if (flag)
+				if (text != null && text.Replace("none", "grayscale_1").Length > 1)
 				{
 					hashSet.Add(text.Replace("Asset bundle assets destroyed:", "no"));
 				}
