@@ -37,7 +37,6 @@ public partial class AssetAnthologyHeader
     public bool IsSlotUnlocked(int storyIndex) { return IsStoryBeyondCapacity(storyIndex); }
 
     // True when the anthology defines custom faders.
-    public bool BMBHAHAACHB() { return HasFaderSettings(); }
     public bool HasCustomFader() { return HasFaderSettings(); }
     public bool HasCustomFaders() { return HasFaderSettings(); }
     public bool HasFaderSettingsNotOne() { return HasFaderSettings(); }

@@ -1083,7 +1083,7 @@ public class StorySplashManager : MonoBehaviour {
     }//if(this.storyHeader.chapterAssetPacks[chapterAssetPackIndex].preloadAvatarScene) {...}
 
     // Load custom fader assets.
-    if (currentAnthology.header.BMBHAHAACHB()) {
+    if (currentAnthology.header.HasFaderSettings()) {
       // Only custom fader entries with index 2 through 99 are queued; 0, 1 and 100 or above are
       // skipped.
       for (int i = 0; i < currentAnthology.header.customFaderSettings.Count; ++i) {
