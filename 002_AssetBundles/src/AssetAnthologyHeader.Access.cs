@@ -10,7 +10,6 @@ public partial class AssetAnthologyHeader
     }
 
     // The anthology's asset index (assetsIndex, else index).
-    public int FDICCIHAMIM() { return ResolveAssetIndexNonNegative(); }
     public int GetAnthologyId() { return ResolveAssetIndexNonNegative(); }
     public int GetAnthologyNumber() { return ResolveAssetIndexNonNegative(); }
     public int GetAvatarConstraints() { return ResolveAssetIndexNonNegative(); }

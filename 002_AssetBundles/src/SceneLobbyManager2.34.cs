@@ -250,7 +250,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
         }
         
         // The header value plus one is cast to AnthologyKind to pick the folder to initialise.
-        AssetsManager.Instance2.InitializeAssetBundleFolder((AnthologyKind) currentAnthology.header.FDICCIHAMIM() + 1,
+        AssetsManager.Instance2.InitializeAssetBundleFolder((AnthologyKind) currentAnthology.header.ResolveAssetIndexNonNegative() + 1,
             onLobbyLoungeAssetBundleFolderInitializeSuccess,
             onLobbyLoungeAssetsDownloadFailed);
     }

@@ -66,23 +66,23 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 				{
 					AssetsManager.Instance2.QueueAssetBundleDownload(AssetBundleKind.AssetBundleStoryAssetPackActivate, 0, 0, DownloadAction.finishDownloadAndProceed);
 				}
-				// The lounge and profile pack bundles are keyed by FDICCIHAMIM() of the current
+				// The lounge and profile pack bundles are keyed by ResolveAssetIndexNonNegative() of the current
 				// header; the lounge uses finishDownloadAndProceed while both profile bundles use
 				// startDownloadAndProceed.
-				AssetsManager.Instance2.QueueAssetBundleDownload(AssetBundleKind.AssetBundleAnthologyLounge, sceneLobbyManager.currentAnthology.header.FDICCIHAMIM(), -1, DownloadAction.finishDownloadAndProceed);
+				AssetsManager.Instance2.QueueAssetBundleDownload(AssetBundleKind.AssetBundleAnthologyLounge, sceneLobbyManager.currentAnthology.header.ResolveAssetIndexNonNegative(), -1, DownloadAction.finishDownloadAndProceed);
 				AssetsManager.Instance2.QueueAssetBundleDownload(AssetBundleKind.AssetBundleProfileData5, 0, -1, DownloadAction.startDownloadAndProceed);
-				AssetsManager.Instance2.QueueAssetBundleDownload(AssetBundleKind.AssetBundleProfilePack, sceneLobbyManager.currentAnthology.header.FDICCIHAMIM(), -1, DownloadAction.startDownloadAndProceed);
+				AssetsManager.Instance2.QueueAssetBundleDownload(AssetBundleKind.AssetBundleProfilePack, sceneLobbyManager.currentAnthology.header.ResolveAssetIndexNonNegative(), -1, DownloadAction.startDownloadAndProceed);
 				AssetsManager.Instance2.QueueCustomEffectsBundles(sceneLobbyManager.currentAnthology.header);
 				if (!Account.Instance2.IsStoryFlagSet(73))
 				{
 					AssetsManager.Instance2.QueueFrameContainerBundle(0);
 				}
 				sceneLobbyManager.QueueFaderDownload();
-				// When FDICCIHAMIM() differs from the header's own index, effects for the header
+				// When ResolveAssetIndexNonNegative() differs from the header's own index, effects for the header
 				// found at that index are queued as well, so both headers' effects are requested.
-				if (sceneLobbyManager.currentAnthology.header.FDICCIHAMIM() != sceneLobbyManager.currentAnthology.header.index)
+				if (sceneLobbyManager.currentAnthology.header.ResolveAssetIndexNonNegative() != sceneLobbyManager.currentAnthology.header.index)
 				{
-					AssetsManager.Instance2.QueueCustomEffectsBundles(AssetLookup.FindAnthologyHeaderForIndex(sceneLobbyManager.currentAnthology.header.FDICCIHAMIM()));
+					AssetsManager.Instance2.QueueCustomEffectsBundles(AssetLookup.FindAnthologyHeaderForIndex(sceneLobbyManager.currentAnthology.header.ResolveAssetIndexNonNegative()));
 				}
 				AssetsManager.Instance2.GetLoadingProgressSnapshot().BGKAGPANHGJ(SpeedPreset.Fast);
 				AssetsManager.Instance2.GetLoadingProgressSnapshot().GJNFCANACKB(0f, 1f);

@@ -1025,7 +1025,7 @@ public partial class SceneStoryManager : MonoBehaviour
                         indexOfReward = manager.PendingAnthologyIndex;
                     }
                     // indexOfReward may still be -1 here and is passed on unchanged.
-                    AssetsManager.Instance2.QueueAssetBundleDownload(AssetBundleKind.AssetBundleAnthologyReward, manager.anthology.header.FDICCIHAMIM(), indexOfReward, DownloadAction.finishDownloadAndProceed, false, false, false, null, -1, false, "", false, false);
+                    AssetsManager.Instance2.QueueAssetBundleDownload(AssetBundleKind.AssetBundleAnthologyReward, manager.anthology.header.ResolveAssetIndexNonNegative(), indexOfReward, DownloadAction.finishDownloadAndProceed, false, false, false, null, -1, false, "", false, false);
                     AssetsManager.Instance2.GetLoadingProgressSnapshot().BGKAGPANHGJ(SpeedPreset.Fast);
 
                     manager.autoReaderTimer = 0f;

@@ -302,9 +302,9 @@ public partial class SceneStoryManager : MonoBehaviour
         {
             int packId = mapping.TierIds[i];
             // Integer division by 100000 must equal the anthology header value. For pack 1230045
-            // that gives 12, so the pack is kept only if FDICCIHAMIM returns 12; otherwise it is
+            // that gives 12, so the pack is kept only if ResolveAssetIndexNonNegative returns 12; otherwise it is
             // logged and skipped.
-            if (packId / 100000 != anthology.header.FDICCIHAMIM())
+            if (packId / 100000 != anthology.header.ResolveAssetIndexNonNegative())
             {
                 GameUtils.LogDebugIfEnabled("[Lounge] npc animation pack of another anthology skipped: " + packId + " (" + mapping.Label + ")");
                 continue;

@@ -555,10 +555,10 @@ public class StorySplashManager : MonoBehaviour {
   #region CDN
 
   private void OnStorySplashManagerCdnSUCCESS() {
-    // Folder kind is `FDICCIHAMIM()` plus 1, cast to `AnthologyKind`; a return of 4 gives
+    // Folder kind is `ResolveAssetIndexNonNegative()` plus 1, cast to `AnthologyKind`; a return of 4 gives
     // (`AnthologyKind`)5. It needs `currentAnthology`, so it throws if `Awake` did not find the
     // story header.
-    AnthologyKind folderIndex = (AnthologyKind)(this.currentAnthology.header.FDICCIHAMIM() + 1);
+    AnthologyKind folderIndex = (AnthologyKind)(this.currentAnthology.header.ResolveAssetIndexNonNegative() + 1);
     GameUtils.LogDebugIfEnabledFlag("Initializing folderIndex " + folderIndex);
     // The folder's success event leads to the queueing method. Its failure reuses the
     // download-failed event, so folder errors share the same retry counter.
@@ -1073,7 +1073,7 @@ public class StorySplashManager : MonoBehaviour {
       // Download hi-res anthology avatars.
       AssetsManager.Instance2.QueueAssetBundleDownload(
               AssetBundleKind.AssetBundleAnthologyAvatar
-            , currentAnthology.header.FDICCIHAMIM()
+            , currentAnthology.header.ResolveAssetIndexNonNegative()
             , -1
             , DownloadAction.finishDownloadAndProceed
             , false
@@ -1113,7 +1113,7 @@ public class StorySplashManager : MonoBehaviour {
     // for every story pack queued below.
     if(chapterAssetPackIndex < this.storyHeader.chapterAssetPacks.Count) {
       AssetsManager.Instance2.QueueAssetBundleDownload(AssetBundleKind.AssetBundleKeepAlivePack,
-                                                          currentAnthology.header.FDICCIHAMIM(), -1, DownloadAction.startDownloadAndProceed, true, false, false, null,
+                                                          currentAnthology.header.ResolveAssetIndexNonNegative(), -1, DownloadAction.startDownloadAndProceed, true, false, false, null,
                                                           -1, (this.storyHeader.chapterAssetPacks[chapterAssetPackIndex].skipLoadKeepAliveBundlesForDefaultCompression && DisplayTuning.IsDefaultTag())
                                                            || (this.storyHeader.chapterAssetPacks[chapterAssetPackIndex].skipLoadKeepAliveBundlesForLowEndDevices     && PlatformChecks.GetCurrentTier() == DeviceTier.lowEnd));
 
