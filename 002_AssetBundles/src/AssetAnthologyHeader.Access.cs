@@ -43,7 +43,6 @@ public partial class AssetAnthologyHeader
 
     // The custom fader with that index, or null.
     public CustomFaderSettings FindCustomFaderEntry(int faderIndex) { return LookUpFaderSetting(faderIndex); }
-    public CustomFaderSettings GGCDACNLOJH(int faderIndex) { return LookUpFaderSetting(faderIndex); }
     public CustomFaderSettings GetCustomFader(int faderIndex) { return LookUpFaderSetting(faderIndex); }
     public CustomFaderSettings GetCustomFaderConfigured(int faderIndex) { return LookUpFaderSetting(faderIndex); }
     public CustomFaderSettings GetCustomFaderEntry(int faderIndex) { return LookUpFaderSetting(faderIndex); }

@@ -607,7 +607,7 @@ public partial class SceneStoryManager : MonoBehaviour
             {
                 return;
             }
-            CustomFaderSettings customFaderSettings = anthology.header.GGCDACNLOJH(faderIndex);
+            CustomFaderSettings customFaderSettings = anthology.header.LookUpFaderSetting(faderIndex);
             if (customFaderSettings != null)
             {
                 AssetsManager.Instance2.QueueAssetBundleDownload(AssetBundleKind.AssetBundleCustomFader, customFaderSettings.assetIndex, -1, DownloadAction.finishDownloadAndProceed, false, false, false, null, -1, false, "", false, false);
