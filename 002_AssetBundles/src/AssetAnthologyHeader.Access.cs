@@ -50,7 +50,6 @@ public partial class AssetAnthologyHeader
     public CustomFaderSettings GetFader(int faderIndex) { return LookUpFaderSetting(faderIndex); }
 
     // True when the anthology defines custom wardrobes.
-    public bool KEOEDBGMDAE() { return HasWardrobeSettings(); }
     public bool HasCustomWardrobe() { return HasWardrobeSettings(); }
     public bool HasCustomWardrobeSettings() { return HasWardrobeSettings(); }
     public bool HasExtraWardrobeSettings() { return HasWardrobeSettings(); }

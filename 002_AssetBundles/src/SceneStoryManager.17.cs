@@ -38,7 +38,7 @@ public partial class SceneStoryManager : MonoBehaviour {
   private int GetWardrobeCount() {
     try {
       if (null != anthology) {
-          if (anthology.header.KEOEDBGMDAE())
+          if (anthology.header.HasWardrobeSettings())
           {
             return anthology.header.customWardrobeSettings.Count;
           }
