@@ -625,8 +625,8 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 
 	private bool IsLobbyDataReady()
 	{
-		// Each link is null-checked before ECFDGLLOOFI is called.
-		return null != AssetsManager.Instance2 && null != AssetsManager.Instance2.lobbyDataAsset && AssetsManager.Instance2.lobbyDataAsset.ECFDGLLOOFI();
+		// Each link is null-checked before HasLoveInterestsLoungeAssets is called.
+		return null != AssetsManager.Instance2 && null != AssetsManager.Instance2.lobbyDataAsset && AssetsManager.Instance2.lobbyDataAsset.HasLoveInterestsLoungeAssets();
 	}
 
 	private static string FormatCurrencyAmount(int amount) { return FormatLabelText(amount, true); }
