@@ -78,7 +78,6 @@ public partial class AssetLobbyData : ScriptableObject
     public bool HasContent() { return HasFranchisesAsset(); }
 
     // Whether the lounge tables are assigned.
-    public bool EKFKOELEIKN() { return HasLoveInterestsLoungeAssets(); }
     public bool IsDataReady() { return HasLoveInterestsLoungeAssets(); }
     public bool RequiresProfileData() { return HasLoveInterestsLoungeAssets(); }
 

@@ -849,7 +849,7 @@ public partial class SceneLoungeManager : MonoBehaviour
             return;
         }
         if (null == AssetsManager.Instance2.lobbyDataAsset
-            || !AssetsManager.Instance2.lobbyDataAsset.EKFKOELEIKN()
+            || !AssetsManager.Instance2.lobbyDataAsset.HasLoveInterestsLoungeAssets()
             || !JsonArrayHolder.Instance.HasArrayData())
         {
             CommonUserInterface.Instance.ShowGenericPopup(

@@ -412,7 +412,7 @@ public partial class SceneLoungeManager : MonoBehaviour {
 
         bool showButton = false;
         if ( null != AssetsManager.Instance2 && null != AssetsManager.Instance2.lobbyDataAsset &&
-             AssetsManager.Instance2.lobbyDataAsset.EKFKOELEIKN() && JsonArrayHolder.Instance.HasArrayData() ) {
+             AssetsManager.Instance2.lobbyDataAsset.HasLoveInterestsLoungeAssets() && JsonArrayHolder.Instance.HasArrayData() ) {
             showButton = CardRepository.GetLooks(loungeAnthologyIndex, GetDistinctCharacterNames()).Count > 0;
         }
         if ( headerHidden )
