@@ -105,7 +105,6 @@ public partial class AssetLobbyData : ScriptableObject
     public Sprite GetStarSprite(int xp) { return GetMappedLevelSprite(xp); }
 
     // The social stats level sprite at an index.
-    public Sprite HIJJDNIMDAA(int levelIndex) { return GetSocialStatsLevelSprite(levelIndex); }
 
     // Profile themes hidden from the lists.
     public List<int> GetEventProfileAvatars() { return GetHiddenProfileIds(); }

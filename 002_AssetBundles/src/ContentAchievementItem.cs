@@ -10,7 +10,7 @@ public class ContentAchievementItem : MonoBehaviour
 {
 	public void SetContent(ThresholdLookup achievement)
 	{
-		imageThumb.sprite = AssetsManager.Instance2.lobbyDataAsset.HIJJDNIMDAA(achievement.SampleCount);
+		imageThumb.sprite = AssetsManager.Instance2.lobbyDataAsset.GetSocialStatsLevelSprite(achievement.SampleCount);
 		// Shows how many entries Points holds, not a sum of them.
 		activeNumber.text = achievement.Points.Count.ToString();
 	}
