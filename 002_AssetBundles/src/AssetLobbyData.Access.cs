@@ -112,5 +112,4 @@ public partial class AssetLobbyData : ScriptableObject
     public List<int> GetHiddenLiveThemeIds() { return GetHiddenProfileIds(); }
     public List<int> GetLiveProfileThemeState() { return GetHiddenProfileIds(); }
     public List<int> GetUnmasteredProfileThemes() { return GetHiddenProfileIds(); }
-    public List<int> LFONECFJGAA() { return GetHiddenProfileIds(); }
 }

@@ -75,7 +75,7 @@ public partial class AssetProfileData : ScriptableObject
 
 					(
 						(profileThemeId > AssetsManager.Instance2.lobbyDataAsset.maxLiveProfileThemeId) ||
-						AssetsManager.Instance2.lobbyDataAsset.LFONECFJGAA().Contains(profileThemeId)
+						AssetsManager.Instance2.lobbyDataAsset.GetHiddenProfileIds().Contains(profileThemeId)
 					)
 				)
 			)
