@@ -461,7 +461,7 @@ public class NonPlayerCharacterManager : MonoBehaviour
             {
                 return true;
             }
-            LoungeDataLoader loungeData = AssetsManager.Instance2.lobbyDataAsset.OCKGFBJOFDL();
+            LoungeDataLoader loungeData = AssetsManager.Instance2.lobbyDataAsset.GetLoveInterestsLoungesHub();
             if (!GameBalance.Instance.IsLngfeEnabled()
                 || !loungeData.JIBOHKFFCAC(loungeId, LoungeDataLoader.GetAnthologyIndexOnScreen()))
             {
@@ -489,7 +489,7 @@ public class NonPlayerCharacterManager : MonoBehaviour
     {
         try
         {
-            ShopOfferRules rules = AssetsManager.Instance2.lobbyDataAsset.OCKGFBJOFDL()
+            ShopOfferRules rules = AssetsManager.Instance2.lobbyDataAsset.GetLoveInterestsLoungesHub()
                                                 .FindVariantByKey(loungeId, LoungeDataLoader.GetAnthologyIndexOnScreen());
             if (rules == null)
             {
@@ -528,7 +528,7 @@ public class NonPlayerCharacterManager : MonoBehaviour
     {
         try
         {
-            ShopOfferRules rules = AssetsManager.Instance2.lobbyDataAsset.OCKGFBJOFDL()
+            ShopOfferRules rules = AssetsManager.Instance2.lobbyDataAsset.GetLoveInterestsLoungesHub()
                                                 .FindVariantByKey(loungeId, LoungeDataLoader.GetAnthologyIndexOnScreen());
             if (rules == null || rules.ImageNames == null || rules.ImageNames.Count == 0)
             {
@@ -572,7 +572,7 @@ public class NonPlayerCharacterManager : MonoBehaviour
                 return result;
             }
             AddLanguageStates(loungeId, result, ignoreDelay);
-            List<StringPair> rules = AssetsManager.Instance2.lobbyDataAsset.OCKGFBJOFDL().GetRules(loungeId);
+            List<StringPair> rules = AssetsManager.Instance2.lobbyDataAsset.GetLoveInterestsLoungesHub().GetRules(loungeId);
             if (rules != null)
             {
                 for (int i = 0; i < rules.Count; i++)

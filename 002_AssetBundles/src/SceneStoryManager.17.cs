@@ -101,7 +101,7 @@ public partial class SceneStoryManager : MonoBehaviour {
       int lobbyIndex = -1;
       bool found;
       if (int.TryParse(entry, out lobbyIndex)) {
-        ShopOfferRules option = AssetsManager.Instance2.lobbyDataAsset.OCKGFBJOFDL().FindOption(lobbyIndex, LoungeDataLoader.GetRewardScreenIndex());
+        ShopOfferRules option = AssetsManager.Instance2.lobbyDataAsset.GetLoveInterestsLoungesHub().FindOption(lobbyIndex, LoungeDataLoader.GetRewardScreenIndex());
         if (null == option) {
           GameUtils.LogDebugIfEnabled("aind" + lobbyIndex.ToString() + "sslind");
           return true;

@@ -1462,9 +1462,9 @@ public class StorySplashManager : MonoBehaviour {
       if(false == GameBalance.Instance.IsLngfeEnabled()) return;
 
       for(int i = 0; i < Account.Instance2.GetActiveStory2(-1).Body.LobbyAssetNames.Count; i++) {
-        ShopOfferRules offerRules = AssetsManager.Instance2.lobbyDataAsset.OCKGFBJOFDL().GPDOIKKCOPD(Account.Instance2.GetActiveStory2(-1).Body.LobbyAssetIds[i], -1);
+        ShopOfferRules offerRules = AssetsManager.Instance2.lobbyDataAsset.GetLoveInterestsLoungesHub().GPDOIKKCOPD(Account.Instance2.GetActiveStory2(-1).Body.LobbyAssetIds[i], -1);
         if(null != offerRules
-        && AssetsManager.Instance2.lobbyDataAsset.OCKGFBJOFDL().JIBOHKFFCAC(Account.Instance2.GetActiveStory2(-1).Body.LobbyAssetIds[i], -1)
+        && AssetsManager.Instance2.lobbyDataAsset.GetLoveInterestsLoungesHub().JIBOHKFFCAC(Account.Instance2.GetActiveStory2(-1).Body.LobbyAssetIds[i], -1)
         && offerRules.BaseAmount > 0) {
           AssetsManager.Instance2.QueueAssetBundleDownload(AssetBundleKind.AssetBundleStoryAssetPack,
                                                             offerRules.BaseAmount,
