@@ -60,7 +60,6 @@ public partial class AssetLobbyData : ScriptableObject
     public ExploreConceptCatalog GetExploreConcepts() { return LoadExploreHub(); }
     public ExploreConceptCatalog GetExploreTabTextPack() { return LoadExploreHub(); }
     public ExploreConceptCatalog GetPlayForwardProperties() { return LoadExploreHub(); }
-    public ExploreConceptCatalog OJDDBLLDCIG() { return LoadExploreHub(); }
 
     // The release timeline.
     public ReleaseTimelineHub GetLobbyData2() { return LoadReleaseTimelineHub(); }
