@@ -71,7 +71,6 @@ public partial class AssetProfileData : ScriptableObject
     public Sprite ReturnThemeFrame(int profileThemeId) { return TryGetPlainThemeSprite(profileThemeId); }
 
     // A character sprite by name.
-    public Sprite BJHDPFBGOLB(string charName) { return FindCharSpriteD(charName, false); }
     public Sprite GetAvatarImageSpriteByID(string charName) { return FindCharSpriteD(charName, false); }
     public Sprite GetProfileSprite(string charName) { return FindCharSpriteD(charName, false); }
 

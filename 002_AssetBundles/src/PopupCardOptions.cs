@@ -297,7 +297,7 @@ public class PopupCardOptions : MonoBehaviour
                 profileSection.SetActive(true);
                 if(friendUserProfile != null)
                 {
-                    profileImage.sprite = AssetsManager.Instance2.profileDataAsset.BJHDPFBGOLB(friendUserProfile.GetTitleText());
+                    profileImage.sprite = AssetsManager.Instance2.profileDataAsset.GetProfileSprite(friendUserProfile.GetTitleText());
                     string userNick = "";
                     if(friendUserProfile.Nickname.Length == 0)
                     {
