@@ -75,7 +75,6 @@ public partial class AssetProfileData : ScriptableObject
     public Sprite GetProfileSprite(string charName) { return FindCharSpriteD(charName, false); }
 
     // A character sprite by name.
-    public Sprite BMOCOJDAMHI(string charName, bool considerCDNPreviews) { return FindCharSpriteD(charName, considerCDNPreviews); }
     public Sprite GetCharacterSprite(string charName, bool considerCDNPreviews) { return FindCharSpriteD(charName, considerCDNPreviews); }
     public Sprite GetPortraitSprite(string charName, bool considerCDNPreviews) { return FindCharSpriteD(charName, considerCDNPreviews); }
 

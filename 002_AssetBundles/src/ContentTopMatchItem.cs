@@ -24,7 +24,7 @@ public class ContentTopMatchItem : MonoBehaviour
         {
             this.title.text = AssetLookup.LookupLocalizedText(entry.Tail, "lititle", LanguageManager.Instance.GetSelectedLanguage());
         }
-        this.thumb.sprite = AssetsManager.Instance2.profileDataAsset.BMOCOJDAMHI(entry.Tail, true);
+        this.thumb.sprite = AssetsManager.Instance2.profileDataAsset.FindCharSpriteD(entry.Tail, true);
         // ThirdNumber 0 shows the locked marker and 1 the unlocked one; any other value shows
         // neither.
         if (entry.ThirdNumber == 0)

@@ -1897,7 +1897,7 @@ public class StoryInterfaceHeaderManager : MonoBehaviour
 									// already has a sprite.
 									if (list[j].thumbnailImage.sprite == null && AssetsManager.Instance2.profileDataAsset != null)
 									{
-										list[j].thumbnailImage.sprite = AssetsManager.Instance2.profileDataAsset.BMOCOJDAMHI(this.currentStorySave.Body.Effects[j].DBONPOEKGEE, true);
+										list[j].thumbnailImage.sprite = AssetsManager.Instance2.profileDataAsset.FindCharSpriteD(this.currentStorySave.Body.Effects[j].DBONPOEKGEE, true);
 									}
 									if (this.currentStorySave.Body.Effects[j].CJODHLMBEMP == 0)
 									{
