@@ -79,7 +79,6 @@ public partial class AssetProfileData : ScriptableObject
     public Sprite GetPortraitSprite(string charName, bool considerCDNPreviews) { return FindCharSpriteD(charName, considerCDNPreviews); }
 
     // A cutscene thumbnail by name.
-    public Sprite FHFGLLLKAPJ(string name) { return FindCutsceneSpriteG(name); }
     public Sprite GetCutsceneThumbSprite(string name) { return FindCutsceneSpriteG(name); }
     public Sprite GetCutsceneThumbnail(string name) { return FindCutsceneSpriteG(name); }
 

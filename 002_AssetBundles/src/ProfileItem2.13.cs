@@ -232,7 +232,7 @@ private void SetTextColor(Graphic graphic, Color color)
       {
         spriteKey = list2[i];
       }
-      handler.sprite = AssetsManager.Instance2.profileDataAsset.FHFGLLLKAPJ(spriteKey);
+      handler.sprite = AssetsManager.Instance2.profileDataAsset.FindCutsceneSpriteG(spriteKey);
       Transform child = this.favoriteCutscenes.transform.GetChild(i);
       child.gameObject.SetActive(value: true);
       child.GetComponent<ContentFavoriteItem>().imageThumb.sprite = handler.sprite;
