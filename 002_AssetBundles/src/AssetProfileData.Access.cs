@@ -119,5 +119,4 @@ public partial class AssetProfileData : ScriptableObject
     public List<AssetLiveProfileTheme> GetLiveProfileAvatarThemes() { return GetLiveThemeAssetsA(); }
 
     // A string from the top match balance.
-    public string IAOPFFMOHFB(string searchStr) { return LookupBalanceStringE(searchStr); }
 }

@@ -534,7 +534,7 @@ public partial class SceneLoungeManager : MonoBehaviour {
 
         string characterName = "";
         if ( null != AssetsManager.Instance2.profileDataAsset )
-            characterName = AssetsManager.Instance2.profileDataAsset.IAOPFFMOHFB( eventData );
+            characterName = AssetsManager.Instance2.profileDataAsset.LookupBalanceStringE( eventData );
         if ( null == characterName || 0 == characterName.Length )
             return;
 
