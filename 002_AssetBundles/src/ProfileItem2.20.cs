@@ -42,7 +42,7 @@ public partial class ProfileItem2 : MonoBehaviour {
 	void PopulateAnthologyAchievements4(LobbyStoryData profile) {
 		Vector2 viewportUpDownMargins = CalculateViewportUpDownMargins(anthologyAchievementsScrollView);
 
-		foreach (Sprite sprite in AssetLookup.GetAchievementSprites(AssetsManager.Instance2.profileDataAsset.IEFNOPCPBAK(), true)) {
+		foreach (Sprite sprite in AssetLookup.GetAchievementSprites(AssetsManager.Instance2.profileDataAsset.LoadAchievementNamesF(), true)) {
 			GameObject gridItemGameObject = Instantiate(anthologyAchievementGridItem, contentAnthologyAchievementsTransform);
 			gridItemGameObject.GetComponent<ContentAnthologyAchievementGridItem>().SetContent(profile, sprite, viewportUpDownMargins);
 			gridItemGameObject.GetComponent<ContentAnthologyAchievementGridItem>().gridButton.onClick.AddListener(delegate {
