@@ -109,7 +109,6 @@ public partial class AssetProfileData : ScriptableObject
     public List<string> GetAnthologyAchievementsData() { return LoadAchievementNamesF(); }
     public List<string> GetProfileActiveParallaxEffectsList() { return LoadAchievementNamesF(); }
     public List<string> GetProfileBlockEmojiPackList() { return LoadAchievementNamesF(); }
-    public List<string> PFDJCLFNJBD() { return LoadAchievementNamesF(); }
 
     // The loaded live profile themes.
     public List<AssetLiveProfileTheme> GetEventProfileThemes() { return GetLiveThemeAssetsA(); }

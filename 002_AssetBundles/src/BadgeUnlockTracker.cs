@@ -513,7 +513,7 @@ public class BadgeUnlockTracker
 			// The owned count is divided by the total from profile data for the same ids to give
 			// badge 3's progress.
 			int num = Account.Instance2.Profile.CountOwnedMatches(badgeAnthologyIds);
-			int num2 = AssetLookup.CountAchievements(AssetsManager.Instance2.profileDataAsset.PFDJCLFNJBD(), badgeAnthologyIds);
+			int num2 = AssetLookup.CountAchievements(AssetsManager.Instance2.profileDataAsset.LoadAchievementNamesF(), badgeAnthologyIds);
 			double percent = (double)num / (double)num2 * 100.0;
 			badgeProgress[3] = (int)Mathf.Ceil((float)percent);
 			// Reaching or exceeding the total unlocks badge 3. Otherwise a rounded-up 100 is held
