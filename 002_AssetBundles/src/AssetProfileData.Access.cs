@@ -101,7 +101,6 @@ public partial class AssetProfileData : ScriptableObject
     public JSONArray GetDataArray() { return LoadTopMatchBalance(); }
     public JSONArray GetProfileData() { return LoadTopMatchBalance(); }
     public JSONArray GetLanguageStringsCatalogSource() { return LoadTopMatchBalance(); }
-    public JSONArray KLFABOOAEMF() { return LoadTopMatchBalance(); }
 
     // The available achievement names.
     public List<string> GetAchievementList() { return LoadAchievementNamesF(); }

@@ -402,7 +402,7 @@ public partial class SceneLoungeManager : MonoBehaviour
 				return null;
 			}
 
-			JSONArray profiles = AssetsManager.Instance2.profileDataAsset.KLFABOOAEMF();
+			JSONArray profiles = AssetsManager.Instance2.profileDataAsset.LoadTopMatchBalance();
 
 			if (profiles == null) {
 				return null;
