@@ -22,7 +22,6 @@ public partial class AssetProfileData : ScriptableObject
 
     // Drops the sprite lists gathered from the profile packs.
     public void ClearLoungeBadgeData() { ResetShardLists(); }
-    public void LMJHJCAFGCK() { ResetShardLists(); }
     public void Release() { ResetShardLists(); }
     public void ReleaseAssets() { ResetShardLists(); }
     public void ReleaseData() { ResetShardLists(); }

@@ -207,7 +207,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 				AssetsManager.Instance2.DestroyAssetBundleAssets(AssetBundleKind.AssetBundleFrameContainer);
 				if (null != AssetsManager.Instance2.profileDataAsset)
 				{
-					AssetsManager.Instance2.profileDataAsset.LMJHJCAFGCK();
+					AssetsManager.Instance2.profileDataAsset.ResetShardLists();
 				}
 				AssetsManager.Instance2.DestroyAssetBundleAssets(AssetBundleKind.AssetBundleProfilePack);
 				AssetsManager.Instance2.DestroyAssetBundleAssets(AssetBundleKind.AssetBundleProfileData5);
