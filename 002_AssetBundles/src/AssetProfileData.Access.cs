@@ -82,7 +82,6 @@ public partial class AssetProfileData : ScriptableObject
     public Sprite GetCutsceneThumbnail(string name) { return FindCutsceneSpriteG(name); }
 
     // The default theme sprite.
-    public Sprite MALAOANEPHD() { return GetDefaultThemeSpriteH(); }
     public Sprite GetDefaultAvatar() { return GetDefaultThemeSpriteH(); }
 
     // A random theme sprite.

@@ -52,7 +52,7 @@ public class ThemedFrameAnimator
 					}
 					if (sprite == null)
 					{
-						sprite = AssetsManager.Instance2.profileDataAsset.MALAOANEPHD();
+						sprite = AssetsManager.Instance2.profileDataAsset.GetDefaultThemeSpriteH();
 					}
 				}
 				TargetImage.sprite = sprite;
