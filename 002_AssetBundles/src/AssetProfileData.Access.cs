@@ -63,7 +63,6 @@ public partial class AssetProfileData : ScriptableObject
     public Sprite GetLiveProfileOverlaySprite(int profileThemeId) { return TryGetPlainThemeSprite(profileThemeId); }
     public Sprite GetLiveThemeFrame(int profileThemeId) { return TryGetPlainThemeSprite(profileThemeId); }
     public Sprite GetLiveProfileThemeByIndex(int profileThemeId) { return TryGetPlainThemeSprite(profileThemeId); }
-    public Sprite NALCNCGCKPP(int profileThemeId) { return TryGetPlainThemeSprite(profileThemeId); }
     public Sprite ReturnTheme(int profileThemeId) { return TryGetPlainThemeSprite(profileThemeId); }
     public Sprite ReturnFrame(int profileThemeId) { return TryGetPlainThemeSprite(profileThemeId); }
     public Sprite ReturnEventFrame(int profileThemeId) { return TryGetPlainThemeSprite(profileThemeId); }

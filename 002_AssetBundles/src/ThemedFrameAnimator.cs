@@ -45,10 +45,10 @@ public class ThemedFrameAnimator
 				// sprite.
 				if (AssetsManager.Instance2 != null && AssetsManager.Instance2.profileDataAsset != null)
 				{
-					sprite = AssetsManager.Instance2.profileDataAsset.NALCNCGCKPP(ProfileId);
+					sprite = AssetsManager.Instance2.profileDataAsset.TryGetPlainThemeSprite(ProfileId);
 					if (sprite == null)
 					{
-						sprite = AssetsManager.Instance2.profileDataAsset.NALCNCGCKPP(0);
+						sprite = AssetsManager.Instance2.profileDataAsset.TryGetPlainThemeSprite(0);
 					}
 					if (sprite == null)
 					{
