@@ -14,7 +14,6 @@ public partial class LoungeDataLoader
 	public LoungeGroup GetGroup(int previewIndex) { return GetCategoryById(previewIndex); }
 	public LoungeGroup GetGroupForAnthology(int previewIndex) { return GetCategoryById(previewIndex); }
 	public LoungeGroup FindLoungeGroup(int previewIndex) { return GetCategoryById(previewIndex); }
-	public LoungeGroup OCLJLAFPPCA(int previewIndex) { return GetCategoryById(previewIndex); }
 
 	// A character of the lounges by its name.
 	public NameRegistry GetItemCharacterAssetByGuid(string name) { return FindCharacterByName(name); }

@@ -855,7 +855,7 @@ public class StoryInterfaceHeaderManager : MonoBehaviour
 		LoungeGroup lounge = null;
 		if (AssetsManager.Instance2 != null && AssetsManager.Instance2.lobbyDataAsset != null)
 		{
-			lounge = AssetsManager.Instance2.lobbyDataAsset.GetLoveInterestsLoungesHub().OCLJLAFPPCA(StoryInterfaceHeaderManager.anthologyIndex);
+			lounge = AssetsManager.Instance2.lobbyDataAsset.GetLoveInterestsLoungesHub().GetCategoryById(StoryInterfaceHeaderManager.anthologyIndex);
 		}
 		// A lounge group found while GameBalance reports the feature disabled is treated exactly
 		// like a missing one.
@@ -899,7 +899,7 @@ public class StoryInterfaceHeaderManager : MonoBehaviour
 			LoungeGroup lounge = null;
 			if (AssetsManager.Instance2 != null && AssetsManager.Instance2.lobbyDataAsset != null)
 			{
-				lounge = AssetsManager.Instance2.lobbyDataAsset.GetLoveInterestsLoungesHub().OCLJLAFPPCA(StoryInterfaceHeaderManager.anthologyIndex);
+				lounge = AssetsManager.Instance2.lobbyDataAsset.GetLoveInterestsLoungesHub().GetCategoryById(StoryInterfaceHeaderManager.anthologyIndex);
 			}
 			if (lounge != null && !GameBalance.Instance.IsLngfeEnabled())
 			{
@@ -1651,7 +1651,7 @@ public class StoryInterfaceHeaderManager : MonoBehaviour
 			LoungeGroup lounge = null;
 			if (AssetsManager.Instance2 != null && AssetsManager.Instance2.lobbyDataAsset != null)
 			{
-				lounge = AssetsManager.Instance2.lobbyDataAsset.GetLoveInterestsLoungesHub().OCLJLAFPPCA(StoryInterfaceHeaderManager.anthologyIndex);
+				lounge = AssetsManager.Instance2.lobbyDataAsset.GetLoveInterestsLoungesHub().GetCategoryById(StoryInterfaceHeaderManager.anthologyIndex);
 			}
 			if (lounge != null && !GameBalance.Instance.IsLngfeEnabled())
 			{
