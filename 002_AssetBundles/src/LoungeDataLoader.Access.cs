@@ -20,7 +20,6 @@ public partial class LoungeDataLoader
 
 	// An offer (look mapping) by its label.
 	public ShopOfferRules FindMappingSource(string label, int groupIndex = -1) { return FindEntryByName(label, groupIndex); }
-	public ShopOfferRules GPDOIKKCOPD(string label, int groupIndex = -1) { return FindEntryByName(label, groupIndex); }
 
 	// Whether an offer may be used (its lounge is free or the offer allows it).
 	public bool IsUnlockedInHub(string label, int groupIndex = -1) { return IsEntryAllowed(label, groupIndex); }

@@ -1462,7 +1462,7 @@ public class StorySplashManager : MonoBehaviour {
       if(false == GameBalance.Instance.IsLngfeEnabled()) return;
 
       for(int i = 0; i < Account.Instance2.GetActiveStory2(-1).Body.LobbyAssetNames.Count; i++) {
-        ShopOfferRules offerRules = AssetsManager.Instance2.lobbyDataAsset.GetLoveInterestsLoungesHub().GPDOIKKCOPD(Account.Instance2.GetActiveStory2(-1).Body.LobbyAssetIds[i], -1);
+        ShopOfferRules offerRules = AssetsManager.Instance2.lobbyDataAsset.GetLoveInterestsLoungesHub().FindEntryByName(Account.Instance2.GetActiveStory2(-1).Body.LobbyAssetIds[i], -1);
         if(null != offerRules
         && AssetsManager.Instance2.lobbyDataAsset.GetLoveInterestsLoungesHub().JIBOHKFFCAC(Account.Instance2.GetActiveStory2(-1).Body.LobbyAssetIds[i], -1)
         && offerRules.BaseAmount > 0) {
