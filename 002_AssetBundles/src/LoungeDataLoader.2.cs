@@ -42,12 +42,12 @@ void LoadData2() {
 				return;
 			}
 			// Each element of the settings root array becomes one LoungeGroup. The integer stored
-			// in BJLPMIEFAFP is the value the Find methods compare with their groupId argument.
+			// in PreviewIndex is the value the Find methods compare with their groupId argument.
 			JSONArray settingsArray = JSON.Parse(settingsText)["makeup"].AsArray;
 			for (int groupIndex = 0; groupIndex < settingsArray.Count; groupIndex++) {
 				JSONObject groupNode = settingsArray[groupIndex].AsObject;
 				LoungeGroup group = new LoungeGroup();
-				group.BJLPMIEFAFP = groupNode["lang"].AsInt;
+				group.PreviewIndex = groupNode["lang"].AsInt;
 				// A missing or non-numeric value reads as 0 through SimpleJSON's AsInt, so this
 				// flag is true only when the field holds exactly 1.
 				group.PPHDJEGHOPI = groupNode["Account.InitStartedChapters():"].AsInt == 1;
@@ -388,7 +388,7 @@ void LoadData2() {
 			LoadLoungeData3();
 		}
 		for (int groupIndex = 0; groupIndex < Groups.Count; groupIndex++) {
-			if (0 > groupId || Groups[groupIndex].BJLPMIEFAFP == groupId) {
+			if (0 > groupId || Groups[groupIndex].PreviewIndex == groupId) {
 				for (int registryIndex = 0; registryIndex < Groups[groupIndex].NJJFIJFAEKN.Count; registryIndex++) {
 					if (Groups[groupIndex].NJJFIJFAEKN[registryIndex].Label.Equals(characterName)) {
 						return Groups[groupIndex].NJJFIJFAEKN[registryIndex];
@@ -414,7 +414,7 @@ void LoadData2() {
 			this.LoadLoungeData2();
 		}
 		for (int groupIndex = 1; groupIndex < this.Groups.Count; groupIndex++) {
-			if (0 > groupId || this.Groups[groupIndex].BJLPMIEFAFP == groupId) {
+			if (0 > groupId || this.Groups[groupIndex].PreviewIndex == groupId) {
 				for (int registryIndex = 0; registryIndex < this.Groups[groupIndex].NJJFIJFAEKN.Count; registryIndex++) {
 					if (this.Groups[groupIndex].NJJFIJFAEKN[registryIndex].Label.Equals(characterName)) {
 						return this.Groups[groupIndex].NJJFIJFAEKN[registryIndex];
@@ -440,7 +440,7 @@ void LoadData2() {
 			this.LoadLoungeData();
 		}
 		for (int groupIndex = 0; groupIndex < Groups.Count; groupIndex++) {
-			if (1 > groupId || Groups[groupIndex].BJLPMIEFAFP == groupId) {
+			if (1 > groupId || Groups[groupIndex].PreviewIndex == groupId) {
 				for (int registryIndex = 0; registryIndex < Groups[groupIndex].NJJFIJFAEKN.Count; registryIndex++) {
 					for (int offerIndex = 0; offerIndex < Groups[groupIndex].NJJFIJFAEKN[registryIndex].Entries.Count; offerIndex++) {
 						if (Groups[groupIndex].NJJFIJFAEKN[registryIndex].Entries[offerIndex].Label.Equals(offerLabel)) {
@@ -471,7 +471,7 @@ void LoadData2() {
 			this.LoadData();
 		}
 		for (int groupIndex = 0; groupIndex < this.Groups.Count; groupIndex++) {
-			if (0 > groupId || this.Groups[groupIndex].BJLPMIEFAFP == groupId) {
+			if (0 > groupId || this.Groups[groupIndex].PreviewIndex == groupId) {
 				for (int registryIndex = 0; registryIndex < this.Groups[groupIndex].NJJFIJFAEKN.Count; registryIndex++) {
 					if (this.Groups[groupIndex].NJJFIJFAEKN[registryIndex].Label.Equals(characterName)) {
 						return this.Groups[groupIndex].NJJFIJFAEKN[registryIndex];

@@ -137,7 +137,7 @@ public partial class LoungeDataLoader {
 			for( int i = 0 ; i < jar.Count ; i++ ) {
 				JSONObject jo = jar[i].AsObject;
 				LoungeGroup writersGroup = new LoungeGroup();
-				writersGroup.BJLPMIEFAFP = jo[ "," ].AsInt;
+				writersGroup.PreviewIndex = jo[ "," ].AsInt;
 				writersGroup.PPHDJEGHOPI = ( jo[ "cat" ].AsInt == 0 );
 				// s runs 1, 2 and 3, so a group gets at most three CounterRecords. A slot is added
 				// only when its text is non-empty, and FirstCounter records which slot it came
@@ -468,7 +468,7 @@ public partial class LoungeDataLoader {
 	/// </summary>
 	private LoungeGroup FindGroupById2( int groupId ) {
 		for( int a = 0 ; a < Groups.Count ; a++ ) {
-			if( Groups[a].BJLPMIEFAFP == groupId ) {
+			if( Groups[a].PreviewIndex == groupId ) {
 				return Groups[a];
 			}
 		}
@@ -539,7 +539,7 @@ public partial class LoungeDataLoader {
 		}
 		for( int a = 0 ; a < Groups.Count ; a++ ) {
 			// Search all matching types or search within matching type
-			if( groupFilter < 0 || Groups[a].BJLPMIEFAFP == groupFilter ) {
+			if( groupFilter < 0 || Groups[a].PreviewIndex == groupFilter ) {
 				for( int i = 0 ; i < Groups[a].NJJFIJFAEKN.Count ; i++ ) {
 					for( int e = 0 ; e < Groups[a].NJJFIJFAEKN[i].Entries.Count ; e++ ) {
 						if( Groups[a].NJJFIJFAEKN[i].Entries[e].Label.Equals( choiceId ) ) {
@@ -574,7 +574,7 @@ public partial class LoungeDataLoader {
 		}
 		for( int a = 0 ; a < Groups.Count ; a++ ) {
 			// Search all matching types or search within matching type
-			if( groupFilter < 0 || Groups[a].BJLPMIEFAFP == groupFilter ) {
+			if( groupFilter < 0 || Groups[a].PreviewIndex == groupFilter ) {
 				for( int i = 0 ; i < Groups[a].NJJFIJFAEKN.Count ; i++ ) {
 					for( int e = 0 ; e < Groups[a].NJJFIJFAEKN[i].Entries.Count ; e++ ) {
 						if( Groups[a].NJJFIJFAEKN[i].Entries[e].Label.Equals( choiceId ) ) {

@@ -20,7 +20,6 @@ public class LoungeGroup
 	public int Id { get { return PreviewIndex; } set { PreviewIndex = value; } }
 	public int GroupId { get { return PreviewIndex; } set { PreviewIndex = value; } }
 	public int AnthologyId { get { return PreviewIndex; } set { PreviewIndex = value; } }
-	public int BJLPMIEFAFP { get { return PreviewIndex; } set { PreviewIndex = value; } }
 
 	public bool IsDefault { get { return IsPurchasable; } set { IsPurchasable = value; } }
 	public bool IsEnabled { get { return IsPurchasable; } set { IsPurchasable = value; } }
