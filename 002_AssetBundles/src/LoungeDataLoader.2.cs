@@ -90,9 +90,9 @@ void LoadData2() {
 					// Reuses a registry with the same label if the group already has one, so
 					// several entries for one character collect into a single registry. Revision
 					// comes from whichever entry created that registry.
-					for (int registryIndex = 0; registryIndex < targetGroup.NJJFIJFAEKN.Count; registryIndex++) {
-						if (targetGroup.NJJFIJFAEKN[registryIndex].Label.Equals(characterName)) {
-							registry = targetGroup.NJJFIJFAEKN[registryIndex];
+					for (int registryIndex = 0; registryIndex < targetGroup.Characters.Count; registryIndex++) {
+						if (targetGroup.Characters[registryIndex].Label.Equals(characterName)) {
+							registry = targetGroup.Characters[registryIndex];
 							break;
 						}
 					}
@@ -100,7 +100,7 @@ void LoadData2() {
 						registry = new NameRegistry();
 						registry.Label = characterName;
 						registry.Revision = revision;
-						targetGroup.NJJFIJFAEKN.Add(registry);
+						targetGroup.Characters.Add(registry);
 					}
 					ShopOfferRules offer = new ShopOfferRules();
 					offer.Label = (string)entryNode["tradewishcardoption0"];
@@ -312,9 +312,9 @@ void LoadData2() {
 							LoungeGroup ruleGroup = this.FindCategoryNoLoad(ruleNode["sc"].AsInt);
 							if (null != ruleGroup) {
 								string registryLabel = (string)ruleNode["losing_money"];
-								for (int registryIndex = 0; registryIndex < ruleGroup.NJJFIJFAEKN.Count; registryIndex++) {
-									if (ruleGroup.NJJFIJFAEKN[registryIndex].Label.Equals(registryLabel)) {
-										ruleGroup.NJJFIJFAEKN[registryIndex].Names.Add(ruleName);
+								for (int registryIndex = 0; registryIndex < ruleGroup.Characters.Count; registryIndex++) {
+									if (ruleGroup.Characters[registryIndex].Label.Equals(registryLabel)) {
+										ruleGroup.Characters[registryIndex].Names.Add(ruleName);
 										break;
 									}
 								}
@@ -389,9 +389,9 @@ void LoadData2() {
 		}
 		for (int groupIndex = 0; groupIndex < Groups.Count; groupIndex++) {
 			if (0 > groupId || Groups[groupIndex].PreviewIndex == groupId) {
-				for (int registryIndex = 0; registryIndex < Groups[groupIndex].NJJFIJFAEKN.Count; registryIndex++) {
-					if (Groups[groupIndex].NJJFIJFAEKN[registryIndex].Label.Equals(characterName)) {
-						return Groups[groupIndex].NJJFIJFAEKN[registryIndex];
+				for (int registryIndex = 0; registryIndex < Groups[groupIndex].Characters.Count; registryIndex++) {
+					if (Groups[groupIndex].Characters[registryIndex].Label.Equals(characterName)) {
+						return Groups[groupIndex].Characters[registryIndex];
 					}
 				}
 			}
@@ -415,9 +415,9 @@ void LoadData2() {
 		}
 		for (int groupIndex = 1; groupIndex < this.Groups.Count; groupIndex++) {
 			if (0 > groupId || this.Groups[groupIndex].PreviewIndex == groupId) {
-				for (int registryIndex = 0; registryIndex < this.Groups[groupIndex].NJJFIJFAEKN.Count; registryIndex++) {
-					if (this.Groups[groupIndex].NJJFIJFAEKN[registryIndex].Label.Equals(characterName)) {
-						return this.Groups[groupIndex].NJJFIJFAEKN[registryIndex];
+				for (int registryIndex = 0; registryIndex < this.Groups[groupIndex].Characters.Count; registryIndex++) {
+					if (this.Groups[groupIndex].Characters[registryIndex].Label.Equals(characterName)) {
+						return this.Groups[groupIndex].Characters[registryIndex];
 					}
 				}
 			}
@@ -441,10 +441,10 @@ void LoadData2() {
 		}
 		for (int groupIndex = 0; groupIndex < Groups.Count; groupIndex++) {
 			if (1 > groupId || Groups[groupIndex].PreviewIndex == groupId) {
-				for (int registryIndex = 0; registryIndex < Groups[groupIndex].NJJFIJFAEKN.Count; registryIndex++) {
-					for (int offerIndex = 0; offerIndex < Groups[groupIndex].NJJFIJFAEKN[registryIndex].Entries.Count; offerIndex++) {
-						if (Groups[groupIndex].NJJFIJFAEKN[registryIndex].Entries[offerIndex].Label.Equals(offerLabel)) {
-							return Groups[groupIndex].NJJFIJFAEKN[registryIndex].Entries[offerIndex];
+				for (int registryIndex = 0; registryIndex < Groups[groupIndex].Characters.Count; registryIndex++) {
+					for (int offerIndex = 0; offerIndex < Groups[groupIndex].Characters[registryIndex].Entries.Count; offerIndex++) {
+						if (Groups[groupIndex].Characters[registryIndex].Entries[offerIndex].Label.Equals(offerLabel)) {
+							return Groups[groupIndex].Characters[registryIndex].Entries[offerIndex];
 						}
 					}
 				}
@@ -472,9 +472,9 @@ void LoadData2() {
 		}
 		for (int groupIndex = 0; groupIndex < this.Groups.Count; groupIndex++) {
 			if (0 > groupId || this.Groups[groupIndex].PreviewIndex == groupId) {
-				for (int registryIndex = 0; registryIndex < this.Groups[groupIndex].NJJFIJFAEKN.Count; registryIndex++) {
-					if (this.Groups[groupIndex].NJJFIJFAEKN[registryIndex].Label.Equals(characterName)) {
-						return this.Groups[groupIndex].NJJFIJFAEKN[registryIndex];
+				for (int registryIndex = 0; registryIndex < this.Groups[groupIndex].Characters.Count; registryIndex++) {
+					if (this.Groups[groupIndex].Characters[registryIndex].Label.Equals(characterName)) {
+						return this.Groups[groupIndex].Characters[registryIndex];
 					}
 				}
 			}

@@ -4,7 +4,7 @@
  * NameRegistry entries and their ShopOfferRules from the mapping array, adds names from the rules
  * array, and fills propsByKey from the props array. The six input strings are stored after a
  * successful build, and an identical set next time reuses the previous objects without parsing
- * again. The lookup methods all walk Groups, then each group's NJJFIJFAEKN list, then each entry's
+ * again. The lookup methods all walk Groups, then each group's Characters list, then each entry's
  * Entries, and return the first match. FindChoice and FindEntryByChoice start a load first when
  * isLoaded is false.
  */
@@ -16,15 +16,15 @@ using SimpleJSON;
 public partial class LoungeDataLoader {
 
 	/// <summary>
-	/// Searches groups in list order and each group's NJJFIJFAEKN in order, so the first entry
+	/// Searches groups in list order and each group's Characters in order, so the first entry
 	/// whose Label equals key wins even if a later group holds the same label. Returns null when
 	/// nothing matches.
 	/// </summary>
 	private NameRegistry FindEntryByKey( string key ) {
 		for( int e = 0 ; e < Groups.Count ; e++ ) {
-			for( int s = 0 ; s < Groups[e].NJJFIJFAEKN.Count ; s++ ) {
-				if( Groups[e].NJJFIJFAEKN[s].Label.Equals( key ) ) {
-					return Groups[e].NJJFIJFAEKN[s];
+			for( int s = 0 ; s < Groups[e].Characters.Count ; s++ ) {
+				if( Groups[e].Characters[s].Label.Equals( key ) ) {
+					return Groups[e].Characters[s];
 				}
 			}
 		}
@@ -60,10 +60,10 @@ public partial class LoungeDataLoader {
 			return suggestedWriter;
 		}
 		for( int a = 0; a < Groups.Count ; a++ ) {
-			for( int i = 0 ; i < Groups[a].NJJFIJFAEKN.Count ; i++ ) {
-				if( Groups[a].NJJFIJFAEKN[i].Label.Equals( name ) ||
-						Groups[a].NJJFIJFAEKN[i].SkipFirstAlwaysTrue( name ) ) {
-					return Groups[a].NJJFIJFAEKN[i];
+			for( int i = 0 ; i < Groups[a].Characters.Count ; i++ ) {
+				if( Groups[a].Characters[i].Label.Equals( name ) ||
+						Groups[a].Characters[i].SkipFirstAlwaysTrue( name ) ) {
+					return Groups[a].Characters[i];
 				}
 			}
 		}
@@ -89,9 +89,9 @@ public partial class LoungeDataLoader {
 	/// </summary>
 	private NameRegistry FindEntryExact( string key ) {
 		for( int e = 0 ; e < Groups.Count ; e++ ) {
-			for( int s = 0 ; s < Groups[e].NJJFIJFAEKN.Count ; s++ ) {
-				if( Groups[e].NJJFIJFAEKN[s].Label.Equals( key ) ) {
-					return Groups[e].NJJFIJFAEKN[s];
+			for( int s = 0 ; s < Groups[e].Characters.Count ; s++ ) {
+				if( Groups[e].Characters[s].Label.Equals( key ) ) {
+					return Groups[e].Characters[s];
 				}
 			}
 		}
@@ -177,9 +177,9 @@ public partial class LoungeDataLoader {
 				int mainWrCount 		= jo[ "" ].AsInt;
 				NameRegistry writer 		= null;
 				// Find the entry to update or create one
-				for( int i = 0 ; i < writersGroup.NJJFIJFAEKN.Count ; i++ ) {
-					if( writersGroup.NJJFIJFAEKN[i].Label.Equals( mainWrId ) ) {
-						writer = writersGroup.NJJFIJFAEKN[i];
+				for( int i = 0 ; i < writersGroup.Characters.Count ; i++ ) {
+					if( writersGroup.Characters[i].Label.Equals( mainWrId ) ) {
+						writer = writersGroup.Characters[i];
 						break;
 					}
 				}
@@ -187,7 +187,7 @@ public partial class LoungeDataLoader {
 					writer 					= new NameRegistry();
 					writer.Label 		= mainWrId;
 					writer.Revision 		= mainWrCount;
-					writersGroup.NJJFIJFAEKN.Add( writer );
+					writersGroup.Characters.Add( writer );
 				}
 				// Every surviving mapping row becomes one ShopOfferRules, which is appended to the
 				// entry's Entries at the end of the loop.
@@ -400,9 +400,9 @@ public partial class LoungeDataLoader {
 						continue;
 					}
 					string wrId			= jo[ "OnSaveSyncAnyResultFocusItem" ];
-					for( int g = 0 ; g < jor.NJJFIJFAEKN.Count ; g++ ) {
-						if( jor.NJJFIJFAEKN[g].Label.Equals( wrId ) ) {
-							jor.NJJFIJFAEKN[g].Names.Add( rvId );
+					for( int g = 0 ; g < jor.Characters.Count ; g++ ) {
+						if( jor.Characters[g].Label.Equals( wrId ) ) {
+							jor.Characters[g].Names.Add( rvId );
 							break;
 						}
 					}
@@ -540,10 +540,10 @@ public partial class LoungeDataLoader {
 		for( int a = 0 ; a < Groups.Count ; a++ ) {
 			// Search all matching types or search within matching type
 			if( groupFilter < 0 || Groups[a].PreviewIndex == groupFilter ) {
-				for( int i = 0 ; i < Groups[a].NJJFIJFAEKN.Count ; i++ ) {
-					for( int e = 0 ; e < Groups[a].NJJFIJFAEKN[i].Entries.Count ; e++ ) {
-						if( Groups[a].NJJFIJFAEKN[i].Entries[e].Label.Equals( choiceId ) ) {
-							return Groups[a].NJJFIJFAEKN[i].Entries[e];
+				for( int i = 0 ; i < Groups[a].Characters.Count ; i++ ) {
+					for( int e = 0 ; e < Groups[a].Characters[i].Entries.Count ; e++ ) {
+						if( Groups[a].Characters[i].Entries[e].Label.Equals( choiceId ) ) {
+							return Groups[a].Characters[i].Entries[e];
 						}
 					}
 				}
@@ -575,10 +575,10 @@ public partial class LoungeDataLoader {
 		for( int a = 0 ; a < Groups.Count ; a++ ) {
 			// Search all matching types or search within matching type
 			if( groupFilter < 0 || Groups[a].PreviewIndex == groupFilter ) {
-				for( int i = 0 ; i < Groups[a].NJJFIJFAEKN.Count ; i++ ) {
-					for( int e = 0 ; e < Groups[a].NJJFIJFAEKN[i].Entries.Count ; e++ ) {
-						if( Groups[a].NJJFIJFAEKN[i].Entries[e].Label.Equals( choiceId ) ) {
-							return Groups[a].NJJFIJFAEKN[i];
+				for( int i = 0 ; i < Groups[a].Characters.Count ; i++ ) {
+					for( int e = 0 ; e < Groups[a].Characters[i].Entries.Count ; e++ ) {
+						if( Groups[a].Characters[i].Entries[e].Label.Equals( choiceId ) ) {
+							return Groups[a].Characters[i];
 						}
 					}
 				}

@@ -39,7 +39,6 @@ public class LoungeGroup
 	public List<NameRegistry> Products { get { return Characters; } }
 	public List<NameRegistry> Sections { get { return Characters; } }
 	public List<NameRegistry> LoveInterests { get { return Characters; } }
-	public List<NameRegistry> NJJFIJFAEKN { get { return Characters; } }
 
 	/// <summary>
 	/// The counter record of the given slot (FirstCounter), or null when the group has none.
