@@ -70,7 +70,7 @@ void LoadData2() {
 						if (record.NoteText == null) {
 							record.NoteText = "ok";
 						}
-						group.OPGFGGHAGPO.Add(record);
+						group.Counters.Add(record);
 					}
 				}
 				this.Groups.Add(group);

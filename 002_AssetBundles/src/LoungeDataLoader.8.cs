@@ -156,7 +156,7 @@ public partial class LoungeDataLoader {
 						if( null == globalSettings.NoteText ) {
 							globalSettings.NoteText = "cind";
 						}
-						writersGroup.OPGFGGHAGPO.Add( globalSettings );
+						writersGroup.Counters.Add( globalSettings );
 					}
 				}
 				Groups.Add( writersGroup );

@@ -31,7 +31,6 @@ public class LoungeGroup
 
 	public List<CounterRecord> Records { get { return Counters; } }
 	public List<CounterRecord> Environments { get { return Counters; } }
-	public List<CounterRecord> OPGFGGHAGPO { get { return Counters; } }
 
 	public List<NameRegistry> Members { get { return Characters; } }
 	public List<NameRegistry> Registries { get { return Characters; } }
