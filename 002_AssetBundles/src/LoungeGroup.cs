@@ -42,7 +42,7 @@ public class LoungeGroup
 	/// <summary>
 	/// The counter record of the given slot (FirstCounter), or null when the group has none.
 	/// </summary>
-	public CounterRecord OHNGKJADEJM(int slot)
+	public CounterRecord FindCounterBySlot(int slot)
 	{
 		for (int i = 0; i < Counters.Count; i++)
 		{

@@ -185,7 +185,7 @@ public partial class SceneLoungeManager : MonoBehaviour
             {
                 return false;
             }
-            CounterRecord track = loungeState.OHNGKJADEJM(index);
+            CounterRecord track = loungeState.FindCounterBySlot(index);
             if (track == null || track.NoteText == null || track.NoteText.Length == 0)
             {
                 return false;
