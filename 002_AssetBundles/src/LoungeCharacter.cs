@@ -16,7 +16,6 @@ public class LoungeCharacter
 
 	public string CharacterId { get { return Name; } set { Name = value; } }
 	public string NpcName { get { return Name; } set { Name = value; } }
-	public string HLHONLEOMPH { get { return Name; } set { Name = value; } }
 	public int WardrobeIndex { get { return EnvironmentIndex; } set { EnvironmentIndex = value; } }
 
 	public List<SessionState> Skins { get { return Looks; } }

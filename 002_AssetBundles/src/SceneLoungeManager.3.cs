@@ -878,7 +878,7 @@ public partial class SceneLoungeManager : MonoBehaviour
 			ItemData cardItem = CardRepository.FindLook(loungeAnthologyIndex, chosen.PrimaryLabel);
 
 			if (cardItem == null) {
-				cardItem = CardRepository.CreatePreviewLook(loungeAnthologyIndex, catalog.HLHONLEOMPH, chosen.PrimaryLabel, chosen.Total, !chosen.IsLocked, chosen.Level, chosen.Score, chosen.SelectedSlot, chosen.Priority, chosen.Quantity, chosen.IsEnabled);
+				cardItem = CardRepository.CreatePreviewLook(loungeAnthologyIndex, catalog.Name, chosen.PrimaryLabel, chosen.Total, !chosen.IsLocked, chosen.Level, chosen.Score, chosen.SelectedSlot, chosen.Priority, chosen.Quantity, chosen.IsEnabled);
 			}
 
 			CardRepository.ShowInfoPopup(cardItem);
@@ -928,7 +928,7 @@ public partial class SceneLoungeManager : MonoBehaviour
 			ItemData cardItem = CardRepository.FindLook(loungeAnthologyIndex, chosen.PrimaryLabel);
 
 			if (cardItem == null) {
-				cardItem = CardRepository.CreatePreviewLook(loungeAnthologyIndex, catalog.HLHONLEOMPH, chosen.PrimaryLabel, chosen.Total, !chosen.IsLocked, chosen.Level, chosen.Score, chosen.SelectedSlot, chosen.Priority, chosen.Quantity, chosen.IsEnabled);
+				cardItem = CardRepository.CreatePreviewLook(loungeAnthologyIndex, catalog.Name, chosen.PrimaryLabel, chosen.Total, !chosen.IsLocked, chosen.Level, chosen.Score, chosen.SelectedSlot, chosen.Priority, chosen.Quantity, chosen.IsEnabled);
 			}
 
 			CardRepository.ShowInfoPopup(cardItem);

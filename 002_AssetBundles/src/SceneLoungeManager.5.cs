@@ -597,7 +597,7 @@ public partial class SceneLoungeManager : MonoBehaviour
     
     /// <summary>
     /// Runs only while the lounge is on top. The selected entry is taken and cleared, so one
-    /// selection is handled once. The pending look is kept only when the catalog's HLHONLEOMPH
+    /// selection is handled once. The pending look is kept only when the catalog's Name
     /// equals the row's DisplayName after SelectCharacterByName.
     /// </summary>
     private void OnSkinShopLookSelected()
@@ -619,7 +619,7 @@ public partial class SceneLoungeManager : MonoBehaviour
 
         SetPendingLoungeLook(row.Description);
         SelectCharacterByName(row.DisplayName);
-        if (catalog == null || !row.DisplayName.Equals(catalog.HLHONLEOMPH))
+        if (catalog == null || !row.DisplayName.Equals(catalog.Name))
         {
             SetPendingLoungeLook(null);
         }
