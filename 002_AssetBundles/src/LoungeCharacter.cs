@@ -21,5 +21,4 @@ public class LoungeCharacter
 	public List<SessionState> Skins { get { return Looks; } }
 	public List<SessionState> Choices { get { return Looks; } }
 	public List<SessionState> lookOptions { get { return Looks; } }
-	public List<SessionState> ACBCCIJCKMJ { get { return Looks; } }
 }

@@ -54,7 +54,7 @@ public partial class SceneLoungeManager : MonoBehaviour
 
 	int lastSwipeFrame = -1;
 	/// <summary>
-	/// Index into catalog.ACBCCIJCKMJ of the look being bought, or -1 for none. It is set before a
+	/// Index into catalog.Looks of the look being bought, or -1 for none. It is set before a
 	/// forced sync and read by the unlock-result popup callback.
 	/// </summary>
 	int premiumChoiceIndex = -1;
@@ -155,7 +155,7 @@ public partial class SceneLoungeManager : MonoBehaviour
 
 				for (int choiceIndex = 0; choiceIndex < numberOfVisibleChoices; choiceIndex++) {
 
-					if (currentSave.Body.LobbyAssetIds[lookIndex].Equals(catalog.ACBCCIJCKMJ [choiceIndex].PrimaryLabel)) {
+					if (currentSave.Body.LobbyAssetIds[lookIndex].Equals(catalog.Looks [choiceIndex].PrimaryLabel)) {
 
 						return choiceIndex;
 					}
@@ -479,7 +479,7 @@ public partial class SceneLoungeManager : MonoBehaviour
 
 		// True only for a successful result with an in-range premiumChoiceIndex; the header is
 		// re-shown only when this is false.
-		bool shouldKeepVisualState = SceneStoryManager.premiumChoiceManInTheMiddleAttack != 1 && SceneStoryManager.premiumChoiceBackendOperationResult >= 0 && catalog != null && premiumChoiceIndex >= 0 && premiumChoiceIndex < catalog.ACBCCIJCKMJ.Count;
+		bool shouldKeepVisualState = SceneStoryManager.premiumChoiceManInTheMiddleAttack != 1 && SceneStoryManager.premiumChoiceBackendOperationResult >= 0 && catalog != null && premiumChoiceIndex >= 0 && premiumChoiceIndex < catalog.Looks.Count;
 
 		if (storyInterfaceHeaderManager != null && shouldKeepVisualState == false) {
 
@@ -496,8 +496,8 @@ public partial class SceneLoungeManager : MonoBehaviour
 
 		if (SceneStoryManager.premiumChoiceBackendOperationResult >= 0) {
 
-			if (catalog != null && premiumChoiceIndex >= 0 && premiumChoiceIndex < catalog.ACBCCIJCKMJ.Count) {
-				string chosenLook = catalog.ACBCCIJCKMJ [premiumChoiceIndex].Description;
+			if (catalog != null && premiumChoiceIndex >= 0 && premiumChoiceIndex < catalog.Looks.Count) {
+				string chosenLook = catalog.Looks [premiumChoiceIndex].Description;
 
 				// The look's Description, not its PrimaryLabel, goes into the fallback list; the
 				// Contains check keeps duplicates out.
@@ -625,11 +625,11 @@ public partial class SceneLoungeManager : MonoBehaviour
 
 		int viewedIndex = activeChoiceExtended.GetViewedRemappedChoiceIndex();
 
-		if (viewedIndex < 0 || viewedIndex >= catalog.ACBCCIJCKMJ.Count) {
+		if (viewedIndex < 0 || viewedIndex >= catalog.Looks.Count) {
 			return null;
 		}
 
-		return catalog.ACBCCIJCKMJ [viewedIndex];
+		return catalog.Looks [viewedIndex];
 	}
 
 	/// <summary>
@@ -684,11 +684,11 @@ public partial class SceneLoungeManager : MonoBehaviour
 	/// </summary>
 	void ProcessLikeHandlePremiumChoiceTap(int choiceIndex) {
 
-		if (choiceIndex < 0 || catalog == null || choiceIndex >= catalog.ACBCCIJCKMJ.Count) {
+		if (choiceIndex < 0 || catalog == null || choiceIndex >= catalog.Looks.Count) {
 			return;
 		}
 
-		SessionState chosen = catalog.ACBCCIJCKMJ [choiceIndex];
+		SessionState chosen = catalog.Looks [choiceIndex];
 
 		if (chosen.Total < 0) {
 			

@@ -45,7 +45,7 @@ public partial class SceneLoungeManager : MonoBehaviour
         bool purchasedLook = lookServerCode == 1
             && catalog != null
             && premiumChoiceIndex >= 0
-            && premiumChoiceIndex < catalog.ACBCCIJCKMJ.Count;
+            && premiumChoiceIndex < catalog.Looks.Count;
 
         // The header is restored only on failure paths; a successful purchase leaves it as it is.
         if (null != storyInterfaceHeaderManager && !purchasedLook)
@@ -57,7 +57,7 @@ public partial class SceneLoungeManager : MonoBehaviour
         if (purchasedLook)
         {
             int idx = premiumChoiceIndex;
-            SessionState purchased = catalog.ACBCCIJCKMJ[idx];
+            SessionState purchased = catalog.Looks[idx];
             // The Contains check keeps the same TargetSlot from being added to BannedIds twice.
             if (!Account.Instance2.BannedIds.Contains(purchased.TargetSlot))
             {
@@ -90,20 +90,20 @@ public partial class SceneLoungeManager : MonoBehaviour
         // unchanged.
         int pendingIndex = premiumChoiceIndex;
         premiumChoiceIndex = -1;
-        bool hasPendingLook = catalog != null && pendingIndex >= 0 && pendingIndex < catalog.ACBCCIJCKMJ.Count;
+        bool hasPendingLook = catalog != null && pendingIndex >= 0 && pendingIndex < catalog.Looks.Count;
 
         // Marking the look IsReady makes TryPurchaseLoungeLook show the expired-offer popup for it
         // and stop before sending any request.
         if (lookErrorCode == 6)
         {
-            if (hasPendingLook) catalog.ACBCCIJCKMJ[pendingIndex].IsReady = true;
+            if (hasPendingLook) catalog.Looks[pendingIndex].IsReady = true;
             ShowSpecialCurrencyPopup("loungeofferexpired");
             return;
         }
         if (lookErrorCode == 7)
         {
             // A price that changed while the offer was open is re-read and the lounge closes.
-            if (hasPendingLook && RefreshItemPrice(catalog.ACBCCIJCKMJ[pendingIndex]))
+            if (hasPendingLook && RefreshItemPrice(catalog.Looks[pendingIndex]))
             {
                 // RefreshItemPrice returns true only when the amount or Rank actually changed; an
                 // unchanged price takes the else branch instead.
@@ -111,7 +111,7 @@ public partial class SceneLoungeManager : MonoBehaviour
             }
             else
             {
-                if (hasPendingLook) catalog.ACBCCIJCKMJ[pendingIndex].IsReady = true;
+                if (hasPendingLook) catalog.Looks[pendingIndex].IsReady = true;
                 ShowSpecialCurrencyPopup("loungepricechanged");
             }
             return;
@@ -121,7 +121,7 @@ public partial class SceneLoungeManager : MonoBehaviour
         if (lookErrorCode == 2)
         {
             ShowSkinNotEnoughPopup(hasPendingLook
-                ? catalog.ACBCCIJCKMJ[pendingIndex].Category
+                ? catalog.Looks[pendingIndex].Category
                 : CurrencyType.None);
             return;
         }
@@ -129,8 +129,8 @@ public partial class SceneLoungeManager : MonoBehaviour
         {
             // The lounge closes after the popup only when the look is unlockable and its Total
             // story is still locked; otherwise only the popup is shown.
-            if (hasPendingLook && IsLookUnlockable(catalog.ACBCCIJCKMJ[pendingIndex])
-                && !Account.Instance2.IsStoryUnlocked(catalog.ACBCCIJCKMJ[pendingIndex].Total))
+            if (hasPendingLook && IsLookUnlockable(catalog.Looks[pendingIndex])
+                && !Account.Instance2.IsStoryUnlocked(catalog.Looks[pendingIndex].Total))
             {
                 CommonUserInterface.Instance.ShowGenericPopup(
                     LocalizationManager2.Instance.GetLocalizedText("importanttitle"),
@@ -158,7 +158,7 @@ public partial class SceneLoungeManager : MonoBehaviour
         }
         if (lookErrorCode == 5)
         {
-            if (hasPendingLook) catalog.ACBCCIJCKMJ[pendingIndex].IsReady = true;
+            if (hasPendingLook) catalog.Looks[pendingIndex].IsReady = true;
             ShowSpecialCurrencyPopup("loungeskinunavailable");
             return;
         }
@@ -308,14 +308,14 @@ public partial class SceneLoungeManager : MonoBehaviour
         }
 
         int remapped = activeChoiceExtended.GetViewedRemappedChoiceIndex();
-        if (remapped < 0 || remapped >= catalog.ACBCCIJCKMJ.Count)
+        if (remapped < 0 || remapped >= catalog.Looks.Count)
         {
             return false;
         }
 
         string activeIdentity = GetCurrentSkinKey();
         return activeIdentity.Length > 0
-            && activeIdentity.Equals(catalog.ACBCCIJCKMJ[remapped].PrimaryLabel);
+            && activeIdentity.Equals(catalog.Looks[remapped].PrimaryLabel);
     }
 
     /// <summary>
@@ -325,7 +325,7 @@ public partial class SceneLoungeManager : MonoBehaviour
     /// </summary>
     private void TryPurchaseLoungeLook(int lookIndex)
     {
-        SessionState look = catalog.ACBCCIJCKMJ[lookIndex];
+        SessionState look = catalog.Looks[lookIndex];
         // A negative TargetSlot means the look has no shop index, so nothing is sent.
         if (look.TargetSlot < 0)
         {
@@ -455,7 +455,7 @@ public partial class SceneLoungeManager : MonoBehaviour
             activeChoiceExtended = null;
         }
 
-        if (null == extendedChoicePrefab || catalog == null || catalog.ACBCCIJCKMJ.Count == 0)
+        if (null == extendedChoicePrefab || catalog == null || catalog.Looks.Count == 0)
         {
             return;
         }
@@ -497,7 +497,7 @@ public partial class SceneLoungeManager : MonoBehaviour
         // entries than there are visible choices.
         for (int i = 1; i < GetVisibleChoiceCount(); ++i)
         {
-            AssetStoryNpc charCard = AssetLookup.FindStoryNpc(catalog.ACBCCIJCKMJ[i].PrimaryLabel, "OnStoryChoiceClick");
+            AssetStoryNpc charCard = AssetLookup.FindStoryNpc(catalog.Looks[i].PrimaryLabel, "OnStoryChoiceClick");
             if (null != charCard)
             {
                 premiumModels.Add(charCard);
@@ -533,7 +533,7 @@ public partial class SceneLoungeManager : MonoBehaviour
         {
             for (int i = 1; i < GetVisibleChoiceCount(); ++i)
             {
-                if (pendingLoungeLook.Equals(catalog.ACBCCIJCKMJ[i].PrimaryLabel))
+                if (pendingLoungeLook.Equals(catalog.Looks[i].PrimaryLabel))
                 {
                     initialIndex = i;
                     break;
@@ -545,7 +545,7 @@ public partial class SceneLoungeManager : MonoBehaviour
         {
             for (int i = 1; i < GetVisibleChoiceCount(); ++i)
             {
-                if (initialKey.Equals(catalog.ACBCCIJCKMJ[i].PrimaryLabel))
+                if (initialKey.Equals(catalog.Looks[i].PrimaryLabel))
                 {
                     initialIndex = i;
                     break;
@@ -569,7 +569,7 @@ public partial class SceneLoungeManager : MonoBehaviour
         List<int> lockedIndices = new List<int>();
         for (int i = 1; i < GetVisibleChoiceCount(); ++i)
         {
-            if (catalog.ACBCCIJCKMJ[i].IsLocked)
+            if (catalog.Looks[i].IsLocked)
             {
                 lockedIndices.Add(i);
             }
@@ -682,7 +682,7 @@ public partial class SceneLoungeManager : MonoBehaviour
     {
         try
         {
-            for (int i = 0; i < catalog.ACBCCIJCKMJ.Count; ++i)
+            for (int i = 0; i < catalog.Looks.Count; ++i)
             {
                 if (i >= choiceMeta.Costs.Count || i >= choiceMeta.CostStrings.Count)
                 {
@@ -694,10 +694,10 @@ public partial class SceneLoungeManager : MonoBehaviour
                     continue;
                 }
                 int[] tierStrengths = LocalizationTextParser.ComputeOffsetsC(
-                    catalog.ACBCCIJCKMJ[i].Level,
-                    catalog.ACBCCIJCKMJ[i].Score);
+                    catalog.Looks[i].Level,
+                    catalog.Looks[i].Score);
                 int fallWidth = clientId + tierStrengths[LocalizationTextParser.QualityNameToIndex(choiceMeta.CostStrings[i])];
-                if (catalog.ACBCCIJCKMJ[i].IsVisible)
+                if (catalog.Looks[i].IsVisible)
                 {
                     fallWidth = clientId;
                 }
@@ -949,16 +949,16 @@ public partial class SceneLoungeManager : MonoBehaviour
         }
         awaitingPurchaseConfirm = false;
         isPendingPurchase = true;
-        if (catalog == null || premiumChoiceIndex < 0 || premiumChoiceIndex >= catalog.ACBCCIJCKMJ.Count
-            || !IsLookUnlockable(catalog.ACBCCIJCKMJ[premiumChoiceIndex])
-            || catalog.ACBCCIJCKMJ[premiumChoiceIndex].TargetSlot != pendingAssetIndex)
+        if (catalog == null || premiumChoiceIndex < 0 || premiumChoiceIndex >= catalog.Looks.Count
+            || !IsLookUnlockable(catalog.Looks[premiumChoiceIndex])
+            || catalog.Looks[premiumChoiceIndex].TargetSlot != pendingAssetIndex)
         {
             awaitingAutoBuy = false;
             isForceSyncRequested = false;
             premiumChoiceIndex = -1;
             return;
         }
-        SessionState purchased = catalog.ACBCCIJCKMJ[premiumChoiceIndex];
+        SessionState purchased = catalog.Looks[premiumChoiceIndex];
         if (!Account.Instance2.IsStoryUnlocked(purchased.Total))
         {
             awaitingAutoBuy = false;

@@ -2,7 +2,7 @@
  * Drives the lounge screen: it moves between characters, checks whether a look can be afforded
  * before selecting it, asks before resetting a look, retries premium-choice requests, and keeps
  * the skin-shop button and its new-skin count up to date. The current character is held in
- * catalog, and its entries in ACBCCIJCKMJ are indexed by the same choice indices that the backend
+ * catalog, and its entries in Looks are indexed by the same choice indices that the backend
  * requests and popups use. Most handlers act only when ScreenStack.PeekScreen() is screenLounge
  * and isBusy is false. Backend and focus results come back as dispatcher events, which OnDisable
  * unsubscribes. Hide undoes the lounge's changes to TransitionEffects, and deactivating the object
@@ -201,16 +201,16 @@ public partial class SceneLoungeManager : MonoBehaviour {
 	} /*DisableCanvases*/
 	
     /// <summary>
-    /// Returns the number of entries in catalog.ACBCCIJCKMJ, capped at MaxChoiceSlots: 30 entries
+    /// Returns the number of entries in catalog.Looks, capped at MaxChoiceSlots: 30 entries
     /// give 24, 10 give 10, and a null catalog gives 0.
     /// </summary>
     int GetVisibleChoiceCount() {
         if (catalog == null)
             return 0;
 
-        if ( catalog.ACBCCIJCKMJ.Count > MaxChoiceSlots )
+        if ( catalog.Looks.Count > MaxChoiceSlots )
             return MaxChoiceSlots;
-        return catalog.ACBCCIJCKMJ.Count;
+        return catalog.Looks.Count;
     }
     /// <summary>
     /// The handle of the new coroutine is stored in delayedRoutine, replacing whatever it held
@@ -314,10 +314,10 @@ public partial class SceneLoungeManager : MonoBehaviour {
     /// </summary>
     void RequestCharacterUnlock(int choiceIndex) {
         if ( choiceIndex < 0 || catalog == null
-             || choiceIndex >= catalog.ACBCCIJCKMJ.Count )
+             || choiceIndex >= catalog.Looks.Count )
             return;
 
-        SessionState state = catalog.ACBCCIJCKMJ[ choiceIndex ];
+        SessionState state = catalog.Looks[ choiceIndex ];
         if ( GetCurrencyCounter(state.Category).Value() < state.Cursor ) {
             ShowSkinNotEnoughPopup(state.Category);
         } else {
@@ -369,11 +369,11 @@ public partial class SceneLoungeManager : MonoBehaviour {
     }
 
     public void OnLoungePremiumChoiceRetry() {
-		// premiumChoiceIndex is used to index both catalog.ACBCCIJCKMJ and
+		// premiumChoiceIndex is used to index both catalog.Looks and
 		// choiceOwnership.ChoiceOptions, so it must be within range for both lists before either
 		// is read.
-		if ( null != catalog && premiumChoiceIndex >= 0 && premiumChoiceIndex < catalog.ACBCCIJCKMJ.Count && null != choiceOwnership && premiumChoiceIndex < choiceOwnership.ChoiceOptions.Count ) {
-            var state = catalog.ACBCCIJCKMJ[ premiumChoiceIndex ];
+		if ( null != catalog && premiumChoiceIndex >= 0 && premiumChoiceIndex < catalog.Looks.Count && null != choiceOwnership && premiumChoiceIndex < choiceOwnership.ChoiceOptions.Count ) {
+            var state = catalog.Looks[ premiumChoiceIndex ];
             // isBusy is set here and not cleared in this method; the request's result arrives
             // through the onLoungePremiumChoiceSuccess or onLoungePremiumChoiceException event.
             isBusy = true;
