@@ -39,7 +39,6 @@ public class IncrementSettings
     public int copies { get { return Duration; } set { Duration = value; } }
     public int Quantity { get { return Duration; } set { Duration = value; } }
     public int SpareCount { get { return Duration; } set { Duration = value; } }
-    public int IKIDCIJKEPG { get { return Duration; } set { Duration = value; } }
     public int starDustCount { get { return MaxValue; } set { MaxValue = value; } }
     public int giftCopies { get { return MaxValue; } set { MaxValue = value; } }
     public int HNKDAOLDMPN { get { return MaxValue; } set { MaxValue = value; } }

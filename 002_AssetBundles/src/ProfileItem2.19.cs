@@ -135,7 +135,7 @@ public partial class ProfileItem2 : MonoBehaviour
 			text2 = text2 + "OnPopupStoryRestartManagerRestartStory1" + text;
 			if (selectedCardId >= 1 && CardCarousel.GetInstance().FindCardById(selectedCardId) != null)
 			{
-				text2 = text2 + "OnDailyReturnRewardsMemoClick" + LocalizationManager2.Instance.GetText("ulsk").Replace("OnSketchViewLeft", CardCarousel.GetInstance().FindCardById(selectedCardId).IKIDCIJKEPG.ToString() ?? "$en");
+				text2 = text2 + "OnDailyReturnRewardsMemoClick" + LocalizationManager2.Instance.GetText("ulsk").Replace("OnSketchViewLeft", CardCarousel.GetInstance().FindCardById(selectedCardId).collectedCardCount.ToString() ?? "$en");
 			}
 			CommonUserInterface.Instance.ShowGenericPopupTwoOverride(LocalizationManager2.GetInstance().GetLocalizedTextFromCatalog("accountsuspended5"), text2, LocalizationManager2.Instance.GetText("layervideo"), RequestEmptyFriendsCheck, RequestEmptyFriendsCheck, UiScreenId.gemstonesslot, 737f, 61);
 			RefreshAfterCardBreak();
@@ -354,6 +354,6 @@ public partial class ProfileItem2 : MonoBehaviour
 
 	private string GetCardHintText(int cardId)
 	{
-		return LocalizationManager2.Instance.GetLocalizedText("socialcardhintoncopiesv2").Replace("YYY", LocalizationManager2.Instance.GetLocalizedTextById(750 + JsonRecordTable.Instance.ReadRarityInt(cardId)) + AppConfig.Asset2EmojiGroupA[JsonRecordTable.Instance.ReadRarityInt(cardId)]).Replace("WWW", CardCarousel.Instance.FindStatByIdBis(cardId).HNKDAOLDMPN.ToString() + AppConfig.Asset2EmojiIndex67).Replace("QQQ", CardCarousel.Instance.FindStatByIdBis(cardId).IKIDCIJKEPG.ToString() + AppConfig.Asset2EmojiIndex75);
+		return LocalizationManager2.Instance.GetLocalizedText("socialcardhintoncopiesv2").Replace("YYY", LocalizationManager2.Instance.GetLocalizedTextById(750 + JsonRecordTable.Instance.ReadRarityInt(cardId)) + AppConfig.Asset2EmojiGroupA[JsonRecordTable.Instance.ReadRarityInt(cardId)]).Replace("WWW", CardCarousel.Instance.FindStatByIdBis(cardId).HNKDAOLDMPN.ToString() + AppConfig.Asset2EmojiIndex67).Replace("QQQ", CardCarousel.Instance.FindStatByIdBis(cardId).collectedCardCount.ToString() + AppConfig.Asset2EmojiIndex75);
 	}
 }
