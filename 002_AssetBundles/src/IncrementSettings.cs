@@ -41,7 +41,6 @@ public class IncrementSettings
     public int SpareCount { get { return Duration; } set { Duration = value; } }
     public int starDustCount { get { return MaxValue; } set { MaxValue = value; } }
     public int giftCopies { get { return MaxValue; } set { MaxValue = value; } }
-    public int HNKDAOLDMPN { get { return MaxValue; } set { MaxValue = value; } }
     public int Rarity { get { return Index; } set { Index = value; } }
     public int PreviewIndex { get { return StepCount; } set { StepCount = value; } }
     public LobbyStoryData OwnerProfile { get { return Curve; } set { Curve = value; } }

@@ -354,6 +354,6 @@ public partial class ProfileItem2 : MonoBehaviour
 
 	private string GetCardHintText(int cardId)
 	{
-		return LocalizationManager2.Instance.GetLocalizedText("socialcardhintoncopiesv2").Replace("YYY", LocalizationManager2.Instance.GetLocalizedTextById(750 + JsonRecordTable.Instance.ReadRarityInt(cardId)) + AppConfig.Asset2EmojiGroupA[JsonRecordTable.Instance.ReadRarityInt(cardId)]).Replace("WWW", CardCarousel.Instance.FindStatByIdBis(cardId).HNKDAOLDMPN.ToString() + AppConfig.Asset2EmojiIndex67).Replace("QQQ", CardCarousel.Instance.FindStatByIdBis(cardId).collectedCardCount.ToString() + AppConfig.Asset2EmojiIndex75);
+		return LocalizationManager2.Instance.GetLocalizedText("socialcardhintoncopiesv2").Replace("YYY", LocalizationManager2.Instance.GetLocalizedTextById(750 + JsonRecordTable.Instance.ReadRarityInt(cardId)) + AppConfig.Asset2EmojiGroupA[JsonRecordTable.Instance.ReadRarityInt(cardId)]).Replace("WWW", CardCarousel.Instance.FindStatByIdBis(cardId).starDustCount.ToString() + AppConfig.Asset2EmojiIndex67).Replace("QQQ", CardCarousel.Instance.FindStatByIdBis(cardId).collectedCardCount.ToString() + AppConfig.Asset2EmojiIndex75);
 	}
 }
