@@ -244,12 +244,12 @@ public partial class ChoicePremiumManager : MonoBehaviour
             if (showSubscription)
             {
                 // The clone keeps its world position. It gets premSubscriptionSprite only when an
-                // enabled gamePass entry exists and the eventPass entry's AOCMPOANMJD is nonzero,
+                // enabled gamePass entry exists and the eventPass entry's PassType is nonzero,
                 // and goldSubscriptionSprite otherwise.
                 GameObject gameObject = Instantiate<GameObject>(trackedObjects[i], trackedObjects[i].transform, true);
                 if (EntryRegistry.GetEnabledEntryByKey(PassCategory.gamePass) != null)
                 {
-                    if (EntryRegistry.FindEntryOrActiveByKey(PassCategory.eventPass).AOCMPOANMJD == 0)
+                    if (EntryRegistry.FindEntryOrActiveByKey(PassCategory.eventPass).PassType == 0)
                     {
                         gameObject.GetComponent<Image>().sprite = AssetsManager.Instance2.lobbyDataAsset.goldSubscriptionSprite;
                     }
@@ -621,10 +621,10 @@ public partial class ChoicePremiumManager : MonoBehaviour
             {
                 GameObject gameObject = Instantiate<GameObject>(trackedObjects[i], trackedObjects[i].transform, true);
                 // premSubscriptionSprite is used only when the eventPass lookup is non-null and
-                // its AOCMPOANMJD is nonzero. Otherwise goldSubscriptionSprite is used.
+                // its PassType is nonzero. Otherwise goldSubscriptionSprite is used.
                 if (EntryRegistry.GetEntryByKeyOrFallback(PassCategory.eventPass) != null)
                 {
-                    if (EntryRegistry.GetEntryByKeyWithFallback(PassCategory.eventPass).AOCMPOANMJD == 0)
+                    if (EntryRegistry.GetEntryByKeyWithFallback(PassCategory.eventPass).PassType == 0)
                     {
                         gameObject.GetComponent<Image>().sprite = AssetsManager.Instance2.lobbyDataAsset.goldSubscriptionSprite;
                     }

@@ -17,7 +17,6 @@ public partial class PassProductInfo
 
     public int SubscriptionType { get { return PassType; } }
 
-    public int AOCMPOANMJD { get { return PassType; } }
 
     public int FreeChoicesLeft { get { return Choices; } }
 
