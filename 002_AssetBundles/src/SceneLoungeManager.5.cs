@@ -900,7 +900,7 @@ public partial class SceneLoungeManager : MonoBehaviour
         }
 
         long nowNetworkMillis = Account.Instance2.GetServerTime();
-        int amount = item.Mode.FKDOIBAEJCO(nowNetworkMillis);
+        int amount = item.Mode.GetDiscountedCountRuleFifteen(nowNetworkMillis);
         int seconds = item.Mode.PDPJNONLDJM(nowNetworkMillis);
         if (amount == item.Cursor && seconds == item.Rank)
         {

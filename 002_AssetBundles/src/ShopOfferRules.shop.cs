@@ -124,12 +124,6 @@ public partial class ShopOfferRules
 		return IsBeforeEndStrictC(now);
 	}
 
-	/// <summary>The price at now after the running discount.</summary>
-	public int FKDOIBAEJCO(long now)
-	{
-		return GetDiscountedCountRuleFifteen(now);
-	}
-
 	/// <summary>The discount rate running at now (0 when none).</summary>
 	public int PDPJNONLDJM(long now)
 	{
