@@ -901,7 +901,7 @@ public partial class SceneLoungeManager : MonoBehaviour
 
         long nowNetworkMillis = Account.Instance2.GetServerTime();
         int amount = item.Mode.GetDiscountedCountRuleFifteen(nowNetworkMillis);
-        int seconds = item.Mode.PDPJNONLDJM(nowNetworkMillis);
+        int seconds = item.Mode.GetDiscountCountRuleTwenty(nowNetworkMillis);
         if (amount == item.Cursor && seconds == item.Rank)
         {
             return false;

@@ -124,12 +124,6 @@ public partial class ShopOfferRules
 		return IsBeforeEndStrictC(now);
 	}
 
-	/// <summary>The discount rate running at now (0 when none).</summary>
-	public int PDPJNONLDJM(long now)
-	{
-		return GetDiscountCountRuleTwenty(now);
-	}
-
 	/// <summary>A look with a store sku alongside its currency price.</summary>
 	public bool IsCompleted()
 	{
