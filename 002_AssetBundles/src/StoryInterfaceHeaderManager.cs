@@ -1892,7 +1892,7 @@ public class StoryInterfaceHeaderManager : MonoBehaviour
 								if (j < list.Count)
 								{
 									list[j].orderNumberText.text = (num2 + 1).ToString();
-									list[j].percentText.text = this.currentStorySave.Body.Effects[j].KHNMJOGPDIN.ToString() + "%";
+									list[j].percentText.text = this.currentStorySave.Body.Effects[j].progression.ToString() + "%";
 									// The thumbnail is loaded once per row and kept while the slot
 									// already has a sprite.
 									if (list[j].thumbnailImage.sprite == null && AssetsManager.Instance2.profileDataAsset != null)
