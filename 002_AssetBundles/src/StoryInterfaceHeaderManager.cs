@@ -1899,7 +1899,7 @@ public class StoryInterfaceHeaderManager : MonoBehaviour
 									{
 										list[j].thumbnailImage.sprite = AssetsManager.Instance2.profileDataAsset.FindCharSpriteD(this.currentStorySave.Body.Effects[j].DBONPOEKGEE, true);
 									}
-									if (this.currentStorySave.Body.Effects[j].CJODHLMBEMP == 0)
+									if (this.currentStorySave.Body.Effects[j].clickable == 0)
 									{
 										list[j].lockedHeart.SetActive(true);
 									}
@@ -1907,7 +1907,7 @@ public class StoryInterfaceHeaderManager : MonoBehaviour
 									{
 										list[j].lockedHeart.SetActive(false);
 									}
-									if (this.currentStorySave.Body.Effects[j].CJODHLMBEMP == 1)
+									if (this.currentStorySave.Body.Effects[j].clickable == 1)
 									{
 										list[j].unlockedHeart.SetActive(true);
 									}
