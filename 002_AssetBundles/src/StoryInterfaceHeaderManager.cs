@@ -1916,9 +1916,9 @@ public class StoryInterfaceHeaderManager : MonoBehaviour
 										list[j].unlockedHeart.SetActive(false);
 									}
 									// In lounge mode the up and down arrows are always hidden,
-									// whatever the value of GBPFFKMMNGP.
+									// whatever the value of improvement.
 									bool flag = this.loungeLoveInterestSpriteFilter != null;
-									if (this.currentStorySave.Body.Effects[j].GBPFFKMMNGP < 0 && !flag)
+									if (this.currentStorySave.Body.Effects[j].improvement < 0 && !flag)
 									{
 										list[j].arrowDown.SetActive(true);
 									}
@@ -1926,7 +1926,7 @@ public class StoryInterfaceHeaderManager : MonoBehaviour
 									{
 										list[j].arrowDown.SetActive(false);
 									}
-									if (this.currentStorySave.Body.Effects[j].GBPFFKMMNGP > 0 && !flag)
+									if (this.currentStorySave.Body.Effects[j].improvement > 0 && !flag)
 									{
 										list[j].arrowUp.SetActive(true);
 									}

@@ -18,7 +18,6 @@ public partial class TextJoiner
     public int minPara { get { return TenthNumber; } set { TenthNumber = value; } }
     public int skinIndex { get { return EleventhNumber; } set { EleventhNumber = value; } }
 
-    public int GBPFFKMMNGP { get { return FourthNumber; } set { FourthNumber = value; } }
     public int PPHDJEGHOPI { get { return SeventhNumber; } set { SeventhNumber = value; } }
     public string DBONPOEKGEE { get { return Tail; } set { Tail = value; } }
 
