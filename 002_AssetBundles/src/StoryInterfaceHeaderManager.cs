@@ -1857,7 +1857,7 @@ public class StoryInterfaceHeaderManager : MonoBehaviour
 				if (this.currentStorySave.Body.Effects[i].PPHDJEGHOPI == 1)
 				{
 					this.activeLoveInterestCount++;
-					if (this.IsSpriteInLoungeFilter(this.currentStorySave.Body.Effects[i].DBONPOEKGEE))
+					if (this.IsSpriteInLoungeFilter(this.currentStorySave.Body.Effects[i].Tail))
 					{
 						num++;
 					}
@@ -1897,7 +1897,7 @@ public class StoryInterfaceHeaderManager : MonoBehaviour
 									// already has a sprite.
 									if (list[j].thumbnailImage.sprite == null && AssetsManager.Instance2.profileDataAsset != null)
 									{
-										list[j].thumbnailImage.sprite = AssetsManager.Instance2.profileDataAsset.FindCharSpriteD(this.currentStorySave.Body.Effects[j].DBONPOEKGEE, true);
+										list[j].thumbnailImage.sprite = AssetsManager.Instance2.profileDataAsset.FindCharSpriteD(this.currentStorySave.Body.Effects[j].Tail, true);
 									}
 									if (this.currentStorySave.Body.Effects[j].clickable == 0)
 									{
@@ -1938,7 +1938,7 @@ public class StoryInterfaceHeaderManager : MonoBehaviour
 									// filter hides others and the sprite is not in the filter.
 									// With a filter that does not hide others, a non-matching
 									// active row stays visible without its hearts and numbers.
-									if (this.currentStorySave.Body.Effects[j].PPHDJEGHOPI == 0 || (this.loungeLoveInterestSpriteFilter != null && this.loungeLoveInterestSpriteFilterHidesOthers && !this.IsSpriteInLoungeFilter(this.currentStorySave.Body.Effects[j].DBONPOEKGEE)))
+									if (this.currentStorySave.Body.Effects[j].PPHDJEGHOPI == 0 || (this.loungeLoveInterestSpriteFilter != null && this.loungeLoveInterestSpriteFilterHidesOthers && !this.IsSpriteInLoungeFilter(this.currentStorySave.Body.Effects[j].Tail)))
 									{
 										list[j].gameObject.SetActive(false);
 									}
@@ -1968,7 +1968,7 @@ public class StoryInterfaceHeaderManager : MonoBehaviour
 											}
 											if (list[j].loungeLooksCountParent != null)
 											{
-												int num3 = this.GetLoungeLooksCount(this.currentStorySave.Body.Effects[j].DBONPOEKGEE);
+												int num3 = this.GetLoungeLooksCount(this.currentStorySave.Body.Effects[j].Tail);
 												if (num3 > 0)
 												{
 													list[j].loungeLooksCountParent.SetActive(true);

@@ -19,7 +19,6 @@ public partial class TextJoiner
     public int skinIndex { get { return EleventhNumber; } set { EleventhNumber = value; } }
 
     public int PPHDJEGHOPI { get { return SeventhNumber; } set { SeventhNumber = value; } }
-    public string DBONPOEKGEE { get { return Tail; } set { Tail = value; } }
 
     /// <summary>
     /// The key two entries are matched by (the same chain text the lobby merges on).
