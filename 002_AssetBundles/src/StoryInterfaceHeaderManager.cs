@@ -1827,7 +1827,7 @@ public class StoryInterfaceHeaderManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Hides both panels, then picks and fills one. Active entries, those with PPHDJEGHOPI equal to
+	/// Hides both panels, then picks and fills one. Active entries, those with relevance equal to
 	/// 1, are counted in activeLoveInterestCount, and num counts the ones that pass the lounge
 	/// filter. The panel stays hidden when the feature is off, or when a filter is set and no
 	/// active entry passes it.
@@ -1854,7 +1854,7 @@ public class StoryInterfaceHeaderManager : MonoBehaviour
 		{
 			for (int i = 0; i < this.currentStorySave.Body.Effects.Count; i++)
 			{
-				if (this.currentStorySave.Body.Effects[i].PPHDJEGHOPI == 1)
+				if (this.currentStorySave.Body.Effects[i].relevance == 1)
 				{
 					this.activeLoveInterestCount++;
 					if (this.IsSpriteInLoungeFilter(this.currentStorySave.Body.Effects[i].Tail))
@@ -1938,7 +1938,7 @@ public class StoryInterfaceHeaderManager : MonoBehaviour
 									// filter hides others and the sprite is not in the filter.
 									// With a filter that does not hide others, a non-matching
 									// active row stays visible without its hearts and numbers.
-									if (this.currentStorySave.Body.Effects[j].PPHDJEGHOPI == 0 || (this.loungeLoveInterestSpriteFilter != null && this.loungeLoveInterestSpriteFilterHidesOthers && !this.IsSpriteInLoungeFilter(this.currentStorySave.Body.Effects[j].Tail)))
+									if (this.currentStorySave.Body.Effects[j].relevance == 0 || (this.loungeLoveInterestSpriteFilter != null && this.loungeLoveInterestSpriteFilterHidesOthers && !this.IsSpriteInLoungeFilter(this.currentStorySave.Body.Effects[j].Tail)))
 									{
 										list[j].gameObject.SetActive(false);
 									}

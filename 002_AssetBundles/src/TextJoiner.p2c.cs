@@ -18,7 +18,6 @@ public partial class TextJoiner
     public int minPara { get { return TenthNumber; } set { TenthNumber = value; } }
     public int skinIndex { get { return EleventhNumber; } set { EleventhNumber = value; } }
 
-    public int PPHDJEGHOPI { get { return SeventhNumber; } set { SeventhNumber = value; } }
 
     /// <summary>
     /// The key two entries are matched by (the same chain text the lobby merges on).
