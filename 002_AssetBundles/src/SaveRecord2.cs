@@ -10,12 +10,12 @@ public class SaveRecord2
 
 	public List<string> Labels = new List<string>();
 
-	public void ReadJsonFields(JSONObject GECIALCMOHE)
+	public void ReadJsonFields(JSONObject json)
 	{
-		Index = GECIALCMOHE["fid"].AsInt;
-		if (GECIALCMOHE["fstr"] != null)
+		Index = json["fid"].AsInt;
+		if (json["fstr"] != null)
 		{
-			Labels = GameUtils.JsonToStringList(GECIALCMOHE["fstr"].AsArray);
+			Labels = GameUtils.JsonToStringList(json["fstr"].AsArray);
 		}
 	}
 
