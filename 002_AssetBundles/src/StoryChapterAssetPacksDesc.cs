@@ -41,7 +41,7 @@ public class StoryChapterAssetPacksDesc
     /// <summary>
     /// Starts a new set of on-demand requests, dropping any left from an earlier load.
     /// </summary>
-    public void DEMJPGMAKNF()
+    public void ResetOnDemandRequests()
     {
         onDemandRequests = new List<int[]>();
     }

@@ -876,7 +876,7 @@ public class StorySplashManager : MonoBehaviour {
     onDemandResourcesDictionariesForSpecialEffects.Clear();
     excludedResourcesList.Clear();
     if (chapterAssetPackIndex < storyHeader.chapterAssetPacks.Count && DisplayTuning.IsChapterPackUnavailable(storyHeader.chapterAssetPacks[chapterAssetPackIndex])) {
-      storyHeader.chapterAssetPacks[chapterAssetPackIndex].DEMJPGMAKNF();
+      storyHeader.chapterAssetPacks[chapterAssetPackIndex].ResetOnDemandRequests();
 
       if (null != this.storyHeader.chapterAssetPacks[chapterAssetPackIndex].onDemandResourcesHints) {
         for (int i = 0; i < this.storyHeader.chapterAssetPacks[chapterAssetPackIndex].onDemandResourcesHints.Count; i++) {
