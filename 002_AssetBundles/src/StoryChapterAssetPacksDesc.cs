@@ -49,7 +49,7 @@ public class StoryChapterAssetPacksDesc
     /// <summary>
     /// Registers one on-demand request.
     /// </summary>
-    public void MKMMLMNCEDA(int first, int second, int third, int fourth, bool ownStory)
+    public void AddOnDemandRequest(int first, int second, int third, int fourth, bool ownStory)
     {
         if (onDemandRequests == null)
         {

@@ -65,7 +65,7 @@ public class StorySplashManager : MonoBehaviour {
   private UiScreenId          appStateToReturnTo = UiScreenId.screenLobby;
   /// <summary>
   /// Four-value records parsed from the chapter pack's on-demand hints; each one is forwarded to
-  /// `MKMMLMNCEDA` while queueing.
+  /// `AddOnDemandRequest` while queueing.
   /// </summary>
   private List<RecordParser>  onDemandResourcesDictionariesForSpecialEffects = new List<RecordParser>();
   /// <summary>
@@ -889,7 +889,7 @@ public class StorySplashManager : MonoBehaviour {
         }
         for (int i = 0; i < onDemandResourcesDictionariesForSpecialEffects.Count; i++) {
           // The fifth argument is true when the record's third value equals this story's index.
-          storyHeader.chapterAssetPacks[chapterAssetPackIndex].MKMMLMNCEDA(onDemandResourcesDictionariesForSpecialEffects[i].FirstValue, 
+          storyHeader.chapterAssetPacks[chapterAssetPackIndex].AddOnDemandRequest(onDemandResourcesDictionariesForSpecialEffects[i].FirstValue, 
             onDemandResourcesDictionariesForSpecialEffects[i].SecondValue,
             onDemandResourcesDictionariesForSpecialEffects[i].ThirdValue,
             onDemandResourcesDictionariesForSpecialEffects[i].FourthValue,
