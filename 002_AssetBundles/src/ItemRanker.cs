@@ -244,7 +244,7 @@ public static class ItemRanker
 
     private static void SortByRankDescending(List<LobbyEntry> entries)
     {
-        // This is an in-place insertion sort on GNGPFGJPCAH, highest first, and entries with equal
+        // This is an in-place insertion sort on Rank, highest first, and entries with equal
         // rank keep their order.
         for (int i = 1; i < entries.Count; i++) {
             LobbyEntry entry = entries[i];
