@@ -346,7 +346,7 @@ public static class ItemRanker
     /// <summary>
     /// Returns the index of the first entry, in list order, whose values still under the cap share
     /// nothing with the last two picks and whose dominant kind differs from theirs. It returns -1
-    /// if no entry passes. With lowRankOnly set, only entries flagged KINADCFAEBK are considered.
+    /// if no entry passes. With lowRankOnly set, only entries flagged IsLowRank are considered.
     /// </summary>
     private static int FindPlaceable(
         List<LobbyEntry> entries,
