@@ -45,6 +45,7 @@ public partial class AssetLobbyData : ScriptableObject
     public LoungeDataLoader GetShopLoungeCatalog() { return GetLoveInterestsLoungesHub(); }
     public LoungeDataLoader GetTable() { return GetLoveInterestsLoungesHub(); }
     public LoungeDataLoader GetUnlockData() { return GetLoveInterestsLoungesHub(); }
+    public LoungeDataLoader OCKGFBJOFDL() { return GetLoveInterestsLoungesHub(); }
     public LoungeDataLoader LHIAJDOMPAE() { return GetLoveInterestsLoungesHub(); }
 
     // The avatar collections settings.

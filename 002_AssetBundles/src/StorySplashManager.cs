@@ -1464,7 +1464,7 @@ public class StorySplashManager : MonoBehaviour {
       for(int i = 0; i < Account.Instance2.GetActiveStory2(-1).Body.LobbyAssetNames.Count; i++) {
         ShopOfferRules offerRules = AssetsManager.Instance2.lobbyDataAsset.GetLoveInterestsLoungesHub().FindEntryByName(Account.Instance2.GetActiveStory2(-1).Body.LobbyAssetIds[i], -1);
         if(null != offerRules
-        && AssetsManager.Instance2.lobbyDataAsset.GetLoveInterestsLoungesHub().JIBOHKFFCAC(Account.Instance2.GetActiveStory2(-1).Body.LobbyAssetIds[i], -1)
+        && AssetsManager.Instance2.lobbyDataAsset.OCKGFBJOFDL().JIBOHKFFCAC(Account.Instance2.GetActiveStory2(-1).Body.LobbyAssetIds[i], -1)
         && offerRules.BaseAmount > 0) {
           AssetsManager.Instance2.QueueAssetBundleDownload(AssetBundleKind.AssetBundleStoryAssetPack,
                                                             offerRules.BaseAmount,
