@@ -296,7 +296,7 @@ public class BadgeUnlockTracker
 			}
 			for (int i = 0; i < Account.Instance2.Profile.BadgeSprites.Count; i++)
 			{
-				// A key already present in BadgeSprites means the badge is known, so FBDBMJMLJAO is
+				// A key already present in BadgeSprites means the badge is known, so IsModified is
 				// not set and no message is queued.
 				if (((string)Account.Instance2.Profile.BadgeSprites[i]).Equals(text))
 				{
@@ -327,7 +327,7 @@ public class BadgeUnlockTracker
 
 	public void SetFreeloaderFlagOnMismatch()
 	{
-		// Counts the BadgeSprites entries whose text lacks "locked" and sets FBDBMJMLJAO when that
+		// Counts the BadgeSprites entries whose text lacks "locked" and sets IsModified when that
 		// number differs from the unlocked count.
 		if (CountUnlockedEntries(Account.Instance2.Profile.BadgeSprites) != UnlockedBadges.Count)
 		{
