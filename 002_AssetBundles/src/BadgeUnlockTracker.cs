@@ -140,7 +140,7 @@ public class BadgeUnlockTracker
 					break;
 				}
 			}
-			// Badge 1 is always unlocked; its profile key also carries HJFHPJNPDCP.
+			// Badge 1 is always unlocked; its profile key also carries AccountYear.
 			UnlockSocialBadge(1);
 			for (int j = 0; j < Account.Instance2.Profile.Badges.Count; j++)
 			{
