@@ -318,7 +318,7 @@ public class BadgeUnlockTracker
 
 	public void UnlockNinthBadgeIfComplete()
 	{
-		// Unlocks badge 499 when the unlocked count equals LCLDBDFDJKI() minus one.
+		// Unlocks badge 499 when the unlocked count equals CountBadgesInRange() minus one.
 		if (AssetsManager.Instance2.lobbyDataAsset.CountBadgesInRange() - 1 == UnlockedBadges.Count)
 		{
 			UnlockSocialBadge(499);
