@@ -130,7 +130,7 @@ public class BadgeUnlockTracker
 			// badges already stored on the profile, so they raise no new notification.
 			countedKeys = new List<string>();
 			UnlockedBadges = new List<int>();
-			// Badge 0 unlocks if any entry of OPABIGCFPPJ equals 0. Badges 2 and 10 below follow
+			// Badge 0 unlocks if any entry of Badges equals 0. Badges 2 and 10 below follow
 			// the same rule for the values 2 and 10.
 			for (int num = 0; num < Account.Instance2.Profile.Badges.Count; num++)
 			{
