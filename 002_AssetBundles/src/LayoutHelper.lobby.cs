@@ -66,11 +66,6 @@ public static partial class LayoutHelper
         }
     }
 
-    public static void JHBNPEMKBIE(RectTransform rect, float height)
-    {
-        SetHeights(rect, height);
-    }
-
     /// <summary>
     /// Grows the rect's height to its content plus bottom padding and rebuilds its layout at once.
     /// </summary>

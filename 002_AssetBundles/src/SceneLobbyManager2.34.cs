@@ -87,7 +87,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
                 var gridHeight = container.GetComponent<GridController>().GetGridHeight();
                 // Gives the container's RectTransform the height reported by its GridController,
                 // after UpdateGrid has laid out the rows.
-                LayoutHelper.JHBNPEMKBIE(container.GetComponent<RectTransform>(), gridHeight);
+                LayoutHelper.SetHeights(container.GetComponent<RectTransform>(), gridHeight);
             }
             #endregion
             
