@@ -266,7 +266,7 @@ public partial class ChoicePremiumManager : MonoBehaviour
                 RectTransform component = gameObject.GetComponent<RectTransform>();
                 // Scale is applied before SetNativeSize. Then the anchors and pivot are set and
                 // anchoredPosition is zeroed before the offsets go to LayoutHelper.HGMJBEFEMOL.
-                LayoutHelper.BMCHEJIPMCN(component, subscriptionIconScale, subscriptionIconScale, subscriptionIconScale);
+                LayoutHelper.SetScale(component, subscriptionIconScale, subscriptionIconScale, subscriptionIconScale);
                 gameObject.GetComponent<Image>().SetNativeSize();
                 component.anchorMin = new Vector2(191f, 287f);
                 component.anchorMax = new Vector2(1531f, 1049f);
@@ -282,7 +282,7 @@ public partial class ChoicePremiumManager : MonoBehaviour
                 gameObject2.GetComponent<Image>().sprite = AssetsManager.Instance2.lobbyDataAsset.percentSubscriptionSprite;
                 trackedObjects[i].GetComponent<RectTransform>();
                 RectTransform component2 = gameObject2.GetComponent<RectTransform>();
-                LayoutHelper.BMCHEJIPMCN(component2, discPercentIconScale, discPercentIconScale, discPercentIconScale);
+                LayoutHelper.SetScale(component2, discPercentIconScale, discPercentIconScale, discPercentIconScale);
                 gameObject2.GetComponent<Image>().SetNativeSize();
                 component2.anchorMin = new Vector2(1919f, 593f);
                 component2.anchorMax = new Vector2(549f, 852f);
@@ -307,7 +307,7 @@ public partial class ChoicePremiumManager : MonoBehaviour
             gameObject3.GetComponent<Image>().sprite = AssetsManager.Instance2.lobbyDataAsset.freeChoiceSubscriptionSprite;
             trackedObjects[i].GetComponent<RectTransform>();
             RectTransform component3 = gameObject3.GetComponent<RectTransform>();
-            LayoutHelper.BMCHEJIPMCN(component3, discPercentIconScale, discPercentIconScale, discPercentIconScale);
+            LayoutHelper.SetScale(component3, discPercentIconScale, discPercentIconScale, discPercentIconScale);
             gameObject3.GetComponent<Image>().SetNativeSize();
             component3.anchorMin = new Vector2(1929f, 935f);
             component3.anchorMax = new Vector2(1338f, 647f);
@@ -639,7 +639,7 @@ public partial class ChoicePremiumManager : MonoBehaviour
                 }
                 trackedObjects[i].GetComponent<RectTransform>();
                 RectTransform component = gameObject.GetComponent<RectTransform>();
-                LayoutHelper.BMCHEJIPMCN(component, subscriptionIconScale, subscriptionIconScale, subscriptionIconScale);
+                LayoutHelper.SetScale(component, subscriptionIconScale, subscriptionIconScale, subscriptionIconScale);
                 gameObject.GetComponent<Image>().SetNativeSize();
                 component.anchorMin = new Vector2(304f, 833f);
                 component.anchorMax = new Vector2(406f, 1638f);
@@ -653,7 +653,7 @@ public partial class ChoicePremiumManager : MonoBehaviour
                 gameObject2.GetComponent<Image>().sprite = AssetsManager.Instance2.lobbyDataAsset.percentSubscriptionSprite;
                 trackedObjects[i].GetComponent<RectTransform>();
                 RectTransform component2 = gameObject2.GetComponent<RectTransform>();
-                LayoutHelper.BMCHEJIPMCN(component2, discPercentIconScale, discPercentIconScale, discPercentIconScale);
+                LayoutHelper.SetScale(component2, discPercentIconScale, discPercentIconScale, discPercentIconScale);
                 gameObject2.GetComponent<Image>().SetNativeSize();
                 component2.anchorMin = new Vector2(955f, 155f);
                 component2.anchorMax = new Vector2(1340f, 795f);
@@ -674,7 +674,7 @@ public partial class ChoicePremiumManager : MonoBehaviour
             gameObject3.GetComponent<Image>().sprite = AssetsManager.Instance2.lobbyDataAsset.freeChoiceSubscriptionSprite;
             trackedObjects[i].GetComponent<RectTransform>();
             RectTransform component3 = gameObject3.GetComponent<RectTransform>();
-            LayoutHelper.BMCHEJIPMCN(component3, discPercentIconScale, discPercentIconScale, discPercentIconScale);
+            LayoutHelper.SetScale(component3, discPercentIconScale, discPercentIconScale, discPercentIconScale);
             gameObject3.GetComponent<Image>().SetNativeSize();
             component3.anchorMin = new Vector2(1439f, 1992f);
             component3.anchorMax = new Vector2(260f, 1981f);

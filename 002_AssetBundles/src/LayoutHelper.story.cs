@@ -145,11 +145,6 @@ public static partial class LayoutHelper
         rect.localScale = new Vector3(x, y, z);
     }
 
-    public static void BMCHEJIPMCN(RectTransform rect, float x, float y, float z)
-    {
-        SetScale(rect, x, y, z);
-    }
-
     public static void SetLocalScale(RectTransform rect, float x, float y, float z)
     {
         SetScale(rect, x, y, z);
