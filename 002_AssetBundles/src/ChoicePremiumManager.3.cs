@@ -1,7 +1,7 @@
 /*
  * Adjusts a premium choice button's layout in three ways. Two near-parallel routines pass the
  * choice text's RectTransform and signed multiples of its extension fields to
- * LayoutHelper.EIEEDPDJBFJ, picking the amounts from which cost object (hard or ad) is active and
+ * LayoutHelper.ExtendRight, picking the amounts from which cost object (hard or ad) is active and
  * from currentCost, and record what they applied in choiceTextExtensionState and
  * choiceTextExtraShifted. Three fitting routines call a capture helper and then either restyle a
  * label for the choice layout or enlarge it, measure its preferredWidth and cap its width;
@@ -38,7 +38,7 @@ public partial class ChoicePremiumManager : MonoBehaviour
                     // choiceTextExtensionState to 1.
                     if (choiceTextExtensionState == 0)
                     {
-                        LayoutHelper.EIEEDPDJBFJ(component, choiceTextRightMaxExtension);
+                        LayoutHelper.ExtendRight(component, choiceTextRightMaxExtension);
                         choiceTextExtensionState = 1;
                     }
                     // Acts only when choiceTextExtraShifted is 1, and the amount follows
@@ -49,11 +49,11 @@ public partial class ChoicePremiumManager : MonoBehaviour
                     {
                         if (currentCost < -128)
                         {
-                            LayoutHelper.EIEEDPDJBFJ(component, -choiceTextRightExtraExtensionPerChar * 7);
+                            LayoutHelper.ExtendRight(component, -choiceTextRightExtraExtensionPerChar * 7);
                         }
                         else if (currentCost < -47)
                         {
-                            LayoutHelper.EIEEDPDJBFJ(component, -choiceTextRightExtraExtensionPerChar);
+                            LayoutHelper.ExtendRight(component, -choiceTextRightExtraExtensionPerChar);
                         }
                         choiceTextExtraShifted = 0;
                     }
@@ -64,7 +64,7 @@ public partial class ChoicePremiumManager : MonoBehaviour
                 // and the state returns to 0.
                 if (choiceTextExtensionState == 1)
                 {
-                    LayoutHelper.EIEEDPDJBFJ(component, -choiceTextRightMaxExtension);
+                    LayoutHelper.ExtendRight(component, -choiceTextRightMaxExtension);
                     choiceTextExtensionState = 0;
                 }
                 // Runs whenever choiceTextExtraShifted is not 1. Any negative currentCost passes
@@ -75,11 +75,11 @@ public partial class ChoicePremiumManager : MonoBehaviour
                 {
                     if (currentCost < 0)
                     {
-                        LayoutHelper.EIEEDPDJBFJ(component, choiceTextRightExtraExtensionPerChar * 6);
+                        LayoutHelper.ExtendRight(component, choiceTextRightExtraExtensionPerChar * 6);
                     }
                     else if (currentCost < -28)
                     {
-                        LayoutHelper.EIEEDPDJBFJ(component, choiceTextRightExtraExtensionPerChar);
+                        LayoutHelper.ExtendRight(component, choiceTextRightExtraExtensionPerChar);
                     }
                     choiceTextExtraShifted = 1;
                 }
@@ -97,7 +97,7 @@ public partial class ChoicePremiumManager : MonoBehaviour
                 // 0, so repeated calls apply it once.
                 if (choiceTextExtensionState == 1)
                 {
-                    LayoutHelper.EIEEDPDJBFJ(component2, -choiceTextRightMaxExtension);
+                    LayoutHelper.ExtendRight(component2, -choiceTextRightMaxExtension);
                     choiceTextExtensionState = 0;
                 }
                 // Example: a currentCost of -120 is below -112 and passes six negative steps. A
@@ -106,11 +106,11 @@ public partial class ChoicePremiumManager : MonoBehaviour
                 {
                     if (currentCost < -112)
                     {
-                        LayoutHelper.EIEEDPDJBFJ(component2, -choiceTextRightExtraExtensionPerChar * 6);
+                        LayoutHelper.ExtendRight(component2, -choiceTextRightExtraExtensionPerChar * 6);
                     }
                     else if (currentCost < -117)
                     {
-                        LayoutHelper.EIEEDPDJBFJ(component2, -choiceTextRightExtraExtensionPerChar);
+                        LayoutHelper.ExtendRight(component2, -choiceTextRightExtraExtensionPerChar);
                     }
                     choiceTextExtraShifted = 0;
                 }
@@ -364,7 +364,7 @@ public partial class ChoicePremiumManager : MonoBehaviour
                 {
                     if (choiceTextExtensionState == 0)
                     {
-                        LayoutHelper.EIEEDPDJBFJ(component, choiceTextRightMaxExtension);
+                        LayoutHelper.ExtendRight(component, choiceTextRightMaxExtension);
                         choiceTextExtensionState = 1;
                     }
                     // Example with the label hidden and the flag at 0: a currentCost of 10 is
@@ -374,11 +374,11 @@ public partial class ChoicePremiumManager : MonoBehaviour
                     {
                         if (currentCost < 26)
                         {
-                            LayoutHelper.EIEEDPDJBFJ(component, -choiceTextRightExtraExtensionPerChar * 4);
+                            LayoutHelper.ExtendRight(component, -choiceTextRightExtraExtensionPerChar * 4);
                         }
                         else if (currentCost < 1)
                         {
-                            LayoutHelper.EIEEDPDJBFJ(component, -choiceTextRightExtraExtensionPerChar);
+                            LayoutHelper.ExtendRight(component, -choiceTextRightExtraExtensionPerChar);
                         }
                         choiceTextExtraShifted = 1;
                     }
@@ -388,7 +388,7 @@ public partial class ChoicePremiumManager : MonoBehaviour
                 // above passes the positive max extension again.
                 if (choiceTextExtensionState == 1)
                 {
-                    LayoutHelper.EIEEDPDJBFJ(component, -choiceTextRightMaxExtension);
+                    LayoutHelper.ExtendRight(component, -choiceTextRightMaxExtension);
                     choiceTextExtensionState = 0;
                 }
                 // For a nonzero flag, a cost of -60 passes five positive steps, -20 passes one
@@ -397,11 +397,11 @@ public partial class ChoicePremiumManager : MonoBehaviour
                 {
                     if (currentCost < -50)
                     {
-                        LayoutHelper.EIEEDPDJBFJ(component, choiceTextRightExtraExtensionPerChar * 5);
+                        LayoutHelper.ExtendRight(component, choiceTextRightExtraExtensionPerChar * 5);
                     }
                     else if (currentCost < 15)
                     {
-                        LayoutHelper.EIEEDPDJBFJ(component, choiceTextRightExtraExtensionPerChar);
+                        LayoutHelper.ExtendRight(component, choiceTextRightExtraExtensionPerChar);
                     }
                     choiceTextExtraShifted = 0;
                 }
@@ -417,7 +417,7 @@ public partial class ChoicePremiumManager : MonoBehaviour
                 // extension once.
                 if (choiceTextExtensionState == 1)
                 {
-                    LayoutHelper.EIEEDPDJBFJ(component2, -choiceTextRightMaxExtension);
+                    LayoutHelper.ExtendRight(component2, -choiceTextRightMaxExtension);
                     choiceTextExtensionState = 0;
                 }
                 // Runs only when the flag is 0. A cost of -80 passes five negative steps, 0 passes
@@ -427,11 +427,11 @@ public partial class ChoicePremiumManager : MonoBehaviour
                 {
                     if (currentCost < -74)
                     {
-                        LayoutHelper.EIEEDPDJBFJ(component2, -choiceTextRightExtraExtensionPerChar * 5);
+                        LayoutHelper.ExtendRight(component2, -choiceTextRightExtraExtensionPerChar * 5);
                     }
                     else if (currentCost < 125)
                     {
-                        LayoutHelper.EIEEDPDJBFJ(component2, -choiceTextRightExtraExtensionPerChar);
+                        LayoutHelper.ExtendRight(component2, -choiceTextRightExtraExtensionPerChar);
                     }
                     choiceTextExtraShifted = 1;
                 }

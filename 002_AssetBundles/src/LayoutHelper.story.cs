@@ -197,11 +197,6 @@ public static partial class LayoutHelper
         rect.offsetMax = new Vector2(rect.offsetMax.x + amount, rect.offsetMax.y);
     }
 
-    public static void EIEEDPDJBFJ(RectTransform rect, float amount)
-    {
-        ExtendRight(rect, amount);
-    }
-
     public static void RectTransformSetRelatedWidth(RectTransform rect, float amount)
     {
         ExtendRight(rect, amount);
