@@ -63,7 +63,7 @@ public class AnimationShake : MonoBehaviour
                 workVector.x = (float)((double)rectTransform.anchoredPosition.x - offsetX);
                 workVector.y = (float)((double)rectTransform.anchoredPosition.y - offsetY);
                 workVector.z = 0f;
-                LayoutHelper.GLIGGCOMDLI(rectTransform, workVector);
+                LayoutHelper.SetAnchoredPosition(rectTransform, workVector);
                 offsetX = 0.0;
                 offsetY = 0.0;
                 return;
@@ -104,7 +104,7 @@ public class AnimationShake : MonoBehaviour
             workVector.x = (float)((double)rectTransform.anchoredPosition.x - offsetX + num7);
             workVector.y = (float)((double)rectTransform.anchoredPosition.y - offsetY + num8);
             workVector.z = 0f;
-            LayoutHelper.GLIGGCOMDLI(rectTransform, workVector);
+            LayoutHelper.SetAnchoredPosition(rectTransform, workVector);
             offsetX = num7;
             offsetY = num8;
         }

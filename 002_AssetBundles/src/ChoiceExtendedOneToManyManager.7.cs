@@ -268,7 +268,7 @@ public partial class ChoiceExtendedOneToManyManager : MonoBehaviour
             // The start y is the rest y minus yOffset and the scaled sum of
             // slidingPanelTranslationAmountY and TotalOffset. The int casts truncate the rest x
             // and y toward zero before the snap.
-            LayoutHelper.GLIGGCOMDLI(slidingPanelRect, (int)initialPanelPosition.x, (int)initialPanelPosition.y - yOffset - (slidingPanelTranslationAmountY + TotalOffset) * NarrowScreenScaler.CalculateNewScaleUtil(1451f, AspectRatioPreset.aspectRatio225));
+            LayoutHelper.SetAnchoredPosition(slidingPanelRect, (int)initialPanelPosition.x, (int)initialPanelPosition.y - yOffset - (slidingPanelTranslationAmountY + TotalOffset) * NarrowScreenScaler.CalculateNewScaleUtil(1451f, AspectRatioPreset.aspectRatio225));
             slidingPanelRect.DOAnchorPos(initialPanelPosition, 1335f).SetEase(Ease.OutQuad).OnComplete(EnableSlidingPanelButtons);
         }
         else
@@ -283,7 +283,7 @@ public partial class ChoiceExtendedOneToManyManager : MonoBehaviour
             animationCanvasGroupChoicePanel.PlayAnimation(true);
             animationCanvasGroupCurrencyPanel.SetDirection(false);
             animationCanvasGroupCurrencyPanel.PlayAnimation(false);
-            LayoutHelper.GLIGGCOMDLI(slidingPanelRect, (int)initialPanelPosition.x, (int)initialPanelPosition.y);
+            LayoutHelper.SetAnchoredPosition(slidingPanelRect, (int)initialPanelPosition.x, (int)initialPanelPosition.y);
             // The target is the rest position moved 1151 left and down by the same vertical
             // distance used in the forward branch.
             slidingPanelRect.DOAnchorPos(initialPanelPosition - new Vector2(1151f, yOffset + (slidingPanelTranslationAmountY + TotalOffset) * NarrowScreenScaler.CalculateNewScaleUtil(59f, AspectRatioPreset.aspectRatio225)), 1830f).SetEase(Ease.InSine).OnComplete(EnableBackButtonAfterHide);
@@ -360,7 +360,7 @@ public partial class ChoiceExtendedOneToManyManager : MonoBehaviour
             animationCanvasGroupCurrencyPanel.PlayAnimation(true);
             slidingPanelButtonHide1.interactable = false;
             slidingPanelButtonHide2.interactable = false;
-            LayoutHelper.GLIGGCOMDLI(slidingPanelRect, (int)initialPanelPosition.x, (int)initialPanelPosition.y - yOffset - (slidingPanelTranslationAmountY + TotalOffset) * NarrowScreenScaler.CalculateNewScaleUtil(154f, AspectRatioPreset.aspectRatio225));
+            LayoutHelper.SetAnchoredPosition(slidingPanelRect, (int)initialPanelPosition.x, (int)initialPanelPosition.y - yOffset - (slidingPanelTranslationAmountY + TotalOffset) * NarrowScreenScaler.CalculateNewScaleUtil(154f, AspectRatioPreset.aspectRatio225));
             slidingPanelRect.DOAnchorPos(initialPanelPosition, 1075f, true).SetEase(Ease.InOutQuad).OnComplete(EnableSlidingPanelButtons);
         }
         else
@@ -375,7 +375,7 @@ public partial class ChoiceExtendedOneToManyManager : MonoBehaviour
             animationCanvasGroupChoicePanel.PlayAnimation(true);
             animationCanvasGroupCurrencyPanel.SetDirection(true);
             animationCanvasGroupCurrencyPanel.PlayAnimation(false);
-            LayoutHelper.GLIGGCOMDLI(slidingPanelRect, (int)initialPanelPosition.x, (int)initialPanelPosition.y);
+            LayoutHelper.SetAnchoredPosition(slidingPanelRect, (int)initialPanelPosition.x, (int)initialPanelPosition.y);
             slidingPanelRect.DOAnchorPos(initialPanelPosition - new Vector2(753f, yOffset + (slidingPanelTranslationAmountY + TotalOffset) * NarrowScreenScaler.CalculateNewScaleUtil(1968f, AspectRatioPreset.aspectRatio225)), 1248f, true).SetEase(Ease.Linear).OnComplete(EnableBackButton2);
         }
     }

@@ -24,16 +24,6 @@ public static partial class LayoutHelper
         SetAnchoredPosition(rect, new Vector2(x, y));
     }
 
-    public static void GLIGGCOMDLI(RectTransform rect, float x, float y)
-    {
-        SetPosition(rect, x, y);
-    }
-
-    public static void GLIGGCOMDLI(RectTransform rect, Vector2 position)
-    {
-        SetAnchoredPosition(rect, position);
-    }
-
     public static void CopyPosition(RectTransform rect, Vector2 position)
     {
         SetAnchoredPosition(rect, position);

@@ -646,7 +646,7 @@ public class NonPlayerCharacterManager : MonoBehaviour
         // The body offset is negated by the side value; a centered character skips it.
         if (HorizontalDirection.center != npcSide && null != npcAsset)
         {
-            LayoutHelper.GLIGGCOMDLI(dialogObject.GetComponent<RectTransform>(),
+            LayoutHelper.SetAnchoredPosition(dialogObject.GetComponent<RectTransform>(),
                 -DisplayTuning.ScaleBy07111(npcAsset.bodyOffsetX) * (int) this.npcSide,
                 DisplayTuning.ScaleBy07111(npcAsset.bodyOffsetY));
         }
@@ -1075,7 +1075,7 @@ public class NonPlayerCharacterManager : MonoBehaviour
                 {
                     break;
                 }
-                LayoutHelper.GLIGGCOMDLI(base.gameObject.GetComponent<RectTransform>(),
+                LayoutHelper.SetAnchoredPosition(base.gameObject.GetComponent<RectTransform>(),
                                         DisplayTuning.ScaleBy07111(stateNpcAssets[j].bodyOffsetX) * (int) npcSide, -DisplayTuning.ScaleBy07111(stateNpcAssets[j].bodyOffsetY));
                 bodySpriteAssigned = true;
                 break;
@@ -1116,7 +1116,7 @@ public class NonPlayerCharacterManager : MonoBehaviour
             if (HorizontalDirection.center != npcSide
                 || (HorizontalDirection.center == npcSide && npcAsset.applyOffsetsOnCenterAppearScenario))
             {
-                LayoutHelper.GLIGGCOMDLI(base.gameObject.GetComponent<RectTransform>(),
+                LayoutHelper.SetAnchoredPosition(base.gameObject.GetComponent<RectTransform>(),
                                         DisplayTuning.ScaleBy07111(this.npcAsset.bodyOffsetX) * (int) npcSide,
                                         -DisplayTuning.ScaleBy07111(this.npcAsset.bodyOffsetY));
             }
@@ -1171,7 +1171,7 @@ public class NonPlayerCharacterManager : MonoBehaviour
             bodyFramesImage.sprite = npcAnimation.bodyFrames[0];
             bodyFramesImage.color = new Color(1, 1, 1, 1);
             bodyFramesImage.SetNativeSize();
-            LayoutHelper.GLIGGCOMDLI(bodyFramesImage.GetComponent<RectTransform>(),
+            LayoutHelper.SetAnchoredPosition(bodyFramesImage.GetComponent<RectTransform>(),
                                     DisplayTuning.ScaleBy07111(npcAnimation.bodyFramesOffsetX), -DisplayTuning.ScaleBy07111(npcAnimation.bodyFramesOffsetY));
             bodyFrameIndex = 0;
             if (null == bodyFramesTimer)
@@ -1197,7 +1197,7 @@ public class NonPlayerCharacterManager : MonoBehaviour
                 image.sprite = this.stateNpcAssets[j].overlaySprite;
                 overlayImages.Add(image);
                 image.SetNativeSize();
-                LayoutHelper.GLIGGCOMDLI(image.GetComponent<RectTransform>(),
+                LayoutHelper.SetAnchoredPosition(image.GetComponent<RectTransform>(),
                                         DisplayTuning.ScaleBy07111(stateNpcAssets[j].overlayOffsetX),
                                         -DisplayTuning.ScaleBy07111(stateNpcAssets[j].overlayOffsetY));
                 // Moves overlayPivot to the index given by hierarchyPosition, one further when a
@@ -1225,7 +1225,7 @@ public class NonPlayerCharacterManager : MonoBehaviour
                     {
                         image.sprite = propDesc.frames[0];
                         image.SetNativeSize();
-                        LayoutHelper.GLIGGCOMDLI(image.GetComponent<RectTransform>(),
+                        LayoutHelper.SetAnchoredPosition(image.GetComponent<RectTransform>(),
                                                 DisplayTuning.ScaleBy07111(propDesc.offsetX), -DisplayTuning.ScaleBy07111(propDesc.offsetY));
                         animatedPropImages.Add(image);
                         animatedProps.Add(propDesc);
@@ -1263,10 +1263,10 @@ public class NonPlayerCharacterManager : MonoBehaviour
                     {
                         break;
                     }
-                    LayoutHelper.GLIGGCOMDLI(faceImageCur.GetComponent<RectTransform>(),
+                    LayoutHelper.SetAnchoredPosition(faceImageCur.GetComponent<RectTransform>(),
                                             DisplayTuning.ScaleBy07111(stateNpcAssets[j].faceOffsetX),
                                             -DisplayTuning.ScaleBy07111(stateNpcAssets[j].faceOffsetY));
-                    LayoutHelper.GLIGGCOMDLI(faceImagePrev.GetComponent<RectTransform>(),
+                    LayoutHelper.SetAnchoredPosition(faceImagePrev.GetComponent<RectTransform>(),
                                             DisplayTuning.ScaleBy07111(stateNpcAssets[j].faceOffsetX),
                                             -DisplayTuning.ScaleBy07111(stateNpcAssets[j].faceOffsetY));
                     faceOffsetFound = true;
@@ -1276,10 +1276,10 @@ public class NonPlayerCharacterManager : MonoBehaviour
 
             if (!faceOffsetFound)
             {
-                LayoutHelper.GLIGGCOMDLI(faceImageCur.GetComponent<RectTransform>(),
+                LayoutHelper.SetAnchoredPosition(faceImageCur.GetComponent<RectTransform>(),
                                         DisplayTuning.ScaleBy07111(this.npcAsset.faceOffsetX),
                                         -DisplayTuning.ScaleBy07111(this.npcAsset.faceOffsetY));
-                LayoutHelper.GLIGGCOMDLI(faceImagePrev.GetComponent<RectTransform>(),
+                LayoutHelper.SetAnchoredPosition(faceImagePrev.GetComponent<RectTransform>(),
                                         DisplayTuning.ScaleBy07111(this.npcAsset.faceOffsetX),
                                         -DisplayTuning.ScaleBy07111(this.npcAsset.faceOffsetY));
             }
@@ -1352,7 +1352,7 @@ public class NonPlayerCharacterManager : MonoBehaviour
                 {
                     break;
                 }
-                LayoutHelper.GLIGGCOMDLI(faceImageCur.GetComponent<RectTransform>(),
+                LayoutHelper.SetAnchoredPosition(faceImageCur.GetComponent<RectTransform>(),
                                         DisplayTuning.ScaleBy07111(stateNpcAssets[i].faceOffsetX),
                                         -DisplayTuning.ScaleBy07111(stateNpcAssets[i].faceOffsetY));
                 faceOffsetFound = true;
@@ -1362,7 +1362,7 @@ public class NonPlayerCharacterManager : MonoBehaviour
 
         if (!faceOffsetFound && null != npcAsset)
         {
-            LayoutHelper.GLIGGCOMDLI(faceImageCur.GetComponent<RectTransform>(),
+            LayoutHelper.SetAnchoredPosition(faceImageCur.GetComponent<RectTransform>(),
                                     DisplayTuning.ScaleBy07111(npcAsset.faceOffsetX),
                                     -DisplayTuning.ScaleBy07111(npcAsset.faceOffsetY));
         }
@@ -1518,7 +1518,7 @@ public class NonPlayerCharacterManager : MonoBehaviour
                 }
 
                 faceImageCur.sprite = this.emotionAnimation.frames[this.emotionFrameIndex];
-                LayoutHelper.GLIGGCOMDLI(faceImageCur.GetComponent<RectTransform>(),
+                LayoutHelper.SetAnchoredPosition(faceImageCur.GetComponent<RectTransform>(),
                                         DisplayTuning.ScaleBy07111(this.emotionAnimation.offsetX),
                                         -DisplayTuning.ScaleBy07111(this.emotionAnimation.offsetY));
                 if (emotionFramesTimer == null)
