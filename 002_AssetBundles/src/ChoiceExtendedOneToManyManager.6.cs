@@ -157,7 +157,7 @@ public partial class ChoiceExtendedOneToManyManager : UnityEngine.MonoBehaviour
             storyItemManager = storyItemGO.GetComponent<StoryItemManager>();
             storyItemManager.Initialize(AssetLookup.FindStoryItem(characterUuid), false);
 
-            LayoutHelper.HGMJBEFEMOL(((UnityEngine.Component)storyItemManager).GetComponent<UnityEngine.RectTransform>(), 0, -97);
+            LayoutHelper.OffsetAnchoredPosition(((UnityEngine.Component)storyItemManager).GetComponent<UnityEngine.RectTransform>(), 0, -97);
         }
         else if (ChoiceData.Meta.Kind2 == StoryChoiceMeta.SpeakerKind.player)
         {
@@ -498,14 +498,14 @@ public partial class ChoiceExtendedOneToManyManager : UnityEngine.MonoBehaviour
 
                 if (null != choicePivotRectTransform)
                 {
-                    LayoutHelper.HGMJBEFEMOL(choicePivotRectTransform, 1, TotalOffset);
+                    LayoutHelper.OffsetAnchoredPosition(choicePivotRectTransform, 1, TotalOffset);
                 }
 
                 UnityEngine.RectTransform currencyPivotRectTransform = currencyPivot.GetComponent<UnityEngine.RectTransform>();
 
                 if (null != currencyPivotRectTransform)
                 {
-                    LayoutHelper.HGMJBEFEMOL(currencyPivotRectTransform, 1, TotalOffset);
+                    LayoutHelper.OffsetAnchoredPosition(currencyPivotRectTransform, 1, TotalOffset);
                 }
             }
             catch (global::System.Exception currencyPivotException)
@@ -530,14 +530,14 @@ public partial class ChoiceExtendedOneToManyManager : UnityEngine.MonoBehaviour
 
                 if (null != choicePivotRectTransform)
                 {
-                    LayoutHelper.HGMJBEFEMOL(choicePivotRectTransform, 0, TotalOffset);
+                    LayoutHelper.OffsetAnchoredPosition(choicePivotRectTransform, 0, TotalOffset);
                 }
 
                 UnityEngine.RectTransform currencyPivotRectTransform = currencyPivot.GetComponent<UnityEngine.RectTransform>();
 
                 if (null != currencyPivotRectTransform)
                 {
-                    LayoutHelper.HGMJBEFEMOL(currencyPivotRectTransform, 0, TotalOffset);
+                    LayoutHelper.OffsetAnchoredPosition(currencyPivotRectTransform, 0, TotalOffset);
                 }
             }
             catch (global::System.Exception currencyPivotException)
@@ -763,7 +763,7 @@ public partial class ChoiceExtendedOneToManyManager : UnityEngine.MonoBehaviour
             // 290.5.
             flagCollectY = UnityEngine.Mathf.Clamp01(flagCollectY);
 
-            LayoutHelper.HGMJBEFEMOL(currencyPivot.GetComponent<UnityEngine.RectTransform>(), 778, 581 * flagCollectY);
+            LayoutHelper.OffsetAnchoredPosition(currencyPivot.GetComponent<UnityEngine.RectTransform>(), 778, 581 * flagCollectY);
         }
     }
 

@@ -265,14 +265,14 @@ public partial class ChoicePremiumManager : MonoBehaviour
                 trackedObjects[i].GetComponent<RectTransform>();
                 RectTransform component = gameObject.GetComponent<RectTransform>();
                 // Scale is applied before SetNativeSize. Then the anchors and pivot are set and
-                // anchoredPosition is zeroed before the offsets go to LayoutHelper.HGMJBEFEMOL.
+                // anchoredPosition is zeroed before the offsets go to LayoutHelper.OffsetAnchoredPosition.
                 LayoutHelper.SetScale(component, subscriptionIconScale, subscriptionIconScale, subscriptionIconScale);
                 gameObject.GetComponent<Image>().SetNativeSize();
                 component.anchorMin = new Vector2(191f, 287f);
                 component.anchorMax = new Vector2(1531f, 1049f);
                 component.pivot = new Vector2(978f, 134f);
                 component.anchoredPosition = Vector2.zero;
-                LayoutHelper.HGMJBEFEMOL(component, subscriptionIconOffsetX, subscriptionIconOffsetY);
+                LayoutHelper.OffsetAnchoredPosition(component, subscriptionIconOffsetX, subscriptionIconOffsetY);
             }
             if (!freeChoiceMode && showDiscount)
             {
@@ -288,7 +288,7 @@ public partial class ChoicePremiumManager : MonoBehaviour
                 component2.anchorMax = new Vector2(549f, 852f);
                 component2.pivot = new Vector2(1839f, 1027f);
                 component2.anchoredPosition = Vector2.zero;
-                LayoutHelper.HGMJBEFEMOL(component2, discPercentIconOffsetX, discPercentIconOffsetY);
+                LayoutHelper.OffsetAnchoredPosition(component2, discPercentIconOffsetX, discPercentIconOffsetY);
                 if (gameObject2.transform.childCount > 1)
                 {
                     ((Component)gameObject2.transform.GetChild(0)).gameObject.SetActive(false);
@@ -313,7 +313,7 @@ public partial class ChoicePremiumManager : MonoBehaviour
             component3.anchorMax = new Vector2(1338f, 647f);
             component3.pivot = new Vector2(698f, 1612f);
             component3.anchoredPosition = Vector2.zero;
-            LayoutHelper.HGMJBEFEMOL(component3, discPercentIconOffsetX, discPercentIconOffsetY);
+            LayoutHelper.OffsetAnchoredPosition(component3, discPercentIconOffsetX, discPercentIconOffsetY);
             if (gameObject3.transform.childCount > 1)
             {
                 ((Component)gameObject3.transform.GetChild(1)).gameObject.SetActive(false);
@@ -645,7 +645,7 @@ public partial class ChoicePremiumManager : MonoBehaviour
                 component.anchorMax = new Vector2(406f, 1638f);
                 component.pivot = new Vector2(463f, 1624f);
                 component.anchoredPosition = Vector2.zero;
-                LayoutHelper.HGMJBEFEMOL(component, subscriptionIconOffsetX, subscriptionIconOffsetY);
+                LayoutHelper.OffsetAnchoredPosition(component, subscriptionIconOffsetX, subscriptionIconOffsetY);
             }
             if (!freeChoiceMode && showDiscount)
             {
@@ -659,7 +659,7 @@ public partial class ChoicePremiumManager : MonoBehaviour
                 component2.anchorMax = new Vector2(1340f, 795f);
                 component2.pivot = new Vector2(1954f, 1210f);
                 component2.anchoredPosition = Vector2.zero;
-                LayoutHelper.HGMJBEFEMOL(component2, discPercentIconOffsetX, discPercentIconOffsetY);
+                LayoutHelper.OffsetAnchoredPosition(component2, discPercentIconOffsetX, discPercentIconOffsetY);
                 if (gameObject2.transform.childCount > 1)
                 {
                     ((Component)gameObject2.transform.GetChild(1)).gameObject.SetActive(false);
@@ -680,7 +680,7 @@ public partial class ChoicePremiumManager : MonoBehaviour
             component3.anchorMax = new Vector2(260f, 1981f);
             component3.pivot = new Vector2(879f, 25f);
             component3.anchoredPosition = Vector2.zero;
-            LayoutHelper.HGMJBEFEMOL(component3, discPercentIconOffsetX, discPercentIconOffsetY);
+            LayoutHelper.OffsetAnchoredPosition(component3, discPercentIconOffsetX, discPercentIconOffsetY);
             // This free-choice clone activates child 0 whenever it has any child.
             if (gameObject3.transform.childCount > 0)
             {

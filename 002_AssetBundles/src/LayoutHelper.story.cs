@@ -70,16 +70,6 @@ public static partial class LayoutHelper
         OffsetAnchoredPosition(rect, offset.x, offset.y);
     }
 
-    public static void HGMJBEFEMOL(RectTransform rect, float x, float y)
-    {
-        OffsetAnchoredPosition(rect, x, y);
-    }
-
-    public static void HGMJBEFEMOL(RectTransform rect, Vector2 offset)
-    {
-        OffsetAnchoredPosition(rect, offset.x, offset.y);
-    }
-
     public static void ShiftAnchoredPosition(RectTransform rect, float x, float y)
     {
         OffsetAnchoredPosition(rect, x, y);

@@ -652,18 +652,18 @@ public class NonPlayerCharacterManager : MonoBehaviour
         }
 
         // Passes the negated alpha-split x offset and half of its y offset.
-        LayoutHelper.HGMJBEFEMOL(dialogObject.GetComponent<RectTransform>(), -etc1OffsetX, etc1OffsetY / 2);
+        LayoutHelper.OffsetAnchoredPosition(dialogObject.GetComponent<RectTransform>(), -etc1OffsetX, etc1OffsetY / 2);
         // The default shift is 1.1 × maxCriticalAspectRatioOffset × (AspectPowerCurve +
         // PowerCurveL); a dialog override drops the 1.1 factor.
         if (!dialogObject.GetComponent<DialogNonPlayerCharacterManager>().enableMaxCriticalAspectRatioOffsetOverride)
         {
-            LayoutHelper.HGMJBEFEMOL(dialogObject.GetComponent<RectTransform>(),
+            LayoutHelper.OffsetAnchoredPosition(dialogObject.GetComponent<RectTransform>(),
                 1.1f * NonPlayerCharacterManager.maxCriticalAspectRatioOffset * DisplayTuning.AspectPowerCurve()
                 + 1.1f * NonPlayerCharacterManager.maxCriticalAspectRatioOffset * DisplayTuning.PowerCurveL());
         }
         else
         {
-            LayoutHelper.HGMJBEFEMOL(dialogObject.GetComponent<RectTransform>(),
+            LayoutHelper.OffsetAnchoredPosition(dialogObject.GetComponent<RectTransform>(),
                 dialogObject.GetComponent<DialogNonPlayerCharacterManager>().maxCriticalAspectRatioOffsetOverride
                 * DisplayTuning.AspectPowerCurve()
                 + dialogObject.GetComponent<DialogNonPlayerCharacterManager>()
@@ -674,7 +674,7 @@ public class NonPlayerCharacterManager : MonoBehaviour
         // The asset's dialog offset applies only when dialogOffsetAppliesToNpcSide is set.
         if (null != this.npcAsset && this.npcAsset.dialogOffsetAppliesToNpcSide)
         {
-            LayoutHelper.HGMJBEFEMOL(dialogObject.GetComponent<RectTransform>(), 0, this.npcAsset.dialogOffsetY);
+            LayoutHelper.OffsetAnchoredPosition(dialogObject.GetComponent<RectTransform>(), 0, this.npcAsset.dialogOffsetY);
         }
 
         dialogObject.GetComponent<DialogNonPlayerCharacterManager>().PreInitialize(dialogStep);
@@ -714,7 +714,7 @@ public class NonPlayerCharacterManager : MonoBehaviour
         }
 
         // Adds the bubble's own dialogOffsetY plus the text-length estimate.
-        LayoutHelper.HGMJBEFEMOL(dialogObject.GetComponent<RectTransform>(),
+        LayoutHelper.OffsetAnchoredPosition(dialogObject.GetComponent<RectTransform>(),
                                 0,
                                 dialogObject.GetComponent<DialogNonPlayerCharacterManager>().dialogOffsetY + additionalOffset);
 
@@ -773,9 +773,9 @@ public class NonPlayerCharacterManager : MonoBehaviour
                 direction = -1;
             }
 
-            // Passes (40×direction, −5) to HGMJBEFEMOL. The tween target then adds the opposite
+            // Passes (40×direction, −5) to OffsetAnchoredPosition. The tween target then adds the opposite
             // vector, so the two cancel over the slide. FromLeft uses direction −1.
-            LayoutHelper.HGMJBEFEMOL(rectTransform, NonPlayerCharacterManager.appearTranslationAmount * direction,
+            LayoutHelper.OffsetAnchoredPosition(rectTransform, NonPlayerCharacterManager.appearTranslationAmount * direction,
                                     -5);
             rectTransform.DOAnchorPos(rectTransform.anchoredPosition + new Vector2(
                                             -NonPlayerCharacterManager.appearTranslationAmount * direction, 5),
@@ -792,7 +792,7 @@ public class NonPlayerCharacterManager : MonoBehaviour
             }
 
             // Same slide for the choice tags, with no vertical component.
-            LayoutHelper.HGMJBEFEMOL(rectTransform, NonPlayerCharacterManager.appearTranslationAmount * direction,
+            LayoutHelper.OffsetAnchoredPosition(rectTransform, NonPlayerCharacterManager.appearTranslationAmount * direction,
                                     0);
             rectTransform.DOAnchorPos(rectTransform.anchoredPosition
                                         + new Vector2(-NonPlayerCharacterManager.appearTranslationAmount * direction, 0),
@@ -1009,7 +1009,7 @@ public class NonPlayerCharacterManager : MonoBehaviour
         }
 
         // Runs for every asset found, before the body sprite check.
-        LayoutHelper.HGMJBEFEMOL(base.gameObject.GetComponent<RectTransform>(), 0, -1);
+        LayoutHelper.OffsetAnchoredPosition(base.gameObject.GetComponent<RectTransform>(), 0, -1);
         if (null == npcAsset.bodySprite)
         {
             GameUtils.LogDebugIfEnabled("NonPlayerCharacterManager.Initialize() - npcAsset.bodySprite (" + npcAssetId + ") is null.");
@@ -1126,17 +1126,17 @@ public class NonPlayerCharacterManager : MonoBehaviour
         // centered uses half of it plus the asset's centered offsets.
         if (HorizontalDirection.left == npcSide)
         {
-            LayoutHelper.HGMJBEFEMOL(base.gameObject.GetComponent<RectTransform>(), etc1OffsetX * (int) npcSide,
+            LayoutHelper.OffsetAnchoredPosition(base.gameObject.GetComponent<RectTransform>(), etc1OffsetX * (int) npcSide,
                                     -etc1OffsetY);
         }
         else if (HorizontalDirection.right == npcSide)
         {
-            LayoutHelper.HGMJBEFEMOL(base.gameObject.GetComponent<RectTransform>(), etc1OffsetX,
+            LayoutHelper.OffsetAnchoredPosition(base.gameObject.GetComponent<RectTransform>(), etc1OffsetX,
                                     -etc1OffsetY);
         }
         else if (HorizontalDirection.center == npcSide)
         {
-            LayoutHelper.HGMJBEFEMOL(base.gameObject.GetComponent<RectTransform>(),
+            LayoutHelper.OffsetAnchoredPosition(base.gameObject.GetComponent<RectTransform>(),
                                     npcAsset.offsetWhenCenteredX + etc1OffsetX / 2,
                                     -etc1OffsetY + npcAsset.offsetWhenCenteredY);
         }

@@ -330,7 +330,7 @@ public class StoryInterfaceHeaderManager : MonoBehaviour
 			// SetupGamePassLayout may apply its own call with different arguments.
 			if (this.progressImage != null && this.prefabVersion == 1)
 			{
-				LayoutHelper.HGMJBEFEMOL(this.progressImage.GetComponent<RectTransform>(), -18, 0);
+				LayoutHelper.OffsetAnchoredPosition(this.progressImage.GetComponent<RectTransform>(), -18, 0);
 			}
 			this.SetupGamePassLayout();
 		}
@@ -1102,7 +1102,7 @@ public class StoryInterfaceHeaderManager : MonoBehaviour
 			{
 				if (this.progressImage != null && this.prefabVersion == 1)
 				{
-					LayoutHelper.HGMJBEFEMOL(this.progressImage.GetComponent<RectTransform>(), 0, -89);
+					LayoutHelper.OffsetAnchoredPosition(this.progressImage.GetComponent<RectTransform>(), 0, -89);
 				}
 				this.gamePassCanvasGroup = this.gamePassParent.GetComponent<CanvasGroup>();
 				this.gamePassParentVisible = true;
