@@ -208,7 +208,7 @@ public partial class ChoiceExtendedOneToManyManager : UnityEngine.MonoBehaviour
 
             if (npcRenderSlot != null)
             {
-                LayoutHelper.HMAFILKBGKE(npcRenderSlot.RootObject.GetComponent<UnityEngine.RectTransform>(), GridAlignment.BottomLeft);
+                LayoutHelper.SetAnchorAndPivot(npcRenderSlot.RootObject.GetComponent<UnityEngine.RectTransform>(), GridAlignment.BottomLeft);
 
                 nonPlayerCharacterManager = npcRenderSlot.NonPlayerCharacter;
                 nonPlayerCharacterManager.Initialize(characterUuid, saveData.Body.GetFilteredItems(), HorizontalDirection.right, true);
@@ -219,7 +219,7 @@ public partial class ChoiceExtendedOneToManyManager : UnityEngine.MonoBehaviour
                 // the local layout.
                 UnityEngine.GameObject npcGO = UnityEngine.Object.Instantiate<UnityEngine.GameObject>(AssetsManager.Instance2.nonPlayerCharacterPrefab);
 
-                LayoutHelper.HMAFILKBGKE(npcGO.GetComponent<UnityEngine.RectTransform>(), GridAlignment.MiddleRight);
+                LayoutHelper.SetAnchorAndPivot(npcGO.GetComponent<UnityEngine.RectTransform>(), GridAlignment.MiddleRight);
 
                 npcGO.transform.SetParent(characterPivot.transform, true);
 
@@ -240,7 +240,7 @@ public partial class ChoiceExtendedOneToManyManager : UnityEngine.MonoBehaviour
 
             if (playerRenderSlot != null)
             {
-                LayoutHelper.HMAFILKBGKE(playerRenderSlot.RootObject.GetComponent<UnityEngine.RectTransform>(), GridAlignment.BottomLeft);
+                LayoutHelper.SetAnchorAndPivot(playerRenderSlot.RootObject.GetComponent<UnityEngine.RectTransform>(), GridAlignment.BottomLeft);
 
                 playerCharacterManager = playerRenderSlot.PlayerCharacter;
                 playerCharacterManager.InitializeFromSaveData(saveData.Body.GetActiveAvatar(), TextAlignment.center, playerRenderSlot.canvasGroup);
@@ -249,7 +249,7 @@ public partial class ChoiceExtendedOneToManyManager : UnityEngine.MonoBehaviour
             {
                 UnityEngine.GameObject pcGO = UnityEngine.Object.Instantiate<UnityEngine.GameObject>(AssetsManager.Instance2.playerCharacterPrefab);
 
-                LayoutHelper.HMAFILKBGKE(pcGO.GetComponent<UnityEngine.RectTransform>(), GridAlignment.MiddleCenter);
+                LayoutHelper.SetAnchorAndPivot(pcGO.GetComponent<UnityEngine.RectTransform>(), GridAlignment.MiddleCenter);
 
                 pcGO.transform.SetParent(characterPivot.transform, false);
 

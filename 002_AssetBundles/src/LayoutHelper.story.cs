@@ -376,11 +376,6 @@ public static partial class LayoutHelper
         SetAnchorAndPivot(rect, alignment);
     }
 
-    public static void HMAFILKBGKE(RectTransform rect, GridAlignment alignment)
-    {
-        SetAnchorAndPivot(rect, alignment);
-    }
-
     public static void CopyPositionAndSize(RectTransform rect, GridAlignment alignment)
     {
         SetAnchorAndPivot(rect, alignment);
