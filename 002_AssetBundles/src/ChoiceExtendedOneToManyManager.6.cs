@@ -491,7 +491,7 @@ public partial class ChoiceExtendedOneToManyManager : UnityEngine.MonoBehaviour
 
                 if (null != slidingPanelRectTransform)
                 {
-                    LayoutHelper.SetHeights(slidingPanelRectTransform, LayoutHelper.PCEDAAAIJPP(slidingPanelRectTransform) + TotalOffset);
+                    LayoutHelper.SetHeights(slidingPanelRectTransform, LayoutHelper.GetHeight(slidingPanelRectTransform) + TotalOffset);
                 }
 
                 UnityEngine.RectTransform choicePivotRectTransform = choicePivot.GetComponent<UnityEngine.RectTransform>();
@@ -523,7 +523,7 @@ public partial class ChoiceExtendedOneToManyManager : UnityEngine.MonoBehaviour
 
                 if (null != slidingPanelRectTransform)
                 {
-                    LayoutHelper.SetHeights(slidingPanelRectTransform, LayoutHelper.PCEDAAAIJPP(slidingPanelRectTransform) + TotalOffset);
+                    LayoutHelper.SetHeights(slidingPanelRectTransform, LayoutHelper.GetHeight(slidingPanelRectTransform) + TotalOffset);
                 }
 
                 UnityEngine.RectTransform choicePivotRectTransform = choicePivot.GetComponent<UnityEngine.RectTransform>();

@@ -219,11 +219,6 @@ public static partial class LayoutHelper
         return null == rect ? 0f : rect.sizeDelta.y;
     }
 
-    public static float PCEDAAAIJPP(RectTransform rect)
-    {
-        return GetHeight(rect);
-    }
-
     public static void SetSizeDelta(RectTransform rect, float height)
     {
         SetHeight(rect, height);
