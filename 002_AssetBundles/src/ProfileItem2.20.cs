@@ -140,7 +140,7 @@ public partial class ProfileItem2 : MonoBehaviour {
 
 	IEnumerator FriendsLetterRoutine() {
 		// Each pass waits half a second, then until no generic popup, letter popup or connection
-		// animation is active, then shows the letter from PDAAAENEAPL.
+		// animation is active, then shows the letter from TakeReadyFrontB.
 		while (Account.Instance2.Profile.Favorites.ReadyCount() > 0) {
 			yield return new WaitForSeconds(0.5f);
 
