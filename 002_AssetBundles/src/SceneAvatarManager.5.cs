@@ -321,7 +321,7 @@ public partial class SceneAvatarManager : MonoBehaviour
     //
     // Inputs protection
 
-    bool IsPointerClearOfUi(Vector2 AMJHHIPIFGC)
+    bool IsPointerClearOfUi(Vector2 screenPosition)
     {
         // With no EventSystem there is nothing to hit, so the pointer counts as clear of UI.
         if (null == EventSystem.current)
@@ -330,7 +330,7 @@ public partial class SceneAvatarManager : MonoBehaviour
         }
 
         PointerEventData pointerData = new PointerEventData(EventSystem.current);
-        pointerData.position = AMJHHIPIFGC;
+        pointerData.position = screenPosition;
         List<RaycastResult> results = new List<RaycastResult>();
         EventSystem.current.RaycastAll(pointerData, results);
 
