@@ -553,10 +553,10 @@ public partial class SceneAvatarManager : MonoBehaviour
         }
     }
 
-    private void ApplyTrinketFilter(string BKMHADHHDJF)
+    private void ApplyTrinketFilter(string collectionName)
     {
-        // Runs only when fourthAvatarId is in the filter passed as BKMHADHHDJF.
-        if (AddItemToAvatarCollection(AvatarPartSlot.trinket, fourthAvatarId, BKMHADHHDJF))
+        // Runs only when fourthAvatarId is in the filter passed as collectionName.
+        if (AddItemToAvatarCollection(AvatarPartSlot.trinket, fourthAvatarId, collectionName))
         {
             changedSlots.Clear();
             changedIds.Clear();
@@ -568,22 +568,22 @@ public partial class SceneAvatarManager : MonoBehaviour
                 changedIds.Add(fourthAvatarId);
                 // The title is looked up with fourthAvatarId and a key built from "avatarstitle"
                 // plus the anthology's resolved asset index, in the selected language.
-                ShowCollectionAddNotification(AssetLookup.LookupLocalizedText(fourthAvatarId, "avatarstitle" + anthologyHeader.ResolveAssetIndexNegative().ToString(), LanguageManager.Instance.GetSelectedLanguage()), BKMHADHHDJF);
+                ShowCollectionAddNotification(AssetLookup.LookupLocalizedText(fourthAvatarId, "avatarstitle" + anthologyHeader.ResolveAssetIndexNegative().ToString(), LanguageManager.Instance.GetSelectedLanguage()), collectionName);
             }
             else
             {
                 pendingAvatarCollection = null;
-                ShowAlreadyAddedNotification(AssetLookup.LookupLocalizedText(fourthAvatarId, "avatarstitle" + anthologyHeader.ResolveAssetIndexNegative().ToString(), LanguageManager.Instance.GetSelectedLanguage()), BKMHADHHDJF);
+                ShowAlreadyAddedNotification(AssetLookup.LookupLocalizedText(fourthAvatarId, "avatarstitle" + anthologyHeader.ResolveAssetIndexNegative().ToString(), LanguageManager.Instance.GetSelectedLanguage()), collectionName);
             }
         }
         //
         ShowNoRoomPopupIfPending();
     }
 
-    private void ApplyHairFilter(string BKMHADHHDJF)
+    private void ApplyHairFilter(string collectionName)
     {
         // Same flow as ApplyTrinketFilter, but tested against hairAssetName.
-        if (AddItemToAvatarCollection(AvatarPartSlot.hair, hairAssetName, BKMHADHHDJF))
+        if (AddItemToAvatarCollection(AvatarPartSlot.hair, hairAssetName, collectionName))
         {
             changedSlots.Clear();
             changedIds.Clear();
@@ -591,12 +591,12 @@ public partial class SceneAvatarManager : MonoBehaviour
             {
                 changedSlots.Add(AvatarPartSlot.hair);
                 changedIds.Add(hairAssetName);
-                ShowCollectionAddNotification(AssetLookup.LookupLocalizedText(hairAssetName, "OnApplicationBeforeRestart" + anthologyHeader.ResolveAssetIndex().ToString(), LanguageManager.GetInstanceTwo().GetCurrentLanguageThree()), BKMHADHHDJF);
+                ShowCollectionAddNotification(AssetLookup.LookupLocalizedText(hairAssetName, "OnApplicationBeforeRestart" + anthologyHeader.ResolveAssetIndex().ToString(), LanguageManager.GetInstanceTwo().GetCurrentLanguageThree()), collectionName);
             }
             else
             {
                 pendingAvatarCollection = null;
-                ShowAlreadyAddedNotification(AssetLookup.LookupLocalizedText(hairAssetName, " (" + anthologyHeader.ResolveAssetIndexOne().ToString(), LanguageManager.GetInstanceSix().GetCurrentLanguageTwo()), BKMHADHHDJF);
+                ShowAlreadyAddedNotification(AssetLookup.LookupLocalizedText(hairAssetName, " (" + anthologyHeader.ResolveAssetIndexOne().ToString(), LanguageManager.GetInstanceSix().GetCurrentLanguageTwo()), collectionName);
             }
         }
         //
