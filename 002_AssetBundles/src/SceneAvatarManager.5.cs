@@ -263,7 +263,7 @@ public partial class SceneAvatarManager : MonoBehaviour
     }
 
 
-    List<int>                 GetWardrobePackIndices(StorySaveData KEKIAKDFGBF, AnthologySave HDCCJNBKEDE, int KGBLFMLHHMD)
+    List<int>                 GetWardrobePackIndices(StorySaveData KEKIAKDFGBF, AnthologySave anthologySave, int KGBLFMLHHMD)
     {
         // The story save takes precedence; the anthology save is consulted only when no story save
         // is given.
@@ -282,19 +282,19 @@ public partial class SceneAvatarManager : MonoBehaviour
                 return KEKIAKDFGBF.Body.TimelineEnds;
             }
         }
-        else if (null != HDCCJNBKEDE)
+        else if (null != anthologySave)
         {
             if (0 == KGBLFMLHHMD)
             {
-                return HDCCJNBKEDE.AbsoluteIndices;
+                return anthologySave.AbsoluteIndices;
             }
             else if (1 == KGBLFMLHHMD)
             {
-                return HDCCJNBKEDE.AbTestIndices;
+                return anthologySave.AbTestIndices;
             }
             else if (2 == KGBLFMLHHMD)
             {
-                return HDCCJNBKEDE.AcliValuesSlot2;
+                return anthologySave.AcliValuesSlot2;
             }
         }
         // Returns null when both saves are null or the wardrobe index is not 0, 1 or 2, so callers
