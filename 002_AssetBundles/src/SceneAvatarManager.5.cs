@@ -263,23 +263,23 @@ public partial class SceneAvatarManager : MonoBehaviour
     }
 
 
-    List<int>                 GetWardrobePackIndices(StorySaveData KEKIAKDFGBF, AnthologySave anthologySave, int KGBLFMLHHMD)
+    List<int>                 GetWardrobePackIndices(StorySaveData storySave, AnthologySave anthologySave, int KGBLFMLHHMD)
     {
         // The story save takes precedence; the anthology save is consulted only when no story save
         // is given.
-        if (null != KEKIAKDFGBF)
+        if (null != storySave)
         {
             if (0 == KGBLFMLHHMD)
             {
-                return KEKIAKDFGBF.Body.TimelineIds;
+                return storySave.Body.TimelineIds;
             }
             else if (1 == KGBLFMLHHMD)
             {
-                return KEKIAKDFGBF.Body.TimelineStarts;
+                return storySave.Body.TimelineStarts;
             }
             else if (2 == KGBLFMLHHMD)
             {
-                return KEKIAKDFGBF.Body.TimelineEnds;
+                return storySave.Body.TimelineEnds;
             }
         }
         else if (null != anthologySave)
