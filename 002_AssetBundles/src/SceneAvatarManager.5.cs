@@ -218,11 +218,11 @@ public partial class SceneAvatarManager : MonoBehaviour
     /// wardrobe 1 with avatarScreenAvatarPacks1 = [3, 7] accepts a component whose parent pack
     /// index is 7 and rejects one from pack 4.
     /// </summary>
-    bool                      AvatarComponentMatchesWardrobePack(AssetAvatarComponent KNPILNFHOAC, int KGBLFMLHHMD)
+    bool                      AvatarComponentMatchesWardrobePack(AssetAvatarComponent KNPILNFHOAC, int wardrobeIndex)
     {
         if (null != KNPILNFHOAC)
         {
-            if (0 == KGBLFMLHHMD)
+            if (0 == wardrobeIndex)
             {
                 for (int packIndex = 0; packIndex < anthologyHeader.avatarScreenAvatarPacks.Count; ++packIndex)
                 {
@@ -232,7 +232,7 @@ public partial class SceneAvatarManager : MonoBehaviour
                     }
                 }
             }
-            else if (1 == KGBLFMLHHMD)
+            else if (1 == wardrobeIndex)
             {
                 for (int packIndex = 0; packIndex < anthologyHeader.avatarScreenAvatarPacks1.Count; ++packIndex)
                 {
@@ -242,7 +242,7 @@ public partial class SceneAvatarManager : MonoBehaviour
                     }
                 }
             }
-            else if (2 == KGBLFMLHHMD)
+            else if (2 == wardrobeIndex)
             {
                 for (int packIndex = 0; packIndex < anthologyHeader.avatarScreenAvatarPacks2.Count; ++packIndex)
                 {
@@ -255,7 +255,7 @@ public partial class SceneAvatarManager : MonoBehaviour
             else
             {
                 // Any other wardrobe index is only logged and falls through to false.
-                GameUtils.LogDebugIfOn("SceneAvatarManager.AvatarComponentsDependsOnAvatarScreenPack(), unsupported wardrobe index:" + KGBLFMLHHMD.ToString());
+                GameUtils.LogDebugIfOn("SceneAvatarManager.AvatarComponentsDependsOnAvatarScreenPack(), unsupported wardrobe index:" + wardrobeIndex.ToString());
             }
         }
         // A null component, an unsupported index or no matching pack all give false.
@@ -263,36 +263,36 @@ public partial class SceneAvatarManager : MonoBehaviour
     }
 
 
-    List<int>                 GetWardrobePackIndices(StorySaveData storySave, AnthologySave anthologySave, int KGBLFMLHHMD)
+    List<int>                 GetWardrobePackIndices(StorySaveData storySave, AnthologySave anthologySave, int wardrobeIndex)
     {
         // The story save takes precedence; the anthology save is consulted only when no story save
         // is given.
         if (null != storySave)
         {
-            if (0 == KGBLFMLHHMD)
+            if (0 == wardrobeIndex)
             {
                 return storySave.Body.TimelineIds;
             }
-            else if (1 == KGBLFMLHHMD)
+            else if (1 == wardrobeIndex)
             {
                 return storySave.Body.TimelineStarts;
             }
-            else if (2 == KGBLFMLHHMD)
+            else if (2 == wardrobeIndex)
             {
                 return storySave.Body.TimelineEnds;
             }
         }
         else if (null != anthologySave)
         {
-            if (0 == KGBLFMLHHMD)
+            if (0 == wardrobeIndex)
             {
                 return anthologySave.AbsoluteIndices;
             }
-            else if (1 == KGBLFMLHHMD)
+            else if (1 == wardrobeIndex)
             {
                 return anthologySave.AbTestIndices;
             }
-            else if (2 == KGBLFMLHHMD)
+            else if (2 == wardrobeIndex)
             {
                 return anthologySave.AcliValuesSlot2;
             }
