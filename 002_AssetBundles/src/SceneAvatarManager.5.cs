@@ -603,7 +603,7 @@ public partial class SceneAvatarManager : MonoBehaviour
         ShowAvatarLoadErrorPopup();
     }
 
-    void UpdateSelectedNotification(string KKIGPIMNAAJ)
+    void UpdateSelectedNotification(string collectionName)
     {
         if (null == avatarCollectionsNotificationSelected || null == avatarCollectionsNotificationSelectedTitle)
         {
@@ -626,7 +626,7 @@ public partial class SceneAvatarManager : MonoBehaviour
         string notificationText = LocalizationManager2.Instance.GetLocalizedText("avatarcollectionsnotifselected");
         // The name is shortened by TruncateAtIndex with limit 16 and suffix "...", wrapped in
         // quotes, and substituted for YYY in the localized text.
-        notificationText = notificationText.Replace("YYY", "\"" + GameUtils.TruncateAtIndex(KKIGPIMNAAJ, 16, "...") + "\"");
+        notificationText = notificationText.Replace("YYY", "\"" + GameUtils.TruncateAtIndex(collectionName, 16, "...") + "\"");
         avatarCollectionsNotificationSelectedTitle.SetText(notificationText, true);
         avatarCollectionsNotificationSelectedTitle.text = notificationText;
     }
