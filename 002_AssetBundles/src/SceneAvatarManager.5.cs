@@ -218,15 +218,15 @@ public partial class SceneAvatarManager : MonoBehaviour
     /// wardrobe 1 with avatarScreenAvatarPacks1 = [3, 7] accepts a component whose parent pack
     /// index is 7 and rejects one from pack 4.
     /// </summary>
-    bool                      AvatarComponentMatchesWardrobePack(AssetAvatarComponent KNPILNFHOAC, int wardrobeIndex)
+    bool                      AvatarComponentMatchesWardrobePack(AssetAvatarComponent component, int wardrobeIndex)
     {
-        if (null != KNPILNFHOAC)
+        if (null != component)
         {
             if (0 == wardrobeIndex)
             {
                 for (int packIndex = 0; packIndex < anthologyHeader.avatarScreenAvatarPacks.Count; ++packIndex)
                 {
-                    if (anthologyHeader.avatarScreenAvatarPacks[packIndex] == KNPILNFHOAC.GetParentPackHeader().index)
+                    if (anthologyHeader.avatarScreenAvatarPacks[packIndex] == component.GetParentPackHeader().index)
                     {
                         return true;
                     }
@@ -236,7 +236,7 @@ public partial class SceneAvatarManager : MonoBehaviour
             {
                 for (int packIndex = 0; packIndex < anthologyHeader.avatarScreenAvatarPacks1.Count; ++packIndex)
                 {
-                    if (anthologyHeader.avatarScreenAvatarPacks1[packIndex] == KNPILNFHOAC.GetParentPackHeader().index)
+                    if (anthologyHeader.avatarScreenAvatarPacks1[packIndex] == component.GetParentPackHeader().index)
                     {
                         return true;
                     }
@@ -246,7 +246,7 @@ public partial class SceneAvatarManager : MonoBehaviour
             {
                 for (int packIndex = 0; packIndex < anthologyHeader.avatarScreenAvatarPacks2.Count; ++packIndex)
                 {
-                    if (anthologyHeader.avatarScreenAvatarPacks2[packIndex] == KNPILNFHOAC.GetParentPackHeader().index)
+                    if (anthologyHeader.avatarScreenAvatarPacks2[packIndex] == component.GetParentPackHeader().index)
                     {
                         return true;
                     }
