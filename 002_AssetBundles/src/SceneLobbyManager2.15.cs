@@ -206,7 +206,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 	/// <summary>
 	/// Each failed precondition returns without feedback until the tile checks. A locked tile, a
 	/// cooldown and a short balance each show their own popup. For example, a price of 50 with
-	/// BestScore.GBAFICFDIAG() at 30 shows the no-diamonds popup.
+	/// BestScore.Value() at 30 shows the no-diamonds popup.
 	/// </summary>
 	public void OnExchangeTileClick(int tileIndex)
 	{
