@@ -256,9 +256,9 @@ public partial class SceneLobbyManager2 : MonoBehaviour
     /// Joins up to three parts with bullet separators and skips a second or third part that is null
     /// or empty. For example, ("A", "", "C") gives "A • C".
     /// </summary>
-    public static string BuildSharedPitchLine(string LNBGHFIGAOH, string CIEGMALHNLP, string IEPEECBBILD)
+    public static string BuildSharedPitchLine(string first, string CIEGMALHNLP, string IEPEECBBILD)
     {
-        string line = LNBGHFIGAOH;
+        string line = first;
         if (CIEGMALHNLP != null && 0 < CIEGMALHNLP.Length)
         {
             line += " • " + CIEGMALHNLP;
