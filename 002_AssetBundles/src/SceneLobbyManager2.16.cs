@@ -256,12 +256,12 @@ public partial class SceneLobbyManager2 : MonoBehaviour
     /// Joins up to three parts with bullet separators and skips a second or third part that is null
     /// or empty. For example, ("A", "", "C") gives "A • C".
     /// </summary>
-    public static string BuildSharedPitchLine(string first, string CIEGMALHNLP, string IEPEECBBILD)
+    public static string BuildSharedPitchLine(string first, string second, string IEPEECBBILD)
     {
         string line = first;
-        if (CIEGMALHNLP != null && 0 < CIEGMALHNLP.Length)
+        if (second != null && 0 < second.Length)
         {
-            line += " • " + CIEGMALHNLP;
+            line += " • " + second;
         }
         if (IEPEECBBILD != null && 0 < IEPEECBBILD.Length)
         {
