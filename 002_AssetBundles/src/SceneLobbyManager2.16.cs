@@ -256,16 +256,16 @@ public partial class SceneLobbyManager2 : MonoBehaviour
     /// Joins up to three parts with bullet separators and skips a second or third part that is null
     /// or empty. For example, ("A", "", "C") gives "A • C".
     /// </summary>
-    public static string BuildSharedPitchLine(string first, string second, string IEPEECBBILD)
+    public static string BuildSharedPitchLine(string first, string second, string third)
     {
         string line = first;
         if (second != null && 0 < second.Length)
         {
             line += " • " + second;
         }
-        if (IEPEECBBILD != null && 0 < IEPEECBBILD.Length)
+        if (third != null && 0 < third.Length)
         {
-            line += " • " + IEPEECBBILD;
+            line += " • " + third;
         }
         return line;
     }
