@@ -465,7 +465,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
     /// Fills the {from} and {to} placeholders with the game-balance exchange values, or with 0 when
     /// GameBalance.Instance is null. For example, "{from}-{to}" with 5 and 20 gives "5-20".
     /// </summary>
-    public static string ExchangeVolumeRangeText(string ENHPMCACECK)
+    public static string ExchangeVolumeRangeText(string text)
     {
         int fromValue = 0;
         int toValue = 0;
@@ -476,7 +476,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
             toValue = GameBalance.Instance.GetExcvt();
         }
 
-        return ENHPMCACECK.Replace("{from}", fromValue.ToString()).Replace("{to}", toValue.ToString());
+        return text.Replace("{from}", fromValue.ToString()).Replace("{to}", toValue.ToString());
     }
 
     /// <summary>
