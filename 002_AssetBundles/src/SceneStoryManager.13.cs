@@ -512,12 +512,12 @@ public partial class SceneStoryManager : MonoBehaviour
         return null;
     }
 
-    public static void CollectChildObjects(GameObject root, List<GameObject> ENOPMDEEFAF)
+    public static void CollectChildObjects(GameObject root, List<GameObject> objects)
     {
-        ENOPMDEEFAF.Add(root);
+        objects.Add(root);
         for (int i = 0; i < root.transform.childCount; i++)
         {
-            CollectChildObjects(root.transform.GetChild(i).gameObject, ENOPMDEEFAF);
+            CollectChildObjects(root.transform.GetChild(i).gameObject, objects);
         }
     }
 
