@@ -551,7 +551,7 @@ public partial class SceneStoryManager : MonoBehaviour
                         // Shown with 0f, 1f, 1f, true and hidden below with 1f, 0f, 1f, false; the
                         // third value matches the one-second wait further down.
                         manager.ShowHideEnvironmentLayer3(this._layerToShow, 0f, 1f, 1f, true, false);
-                        // Besides the on-screen change, the name is passed through AKCDJGBIKLN on
+                        // Besides the on-screen change, the name is passed through ToggleEntry on
                         // the active story's Body, and the hidden layer goes through
                         // FECKNLPAKJD.
                         Account.Instance2.GetActiveStory2(-1).Body.ToggleEntry(this._layerToShow, true);
