@@ -553,7 +553,7 @@ public partial class SceneStoryManager : MonoBehaviour
                         manager.ShowHideEnvironmentLayer3(this._layerToShow, 0f, 1f, 1f, true, false);
                         // Besides the on-screen change, the name is passed through ToggleEntry on
                         // the active story's Body, and the hidden layer goes through
-                        // FECKNLPAKJD.
+                        // ApplyItem.
                         Account.Instance2.GetActiveStory2(-1).Body.ToggleEntry(this._layerToShow, true);
                     }
                     if (this._layerToHide != null && this._layerToHide.Length > 0)
