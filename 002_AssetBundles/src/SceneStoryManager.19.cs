@@ -653,7 +653,7 @@ public partial class SceneStoryManager : MonoBehaviour
                             {
                                 if (manager.pendingChoice != null)
                                 {
-                                    // The fade target is the pending choice's CLDIGLDOJMG layer,
+                                    // The fade target is the pending choice's FadeColor layer,
                                     // or "black" when there is no pending choice. The duration is
                                     // 0.35 times debugSettings.FDICLAMKKPP(1f): if that call
                                     // returns 1, the fade lasts 0.35 seconds, and if it returns 2,
