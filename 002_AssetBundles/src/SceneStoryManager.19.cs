@@ -754,7 +754,7 @@ public partial class SceneStoryManager : MonoBehaviour
         }
     }
     /// <summary>
-    /// Holds an owner and a QueueEntry for two callbacks. ResetStep only calls GFFKEJJNPHJ(0f, 1)
+    /// Holds an owner and a QueueEntry for two callbacks. ResetStep only calls Advance(0f, 1)
     /// on the entry; CompleteStep may first snap the owner to a layer taken from the entry, then
     /// makes the same call. Both fields must be set before either method runs.
     /// </summary>
