@@ -752,7 +752,7 @@ public partial class SceneStoryManager : MonoBehaviour
     }
     /// <summary>
     /// Unlike ResolvePremiumChoiceResult, which uses the overlay from GJOPJIADPKG, this calls
-    /// Advance(0f, 1) on the overlay from DGKBKHNGMDI, and only after achievementSyncReward has
+    /// Advance(0f, 1) on the overlay from FindAchievementEntry, and only after achievementSyncReward has
     /// been zeroed.
     /// </summary>
     private void ResetAchievementAndSync()
