@@ -751,7 +751,7 @@ public partial class SceneStoryManager : MonoBehaviour
         }
     }
     /// <summary>
-    /// Unlike ResolvePremiumChoiceResult, which uses the overlay from GJOPJIADPKG, this calls
+    /// Unlike ResolvePremiumChoiceResult, which uses the overlay from FindLastChoiceStep, this calls
     /// Advance(0f, 1) on the overlay from FindAchievementEntry, and only after achievementSyncReward has
     /// been zeroed.
     /// </summary>
