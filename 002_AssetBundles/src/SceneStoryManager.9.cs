@@ -5,7 +5,7 @@
  * checks and times the long-download notice. LoungeMappingIsEligible decides offer visibility
  * through an ordered chain of rejection tests, and PurgeDestroyedLoungeAssets drops lounge-tagged
  * NPCs and environments by checkpoint index. After backend calls, premium choice and undo results
- * are either applied to storyProgress or end in EPDOOCACJDI and a popup. Coroutine bodies are
+ * are either applied to storyProgress or end in ClearSnapUndo and a popup. Coroutine bodies are
  * enumerator objects built with state 0 and given this manager as owner before StartCoroutine runs
  * them.
  */
