@@ -480,15 +480,15 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 		// or 0 for the lobby, always ending at 1.
 		if(selectedFirstStoryOffering >= 0)
 		{
-			AssetsManager.Instance2.GetLoadingProgressSnapshot().GJNFCANACKB(0.8f, 1f);
+			AssetsManager.Instance2.GetLoadingProgressSnapshot().SetRange(0.8f, 1f);
 		}
 		else if(downloadMode == StoryEntryMode.loadIntoStory)
 		{
-			AssetsManager.Instance2.GetLoadingProgressSnapshot().GJNFCANACKB(0.9f, 1f);
+			AssetsManager.Instance2.GetLoadingProgressSnapshot().SetRange(0.9f, 1f);
 		}
 		else
 		{
-			AssetsManager.Instance2.GetLoadingProgressSnapshot().GJNFCANACKB(0f, 1f);
+			AssetsManager.Instance2.GetLoadingProgressSnapshot().SetRange(0f, 1f);
 		}
 
 		if(downloadMode == StoryEntryMode.stayInLobby)

@@ -576,11 +576,11 @@ public partial class SceneLobbyManager2 : MonoBehaviour
         // 0.25; otherwise it uses 0 and 0.2.
         if (selectedFirstStoryOffering >= 0)
         {
-            AssetsManager.Instance2.GetLoadingProgressSnapshot().GJNFCANACKB(0f, 1f / 4f);
+            AssetsManager.Instance2.GetLoadingProgressSnapshot().SetRange(0f, 1f / 4f);
         }
         else
         {
-            AssetsManager.Instance2.GetLoadingProgressSnapshot().GJNFCANACKB(0f, 1f/5f);
+            AssetsManager.Instance2.GetLoadingProgressSnapshot().SetRange(0f, 1f/5f);
         }
 
         // Control continues in Round0AssetsDownloadSuccessMessage on success or in

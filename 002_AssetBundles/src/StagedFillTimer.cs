@@ -84,7 +84,6 @@ public class StagedFillTimer {
     public void SetProgressRange(float from, float to) { SetValueRange(from, to); }
     public void SetDownloadSize(float from, float to) { SetValueRange(from, to); }
     public void Resync(float from, float to) { SetValueRange(from, to); }
-    public void GJNFCANACKB(float from, float to) { SetValueRange(from, to); }
     public void SetSpeed(SpeedPreset preset) { ApplyTierPresetE(preset); }
     public void SetType(SpeedPreset preset) { ApplyTierPresetE(preset); }
     public void SetSpeedPreset(SpeedPreset preset) { ApplyTierPresetE(preset); }

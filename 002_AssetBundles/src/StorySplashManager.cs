@@ -617,7 +617,7 @@ public class StorySplashManager : MonoBehaviour {
     // Halves the configured parallel download count with integer division, so 5 gives 2.
     AssetsManager.Instance2.SetMaxNumberOfParallelDownloads(GameBalance.Instance.GetMnpd() / 2);
     // Configures the progress snapshot that `Update` polls, before any bundle is queued.
-    AssetsManager.Instance2.GetLoadingProgressSnapshot().GJNFCANACKB(0.0f, 1.0f);
+    AssetsManager.Instance2.GetLoadingProgressSnapshot().SetRange(0.0f, 1.0f);
     ApplicationFocusManager.Deactivate();
     AssetsManager.Instance2.GetLoadingProgressSnapshot().BGKAGPANHGJ(SpeedPreset.Slow);
     // Each `Show` starts with the full number of automatic retries.
