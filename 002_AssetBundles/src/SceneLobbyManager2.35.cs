@@ -84,7 +84,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 				{
 					AssetsManager.Instance2.QueueCustomEffectsBundles(AssetLookup.FindAnthologyHeaderForIndex(sceneLobbyManager.currentAnthology.header.ResolveAssetIndexNonNegative()));
 				}
-				AssetsManager.Instance2.GetLoadingProgressSnapshot().BGKAGPANHGJ(SpeedPreset.Fast);
+				AssetsManager.Instance2.GetLoadingProgressSnapshot().SetSpeed(SpeedPreset.Fast);
 				AssetsManager.Instance2.GetLoadingProgressSnapshot().SetRange(0f, 1f);
 				// Everything queued above goes out as one batch.
 				AssetsManager.Instance2.DownloadQueuedAssetBundles(onLobbyLoungeAssetsDownloadSuccess, onLobbyLoungeAssetsDownloadFailed);

@@ -1026,7 +1026,7 @@ public partial class SceneStoryManager : MonoBehaviour
                     }
                     // indexOfReward may still be -1 here and is passed on unchanged.
                     AssetsManager.Instance2.QueueAssetBundleDownload(AssetBundleKind.AssetBundleAnthologyReward, manager.anthology.header.ResolveAssetIndexNonNegative(), indexOfReward, DownloadAction.finishDownloadAndProceed, false, false, false, null, -1, false, "", false, false);
-                    AssetsManager.Instance2.GetLoadingProgressSnapshot().BGKAGPANHGJ(SpeedPreset.Fast);
+                    AssetsManager.Instance2.GetLoadingProgressSnapshot().SetSpeed(SpeedPreset.Fast);
 
                     manager.autoReaderTimer = 0f;
                     // The routine ends right after starting the download; nothing waits on it

@@ -90,7 +90,6 @@ public class StagedFillTimer {
     public void SyncToQueue(SpeedPreset preset) { ApplyTierPresetE(preset); }
     public void SetProgressCutie(SpeedPreset preset) { ApplyTierPresetE(preset); }
     public void EnableProgress(SpeedPreset preset) { ApplyTierPresetE(preset); }
-    public void BGKAGPANHGJ(SpeedPreset preset) { ApplyTierPresetE(preset); }
     public void InitializeWithWeightAndMaximum(int segments) { InitSegmentsD(segments); }
     public void SetProgress(int segments) { InitSegmentsD(segments); }
     public void SetStage(int segments) { InitSegmentsD(segments); }

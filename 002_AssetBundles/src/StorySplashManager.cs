@@ -619,7 +619,7 @@ public class StorySplashManager : MonoBehaviour {
     // Configures the progress snapshot that `Update` polls, before any bundle is queued.
     AssetsManager.Instance2.GetLoadingProgressSnapshot().SetRange(0.0f, 1.0f);
     ApplicationFocusManager.Deactivate();
-    AssetsManager.Instance2.GetLoadingProgressSnapshot().BGKAGPANHGJ(SpeedPreset.Slow);
+    AssetsManager.Instance2.GetLoadingProgressSnapshot().SetSpeed(SpeedPreset.Slow);
     // Each `Show` starts with the full number of automatic retries.
     adsLoadingOffCounter = 0;
 
