@@ -82,7 +82,7 @@ public partial class SceneStoryManager : MonoBehaviour
         // state is Failed.
         if (AssetsManager.Instance2.GetOperationState() != LoadState.Failed)
         {
-            CommonUserInterface.Instance.UpdateConnectionAnimationProgress(AssetsManager.Instance2.GetLoadingProgressSnapshot().PDFHCCODAGK());
+            CommonUserInterface.Instance.UpdateConnectionAnimationProgress(AssetsManager.Instance2.GetLoadingProgressSnapshot().GetProgress());
         }
         // autoReaderTimer adds up seconds of busy downloading, but only while no generic popup is
         // visible, so time behind another popup does not count. Once it reaches

@@ -98,5 +98,4 @@ public class StagedFillTimer {
     public void HEHECAPCBPJ(int segments) { InitSegmentsD(segments); }
     public void Reset(int segments = 0) { InitSegmentsD(segments); }
     public float GetProgress() { return GetLerpedValueD(); }
-    public float PDFHCCODAGK() { return GetLerpedValueD(); }
 }

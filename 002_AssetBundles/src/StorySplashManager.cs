@@ -286,7 +286,7 @@ public class StorySplashManager : MonoBehaviour {
       // Skipped once the operation state is `Failed`, so the last percentage and bar position stay
       // frozen. For example, progress 0.374 shows "37%" and a slider value of about 0.437, that is
       // 0.1 + 0.9 × 0.374.
-      float progress = AssetsManager.Instance2.GetLoadingProgressSnapshot().PDFHCCODAGK();
+      float progress = AssetsManager.Instance2.GetLoadingProgressSnapshot().GetProgress();
       this.progressText.SetText((progress * 100).ToString("0") + "%");
       CommonUserInterface.Instance.UpdateConnectionAnimationProgress(progress);
       this.sliderLoading.value = Mathf.Lerp(0.1f, 1, progress);
