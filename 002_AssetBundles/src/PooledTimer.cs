@@ -354,6 +354,5 @@ public class PooledTimer
 	/// </summary>
 	public void SetFireTime(float seconds) { ResetWithDelay(seconds); }
 	public void Activate(float seconds) { ResetWithDelay(seconds); }
-	public void HEHECAPCBPJ(float seconds) { ResetWithDelay(seconds); }
 	public void StartTimeCountingFromTimestamp(float seconds) { ResetWithDelay(seconds); }
 }

@@ -118,7 +118,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour {
 		 // energy timers, reactivates and replays every non-null lobby particle system, and
 		 // re-runs the notification, promotion, gem and daily-reward checks. The passes screen
 		 // reopens when PassesItem asked for it.
-		 if (ScreenStack.PeekScreen()!=UiScreenId.screenLobby) { return; }; spinsTimer.HEHECAPCBPJ(spinsFireTime); energyTimer.HEHECAPCBPJ(energyFireTime); for (int i = 0; i<lobbyParticles.Count; i++) { if (null!=lobbyParticles[i]) { lobbyParticles[i].gameObject.SetActive(true); lobbyParticles[i].Play(); } }; EnableCanvases(); SetCurrencyCounters(-1, -1); EventDispatcher.Instance.Dispatch("OnNeedToActivateFocusItemCloseButton", 0f); ConsumeLobbyPromotion(); if (PassesItem.reopenOnPurchasingScreenLeft) { ShowGamePassesScreen(); }; UpdateFreeDiamondsNotification(); RefreshGemPillText(); CheckDailyReturnReward(); OnPopupCardOptionsReopen(); 
+		 if (ScreenStack.PeekScreen()!=UiScreenId.screenLobby) { return; }; spinsTimer.ResetWithDelay(spinsFireTime); energyTimer.ResetWithDelay(energyFireTime); for (int i = 0; i<lobbyParticles.Count; i++) { if (null!=lobbyParticles[i]) { lobbyParticles[i].gameObject.SetActive(true); lobbyParticles[i].Play(); } }; EnableCanvases(); SetCurrencyCounters(-1, -1); EventDispatcher.Instance.Dispatch("OnNeedToActivateFocusItemCloseButton", 0f); ConsumeLobbyPromotion(); if (PassesItem.reopenOnPurchasingScreenLeft) { ShowGamePassesScreen(); }; UpdateFreeDiamondsNotification(); RefreshGemPillText(); CheckDailyReturnReward(); OnPopupCardOptionsReopen(); 
 
 
 	}

@@ -53,7 +53,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 				return false;
 			case 0:
 				state = -1;
-				AssetsManager.Instance2.GetLoadingProgressSnapshot().HEHECAPCBPJ(0);
+				AssetsManager.Instance2.GetLoadingProgressSnapshot().ResetProgress(0);
 				CommonUserInterface.Instance.ShowConnectingAnimationWithProgress(96);
 				current = new WaitForSeconds(0.2f);
 				state = 1;

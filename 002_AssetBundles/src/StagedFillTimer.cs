@@ -95,7 +95,6 @@ public class StagedFillTimer {
     public void SetStage(int segments) { InitSegmentsD(segments); }
     public void SetStep(int segments) { InitSegmentsD(segments); }
     public void ResetProgress(int segments) { InitSegmentsD(segments); }
-    public void HEHECAPCBPJ(int segments) { InitSegmentsD(segments); }
     public void Reset(int segments = 0) { InitSegmentsD(segments); }
     public float GetProgress() { return GetLerpedValueD(); }
 }

@@ -687,7 +687,7 @@ public class StorySplashManager : MonoBehaviour {
 
     // Applied to the progress snapshot after the tips are prepared and before the fade and the
     // download start.
-    AssetsManager.Instance2.GetLoadingProgressSnapshot().HEHECAPCBPJ(0);
+    AssetsManager.Instance2.GetLoadingProgressSnapshot().ResetProgress(0);
 
     CommonUserInterface.Instance.GetFader().FadeOut(null);
     this.appStateToReturnTo        = appStateToMoveTo;
