@@ -114,7 +114,7 @@ public partial class Account
                         
                         if (storySave != null)
                         {
-                            // When KEOLKFFBDHI is false, the anthology goes to CollectionIds, and
+                            // When IsProgressUnset is false, the anthology goes to CollectionIds, and
                             // also to QueuedIds unless the check below passes. When it is true, or
                             // there is no save, the anthology goes to PrimaryIds or SecondaryIds
                             // by HasPrimaryMatch, and always to DownloadedIds.
