@@ -312,7 +312,7 @@ public partial class Account
                     bool flag = false;
 
                     // Builds one prefix per chapter from 0 to availableChaptersCount - 1, using
-                    // LKJPIKKJNAB with the story index, the chapter and the save's ChapterIndex. A
+                    // StorySaveData.GetSnapshotFilePrefix with the story index, the chapter and the save's ChapterIndex. A
                     // header with zero chapters matches nothing, so every key is kept.
                     for (int j = 0; j < assetStoryHeader.availableChaptersCount; j++)
                     {
