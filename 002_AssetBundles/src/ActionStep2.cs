@@ -29,7 +29,7 @@ public class ActionStep2 : CutsceneStep
 			return this.Phase == ActionStep2.StepPhase.waitForInput;
 		}
 
-		public override void Advance(int EBEAAFJFFMH = 1)
+		public override void Advance(int steps = 1)
 		{
 			if (this.IsDone())
 			{
@@ -37,7 +37,7 @@ public class ActionStep2 : CutsceneStep
 			}
 			// The phase moves by the enum's declared order, so reordering StepPhase changes the
 			// step's sequence.
-			this.Phase += EBEAAFJFFMH;
+			this.Phase += steps;
 		}
 
 		public override bool IsAtTarget()

@@ -35,11 +35,11 @@ public class StoryStep : CutsceneStep
 		}
 	}
 
-	public override void Advance(int EBEAAFJFFMH = 1)
+	public override void Advance(int steps = 1)
 	{
 		if (!IsDone())
 		{
-			state = (StepState)((int)state + EBEAAFJFFMH);
+			state = (StepState)((int)state + steps);
 		}
 	}
 

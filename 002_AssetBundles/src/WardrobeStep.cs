@@ -45,12 +45,12 @@ public class WardrobeStep : CutsceneStep
 		}
 	}
 
-	public override void Advance(int EBEAAFJFFMH = 1)
+	public override void Advance(int steps = 1)
 	{
 		if (!IsDone())
 		{
 			// One call from start (0) with the default step of 1 gives done (1).
-			state = (WardrobeStepState)((int)state + EBEAAFJFFMH);
+			state = (WardrobeStepState)((int)state + steps);
 		}
 	}
 
