@@ -45,10 +45,10 @@ public class ActionStep2 : CutsceneStep
 			return (int)this.Phase == this.target2;
 		}
 
-		public ActionStep2(string GFOANADMNHL)
+		public ActionStep2(string command)
 		{
 			this.Type = CommandType.storyLogo;
-			this.Id7 = LocalizationTextParser.ExtractValueAfter(GFOANADMNHL, "id(", ')', true);
+			this.Id7 = LocalizationTextParser.ExtractValueAfter(command, "id(", ')', true);
 		}
 
 		public enum StepPhase

@@ -23,13 +23,13 @@ public class StoryStep : CutsceneStep
 	/// </summary>
 	public float timeLimit = -1f;
 
-	public StoryStep(string GFOANADMNHL)
+	public StoryStep(string command)
 	{
 		Type = CommandType.playAmbient;
-		stepId = LocalizationTextParser.ExtractValueAfter(GFOANADMNHL, "id(", ')', true);
-		if (GFOANADMNHL.Contains("time"))
+		stepId = LocalizationTextParser.ExtractValueAfter(command, "id(", ')', true);
+		if (command.Contains("time"))
 		{
-			timeLimit = LocalizationTextParser.ParseFirstFloat(GFOANADMNHL, "time(", ')', true);
+			timeLimit = LocalizationTextParser.ParseFirstFloat(command, "time(", ')', true);
 			// Scales the parsed limit by the factor returned from the debug settings.
 			timeLimit *= AppManager.Instance.debugSettings.FDICLAMKKPP(1f);
 		}

@@ -18,12 +18,12 @@ public class WardrobeStep : CutsceneStep
 
 	public List<int> wardrobeIds = new List<int>();
 
-	public WardrobeStep(string GFOANADMNHL)
+	public WardrobeStep(string command)
 	{
 		Type = CommandType.setWardrobeMeta;
 		try
 		{
-			string text = LocalizationTextParser.ExtractValueAfter(GFOANADMNHL, "mixlis(", ')', true);
+			string text = LocalizationTextParser.ExtractValueAfter(command, "mixlis(", ')', true);
 			if (text != null && text.Length > 0)
 			{
 				string[] array = text.Split(',');
