@@ -48,7 +48,7 @@ public class AdsManager : MonoBehaviour
 		return false;
 	}
 
-	public void ShowAdNonRewarded(string GCCMFAFDKNC, string HDKHBOPJFOP, string NLFAMDEIEHO)
+	public void ShowAdNonRewarded(string evName, string HDKHBOPJFOP, string NLFAMDEIEHO)
 	{
 	}
 
@@ -62,7 +62,7 @@ public class AdsManager : MonoBehaviour
 		Object.DontDestroyOnLoad(base.gameObject);
 	}
 
-	public void ShowAdBanner(string GCCMFAFDKNC, string HDKHBOPJFOP, string NLFAMDEIEHO)
+	public void ShowAdBanner(string evName, string HDKHBOPJFOP, string NLFAMDEIEHO)
 	{
 	}
 
@@ -88,7 +88,7 @@ public class AdsManager : MonoBehaviour
 		}
 	}
 
-	public void ShowAdInterstitial(string GCCMFAFDKNC, string HDKHBOPJFOP, string NLFAMDEIEHO)
+	public void ShowAdInterstitial(string evName, string HDKHBOPJFOP, string NLFAMDEIEHO)
 	{
 	}
 
@@ -101,7 +101,7 @@ public class AdsManager : MonoBehaviour
 		}
 	}
 
-	public void ShowAdRewarded(string GCCMFAFDKNC, string HDKHBOPJFOP, string NLFAMDEIEHO)
+	public void ShowAdRewarded(string evName, string HDKHBOPJFOP, string NLFAMDEIEHO)
 	{
 	}
 
