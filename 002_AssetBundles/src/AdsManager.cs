@@ -48,7 +48,7 @@ public class AdsManager : MonoBehaviour
 		return false;
 	}
 
-	public void ShowAdNonRewarded(string evName, string evNameAdWatch, string NLFAMDEIEHO)
+	public void ShowAdNonRewarded(string evName, string evNameAdWatch, string evNameAdFail)
 	{
 	}
 
@@ -62,7 +62,7 @@ public class AdsManager : MonoBehaviour
 		Object.DontDestroyOnLoad(base.gameObject);
 	}
 
-	public void ShowAdBanner(string evName, string evNameAdWatch, string NLFAMDEIEHO)
+	public void ShowAdBanner(string evName, string evNameAdWatch, string evNameAdFail)
 	{
 	}
 
@@ -88,7 +88,7 @@ public class AdsManager : MonoBehaviour
 		}
 	}
 
-	public void ShowAdInterstitial(string evName, string evNameAdWatch, string NLFAMDEIEHO)
+	public void ShowAdInterstitial(string evName, string evNameAdWatch, string evNameAdFail)
 	{
 	}
 
@@ -101,7 +101,7 @@ public class AdsManager : MonoBehaviour
 		}
 	}
 
-	public void ShowAdRewarded(string evName, string evNameAdWatch, string NLFAMDEIEHO)
+	public void ShowAdRewarded(string evName, string evNameAdWatch, string evNameAdFail)
 	{
 	}
 
