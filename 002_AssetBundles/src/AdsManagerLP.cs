@@ -140,7 +140,7 @@ public class AdsManagerLP : MonoBehaviour
     void RewardedVideoOnAdDisplayedFailedEvent(Unity.Services.LevelPlay.LevelPlayAdInfo apm, Unity.Services.LevelPlay.LevelPlayAdError jnf)
     {
         GameUtils.LogDebugIfOn("AdsManagerLP: Received RewardedVideoOnAdDisplayedFailedEvent");
-        StartCoroutine(DCNGCDGMMBP(apm));
+        StartCoroutine(DispatchEventsOnAdFinish(apm));
     }
     void RewardedVideoOnAdRewardedEvent(Unity.Services.LevelPlay.LevelPlayAdInfo apm, Unity.Services.LevelPlay.LevelPlayReward apo)
     {
@@ -156,10 +156,10 @@ public class AdsManagerLP : MonoBehaviour
     void RewardedVideoOnAdClosedEvent(Unity.Services.LevelPlay.LevelPlayAdInfo apm)
     {
         GameUtils.LogDebugIfEnabledFlag("AdsManagerLP: Received RewardedVideoOnAdClosedEvent");
-        StartCoroutine(DCNGCDGMMBP(apm));
+        StartCoroutine(DispatchEventsOnAdFinish(apm));
     }
 
-    IEnumerator DCNGCDGMMBP(Unity.Services.LevelPlay.LevelPlayAdInfo adInfo = null)
+    IEnumerator DispatchEventsOnAdFinish(Unity.Services.LevelPlay.LevelPlayAdInfo adInfo = null)
     {
         isAdShowing = false;
         // reset audio
