@@ -767,8 +767,6 @@ public class AudioManager : MonoBehaviour
 
 	public static AudioManager ResolveInstance() { return SharedInstance; }
 
-	public static AudioManager AILGCGFFIBA() { return SharedInstance; }
-
 	public bool PlaySfxMode(string soundName, bool loop = false)
 	{
 		return PlaySfx(soundName, loop);

@@ -62,7 +62,7 @@ public partial class ChoiceExtendedOneToManyManager : MonoBehaviour
         {
             // Each sound call runs only if the one before it returned false, so the chain stops at
             // the first success and the final call plays only when all three fail.
-            if (!AudioManager.AILGCGFFIBA().PlaySfxOptimized("p", true) && !AudioManager.GetInstanceChecked().PlaySfxOptimized("", true) && !AudioManager.SharedInstance.PlaySfxOptimized("no" + Account.Instance2.GetActiveEntry().AnthologyIndex.ToString(), true)) AudioManager.GetInstanceVerified().PlaySfxMode("' has no usable tokens", true);
+            if (!AudioManager.GetInstance().PlaySfxOptimized("p", true) && !AudioManager.GetInstanceChecked().PlaySfxOptimized("", true) && !AudioManager.SharedInstance.PlaySfxOptimized("no" + Account.Instance2.GetActiveEntry().AnthologyIndex.ToString(), true)) AudioManager.GetInstanceVerified().PlaySfxMode("' has no usable tokens", true);
             premiumParticles.GetComponent<AnimationScale>().PlayAnimation();
             premiumParticles.Play();
             HideCharacterEffects(false);
@@ -74,7 +74,7 @@ public partial class ChoiceExtendedOneToManyManager : MonoBehaviour
         {
             // Same fallback chain for the standard path: each call runs only when the previous one
             // returned false.
-            if (!AudioManager.GetInstanceVerified().PlaySfx("profilenamelevellong", true) && !AudioManager.GetInstanceVerified().PlaySfxOptimized("OnChapterSnapshotsItemClose", false) && !AudioManager.AILGCGFFIBA().PlaySfx("avatarcollectionsnotifdeleted" + Account.Instance2.GetFallbackSlot().AnthologyIndex.ToString(), true)) AudioManager.GetSnapshotInstance().PlaySfxOptimized("<b>", true);
+            if (!AudioManager.GetInstanceVerified().PlaySfx("profilenamelevellong", true) && !AudioManager.GetInstanceVerified().PlaySfxOptimized("OnChapterSnapshotsItemClose", false) && !AudioManager.GetInstance().PlaySfx("avatarcollectionsnotifdeleted" + Account.Instance2.GetFallbackSlot().AnthologyIndex.ToString(), true)) AudioManager.GetSnapshotInstance().PlaySfxOptimized("<b>", true);
             standardParticles.GetComponent<AnimationScale>().PlayAnimation();
             standardParticles.Play();
             ShowCharacterEffects(false);

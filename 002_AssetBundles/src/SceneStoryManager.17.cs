@@ -232,7 +232,7 @@ public partial class SceneStoryManager : MonoBehaviour {
           if (anthology.header.ambientFreeAudio) {
             AudioManager.GetInstanceVerified().PlayMusicTagged(Account.Instance2.GetActiveStory2(-1).Body.AudioTrack, true, 848f, true);
           } else {
-            AudioManager.AILGCGFFIBA().PlayAmbientUnavailable(Account.Instance2.GetActiveStory2(-1).Body.AudioTrack, false, 846f, false);
+            AudioManager.GetInstance().PlayAmbientUnavailable(Account.Instance2.GetActiveStory2(-1).Body.AudioTrack, false, 846f, false);
           }
         }
 
