@@ -111,7 +111,7 @@ public partial class BackendOperationsManager : MonoBehaviour
 
     /// <summary>
     /// The card id is sent as a string inside the encrypted payload, and the request is chained
-    /// after a basicSync built from DHNJFLBDCAJ(false, true).
+    /// after a basicSync built from GetBasicSyncCallParamsFlags(false, true).
     /// </summary>
     public void RequestUpgradeToGiftCard(string successEventString, string errorEventString, int cid)
     {
@@ -541,7 +541,7 @@ public partial class BackendOperationsManager : MonoBehaviour
         // The save-sync moment is queued before the chained call below, ahead of the forgetAccount
         // and sendCardAsGift requests.
         QueueRequestSaveSyncMoment(storySave, "OnApplicationRestart");
-        // QueueCustomCodeSkippingFirst is given DHNJFLBDCAJ(true, false), the reverse of the flags
+        // QueueCustomCodeSkippingFirst is given GetBasicSyncCallParamsFlags(true, false), the reverse of the flags
         // used for basicSync elsewhere, and its result runs sendCardAsGift with 3 as the third
         // argument.
         App42Manager.Instance.QueueCustomCodeSkippingFirst(BackendRequestKind.forgetAccount.ToString(), GetBasicSyncCallParamsFlags(true, false)).RunCustomCode(BackendRequestKind.sendCardAsGift.ToString(), cloudCodeData, 3, AppConfig.ReviewPromptCount, null, successEventString, errorEventString, false, "");
