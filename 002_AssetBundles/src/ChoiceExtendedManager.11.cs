@@ -157,7 +157,7 @@ public partial class ChoiceExtendedManager:MonoBehaviour
                 }
             }
         }
-        // The raw IBONBCPPHGJ() text is the default. It is replaced by its percent-variable
+        // The raw GetTitle() text is the default. It is replaced by its percent-variable
         // resolution, and if resolving throws, the raw text is shown. With no asset at this index,
         // itemTitle keeps its previous text.
         if(GetChoiceIndex(choiceIndex)<choiceSession.ChoiceSource.Assets.Count)
