@@ -77,7 +77,7 @@ public partial class ChoiceExtendedManager:MonoBehaviour
         }
         if(choiceSession.ChoiceSource.category==StoryStepChoiceMeta.AssetCategory.npc)
         {
-            // When the asset's MNPFBKOBLEF value passes IsPlayerTarget, the player character is
+            // When the asset's Label value passes IsPlayerTarget, the player character is
             // shown centred instead of an NPC, and the NPC emotion step is skipped.
             if(IsPlayerTarget(choiceSession.ChoiceSource.Assets[GetChoiceIndex(choiceIndex)].Label))
             {
