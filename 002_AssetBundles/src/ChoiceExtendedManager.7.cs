@@ -324,7 +324,7 @@ public partial class ChoiceExtendedManager : MonoBehaviour
 					choiceObject.transform.SetParent(choicePivot.transform, false);
 
 					// Custom sprites are applied only while hasPendingSprites is set and
-					// OCABODNLMNF accepts this source index.
+					// IsChoiceUnavailable accepts this source index.
 					if (hasPendingSprites && IsChoiceUnavailable(GetChoiceIndex(i)))
 					{
 						ApplyChoiceSprites(choiceObject);
