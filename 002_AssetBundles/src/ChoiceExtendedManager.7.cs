@@ -5,7 +5,7 @@
  * choice under choicePivot. Each button starts hidden and is collected in choiceObjects. A
  * button's kind comes from the source's Costs and Stats arrays, and its onClick is bound by source
  * index to a handler that reports a checkpoint number to choiceSession and dispatches an event.
- * currentChoiceIndex and OEEMIKBNIDM choose the visible button, so PopulateChoices3 must run
+ * currentChoiceIndex and UpdateChoiceData choose the visible button, so PopulateChoices3 must run
  * before OnButtonNextClick has buttons to cycle.
  */
 using UnityEngine;
@@ -701,7 +701,7 @@ public partial class ChoiceExtendedManager : MonoBehaviour
 	/// <summary>
 	/// Advances only when no transition, fade, suspended fade check, environment change or energy
 	/// hint is active. Past the last button it wraps to 0: with 3 buttons, position 2 goes to 0.
-	/// With no buttons the index stays as it is and OEEMIKBNIDM is still called.
+	/// With no buttons the index stays as it is and UpdateChoiceData is still called.
 	/// </summary>
 	public void OnButtonNextClick()
 	{
