@@ -400,7 +400,7 @@ public partial class ChoiceExtendedManager : MonoBehaviour
 	}
 	/// <summary>
 	/// Walks the displayed choices, maps each one to its source index and applies the cost display
-	/// only where KHHDHHBFPPN is false and a ChoicePremiumManager is attached; an exception is
+	/// only where IsShopRefEmpty is false and a ChoicePremiumManager is attached; an exception is
 	/// logged and stops the rest of the loop.
 	/// </summary>
 	public void RefreshChoicePremiumState() {
