@@ -1929,5 +1929,4 @@ public class CommonUserInterface : MonoBehaviour
     public void ShowNotification(string hintText, byte a = 0) { ShowConnectingAnimationWithHint(hintText, a); }
     public void ShowToast(string hintText, byte a = 0) { ShowConnectingAnimationWithHint(hintText, a); }
     public void UpdateCurrenciesTexts(string hintText, byte a = 0) { ShowConnectingAnimationWithHint(hintText, a); }
-    public void OHOBAKAIBHO(string hintText, byte a = 0) { ShowConnectingAnimationWithHint(hintText, a); }
 }

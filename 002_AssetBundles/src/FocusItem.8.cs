@@ -143,7 +143,7 @@ public partial class FocusItem : MonoBehaviour {
         if (!SaveSlotsItem.slotChanged) {
             if (SaveSlotsItem.slotDeleted || SaveSlotsItem.slotEdited || SaveSlotsItem.slotDuplicated) {
                 Account.Instance2.SaveAll();
-                CommonUserInterface.Instance.OHOBAKAIBHO(LocalizationManager2.GetInstance().GetLocalizedText("gamepassdurationbutton"), 212);
+                CommonUserInterface.Instance.ShowConnectingAnimationWithHint(LocalizationManager2.GetInstance().GetLocalizedText("gamepassdurationbutton"), 212);
                 BackendOperationsManager.Instance2.QueueRequestSaveChapterSnapshots();
                 BackendOperationsManager.Instance2.QueueRequestSaveAvatarCollections();
                 BackendOperationsManager.Instance2.RequestSaveSync("XXX", "Texture '{0}' not found in 'Resources/Textures' folder.");
@@ -358,7 +358,7 @@ public partial class FocusItem : MonoBehaviour {
                 }
                 if (snapshotIds.Count > 1) {
                     requestPending = false;
-                    CommonUserInterface.GetOrFindInstance().OHOBAKAIBHO(LocalizationManager2.CreateLoggedInstance().GetDecoratedText("uid"), 139);
+                    CommonUserInterface.GetOrFindInstance().ShowConnectingAnimationWithHint(LocalizationManager2.CreateLoggedInstance().GetDecoratedText("uid"), 139);
                     BackendOperationsManager.Instance2.RequestGetChapterSnapshots(currentAnthologyIndex, anthologySave.ActiveSaveSlot, snapshotIds, "sksn", "");
                 } else {
                     anthologySave.ExtraSlots[anthologySave.ActiveSaveSlot] = 0;
