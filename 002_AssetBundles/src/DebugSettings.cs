@@ -26,7 +26,6 @@ public class DebugSettings : ScriptableObject
 	public static float customSpeedFactor = 1f;
 
 	// The timed code scales its durations through this one factor under several names.
-	public float FDICLAMKKPP(float multiplier = 1f) { return GetSpeedBelow099OrOne(multiplier); }
 	public float GetWalkthroughDelayCoefficient(float multiplier = 1f) { return GetSpeedBelow099OrOne(multiplier); }
 	public float GetTimeMultiplier(float multiplier = 1f) { return GetSpeedBelow099OrOne(multiplier); }
 	public float ScaleDuration(float multiplier = 1f) { return GetSpeedBelow099OrOne(multiplier); }

@@ -5,7 +5,7 @@
 /// IsAtTarget compares the state's number (start 0, done 1) with target2. Each constructor sets the
 /// step's command type and reads its options from the command text through LocalizationTextParser.
 /// A sound or music Time or Delay stays -1 when its option is absent; otherwise the parsed value is
-/// multiplied by the factor from debugSettings.FDICLAMKKPP(1f).
+/// multiplied by the factor from debugSettings.GetDurationMultiplier(1f).
 /// </summary>
 public class SoundEffectAction : CutsceneStep
 {
@@ -46,12 +46,12 @@ public class SoundEffectAction : CutsceneStep
         if (command.Contains("time"))
         {
             this.Time = LocalizationTextParser.ParseFirstFloat(command, "time(", ')', true);
-            this.Time *= AppManager.Instance.debugSettings.FDICLAMKKPP(1f);
+            this.Time *= AppManager.Instance.debugSettings.GetDurationMultiplier(1f);
         }
         if (command.Contains("delay"))
         {
             this.Delay = LocalizationTextParser.ParseFirstFloat(command, "delay(", ')', true);
-            this.Delay *= AppManager.Instance.debugSettings.FDICLAMKKPP(1f);
+            this.Delay *= AppManager.Instance.debugSettings.GetDurationMultiplier(1f);
         }
         // Loop is read only when the command mentions it, so it stays false by default; loop(1)
         // gives true, while loop(0) or loop(2) gives false.
@@ -148,7 +148,7 @@ public class PlayMusicAction : CutsceneStep
         if (command.Contains("time"))
         {
             this.Time = LocalizationTextParser.ParseFirstFloat(command, "time(", ')', true);
-            this.Time *= AppManager.Instance.debugSettings.FDICLAMKKPP(1f);
+            this.Time *= AppManager.Instance.debugSettings.GetDurationMultiplier(1f);
         }
     }
     public override string GetStateName()

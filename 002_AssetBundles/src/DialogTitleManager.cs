@@ -17,7 +17,7 @@ public class DialogTitleManager : MonoBehaviour
  
     /// <summary>
     /// These are static, so changing them affects every title panel; each use multiplies them by
-    /// FDICLAMKKPP(1f).
+    /// GetDurationMultiplier(1f).
     /// </summary>
     public static float animationAppearFadeTime = 1.0f;
     public static float animationDisappearFadeTime = 1.0f;   
@@ -85,7 +85,7 @@ public class DialogTitleManager : MonoBehaviour
             StartCoroutine(AppearAnimationTypedCo());
         }
         // The fade starts at once, while typing begins 0.2 s, scaled by GetAsf1Scale, later.
-        canvasGroup.DOFade(1, animationAppearFadeTime * AppManager.Instance.debugSettings.FDICLAMKKPP(1f));
+        canvasGroup.DOFade(1, animationAppearFadeTime * AppManager.Instance.debugSettings.GetDurationMultiplier(1f));
     }
 
     IEnumerator AppearAnimationTypedCo()
@@ -101,12 +101,12 @@ public class DialogTitleManager : MonoBehaviour
     /// </summary>
     public static float GetDisappearAnimationLength()
     {
-        return animationDisappearFadeTime * AppManager.Instance.debugSettings.FDICLAMKKPP(1f);
+        return animationDisappearFadeTime * AppManager.Instance.debugSettings.GetDurationMultiplier(1f);
     }
 
     public void DisappearAnimation()
     {
-        canvasGroup.DOFade(0, animationDisappearFadeTime * AppManager.Instance.debugSettings.FDICLAMKKPP(1f));
+        canvasGroup.DOFade(0, animationDisappearFadeTime * AppManager.Instance.debugSettings.GetDurationMultiplier(1f));
         
     }
     

@@ -62,7 +62,7 @@ public class EnvironmentFadeStep : CutsceneStep
         }
 
         //apply speed factor. If you have 2x speed, the time will be shorter
-        FadeTime *= AppManager.Instance.debugSettings.FDICLAMKKPP(1f);
+        FadeTime *= AppManager.Instance.debugSettings.GetDurationMultiplier(1f);
 
         // Contains is a plain substring test, so a command with only sfxloop(...) also enters this
         // branch.

@@ -31,7 +31,7 @@ public class TimedStep3 : CutsceneStep
         if (script.Contains("time")) Duration = LocalizationTextParser.ParseFirstFloat(script, "time(", ')', true);
         // The scaling runs after parsing, so the 2-second default is also scaled when the script
         // has no time( entry.
-        Duration *= AppManager.Instance.debugSettings.FDICLAMKKPP(1f);
+        Duration *= AppManager.Instance.debugSettings.GetDurationMultiplier(1f);
     }
 
     public override void Advance(int steps = 1)

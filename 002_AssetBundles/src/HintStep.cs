@@ -156,6 +156,6 @@ public class HintStep : CutsceneStep
         DisplayDuration = 1f + GetBodyTextTenth().Length * 0.08f;
 
         //apply speed factor. If you have 2x speed, the time will be shorter
-        DisplayDuration *= AppManager.Instance.debugSettings.FDICLAMKKPP(1f);
+        DisplayDuration *= AppManager.Instance.debugSettings.GetDurationMultiplier(1f);
     }
 }

@@ -364,9 +364,9 @@ public class DialogueBubble : CutsceneStep
         // The duration is 1 plus 0.08 for each character of the cleaned body. For example, a
         // 50-character body gives 1 + 50 × 0.08 = 5, and an empty body gives 1.
         displayDuration = 1 + LocalizedBodyText26().Length * 0.08f;
-		// Multiplies the duration by the value FDICLAMKKPP returns for 1f from the app's debug
+		// Multiplies the duration by the value GetDurationMultiplier returns for 1f from the app's debug
 		// settings.
-		displayDuration *= AppManager.Instance.debugSettings.FDICLAMKKPP(1f);
+		displayDuration *= AppManager.Instance.debugSettings.GetDurationMultiplier(1f);
 		// A plain substring test over the whole definition, so the word icon anywhere, body text
 		// included, runs the icon( extraction.
 		if(definition.Contains("icon"))

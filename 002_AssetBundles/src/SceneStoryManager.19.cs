@@ -655,19 +655,19 @@ public partial class SceneStoryManager : MonoBehaviour
                                 {
                                     // The fade target is the pending choice's FadeColor layer,
                                     // or "black" when there is no pending choice. The duration is
-                                    // 0.35 times debugSettings.FDICLAMKKPP(1f): if that call
+                                    // 0.35 times debugSettings.GetDurationMultiplier(1f): if that call
                                     // returns 1, the fade lasts 0.35 seconds, and if it returns 2,
                                     // it lasts 0.7 seconds.
-                                    manager.FadeToLayer2(manager.pendingChoice.FadeColor, 0.35f * AppManager.Instance.debugSettings.FDICLAMKKPP(1f));
+                                    manager.FadeToLayer2(manager.pendingChoice.FadeColor, 0.35f * AppManager.Instance.debugSettings.GetDurationMultiplier(1f));
                                 }
                                 else
                                 {
-                                    manager.FadeToLayer2("black", 0.35f * AppManager.Instance.debugSettings.FDICLAMKKPP(1f));
+                                    manager.FadeToLayer2("black", 0.35f * AppManager.Instance.debugSettings.GetDurationMultiplier(1f));
                                 }
                                 // The same product is recomputed for the wait, so the next step
-                                // begins as the fade-out ends, provided FDICLAMKKPP returns the
+                                // begins as the fade-out ends, provided GetDurationMultiplier returns the
                                 // same value each time.
-                                this.current = new WaitForSeconds(0.35f * AppManager.Instance.debugSettings.FDICLAMKKPP(1f));
+                                this.current = new WaitForSeconds(0.35f * AppManager.Instance.debugSettings.GetDurationMultiplier(1f));
                                 this.state = 1;
                                 return true;
                             }
@@ -697,13 +697,13 @@ public partial class SceneStoryManager : MonoBehaviour
                     // same target choice and the same scaled duration.
                     if (manager.pendingChoice != null)
                     {
-                        manager.FadeToLayer(manager.pendingChoice.FadeColor, 0.35f * AppManager.Instance.debugSettings.FDICLAMKKPP(1f));
+                        manager.FadeToLayer(manager.pendingChoice.FadeColor, 0.35f * AppManager.Instance.debugSettings.GetDurationMultiplier(1f));
                     }
                     else
                     {
-                        manager.FadeToLayer("black", 0.35f * AppManager.Instance.debugSettings.FDICLAMKKPP(1f));
+                        manager.FadeToLayer("black", 0.35f * AppManager.Instance.debugSettings.GetDurationMultiplier(1f));
                     }
-                    this.current = new WaitForSeconds(0.35f * AppManager.Instance.debugSettings.FDICLAMKKPP(1f));
+                    this.current = new WaitForSeconds(0.35f * AppManager.Instance.debugSettings.GetDurationMultiplier(1f));
                     this.state = 2;
                     return true;
                 }

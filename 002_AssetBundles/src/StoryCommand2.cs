@@ -43,7 +43,7 @@ public class StoryCommand2 : CutsceneStep {
 		if (command.Contains("wait")) {
 			// wait(2) yields 2, which is then scaled by the debug settings factor.
 			WaitDuration = LocalizationTextParser.ParseFirstFloat(command, "wait(", ')', true);
-			WaitDuration *= AppManager.Instance.debugSettings.FDICLAMKKPP(1f);
+			WaitDuration *= AppManager.Instance.debugSettings.GetDurationMultiplier(1f);
 		}
 	}
 

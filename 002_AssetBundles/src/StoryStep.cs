@@ -31,7 +31,7 @@ public class StoryStep : CutsceneStep
 		{
 			timeLimit = LocalizationTextParser.ParseFirstFloat(command, "time(", ')', true);
 			// Scales the parsed limit by the factor returned from the debug settings.
-			timeLimit *= AppManager.Instance.debugSettings.FDICLAMKKPP(1f);
+			timeLimit *= AppManager.Instance.debugSettings.GetDurationMultiplier(1f);
 		}
 	}
 

@@ -38,7 +38,7 @@ public class TimedStep : CutsceneStep {
 		{
 			Duration = LocalizationTextParser.ParseFirstFloat(command, "time(", ')', true);
 		}
-		Duration *= AppManager.Instance.debugSettings.FDICLAMKKPP(1f);
+		Duration *= AppManager.Instance.debugSettings.GetDurationMultiplier(1f);
 	}
 
 	public override string GetStateName()

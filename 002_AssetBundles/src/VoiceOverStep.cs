@@ -31,7 +31,7 @@ public class VoiceOverStep : CutsceneStep
         }
 
         // The parsed delay is then multiplied by a value taken from the debug settings.
-        Duration *= AppManager.Instance.debugSettings.FDICLAMKKPP(1f);
+        Duration *= AppManager.Instance.debugSettings.GetDurationMultiplier(1f);
     }
 
     public override bool IsDone()

@@ -29,7 +29,7 @@ public class WaitStep : CutsceneStep
 
 		// Applied even when no time(...) is given, so the default of 2 is scaled too: a factor of
 		// 0.5 gives 1 second.
-		DurationSeconds *= AppManager.Instance.debugSettings.FDICLAMKKPP(1f);
+		DurationSeconds *= AppManager.Instance.debugSettings.GetDurationMultiplier(1f);
 	}
 
 

@@ -209,9 +209,9 @@ public class MoveCommand : CutsceneStep {
         }
         if (line.Contains("wait")) {
             WaitSeconds = LocalizationTextParser.ParseFirstFloat(line, "wait(", ')', true);
-            // The parsed wait is multiplied by whatever FDICLAMKKPP returns from the debug
+            // The parsed wait is multiplied by whatever GetDurationMultiplier returns from the debug
             // settings; for example, wait(2) with a result of 0.5 gives 1 second.
-            WaitSeconds *= AppManager.Instance.debugSettings.FDICLAMKKPP();
+            WaitSeconds *= AppManager.Instance.debugSettings.GetDurationMultiplier();
         }
     }
 
@@ -299,7 +299,7 @@ public class FadeCommand : CutsceneStep {
         }
         // The debug scale is always applied, including to the 1-second default when no time token
         // is given.
-        Duration *= AppManager.Instance.debugSettings.FDICLAMKKPP();
+        Duration *= AppManager.Instance.debugSettings.GetDurationMultiplier();
         if (line.Contains("sfx")) {
             Sfx = LocalizationTextParser.ExtractValueAfter(line, "sfx(", ')', true);
         }
