@@ -6,6 +6,6 @@
 public static class LocalizationConstants
 {
     public const string StoryKeyMissingText = "LOLLPFKKFLF";
-    public const string HPFOALONNJC = "HPFOALONNJC";
+    public const string StoryLoadErrorButtonText = "HPFOALONNJC";
     public const string GGMNEFLDGNE = "GGMNEFLDGNE";
 }

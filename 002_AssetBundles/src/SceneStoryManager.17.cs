@@ -162,7 +162,7 @@ public partial class SceneStoryManager : MonoBehaviour {
     if (null != inkAsset) {
 
       if (chapterSecurityKey.Length == 0) {
-        CommonUserInterface.GetOrFindInstance().ShowOneButtonPopupWithNegativeListener(LocalizationManager2.Instance.GetLocalizedTextFromCatalog("analogglitch20_2"), LocalizationManager2.Instance.GetLocalizedText(LocalizationConstants.StoryKeyMissingText), LocalizationManager2.GetInstance().GetPlainFormattedText(LocalizationConstants.HPFOALONNJC), new UnityEngine.Events.UnityAction(OnBackClick), new UnityEngine.Events.UnityAction(OnBackClick), UiScreenId.popupExportSaveSelect, 1632f, 60);
+        CommonUserInterface.GetOrFindInstance().ShowOneButtonPopupWithNegativeListener(LocalizationManager2.Instance.GetLocalizedTextFromCatalog("analogglitch20_2"), LocalizationManager2.Instance.GetLocalizedText(LocalizationConstants.StoryKeyMissingText), LocalizationManager2.GetInstance().GetPlainFormattedText(LocalizationConstants.StoryLoadErrorButtonText), new UnityEngine.Events.UnityAction(OnBackClick), new UnityEngine.Events.UnityAction(OnBackClick), UiScreenId.popupExportSaveSelect, 1632f, 60);
         return loadDelay;
       }
         
