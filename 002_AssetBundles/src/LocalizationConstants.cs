@@ -7,5 +7,5 @@ public static class LocalizationConstants
 {
     public const string StoryKeyMissingText = "LOLLPFKKFLF";
     public const string StoryLoadErrorButtonText = "HPFOALONNJC";
-    public const string GGMNEFLDGNE = "GGMNEFLDGNE";
+    public const string StoryParseFailedText = "GGMNEFLDGNE";
 }

@@ -179,7 +179,7 @@ public partial class SceneStoryManager : MonoBehaviour {
           inkStory = new global::Ink.Runtime.Story(PendingSceneName);
           StoryVariables.AssignStoryAlt4(inkStory);
         } catch (System.Exception ex) {
-          CommonUserInterface.GetOrFindInstance().ShowGenericPopupTwoOverride(LocalizationManager2.Instance.GetFormattedText("cardoptionsloadingthemelostbonus"), LocalizationManager2.CreateLoggedInstance().GetLocalizedText(LocalizationConstants.GGMNEFLDGNE), LocalizationManager2.CreateLoggedInstance().GetDecoratedText("serversync"), new UnityEngine.Events.UnityAction(OnBackClick), new UnityEngine.Events.UnityAction(OnBackClick), UiScreenId.screenAvatar, 440f, -24);
+          CommonUserInterface.GetOrFindInstance().ShowGenericPopupTwoOverride(LocalizationManager2.Instance.GetFormattedText("cardoptionsloadingthemelostbonus"), LocalizationManager2.CreateLoggedInstance().GetLocalizedText(LocalizationConstants.StoryParseFailedText), LocalizationManager2.CreateLoggedInstance().GetDecoratedText("serversync"), new UnityEngine.Events.UnityAction(OnBackClick), new UnityEngine.Events.UnityAction(OnBackClick), UiScreenId.screenAvatar, 440f, -24);
           GameUtils.LogException3(ex);
           return 1034f;
         }
