@@ -11,7 +11,7 @@ public class CrownSilverHandler : CutsceneStep {
 	/// <summary>
 	/// Language of untagged story text; SceneStoryManager restores it from the story save.
 	/// </summary>
-	public static LanguageCode POONBAFPIJH = LanguageCode.en;
+	public static LanguageCode DefaultLanguage = LanguageCode.en;
 
 	public enum StepState { start, done };
 	public StepState CurrentState;
@@ -47,7 +47,7 @@ public class CrownSilverHandler : CutsceneStep {
 		Type = CommandType.defaultLang;
 		Language = LocalizationTextParser.ExtractValueAfter( data, "id(", ')', true );
 		if( Language != null && Language.Length > 0 ) {
-			POONBAFPIJH = LanguageManager.FromString( Language );
+			DefaultLanguage = LanguageManager.FromString( Language );
 		}
 	}
 }
