@@ -24,7 +24,7 @@ public static class NewSkinCounter
 	/// <summary>
 	/// New looks of one anthology's lounge, limited to the named characters (null: all of them).
 	/// </summary>
-	public static int GEPEEKKHOMB(int anthologyIndex, List<string> characterNames)
+	public static int GetLoungeNewSkinCount(int anthologyIndex, List<string> characterNames)
 	{
 		return Count(CardRepository.GetLooks(anthologyIndex, characterNames));
 	}

@@ -429,7 +429,7 @@ public partial class SceneLoungeManager : MonoBehaviour {
         if ( !showButton )
             return;
 
-        int newSkinCount = NewSkinCounter.GEPEEKKHOMB(loungeAnthologyIndex,GetDistinctCharacterNames());
+        int newSkinCount = NewSkinCounter.GetLoungeNewSkinCount(loungeAnthologyIndex,GetDistinctCharacterNames());
         if ( null != loungeShopNewSkinsDisc )
             loungeShopNewSkinsDisc.SetActive( newSkinCount > 0 );
         if ( null != loungeShopNewSkinsText )
