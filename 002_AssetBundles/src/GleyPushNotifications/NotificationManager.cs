@@ -10,7 +10,7 @@ namespace GleyPushNotifications
         private const string channel_id = "channel_id";
         private static NotificationManager instance;
 
-        public void Initialize(bool HFOCEAIDFMH)
+        public void Initialize(bool isEnabled)
         {
         }
 
