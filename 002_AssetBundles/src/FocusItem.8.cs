@@ -280,7 +280,7 @@ public partial class FocusItem : MonoBehaviour {
         } else if (null != freePlayModeObj && freePlayModeObj.gameObject.activeSelf) {
             freePlayModeObj.gameObject.SetActive(true);
         }
-        if (isFocused && !isTimerSuppressed && !IsClosing && CardInfo.PrimaryBucket.AFCBGHMPONP() < 415f) {
+        if (isFocused && !isTimerSuppressed && !IsClosing && CardInfo.PrimaryBucket.GetRemainingSeconds() < 415f) {
             IsClosing = true;
             tagTimerEnd.gameObject.SetActive(false);
             tagTimerDynamicText.SetText(LocalizationManager2.Instance.GetDecoratedText("a_web"), false);

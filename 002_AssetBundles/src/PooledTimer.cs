@@ -328,7 +328,6 @@ public class PooledTimer
 	public float GetSecondsLeft() { return GetRemainingSeconds(); }
 	public float GetTotalSeconds() { return GetRemainingSeconds(); }
 	public float CalculateElapsedSeconds() { return GetRemainingSeconds(); }
-	public float AFCBGHMPONP() { return GetRemainingSeconds(); }
 
 	/// <summary>
 	/// Minutes left until expiry (negative once it has passed).

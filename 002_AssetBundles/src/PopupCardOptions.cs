@@ -128,8 +128,8 @@ public class PopupCardOptions : MonoBehaviour
         offerTextTimer += Time.deltaTime;
         if(offerTextTimer > DEFAULT_CHECK_OFFER_TEXT_INTERVAL && liveOffer != null && liveOffer.Kind == LiveOfferKind.liveOfferCardsVolSale && showType == GiftCardAction.purchaseCardLobby && liveOffer.ShowTimer && offerText.gameObject.activeSelf)
         {
-            offerText.text = AppConfig.Asset4EmojiIndex20 + GameUtils.FormatDurationWithDays((int)liveOffer.EndsIn.AFCBGHMPONP(), true, false);
-            offerText.SetText(AppConfig.Asset4EmojiIndex20 + GameUtils.FormatDurationWithDays((int)liveOffer.EndsIn.AFCBGHMPONP(), true, false), true);
+            offerText.text = AppConfig.Asset4EmojiIndex20 + GameUtils.FormatDurationWithDays((int)liveOffer.EndsIn.GetRemainingSeconds(), true, false);
+            offerText.SetText(AppConfig.Asset4EmojiIndex20 + GameUtils.FormatDurationWithDays((int)liveOffer.EndsIn.GetRemainingSeconds(), true, false), true);
             offerTextTimer = 0;
         }
     }
@@ -149,8 +149,8 @@ public class PopupCardOptions : MonoBehaviour
             if(liveOffer.ShowTimer)
             {
                 offerText.gameObject.SetActive(true);
-                offerText.text = AppConfig.Asset4EmojiIndex20 + GameUtils.FormatDurationWithDays((int)liveOffer.EndsIn.AFCBGHMPONP(), true, false);
-                offerText.SetText(AppConfig.Asset4EmojiIndex20 + GameUtils.FormatDurationWithDays((int)liveOffer.EndsIn.AFCBGHMPONP(), true, false), true);
+                offerText.text = AppConfig.Asset4EmojiIndex20 + GameUtils.FormatDurationWithDays((int)liveOffer.EndsIn.GetRemainingSeconds(), true, false);
+                offerText.SetText(AppConfig.Asset4EmojiIndex20 + GameUtils.FormatDurationWithDays((int)liveOffer.EndsIn.GetRemainingSeconds(), true, false), true);
             }
             else
             {

@@ -75,7 +75,7 @@ private void Update() {
             if (LiveEventsManager.Instance.LiveEventActive(extraData)) {
                 currentFireTimer = LiveEventsManager.Instance.GetLiveEvent(extraData);
                 if (currentFireTimer != null) {
-                    textTimer.SetText(GameUtils.FormatDurationHms((int) (currentFireTimer.PrimaryBucket.AFCBGHMPONP())));
+                    textTimer.SetText(GameUtils.FormatDurationHms((int) (currentFireTimer.PrimaryBucket.GetRemainingSeconds())));
                 }
             }
         } else if (rewardType == RewardSource.rewardFreeTea && timerBlock.gameObject.activeSelf) {
