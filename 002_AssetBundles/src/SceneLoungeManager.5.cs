@@ -525,7 +525,7 @@ public partial class SceneLoungeManager : MonoBehaviour
         activeChoiceExtended.SetLoungeLookPreview(true);
 
         // The starting choice is, in order of priority, the pending look's label, then the current
-        // character key, then EONMCOADMCK(). The first two searches start at 1, so they never pick
+        // character key, then FindIndexHandlerOfLookCurrentlySelectedInLounge(). The first two searches start at 1, so they never pick
         // index 0, and pendingLoungeLook is cleared after a single use.
         string initialKey = GetCharacterStatus();
         int initialIndex = -1;
