@@ -109,9 +109,4 @@ public class SceneManagerUtils : MonoBehaviour
         scenes = tempScenes;
 
     }
-
-    public static SceneManagerUtils KHKFBCAPHGJ
-    {
-        get { return Instance; }
-    }
 }
