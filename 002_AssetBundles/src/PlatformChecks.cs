@@ -33,7 +33,7 @@ public class PlatformChecks
 
 	public static bool IsSteamUserReady()
 	{
-		return SteamSignInManager.HEJFJKLBAEC();
+		return SteamSignInManager.IsUserSignedIn();
 	}
 
 	/// <summary>
@@ -344,7 +344,7 @@ public class PlatformChecks
 
 	public static bool IsSteamSignInReady()
 	{
-		return SteamSignInManager.HEJFJKLBAEC();
+		return SteamSignInManager.IsUserSignedIn();
 	}
 
 	/// <summary>

@@ -56,7 +56,7 @@ public class SteamSignInManager : MonoBehaviour
 	/// <summary>
 	/// True when the Steam client runs and a Steam user is signed in.
 	/// </summary>
-	public static bool HEJFJKLBAEC() {
+	public static bool IsUserSignedIn() {
 		return SteamManager.IsSteamAvailable && currentUserId != null && currentUserId.Length > 0;
 	}
 
