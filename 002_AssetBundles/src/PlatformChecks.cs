@@ -135,7 +135,7 @@ public class PlatformChecks
 
 	public static bool IsSteamLinked()
 	{
-		return SteamSignInManager.KOKBAIAOFGM();
+		return SteamSignInManager.IsUserLinked();
 	}
 
 	public static bool IsDisabledFlag()

@@ -63,7 +63,7 @@ public class SteamSignInManager : MonoBehaviour
 	/// <summary>
 	/// True when a Steam user id is held, i.e. the account is linked to Steam in this run.
 	/// </summary>
-	public static bool KOKBAIAOFGM() {
+	public static bool IsUserLinked() {
 		return currentUserId != null && currentUserId.Length > 0;
 	}
 
