@@ -450,7 +450,7 @@ public static class LoadingEnvironmentCache
             LoadingEnvironmentRegistryEntry entry = new LoadingEnvironmentRegistryEntry();
             entry.bundleName = record.Detail;
             entry.folderIndex = folderIndex;
-            entry.sceneName = TextFormatter.HEHKAOPBIGG(AssetGroup.SceneStoryAssetPack,
+            entry.sceneName = TextFormatter.BuildSceneName(AssetGroup.SceneStoryAssetPack,
                 record.ParseMglBeforeAsp(), record.ParseMglAfterAsp(), -1);
             entry.envId = environment.gameObject.name;
             // the chain and its cache files are filled while the entry is still local, so any

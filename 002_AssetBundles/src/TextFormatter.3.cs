@@ -180,10 +180,6 @@ public partial class TextFormatter {
 		return GetAssetPackName(group, firstIndex, secondIndex, thirdIndex);
 	}
 
-	public static string HEHKAOPBIGG(AssetGroup group, int firstIndex = -1, int secondIndex = -1, int thirdIndex = -1) {
-		return GetAssetPackName(group, firstIndex, secondIndex, thirdIndex);
-	}
-
 	/// <summary>
 	/// Asset bundle names are lower case, whatever case a template or caller used.
 	/// </summary>
