@@ -442,7 +442,7 @@ public partial class ChoiceTextRouter {
         }
         else if (text.Contains("$USETRANSLATIONV2"))
         {
-            command = new PHandler2(text);
+            command = new UseTranslationV2Step(text);
         }
         else if (text.Contains("$USEMAPPINGV2"))
         {

@@ -263,7 +263,7 @@ public partial class ChoiceTextRouter {
         } else if (line.Contains("fog")) {
             step = new AnimationV2Task(line);
         } else if (line.Contains("(")) {
-            step = new PHandler2(line);
+            step = new UseTranslationV2Step(line);
         } else if (line.Contains("liveEventId")) {
             step = new SequenceStep(line);
         } else if (line.Contains("acomp2")) {

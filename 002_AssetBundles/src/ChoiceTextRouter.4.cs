@@ -254,7 +254,7 @@ public partial class ChoiceTextRouter
         else if (text.Contains("id="))
             step = new AnimationV2Task(text);
         else if (text.Contains("YYY"))
-            step = new PHandler2(text);
+            step = new UseTranslationV2Step(text);
         else if (text.Contains("passgoldlockeddescX"))
             step = new SequenceStep(text);
         else if (text.Contains("%"))

@@ -636,7 +636,7 @@ public partial class ChoiceTextRouter
     }
     else if (text.Contains("p"))
     {
-      step = new PHandler2(text);
+      step = new UseTranslationV2Step(text);
     }
     else if (text.Contains("OnBackendRequestFriendAcceptSuccess"))
     {

@@ -459,7 +459,7 @@ public partial class ChoiceTextRouter
 		}
 		else if (text.Contains("subrnw"))
 		{
-			step = new PHandler2(text);
+			step = new UseTranslationV2Step(text);
 		}
 		else if (text.Contains("Loaded asset bundle:"))
 		{

@@ -467,7 +467,7 @@ using Ink.Runtime;
             }
             else if (text.Contains("AdsManagerLP: Received SdkInitializationCompletedEvent"))
             {
-                step = new PHandler2(text);
+                step = new UseTranslationV2Step(text);
             }
             else if (text.Contains("OnBackendRequestSendMessageSuccess"))
             {

@@ -755,7 +755,7 @@ public partial class ChoiceTextRouter
         }
         else if (text.Contains(" ("))
         {
-            step = new PHandler2(text);
+            step = new UseTranslationV2Step(text);
         }
         else if (text.Contains("skduplicatecant0"))
         {
