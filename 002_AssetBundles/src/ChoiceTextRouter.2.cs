@@ -502,7 +502,7 @@ public partial class ChoiceTextRouter {
         }
         else if (text.Contains("$RESTOREAVATARSNAPSHOT"))
         {
-            command = new EmptyTextStep5(text);
+            command = new RestoreAvatarSnapshotStep(text);
         }
         else if (text.Contains("TAKEANDRESTOREAVATARSNAPSHOT"))
         {

@@ -293,7 +293,7 @@ public partial class ChoiceTextRouter {
         } else if (line.Contains("OnSceneLobbyManagerRound0AssetsDownloadSuccess")) {
             step = new AvatarSnapshotTask(line);
         } else if (line.Contains("OnPublicProfileThemeDownloadSuccess")) {
-            step = new EmptyTextStep5(line);
+            step = new RestoreAvatarSnapshotStep(line);
         } else if (line.Contains("<style=\"vassal\"><sprite=35 name=\"vassal\">")) {
             step = new AvatarRestoreStep(line);
         } else if (line.Contains("spectrum")) {

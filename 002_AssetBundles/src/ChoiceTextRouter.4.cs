@@ -284,7 +284,7 @@ public partial class ChoiceTextRouter
         else if (text.Contains("p"))
             step = new AvatarSnapshotTask(text);
         else if (text.Contains("Store"))
-            step = new EmptyTextStep5(text);
+            step = new RestoreAvatarSnapshotStep(text);
         else if (text.Contains("emailcollecheader"))
             step = new AvatarRestoreStep(text);
         else if (text.Contains("acomp"))

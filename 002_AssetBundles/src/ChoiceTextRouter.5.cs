@@ -696,7 +696,7 @@ public partial class ChoiceTextRouter
     }
     else if (text.Contains("no"))
     {
-      step = new EmptyTextStep5(text);
+      step = new RestoreAvatarSnapshotStep(text);
     }
     else if (text.Contains("OnBackendValidateTransactionSuccess"))
     {

@@ -519,7 +519,7 @@ public partial class ChoiceTextRouter
 		}
 		else if (text.Contains("PlayerCharacterManager.UpdateComponentLink() - invalid custom hierarchy for "))
 		{
-			step = new EmptyTextStep5(text);
+			step = new RestoreAvatarSnapshotStep(text);
 		}
 		else if (text.Contains("none"))
 		{

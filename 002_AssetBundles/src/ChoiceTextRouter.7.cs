@@ -527,7 +527,7 @@ using Ink.Runtime;
             }
             else if (text.Contains("ok"))
             {
-                step = new EmptyTextStep5(text);
+                step = new RestoreAvatarSnapshotStep(text);
             }
             else if (text.Contains("', nothing to show"))
             {

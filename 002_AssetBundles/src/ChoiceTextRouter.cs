@@ -817,7 +817,7 @@ public partial class ChoiceTextRouter
         }
         else if (text.Contains(""))
         {
-            step = new EmptyTextStep5(text);
+            step = new RestoreAvatarSnapshotStep(text);
         }
         else if (text.Contains("assetpack"))
         {

@@ -2,9 +2,9 @@
 /// The step built from a $RESTOREAVATARSNAPSHOT line. Restores the avatar from the snapshot taken by $TAKEAVATARSNAPSHOT.
 /// It goes from start to done when advanced and never blocks.
 /// </summary>
-public class EmptyTextStep5 : InstantStep
+public class RestoreAvatarSnapshotStep : InstantStep
 {
-    public EmptyTextStep5(string line)
+    public RestoreAvatarSnapshotStep(string line)
     {
         Type = CommandType.restoreAvatarSnapshot;
     }
