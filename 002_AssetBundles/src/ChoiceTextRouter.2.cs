@@ -522,7 +522,7 @@ public partial class ChoiceTextRouter {
         }
         else if (text.Contains("$SHOWLOGO"))
         {
-            command = new ActionStep2(text);
+            command = new StoryLogoStep(text);
         }
         else if (text.Contains("ONDEMANDRESOURCESCHECKPOINTHIT"))
         {

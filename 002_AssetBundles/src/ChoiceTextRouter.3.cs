@@ -303,7 +303,7 @@ public partial class ChoiceTextRouter {
         } else if (line.Contains("collect")) {
             step = new AvatarSyncTask(line);
         } else if (line.Contains("ok")) {
-            step = new ActionStep2(line);
+            step = new StoryLogoStep(line);
         } else if (line.Contains("Asset bundle assets destroyed:")) {
             step = new AssetLoadStep(line);
         } else if (line.Contains("cdnerror")) {

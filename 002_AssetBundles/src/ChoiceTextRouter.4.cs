@@ -294,7 +294,7 @@ public partial class ChoiceTextRouter
         else if (text.Contains("s"))
             step = new AvatarSyncTask(text);
         else if (text.Contains(". Retrieving persistent save data is impossible."))
-            step = new ActionStep2(text);
+            step = new StoryLogoStep(text);
         else if (text.Contains("congratstitle"))
             step = new AssetLoadStep(text);
         else if (text.Contains("timeoutwarning"))

@@ -716,7 +716,7 @@ public partial class ChoiceTextRouter
     }
     else if (text.Contains("LogException():"))
     {
-      step = new ActionStep2(text);
+      step = new StoryLogoStep(text);
     }
     else if (text.Contains(" "))
     {

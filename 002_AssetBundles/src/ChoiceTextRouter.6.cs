@@ -539,7 +539,7 @@ public partial class ChoiceTextRouter
 		}
 		else if (text.Contains("OnApplicationFocusBasicSyncSuccess"))
 		{
-			step = new ActionStep2(text);
+			step = new StoryLogoStep(text);
 		}
 		else if (text.Contains("varConditionLocked"))
 		{

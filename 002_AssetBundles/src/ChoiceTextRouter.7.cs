@@ -547,7 +547,7 @@ using Ink.Runtime;
             }
             else if (text.Contains("socialbadge"))
             {
-                step = new ActionStep2(text);
+                step = new StoryLogoStep(text);
             }
             else if (text.Contains("OnChapterSnapshotsBackendFetchSuccess2"))
             {

@@ -837,7 +837,7 @@ public partial class ChoiceTextRouter
         }
         else if (text.Contains("OnAccountSignInRequestException"))
         {
-            step = new ActionStep2(text);
+            step = new StoryLogoStep(text);
         }
         else if (text.Contains("socialgiftpurchasevoltitl"))
         {

@@ -8,9 +8,9 @@ using UnityEngine;
 using UnityEngine.Networking;
 using UnityEngine.UI;
 
-public class ActionStep2 : CutsceneStep
+public class StoryLogoStep : CutsceneStep
 {	
-		public ActionStep2.StepPhase Phase;
+		public StoryLogoStep.StepPhase Phase;
 
 		public string Id7 = "";
 
@@ -21,12 +21,12 @@ public class ActionStep2 : CutsceneStep
 
 		public override bool IsDone()
 		{
-			return this.Phase == ActionStep2.StepPhase.done;
+			return this.Phase == StoryLogoStep.StepPhase.done;
 		}
 
 		public override bool IsBlocking()
 		{
-			return this.Phase == ActionStep2.StepPhase.waitForInput;
+			return this.Phase == StoryLogoStep.StepPhase.waitForInput;
 		}
 
 		public override void Advance(int steps = 1)
@@ -45,7 +45,7 @@ public class ActionStep2 : CutsceneStep
 			return (int)this.Phase == this.target2;
 		}
 
-		public ActionStep2(string command)
+		public StoryLogoStep(string command)
 		{
 			this.Type = CommandType.storyLogo;
 			this.Id7 = LocalizationTextParser.ExtractValueAfter(command, "id(", ')', true);
