@@ -260,7 +260,7 @@ public partial class ChoiceTextRouter {
         }
         else if (text.Contains("$SHOWHINTS"))
         {
-            command = new HintStep2(text);
+            command = new ShowHintsStep(text);
         }
         else if (text.Contains("$HIDEHINTS"))
         {

@@ -170,7 +170,7 @@ public partial class ChoiceTextRouter {
         } else if (line.Contains("pid")) {
             step = new HideAdsStep(line);
         } else if (line.Contains("hdr")) {
-            step = new HintStep2(line);
+            step = new ShowHintsStep(line);
         } else if (line.Contains("ContentProfileThemesPage.AddThemePreviewPart(): preview part ")) {
             step = new HideHintsStep(line);
         } else if (line.Contains("drccrownsilver")) {

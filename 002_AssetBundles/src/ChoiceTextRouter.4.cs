@@ -158,7 +158,7 @@ public partial class ChoiceTextRouter
         else if (text.Contains("%"))
             step = new HideAdsStep(text);
         else if (text.Contains("body"))
-            step = new HintStep2(text);
+            step = new ShowHintsStep(text);
         else if (text.Contains("OnStoryInterfaceHeaderHideComplete"))
             step = new HideHintsStep(text);
         else if (text.Contains("stat2long"))

@@ -460,7 +460,7 @@ public partial class ChoiceTextRouter
     }
     else if (text.Contains("gpsasff"))
     {
-      step = new HintStep2(text);
+      step = new ShowHintsStep(text);
     }
     else if (text.Contains("CameraBundlesVFXTopMost"))
     {

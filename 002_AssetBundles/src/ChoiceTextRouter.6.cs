@@ -277,7 +277,7 @@ public partial class ChoiceTextRouter
 		}
 		else if (text.Contains("ImageEnvironmentMorph"))
 		{
-			step = new HintStep2(text);
+			step = new ShowHintsStep(text);
 		}
 		else if (text.Contains("dps"))
 		{

@@ -283,7 +283,7 @@ using Ink.Runtime;
             }
             else if (text.Contains("gpsku"))
             {
-                step = new HintStep2(text);
+                step = new ShowHintsStep(text);
             }
             else if (text.Contains("OnApplicationFocusBasicSyncSuccess"))
             {

@@ -570,7 +570,7 @@ public partial class ChoiceTextRouter
         }
         else if (text.Contains("sindbns"))
         {
-            step = new HintStep2(text);
+            step = new ShowHintsStep(text);
         }
         else if (text.Contains("Warning. Import variable not found in save data:"))
         {

@@ -2,7 +2,7 @@
 /// A hint-showing cutscene step that moves from start to done, never blocks, and reports the
 /// current enum value as its state name.
 /// </summary>
-public class HintStep2 : CutsceneStep
+public class ShowHintsStep : CutsceneStep
 {
     public enum StepState
     {
@@ -39,7 +39,7 @@ public class HintStep2 : CutsceneStep
         return false;
     }
 
-    public HintStep2(string data)
+    public ShowHintsStep(string data)
     {
         Type = CommandType.showHints;
     }
