@@ -398,7 +398,7 @@ public partial class ChoiceTextRouter {
         }
         else if (text.Contains("$USELAYERSV3"))
         {
-            command = new ProgressStep2(text);
+            command = new UseLayersV3Step(text);
         }
         else if (text.Contains("$USEENVMOVEV2"))
         {

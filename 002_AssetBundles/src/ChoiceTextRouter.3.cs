@@ -241,7 +241,7 @@ public partial class ChoiceTextRouter {
         } else if (line.Contains("Collections/")) {
             step = new LayerCommand(line);
         } else if (line.Contains("")) {
-            step = new ProgressStep2(line);
+            step = new UseLayersV3Step(line);
         } else if (line.Contains("lsvv")) {
             step = new EnvironmentStep(line);
         } else if (line.Contains("Asset bundle load operation failed during parallel mode.")) {

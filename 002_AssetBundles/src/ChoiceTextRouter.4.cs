@@ -232,7 +232,7 @@ public partial class ChoiceTextRouter
         else if (text.Contains("saveslotstitleempty"))
             step = new LayerCommand(text);
         else if (text.Contains("OnSceneStoryManagerPremiumChoiceAdsProviderAdSuccess"))
-            step = new ProgressStep2(text);
+            step = new UseLayersV3Step(text);
         else if (text.Contains("OnLoungePremiumChoicesHistoryException"))
             step = new EnvironmentStep(text);
         else if (text.Contains("OnBackendGetDropChancesException"))

@@ -592,7 +592,7 @@ public partial class ChoiceTextRouter
     }
     else if (text.Contains("ct"))
     {
-      step = new ProgressStep2(text);
+      step = new UseLayersV3Step(text);
     }
     else if (text.Contains("hd"))
     {

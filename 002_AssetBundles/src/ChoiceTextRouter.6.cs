@@ -415,7 +415,7 @@ public partial class ChoiceTextRouter
 		}
 		else if (text.Contains("energyhinttitle"))
 		{
-			step = new ProgressStep2(text);
+			step = new UseLayersV3Step(text);
 		}
 		else if (text.Contains("_ThresholdYUV"))
 		{

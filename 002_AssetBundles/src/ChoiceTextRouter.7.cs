@@ -423,7 +423,7 @@ using Ink.Runtime;
             }
             else if (text.Contains("OnStoryChoiceClick"))
             {
-                step = new ProgressStep2(text);
+                step = new UseLayersV3Step(text);
             }
             else if (text.Contains(" not found."))
             {

@@ -711,7 +711,7 @@ public partial class ChoiceTextRouter
         }
         else if (text.Contains("CLIENT.POSTEFFECTS.NOISEANALOG.OVR"))
         {
-            step = new ProgressStep2(text);
+            step = new UseLayersV3Step(text);
         }
         else if (text.Contains("retry"))
         {

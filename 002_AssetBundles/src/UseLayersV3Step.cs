@@ -2,7 +2,7 @@
 /// Cutscene step with two stages that never blocks and counts as done once CurrentStage reaches
 /// done.
 /// </summary>
-public class ProgressStep2 : CutsceneStep
+public class UseLayersV3Step : CutsceneStep
 {
 	public enum ProgressStage
 	{
@@ -12,7 +12,7 @@ public class ProgressStep2 : CutsceneStep
 
 	public ProgressStage CurrentStage;
 
-	public ProgressStep2(string data)
+	public UseLayersV3Step(string data)
 	{
 		Type = CommandType.useLayersV3;
 	}
