@@ -510,7 +510,7 @@ public partial class ChoiceTextRouter {
         }
         else if (text.Contains("$TAKEENVSNAPSHOT"))
         {
-            command = new ProgressStep3(text);
+            command = new TakeEnvSnapshotStep(text);
         }
         else if (text.Contains("$RESTOREENVSNAPSHOT"))
         {

@@ -297,7 +297,7 @@ public partial class ChoiceTextRouter {
         } else if (line.Contains("<style=\"vassal\"><sprite=35 name=\"vassal\">")) {
             step = new AvatarRestoreStep(line);
         } else if (line.Contains("spectrum")) {
-            step = new ProgressStep3(line);
+            step = new TakeEnvSnapshotStep(line);
         } else if (line.Contains("StorySave.GetChapterSnapshotGuid(), chapterSnapshots/chapterSnapshotsGuids length unsync")) {
             step = new AlphaHandler(line);
         } else if (line.Contains("collect")) {

@@ -288,7 +288,7 @@ public partial class ChoiceTextRouter
         else if (text.Contains("emailcollecheader"))
             step = new AvatarRestoreStep(text);
         else if (text.Contains("acomp"))
-            step = new ProgressStep3(text);
+            step = new TakeEnvSnapshotStep(text);
         else if (text.Contains("ok"))
             step = new AlphaHandler(text);
         else if (text.Contains("s"))

@@ -704,7 +704,7 @@ public partial class ChoiceTextRouter
     }
     else if (text.Contains(""))
     {
-      step = new ProgressStep3(text);
+      step = new TakeEnvSnapshotStep(text);
     }
     else if (text.Contains("<alpha=#FF><align=\"left\">"))
     {

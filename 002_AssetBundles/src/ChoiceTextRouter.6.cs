@@ -527,7 +527,7 @@ public partial class ChoiceTextRouter
 		}
 		else if (text.Contains("ProfileItem2.OnProfileThemePreviewsEndReached(): the list reached its last loaded row, preview part "))
 		{
-			step = new ProgressStep3(text);
+			step = new TakeEnvSnapshotStep(text);
 		}
 		else if (text.Contains("lg"))
 		{

@@ -535,7 +535,7 @@ using Ink.Runtime;
             }
             else if (text.Contains("ok"))
             {
-                step = new ProgressStep3(text);
+                step = new TakeEnvSnapshotStep(text);
             }
             else if (text.Contains("ü"))
             {

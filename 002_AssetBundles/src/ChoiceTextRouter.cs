@@ -825,7 +825,7 @@ public partial class ChoiceTextRouter
         }
         else if (text.Contains(""))
         {
-            step = new ProgressStep3(text);
+            step = new TakeEnvSnapshotStep(text);
         }
         else if (text.Contains(") has no cover name, group skipped"))
         {

@@ -5,9 +5,9 @@
 using System;
 using UnityEngine;
 
-public class ProgressStep3 : CutsceneStep
+public class TakeEnvSnapshotStep : CutsceneStep
 {
-	public ProgressStep3(string name):base()
+	public TakeEnvSnapshotStep(string name):base()
 	{
 		Type = CommandType.takeEnvSnapshot;
 	}
