@@ -359,7 +359,7 @@ public partial class ChoiceTextRouter {
         }
         else if (text.Contains("$STRCONTAINS"))
         {
-            command = new ScriptCommand2(text);
+            command = new StrContainsStep(text);
         }
         else if (text.Contains("$GETRANDOMINT"))
         {

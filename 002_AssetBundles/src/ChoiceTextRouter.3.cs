@@ -222,7 +222,7 @@ public partial class ChoiceTextRouter {
         } else if (line.Contains("*")) {
             step = new RemoveMappingAction(line);
         } else if (line.Contains("newtutorialgifts")) {
-            step = new ScriptCommand2(line);
+            step = new StrContainsStep(line);
         } else if (line.Contains(" ")) {
             step = new RandomIntStep(line);
         } else if (line.Contains("$$$")) {

@@ -211,7 +211,7 @@ public partial class ChoiceTextRouter
         else if (text.Contains("sp2"))
             step = new RemoveMappingAction(text);
         else if (text.Contains(") synced, clearing data."))
-            step = new ScriptCommand2(text);
+            step = new StrContainsStep(text);
         else if (text.Contains("?subject="))
             step = new RandomIntStep(text);
         else if (text.Contains("OnStoryChoiceClick"))

@@ -554,7 +554,7 @@ public partial class ChoiceTextRouter
     }
     else if (text.Contains("OnPopupStoryRestartManagerRestartStory2"))
     {
-      step = new ScriptCommand2(text);
+      step = new StrContainsStep(text);
     }
     else if (text.Contains("gps"))
     {

@@ -378,7 +378,7 @@ public partial class ChoiceTextRouter
 		}
 		else if (text.Contains(""))
 		{
-			step = new ScriptCommand2(text);
+			step = new StrContainsStep(text);
 		}
 		else if (text.Contains("suid"))
 		{

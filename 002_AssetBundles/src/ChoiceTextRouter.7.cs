@@ -384,7 +384,7 @@ using Ink.Runtime;
             }
             else if (text.Contains(" anthologies"))
             {
-                step = new ScriptCommand2(text);
+                step = new StrContainsStep(text);
             }
             else if (text.Contains("_2"))
             {

@@ -672,7 +672,7 @@ public partial class ChoiceTextRouter
         }
         else if (text.Contains("abap"))
         {
-            step = new ScriptCommand2(text);
+            step = new StrContainsStep(text);
         }
         else if (text.Contains("ok"))
         {

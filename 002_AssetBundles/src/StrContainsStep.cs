@@ -14,7 +14,7 @@ using TMPro;
 /// Keeps the parsed line data in public fields and a two-value State that the CutsceneStep
 /// overrides below read and change.
 /// </summary>
-public class ScriptCommand2 : CutsceneStep
+public class StrContainsStep : CutsceneStep
 {
     /// <summary>
     /// Holds one entry per language, filled by the constructor; every accessor treats null as no
@@ -173,7 +173,7 @@ public class ScriptCommand2 : CutsceneStep
     /// Each of the three parts comes from its own search over the whole line, so none of them
     /// depends on the result of another.
     /// </summary>
-    public ScriptCommand2(string line) {
+    public StrContainsStep(string line) {
         Type = CommandType.strContains;
         GetValue = LocalizationTextParser.ExtractValueAfter(line, "get(", ')', true);
         SetValue = LocalizationTextParser.ExtractValueAfter(line, "set(", ')', true);
