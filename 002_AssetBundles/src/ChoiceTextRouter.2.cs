@@ -386,7 +386,7 @@ public partial class ChoiceTextRouter {
         }
         else if (text.Contains("$GIVEITEM"))
         {
-            command = new TutorialStep2(text);
+            command = new GiveItemStep(text);
         }
         else if (text.Contains("$USEITEM"))
         {
@@ -726,16 +726,16 @@ public partial class ChoiceTextRouter {
     }
 
     /// <summary>
-    /// Same backward search for a TutorialStep2, except that this one also checks index 0.
+    /// Same backward search for a GiveItemStep, except that this one also checks index 0.
     /// </summary>
     public QueueEntry FindGiveItemEntry()
     {
         for (int n = entries.Count - 1; n >= 0; n--)
         {
-            TutorialStep2 step = null;
+            GiveItemStep step = null;
             try
             {
-                step = entries[n].GetStep() as TutorialStep2;
+                step = entries[n].GetStep() as GiveItemStep;
             }
             catch (Exception e)
             {

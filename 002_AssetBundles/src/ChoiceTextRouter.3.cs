@@ -235,7 +235,7 @@ public partial class ChoiceTextRouter {
             step = new OfferwallHandler(line);
             step.SetTarget(0);
         } else if (line.Contains("socialprivatenofriendsuse")) {
-            step = new TutorialStep2(line);
+            step = new GiveItemStep(line);
         } else if (line.Contains(" ")) {
             step = new ActionStep(line);
         } else if (line.Contains("Collections/")) {

@@ -226,7 +226,7 @@ public partial class ChoiceTextRouter
             step.SetTarget(1);
         }
         else if (text.Contains("msg64"))
-            step = new TutorialStep2(text);
+            step = new GiveItemStep(text);
         else if (text.Contains("muslounge"))
             step = new ActionStep(text);
         else if (text.Contains("saveslotstitleempty"))
@@ -385,17 +385,17 @@ public partial class ChoiceTextRouter
 
     /// <summary>
     /// Scans from the newest entry to the oldest, index 0 included, and returns the first entry
-    /// whose step is a TutorialStep2. The `as` cast gives null for other step types, so they are
+    /// whose step is a GiveItemStep. The `as` cast gives null for other step types, so they are
     /// just skipped.
     /// </summary>
     public QueueEntry FindLastGiveItemStep()
     {
         for (int index = entries.Count - 1; index >= 0; index--)
         {
-            TutorialStep2 giveItemStep = null;
+            GiveItemStep giveItemStep = null;
             try
             {
-                giveItemStep = entries[index].GetStep() as TutorialStep2;
+                giveItemStep = entries[index].GetStep() as GiveItemStep;
             }
             catch (Exception e)
             {
@@ -561,10 +561,10 @@ public partial class ChoiceTextRouter
         // index 0 is never returned.
         for (int index = entries.Count - 1; index >= 1; index--)
         {
-            TutorialStep2 giveItemStep = null;
+            GiveItemStep giveItemStep = null;
             try
             {
-                giveItemStep = entries[index].GetStep() as TutorialStep2;
+                giveItemStep = entries[index].GetStep() as GiveItemStep;
             }
             catch (Exception e)
             {
@@ -724,10 +724,10 @@ public partial class ChoiceTextRouter
         // a prefix and a different debug message.
         for (int index = entries.Count - 1; index >= 1; index--)
         {
-            TutorialStep2 giveItemStep = null;
+            GiveItemStep giveItemStep = null;
             try
             {
-                giveItemStep = entries[index].GetStep() as TutorialStep2;
+                giveItemStep = entries[index].GetStep() as GiveItemStep;
             }
             catch (Exception e)
             {

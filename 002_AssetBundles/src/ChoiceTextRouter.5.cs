@@ -25,19 +25,19 @@ public partial class ChoiceTextRouter
 
   /// <summary>
   /// Scans from the newest entry back to index 1 and returns the first one whose step is a
-  /// TutorialStep2, so index 0 is never examined. When nothing matches it writes a debug line and
+  /// GiveItemStep, so index 0 is never examined. When nothing matches it writes a debug line and
   /// returns null.
   /// </summary>
   public QueueEntry FindLastLevelUpEntry()
   {
     for (int i = entries.Count - 1; i >= 1; i--)
     {
-      TutorialStep2 tutorialStep = null;
+      GiveItemStep tutorialStep = null;
       try
       {
         // If GetStep throws, the exception is caught and logged and the local stays null, so that
         // entry counts as a non-match and the scan goes on.
-        tutorialStep = entries[i].GetStep() as TutorialStep2;
+        tutorialStep = entries[i].GetStep() as GiveItemStep;
       }
       catch (System.Exception ex)
       {
@@ -580,7 +580,7 @@ public partial class ChoiceTextRouter
     }
     else if (text.Contains("colcds"))
     {
-      step = new TutorialStep2(text);
+      step = new GiveItemStep(text);
     }
     else if (text.Contains("myphiddentitle2"))
     {

@@ -403,7 +403,7 @@ public partial class ChoiceTextRouter
 		}
 		else if (text.Contains(" for the "))
 		{
-			step = new TutorialStep2(text);
+			step = new GiveItemStep(text);
 		}
 		else if (text.Contains("c"))
 		{
@@ -1077,17 +1077,17 @@ public partial class ChoiceTextRouter
 	}
 
 	/// <summary>
-	/// Searches every active index, 0 included, for the newest TutorialStep2 entry. It logs and
+	/// Searches every active index, 0 included, for the newest GiveItemStep entry. It logs and
 	/// returns null when nothing matches.
 	/// </summary>
 	public QueueEntry FindLastSeparatorEntry()
 	{
 		for (int index = entries.Count - 1; index >= 0; index--)
 		{
-			TutorialStep2 tutorialStep = null;
+			GiveItemStep tutorialStep = null;
 			try
 			{
-				tutorialStep = entries[index].GetStep() as TutorialStep2;
+				tutorialStep = entries[index].GetStep() as GiveItemStep;
 			}
 			catch (System.Exception applicationException)
 			{

@@ -411,7 +411,7 @@ using Ink.Runtime;
             }
             else if (text.Contains("unknownerror"))
             {
-                step = new TutorialStep2(text);
+                step = new GiveItemStep(text);
             }
             else if (text.Contains("OnPurchasingViewLeave"))
             {

@@ -699,7 +699,7 @@ public partial class ChoiceTextRouter
         }
         else if (text.Contains("PlayerCharacterManager.SetEmotion() - npcAsset is null."))
         {
-            step = new TutorialStep2(text);
+            step = new GiveItemStep(text);
         }
         else if (text.Contains(""))
         {

@@ -14,7 +14,7 @@ public class DialogItemFoundManager : MonoBehaviour
 	{
 	}
 
-	public void Initialize(TutorialStep2 item, int itemQty)
+	public void Initialize(GiveItemStep item, int itemQty)
 	{
 		string text = item.Id12;
 		if (Account.Instance2.GetActiveStory2(-1).Body.GetFormatVersion() >= 2)

@@ -8,7 +8,7 @@ using TMPro;
 using UnityEngine.UI;
 using DG.Tweening;
 
-public class TutorialStep2 : CutsceneStep
+public class GiveItemStep : CutsceneStep
 {
     public enum ActionStep
     {
@@ -48,7 +48,7 @@ public class TutorialStep2 : CutsceneStep
         }
     }
 
-    public TutorialStep2(string definition)
+    public GiveItemStep(string definition)
     {
         Type = CommandType.giveItem;
 
