@@ -132,7 +132,7 @@ public partial class ChoiceTextRouter {
         }
         else if (text.Contains("$PLAYVOICEOVER"))
         {
-            command = new VoiceOverStep2(text);
+            command = new PlayVoiceOverStep(text);
         }
         else if (text.Contains("$STOPVOICEOVER"))
         {

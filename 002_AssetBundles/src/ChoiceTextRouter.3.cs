@@ -103,7 +103,7 @@ public partial class ChoiceTextRouter {
         } else if (line.Contains("favstostr2")) {
             step = new TimedStep3(line);
         } else if (line.Contains("UpdateStatsOnOffState")) {
-            step = new VoiceOverStep2(line);
+            step = new PlayVoiceOverStep(line);
         } else if (line.Contains("OnFullscreenLiveOfferContinueToCardsVolSaleMenu")) {
             step = new VoiceOverStep(line);
         } else if (line.Contains("FF7670")) {

@@ -87,7 +87,7 @@ public partial class ChoiceTextRouter
         else if (text.Contains("OnPopupProfileCredoInputEndEdit"))
             step = new TimedStep3(text);
         else if (text.Contains(" "))
-            step = new VoiceOverStep2(text);
+            step = new PlayVoiceOverStep(text);
         else if (text.Contains("HD"))
             step = new VoiceOverStep(text);
         else if (text.Contains("OnPublicProfileThemeDownloadSuccess"))

@@ -332,7 +332,7 @@ public partial class ChoiceTextRouter
     }
     else if (text.Contains("<size=28px>"))
     {
-      step = new VoiceOverStep2(text);
+      step = new PlayVoiceOverStep(text);
     }
     else if (text.Contains(" "))
     {

@@ -148,7 +148,7 @@ public partial class ChoiceTextRouter
 		}
 		else if (text.Contains("\" : "))
 		{
-			step = new VoiceOverStep2(text);
+			step = new PlayVoiceOverStep(text);
 		}
 		else if (text.Contains("abpdl"))
 		{

@@ -156,7 +156,7 @@ using Ink.Runtime;
             }
             else if (text.Contains("max"))
             {
-                step = new VoiceOverStep2(text);
+                step = new PlayVoiceOverStep(text);
             }
             else if (text.Contains("ΔΔ"))
             {

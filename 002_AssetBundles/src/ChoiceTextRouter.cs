@@ -441,7 +441,7 @@ public partial class ChoiceTextRouter
         }
         else if (text.Contains("syncoll2"))
         {
-            step = new VoiceOverStep2(text);
+            step = new PlayVoiceOverStep(text);
         }
         else if (text.Contains("0 / "))
         {

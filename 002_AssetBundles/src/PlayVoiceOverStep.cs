@@ -3,7 +3,7 @@
 /// and delay values. It then holds a two-value state that callers advance and compare against a
 /// target.
 /// </summary>
-public class VoiceOverStep2 : CutsceneStep
+public class PlayVoiceOverStep : CutsceneStep
 {
     public enum StepState
     {
@@ -26,7 +26,7 @@ public class VoiceOverStep2 : CutsceneStep
     /// </summary>
     public float Time = -1;
     public float Delay = -1;
-    public VoiceOverStep2(string command)
+    public PlayVoiceOverStep(string command)
     {
         Type = CommandType.playVoiceOver;
         Id6 = LocalizationTextParser.ExtractValueAfter(command, "id(", ')', true);
