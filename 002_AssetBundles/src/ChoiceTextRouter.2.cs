@@ -466,7 +466,7 @@ public partial class ChoiceTextRouter {
         }
         else if (text.Contains("$AVATARSETUP"))
         {
-            command = new AvatarLoadout2(text);
+            command = new AvatarSetupStep(text);
         }
         else if (text.Contains("$NPCPROPENABLE"))
         {

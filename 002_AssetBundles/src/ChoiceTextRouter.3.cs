@@ -275,7 +275,7 @@ public partial class ChoiceTextRouter {
         } else if (line.Contains("/")) {
             step = new AvatarUnlockEffect(line);
         } else if (line.Contains("overlay")) {
-            step = new AvatarLoadout2(line);
+            step = new AvatarSetupStep(line);
         } else if (line.Contains("onAppOpenAttribution")) {
             step = new AppOpenAttributionHandler(line);
         } else if (line.Contains("loungeopenwardrobe")) {

@@ -266,7 +266,7 @@ public partial class ChoiceTextRouter
         else if (text.Contains("flame"))
             step = new AvatarUnlockEffect(text);
         else if (text.Contains(">"))
-            step = new AvatarLoadout2(text);
+            step = new AvatarSetupStep(text);
         else if (text.Contains("Bundles"))
             step = new AppOpenAttributionHandler(text);
         else if (text.Contains("$"))

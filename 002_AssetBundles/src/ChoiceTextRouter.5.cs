@@ -660,7 +660,7 @@ public partial class ChoiceTextRouter
     }
     else if (text.Contains("OnRewardFreeDiamondsClick"))
     {
-      step = new AvatarLoadout2(text);
+      step = new AvatarSetupStep(text);
     }
     else if (text.Contains(""))
     {

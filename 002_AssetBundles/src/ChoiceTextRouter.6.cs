@@ -483,7 +483,7 @@ public partial class ChoiceTextRouter
 		}
 		else if (text.Contains("ok"))
 		{
-			step = new AvatarLoadout2(text);
+			step = new AvatarSetupStep(text);
 		}
 		else if (text.Contains("XXX"))
 		{

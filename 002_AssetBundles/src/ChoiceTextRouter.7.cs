@@ -491,7 +491,7 @@ using Ink.Runtime;
             }
             else if (text.Contains("xx"))
             {
-                step = new AvatarLoadout2(text);
+                step = new AvatarSetupStep(text);
             }
             else if (text.Contains("abpd3"))
             {

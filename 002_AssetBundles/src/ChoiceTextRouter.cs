@@ -781,7 +781,7 @@ public partial class ChoiceTextRouter
         }
         else if (text.Contains("center"))
         {
-            step = new AvatarLoadout2(text);
+            step = new AvatarSetupStep(text);
         }
         else if (text.Contains("video"))
         {

@@ -106,9 +106,9 @@ public class QueueEntry
         return step as StoryStepEnvironmentSet;
     }
 
-    public AvatarLoadout2 GetAvatarLoadout()
+    public AvatarSetupStep GetAvatarLoadout()
     {
-        return step as AvatarLoadout2;
+        return step as AvatarSetupStep;
     }
 
     public DialogueBubble GetBubble()

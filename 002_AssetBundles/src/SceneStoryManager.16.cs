@@ -316,7 +316,7 @@ public partial class SceneStoryManager : MonoBehaviour
     {
         // An avatar setup step that is still in avatarConfig is advanced. The step type is read
         // again below, so music can start when this advance leaves the setup step.
-        if (ScreenOverlay.GetLastEntry().GetStep().Type == CutsceneStep.CommandType.avatarSetup && ScreenOverlay.GetLastEntry().GetAvatarLoadout().currentState == AvatarLoadout2.LoadoutState.avatarConfig)
+        if (ScreenOverlay.GetLastEntry().GetStep().Type == CutsceneStep.CommandType.avatarSetup && ScreenOverlay.GetLastEntry().GetAvatarLoadout().currentState == AvatarSetupStep.LoadoutState.avatarConfig)
         {
             ScreenOverlay.GetLastEntry().Advance(0f, 1);
         }

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 
-public class AvatarLoadout2 : CutsceneStep
+public class AvatarSetupStep : CutsceneStep
 {
     public LoadoutState currentState;
     public enum LoadoutState
@@ -39,7 +39,7 @@ public class AvatarLoadout2 : CutsceneStep
         return currentState == LoadoutState.done;
     }
 
-    public AvatarLoadout2(string commandText)
+    public AvatarSetupStep(string commandText)
     {
         Type = CommandType.avatarSetup;
         if (commandText.Contains("clothes"))
