@@ -418,7 +418,7 @@ public partial class ChoiceTextRouter {
         }
         else if (text.Contains("$USEDYNAMICMETA"))
         {
-            command = new ProgressStep4(text);
+            command = new UseDynamicMetaStep(text);
         }
         else if (text.Contains("$PRELOADASSET"))
         {

@@ -251,7 +251,7 @@ public partial class ChoiceTextRouter {
         } else if (line.Contains("idmr")) {
             step = new AvatarMessage(line);
         } else if (line.Contains(";")) {
-            step = new ProgressStep4(line);
+            step = new UseDynamicMetaStep(line);
         } else if (line.Contains("anthology")) {
             step = new AssetPreloadStep(line);
         } else if (line.Contains(".json")) {

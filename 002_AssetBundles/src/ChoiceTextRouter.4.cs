@@ -242,7 +242,7 @@ public partial class ChoiceTextRouter
         else if (text.Contains("Error. GetActiveStory(), activeStory is negative."))
             step = new AvatarMessage(text);
         else if (text.Contains("<i>"))
-            step = new ProgressStep4(text);
+            step = new UseDynamicMetaStep(text);
         else if (text.Contains("ok"))
             step = new AssetPreloadStep(text);
         else if (text.Contains("page="))

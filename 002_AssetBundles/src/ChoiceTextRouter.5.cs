@@ -612,7 +612,7 @@ public partial class ChoiceTextRouter
     }
     else if (text.Contains("facecur"))
     {
-      step = new ProgressStep4(text);
+      step = new UseDynamicMetaStep(text);
     }
     else if (text.Contains(""))
     {

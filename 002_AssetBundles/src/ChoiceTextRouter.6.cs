@@ -435,7 +435,7 @@ public partial class ChoiceTextRouter
 		}
 		else if (text.Contains("_AlphaTex"))
 		{
-			step = new ProgressStep4(text);
+			step = new UseDynamicMetaStep(text);
 		}
 		else if (text.Contains(""))
 		{

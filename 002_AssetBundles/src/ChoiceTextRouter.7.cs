@@ -443,7 +443,7 @@ using Ink.Runtime;
             }
             else if (text.Contains("muspind"))
             {
-                step = new ProgressStep4(text);
+                step = new UseDynamicMetaStep(text);
             }
             else if (text.Contains("ZZZ"))
             {

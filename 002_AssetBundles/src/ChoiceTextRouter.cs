@@ -731,7 +731,7 @@ public partial class ChoiceTextRouter
         }
         else if (text.Contains(""))
         {
-            step = new ProgressStep4(text);
+            step = new UseDynamicMetaStep(text);
         }
         else if (text.Contains("frcnt"))
         {

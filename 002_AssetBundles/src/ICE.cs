@@ -200,7 +200,7 @@ public class AssetProfileDataLocalized : ScriptableObject {
 /// A cutscene step that never blocks and has two states, start and done, which Advance steps
 /// through.
 /// </summary>
-public class ProgressStep4 : CutsceneStep {
+public class UseDynamicMetaStep : CutsceneStep {
 
 	public enum ProgressState {
 		start = 0,
@@ -235,6 +235,6 @@ public class ProgressStep4 : CutsceneStep {
 	/// Only sets the command type; the name argument is not stored, and currentState starts at
 	/// start because that is the enum's zero value.
 	/// </summary>
-	public ProgressStep4(string name) { Type =
+	public UseDynamicMetaStep(string name) { Type =
 	CutsceneStep.CommandType.useDynamicMeta; }
 }
