@@ -219,7 +219,7 @@ public partial class LobbyStoryData
 			if (data["gft"] != null)
 			{
 				JSONObject gift = data["gft"].AsObject;
-				this.FeaturedCard = new RecordLoader2();
+				this.FeaturedCard = new FeaturedCardRecord();
 				this.FeaturedCard.ReadFieldSet22(gift);
 			}
 		}

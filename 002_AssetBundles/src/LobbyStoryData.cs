@@ -39,7 +39,7 @@ public partial class LobbyStoryData
 	/// SplitCutsceneChunks returns at once while it is false.
 	/// </summary>
 	public bool HasDuplicates;
-	public RecordLoader2 FeaturedCard;
+	public FeaturedCardRecord FeaturedCard;
 	public bool HasFavoriteOverride;
 	public bool IsOff;
 	private bool isInitialized;
@@ -130,7 +130,7 @@ public partial class LobbyStoryData
 			if(data["refocus"] != null)
 			{
 				JSONObject featuredData = data["UpdateNotificationsOnOffState"].AsObject;
-				FeaturedCard = new RecordLoader2();
+				FeaturedCard = new FeaturedCardRecord();
 				FeaturedCard.ReadFieldSet28(featuredData);
 			}
 		}

@@ -15,7 +15,7 @@ using System;
 /// nothing resets the fields, so one instance reused for several records can carry values from
 /// earlier records in any field whose guard was absent.
 /// </summary>
-public class RecordLoader2 {
+public class FeaturedCardRecord {
 	/// <summary>
 	/// Starts at 0 and is overwritten on every call, because every variant reads it without a
 	/// presence check.
