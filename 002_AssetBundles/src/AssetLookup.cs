@@ -551,7 +551,7 @@ public partial class AssetLookup
             for (int i = 0; i < AssetLookup.LocalizationTables.Length; i++)
             {
                 AssetLookup.LocalizationTables[i] = new Inventory();
-                AssetLookup.LocalizationTables[i].Entries = new List<StringTable2>();
+                AssetLookup.LocalizationTables[i].Entries = new List<TranslationTable>();
             }
         }
         // Removes an already loaded table that has the same name as the asset (only the first such
@@ -564,7 +564,7 @@ public partial class AssetLookup
                 break;
             }
         }
-        StringTable2 table = new StringTable2();
+        TranslationTable table = new TranslationTable();
         // The asset name is passed for both name arguments. FindLocalizationEntryByKey later
         // matches tables by comparing GetContainerCaption with this name.
         table.LoadRowsById(asset.text, asset.name, asset.name);
@@ -1721,7 +1721,7 @@ public partial class AssetLookup
         {
             for (int categoryI = 0; categoryI < 5; categoryI++)
             {
-                foreach (StringTable2 table in AssetLookup.LocalizationTables[categoryI].Entries)
+                foreach (TranslationTable table in AssetLookup.LocalizationTables[categoryI].Entries)
                 {
                     if (table.ContainsKeyForLanguage(key, language))
                     {
@@ -1735,7 +1735,7 @@ public partial class AssetLookup
             // A named table is found through FindLocalizationEntryByKey and asked for the key
             // directly, without a presence check, so whatever GetValueByKey gives for a missing
             // key is returned.
-            StringTable2 table = AssetLookup.FindLocalizationEntryByKey(tableName);
+            TranslationTable table = AssetLookup.FindLocalizationEntryByKey(tableName);
             if (table != null)
             {
                 return GameUtils.TrimNewlineEnds(table.GetValueByKey(key, language));
@@ -1757,7 +1757,7 @@ public partial class AssetLookup
         {
             for (int categoryI = 0; categoryI < 5; categoryI++)
             {
-                foreach (StringTable2 table in AssetLookup.LocalizationTables[categoryI].Entries)
+                foreach (TranslationTable table in AssetLookup.LocalizationTables[categoryI].Entries)
                 {
                     if (table.IsRowPresent(rowIndex, language))
                     {
@@ -1768,7 +1768,7 @@ public partial class AssetLookup
         }
         else
         {
-            StringTable2 table = AssetLookup.FindLocalizationEntryByKey(tableName);
+            TranslationTable table = AssetLookup.FindLocalizationEntryByKey(tableName);
             if (table != null)
             {
                 return GameUtils.TrimNewlineEnds(table.GetValueAtOrMissing(rowIndex, language));
@@ -1780,7 +1780,7 @@ public partial class AssetLookup
     /// <summary>
     /// Gets the loaded string table with the given name. The category is the first one whose name prefixes the table name.
     /// </summary>
-    public static StringTable2 FindLocalizationEntryByKey(string tableName)
+    public static TranslationTable FindLocalizationEntryByKey(string tableName)
     {
         // The category is the first of 0 to 4 whose enum name prefixes tableName. If none does,
         // the loop leaves category at 4, so names with an unknown prefix are looked up in category
@@ -1796,7 +1796,7 @@ public partial class AssetLookup
         }
         // Only that one category is searched, so a table loaded under a different category than
         // its name prefix picks is not found here.
-        foreach (StringTable2 table in AssetLookup.LocalizationTables[(int)category].Entries)
+        foreach (TranslationTable table in AssetLookup.LocalizationTables[(int)category].Entries)
         {
             if (table.GetContainerCaption().Equals(tableName))
             {

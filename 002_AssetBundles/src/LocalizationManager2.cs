@@ -6,7 +6,7 @@
 /// </summary>
 public class LocalizationManager2
 {
-	private StringTable2 table = new StringTable2();
+	private TranslationTable table = new TranslationTable();
 	private static LocalizationManager2 instance;
     /// <summary>
     /// The constructor does not load texts, and LoadTexts is private, so a table read through an

@@ -10,7 +10,7 @@ using System.Collections.Generic;
 using SimpleJSON;
 using UnityEngine;
 
-public class StringTable2 {
+public class TranslationTable {
 	/// <summary>
 	/// Size of the per-language array; the loader fills lists for LanguageCode values from en up to
 	/// 31.
