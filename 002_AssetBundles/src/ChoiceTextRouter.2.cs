@@ -514,7 +514,7 @@ public partial class ChoiceTextRouter {
         }
         else if (text.Contains("$RESTOREENVSNAPSHOT"))
         {
-            command = new AlphaHandler(text);
+            command = new RestoreEnvSnapshotStep(text);
         }
         else if (text.Contains("$SYNCAVATAR"))
         {

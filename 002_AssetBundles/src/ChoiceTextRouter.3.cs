@@ -299,7 +299,7 @@ public partial class ChoiceTextRouter {
         } else if (line.Contains("spectrum")) {
             step = new TakeEnvSnapshotStep(line);
         } else if (line.Contains("StorySave.GetChapterSnapshotGuid(), chapterSnapshots/chapterSnapshotsGuids length unsync")) {
-            step = new AlphaHandler(line);
+            step = new RestoreEnvSnapshotStep(line);
         } else if (line.Contains("collect")) {
             step = new AvatarSyncTask(line);
         } else if (line.Contains("ok")) {

@@ -290,7 +290,7 @@ public partial class ChoiceTextRouter
         else if (text.Contains("acomp"))
             step = new TakeEnvSnapshotStep(text);
         else if (text.Contains("ok"))
-            step = new AlphaHandler(text);
+            step = new RestoreEnvSnapshotStep(text);
         else if (text.Contains("s"))
             step = new AvatarSyncTask(text);
         else if (text.Contains(". Retrieving persistent save data is impossible."))

@@ -708,7 +708,7 @@ public partial class ChoiceTextRouter
     }
     else if (text.Contains("<alpha=#FF><align=\"left\">"))
     {
-      step = new AlphaHandler(text);
+      step = new RestoreEnvSnapshotStep(text);
     }
     else if (text.Contains(" "))
     {

@@ -531,7 +531,7 @@ public partial class ChoiceTextRouter
 		}
 		else if (text.Contains("lg"))
 		{
-			step = new AlphaHandler(text);
+			step = new RestoreEnvSnapshotStep(text);
 		}
 		else if (text.Contains("DialogItemShownFullscreenManager.Initialize() - storyItem is null."))
 		{

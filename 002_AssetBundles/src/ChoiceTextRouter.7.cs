@@ -539,7 +539,7 @@ using Ink.Runtime;
             }
             else if (text.Contains("ü"))
             {
-                step = new AlphaHandler(text);
+                step = new RestoreEnvSnapshotStep(text);
             }
             else if (text.Contains("SceneLobbyManager2: daily return rewards window waits for the portrait "))
             {

@@ -829,7 +829,7 @@ public partial class ChoiceTextRouter
         }
         else if (text.Contains(") has no cover name, group skipped"))
         {
-            step = new AlphaHandler(text);
+            step = new RestoreEnvSnapshotStep(text);
         }
         else if (text.Contains("OnApplicationFocusBasicSyncSuccess"))
         {
