@@ -244,7 +244,7 @@ public partial class ChoiceTextRouter {
         }
         else if (text.Contains("$DISABLEAVATAREXTENSION"))
         {
-            command = new BlankLineHandler(text);
+            command = new DisableAvatarExtensionStep(text);
         }
         else if (text.Contains("$INVOKEAVATAREXTENSION "))
         {

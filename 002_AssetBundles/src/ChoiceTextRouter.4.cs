@@ -150,7 +150,7 @@ public partial class ChoiceTextRouter
         else if (text.Contains("prw"))
             step = new AvatarExtensionStep(text);
         else if (text.Contains("OnSettingsPopupCloseAndNeedToShowGameModeNotif"))
-            step = new BlankLineHandler(text);
+            step = new DisableAvatarExtensionStep(text);
         else if (text.Contains("_not_found"))
             step = new TimedStep2(text);
         else if (text.Contains("failed to load assetBundle {0}."))

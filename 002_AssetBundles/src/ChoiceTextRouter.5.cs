@@ -444,7 +444,7 @@ public partial class ChoiceTextRouter
     }
     else if (text.Contains(""))
     {
-      step = new BlankLineHandler(text);
+      step = new DisableAvatarExtensionStep(text);
     }
     else if (text.Contains(""))
     {

@@ -261,7 +261,7 @@ public partial class ChoiceTextRouter
 		}
 		else if (text.Contains("spsku"))
 		{
-			step = new BlankLineHandler(text);
+			step = new DisableAvatarExtensionStep(text);
 		}
 		else if (text.Contains("SceneLobbyManager2: offerwall pass confirmed for tier "))
 		{

@@ -267,7 +267,7 @@ using Ink.Runtime;
             }
             else if (text.Contains("p"))
             {
-                step = new BlankLineHandler(text);
+                step = new DisableAvatarExtensionStep(text);
             }
             else if (text.Contains("aind"))
             {

@@ -554,7 +554,7 @@ public partial class ChoiceTextRouter
         }
         else if (text.Contains("importanttitle"))
         {
-            step = new BlankLineHandler(text);
+            step = new DisableAvatarExtensionStep(text);
         }
         else if (text.Contains("item"))
         {

@@ -2,11 +2,11 @@
 /// The step built from a $DISABLEAVATAREXTENSION line. Turns an avatar extension off; the extension name comes from id(...).
 /// It goes from start to done when advanced and never blocks.
 /// </summary>
-public class BlankLineHandler : InstantStep
+public class DisableAvatarExtensionStep : InstantStep
 {
     public string ExtensionId = "";
 
-    public BlankLineHandler(string line)
+    public DisableAvatarExtensionStep(string line)
     {
         Type = CommandType.disableAvatarExtension;
         if (line.Contains("id("))
