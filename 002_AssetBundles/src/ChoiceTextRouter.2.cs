@@ -558,7 +558,7 @@ public partial class ChoiceTextRouter {
         }
         else if (text.Contains("$SETFADERFX"))
         {
-            command = new BlankMarkHandler(text);
+            command = new SetFaderFxStep(text);
         }
         else if (text.Contains("$REMOVESUPERMAPPING"))
         {

@@ -321,7 +321,7 @@ public partial class ChoiceTextRouter {
         } else if (line.Contains("OnPopupStoryRestartManagerRestartChapter")) {
             step = new IndexStep(line);
         } else if (line.Contains("YYY")) {
-            step = new BlankMarkHandler(line);
+            step = new SetFaderFxStep(line);
         } else if (line.Contains("CLIENT.AVATAR.OVERLAY")) {
             step = new IdStep2(line);
         } else {

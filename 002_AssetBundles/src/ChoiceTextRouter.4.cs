@@ -312,7 +312,7 @@ public partial class ChoiceTextRouter
         else if (text.Contains("timeoutwarning"))
             step = new IndexStep(text);
         else if (text.Contains("$FADEMUS"))
-            step = new BlankMarkHandler(text);
+            step = new SetFaderFxStep(text);
         else if (text.Contains("OnBackendCollectDailyReturnRewardsSuccess"))
             step = new IdStep2(text);
         else

@@ -752,7 +752,7 @@ public partial class ChoiceTextRouter
     }
     else if (text.Contains(""))
     {
-      step = new BlankMarkHandler(text);
+      step = new SetFaderFxStep(text);
     }
     else if (text.Contains("≡"))
     {

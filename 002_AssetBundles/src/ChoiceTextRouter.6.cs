@@ -575,7 +575,7 @@ public partial class ChoiceTextRouter
 		}
 		else if (text.Contains("stored theme parked"))
 		{
-			step = new BlankMarkHandler(text);
+			step = new SetFaderFxStep(text);
 		}
 		else if (text.Contains(""))
 		{

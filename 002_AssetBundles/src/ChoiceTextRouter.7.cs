@@ -583,7 +583,7 @@ using Ink.Runtime;
             }
             else if (text.Contains("ontitle"))
             {
-                step = new BlankMarkHandler(text);
+                step = new SetFaderFxStep(text);
             }
             else if (text.Contains("Snapshots/"))
             {

@@ -873,7 +873,7 @@ public partial class ChoiceTextRouter
         }
         else if (text.Contains("OnStoryChoiceClick"))
         {
-            step = new BlankMarkHandler(text);
+            step = new SetFaderFxStep(text);
         }
         else if (text.Contains("loungelockedinfo"))
         {

@@ -2,11 +2,11 @@
 /// The step built from a $SETFADERFX line. Sets the fader effect; its name comes from id(...).
 /// It goes from start to done when advanced and never blocks.
 /// </summary>
-public class BlankMarkHandler : InstantStep
+public class SetFaderFxStep : InstantStep
 {
     public string EffectId = "";
 
-    public BlankMarkHandler(string line)
+    public SetFaderFxStep(string line)
     {
         Type = CommandType.setFaderFx;
         if (line.Contains("id("))
