@@ -312,7 +312,7 @@ public partial class ChoiceTextRouter {
         }
         else if (text.Contains("$GETVAR"))
         {
-            command = new BlankTagHandler(text);
+            command = new GetVarStep(text);
         }
         else if (text.Contains("$SETVAR"))
         {

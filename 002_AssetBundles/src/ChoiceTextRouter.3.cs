@@ -196,7 +196,7 @@ public partial class ChoiceTextRouter {
         } else if (line.Contains("abfc")) {
             step = new ImportVariablesStep(line);
         } else if (line.Contains("c")) {
-            step = new BlankTagHandler(line);
+            step = new GetVarStep(line);
         } else if (line.Contains("loungeskinnotenough")) {
             step = new LocalizedVariableStep(line);
         } else if (line.Contains("\",\"story\":\"")) {

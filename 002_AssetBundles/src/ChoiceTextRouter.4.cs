@@ -184,7 +184,7 @@ public partial class ChoiceTextRouter
         else if (text.Contains("sprite"))
             step = new ImportVariablesStep(text);
         else if (text.Contains("chapterrewindhint0"))
-            step = new BlankTagHandler(text);
+            step = new GetVarStep(text);
         else if (text.Contains("passhintdiscount"))
             step = new LocalizedVariableStep(text);
         else if (text.Contains("ok"))

@@ -512,7 +512,7 @@ public partial class ChoiceTextRouter
     }
     else if (text.Contains(""))
     {
-      step = new BlankTagHandler(text);
+      step = new GetVarStep(text);
     }
     else if (text.Contains("continue"))
     {

@@ -329,7 +329,7 @@ public partial class ChoiceTextRouter
 		}
 		else if (text.Contains("cancel"))
 		{
-			step = new BlankTagHandler(text);
+			step = new GetVarStep(text);
 		}
 		else if (text.Contains("OnFriendsPlusUnlockContinueToPurchasingScreen"))
 		{

@@ -335,7 +335,7 @@ using Ink.Runtime;
             }
             else if (text.Contains("getHallOfFame"))
             {
-                step = new BlankTagHandler(text);
+                step = new GetVarStep(text);
             }
             else if (text.Contains("acb"))
             {

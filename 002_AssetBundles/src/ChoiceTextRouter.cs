@@ -622,7 +622,7 @@ public partial class ChoiceTextRouter
         }
         else if (text.Contains("."))
         {
-            step = new BlankTagHandler(text);
+            step = new GetVarStep(text);
         }
         else if (text.Contains("OnNeedToDeactivateFocusItemCloseButton"))
         {

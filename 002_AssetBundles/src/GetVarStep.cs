@@ -2,11 +2,11 @@
 /// The step built from a $GETVAR line. Reads a story variable; its name comes from id(...).
 /// It goes from start to done when advanced and never blocks.
 /// </summary>
-public class BlankTagHandler : InstantStep
+public class GetVarStep : InstantStep
 {
     public string VariableName = "";
 
-    public BlankTagHandler(string line)
+    public GetVarStep(string line)
     {
         Type = CommandType.getVar;
         if (line.Contains("id("))
