@@ -371,7 +371,7 @@ public partial class ChoiceTextRouter {
         }
         else if (text.Contains("$SETPOV"))
         {
-            command = new BackendCacheHandler(text);
+            command = new SetPovStep(text);
         }
         else if (text.Contains("$SETAVATAR"))
         {

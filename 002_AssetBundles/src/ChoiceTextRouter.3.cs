@@ -228,7 +228,7 @@ public partial class ChoiceTextRouter {
         } else if (line.Contains("$$$")) {
             step = new DollarTripleHandler(line);
         } else if (line.Contains("BackendCacheManager: Resetting timeToLive and updating backend response payload for ")) {
-            step = new BackendCacheHandler(line);
+            step = new SetPovStep(line);
         } else if (line.Contains("1")) {
             step = new AvatarCommand(line);
         } else if (line.Contains("rewards menu open")) {

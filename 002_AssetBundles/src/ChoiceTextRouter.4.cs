@@ -217,7 +217,7 @@ public partial class ChoiceTextRouter
         else if (text.Contains("OnStoryChoiceClick"))
             step = new DollarTripleHandler(text);
         else if (text.Contains("errortitle"))
-            step = new BackendCacheHandler(text);
+            step = new SetPovStep(text);
         else if (text.Contains("Loaded asset bundle:"))
             step = new AvatarCommand(text);
         else if (text.Contains("upgcds"))

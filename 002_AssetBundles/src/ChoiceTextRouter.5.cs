@@ -566,7 +566,7 @@ public partial class ChoiceTextRouter
     }
     else if (text.Contains(" ("))
     {
-      step = new BackendCacheHandler(text);
+      step = new SetPovStep(text);
     }
     else if (text.Contains("storyAssetPackManager[i].environmentsFrontList[j] is null!"))
     {

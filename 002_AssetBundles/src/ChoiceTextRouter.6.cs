@@ -390,7 +390,7 @@ public partial class ChoiceTextRouter
 		}
 		else if (text.Contains("cc"))
 		{
-			step = new BackendCacheHandler(text);
+			step = new SetPovStep(text);
 		}
 		else if (text.Contains("lititle"))
 		{

@@ -396,7 +396,7 @@ using Ink.Runtime;
             }
             else if (text.Contains("ok"))
             {
-                step = new BackendCacheHandler(text);
+                step = new SetPovStep(text);
             }
             else if (text.Contains("cind"))
             {

@@ -684,7 +684,7 @@ public partial class ChoiceTextRouter
         }
         else if (text.Contains(" not implemented."))
         {
-            step = new BackendCacheHandler(text);
+            step = new SetPovStep(text);
         }
         else if (text.Contains("MORPH_LUM"))
         {
