@@ -470,7 +470,7 @@ public partial class ChoiceTextRouter {
         }
         else if (text.Contains("$NPCPROPENABLE"))
         {
-            command = new AppOpenAttributionHandler(text);
+            command = new NpcPropEnableStep(text);
         }
         else if (text.Contains("$NPCPROPDISABLE"))
         {

@@ -277,7 +277,7 @@ public partial class ChoiceTextRouter {
         } else if (line.Contains("overlay")) {
             step = new AvatarSetupStep(line);
         } else if (line.Contains("onAppOpenAttribution")) {
-            step = new AppOpenAttributionHandler(line);
+            step = new NpcPropEnableStep(line);
         } else if (line.Contains("loungeopenwardrobe")) {
             step = new IdStep(line);
         } else if (line.Contains("x")) {

@@ -268,7 +268,7 @@ public partial class ChoiceTextRouter
         else if (text.Contains(">"))
             step = new AvatarSetupStep(text);
         else if (text.Contains("Bundles"))
-            step = new AppOpenAttributionHandler(text);
+            step = new NpcPropEnableStep(text);
         else if (text.Contains("$"))
             step = new IdStep(text);
         else if (text.Contains("OnPopupStoryRestartManagerRestartChapter"))

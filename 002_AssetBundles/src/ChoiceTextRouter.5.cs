@@ -664,7 +664,7 @@ public partial class ChoiceTextRouter
     }
     else if (text.Contains(""))
     {
-      step = new AppOpenAttributionHandler(text);
+      step = new NpcPropEnableStep(text);
     }
     else if (text.Contains("XXX"))
     {

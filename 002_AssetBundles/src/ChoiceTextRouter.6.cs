@@ -487,7 +487,7 @@ public partial class ChoiceTextRouter
 		}
 		else if (text.Contains("XXX"))
 		{
-			step = new AppOpenAttributionHandler(text);
+			step = new NpcPropEnableStep(text);
 		}
 		else if (text.Contains(" (skipped "))
 		{

@@ -495,7 +495,7 @@ using Ink.Runtime;
             }
             else if (text.Contains("abpd3"))
             {
-                step = new AppOpenAttributionHandler(text);
+                step = new NpcPropEnableStep(text);
             }
             else if (text.Contains("OnNeedToShowNoMoreEnergyPopup"))
             {

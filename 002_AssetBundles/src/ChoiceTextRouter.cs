@@ -785,7 +785,7 @@ public partial class ChoiceTextRouter
         }
         else if (text.Contains("video"))
         {
-            step = new AppOpenAttributionHandler(text);
+            step = new NpcPropEnableStep(text);
         }
         else if (text.Contains("App was minimized"))
         {

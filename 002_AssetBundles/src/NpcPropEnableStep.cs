@@ -4,11 +4,11 @@ using System.Collections.Generic;
 /// The step built from a $NPCPROPENABLE line. Shows NPC props; the prop ids come from id(...).
 /// It goes from start to done when advanced and never blocks.
 /// </summary>
-public class AppOpenAttributionHandler : InstantStep
+public class NpcPropEnableStep : InstantStep
 {
     public List<string> PropIds = new List<string>();
 
-    public AppOpenAttributionHandler(string line)
+    public NpcPropEnableStep(string line)
     {
         Type = CommandType.npcPropEnable;
         if (line.Contains("id("))
