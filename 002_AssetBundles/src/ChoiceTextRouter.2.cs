@@ -340,7 +340,7 @@ public partial class ChoiceTextRouter {
         }
         else if (text.Contains("$SKINCHECKPOINTEND"))
         {
-            command = new CopyUidButtonHandler(text);
+            command = new SkinCheckpointEndStep(text);
         }
         else if (text.Contains("$ADDMAPPINGINFO"))
         {

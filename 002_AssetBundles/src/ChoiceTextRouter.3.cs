@@ -210,7 +210,7 @@ public partial class ChoiceTextRouter {
         } else if (line.Contains("timeoutwarning")) {
             step = new CheckpointStep(line);
         } else if (line.Contains("copyuidbtn")) {
-            step = new CopyUidButtonHandler(line);
+            step = new SkinCheckpointEndStep(line);
         } else if (line.Contains("")) {
             // Both paths build an AvatarMappingStep. The extra marker only decides whether the
             // fixed suffix is appended to the text handed to it.

@@ -198,7 +198,7 @@ public partial class ChoiceTextRouter
         else if (text.Contains("layervideo"))
             step = new CheckpointStep(text);
         else if (text.Contains("aby"))
-            step = new CopyUidButtonHandler(text);
+            step = new SkinCheckpointEndStep(text);
         else if (text.Contains("EnvironmentsPivot"))
         {
             // An "s" is appended to the text before it is passed on only when the text also

@@ -540,7 +540,7 @@ public partial class ChoiceTextRouter
     }
     else if (text.Contains("OnRewardsItemClose"))
     {
-      step = new CopyUidButtonHandler(text);
+      step = new SkinCheckpointEndStep(text);
     }
     else if (text.Contains("energyhinttitle"))
     {

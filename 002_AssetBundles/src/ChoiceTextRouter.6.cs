@@ -357,7 +357,7 @@ public partial class ChoiceTextRouter
 		}
 		else if (text.Contains("no"))
 		{
-			step = new CopyUidButtonHandler(text);
+			step = new SkinCheckpointEndStep(text);
 		}
 		else if (text.Contains("OnBackendGetUserSketchesSuccess"))
 		{

@@ -363,7 +363,7 @@ using Ink.Runtime;
             }
             else if (text.Contains("ok"))
             {
-                step = new CopyUidButtonHandler(text);
+                step = new SkinCheckpointEndStep(text);
             }
             else if (text.Contains("snap"))
             {

@@ -650,7 +650,7 @@ public partial class ChoiceTextRouter
         }
         else if (text.Contains("lg"))
         {
-            step = new CopyUidButtonHandler(text);
+            step = new SkinCheckpointEndStep(text);
         }
         else if (text.Contains("{percent}"))
         {

@@ -2,11 +2,11 @@
 /// The step built from a $SKINCHECKPOINTEND line. Closes a skin checkpoint section; the checkpoint id comes from id(...).
 /// It goes from start to done when advanced and never blocks.
 /// </summary>
-public class CopyUidButtonHandler : InstantStep
+public class SkinCheckpointEndStep : InstantStep
 {
     public string CheckpointId = "";
 
-    public CopyUidButtonHandler(string line)
+    public SkinCheckpointEndStep(string line)
     {
         Type = CommandType.skinCheckpointEnd;
         if (line.Contains("id("))
