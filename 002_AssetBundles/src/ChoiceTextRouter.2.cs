@@ -367,7 +367,7 @@ public partial class ChoiceTextRouter {
         }
         else if (text.Contains("$IMPORTSETTINGS"))
         {
-            command = new DollarTripleHandler(text);
+            command = new ImportSettingsStep(text);
         }
         else if (text.Contains("$SETPOV"))
         {

@@ -226,7 +226,7 @@ public partial class ChoiceTextRouter {
         } else if (line.Contains(" ")) {
             step = new RandomIntStep(line);
         } else if (line.Contains("$$$")) {
-            step = new DollarTripleHandler(line);
+            step = new ImportSettingsStep(line);
         } else if (line.Contains("BackendCacheManager: Resetting timeToLive and updating backend response payload for ")) {
             step = new SetPovStep(line);
         } else if (line.Contains("1")) {

@@ -215,7 +215,7 @@ public partial class ChoiceTextRouter
         else if (text.Contains("?subject="))
             step = new RandomIntStep(text);
         else if (text.Contains("OnStoryChoiceClick"))
-            step = new DollarTripleHandler(text);
+            step = new ImportSettingsStep(text);
         else if (text.Contains("errortitle"))
             step = new SetPovStep(text);
         else if (text.Contains("Loaded asset bundle:"))

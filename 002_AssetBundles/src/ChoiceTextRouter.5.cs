@@ -562,7 +562,7 @@ public partial class ChoiceTextRouter
     }
     else if (text.Contains("StorySaveBody.SetAvatarIndexAutoSuffix(), unsupported wardrobe index:"))
     {
-      step = new DollarTripleHandler(text);
+      step = new ImportSettingsStep(text);
     }
     else if (text.Contains(" ("))
     {

@@ -386,7 +386,7 @@ public partial class ChoiceTextRouter
 		}
 		else if (text.Contains(""))
 		{
-			step = new DollarTripleHandler(text);
+			step = new ImportSettingsStep(text);
 		}
 		else if (text.Contains("cc"))
 		{

@@ -392,7 +392,7 @@ using Ink.Runtime;
             }
             else if (text.Contains("Ψ"))
             {
-                step = new DollarTripleHandler(text);
+                step = new ImportSettingsStep(text);
             }
             else if (text.Contains("ok"))
             {

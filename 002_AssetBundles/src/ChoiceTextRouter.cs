@@ -680,7 +680,7 @@ public partial class ChoiceTextRouter
         }
         else if (text.Contains("unsynced"))
         {
-            step = new DollarTripleHandler(text);
+            step = new ImportSettingsStep(text);
         }
         else if (text.Contains(" not implemented."))
         {

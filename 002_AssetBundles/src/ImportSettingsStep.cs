@@ -2,11 +2,11 @@
 /// The step built from a $IMPORTSETTINGS line. Imports settings from another story; the source id comes from id(...).
 /// It goes from start to done when advanced and never blocks.
 /// </summary>
-public class DollarTripleHandler : InstantStep
+public class ImportSettingsStep : InstantStep
 {
     public string SourceId = "";
 
-    public DollarTripleHandler(string line)
+    public ImportSettingsStep(string line)
     {
         Type = CommandType.importSettings;
         if (line.Contains("id("))
