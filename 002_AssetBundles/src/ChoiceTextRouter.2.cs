@@ -434,7 +434,7 @@ public partial class ChoiceTextRouter {
         }
         else if (text.Contains("$PREPAREVIDEO"))
         {
-            command = new LobbySearchStep(text);
+            command = new PrepareVideoStep(text);
         }
         else if (text.Contains("$USEANIMV2"))
         {

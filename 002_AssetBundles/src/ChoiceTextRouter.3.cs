@@ -259,7 +259,7 @@ public partial class ChoiceTextRouter {
         } else if (line.Contains("<lowercase><nobr><color=#95B8C8DD>")) {
             step = new StepTracker(line);
         } else if (line.Contains("OnBackendPassResourcesChangedType0")) {
-            step = new LobbySearchStep(line);
+            step = new PrepareVideoStep(line);
         } else if (line.Contains("fog")) {
             step = new AnimationV2Task(line);
         } else if (line.Contains("(")) {

@@ -250,7 +250,7 @@ public partial class ChoiceTextRouter
         else if (text.Contains("_TVDotsBlend"))
             step = new StepTracker(text);
         else if (text.Contains("OnPromoCodeConsumeException"))
-            step = new LobbySearchStep(text);
+            step = new PrepareVideoStep(text);
         else if (text.Contains("id="))
             step = new AnimationV2Task(text);
         else if (text.Contains("YYY"))

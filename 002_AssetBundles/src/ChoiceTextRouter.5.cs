@@ -628,7 +628,7 @@ public partial class ChoiceTextRouter
     }
     else if (text.Contains("ok"))
     {
-      step = new LobbySearchStep(text);
+      step = new PrepareVideoStep(text);
     }
     else if (text.Contains("s"))
     {

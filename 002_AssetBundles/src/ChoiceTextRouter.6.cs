@@ -451,7 +451,7 @@ public partial class ChoiceTextRouter
 		}
 		else if (text.Contains(", "))
 		{
-			step = new LobbySearchStep(text);
+			step = new PrepareVideoStep(text);
 		}
 		else if (text.Contains(","))
 		{

@@ -459,7 +459,7 @@ using Ink.Runtime;
             }
             else if (text.Contains("cardoptionssendasgift"))
             {
-                step = new LobbySearchStep(text);
+                step = new PrepareVideoStep(text);
             }
             else if (text.Contains("Open Web"))
             {

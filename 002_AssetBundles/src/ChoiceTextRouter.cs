@@ -747,7 +747,7 @@ public partial class ChoiceTextRouter
         }
         else if (text.Contains("lobbysearchbutton"))
         {
-            step = new LobbySearchStep(text);
+            step = new PrepareVideoStep(text);
         }
         else if (text.Contains("t"))
         {
