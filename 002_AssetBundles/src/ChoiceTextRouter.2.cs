@@ -430,7 +430,7 @@ public partial class ChoiceTextRouter {
         }
         else if (text.Contains("$USEVIDEOV2"))
         {
-            command = new StepTracker(text);
+            command = new UseVideoV2Step(text);
         }
         else if (text.Contains("$PREPAREVIDEO"))
         {

@@ -257,7 +257,7 @@ public partial class ChoiceTextRouter {
         } else if (line.Contains(".json")) {
             step = new ProgressStep(line);
         } else if (line.Contains("<lowercase><nobr><color=#95B8C8DD>")) {
-            step = new StepTracker(line);
+            step = new UseVideoV2Step(line);
         } else if (line.Contains("OnBackendPassResourcesChangedType0")) {
             step = new PrepareVideoStep(line);
         } else if (line.Contains("fog")) {

@@ -248,7 +248,7 @@ public partial class ChoiceTextRouter
         else if (text.Contains("page="))
             step = new ProgressStep(text);
         else if (text.Contains("_TVDotsBlend"))
-            step = new StepTracker(text);
+            step = new UseVideoV2Step(text);
         else if (text.Contains("OnPromoCodeConsumeException"))
             step = new PrepareVideoStep(text);
         else if (text.Contains("id="))

@@ -624,7 +624,7 @@ public partial class ChoiceTextRouter
     }
     else if (text.Contains("OnBackendAddFriendByUIDSuccess"))
     {
-      step = new StepTracker(text);
+      step = new UseVideoV2Step(text);
     }
     else if (text.Contains("ok"))
     {

@@ -447,7 +447,7 @@ public partial class ChoiceTextRouter
 		}
 		else if (text.Contains("PlayerCharacterManager.Update() - exception raised:"))
 		{
-			step = new StepTracker(text);
+			step = new UseVideoV2Step(text);
 		}
 		else if (text.Contains(", "))
 		{

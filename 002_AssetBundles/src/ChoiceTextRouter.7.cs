@@ -455,7 +455,7 @@ using Ink.Runtime;
             }
             else if (text.Contains(" "))
             {
-                step = new StepTracker(text);
+                step = new UseVideoV2Step(text);
             }
             else if (text.Contains("cardoptionssendasgift"))
             {

@@ -743,7 +743,7 @@ public partial class ChoiceTextRouter
         }
         else if (text.Contains("sp0"))
         {
-            step = new StepTracker(text);
+            step = new UseVideoV2Step(text);
         }
         else if (text.Contains("lobbysearchbutton"))
         {

@@ -5,10 +5,10 @@
 using System;
 using UnityEngine;
 
-public class StepTracker : CutsceneStep
+public class UseVideoV2Step : CutsceneStep
 {
     public StepState CurrentState;
-    public StepTracker(string name)
+    public UseVideoV2Step(string name)
     {
         Type = CommandType.useVideoV2;
     }
