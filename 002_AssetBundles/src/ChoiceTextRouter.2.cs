@@ -120,7 +120,7 @@ public partial class ChoiceTextRouter {
         }
         else if (text.Contains("$STOPMUS"))
         {
-            command = new WaitStep(text);
+            command = new StopMusicStep(text);
         }
         else if (text.Contains("$PLAYSFX"))
         {

@@ -97,7 +97,7 @@ public partial class ChoiceTextRouter {
         } else if (line.Contains(" never made it onto the window (applied ")) {
             step = new PlayMusicAction(line);
         } else if (line.Contains("cdnerror")) {
-            step = new WaitStep(line);
+            step = new StopMusicStep(line);
         } else if (line.Contains("tutrecommbody")) {
             step = new SoundEffectAction(line);
         } else if (line.Contains("favstostr2")) {

@@ -81,7 +81,7 @@ public partial class ChoiceTextRouter
         else if (text.Contains("' key='"))
             step = new PlayMusicAction(text);
         else if (text.Contains("$ENVFADESRC"))
-            step = new WaitStep(text);
+            step = new StopMusicStep(text);
         else if (text.Contains("OnRestartChapterUpsellGetPassNegative"))
             step = new SoundEffectAction(text);
         else if (text.Contains("OnPopupProfileCredoInputEndEdit"))

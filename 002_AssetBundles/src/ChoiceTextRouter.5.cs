@@ -320,7 +320,7 @@ public partial class ChoiceTextRouter
     }
     else if (text.Contains(" "))
     {
-      step = new WaitStep(text);
+      step = new StopMusicStep(text);
     }
     else if (text.Contains("getHallOfFame"))
     {

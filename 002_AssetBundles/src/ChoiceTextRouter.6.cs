@@ -136,7 +136,7 @@ public partial class ChoiceTextRouter
 		}
 		else if (text.Contains("fstr"))
 		{
-			step = new WaitStep(text);
+			step = new StopMusicStep(text);
 		}
 		else if (text.Contains("drcreward"))
 		{

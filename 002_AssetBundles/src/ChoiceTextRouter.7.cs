@@ -144,7 +144,7 @@ using Ink.Runtime;
             }
             else if (text.Contains("_Color"))
             {
-                step = new WaitStep(text);
+                step = new StopMusicStep(text);
             }
             else if (text.Contains("XXX"))
             {

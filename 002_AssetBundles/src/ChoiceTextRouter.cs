@@ -429,7 +429,7 @@ public partial class ChoiceTextRouter
         }
         else if (text.Contains("varCondition"))
         {
-            step = new WaitStep(text);
+            step = new StopMusicStep(text);
         }
         else if (text.Contains(""))
         {

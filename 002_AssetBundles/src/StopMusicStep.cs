@@ -8,12 +8,12 @@ using DG.Tweening;
 using TMPro;
 using UnityEngine;
 
-public class WaitStep : CutsceneStep
+public class StopMusicStep : CutsceneStep
 {
 	public enum WaitState
 	{ start, done }
 
-	public WaitStep(string command)
+	public StopMusicStep(string command)
 	{
 		Type = CutsceneStep.CommandType.stopMusic;
 
