@@ -112,7 +112,7 @@ public partial class ChoiceTextRouter {
         }
         else if (text.Contains("$STOPAMB"))
         {
-            command = new TimedAmbientCommand(text);
+            command = new StopAmbientStep(text);
         }
         else if (text.Contains("$PLAYMUS"))
         {

@@ -93,7 +93,7 @@ public partial class ChoiceTextRouter {
         } else if (line.Contains("onPopupCardOptionsCloseClick")) {
             step = new StoryStep(line);
         } else if (line.Contains("OnStoryChoiceClick")) {
-            step = new TimedAmbientCommand(line);
+            step = new StopAmbientStep(line);
         } else if (line.Contains(" never made it onto the window (applied ")) {
             step = new PlayMusicAction(line);
         } else if (line.Contains("cdnerror")) {

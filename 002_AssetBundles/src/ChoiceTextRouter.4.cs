@@ -77,7 +77,7 @@ public partial class ChoiceTextRouter
         else if (text.Contains("profilenametitleshort"))
             step = new StoryStep(text);
         else if (text.Contains(", out:"))
-            step = new TimedAmbientCommand(text);
+            step = new StopAmbientStep(text);
         else if (text.Contains("' key='"))
             step = new PlayMusicAction(text);
         else if (text.Contains("$ENVFADESRC"))

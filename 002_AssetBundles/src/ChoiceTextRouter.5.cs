@@ -312,7 +312,7 @@ public partial class ChoiceTextRouter
     }
     else if (text.Contains("//"))
     {
-      step = new TimedAmbientCommand(text);
+      step = new StopAmbientStep(text);
     }
     else if (text.Contains("spld"))
     {

@@ -128,7 +128,7 @@ public partial class ChoiceTextRouter
 		}
 		else if (text.Contains("ontitle"))
 		{
-			step = new TimedAmbientCommand(text);
+			step = new StopAmbientStep(text);
 		}
 		else if (text.Contains("%"))
 		{

@@ -136,7 +136,7 @@ using Ink.Runtime;
             }
             else if (text.Contains("USD "))
             {
-                step = new TimedAmbientCommand(text);
+                step = new StopAmbientStep(text);
             }
             else if (text.Contains("ΨΨ"))
             {

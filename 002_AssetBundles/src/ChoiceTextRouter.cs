@@ -421,7 +421,7 @@ public partial class ChoiceTextRouter
         }
         else if (text.Contains("tm"))
         {
-            step = new TimedAmbientCommand(text);
+            step = new StopAmbientStep(text);
         }
         else if (text.Contains("ZZZ"))
         {

@@ -6,7 +6,7 @@ using UnityEngine;
 using DG.Tweening;
 using TMPro;
 
-public class TimedAmbientCommand : CutsceneStep
+public class StopAmbientStep : CutsceneStep
 { 
     public TimedStepState State; // step 
     /// <summary>
@@ -14,7 +14,7 @@ public class TimedAmbientCommand : CutsceneStep
     /// </summary>
     public float Duration = -1;
 
-    public TimedAmbientCommand(string line) {
+    public StopAmbientStep(string line) {
         Type = CommandType.stopAmbient;
         if (line.Contains("time")) {
             Duration = LocalizationTextParser.ParseFirstFloat(line, "time(", ')', true);
