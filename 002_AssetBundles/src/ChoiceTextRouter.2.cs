@@ -136,7 +136,7 @@ public partial class ChoiceTextRouter {
         }
         else if (text.Contains("$STOPVOICEOVER"))
         {
-            command = new VoiceOverStep(text);
+            command = new StopVoiceOverStep(text);
         }
         else if (text.Contains("$FADEMUS"))
         {

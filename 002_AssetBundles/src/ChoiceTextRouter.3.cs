@@ -105,7 +105,7 @@ public partial class ChoiceTextRouter {
         } else if (line.Contains("UpdateStatsOnOffState")) {
             step = new PlayVoiceOverStep(line);
         } else if (line.Contains("OnFullscreenLiveOfferContinueToCardsVolSaleMenu")) {
-            step = new VoiceOverStep(line);
+            step = new StopVoiceOverStep(line);
         } else if (line.Contains("FF7670")) {
             step = new FadeMusicStep(line);
         } else if (line.Contains("OnSketchThumbnailEditTitle")) {

@@ -89,7 +89,7 @@ public partial class ChoiceTextRouter
         else if (text.Contains(" "))
             step = new PlayVoiceOverStep(text);
         else if (text.Contains("HD"))
-            step = new VoiceOverStep(text);
+            step = new StopVoiceOverStep(text);
         else if (text.Contains("OnPublicProfileThemeDownloadSuccess"))
             step = new FadeMusicStep(text);
         else if (text.Contains("acli20"))

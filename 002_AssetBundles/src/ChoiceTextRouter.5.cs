@@ -336,7 +336,7 @@ public partial class ChoiceTextRouter
     }
     else if (text.Contains(" "))
     {
-      step = new VoiceOverStep(text);
+      step = new StopVoiceOverStep(text);
     }
     else if (text.Contains(""))
     {

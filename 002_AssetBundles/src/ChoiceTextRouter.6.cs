@@ -152,7 +152,7 @@ public partial class ChoiceTextRouter
 		}
 		else if (text.Contains("abpdl"))
 		{
-			step = new VoiceOverStep(text);
+			step = new StopVoiceOverStep(text);
 		}
 		else if (text.Contains("ok"))
 		{

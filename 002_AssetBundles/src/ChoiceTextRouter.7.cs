@@ -160,7 +160,7 @@ using Ink.Runtime;
             }
             else if (text.Contains("ΔΔ"))
             {
-                step = new VoiceOverStep(text);
+                step = new StopVoiceOverStep(text);
             }
             else if (text.Contains("OnVideoLayerPlaybackEndsSoon"))
             {

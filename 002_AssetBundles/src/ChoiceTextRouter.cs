@@ -445,7 +445,7 @@ public partial class ChoiceTextRouter
         }
         else if (text.Contains("0 / "))
         {
-            step = new VoiceOverStep(text);
+            step = new StopVoiceOverStep(text);
         }
         else if (text.Contains("wind"))
         {

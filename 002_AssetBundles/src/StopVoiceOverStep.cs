@@ -2,7 +2,7 @@
 /// Cutscene step that stops voice-over, reading an optional id and delay from its definition text;
 /// it never blocks and finishes once advanced to done.
 /// </summary>
-public class VoiceOverStep : CutsceneStep
+public class StopVoiceOverStep : CutsceneStep
 {
     public enum StepState
     {
@@ -16,7 +16,7 @@ public class VoiceOverStep : CutsceneStep
 
     public float Duration = 1f;
 
-    public VoiceOverStep(string definition)
+    public StopVoiceOverStep(string definition)
     {
         Type = CommandType.stopVoiceOver;
         // Each value keeps its default, an empty id or one second, when its key is absent.
