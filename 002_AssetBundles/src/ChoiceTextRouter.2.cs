@@ -296,7 +296,7 @@ public partial class ChoiceTextRouter {
         }
         else if (text.Contains("UNHIDEAVATARCOMPONENT"))
         {
-            command = new AvatarLoadStep(text);
+            command = new UnhideAvatarComponentStep(text);
         }
         else if (text.Contains("HIDEAVATARCOMPONENT"))
         {

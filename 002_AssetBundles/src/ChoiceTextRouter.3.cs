@@ -188,7 +188,7 @@ public partial class ChoiceTextRouter {
         } else if (line.Contains("anthologycompletetitle")) {
             step = new AddAvatarComponentCommand(line);
         } else if (line.Contains("AvatarNameResolver.Initialize(): could not extract variable:")) {
-            step = new AvatarLoadStep(line);
+            step = new UnhideAvatarComponentStep(line);
         } else if (line.Contains("af_order_id")) {
             step = new HideAvatarComponentCommand(line);
         } else if (line.Contains(" not found.")) {

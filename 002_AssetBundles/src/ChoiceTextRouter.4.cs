@@ -176,7 +176,7 @@ public partial class ChoiceTextRouter
         else if (text.Contains("("))
             step = new AddAvatarComponentCommand(text);
         else if (text.Contains("cdnerror"))
-            step = new AvatarLoadStep(text);
+            step = new UnhideAvatarComponentStep(text);
         else if (text.Contains("progress="))
             step = new HideAvatarComponentCommand(text);
         else if (text.Contains("..."))

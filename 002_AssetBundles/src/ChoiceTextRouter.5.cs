@@ -496,7 +496,7 @@ public partial class ChoiceTextRouter
     }
     else if (text.Contains("XXX"))
     {
-      step = new AvatarLoadStep(text);
+      step = new UnhideAvatarComponentStep(text);
     }
     else if (text.Contains("SceneLobbyManager2.OpenPublicProfile(): AssetsManager.Instance.IsBusy()"))
     {

@@ -313,7 +313,7 @@ public partial class ChoiceTextRouter
 		}
 		else if (text.Contains(": "))
 		{
-			step = new AvatarLoadStep(text);
+			step = new UnhideAvatarComponentStep(text);
 		}
 		else if (text.Contains("p"))
 		{

@@ -319,7 +319,7 @@ using Ink.Runtime;
             }
             else if (text.Contains("unlockNpcSkin"))
             {
-                step = new AvatarLoadStep(text);
+                step = new UnhideAvatarComponentStep(text);
             }
             else if (text.Contains("stat4long"))
             {

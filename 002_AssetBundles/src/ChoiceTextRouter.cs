@@ -606,7 +606,7 @@ public partial class ChoiceTextRouter
         }
         else if (text.Contains("Asset bundle assets destroyed:"))
         {
-            step = new AvatarLoadStep(text);
+            step = new UnhideAvatarComponentStep(text);
         }
         else if (text.Contains("pmterror004"))
         {

@@ -10,7 +10,7 @@ using System.Collections.Generic;
 
 
 
-public class AvatarLoadStep : CutsceneStep
+public class UnhideAvatarComponentStep : CutsceneStep
 {
     public enum LoadPhase
 
@@ -80,7 +80,7 @@ public class AvatarLoadStep : CutsceneStep
 
 
 
-    public AvatarLoadStep(string command)
+    public UnhideAvatarComponentStep(string command)
 
     {
 
