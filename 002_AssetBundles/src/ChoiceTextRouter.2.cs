@@ -288,7 +288,7 @@ public partial class ChoiceTextRouter {
         }
         else if (text.Contains("REMOVEAVATARCOMPONENT"))
         {
-            command = new AvatarOutfitStep(text);
+            command = new RemoveAvatarComponentStep(text);
         }
         else if (text.Contains("ADDAVATARCOMPONENT"))
         {

@@ -184,7 +184,7 @@ public partial class ChoiceTextRouter {
         } else if (line.Contains(" ")) {
             step = new BlankChoiceStep(line);
         } else if (line.Contains("ProfileItem2.OnProfileThemePreviewsEndReached(): the list reached its last loaded row, preview part ")) {
-            step = new AvatarOutfitStep(line);
+            step = new RemoveAvatarComponentStep(line);
         } else if (line.Contains("anthologycompletetitle")) {
             step = new AddAvatarComponentCommand(line);
         } else if (line.Contains("AvatarNameResolver.Initialize(): could not extract variable:")) {

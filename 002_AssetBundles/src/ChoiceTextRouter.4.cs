@@ -172,7 +172,7 @@ public partial class ChoiceTextRouter
         else if (text.Contains("hdr"))
             step = new BlankChoiceStep(text);
         else if (text.Contains("rain"))
-            step = new AvatarOutfitStep(text);
+            step = new RemoveAvatarComponentStep(text);
         else if (text.Contains("("))
             step = new AddAvatarComponentCommand(text);
         else if (text.Contains("cdnerror"))

@@ -488,7 +488,7 @@ public partial class ChoiceTextRouter
     }
     else if (text.Contains("OnBackendInitiateSteamTransactionFailed"))
     {
-      step = new AvatarOutfitStep(text);
+      step = new RemoveAvatarComponentStep(text);
     }
     else if (text.Contains(""))
     {

@@ -305,7 +305,7 @@ public partial class ChoiceTextRouter
 		}
 		else if (text.Contains("rewardtitle"))
 		{
-			step = new AvatarOutfitStep(text);
+			step = new RemoveAvatarComponentStep(text);
 		}
 		else if (text.Contains("ok"))
 		{

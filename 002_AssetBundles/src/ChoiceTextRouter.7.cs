@@ -311,7 +311,7 @@ using Ink.Runtime;
             }
             else if (text.Contains("\n"))
             {
-                step = new AvatarOutfitStep(text);
+                step = new RemoveAvatarComponentStep(text);
             }
             else if (text.Contains("sph"))
             {

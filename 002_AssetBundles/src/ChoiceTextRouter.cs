@@ -598,7 +598,7 @@ public partial class ChoiceTextRouter
         }
         else if (text.Contains(""))
         {
-            step = new AvatarOutfitStep(text);
+            step = new RemoveAvatarComponentStep(text);
         }
         else if (text.Contains("<space=-0.1em><voffset=0.035em>"))
         {

@@ -6,7 +6,7 @@
 using System;
 using CommandType = CutsceneStep.CommandType;
 
-public class AvatarOutfitStep : CutsceneStep{
+public class RemoveAvatarComponentStep : CutsceneStep{
 	public enum State {
 		start,
 		done
@@ -20,7 +20,7 @@ public class AvatarOutfitStep : CutsceneStep{
 	public string Trinket = "";
 	public string Overlay = "";
 	
-	public AvatarOutfitStep(string command){
+	public RemoveAvatarComponentStep(string command){
 		Type = CommandType.removeAvatarComponent;
 
 		Clothes = LocalizationTextParser.ExtractValueAfter(command, "clothes(", ')', true);
