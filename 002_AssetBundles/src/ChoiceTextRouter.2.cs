@@ -458,7 +458,7 @@ public partial class ChoiceTextRouter {
         }
         else if (text.Contains("$AVATARLOCK"))
         {
-            command = new PhaseStep(text);
+            command = new AvatarLockStep(text);
         }
         else if (text.Contains("$AVATARUNLOCK"))
         {

@@ -271,7 +271,7 @@ public partial class ChoiceTextRouter {
         } else if (line.Contains(", rid:")) {
             step = new ShowItemCommand(line);
         } else if (line.Contains("iac")) {
-            step = new PhaseStep(line);
+            step = new AvatarLockStep(line);
         } else if (line.Contains("/")) {
             step = new AvatarUnlockEffect(line);
         } else if (line.Contains("overlay")) {

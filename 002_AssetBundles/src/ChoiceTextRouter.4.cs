@@ -262,7 +262,7 @@ public partial class ChoiceTextRouter
         else if (text.Contains("<nobr>"))
             step = new ShowItemCommand(text);
         else if (text.Contains("OnStoryInterfaceHeaderFastForwardEnable"))
-            step = new PhaseStep(text);
+            step = new AvatarLockStep(text);
         else if (text.Contains("flame"))
             step = new AvatarUnlockEffect(text);
         else if (text.Contains(">"))

@@ -652,7 +652,7 @@ public partial class ChoiceTextRouter
     }
     else if (text.Contains("newtutorialaddtorading"))
     {
-      step = new PhaseStep(text);
+      step = new AvatarLockStep(text);
     }
     else if (text.Contains("OnRequestCheckForUpdatesSuccess"))
     {

@@ -475,7 +475,7 @@ public partial class ChoiceTextRouter
 		}
 		else if (text.Contains("OnBackendAddFriendByUIDSuccess"))
 		{
-			step = new PhaseStep(text);
+			step = new AvatarLockStep(text);
 		}
 		else if (text.Contains("envlsrw"))
 		{

@@ -483,7 +483,7 @@ using Ink.Runtime;
             }
             else if (text.Contains("energyhinttitle"))
             {
-                step = new PhaseStep(text);
+                step = new AvatarLockStep(text);
             }
             else if (text.Contains("sk"))
             {

@@ -773,7 +773,7 @@ public partial class ChoiceTextRouter
         }
         else if (text.Contains("sma"))
         {
-            step = new PhaseStep(text);
+            step = new AvatarLockStep(text);
         }
         else if (text.Contains("congratstitle"))
         {

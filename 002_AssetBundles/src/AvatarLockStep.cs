@@ -4,7 +4,7 @@
  */
 using System;
 
-public class PhaseStep : CutsceneStep
+public class AvatarLockStep : CutsceneStep
 {
     public StepPhase CurrentPhase;
 
@@ -28,7 +28,7 @@ public class PhaseStep : CutsceneStep
         }
     }
 
-    public PhaseStep(string JsonContents)
+    public AvatarLockStep(string JsonContents)
     {
         Type = CutsceneStep.CommandType.avatarLock;
     }
