@@ -320,7 +320,7 @@ public partial class ChoiceTextRouter {
         }
         else if (text.Contains("$HASAVATARCOMPONENT"))
         {
-            command = new StateCondition(text);
+            command = new HasAvatarComponentStep(text);
         }
         else if (text.Contains("$CHOICEEXECUTED"))
         {

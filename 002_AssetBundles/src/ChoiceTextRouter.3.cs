@@ -200,7 +200,7 @@ public partial class ChoiceTextRouter {
         } else if (line.Contains("loungeskinnotenough")) {
             step = new LocalizedVariableStep(line);
         } else if (line.Contains("\",\"story\":\"")) {
-            step = new StateCondition(line);
+            step = new HasAvatarComponentStep(line);
         } else if (line.Contains("XXX")) {
             step = new ChoiceExecutedCommand(line);
         } else if (line.Contains("")) {

@@ -188,7 +188,7 @@ public partial class ChoiceTextRouter
         else if (text.Contains("passhintdiscount"))
             step = new LocalizedVariableStep(text);
         else if (text.Contains("ok"))
-            step = new StateCondition(text);
+            step = new HasAvatarComponentStep(text);
         else if (text.Contains("/"))
             step = new ChoiceExecutedCommand(text);
         else if (text.Contains("splash"))

@@ -520,7 +520,7 @@ public partial class ChoiceTextRouter
     }
     else if (text.Contains("</i>"))
     {
-      step = new StateCondition(text);
+      step = new HasAvatarComponentStep(text);
     }
     else if (text.Contains("..."))
     {

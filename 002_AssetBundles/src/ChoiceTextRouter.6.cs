@@ -337,7 +337,7 @@ public partial class ChoiceTextRouter
 		}
 		else if (text.Contains("ok"))
 		{
-			step = new StateCondition(text);
+			step = new HasAvatarComponentStep(text);
 		}
 		else if (text.Contains("find2"))
 		{

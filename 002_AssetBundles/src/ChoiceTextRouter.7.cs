@@ -343,7 +343,7 @@ using Ink.Runtime;
             }
             else if (text.Contains("PurchaseManagerSteam.StartPurchase(): Start purchase "))
             {
-                step = new StateCondition(text);
+                step = new HasAvatarComponentStep(text);
             }
             else if (text.Contains("ERROR: ChoiceExtendedManager.InputDataIsValid() - choices count is greater than assetList count."))
             {

@@ -630,7 +630,7 @@ public partial class ChoiceTextRouter
         }
         else if (text.Contains("NEWSAVE: Warning: Missing anthology save data, yet story save data ("))
         {
-            step = new StateCondition(text);
+            step = new HasAvatarComponentStep(text);
         }
         else if (text.Contains("\nINK:"))
         {

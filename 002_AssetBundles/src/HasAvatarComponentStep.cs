@@ -7,7 +7,7 @@ using System.Linq;
 using System.Collections.Generic;
 using DG.Tweening;
 
-public class StateCondition : CutsceneStep
+public class HasAvatarComponentStep : CutsceneStep
 {
 				// status
 				public ProgressState State;
@@ -26,7 +26,7 @@ public class StateCondition : CutsceneStep
 
 				public string SetTarget3 = "";
 
-				public StateCondition(string e){
+				public HasAvatarComponentStep(string e){
 								Type = CutsceneStep.CommandType.hasAvatarComponent;
 
 								// get
