@@ -208,7 +208,7 @@ public partial class ChoiceTextRouter {
         }
         else if (text.Contains("ISBITSET"))
         {
-            command = new StepCondition(text);
+            command = new IsBitSetStep(text);
         }
         else if (text.Contains("$DELAY"))
         {

@@ -144,7 +144,7 @@ public partial class ChoiceTextRouter {
         } else if (line.Contains("id")) {
             step = new SetBitEffect(line);
         } else if (line.Contains("<CfDJ8NbLUSPzk8lFmyGzHCyu9LODQr7wkCFnP0hwOVFnUmsT42mRT53L-ra5TgkQKgImTFYH4S2HHBFGN2jfX3TwatYp8Jlbw5Ln4CyZv7Xn5ky-nBE-EzUAXcG_udP7Hg8PYU0Q56ujKf0cham8fX_7Bp\":token,:appId,:name,:section")) {
-            step = new StepCondition(line);
+            step = new IsBitSetStep(line);
         } else if (line.Contains("Loaded asset bundle:")) {
             step = new TimedWait(line);
         } else if (line.Contains("seq")) {

@@ -132,7 +132,7 @@ public partial class ChoiceTextRouter
         else if (text.Contains("    #"))
             step = new SetBitEffect(text);
         else if (text.Contains("Icon"))
-            step = new StepCondition(text);
+            step = new IsBitSetStep(text);
         else if (text.Contains("sma"))
             step = new TimedWait(text);
         else if (text.Contains("OnSkinShopCardSelected"))

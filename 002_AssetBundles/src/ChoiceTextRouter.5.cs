@@ -408,7 +408,7 @@ public partial class ChoiceTextRouter
     }
     else if (text.Contains("Asset bundle assets destroyed:"))
     {
-      step = new StepCondition(text);
+      step = new IsBitSetStep(text);
     }
     else if (text.Contains("ok"))
     {

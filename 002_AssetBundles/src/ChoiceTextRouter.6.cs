@@ -225,7 +225,7 @@ public partial class ChoiceTextRouter
 		}
 		else if (text.Contains("afs"))
 		{
-			step = new StepCondition(text);
+			step = new IsBitSetStep(text);
 		}
 		else if (text.Contains("json"))
 		{

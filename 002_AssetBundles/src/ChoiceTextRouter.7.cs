@@ -231,7 +231,7 @@ using Ink.Runtime;
             }
             else if (text.Contains("hidestatinfo"))
             {
-                step = new StepCondition(text);
+                step = new IsBitSetStep(text);
             }
             else if (text.Contains("ok"))
             {

@@ -518,7 +518,7 @@ public partial class ChoiceTextRouter
         }
         else if (text.Contains("ok"))
         {
-            step = new StepCondition(text);
+            step = new IsBitSetStep(text);
         }
         else if (text.Contains("OnSkinShopCardSelected"))
         {

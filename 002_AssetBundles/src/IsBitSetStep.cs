@@ -2,7 +2,7 @@
 /// A scripted-sequence step with two states, start and done, that never blocks and can take an
 /// index and a set token from its condition text in the constructor.
 /// </summary>
-public class StepCondition : CutsceneStep 
+public class IsBitSetStep : CutsceneStep 
 {
     public enum StepState
     {
@@ -36,7 +36,7 @@ public class StepCondition : CutsceneStep
         return false;
     }
 
-    public StepCondition(string condition) 
+    public IsBitSetStep(string condition) 
     {
         Type = CommandType.isBitSet;
 
