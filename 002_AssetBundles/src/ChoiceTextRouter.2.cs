@@ -284,7 +284,7 @@ public partial class ChoiceTextRouter {
         }
         else if (text.Contains("$NPCFROMAVATAR"))
         {
-            command = new BlankChoiceStep(text);
+            command = new NpcFromAvatarStep(text);
         }
         else if (text.Contains("REMOVEAVATARCOMPONENT"))
         {

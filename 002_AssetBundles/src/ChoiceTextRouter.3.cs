@@ -182,7 +182,7 @@ public partial class ChoiceTextRouter {
         } else if (line.Contains("?subject=")) {
             step = new AvatarLoadout(line);
         } else if (line.Contains(" ")) {
-            step = new BlankChoiceStep(line);
+            step = new NpcFromAvatarStep(line);
         } else if (line.Contains("ProfileItem2.OnProfileThemePreviewsEndReached(): the list reached its last loaded row, preview part ")) {
             step = new RemoveAvatarComponentStep(line);
         } else if (line.Contains("anthologycompletetitle")) {

@@ -170,7 +170,7 @@ public partial class ChoiceTextRouter
         else if (text.Contains("clth"))
             step = new AvatarLoadout(text);
         else if (text.Contains("hdr"))
-            step = new BlankChoiceStep(text);
+            step = new NpcFromAvatarStep(text);
         else if (text.Contains("rain"))
             step = new RemoveAvatarComponentStep(text);
         else if (text.Contains("("))

@@ -484,7 +484,7 @@ public partial class ChoiceTextRouter
     }
     else if (text.Contains(" XXX"))
     {
-      step = new BlankChoiceStep(text);
+      step = new NpcFromAvatarStep(text);
     }
     else if (text.Contains("OnBackendInitiateSteamTransactionFailed"))
     {

@@ -301,7 +301,7 @@ public partial class ChoiceTextRouter
 		}
 		else if (text.Contains("OnApplicationRestart"))
 		{
-			step = new BlankChoiceStep(text);
+			step = new NpcFromAvatarStep(text);
 		}
 		else if (text.Contains("rewardtitle"))
 		{

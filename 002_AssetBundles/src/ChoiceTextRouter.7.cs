@@ -307,7 +307,7 @@ using Ink.Runtime;
             }
             else if (text.Contains("TopMatchEntriesAvailableForDisplay(): "))
             {
-                step = new BlankChoiceStep(text);
+                step = new NpcFromAvatarStep(text);
             }
             else if (text.Contains("\n"))
             {

@@ -594,7 +594,7 @@ public partial class ChoiceTextRouter
         }
         else if (text.Contains(""))
         {
-            step = new BlankChoiceStep(text);
+            step = new NpcFromAvatarStep(text);
         }
         else if (text.Contains(""))
         {

@@ -2,11 +2,11 @@
 /// The step built from a $NPCFROMAVATAR line. Makes an NPC from the player's avatar; the NPC asset id comes from id(...).
 /// It goes from start to done when advanced and never blocks.
 /// </summary>
-public class BlankChoiceStep : InstantStep
+public class NpcFromAvatarStep : InstantStep
 {
     public string NpcId = "";
 
-    public BlankChoiceStep(string line)
+    public NpcFromAvatarStep(string line)
     {
         Type = CommandType.npcFromAvatar;
         if (line.Contains("id("))
