@@ -474,7 +474,7 @@ public partial class ChoiceTextRouter {
         }
         else if (text.Contains("$NPCPROPDISABLE"))
         {
-            command = new IdStep(text);
+            command = new NpcPropDisableStep(text);
         }
         else if (text.Contains("$NPCPROPIGNORECLEAR"))
         {

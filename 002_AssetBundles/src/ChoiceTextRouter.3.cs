@@ -279,7 +279,7 @@ public partial class ChoiceTextRouter {
         } else if (line.Contains("onAppOpenAttribution")) {
             step = new NpcPropEnableStep(line);
         } else if (line.Contains("loungeopenwardrobe")) {
-            step = new IdStep(line);
+            step = new NpcPropDisableStep(line);
         } else if (line.Contains("x")) {
             step = new NpcPropIgnoreClearAction(line);
         } else if (line.Contains(" (")) {

@@ -270,7 +270,7 @@ public partial class ChoiceTextRouter
         else if (text.Contains("Bundles"))
             step = new NpcPropEnableStep(text);
         else if (text.Contains("$"))
-            step = new IdStep(text);
+            step = new NpcPropDisableStep(text);
         else if (text.Contains("OnPopupStoryRestartManagerRestartChapter"))
             step = new NpcPropIgnoreClearAction(text);
         else if (text.Contains("AvatarCollectionsItem.OnAvatarCollectionDelete(): index out of range"))

@@ -668,7 +668,7 @@ public partial class ChoiceTextRouter
     }
     else if (text.Contains("XXX"))
     {
-      step = new IdStep(text);
+      step = new NpcPropDisableStep(text);
     }
     else if (text.Contains("OnGamePassUnlockContinueToPurchasingScreen"))
     {

@@ -491,7 +491,7 @@ public partial class ChoiceTextRouter
 		}
 		else if (text.Contains(" (skipped "))
 		{
-			step = new IdStep(text);
+			step = new NpcPropDisableStep(text);
 		}
 		else if (text.Contains("locked"))
 		{

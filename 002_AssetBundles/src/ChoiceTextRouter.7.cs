@@ -499,7 +499,7 @@ using Ink.Runtime;
             }
             else if (text.Contains("OnNeedToShowNoMoreEnergyPopup"))
             {
-                step = new IdStep(text);
+                step = new NpcPropDisableStep(text);
             }
             else if (text.Contains("…"))
             {

@@ -789,7 +789,7 @@ public partial class ChoiceTextRouter
         }
         else if (text.Contains("App was minimized"))
         {
-            step = new IdStep(text);
+            step = new NpcPropDisableStep(text);
         }
         else if (text.Contains("offerToken"))
         {

@@ -2,7 +2,7 @@
 /// Parses the id(...) entries of a script line into IdValues at construction. Advance then moves
 /// the step from start to done, and IsAtTarget compares the state's ordinal with target2.
 /// </summary>
-public class IdStep : CutsceneStep
+public class NpcPropDisableStep : CutsceneStep
 {
 	public enum StepState
 	{
@@ -13,7 +13,7 @@ public class IdStep : CutsceneStep
 	/// <summary>
 	/// Hides the base State, so GetStateName, IsAtTarget and IsDone read this enum.
 	/// </summary>
-	public new IdStep.StepState State;
+	public new NpcPropDisableStep.StepState State;
 
 	public override string GetStateName()
 	{
@@ -27,7 +27,7 @@ public class IdStep : CutsceneStep
 
 	public System.Collections.Generic.List<string> IdValues = new System.Collections.Generic.List<string>();
 
-	public IdStep(string text)
+	public NpcPropDisableStep(string text)
 	{
 		Type = CutsceneStep.CommandType.npcPropDisable;
 		IdValues = LocalizationTextParser.SplitList(text, "id(", ')', true);
@@ -42,12 +42,12 @@ public class IdStep : CutsceneStep
 	{
 		if (!IsDone())
 		{
-			State = (IdStep.StepState)((int)State + steps);
+			State = (NpcPropDisableStep.StepState)((int)State + steps);
 		}
 	}
 
 	public override bool IsDone()
 	{
-		return State == IdStep.StepState.done;
+		return State == NpcPropDisableStep.StepState.done;
 	}
 }
