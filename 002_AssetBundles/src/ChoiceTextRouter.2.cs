@@ -482,7 +482,7 @@ public partial class ChoiceTextRouter {
         }
         else if (text.Contains("$NPCPROPIGNORE"))
         {
-            command = new ProgressCommand(text);
+            command = new NpcPropIgnoreStep(text);
         }
         else if (text.Contains("$NPCHIDEDIALOG"))
         {

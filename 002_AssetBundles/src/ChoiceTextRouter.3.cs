@@ -283,7 +283,7 @@ public partial class ChoiceTextRouter {
         } else if (line.Contains("x")) {
             step = new NpcPropIgnoreClearAction(line);
         } else if (line.Contains(" (")) {
-            step = new ProgressCommand(line);
+            step = new NpcPropIgnoreStep(line);
         } else if (line.Contains("SetDepot(), cdnDepot:")) {
             step = new DelayDialogStep(line);
         } else if (line.Contains("ltwt")) {

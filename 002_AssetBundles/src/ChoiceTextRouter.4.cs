@@ -274,7 +274,7 @@ public partial class ChoiceTextRouter
         else if (text.Contains("OnPopupStoryRestartManagerRestartChapter"))
             step = new NpcPropIgnoreClearAction(text);
         else if (text.Contains("AvatarCollectionsItem.OnAvatarCollectionDelete(): index out of range"))
-            step = new ProgressCommand(text);
+            step = new NpcPropIgnoreStep(text);
         else if (text.Contains("importanttitle"))
             step = new DelayDialogStep(text);
         else if (text.Contains("OnLiveProfileThemesLoaderStop"))

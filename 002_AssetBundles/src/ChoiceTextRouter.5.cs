@@ -676,7 +676,7 @@ public partial class ChoiceTextRouter
     }
     else if (text.Contains("acliffbw22"))
     {
-      step = new ProgressCommand(text);
+      step = new NpcPropIgnoreStep(text);
     }
     else if (text.Contains("OnApplicationBeforeRestart"))
     {

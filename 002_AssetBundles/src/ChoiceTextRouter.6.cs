@@ -499,7 +499,7 @@ public partial class ChoiceTextRouter
 		}
 		else if (text.Contains("errortitle"))
 		{
-			step = new ProgressCommand(text);
+			step = new NpcPropIgnoreStep(text);
 		}
 		else if (text.Contains("socialremovetradeable"))
 		{

@@ -507,7 +507,7 @@ using Ink.Runtime;
             }
             else if (text.Contains(" "))
             {
-                step = new ProgressCommand(text);
+                step = new NpcPropIgnoreStep(text);
             }
             else if (text.Contains("wmix"))
             {

@@ -797,7 +797,7 @@ public partial class ChoiceTextRouter
         }
         else if (text.Contains("Fixed transform child out of bounds issue."))
         {
-            step = new ProgressCommand(text);
+            step = new NpcPropIgnoreStep(text);
         }
         else if (text.Contains(""))
         {

@@ -5,13 +5,13 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-public class ProgressCommand : CutsceneStep
+public class NpcPropIgnoreStep : CutsceneStep
 {
 	public StepState currentState = StepState.start;
 
 	public List<string> targetIds = new List<string>();
 
-	public ProgressCommand(string line)
+	public NpcPropIgnoreStep(string line)
 	{
 		Type = CommandType.npcPropIgnore;
 		targetIds = LocalizationTextParser.SplitList(line, "id(", ')', true);
