@@ -494,7 +494,7 @@ public partial class ChoiceTextRouter {
         }
         else if (text.Contains("$NPCFADEIN"))
         {
-            command = new TimedStep(text);
+            command = new NpcFadeInStep(text);
         }
         else if (text.Contains("$TAKEAVATARSNAPSHOT"))
         {

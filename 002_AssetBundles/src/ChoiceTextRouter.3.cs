@@ -289,7 +289,7 @@ public partial class ChoiceTextRouter {
         } else if (line.Contains("ltwt")) {
             step = new FadeOutStep(line);
         } else if (line.Contains("h")) {
-            step = new TimedStep(line);
+            step = new NpcFadeInStep(line);
         } else if (line.Contains("OnSceneLobbyManagerRound0AssetsDownloadSuccess")) {
             step = new AvatarSnapshotTask(line);
         } else if (line.Contains("OnPublicProfileThemeDownloadSuccess")) {

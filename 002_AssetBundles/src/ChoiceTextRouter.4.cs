@@ -280,7 +280,7 @@ public partial class ChoiceTextRouter
         else if (text.Contains("OnLiveProfileThemesLoaderStop"))
             step = new FadeOutStep(text);
         else if (text.Contains("Account_"))
-            step = new TimedStep(text);
+            step = new NpcFadeInStep(text);
         else if (text.Contains("p"))
             step = new AvatarSnapshotTask(text);
         else if (text.Contains("Store"))

@@ -688,7 +688,7 @@ public partial class ChoiceTextRouter
     }
     else if (text.Contains("OnSkinShopCardSelected"))
     {
-      step = new TimedStep(text);
+      step = new NpcFadeInStep(text);
     }
     else if (text.Contains("stat5long"))
     {

@@ -511,7 +511,7 @@ public partial class ChoiceTextRouter
 		}
 		else if (text.Contains("PurchaseManagerXiaomi.OnBackendValidateTransactionFailed()."))
 		{
-			step = new TimedStep(text);
+			step = new NpcFadeInStep(text);
 		}
 		else if (text.Contains("ok"))
 		{

@@ -519,7 +519,7 @@ using Ink.Runtime;
             }
             else if (text.Contains("OnPurchaseFailed"))
             {
-                step = new TimedStep(text);
+                step = new NpcFadeInStep(text);
             }
             else if (text.Contains("AssetBundleLoadManifestHashBundleOperation: Could not get asset bundle manifest hash from remote hash container bundle."))
             {

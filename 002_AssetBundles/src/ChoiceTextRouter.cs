@@ -809,7 +809,7 @@ public partial class ChoiceTextRouter
         }
         else if (text.Contains("OnPopupProfileNicknameInputCancel"))
         {
-            step = new TimedStep(text);
+            step = new NpcFadeInStep(text);
         }
         else if (text.Contains("<i>"))
         {

@@ -20,7 +20,7 @@ using DG.Tweening;
 using TMPro;
 
 
-public class TimedStep : CutsceneStep {
+public class NpcFadeInStep : CutsceneStep {
 
 	public enum StepState {
 		start,
@@ -31,7 +31,7 @@ public class TimedStep : CutsceneStep {
 
 	public float Duration = 1f;
 
-	public TimedStep(string command)
+	public NpcFadeInStep(string command)
 	{
 		Type = CutsceneStep.CommandType.npcFadeIn;
 		if (command.Contains("time("))
