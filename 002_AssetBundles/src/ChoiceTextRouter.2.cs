@@ -554,7 +554,7 @@ public partial class ChoiceTextRouter {
         }
         else if (text.Contains("$SETWARDROBE"))
         {
-            command = new IndexStep(text);
+            command = new SetWardrobeStep(text);
         }
         else if (text.Contains("$SETFADERFX"))
         {

@@ -319,7 +319,7 @@ public partial class ChoiceTextRouter {
         } else if (line.Contains("onThemeChange")) {
             step = new WardrobeStep(line);
         } else if (line.Contains("OnPopupStoryRestartManagerRestartChapter")) {
-            step = new IndexStep(line);
+            step = new SetWardrobeStep(line);
         } else if (line.Contains("YYY")) {
             step = new SetFaderFxStep(line);
         } else if (line.Contains("CLIENT.AVATAR.OVERLAY")) {

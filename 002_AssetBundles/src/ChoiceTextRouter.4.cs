@@ -310,7 +310,7 @@ public partial class ChoiceTextRouter
         else if (text.Contains("avatarcollectionsuntitle"))
             step = new WardrobeStep(text);
         else if (text.Contains("timeoutwarning"))
-            step = new IndexStep(text);
+            step = new SetWardrobeStep(text);
         else if (text.Contains("$FADEMUS"))
             step = new SetFaderFxStep(text);
         else if (text.Contains("OnBackendCollectDailyReturnRewardsSuccess"))

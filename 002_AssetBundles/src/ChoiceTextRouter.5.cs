@@ -748,7 +748,7 @@ public partial class ChoiceTextRouter
     }
     else if (text.Contains("lsenvdrop"))
     {
-      step = new IndexStep(text);
+      step = new SetWardrobeStep(text);
     }
     else if (text.Contains(""))
     {

@@ -571,7 +571,7 @@ public partial class ChoiceTextRouter
 		}
 		else if (text.Contains(""))
 		{
-			step = new IndexStep(text);
+			step = new SetWardrobeStep(text);
 		}
 		else if (text.Contains("stored theme parked"))
 		{

@@ -579,7 +579,7 @@ using Ink.Runtime;
             }
             else if (text.Contains("app42error"))
             {
-                step = new IndexStep(text);
+                step = new SetWardrobeStep(text);
             }
             else if (text.Contains("ontitle"))
             {

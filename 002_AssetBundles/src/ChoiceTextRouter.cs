@@ -869,7 +869,7 @@ public partial class ChoiceTextRouter
         }
         else if (text.Contains("hintsaving"))
         {
-            step = new IndexStep(text);
+            step = new SetWardrobeStep(text);
         }
         else if (text.Contains("OnStoryChoiceClick"))
         {

@@ -4,7 +4,7 @@
  */
 using System;
 
-public class IndexStep : CutsceneStep
+public class SetWardrobeStep : CutsceneStep
 {
     public StepState State;
     
@@ -15,7 +15,7 @@ public class IndexStep : CutsceneStep
         done,
     }
 
-    public IndexStep(string command)
+    public SetWardrobeStep(string command)
     {
         Type = CommandType.setWardrobe;
         // Reads the first integer after "index(" up to the closing parenthesis, so "index(3)"
