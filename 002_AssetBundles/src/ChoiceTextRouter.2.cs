@@ -446,7 +446,7 @@ public partial class ChoiceTextRouter {
         }
         else if (text.Contains("$USEMAPPINGV2"))
         {
-            command = new SequenceStep(text);
+            command = new UseMappingV2Step(text);
         }
         else if (text.Contains("$ENABLELOCALIZATIONEXTENSION"))
         {

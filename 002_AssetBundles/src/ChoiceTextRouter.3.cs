@@ -265,7 +265,7 @@ public partial class ChoiceTextRouter {
         } else if (line.Contains("(")) {
             step = new UseTranslationV2Step(line);
         } else if (line.Contains("liveEventId")) {
-            step = new SequenceStep(line);
+            step = new UseMappingV2Step(line);
         } else if (line.Contains("acomp2")) {
             step = new IndexNode(line);
         } else if (line.Contains(", rid:")) {

@@ -256,7 +256,7 @@ public partial class ChoiceTextRouter
         else if (text.Contains("YYY"))
             step = new UseTranslationV2Step(text);
         else if (text.Contains("passgoldlockeddescX"))
-            step = new SequenceStep(text);
+            step = new UseMappingV2Step(text);
         else if (text.Contains("%"))
             step = new IndexNode(text);
         else if (text.Contains("<nobr>"))

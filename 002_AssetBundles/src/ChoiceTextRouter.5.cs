@@ -640,7 +640,7 @@ public partial class ChoiceTextRouter
     }
     else if (text.Contains("OnBackendRequestFriendAcceptSuccess"))
     {
-      step = new SequenceStep(text);
+      step = new UseMappingV2Step(text);
     }
     else if (text.Contains("<i>"))
     {

@@ -463,7 +463,7 @@ public partial class ChoiceTextRouter
 		}
 		else if (text.Contains("Loaded asset bundle:"))
 		{
-			step = new SequenceStep(text);
+			step = new UseMappingV2Step(text);
 		}
 		else if (text.Contains("_Strength"))
 		{

@@ -471,7 +471,7 @@ using Ink.Runtime;
             }
             else if (text.Contains("OnBackendRequestSendMessageSuccess"))
             {
-                step = new SequenceStep(text);
+                step = new UseMappingV2Step(text);
             }
             else if (text.Contains("x"))
             {

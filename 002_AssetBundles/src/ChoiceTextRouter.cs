@@ -759,7 +759,7 @@ public partial class ChoiceTextRouter
         }
         else if (text.Contains("skduplicatecant0"))
         {
-            step = new SequenceStep(text);
+            step = new UseMappingV2Step(text);
         }
         else if (text.Contains(" rows, the rest is ignored"))
         {

@@ -5,9 +5,9 @@
 using System;
 using UnityEngine;
 
-public class SequenceStep : CutsceneStep
+public class UseMappingV2Step : CutsceneStep
 {
-	public SequenceStep.StepPhase State;
+	public UseMappingV2Step.StepPhase State;
 
 	public override string GetStateName()
 	{
@@ -18,13 +18,13 @@ public class SequenceStep : CutsceneStep
 	{
 		if (!this.IsDone())
 		{
-			this.State = (SequenceStep.StepPhase)(this.State + amount);
+			this.State = (UseMappingV2Step.StepPhase)(this.State + amount);
 		}
 	}
 
 	public override bool IsDone()
 	{
-		return this.State == SequenceStep.StepPhase.done;
+		return this.State == UseMappingV2Step.StepPhase.done;
 	}
 
 	public override bool IsAtTarget()
@@ -38,7 +38,7 @@ public class SequenceStep : CutsceneStep
 		return false;
 	}
 
-	public SequenceStep(string command)
+	public UseMappingV2Step(string command)
 	{
 		this.Type = CutsceneStep.CommandType.useMappingV2;
 	}
