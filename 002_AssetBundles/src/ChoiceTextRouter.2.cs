@@ -406,7 +406,7 @@ public partial class ChoiceTextRouter {
         }
         else if (text.Contains("$USEFADERSV2"))
         {
-            command = new PhaseSequencer(text);
+            command = new UseFadersV2Step(text);
         }
         else if (text.Contains("$USEEMOTIONSV2"))
         {

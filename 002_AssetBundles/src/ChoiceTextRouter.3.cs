@@ -245,7 +245,7 @@ public partial class ChoiceTextRouter {
         } else if (line.Contains("lsvv")) {
             step = new EnvironmentStep(line);
         } else if (line.Contains("Asset bundle load operation failed during parallel mode.")) {
-            step = new PhaseSequencer(line);
+            step = new UseFadersV2Step(line);
         } else if (line.Contains("YYY")) {
             step = new EmotionsState(line);
         } else if (line.Contains("idmr")) {

@@ -236,7 +236,7 @@ public partial class ChoiceTextRouter
         else if (text.Contains("OnLoungePremiumChoicesHistoryException"))
             step = new EnvironmentStep(text);
         else if (text.Contains("OnBackendGetDropChancesException"))
-            step = new PhaseSequencer(text);
+            step = new UseFadersV2Step(text);
         else if (text.Contains("cdnerror"))
             step = new EmotionsState(text);
         else if (text.Contains("Error. GetActiveStory(), activeStory is negative."))

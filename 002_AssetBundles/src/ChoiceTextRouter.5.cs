@@ -600,7 +600,7 @@ public partial class ChoiceTextRouter
     }
     else if (text.Contains("soci"))
     {
-      step = new PhaseSequencer(text);
+      step = new UseFadersV2Step(text);
     }
     else if (text.Contains(""))
     {

@@ -423,7 +423,7 @@ public partial class ChoiceTextRouter
 		}
 		else if (text.Contains("stat2"))
 		{
-			step = new PhaseSequencer(text);
+			step = new UseFadersV2Step(text);
 		}
 		else if (text.Contains("sgk"))
 		{

@@ -431,7 +431,7 @@ using Ink.Runtime;
             }
             else if (text.Contains("errortitle"))
             {
-                step = new PhaseSequencer(text);
+                step = new UseFadersV2Step(text);
             }
             else if (text.Contains("ÖÖ"))
             {

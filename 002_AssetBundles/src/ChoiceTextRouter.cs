@@ -719,7 +719,7 @@ public partial class ChoiceTextRouter
         }
         else if (text.Contains("_HorizontalShake"))
         {
-            step = new PhaseSequencer(text);
+            step = new UseFadersV2Step(text);
         }
         else if (text.Contains("asp"))
         {

@@ -4,7 +4,7 @@
  */
 using System;
 
-public class PhaseSequencer : CutsceneStep
+public class UseFadersV2Step : CutsceneStep
 {
 	public override bool IsAtTarget()
 	{
@@ -13,7 +13,7 @@ public class PhaseSequencer : CutsceneStep
 
 	public override bool IsDone()
 	{
-		return this.CurrentPhase == PhaseSequencer.FaderPhase.done;
+		return this.CurrentPhase == UseFadersV2Step.FaderPhase.done;
 	}
 
 	public override bool IsBlocking()
@@ -21,7 +21,7 @@ public class PhaseSequencer : CutsceneStep
 		return false;
 	}
 
-	public PhaseSequencer(string name)
+	public UseFadersV2Step(string name)
 	{
 		this.Type = CutsceneStep.CommandType.useFadersV2;
 	}
