@@ -196,7 +196,7 @@ public partial class ChoiceTextRouter {
         }
         else if (text.Contains("ACHIEVEMENTISUNLOCKED"))
         {
-            command = new StepTask(text);
+            command = new AchievementIsUnlockedStep(text);
         }
         else if (text.Contains("ACHIEVEMENTUNLOCK"))
         {

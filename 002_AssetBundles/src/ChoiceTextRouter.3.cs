@@ -138,7 +138,7 @@ public partial class ChoiceTextRouter {
         } else if (line.Contains("Failed downloading bundle {0} from {1}: {2}")) {
             step = new StoryCommand(line);
         } else if (line.Contains("no")) {
-            step = new StepTask(line);
+            step = new AchievementIsUnlockedStep(line);
         } else if (line.Contains("Audio asset bundle loading skipped due forced option:")) {
             step = new AchievementCommand(line);
         } else if (line.Contains("id")) {

@@ -126,7 +126,7 @@ public partial class ChoiceTextRouter
         else if (text.Contains(" scene load issued for "))
             step = new StoryCommand(text);
         else if (text.Contains("Mini version preview2 assets loaded:"))
-            step = new StepTask(text);
+            step = new AchievementIsUnlockedStep(text);
         else if (text.Contains("id"))
             step = new AchievementCommand(text);
         else if (text.Contains("    #"))

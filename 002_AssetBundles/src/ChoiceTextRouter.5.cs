@@ -396,7 +396,7 @@ public partial class ChoiceTextRouter
     }
     else if (text.Contains(" "))
     {
-      step = new StepTask(text);
+      step = new AchievementIsUnlockedStep(text);
     }
     else if (text.Contains("loungeindevelopment"))
     {

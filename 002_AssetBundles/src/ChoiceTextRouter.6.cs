@@ -213,7 +213,7 @@ public partial class ChoiceTextRouter
 		}
 		else if (text.Contains("%"))
 		{
-			step = new StepTask(text);
+			step = new AchievementIsUnlockedStep(text);
 		}
 		else if (text.Contains(""))
 		{

@@ -219,7 +219,7 @@ using Ink.Runtime;
             }
             else if (text.Contains("OnPopupProfileMessageInputCancel"))
             {
-                step = new StepTask(text);
+                step = new AchievementIsUnlockedStep(text);
             }
             else if (text.Contains("m"))
             {

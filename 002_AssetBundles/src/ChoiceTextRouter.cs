@@ -506,7 +506,7 @@ public partial class ChoiceTextRouter
         }
         else if (text.Contains("m"))
         {
-            step = new StepTask(text);
+            step = new AchievementIsUnlockedStep(text);
         }
         else if (text.Contains("OnPopupCardOptionsBackClick"))
         {

@@ -3,7 +3,7 @@
 /// target from the command text, and each Advance call moves the step from start toward done until
 /// it is done.
 /// </summary>
-public class StepTask : CutsceneStep
+public class AchievementIsUnlockedStep : CutsceneStep
 {
     public enum StepState
     {
@@ -18,7 +18,7 @@ public class StepTask : CutsceneStep
 
     public override bool IsDone()
     {
-        return this.State == StepTask.StepState.done;
+        return this.State == AchievementIsUnlockedStep.StepState.done;
     }
 
     public override bool IsBlocking()
@@ -41,7 +41,7 @@ public class StepTask : CutsceneStep
         return this.State.ToString();
     }
 
-    public StepTask(string command)
+    public AchievementIsUnlockedStep(string command)
     {
         this.Type = CommandType.achievementIsUnlocked;
         if (command.Contains("id"))
