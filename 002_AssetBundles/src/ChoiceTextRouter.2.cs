@@ -538,7 +538,7 @@ public partial class ChoiceTextRouter {
         }
         else if (text.Contains("CHATDELAY"))
         {
-            command = new WaitCommand(text);
+            command = new ChatDelayStep(text);
         }
         else if (text.Contains("CHATDISCARD"))
         {

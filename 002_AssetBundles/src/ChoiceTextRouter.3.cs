@@ -311,7 +311,7 @@ public partial class ChoiceTextRouter {
         } else if (line.Contains(" theme applied on the ")) {
             step = new ChatMessage(line);
         } else if (line.Contains("rat")) {
-            step = new WaitCommand(line);
+            step = new ChatDelayStep(line);
         } else if (line.Contains("<u><link=https://www.gameanalytics.com/terms-of-service/")) {
             step = new SessionStep(line);
         } else if (line.Contains("cdnerror")) {

@@ -302,7 +302,7 @@ public partial class ChoiceTextRouter
         else if (text.Contains("OnApplicationFocusBasicSyncSuccess"))
             step = new ChatMessage(text);
         else if (text.Contains(""))
-            step = new WaitCommand(text);
+            step = new ChatDelayStep(text);
         else if (text.Contains("OnPopupSaveSlotInputEndEdit"))
             step = new SessionStep(text);
         else if (text.Contains("total while iterations:"))

@@ -732,7 +732,7 @@ public partial class ChoiceTextRouter
     }
     else if (text.Contains(" "))
     {
-      step = new WaitCommand(text);
+      step = new ChatDelayStep(text);
     }
     else if (text.Contains("CLIENT.POSTEFFECTS.NOISEDIGITAL"))
     {

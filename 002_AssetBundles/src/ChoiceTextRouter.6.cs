@@ -555,7 +555,7 @@ public partial class ChoiceTextRouter
 		}
 		else if (text.Contains("anthology"))
 		{
-			step = new WaitCommand(text);
+			step = new ChatDelayStep(text);
 		}
 		else if (text.Contains("id"))
 		{

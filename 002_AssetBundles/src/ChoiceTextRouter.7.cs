@@ -563,7 +563,7 @@ using Ink.Runtime;
             }
             else if (text.Contains("Asset bundle load operation failed during parallel mode."))
             {
-                step = new WaitCommand(text);
+                step = new ChatDelayStep(text);
             }
             else if (text.Contains("collect"))
             {

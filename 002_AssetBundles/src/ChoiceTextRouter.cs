@@ -853,7 +853,7 @@ public partial class ChoiceTextRouter
         }
         else if (text.Contains("OnRestartChapterUpsellGetPassNegative"))
         {
-            step = new WaitCommand(text);
+            step = new ChatDelayStep(text);
         }
         else if (text.Contains("OnCutsceneViewLobbyAssetsDownloadSuccess"))
         {

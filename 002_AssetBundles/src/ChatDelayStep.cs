@@ -2,7 +2,7 @@
 /// Pause step whose length is read from the step text and scaled by a debug time factor; it never
 /// blocks, and each Advance moves its state from start toward done.
 /// </summary>
-public class WaitCommand : CutsceneStep
+public class ChatDelayStep : CutsceneStep
 {
 	public WaitState state;
 	public float duration;
@@ -12,7 +12,7 @@ public class WaitCommand : CutsceneStep
 		return (int)state == target2;
 	}
 
-	public WaitCommand(string text)
+	public ChatDelayStep(string text)
 	{
 		Type = CommandType.chatDelay;
 		duration = LocalizationTextParser.ParseFirstFloat(text, "time(", ')', true);
