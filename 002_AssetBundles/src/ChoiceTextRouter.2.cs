@@ -410,7 +410,7 @@ public partial class ChoiceTextRouter {
         }
         else if (text.Contains("$USEEMOTIONSV2"))
         {
-            command = new EmotionsState(text);
+            command = new UseEmotionsV2Step(text);
         }
         else if (text.Contains("$USEAVATARCONFIGV2"))
         {

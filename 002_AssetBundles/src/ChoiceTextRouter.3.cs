@@ -247,7 +247,7 @@ public partial class ChoiceTextRouter {
         } else if (line.Contains("Asset bundle load operation failed during parallel mode.")) {
             step = new UseFadersV2Step(line);
         } else if (line.Contains("YYY")) {
-            step = new EmotionsState(line);
+            step = new UseEmotionsV2Step(line);
         } else if (line.Contains("idmr")) {
             step = new AvatarMessage(line);
         } else if (line.Contains(";")) {

@@ -238,7 +238,7 @@ public partial class ChoiceTextRouter
         else if (text.Contains("OnBackendGetDropChancesException"))
             step = new UseFadersV2Step(text);
         else if (text.Contains("cdnerror"))
-            step = new EmotionsState(text);
+            step = new UseEmotionsV2Step(text);
         else if (text.Contains("Error. GetActiveStory(), activeStory is negative."))
             step = new AvatarMessage(text);
         else if (text.Contains("<i>"))

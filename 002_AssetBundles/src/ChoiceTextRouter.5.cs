@@ -604,7 +604,7 @@ public partial class ChoiceTextRouter
     }
     else if (text.Contains(""))
     {
-      step = new EmotionsState(text);
+      step = new UseEmotionsV2Step(text);
     }
     else if (text.Contains("PurchaseManagerUnity.InitializeUnityStoreController(): Connected!"))
     {

@@ -427,7 +427,7 @@ public partial class ChoiceTextRouter
 		}
 		else if (text.Contains("sgk"))
 		{
-			step = new EmotionsState(text);
+			step = new UseEmotionsV2Step(text);
 		}
 		else if (text.Contains("[LoadingEnv] registered environments unusable, registry cleared"))
 		{

@@ -435,7 +435,7 @@ using Ink.Runtime;
             }
             else if (text.Contains("ÖÖ"))
             {
-                step = new EmotionsState(text);
+                step = new UseEmotionsV2Step(text);
             }
             else if (text.Contains("There needs to be one active LobbyTopMatchSelectorManager script on a GameObject in your scene."))
             {

@@ -723,7 +723,7 @@ public partial class ChoiceTextRouter
         }
         else if (text.Contains("asp"))
         {
-            step = new EmotionsState(text);
+            step = new UseEmotionsV2Step(text);
         }
         else if (text.Contains(""))
         {

@@ -3,11 +3,11 @@
 /// stage's number and does nothing once done is reached. IsAtTarget compares that number with
 /// target2, and the stage name is reported as its enum text.
 /// </summary>
-public class EmotionsState : CutsceneStep
+public class UseEmotionsV2Step : CutsceneStep
 {
-    public EmotionsState.Stage currentStage;
+    public UseEmotionsV2Step.Stage currentStage;
 
-    public EmotionsState(string data)
+    public UseEmotionsV2Step(string data)
     {
         base.Type = CutsceneStep.CommandType.useEmotionsV2;
     }
@@ -25,14 +25,14 @@ public class EmotionsState : CutsceneStep
 
     public override bool IsDone()
     {
-        return this.currentStage == EmotionsState.Stage.done;
+        return this.currentStage == UseEmotionsV2Step.Stage.done;
     }
 
     public override void Advance(int steps = 1)
     {
         if (!this.IsDone())
         {
-            this.currentStage = (EmotionsState.Stage)((int)this.currentStage + steps);
+            this.currentStage = (UseEmotionsV2Step.Stage)((int)this.currentStage + steps);
         }
     }
 
