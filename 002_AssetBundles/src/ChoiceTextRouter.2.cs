@@ -220,7 +220,7 @@ public partial class ChoiceTextRouter {
         }
         else if (text.Contains("$IGNORECHOICE"))
         {
-            command = new ChatNotifyAltHandler(text);
+            command = new IgnoreChoiceStep(text);
         }
         else if (text.Contains("$EMPTYSTEP"))
         {

@@ -150,7 +150,7 @@ public partial class ChoiceTextRouter {
         } else if (line.Contains("seq")) {
             step = new ShakeScreenEffect(line);
         } else if (line.Contains("sfxtimeoutwarning")) {
-            step = new ChatNotifyAltHandler(line);
+            step = new IgnoreChoiceStep(line);
         } else if (line.Contains("@")) {
             step = new TutorialStep(line);
         } else if (line.Contains("XXX")) {

@@ -138,7 +138,7 @@ public partial class ChoiceTextRouter
         else if (text.Contains("OnSkinShopCardSelected"))
             step = new ShakeScreenEffect(text);
         else if (text.Contains("errortitle"))
-            step = new ChatNotifyAltHandler(text);
+            step = new IgnoreChoiceStep(text);
         else if (text.Contains(" "))
             step = new TutorialStep(text);
         else if (text.Contains("OnPopupStoryRestartManagerRestartStory0"))

@@ -420,7 +420,7 @@ public partial class ChoiceTextRouter
     }
     else if (text.Contains("sfxchatnotification"))
     {
-      step = new ChatNotifyAltHandler(text);
+      step = new IgnoreChoiceStep(text);
     }
     else if (text.Contains(""))
     {

@@ -237,7 +237,7 @@ public partial class ChoiceTextRouter
 		}
 		else if (text.Contains("OnPopupStoryRestartManagerRestartStory3"))
 		{
-			step = new ChatNotifyAltHandler(text);
+			step = new IgnoreChoiceStep(text);
 		}
 		else if (text.Contains(""))
 		{

@@ -243,7 +243,7 @@ using Ink.Runtime;
             }
             else if (text.Contains("avataroverlay0"))
             {
-                step = new ChatNotifyAltHandler(text);
+                step = new IgnoreChoiceStep(text);
             }
             else if (text.Contains("continue"))
             {

@@ -530,7 +530,7 @@ public partial class ChoiceTextRouter
         }
         else if (text.Contains("OnPostEffectSettingsChanged"))
         {
-            step = new ChatNotifyAltHandler(text);
+            step = new IgnoreChoiceStep(text);
         }
         else if (text.Contains("psk"))
         {

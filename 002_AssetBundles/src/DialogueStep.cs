@@ -126,7 +126,7 @@ public class DialogueStep : CutsceneStep {
             StoryRowReader line = new StoryRowReader();
             // Marks the choice whose index matches the shared choiceIndex. The index is reset to
             // -1 after the loop so that a later step does not reuse it.
-            if (j == ChatNotifyAltHandler.choiceIndex) {
+            if (j == IgnoreChoiceStep.choiceIndex) {
                 line.IsReady = true;
             }
 
@@ -149,7 +149,7 @@ public class DialogueStep : CutsceneStep {
 
             this.Choices.Add(line);
         }
-        ChatNotifyAltHandler.choiceIndex = -1;
+        IgnoreChoiceStep.choiceIndex = -1;
 
         // The split must yield at least 32 entries, or the loop below throws an index error.
         string[] textsTranslate = LocalizationTextParser.SplitLanguageText(text, true);

@@ -37,7 +37,7 @@ public class StoryPlayer : CutsceneStep {
     for (int choiceIndex = 0; choiceIndex < storyChoices.Count; choiceIndex++) {
       // Only the choice whose index equals PendingChoiceIndex is marked ready, and the index is
       // reset to -1 after the loop so it affects only this step.
-      StoryRowReader row = new StoryRowReader();if (choiceIndex == ChatNotifyAltHandler.choiceIndex)row.IsReady = true;
+      StoryRowReader row = new StoryRowReader();if (choiceIndex == IgnoreChoiceStep.choiceIndex)row.IsReady = true;
       row.SourceChoice = storyChoices[choiceIndex];
       row.Rows = LocalizationTextParser.SplitLanguageText(storyChoices[choiceIndex].text,false);row.StripColonPrefix();try {
         // Hints apply only when BaseCount is 1 and a hint exists at the same position. A failing
@@ -48,7 +48,7 @@ public class StoryPlayer : CutsceneStep {
         GameUtils.LogException3(ex);
       }
       Choices.Add(row);
-    }ChatNotifyAltHandler.choiceIndex = -1;string[]parts = LocalizationTextParser.SplitLanguageText(text,true);localizedTexts = new string[32];localizedSpeakers = new string[32];for (int lang = 0; lang < 32; lang++) {
+    }IgnoreChoiceStep.choiceIndex = -1;string[]parts = LocalizationTextParser.SplitLanguageText(text,true);localizedTexts = new string[32];localizedSpeakers = new string[32];for (int lang = 0; lang < 32; lang++) {
       // pair[0] becomes the text and pair[1] the speaker, and escaped quotes (\") become plain
       // quotes.
       string[] pair = LocalizationTextParser.SplitColonPair(LocalizationTextParser.ReplaceMarkupTokens(LocalizationTextParser.NormalizeFullWidthPunctuation(LocalizationTextParser.ExtractPilcrowPayload(parts[lang]))));localizedSpeakers[lang] = pair[1];if (pair[0].Contains("\\\""))localizedTexts[lang] = pair[0].Replace("\\\"","\"");else localizedTexts[lang] = pair[0];

@@ -3,14 +3,14 @@
 /// choiceIndex, which the next choice list reads and then resets to -1.
 /// It goes from start to done when advanced and never blocks.
 /// </summary>
-public class ChatNotifyAltHandler : InstantStep
+public class IgnoreChoiceStep : InstantStep
 {
     /// <summary>
     /// Index of the choice the next choice list marks; -1 when none.
     /// </summary>
     public static int choiceIndex = -1;
 
-    public ChatNotifyAltHandler(string line)
+    public IgnoreChoiceStep(string line)
     {
         Type = CommandType.ignoreChoice;
         if (line.Contains("id("))
