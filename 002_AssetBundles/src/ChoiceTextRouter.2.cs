@@ -268,7 +268,7 @@ public partial class ChoiceTextRouter {
         }
         else if (text.Contains("$DEFAULTLANG"))
         {
-            command = new CrownSilverHandler(text);
+            command = new DefaultLangStep(text);
         }
         else if (text.Contains("$READINPUT"))
         {

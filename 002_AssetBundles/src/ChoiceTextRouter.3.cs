@@ -174,7 +174,7 @@ public partial class ChoiceTextRouter {
         } else if (line.Contains("ContentProfileThemesPage.AddThemePreviewPart(): preview part ")) {
             step = new HideHintsStep(line);
         } else if (line.Contains("drccrownsilver")) {
-            step = new CrownSilverHandler(line);
+            step = new DefaultLangStep(line);
         } else if (line.Contains("OnPopupCardOptionsSendGiftClick")) {
             step = new LocalizedTextTemplate(line);
         } else if (line.Contains("fdnpr")) {

@@ -162,7 +162,7 @@ public partial class ChoiceTextRouter
         else if (text.Contains("OnStoryInterfaceHeaderHideComplete"))
             step = new HideHintsStep(text);
         else if (text.Contains("stat2long"))
-            step = new CrownSilverHandler(text);
+            step = new DefaultLangStep(text);
         else if (text.Contains("……()QWERTYUIOPASDFGHJKLZXCVBNMqwertyuiopasdfghjklzxcvbnmÄäÖöÜüẞßÀàÂâÆæÄäÇçÉéÈèÊêËëÎîÏïÔôŒœÖöÙùÛûÜüŸÿÑñáéíóúüñ¿¡ÁÉÍÓÚÜÑéëïóöüÉËÏÓÖÜãáàâçéêíõóôúüÃÁÀÂÇÉÊÍÕÓÔÚÜłśćąęźżńŁŚĆĄĘŹŻŃабвгдеёжзийклмнопрстуфхцчшщъыьэюяАБВГДЕЁЖЗИЙКЛМНОПРСТУФХЦЧШЩЪЫЬЭЮЯÅåÄäÖöÅåÆæØøğĞşŞİıÌÒìòőűŐŰčďěňřšťůýžČĎĚŇŘŠŤŮÝŽ.,-+?!¿¡_)(*&^@\"\'|:;[]{}\\`~1234567890—–ÂâĂăÎîşŞţŢșȘțȚŌō«»’”“„‟″  ūΨψ"))
             step = new LocalizedTextTemplate(text);
         else if (text.Contains("socialcreategiftcardbodysmall"))

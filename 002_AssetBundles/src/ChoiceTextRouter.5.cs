@@ -468,7 +468,7 @@ public partial class ChoiceTextRouter
     }
     else if (text.Contains(" resolved"))
     {
-      step = new CrownSilverHandler(text);
+      step = new DefaultLangStep(text);
     }
     else if (text.Contains("/"))
     {

@@ -285,7 +285,7 @@ public partial class ChoiceTextRouter
 		}
 		else if (text.Contains("fdem"))
 		{
-			step = new CrownSilverHandler(text);
+			step = new DefaultLangStep(text);
 		}
 		else if (text.Contains("BackendOperationsManager.RequestGetMessagingHistory, exception while initializing RSACryptoServiceProvider:"))
 		{

@@ -291,7 +291,7 @@ using Ink.Runtime;
             }
             else if (text.Contains("gamepassdurationtitle"))
             {
-                step = new CrownSilverHandler(text);
+                step = new DefaultLangStep(text);
             }
             else if (text.Contains("OnBackendGetDropChancesSuccess"))
             {

@@ -578,7 +578,7 @@ public partial class ChoiceTextRouter
         }
         else if (text.Contains("Could not find an existent component for tryAvatarConfig/face, forcing default option."))
         {
-            step = new CrownSilverHandler(text);
+            step = new DefaultLangStep(text);
         }
         else if (text.Contains(""))
         {

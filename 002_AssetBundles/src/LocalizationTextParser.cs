@@ -385,7 +385,7 @@ public class LocalizationTextParser
 
     /// <summary>
     /// Returns 32 strings indexed by LanguageCode. Text before any marker goes to the
-    /// CrownSilverHandler.DefaultLanguage slot. Each recognised marker such as "$en" sends the text
+    /// DefaultLangStep.DefaultLanguage slot. Each recognised marker such as "$en" sends the text
     /// after it to that language's slot. Every language value used here must be below 32.
     /// </summary>
     public static string[] SplitLanguageText(string text, bool moveSpeakerPrefix)
@@ -423,7 +423,7 @@ public class LocalizationTextParser
             text = prefixed.ToString();
         }
 
-        LanguageCode language = CrownSilverHandler.DefaultLanguage;
+        LanguageCode language = DefaultLangStep.DefaultLanguage;
         var readingTag = false;
         sharedBuilder.Length = 0;
         tagBuilder.Length = 0;
@@ -693,14 +693,14 @@ public class LocalizationTextParser
         }
 
         // Fills an empty selected-language slot with the text of the
-        // CrownSilverHandler.DefaultLanguage slot. The selected language then has text whenever the
+        // DefaultLangStep.DefaultLanguage slot. The selected language then has text whenever the
         // default slot had any.
         if (sections[(int) LanguageManager.Instance.GetSelectedLanguage()] == null ||
             sections[(int) LanguageManager.Instance.GetSelectedLanguage()].Length == 0)
         {
-            if (sections[(int) CrownSilverHandler.DefaultLanguage] != null)
+            if (sections[(int) DefaultLangStep.DefaultLanguage] != null)
             {
-                sections[(int) LanguageManager.Instance.GetSelectedLanguage()] = sections[(int) CrownSilverHandler.DefaultLanguage];
+                sections[(int) LanguageManager.Instance.GetSelectedLanguage()] = sections[(int) DefaultLangStep.DefaultLanguage];
             }
         }
 

@@ -191,7 +191,7 @@ public partial class SceneStoryManager: MonoBehaviour
 						}
 					}
 					
-					CrownSilverHandler.DefaultLanguage = LanguageManager.FromString(Account.Instance2.GetActiveStory2(-1).Body.LanguageCode);
+					DefaultLangStep.DefaultLanguage = LanguageManager.FromString(Account.Instance2.GetActiveStory2(-1).Body.LanguageCode);
 					
 					// Chat state is rebuilt only when the chat prefab exists, and ShowStoryChat(0)
 					// runs only when chat settings were saved. Without the prefab, saved chat data

@@ -236,7 +236,7 @@ public partial class SceneStoryManager : MonoBehaviour {
           }
         }
 
-        CrownSilverHandler.DefaultLanguage = LanguageManager.ParseLanguageAliasExtended(Account.Instance2.GetActiveStory2(-1).Body.LanguageCode);
+        DefaultLangStep.DefaultLanguage = LanguageManager.ParseLanguageAliasExtended(Account.Instance2.GetActiveStory2(-1).Body.LanguageCode);
 
         // In this case, chat history element is used in the story.
         if (null != storyChatPrefab) {

@@ -6,7 +6,7 @@
  */
 using UnityEngine;
 
-public class CrownSilverHandler : CutsceneStep {
+public class DefaultLangStep : CutsceneStep {
 
 	/// <summary>
 	/// Language of untagged story text; SceneStoryManager restores it from the story save.
@@ -43,7 +43,7 @@ public class CrownSilverHandler : CutsceneStep {
 		return CurrentState == StepState.done;
 	}
 
-	public CrownSilverHandler( string data ) {
+	public DefaultLangStep( string data ) {
 		Type = CommandType.defaultLang;
 		Language = LocalizationTextParser.ExtractValueAfter( data, "id(", ')', true );
 		if( Language != null && Language.Length > 0 ) {
