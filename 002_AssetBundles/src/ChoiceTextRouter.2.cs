@@ -128,7 +128,7 @@ public partial class ChoiceTextRouter {
         }
         else if (text.Contains("$STOPSFX"))
         {
-            command = new TimedStep3(text);
+            command = new StopSfxStep(text);
         }
         else if (text.Contains("$PLAYVOICEOVER"))
         {

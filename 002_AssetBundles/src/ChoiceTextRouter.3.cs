@@ -101,7 +101,7 @@ public partial class ChoiceTextRouter {
         } else if (line.Contains("tutrecommbody")) {
             step = new SoundEffectAction(line);
         } else if (line.Contains("favstostr2")) {
-            step = new TimedStep3(line);
+            step = new StopSfxStep(line);
         } else if (line.Contains("UpdateStatsOnOffState")) {
             step = new PlayVoiceOverStep(line);
         } else if (line.Contains("OnFullscreenLiveOfferContinueToCardsVolSaleMenu")) {

@@ -85,7 +85,7 @@ public partial class ChoiceTextRouter
         else if (text.Contains("OnRestartChapterUpsellGetPassNegative"))
             step = new SoundEffectAction(text);
         else if (text.Contains("OnPopupProfileCredoInputEndEdit"))
-            step = new TimedStep3(text);
+            step = new StopSfxStep(text);
         else if (text.Contains(" "))
             step = new PlayVoiceOverStep(text);
         else if (text.Contains("HD"))

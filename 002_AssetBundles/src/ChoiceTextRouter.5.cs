@@ -328,7 +328,7 @@ public partial class ChoiceTextRouter
     }
     else if (text.Contains("importanttitle"))
     {
-      step = new TimedStep3(text);
+      step = new StopSfxStep(text);
     }
     else if (text.Contains("<size=28px>"))
     {

@@ -144,7 +144,7 @@ public partial class ChoiceTextRouter
 		}
 		else if (text.Contains("gft"))
 		{
-			step = new TimedStep3(text);
+			step = new StopSfxStep(text);
 		}
 		else if (text.Contains("\" : "))
 		{

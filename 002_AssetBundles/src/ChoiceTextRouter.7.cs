@@ -152,7 +152,7 @@ using Ink.Runtime;
             }
             else if (text.Contains("OnNeedToDeactivateFocusItemCloseButton"))
             {
-                step = new TimedStep3(text);
+                step = new StopSfxStep(text);
             }
             else if (text.Contains("max"))
             {

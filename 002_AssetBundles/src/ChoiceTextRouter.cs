@@ -437,7 +437,7 @@ public partial class ChoiceTextRouter
         }
         else if (text.Contains("aspks"))
         {
-            step = new TimedStep3(text);
+            step = new StopSfxStep(text);
         }
         else if (text.Contains("syncoll2"))
         {

@@ -8,9 +8,9 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-public class TimedStep3 : CutsceneStep
+public class StopSfxStep : CutsceneStep
 {
-    public TimedStep3.Stage CurrentStage;
+    public StopSfxStep.Stage CurrentStage;
     public enum Stage
     {
         start,
@@ -24,7 +24,7 @@ public class TimedStep3 : CutsceneStep
     public string TargetId = "";
     public float Duration = 2.0f;
 
-    public TimedStep3(string script)
+    public StopSfxStep(string script)
     {
         Type = CutsceneStep.CommandType.stopSfx;
         if (script.Contains("id")) TargetId = LocalizationTextParser.ExtractValueAfter(script, "id(", ')', true);
@@ -38,10 +38,10 @@ public class TimedStep3 : CutsceneStep
     {
         // Once at done, later calls leave the stage unchanged.
         if (IsDone()) return;
-        CurrentStage = (TimedStep3.Stage)Mathf.Min((int)CurrentStage + steps, (int)TimedStep3.Stage.done);
+        CurrentStage = (StopSfxStep.Stage)Mathf.Min((int)CurrentStage + steps, (int)StopSfxStep.Stage.done);
     }
 
-    public override bool IsDone() => CurrentStage == TimedStep3.Stage.done;
+    public override bool IsDone() => CurrentStage == StopSfxStep.Stage.done;
 }
 
 public class SessionStep : CutsceneStep
