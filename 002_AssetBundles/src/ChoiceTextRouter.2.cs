@@ -248,7 +248,7 @@ public partial class ChoiceTextRouter {
         }
         else if (text.Contains("$INVOKEAVATAREXTENSION "))
         {
-            command = new TimedStep2(text);
+            command = new InvokeAvatarExtensionStep(text);
         }
         else if (text.Contains("$SHOWADS"))
         {

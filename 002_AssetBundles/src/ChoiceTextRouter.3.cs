@@ -164,7 +164,7 @@ public partial class ChoiceTextRouter {
         } else if (line.Contains("socialbadgelocked")) {
             step = new DisableAvatarExtensionStep(line);
         } else if (line.Contains("/")) {
-            step = new TimedStep2(line);
+            step = new InvokeAvatarExtensionStep(line);
         } else if (line.Contains("<CfDJ8NbLUSPzk8lFmyGzHCyu9LODQr7wkCFnP0hwOVFnUmsT42mRT53L-ra5TgkQKgImTFYH4S2HHBFGN2jfX3TwatYp8Jlbw5Ln4CyZv7WNNUeahGo7EDd0hYqrWIJ3QwBKveYntSNCnF4Hka9Fu4J8x5OD_JScZCqKi9h6_NrLoBLhYRpeF50Op1Vr2P1QSQCB2i-4sypErIWs9tTrjrJdAICq\">")) {
             step = new AdStep(line);
         } else if (line.Contains("pid")) {

@@ -152,7 +152,7 @@ public partial class ChoiceTextRouter
         else if (text.Contains("OnSettingsPopupCloseAndNeedToShowGameModeNotif"))
             step = new DisableAvatarExtensionStep(text);
         else if (text.Contains("_not_found"))
-            step = new TimedStep2(text);
+            step = new InvokeAvatarExtensionStep(text);
         else if (text.Contains("failed to load assetBundle {0}."))
             step = new AdStep(text);
         else if (text.Contains("%"))

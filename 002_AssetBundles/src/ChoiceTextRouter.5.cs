@@ -448,7 +448,7 @@ public partial class ChoiceTextRouter
     }
     else if (text.Contains(""))
     {
-      step = new TimedStep2(text);
+      step = new InvokeAvatarExtensionStep(text);
     }
     else if (text.Contains("OnBackendGetIncentRewardAdException"))
     {

@@ -265,7 +265,7 @@ public partial class ChoiceTextRouter
 		}
 		else if (text.Contains("SceneLobbyManager2: offerwall pass confirmed for tier "))
 		{
-			step = new TimedStep2(text);
+			step = new InvokeAvatarExtensionStep(text);
 		}
 		else if (text.Contains("socialgiftreceviedfromtitle"))
 		{

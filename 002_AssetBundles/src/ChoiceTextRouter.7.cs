@@ -271,7 +271,7 @@ using Ink.Runtime;
             }
             else if (text.Contains("aind"))
             {
-                step = new TimedStep2(text);
+                step = new InvokeAvatarExtensionStep(text);
             }
             else if (text.Contains("wshcdshc"))
             {

@@ -558,7 +558,7 @@ public partial class ChoiceTextRouter
         }
         else if (text.Contains("item"))
         {
-            step = new TimedStep2(text);
+            step = new InvokeAvatarExtensionStep(text);
         }
         else if (text.Contains("pmtsuccess"))
         {

@@ -59,7 +59,7 @@ public class EnvironmentStep : CutsceneStep
 }
 
 
-public class TimedStep2 : CutsceneStep
+public class InvokeAvatarExtensionStep : CutsceneStep
 {
     public string Identifier = "";
 
@@ -94,7 +94,7 @@ public class TimedStep2 : CutsceneStep
         currentState = (TimedStepState)((int)currentState + addIndex);
     }
 
-    public TimedStep2(string command)
+    public InvokeAvatarExtensionStep(string command)
     {
         this.Type = CutsceneStep.CommandType.invokeAvatarExtension;
         // Identifier takes the text after "id(" up to the next ')'.
