@@ -562,7 +562,7 @@ public partial class ChoiceTextRouter {
         }
         else if (text.Contains("$REMOVESUPERMAPPING"))
         {
-            command = new IdStep2(text);
+            command = new RemoveSuperMappingStep(text);
         }
         // not system commands
         else

@@ -323,7 +323,7 @@ public partial class ChoiceTextRouter {
         } else if (line.Contains("YYY")) {
             step = new SetFaderFxStep(line);
         } else if (line.Contains("CLIENT.AVATAR.OVERLAY")) {
-            step = new IdStep2(line);
+            step = new RemoveSuperMappingStep(line);
         } else {
             // Reached only when no marker matched. AcompStep is the default, and the flags below
             // decide which dialogue-style step is built instead.

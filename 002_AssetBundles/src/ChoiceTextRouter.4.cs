@@ -314,7 +314,7 @@ public partial class ChoiceTextRouter
         else if (text.Contains("$FADEMUS"))
             step = new SetFaderFxStep(text);
         else if (text.Contains("OnBackendCollectDailyReturnRewardsSuccess"))
-            step = new IdStep2(text);
+            step = new RemoveSuperMappingStep(text);
         else
         {
             // These are the fallback flags for text that no test above matched. By default the

@@ -579,7 +579,7 @@ public partial class ChoiceTextRouter
 		}
 		else if (text.Contains(""))
 		{
-			step = new IdStep2(text);
+			step = new RemoveSuperMappingStep(text);
 		}
 		else
 		{

@@ -587,7 +587,7 @@ using Ink.Runtime;
             }
             else if (text.Contains("Snapshots/"))
             {
-                step = new IdStep2(text);
+                step = new RemoveSuperMappingStep(text);
             }
             else
             {

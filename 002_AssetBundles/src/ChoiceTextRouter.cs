@@ -877,7 +877,7 @@ public partial class ChoiceTextRouter
         }
         else if (text.Contains("loungelockedinfo"))
         {
-            step = new IdStep2(text);
+            step = new RemoveSuperMappingStep(text);
         }
         else
         {

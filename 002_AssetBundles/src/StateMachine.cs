@@ -15,7 +15,7 @@ public class CardGroup
     public List<CoverCardItem> Covers = new List<CoverCardItem>();
 }
 
-public class IdStep2 : CutsceneStep
+public class RemoveSuperMappingStep : CutsceneStep
 {
     public StageKind Stage;
 
@@ -30,7 +30,7 @@ public class IdStep2 : CutsceneStep
     }
 
     public string Identifier = "";
-    public IdStep2(string command)
+    public RemoveSuperMappingStep(string command)
     {
         Type = CommandType.removeSuperMapping;
         // The identifier comes from the command, using the "id(" marker and the ')' terminator.
