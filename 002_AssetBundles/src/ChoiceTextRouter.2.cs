@@ -402,7 +402,7 @@ public partial class ChoiceTextRouter {
         }
         else if (text.Contains("$USEENVMOVEV2"))
         {
-            command = new EnvironmentStep(text);
+            command = new UseEnvmoveV2Step(text);
         }
         else if (text.Contains("$USEFADERSV2"))
         {

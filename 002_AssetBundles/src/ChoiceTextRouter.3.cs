@@ -243,7 +243,7 @@ public partial class ChoiceTextRouter {
         } else if (line.Contains("")) {
             step = new UseLayersV3Step(line);
         } else if (line.Contains("lsvv")) {
-            step = new EnvironmentStep(line);
+            step = new UseEnvmoveV2Step(line);
         } else if (line.Contains("Asset bundle load operation failed during parallel mode.")) {
             step = new UseFadersV2Step(line);
         } else if (line.Contains("YYY")) {

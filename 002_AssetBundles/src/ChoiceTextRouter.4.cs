@@ -234,7 +234,7 @@ public partial class ChoiceTextRouter
         else if (text.Contains("OnSceneStoryManagerPremiumChoiceAdsProviderAdSuccess"))
             step = new UseLayersV3Step(text);
         else if (text.Contains("OnLoungePremiumChoicesHistoryException"))
-            step = new EnvironmentStep(text);
+            step = new UseEnvmoveV2Step(text);
         else if (text.Contains("OnBackendGetDropChancesException"))
             step = new UseFadersV2Step(text);
         else if (text.Contains("cdnerror"))

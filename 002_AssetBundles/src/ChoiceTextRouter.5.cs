@@ -596,7 +596,7 @@ public partial class ChoiceTextRouter
     }
     else if (text.Contains("hd"))
     {
-      step = new EnvironmentStep(text);
+      step = new UseEnvmoveV2Step(text);
     }
     else if (text.Contains("soci"))
     {

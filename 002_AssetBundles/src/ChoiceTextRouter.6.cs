@@ -419,7 +419,7 @@ public partial class ChoiceTextRouter
 		}
 		else if (text.Contains("_ThresholdYUV"))
 		{
-			step = new EnvironmentStep(text);
+			step = new UseEnvmoveV2Step(text);
 		}
 		else if (text.Contains("stat2"))
 		{

@@ -427,7 +427,7 @@ using Ink.Runtime;
             }
             else if (text.Contains(" not found."))
             {
-                step = new EnvironmentStep(text);
+                step = new UseEnvmoveV2Step(text);
             }
             else if (text.Contains("errortitle"))
             {

@@ -715,7 +715,7 @@ public partial class ChoiceTextRouter
         }
         else if (text.Contains("retry"))
         {
-            step = new EnvironmentStep(text);
+            step = new UseEnvmoveV2Step(text);
         }
         else if (text.Contains("_HorizontalShake"))
         {

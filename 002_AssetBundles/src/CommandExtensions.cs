@@ -8,7 +8,7 @@
 using System.Linq;
 using UnityEngine;
 
-public class EnvironmentStep : CutsceneStep
+public class UseEnvmoveV2Step : CutsceneStep
 {
     public enum EnvironmentStepState
     {
@@ -52,7 +52,7 @@ public class EnvironmentStep : CutsceneStep
     /// <summary>
     /// The command text is not read here; only the type is set.
     /// </summary>
-    public EnvironmentStep(string command)
+    public UseEnvmoveV2Step(string command)
     {
         this.Type = CutsceneStep.CommandType.useEnvmoveV2;
     }
