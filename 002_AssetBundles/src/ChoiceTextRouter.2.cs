@@ -414,7 +414,7 @@ public partial class ChoiceTextRouter {
         }
         else if (text.Contains("$USEAVATARCONFIGV2"))
         {
-            command = new AvatarMessage(text);
+            command = new UseAvatarConfigV2Step(text);
         }
         else if (text.Contains("$USEDYNAMICMETA"))
         {

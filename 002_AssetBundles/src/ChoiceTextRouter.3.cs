@@ -249,7 +249,7 @@ public partial class ChoiceTextRouter {
         } else if (line.Contains("YYY")) {
             step = new UseEmotionsV2Step(line);
         } else if (line.Contains("idmr")) {
-            step = new AvatarMessage(line);
+            step = new UseAvatarConfigV2Step(line);
         } else if (line.Contains(";")) {
             step = new UseDynamicMetaStep(line);
         } else if (line.Contains("anthology")) {

@@ -240,7 +240,7 @@ public partial class ChoiceTextRouter
         else if (text.Contains("cdnerror"))
             step = new UseEmotionsV2Step(text);
         else if (text.Contains("Error. GetActiveStory(), activeStory is negative."))
-            step = new AvatarMessage(text);
+            step = new UseAvatarConfigV2Step(text);
         else if (text.Contains("<i>"))
             step = new UseDynamicMetaStep(text);
         else if (text.Contains("ok"))

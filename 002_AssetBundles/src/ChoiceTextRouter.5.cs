@@ -608,7 +608,7 @@ public partial class ChoiceTextRouter
     }
     else if (text.Contains("PurchaseManagerUnity.InitializeUnityStoreController(): Connected!"))
     {
-      step = new AvatarMessage(text);
+      step = new UseAvatarConfigV2Step(text);
     }
     else if (text.Contains("facecur"))
     {

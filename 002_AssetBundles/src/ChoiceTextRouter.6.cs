@@ -431,7 +431,7 @@ public partial class ChoiceTextRouter
 		}
 		else if (text.Contains("[LoadingEnv] registered environments unusable, registry cleared"))
 		{
-			step = new AvatarMessage(text);
+			step = new UseAvatarConfigV2Step(text);
 		}
 		else if (text.Contains("_AlphaTex"))
 		{

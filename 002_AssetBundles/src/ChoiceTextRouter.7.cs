@@ -439,7 +439,7 @@ using Ink.Runtime;
             }
             else if (text.Contains("There needs to be one active LobbyTopMatchSelectorManager script on a GameObject in your scene."))
             {
-                step = new AvatarMessage(text);
+                step = new UseAvatarConfigV2Step(text);
             }
             else if (text.Contains("muspind"))
             {

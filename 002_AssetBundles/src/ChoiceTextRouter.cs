@@ -727,7 +727,7 @@ public partial class ChoiceTextRouter
         }
         else if (text.Contains(""))
         {
-            step = new AvatarMessage(text);
+            step = new UseAvatarConfigV2Step(text);
         }
         else if (text.Contains(""))
         {

@@ -795,7 +795,7 @@ public class BubbleView
 /// A cutscene step with only two states that carries no data of its own; its Type marks it for
 /// avatar setup.
 /// </summary>
-public class AvatarMessage : CutsceneStep
+public class UseAvatarConfigV2Step : CutsceneStep
 {
     public AvatarState state;
 	public override string GetStateName()
@@ -810,7 +810,7 @@ public class AvatarMessage : CutsceneStep
 	/// <summary>
 	/// The definition string is ignored; only the command type is set, and state starts at start.
 	/// </summary>
-	public AvatarMessage(string definition)
+	public UseAvatarConfigV2Step(string definition)
 	{
 		Type = CommandType.useAvatarConfigV2;
 	}
