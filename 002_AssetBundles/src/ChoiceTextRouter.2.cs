@@ -192,7 +192,7 @@ public partial class ChoiceTextRouter {
         }
         else if (text.Contains("$SAVECUTSCENE"))
         {
-            command = new StoryCommand(text);
+            command = new SaveCutsceneStep(text);
         }
         else if (text.Contains("ACHIEVEMENTISUNLOCKED"))
         {

@@ -136,7 +136,7 @@ public partial class ChoiceTextRouter {
         } else if (line.Contains(" not found.")) {
             step = new ScriptCommand(line);
         } else if (line.Contains("Failed downloading bundle {0} from {1}: {2}")) {
-            step = new StoryCommand(line);
+            step = new SaveCutsceneStep(line);
         } else if (line.Contains("no")) {
             step = new AchievementIsUnlockedStep(line);
         } else if (line.Contains("Audio asset bundle loading skipped due forced option:")) {

@@ -124,7 +124,7 @@ public partial class ChoiceTextRouter
         else if (text.Contains("nastring"))
             step = new ScriptCommand(text);
         else if (text.Contains(" scene load issued for "))
-            step = new StoryCommand(text);
+            step = new SaveCutsceneStep(text);
         else if (text.Contains("Mini version preview2 assets loaded:"))
             step = new AchievementIsUnlockedStep(text);
         else if (text.Contains("id"))

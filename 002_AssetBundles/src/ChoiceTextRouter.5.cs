@@ -392,7 +392,7 @@ public partial class ChoiceTextRouter
     }
     else if (text.Contains("OnBackendCraftCardException"))
     {
-      step = new StoryCommand(text);
+      step = new SaveCutsceneStep(text);
     }
     else if (text.Contains(" "))
     {

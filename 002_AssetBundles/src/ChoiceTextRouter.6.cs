@@ -209,7 +209,7 @@ public partial class ChoiceTextRouter
 		}
 		else if (text.Contains("OnBackendGetSketchesBalanceSuccess"))
 		{
-			step = new StoryCommand(text);
+			step = new SaveCutsceneStep(text);
 		}
 		else if (text.Contains("%"))
 		{

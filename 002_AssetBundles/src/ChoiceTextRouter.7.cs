@@ -215,7 +215,7 @@ using Ink.Runtime;
             }
             else if (text.Contains("OnBackendGetPublicProfileHallOfFameMoreSuccess"))
             {
-                step = new StoryCommand(text);
+                step = new SaveCutsceneStep(text);
             }
             else if (text.Contains("OnPopupProfileMessageInputCancel"))
             {

@@ -502,7 +502,7 @@ public partial class ChoiceTextRouter
         }
         else if (text.Contains("Character "))
         {
-            step = new StoryCommand(text);
+            step = new SaveCutsceneStep(text);
         }
         else if (text.Contains("m"))
         {

@@ -184,7 +184,7 @@ public partial class SceneStoryManager : MonoBehaviour
             case CutsceneStep.CommandType.saveCutscene:
                 if (!step.IsDone())
                 {
-                    storyStateTracker = (StoryCommand)step;
+                    storyStateTracker = (SaveCutsceneStep)step;
                     saveCutsceneButton.gameObject.SetActive(true);
                     step.Advance();
                 }

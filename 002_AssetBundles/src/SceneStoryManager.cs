@@ -164,7 +164,7 @@ public partial class SceneStoryManager : MonoBehaviour
 	Story inkStory;
 	TextAsset inkAsset;
 	
-	StoryCommand storyStateTracker;
+	SaveCutsceneStep storyStateTracker;
 	
 	
 	StoryStepChoiceMeta pendingChoice;

@@ -4,7 +4,7 @@
  * music and sound effect playing (mus, sfx) - read from the command with the same options as
  * $ENVSET. It shows the save offer and is then done; it never blocks the story.
  */
-public class StoryCommand : CutsceneStep
+public class SaveCutsceneStep : CutsceneStep
 {
 	public enum SaveCutsceneState
 	{
@@ -26,7 +26,7 @@ public class StoryCommand : CutsceneStep
 	/// </summary>
 	public int progressSinceShown;
 
-	public StoryCommand(string command)
+	public SaveCutsceneStep(string command)
 	{
 		Type = CommandType.saveCutscene;
 		environmentName = LocalizationTextParser.ExtractValueAfter(command, "id(", ')', true);
