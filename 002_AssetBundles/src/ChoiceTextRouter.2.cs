@@ -168,7 +168,7 @@ public partial class ChoiceTextRouter {
         }
         else if (text.Contains("$SENDNOTIF"))
         {
-            command = new TextNode(text);
+            command = new SendNotifStep(text);
         }
         else if (text.Contains("$LAYERUTIL"))
         {

@@ -124,7 +124,7 @@ public partial class ChoiceTextRouter {
         } else if (line.Contains("signinsuccessrestart")) {
             step = new SubtitleLine(line);
         } else if (line.Contains(" not found.")) {
-            step = new TextNode(line);
+            step = new SendNotifStep(line);
         } else if (line.Contains("StoriesSearchRanker: query '")) {
             step = new SceneCommand(line);
         } else if (line.Contains("ProfileItem2.OnProfileThemesButtonClick(): the profile window is closed, the previews cannot be downloaded")) {

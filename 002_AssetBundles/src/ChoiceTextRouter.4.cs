@@ -112,7 +112,7 @@ public partial class ChoiceTextRouter
         else if (text.Contains("OnSettingsPopupCloseAndNeedToRestartGame2"))
             step = new SubtitleLine(text);
         else if (text.Contains("AssetsManager.UpdateUrlPingManagerState(): urlPingManager.StartPing()"))
-            step = new TextNode(text);
+            step = new SendNotifStep(text);
         else if (text.Contains("objectives="))
             step = new SceneCommand(text);
         else if (text.Contains(">"))

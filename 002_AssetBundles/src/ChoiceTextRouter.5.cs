@@ -368,7 +368,7 @@ public partial class ChoiceTextRouter
     }
     else if (text.Contains(""))
     {
-      step = new TextNode(text);
+      step = new SendNotifStep(text);
     }
     else if (text.Contains("p"))
     {

@@ -185,7 +185,7 @@ public partial class ChoiceTextRouter
 		}
 		else if (text.Contains("errortitle"))
 		{
-			step = new TextNode(text);
+			step = new SendNotifStep(text);
 		}
 		else if (text.Contains("SceneLobbyManager2: exchange cooling popup for tile "))
 		{

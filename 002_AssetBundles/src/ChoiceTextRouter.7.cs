@@ -191,7 +191,7 @@ using Ink.Runtime;
             }
             else if (text.Contains("OnStoryInterfaceHeaderShopClick"))
             {
-                step = new TextNode(text);
+                step = new SendNotifStep(text);
             }
             else if (text.Contains("sendcardbyuserid"))
             {

@@ -478,7 +478,7 @@ public partial class ChoiceTextRouter
         }
         else if (text.Contains("nam"))
         {
-            step = new TextNode(text);
+            step = new SendNotifStep(text);
         }
         else if (text.Contains(""))
         {

@@ -14,7 +14,7 @@ public class NotificationQueue
 	/// <summary>
 	/// A failure here is logged and the notice is not queued.
 	/// </summary>
-	public static void PostponeNotification(TextNode node)
+	public static void PostponeNotification(SendNotifStep node)
 	{
 		try
 		{

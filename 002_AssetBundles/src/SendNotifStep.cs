@@ -6,7 +6,7 @@
 /// Progress is a two-value state that Advance moves from show to done, and the step never reports
 /// blocking.
 /// </summary>
-public class TextNode : CutsceneStep
+public class SendNotifStep : CutsceneStep
 {
 	/// <summary>
 	/// Ordinals are show 0 and done 1, so one Advance() from show reaches done.
@@ -379,7 +379,7 @@ public class TextNode : CutsceneStep
 	/// <summary>
 	/// Reads every field from the single script line once, so later accessors never parse it again.
 	/// </summary>
-	public TextNode(string line)
+	public SendNotifStep(string line)
 	{
 		// Tags the step as a sendNotif command, as ChatNode and IndexNode set chatClose and
 		// enableLocalizationExtension.
