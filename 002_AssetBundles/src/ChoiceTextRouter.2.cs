@@ -450,7 +450,7 @@ public partial class ChoiceTextRouter {
         }
         else if (text.Contains("$ENABLELOCALIZATIONEXTENSION"))
         {
-            command = new IndexNode(text);
+            command = new EnableLocalizationExtensionStep(text);
         }
         else if (text.Contains("$SHOWITEM"))
         {

@@ -267,7 +267,7 @@ public partial class ChoiceTextRouter {
         } else if (line.Contains("liveEventId")) {
             step = new UseMappingV2Step(line);
         } else if (line.Contains("acomp2")) {
-            step = new IndexNode(line);
+            step = new EnableLocalizationExtensionStep(line);
         } else if (line.Contains(", rid:")) {
             step = new ShowItemCommand(line);
         } else if (line.Contains("iac")) {

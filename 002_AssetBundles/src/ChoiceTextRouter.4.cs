@@ -258,7 +258,7 @@ public partial class ChoiceTextRouter
         else if (text.Contains("passgoldlockeddescX"))
             step = new UseMappingV2Step(text);
         else if (text.Contains("%"))
-            step = new IndexNode(text);
+            step = new EnableLocalizationExtensionStep(text);
         else if (text.Contains("<nobr>"))
             step = new ShowItemCommand(text);
         else if (text.Contains("OnStoryInterfaceHeaderFastForwardEnable"))

@@ -644,7 +644,7 @@ public partial class ChoiceTextRouter
     }
     else if (text.Contains("<i>"))
     {
-      step = new IndexNode(text);
+      step = new EnableLocalizationExtensionStep(text);
     }
     else if (text.Contains(" time(s) this lobby session"))
     {

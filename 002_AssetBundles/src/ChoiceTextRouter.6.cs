@@ -467,7 +467,7 @@ public partial class ChoiceTextRouter
 		}
 		else if (text.Contains("_Strength"))
 		{
-			step = new IndexNode(text);
+			step = new EnableLocalizationExtensionStep(text);
 		}
 		else if (text.Contains(""))
 		{

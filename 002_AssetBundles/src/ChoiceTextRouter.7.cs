@@ -475,7 +475,7 @@ using Ink.Runtime;
             }
             else if (text.Contains("x"))
             {
-                step = new IndexNode(text);
+                step = new EnableLocalizationExtensionStep(text);
             }
             else if (text.Contains(">"))
             {

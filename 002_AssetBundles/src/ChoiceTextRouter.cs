@@ -763,7 +763,7 @@ public partial class ChoiceTextRouter
         }
         else if (text.Contains(" rows, the rest is ignored"))
         {
-            step = new IndexNode(text);
+            step = new EnableLocalizationExtensionStep(text);
         }
         else if (text.Contains("UpdatePostOnOffState"))
         {

@@ -381,7 +381,7 @@ public class SendNotifStep : CutsceneStep
 	/// </summary>
 	public SendNotifStep(string line)
 	{
-		// Tags the step as a sendNotif command, as ChatNode and IndexNode set chatClose and
+		// Tags the step as a sendNotif command, as ChatNode and EnableLocalizationExtensionStep set chatClose and
 		// enableLocalizationExtension.
 		this.Type = CommandType.sendNotif;
 		// ExtractValueAfter is given body( and the closing character ')', and the result is split

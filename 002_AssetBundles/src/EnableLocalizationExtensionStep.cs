@@ -2,7 +2,7 @@
 /// Carries an index value read from the line's index( token, keeping -1 when the line never
 /// contains index. Advance moves the state from start to done, and the step never blocks.
 /// </summary>
-public class IndexNode : CutsceneStep
+public class EnableLocalizationExtensionStep : CutsceneStep
 {
 	public enum IndexState
 	{
@@ -32,7 +32,7 @@ public class IndexNode : CutsceneStep
 		return (int)this.state == target2;
 	}
 
-	public IndexNode(string line)
+	public EnableLocalizationExtensionStep(string line)
 	{
 		this.Type = CommandType.enableLocalizationExtension;
 		if (line.Contains("index"))
