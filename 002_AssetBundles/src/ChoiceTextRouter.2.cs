@@ -224,7 +224,7 @@ public partial class ChoiceTextRouter {
         }
         else if (text.Contains("$EMPTYSTEP"))
         {
-            command = new TutorialStep(text);
+            command = new EmptyStep(text);
         }
         else if (text.Contains("$DUMMY"))
         {

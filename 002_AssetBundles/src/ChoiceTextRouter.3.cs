@@ -152,7 +152,7 @@ public partial class ChoiceTextRouter {
         } else if (line.Contains("sfxtimeoutwarning")) {
             step = new IgnoreChoiceStep(line);
         } else if (line.Contains("@")) {
-            step = new TutorialStep(line);
+            step = new EmptyStep(line);
         } else if (line.Contains("XXX")) {
             step = new StageProgress(line);
         } else if (line.Contains("OnAllCollectableCardsDownloadFailed")) {

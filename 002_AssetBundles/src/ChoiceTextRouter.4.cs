@@ -140,7 +140,7 @@ public partial class ChoiceTextRouter
         else if (text.Contains("errortitle"))
             step = new IgnoreChoiceStep(text);
         else if (text.Contains(" "))
-            step = new TutorialStep(text);
+            step = new EmptyStep(text);
         else if (text.Contains("OnPopupStoryRestartManagerRestartStory0"))
             step = new StageProgress(text);
         else if (text.Contains("drcwday"))

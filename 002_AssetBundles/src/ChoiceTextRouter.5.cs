@@ -424,7 +424,7 @@ public partial class ChoiceTextRouter
     }
     else if (text.Contains(""))
     {
-      step = new TutorialStep(text);
+      step = new EmptyStep(text);
     }
     else if (text.Contains("giving up: "))
     {

@@ -247,7 +247,7 @@ using Ink.Runtime;
             }
             else if (text.Contains("continue"))
             {
-                step = new TutorialStep(text);
+                step = new EmptyStep(text);
             }
             else if (text.Contains("ZZZ"))
             {

@@ -534,7 +534,7 @@ public partial class ChoiceTextRouter
         }
         else if (text.Contains("psk"))
         {
-            step = new TutorialStep(text);
+            step = new EmptyStep(text);
         }
         else if (text.Contains("ProfileItem.OnBackendGetPublicProfileProfileItemException() - Account.Instance.userPublicProfile is null, replacing with temp copy"))
         {

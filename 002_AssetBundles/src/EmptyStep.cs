@@ -4,21 +4,21 @@
 /// on done. The step blocks only while waiting for input, and IsAtTarget compares the state's
 /// integer value with target2.
 /// </summary>
-public class TutorialStep : CutsceneStep {
-    public TutorialStep.StepState state;
-    public TutorialStep(string name) {
+public class EmptyStep : CutsceneStep {
+    public EmptyStep.StepState state;
+    public EmptyStep(string name) {
         Type = CutsceneStep.CommandType.emptyStep;
     }
     public override void Advance(int steps = 1) {
         if (!IsDone()) {
-            state = (TutorialStep.StepState)System.Math.Min((int)state + steps, (int)TutorialStep.StepState.done);
+            state = (EmptyStep.StepState)System.Math.Min((int)state + steps, (int)EmptyStep.StepState.done);
         }
     }
     public override bool IsDone() {
-        return state == TutorialStep.StepState.done;
+        return state == EmptyStep.StepState.done;
     }
     public override bool IsBlocking() {
-        return state == TutorialStep.StepState.waitForInput;
+        return state == EmptyStep.StepState.waitForInput;
     }
     public override string GetStateName() {
         return state.ToString();
