@@ -426,7 +426,7 @@ public partial class ChoiceTextRouter {
         }
         else if (text.Contains("$USEDELAYV2"))
         {
-            command = new ProgressStep(text);
+            command = new UseDelayV2Step(text);
         }
         else if (text.Contains("$USEVIDEOV2"))
         {

@@ -255,7 +255,7 @@ public partial class ChoiceTextRouter {
         } else if (line.Contains("anthology")) {
             step = new AssetPreloadStep(line);
         } else if (line.Contains(".json")) {
-            step = new ProgressStep(line);
+            step = new UseDelayV2Step(line);
         } else if (line.Contains("<lowercase><nobr><color=#95B8C8DD>")) {
             step = new UseVideoV2Step(line);
         } else if (line.Contains("OnBackendPassResourcesChangedType0")) {

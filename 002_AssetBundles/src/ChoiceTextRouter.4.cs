@@ -246,7 +246,7 @@ public partial class ChoiceTextRouter
         else if (text.Contains("ok"))
             step = new AssetPreloadStep(text);
         else if (text.Contains("page="))
-            step = new ProgressStep(text);
+            step = new UseDelayV2Step(text);
         else if (text.Contains("_TVDotsBlend"))
             step = new UseVideoV2Step(text);
         else if (text.Contains("OnPromoCodeConsumeException"))

@@ -620,7 +620,7 @@ public partial class ChoiceTextRouter
     }
     else if (text.Contains("ok"))
     {
-      step = new ProgressStep(text);
+      step = new UseDelayV2Step(text);
     }
     else if (text.Contains("OnBackendAddFriendByUIDSuccess"))
     {

@@ -443,7 +443,7 @@ public partial class ChoiceTextRouter
 		}
 		else if (text.Contains("$pt"))
 		{
-			step = new ProgressStep(text);
+			step = new UseDelayV2Step(text);
 		}
 		else if (text.Contains("PlayerCharacterManager.Update() - exception raised:"))
 		{

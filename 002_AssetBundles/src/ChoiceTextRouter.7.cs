@@ -451,7 +451,7 @@ using Ink.Runtime;
             }
             else if (text.Contains("no"))
             {
-                step = new ProgressStep(text);
+                step = new UseDelayV2Step(text);
             }
             else if (text.Contains(" "))
             {

@@ -739,7 +739,7 @@ public partial class ChoiceTextRouter
         }
         else if (text.Contains(" lobby), resident"))
         {
-            step = new ProgressStep(text);
+            step = new UseDelayV2Step(text);
         }
         else if (text.Contains("sp0"))
         {

@@ -10,10 +10,10 @@ using System;
 *	조건/패턴/상태 전이를 표기하는 정의 표현 객체 클래스들을 포함하는 그룹.
 *	@{ */
 
-/** @class ProgressStep
+/** @class UseDelayV2Step
 *	@brief 간단한 조건 판단을 위한 정의 표현 객체 클래스 파생 작업.
 *	@see CutsceneStep */
-public class ProgressStep : CutsceneStep
+public class UseDelayV2Step : CutsceneStep
 {
 	/** @enum ProgressState
 	*	@brief 간단한 플래그 스테이트. */
@@ -23,11 +23,11 @@ public class ProgressStep : CutsceneStep
 	*	@brief 간단한 조건이 필요한 포인트. 임시 스테이지(stage) 역할. @see ProgressState */
 	public ProgressState CurrentState = ProgressState.start;
 	
-	/** @fn ProgressStep
+	/** @fn UseDelayV2Step
 	*	@brief 생성자 함수. 명령 타입을 useDelayV2로 설정. */
-	public ProgressStep(string reference)
+	public UseDelayV2Step(string reference)
 	{
-		// Every ProgressStep carries the useDelayV2 command type, whatever reference string is
+		// Every UseDelayV2Step carries the useDelayV2 command type, whatever reference string is
 		// passed.
 		Type = CutsceneStep.CommandType.useDelayV2;
 	}
