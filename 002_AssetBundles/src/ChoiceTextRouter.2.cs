@@ -108,7 +108,7 @@ public partial class ChoiceTextRouter {
         }
         else if (text.Contains("$PLAYAMB"))
         {
-            command = new StoryStep(text);
+            command = new PlayAmbientStep(text);
         }
         else if (text.Contains("$STOPAMB"))
         {

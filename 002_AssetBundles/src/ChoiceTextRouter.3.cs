@@ -91,7 +91,7 @@ public partial class ChoiceTextRouter {
         } else if (line.Contains("OnLobbyProfileDataCdnFailed")) {
             step = new ScreenFadeCommand(line);
         } else if (line.Contains("onPopupCardOptionsCloseClick")) {
-            step = new StoryStep(line);
+            step = new PlayAmbientStep(line);
         } else if (line.Contains("OnStoryChoiceClick")) {
             step = new StopAmbientStep(line);
         } else if (line.Contains(" never made it onto the window (applied ")) {

@@ -75,7 +75,7 @@ public partial class ChoiceTextRouter
         else if (text.Contains("onFriendsPopupOpenMessageHistory"))
             step = new ScreenFadeCommand(text);
         else if (text.Contains("profilenametitleshort"))
-            step = new StoryStep(text);
+            step = new PlayAmbientStep(text);
         else if (text.Contains(", out:"))
             step = new StopAmbientStep(text);
         else if (text.Contains("' key='"))

@@ -308,7 +308,7 @@ public partial class ChoiceTextRouter
     }
     else if (text.Contains("*"))
     {
-      step = new StoryStep(text);
+      step = new PlayAmbientStep(text);
     }
     else if (text.Contains("//"))
     {

@@ -132,7 +132,7 @@ using Ink.Runtime;
             }
             else if (text.Contains("OnGetCdnDataForAvatarScreenException"))
             {
-                step = new StoryStep(text);
+                step = new PlayAmbientStep(text);
             }
             else if (text.Contains("USD "))
             {

@@ -417,7 +417,7 @@ public partial class ChoiceTextRouter
         }
         else if (text.Contains("profilenametitleshort"))
         {
-            step = new StoryStep(text);
+            step = new PlayAmbientStep(text);
         }
         else if (text.Contains("tm"))
         {

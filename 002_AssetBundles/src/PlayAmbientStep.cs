@@ -6,7 +6,7 @@ using System;
 using UnityEngine;
 
 [Serializable]
-public class StoryStep : CutsceneStep
+public class PlayAmbientStep : CutsceneStep
 {
 	public enum StepState
 	{
@@ -23,7 +23,7 @@ public class StoryStep : CutsceneStep
 	/// </summary>
 	public float timeLimit = -1f;
 
-	public StoryStep(string command)
+	public PlayAmbientStep(string command)
 	{
 		Type = CommandType.playAmbient;
 		stepId = LocalizationTextParser.ExtractValueAfter(command, "id(", ')', true);
