@@ -1,7 +1,7 @@
 /*
  * The rest of AssetsManager's hand-written coroutines: the fields, constructors and IEnumerator
- * plumbing of AssetBundleLoadIterator (its MoveNext and LoadQueue are in AssetsManager.6) and of
- * AssetBundleLoadEnumerator (its MoveNext is in AssetsManager.8), the routine that runs the
+ * plumbing of AssetBundleLoadIterator (its MoveNext and LoadQueue are in AssetsManager.LoadIterator.cs) and of
+ * AssetBundleLoadEnumerator (its MoveNext is in AssetsManager.LoadEnumerator.cs), the routine that runs the
  * download queue, and Start, which runs StartState.
  */
 using AssetBundles;

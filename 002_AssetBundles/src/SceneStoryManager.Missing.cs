@@ -1,6 +1,6 @@
 /*
  * The SceneStoryManager members its other pieces call but no piece declared: the starters of the
- * routine objects in SceneStoryManager.19 and two small lookups used while deleting story objects.
+ * routine objects in SceneStoryManager.RoutineObjects.cs and two small lookups used while deleting story objects.
  */
 using System.Collections;
 using DG.Tweening;
