@@ -559,7 +559,7 @@ using Ink.Runtime;
             }
             else if (text.Contains("Starting non-parallel download:"))
             {
-                step = new ChatMessage(text);
+                step = new ChatMetaStep(text);
             }
             else if (text.Contains("Asset bundle load operation failed during parallel mode."))
             {

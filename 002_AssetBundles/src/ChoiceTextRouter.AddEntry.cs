@@ -551,7 +551,7 @@ public partial class ChoiceTextRouter
 		}
 		else if (text.Contains("id"))
 		{
-			step = new ChatMessage(text);
+			step = new ChatMetaStep(text);
 		}
 		else if (text.Contains("anthology"))
 		{

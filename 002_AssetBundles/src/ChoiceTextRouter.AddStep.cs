@@ -300,7 +300,7 @@ public partial class ChoiceTextRouter
         else if (text.Contains("timeoutwarning"))
             step = new SessionCondition(text);
         else if (text.Contains("OnApplicationFocusBasicSyncSuccess"))
-            step = new ChatMessage(text);
+            step = new ChatMetaStep(text);
         else if (text.Contains(""))
             step = new ChatDelayStep(text);
         else if (text.Contains("OnPopupSaveSlotInputEndEdit"))

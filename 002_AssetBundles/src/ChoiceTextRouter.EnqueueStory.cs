@@ -728,7 +728,7 @@ public partial class ChoiceTextRouter
     }
     else if (text.Contains("p"))
     {
-      step = new ChatMessage(text);
+      step = new ChatMetaStep(text);
     }
     else if (text.Contains(" "))
     {

@@ -534,7 +534,7 @@ public partial class ChoiceTextRouter {
         }
         else if (text.Contains("CHATMETA"))
         {
-            command = new ChatMessage(text);
+            command = new ChatMetaStep(text);
         }
         else if (text.Contains("CHATDELAY"))
         {

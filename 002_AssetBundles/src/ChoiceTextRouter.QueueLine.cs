@@ -309,7 +309,7 @@ public partial class ChoiceTextRouter {
         } else if (line.Contains("cdnerror")) {
             step = new SessionCondition(line);
         } else if (line.Contains(" theme applied on the ")) {
-            step = new ChatMessage(line);
+            step = new ChatMetaStep(line);
         } else if (line.Contains("rat")) {
             step = new ChatDelayStep(line);
         } else if (line.Contains("<u><link=https://www.gameanalytics.com/terms-of-service/")) {

@@ -849,7 +849,7 @@ public partial class ChoiceTextRouter
         }
         else if (text.Contains("Icon"))
         {
-            step = new ChatMessage(text);
+            step = new ChatMetaStep(text);
         }
         else if (text.Contains("OnRestartChapterUpsellGetPassNegative"))
         {

@@ -201,7 +201,7 @@ public partial class SceneStoryManager: MonoBehaviour
 					{
 						if (Account.Instance2.GetActiveStory2(-1).Body.ConfirmLabel != null && Account.Instance2.GetActiveStory2(-1).Body.ConfirmLabel.Length > 0)
 						{
-							this.CurrentDisplayOptions = new ChatMessage(Account.Instance2.GetActiveStory2(-1).Body.ConfirmLabel);
+							this.CurrentDisplayOptions = new ChatMetaStep(Account.Instance2.GetActiveStory2(-1).Body.ConfirmLabel);
 						}
 						else
 						{

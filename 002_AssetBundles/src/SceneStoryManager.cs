@@ -174,7 +174,7 @@ public partial class SceneStoryManager : MonoBehaviour
 	SessionCondition chatSettings;
 	
 	
-	ChatMessage CurrentDisplayOptions;
+	ChatMetaStep CurrentDisplayOptions;
 	
 	
 	// Internal

@@ -833,7 +833,7 @@ public class StoryChatManager : MonoBehaviour
     /// Shows a chosen reply with timings but without the typing indicator, and returns the caller's
     /// delay.
     /// </summary>
-    public float PushMessageChoice(StoryPlayer _step, ChatMessage chatMeta, int messageIndex)
+    public float PushMessageChoice(StoryPlayer _step, ChatMetaStep chatMeta, int messageIndex)
     {
         return ShowMessage(_step.BuildChoiceMessage(chatMeta, messageIndex), chatMeta, true, false);
     }
@@ -842,7 +842,7 @@ public class StoryChatManager : MonoBehaviour
     /// Shows a timed message with the typing indicator. The returned delay is also stored for
     /// GetLastPostMessageWaitTime.
     /// </summary>
-    public float PushMessage(StoryPlayer _step, ChatMessage chatMeta)
+    public float PushMessage(StoryPlayer _step, ChatMetaStep chatMeta)
     {
         _lastPostMessageWaitTime = ShowMessage(_step.BuildTimestampMessage(chatMeta), chatMeta, true, true);
         return _lastPostMessageWaitTime;
@@ -861,7 +861,7 @@ public class StoryChatManager : MonoBehaviour
     /// plus the w/2 after posting, but leaves out the 0.35 s fade and any scroll pauses. Untimed
     /// calls return 0, and unknown progress values only log.
     /// </summary>
-    private float ShowMessage(SaveRecord message, ChatMessage chatMeta, bool enableTimings, bool enableTypeAnimation)
+    private float ShowMessage(SaveRecord message, ChatMetaStep chatMeta, bool enableTimings, bool enableTypeAnimation)
     {
         // Any earlier pending tap is dropped here. Only non-automatic player messages shown with
         // timings raise the flag again.
@@ -908,7 +908,7 @@ public class StoryChatManager : MonoBehaviour
     /// started below already use them. A null chatMeta leaves the screen empty apart from storing
     /// the save.
     /// </summary>
-    public void Initialize(List<string> _messages, ChatMessage chatMeta, StorySaveData _storySave)
+    public void Initialize(List<string> _messages, ChatMetaStep chatMeta, StorySaveData _storySave)
     {
         this._storySave = _storySave;
         if (chatMeta == null)
@@ -954,7 +954,7 @@ public class StoryChatManager : MonoBehaviour
     /// chat holds messages back. _isBusyTyping is true for the whole run. Coroutines from separate
     /// calls can overlap, and all of them write that one flag.
     /// </summary>
-    private IEnumerator ShowMessageCoroutine(SaveRecord _message, ChatMessage _chatMeta, bool _enableTimings, bool _enableTypeAnimation)
+    private IEnumerator ShowMessageCoroutine(SaveRecord _message, ChatMetaStep _chatMeta, bool _enableTimings, bool _enableTypeAnimation)
     {
         _isBusyTyping = true;
         if (_message.Progress == 0)

@@ -28,7 +28,7 @@ public class StoryChatNonPlayerMessageManager : MonoBehaviour
 		icon.sprite = null;
 	}
 
-	public void Initialize(SaveRecord record, ChatMessage message, StorySaveData saveData)
+	public void Initialize(SaveRecord record, ChatMetaStep message, StorySaveData saveData)
 	{
 		// With names hidden, no timestamp shows even if ShowTimestamps is set.
 		if (message.ShowNames)

@@ -24,7 +24,7 @@ public class StoryChatPlayerMessageManager : MonoBehaviour {
 		
 	}
 
-	public void Initialize(SaveRecord msg, ChatMessage settings, StorySaveData story) {
+	public void Initialize(SaveRecord msg, ChatMetaStep settings, StorySaveData story) {
 		// When names are off, the whole title object is hidden, so the timestamp never shows
 		// either.
 		if(settings.ShowNames) {

@@ -31,7 +31,7 @@ public class StoryChatSystemMessageManager : MonoBehaviour
 	/// ResolveNestedVariableTokens result: SetText replaces the ResolveColumnPlaceholders string
 	/// assigned to text just before it.
 	/// </summary>
-	public void BindMessage01(SaveRecord record, ChatMessage message)
+	public void BindMessage01(SaveRecord record, ChatMetaStep message)
 	{
 		((TMP_Text)body).text = StoryVariables.ResolvePercentVariables(record.Primary);
 		((TMP_Text)body).SetText(StoryVariables.ResolvePercentVariables(record.Primary), false);
@@ -54,7 +54,7 @@ public class StoryChatSystemMessageManager : MonoBehaviour
 	/// Shows ResolveSketchPlaceholders of Primary through the one-argument SetText, which replaces
 	/// the ResolvePercentVariables string written first.
 	/// </summary>
-	public void BindMessage02(SaveRecord record, ChatMessage message)
+	public void BindMessage02(SaveRecord record, ChatMetaStep message)
 	{
 		((TMP_Text)body).text = StoryVariables.ResolvePercentVariables(record.Primary);
 		((TMP_Text)body).SetText(StoryVariables.ResolvePercentVariables(record.Primary));
@@ -70,7 +70,7 @@ public class StoryChatSystemMessageManager : MonoBehaviour
 	/// Ends with ResolvePercentVariables as the displayed text, after a ResolveQuotedPlaceholders
 	/// assignment that SetText replaces.
 	/// </summary>
-	public void BindMessage03(SaveRecord record, ChatMessage message)
+	public void BindMessage03(SaveRecord record, ChatMetaStep message)
 	{
 		((TMP_Text)body).text = StoryVariables.ResolvePercentVariables(record.Primary);
 		((TMP_Text)body).SetText(StoryVariables.ResolvePercentVariables(record.Primary));
@@ -86,7 +86,7 @@ public class StoryChatSystemMessageManager : MonoBehaviour
 	/// The displayed text comes from ResolveLocalizedTokens; the ResolveSketchPlaceholders value
 	/// only sits in text until SetText runs.
 	/// </summary>
-	public void BindMessage04(SaveRecord record, ChatMessage message)
+	public void BindMessage04(SaveRecord record, ChatMetaStep message)
 	{
 		((TMP_Text)body).text = StoryVariables.ResolvePercentVariables(record.Primary);
 		((TMP_Text)body).SetText(StoryVariables.ResolvePercentVariables(record.Primary));
@@ -102,7 +102,7 @@ public class StoryChatSystemMessageManager : MonoBehaviour
 	/// Shows ResolveQuotedPlaceholders. Passing false fills SetText's second parameter, which the
 	/// one-argument calls leave at its default.
 	/// </summary>
-	public void BindMessage05(SaveRecord record, ChatMessage message)
+	public void BindMessage05(SaveRecord record, ChatMetaStep message)
 	{
 		((TMP_Text)body).text = StoryVariables.ResolvePercentVariables(record.Primary);
 		((TMP_Text)body).SetText(StoryVariables.ResolvePercentVariables(record.Primary), false);
@@ -118,7 +118,7 @@ public class StoryChatSystemMessageManager : MonoBehaviour
 	/// Follows the same path as the numbered binders, with ResolvePercentVariables for both writes,
 	/// so Primary is resolved twice and both writes yield the same string for the same input.
 	/// </summary>
-	public void Initialize(SaveRecord record, ChatMessage message)
+	public void Initialize(SaveRecord record, ChatMetaStep message)
 	{
 		((TMP_Text)body).text = StoryVariables.ResolvePercentVariables(record.Primary);
 		((TMP_Text)body).SetText(StoryVariables.ResolvePercentVariables(record.Primary));
@@ -134,7 +134,7 @@ public class StoryChatSystemMessageManager : MonoBehaviour
 	/// Uses the same resolvers as BindMessage04 but the two-argument SetText with false, so these
 	/// two differ only in that flag.
 	/// </summary>
-	public void BindMessage06(SaveRecord record, ChatMessage message)
+	public void BindMessage06(SaveRecord record, ChatMetaStep message)
 	{
 		((TMP_Text)body).text = StoryVariables.ResolvePercentVariables(record.Primary);
 		((TMP_Text)body).SetText(StoryVariables.ResolvePercentVariables(record.Primary), false);
@@ -150,7 +150,7 @@ public class StoryChatSystemMessageManager : MonoBehaviour
 	/// Both writes use ResolveStorySavePlaceholders, so the displayed text equals what the first
 	/// assignment held, provided the resolver returns the same result for the same input.
 	/// </summary>
-	public void BindMessage07(SaveRecord record, ChatMessage message)
+	public void BindMessage07(SaveRecord record, ChatMetaStep message)
 	{
 		((TMP_Text)body).text = StoryVariables.ResolvePercentVariables(record.Primary);
 		((TMP_Text)body).SetText(StoryVariables.ResolvePercentVariables(record.Primary));
@@ -175,7 +175,7 @@ public class StoryChatSystemMessageManager : MonoBehaviour
 	/// Shows ResolveDownloadPlaceholders of Primary; the ResolveNestedVariableTokens result
 	/// assigned before it is replaced.
 	/// </summary>
-	public void BindMessage08(SaveRecord record, ChatMessage message)
+	public void BindMessage08(SaveRecord record, ChatMetaStep message)
 	{
 		((TMP_Text)body).text = StoryVariables.ResolvePercentVariables(record.Primary);
 		((TMP_Text)body).SetText(StoryVariables.ResolvePercentVariables(record.Primary));
@@ -193,7 +193,7 @@ public class StoryChatSystemMessageManager : MonoBehaviour
 	/// Displays ResolveLocalizedTokens output, replacing the ResolveColumnPlaceholders string set
 	/// first.
 	/// </summary>
-	public void BindMessage09(SaveRecord record, ChatMessage message)
+	public void BindMessage09(SaveRecord record, ChatMetaStep message)
 	{
 		((TMP_Text)body).text = StoryVariables.ResolvePercentVariables(record.Primary);
 		((TMP_Text)body).SetText(StoryVariables.ResolvePercentVariables(record.Primary));
@@ -209,7 +209,7 @@ public class StoryChatSystemMessageManager : MonoBehaviour
 	/// Shows ResolveQuotedPlaceholders through SetText with false, after a
 	/// ResolveNestedVariableTokens assignment.
 	/// </summary>
-	public void BindMessage10(SaveRecord record, ChatMessage message)
+	public void BindMessage10(SaveRecord record, ChatMetaStep message)
 	{
 		((TMP_Text)body).text = StoryVariables.ResolvePercentVariables(record.Primary);
 		((TMP_Text)body).SetText(StoryVariables.ResolvePercentVariables(record.Primary), false);
@@ -224,7 +224,7 @@ public class StoryChatSystemMessageManager : MonoBehaviour
 	/// <summary>
 	/// Applies ResolveColumnPlaceholders to both writes, the second using the false overload.
 	/// </summary>
-	public void BindMessage11(SaveRecord record, ChatMessage message)
+	public void BindMessage11(SaveRecord record, ChatMetaStep message)
 	{
 		((TMP_Text)body).text = StoryVariables.ResolvePercentVariables(record.Primary);
 		((TMP_Text)body).SetText(StoryVariables.ResolvePercentVariables(record.Primary), false);
@@ -240,7 +240,7 @@ public class StoryChatSystemMessageManager : MonoBehaviour
 	/// The displayed text is ResolveSketchPlaceholders output; ResolveDownloadPlaceholders only
 	/// fills text briefly before it.
 	/// </summary>
-	public void BindMessage12(SaveRecord record, ChatMessage message)
+	public void BindMessage12(SaveRecord record, ChatMetaStep message)
 	{
 		((TMP_Text)body).text = StoryVariables.ResolvePercentVariables(record.Primary);
 		((TMP_Text)body).SetText(StoryVariables.ResolvePercentVariables(record.Primary));
@@ -256,7 +256,7 @@ public class StoryChatSystemMessageManager : MonoBehaviour
 	/// Shows ResolveStorySavePlaceholders via the false overload, replacing the
 	/// ResolveColumnPlaceholders value.
 	/// </summary>
-	public void BindMessage13(SaveRecord record, ChatMessage message)
+	public void BindMessage13(SaveRecord record, ChatMetaStep message)
 	{
 		((TMP_Text)body).text = StoryVariables.ResolvePercentVariables(record.Primary);
 		((TMP_Text)body).SetText(StoryVariables.ResolvePercentVariables(record.Primary), false);
@@ -272,7 +272,7 @@ public class StoryChatSystemMessageManager : MonoBehaviour
 	/// Shows ResolveDownloadPlaceholders via the false overload, after ResolvePercentVariables.
 	/// BindMessage35 uses the same pair and flag.
 	/// </summary>
-	public void BindMessage14(SaveRecord record, ChatMessage message)
+	public void BindMessage14(SaveRecord record, ChatMetaStep message)
 	{
 		((TMP_Text)body).text = StoryVariables.ResolvePercentVariables(record.Primary);
 		((TMP_Text)body).SetText(StoryVariables.ResolvePercentVariables(record.Primary), false);
@@ -287,7 +287,7 @@ public class StoryChatSystemMessageManager : MonoBehaviour
 	/// <summary>
 	/// Displays ResolveLocalizedTokens with false, replacing ResolveDownloadPlaceholders output.
 	/// </summary>
-	public void BindMessage15(SaveRecord record, ChatMessage message)
+	public void BindMessage15(SaveRecord record, ChatMetaStep message)
 	{
 		((TMP_Text)body).text = StoryVariables.ResolvePercentVariables(record.Primary);
 		((TMP_Text)body).SetText(StoryVariables.ResolvePercentVariables(record.Primary), false);
@@ -303,7 +303,7 @@ public class StoryChatSystemMessageManager : MonoBehaviour
 	/// Shows ResolveSketchPlaceholders with the one-argument SetText, after a
 	/// ResolveStorySavePlaceholders assignment.
 	/// </summary>
-	public void BindMessage16(SaveRecord record, ChatMessage message)
+	public void BindMessage16(SaveRecord record, ChatMetaStep message)
 	{
 		((TMP_Text)body).text = StoryVariables.ResolvePercentVariables(record.Primary);
 		((TMP_Text)body).SetText(StoryVariables.ResolvePercentVariables(record.Primary));
@@ -319,7 +319,7 @@ public class StoryChatSystemMessageManager : MonoBehaviour
 	/// Uses the same resolver pair and overload as BindMessage02, so both display identical text
 	/// and icons for the same record.
 	/// </summary>
-	public void BindMessage17(SaveRecord record, ChatMessage message)
+	public void BindMessage17(SaveRecord record, ChatMetaStep message)
 	{
 		((TMP_Text)body).text = StoryVariables.ResolvePercentVariables(record.Primary);
 		((TMP_Text)body).SetText(StoryVariables.ResolvePercentVariables(record.Primary));
@@ -335,7 +335,7 @@ public class StoryChatSystemMessageManager : MonoBehaviour
 	/// Shows ResolveQuotedPlaceholders with false, replacing the ResolveDownloadPlaceholders
 	/// string.
 	/// </summary>
-	public void BindMessage18(SaveRecord record, ChatMessage message)
+	public void BindMessage18(SaveRecord record, ChatMetaStep message)
 	{
 		((TMP_Text)body).text = StoryVariables.ResolvePercentVariables(record.Primary);
 		((TMP_Text)body).SetText(StoryVariables.ResolvePercentVariables(record.Primary), false);
@@ -350,7 +350,7 @@ public class StoryChatSystemMessageManager : MonoBehaviour
 	/// <summary>
 	/// Displays ResolveSketchPlaceholders with false, after ResolveQuotedPlaceholders.
 	/// </summary>
-	public void BindMessage19(SaveRecord record, ChatMessage message)
+	public void BindMessage19(SaveRecord record, ChatMetaStep message)
 	{
 		((TMP_Text)body).text = StoryVariables.ResolvePercentVariables(record.Primary);
 		((TMP_Text)body).SetText(StoryVariables.ResolvePercentVariables(record.Primary), false);
@@ -366,7 +366,7 @@ public class StoryChatSystemMessageManager : MonoBehaviour
 	/// Ends on ResolveNestedVariableTokens through the default overload, replacing the
 	/// ResolveQuotedPlaceholders assignment.
 	/// </summary>
-	public void BindMessage20(SaveRecord record, ChatMessage message)
+	public void BindMessage20(SaveRecord record, ChatMetaStep message)
 	{
 		((TMP_Text)body).text = StoryVariables.ResolvePercentVariables(record.Primary);
 		((TMP_Text)body).SetText(StoryVariables.ResolvePercentVariables(record.Primary));
@@ -381,7 +381,7 @@ public class StoryChatSystemMessageManager : MonoBehaviour
 	/// <summary>
 	/// Runs ResolveNestedVariableTokens for both writes, the second with false.
 	/// </summary>
-	public void BindMessage21(SaveRecord record, ChatMessage message)
+	public void BindMessage21(SaveRecord record, ChatMetaStep message)
 	{
 		((TMP_Text)body).text = StoryVariables.ResolvePercentVariables(record.Primary);
 		((TMP_Text)body).SetText(StoryVariables.ResolvePercentVariables(record.Primary), false);
@@ -396,7 +396,7 @@ public class StoryChatSystemMessageManager : MonoBehaviour
 	/// <summary>
 	/// Shows ResolveLocalizedTokens with false, after ResolveStorySavePlaceholders.
 	/// </summary>
-	public void BindMessage22(SaveRecord record, ChatMessage message)
+	public void BindMessage22(SaveRecord record, ChatMetaStep message)
 	{
 		((TMP_Text)body).text = StoryVariables.ResolvePercentVariables(record.Primary);
 		((TMP_Text)body).SetText(StoryVariables.ResolvePercentVariables(record.Primary), false);
@@ -411,7 +411,7 @@ public class StoryChatSystemMessageManager : MonoBehaviour
 	/// <summary>
 	/// Uses ResolveQuotedPlaceholders for both writes with the default SetText overload.
 	/// </summary>
-	public void BindMessage23(SaveRecord record, ChatMessage message)
+	public void BindMessage23(SaveRecord record, ChatMetaStep message)
 	{
 		((TMP_Text)body).text = StoryVariables.ResolvePercentVariables(record.Primary);
 		((TMP_Text)body).SetText(StoryVariables.ResolvePercentVariables(record.Primary));
@@ -426,7 +426,7 @@ public class StoryChatSystemMessageManager : MonoBehaviour
 	/// <summary>
 	/// Displays ResolvePercentVariables with false, replacing ResolveSketchPlaceholders output.
 	/// </summary>
-	public void BindMessage24(SaveRecord record, ChatMessage message)
+	public void BindMessage24(SaveRecord record, ChatMetaStep message)
 	{
 		((TMP_Text)body).text = StoryVariables.ResolvePercentVariables(record.Primary);
 		((TMP_Text)body).SetText(StoryVariables.ResolvePercentVariables(record.Primary), false);
@@ -442,7 +442,7 @@ public class StoryChatSystemMessageManager : MonoBehaviour
 	/// Shows ResolveNestedVariableTokens, replacing ResolveLocalizedTokens. BindMessage28 matches
 	/// this pair and overload.
 	/// </summary>
-	public void BindMessage25(SaveRecord record, ChatMessage message)
+	public void BindMessage25(SaveRecord record, ChatMetaStep message)
 	{
 		((TMP_Text)body).text = StoryVariables.ResolvePercentVariables(record.Primary);
 		((TMP_Text)body).SetText(StoryVariables.ResolvePercentVariables(record.Primary));
@@ -458,7 +458,7 @@ public class StoryChatSystemMessageManager : MonoBehaviour
 	/// Displays ResolveDownloadPlaceholders through the default overload, after
 	/// ResolveSketchPlaceholders.
 	/// </summary>
-	public void BindMessage26(SaveRecord record, ChatMessage message)
+	public void BindMessage26(SaveRecord record, ChatMetaStep message)
 	{
 		((TMP_Text)body).text = StoryVariables.ResolvePercentVariables(record.Primary);
 		((TMP_Text)body).SetText(StoryVariables.ResolvePercentVariables(record.Primary));
@@ -475,7 +475,7 @@ public class StoryChatSystemMessageManager : MonoBehaviour
 	/// <summary>
 	/// Shows ResolveQuotedPlaceholders with false, after ResolvePercentVariables.
 	/// </summary>
-	public void BindMessage27(SaveRecord record, ChatMessage message)
+	public void BindMessage27(SaveRecord record, ChatMetaStep message)
 	{
 		((TMP_Text)body).text = StoryVariables.ResolvePercentVariables(record.Primary);
 		((TMP_Text)body).SetText(StoryVariables.ResolvePercentVariables(record.Primary), false);
@@ -490,7 +490,7 @@ public class StoryChatSystemMessageManager : MonoBehaviour
 	/// <summary>
 	/// Same resolvers and overload as BindMessage25, so the two are interchangeable for display.
 	/// </summary>
-	public void BindMessage28(SaveRecord record, ChatMessage message)
+	public void BindMessage28(SaveRecord record, ChatMetaStep message)
 	{
 		((TMP_Text)body).text = StoryVariables.ResolvePercentVariables(record.Primary);
 		((TMP_Text)body).SetText(StoryVariables.ResolvePercentVariables(record.Primary));
@@ -506,7 +506,7 @@ public class StoryChatSystemMessageManager : MonoBehaviour
 	/// Runs ResolveLocalizedTokens twice with the default overload, so both writes hold the same
 	/// string for a given Primary.
 	/// </summary>
-	public void BindMessage29(SaveRecord record, ChatMessage message)
+	public void BindMessage29(SaveRecord record, ChatMetaStep message)
 	{
 		((TMP_Text)body).text = StoryVariables.ResolvePercentVariables(record.Primary);
 		((TMP_Text)body).SetText(StoryVariables.ResolvePercentVariables(record.Primary));
@@ -522,7 +522,7 @@ public class StoryChatSystemMessageManager : MonoBehaviour
 	/// Displays ResolveQuotedPlaceholders with false, replacing ResolveStorySavePlaceholders
 	/// output.
 	/// </summary>
-	public void BindMessage30(SaveRecord record, ChatMessage message)
+	public void BindMessage30(SaveRecord record, ChatMetaStep message)
 	{
 		((TMP_Text)body).text = StoryVariables.ResolvePercentVariables(record.Primary);
 		((TMP_Text)body).SetText(StoryVariables.ResolvePercentVariables(record.Primary), false);
@@ -538,7 +538,7 @@ public class StoryChatSystemMessageManager : MonoBehaviour
 	/// Shows ResolveColumnPlaceholders via the default overload, after ResolveLocalizedTokens.
 	/// BindMessage32 is identical.
 	/// </summary>
-	public void BindMessage31(SaveRecord record, ChatMessage message)
+	public void BindMessage31(SaveRecord record, ChatMetaStep message)
 	{
 		((TMP_Text)body).text = StoryVariables.ResolvePercentVariables(record.Primary);
 		((TMP_Text)body).SetText(StoryVariables.ResolvePercentVariables(record.Primary));
@@ -553,7 +553,7 @@ public class StoryChatSystemMessageManager : MonoBehaviour
 	/// <summary>
 	/// Repeats BindMessage31's resolvers and overload exactly.
 	/// </summary>
-	public void BindMessage32(SaveRecord record, ChatMessage message)
+	public void BindMessage32(SaveRecord record, ChatMetaStep message)
 	{
 		((TMP_Text)body).text = StoryVariables.ResolvePercentVariables(record.Primary);
 		((TMP_Text)body).SetText(StoryVariables.ResolvePercentVariables(record.Primary));
@@ -568,7 +568,7 @@ public class StoryChatSystemMessageManager : MonoBehaviour
 	/// <summary>
 	/// Displays ResolveNestedVariableTokens with false, after ResolveSketchPlaceholders.
 	/// </summary>
-	public void BindMessage33(SaveRecord record, ChatMessage message)
+	public void BindMessage33(SaveRecord record, ChatMetaStep message)
 	{
 		((TMP_Text)body).text = StoryVariables.ResolvePercentVariables(record.Primary);
 		((TMP_Text)body).SetText(StoryVariables.ResolvePercentVariables(record.Primary), false);
@@ -584,7 +584,7 @@ public class StoryChatSystemMessageManager : MonoBehaviour
 	/// Uses ResolveColumnPlaceholders for both writes with the default overload. It differs from
 	/// BindMessage11 only by leaving out the false flag.
 	/// </summary>
-	public void BindMessage34(SaveRecord record, ChatMessage message)
+	public void BindMessage34(SaveRecord record, ChatMetaStep message)
 	{
 		((TMP_Text)body).text = StoryVariables.ResolvePercentVariables(record.Primary);
 		((TMP_Text)body).SetText(StoryVariables.ResolvePercentVariables(record.Primary));
@@ -600,7 +600,7 @@ public class StoryChatSystemMessageManager : MonoBehaviour
 	/// Matches BindMessage14: ResolveDownloadPlaceholders is shown with false after
 	/// ResolvePercentVariables.
 	/// </summary>
-	public void BindMessage35(SaveRecord record, ChatMessage message)
+	public void BindMessage35(SaveRecord record, ChatMetaStep message)
 	{
 		((TMP_Text)body).text = StoryVariables.ResolvePercentVariables(record.Primary);
 		((TMP_Text)body).SetText(StoryVariables.ResolvePercentVariables(record.Primary), false);
@@ -615,7 +615,7 @@ public class StoryChatSystemMessageManager : MonoBehaviour
 	/// <summary>
 	/// Shows ResolveColumnPlaceholders with false, replacing ResolveNestedVariableTokens output.
 	/// </summary>
-	public void BindMessage36(SaveRecord record, ChatMessage message)
+	public void BindMessage36(SaveRecord record, ChatMetaStep message)
 	{
 		((TMP_Text)body).text = StoryVariables.ResolvePercentVariables(record.Primary);
 		((TMP_Text)body).SetText(StoryVariables.ResolvePercentVariables(record.Primary), false);
@@ -631,7 +631,7 @@ public class StoryChatSystemMessageManager : MonoBehaviour
 	/// Displays ResolveColumnPlaceholders with false, after ResolveLocalizedTokens. It differs from
 	/// BindMessage31 only in that flag.
 	/// </summary>
-	public void BindMessage37(SaveRecord record, ChatMessage message)
+	public void BindMessage37(SaveRecord record, ChatMetaStep message)
 	{
 		((TMP_Text)body).text = StoryVariables.ResolvePercentVariables(record.Primary);
 		((TMP_Text)body).SetText(StoryVariables.ResolvePercentVariables(record.Primary), false);
@@ -647,7 +647,7 @@ public class StoryChatSystemMessageManager : MonoBehaviour
 	/// Runs ResolveLocalizedTokens twice, the second write with false. It differs from
 	/// BindMessage29 only by that argument.
 	/// </summary>
-	public void BindMessage38(SaveRecord record, ChatMessage message)
+	public void BindMessage38(SaveRecord record, ChatMetaStep message)
 	{
 		((TMP_Text)body).text = StoryVariables.ResolvePercentVariables(record.Primary);
 		((TMP_Text)body).SetText(StoryVariables.ResolvePercentVariables(record.Primary), false);
@@ -664,7 +664,7 @@ public class StoryChatSystemMessageManager : MonoBehaviour
 	/// ResolveStorySavePlaceholders string. The icon follows the same found-or-unchanged rule as
 	/// every other binder.
 	/// </summary>
-	public void BindMessage39(SaveRecord record, ChatMessage message)
+	public void BindMessage39(SaveRecord record, ChatMetaStep message)
 	{
 		((TMP_Text)body).text = StoryVariables.ResolvePercentVariables(record.Primary);
 		((TMP_Text)body).SetText(StoryVariables.ResolvePercentVariables(record.Primary));

@@ -93,7 +93,7 @@ public class StoryPlayer : CutsceneStep {
   public override string GetStateName() {
     return CurrentPhase.ToString();
   }
-  public SaveRecord BuildChoiceMessage(ChatMessage message, int choiceIndex) {
+  public SaveRecord BuildChoiceMessage(ChatMetaStep message, int choiceIndex) {
     // An in-range index records that choice's selected-language row with IsModified true.
     // Otherwise the record falls back to the step's own text with IsModified false.
     SaveRecord record = new SaveRecord();if (choiceIndex >= 0 && Choices.Count > choiceIndex) {
@@ -122,7 +122,7 @@ public class StoryPlayer : CutsceneStep {
   public string GetCurrentLanguageText() {
     return localizedTexts[(int)LanguageManager.Instance.GetSelectedLanguage()];
   }
-  public SaveRecord BuildTimestampMessage(ChatMessage message) {
+  public SaveRecord BuildTimestampMessage(ChatMetaStep message) {
     // Builds the same record as the out-of-range case of BuildChoiceMessage, with no IsModified
     // assignment.
     SaveRecord record = new SaveRecord();record.Primary = GetCurrentLanguageText();record.Secondary = GetCurrentSpeakerName();record.Tertiary = Speaker;record.Detail = Emotion;record.Label = DateTime.Now.ToString("yyyy/MM/dd HH:mm:ss");record.Stage = 2;if (message != null) {

@@ -6,7 +6,7 @@
 using System;
 using System.Collections.Generic;
 
-public class ChatMessage : CutsceneStep
+public class ChatMetaStep : CutsceneStep
 {
 	public string LocalizedLine02()
 	{
@@ -31,7 +31,7 @@ public class ChatMessage : CutsceneStep
 	{
 		if (!this.IsDone())
 		{
-			this.State = (ChatMessage.MessagePhase)(this.State + amount);
+			this.State = (ChatMetaStep.MessagePhase)(this.State + amount);
 		}
 	}
 
@@ -42,10 +42,10 @@ public class ChatMessage : CutsceneStep
 
 	public override bool IsDone()
 	{
-		return this.State == ChatMessage.MessagePhase.done;
+		return this.State == ChatMetaStep.MessagePhase.done;
 	}
 
-	public ChatMessage(string command)
+	public ChatMetaStep(string command)
 	{
 		this.Type = CutsceneStep.CommandType.chatMeta;
 		this.Source = command;
@@ -107,7 +107,7 @@ public class ChatMessage : CutsceneStep
 		return false;
 	}
 
-	public ChatMessage.MessagePhase State;
+	public ChatMetaStep.MessagePhase State;
 
 	public bool ShowTimestamps;
 
