@@ -649,7 +649,7 @@ using Ink.Runtime;
                 }
                 else if (usePlayer)
                 {
-                    step = new StoryPlayer(text, tags, choices);
+                    step = new ChatMessageStep(text, tags, choices);
                 }
                 else
                 {

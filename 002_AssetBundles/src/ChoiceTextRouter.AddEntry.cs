@@ -613,7 +613,7 @@ public partial class ChoiceTextRouter
 				}
 			}
 			// The override needs ZeroCount of at least 6, DefaultOrder equal to 1 and no
-			// StoryPlayer flag from the tags. It then forces StoryDialogue even if a space tag
+			// ChatMessageStep flag from the tags. It then forces StoryDialogue even if a space tag
 			// turned it off. For example, a space tag with ZeroCount 7 and DefaultOrder 1 still
 			// yields StoryDialogue.
 			if (CutsceneStep.ZeroCount >= 6 && CutsceneStep.DefaultOrder == 1 && !useStoryPlayer)
@@ -624,7 +624,7 @@ public partial class ChoiceTextRouter
 				useAcompStep = false;
 			}
 			// The flags are checked in a fixed order: StoryDialogue, DialogueCommand, AcompStep,
-			// StoryPlayer, and DialogueStep last. So StoryPlayer wins only when the three flags
+			// ChatMessageStep, and DialogueStep last. So ChatMessageStep wins only when the three flags
 			// before it are all false.
 			if (useStoryDialogue)
 			{
@@ -640,7 +640,7 @@ public partial class ChoiceTextRouter
 			}
 			else if (useStoryPlayer)
 			{
-				step = new StoryPlayer(text, tags, choices);
+				step = new ChatMessageStep(text, tags, choices);
 			}
 			else
 			{

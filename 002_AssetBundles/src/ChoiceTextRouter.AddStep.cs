@@ -358,7 +358,7 @@ public partial class ChoiceTextRouter
             else if (useAcomp)
                 step = new AcompStep(text, tags);
             else if (usePlayer)
-                step = new StoryPlayer(text, tags, choices);
+                step = new ChatMessageStep(text, tags, choices);
             else
                 step = new DialogueStep(text, tags, choices);
         }

@@ -798,7 +798,7 @@ public partial class ChoiceTextRouter
       }
       // Flags are taken in this order: isDialogue, then isDialogueCommand, then isAcomp, then
       // usePlayer. Because usePlayer starts true, a line with no matching tags becomes a
-      // StoryPlayer, and DialogueStep is used only when usePlayer was cleared and no other flag is
+      // ChatMessageStep, and DialogueStep is used only when usePlayer was cleared and no other flag is
       // set.
       if (isDialogue)
       {
@@ -814,7 +814,7 @@ public partial class ChoiceTextRouter
       }
       else if (usePlayer)
       {
-        step = new StoryPlayer(text, tags, choices);
+        step = new ChatMessageStep(text, tags, choices);
       }
       else
       {

@@ -621,7 +621,7 @@ public partial class ChoiceTextRouter {
             }
             else if (isStoryItem)
             {
-                command = new StoryPlayer(text, tags, choices);
+                command = new ChatMessageStep(text, tags, choices);
             }
             else
             {

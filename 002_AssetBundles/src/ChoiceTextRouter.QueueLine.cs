@@ -362,7 +362,7 @@ public partial class ChoiceTextRouter {
             }
 
             // The flags are tested in a fixed order: StoryDialogue, then DialogueCommand, then
-            // AcompStep, then StoryPlayer, and DialogueStep when none is set. The first true flag
+            // AcompStep, then ChatMessageStep, and DialogueStep when none is set. The first true flag
             // wins even if others are also set.
             if (useStoryDialogue) {
                 step = new StoryDialogue(line, choices, tags);
@@ -371,7 +371,7 @@ public partial class ChoiceTextRouter {
             } else if (useAcomp) {
                 step = new AcompStep(line, tags);
             } else if (useStoryPlayer) {
-                step = new StoryPlayer(line, tags, choices);
+                step = new ChatMessageStep(line, tags, choices);
             } else {
                 step = new DialogueStep(line, tags, choices);
             }

@@ -940,7 +940,7 @@ public partial class ChoiceTextRouter
             }
             else if (isPlayer)
             {
-                step = new StoryPlayer(text, tags, choices);
+                step = new ChatMessageStep(text, tags, choices);
             }
             else
             {

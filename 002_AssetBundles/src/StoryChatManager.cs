@@ -106,7 +106,7 @@ public class StoryChatManager : MonoBehaviour
     /// each frame while it is zero or more, and -1 means idle.
     /// </summary>
     private int _choiceLockTime = -1;
-    private StoryPlayer _sceneMain;
+    private ChatMessageStep _sceneMain;
     /// <summary>
     /// While true, Update stops adding frame time to SceneStoryManager.choiceDecisionTime. Set on
     /// click, cleared by CleanChoices.
@@ -426,7 +426,7 @@ public class StoryChatManager : MonoBehaviour
     /// Only starts the coroutine. The buttons appear later, once scrolling, typing and ink
     /// interpretation have all stopped.
     /// </summary>
-    public void PushChoices(StoryPlayer _step, StorySaveData _storySave, SafeCounter[] _stats)
+    public void PushChoices(ChatMessageStep _step, StorySaveData _storySave, SafeCounter[] _stats)
     {
         StartCoroutine(PushChoiceCoroutine(_step, _storySave, _stats));
     }
@@ -437,7 +437,7 @@ public class StoryChatManager : MonoBehaviour
     /// instantiates and wires one button per visible choice. The step and save are stored in fields
     /// because the click and confirm handlers read them later.
     /// </summary>
-    private IEnumerator PushChoiceCoroutine(StoryPlayer _step, StorySaveData _storySave, SafeCounter[] _stats)
+    private IEnumerator PushChoiceCoroutine(ChatMessageStep _step, StorySaveData _storySave, SafeCounter[] _stats)
     {
         // Waits until no message is typing and the chat is at rest, so the buttons are laid out
         // under the final message.
@@ -833,7 +833,7 @@ public class StoryChatManager : MonoBehaviour
     /// Shows a chosen reply with timings but without the typing indicator, and returns the caller's
     /// delay.
     /// </summary>
-    public float PushMessageChoice(StoryPlayer _step, ChatMetaStep chatMeta, int messageIndex)
+    public float PushMessageChoice(ChatMessageStep _step, ChatMetaStep chatMeta, int messageIndex)
     {
         return ShowMessage(_step.BuildChoiceMessage(chatMeta, messageIndex), chatMeta, true, false);
     }
@@ -842,7 +842,7 @@ public class StoryChatManager : MonoBehaviour
     /// Shows a timed message with the typing indicator. The returned delay is also stored for
     /// GetLastPostMessageWaitTime.
     /// </summary>
-    public float PushMessage(StoryPlayer _step, ChatMetaStep chatMeta)
+    public float PushMessage(ChatMessageStep _step, ChatMetaStep chatMeta)
     {
         _lastPostMessageWaitTime = ShowMessage(_step.BuildTimestampMessage(chatMeta), chatMeta, true, true);
         return _lastPostMessageWaitTime;

@@ -10,7 +10,7 @@ using Ink;
 using Ink.Runtime;
 
 
-public class StoryPlayer : CutsceneStep {
+public class ChatMessageStep : CutsceneStep {
 
   /// <summary>
   /// Stays -1 until OnCheckpointReached stores a value.
@@ -21,10 +21,10 @@ public class StoryPlayer : CutsceneStep {
   public string Speaker = "";
   public string Emotion = "";
   public StoryStepChoiceMeta Variables;
-  public StoryPlayer.PlaybackPhase CurrentPhase;
+  public ChatMessageStep.PlaybackPhase CurrentPhase;
   private string[]localizedTexts;
   private string[]localizedSpeakers;
-  public StoryPlayer(string text, List<string> tags, List<Choice> storyChoices) {
+  public ChatMessageStep(string text, List<string> tags, List<Choice> storyChoices) {
     LocalizationTextParser.SelectedIndex = LocalizationTextParser.ParseStatus;
     List<string> contentTags = new List<string>();
     List<string> hintTags = new List<string>();
@@ -72,7 +72,7 @@ public class StoryPlayer : CutsceneStep {
   public override void Advance(int steps = 1) {
     // Moves by ordinal, so Advance(2) from show lands on executeChoice. Calls are ignored once the
     // phase is done.
-    if (!IsDone())CurrentPhase = (StoryPlayer.PlaybackPhase)Math.Min((int)CurrentPhase + steps, (int)PlaybackPhase.done);
+    if (!IsDone())CurrentPhase = (ChatMessageStep.PlaybackPhase)Math.Min((int)CurrentPhase + steps, (int)PlaybackPhase.done);
   }
   public override void OnCheckpointReached(int checkpoint) {
     checkpointIndex = checkpoint;
