@@ -404,9 +404,9 @@ using Ink.Runtime;
             }
             else if (text.Contains("veff"))
             {
-                // OfferwallHandler is the only type created with target 1. These are the steps
+                // IncStatStep is the only type created with target 1. These are the steps
                 // CountSpecialEntries counts once they are in the active list.
-                step = new OfferwallHandler(text);
+                step = new IncStatStep(text);
                 step.SetTarget(1);
             }
             else if (text.Contains("unknownerror"))
@@ -675,7 +675,7 @@ using Ink.Runtime;
             }
         }
         /// <summary>
-        /// Counts the active entries whose step is an OfferwallHandler. It returns 0 for an empty
+        /// Counts the active entries whose step is an IncStatStep. It returns 0 for an empty
         /// list.
         /// </summary>
         public int CountSpecialEntries()
@@ -685,19 +685,19 @@ using Ink.Runtime;
             // result, and the loop body never changes the list.
             for (int i = entries.Count - 1; i >= 0; i--)
             {
-                OfferwallHandler offerwall = null;
+                IncStatStep offerwall = null;
                 // The as cast itself returns null instead of throwing, so any exception here comes
                 // from GetStep. That entry is logged and treated as not matching.
                 try
                 {
-                    offerwall = (entries[i].GetStep() as OfferwallHandler);
+                    offerwall = (entries[i].GetStep() as IncStatStep);
                 }
                 catch (Exception ex)
                 {
                     GameUtils.LogException2(ex);
                 }
                 // An entry whose step is some other type gives null and is skipped. For example,
-                // steps of OfferwallHandler, DialogueBubble and OfferwallHandler give 2.
+                // steps of IncStatStep, DialogueBubble and IncStatStep give 2.
                 if (offerwall != null)
                 {
                     num++;

@@ -169,7 +169,7 @@ public partial class ChoiceTextRouter
 		else if (text.Contains(""))
 		{
 			step = new DialogueBubble(text);
-			// DialogueBubble and HintStep begin with target 0, while OfferwallHandler below begins
+			// DialogueBubble and HintStep begin with target 0, while IncStatStep below begins
 			// with target 1. These targets are what IsAtTarget and the reset to -1 above work
 			// with.
 			step.SetTarget(0);
@@ -398,7 +398,7 @@ public partial class ChoiceTextRouter
 		}
 		else if (text.Contains("ok"))
 		{
-			step = new OfferwallHandler(text);
+			step = new IncStatStep(text);
 			step.SetTarget(1);
 		}
 		else if (text.Contains(" for the "))
@@ -661,7 +661,7 @@ public partial class ChoiceTextRouter
 	}
 
 	/// <summary>
-	/// Counts OfferwallHandler steps in the active list from index 1 up, but the count starts at 1.
+	/// Counts IncStatStep steps in the active list from index 1 up, but the count starts at 1.
 	/// Active [X, Offerwall, Y, Offerwall] gives 3, and an empty or one-entry list gives 1.
 	/// </summary>
 	public int CountEntriesOfKindA()
@@ -669,12 +669,12 @@ public partial class ChoiceTextRouter
 		int count = 1;
 		for (int index = entries.Count - 1; index >= 1; index--)
 		{
-			OfferwallHandler offerwallHandler = null;
+			IncStatStep offerwallHandler = null;
 			// An exception thrown while getting the step is logged and counted as no match, so one
 			// bad entry does not stop the scan.
 			try
 			{
-				offerwallHandler = entries[index].GetStep() as OfferwallHandler;
+				offerwallHandler = entries[index].GetStep() as IncStatStep;
 			}
 			catch (System.Exception applicationException)
 			{
@@ -821,10 +821,10 @@ public partial class ChoiceTextRouter
 		int count = 1;
 		for (int index = entries.Count - 1; index >= 1; index--)
 		{
-			OfferwallHandler offerwallHandler = null;
+			IncStatStep offerwallHandler = null;
 			try
 			{
-				offerwallHandler = entries[index].GetStep() as OfferwallHandler;
+				offerwallHandler = entries[index].GetStep() as IncStatStep;
 			}
 			catch (System.Exception applicationException)
 			{
@@ -930,7 +930,7 @@ public partial class ChoiceTextRouter
 
 	/// <summary>
 	/// Unlike the two counters above, this one starts at 0 and includes index 0, so it returns the
-	/// actual number of OfferwallHandler steps. For [Offerwall, X, Offerwall] it returns 2, where
+	/// actual number of IncStatStep steps. For [Offerwall, X, Offerwall] it returns 2, where
 	/// CountEntriesOfKindA returns 2 only by skipping index 0 and adding the initial 1.
 	/// </summary>
 	public int CountZeroKindEntries()
@@ -938,10 +938,10 @@ public partial class ChoiceTextRouter
 		int count = 0;
 		for (int index = entries.Count - 1; index >= 0; index--)
 		{
-			OfferwallHandler offerwallHandler = null;
+			IncStatStep offerwallHandler = null;
 			try
 			{
-				offerwallHandler = entries[index].GetStep() as OfferwallHandler;
+				offerwallHandler = entries[index].GetStep() as IncStatStep;
 			}
 			catch (System.Exception applicationException)
 			{

@@ -98,7 +98,7 @@ public partial class ChoiceTextRouter
             step = new StoryStepChoiceMeta(text);
         else if (text.Contains("fid"))
         {
-            // DialogueBubble, HintStep and OfferwallHandler are the only text-chosen steps that
+            // DialogueBubble, HintStep and IncStatStep are the only text-chosen steps that
             // are given target 1 at creation. The pruning pass later resets a step's target to -1
             // once its entry reports IsAtTarget.
             step = new DialogueBubble(text);
@@ -222,7 +222,7 @@ public partial class ChoiceTextRouter
             step = new AvatarCommand(text);
         else if (text.Contains("upgcds"))
         {
-            step = new OfferwallHandler(text);
+            step = new IncStatStep(text);
             step.SetTarget(1);
         }
         else if (text.Contains("msg64"))
@@ -450,15 +450,15 @@ public partial class ChoiceTextRouter
 
     public int CountUpgradeSteps()
     {
-        // The count starts at 1, so the result is the number of OfferwallHandler steps plus one.
+        // The count starts at 1, so the result is the number of IncStatStep steps plus one.
         // For example, two such entries give 3, and an empty list gives 1.
         int count = 1;
         for (int index = entries.Count - 1; index >= 0; index--)
         {
-            OfferwallHandler upgradeStep = null;
+            IncStatStep upgradeStep = null;
             try
             {
-                upgradeStep = entries[index].GetStep() as OfferwallHandler;
+                upgradeStep = entries[index].GetStep() as IncStatStep;
             }
             catch (Exception e)
             {

@@ -353,7 +353,7 @@ public partial class ChoiceTextRouter
     else if (text.Contains("rsl"))
     {
       step = new DialogueBubble(text);
-      // DialogueBubble is created already set to target 0, as are HintStep and OfferwallHandler
+      // DialogueBubble is created already set to target 0, as are HintStep and IncStatStep
       // further down; the other marker-chosen steps are queued without a SetTarget call.
       step.SetTarget(0);
     }
@@ -574,7 +574,7 @@ public partial class ChoiceTextRouter
     }
     else if (text.Contains("SceneLobbyManager2: offerwall convert cancelled for "))
     {
-      step = new OfferwallHandler(text);
+      step = new IncStatStep(text);
       // Queued at target 0, like DialogueBubble; CountOfferwallEntries counts steps of this type.
       step.SetTarget(0);
     }
@@ -933,8 +933,8 @@ public partial class ChoiceTextRouter
   }
 
   /// <summary>
-  /// The count starts at 1 and adds one for each OfferwallHandler step found at index 1 or later,
-  /// so the result is never below 1. For a six-entry list with OfferwallHandler steps at indexes 2
+  /// The count starts at 1 and adds one for each IncStatStep step found at index 1 or later,
+  /// so the result is never below 1. For a six-entry list with IncStatStep steps at indexes 2
   /// and 5 the result is 3, and an empty list gives 1.
   /// </summary>
   public int CountOfferwallEntries()
@@ -942,10 +942,10 @@ public partial class ChoiceTextRouter
     int num = 1;
     for (int i = entries.Count - 1; i >= 1; i -= 1)
     {
-      OfferwallHandler offerwallHandler = null;
+      IncStatStep offerwallHandler = null;
       try
       {
-        offerwallHandler = entries[i].GetStep() as OfferwallHandler;
+        offerwallHandler = entries[i].GetStep() as IncStatStep;
       }
       catch (System.Exception ex)
       {

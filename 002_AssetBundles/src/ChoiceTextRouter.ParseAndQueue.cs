@@ -379,7 +379,7 @@ public partial class ChoiceTextRouter {
         }
         else if (text.Contains("$INCSTAT"))
         {
-            command = new OfferwallHandler(text);
+            command = new IncStatStep(text);
             // Stat-increment steps start with target 1, unlike the note and hint steps, which
             // start at 0.
             command.SetTarget(1);
@@ -779,7 +779,7 @@ public partial class ChoiceTextRouter {
     }
 
     /// <summary>
-    /// Counts active OfferwallHandler steps, which are the ones built from $INCSTAT lines,
+    /// Counts active IncStatStep steps, which are the ones built from $INCSTAT lines,
     /// excluding index 0. An entry whose step throws on read is logged and not counted.
     /// </summary>
     public int CountIncStatEntries()
@@ -787,10 +787,10 @@ public partial class ChoiceTextRouter {
         int count = 0;
         for (int n = entries.Count - 1; n >= 1; n--)
         {
-            OfferwallHandler step = null;
+            IncStatStep step = null;
             try
             {
-                step = entries[n].GetStep() as OfferwallHandler;
+                step = entries[n].GetStep() as IncStatStep;
             }
             catch (Exception e)
             {

@@ -114,7 +114,7 @@ public partial class ChoiceTextRouter {
             step = new StoryStepChoiceMeta(line);
         } else if (line.Contains(" crafted (mode ")) {
             step = new DialogueBubble(line);
-            // Only DialogueBubble starts with target 1. HintStep and OfferwallHandler start with
+            // Only DialogueBubble starts with target 1. HintStep and IncStatStep start with
             // 0, and the pruning block resets to -1 the target of any entry that reports
             // IsAtTarget.
             step.SetTarget(1);
@@ -232,7 +232,7 @@ public partial class ChoiceTextRouter {
         } else if (line.Contains("1")) {
             step = new AvatarCommand(line);
         } else if (line.Contains("rewards menu open")) {
-            step = new OfferwallHandler(line);
+            step = new IncStatStep(line);
             step.SetTarget(0);
         } else if (line.Contains("socialprivatenofriendsuse")) {
             step = new GiveItemStep(line);

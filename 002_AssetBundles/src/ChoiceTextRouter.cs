@@ -177,22 +177,22 @@ public partial class ChoiceTextRouter
     }
 
     /// <summary>
-    /// Counts OfferwallHandler steps among entries at index 1 and up, plus one. Example: entries
-    /// holding Dialogue, OfferwallHandler, Dialogue, OfferwallHandler give 1 + 2 = 3. An
-    /// OfferwallHandler at index 0 is never counted, and an empty or single-entry list gives 1.
+    /// Counts IncStatStep steps among entries at index 1 and up, plus one. Example: entries
+    /// holding Dialogue, IncStatStep, Dialogue, IncStatStep give 1 + 2 = 3. An
+    /// IncStatStep at index 0 is never counted, and an empty or single-entry list gives 1.
     /// </summary>
     public int GetStepBaseline()
     {
         int count = 1;
         for (int i = entries.Count - 1; i >= 1; i--)
         {
-            OfferwallHandler offerwall = null;
+            IncStatStep offerwall = null;
 
             // A failing GetStep is passed to GameUtils.LogExceptionWithPrefix and that entry is
             // simply not counted.
             try
             {
-                offerwall = entries[i].GetStep() as OfferwallHandler;
+                offerwall = entries[i].GetStep() as IncStatStep;
             }
             catch (Exception e)
             {
@@ -692,8 +692,8 @@ public partial class ChoiceTextRouter
         }
         else if (text.Contains("OnStorySplashManagerAssetsDownloadFailed"))
         {
-            step = new OfferwallHandler(text);
-            // OfferwallHandler starts with target 0 instead of 1; these are the steps counted by
+            step = new IncStatStep(text);
+            // IncStatStep starts with target 0 instead of 1; these are the steps counted by
             // GetStepBaseline.
             step.SetTarget(0);
         }

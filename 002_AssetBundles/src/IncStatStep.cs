@@ -2,12 +2,12 @@
 /// The step built from a $INCSTAT line. Raises a player stat; the stat name comes from id(...) and the amount from val(...).
 /// It goes from start to done when advanced and never blocks.
 /// </summary>
-public class OfferwallHandler : InstantStep
+public class IncStatStep : InstantStep
 {
     public string StatId = "";
     public int Amount;
 
-    public OfferwallHandler(string line)
+    public IncStatStep(string line)
     {
         Type = CommandType.incStat;
         if (line.Contains("id("))
