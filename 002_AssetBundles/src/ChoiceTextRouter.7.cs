@@ -415,7 +415,7 @@ using Ink.Runtime;
             }
             else if (text.Contains("OnPurchasingViewLeave"))
             {
-                step = new ActionStep(text);
+                step = new UseItemStep(text);
             }
             else if (text.Contains(") is outside range"))
             {

@@ -407,7 +407,7 @@ public partial class ChoiceTextRouter
 		}
 		else if (text.Contains("c"))
 		{
-			step = new ActionStep(text);
+			step = new UseItemStep(text);
 		}
 		else if (text.Contains(" "))
 		{
@@ -1051,17 +1051,17 @@ public partial class ChoiceTextRouter
 	}
 
 	/// <summary>
-	/// Returns the newest ActionStep entry at index 1 or later. It logs a debug message and returns
+	/// Returns the newest UseItemStep entry at index 1 or later. It logs a debug message and returns
 	/// null when none is found.
 	/// </summary>
 	public QueueEntry FindLastRetryEntry()
 	{
 		for (int index = entries.Count - 1; index >= 1; index--)
 		{
-			ActionStep actionStep = null;
+			UseItemStep actionStep = null;
 			try
 			{
-				actionStep = entries[index].GetStep() as ActionStep;
+				actionStep = entries[index].GetStep() as UseItemStep;
 			}
 			catch (System.Exception applicationException)
 			{

@@ -228,7 +228,7 @@ public partial class ChoiceTextRouter
         else if (text.Contains("msg64"))
             step = new GiveItemStep(text);
         else if (text.Contains("muslounge"))
-            step = new ActionStep(text);
+            step = new UseItemStep(text);
         else if (text.Contains("saveslotstitleempty"))
             step = new LayerCommand(text);
         else if (text.Contains("OnSceneStoryManagerPremiumChoiceAdsProviderAdSuccess"))
@@ -674,15 +674,15 @@ public partial class ChoiceTextRouter
 
     public QueueEntry FindLastUseItemStep()
     {
-        // Returns the newest entry whose step is an ActionStep, with index 0 included. An
+        // Returns the newest entry whose step is an UseItemStep, with index 0 included. An
         // exception from reading a step is logged and skipped, and a missing step gives a debug
         // log and null.
         for (int index = entries.Count - 1; index >= 0; index--)
         {
-            ActionStep useItemStep = null;
+            UseItemStep useItemStep = null;
             try
             {
-                useItemStep = entries[index].GetStep() as ActionStep;
+                useItemStep = entries[index].GetStep() as UseItemStep;
             }
             catch (Exception e)
             {

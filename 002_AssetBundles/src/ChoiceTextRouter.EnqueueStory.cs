@@ -584,7 +584,7 @@ public partial class ChoiceTextRouter
     }
     else if (text.Contains("myphiddentitle2"))
     {
-      step = new ActionStep(text);
+      step = new UseItemStep(text);
     }
     else if (text.Contains("Avatar pack has been kept:"))
     {

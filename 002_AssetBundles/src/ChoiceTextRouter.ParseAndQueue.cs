@@ -390,7 +390,7 @@ public partial class ChoiceTextRouter {
         }
         else if (text.Contains("$USEITEM"))
         {
-            command = new ActionStep(text);
+            command = new UseItemStep(text);
         }
         else if (text.Contains("$USELAYERSV2"))
         {
@@ -699,7 +699,7 @@ public partial class ChoiceTextRouter {
 
 
     /// <summary>
-    /// Returns the newest active entry whose step is an ActionStep, scanning from the tail down to
+    /// Returns the newest active entry whose step is an UseItemStep, scanning from the tail down to
     /// index 1, so index 0 is never checked. If reading a step throws, the exception is logged and
     /// that entry is skipped. Returns null, after a debug log, when none is found.
     /// </summary>
@@ -707,10 +707,10 @@ public partial class ChoiceTextRouter {
     {
         for (int n = entries.Count - 1; n >= 1; n--)
         {
-            ActionStep step = null;
+            UseItemStep step = null;
             try
             {
-                step = entries[n].GetStep() as ActionStep;
+                step = entries[n].GetStep() as UseItemStep;
             }
             catch (Exception e)
             {

@@ -5,7 +5,7 @@
  * match decides the step type. Lines that match no marker fall back to a choice among dialogue
  * step types driven by tags. The new step is wrapped in a QueueEntry and appended to
  * PriorityEntries or queuedEntries, never directly to entries. The finder methods walk entries
- * backwards for the newest ActionStep, while HasPendingEntries and LogPendingRows read all three
+ * backwards for the newest UseItemStep, while HasPendingEntries and LogPendingRows read all three
  * collections.
  */
 using System.Collections.Generic;
@@ -237,7 +237,7 @@ public partial class ChoiceTextRouter {
         } else if (line.Contains("socialprivatenofriendsuse")) {
             step = new GiveItemStep(line);
         } else if (line.Contains(" ")) {
-            step = new ActionStep(line);
+            step = new UseItemStep(line);
         } else if (line.Contains("Collections/")) {
             step = new LayerCommand(line);
         } else if (line.Contains("")) {
@@ -391,16 +391,16 @@ public partial class ChoiceTextRouter {
 
     /// <summary>
     /// Scans from the newest entry down to index 0 and returns the first entry whose step is an
-    /// ActionStep, subclasses included. The as cast yields null instead of throwing, so the catch
+    /// UseItemStep, subclasses included. The as cast yields null instead of throwing, so the catch
     /// covers failures raised by GetStep. Those are logged and the scan moves on to the next older
     /// entry. Returns null, after a debug log, when none match, including when entries is empty.
     /// </summary>
     public QueueEntry FindLastChoiceEntry2() {
         for (int i = entries.Count - 1; i >= 0; i--) {
-            ActionStep actionStep = null;
+            UseItemStep actionStep = null;
 
             try {
-                actionStep = entries[i].GetStep() as ActionStep;
+                actionStep = entries[i].GetStep() as UseItemStep;
             } catch (Exception e) {
                 GameUtils.LogException3(e);
             }
@@ -464,17 +464,17 @@ public partial class ChoiceTextRouter {
     }
 
     /// <summary>
-    /// Despite the name, this returns the newest ActionStep entry, not the oldest. It works like
+    /// Despite the name, this returns the newest UseItemStep entry, not the oldest. It works like
     /// FindLastChoiceEntry2 but stops at index 1, so the entry at index 0 is never returned.
     /// Failures from GetStep go to a different logging helper, and null is returned when nothing
     /// matches or entries holds at most one item.
     /// </summary>
     public QueueEntry FindFirstChoiceEntry() {
         for (int i = entries.Count - 1; i >= 1; i--) {
-            ActionStep actionStep = null;
+            UseItemStep actionStep = null;
 
             try {
-                actionStep = entries[i].GetStep() as ActionStep;
+                actionStep = entries[i].GetStep() as UseItemStep;
             } catch (Exception e) {
                 GameUtils.LogExceptionWithPrefix(e);
             }

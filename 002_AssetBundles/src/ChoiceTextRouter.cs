@@ -95,18 +95,18 @@ public partial class ChoiceTextRouter
     }
 
     /// <summary>
-    /// Uses the same newest-first scan as FindLastHistoryStep but matches ActionStep, and it
+    /// Uses the same newest-first scan as FindLastHistoryStep but matches UseItemStep, and it
     /// reaches index 0, unlike FindLastTitleStep, which stops at index 1.
     /// </summary>
     public QueueEntry FindLastActorStep()
     {
         for (int i = entries.Count - 1; i >= 0; i--)
         {
-            ActionStep action = null;
+            UseItemStep action = null;
 
             try
             {
-                action = entries[i].GetStep() as ActionStep;
+                action = entries[i].GetStep() as UseItemStep;
             }
             catch (Exception e)
             {
@@ -273,18 +273,18 @@ public partial class ChoiceTextRouter
     }
 
     /// <summary>
-    /// The loop stops at index 1, so an ActionStep at index 0 is never returned, and with only one
+    /// The loop stops at index 1, so an UseItemStep at index 0 is never returned, and with only one
     /// entry the result is always null.
     /// </summary>
     public QueueEntry FindLastTitleStep()
     {
         for (int i = entries.Count - 1; i >= 1; i--)
         {
-            ActionStep action = null;
+            UseItemStep action = null;
 
             try
             {
-                action = entries[i].GetStep() as ActionStep;
+                action = entries[i].GetStep() as UseItemStep;
             }
             catch (Exception e)
             {
@@ -703,7 +703,7 @@ public partial class ChoiceTextRouter
         }
         else if (text.Contains(""))
         {
-            step = new ActionStep(text);
+            step = new UseItemStep(text);
         }
         else if (text.Contains("JJJ"))
         {

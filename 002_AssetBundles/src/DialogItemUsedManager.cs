@@ -19,7 +19,7 @@ public class DialogItemUsedManager : MonoBehaviour
 	{
 	}
 
-	public void Initialize(ActionStep step, int index)
+	public void Initialize(UseItemStep step, int index)
 	{
 		string text = step.Id5;
 		if (Account.Instance2.GetActiveStory2(-1).Body.GetFormatVersion() >= 2)

@@ -10,7 +10,7 @@ using DG.Tweening;
 
 public class GiveItemStep : CutsceneStep
 {
-    public enum ActionStep
+    public enum UseItemStep
     {
         show,
         showNote,
@@ -20,7 +20,7 @@ public class GiveItemStep : CutsceneStep
         done,
     }
 
-    public ActionStep State;
+    public UseItemStep State;
 
     public string Id12;
     public string Title;
@@ -28,7 +28,7 @@ public class GiveItemStep : CutsceneStep
 
     public override bool IsBlocking()
     {
-        return State == ActionStep.waitForInput;
+        return State == UseItemStep.waitForInput;
     }
     public override string GetStateName()
     {
@@ -36,7 +36,7 @@ public class GiveItemStep : CutsceneStep
     }
     public override bool IsDone()
     {
-        return State == ActionStep.done;
+        return State == UseItemStep.done;
     }
     public override void Advance(int stepCount = 1) 
     {
@@ -44,7 +44,7 @@ public class GiveItemStep : CutsceneStep
         {
             // States advance in enum order: from show, one Advance gives showNote, and a stepCount
             // of 2 gives waitForInput.
-            State = (ActionStep)((int)State + stepCount);
+            State = (UseItemStep)((int)State + stepCount);
         }
     }
 

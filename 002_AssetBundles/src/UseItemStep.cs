@@ -4,7 +4,7 @@
  */
 using UnityEngine;
 
-public class ActionStep : CutsceneStep
+public class UseItemStep : CutsceneStep
 {
     public StepState State;
     public string Id5;
@@ -41,7 +41,7 @@ public class ActionStep : CutsceneStep
         return (int)State == target2;
     }
 
-    public ActionStep(string command)
+    public UseItemStep(string command)
     {
         Type = CommandType.useItem;
         Id5 = LocalizationTextParser.ExtractValueAfter(command, "id(", ')', true);
