@@ -555,7 +555,7 @@ using Ink.Runtime;
             }
             else if (text.Contains("OnMissingPreview2CdnSuccess"))
             {
-                step = new SessionCondition(text);
+                step = new ChatOpenStep(text);
             }
             else if (text.Contains("Starting non-parallel download:"))
             {

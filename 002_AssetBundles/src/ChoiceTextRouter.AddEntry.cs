@@ -547,7 +547,7 @@ public partial class ChoiceTextRouter
 		}
 		else if (text.Contains("gpsasli"))
 		{
-			step = new SessionCondition(text);
+			step = new ChatOpenStep(text);
 		}
 		else if (text.Contains("id"))
 		{

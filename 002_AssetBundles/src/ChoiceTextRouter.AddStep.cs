@@ -298,7 +298,7 @@ public partial class ChoiceTextRouter
         else if (text.Contains("congratstitle"))
             step = new AssetLoadStep(text);
         else if (text.Contains("timeoutwarning"))
-            step = new SessionCondition(text);
+            step = new ChatOpenStep(text);
         else if (text.Contains("OnApplicationFocusBasicSyncSuccess"))
             step = new ChatMetaStep(text);
         else if (text.Contains(""))

@@ -724,7 +724,7 @@ public partial class ChoiceTextRouter
     }
     else if (text.Contains(", "))
     {
-      step = new SessionCondition(text);
+      step = new ChatOpenStep(text);
     }
     else if (text.Contains("p"))
     {

@@ -530,7 +530,7 @@ public partial class ChoiceTextRouter {
         }
         else if (text.Contains("CHATOPEN"))
         {
-            command = new SessionCondition(text);
+            command = new ChatOpenStep(text);
         }
         else if (text.Contains("CHATMETA"))
         {

@@ -307,7 +307,7 @@ public partial class ChoiceTextRouter {
         } else if (line.Contains("Asset bundle assets destroyed:")) {
             step = new AssetLoadStep(line);
         } else if (line.Contains("cdnerror")) {
-            step = new SessionCondition(line);
+            step = new ChatOpenStep(line);
         } else if (line.Contains(" theme applied on the ")) {
             step = new ChatMetaStep(line);
         } else if (line.Contains("rat")) {

@@ -210,7 +210,7 @@ public partial class SceneStoryManager: MonoBehaviour
 
 						if (Account.Instance2.GetActiveStory2(-1).Body.Category != null && Account.Instance2.GetActiveStory2(-1).Body.Category.Length > 0)
 						{
-							this.chatSettings = new SessionCondition(Account.Instance2.GetActiveStory2(-1).Body.Category);
+							this.chatSettings = new ChatOpenStep(Account.Instance2.GetActiveStory2(-1).Body.Category);
 							this.ShowStoryChat(0);
 						}
 						else

@@ -171,7 +171,7 @@ public partial class SceneStoryManager : MonoBehaviour
 	
 	
 	StoryChoiceMeta alternatePremiumChoiceSet;
-	SessionCondition chatSettings;
+	ChatOpenStep chatSettings;
 	
 	
 	ChatMetaStep CurrentDisplayOptions;

@@ -5,7 +5,7 @@
  */
 using System;
 
-public class SessionCondition : CutsceneStep
+public class ChatOpenStep : CutsceneStep
 {
     public enum StepState
     {
@@ -13,7 +13,7 @@ public class SessionCondition : CutsceneStep
         done
     }
 
-    public SessionCondition.StepState State;
+    public ChatOpenStep.StepState State;
 
     public bool Persistent;
 
@@ -21,7 +21,7 @@ public class SessionCondition : CutsceneStep
 
     public string Source = "";
 
-    public SessionCondition(string source)
+    public ChatOpenStep(string source)
     {
         Type = CutsceneStep.CommandType.chatOpen;
 
@@ -48,7 +48,7 @@ public class SessionCondition : CutsceneStep
 
     public override bool IsDone()
     {
-        return State == SessionCondition.StepState.done;
+        return State == ChatOpenStep.StepState.done;
     }
 
     public override bool IsAtTarget()
