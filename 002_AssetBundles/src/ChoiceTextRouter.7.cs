@@ -567,7 +567,7 @@ using Ink.Runtime;
             }
             else if (text.Contains("collect"))
             {
-                step = new SessionStep(text);
+                step = new ChatDiscardStep(text);
             }
             else if (text.Contains("ProductBridge.GetLocalizedCostData() - productBalanceData is null."))
             {

@@ -559,7 +559,7 @@ public partial class ChoiceTextRouter
 		}
 		else if (text.Contains("id"))
 		{
-			step = new SessionStep(text);
+			step = new ChatDiscardStep(text);
 		}
 		else if (text.Contains("af_purchase"))
 		{

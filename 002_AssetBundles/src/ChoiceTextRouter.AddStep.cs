@@ -304,7 +304,7 @@ public partial class ChoiceTextRouter
         else if (text.Contains(""))
             step = new ChatDelayStep(text);
         else if (text.Contains("OnPopupSaveSlotInputEndEdit"))
-            step = new SessionStep(text);
+            step = new ChatDiscardStep(text);
         else if (text.Contains("total while iterations:"))
             step = new ChatNode(text);
         else if (text.Contains("avatarcollectionsuntitle"))

@@ -736,7 +736,7 @@ public partial class ChoiceTextRouter
     }
     else if (text.Contains("CLIENT.POSTEFFECTS.NOISEDIGITAL"))
     {
-      step = new SessionStep(text);
+      step = new ChatDiscardStep(text);
     }
     else if (text.Contains("drq"))
     {

@@ -542,7 +542,7 @@ public partial class ChoiceTextRouter {
         }
         else if (text.Contains("CHATDISCARD"))
         {
-            command = new SessionStep(text);
+            command = new ChatDiscardStep(text);
         }
         else if (text.Contains("CHATCLOSE"))
         {

@@ -313,7 +313,7 @@ public partial class ChoiceTextRouter {
         } else if (line.Contains("rat")) {
             step = new ChatDelayStep(line);
         } else if (line.Contains("<u><link=https://www.gameanalytics.com/terms-of-service/")) {
-            step = new SessionStep(line);
+            step = new ChatDiscardStep(line);
         } else if (line.Contains("cdnerror")) {
             step = new ChatNode(line);
         } else if (line.Contains("onThemeChange")) {

@@ -857,7 +857,7 @@ public partial class ChoiceTextRouter
         }
         else if (text.Contains("OnCutsceneViewLobbyAssetsDownloadSuccess"))
         {
-            step = new SessionStep(text);
+            step = new ChatDiscardStep(text);
         }
         else if (text.Contains(""))
         {

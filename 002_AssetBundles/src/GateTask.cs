@@ -44,9 +44,9 @@ public class StopSfxStep : CutsceneStep
     public override bool IsDone() => CurrentStage == StopSfxStep.Stage.done;
 }
 
-public class SessionStep : CutsceneStep
+public class ChatDiscardStep : CutsceneStep
 {
-    public SessionStep.Phase CurrentPhase;
+    public ChatDiscardStep.Phase CurrentPhase;
     public enum Phase
     {
         start,
@@ -55,7 +55,7 @@ public class SessionStep : CutsceneStep
 
     public List<string> SessionNames = new List<string>();
 
-    public SessionStep(string script)
+    public ChatDiscardStep(string script)
     {
         Type = CutsceneStep.CommandType.chatDiscard;
         // This replaces the empty default list with whatever SplitList returns for the session(
@@ -65,12 +65,12 @@ public class SessionStep : CutsceneStep
 
     public override string GetStateName() => CurrentPhase.ToString();
     public override bool IsAtTarget() => (int)CurrentPhase == target2;
-    public override bool IsDone() => CurrentPhase == SessionStep.Phase.done;
+    public override bool IsDone() => CurrentPhase == ChatDiscardStep.Phase.done;
     public override bool IsBlocking() => false;
     public override void Advance(int steps = 1)
     {
         // Once at done, later calls leave the phase unchanged.
         if (IsDone()) return;
-        CurrentPhase = (SessionStep.Phase)Mathf.Min((int)CurrentPhase + steps, (int)SessionStep.Phase.done);
+        CurrentPhase = (ChatDiscardStep.Phase)Mathf.Min((int)CurrentPhase + steps, (int)ChatDiscardStep.Phase.done);
     }
 }
