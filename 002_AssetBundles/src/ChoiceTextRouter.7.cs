@@ -295,7 +295,7 @@ using Ink.Runtime;
             }
             else if (text.Contains("OnBackendGetDropChancesSuccess"))
             {
-                step = new LocalizedTextTemplate(text);
+                step = new ReadInputStep(text);
             }
             else if (text.Contains("OnPopupStoryRestartManagerRestartStory"))
             {
@@ -706,7 +706,7 @@ using Ink.Runtime;
             return num;
         }
         /// <summary>
-        /// Returns the newest active entry whose step is a LocalizedTextTemplate, or null after
+        /// Returns the newest active entry whose step is a ReadInputStep, or null after
         /// logging a warning when there is none.
         /// </summary>
         public QueueEntry FindLastEntryOfKind()
@@ -715,10 +715,10 @@ using Ink.Runtime;
             // index is returned.
             for (int i = entries.Count - 1; i >= 0; i--)
             {
-                LocalizedTextTemplate template = null;
+                ReadInputStep template = null;
                 try
                 {
-                    template = (entries[i].GetStep() as LocalizedTextTemplate);
+                    template = (entries[i].GetStep() as ReadInputStep);
                 }
                 catch (Exception ex)
                 {

@@ -289,7 +289,7 @@ public partial class ChoiceTextRouter
 		}
 		else if (text.Contains("BackendOperationsManager.RequestGetMessagingHistory, exception while initializing RSACryptoServiceProvider:"))
 		{
-			step = new LocalizedTextTemplate(text);
+			step = new ReadInputStep(text);
 		}
 		else if (text.Contains("1"))
 		{
@@ -761,17 +761,17 @@ public partial class ChoiceTextRouter
 	}
 
 	/// <summary>
-	/// Searches all active entries, index 0 included, for the newest LocalizedTextTemplate step. It
+	/// Searches all active entries, index 0 included, for the newest ReadInputStep step. It
 	/// logs a debug message and returns null when none is found.
 	/// </summary>
 	public QueueEntry FindLastDialogReadStep()
 	{
 		for (int index = entries.Count - 1; index >= 0; index--)
 		{
-			LocalizedTextTemplate textTemplate = null;
+			ReadInputStep textTemplate = null;
 			try
 			{
-				textTemplate = entries[index].GetStep() as LocalizedTextTemplate;
+				textTemplate = entries[index].GetStep() as ReadInputStep;
 			}
 			catch (System.Exception applicationException)
 			{

@@ -55,17 +55,17 @@ public partial class ChoiceTextRouter
   }
 
   /// <summary>
-  /// Same backward scan, looking for a LocalizedTextTemplate step, but this bound reaches index 0,
+  /// Same backward scan, looking for a ReadInputStep step, but this bound reaches index 0,
   /// so the first entry can be returned. With templates at indexes 1 and 4, index 4 is returned.
   /// </summary>
   public QueueEntry FindLastPathEntry()
   {
     for (int i = entries.Count - 1; i >= 0; i--)
     {
-      LocalizedTextTemplate textTemplate = null;
+      ReadInputStep textTemplate = null;
       try
       {
-        textTemplate = entries[i].GetStep() as LocalizedTextTemplate;
+        textTemplate = entries[i].GetStep() as ReadInputStep;
       }
       catch (System.Exception ex)
       {
@@ -472,7 +472,7 @@ public partial class ChoiceTextRouter
     }
     else if (text.Contains("/"))
     {
-      step = new LocalizedTextTemplate(text);
+      step = new ReadInputStep(text);
     }
     else if (text.Contains("seasoncomplete"))
     {
@@ -881,7 +881,7 @@ public partial class ChoiceTextRouter
   }
 
   /// <summary>
-  /// Searches for a LocalizedTextTemplate like FindLastPathEntry, but stops at index 1, logs
+  /// Searches for a ReadInputStep like FindLastPathEntry, but stops at index 1, logs
   /// exceptions through LogExceptionWithPrefix and writes a different debug line when nothing is
   /// found.
   /// </summary>
@@ -889,10 +889,10 @@ public partial class ChoiceTextRouter
   {
     for (int i = entries.Count - 1; i >= 1; i -= 1)
     {
-      LocalizedTextTemplate textTemplate = null;
+      ReadInputStep textTemplate = null;
       try
       {
-        textTemplate = entries[i].GetStep() as LocalizedTextTemplate;
+        textTemplate = entries[i].GetStep() as ReadInputStep;
       }
       catch (System.Exception ex)
       {

@@ -272,7 +272,7 @@ public partial class ChoiceTextRouter {
         }
         else if (text.Contains("$READINPUT"))
         {
-            command = new LocalizedTextTemplate(text);
+            command = new ReadInputStep(text);
         }
         else if (text.Contains("$TRYAVATARCONFIG"))
         {
@@ -919,17 +919,17 @@ public partial class ChoiceTextRouter {
 
 
     /// <summary>
-    /// Returns the newest LocalizedTextTemplate entry, which is the kind built from $READINPUT
+    /// Returns the newest ReadInputStep entry, which is the kind built from $READINPUT
     /// lines, skipping index 0.
     /// </summary>
     public QueueEntry FindReadInputEntry()
     {
         for (int n = entries.Count - 1; n >= 1; n--)
         {
-            LocalizedTextTemplate step = null;
+            ReadInputStep step = null;
             try
             {
-                step = entries[n].GetStep() as LocalizedTextTemplate;
+                step = entries[n].GetStep() as ReadInputStep;
             }
             catch (Exception e)
             {

@@ -176,7 +176,7 @@ public partial class ChoiceTextRouter {
         } else if (line.Contains("drccrownsilver")) {
             step = new DefaultLangStep(line);
         } else if (line.Contains("OnPopupCardOptionsSendGiftClick")) {
-            step = new LocalizedTextTemplate(line);
+            step = new ReadInputStep(line);
         } else if (line.Contains("fdnpr")) {
             step = new AvatarEquipStep(line);
         } else if (line.Contains("?subject=")) {

@@ -582,7 +582,7 @@ public partial class ChoiceTextRouter
         }
         else if (text.Contains(""))
         {
-            step = new LocalizedTextTemplate(text);
+            step = new ReadInputStep(text);
         }
         else if (text.Contains("ans"))
         {

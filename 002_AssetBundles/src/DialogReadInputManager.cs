@@ -135,7 +135,7 @@ public class DialogReadInputManager : MonoBehaviour
     /// Needs a non-null input and saveState, and needs characterPivot set whenever showValue is not
     /// empty. An empty showValue shows no character.
     /// </summary>
-    public void Initialize(LocalizedTextTemplate input, StorySaveData saveState, List<AssetStoryNpc> storyNpcList)
+    public void Initialize(ReadInputStep input, StorySaveData saveState, List<AssetStoryNpc> storyNpcList)
     {
         storyNpcs = storyNpcList;
         LayoutHelper.CopyPosition(this.gameObject.GetComponent<RectTransform>(), vstVector2);

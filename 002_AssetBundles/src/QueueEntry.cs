@@ -132,8 +132,8 @@ public class QueueEntry
     /// <summary>
     /// The $READINPUT step (the variable the typed text goes to and its number format).
     /// </summary>
-    public LocalizedTextTemplate GetInputSettings()
+    public ReadInputStep GetInputSettings()
     {
-        return step as LocalizedTextTemplate;
+        return step as ReadInputStep;
     }
 }

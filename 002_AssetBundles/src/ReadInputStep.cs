@@ -1,5 +1,5 @@
 // Dynamic Dialog Box
-public class LocalizedTextTemplate : CutsceneStep {
+public class ReadInputStep : CutsceneStep {
     // Read input
     private string[] titles;
     private string contentType = "";
@@ -11,7 +11,7 @@ public class LocalizedTextTemplate : CutsceneStep {
     public string variableValue = "";
     public string showValue = "";
 
-    public LocalizedTextTemplate(string command) {
+    public ReadInputStep(string command) {
         Type = CommandType.readInput;
         variableValue = LocalizationTextParser.ExtractValueAfter(command, "var(", ')', true);
         placeholders = LocalizationTextParser.SplitLanguageText(LocalizationTextParser.ExtractValueAfter(command, "placeholder(", ')', false), false);
