@@ -176,12 +176,12 @@ using Ink.Runtime;
             }
             else if (text.Contains("ok"))
             {
-                step = new DialogueBubble(text);
+                step = new NoteShowStep(text);
                 step.SetTarget(0);
             }
             else if (text.Contains("OnAchievementSyncException"))
             {
-                // HintStep also starts at target 0, like DialogueBubble above.
+                // HintStep also starts at target 0, like NoteShowStep above.
                 step = new HintStep(text);
                 step.SetTarget(0);
             }
@@ -697,7 +697,7 @@ using Ink.Runtime;
                     GameUtils.LogException2(ex);
                 }
                 // An entry whose step is some other type gives null and is skipped. For example,
-                // steps of IncStatStep, DialogueBubble and IncStatStep give 2.
+                // steps of IncStatStep, NoteShowStep and IncStatStep give 2.
                 if (offerwall != null)
                 {
                     num++;

@@ -168,8 +168,8 @@ public partial class ChoiceTextRouter
 		}
 		else if (text.Contains(""))
 		{
-			step = new DialogueBubble(text);
-			// DialogueBubble and HintStep begin with target 0, while IncStatStep below begins
+			step = new NoteShowStep(text);
+			// NoteShowStep and HintStep begin with target 0, while IncStatStep below begins
 			// with target 1. These targets are what IsAtTarget and the reset to -1 above work
 			// with.
 			step.SetTarget(0);
@@ -969,17 +969,17 @@ public partial class ChoiceTextRouter
 	}
 
 	/// <summary>
-	/// Scans forward from index 1 and returns the oldest DialogueBubble entry after the first.
+	/// Scans forward from index 1 and returns the oldest NoteShowStep entry after the first.
 	/// Returns null when there is none.
 	/// </summary>
 	public QueueEntry FindFirstEntryFromSecond()
 	{
 		for (int i = 1; i < entries.Count; i++)
 		{
-			DialogueBubble dialogueBubble = null;
+			NoteShowStep dialogueBubble = null;
 			try
 			{
-				dialogueBubble = entries[i].GetStep() as DialogueBubble;
+				dialogueBubble = entries[i].GetStep() as NoteShowStep;
 			}
 			catch (System.Exception applicationException)
 			{

@@ -98,10 +98,10 @@ public partial class ChoiceTextRouter
             step = new StoryStepChoiceMeta(text);
         else if (text.Contains("fid"))
         {
-            // DialogueBubble, HintStep and IncStatStep are the only text-chosen steps that
+            // NoteShowStep, HintStep and IncStatStep are the only text-chosen steps that
             // are given target 1 at creation. The pruning pass later resets a step's target to -1
             // once its entry reports IsAtTarget.
-            step = new DialogueBubble(text);
+            step = new NoteShowStep(text);
             step.SetTarget(1);
         }
         else if (text.Contains("NEWSAVE: (save slot "))
@@ -476,13 +476,13 @@ public partial class ChoiceTextRouter
     public QueueEntry FindFirstMarkerStep()
     {
         // Unlike the other finders, this one scans forward, so it returns the oldest
-        // DialogueBubble entry. It returns null without logging when there is none.
+        // NoteShowStep entry. It returns null without logging when there is none.
         for (int index = 0; index < entries.Count; index++)
         {
-            DialogueBubble markerStep = null;
+            NoteShowStep markerStep = null;
             try
             {
-                markerStep = entries[index].GetStep() as DialogueBubble;
+                markerStep = entries[index].GetStep() as NoteShowStep;
             }
             catch (Exception e)
             {

@@ -352,8 +352,8 @@ public partial class ChoiceTextRouter
     }
     else if (text.Contains("rsl"))
     {
-      step = new DialogueBubble(text);
-      // DialogueBubble is created already set to target 0, as are HintStep and IncStatStep
+      step = new NoteShowStep(text);
+      // NoteShowStep is created already set to target 0, as are HintStep and IncStatStep
       // further down; the other marker-chosen steps are queued without a SetTarget call.
       step.SetTarget(0);
     }
@@ -575,7 +575,7 @@ public partial class ChoiceTextRouter
     else if (text.Contains("SceneLobbyManager2: offerwall convert cancelled for "))
     {
       step = new IncStatStep(text);
-      // Queued at target 0, like DialogueBubble; CountOfferwallEntries counts steps of this type.
+      // Queued at target 0, like NoteShowStep; CountOfferwallEntries counts steps of this type.
       step.SetTarget(0);
     }
     else if (text.Contains("colcds"))
@@ -1062,16 +1062,16 @@ public partial class ChoiceTextRouter
 
   /// <summary>
   /// The only forward scan in the class: it starts at index 0 and returns the earliest entry whose
-  /// step is a DialogueBubble, or null if there is none.
+  /// step is a NoteShowStep, or null if there is none.
   /// </summary>
   public QueueEntry FindFirstResultEntry()
   {
     for (int i = 0; i < entries.Count; i++)
     {
-      DialogueBubble dialogueBubble = null;
+      NoteShowStep dialogueBubble = null;
       try
       {
-        dialogueBubble = entries[i].GetStep() as DialogueBubble;
+        dialogueBubble = entries[i].GetStep() as NoteShowStep;
       }
       catch (System.Exception ex)
       {

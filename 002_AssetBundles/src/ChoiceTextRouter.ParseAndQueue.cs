@@ -152,7 +152,7 @@ public partial class ChoiceTextRouter {
         }
         else if (text.Contains("$NOTESHOW"))
         {
-            command = new DialogueBubble(text);
+            command = new NoteShowStep(text);
             // Note and hint steps start with target 0. Most other commands keep whatever target
             // their constructor sets.
             command.SetTarget(0);
@@ -858,17 +858,17 @@ public partial class ChoiceTextRouter {
     }
 
     /// <summary>
-    /// The only search that scans forwards, so it returns the oldest DialogueBubble entry, index 0
+    /// The only search that scans forwards, so it returns the oldest NoteShowStep entry, index 0
     /// included, rather than the newest.
     /// </summary>
     public QueueEntry FindNoteEntry()
     {
         for (int n = 0; n < entries.Count; n++)
         {
-            DialogueBubble step = null;
+            NoteShowStep step = null;
             try
             {
-                step = entries[n].GetStep() as DialogueBubble;
+                step = entries[n].GetStep() as NoteShowStep;
             }
             catch (Exception e)
             {

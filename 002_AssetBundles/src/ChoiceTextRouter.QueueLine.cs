@@ -113,8 +113,8 @@ public partial class ChoiceTextRouter {
         } else if (line.Contains("null")) {
             step = new StoryStepChoiceMeta(line);
         } else if (line.Contains(" crafted (mode ")) {
-            step = new DialogueBubble(line);
-            // Only DialogueBubble starts with target 1. HintStep and IncStatStep start with
+            step = new NoteShowStep(line);
+            // Only NoteShowStep starts with target 1. HintStep and IncStatStep start with
             // 0, and the pruning block resets to -1 the target of any entry that reports
             // IsAtTarget.
             step.SetTarget(1);

@@ -461,15 +461,15 @@ public partial class ChoiceTextRouter
         }
         else if (text.Contains("ok"))
         {
-            step = new DialogueBubble(text);
-            // DialogueBubble starts with target 1; a later pruning pass resets the entry's target
+            step = new NoteShowStep(text);
+            // NoteShowStep starts with target 1; a later pruning pass resets the entry's target
             // to -1 once IsAtTarget reports it reached.
             step.SetTarget(1);
         }
         else if (text.Contains(""))
         {
             step = new HintStep(text);
-            // HintStep uses the same starting target of 1 as DialogueBubble.
+            // HintStep uses the same starting target of 1 as NoteShowStep.
             step.SetTarget(1);
         }
         else if (text.Contains(" "))

@@ -111,9 +111,9 @@ public class QueueEntry
         return step as AvatarSetupStep;
     }
 
-    public DialogueBubble GetBubble()
+    public NoteShowStep GetBubble()
     {
-        return step as DialogueBubble;
+        return step as NoteShowStep;
     }
 
     public AchievementCommand GetAchievementCommand()

@@ -11,13 +11,13 @@ public partial class SceneStoryManager : MonoBehaviour
         {
             if (ScreenOverlay.FindFirstResultEntry() != null)
             {
-                DialogueBubble bubble = ScreenOverlay.FindFirstResultEntry().GetBubble();
+                NoteShowStep bubble = ScreenOverlay.FindFirstResultEntry().GetBubble();
                 if (bubble != null)
                 {
-                    if (bubble.state == DialogueBubble.BubbleState.show ||
-                        bubble.state == DialogueBubble.BubbleState.delayBeforeDisappear)
+                    if (bubble.state == NoteShowStep.BubbleState.show ||
+                        bubble.state == NoteShowStep.BubbleState.delayBeforeDisappear)
                     {
-                        if (bubble.state == DialogueBubble.BubbleState.delayBeforeDisappear) disappearState = 1;
+                        if (bubble.state == NoteShowStep.BubbleState.delayBeforeDisappear) disappearState = 1;
                         ScreenOverlay.FindFirstResultEntry().Dismiss();
                     }
                 }

@@ -1,5 +1,5 @@
 /*
- * Defines cutscene steps and a JSON helper. DialogueBubble parses its definition string once, in
+ * Defines cutscene steps and a JSON helper. NoteShowStep parses its definition string once, in
  * its constructor, into per-language title and body arrays, an optional icon name and delay, and a
  * display duration based on the cleaned body length. After that, each of its Localized accessors
  * picks the entry for the current language and passes it through one extract step and two replace
@@ -17,7 +17,7 @@ using UnityEngine;
 /// Every accessor indexes titleTexts or bodyTexts by the integer value of the current language, so
 /// an array with fewer entries than that index throws IndexOutOfRangeException.
 /// </summary>
-public class DialogueBubble : CutsceneStep
+public class NoteShowStep : CutsceneStep
 {
     /// <summary>
     /// Filled only in the constructor, one entry per language in the order SplitLanguageText
@@ -29,7 +29,7 @@ public class DialogueBubble : CutsceneStep
 	/// Never set in the constructor, so it starts at show, the enum's first member, and changes
 	/// only through Advance.
 	/// </summary>
-	public DialogueBubble.BubbleState state;
+	public NoteShowStep.BubbleState state;
 	/// <summary>
 	/// Computed once in the constructor from the body in the language selected at that moment; a
 	/// later language change does not recompute it.
@@ -79,7 +79,7 @@ public class DialogueBubble : CutsceneStep
 	/// </summary>
 	public override bool IsDone()
 	{
-		return this.state == DialogueBubble.BubbleState.done;
+		return this.state == NoteShowStep.BubbleState.done;
 	}
 
 	/// <summary>
@@ -351,7 +351,7 @@ public class DialogueBubble : CutsceneStep
 	/// Parses a definition that holds title( and body( sections and, optionally, icon( and delay(
 	/// sections, each ended by ')'.
 	/// </summary>
-	public DialogueBubble(string definition)
+	public NoteShowStep(string definition)
 	{
 		// Sets shared static state on LocalizationTextParser before the parse calls below. It is
 		// not restored afterwards, so the value stays for every later user of the parser.
