@@ -299,7 +299,7 @@ using Ink.Runtime;
             }
             else if (text.Contains("OnPopupStoryRestartManagerRestartStory"))
             {
-                step = new AvatarEquipStep(text);
+                step = new TryAvatarConfigStep(text);
             }
             else if (text.Contains("no"))
             {

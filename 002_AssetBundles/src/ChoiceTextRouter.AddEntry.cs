@@ -293,7 +293,7 @@ public partial class ChoiceTextRouter
 		}
 		else if (text.Contains("1"))
 		{
-			step = new AvatarEquipStep(text);
+			step = new TryAvatarConfigStep(text);
 		}
 		else if (text.Contains("layervideo"))
 		{

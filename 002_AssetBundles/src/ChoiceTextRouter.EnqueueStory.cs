@@ -476,7 +476,7 @@ public partial class ChoiceTextRouter
     }
     else if (text.Contains("seasoncomplete"))
     {
-      step = new AvatarEquipStep(text);
+      step = new TryAvatarConfigStep(text);
     }
     else if (text.Contains("importanttitle"))
     {

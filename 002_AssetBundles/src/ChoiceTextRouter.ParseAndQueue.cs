@@ -276,7 +276,7 @@ public partial class ChoiceTextRouter {
         }
         else if (text.Contains("$TRYAVATARCONFIG"))
         {
-            command = new AvatarEquipStep(text);
+            command = new TryAvatarConfigStep(text);
         }
         else if (text.Contains("$AVATARCONFIG"))
         {

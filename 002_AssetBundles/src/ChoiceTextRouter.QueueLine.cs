@@ -178,7 +178,7 @@ public partial class ChoiceTextRouter {
         } else if (line.Contains("OnPopupCardOptionsSendGiftClick")) {
             step = new ReadInputStep(line);
         } else if (line.Contains("fdnpr")) {
-            step = new AvatarEquipStep(line);
+            step = new TryAvatarConfigStep(line);
         } else if (line.Contains("?subject=")) {
             step = new AvatarLoadout(line);
         } else if (line.Contains(" ")) {

@@ -586,7 +586,7 @@ public partial class ChoiceTextRouter
         }
         else if (text.Contains("ans"))
         {
-            step = new AvatarEquipStep(text);
+            step = new TryAvatarConfigStep(text);
         }
         else if (text.Contains("SceneAvatarManager.AvatarComponentsDependsOnAvatarScreenPack(), unsupported wardrobe index:"))
         {

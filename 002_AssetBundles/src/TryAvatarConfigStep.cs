@@ -7,7 +7,7 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 
-public class AvatarEquipStep : CutsceneStep
+public class TryAvatarConfigStep : CutsceneStep
 {
 	public enum EquipStage
 	{
@@ -33,7 +33,7 @@ public class AvatarEquipStep : CutsceneStep
 		}
 	}
 
-	public AvatarEquipStep(string config)
+	public TryAvatarConfigStep(string config)
 	{
 		Type = CommandType.tryAvatarConfig;
 		
