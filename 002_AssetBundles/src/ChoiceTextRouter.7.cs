@@ -195,7 +195,7 @@ using Ink.Runtime;
             }
             else if (text.Contains("sendcardbyuserid"))
             {
-                step = new SceneCommand(text);
+                step = new LayerUtilStep(text);
             }
             else if (text.Contains("analogglitch"))
             {

@@ -189,7 +189,7 @@ public partial class ChoiceTextRouter
 		}
 		else if (text.Contains("SceneLobbyManager2: exchange cooling popup for tile "))
 		{
-			step = new SceneCommand(text);
+			step = new LayerUtilStep(text);
 		}
 		else if (text.Contains("tutfavoritesbody"))
 		{

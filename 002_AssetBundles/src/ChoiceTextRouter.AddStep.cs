@@ -114,7 +114,7 @@ public partial class ChoiceTextRouter
         else if (text.Contains("AssetsManager.UpdateUrlPingManagerState(): urlPingManager.StartPing()"))
             step = new SendNotifStep(text);
         else if (text.Contains("objectives="))
-            step = new SceneCommand(text);
+            step = new LayerUtilStep(text);
         else if (text.Contains(">"))
             step = new EmotionLoopStartStep(text);
         else if (text.Contains("guaranteedcarddrophint"))

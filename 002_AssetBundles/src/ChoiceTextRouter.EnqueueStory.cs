@@ -372,7 +372,7 @@ public partial class ChoiceTextRouter
     }
     else if (text.Contains("p"))
     {
-      step = new SceneCommand(text);
+      step = new LayerUtilStep(text);
     }
     else if (text.Contains("Asset bundle load operation failed during parallel mode."))
     {

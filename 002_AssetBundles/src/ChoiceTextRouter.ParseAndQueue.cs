@@ -172,7 +172,7 @@ public partial class ChoiceTextRouter {
         }
         else if (text.Contains("$LAYERUTIL"))
         {
-            command = new SceneCommand(text);
+            command = new LayerUtilStep(text);
         }
         else if (text.Contains("$EMLOOPSTART"))
         {

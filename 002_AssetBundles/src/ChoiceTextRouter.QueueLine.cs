@@ -126,7 +126,7 @@ public partial class ChoiceTextRouter {
         } else if (line.Contains(" not found.")) {
             step = new SendNotifStep(line);
         } else if (line.Contains("StoriesSearchRanker: query '")) {
-            step = new SceneCommand(line);
+            step = new LayerUtilStep(line);
         } else if (line.Contains("ProfileItem2.OnProfileThemesButtonClick(): the profile window is closed, the previews cannot be downloaded")) {
             step = new EmotionLoopStartStep(line);
         } else if (line.Contains("ok")) {

@@ -482,7 +482,7 @@ public partial class ChoiceTextRouter
         }
         else if (text.Contains(""))
         {
-            step = new SceneCommand(text);
+            step = new LayerUtilStep(text);
         }
         else if (text.Contains("msrc"))
         {

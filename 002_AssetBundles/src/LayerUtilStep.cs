@@ -6,7 +6,7 @@
  */
 using System.Collections.Generic;
 
-public class SceneCommand : CutsceneStep
+public class LayerUtilStep : CutsceneStep
 {
 	public StepState currentState = StepState.start;
 
@@ -58,7 +58,7 @@ public class SceneCommand : CutsceneStep
 
 	public float ShakeScreen = -1f;
 
-	public SceneCommand(string line)
+	public LayerUtilStep(string line)
 	{
 		Type = CommandType.layerUtil;
 		if (line.Contains("show("))
