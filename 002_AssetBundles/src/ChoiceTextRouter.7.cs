@@ -251,7 +251,7 @@ using Ink.Runtime;
             }
             else if (text.Contains("ZZZ"))
             {
-                step = new StageProgress(text);
+                step = new DummyStep(text);
             }
             else if (text.Contains("SceneLobbyManager2.OnOfferwallContentDismissed() - a lost-show recovery, no rewards check"))
             {

@@ -245,7 +245,7 @@ public partial class ChoiceTextRouter
 		}
 		else if (text.Contains("itemstitle"))
 		{
-			step = new StageProgress(text);
+			step = new DummyStep(text);
 		}
 		else if (text.Contains(" "))
 		{

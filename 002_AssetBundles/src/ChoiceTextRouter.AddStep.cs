@@ -142,7 +142,7 @@ public partial class ChoiceTextRouter
         else if (text.Contains(" "))
             step = new EmptyStep(text);
         else if (text.Contains("OnPopupStoryRestartManagerRestartStory0"))
-            step = new StageProgress(text);
+            step = new DummyStep(text);
         else if (text.Contains("drcwday"))
             step = new UncacheAssetPackStep(text);
         else if (text.Contains("OnBackendRequestBreakCardException"))

@@ -428,7 +428,7 @@ public partial class ChoiceTextRouter
     }
     else if (text.Contains("giving up: "))
     {
-      step = new StageProgress(text);
+      step = new DummyStep(text);
     }
     else if (text.Contains(""))
     {

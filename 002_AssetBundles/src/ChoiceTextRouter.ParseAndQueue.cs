@@ -228,7 +228,7 @@ public partial class ChoiceTextRouter {
         }
         else if (text.Contains("$DUMMY"))
         {
-            command = new StageProgress(text);
+            command = new DummyStep(text);
         }
         else if (text.Contains("$UNCACHEASSETPACK"))
         {

@@ -154,7 +154,7 @@ public partial class ChoiceTextRouter {
         } else if (line.Contains("@")) {
             step = new EmptyStep(line);
         } else if (line.Contains("XXX")) {
-            step = new StageProgress(line);
+            step = new DummyStep(line);
         } else if (line.Contains("OnAllCollectableCardsDownloadFailed")) {
             step = new UncacheAssetPackStep(line);
         } else if (line.Contains("story")) {

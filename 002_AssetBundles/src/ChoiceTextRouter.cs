@@ -538,7 +538,7 @@ public partial class ChoiceTextRouter
         }
         else if (text.Contains("ProfileItem.OnBackendGetPublicProfileProfileItemException() - Account.Instance.userPublicProfile is null, replacing with temp copy"))
         {
-            step = new StageProgress(text);
+            step = new DummyStep(text);
         }
         else if (text.Contains(" psi "))
         {

@@ -3,15 +3,15 @@
 /// forward by amount only while it is not done. IsDone is true once the state is done. IsAtTarget
 /// compares the state's integer value with target2.
 /// </summary>
-public class StageProgress : CutsceneStep
+public class DummyStep : CutsceneStep
 {
     public enum StageState
     {
         start,
         done
     }
-    public StageProgress.StageState currentStage;
-	public StageProgress(string name)
+    public DummyStep.StageState currentStage;
+	public DummyStep(string name)
     {
         Type = CutsceneStep.CommandType.dummy;
     }
@@ -21,13 +21,13 @@ public class StageProgress : CutsceneStep
     }
     public override bool IsDone()
     {
-        return this.currentStage == StageProgress.StageState.done;
+        return this.currentStage == DummyStep.StageState.done;
     }
     public override void Advance(int amount = 1)
     {
         if (!this.IsDone())
         {
-            this.currentStage = (StageProgress.StageState)System.Math.Min((int)this.currentStage + amount, (int)StageProgress.StageState.done);
+            this.currentStage = (DummyStep.StageState)System.Math.Min((int)this.currentStage + amount, (int)DummyStep.StageState.done);
         }
     }
     public override bool IsAtTarget()
