@@ -7,7 +7,7 @@ using UnityEngine;
 
 public partial class SceneLobbyManager2 : MonoBehaviour
 {
-    private void SubscribeLobbyEvents()
+    private void UnsubscribeLobbyEvents()
     {
         RegisterLobbyEvents();
         RegisterRewardEvents();
