@@ -9,7 +9,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 {
     private void UnsubscribeLobbyEvents()
     {
-        RegisterLobbyEvents();
+        UnregisterLoungeListeners();
         RegisterRewardEvents();
 
         lobbyIsActive = false;

@@ -144,7 +144,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour {
 
 
 	}
-	private void RegisterLobbyEvents() {
+	private void UnregisterLoungeListeners() {
 		 // Detaches seven lounge and lobby handlers, each keyed by its event name or constant,
 		 // from the dispatcher.
 		 EventDispatcher.Instance.UnsubscribeC(onLobbyLoungeOpenRequested, OnLoungeOpenRequested); EventDispatcher.Instance.UnsubscribeC(onLobbyLoungeAssetBundleFolderInitializeSuccess, StartLoadingLobbyAssets); EventDispatcher.Instance.UnsubscribeC(onLobbyLoungeAssetsDownloadSuccess, StopLobbyAndFadeIn); EventDispatcher.Instance.UnsubscribeC(onLobbyLoungeAssetsDownloadFailed, HandleLoungeDownloadFailed); EventDispatcher.Instance.UnsubscribeC("OnLoungePremiumChoicesHistorySuccess", TryFinishPendingLoad); EventDispatcher.Instance.UnsubscribeC("OnLoungePremiumChoicesHistoryException", OnLoungeLoadFailed); EventDispatcher.Instance.UnsubscribeC(SceneLoungeManager.onLoungeScreenLeft, OnLobbyShown); 

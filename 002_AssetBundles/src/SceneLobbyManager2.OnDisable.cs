@@ -160,7 +160,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour {
     /// popover is hidden, so ShowRewardsPopover refuses to reopen it from then on.
     /// </summary>
     private void OnDisable() {
-        RegisterLobbyEvents();
+        UnregisterLoungeListeners();
         RegisterRewardEvents();
         
         lobbyIsActive = false;
