@@ -10,7 +10,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
     private void UnsubscribeLobbyEvents()
     {
         UnregisterLoungeListeners();
-        RegisterRewardEvents();
+        UnsubscribeDailyReturnEvents();
 
         lobbyIsActive = false;
 

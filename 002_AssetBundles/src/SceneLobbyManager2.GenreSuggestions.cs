@@ -342,10 +342,10 @@ public partial class SceneLobbyManager2 : MonoBehaviour
     }
 
     /// <summary>
-    /// Despite the name, every call only removes the daily-return handlers, one per backend, CDN or
+    /// Every call only removes the daily-return handlers, one per backend, CDN or
     /// button event, from the dispatcher and subscribes none.
     /// </summary>
-    private void RegisterRewardEvents()
+    private void UnsubscribeDailyReturnEvents()
     {
         EventDispatcher.Instance.UnsubscribeC(BackendDailyReturnRewardsSuccessEvent, new UnityAction(ResumeAfterConnect));
         EventDispatcher.Instance.UnsubscribeC(BackendDailyReturnRewardsExceptionEvent, new UnityAction(OnDailyReturnRequestFailed));

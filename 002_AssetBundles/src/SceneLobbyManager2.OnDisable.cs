@@ -161,7 +161,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour {
     /// </summary>
     private void OnDisable() {
         UnregisterLoungeListeners();
-        RegisterRewardEvents();
+        UnsubscribeDailyReturnEvents();
         
         lobbyIsActive = false;
 
