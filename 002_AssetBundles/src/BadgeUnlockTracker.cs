@@ -197,7 +197,7 @@ public class BadgeUnlockTracker
 			// after all other unlocks.
 			AwardRevisionBadgesFromList();
 			UnlockNinthBadgeIfComplete();
-			SetFreeloaderFlagOnMismatch();
+			MarkProfileModifiedOnBadgeMismatch();
 		}
 		catch (System.Exception ex2)
 		{
@@ -325,7 +325,7 @@ public class BadgeUnlockTracker
 		}
 	}
 
-	public void SetFreeloaderFlagOnMismatch()
+	public void MarkProfileModifiedOnBadgeMismatch()
 	{
 		// Counts the BadgeSprites entries whose text lacks "locked" and sets IsModified when that
 		// number differs from the unlocked count.

@@ -516,7 +516,7 @@ public partial class ProfileItem2 : MonoBehaviour
 			CommonUserInterface.Instance.ShowGenericPopup(LocalizationManager2.Instance.GetLocalizedText("congratstitle"), LocalizationManager2.Instance.GetLocalizedText("socialrequestsharegr" + resultCode), LocalizationManager2.Instance.GetLocalizedText("ok"), UiScreenId.popupEnergyHint, 0f, 28);
 			BadgeUnlockTracker.Instance.UnlockSocialBadge(2);
 			BadgeUnlockTracker.Instance.UnlockNinthBadgeIfComplete();
-			BadgeUnlockTracker.Instance.SetFreeloaderFlagOnMismatch();
+			BadgeUnlockTracker.Instance.MarkProfileModifiedOnBadgeMismatch();
 			cachedProfileData = null;
 			pendingGiftItem = null;
 		}

@@ -95,7 +95,7 @@ public partial class ProfileItem2 : MonoBehaviour
         }
         BadgeUnlockTracker.Instance.AwardRevisionBadgesFromList();
         BadgeUnlockTracker.Instance.UnlockNinthBadgeIfComplete();
-        BadgeUnlockTracker.Instance.SetFreeloaderFlagOnMismatch();
+        BadgeUnlockTracker.Instance.MarkProfileModifiedOnBadgeMismatch();
         RefreshBadges(viewedProfile);
     }
 

@@ -799,7 +799,7 @@ public partial class ProfileItem2 : MonoBehaviour
 
 			BadgeUnlockTracker.Instance.UnlockSocialBadge(2);
 			BadgeUnlockTracker.Instance.UnlockNinthBadgeIfComplete();
-			BadgeUnlockTracker.Instance.SetFreeloaderFlagOnMismatch();
+			BadgeUnlockTracker.Instance.MarkProfileModifiedOnBadgeMismatch();
 		}
 		else
 		{

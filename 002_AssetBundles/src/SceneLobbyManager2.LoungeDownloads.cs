@@ -348,7 +348,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 			Account.Instance2.Profile.ReloadFeed();
 			Account.Instance2.Profile.ReloadFeed(foundationAccountFeed: true);
 			BadgeUnlockTracker.Instance.UnlockNinthBadgeIfComplete();
-			BadgeUnlockTracker.Instance.SetFreeloaderFlagOnMismatch();
+			BadgeUnlockTracker.Instance.MarkProfileModifiedOnBadgeMismatch();
 		}
 		catch (Exception ex)
 		{
