@@ -60,7 +60,7 @@ public partial class SceneStoryManager : MonoBehaviour
     /// missing from this list, or removed here with a different key or Unsubscribe variant, stays
     /// attached.
     /// </summary>
-    private void RegisterStoryEventHandlers()
+    private void UnregisterStoryEventHandlers()
     {
         // Each effect component is optional, so each preset is applied only when its reference is
         // set.
