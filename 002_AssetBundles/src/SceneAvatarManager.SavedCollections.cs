@@ -301,7 +301,7 @@ public partial class SceneAvatarManager : MonoBehaviour {
 	/// parent, and pops the screen stack; every step but the final pop and the flag update is
 	/// skipped until hasInitialized is true.
 	/// </summary>
-	private void RegisterSocialEventHandlers() {
+	private void UnregisterSocialEventHandlers() {
 		EventDispatcher.Instance.UnsubscribeB(" ", OnSaveSlotsUpdated);
 		EventDispatcher.Instance.UnsubscribeC ("OnSaveSlotDuplicateRequested", RefreshImageEffects);
 		EventDispatcher.Instance.UnsubscribeC ("Account.DuplicateAnthologySaveSlot(), wrong slot indices, from:", HideAvatarScreen);
