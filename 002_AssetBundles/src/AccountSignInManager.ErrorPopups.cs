@@ -100,7 +100,7 @@ public partial class AccountSignInManager : MonoBehaviour
         }
     }
 
-    private void RegisterHintHandlers()
+    private void UnregisterHintHandlers()
     {
         if (AppManager.isQuitting)
         {
