@@ -135,7 +135,7 @@ public partial class AccountSignInManager : MonoBehaviour
     }
   }
 
-  private void SubscribeToLoginEvents()
+  private void UnsubscribeFromLoginEvents()
   {
     if(AppManager.isQuitting)
     {
