@@ -345,7 +345,7 @@ public partial class AccountSignInManager : MonoBehaviour {
 		return signInMode;
 	}
 
-	private void RegisterSecondaryHandlers()
+	private void UnregisterSecondaryHandlers()
 	{
 		if (AppManager.isQuitting)
 			return;
