@@ -338,7 +338,7 @@ public partial class AccountSignInManager : MonoBehaviour {
 		DontDestroyOnLoad(gameObject);
 	}
 	
-	private void SubscribeToEvents() {
+	private void UnsubscribeFromEvents() {
 		
 		if (AppManager.isQuitting) {
 			return;
