@@ -205,7 +205,7 @@ public partial class AccountSignInManager : MonoBehaviour {
         return signInMode;
     }
 
-    private void RegisterNetworkEventHandlers() {
+    private void UnregisterNetworkEventHandlers() {
         if (AppManager.isQuitting) {
             return;
         }
