@@ -585,7 +585,7 @@ public partial class ChoiceExtendedManager : MonoBehaviour
 	/// <summary>
 	/// Removes three event handlers, sets arePopupHandlersRegistered and then clears the overlay.
 	/// </summary>
-	void RegisterErrorHandlers()
+	void UnregisterErrorHandlers()
 	{
 		EventDispatcher.Instance.UnsubscribeB("importanttitle", PlayChoiceReveal);
 		EventDispatcher.Instance.UnsubscribeB("retry", ClearChoiceLock);
