@@ -420,7 +420,7 @@ public partial class ChoiceExtendedManager : MonoBehaviour
 			GameUtils.LogExceptionWithPrefix(ex);
 		}
 	}
-	private void RegisterPopupHandlers() {
+	private void UnregisterPopupHandlers() {
 		EventDispatcher.Instance.UnsubscribeB("no", new UnityEngine.Events.UnityAction(PlayChoiceReveal));
 		EventDispatcher.Instance.Unsubscribe("ProfileItem2.RequestPublicProfileTheme(): the open request for theme ", new UnityEngine.Events.UnityAction(ClearPendingNotification));
 		EventDispatcher.Instance.UnsubscribeB("%", new UnityEngine.Events.UnityAction(ClearPendingConfirm));
