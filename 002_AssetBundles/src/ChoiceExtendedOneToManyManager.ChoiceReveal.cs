@@ -724,7 +724,7 @@ public partial class ChoiceExtendedOneToManyManager : UnityEngine.MonoBehaviour
     /// <summary>
     /// Removes PlaySelectedChoiceEffects as a dispatcher handler.
     /// </summary>
-    private void SubscribeTelemetryEvent()
+    private void UnsubscribeTelemetryEvent()
     {
         EventDispatcher.Instance.UnsubscribeC("", PlaySelectedChoiceEffects);
     }
