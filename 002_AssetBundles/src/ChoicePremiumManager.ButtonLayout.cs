@@ -744,7 +744,7 @@ public partial class ChoicePremiumManager : MonoBehaviour
     /// Removes four handlers: three named by literal strings and the popup-close one. UnsubscribeB
     /// is used twice, with Unsubscribe and UnsubscribeC for the other two.
     /// </summary>
-    private void RegisterPromptHandlers()
+    private void UnregisterPromptHandlers()
     {
         EventDispatcher.Instance.UnsubscribeB("lititle", HideCostsInLobby);
         EventDispatcher.Instance.UnsubscribeB("", ShowPremiumLayout);
