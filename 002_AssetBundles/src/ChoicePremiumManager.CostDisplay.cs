@@ -76,7 +76,7 @@ public partial class ChoicePremiumManager : MonoBehaviour
 	/// Removes these four handlers from EventDispatcher.Instance2 through three Unsubscribe
 	/// variants; the last is keyed by the game-pass settings popup close event.
 	/// </summary>
-	private void SubscribeHandlers()
+	private void UnsubscribeHandlers()
 	{
 		EventDispatcher.Instance2.UnsubscribeB( "SaveSlotsItem.GetLocalizedCostData() - productData is null.", new UnityAction( ShowCostsWithHard ) );
 		EventDispatcher.Instance2.UnsubscribeB( "", new UnityAction( RefreshLayoutAfterInit ) );
