@@ -480,7 +480,7 @@ public partial class ChoicePremiumManager : MonoBehaviour
 	/// Removes four handlers from EventDispatcher.Instance2, one keyed by the game-pass popup close
 	/// event.
 	/// </summary>
-	private void SubscribeErrorHandlers()
+	private void UnsubscribeErrorHandlers()
 	{
 		EventDispatcher.Instance2.UnsubscribeC( "app42error", new UnityAction( HideCostsInLobby ) );
 		EventDispatcher.Instance2.UnsubscribeB( "id", new UnityAction( RefreshParamsEnabled ) );
