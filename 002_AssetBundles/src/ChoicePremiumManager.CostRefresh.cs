@@ -588,7 +588,7 @@ public partial class ChoicePremiumManager : MonoBehaviour
     /// <summary>
     /// Removes these four handlers from EventDispatcher.Instance2 and adds none.
     /// </summary>
-    private void RegisterEventListeners()
+    private void UnregisterEventListeners()
     {
         EventDispatcher.Instance2.UnsubscribeB("", new UnityEngine.Events.UnityAction(OnRefreshRequested2));
         EventDispatcher.Instance2.Unsubscribe("_not_found", new UnityEngine.Events.UnityAction(ShowPremiumLayout));
