@@ -491,7 +491,7 @@ public partial class ChoicePremiumManager : MonoBehaviour
     /// <summary>
     /// Only removes the four handlers from EventDispatcher; it adds none.
     /// </summary>
-    void RegisterEvents()
+    void UnregisterEvents()
     {
         EventDispatcher.Instance.Unsubscribe("Collections/", ShowCostsWithHard);
         EventDispatcher.Instance.UnsubscribeB("@", ShowCostsInChoice);
@@ -633,7 +633,7 @@ public partial class ChoicePremiumManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Subscribes the popup-close key used in RegisterEvents, but with RefreshLayoutOnClose, not
+    /// Subscribes the popup-close key used in UnregisterEvents, but with RefreshLayoutOnClose, not
     /// OnPopupClosed.
     /// </summary>
     void RegisterEffectEvents()
