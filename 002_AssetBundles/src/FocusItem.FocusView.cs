@@ -407,7 +407,7 @@ public partial class FocusItem : MonoBehaviour
     /// Resets layoutStep to 0 and removes the dispatcher subscriptions by name, then leaves stats
     /// visible, genres hidden and the episode-count tag hidden.
     /// </summary>
-    private void RegisterPurchaseListeners()
+    private void UnregisterPurchaseListeners()
     {
         layoutStep = 0;
         EventDispatcher.Instance.UnsubscribeC("p", OnConnectingHidden2);
