@@ -190,7 +190,7 @@ public partial class FocusItem : MonoBehaviour {
         }
     }
 
-    private void RegisterEventListeners() {
+    private void UnregisterEventListeners() {
         layoutStep = 0;
         EventDispatcher.Instance.UnsubscribeB("socialjoinno", OnConnectingHidden2);
         EventDispatcher.Instance.UnsubscribeB("ontradingcardclickbodyplayer", SyncSaveSlotsOnClose);
