@@ -171,7 +171,7 @@ public partial class FocusItem : MonoBehaviour
     public static bool isFocusOpened;
     private AssetAnthologyPreview2 currentPreview;
     /// <summary>
-    /// Both BindLoungeActions and BindFocusActions set this to 1.
+    /// Both UnbindLoungeActions and BindFocusActions set this to 1.
     /// </summary>
     private int layoutStep;
 
@@ -715,7 +715,7 @@ public partial class FocusItem : MonoBehaviour
 	/// Every dispatcher call here is an Unsubscribe variant, so this method adds no handlers. It
 	/// then sets the lounge layout: stats and the episode tag hidden, genres shown.
 	/// </summary>
-	private void BindLoungeActions()
+	private void UnbindLoungeActions()
 	{
 		layoutStep = 1;
 		EventDispatcher.Instance.UnsubscribeB("yes", new UnityAction(OnConnectingHidden));
@@ -739,7 +739,7 @@ public partial class FocusItem : MonoBehaviour
 	}
 	
 	/// <summary>
-	/// Makes the same kind of Unsubscribe calls as BindLoungeActions, but with other names and
+	/// Makes the same kind of Unsubscribe calls as UnbindLoungeActions, but with other names and
 	/// handlers. It then sets the focus layout with stats, genres and the episode tag all shown.
 	/// </summary>
 	private void BindFocusActions()
