@@ -171,7 +171,7 @@ public partial class FocusItem : MonoBehaviour
     public static bool isFocusOpened;
     private AssetAnthologyPreview2 currentPreview;
     /// <summary>
-    /// Both UnbindLoungeActions and BindFocusActions set this to 1.
+    /// Both UnbindLoungeActions and UnbindFocusActions set this to 1.
     /// </summary>
     private int layoutStep;
 
@@ -742,7 +742,7 @@ public partial class FocusItem : MonoBehaviour
 	/// Makes the same kind of Unsubscribe calls as UnbindLoungeActions, but with other names and
 	/// handlers. It then sets the focus layout with stats, genres and the episode tag all shown.
 	/// </summary>
-	private void BindFocusActions()
+	private void UnbindFocusActions()
 	{
 		layoutStep = 1;
 
