@@ -104,7 +104,7 @@ public partial class PassThumbnail : MonoBehaviour
     }
 
     // ================================================
-    void RegisterEventListeners()
+    void UnregisterEventListeners()
     {
         EventDispatcher.Instance.UnsubscribeB("freq", OnPassSelected);
         EventDispatcher.Instance.UnsubscribeC("", RefreshPassState);
