@@ -137,7 +137,7 @@ public partial class PassThumbnail : MonoBehaviour
     }
 
     // ================================================
-    void SubscribeOpacityEvents()
+    void UnsubscribeOpacityEvents()
     {
         EventDispatcher.Instance.Unsubscribe("Stripes opacity", ResetState);
         EventDispatcher.Instance.UnsubscribeC("ps", RefreshPassState);
