@@ -173,7 +173,7 @@ public partial class PassThumbnail : MonoBehaviour
     }
 
     // ================================================
-    void SubscribeErrorEvents()
+    void UnsubscribeErrorEvents()
     {
         EventDispatcher.Instance.UnsubscribeC("lititle", RefreshPassView);
         EventDispatcher.Instance.UnsubscribeC("pmterror001", RefreshPassState);
