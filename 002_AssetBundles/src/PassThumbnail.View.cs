@@ -233,7 +233,7 @@ public partial class PassThumbnail : MonoBehaviour
         }
     }
 
-    private void RegisterBridgeEvents()
+    private void UnregisterBridgeEvents()
     {
         EventDispatcher.Instance.Unsubscribe("abpv", new UnityEngine.Events.UnityAction(OnPassViewOpened));
         EventDispatcher.Instance.Unsubscribe("uid", new UnityEngine.Events.UnityAction(RefreshPassState));
