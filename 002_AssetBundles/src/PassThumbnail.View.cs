@@ -257,7 +257,7 @@ public partial class PassThumbnail : MonoBehaviour
         }
     }
 
-    private void RegisterCommonEvents()
+    private void UnregisterCommonEvents()
     {
         EventDispatcher.Instance.UnsubscribeC("common", new UnityEngine.Events.UnityAction(OnCommonEvent));
         EventDispatcher.Instance.UnsubscribeC("doublerewardtut", new UnityEngine.Events.UnityAction(OnApplicationFocusBasicSyncSuccess));
