@@ -613,7 +613,7 @@ public partial class Account
                         {
                             if (!storySave.Header.IsProgressUnset())
                             {
-                                bool check = true;
+                                bool check = false;
 
                                 try
                                 {
