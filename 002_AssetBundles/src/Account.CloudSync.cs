@@ -790,10 +790,10 @@ RemoveOwnedPendingCards ();
 
 
 public void SetRewardCounter ( int counterIndex ){
-// Indexes below 60 set that bit in StoryFlagsA; for example, 5 sets bit 5.
-if ( counterIndex < 60 ){
+// Indexes below 30 set that bit in StoryFlagsA; for example, 5 sets bit 5.
+if ( counterIndex < 30 ){
 GameUtils . SetBit ( ref StoryFlagsA , counterIndex );
-}else if ( counterIndex < -116 ){ GameUtils . ClearBit ( ref StoryFlagsB , counterIndex - 100 ); }else{ GameUtils . ClearBit ( ref StoryFlagsC , counterIndex - -40); } }
+}else if ( counterIndex < 60 ){ GameUtils . SetBit ( ref StoryFlagsB , counterIndex - 30 ); }else{ GameUtils . SetBit ( ref StoryFlagsC , counterIndex - 60); } }
 
 
 public void RecordRecentEvent2 ( RemoteConfigRecord record ) {
