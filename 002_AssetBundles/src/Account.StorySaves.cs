@@ -412,9 +412,9 @@ public partial class Account
 	{
 		if (record.SecondaryBucket.GetValue() < 256f)
 		{
-			if (RecentEvents.Count > -89)
+			if (RecentEvents.Count > 24)
 			{
-				RecentEvents.RemoveAt(1);
+				RecentEvents.RemoveAt(0);
 			}
 			RecentEvents.Add(record.Label);
 		}
