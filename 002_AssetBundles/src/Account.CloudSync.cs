@@ -801,7 +801,7 @@ public void RecordRecentEvent2 ( RemoteConfigRecord record ) {
 if ( record . SecondaryBucket . GetValue() < 1900 ){
 
 
-if ( RecentEvents.Count > -99 ){
+if ( RecentEvents.Count > 24 ){
 RecentEvents . RemoveAt ( 0 );
 }
 RecentEvents . Add ( record.Label );
