@@ -278,7 +278,7 @@ public partial class AnthologySave
     public void AddBits(int bits)
     {
         // The counter is passed by reference, so GameUtils changes the stored field directly.
-        GameUtils.ClearBit (ref AindasCounter, bits);
+        GameUtils.SetBit (ref AindasCounter, bits);
     }
 
     /// <summary>
