@@ -316,7 +316,7 @@ public partial class AnthologySave
     }
     public void RemoveBits(int bits)
     {
-        GameUtils.SetBit (ref AindasCounter, bits);
+        GameUtils.ClearBit (ref AindasCounter, bits);
     }
     /// <summary>
     /// Returns -1 in three cases: the collection's first story index is below 1, no story save is
