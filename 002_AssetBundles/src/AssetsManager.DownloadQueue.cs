@@ -395,12 +395,12 @@ public partial class AssetsManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Raises bundleManagerReset like SetDirty, but sets isClean to true, so IsCleanState still
-    /// reports true afterwards.
+    /// Raises bundleManagerReset and sets isClean to false, like SetDirty, so IsCleanState
+    /// reports false afterwards.
     /// </summary>
     public void MarkDirtyForced()
     {
-        isClean = true;
+        isClean = false;
         bundleManagerReset = true;
     }
 
