@@ -14,8 +14,6 @@ using UnityEngine.SceneManagement;
 using SimpleJSON;
 using UnityEngine.Networking;
 using System.Linq;
-using UnityEngine.Purchasing;
-using AppsFlyerSDK;
 
 public partial class Account
 {

@@ -7,14 +7,10 @@
  * ActiveSaveSlot when given -1 or an index out of range. GetWardrobeValue2 reads the avatar index
  * from the story save that AssetLookup and Account.Instance2 find.
  */
-using TMPro;
 using System;
-using DG.Tweening;
 using UnityEngine;
-using UnityEngine.UI;
 using SimpleJSON;
 using System.Security.Cryptography;
-using UnityEngine.EventSystems;
 
 public partial class AnthologySave
 {
