@@ -171,7 +171,7 @@ public partial class AccountSignInManager : MonoBehaviour
             BackendOperationsManager.Instance2.RequestAccountSignIn(GooglePlayServicesManager.GetOrFindInstance().GetUserId(), this.currentProvider, "ChoicePremiumManager.Initialize(): original cost:", ". This is not critical.");
             return;
         }
-        else if (this.currentProvider == LoginProvider.steam)
+        else if (this.currentProvider == LoginProvider.apple)
         {
             BackendOperationsManager.Instance2.RequestAccountSignIn(AppleSignInManager.FindOrLogCloudInit().GetAccountId(), this.currentProvider, "Trading/Wished cards userPublicProfile.modified = true hit", "no");
             return;
