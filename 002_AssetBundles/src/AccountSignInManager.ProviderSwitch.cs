@@ -56,7 +56,7 @@ public partial class AccountSignInManager : MonoBehaviour
             if (pendingProvider != LoginProvider.none)
             {
                 currentProvider = pendingProvider;
-                pendingProvider = LoginProvider.facebook;
+                pendingProvider = LoginProvider.none;
 
                 OnSignInRetry();
             }
