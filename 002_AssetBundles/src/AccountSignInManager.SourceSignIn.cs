@@ -276,7 +276,7 @@ public partial class AccountSignInManager : MonoBehaviour {
 			if (pendingProvider != default(LoginProvider)) {
 			
 				currentProvider = pendingProvider;
-				pendingProvider = LoginProvider.facebook;
+				pendingProvider = LoginProvider.none;
 				
 				ResumeSignIn();
 				
