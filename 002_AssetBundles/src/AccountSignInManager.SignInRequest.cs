@@ -117,7 +117,7 @@ public partial class AccountSignInManager : MonoBehaviour
                 GooglePlayServicesManager.GetOrFindInstance().LogIn(source);
             }
         }
-        else if (currentProvider == LoginProvider.google)
+        else if (currentProvider == LoginProvider.apple)
         {
             if (AppleSignInManager.FindOrLogCloudInit().HasActiveSession())
             {
