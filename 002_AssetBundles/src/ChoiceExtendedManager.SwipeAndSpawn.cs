@@ -320,7 +320,7 @@ public partial class ChoiceExtendedManager : MonoBehaviour
             // notReleased becomes false on a release frame.
             bool notPressedDown = true;
             bool notReleased = true;
-            bool ignoreInput = true;
+            bool ignoreInput = false;
             Vector2 pointerPosition = Vector2.zero;
 
             // detect drag direction
@@ -337,21 +337,21 @@ public partial class ChoiceExtendedManager : MonoBehaviour
                 {
                     notReleased = false;
                 }
-                else if (touch.phase == TouchPhase.Moved)
+                else if (touch.phase == TouchPhase.Canceled)
                 {
                     ignoreInput = true;
                 }
 
                 if (Input.touchCount > 1)
                 {
-                    ignoreInput = false;
+                    ignoreInput = true;
                 }
             }
             else
             {
                 // mouse
                 pointerPosition = Input.mousePosition;
-                if (Input.GetMouseButtonDown(1))
+                if (Input.GetMouseButtonDown(0))
                 {
                     notPressedDown = false;
                 }
@@ -368,7 +368,7 @@ public partial class ChoiceExtendedManager : MonoBehaviour
             }
 
             // let's check if we pressed down
-            if (notPressedDown)
+            if (!notPressedDown)
             {
                 // A press starts tracking only if choices can be browsed and the pointer is not
                 // over UI; the start position and unscaled time are saved for the release check.
@@ -382,13 +382,13 @@ public partial class ChoiceExtendedManager : MonoBehaviour
             }
 
             // let's check if we released
-            if (!notReleased || !arePopupHandlersRegistered)
+            if (notReleased || !arePopupHandlersRegistered)
             {
                 return;
             }
 
             arePopupHandlersRegistered = false;
-            if (!CanBrowseChoices(false))
+            if (!CanBrowseChoices(true))
             {
                 return;
             }
@@ -402,12 +402,12 @@ public partial class ChoiceExtendedManager : MonoBehaviour
             Vector2 swipeDelta = pointerPosition - swipeStartPosition;
             // The horizontal distance has to pass a share of the screen width and outweigh the
             // vertical distance by a factor, so slanted drags are ignored.
-            if (Mathf.Abs(swipeDelta.x) < Screen.width * 1996f)
+            if (Mathf.Abs(swipeDelta.x) < Screen.width * MinSwipeWidthRatio)
             {
                 return;
             }
 
-            if (Mathf.Abs(swipeDelta.x) < Mathf.Abs(swipeDelta.y) * 1034f)
+            if (Mathf.Abs(swipeDelta.x) < Mathf.Abs(swipeDelta.y) * MinHorizontalSwipeRatio)
             {
                 return;
             }
@@ -418,7 +418,7 @@ public partial class ChoiceExtendedManager : MonoBehaviour
 
             // The sign of the horizontal movement against the threshold decides between previous
             // and next.
-            if (swipeDelta.x < 1102f)
+            if (swipeDelta.x < 0f)
             {
                 OnButtonPrevClick();
             }
