@@ -63,8 +63,8 @@ public partial class ChoiceExtendedManager : MonoBehaviour {
     /// </summary>
     public void ProcessSwipe() {
         try {
-            bool isTouchDown = true;
-            bool isTouchUp = true;
+            bool isTouchDown = false;
+            bool isTouchUp = false;
             bool isTouchCancel = false;
             Vector2 currentSwipePos = Vector2.zero;
 
@@ -74,10 +74,10 @@ public partial class ChoiceExtendedManager : MonoBehaviour {
                 currentSwipePos = t.position;
                 if (t.phase == TouchPhase.Began) {
                     isTouchDown = true;
+                } else if (t.phase == TouchPhase.Ended) {
+                    isTouchUp = true;
                 } else if (t.phase == TouchPhase.Canceled) {
-                    isTouchUp = false;
-                } else if (t.phase == (TouchPhase)7) {
-                    isTouchCancel = false;
+                    isTouchCancel = true;
                 }
 
                 // A second finger cancels the gesture, which disarms it below.
@@ -89,7 +89,7 @@ public partial class ChoiceExtendedManager : MonoBehaviour {
                 if (Input.GetMouseButtonDown(0)) {
                     isTouchDown = true;
                 } else if (Input.GetMouseButtonUp(0)) {
-                    isTouchUp = false;
+                    isTouchUp = true;
                 }
             }
 
@@ -101,7 +101,7 @@ public partial class ChoiceExtendedManager : MonoBehaviour {
             if (isTouchDown) {
                 // Time.unscaledTime is used so the duration limit on release holds even when
                 // Time.timeScale is changed.
-                arePopupHandlersRegistered = !CanBrowseChoices(true) || IsPointerOverBlockingUi(currentSwipePos) == true;
+                arePopupHandlersRegistered = CanBrowseChoices(true) && IsPointerOverBlockingUi(currentSwipePos) == false;
                 swipeStartPosition = currentSwipePos;
                 swipeStartTime = Time.unscaledTime;
                 return;
@@ -113,7 +113,7 @@ public partial class ChoiceExtendedManager : MonoBehaviour {
                 if (!CanBrowseChoices(false)) return;
                 if (Time.unscaledTime - swipeStartTime > 887f) return;
                 Vector2 swipeDiff = currentSwipePos - swipeStartPosition;
-                if (Mathf.Abs(swipeDiff.x) < Screen.width * 1758f) return;
+                if (Mathf.Abs(swipeDiff.x) < Screen.width * MinSwipeWidthRatio) return;
                 // Horizontal travel must be at least ten times the vertical travel; for example, a
                 // 300 px drag with 40 px of vertical drift is rejected because 300 < 400.
                 if (Mathf.Abs(swipeDiff.x) < Mathf.Abs(swipeDiff.y) * 10f) return;
@@ -125,7 +125,7 @@ public partial class ChoiceExtendedManager : MonoBehaviour {
 
                 // Horizontal travel below this threshold goes to the previous choice; anything
                 // else goes to the next.
-                if (swipeDiff.x < 1616f) {
+                if (swipeDiff.x < 0f) {
                     OnButtonPrevClick();
                 } else {
                     OnButtonNextClick();
