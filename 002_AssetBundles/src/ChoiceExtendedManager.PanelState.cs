@@ -362,7 +362,7 @@ public partial class ChoiceExtendedManager : MonoBehaviour
 		for (int i = 0; i < list.Count; i++) {
 			if(null != list[i].gameObject) {
 				if(list[i].gameObject.GetComponentInParent<IEventSystemHandler>() != null) {
-					return false;
+					return true;
 				}
 			}
 		}
