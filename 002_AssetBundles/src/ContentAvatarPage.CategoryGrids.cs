@@ -36,8 +36,8 @@ public partial class ContentAvatarPage : MonoBehaviour
 
     /// <summary>
     /// Worked case: unlocked ids [3,7,9] and completed chapters [7]. With no qualifying profile,
-    /// list2 stays [7], and because the live branch needs more than one id, no live tile is made
-    /// and the thumbnail branch runs instead.
+    /// list2 stays [7], and because a single id is enough for the live branch, the live tile of 7
+    /// is made when 7 has a theme.
     /// </summary>
     public void PopulateCharacterGrid(LobbyStoryData currentFrameId, ProfileItem2 profileItem)
     {
@@ -65,7 +65,7 @@ public partial class ContentAvatarPage : MonoBehaviour
         {
             list2 = new List<int>(list);
         }
-        if (list2.Count > 1)
+        if (list2.Count > 0)
         {
             liveAvatarsNotification.SetActive(false);
             contentGridAvatarFramesTransform.gameObject.SetActive(true);
@@ -117,8 +117,7 @@ public partial class ContentAvatarPage : MonoBehaviour
 
     /// <summary>
     /// Same flow for the avatar category, but both titles are shown, ids come from
-    /// BuildCharacterThemeIds, tiles use avatar themes and card tiles, and a single id is enough
-    /// for the live grid.
+    /// BuildCharacterThemeIds, and tiles use avatar themes and card tiles.
     /// </summary>
     public void PopulateAvatarGrid2(LobbyStoryData currentFrameId, ProfileItem2 profileItem)
     {
