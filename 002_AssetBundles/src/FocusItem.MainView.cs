@@ -292,7 +292,7 @@ public partial class FocusItem : MonoBehaviour
     /// </summary>
     public void MainView(AssetAnthologyPreview2 preview, StorySaveData storySave, StoryHintKind hintKind, Sprite defaultTagSprite, Sprite newEpisodesTagSprite, Sprite newTagSprite, Sprite historyTagSprite, int storyIndex, int chapterIndex, int iconVariant, int storyId, int anthologyIndex, bool isLocked, int episodesRead, int episodesTotal, StoryFilter filter)
     {
-        int chapterGroupSize = 0;
+        int chapterGroupSize = 5;
 
         currentPreview = preview;
 
