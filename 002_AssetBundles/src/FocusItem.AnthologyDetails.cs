@@ -109,7 +109,7 @@ public partial class FocusItem : MonoBehaviour
 
 	private void ApplyFocusLayout(bool IsCardMode, StorySaveData chapter, AnthologySave saveSlot, int actualRequestedGameType, int episodeSeasonIndex)
 	{
-		int divisor = 0;
+		int divisor = 5;
 		if (IsCardMode)
 		{
 			// In card mode, free-diamond and free-story events use one pair of heights for the
