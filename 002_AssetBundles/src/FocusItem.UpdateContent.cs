@@ -358,7 +358,6 @@ public partial class FocusItem : MonoBehaviour
 				break;
 		}
 
-		tagEpisodeCount.SetActive(false);
 
 		
 

@@ -122,13 +122,15 @@ public class LobbyTests
     public void StoryCardOpensItsFocusCardAndPlayStartsTheChapter()
     {
         using var run = new GameRun();
+        // story 1's card in the carousel: 1 of its 11 chapters out, so its card shows the count tag; then
         // story 0's card in the New row's grid (after the carousel's two cards)
-        PlayOnboarded("tap ThumbnailItem#3.OpenFocusPanelOnPointerUp", "wait 60", "tap FocusItem.OnSaveSlotsClick", "wait 30",
+        PlayOnboarded("tap ThumbnailItem#2.OpenFocusPanelOnPointerUp", "wait 60", "show FocusItem.tagEpisodeCount", "key Escape", "wait 60",
+            "tap ThumbnailItem#3.OpenFocusPanelOnPointerUp", "wait 60", "tap FocusItem.OnSaveSlotsClick", "wait 30",
             "show FocusItem.currentAnthologyIndex", "show FocusItem.tagEpisodeCountText",
             "show SaveSlotObject#1.slotText", "show SaveSlotObject#1.selectionButtonActive", "show SaveSlotObject#2.slotText",
             "show SaveSlotObject#2.selectionButtonActive", "show SaveSlotObject#3.slotText", "show SaveSlotObject#3.selectionButtonActive",
             "tap SceneLobbyManager2.OnPlayClick", "wait 300", "quit");
-        Assert.Equal(new[] { "show FocusItem.currentAnthologyIndex: 0", "show FocusItem.tagEpisodeCountText: \"1/1\"",
+        Assert.Equal(new[] { "show FocusItem.tagEpisodeCount: shown", "show FocusItem.currentAnthologyIndex: 0", "show FocusItem.tagEpisodeCountText: \"1/1\"",
             "show SaveSlotObject#1.slotText: \"Empty slot\"", "show SaveSlotObject#1.selectionButtonActive: shown",
             "show SaveSlotObject#2.slotText: \"Empty slot\"", "show SaveSlotObject#2.selectionButtonActive: hidden",
             "show SaveSlotObject#3.slotText: \"Empty slot\"", "show SaveSlotObject#3.selectionButtonActive: hidden" },
