@@ -393,7 +393,6 @@ public partial class FocusItem : MonoBehaviour
                 break;
         }
 
-        tagEpisodeCount.SetActive(false);
         // freePlayModeObj is optional, so it is hidden only when assigned.
         if (null != freePlayModeObj)
         {
