@@ -502,7 +502,7 @@ public partial class FocusItem : MonoBehaviour
                     // Any existing ImageFrameAnimation is destroyed, and then a new one is added.
                     if (null != thumbnail.gameObject.GetComponent<ImageFrameAnimation>())
                     {
-                        Destroy(thumbnail.gameObject.GetComponent<ImageFrameAnimation>());
+                        DestroyImmediate(thumbnail.gameObject.GetComponent<ImageFrameAnimation>());
                     }
                     
                     thumbnail.gameObject.AddComponent<ImageFrameAnimation>();

@@ -294,7 +294,7 @@ public partial class FocusItem : MonoBehaviour {
                     currentPreview = fullPreview;
                     thumbnail.sprite = currentPreview.GetFramesIfTwoBlurred3()[0];
                     if (thumbnail.gameObject.GetComponent<ImageFrameAnimation>() != null) {
-                        Destroy(thumbnail.gameObject.GetComponent<ImageFrameAnimation>());
+                        DestroyImmediate(thumbnail.gameObject.GetComponent<ImageFrameAnimation>());
                     }
                     thumbnail.gameObject.AddComponent<ImageFrameAnimation>();
                     thumbnail.GetComponent<ImageFrameAnimation>().frameChangeInterval = currentPreview.frameChangeInterval;

@@ -421,7 +421,7 @@ public class ThumbnailItem : MonoBehaviour {
             if (AssetLookup.IsMiniPreview(currentAnthlogy) && !AssetLookup.IsMiniPreview(anthology)) {
                 thumbnail.sprite = anthology.GetFramesIfAnyBlurred3()[0];
                 if (null != thumbnail.gameObject.GetComponent<ImageFrameAnimation>()) {
-                    UnityEngine.Object.Destroy(thumbnail.gameObject.GetComponent<ImageFrameAnimation>());
+                    UnityEngine.Object.DestroyImmediate(thumbnail.gameObject.GetComponent<ImageFrameAnimation>());
                 }
                 thumbnail.gameObject.AddComponent<ImageFrameAnimation>();
                 thumbnail.gameObject.GetComponent<ImageFrameAnimation>().frameChangeInterval = anthology.frameChangeInterval;
