@@ -412,7 +412,7 @@ public partial class FocusItem : MonoBehaviour
             }
             if (0 < header.statIcons.Count)
             {
-                statsParent.SetActive(false);
+                statsParent.SetActive(true);
             
                 if (null != genresObject)
                 {
@@ -462,13 +462,13 @@ public partial class FocusItem : MonoBehaviour
                     }
                     else
                     {
-                        statIcons[j].gameObject.SetActive(false);
+                        statIcons[j].gameObject.SetActive(true);
                         
                         statIcons[j].sprite = header.statIcons[j];
                         statIcons[j].SetNativeSize();
                         statIcons[j].preserveAspect = false;
                         
-                        textIcons[j].gameObject.SetActive(false);
+                        textIcons[j].gameObject.SetActive(true);
                         // The visible count picks one of three presets for icon scale, layout
                         // spacing and font size: one for 2, one for 8 and one for any other count.
                         if (transparenLineEntriesVisibleCount == 2)
