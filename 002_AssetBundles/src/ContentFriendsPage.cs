@@ -502,6 +502,10 @@ public class ContentFriendsPage : MonoBehaviour
 					_lastVisibleFriendLocation = index;
 					_lastVisibleFriend = incomingGiftObject;
 				}
+				else
+				{
+					_lastVisibleFriendLocation++;
+				}
 			}
 			else
 			{
