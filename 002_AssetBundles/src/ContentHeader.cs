@@ -343,7 +343,7 @@ public class ContentHeader : MonoBehaviour
 			alreadyLikedButton.gameObject.SetActive(false);
 			likeButton.gameObject.SetActive(true);
 		}
-		if (Account.Instance2.Profile.Favorites.ContainsActiveEntry(feed))
+		if (Account.Instance2.Profile != null && Account.Instance2.Profile.Favorites.ContainsActiveEntry(feed))
 		{
 			addFriendButton.gameObject.SetActive(false);
 			isFriendImage.gameObject.SetActive(true);
@@ -353,7 +353,7 @@ public class ContentHeader : MonoBehaviour
 			addFriendButton.gameObject.SetActive(true);
 			isFriendImage.gameObject.SetActive(false);
 		}
-		if (Account.Instance2.Profile.Hobbies.Equals(feed.Hobbies))
+		if (Account.Instance2.Profile != null && Account.Instance2.Profile.Hobbies.Equals(feed.Hobbies))
 		{
 			addFriendButton.gameObject.SetActive(false);
 		}
@@ -390,7 +390,7 @@ public class ContentHeader : MonoBehaviour
             {
                 if (feed.IsOwnProfile && !feed.IsOff)
                 {
-                    if (!Account.Instance2.Profile.Favorites.ContainsActiveEntry(feed))
+                    if (Account.Instance2.Profile == null || !Account.Instance2.Profile.Favorites.ContainsActiveEntry(feed))
                     {
                         reportButton.SetActive(true);
                     }
