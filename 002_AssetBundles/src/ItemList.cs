@@ -522,11 +522,11 @@ public class ItemList
 	}
 	
 	/// <summary>
-	/// Starts at index 1 and reads with ReadEntry21, so array element 0 is never read.
+	/// Reads from index 0 with ReadEntry21.
 	/// </summary>
 	public void LoadAllItemsBatch( JSONArray array )
 	{
-		for( int i = 1; i < array.Count; i++ )
+		for( int i = 0; i < array.Count; i++ )
 		{
     		TextEntryRecord entry	=	new TextEntryRecord();
     		
