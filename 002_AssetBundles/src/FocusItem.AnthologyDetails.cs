@@ -65,7 +65,7 @@ public partial class FocusItem : MonoBehaviour
 					// direction.
 					if (thumbnail.gameObject.GetComponent<ImageFrameAnimation>() != null)
 					{
-						Destroy(thumbnail.gameObject.GetComponent<ImageFrameAnimation>());
+						DestroyImmediate(thumbnail.gameObject.GetComponent<ImageFrameAnimation>());
 					}
 					thumbnail.gameObject.AddComponent<ImageFrameAnimation>();
 					thumbnail.GetComponent<ImageFrameAnimation>().frameChangeInterval = currentPreview.frameChangeInterval;
