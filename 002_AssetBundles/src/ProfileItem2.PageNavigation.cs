@@ -384,14 +384,14 @@ public partial class ProfileItem2 : MonoBehaviour
 
     void UpdateFooters(ProfilePageKind pageKind)
     {
-        this.myProfileFooter.SetActive(true);
+        this.myProfileFooter.SetActive(false);
         this.randomFooter.SetActive(false);
-        this.hallOfFameFooter.SetActive(true);
+        this.hallOfFameFooter.SetActive(false);
         this.friendFooter.SetActive(false);
         switch (pageKind)
         {
          case ProfilePageKind.MyProfile:
-             this.myProfileFooter.SetActive(false);
+             this.myProfileFooter.SetActive(true);
              break;
         default:
              break;
@@ -399,7 +399,7 @@ public partial class ProfileItem2 : MonoBehaviour
              this.randomFooter.SetActive(true);
              break;
         case ProfilePageKind.HallOfFameProfile:
-             this.hallOfFameFooter.SetActive(false);
+             this.hallOfFameFooter.SetActive(true);
              break;
         case ProfilePageKind.FriendProfile:
              this.friendFooter.SetActive(true);
