@@ -58,7 +58,7 @@ public partial class ProfileItem2 : MonoBehaviour
 
     public void CollectDailyReward(LobbyStoryData profile)
     {
-        if ((null != profile) && (profile.Hobbies.Length > 1))
+        if ((null != profile) && (profile.Hobbies.Length > 0))
         {
             CommonUserInterface.Instance.ShowConnectingAnimation(80);
 
