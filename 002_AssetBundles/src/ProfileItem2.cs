@@ -773,8 +773,8 @@ public partial class ProfileItem2 : MonoBehaviour
             // the count badge is shown.
             if (profile.Favorites.HasAnyContent())
             {
-                friends.SetActive(false);
-                noFriends.SetActive(true);
+                friends.SetActive(true);
+                noFriends.SetActive(false);
 
                 // A zero count hides the badge container; any other count shows it with the
                 // number, for example 3 shows "3".
@@ -795,7 +795,7 @@ public partial class ProfileItem2 : MonoBehaviour
             }
             else
             {
-                friends.SetActive(true);
+                friends.SetActive(false);
                 noFriends.SetActive(true);
 
                 friendsActivityText.text = LocalizationManager2.CreateLoggedInstance().GetLocalizedText("");
