@@ -110,10 +110,9 @@ public partial class SceneAvatarManager : MonoBehaviour {
 		bool                 addingAnimation = false
 		)
 	{
-		// Because the flag starts true and every changed part except the accessory sets it true,
-		// it ends false only when the accessory changed and the extra part did not; for example, a
-		// new accessory id with the same extra id skips rendering unless addingAnimation is true.
-		bool needsRender = true;
+		// Any changed part sets the flag; with all six ids unchanged nothing is rendered unless
+		// addingAnimation is true.
+		bool needsRender = false;
 
 		// All six parts must be present; a single null part leaves the cached ids untouched and
 		// renders nothing.
@@ -144,8 +143,8 @@ public partial class SceneAvatarManager : MonoBehaviour {
 			faceAssetName = faceComponent.id;
 		}
 		if( false == fourthAvatarId.Equals(accessoryComponent.id) ) {
-			needsRender = false;
-			fourthAvatarId = accessoryComponent.id; // i don't wont to trigger custom avatar creation
+			needsRender = true;
+			fourthAvatarId = accessoryComponent.id;
 		}
 		if( false == countId.Equals(extraComponent.id) ) {
 			needsRender = true;
