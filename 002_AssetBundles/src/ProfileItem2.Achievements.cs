@@ -305,7 +305,7 @@ public partial class ProfileItem2 : MonoBehaviour
 
     private void OpenProfileMessageInput()
     {
-        if (null != cachedProfileData && cachedProfileData.Hobbies.Length > 1)
+        if (null != cachedProfileData && cachedProfileData.Hobbies.Length > 0)
         {
             CommonUserInterface.GetOrFindInstance().ShowPopupProfileMessageInput(0);
         }

@@ -439,7 +439,7 @@ public partial class ProfileItem2 : MonoBehaviour
         if (profile.Favorites.HasAnyContent())
         {
             friends.SetActive(true);
-            noFriends.SetActive(true);
+            noFriends.SetActive(false);
             if (profile.Favorites.TotalSlots() == 0)
             {
                 friendsActivityText.text = LocalizationManager2.GetInstance().GetPlainFormattedText(" not found.");
@@ -454,7 +454,7 @@ public partial class ProfileItem2 : MonoBehaviour
             return;
         }
         friends.SetActive(false);
-        noFriends.SetActive(false);
+        noFriends.SetActive(true);
         friendsActivityText.text = LocalizationManager2.Instance.GetLocalizedTextFromCatalog(onBackendRequestConsumeMessageSuccess);
         friendsActivityText.SetText(LocalizationManager2.CreateLoggedInstance().GetText("pers"), false);
     }
