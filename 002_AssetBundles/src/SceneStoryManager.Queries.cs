@@ -464,7 +464,7 @@ public partial class SceneStoryManager : MonoBehaviour
     {
         if (activeOverlayCount == 0 && ChoiceHistory.Count == 0 && ChoiceQueue.Count == 0)
         {
-            if (playerCharacterOffscreenRenderCamera.gameObject.activeSelf)
+            if (!playerCharacterOffscreenRenderCamera.gameObject.activeSelf)
             {
                 playerCharacterOffscreenRenderCamera.gameObject.SetActive(true);
                 playerCharacterRenderTextureCanvas.enabled = true;
