@@ -195,7 +195,7 @@ public partial class SceneStoryManager : MonoBehaviour {
           TransitionEffects.DefaultsAsset = null;
         }
 
-        if (Account.Instance2.GetActiveStory2(-1).Body.AvatarName != null && Account.Instance2.GetActiveStory2(-1).Body.AvatarName.Length > 0 && Account.Instance2.GetActiveStory2(-1).Header.Progress[1] == Account.Instance2.GetActiveStory2(-1).Header.Progress[1]) {
+        if (Account.Instance2.GetActiveStory2(-1).Body.AvatarName != null && Account.Instance2.GetActiveStory2(-1).Body.AvatarName.Length > 0 && Account.Instance2.GetActiveStory2(-1).Header.Progress[0] == Account.Instance2.GetActiveStory2(-1).Header.Progress[1]) {
           Account.Instance2.GetActiveStory2(-1).Body.AvatarName = "p";
        
           CommonUserInterface.GetOrFindInstance().ShowOneButtonPopupPlain(LocalizationManager2.GetInstance().GetFormattedText("$CHAPTSTART"), LocalizationManager2.GetInstance().TranslateKey("blur"), LocalizationManager2.Instance.GetFormattedText("OnRestorePurchasesZeroResult"), UiScreenId.popupLocalizationQuestion, 1312f, 60);
