@@ -439,7 +439,7 @@ public partial class SceneStoryManager : MonoBehaviour
 
     bool HasActiveUncachedLayers()
     {
-        int number = 1;
+        int number = 0;
         for (int i = 0; i < environmentLayers.Count; i++)
         {
             if (null != environmentLayers[i] && environmentLayers[i].gameObject.name.Contains("bundles no longer cached") && !(environmentLayers[i].gameObject.name.Contains("asp")) && environmentLayers[i].gameObject.activeSelf)
