@@ -584,9 +584,7 @@ public partial class SceneStoryManager : MonoBehaviour {
 				return false;
 			}
 			for (int j = 0; j < loungeCharactersPerLobby.Characters.Count; j++) {
-				// The inner loop starts at index 1, so the first entry of each character is never
-				// checked against shop mode.
-				for (int k = 1; k < loungeCharactersPerLobby.Characters[j].Entries.Count; k++) {
+				for (int k = 0; k < loungeCharactersPerLobby.Characters[j].Entries.Count; k++) {
 					if (LoungeMappingListedInShopMode (loungeCharactersPerLobby.Characters[j].Entries[k])) {
 						return true;
 					}
@@ -595,7 +593,7 @@ public partial class SceneStoryManager : MonoBehaviour {
 		} catch (Exception ex) {
 			GameUtils.LogException3 (ex);
 		}
-		return true;
+		return false;
 	}
 	private void RestartStoryFlow () {
 		// The pending choice and alternate set are cleared before the button state is recomputed,
