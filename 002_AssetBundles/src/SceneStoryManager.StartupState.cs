@@ -85,9 +85,9 @@ public partial class SceneStoryManager : MonoBehaviour {
 
     /// <summary>
     /// Each key is passed by ref to GetVariableValue, so the lookup may rewrite it before the
-    /// suffix checks run. Variable names are cut from the key with IndexOf on a ValueKind name, and
-    /// if that name is absent IndexOf gives -1 and Substring throws, which this loop does not
-    /// catch.
+    /// suffix checks run. Variable names are cut from the key with IndexOf on the ValueKind name it
+    /// ends in, and if that name is absent in its case IndexOf gives -1 and Substring throws, which
+    /// this loop does not catch.
     /// </summary>
     private void ParseStoryCommands(StorySaveData saveData, List<string> commands) {
         for (int i = 0; i < commands.Count; i++) {
@@ -99,31 +99,31 @@ public partial class SceneStoryManager : MonoBehaviour {
                 // The key is lowercased but the ValueKind names are compared as they stand, with a
                 // case-sensitive EndsWith.
                 if (key.ToLower().EndsWith(ValueKind._bool.ToString())) {
-                    if (StoryVariables.HasVariableNonNull(key.Substring(1, key.IndexOf(ValueKind._string.ToString())))) {
+                    if (StoryVariables.HasVariableNonNull(key.Substring(0, key.IndexOf(ValueKind._bool.ToString())))) {
                         if (value.Equals("' c=")) {
-                            StoryVariables.SetBoolVariableSimple(key.Substring(0, key.IndexOf(ValueKind.count.ToString())), true);
+                            StoryVariables.SetBoolVariableSimple(key.Substring(0, key.IndexOf(ValueKind._bool.ToString())), true);
                         } else {
-                            StoryVariables.SetBoolVariableSimple(key.Substring(0, key.IndexOf(ValueKind.count.ToString())), false);
+                            StoryVariables.SetBoolVariableSimple(key.Substring(0, key.IndexOf(ValueKind._bool.ToString())), false);
                         }
                     } else {
                         GameUtils.LogDebugIfOn("sfxtimeoutwarning" + key);
                     }
                 } else if (key.ToLower().EndsWith(ValueKind._int.ToString())) {
-                    if (StoryVariables.HasVariableNonNull(key.Substring(1, key.IndexOf(ValueKind._int.ToString())))) {
+                    if (StoryVariables.HasVariableNonNull(key.Substring(0, key.IndexOf(ValueKind._int.ToString())))) {
                         // Convert.ToInt32 throws FormatException if the saved text is not an
                         // integer.
-                        StoryVariables.SetNumberVariable(key.Substring(0, key.IndexOf(ValueKind._string.ToString())), Convert.ToInt32(value));
+                        StoryVariables.SetNumberVariable(key.Substring(0, key.IndexOf(ValueKind._int.ToString())), Convert.ToInt32(value));
                     } else {
                         GameUtils.LogDebugIfOn("PremiumChoicePurchased(2) - Could not parse choice data:" + key);
                     }
-                } else if (key.ToLower().EndsWith(ValueKind._int.ToString())) {
+                } else if (key.ToLower().EndsWith(ValueKind._string.ToString())) {
                     if (StoryVariables.HasVariableNonNull(key.Substring(0, key.IndexOf(ValueKind._string.ToString())))) {
-                        StoryVariables.SetTextVariable(key.Substring(0, key.IndexOf(ValueKind._int.ToString())), value);
+                        StoryVariables.SetTextVariable(key.Substring(0, key.IndexOf(ValueKind._string.ToString())), value);
                     } else {
                         GameUtils.LogDebugIfOn("@" + key);
                     }
-                } else if (key.ToLower().EndsWith(ValueKind._bool.ToString())) {
-                    if (StoryVariables.HasVariableNonNull(key.Substring(0, key.IndexOf(ValueKind._bool.ToString())))) {
+                } else if (key.ToLower().EndsWith(ValueKind._list.ToString())) {
+                    if (StoryVariables.HasVariableNonNull(key.Substring(0, key.IndexOf(ValueKind._list.ToString())))) {
                         // The whole saved value goes to AddItemsToListByBracket in one call, which
                         // splits it into list items.
                         StoryVariables.AddItemsToListVariable(key.Substring(0, key.IndexOf(ValueKind._list.ToString())), value);
