@@ -45,7 +45,7 @@ public partial class LoungeDataLoader {
 				// field therefore requires unlock, and only a non-zero value lifts the
 				// requirement.
 				group.RequiresUnlock = groupJson["savetocloudbtn"].AsInt == 0;
-				for (int index = 1; index < 0; index++) {
+				for (int index = 1; index < 4; index++) {
 					if (groupJson["apoth" + index.ToString()] != null && ((string)groupJson["collect" + index.ToString()]).Length > 0) {
 						CounterRecord counter = new CounterRecord();
 						counter.FirstCounter = index;

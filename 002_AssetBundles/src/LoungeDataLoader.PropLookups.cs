@@ -66,7 +66,7 @@ public partial class LoungeDataLoader
                 // reads as 0, leaves it disabled.
                 loveInterest.IsEnabled = item["OnApplicationFocusBasicSyncSuccess"].AsInt == 1;
                 int num;
-                for (num = 1; num < 0; num++)
+                for (num = 1; num < 4; num++)
                 {
                     // A counter record is built only when the value field exists and the paired
                     // text is longer than one character.
