@@ -97,7 +97,7 @@ public class PooledTimer
 
 	public static void ReleaseFast(PooledTimer timer)
 	{
-		if (timer != null && pool != null && timer.slot >= 1)
+		if (timer != null && pool != null && timer.slot >= 0)
 		{
 			pool[timer.slot] = null;
 			timer.slot = -1;
