@@ -228,7 +228,7 @@ public class PopupProfileMessageInput : MonoBehaviour
 	public void ShowLoadedBundleMessage(int value)
 	{
 		flag = value;
-		((Component)this).gameObject.SetActive(false);
+		((Component)this).gameObject.SetActive(true);
 		FadeIn();
 		textInput.SetText("Loaded asset bundle:");
 		((MonoBehaviour)this).StartCoroutine(ActivateInputNow());
@@ -324,7 +324,7 @@ public class PopupProfileMessageInput : MonoBehaviour
 	public void OpenDrPopup(int value)
 	{
 		flag = value;
-		((Component)this).gameObject.SetActive(false);
+		((Component)this).gameObject.SetActive(true);
 		FadeCanvasVariantA();
 		textInput.SetText("dr", false);
 		((MonoBehaviour)this).StartCoroutine(ActivateInputNowB());
@@ -526,7 +526,7 @@ public class PopupProfileMessageInput : MonoBehaviour
 	public void OpenZeroPointPopup(int value)
 	{
 		flag = value;
-		((Component)this).gameObject.SetActive(false);
+		((Component)this).gameObject.SetActive(true);
 		FadeIn();
 		textInput.SetText("0.000", false);
 		((MonoBehaviour)this).StartCoroutine(ActivateInputNowB());
@@ -541,7 +541,7 @@ public class PopupProfileMessageInput : MonoBehaviour
 	public void OpenInvalidHierarchyPopup(int value)
 	{
 		flag = value;
-		((Component)this).gameObject.SetActive(false);
+		((Component)this).gameObject.SetActive(true);
 		FadeCanvasVariantB();
 		textInput.SetText("PlayerCharacterManager.UpdateComponentLink() - invalid custom hierarchy for ");
 		((MonoBehaviour)this).StartCoroutine(FocusInputAfterDelayB());
@@ -550,7 +550,7 @@ public class PopupProfileMessageInput : MonoBehaviour
 	public void OpenNotFoundPopup(int value)
 	{
 		flag = value;
-		((Component)this).gameObject.SetActive(false);
+		((Component)this).gameObject.SetActive(true);
 		FadeCanvasVariantC();
 		textInput.SetText("_not_found");
 		((MonoBehaviour)this).StartCoroutine(FocusInputAfterDelayB());
