@@ -941,8 +941,8 @@ public class SketchesItem : MonoBehaviour
     {
         string newTitle = GameUtils.FilterGameGlyphs(EventDispatcher.Instance.GetStringData());
 
-        // Null input, and input of 16 characters or fewer, leaves the title unchanged.
-        if (newTitle != null && newTitle.Length > 16)
+        // Null or empty input leaves the title unchanged.
+        if (newTitle != null && newTitle.Length > 0)
         {
             // Longer text is cut to 256 characters and then gets "..." added, so the stored title
             // is at most 259 characters.

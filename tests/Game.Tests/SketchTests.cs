@@ -34,7 +34,8 @@ public class SketchTests
             "tap /SketchView/backButton", "wait 300", "show SketchesItem.homeScrollRect",
             Home + "#1/homeDuplicateButton", "wait 30", Yes, "wait 60",
             Editor + "editorEditButton", "wait 30", "type PopupSketchesInput.textInput A walk down the night street", "tap PopupSketchesInput.OnEndEdit", "wait 60",
-            "show SketchesItem.editorInProgressScrollRect", Editor + "editorDeleteButton", "wait 30", Yes, "wait 60", "show SketchesItem.editorInProgressScrollRect",
+            "show SketchesItem.editorInProgressScrollRect", Editor + "editorEditButton", "wait 30", "type PopupSketchesInput.textInput Night walk",
+            "tap PopupSketchesInput.OnEndEdit", "wait 60", "show SketchesItem.editorInProgressScrollRect", Editor + "editorDeleteButton", "wait 30", Yes, "wait 60", "show SketchesItem.editorInProgressScrollRect",
             "tap SketchesItem.OnHomeClick", Home + "#1/homeDuplicateButton", "wait 30", Yes, "wait 60",
             Editor + "editorPublishButton", "wait 30", Yes, "wait 30", Yes, "wait 30",
             "tap CommonUserInterface.ShowPopupPromoCodes", "type PopupPromoCodes.textInput GEMS50", "tap PopupPromoCodes.OnEndEdit", "wait 30",
@@ -43,7 +44,7 @@ public class SketchTests
 
         Assert.Equal(new[] { "shown | Street Walk | Street Night", "shown | Street Walk | Street Night" }, Shown(run, "SketchesItem.homeScrollRect"));
         Assert.True(viewed, string.Join("\n", run.Log));
-        Assert.Equal(new[] { "shown | A walk down the night street", "shown" }, Shown(run, "SketchesItem.editorInProgressScrollRect"));
+        Assert.Equal(new[] { "shown | A walk down the night street", "shown | Night walk", "shown" }, Shown(run, "SketchesItem.editorInProgressScrollRect"));
         // the hint, the copy, the deletion, the first publishing refused, the second one done
         Assert.Equal(new[] { "onboardingthankyoutitle", "energyhinttitle", "areyousure", "areyousure", "areyousure", "areyousure", "importanttitle", "areyousure", "energyhinttitle" },
             run.Log.Where(l => l.StartsWith("popup: ")).Select(l => l.Substring(7).Split('_')[0]));
