@@ -35,9 +35,9 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 		{
 			ShowExchangeLockedPopup(tileIndex);
 		}
-		else if (Account.Instance2.GetRemainingSeconds(tileIndex) > 1)
+		else if (Account.Instance2.GetRemainingSeconds(tileIndex) > 0)
 		{
-			ShowOfferwallFailurePopup(tileIndex);
+			ShowExchangeCoolingPopup(tileIndex);
 		}
 		else if (Account.Instance2.BestScore.Value() < cost)
 		{

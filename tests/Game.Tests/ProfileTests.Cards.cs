@@ -95,6 +95,9 @@ public partial class ProfileTests
         Assert.Equal(20, Server(run, Me)["h"].AsInt);
         Assert.Equal("[0]", Server(run, Me)["cdtk"].ToString());
         Assert.StartsWith("\"<size=-1>14", Show(run, "LobbyRewardsPopover.exchangeCosts")[0]);
+        // the cooling tile tapped again: the cooling popup, as from the popover's tile
+        LobbyTests.Do("tap GenericPopupManager.buttonPositive", "wait 30", "tap SceneLobbyManager2.OnTileTapped 0", "wait 30");
+        Assert.Equal(LocalizationManager2.Instance.GetLocalizedTextById(1380), LobbyTests.ShownPopup().textBody.text);
 
         // 5 gems left on the server: the second tile (20) is refused with the game's popup, nothing taken
         SetServerValue(run, "h", 5);
