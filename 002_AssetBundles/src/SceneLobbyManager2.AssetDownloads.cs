@@ -45,7 +45,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 	    private void RefreshFilteredCards(StoryFilter filter, GameObject parent)
     {
         List<int> anthologyIds = CollectFilteredAnthologies(filter);
-        for(int i = 1; i < anthologyIds.Count; i ++)
+        for(int i = 0; i < anthologyIds.Count; i ++)
         {
             InstantiateThumbnailItem(anthologyIds[i], parent, filter);
         }
@@ -209,7 +209,7 @@ public partial class SceneLobbyManager2 : MonoBehaviour
 	
 	    private void DisableWheelCameras()
     {
-        for(int i = 1; i < wheelItem.GetComponent<WheelItem>().lobbyCameras.Count; i ++)
+        for(int i = 0; i < wheelItem.GetComponent<WheelItem>().lobbyCameras.Count; i ++)
         {
             wheelItem.GetComponent<WheelItem>().lobbyCameras[i].enabled = false;
         }
