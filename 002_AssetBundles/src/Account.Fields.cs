@@ -377,7 +377,7 @@ public partial class Account {
         JSONArray result = new JSONArray();
         AnthologySave anthologySave = FindAnthologyEntry(anthologyIndex);
         if (null != anthologySave) {
-            for (int slot = anthologySave.ActiveSaveSlot,j=0;j<ChapterLists[slot].Count;j++) {
+            for (int slot = anthologySave.ActiveSaveSlot < 0 ? 0 : anthologySave.ActiveSaveSlot,j=0;j<ChapterLists[slot].Count;j++) {
                 if(AssetLookup.IsStoryInAnthology(ChapterLists[slot][j].Header.Index,anthologyIndex)&&ChapterLists[slot][j].Header.Progress[0]==ChapterLists[slot][j].Header.Progress[1] && ChapterLists[slot][j].Header.Progress[1]==-1 && ChapterLists[slot][j].Header.CachedChoice==0) { result.Add(ComposeSlotKey(ChapterLists[slot][j].Header.Index,slot)); }
             }
         } else { GameUtils.LogDebugTextIfEnabled("XXX"); }

@@ -289,6 +289,7 @@ public partial class Account
 	/// Lists stories of this anthology in its active slot that look untouched: both chapter markers
 	/// equal -1 and CompletedPath is 0. Each story id is passed through ComposeId2 together with
 	/// the slot index. An anthology with no save gives an empty array.
+	/// A still negative active slot falls back to slot 0, as in FindStorySave.
 	/// </summary>
 	public SimpleJSON.JSONArray GetCleanStories(int anthologyId)
 	{
@@ -297,7 +298,7 @@ public partial class Account
 		AnthologySave anthologySave = FindAnthologyEntry(anthologyId);
 		if (anthologySave != null)
 		{
-			int slotIndex = anthologySave.ActiveSaveSlot;
+			int slotIndex = anthologySave.ActiveSaveSlot < 0 ? 0 : anthologySave.ActiveSaveSlot;
 			for (int i = 0; i < ChapterLists[slotIndex].Count; i++)
 			{
 				if (AssetLookup.IsStoryInAnthology(ChapterLists[slotIndex][i].Header.Index, anthologyId)
