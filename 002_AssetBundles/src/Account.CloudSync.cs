@@ -199,7 +199,7 @@ entry.Add("cmec", 1);
 
 LobbyStoryData storyData = new LobbyStoryData();
 storyData.LoadCompact ( entry , Instance . Profile );
-if ( storyData.Hobbies.Length > 1 && !SeenKeys . Contains ( storyData.Hobbies ) ){
+if ( storyData.Hobbies.Length > 0 && !SeenKeys . Contains ( storyData.Hobbies ) ){
 Anthologies . Add ( storyData );
 SeenKeys . Add ( storyData.Hobbies );
 }
