@@ -99,7 +99,7 @@ public partial class ProfileItem2 : MonoBehaviour
 				this.viewedProfile.OngoingCount = Account.Instance2.GetAvailableAnthologyIndices().Count;
 				this.viewedProfile.NotificationCount = Account.Instance2.GetUnlockableAnthologies().Count;
 				GameUtils.LogDebugIfEnabledFlag("");
-				this.viewedProfile.IsModified = false;
+				this.viewedProfile.IsModified = true;
 			}
 			this.getMoreCardsButtonMainPage.gameObject.SetActive(true);
 		}
