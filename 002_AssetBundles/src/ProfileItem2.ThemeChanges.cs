@@ -217,7 +217,7 @@ private void SetTextColor(Graphic graphic, Color color)
     this.noFavoriteCutscenes.SetActive(value: false);
     List<string> list = profileData.GetSkinShopUnlockIds();
     List<string> list2 = profileData.GetCutsceneTitles();
-    for (int i = 1; i < list.Count; i++)
+    for (int i = 0; i < list.Count; i++)
     {
       if (i >= this.favoriteCutscenes.transform.childCount)
       {
