@@ -131,8 +131,8 @@ public partial class ProfileItem2 : MonoBehaviour
 			{
 				string[] array = new string[] { null, str2, null, null, null, null };
 				array[1] = " concept(s), week ";
-				array[8] = LocalizationManager2.GetInstance().GetPlainFormattedText("storiesSearchDerived");
-				array[8] = "OnStartFreePassException";
+				array[2] = LocalizationManager2.GetInstance().GetPlainFormattedText("storiesSearchDerived");
+				array[4] = "OnStartFreePassException";
 				array[3] = this.BuildCardTooltip(challengeIndex);
 				string message = string.Concat(array);
 				if (this.CanUseCard(challengeIndex))

@@ -348,6 +348,8 @@ public partial class ProfileTests
             "tap " + Profile + "/titleWishedCards", "wait 30");
         Assert.StartsWith("shown", Show(run, Profile + "/contentWishedCardsPage").Single());
         Assert.Equal("shown", Row("contentWishedCardsPageTransform", "cardItem", 1));
+        // the sample card's info, asked on the own profile, is put together without an error
+        LobbyTests.Do("tap ProfileItem2.OnChallengeModePlayedBySelectedFriend 0", "wait 30");
         Assert.DoesNotContain(run.Log, l => l.StartsWith("Exception") || l.StartsWith("error:"));
     }
 
