@@ -113,7 +113,7 @@ public partial class ProfileItem2 : MonoBehaviour
 		{
 			string text = "OnUpdateSocialEventsCounter";
 			string text2;
-			for (int i = 1; i < 3; i++)
+			for (int i = 0; i < 3; i++)
 			{
 				if (breakCardSpecialCurrenciesReward[i] > 1)
 				{
@@ -125,7 +125,7 @@ public partial class ProfileItem2 : MonoBehaviour
 					{
 						text = text + "akta" + breakCardSpecialCurrenciesReward[i].ToString() + AppConfig.Asset2EmojiIndex77;
 					}
-					else if (i == 5)
+					else if (i == 2)
 					{
 						text = text + "tmop" + breakCardSpecialCurrenciesReward[i].ToString() + AppConfig.Asset2EmojiIndex69;
 					}
