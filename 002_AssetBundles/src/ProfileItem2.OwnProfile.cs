@@ -18,15 +18,16 @@ using UnityEngine.UI;
 public partial class ProfileItem2 : MonoBehaviour {
     /// <summary>
     /// Any other player's theme download is cancelled before the page switches to MyProfile.
-    /// Pending edits are captured as JSON along with a default operations object, and only then are
-    /// both flags cleared, so a later call won't capture the same edits again.
+    /// Pending edits are captured as JSON along with a default operations object when a pending
+    /// commit makes the request below go out, and only then are both flags cleared, so a later call
+    /// won't capture the same edits again; otherwise they stay for the save when the window closes.
     /// </summary>
     public void OnProfileClick() {
         CancelOtherPlayersThemeDownload();
         this.activePageType = ProfilePageKind.MyProfile;
         JSONObject jSONObject = null;
         JSONObject jSONObject2 = null;
-        if (Account.Instance2.Profile != null && (Account.Instance2.Profile.IsModified || Account.Instance2.Profile.HasFavoriteOverride)) {
+        if (Account.Instance2.Profile != null && Account.Instance2.IsPendingCommit && (Account.Instance2.Profile.IsModified || Account.Instance2.Profile.HasFavoriteOverride)) {
             jSONObject = Account.Instance2.Profile.ToJson();
             jSONObject2 = GetDefaultOperationsJsonObject(1, true);
             Account.Instance2.Profile.IsModified = false;

@@ -93,6 +93,8 @@ public partial class ProfileTests
         {
             data["prof"]["nick"] = Base64("Rose");
             data["prof"]["credo"] = Base64("Read every night");
+            // no timed save of the profile on this start: what is sent is what was edited
+            data["GeneralBalance"] = JSON.Parse("{\"generalBalance\":[{\"id\":\"spppi\",\"v\":3600}]}");
         }, read: true);
 
         OpenProfile();
@@ -107,6 +109,8 @@ public partial class ProfileTests
         LobbyTests.Do("tap ProfileItem2.OnPublicProfileCredoEdit", "wait 20", "type PopupProfileCredoInput.textInput Read every day",
             "tap PopupProfileCredoInput.OnEndEdit", "wait 20");
         Assert.Equal("hidden", Show(run, "/CommonUserInterface/popupProfileCredoInput").Single());
+        // the own profile shown again keeps the edits for the save at close
+        LobbyTests.Do("tap ProfileItem2.OnProfileClick", "wait 30");
         // the back key closes the profile (and does not ask to quit)
         int back = run.Log.Count;
         LobbyTests.Do("key Escape", "wait 30");
@@ -115,6 +119,7 @@ public partial class ProfileTests
         JSONNode sent = Server(run, Me)["prof"];
         Assert.Equal(Base64("Alice"), (string)sent["nick"]);
         Assert.Equal(0, sent["off"].AsInt);
+        SetServerValue(run, "GeneralBalance", new JSONObject());
         SyncTests.NewProcess();
         run.Restart("wait 200");
         OpenProfile();
