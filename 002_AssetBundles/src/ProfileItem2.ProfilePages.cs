@@ -297,7 +297,7 @@ public partial class ProfileItem2 : MonoBehaviour
 
 	private void PageProfileSendRequestAddFriendVerify()
 	{
-		if (this.achievementsData != null && this.achievementsData.Hobbies.Length > 1)
+		if (this.achievementsData != null && this.achievementsData.Hobbies.Length > 0)
 		{
 			if (!Account.Instance2.Profile.Favorites.ContainsActiveEntry(this.achievementsData) && !Account.Instance2.Profile.Favorites.PendingHasKeyLen(this.achievementsData))
 			{
