@@ -128,7 +128,7 @@ public partial class AccountSignInManager : MonoBehaviour
                 AppleSignInManager.FindOrLogMissingInstance().LogIn();
             }
         }
-        else if (currentProvider == LoginProvider.none)
+        else if (currentProvider == LoginProvider.steam)
         {
             if (SteamSignInManager.GetInstance().IsSignedIn())
             {
