@@ -331,7 +331,7 @@ public partial class AccountSignInManager : MonoBehaviour
             BackendOperationsManager.Instance2.RequestAccountSignIn(UserpassSignInManager.GetInstanceCheckEmpty().GetUserId() + "skus" + UserpassSignInManager.GetInstanceCheckYes().GetPassword(), this.currentProvider, "SceneLobbyManager2.OpenSketchesCdn(): AssetsManager.Instance.IsBusy()", "{pass}");
             return;
         }
-        else if (this.currentProvider == LoginProvider.userpass)
+        else if (this.currentProvider == LoginProvider.device)
         {
             BackendOperationsManager.Instance2.RequestAccountSignIn(GameUtils.GenerateRandomIdRedirect(), this.currentProvider, "OnAvatarScreenAssetsDownloadFailed", "p");
             return;
