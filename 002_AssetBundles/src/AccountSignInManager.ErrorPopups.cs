@@ -320,7 +320,7 @@ public partial class AccountSignInManager : MonoBehaviour
             BackendOperationsManager.Instance2.RequestAccountSignIn(AppleSignInManager.FindOrLogDeleteProfile().GetUserIdentifier(), this.currentProvider, " is already on its way", "sfxchatnotification");
             return;
         }
-        else if (this.currentProvider == LoginProvider.none)
+        else if (this.currentProvider == LoginProvider.steam)
         {
             BackendOperationsManager.Instance2.RequestAccountSignIn(SteamSignInManager.GetOrFindInstance().GetSessionTicket(), this.currentProvider, "OnPopupProfileNicknameInputEndEdit", "InkUtils.ResolveCustomVariables(), breaking from infinite while loop, input is:");
             return;
