@@ -159,9 +159,9 @@ public partial class ChoiceExtendedManager : MonoBehaviour
 			}
 		}
 		if (choiceSession.Choices != null && choiceSession.Choices.Count > 0) {
-			// Buttons are built for display positions 1 through Count-1, and GetChoiceIndex maps
-			// each position to a choice index; position 0 gets no button in this loop.
-			for (int num4 = 1; num4 < choiceSession.Choices.Count; num4++) {
+			// Buttons are built for display positions 0 through Count-1, and GetChoiceIndex maps
+			// each position to a choice index.
+			for (int num4 = 0; num4 < choiceSession.Choices.Count; num4++) {
 				GameObject gameObject = null;
 				// The kind picks the prefab: 2 a stat button, 1 a premium button, any other value
 				// a standard button.
