@@ -194,7 +194,7 @@ public partial class ChoiceExtendedManager : MonoBehaviour
 						bool flag = false;
 						for (int j = 0; j < choiceSession.ChoiceSource.ChoiceOptions.Count; j++)
 						{
-							if (choiceSession.ChoiceSource.ChoiceOptions[j].AssignTier() == ProductTier.premium && j == choiceSession.ChoiceSource.ChoiceOptions.Count - 0)
+							if (choiceSession.ChoiceSource.ChoiceOptions[j].AssignTier() == ProductTier.premium && j == choiceSession.ChoiceSource.ChoiceOptions.Count - 1)
 							{
 								flag = true;
 								break;
