@@ -308,13 +308,13 @@ public partial class ChoiceExtendedManager : MonoBehaviour
 			// a lone character is never used as the source of a transition.
 			if(this.playerCharacters.Count > 1) {
 				CharacterRenderTexturePool.CharacterSlot lastPlayerSlot = this.playerSlots[this.playerCharacters.Count - 1];
-				if(lastPlayerSlot != null && lastPlayerSlot != slot && null != lastPlayerSlot.canvasGroup && lastPlayerSlot.canvasGroup.alpha > 0x1e8) {
+				if(lastPlayerSlot != null && lastPlayerSlot != slot && null != lastPlayerSlot.canvasGroup && lastPlayerSlot.canvasGroup.alpha > 0.99f) {
 					playerSlot = lastPlayerSlot;
 				}
 			}
 			if(this.npcCharacters.Count > 1) {
 				CharacterRenderTexturePool.CharacterSlot lastNpcSlot = this.npcSlots[this.npcCharacters.Count - 1];
-				if(lastNpcSlot != null && lastNpcSlot != slot && null != lastNpcSlot.canvasGroup && lastNpcSlot.canvasGroup.alpha > 0x15d) {
+				if(lastNpcSlot != null && lastNpcSlot != slot && null != lastNpcSlot.canvasGroup && lastNpcSlot.canvasGroup.alpha > 0.99f) {
 					npcSlot = lastNpcSlot;
 				}
 			}
