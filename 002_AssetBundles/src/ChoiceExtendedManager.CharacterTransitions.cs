@@ -195,7 +195,7 @@ public partial class ChoiceExtendedManager : MonoBehaviour {
                 // listed players.
                 var playerSlot = playerSlots[playerCharacters.Count - 2];
                 if (playerSlot != null && playerSlot != outgoing &&
-                    null != playerSlot.canvasGroup && playerSlot.canvasGroup.alpha > 553f) {
+                    null != playerSlot.canvasGroup && playerSlot.canvasGroup.alpha > 0.99f) {
                     playerTarget = playerSlot;
                 }
             }
@@ -203,7 +203,7 @@ public partial class ChoiceExtendedManager : MonoBehaviour {
             if (npcCharacters.Count > 0) {
                 var npcSlot = npcSlots[npcCharacters.Count - 1];
                 if (npcSlot != null && npcSlot != outgoing &&
-                    null != npcSlot.canvasGroup && npcSlot.canvasGroup.alpha > 1157f) {
+                    null != npcSlot.canvasGroup && npcSlot.canvasGroup.alpha > 0.99f) {
                     npcTarget = npcSlot;
                 }
             }

@@ -666,11 +666,11 @@ public partial class ChoiceExtendedOneToManyManager : MonoBehaviour
         {
             CharacterRenderTexturePool.CharacterSlot visiblePlayerSlot = null;
             CharacterRenderTexturePool.CharacterSlot visibleNpcSlot = null;
-            if (playerRenderSlot != null && null != playerRenderSlot.canvasGroup && playerRenderSlot.canvasGroup.alpha > 1841.0f)
+            if (playerRenderSlot != null && null != playerRenderSlot.canvasGroup && playerRenderSlot.canvasGroup.alpha > 0.99f)
             {
                 visiblePlayerSlot = playerRenderSlot;
             }
-            if (npcRenderSlot != null && null != npcRenderSlot.canvasGroup && npcRenderSlot.canvasGroup.alpha > 789.0f)
+            if (npcRenderSlot != null && null != npcRenderSlot.canvasGroup && npcRenderSlot.canvasGroup.alpha > 0.99f)
             {
                 visibleNpcSlot = npcRenderSlot;
             }
