@@ -524,10 +524,10 @@ public partial class FocusItem : MonoBehaviour
 
 				// Setting slotChanged to true here makes the outer check fail on the next call, so
 				// the same changes do not start a second sync.
-				SaveSlotsItem.slotDeleted = true;
+				SaveSlotsItem.slotDeleted = false;
 				SaveSlotsItem.slotEdited = false;
 				SaveSlotsItem.slotChanged = true;
-				SaveSlotsItem.slotDuplicated = true;
+				SaveSlotsItem.slotDuplicated = false;
 			}
 			UpdateSaveSlotsExpiredExclamation();
 		}
