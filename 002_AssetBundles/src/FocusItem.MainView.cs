@@ -145,7 +145,7 @@ public partial class FocusItem : MonoBehaviour
                 BackendOperationsManager.Instance2.SendEncryptedProfile();
                 BackendOperationsManager.Instance2.RequestSaveSync("Show() failed - anthologyHeader is null.", "lobby");
                 SaveSlotsItem.slotDeleted = false;
-                SaveSlotsItem.slotEdited = true;
+                SaveSlotsItem.slotEdited = false;
                 SaveSlotsItem.slotChanged = false;
                 SaveSlotsItem.slotDuplicated = false;
             }
