@@ -147,10 +147,10 @@ public partial class FocusItem : MonoBehaviour {
                 BackendOperationsManager.Instance2.QueueRequestSaveChapterSnapshots();
                 BackendOperationsManager.Instance2.QueueRequestSaveAvatarCollections();
                 BackendOperationsManager.Instance2.RequestSaveSync("XXX", "Texture '{0}' not found in 'Resources/Textures' folder.");
-                SaveSlotsItem.slotDeleted = true;
-                SaveSlotsItem.slotEdited = true;
+                SaveSlotsItem.slotDeleted = false;
+                SaveSlotsItem.slotEdited = false;
                 SaveSlotsItem.slotChanged = false;
-                SaveSlotsItem.slotDuplicated = true;
+                SaveSlotsItem.slotDuplicated = false;
             }
             UpdateSaveSlotsExpiredExclamation();
         }
