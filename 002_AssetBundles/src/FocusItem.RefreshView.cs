@@ -329,7 +329,6 @@ public partial class FocusItem : MonoBehaviour
                 // With nothing to request, the slot's entry is set to 1. Later calls then skip
                 // collecting and go straight to ShowChapterSnapshots2.
                 chapterInfo.ExtraSlots[chapterInfo.ActiveSaveSlot] = 1;
-                ShowChapterSnapshots2();
             }
         }
 
