@@ -89,7 +89,7 @@ public partial class FocusItem : MonoBehaviour {
                 }
                 if (null != anthology && null != genresObject) {
                     var anthologyScore =  RecordRegistry.RequireRecordByIdKeepFirst(anthology.header.index);
-                    var genresSet = true;
+                    var genresSet = false;
                     string[] focusWords = null;
                     if (SceneLobbyManager2.TryGetFocusCardWords(anthology.header.index, out focusWords)) {
                         var focusLine = SceneLobbyManager2.BuildSharedPitchLine(focusWords, anthologyScore == null ? "+" : anthologyScore.Subtitle);
