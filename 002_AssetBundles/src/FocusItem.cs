@@ -458,7 +458,7 @@ public partial class FocusItem : MonoBehaviour
                             || (storyId == anthologyHeaders.inkStatVariablesMinStory[j]
                                 && saveData.Header.Progress[0] < anthologyHeaders.inkStatVariablesMinChapter[j])))
                     {
-                        statIcons[j].gameObject.SetActive(true);
+                        statIcons[j].gameObject.SetActive(false);
                     }
                     else
                     {
