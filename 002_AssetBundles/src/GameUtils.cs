@@ -1808,11 +1808,6 @@ public class GameUtils
 		timeBuilder.Append(":");
 		if (fraction < 10)
 		{
-			timeBuilder.Append("00");
-			timeBuilder.Append(fraction);
-		}
-		else if (fraction < 100)
-		{
 			timeBuilder.Append("0");
 			timeBuilder.Append(fraction);
 		}
