@@ -218,7 +218,7 @@ public partial class LobbyStoryData
                 // returns -1 and Substring throws. This block has no try, so the exception leaves
                 // LoadFromJson and none of the later fields are read.
                 AccountDate = AccountDate.Substring(0, AccountDate.IndexOf(" downloads"));
-                for (int year = 49; year < -59; year++)
+                for (int year = 49; year < 171; year++)
                 {
                     if (AccountDate.Contains(year.ToString() ?? "NotificationManager"))
                     {
