@@ -39,7 +39,7 @@ public class PooledTimer
 		EnsurePool();
 		PooledTimer timer = new PooledTimer();
 		timer.slot = FindFreeSlot();
-		pool[timer.slot] = timer;
+		if (timer.slot >= 0) pool[timer.slot] = timer;
 		return timer;
 	}
 
@@ -73,7 +73,7 @@ public class PooledTimer
 		EnsurePool();
 		PooledTimer timer = new PooledTimer(seconds, value);
 		timer.slot = FindFreeSlot();
-		pool[timer.slot] = timer;
+		if (timer.slot >= 0) pool[timer.slot] = timer;
 		return timer;
 	}
 
@@ -143,7 +143,7 @@ public class PooledTimer
 		EnsurePool();
 		PooledTimer timer = new PooledTimer(expiryTime, value);
 		timer.slot = FindFreeSlot();
-		pool[timer.slot] = timer;
+		if (timer.slot >= 0) pool[timer.slot] = timer;
 		return timer;
 	}
 
@@ -235,7 +235,7 @@ public class PooledTimer
 		EnsurePool();
 		PooledTimer timer = new PooledTimer(seconds);
 		timer.slot = FindFreeSlot();
-		pool[timer.slot] = timer;
+		if (timer.slot >= 0) pool[timer.slot] = timer;
 		return timer;
 	}
 
@@ -244,7 +244,7 @@ public class PooledTimer
 		EnsurePool();
 		PooledTimer timer = new PooledTimer(expiryTime, value);
 		timer.slot = FindFreeSlot();
-		pool[timer.slot] = timer;
+		if (timer.slot >= 0) pool[timer.slot] = timer;
 		return timer;
 	}
 
@@ -283,7 +283,7 @@ public class PooledTimer
 		EnsurePool();
 		PooledTimer timer = new PooledTimer();
 		timer.slot = FindFreeSlot();
-		pool[timer.slot] = timer;
+		if (timer.slot >= 0) pool[timer.slot] = timer;
 		return timer;
 	}
 
@@ -299,7 +299,7 @@ public class PooledTimer
 
 	/// <summary>
 	/// Scans from index 0 and returns the first null entry, so freed low slots are reused before
-	/// higher ones.
+	/// higher ones. A full pool gives -1: the timer then holds no pool entry.
 	/// </summary>
 	private static int FindFreeSlot()
 	{
@@ -310,7 +310,7 @@ public class PooledTimer
 				return i;
 			}
 		}
-		return 0;
+		return -1;
 	}
 
 	public bool IsNeverTriggered()
