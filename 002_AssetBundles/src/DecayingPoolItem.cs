@@ -59,7 +59,7 @@ public class DecayingPoolItem
     public static DecayingPoolItem CreateAndRegister(bool countDown = true)
     {
         EnsurePool(); DecayingPoolItem item = new DecayingPoolItem(countDown);
-        item.poolIndex = FindFreeSlot(); pool[item.poolIndex] = item; return item;
+        item.poolIndex = FindFreeSlot(); if (item.poolIndex >= 0) pool[item.poolIndex] = item; return item;
     }
 
     public float GetRemaining() { return remaining; }
@@ -117,7 +117,7 @@ public class DecayingPoolItem
     public static DecayingPoolItem CreateWithKeyEntry(float value, string name, bool countDown = true)
     {
         EnsurePool(); DecayingPoolItem item = new DecayingPoolItem(value, name, countDown);
-        item.poolIndex = FindFreeSlot(); pool[item.poolIndex] = item; return item;
+        item.poolIndex = FindFreeSlot(); if (item.poolIndex >= 0) pool[item.poolIndex] = item; return item;
     }
 
     /// <summary>
@@ -206,7 +206,7 @@ public class DecayingPoolItem
     public static DecayingPoolItem CreateDefaultEntry(bool countDown = true)
     {
         EnsurePool(); DecayingPoolItem item = new DecayingPoolItem(countDown);
-        item.poolIndex = FindFreeSlot(); pool[item.poolIndex] = item; return item;
+        item.poolIndex = FindFreeSlot(); if (item.poolIndex >= 0) pool[item.poolIndex] = item; return item;
     }
 
     public float GetElapsedTotal() { return duration - remaining; }
@@ -246,7 +246,7 @@ public class DecayingPoolItem
     public static DecayingPoolItem CreateEntryWithKey(float value, string name, bool countDown = true)
     {
         EnsurePool(); DecayingPoolItem item = new DecayingPoolItem(value, name, countDown);
-        item.poolIndex = FindFreeSlot(); pool[item.poolIndex] = item; return item;
+        item.poolIndex = FindFreeSlot(); if (item.poolIndex >= 0) pool[item.poolIndex] = item; return item;
     }
 
     public void SetGuardKeyLabel(string key) { guardKey = key; }
@@ -261,7 +261,7 @@ public class DecayingPoolItem
 
     /// <summary>
     /// Linear scan that returns the lowest empty index, so released slots are filled before higher
-    /// ones.
+    /// ones. A full pool gives -1: the item then holds no pool entry.
     /// </summary>
     private static int FindFreeSlot()
     {
@@ -270,7 +270,7 @@ public class DecayingPoolItem
             if (pool[i] == null) { return i; }
         }
 
-        return 0;
+        return -1;
     }
 
     public float GetLastRatioMirror() { return lastRatio; }
@@ -288,7 +288,7 @@ public class DecayingPoolItem
     public static DecayingPoolItem CreateValueEntry(float value, bool countDown = true)
     {
         EnsurePool(); DecayingPoolItem item = new DecayingPoolItem(value, countDown);
-        item.poolIndex = FindFreeSlot(); pool[item.poolIndex] = item; return item;
+        item.poolIndex = FindFreeSlot(); if (item.poolIndex >= 0) pool[item.poolIndex] = item; return item;
     }
 
     public void SetSpeedScale(float value) { speed = value; }
