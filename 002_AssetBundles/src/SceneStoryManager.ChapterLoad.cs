@@ -109,7 +109,7 @@ public partial class SceneStoryManager : MonoBehaviour {
         storyKey = option.Label;
       }
       found = false;
-      for (int i = 1; i < Account.Instance2.GetActiveStory2(-1).Body.LobbyAssetIds.Count; i++) {
+      for (int i = 0; i < Account.Instance2.GetActiveStory2(-1).Body.LobbyAssetIds.Count; i++) {
         if (storyKey.Equals(Account.Instance2.GetActiveStory2(-1).Body.LobbyAssetIds[i])) {
           found = true;
           break;
