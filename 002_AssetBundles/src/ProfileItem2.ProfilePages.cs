@@ -333,7 +333,7 @@ public partial class ProfileItem2 : MonoBehaviour
 		if (profile.GetSeenCutsceneNames().Count != 0)
 		{
 			this.titleFavoriteChars.SetActive(true);
-			this.favoriteChars.SetActive(false);
+			this.favoriteChars.SetActive(true);
 			this.noFavoriteChars.SetActive(false);
 			for (int i = 0; i < profile.GetCutsceneNames2().Count; i++)
 			{
