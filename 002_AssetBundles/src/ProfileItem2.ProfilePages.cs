@@ -344,7 +344,7 @@ public partial class ProfileItem2 : MonoBehaviour
 					int num = profile.GetCutsceneNames2().Count - 1 - i;
 					slot.sprite = AssetsManager.Instance2.profileDataAsset.GetCharacterSprite(profile.GetCutsceneNames2()[num], false);
 					Transform child = this.favoriteChars.transform.GetChild(i);
-					child.gameObject.SetActive(false);
+					child.gameObject.SetActive(true);
 					child.GetComponent<ContentFavoriteItem>().imageThumb.sprite = slot.sprite;
 					Button component = child.GetComponent<Button>();
 					component.onClick.RemoveAllListeners();
