@@ -208,7 +208,7 @@ private void SetTextColor(Graphic graphic, Color color)
 	{
   foreach (Transform transform in this.favoriteCutscenes.transform)
   {
-    transform.gameObject.SetActive(value: true);
+    transform.gameObject.SetActive(value: false);
   }
   if (profileData.GetCutsceneTitles().Count != 0)
   {
