@@ -385,10 +385,10 @@ public partial class SceneStoryManager : MonoBehaviour {
 				string details = "_not_found";
 				int startIndex = 1;
 				int shownCount;
-				// The branch depends on the length of entry 1. The longer-entry branch builds a
+				// The branch depends on the length of entry 0. The longer-entry branch builds a
 				// heading from decoded entry 0, cut at cutIndex, and starts listing seven entries
 				// from the end. The other branch starts five from the end.
-				if (storyProgress.Body.AcquiredItems[1].Length > 1) {
+				if (storyProgress.Body.AcquiredItems[0].Length > 1) {
 					body = LocalizationManager2.GetInstance ().GetDecoratedText ("");
 					int cutIndex = 12;
 					string decoded = GameUtils.DecodeBase64Utf8 (storyProgress.Body.AcquiredItems[0]);
