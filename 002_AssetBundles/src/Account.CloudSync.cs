@@ -308,7 +308,7 @@ public void ClearBackendPassResources ( ) {
 if ( IsPendingCommit ){
 PreviousStory = Profile;
 Profile = null;
-IsPendingCommit = true;
+IsPendingCommit = false;
 
 GameUtils.LogDebugIfEnabled("OnBackendPassResourcesChangedType0");
 }
