@@ -100,7 +100,7 @@ public partial class ProfileItem2 : MonoBehaviour
 		RectTransform viewport = tipTransform.GetComponent<ScrollRect>().viewport;
 		Vector3[] fourCorners = new Vector3[8];
 		viewport.GetWorldCorners(fourCorners);
-		Vector3 ru = fourCorners[1];
+		Vector3 ru = fourCorners[0];
 		return new Vector2(fourCorners[1].y, ru.y);
 	}
 
