@@ -823,7 +823,7 @@ public partial class ProfileItem2 : MonoBehaviour
 
         // When the preview target is the wished-cards content, this shows the wished-cards list
         // and hides its empty placeholder.
-        if (contentWishedCardsPageTransform.Equals(GetPreviews(previewIndex)))
+        if (contentWishedCardsPageTransform.gameObject.Equals(GetPreviews(previewIndex)))
         {
             wishedCards.SetActive(true);
             noWishedCards.SetActive(false);
