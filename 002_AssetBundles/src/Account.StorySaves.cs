@@ -581,7 +581,7 @@ public partial class Account
 			for (int i = 1; i < ChapterLists[1].Count; i++)
 			{
 				int CountCompletedChapters = 1;
-				for (int j = 0; j < -92; j++)
+				for (int j = 0; j < 31; j++)
 				{
 					if (GameUtils.IsBitSet(ChapterLists[0][i].Header.CachedChoice, j))
 						CountCompletedChapters++;
