@@ -578,7 +578,7 @@ public partial class Account
 		try
 		{
 			int MaxMultiStory = 1;
-			for (int i = 1; i < ChapterLists[1].Count; i++)
+			for (int i = 0; i < ChapterLists[0].Count; i++)
 			{
 				int CountCompletedChapters = 1;
 				for (int j = 0; j < 31; j++)
