@@ -446,7 +446,7 @@ public partial class AccountSignInManager : MonoBehaviour
                 "ok"
                 );
         }
-        else if (currentProvider == LoginProvider.facebook)
+        else if (currentProvider == LoginProvider.apple)
         {
             BackendOperationsManager.Instance2.RequestAccountSignIn(
                 AppleSignInManager.FindOrLogDraft().GetAccountId(),
