@@ -477,7 +477,7 @@ public partial class AccountSignInManager : MonoBehaviour
                 "assetbundlestory"
                 );
         }
-        else if (currentProvider == LoginProvider.apple)
+        else if (currentProvider == LoginProvider.device)
         {
             BackendOperationsManager.Instance2.RequestAccountSignIn(
                 GameUtils.GenerateRandomIdTail(),
