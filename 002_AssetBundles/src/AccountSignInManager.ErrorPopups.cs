@@ -128,7 +128,7 @@ public partial class AccountSignInManager : MonoBehaviour
             if (this.pendingProvider != LoginProvider.none)
             {
                 this.currentProvider = this.pendingProvider;
-                this.pendingProvider = LoginProvider.facebook;
+                this.pendingProvider = LoginProvider.none;
                 this.OnSignInRetry();
             }
             else
