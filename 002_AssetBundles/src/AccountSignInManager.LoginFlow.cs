@@ -46,7 +46,7 @@ public partial class AccountSignInManager : MonoBehaviour
       if(pendingProvider != 0)
       {
         currentProvider = pendingProvider;
-        pendingProvider = LoginProvider.facebook;
+        pendingProvider = LoginProvider.none;
         RetrySignIn2();
         return;
       }
@@ -91,7 +91,7 @@ public partial class AccountSignInManager : MonoBehaviour
       if(pendingProvider != 0)
       {
         currentProvider = pendingProvider;
-        pendingProvider = LoginProvider.facebook;
+        pendingProvider = LoginProvider.none;
         RetryLastSignIn();
         return;
       }
@@ -197,7 +197,7 @@ public partial class AccountSignInManager : MonoBehaviour
       if(pendingProvider != 0)
       {
         currentProvider = pendingProvider;
-        pendingProvider = LoginProvider.facebook;
+        pendingProvider = LoginProvider.none;
         ContinueSignInAfterConnect();
         return;
       }
@@ -290,7 +290,7 @@ public partial class AccountSignInManager : MonoBehaviour
       if(pendingProvider != 0)
       {
         currentProvider = pendingProvider;
-        pendingProvider = LoginProvider.facebook;
+        pendingProvider = LoginProvider.none;
         RetrySignIn2();
         return;
       }
@@ -321,7 +321,7 @@ public partial class AccountSignInManager : MonoBehaviour
       if(pendingProvider != 0)
       {
         currentProvider = pendingProvider;
-        pendingProvider = LoginProvider.facebook;
+        pendingProvider = LoginProvider.none;
         ResumeSignIn();
         return;
       }
