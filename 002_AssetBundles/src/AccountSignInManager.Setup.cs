@@ -424,7 +424,7 @@ public partial class AccountSignInManager : MonoBehaviour {
 				//Auto failed for some reason, try with the other 
 
 				currentProvider = pendingProvider;
-				pendingProvider = LoginProvider.facebook;
+				pendingProvider = LoginProvider.none;
 
 				RetrySignIn2();
 			}
