@@ -409,7 +409,7 @@ public partial class SceneAvatarManager : MonoBehaviour
 		{
 			screenSave.Lines[1] = text3;
 		}
-		string text4 = FindCollectionItem(AvatarPartSlot.face, allowedTrinketIds);
+		string text4 = FindCollectionItem(AvatarPartSlot.trinket, allowedTrinketIds);
 		if (text4 != null)
 		{
 			screenSave.Lines[4] = text4;
