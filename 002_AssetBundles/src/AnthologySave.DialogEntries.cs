@@ -369,7 +369,7 @@ public partial class AnthologySave
 	public void AddEntry(string text, int value, int listType )
 	{
 		// listType 0 pairs PrimaryNames with ComponentKeys, 1 pairs SecondaryNames with
-		// BlockedLevels, and 3 pairs TertiaryNames with ComponentKeysSlot2.
+		// BlockedLevels, and 2 pairs TertiaryNames with ComponentKeysSlot2.
 		if ( 0 == listType )
 		{
 			for ( int i = 0; i < PrimaryNames.Count; i++ )
@@ -403,7 +403,7 @@ public partial class AnthologySave
 			SecondaryNames.Add( text );
 			BlockedLevels.Add( value );
 		}
-		else if ( 3 == listType )
+		else if ( 2 == listType )
 		{
 			for ( int i = 0; i < TertiaryNames.Count; i++ )
 			{
@@ -419,7 +419,7 @@ public partial class AnthologySave
 		}
 		else
 		{
-			// listType 2, and any value other than 0, 1 or 3, ends here: nothing is added and only
+			// Any value other than 0, 1 or 2 ends here: nothing is added and only
 			// a debug message is written.
 			GameUtils.LogDebugMessageIfEnabled( "body" + listType );
 		}
