@@ -131,7 +131,7 @@ public class CardItem : MonoBehaviour
 
 		openPopUpButton.gameObject.SetActive(false);
 		openFocusButton.gameObject.SetActive(true);
-		tagTimerCurrentValue.gameObject.SetActive(true);
+		tagTimerCurrentValue.gameObject.SetActive(!IsMessageEvent);
 	}
 
 	void OnOpenFocusLinkClick ()
@@ -221,6 +221,7 @@ public class CardItem : MonoBehaviour
 			if(LiveEvent.SecondaryBucket.GetRemainingSeconds() < 1)
 			{
 				isStarted = true;
+				IsMessageEvent = LiveEvent.Kind == LiveEventRewardKind.liveEventMessage;
 				UnlockLayout();
 			}else{
 				openPopUpTimerText.SetText(GameUtils.FormatDurationHms((int)LiveEvent.SecondaryBucket.GetRemainingSeconds()), true );

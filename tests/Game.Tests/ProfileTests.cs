@@ -750,6 +750,22 @@ public partial class ProfileTests
     }
 
     [Fact]
+    public void AMessageEventsCardRunsNoTimerOnceItsStartComes()
+    {
+        using var run = new GameRun();
+        long starts = 0;
+        // a message event starting in 10 s: its card counts down to its start and offers only its locked button
+        StartInTheLobby(run, data => data["LiveEvents"]["le"] = JSON.Parse("[{\"eventType\":0,\"liveEventId\":\"news\",\"startsAt\":"
+            + (starts = DateTimeOffset.UtcNow.ToUnixTimeSeconds() + 10) + ",\"endsAt\":" + (starts + 3600) + "}]"));
+        Assert.Equal(new[] { "shown", "hidden", "hidden" }, CardButtons(run));
+        // its start comes while the card is shown: the card opens, and a message has no timer
+        while (DateTimeOffset.UtcNow.ToUnixTimeSeconds() <= starts) System.Threading.Thread.Sleep(250);
+        LobbyTests.Do("wait 10");
+        Assert.Equal(new[] { "hidden", "hidden", "shown" }, CardButtons(run));
+        Assert.Equal("hidden", Show(run, "CardItem.tagTimerCurrentValue").Single());
+    }
+
+    [Fact]
     public void PromoOptionOfTheRewardsPanelTakesACodeAndTheLobbyShowsTheGemsItGave()
     {
         using var run = new GameRun();
