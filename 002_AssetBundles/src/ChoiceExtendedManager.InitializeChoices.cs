@@ -342,7 +342,7 @@ public partial class ChoiceExtendedManager : MonoBehaviour
 		// A pending choice index is turned into its position in choiceIndices; for example, with
 		// indices 1, 3, 4 and a pending 3, currentChoiceIndex becomes 1. With no match the current
 		// position is kept, and the reset makes the request apply only once.
-		if (pendingSelectionIndex >= 1) {
+		if (pendingSelectionIndex >= 0) {
 			for (int num6 = 0; num6 < choiceIndices.Count; num6++) {
 				if (choiceIndices[num6] == pendingSelectionIndex) {
 					currentChoiceIndex = num6;
