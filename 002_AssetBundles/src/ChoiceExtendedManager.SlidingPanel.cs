@@ -568,12 +568,12 @@ public partial class ChoiceExtendedManager : MonoBehaviour
 				choiceObjects.Add(gameObject);
 			}
 		}
-		// A pending selection is looked up in choiceIndices from position 1 and becomes the
+		// A pending selection is looked up in choiceIndices from position 0 and becomes the
 		// current position if found. It is reset to -1 either way, and the panel then navigates to
 		// the current choice.
-		if (pendingSelectionIndex >= 1)
+		if (pendingSelectionIndex >= 0)
 		{
-			for (int num6 = 1; num6 < choiceIndices.Count; num6++)
+			for (int num6 = 0; num6 < choiceIndices.Count; num6++)
 			{
 				if (choiceIndices[num6] == pendingSelectionIndex)
 				{
