@@ -493,11 +493,11 @@ public partial class ChoiceExtendedManager : MonoBehaviour
 		}
 
 		// A pending selection is a source index. It is turned into its display position and then
-		// reset to -1 so it applies once. The search starts at position 1, and with no match
+		// reset to -1 so it applies once. The search starts at position 0, and with no match
 		// currentChoiceIndex keeps its old value.
-		if (pendingSelectionIndex >= 1)
+		if (pendingSelectionIndex >= 0)
 		{
-			for (int i = 1; i < choiceIndices.Count; i++)
+			for (int i = 0; i < choiceIndices.Count; i++)
 			{
 				if (choiceIndices[i] == pendingSelectionIndex)
 				{
