@@ -266,14 +266,14 @@ public partial class ChoiceExtendedManager : MonoBehaviour
 			}
 			if (choiceIndices.Count == 0)
 			{
-				// Runs three passes over the choices. An index is appended whenever num3 passes
-				// that pass's test, so an index can appear more than once and the pass order sets
-				// the display order.
-				for (int n = 0; n < 3; n++)
+				// Runs two passes over the choices. The first appends the premium ones (num3 1) and
+				// the second every other one, so each index appears once and premium choices come
+				// first.
+				for (int n = 0; n < 2; n++)
 				{
-					for (int num2 = 1; num2 < choiceSession.Choices.Count; num2++)
+					for (int num2 = 0; num2 < choiceSession.Choices.Count; num2++)
 					{
-						int num3 = 1;
+						int num3 = 0;
 						if (choiceSession.ChoiceSource != null)
 						{
 							if (num2 < choiceSession.ChoiceSource.Costs.Count && choiceSession.ChoiceSource.Costs[num2] > 1 || IsChoiceFree(num2))
@@ -282,10 +282,10 @@ public partial class ChoiceExtendedManager : MonoBehaviour
 							}
 							else if (num2 < choiceSession.ChoiceSource.Stats.Count && choiceSession.ChoiceSource.Stats[num2] > 1)
 							{
-								num3 = 1;
+								num3 = 2;
 							}
 						}
-						if ((n == 0 && num3 == 1) || (n != 0 && num3 != 0))
+						if ((n == 0 && num3 == 1) || (n != 0 && num3 != 1))
 						{
 							choiceIndices.Add(num2);
 						}
