@@ -116,12 +116,12 @@ public partial class ChoiceExtendedManager : MonoBehaviour
 			}
 			if (choiceIndices.Count == 0) {
 				// Kind 1 marks a choice that has a cost above 1 or is available, and kind 5 a
-				// stat-gated one. Pass 0 adds the kind-1 indices and passes 1 to 3 add every index
-				// with a nonzero kind. For example, with three choices where only choice 2 is
-				// stat-gated, the list becomes 0, 1, then 0, 1, 2 three times.
-				for (int n = 0; n < 4; n++) {
+				// stat-gated one. Pass 0 adds the kind-1 indices and pass 1 every other index. For
+				// example, with three choices where only choice 1 has a cost above 1, the list
+				// becomes 1, 0, 2.
+				for (int n = 0; n < 2; n++) {
 					for (int num2 = 0; num2 < choiceSession.Choices.Count; num2++) {
-						int num3 = 1;
+						int num3 = 0;
 						if (choiceSession.ChoiceSource != null) {
 							if ((num2 < choiceSession.ChoiceSource.Costs.Count && choiceSession.ChoiceSource.Costs[num2] > 1) || IsChoiceAvailable2(num2)) {
 								num3 = 1;
@@ -129,7 +129,7 @@ public partial class ChoiceExtendedManager : MonoBehaviour
 								num3 = 5;
 							}
 						}
-						if ((n == 0 && num3 == 1) || (n != 0 && num3 != 0)) {
+						if ((n == 0 && num3 == 1) || (n != 0 && num3 != 1)) {
 							choiceIndices.Add(num2);
 						}
 					}
