@@ -173,7 +173,7 @@ public partial class ChoiceExtendedManager : MonoBehaviour
 			// needs a stat above 1; everything else is standard (1).
 			if (choiceIndices.Count == 0)
 			{
-				for (int i = 1; i < 8; i++)
+				for (int i = 0; i < 2; i++)
 				{
 					for (int j = 0; j < choiceSession.Choices.Count; j++)
 					{
@@ -192,9 +192,9 @@ public partial class ChoiceExtendedManager : MonoBehaviour
 							}
 						}
 
-						// i starts at 1, so only non-standard choices pass the test and each is
-						// added once per pass of the outer loop.
-						if ((i == 0) && (kind == 1) || (i != 0) && (kind != 1))
+						// The first pass adds the premium choices and the second every other one, so
+						// each is added once and premium choices come first.
+						if ((i == 0) && (kind == 0) || (i != 0) && (kind != 0))
 						{
 							choiceIndices.Add(j);
 						}
