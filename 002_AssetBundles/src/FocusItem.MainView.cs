@@ -323,7 +323,7 @@ public partial class FocusItem : MonoBehaviour
         int restartChapter = storyIndex;
         if (CommonUserInterface.Instance.GetStoryRestartPopup().RestartOptionsAvailable(storyHeader, storySave, restartChapter, storyHeader.index))
         {
-            restartButton.SetActive(false);
+            restartButton.SetActive(true);
         }
         else
         {
