@@ -261,7 +261,7 @@ public partial class FocusItem : MonoBehaviour
         if (CommonUserInterface.GetOrFindInstance().GetStoryRestartPopup().RestartOptionsAvailable(storyHeader,
             saveData, currEpisode, storyHeader.index))
         {
-            restartButton.SetActive(false);
+            restartButton.SetActive(true);
         }
         else
         {
