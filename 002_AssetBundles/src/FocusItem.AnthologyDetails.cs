@@ -413,15 +413,15 @@ public partial class FocusItem : MonoBehaviour
 		AssetStoryHeader assetStoryHeader = AssetLookup.FindStoryHeaderByIndex(StoryId);
 		TotalChapters = assetStoryHeader.totalChaptersCount;
 		int actualRequestedGameType = StoryIndex;
-		// The restart button is hidden when RestartOptionsAvailable returns true and shown
+		// The restart button is shown when RestartOptionsAvailable returns true and hidden
 		// otherwise.
 		if (CommonUserInterface.Instance.GetStoryRestartPopup().RestartOptionsAvailable(assetStoryHeader, AssetKeyResolver, actualRequestedGameType, assetStoryHeader.index))
 		{
-			restartButton.SetActive(false);
+			restartButton.SetActive(true);
 		}
 		else
 		{
-			restartButton.SetActive(true);
+			restartButton.SetActive(false);
 		}
 		itemTagIcon.gameObject.SetActive(false);
 		itemTagText.gameObject.SetActive(true);
