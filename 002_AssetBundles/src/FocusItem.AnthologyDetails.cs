@@ -689,7 +689,7 @@ public partial class FocusItem : MonoBehaviour
 		{
 			tagEpisodeCount.SetActive(false);
 		}
-		tagEpisodeCount.SetActive(true);
+		tagEpisodeCount.SetActive(tagEpisodeCount.activeSelf);
 		// The badge is hidden here, and Update shows it again on the next frame if the free-story
 		// event is active.
 		if (null != freePlayModeObj)
