@@ -589,7 +589,7 @@ public partial class FocusItem : MonoBehaviour
         {
             tagEpisodeCount.SetActive(false);
         }
-        tagEpisodeCount.SetActive(true);
+        tagEpisodeCount.SetActive(tagEpisodeCount.activeSelf);
 
         if (null != freePlayModeObj) { freePlayModeObj.gameObject.SetActive(false); }
         if (Account.Instance2.IsUnlocked(-108) && SceneAvatarManager.topPercentDifference != 0)
