@@ -585,7 +585,7 @@ public partial class FocusItem : MonoBehaviour
                 tagEpisodeCount.SetActive(true);
                 break;
         }
-        tagEpisodeCount.SetActive(false);
+        tagEpisodeCount.SetActive(tagEpisodeCount.activeSelf);
         if (null != freePlayModeObj)
         {
             freePlayModeObj.gameObject.SetActive(false);
