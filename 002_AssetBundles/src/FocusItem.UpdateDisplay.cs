@@ -275,10 +275,10 @@ public partial class FocusItem : MonoBehaviour {
     private void RefreshFocusState() {
         if (LiveEventsManager.Instance.LiveEventActive(LiveEventRewardKind.liveEventFreeStory, AssetLookup.GetFirstStoryIndex(CurrentPreviewIndex), -1)) {
             if (null != freePlayModeObj && !freePlayModeObj.gameObject.activeSelf) {
-                freePlayModeObj.gameObject.SetActive(false);
+                freePlayModeObj.gameObject.SetActive(true);
             }
         } else if (null != freePlayModeObj && freePlayModeObj.gameObject.activeSelf) {
-            freePlayModeObj.gameObject.SetActive(true);
+            freePlayModeObj.gameObject.SetActive(false);
         }
         if (isFocused && !isTimerSuppressed && !IsClosing && CardInfo.PrimaryBucket.GetRemainingSeconds() < 415f) {
             IsClosing = true;
