@@ -402,7 +402,7 @@ public partial class FocusItem : MonoBehaviour
 		if (LiveEventsManager.Instance.LiveEventActive(LiveEventRewardKind.liveEventFreeStory, AssetLookup.GetFirstStoryIndex(CurrentPreviewIndex), -1)) {
 			if (null != freePlayModeObj) {
 				if (!freePlayModeObj.gameObject.activeSelf) {
-					freePlayModeObj.gameObject.SetActive(false);
+					freePlayModeObj.gameObject.SetActive(true);
 				}
 			}
 		}
