@@ -611,14 +611,14 @@ public partial class FocusItem : MonoBehaviour
 		if (LiveEventsManager.Instance.LiveEventActive(LiveEventRewardKind.liveEventFreeStory, AssetLookup.GetFirstStoryIndex(CurrentPreviewIndex), -1)) {
 			if (null != freePlayModeObj) {
 				if (freePlayModeObj.gameObject.activeSelf == false) {
-					freePlayModeObj.gameObject.SetActive(false);
+					freePlayModeObj.gameObject.SetActive(true);
 				}
 			}
 		}
 		else {
 			if (null != freePlayModeObj) {
 				if (freePlayModeObj.gameObject.activeSelf) {
-					freePlayModeObj.gameObject.SetActive(true);
+					freePlayModeObj.gameObject.SetActive(false);
 				}
 			}
 		}
