@@ -559,7 +559,7 @@ public partial class FocusItem : MonoBehaviour
 	}
 
 	public void HideLoadingIndicator() {
-		if (miniLoadingAnimation.activeSelf == false) {
+		if (miniLoadingAnimation.activeSelf) {
 			miniLoadingAnimation.SetActive(false);
 		}
 	}
