@@ -698,7 +698,7 @@ public partial class FocusItem : MonoBehaviour
 	}
 
 	public void ShowLoadingIndicator() {
-		if (miniLoadingAnimation.activeSelf) {
+		if (miniLoadingAnimation.activeSelf == false) {
 			miniLoadingAnimation.SetActive(true);
 		}
 	}
