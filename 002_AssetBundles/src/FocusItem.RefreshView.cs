@@ -584,7 +584,8 @@ public partial class FocusItem : MonoBehaviour
             }
 
             // Example: a single collected id does not trigger a request. The slot's entry is set
-            // to 0, and ShowChapterSnapshots2 runs.
+            // to 0, and ShowChapterSnapshots2 runs here; setting the flag keeps the call below
+            // from running it a second time.
             if (chaptersToRequest.Count > 1)
             {
                 showingLoadingAnimation = true;
@@ -595,6 +596,7 @@ public partial class FocusItem : MonoBehaviour
             {
                 chapterInfo.ExtraSlots[chapterInfo.ActiveSaveSlot] = 0;
                 ShowChapterSnapshots2();
+                showingLoadingAnimation = true;
             }
         }
 
