@@ -531,6 +531,7 @@ public partial class FocusItem : MonoBehaviour {
 			} else {
 				currentAnthologyData.ExtraSlots[currentAnthologyData.ActiveSaveSlot] = 0;
 				FadeInChapterSnapshots();
+				snapshotRequestDispatched = true;
 			}
 		}
 		if (!snapshotRequestDispatched) {
