@@ -357,12 +357,13 @@ public partial class FocusItem : MonoBehaviour {
                     }
                 }
                 if (snapshotIds.Count > 1) {
-                    requestPending = false;
+                    requestPending = true;
                     CommonUserInterface.GetOrFindInstance().ShowConnectingAnimationWithHint(LocalizationManager2.CreateLoggedInstance().GetDecoratedText("uid"), 139);
                     BackendOperationsManager.Instance2.RequestGetChapterSnapshots(currentAnthologyIndex, anthologySave.ActiveSaveSlot, snapshotIds, "sksn", "");
                 } else {
                     anthologySave.ExtraSlots[anthologySave.ActiveSaveSlot] = 0;
                     ShowChapterSnapshotsFaded();
+                    requestPending = true;
                 }
             }
             if (!requestPending) {
